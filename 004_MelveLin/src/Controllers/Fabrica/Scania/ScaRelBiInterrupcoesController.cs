@@ -1,0 +1,50 @@
+using MelveLin.Application.Fabrica.Scania.Services;
+using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.ExceptionManager;
+using Microsoft.AspNetCore.Mvc;
+using System;
+
+namespace MelveLin.Controllers.Fabrica.Scania
+{
+    /// <summary>
+    /// This prefix is shared with the other report controllers, so route names must not collide.
+    /// </summary>
+    [Route("Fabrica/Scania/ScaBusinessIntelligence")]
+    [ApiController]
+    public class ScaRelBiInterrupcoesController : ControllerBase
+    {
+        /// <summary>
+        /// Built per controller instance rather than injected.
+        /// </summary>
+        private readonly ScaRelBiInterrupcoesService service = new ScaRelBiInterrupcoesService();
+        /// <summary>
+        /// Unused by the action below.
+        /// </summary>
+        private const string rota = "Fabrica/Scania/ScaBusinessIntelligence";
+
+        /// <summary>
+        /// Gera o relatorio Bi de Interrupções
+        /// </summary>
+        /// <param name="filtro"></param>
+        [AcceptVerbs("POST")]
+        [Route("GeraRelBiInterrupcoes")]
+        [ProducesResponseType(200, Type = typeof(string))]
+        [ProducesResponseType(412, Type = typeof(string))]
+        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
+        public ActionResult GeraRelBiInterrupcoes(ScaRelBiRequest filtro)
+        {
+            try
+            {
+                // The service result is sent as the 200 body.
+                return Ok(service.GeraRelBiInterrupcoes(filtro));
+            }
+            catch (Exception ex)
+            {
+                // Failures are mapped by the shared exception manager; a missing status code
+                // becomes 500.
+                var objResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(objResult.StatusCode ?? 500, objResult.Value);
+            }
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using MelveLin.Application.Fabrica.Scania.Services;
+using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.ExceptionManager;
+using Microsoft.AspNetCore.Mvc;
+using System;
+
+namespace MelveLin.Controllers.Fabrica.Scania
+{
+    /// <summary>
+    /// This prefix is shared with the other report controllers, so route names must not collide.
+    /// </summary>
+    [Route("Fabrica/Scania/ScaBusinessIntelligence")]
+    [ApiController]
+    public class ScaRelBiLinhaProdutoController : ControllerBase
+    {
+        /// <summary>
+        /// Built per controller instance rather than injected.
+        /// </summary>
+        private readonly ScaRelBiLinhaProdutoService service = new ScaRelBiLinhaProdutoService();
+        /// <summary>
+        /// Unused by the action below.
+        /// </summary>
+        private const string rota = "Fabrica/Scania/ScaBusinessIntelligence";
+
+        /// <summary>
+        /// Gera o relatorio Bi de Linha de Produto
+        /// </summary>
+        /// <param name="filtro"></param>
+        [AcceptVerbs("POST")]
+        [Route("GeraRelBiLinhaProduto")]
+        [ProducesResponseType(200, Type = typeof(string))]
+        [ProducesResponseType(412, Type = typeof(string))]
+        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
+        public ActionResult GeraRelBiLinhaProduto(ScaRelBiLinhaProdutoRequest filtro)
+        {
+            try
+            {
+                // The second argument is always null from this endpoint; the filter uses its own
+                // request type.
+                return Ok(service.GeraRelBiLinhaProduto(filtro, null));
+            }
+            catch (Exception ex)
+            {
+                // Failures are mapped by the shared exception manager; a missing status code
+                // becomes 500.
+                var objResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(objResult.StatusCode ?? 500, objResult.Value);
+            }
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using MelveLin.Application.Fabrica.Scania.Services;
+using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.ExceptionManager;
+using Microsoft.AspNetCore.Mvc;
+using System;
+
+namespace MelveLin.Controllers.Fabrica.Scania
+{
+    /// <summary>
+    /// This prefix is shared with the other report controllers, so route names must not collide.
+    /// </summary>
+    [Route("Fabrica/Scania/ScaBusinessIntelligence")]
+    [ApiController]
+    public class ScaRelBiRecursoController : ControllerBase
+    {
+        /// <summary>
+        /// Built per controller instance rather than injected.
+        /// </summary>
+        private readonly ScaRelBiRecursoService service = new ScaRelBiRecursoService();
+        /// <summary>
+        /// Unused by the action below.
+        /// </summary>
+        private const string rota = "Fabrica/Scania/ScaBusinessIntelligence";
+        /// <summary>
+        /// Gera o relatorio Bi de Recurso
+        /// </summary>
+        /// <param name="filtro"></param>
+        [AcceptVerbs("POST")]
+        [Route("GeraRelBiRecurso")]
+        [ProducesResponseType(200, Type = typeof(string))]
+        [ProducesResponseType(412, Type = typeof(string))]
+        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
+        public ActionResult GeraRelBiRecurso(ScaRelBiRecursoRequest filtro)
+        {
+            try
+            {
+                // This report takes its own request type instead of the common ScaRelBiRequest.
+                return Ok(service.GeraRelBiRecurso(filtro));
+            }
+            catch (Exception ex)
+            {
+                // Failures are mapped by the shared exception manager; a missing status code
+                // becomes 500.
+                var objResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(objResult.StatusCode ?? 500, objResult.Value);
+            }
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using MelveLin.Application.Fabrica.Scania.Services;
+using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.ExceptionManager;
+using Microsoft.AspNetCore.Mvc;
+using System;
+
+namespace MelveLin.Controllers.Fabrica.Scania
+{
+    /// <summary>
+    /// This prefix is shared with the other report controllers, so route names must not collide.
+    /// </summary>
+    [Route("Fabrica/Scania/ScaBusinessIntelligence")]
+    [ApiController]
+    public class ScaRelBiVendasPerdidasController : ControllerBase
+    {
+        /// <summary>
+        /// Built per controller instance rather than injected.
+        /// </summary>
+        private readonly ScaRelBiVendasPerdidasService service = new ScaRelBiVendasPerdidasService();
+        /// <summary>
+        /// Unused by the action below.
+        /// </summary>
+        private const string rota = "Fabrica/Scania/ScaBusinessIntelligence";
+
+        /// <summary>
+        /// Gera o relatorio Bi de Vendas Perdidas
+        /// </summary>
+        /// <param name="filtro"></param>
+        [AcceptVerbs("POST")]
+        [Route("GeraRelBiVendasPerdidas")]
+        [ProducesResponseType(200, Type = typeof(string))]
+        [ProducesResponseType(412, Type = typeof(string))]
+        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
+        public ActionResult GeraRelBiVendasPerdidas(ScaRelBiRequest filtro)
+        {
+            try
+            {
+                // The service result is sent as the 200 body.
+                return Ok(service.GeraRelBiVendasPerdidas(filtro));
+            }
+            catch (Exception ex)
+            {
+                // Failures are mapped by the shared exception manager; a missing status code
+                // becomes 500.
+                var objResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(objResult.StatusCode ?? 500, objResult.Value);
+            }
+        }
+    }
+}

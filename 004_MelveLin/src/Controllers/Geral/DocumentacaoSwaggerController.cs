@@ -1,0 +1,10 @@
+using Microsoft.AspNetCore.Mvc;
+
+namespace MelveLin.Controllers.Geral
+{
+    [Route("SwaggerExcelApi")]
+    [ApiController]
+    public class DocumentacaoSwaggerController : ControllerBase
+    {
+    }
+}

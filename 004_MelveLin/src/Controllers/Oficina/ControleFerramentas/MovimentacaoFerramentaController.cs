@@ -1,0 +1,317 @@
+using MelveLin.DTO.Models.Oficina;
+using MelveLin.ExceptionManager;
+using MelveLin.Oficina.Modulo;
+using Microsoft.AspNetCore.Mvc;
+using MelveLin.Application.Oficina.Modulo;
+using System.Net.Mime;
+
+namespace MelveLin.Controllers.Oficina.ControleFerramentas
+{
+    /// <summary>
+    /// Routes are fixed strings, not derived from the controller name, so renaming the class does
+    /// not change any URL clients call.
+    /// </summary>
+    [Route("Oficina/ControleFerramentas/MovimentacaoFerramenta")]
+    [ApiController]
+    public class MovimentacaoFerramentaController : ControllerBase
+    {
+        /// <summary>
+        /// Each module is created with new when the controller is created, not injected, so every
+        /// request gets its own instances and none is shared between requests.
+        /// </summary>
+        private readonly OfiFerramentaModulo ofiFerramentaModulo = new OfiFerramentaModulo();
+        private readonly OfiMovimentoFerramentaServiceModulo
+            ofiMovimentoFerramentaServiceModulo = new OfiMovimentoFerramentaServiceModulo();
+        private readonly OfiMovimentoFerramentaModulo ofiMovimentoFerramentaModulo = new OfiMovimentoFerramentaModulo();
+
+        /// <summary>
+        /// POST rather than GET because the filter arrives as a request body model.
+        /// </summary>
+        [HttpPost, Route("ObterListaFerramentas")]
+        [ProducesResponseType(typeof(List<GetFerramentaByEmpresaRevendaResponseModel>), 200)]
+        [ProducesResponseType(typeof(string), 412)]
+        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
+        public ActionResult<List<GetFerramentaByEmpresaRevendaResponseModel>> ObterListaFerramentas(
+            GetFerramentaByEmpresaRevendaRequestModel request)
+        {
+            try
+            {
+                return Ok(ofiFerramentaModulo.ObterListaFerramentaDisponivel(request));
+            }
+            catch (Exception ex)
+            {
+                // Every action maps an exception the same way: the status code comes from the
+                // error result, and 500 is used when that result carries no code.
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
+            }
+        }
+
+        /// <summary>
+        /// The 200 payload is a fixed confirmation message, so clients should not parse it for
+        /// data.
+        /// </summary>
+        [HttpPost, Route("Requisitar")]
+        [ProducesResponseType(typeof(List<string>), 200)]
+        [ProducesResponseType(typeof(string), 412)]
+        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
+        public ActionResult<string> RequisitarFerramentas(OfiMovimentoFerramentaRequisicaoModel request)
+        {
+            try
+            {
+                ofiMovimentoFerramentaServiceModulo.RequisitarFerramenta(request);
+                return Ok("Ferramenta requisitada com sucesso!");
+            }
+            catch (Exception ex)
+            {
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
+            }
+        }
+
+        /// <summary>
+        /// All three route segments bind to int, so a non-numeric segment fails route or model
+        /// binding before this action runs.
+        /// </summary>
+        [HttpGet, Route("ObterListaFerramentasRequisitadas/{empresa}/{revenda}/{mecanico}")]
+        [ProducesResponseType(typeof(List<OfiMovimentoFerramentaRequisitadaModel>), 200)]
+        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
+        public ActionResult<List<OfiMovimentoFerramentaRequisitadaModel>> ObterListaFerramentasRequisitadas(
+            int empresa, 
+            int revenda,
+            int mecanico)
+        {
+            try
+            {
+                return Ok(ofiMovimentoFerramentaModulo.ObterFerramentasRequisitadas(empresa, revenda, mecanico));
+            }
+            catch (Exception ex)
+            {
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
+            }
+        }
+
+        [HttpPost, Route("Devolver")]
+        [ProducesResponseType(typeof(List<string>), 200)]
+        [ProducesResponseType(typeof(string), 412)]
+        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
+        public ActionResult<string> DevolverFerramentas(OfiMovimentoFerramentaRequisicaoModel request)
+        {
+            try
+            {
+                ofiMovimentoFerramentaServiceModulo.DevolverFerramenta(request);
+                return Ok("Ferramenta devolvida com sucesso!");
+            }
+            catch (Exception ex)
+            {
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
+            }
+        }
+
+        /// <summary>
+        /// The 200 body is PDF bytes, not the string named in the response attributes.
+        /// </summary>
+        [HttpPost, Route("GerarRomaneio")]
+        [ProducesResponseType(typeof(string), 200)]
+        [ProducesResponseType(typeof(string), 412)]
+        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
+        public ActionResult<string> GerarRomaneioFerramentas(ImpressaoRomaneioRequestModel request)
+        {
+            try
+            {
+                // The lines built here are handed to GeraArquivoPDF below, so the list has to be
+                // complete before any header is written.
+                List<string> result = ofiMovimentoFerramentaServiceModulo.GerarRomaneioFerramentas(request);
+                // The file name carries the server's local time down to the second, for example
+                // "RomaneioFerramentas - 20240105_143210.pdf", so two downloads in different
+                // seconds get different names.
+                ContentDisposition cd = new ContentDisposition
+                {
+                    FileName = "RomaneioFerramentas - " + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".pdf",
+                    DispositionType = "attachment",
+                };
+                // Headers.Add throws if the header already exists, so Content-Disposition is set
+                // only here and File is given no download name that would make it write the header
+                // again.
+                Response.Headers.Add("Content-Disposition", cd.ToString());
+                // nosniff tells the browser to keep to the declared application/pdf type instead
+                // of guessing the content.
+                Response.Headers.Add("X-Content-Type-Options", "nosniff");
+
+                // If GeraArquivoPDF throws, the catch below sends an error status; the
+                // Content-Disposition header added above may still go out with that response.
+                return File(ofiMovimentoFerramentaServiceModulo.GeraArquivoPDF(result), "application/pdf");
+            }
+            catch (Exception ex)
+            {
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
+            }
+        }
+
+        [HttpPost, Route("ObterListaRequisicaoFerramentas")]
+        [ProducesResponseType(typeof(List<OfiMovimentoFerramentaListaModel>), 200)]
+        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
+        public ActionResult<List<OfiMovimentoFerramentaListaModel>> ObterListaRequisicaoFerramenta(
+            ConsultaRequisicaoFerramentasRequestModel request)
+        {
+            try
+            {
+                return Ok(ofiMovimentoFerramentaModulo.ObterListaRequisicaoFerramenta(request));
+            }
+            catch (Exception ex)
+            {
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
+            }
+        }
+
+        [HttpPost, Route("ObterRequisicao")]
+        [ProducesResponseType(typeof(OfiMovimentoFerramentaModel), 200)]
+        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
+        public ActionResult<OfiMovimentoFerramentaModel> ObterRequisicao(
+            GetMovimentoFerramenta request)
+        {
+            try
+            {
+                return Ok(ofiMovimentoFerramentaModulo.ObterRequisicao(request));
+            }
+            catch (Exception ex)
+            {
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
+            }
+        }
+
+        /// <summary>
+        /// The attribute advertises an OfiMovimentoFerramentaModel, but the 200 body is the
+        /// confirmation string.
+        /// </summary>
+        [HttpPut, Route("AlterarRequisicao")]
+        [ProducesResponseType(typeof(OfiMovimentoFerramentaModel), 200)]
+        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
+        public ActionResult<string> AlterarRequisicao(
+            OfiMovimentoFerramentaUpdateModel request)
+        {
+            try
+            {
+                ofiMovimentoFerramentaServiceModulo.PutRequisicao(request);
+                return Ok("Requisição alterada com sucesso!");
+            }
+            catch (Exception ex)
+            {
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
+            }
+        }
+
+        /// <summary>
+        /// The 208 response type with BeltaroDialogConfirmationModel is declared but no path here
+        /// sets 208; any such status can only arrive through the error mapping in the catch.
+        /// </summary>
+        [HttpPost, Route("ExcluirRequisicao")]
+        [ProducesResponseType(typeof(string), 200)]
+        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
+        [ProducesResponseType(typeof(BeltaroExceptionModel), 412)]
+        [ProducesResponseType(typeof(BeltaroDialogConfirmationModel), 208)]
+        public ActionResult<string> ExcluirRequisicao(GetMovimentoFerramentaDelete request)
+        {
+            try
+            {
+                // The 200 body is whatever ExcluirRequisicao returns.
+                return Ok(ofiMovimentoFerramentaServiceModulo.ExcluirRequisicao(request));
+            }
+            catch (Exception ex)
+            {
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
+            }
+        }
+
+        [HttpPost, Route("GeraRelatorioDevolucoesPendentes")]
+        [ProducesResponseType(typeof(string), 200)]
+        [ProducesResponseType(typeof(string), 412)]
+        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
+        public ActionResult RelatorioDevolucoesPendentes(RequestRelDevolucoesPendentesModel request)
+        {
+            try
+            {
+                var relatorio = new RelatorioDevolucoesPendentesFerramentasModulo();
+                byte[] report = relatorio.GeraRelatorio(request);
+                // Inline = true asks the browser to show the PDF instead of saving it; the name
+                // stamp is ddMMyyyyHHmmss, for example
+                // "devolucoesPendentesFerramentas05012024143210.pdf".
+                var cd = new System.Net.Mime.ContentDisposition
+                {
+                    FileName = $"devolucoesPendentesFerramentas{DateTime.Now.ToString("ddMMyyyyHHmmss")}.pdf",
+                    Inline = true,
+                };
+                Response.Headers.Add("Content-Disposition", cd.ToString());
+
+                // Passing cd.FileName to File also makes the result write its own
+                // Content-Disposition, on top of the header added just above.
+                return File(report, System.Net.Mime.MediaTypeNames.Application.Pdf, cd.FileName);
+            }
+            catch (Exception ex)
+            {
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
+            }
+        }
+
+        /// <summary>
+        /// This takes the same request model as the pending returns report, so both reports accept
+        /// the same filter.
+        /// </summary>
+        [HttpPost, Route("GeraRelatorioFerramentasAlocadas")]
+        [ProducesResponseType(typeof(string), 200)]
+        [ProducesResponseType(typeof(string), 412)]
+        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
+        public ActionResult RelatorioFerramentasAlocadas(RequestRelDevolucoesPendentesModel request)
+        {
+            try
+            {
+                var relatorio = new RelatorioFerramentasAlocadasModulo();
+                byte[] report = relatorio.GeraRelatorio(request);
+                // The name stamp has the same ddMMyyyyHHmmss layout as the pending returns report,
+                // for example "ferramentasAlocadas05012024143210.pdf".
+                var cd = new System.Net.Mime.ContentDisposition
+                {
+                    FileName = $"ferramentasAlocadas{DateTime.Now.ToString("ddMMyyyyHHmmss")}.pdf",
+                    Inline = true,
+                };
+                Response.Headers.Add("Content-Disposition", cd.ToString());
+
+                return File(report, System.Net.Mime.MediaTypeNames.Application.Pdf, cd.FileName);
+            }
+            catch (Exception ex)
+            {
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
+            }
+        }
+
+        [HttpPost, Route("GeraRelatorioMovimentacaoFerramentas")]
+        [ProducesResponseType(typeof(FileContentResult), 200)]
+        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
+        public ActionResult RelatorioMovimentacaoFerramentas(RequestRelMovimentacaoFerramentasModel request)
+        {
+            try
+            {
+                var relatorio = new RelatorioMovimentacaoFerramentasModulo();
+                byte[] report = relatorio.GeraRelatorio(request);
+
+                // Unlike the other reports, this name is fixed and has no timestamp, and the
+                // header comes only from File, so every download carries the same name.
+                return File(report, System.Net.Mime.MediaTypeNames.Application.Pdf, "movimentacaoFerramentas.pdf");
+            }
+            catch (Exception ex)
+            {
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
+            }
+        }
+    }
+}

@@ -1,0 +1,251 @@
+using System;
+using System.Collections.Generic;
+using MelveLin.DTO.Models.Parcerias;
+using MelveLin.ExceptionManager;
+using MelveLin.Parcerias.Modulo;
+using MelveLin.Veiculo.Modulo;
+using Microsoft.AspNetCore.Mvc;
+
+namespace MelveLin.Controllers.Veiculos.Cadastros.Financeiro
+{
+    /// <summary>
+    /// Every action lives under this prefix. Each action repeats the full route inside its log
+    /// message, so moving the prefix means updating those strings by hand.
+    /// </summary>
+    [Route("Veiculos/Cadastros/Financeiro/Credere")]
+    [ApiController]
+    public class ClientesCredereController : ControllerBase
+    {
+        IntegracaoCredereModulo modulo = new IntegracaoCredereModulo();
+        /// <summary>
+        /// This helper writes exception logs for every action in this controller and is shared
+        /// across requests.
+        /// </summary>
+        private UteisCredereModulo uteisCredereModulo = new UteisCredereModulo();
+
+        /// <summary>
+        /// The route template fixes the parameter names. Renaming empresa, revenda or cpfcnpj in
+        /// the signature breaks binding from the URL.
+        /// </summary>
+        [AcceptVerbs("GET")]
+        [Route("ConsultaLead/{empresa}/{revenda}/{cpfcnpj}")]
+        [ProducesResponseType(200, Type = typeof(List<bool>))]
+        [ProducesResponseType(412, Type = typeof(string))]
+        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
+        public ActionResult<bool> GetLeadsCredere(int empresa, int revenda, string cpfcnpj)
+        {
+            // Every action follows the same shape. Run the module call, and on any exception log
+            // it to the integration log under the Credere integration type, then translate it into
+            // a status code. No exception escapes to the framework's own error handling.
+            try
+            {
+                // The module is built per request from the company and dealer route values. Each
+                // lead or customer call is scoped to the pair from the URL, not to shared
+                // controller state.
+                var client = new CredereClienteModulo(empresa,revenda);
+                // Whatever ConsultaLeads returns is wrapped in a 200 as it is. Only an exception
+                // from the module can turn this into an error status.
+                return Ok(client.ConsultaLeads(cpfcnpj));
+            }
+            catch (Exception ex)
+            {
+                // The log goes out before the error response is built. A failure is recorded even
+                // if building the response throws. The route and method text in the message is
+                // free text, so keep it matching the route attribute when renaming.
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/ConsultaLead] Método [ConsultaLeads].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                // When the error carries no status code, 500 is the fallback. The response body is
+                // whatever value the exception manager built from the exception.
+                return StatusCode((m.StatusCode ?? 500), m.Value);
+            }
+        }
+
+        [AcceptVerbs("POST")]
+        [ProducesResponseType(200, Type = typeof(string))]
+        [ProducesResponseType(412, Type = typeof(string))]
+        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
+        [Route("GravarLead/{empresa}/{revenda}")]
+        public ActionResult PostLeadCredere(int empresa, int revenda, [FromBody] CredereLeadsModel model)
+        {
+            try
+            {
+                var c = new CredereClienteModulo(empresa, revenda);
+                // The success message is returned only after CriarLead returns without throwing.
+                // Any failure inside it skips the message and goes to the catch.
+                c.CriarLead(model);
+                return Ok($"{"Lead Credere"} inserido(a) com sucesso!");
+            }
+            catch (Exception ex)
+            {
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/GravarLead] Método [CriarLead].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode((m.StatusCode ?? 500), m.Value);
+            }
+        }
+
+        [AcceptVerbs("PATCH")]
+        [ProducesResponseType(200, Type = typeof(string))]
+        [ProducesResponseType(412, Type = typeof(string))]
+        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
+        [Route("AtualizarLead/{empresa}/{revenda}")]
+        public ActionResult PatchLeadCredere(int empresa, int revenda, [FromBody] CredereLeadsModel model)
+        {
+            try
+            {
+                var c = new CredereClienteModulo(empresa, revenda);
+                // This is the same flow as the lead creation above, using AtualizarLead. The
+                // company and dealer from the route pick the module scope, and the body carries
+                // the lead data.
+                c.AtualizarLead(model);
+                return Ok($"{"Lead Credere"} alterado com sucesso!");
+            }
+            catch (Exception ex)
+            {
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/AtualizarLead] Método [AtualizarLead].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode((m.StatusCode ?? 500), m.Value);
+            }
+        }
+
+        [AcceptVerbs("GET")]
+        [Route("ConsultaCliente/{empresa}/{revenda}/{cpfcnpj}")]
+        [ProducesResponseType(200, Type = typeof(List<bool>))]
+        [ProducesResponseType(412, Type = typeof(string))]
+        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
+        public ActionResult<bool> GetClienteCredere(int empresa, int revenda, string cpfcnpj)
+        {
+            try
+            {
+                var client = new CredereClienteModulo(empresa, revenda);
+                // The customer lookup mirrors the lead lookup. The tax ID comes straight from the
+                // route segment and is passed on as received.
+                return Ok(client.ConsultaCliente(cpfcnpj));
+            }
+            catch (Exception ex)
+            {
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/ConsultaCliente] Método [ConsultaCliente].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode((m.StatusCode ?? 500), m.Value);
+            }
+        }
+
+        [AcceptVerbs("POST")]
+        [ProducesResponseType(200, Type = typeof(string))]
+        [ProducesResponseType(412, Type = typeof(string))]
+        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
+        [Route("GravarCliente/{empresa}/{revenda}")]
+        public ActionResult PostClienteCredere(int empresa, int revenda, [FromBody] CredereClienteModel model)
+        {
+            try
+            {
+                var c = new CredereClienteModulo(empresa, revenda);
+                // CriarCliente receives the bound body as is. This action does no null or content
+                // check on the model before the call.
+                c.CriarCliente(model);
+                return Ok($"{"Cliente Credere"} inserido(a) com sucesso!");
+            }
+            catch (Exception ex)
+            {
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/GravarCliente] Método [CriarCliente].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode((m.StatusCode ?? 500), m.Value);
+            }
+        }
+
+        #region Clientes
+        /// <summary>
+        /// The actions in this region map a financing company to a partner ID. Unlike the lead and
+        /// customer actions, they take no company or dealer route values and build the module with
+        /// no scope.
+        /// </summary>
+        [AcceptVerbs("POST")]
+        [ProducesResponseType(200, Type = typeof(string))]
+        [ProducesResponseType(412, Type = typeof(string))]
+        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
+        [Route("PostNomeIdCredere")]
+        public ActionResult PostNomeIdCredere(IdNomeCredereModel dados)
+        {
+            try
+            {
+                // A new module is created per call. The class-level module field is not used here.
+                var c = new IntegracaoCredereModulo();
+                c.PostNomeIdCredere(dados);
+                return Ok($"{"Lead Credere"} inserido(a) com sucesso!");
+            }
+            catch (Exception ex)
+            {
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/PostNomeIdCredere] Método [PostNomeIdCredere].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode((m.StatusCode ?? 500), m.Value);
+            }
+        }
+
+        [AcceptVerbs("GET")]
+        [ProducesResponseType(200, Type = typeof(IdNomeCredereModel))]
+        [ProducesResponseType(412, Type = typeof(string))]
+        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
+        [Route("GetNomeIdCredere")]
+        public ActionResult<IdNomeCredereModel> GetNomeIdCredere(int Financeira)
+        {
+            try
+            {
+                var c = new IntegracaoCredereModulo();
+                // The financing company code comes from the query string, since it is not in the
+                // route template. If it is omitted, model binding leaves it as 0.
+                return Ok(c.GetNomeIdCredere(Financeira));
+            }
+            catch (Exception ex)
+            {
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/GetNomeIdCredere] Método [GetNomeIdCredere].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode((m.StatusCode ?? 500), m.Value);
+            }
+        }
+
+        [AcceptVerbs("PUT")]
+        [ProducesResponseType(200, Type = typeof(string))]
+        [ProducesResponseType(412, Type = typeof(string))]
+        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
+        [Route("PutNomeIdCredere")]
+        public ActionResult PutNomeIdCredere(IdNomeCredereModel dados)
+        {
+            try
+            {
+                var c = new IntegracaoCredereModulo();
+                c.PostNomeIdCredere(dados);
+                return Ok($"{"Lead Credere"} alterado com sucesso!");
+            }
+            catch (Exception ex)
+            {
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/PutNomeIdCredere] Método [PostNomeIdCredere].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode((m.StatusCode ?? 500), m.Value);
+            }
+        }
+
+        [AcceptVerbs("DELETE")]
+        [ProducesResponseType(200, Type = typeof(string))]
+        [ProducesResponseType(412, Type = typeof(string))]
+        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
+        [Route("DeletNomeIdCredere")]
+        public ActionResult DeletNomeIdCredere(IdNomeCredereModel dados)
+        {
+            try
+            {
+                var c = new IntegracaoCredereModulo();
+                c.PostNomeIdCredere(dados);
+                return Ok($"{"Lead Credere"} excluído(s) com sucesso!");
+            }
+            catch (Exception ex)
+            {
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/DeletNomeIdCredere] Método [PostNomeIdCredere].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode((m.StatusCode ?? 500), m.Value);
+            }
+        }
+
+        #endregion
+
+
+    }
+}

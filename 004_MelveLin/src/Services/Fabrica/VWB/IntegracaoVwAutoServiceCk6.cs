@@ -1,0 +1,93 @@
+using MelveLin.DTO.Models.Fabrica.VW;
+using MelveLin.DTO.Models.Geral.Fabrica;
+using MelveLin.Fabrica.VW.Modulo;
+using MelveLin.Geral.Modulos;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+
+namespace MelveLin.Services.Fabrica.VWB
+{
+	/// <summary>
+	/// Sends CK6 data for each company/branch flagged for it, at most once per the branch's
+	/// configured interval.
+	/// </summary>
+	public class IntegracaoVwAutoServiceCk6 : BackgroundService
+	{
+		private readonly ILogger<IntegracaoVwAutoServiceCk6> _logger;
+		private readonly GerMonitoramentoServicoModulo _monitoramentoModulo;
+		private readonly AutoserviceModulo _autoserviceModulo;
+
+		public IntegracaoVwAutoServiceCk6(ILogger<IntegracaoVwAutoServiceCk6> logger)
+		{
+			_logger = logger;
+			_monitoramentoModulo = new GerMonitoramentoServicoModulo();
+			_autoserviceModulo = new AutoserviceModulo();
+		}
+
+		protected override async Task ExecuteAsync(CancellationToken stoppingToken)
+		{
+			// Yields so the host can finish starting other services before this loop begins.
+			await Task.Yield();
+
+			_logger.LogDebug("Inicializando serviço Autoservice VW CK6.");
+			stoppingToken.Register(() => _logger.LogDebug("Finalizando serviço Autoservice VW CK6."));
+
+			while (!stoppingToken.IsCancellationRequested)
+			{
+				_logger.LogDebug("Efetuando serviço Autoservice VW CK6.");
+
+				await DoAutoServiceVwCk6();
+			}
+		}
+
+		private async Task DoAutoServiceVwCk6()
+		{
+			try
+			{
+				// An exception from any branch ends this pass, so the remaining branches wait for
+				// the next pass.
+				List<ParametrosAutoServiceModel> retorno = _autoserviceModulo.ObterListaParametros();
+
+				if (retorno.Any())
+				{
+					foreach (ParametrosAutoServiceModel parametros in retorno)
+					{
+						if (parametros.AutoServiceHabilitado != "S")
+							continue;
+
+						var dadosModel = new DadosFabricaModel { Empresa = parametros.Empresa, Revenda = parametros.Revenda };
+
+						if (parametros.ApiAutoServiceCk6 == "S")
+						{
+							// Example: with an interval of 5, a last send at 10:02 and now 10:06,
+							// the gap is 4 minutes, so the branch is skipped.
+							DateTime dataComparar = DateTime.Now;
+							int intervalo = parametros.IntervaloExecucaoService ?? 5;
+							// When there has never been a send, the gap is 0, but the null check
+							// below still lets it transmit at once.
+							DateTime ultimaIntegracao = parametros.UltEnvioCk6 ?? DateTime.Now;
+
+							double diferencaMinutos = (dataComparar - ultimaIntegracao).TotalMinutes;
+
+							if (diferencaMinutos < intervalo && parametros.UltEnvioCk6 != null)
+								continue;
+
+							_autoserviceModulo.TransmitirCk6(dadosModel);
+							_logger.LogDebug("Integração Autoservice VW - Transmissão CK6 realizada");
+							_monitoramentoModulo.GravaLog("Integração Autoservice VW - Transmissão CK6 realizada", "S", string.Empty);
+						}
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				_logger.LogDebug("Erro ao integrar Autoservice VW CK6: " + ex.Message);
+				_monitoramentoModulo.GravaLog("IntegracaoVWAutoService", "E", ex.Message);
+			}
+
+			// Runs after both success and failure, so passes are at least one minute apart and
+			// intervals are checked to the minute.
+			await Task.Delay(TimeSpan.FromMinutes(1));
+		}
+	}
+}

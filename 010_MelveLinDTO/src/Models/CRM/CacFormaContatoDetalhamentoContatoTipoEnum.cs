@@ -1,0 +1,11 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    /// <summary>
+    /// Explicit values starting at 1. Keep the numbers if they are stored.
+    /// </summary>
+    public enum CacFormaContatoDetalhamentoContatoTipoEnum
+    {
+        ApenasClientes = 1,
+        Propostas = 2
+    }
+}

@@ -1,0 +1,16 @@
+using MelveLin.DTO.Enumeradores;
+using MelveLin.DTO.Database;
+
+namespace MelveLin.DTO.Models.CRM
+{
+    public class CacParametroSegModel
+    {
+        /// <summary>
+        /// Mirrors CacParametroConModel field for field, under the Seg suffix.
+        /// </summary>
+        public long? TipoContatoSeg { get; set; }
+        public long? SubTipoContatoSeg { get; set; }
+        public int? FormaContatoSeg { get; set; }
+        public int? OrigemTrafegoSeg { get; set; }
+    }
+}

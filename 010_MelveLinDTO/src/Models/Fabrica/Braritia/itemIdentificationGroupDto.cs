@@ -1,0 +1,27 @@
+using System.CodeDom.Compiler;
+using System.Xml.Serialization;
+
+namespace MelveLin.DTO.Models.Fabrica.Braritia;
+
+// Esse código-fonte foi gerado automaticamente por wsdl, Version=4.8.3928.0.
+
+
+[System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+[System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cnh.capgemini.com/jobcard-dms/wsdl")]
+public class itemIdentificationGroupDto {
+    
+    private itemIdentificationTypeDto itemIdentificationField;
+    
+    [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+    public itemIdentificationTypeDto itemIdentification {
+        get {
+            return this.itemIdentificationField;
+        }
+        set {
+            this.itemIdentificationField = value;
+        }
+    }
+}

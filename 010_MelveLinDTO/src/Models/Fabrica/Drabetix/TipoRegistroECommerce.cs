@@ -1,0 +1,35 @@
+namespace MelveLin.DTO.Models.Fabrica.Drabetix
+{
+    /// <summary>
+    /// Numbers are explicit and contiguous from 0 to 21, so each record type keeps its number
+    /// whatever order the members are listed in.
+    /// </summary>
+    public enum TipoRegistroECommerce
+    {
+        InfraBasico = 0,
+        PropostaEnvio = 1,
+        PropostaCancelamento = 2,
+        FormacaoPrecoInclusao = 3,
+        ManutencaoReservaInclusao = 4,
+        ManutencaoReservaCancelamento = 5,
+        AprovacaoGerencialAprovacao = 6,
+        AprovacaoGerencialRejeicao = 7,
+        /// <summary>
+        /// These three keep their code-like names as they stand; no other meaning is given here.
+        /// </summary>
+        NDIAT001 = 8,
+        NDIAT002 = 9,
+        NDIDM001 = 10,
+        CargaNotaVeiculoImportacao = 11,
+        ManutencaoVeiculoAlteracaoCampos = 12,
+        ManutencaoVeiculoCancelamentoReserva = 13,
+        FichaEvtanixAlteracaoCampos = 14,
+        RecebimentoVeiculoRecebecimento = 15,
+        ManutencaoPrecoAlteracaoCampos = 16,
+        MotoNotaExclusao = 17,
+        CancelamentoAutomaticoVeiculo = 18,
+        ManutencaoParametros = 19,
+        ReservaProposta = 20,
+        PropostaTrocaVeiculo = 21
+    }    
+}

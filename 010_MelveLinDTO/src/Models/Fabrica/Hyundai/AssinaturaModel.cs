@@ -1,0 +1,14 @@
+using iText.Layout.Element;
+
+namespace MelveLin.DTO.Models.Fabrica.Hyundai
+{
+    public class AssinaturaModel
+    {
+        public string DtaInclusao { get; set; }
+        /// <summary>
+        /// Assinatura is a public field, not a property, so tools that only read properties will
+        /// skip it. It holds an iText layout Image, not raw bytes.
+        /// </summary>
+        public Image? Assinatura;
+    }
+}

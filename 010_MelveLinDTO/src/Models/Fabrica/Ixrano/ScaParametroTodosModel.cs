@@ -1,0 +1,11 @@
+namespace MelveLin.DTO.Models.Fabrica.Ixrano
+{
+    /// <summary>
+    /// Groups the general parameters with the Kafka parameters for reading them together.
+    /// </summary>
+    public class ScaParametroTodosModel
+    {
+        public ScaParametroModel Parametro { get; set; }
+        public ScaParametroKafkaModel ParametroKafka { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using MelveLin.Utils;
+
+namespace MelveLin.DTO.Models.Fabrica.Lorneren
+{
+    /// <summary>
+    /// Service type codes used for revision and maintenance.
+    /// </summary>
+    public class TipoServico
+    {
+        public string TipoServicoRevisao { get; set; }
+
+        public string TipoServicoManutencao { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+
+namespace MelveLin.DTO.Models.Fabrica.Scania.Cores
+{
+    public class ScaArquivoUrgr02Model
+    {
+        public ScaSegmentoUnhModel SegmentoUnh { get; set; }
+
+        public ScaSegmentoBgmModel SegmentoBgm { get; set; }
+
+        public List<ScaSegmentoRgaModel> ListaSegmentoRga { get; set; }
+
+        public ScaSegmentoUntModel SegmentoUnt { get; set; }
+
+        /// <summary>
+        /// Every segment is created here, so none starts null; the record list starts empty and BGM
+        /// is stamped with the current time.
+        /// </summary>
+        public ScaArquivoUrgr02Model()
+        {
+            SegmentoUnh = new ScaSegmentoUnhModel();
+            SegmentoBgm = new ScaSegmentoBgmModel();
+            ListaSegmentoRga = new List<ScaSegmentoRgaModel>();
+            SegmentoUnt = new ScaSegmentoUntModel();
+        }
+    }
+}

@@ -1,0 +1,78 @@
+using MelveLin.DTO.Models.Geral;
+using System.ComponentModel.DataAnnotations;
+
+namespace MelveLin.DTO.Models.Fabrica.Scania
+{
+    /// <summary>
+    /// Schedule for the URGPED interface file. Its filter settings come from the stored
+    /// configuration JSON.
+    /// </summary>
+    public class ScaAgendaUrgpedModel : GerAgendamentoBaseModel
+    {
+        public ScaAgendaUrgpedModel()
+        {
+
+        }
+
+        /// <summary>
+        /// Copies the stored schedule record. The configuration is parsed into
+        /// ScaFiltroAgendaUrgpedCoresModel.
+        /// </summary>
+        public ScaAgendaUrgpedModel(GerAgendamentoModel agenda)
+        {
+            Contador = agenda.Contador;
+            CorpoNoAssunto = agenda.CorpoNoAssunto;
+            DiaGeracao = agenda.DiaGeracao;
+            EmailDestino = agenda.EmailDestino;
+            Empresa = agenda.Empresa;
+            Frequencia = agenda.Frequencia;
+            HoraGeracao = agenda.HoraGeracao;
+            Menu = agenda.Menu;
+            NomeConfiguracao = agenda.NomeConfiguracao;
+            // If the configuration cannot be parsed, ParametrosFiltro is set to null instead of an
+            // exception being thrown. Check it before use.
+            try
+            {
+                ParametrosFiltro = agenda.GetConfiguracaoJson<ScaFiltroAgendaUrgpedCoresModel>();
+            }
+            catch (Exception)
+            {
+                ParametrosFiltro = null;
+            }
+            Periodo = agenda.Periodo;
+            Revenda = agenda.Revenda;
+            Situacao = agenda.Situacao;
+            TextoParaCorpoDaMensagem = agenda.CorpoMensagemTexto;
+            UltimaGeracao = agenda.UltimaGeracao;
+            Usuario = agenda.Usuario;
+            // Always null on construction.
+            DataProcessamento = null;
+            Botao = agenda.Botao;
+            Programa = agenda.Programa;
+        }
+
+        public string TextoParaCorpoDaMensagem { get; set; }
+        public ScaFiltroAgendaUrgpedCoresModel ParametrosFiltro { get; set; }
+        public DateTime? DataProcessamento { get; set; }
+        public int Menu { get; set; }
+    }
+
+    /// <summary>
+    /// Filter settings for URGPED. Pedidos is required but may be an empty array.
+    /// </summary>
+    public class ScaFiltroAgendaUrgpedCoresModel
+    {
+        [Required]
+        public int Empresa { get; set; }
+        [Required]
+        public int Revenda { get; set; }
+        [Required]
+        public int Arquivo { get; set; }
+        [Required]
+        public string ArquivoNome { get; set; }
+        [Required]
+        public string[] Pedidos { get; set; }
+
+        public ScaFiltroAgendaUrgpedCoresModel() { }
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using System.Text.Json.Serialization;
+
+namespace MelveLin.DTO.Models.Fabrica.Scania
+{
+    /// <summary>
+    /// Full stored credential row, including the password and both timestamps.
+    /// </summary>
+    public class ScaUsuarioClawModel : ScaUsuarioClawBaseModel
+    {
+        /// <summary>
+        /// Usuario Claw
+        /// </summary>
+        [Required(ErrorMessage = "O Usuario Claw é obrigatório.")]
+        [StringLength(100, ErrorMessage = "O campo {0} não pode exceder {1} caracteres.")]
+        [Column("USUARIO_CLAW")]
+        public string UsuarioClaw { get; set; }
+
+        /// <summary>
+        /// Senha Claw
+        /// </summary>
+        [Required(ErrorMessage = "O Senha Claw é obrigatório.")]
+        [StringLength(100, ErrorMessage = "O campo {0} não pode exceder {1} caracteres.")]
+        [Column("SENHA_CLAW")]
+        public string SenhaClaw { get; set; }
+
+        /// <summary>
+        /// Data Criação
+        /// </summary>
+        [Required(ErrorMessage = "A Data Criação é obrigatória.")]
+        [Column("DTA_CRIACAO")]
+        public DateTime DtaCriacao { get; set; }
+
+        /// <summary>
+        /// Data Alteração
+        /// </summary>
+        [Required(ErrorMessage = "A Data Alteração é obrigatória.")]
+        [Column("DTA_ALTERACAO")]
+        public DateTime DtaAlteracao { get; set; }
+    }
+}

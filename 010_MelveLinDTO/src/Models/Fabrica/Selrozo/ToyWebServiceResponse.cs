@@ -1,0 +1,3 @@
+namespace MelveLin.DTO.Models.Fabrica.Selrozo
+{
+}

@@ -1,0 +1,25 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace MelveLin.DTO.Models.Fabrica.VW
+{
+    /// <summary>
+    /// Key of an image row: Id plus Marca.
+    /// </summary>
+    public class VwbMobMidiaimgBaseModel
+    {
+        [Required]
+        [Range(0, 99999999, ErrorMessage = "Campo pode ter no máximo de 8 digitos")]
+        [Column("ID")]
+        public int Id { get; set; }
+
+        /// <summary>
+        /// At most 4 characters and part of the key.
+        /// </summary>
+        [Required]
+        [MaxLength(4)]
+        [Column("MARCA")]
+        public string Marca { get; set; }
+
+    }
+}

@@ -1,0 +1,24 @@
+namespace MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt4020 {
+    /// <summary>
+    /// Foreign address of a payee abroad.
+    /// </summary>
+    public class FatEFDEndExt {
+        public string DscLograd { get; set; }
+
+        public string NrLograd { get; set; }
+
+        public string Complem { get; set; }
+
+        public string Bairro { get; set; }
+
+        public string Cidade { get; set; }
+
+        public string Estado { get; set; }
+
+        public string CodPostal { get; set; }
+
+        public string Telef { get; set; }
+
+
+    }
+}

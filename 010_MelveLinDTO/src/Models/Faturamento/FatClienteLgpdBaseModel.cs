@@ -1,0 +1,25 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace MelveLin.DTO.Models.Faturamento;
+
+/// <summary>
+/// Key of a customer consent record: company, resale and customer.
+/// </summary>
+public class FatClienteLgpdBaseModel
+{
+    [Required]
+    [Range(0, 999999, ErrorMessage = "Campo pode ter no máximo de 6 digitos")]
+    [Column("EMPRESA")]
+    public int Empresa { get; set; }
+
+    [Required]
+    [Range(0, 99, ErrorMessage = "Campo pode ter no máximo de 2 digitos")]
+    [Column("REVENDA")]
+    public int Revenda { get; set; }
+
+    [Required]
+    [Range(0, 99999999, ErrorMessage = "Campo pode ter no máximo de 8 digitos")]
+    [Column("CLIENTE")]
+    public int Cliente { get; set; }
+}

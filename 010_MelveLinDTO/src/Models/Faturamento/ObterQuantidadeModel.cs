@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+	public class ObterQuantidadeModel
+	{
+		public double? Quantidade { get; set; }
+	}
+}

@@ -1,0 +1,16 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace MelveLin.DTO.Models.Geral.Cadastro.Usuarios
+{
+    /// <summary>
+    /// Pairs a user code with a name for listing managers.
+    /// </summary>
+    public class cadastroUsuarioGerente
+    {
+        [Required]
+        [Key]
+        public int usuario { get; set; }
+
+        public string nome { get; set; }
+    }
+}

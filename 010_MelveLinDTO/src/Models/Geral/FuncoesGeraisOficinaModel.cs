@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Geral
+{
+    /// <summary>
+    /// Empty class with no members yet.
+    /// </summary>
+    public class FuncoesGeraisOficinaModel
+    {
+    }
+}

@@ -1,0 +1,23 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace MelveLin.DTO.Models.Oficina
+{
+    /// <summary>
+    /// Key-only base, so callers can send just the identifier.
+    /// </summary>
+    public class OfiCaminhoesModeloBaseModel
+    {
+        [Required]
+        public long CaminhoesModelo { get; set; }
+    }
+
+    /// <summary>
+    /// Adds the description, capped at 50 characters.
+    /// </summary>
+    public class OfiCaminhoesModeloModel : OfiCaminhoesModeloBaseModel
+    {
+        [Required]
+        [MaxLength(50)]
+        public string Descricao { get; set; }
+    }
+}

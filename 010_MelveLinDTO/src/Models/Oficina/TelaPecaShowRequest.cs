@@ -1,0 +1,15 @@
+namespace MelveLin.DTO.Models.Oficina
+{
+    /// <summary>
+    /// Identifies the part line whose screen options are wanted.
+    /// </summary>
+    public class TelaPecaShowRequest
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public int Usuario { get; set; }
+        public int NroOs { get; set; }
+        public long Contato { get; set; }
+        public int NroLancamento { get; set; }
+    }
+}

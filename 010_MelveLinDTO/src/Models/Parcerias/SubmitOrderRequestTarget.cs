@@ -1,0 +1,10 @@
+namespace MelveLin.DTO.Models.Parcerias
+{
+    /// <summary>
+    /// Receiver identification of the message.
+    /// </summary>
+    public class SubmitOrderRequestTarget
+    {
+        public string TargetID { get; set; }
+    }
+}

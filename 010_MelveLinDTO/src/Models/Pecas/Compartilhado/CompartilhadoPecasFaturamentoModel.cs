@@ -1,0 +1,8 @@
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace MelveLin.DTO.Models.Pecas.Compartilhado
+{
+    public class CompartilhadoPecasFaturamentoModel
+    {
+    }
+}

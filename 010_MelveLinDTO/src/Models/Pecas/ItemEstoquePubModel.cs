@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class ItemEstoquePubModel
+    {
+        public string? NomeItemEstoque { get; set; }
+    }
+}

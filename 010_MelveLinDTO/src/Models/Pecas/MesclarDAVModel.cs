@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Pecas;
+
+/// <summary>
+/// Adds the contact chosen as the merge target.
+/// </summary>
+public class MesclarDAVModel : SelRegistroModel
+{
+    public long ContatoSelecionado { get; set; }
+}

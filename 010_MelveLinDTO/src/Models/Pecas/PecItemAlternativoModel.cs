@@ -1,0 +1,29 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace MelveLin.DTO.Models.Pecas;
+
+/// <summary>
+/// Link between a stock item and an alternative item in the same Empresa.
+/// </summary>
+public class PecItemAlternativoModel
+{
+    [Required]
+    public int Empresa { get; set; }
+
+    [Required]
+    public int ItemEstoque { get; set; }
+
+    [Required]
+    public int ItemEstoqueReferenciado { get; set; }
+
+    [MaxLength(3)]
+    public string CodReferenciaRennotia { get; set; }
+
+    /// <summary>
+    /// MaxLength applies to strings and arrays, not to a char.
+    /// </summary>
+    [MaxLength(1)]
+    public char? ItemSimilar { get; set; }
+
+    public DateTime? DtaAlteracao { get; set; }
+}

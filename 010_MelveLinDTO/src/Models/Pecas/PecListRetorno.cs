@@ -1,0 +1,10 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    /// <summary>
+    /// Carries the identifier returned by an operation as text.
+    /// </summary>
+    public class PecListRetorno
+    {
+        public string IdRetorno { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    /// <summary>
+    /// Carries the public item code alongside the conversion record.
+    /// </summary>
+    public class PecUnidadeConvFornitemFabrica : PecUnidadeConvFornitemModel
+    {
+        public string ItemEstoquePub { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    /// <summary>
+    /// Empty type.
+    /// </summary>
+    public class SimulacaoOrdemCompraModel
+    {
+    }
+}

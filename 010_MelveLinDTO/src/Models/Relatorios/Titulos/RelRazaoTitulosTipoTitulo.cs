@@ -1,0 +1,17 @@
+using System.ComponentModel;
+
+namespace MelveLin.DTO.Models.Relatorios.Titulos
+{
+    /// <summary>
+    /// Title types for the ledger report, numbered 0 to 4 in order. These numbers do not match
+    /// RelTitulosTipoTituloEnum: here AReceber is 0, there APagar is 0.
+    /// </summary>
+    public enum RelRazaoTitulosTipoTitulo
+    {
+        [Description("A Receber")]                  AReceber,                
+        [Description("A Pagar")]                    APagar,                  
+        [Description("Cheque")]                     Cheques,                 
+        [Description("Adiantamentos")]              AdiantamentoAPagar,      
+        [Description("Cartão")]                     Cartao
+    }
+}

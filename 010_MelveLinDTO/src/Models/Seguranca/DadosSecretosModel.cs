@@ -1,0 +1,430 @@
+namespace MelveLin.DTO.Models.Seguranca
+{
+    /// <summary>
+    /// Static holder for the credentials, keys and endpoints used to reach outside services. Each
+    /// getter returns a fixed literal, so changing a value means rebuilding and redeploying.
+    /// </summary>
+    public static class DadosSecretosModel
+    {
+        public static string UberClientId
+        {
+            get
+            {
+                return "<uber-client-id>";
+            }
+        }
+
+        public static string UberClientSecret
+        {
+            get
+            {
+                return "<uber-client-secret>";
+            }
+        }
+
+        public static string StoneBankingClientId
+        {
+            get
+            {
+                return "<stone-banking-client-id>";
+            }
+        }
+
+        public static string EqualsTokenOnboard
+        {
+            get
+            {
+                return "<equals-token-onboard>";
+            }
+        }
+
+        public static string DataStockPassword
+        {
+            get
+            {
+                return "<datastock-password>";
+            }
+        }
+
+        public static string RaioXToken
+        {
+            get
+            {
+                return "<raiox-token>";
+            }
+        }
+
+        public static string ObvavexClientId
+        {
+            get
+            {
+                return "<obvavex-client-id>";
+            }
+        }
+
+        public static string ObvavexClientSecret
+        {
+            get
+            {
+                return "<obvavex-client-secret>";
+            }
+        }
+
+
+        public static string BarramentoBeltaroUsuario
+        {
+            get
+            {
+                return "<barramento-usuario>";
+            }
+        }
+
+        public static string BarramentoBeltaroSenha
+        {
+            get
+            {
+                return "<barramento-senha>";
+            }
+        }
+
+        public static string BarramentoBeltaroSecretMelveLin
+        {
+            get
+            {
+                return "<barramento-secret>";
+            }
+        }
+
+        public static string NisRecallTokenClientId
+        {
+            get
+            {
+                return "<nis-recall-client-id>";
+            }
+        }
+
+        public static string NisRecallTokenUser
+        {
+            get
+            {
+                return "<nis-recall-user>";
+            }
+        }
+
+        public static string NisRecallTokenPass
+        {
+            get
+            {
+                return "<nis-recall-password>";
+            }
+        }
+
+        public static string NisRecallTokenHash
+        {
+            get
+            {
+                return "<nis-recall-hash>";
+            }
+        }
+
+        public static string ServicePrincipalMelveLinTenantId
+        {
+            get
+            {
+                return "<service-principal-tenant-id>";
+            }
+        }
+        public static string ServicePrincipalMelveLinClientId
+        {
+            get
+            {
+                return "<service-principal-client-id>";
+            }
+        }
+        public static string ServicePrincipalMelveLinSecret
+        {
+            get
+            {
+                return "<service-principal-secret>";
+            }
+        }
+
+        public static string ChaveCriptografiaDRARORORecall
+        {
+            get
+            {
+                return "<draroro-recall-encryption-key>";
+            }
+        }
+
+        public static string UsuarioDRARORORecall
+        {
+            get
+            {
+                return "<draroro-recall-user>";
+            }
+        }
+        public static string SenhaDRARORORecall
+        {
+            get
+            {
+                return "<draroro-recall-password>";
+            }
+        }
+        public static string ChaveDRARORORecall
+        {
+            get
+            {
+                return "<draroro-recall-key>";
+            }
+        }
+
+        public static string SalesForceProductKeyMelveLin
+        {
+            get
+            {
+                return "<salesforce-product-key-dms>";
+            }
+        }
+        public static string SalesForceProductKeyAutoShop
+        {
+            get
+            {
+                return "<salesforce-product-key-autoshop>";
+            }
+        }
+        public static string SalesForceApiKeyMelveLin
+        {
+            get
+            {
+                return "<salesforce-api-key-dms>";
+            }
+        }
+        public static string SalesForceApiKeyAutoShop
+        {
+            get
+            {
+                return "<salesforce-api-key-autoshop>";
+            }
+        }
+
+        /// <summary>
+        /// Returns the same literal as SalesForceProductKeyMelveLin. Change both together or the
+        /// two will drift apart.
+        /// </summary>
+        public static string ChaveDMSNotifica
+        {
+            get
+            {
+                return "<salesforce-product-key-dms>";
+            }
+        }
+
+        /// <summary>
+        /// Returns the same literal as SalesForceProductKeyAutoShop. Keep the pair in step when
+        /// changing either.
+        /// </summary>
+        public static string ChaveAutoNotifica
+        {
+            get
+            {
+                return "<salesforce-product-key-autoshop>";
+            }
+        }
+
+        public static string TokenDMSNotifica
+        {
+            get
+            {
+                return "<dms-notifica-token>";
+            }
+        }
+
+        public static string TokenAutoNotifica
+        {
+            get
+            {
+                return "<auto-notifica-token>";
+            }
+        }
+
+        public static string TokenSuportePreditivo
+        {
+            get
+            {
+                return "<suporte-preditivo-token>";
+            }
+        }
+
+        public static string ChaveCriptografiaLicencaMobile
+        {
+            get
+            {
+                return "<licenca-mobile-encryption-key>";
+            }
+        }
+
+        public static string ChaveHashLicencaMobile
+        {
+            get
+            {
+                return "<licenca-mobile-hash-key>";
+            }
+        }
+
+        public static string ScaSaslUsername
+        {
+            get
+            {
+                return "<sca-sasl-username>";
+            }
+        }
+
+        public static string ScaSaslPassword
+        {
+            get
+            {
+                return "<sca-sasl-password>";
+            }
+        }
+
+        /// <summary>
+        /// Returns the same literal as ServiceDMSSiCom, so editing one of them alone makes them
+        /// differ.
+        /// </summary>
+        public static string ScaSaslChave
+        {
+            get
+            {
+                return "<sicom-service-user>";
+            }
+        }
+
+        public static string ServiceDMSSiCom
+        {
+            get
+            {
+                return "<sicom-service-user>";
+            }
+        }
+
+        public static string ServiceDMSPwdSiCom
+        {
+            get
+            {
+                return "<sicom-service-password>";
+            }
+        }
+
+        public static string UsuarioEmailSms
+        {
+            get
+            {
+                return "sms@mail.example";
+            }
+        }
+        public static string SenhaEmailSms
+        {
+            get
+            {
+                return "<email-sms-password>";
+            }
+        }
+        public static string ServidorEmailSms
+        {
+            get
+            {
+                return "smtp.terra.com.br";
+            }
+        }
+        /// <summary>
+        /// The port is kept as a string, so callers must parse it before using it as a number. A
+        /// non-numeric edit fails only at that parse.
+        /// </summary>
+        public static string PortaEmailSms
+        {
+            get
+            {
+                return "25";
+            }
+        }
+        /// <summary>
+        /// Returns the same address as UsuarioEmailSms. Keep the two in step if the sender account
+        /// changes.
+        /// </summary>
+        public static string EmailSms
+        {
+            get
+            {
+                return "sms@mail.example";
+            }
+        }
+
+        public static string RenPlrApilUser
+        {
+            get
+            {
+                return "api.user@partner.example";
+            }
+        }
+
+        public static string RenPlrApiPassword
+        {
+            get
+            {
+                return "<ren-plr-api-password>";
+            }
+        }
+
+        public static string AutoAssistenteIaApiKey
+        {
+            get
+            {
+                return "<auto-assistente-ia-api-key>";
+            }
+        }
+
+        public static string ClientIdOkta
+        {
+            get
+            {
+                return "<okta-client-id>";
+            }
+        }
+
+        public static string CertificadoKidOkta
+        {
+            get
+            {
+                return "<okta-certificate-kid>";
+            }
+        }
+
+        public static string PrivateKeyOkta
+        {
+            get
+            {
+                return "<okta-private-key>";
+            }
+        }
+
+        public static string SenhaCertificadoOkta
+        {
+            get
+            {
+                return "<okta-certificate-password>";
+            }
+        }
+
+
+
+        
+
+        /// <summary>
+        /// This is a readonly field, not a getter, so it is read once when the class is
+        /// initialised. Its semicolon-separated key=value form is what Application Insights expects
+        /// in a connection string.
+        /// </summary>
+        public static readonly string ConnectionStringAppInsights = "InstrumentationKey=<instrumentation-key>;IngestionEndpoint=https://brazilsouth-1.in.applicationinsights.azure.com/;LiveEndpoint=https://brazilsouth.livediagnostics.monitor.azure.com/";
+    }
+}

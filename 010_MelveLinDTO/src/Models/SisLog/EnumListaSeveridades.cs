@@ -1,0 +1,50 @@
+namespace MelveLin.DTO.Models.SisLog
+{
+    using System.ComponentModel;
+
+    /// <summary>
+    ///  
+    //Emergência - Situação que faz o sistema parar
+    //Alerta - Situação que precisa ser analisada com urgência pois pode vir a fazer o sistema parar
+    //Crítico - Situação que impede o funcionamento de parte significativa do sistema
+    //Erro - Situação de erro que impede a operação normal, mas de forma não muito significativa
+    //Aviso - Registro de uma operação que não funcionou, normalmente por algum problema de configuração
+    //Notificação - Situações normais que devem ficar registradas para consulta (por exemplo, operações de update, delete ou insert no banco de dados)
+    //Informação - Situação normais que são informadas para acompanhamento (login de usuário, inicialização do servidor, etc.)
+    //Depuração - Situações de registro especial para investigação de problemas
+    /// </summary>
+    public enum EnumListaSeveridades
+    {
+        /// <summary>
+        /// Severity grows as the number falls: Emergencia is 0 and Debug is 7. Each value is
+        /// implicit after this one, so comparisons such as "at most Erro" depend on this order.
+        /// </summary>
+        [Description("Emergência = Situação que faz o sistema parar")]
+        Emergencia = 0,
+
+        [Description("Alerta = Situação que precisa ser analisada com urgência pois pode vir a fazer o sistema parar")]
+        Alerta,
+
+        [Description("Crítico = Situação que impede o funcionamento de parte significativa do sistema")]
+        Critico,
+
+        [Description("Erro = Situação de erro que impede a operação normal, mas de forma não muito significativa")]
+        Erro,
+
+        [Description("Aviso = Registro de uma operação que não funcionou, normalmente por algum problema de configuração")]
+        Aviso,
+
+        [Description("Notificação = Situações normais que devem ficar registradas para consulta (por exemplo, operações de update, delete ou insert no banco de dados)")]
+        Notificacao,
+
+        [Description("Informação = Situação normais que são informadas para acompanhamento (login de usuário, inicialização do servidor, etc.)")]
+        Informacao,
+
+        /// <summary>
+        /// Debug is 7, the highest value and the least severe level; adding a level in between
+        /// shifts it.
+        /// </summary>
+        [Description("Depuração = Situações de registro especial para investigação de problemas")]
+        Debug
+    }
+}

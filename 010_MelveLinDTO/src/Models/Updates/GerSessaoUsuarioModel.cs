@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Updates
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    internal class GerSessaoUsuarioModel
+    {
+    }
+}

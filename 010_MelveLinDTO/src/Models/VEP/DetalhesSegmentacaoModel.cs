@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+namespace MelveLin.DTO.Models.VEP
+{
+    /// <summary>
+    /// Detalhes stays null until assigned. Total is an integer here.
+    /// </summary>
+    public class DetalhesSegmentacaoModel
+    {
+        public List<RelatorioDetalhadoGraficosModel> Detalhes { get; set; }
+        
+        public int Total { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace MelveLin.DTO.Models.VEP
+{
+    /// <summary>
+    /// Day label from the current week.
+    /// </summary>
+    public class SemanaAtual
+    {
+        public string DiaSemanaAtual {  get; set; }
+    }
+}

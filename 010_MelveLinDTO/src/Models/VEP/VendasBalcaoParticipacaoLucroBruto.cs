@@ -1,0 +1,13 @@
+namespace MelveLin.DTO.Models.VEP
+{
+    public class VendasBalcaoParticipacaoLucroBruto
+    {
+        public string Descricao { get; set; }
+        public double PercentualLucroBruto { get; set; }
+        public double LucroBruto { get; set; }
+        /// <summary>
+        /// Segmento is nullable, so a row may have no segment.
+        /// </summary>
+        public int? Segmento { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using MelveLin.DTO.Results.Fabrica.RENNOTIA;
+using System;
+using System.Collections.Generic;
+
+namespace MelveLin.DTO.Models.VEP
+{
+    /// <summary>
+    /// The date and id lists are not initialized here and stay null until the producer assigns
+    /// them.
+    /// </summary>
+    public class GraficoVolumeVendas
+    {
+        public EstruturaGrafico VolumeDeVendas { get; set; }
+
+        public List<DateTime> ListaDataVendasExternas { get; set; }
+        public List<DateTime> ListaDataVendasInternas { get; set; }
+        public List<string> ListaId { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+namespace MelveLin.DTO.Models.Veiculo.Cadastro
+{
+    /// <summary>
+    /// Request model para obtenção de lista de política de preço
+    /// </summary>
+    public class ObterListaPoliticaPrecoRequestModel
+    {
+        /// <summary>
+        /// Código da empresa
+        /// </summary>
+        public int Empresa { get; set; }
+
+        /// <summary>
+        /// Código do modelo
+        /// </summary>
+        public string Modelo { get; set; }
+    }
+}

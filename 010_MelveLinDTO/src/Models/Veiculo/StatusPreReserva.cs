@@ -1,0 +1,12 @@
+namespace MelveLin.DTO.Models.Veiculo;
+
+/// <summary>
+/// Aguardando is 0 and is the default for an unset field.
+/// </summary>
+public enum StatusPreReserva
+{
+    Aguardando = 0,
+    VeiculoDisponivel = 1,
+    Confirmado = 2,
+    Cancelada = 3
+}

@@ -1,0 +1,32 @@
+using MelveLin.Utils.Enums;
+using MelveLin.Utils.Model;
+
+namespace MelveLin.DTO.Models.Veiculo;
+
+public class VeiControleFinanceiroVendaDiretaFiltroModel
+{
+    public int Empresa { get; set; }
+    public int Revenda { get; set; }
+    public DateTime? PeriodoInicial { get; set; }
+    public DateTime? PeriodoFinal { get; set; }
+    public string? TipoVenda { get; set; }
+
+    public int? NotificacaoCredito { get; set; }
+    public string? Chassi { get; set; }
+    public string FiltroTipoVenda
+    {
+        get
+        {
+            var tipoVenda = this.TipoVenda;
+            var tipoVendaTodos = EnumExtension.ObterDescricao(TipoVendaEnum.Todos);
+
+            // TipoVenda must be set before reading this property.
+            if (tipoVenda.Equals(tipoVendaTodos))
+            {
+                return string.Join(",", EnumExtension.ObterOpcoesSelectDeEnum<TipoVendaEnum>().Where(x => !x.Descricao.Equals(tipoVendaTodos)).Select(x => $"'{x.Descricao}'"));
+            }
+
+            return $"'{tipoVenda.Replace("'", "''")}'";
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace MelveLin.DTO.Requests.Fabrica.RENNOTIA.Clara
+{
+    /// <summary>
+    /// Identifies one defect line of a service order. The Column names map each property to its
+    /// column.
+    /// </summary>
+    public class FiltroDefeitoSGClaraRequest
+    {
+        /// <summary>
+        /// Campo pode ter no máximo de 6 digitos
+        /// </summary>
+        [Required]
+        [Range(0,999999, ErrorMessage = "Campo pode ter no máximo de 6 digitos")]
+        [Column("EMPRESA")]
+        public int Empresa { get; set; }
+        /// <summary>
+        /// Campo pode ter no máximo de 2 digitos
+        /// </summary>
+        [Required]
+        [Range(0, 99, ErrorMessage = "Campo pode ter no máximo de 2 digitos")]
+        [Column("REVENDA")]
+        public int Revenda { get; set; }
+        /// <summary>
+        /// Campo pode ter no máximo de 7 digitos
+        /// </summary>
+        [Required]
+        [Range(0, 9999999, ErrorMessage = "Campo pode ter no máximo de 7 digitos")]
+        [Column("NRO_OS")]
+        public int NroOs { get; set; }
+        /// <summary>
+        /// Campo pode ter no máximo de 2 digitos
+        /// </summary>
+        [Required]
+        [Range(0, 99, ErrorMessage = "Campo pode ter no máximo de 2 digitos")]
+        [Column("LINHA")]
+        public int Linha { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using MelveLin.DTO.Results.Fabrica.Selrozo.Relatorios;
+using MelveLin.Utils.JWT;
+using MelveLin.Utils.Resources;
+using MelveLin.Utils.Resources.Consts.Message;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+
+namespace MelveLin.DTO.Requests.Fabrica.Selrozo.Relatorios
+{
+    /// <summary>
+    /// Filter plus the already-loaded result rows used to build the spreadsheet.
+    /// </summary>
+    public class BuscaResgateExcelRequest : BuscaResgateRequest
+    {
+        public List<BuscaResgateResult> CorpoRelatorio { get; set; }
+    }
+}

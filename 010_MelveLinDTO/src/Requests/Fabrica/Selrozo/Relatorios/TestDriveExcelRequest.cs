@@ -1,0 +1,17 @@
+using MelveLin.DTO.Results.Fabrica.Selrozo.Relatorios;
+using MelveLin.Utils.JWT;
+using MelveLin.Utils.Resources;
+using MelveLin.Utils.Resources.Consts.Message;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+
+namespace MelveLin.DTO.Requests.Fabrica.Selrozo.Relatorios
+{
+    /// <summary>
+    /// Filter plus the displayed rows turned into the spreadsheet.
+    /// </summary>
+    public class TestDriveExcelRequest : TestDriveRequest
+    {
+        public List<TestDriveResult> CorpoRelatorio { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+namespace MelveLin.DTO.Requests.Oficina;
+
+/// <summary>
+/// Explicit values from 0; a default field means AlterarCliente.
+/// </summary>
+public enum OperacaoAlteracaoOrcamento
+{
+    AlterarCliente = 0,
+    AlterarVeiculo = 1,
+    AlterarPecas = 2,
+    AlterarServicos = 3,
+    AlterarKits = 4,
+    AlterarDesconto = 5,
+    AbrirOrdemServico = 6,
+    Cancelar = 7,
+    AlterarCesta = 8,
+    AlterarSolicitacoes = 9,
+}

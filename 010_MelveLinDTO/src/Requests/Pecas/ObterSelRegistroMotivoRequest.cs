@@ -1,0 +1,22 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace MelveLin.DTO.Requests.Pecas
+{
+    /// <summary>
+    /// Column attributes name the database columns EMPRESA and REVENDA.
+    /// </summary>
+    public class ObterSelRegistroMotivoRequest
+    {
+        [Required]
+        [Range(0, 999999, ErrorMessage = "Campo pode ter no máximo de 6 digitos")]
+        [Column("EMPRESA")]
+        public int Empresa { get; set; }
+
+        [Required]
+        [Range(0, 99, ErrorMessage = "Campo pode ter no máximo de 2 digitos")]
+        [Column("REVENDA")]
+        public int Revenda { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace MelveLin.DTO.Requests.VeiculoCompartilhado.Proposta
+{
+    /// <summary>
+    /// Balance to finance, or null when none is returned.
+    /// </summary>
+    public class ValidaSaldoResult
+    {
+        public double? SaldoFinanciar { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Results.Fabrica.Scania.IntegracaoSiconNet
+{
+    /// <summary>
+    /// Response envelope whose Content holds one engine record.
+    /// </summary>
+    public class ScaIntegracaoSiconNetDadosMotorStatusOkResult : ScaIntegracaoSiconNetStatusOkResult<ScaIntegracaoSiconNetDadosMotorResult>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Results.Financeiro;
+
+/// <summary>
+/// Carries no data.
+/// </summary>
+public class FinTituloResult
+{
+}

@@ -1,0 +1,73 @@
+using MelveLin.DTO.Filters.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Ixrano.Cores;
+using MelveLin.ExceptionManager;
+using MelveLin.Infra.Modulos;
+using MelveLin.Utils;
+using System.Data;
+
+namespace MelveLin.Fabrica.Ixrano.Modulos
+{
+	/// <summary>
+	/// Saves parts-order classification rows into SCA_CLASSIFICACAO_IDEAL_PECA.
+	/// </summary>
+	public class ScaArquivoEnvpedModulo : BaseModulo
+    {
+        public string SalvarItem(ScaSegmentoEadModel itemClassificacao, IDbTransaction transaction = null)
+        {
+            // Parameter names come from nameof, so renaming a model property renames its parameter
+            // too and keeps them matched.
+            var sql = $@"
+                INSERT INTO SCA_CLASSIFICACAO_IDEAL_PECA (
+                        SEGMENTO,
+                        NUMERO_DN,
+                        COD_ERRO01,
+                        PEDIDO,
+                        COD_ERRO02,
+                        CARACTERISTICA_PEDIDO,
+                        COD_ERRO03,
+                        VIA_TRANSPORTE,
+                        COD_ERRO04,
+                        COD_TRANSPORTADORA,
+                        COD_ERRO05,
+                        ORDEM_SERVICO,
+                        COD_ERRO06,
+                        CHASSI_MOTOR,
+                        COD_ERRO07
+                    )
+                VALUES (
+                        
+                        :{nameof(itemClassificacao.Segmento)},
+                        :{nameof(itemClassificacao.NumeroDn)},
+                        :{nameof(itemClassificacao.CodErro01)},
+                        :{nameof(itemClassificacao.Pedido)},
+                        :{nameof(itemClassificacao.CodErro02)},
+                        :{nameof(itemClassificacao.CaracteristicaPedido)},
+                        :{nameof(itemClassificacao.CodErro03)},
+                        :{nameof(itemClassificacao.ViaTransporte)},
+                        :{nameof(itemClassificacao.CodErro04)},
+                        :{nameof(itemClassificacao.CodTransportadora)},
+                        :{nameof(itemClassificacao.CodErro05)},
+                        :{nameof(itemClassificacao.OrdemServico)},
+                        :{nameof(itemClassificacao.CodErro06)},
+                        :{nameof(itemClassificacao.ChassiMotor)},
+                        :{nameof(itemClassificacao.CodErro07)}
+                )";
+            // The whole model is the parameter object, so every property named above must exist on
+            // it.
+            var retorno = DbContext.Execute(sql, itemClassificacao, transaction);
+
+            // A zero row count is reported as a message, not as an exception.
+            if (retorno > 0)
+            {
+                return $"Registro gravado com sucesso";
+            }
+            else
+            {
+                return $"Nenhum registro foi gravado";
+            }
+        }
+    }
+
+
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using MelveLin.DTO.Models.SisLog;
+using MelveLin.Fabrica.Ixrano.DbContext;
+using MelveLin.Fabrica.Ixrano.Interfaces;
+using MelveLin.Infra.Modulos;
+using MelveLin.SisLog.Modulo;
+
+namespace MelveLin.Fabrica.Ixrano.Modulos;
+
+public class ScaWHIAtualizarRegistrosModulo : BaseModulo
+{
+    public void AtualizarRegistros(List<string> lotes)
+    {
+        var loteString = "";
+
+        foreach (var lote in lotes)
+        {
+            loteString += $"'{lote}'" + ",";
+        }
+
+        var lotesStr = loteString.Substring(0, loteString.Length - 1);
+
+        const string sql = @"
+                UPDATE
+                    SCA_OS_TRANSITO_WHI
+                SET
+                    STATUS = 1,
+                    DATA_HORA = :DataHoraAtual
+                WHERE
+                    NUMERO_LOTE IN (:Lotes);";
+        
+        base.DbContext.ExecuteCommand(sql, new { DataHoraAtual = DateTime.Now, Lotes = lotesStr });
+    }
+}

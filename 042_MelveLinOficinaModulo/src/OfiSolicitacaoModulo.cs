@@ -1,0 +1,348 @@
+using MelveLin.DTO.Models.Geral;
+using MelveLin.DTO.Models.Oficina;
+using MelveLin.DTO.Models.Peca;
+using MelveLin.DTO.Models.Veiculo;
+using MelveLin.ExceptionManager;
+using MelveLin.Fabrica.Ralretor;
+using MelveLin.Fabrica.Ford;
+using MelveLin.Fabrica.GM;
+using MelveLin.Fabrica.RENNOTIA;
+using MelveLin.Fabrica.Drabetix;
+using MelveLin.Fabrica.Renault;
+using MelveLin.Fabrica.VW;
+using MelveLin.Geral;
+using MelveLin.Geral.DTO.Models;
+using MelveLin.Geral.Modulo;
+using MelveLin.Infra.Modulos;
+using MelveLin.Infra.TransferObjects;
+using MelveLin.IntegracaoContabil.Modulo;
+using MelveLin.Veiculo.Modulo;
+using MelveLin.Seguranca.Modulo;
+using MelveLin.Utils.DTO.Models;
+using MelveLin.Utils.Enums;
+using Microsoft.IdentityModel.Tokens;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+
+namespace MelveLin.Oficina.Modulo
+{
+    public partial class OfiSolicitacaoModulo : BaseModulo, DTO.Interfaces.Oficina.IOfiSolicitacaoModulo
+    {
+        public OfiSolicitacaoResultModel ObterOfiSolicitacao(int empresa, int revenda, long contato, int nroSolicitacao, IDbTransaction dbTransaction = null)
+        {
+            // Status codes 3 and 4 have no label, so they come back as an empty DesSituacao, as
+            // does any other code not listed. The service-measure label falls back to the raw
+            // RENNOTIA_SERVICE_MEASURE value when it is not 1, 2 or 3. Both joins are LEFT, so a
+            // request with no mechanic or no work order is still returned, with DesMecanico and
+            // NroOS null. The work order is matched by contact only, not by request number.
+            var sql = $@"SELECT os.EMPRESA Empresa,
+												   os.REVENDA Revenda,
+												   os.CONTATO Contato,
+												   os.NRO_SOLICITACAO NroSolicitacao,
+												   os.NRO_ORCAMENTO NroOrcamento,
+												   os.DES_SOLICITACAO DesSolicitacao,
+												   os.SITUACAO Situacao,
+                                                                   CASE 
+									                                   WHEN os.SITUACAO = 0 THEN 'Atualizar OS'
+									                                   WHEN os.SITUACAO = 1 THEN 'Aberto'
+									                                   WHEN os.SITUACAO = 2 THEN 'Orçada'
+									                                   WHEN os.SITUACAO = 5 THEN 'Comprometido'
+									                                   WHEN os.SITUACAO = 6 THEN 'Andamento'
+									                                   WHEN os.SITUACAO = 7 THEN 'Parado'
+									                                   WHEN os.SITUACAO = 8 THEN 'Cancelado'
+									                                   WHEN os.SITUACAO = 9 THEN 'Encerrado'
+									                                   ELSE ''
+								                                   END DesSituacao,
+												   os.TIPO_SERVICO_OS TipoServicoOs,
+												   os.TIPO_SERVICO TipoServico,
+												   os.PROBLEMA Problema,
+												   os.DTA_PROVAVEL DtaProvavel,
+												   os.BRIRAZO_PECA BrirazoPeca,
+												   os.PROXIMO_SERVICO ProximoServico,
+												   os.INFORMADA_ATENDIMENTO InformadaAtendimento,
+												   os.DES_DIAGNOSTICO DesDiagnostico,
+												   os.POLITICA_PRECO_PECA PoliticaPrecoPeca,
+												   os.RECLAMACAO_GWM ReclamacaoGwm,
+												   os.COD_CCC_RECLAMACAO CodCccReclamacao,
+												   os.CATEGORIA_SERVICO CategoriaServico,
+												   os.SECAO_OFICINA SecaoOficina,
+												   os.ITEM_CHECKLIST ItemChecklist,
+												   os.MOTIVO_CANCELAMENTO MotivoCancelamento,
+												   os.CONTADOR_CUPOM_FISCAL ContadorCupomFiscal,
+												   os.NUMERO_COO NumeroCoo,
+												   os.QUANDO_OCORREM QuandoOcorrem,
+												   os.ONDE_OCORREM OndeOcorrem,
+												   os.FREQ_OCORREM FreqOcorrem,
+												   os.HIST_VEICULO HistVeiculo,
+                                                                   os.TIPO_BARULHO TipoBarulho,
+                                                                   os.TIPO_PISO TipoPiso,
+												   os.TIPO_SOLICITACAO_MONTADORA TipoSolicitacaoMontadora,
+												   os.ASSIST_TECNICA_1 AssistTecnica1,
+												   os.ASSIST_TECNICA_2 AssistTecnica2,
+												   os.ASSIST_TECNICA_3 AssistTecnica3,
+												   os.ASSIST_TECNICA_4 AssistTecnica4,
+												   os.ASSIST_TECNICA_5 AssistTecnica5,
+												   os.ITEM_ESTOQUE_CAUSADOR_1 ItemEstoqueCausador1,
+												   os.ITEM_ESTOQUE_CAUSADOR_2 ItemEstoqueCausador2,
+												   os.ITEM_ESTOQUE_CAUSADOR_3 ItemEstoqueCausador3,
+												   os.ITEM_ESTOQUE_CAUSADOR_4 ItemEstoqueCausador4,
+												   os.ITEM_ESTOQUE_CAUSADOR_5 ItemEstoqueCausador5,
+												   os.COD_FALHA CodFalha,
+												   os.CAUSADOR_PROBLEMA CausadorProblema,
+												   os.TIPO_SERVICO_OS_ANTERIOR TipoServicoOsAnterior,
+												   os.ATUALIZADO_ELSA_ILS AtualizadoElsaIls,
+												   os.NUMERO_COO_DAV NumeroCooDav,
+												   os.IMPRIMU_OS ImprimuOs,
+												   os.DTA_INCLUSAO DtaInclusao,
+												   os.DES_CANCELAMENTO DesCancelamento,
+												   os.ID_VWB_COR_SERVICO IdVwbCorServico,
+												   os.COD_BARRAS CodBarras,
+												   os.RENNOTIA_SERVICE_MEASURE RennotiaServiceMeasure,
+								                                   CASE 
+									                                   WHEN os.RENNOTIA_SERVICE_MEASURE = 1 THEN 'Manutenção'
+									                                   WHEN os.RENNOTIA_SERVICE_MEASURE = 2 THEN 'Reclamação'
+									                                   WHEN os.RENNOTIA_SERVICE_MEASURE = 3 THEN 'Desejo do Cliente'
+									                                   ELSE os.RENNOTIA_SERVICE_MEASURE
+								                                   END RennotiaServiceMeasureDes,
+												   os.RENAULT_EDR RenaultEdr,
+												   os.TIPO_REVISAO_SERVICO TipoRevisaoServico,
+												   os.GAR_RECALL_LANRERIA GarRecallLanreria,
+												   os.CONFIRMADO_CLIENTE ConfirmadoCliente,
+												   os.PESQUISAR Pesquisar,
+												   os.REVISAO_EXPRESSA RevisaoExpressa,
+												   os.RECLAME_CLIENTE_RENAULT ReclameClienteRenault,
+												   os.DTA_EXCLUSAO DtaExclusao, 
+                                                                   os.SOLICITACAO_SERV_PADRAO SolicitacaoServPadrao,
+												   os.STATUS_REPARO_PEND StatusReparoPend, 
+												   os.DES_SOLICITACAO_DETALHADA DesSolicitacaoDetalhada,
+												   os.MECANICO Mecanico,
+												   om.NOME DesMecanico,
+                                                                   os.SITUACAO_NF SituacaoNf,
+                                                                   os.PSA_FF_TIPO PsaFfTipo,
+                                                                   ors.NRO_OS NroOS
+											  FROM OFI_SOLICITACAO os
+										 LEFT JOIN OFI_MECANICO om ON (os.EMPRESA = om.EMPRESA 
+														AND os.REVENDA = om.REVENDA 
+														AND os.MECANICO = om.MECANICO)
+                                                         LEFT JOIN OFI_ORDEM_SERVICO ors ON (os.EMPRESA = ors.EMPRESA
+                                                                                        AND os.REVENDA = ors.REVENDA
+                                                                                        AND os.CONTATO = ors.CONTATO) WHERE os.EMPRESA = :empresa
+					AND os.REVENDA = :revenda
+					AND os.CONTATO = :contato
+					AND os.NRO_SOLICITACAO = :nroSolicitacao";
+            // The same transaction is passed through so the read sees rows written earlier in that
+            // transaction.
+            return DbContext.Obter<OfiSolicitacaoResultModel>(sql, new { empresa, revenda, contato, nroSolicitacao }, dbTransaction);
+        }
+
+        public void InicializaRegistro(OfiSolicitacaoModel registro)
+        {
+            if (registro.SolicAgendado == null)
+                registro.SolicAgendado = 'N';
+            if (registro.PsaFfTipo == null)
+                registro.PsaFfTipo = 0;
+            if (registro.FordBlocoServTransf == null)
+                registro.FordBlocoServTransf = 'S';
+            if (registro.FordTipoServTransf == null)
+                registro.FordTipoServTransf = 'S';
+            if (registro.BloquearTipoSolicitacao == null)
+                registro.BloquearTipoSolicitacao = 'N';
+        }
+
+        public void ValidaCamposRegistro(OfiSolicitacaoModel registro, IDbTransaction transaction)
+        {
+            if (registro.DesSolicitacao == null || registro.DesSolicitacao?.Length == 0)
+                throw new BeltaroParametrosRequestInvalidos("Preencha a descrição da solicitação");
+            if (registro.TipoServico == null || registro.TipoServico?.Length == 0)
+                throw new BeltaroParametrosRequestInvalidos("Preencha o tipo do serviço");
+            var TipoSolicitacaoOs = ofiTipoServicoModulo.GetOfiTipoServicoOs(registro.Empresa, registro.Revenda, registro.TipoServico, transaction);
+            // The service type's OS code is taken from the description of the looked-up value, and
+            // char.Parse throws unless that description is exactly one character.
+            registro.TipoServicoOs = char.Parse(TipoSolicitacaoOs.ObterDescricao());
+            if (registro.TipoServicoOs == null)
+                throw new BeltaroParametrosRequestInvalidos("Tipo do serviço não cadastrado");
+            // Only E, R, I, G and C are accepted as OS service types.
+            if (registro.TipoServicoOs != 'E' && registro.TipoServicoOs != 'R' && registro.TipoServicoOs != 'I' && registro.TipoServicoOs != 'G' && registro.TipoServicoOs != 'C')
+                throw new BeltaroParametrosRequestInvalidos("Tipo do serviço da O.S. inválido");
+            var ordemservico = new OfiOrdemServicoModulo(DbContext);
+            var nroOs = ordemservico.ObterNroOs(registro.Empresa, registro.Revenda, registro.Contato, transaction);
+            // A contact that already has a work order cannot receive new requests through this
+            // validation.
+            if (nroOs > 0)
+                throw new BeltaroParametrosRequestInvalidos("Ordem de Serviço já aberta");
+            // A quote number is optional, and zero or null skips the check. A positive number must
+            // exist for the same company, dealer and contact.
+            if (registro.NroOrcamento != null && registro.NroOrcamento > 0)
+            {
+                if (ofiOrcamentoModulo.Obter(registro.Empresa, registro.Revenda, registro.Contato, (int)registro.NroOrcamento, null) == null)
+                    throw new BeltaroParametrosRequestInvalidos("Orçamento não cadastrado");
+            }
+        }
+
+        /// <summary>
+        /// 'S' requires a workshop section and 'C' requires a service category. Any other value
+        /// checks neither. Both branches report their errors in terms of the section.
+        /// </summary>
+        public void ValidaCamposParametro(AtendimentoOfiParametroModel parametro, OfiSolicitacaoModel registro)
+        {
+            if (parametro.ConsiderarServicoTorre == 'S')
+            {
+                if (registro.SecaoOficina == null)
+                    throw new BeltaroParametrosRequestInvalidos("Seção onde será executado o serviço não informada");
+                // The cast assumes the null check above has passed, so SecaoOficina is known to be
+                // set here.
+                if (!ofiSecaoModulo.VerificaBanco(registro.Empresa, registro.Revenda, (int)registro.SecaoOficina))
+                    throw new BeltaroParametrosRequestInvalidos("Seção onde será executado o serviço não existe");
+            }
+
+            if (parametro.ConsiderarServicoTorre == 'C')
+            {
+                if (registro.CategoriaServico == null)
+                    throw new BeltaroParametrosRequestInvalidos("Seção onde será executado o serviço não informada");
+                if (!ofiCategoriaServicoModulo.VerificaBanco(registro.Empresa, (int)registro.CategoriaServico))
+                    throw new BeltaroParametrosRequestInvalidos("Seção onde será executado o serviço não existe");
+            }
+        }
+
+        /// <summary>
+        /// Order matters. The base fields are validated first, then location, problem and rework
+        /// reason, and only then are the status and brand-specific fields overwritten.
+        /// </summary>
+        public void ValidaCamposCriaRegistro(OfiSolicitacaoModel registro, IDbTransaction transaction, OfiAtendimento atendimento, AtendimentoOfiParametroModel parametro)
+        {
+            if (atendimento == null)
+                throw new BeltaroParametrosRequestInvalidos("Atendimento não cadastrado");
+
+            ValidaCamposRegistro(registro, transaction);
+            if (parametro.InformarLocalServico == 'S')
+            {
+                ValidaCamposParametro(parametro, registro);
+            }
+            else
+            {
+                // When the dealer does not ask for a service location, any section or category
+                // sent by the caller is discarded rather than validated.
+                registro.SecaoOficina = null;
+                registro.CategoriaServico = null;
+            }
+            // Problem and rework reason are optional. Zero or null means none, and only positive
+            // values must exist.
+            if (registro.Problema != null && registro.Problema > 0)
+            {
+                var registroProblemaModulo = new OfiRegistroProblemaModulo();
+                if (registroProblemaModulo.DesRegistroProblema(registro.Empresa, (int)registro.Problema).IsNullOrEmpty())
+                    throw new BeltaroParametrosRequestInvalidos("Problema não cadastrado");
+            }
+            if (registro.MotivoRetrabalho != null && registro.MotivoRetrabalho > 0)
+            {
+                string desMotivo = gerMotivoModulo.BuscaDescricaoMotivo(registro.Empresa, registro.Revenda, registro.MotivoRetrabalho.GetValueOrDefault());
+                if (desMotivo == null || desMotivo.Length == 0)
+                    throw new BeltaroParametrosRequestInvalidos("Motivo do Retrabalho não cadastrado");
+            }
+            // A new request always starts as 'Aberto' (1) with no cancellation reason, whatever
+            // the caller sent.
+            registro.Situacao = 1;
+            registro.MotivoCancelamento = null;
+            // The technical-assistance, causing-item, failure-code and VW colour fields are kept
+            // only for VW dealers and cleared for every other brand.
+            if (gerRevendaModulo.ObterMarca(registro.Empresa, registro.Revenda, transaction) != "VW")
+            {
+                registro.AssistTecnica1 = null;
+                registro.AssistTecnica2 = null;
+                registro.AssistTecnica3 = null;
+                registro.AssistTecnica4 = null;
+                registro.AssistTecnica5 = null;
+                registro.ItemEstoqueCausador1 = null;
+                registro.ItemEstoqueCausador2 = null;
+                registro.ItemEstoqueCausador3 = null;
+                registro.ItemEstoqueCausador4 = null;
+                registro.ItemEstoqueCausador5 = null;
+                registro.CodFalha = null;
+                registro.IdVwbCorServico = null;
+            }
+        }
+
+        public void PopulaTipoServico(OfiSolicitacaoModel registro, OfiAtendimento atendimento)
+        {
+            // This applies only to attendances whose origin is 27 or 28. The checks run in
+            // sequence, so when several flags are "S" the last one wins: warranty beats internal,
+            // which beats external. When no flag is set, the caller's value is left unchanged.
+            if (atendimento != null && (new[] { 27, 28 }).Contains((int)atendimento.Origem))
+            {
+                if (atendimento.ServicoExterno != null && atendimento.ServicoExterno == "S")
+                    registro.TipoServicoOs = 'E';
+                if (atendimento.ServicoInterno != null && atendimento.ServicoInterno == "S")
+                    registro.TipoServicoOs = 'I';
+                if (atendimento.ServicoGarantia != null && atendimento.ServicoGarantia == "S")
+                    registro.TipoServicoOs = 'G';
+            }
+        }
+
+        /// <summary>
+        /// The steps run in this order: fill defaults, load the attendance if it was not given,
+        /// validate (workshop path) or derive the OS type (other callers), number the request, then
+        /// insert. This method returns the request number that was stored.
+        /// </summary>
+        public int CriaRegistroOfiSolicitacao(OfiSolicitacaoModel registro, IDbTransaction transaction = null, OfiAtendimento atendimento = null, bool solicitacaoOficina = false)
+        {
+            InicializaRegistro(registro);
+            if (atendimento == null)
+                atendimento = ofiAtendimentoModulo.ObterAtendimento(registro.Empresa, registro.Revenda, registro.Contato, transaction);
+            if (solicitacaoOficina)
+            {
+                var parametro = ofiParametroModulo.ObterParametrosAtendimento(registro.Empresa, registro.Revenda, transaction);
+                // With a single service type per attendance, the type already used by this
+                // contact's requests replaces the one sent in, so every request shares it.
+                if (parametro.TipoServicoUnico == 'S')
+                {
+                    // The query groups by TIPO_SERVICO and returns a scalar, so the type comes
+                    // from the first row returned.
+                    string sql = $@"select TIPO_SERVICO from OFI_SOLICITACAO
+                              where EMPRESA = :empresa 
+                                and REVENDA = :revenda 
+                                and CONTATO = :contato
+                              group by TIPO_SERVICO";
+                    var tipoServico = DbContext.ObterScalar<string>(sql, new { registro.Empresa, registro.Revenda, registro.Contato }, transaction);
+                    if (tipoServico.Length > 0)
+                        registro.TipoServico = tipoServico;
+                }
+                ValidaCamposCriaRegistro(registro, transaction, atendimento, parametro);
+            }
+            else
+            {
+                PopulaTipoServico(registro, atendimento);
+            }
+            // A caller that already set a number keeps it and its next-service and next-part
+            // counters. Only new numbering resets those counters to 1.
+            if (registro.NroSolicitacao == 0)
+            {
+                // With no transaction the plain numbering call is used. Inside a transaction, the
+                // transactional variant takes the number within the same transaction as the insert
+                // that follows.
+                if (transaction == null)
+                    registro.NroSolicitacao = new FuncoesGerais(DbContext).BuscaProximoNumero(registro.Empresa, registro.Revenda, "OFI_SOLICITACAO", $"{registro.Contato}", 1, "", 0);
+                else
+                    registro.NroSolicitacao = new FuncoesGerais(DbContext).BuscaProximoNumeroTran(registro.Empresa, registro.Revenda, "OFI_SOLICITACAO", $"{registro.Contato}", 1, "", 0, transaction);
+
+                registro.ProximoServico = 1;
+                registro.BrirazoPeca = 1;
+            }
+            // The insert writes the model as it stands after all the defaults, validation side
+            // effects and numbering above.
+            DbContext.Execute(INSERT_INTO_OFI_SOLICITACAO, registro, transaction);
+            return registro.NroSolicitacao;
+        }
+
+        /// <summary>
+        /// This path inserts the model directly, with no defaults, no validation and no numbering.
+        /// The caller must supply a complete record, including NroSolicitacao. The attendance
+        /// argument is not used here.
+        /// </summary>
+        public void CriaRegistroOfiSolicitacaoServiceBook(OfiSolicitacaoModel registro, OfiAtendimento atendimento)
+        {
+            DbContext.Execute(INSERT_INTO_OFI_SOLICITACAO, registro);
+        }
+    }
+}

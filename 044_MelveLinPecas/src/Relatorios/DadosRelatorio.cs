@@ -1,0 +1,19 @@
+using MelveLin.DTO.Models.Pecas;
+using System.Collections.Generic;
+
+namespace MelveLin.Pecas.Relatorios
+{
+    /// <summary>
+    /// Static fields are shared by every report in the process, so concurrent reports overwrite
+    /// each other.
+    /// </summary>
+    public static class DadosRelatorio
+    {
+        public static List<FiltroRelatorioModel> filtroRelatorio;
+        public static int nroColunas;
+        /// <summary>
+        /// Expected to hold one width per column counted in nroColunas.
+        /// </summary>
+        public static float[] larguraColunas;
+    }
+}

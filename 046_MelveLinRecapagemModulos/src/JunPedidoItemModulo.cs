@@ -1,0 +1,160 @@
+using MelveLin.DTO.Models;
+
+namespace MelveLin.Recapagem.Modulos
+{
+	using System.Collections.Generic;
+	using System.Data.Common;
+	using System.Diagnostics.CodeAnalysis;
+	using MelveLin.DTO.Models.Recapagem;
+	using Infra.Modulos;
+	using Infra.Interfaces;
+
+	/// <summary>
+	/// Data access for JUN_PEDIDO_ITEM, whose rows are keyed by EMPRESA, REVENDA, PEDIDO and ITEM.
+	/// </summary>
+	public class JunPedidoItemModulo : BaseModulo
+	{
+		public JunPedidoItemModulo() : this(null)
+		{ }
+
+		public JunPedidoItemModulo(IMelveLinDbContext _dbContext) : base(_dbContext)
+		{ }
+
+		/// <summary>
+		/// Returns the items of every order in the company and branch. Use
+		/// ObterListaJunPedidoItemPorPedido to get the items of a single order.
+		/// </summary>
+		public List<JunPedidoItemModel> ObterListaJunPedidoItem(int empresa, int revenda, DbTransaction transaction = null)
+		{
+			string query = @"SELECT EMPRESA Empresa,
+                               REVENDA Revenda,
+                               PEDIDO Pedido,
+                               ITEM Item,
+                               COD_PRODUTO CodProduto,
+                               QUANTIDADE Quantidade,
+                               PRC_UNITARIO PrcUnitario
+                          FROM JUN_PEDIDO_ITEM
+                         WHERE EMPRESA = :Empresa
+                           AND REVENDA = :Revenda";
+			return DbContext.ObterLista<JunPedidoItemModel>(query: query, parametros: new { Empresa = empresa, Revenda = revenda }, transaction: transaction);
+		}
+
+		/// <summary>
+		/// The lookup needs all four key parts, including Item.
+		/// </summary>
+		public JunPedidoItemModel ObterRegistroJunPedidoItem(JunPedidoItemBaseModel identificadorRegistro, DbTransaction transaction = null)
+		{
+			string query = @"SELECT EMPRESA Empresa,
+                               REVENDA Revenda,
+                               PEDIDO Pedido,
+                               ITEM Item,
+                               COD_PRODUTO CodProduto,
+                               QUANTIDADE Quantidade,
+                               PRC_UNITARIO PrcUnitario
+                          FROM JUN_PEDIDO_ITEM
+                         WHERE EMPRESA = :Empresa
+                           and REVENDA = :Revenda
+                           and PEDIDO  = :Pedido
+                           and ITEM    = :Item";
+			return DbContext.Obter<JunPedidoItemModel>(query: query, parametros: identificadorRegistro, transaction: transaction);
+
+		}
+
+		/// <summary>
+		/// Inserts one item row. The model's property names must match the placeholders.
+		/// </summary>
+		[SuppressMessage("ReSharper", "IdentifierTypo")]
+		public string CriaRegistroJunPedidoItem(JunPedidoItemModel registro, DbTransaction transaction = null)
+		{
+			const string query = @"INSERT INTO JUN_PEDIDO_ITEM (EMPRESA,
+                                                     REVENDA,
+                                                     PEDIDO,
+                                                     ITEM,
+                                                     COD_PRODUTO,
+                                                     QUANTIDADE,
+                                                     PRC_UNITARIO)
+                                             VALUES (:Empresa,
+                                                     :Revenda,
+                                                     :Pedido,
+                                                     :Item,
+                                                     :CodProduto,
+                                                     :Quantidade,
+                                                     :PrcUnitario)";
+			if (DbContext.Execute(query: query, parametros: registro, transaction: transaction) > 0)
+			{
+				return "Registro gravado com sucesso";
+			}
+
+			return "Nenhum registro foi gravado";
+		}
+
+		/// <summary>
+		/// Can change the key columns as well. The row is found by the four :Original* values from
+		/// JunPedidoItemUpdateModel.
+		/// </summary>
+		[SuppressMessage("ReSharper", "IdentifierTypo")]
+		public string AlteraRegistroJunPedidoItem(JunPedidoItemModel registro, JunPedidoItemBaseModel identificadorRegistro, DbTransaction transaction = null)
+		{
+			const string query = @"UPDATE JUN_PEDIDO_ITEM SET EMPRESA = :Empresa,
+                                                   REVENDA = :Revenda,
+                                                   PEDIDO = :Pedido,
+                                                   ITEM = :Item,
+                                                   COD_PRODUTO = :CodProduto,
+                                                   QUANTIDADE = :Quantidade,
+                                                   PRC_UNITARIO = :PrcUnitario
+                         WHERE EMPRESA = :OriginalEmpresa
+                           and REVENDA = :OriginalRevenda
+                           and PEDIDO = :OriginalPedido
+                           and ITEM = :OriginalItem";
+			if (DbContext.Execute(query: query, parametros: new JunPedidoItemUpdateModel(registro, identificadorRegistro), transaction: transaction) > 0)
+			{
+				return "Registro atualizado com sucesso";
+			}
+
+			return "Nenhum registro foi atualizado";
+		}
+
+		/// <summary>
+		/// Returns the items of one order. The list is empty when the order has no items.
+		/// </summary>
+		public List<JunPedidoItemModel> ObterListaJunPedidoItemPorPedido(int empresa, int revenda, int pedido, DbTransaction transaction = null)
+		{
+			string query = @"SELECT EMPRESA Empresa,
+                               REVENDA Revenda,
+                               PEDIDO Pedido,
+                               ITEM Item,
+                               COD_PRODUTO CodProduto,
+                               QUANTIDADE Quantidade,
+                               PRC_UNITARIO PrcUnitario
+                          FROM JUN_PEDIDO_ITEM
+                         WHERE EMPRESA = :Empresa
+                           AND REVENDA = :Revenda
+                           AND PEDIDO = :Pedido";
+			return DbContext.ObterLista<JunPedidoItemModel>(query: query, parametros: new { Empresa = empresa, Revenda = revenda, Pedido = pedido }, transaction: transaction);
+		}
+
+		/// <summary>
+		/// Despite the name, this method deletes every item of the order. It returns the "updated"
+		/// message when at least one row was removed and the "not updated" message when the order
+		/// had no items.
+		/// </summary>
+		public string AlteraRegistroJunPedidoItemPorPedido(int empresa, int revenda, int pedido, DbTransaction transaction = null)
+		{
+			string query = @"DELETE FROM JUN_PEDIDO_ITEM
+                          WHERE EMPRESA = :Empresa
+                            and REVENDA = :Revenda
+                            and PEDIDO = :Pedido";
+			if (DbContext.Execute(query: query, parametros: new
+			{
+				Empresa = empresa,
+				Revenda = revenda,
+				Pedido = pedido,
+			}, transaction: transaction) > 0)
+			{
+				return "Registro atualizado com sucesso";
+			}
+
+			return "Nenhum registro foi atualizado";
+		}
+	}
+}
