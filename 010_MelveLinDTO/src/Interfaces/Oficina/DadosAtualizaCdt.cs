@@ -1,4 +1,3 @@
-using MelveLin.DTO.Output.Base;
 
 namespace MelveLin.DTO.Interfaces.Oficina;
 

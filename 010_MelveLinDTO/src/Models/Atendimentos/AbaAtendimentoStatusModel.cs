@@ -1,5 +1,6 @@
 using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;
 using System.Collections.Generic;
+using MelveLin.DTO.Models.Pecas;
 
 namespace MelveLin.DTO.Models.Atendimentos
 {

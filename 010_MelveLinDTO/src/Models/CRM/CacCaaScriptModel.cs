@@ -2,7 +2,6 @@ using System.ComponentModel.DataAnnotations;
 using MelveLin.Utils;
 using System;
 using MelveLin.ExceptionManager;
-using MelveLin.Utils.Message;
 
 namespace MelveLin.DTO.Models.CRM
 {

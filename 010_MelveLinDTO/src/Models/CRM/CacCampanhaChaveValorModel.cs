@@ -1,7 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using MelveLin.Utils;
 using MelveLin.ExceptionManager;
-using MelveLin.Utils.Message;
 
 namespace MelveLin.DTO.Models.CRM
 {

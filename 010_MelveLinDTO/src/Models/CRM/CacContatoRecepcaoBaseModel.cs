@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Core;
 using MelveLin.Utils;
 using Newtonsoft.Json;
 using System;

@@ -1,6 +1,4 @@
-using MelveLin.DTO.Database;
 using MelveLin.DTO.Models;
-using MelveLin.DTO.Enumeradores;
 
 namespace MelveLin.DTO.Models.CRM
 {

@@ -1,6 +1,4 @@
 using System;
-using MelveLin.DTO.Enumeradores;
-using MelveLin.DTO.Database;
 
 namespace MelveLin.DTO.Models.CRM
 {

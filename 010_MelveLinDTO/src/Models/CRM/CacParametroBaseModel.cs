@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using MelveLin.DTO.Enumeradores;
-using MelveLin.DTO.Database;
 
 namespace MelveLin.DTO.Models.CRM
 {

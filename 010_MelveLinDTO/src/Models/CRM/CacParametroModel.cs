@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using MelveLin.DTO.Database;
 
 namespace MelveLin.DTO.Models.CRM
 {

@@ -1,6 +1,5 @@
 using MelveLin.ExceptionManager;
 using MelveLin.Utils;
-using MelveLin.Utils.Message;
 using System.ComponentModel.DataAnnotations;
 
 namespace MelveLin.DTO.Models.CRM

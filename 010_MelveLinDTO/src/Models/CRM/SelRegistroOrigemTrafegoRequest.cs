@@ -1,4 +1,3 @@
-using MelveLin.DTO.Database;
 using MelveLin.DTO.Models;
 
 namespace MelveLin.DTO.Models.CRM

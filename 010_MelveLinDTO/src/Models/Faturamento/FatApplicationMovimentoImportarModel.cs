@@ -7,6 +7,7 @@ namespace MelveLin.DTO.Models.Faturamento
     using System.ComponentModel.DataAnnotations;
     using MelveLin.Utils.CNPComponentes;
     using MelveLin.DTO.Models.Faturamento.Devolucao;
+using Beltaro.Automotivo.Relatorios.DTO.Requests;
     #endregion
 
     /// <summary>

@@ -1,10 +1,8 @@
 using System;
-using MelveLin.Utils.Helpers;
 using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using MelveLin.Utils.Enums;
-using MelveLin.Utils.Models.Request;
 
 namespace MelveLin.DTO.Models.Faturamento
 {

@@ -1,9 +1,7 @@
-using MelveLin.Utils.Helpers;
 using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using MelveLin.Utils.Enums;
-using MelveLin.Utils.Models.Request;
 using Swashbuckle.AspNetCore.Filters;
 
 namespace MelveLin.DTO.Models.Faturamento

@@ -1,7 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using MelveLin.DTO.Models.Administradoras;
-using MelveLin.Utils.Helpers;
 
 namespace MelveLin.DTO.Models.Faturamento
 {

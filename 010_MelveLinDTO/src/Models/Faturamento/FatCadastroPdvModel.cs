@@ -1,7 +1,6 @@
 namespace MelveLin.DTO.Models.Faturamento
 {
     #region <Inclusões>
-    using MelveLin.Utils.DataTableModels;
     using System;
     using System.ComponentModel.DataAnnotations;
     #endregion

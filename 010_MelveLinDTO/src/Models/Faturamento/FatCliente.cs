@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Administrativo;
 using MelveLin.Utils.CNPComponentes;
 using System.ComponentModel.DataAnnotations;
 

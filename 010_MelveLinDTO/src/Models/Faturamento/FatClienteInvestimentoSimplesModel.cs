@@ -1,5 +1,3 @@
-using MelveLin.DTO.Models.Logistica;
-using MelveLin.DTO.Models.Vendas;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using MelveLin.Utils.Helpers;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -1,7 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq.Expressions;
-using MelveLin.Utils.Helpers;
 
 namespace MelveLin.DTO.Models.Faturamento
 {

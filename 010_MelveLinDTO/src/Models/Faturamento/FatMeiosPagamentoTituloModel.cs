@@ -1,10 +1,8 @@
 using System;
-using MelveLin.Utils.Models.Request;
 using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Swashbuckle.AspNetCore.Filters;
-using MelveLin.Utils.Helpers;
 using MelveLin.Utils.Enums;
 using MelveLin.DTO.Models.Faturamento;
 using Microsoft.AspNetCore.Http;

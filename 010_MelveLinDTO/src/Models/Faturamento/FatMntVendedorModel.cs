@@ -2,9 +2,6 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.CryptLib;
-using MelveLin.Utils.Email;
-using MelveLin.Utils.Extensoes.Paginacao;
 
 namespace MelveLin.DTO.Models.Faturamento
 {

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.DataAnnotations;
-using MelveLin.Utils.Helpers;
 
 namespace MelveLin.DTO.Models.Faturamento
 {

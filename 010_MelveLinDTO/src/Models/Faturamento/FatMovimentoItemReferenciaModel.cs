@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Text.Json.Serialization;
-using MelveLin.ExceptionManager.Exceptions;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace MelveLin.DTO.Models.Faturamento

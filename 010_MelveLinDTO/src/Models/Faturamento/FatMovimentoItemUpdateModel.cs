@@ -1,3 +1,5 @@
+using Beltaro.Automotivo.Relatorios.DTO.Requests;
+
 namespace MelveLin.DTO.Models.Faturamento
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using System.Text.Json.Serialization;
-using MelveLin.ExceptionManager.Exceptions;
 using MelveLin.Utils;
 
 namespace MelveLin.DTO.Models.Faturamento

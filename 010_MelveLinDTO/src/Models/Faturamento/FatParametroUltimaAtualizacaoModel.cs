@@ -1,7 +1,6 @@
 namespace MelveLin.DTO.Models.Faturamento
 {
     #region <Inclusões>
-    using MelveLin.DTO.Models.Parametro.NM.Faturamento;
     using System;
     using System.ComponentModel.DataAnnotations;
     #endregion

@@ -1,7 +1,4 @@
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.CryptLib;
-using MelveLin.Utils.Email;
-using MelveLin.Utils.Extensoes.Paginacao;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 

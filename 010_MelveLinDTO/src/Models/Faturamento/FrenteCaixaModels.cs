@@ -1,10 +1,9 @@
 using System;
-using MelveLin.DTO.Models.Faturamento.ModelsBasicas;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Utils;
-using MelveLin.Utils.Constants.Validations.Faturamento;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using ColumnAttribute = System.ComponentModel.DataAnnotations.Schema.ColumnAttribute;
 
 namespace MelveLin.DTO.Models.Faturamento
 {

@@ -1,5 +1,3 @@
-using MelveLin.DTO.Models.Compras;
-using MelveLin.DTO.Models.Modulo;
 using System;
 
 namespace MelveLin.DTO.Models.Faturamento

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Compras;
 using System;
 
 namespace MelveLin.DTO.Models.Faturamento

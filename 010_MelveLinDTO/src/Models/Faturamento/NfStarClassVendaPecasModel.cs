@@ -1,6 +1,5 @@
 using System;
 using System.Text.Json.Serialization;
-using MelveLin.ExceptionManager.Exceptions;
 using MelveLin.Utils;
 using System.ComponentModel.DataAnnotations;
 

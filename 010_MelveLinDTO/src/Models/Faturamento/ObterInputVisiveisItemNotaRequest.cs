@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Compras;
 using System.ComponentModel.DataAnnotations;
 
 namespace MelveLin.DTO.Models.Faturamento

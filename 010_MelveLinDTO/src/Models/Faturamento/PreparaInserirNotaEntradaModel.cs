@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using MelveLin.Utils.Helpers;
 
 namespace MelveLin.DTO.Models.Faturamento
 {

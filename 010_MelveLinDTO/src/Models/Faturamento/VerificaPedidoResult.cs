@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Compras;
 
 namespace MelveLin.DTO.Models.Faturamento
 {

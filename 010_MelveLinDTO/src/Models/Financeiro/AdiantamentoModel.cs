@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.DataAnnotations;
-using MelveLin.DTO.Facade.Interface.Integracao;
 
 namespace MelveLin.DTO.Models.Financeiro
 {

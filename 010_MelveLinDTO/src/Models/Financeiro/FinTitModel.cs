@@ -1,3 +1,5 @@
+using MelveLin.DTO.Models.Financeiro.ImportacaoPagamento;
+
 namespace MelveLin.DTO.Models.Financeiro;
 
 /// <summary>

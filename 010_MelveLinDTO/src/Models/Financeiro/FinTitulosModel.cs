@@ -7,6 +7,7 @@ using RestSharp.Extensions;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using ColumnAttribute = System.ComponentModel.DataAnnotations.Schema.ColumnAttribute;
 using System.Text.Json.Serialization;
 
 namespace MelveLin.DTO.Models.Financeiro;

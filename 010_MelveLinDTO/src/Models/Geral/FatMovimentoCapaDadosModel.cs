@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using MelveLin.DTO.Attributes.Validation;
 using System.Linq.Expressions;
 namespace MelveLin.DTO.Models.Geral
 {

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.VeiculosNovos;
 using System;
 using System.ComponentModel.DataAnnotations;
 

@@ -1,6 +1,5 @@
 namespace MelveLin.DTO.Models.Geral
 {
-    using MelveLin.DTO.Models.GerenciamentoDeComunicacao;
     using System;
     using System.ComponentModel.DataAnnotations;
     using System.ComponentModel.DataAnnotations.Schema;

@@ -1,5 +1,4 @@
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Infra.Models.Geral;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

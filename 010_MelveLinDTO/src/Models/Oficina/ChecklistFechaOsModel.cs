@@ -1,5 +1,3 @@
-using MelveLin.DTO.Models.RetornoDepartamento;
-using MelveLin.DTO.Models.Usado;
 using Newtonsoft.Json;
 
 namespace MelveLin.DTO.Models.Oficina

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Geral.PlanoMarketing;
 using System;
 using System.Collections.Generic;
 

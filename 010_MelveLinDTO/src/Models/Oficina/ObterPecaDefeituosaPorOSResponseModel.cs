@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.AcoesGerais;
 using Swashbuckle.AspNetCore.Filters;
 using System;
 using System.ComponentModel.DataAnnotations;

@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using MelveLin.DTO.Abstract;
 
 namespace MelveLin.DTO.Models.Oficina
 {

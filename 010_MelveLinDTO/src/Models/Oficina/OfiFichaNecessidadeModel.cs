@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations.Schema;
 using System.ComponentModel.DataAnnotations;
-using MelveLin.DTO.Abstract;
 
 namespace MelveLin.DTO.Models.Oficina
 {

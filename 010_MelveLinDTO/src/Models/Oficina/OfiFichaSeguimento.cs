@@ -1,4 +1,3 @@
-using MelveLin.DTO.Bases;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

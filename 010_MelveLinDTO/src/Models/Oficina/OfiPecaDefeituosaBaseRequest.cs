@@ -1,4 +1,5 @@
 using System.ComponentModel.DataAnnotations.Schema;
+using ColumnAttribute = System.ComponentModel.DataAnnotations.Schema.ColumnAttribute;
 using System.ComponentModel.DataAnnotations;
 using System;
 using MelveLin.Utils;

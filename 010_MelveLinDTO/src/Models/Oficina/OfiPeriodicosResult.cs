@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Collections.Generic;
-using MelveLin.DTO.Abstract;
-using MelveLin.DTO.Filters.Response;
 
 namespace MelveLin.DTO.Models.Oficina
 {

@@ -1,9 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using MelveLin.DTO.Abstract;
-using MelveLin.DTO.Filters.Request;
-using MelveLin.DTO.Models.Comum;
 
 namespace MelveLin.DTO.Models.Oficina
 {

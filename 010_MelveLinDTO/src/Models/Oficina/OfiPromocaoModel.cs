@@ -1,5 +1,4 @@
 using MelveLin.Infra;
-using MelveLin.Utils.Conversao;
 using Newtonsoft.Json;
 using System;
 using System.ComponentModel.DataAnnotations;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using MelveLin.DTO.Abstract;
 
 namespace MelveLin.DTO.Models.Oficina
 {

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Usado;
 using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;
 

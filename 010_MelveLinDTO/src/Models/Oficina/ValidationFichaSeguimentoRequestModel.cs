@@ -1,4 +1,3 @@
-using MelveLin.DTO.Default;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 

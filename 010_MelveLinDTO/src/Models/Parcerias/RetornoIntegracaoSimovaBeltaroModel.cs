@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.AutomacoesXml;
 
 namespace MelveLin.DTO.Models.Parcerias
 {

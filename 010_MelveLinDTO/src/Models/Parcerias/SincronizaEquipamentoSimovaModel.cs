@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using MelveLin.DTO.Models.Util;
 
 namespace MelveLin.DTO.Models.Parcerias
 {

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Util;
 using Newtonsoft.Json;
 
 namespace MelveLin.DTO.Models.Parcerias

@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations.Schema;
-using MelveLin.DTO.Models.Util;
 using Newtonsoft.Json;
 
 namespace MelveLin.DTO.Models.Parcerias

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Util;
 
 namespace MelveLin.DTO.Models.Parcerias
 {

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Parametrizacao.DatasPadrao;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace MelveLin.DTO.Models.Pecas

@@ -1,3 +1,5 @@
+using MelveLin.DTO.Models.Atendimentos;
+
 namespace MelveLin.DTO.Models.Pecas;
 
 /// <summary>

@@ -1,4 +1,5 @@
 using MelveLin.Utils.Model;
+using MelveLin.DTO.Models.Veiculo.Atendimento;
 
 namespace MelveLin.DTO.Models.Pecas;
 

@@ -1,5 +1,6 @@
 using System.Linq;
 using MelveLin.Utils.Model;
+using MelveLin.DTO.Models.Veiculo.Atendimento;
 
 namespace MelveLin.DTO.Models.Pecas;
 

@@ -1,4 +1,3 @@
-using MelveLin.Infra.Data.CrossQueryModels.Pecas;
 
 namespace MelveLin.DTO.Models.Pecas
 {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using MelveLin.Infra.Data.CrossQueryModels.Pecas;
 
 namespace MelveLin.DTO.Models.Pecas
 {

@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Geral;
-using MelveLin.Infra.Attributes;
 
 namespace MelveLin.DTO.Models.Pecas
 {

@@ -1,7 +1,5 @@
 using MelveLin.DTO.Enums;
 using MelveLin.DTO.Models;
-using MelveLin.DTO.Models.Enum;
-using MelveLin.DTO.Utils.Attributes;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -1,4 +1,3 @@
-using MelveLin.Utils.Validations;
 using System.ComponentModel.DataAnnotations;
 using Schema = System.ComponentModel.DataAnnotations.Schema;
 

@@ -1,4 +1,3 @@
-using MelveLin.Utils.Funcoes;
 using Newtonsoft.Json;
 using System;
 using System.ComponentModel.DataAnnotations;

@@ -1,5 +1,4 @@
 using MelveLin.DTO.Requests.Veiculo.Proposta.AprovacaoGerencial;
-using MelveLin.Utils.Funcoes;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,6 @@
 using MelveLin.DTO.Models.Geral;
 using System.Collections.Generic;
+using Beltaro.Automotivo.Relatorios.DTO.Requests;
 
 namespace MelveLin.DTO.Models.Veiculo
 {

@@ -1,6 +1,7 @@
 using MelveLin.DTO.Models.Geral;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using Beltaro.Automotivo.Relatorios.DTO.Requests;
 
 
 namespace MelveLin.DTO.Models.Veiculo

@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using MelveLin.Utils.Enumeradores;
 using System.Text.Json.Serialization;
 
 namespace MelveLin.DTO.Models.Veiculo

@@ -1,4 +1,3 @@
-using MelveLin.Core;
 
 
 namespace MelveLin.DTO.Models.Veiculo

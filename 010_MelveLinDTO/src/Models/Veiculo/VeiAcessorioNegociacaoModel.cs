@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Site.A1Module;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Wms;
 using System;
 using MelveLin.DTO.Models.Geral;
 

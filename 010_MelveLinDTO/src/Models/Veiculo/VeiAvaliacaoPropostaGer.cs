@@ -1,4 +1,3 @@
-using MelveLin.Utils.Enum;
 using System;
 using System.ComponentModel.DataAnnotations;
 

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.GlbTarefa;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Validators.Veiculo;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Validators.Veiculo;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System;

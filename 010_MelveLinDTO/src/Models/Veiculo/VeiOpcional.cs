@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Shared.Enums;
 using Swashbuckle.AspNetCore.Filters;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -1,3 +1,5 @@
+using MelveLin.DTO.Models.VeiculoCompartilhado;
+
 namespace MelveLin.DTO.Models.Veiculo
 {
     /// <summary>

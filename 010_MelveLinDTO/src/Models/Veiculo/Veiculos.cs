@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Movimentos;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
 
 namespace MelveLin.DTO.Models.Veiculo;

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.VDA;
 using System;
 using System.ComponentModel.DataAnnotations;
 

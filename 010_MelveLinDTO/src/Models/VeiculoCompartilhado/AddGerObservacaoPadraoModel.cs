@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.VDA;
 using System.ComponentModel.DataAnnotations;
 
 namespace MelveLin.DTO.Models.VeiculoCompartilhado

@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.VeiculoCompartilhado;
-using MelveLin.DTO.Utils;
 
 namespace MelveLin.DTO.Models.VeiculoCompartilhado
 {

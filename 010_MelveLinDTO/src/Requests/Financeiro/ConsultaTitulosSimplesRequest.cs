@@ -1,4 +1,3 @@
-using MelveLin.Utils.Sanitizer;
 
 namespace MelveLin.DTO.Requests.Financeiro {
     /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using MelveLin.Utils.Sanitizer;
 
 namespace MelveLin.DTO.Requests.Financeiro {
     /// <summary>

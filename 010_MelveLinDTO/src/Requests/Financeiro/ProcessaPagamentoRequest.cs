@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using MelveLin.Utils.Sanitizer;
 
 namespace MelveLin.DTO.Requests.Financeiro {
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
 using MelveLin.DTO.Results.Financeiro;
-using MelveLin.Utils.Sanitizer;
 
 namespace MelveLin.DTO.Requests.Financeiro
 {

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.DataAnnotations;
-using MelveLin.Utils.Sanitizer;
 
 namespace MelveLin.DTO.Requests.Financeiro {
     /// <summary>

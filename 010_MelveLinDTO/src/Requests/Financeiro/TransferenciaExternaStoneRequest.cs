@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Financeiro;
-using MelveLin.Utils.Sanitizer;
 using Newtonsoft.Json;
 using System;
 

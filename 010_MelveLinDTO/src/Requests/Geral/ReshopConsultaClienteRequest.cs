@@ -1,4 +1,3 @@
-using MelveLin.DTO.Results.Geral.Reshop;
 using Newtonsoft.Json;
 
 namespace MelveLin.DTO.Requests.Geral

@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Responses.Pecas;
 
 namespace MelveLin.DTO.Requests.Oficina
 {

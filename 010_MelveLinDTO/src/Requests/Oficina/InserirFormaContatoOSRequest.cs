@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.DTO.Responses.Pecas;
 
 namespace MelveLin.DTO.Requests.Oficina
 {

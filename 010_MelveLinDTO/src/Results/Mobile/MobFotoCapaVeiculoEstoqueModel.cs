@@ -1,4 +1,3 @@
-using MelveLin.Utils.Helpers;
 using Newtonsoft.Json;
 
 namespace MelveLin.DTO.Results.Mobile

@@ -1,5 +1,6 @@
 using MelveLin.DTO.Models.Faturamento;
 using Newtonsoft.Json;
+using MelveLin.DTO.Models.Geral;
 
 namespace MelveLin.Oficina.CheckinOficina;
 

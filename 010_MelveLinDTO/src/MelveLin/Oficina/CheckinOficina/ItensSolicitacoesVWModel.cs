@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using MelveLin.DTO.Models;
 
 namespace MelveLin.Oficina.CheckinOficina;
 

@@ -1,3 +1,5 @@
+using MelveLin.DTO.Models;
+
 namespace MelveLin.Oficina.CheckinOficina;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Filters;
 using MelveLin.Utils;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,5 @@
 using iText.Layout.Element;
+using MelveLin.DTO.Models.Fabrica.Selrozo;
 
 namespace MelveLin.DTO.Models.Fabrica.Hyundai
 {

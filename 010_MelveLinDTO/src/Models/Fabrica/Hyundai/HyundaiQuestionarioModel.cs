@@ -1,6 +1,4 @@
 using MelveLin.DTO.Models.CRM;
-using MelveLin.DTO.Models.CRM.Filters;
-using MelveLin.DTO.Models.Filters;
 using MelveLin.Utils;
 using System.Collections.Generic;
 

@@ -1,3 +1,5 @@
+using MelveLin.DTO.Models.Fabrica.Scania;
+
 namespace MelveLin.DTO.Models.Fabrica.Ixrano
 {
     /// <summary>

@@ -1,7 +1,7 @@
-using MelveLin.Infra.Annotations;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using MelveLin.DTO.Models.Fabrica.Scania;
 
 namespace MelveLin.DTO.Models.Fabrica.Ixrano
 {

@@ -1,4 +1,3 @@
-using MelveLin.Infra.Annotations;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -1,4 +1,5 @@
 using System.ComponentModel.DataAnnotations.Schema;
+using MelveLin.DTO.Models.Fabrica.Scania;
 
 namespace MelveLin.DTO.Models.Fabrica.Ixrano
 {

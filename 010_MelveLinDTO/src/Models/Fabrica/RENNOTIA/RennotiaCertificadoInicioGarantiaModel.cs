@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Geral;
-using MelveLin.Infra.Services;
 using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;
 

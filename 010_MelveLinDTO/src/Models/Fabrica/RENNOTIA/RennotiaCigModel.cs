@@ -1,4 +1,3 @@
-using MelveLin.Infra.Services;
 using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;
 

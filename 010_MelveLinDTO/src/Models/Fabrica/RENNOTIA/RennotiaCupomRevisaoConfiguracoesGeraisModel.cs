@@ -1,4 +1,3 @@
-using MelveLin.Utils.Ultilidades;
 using System.Xml.Serialization;
 
 namespace MelveLin.DTO.Models.Fabrica.RENNOTIA

@@ -1,5 +1,4 @@
 using System.Text.Json.Serialization;
-using MelveLin.DTO.Models.Api.Base;
 using Newtonsoft.Json;
 using JsonIgnoreAttribute = Newtonsoft.Json.JsonIgnoreAttribute;
 

@@ -1,5 +1,4 @@
 using MelveLin.Utils;
-using MelveLin.Utils.Ultilidades;
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;

@@ -1,6 +1,7 @@
 using MelveLin.Utils;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using ColumnAttribute = System.ComponentModel.DataAnnotations.Schema.ColumnAttribute;
 using System.Diagnostics.CodeAnalysis;
 
 namespace MelveLin.DTO.Models.Fabrica.Scania

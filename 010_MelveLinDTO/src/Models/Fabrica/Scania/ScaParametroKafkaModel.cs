@@ -2,6 +2,7 @@ using MelveLin.Utils;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using ColumnAttribute = System.ComponentModel.DataAnnotations.Schema.ColumnAttribute;
 
 namespace MelveLin.DTO.Models.Fabrica.Scania
 {

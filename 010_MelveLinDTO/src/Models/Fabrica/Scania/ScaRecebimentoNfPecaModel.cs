@@ -2,6 +2,7 @@ using MelveLin.DTO.Models.Fabrica.Scania;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 
 namespace MelveLin.DTO.Models.Fabrica.Scania
 {

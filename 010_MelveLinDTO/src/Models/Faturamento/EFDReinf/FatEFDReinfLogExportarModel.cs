@@ -1,4 +1,3 @@
-using MelveLin.Utils.EntityFramework.TableAtribute;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace MelveLin.DTO.Models.Faturamento.EFDReinf

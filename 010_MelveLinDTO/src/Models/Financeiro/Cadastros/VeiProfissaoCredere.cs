@@ -1,7 +1,6 @@
 using System;
 using RestSharp;
 using System.Collections.Generic;
-using MelveLin.Infra.Data.Repositories.Veiculos;
 using System.Linq.Expressions;
 using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;

@@ -1,6 +1,5 @@
 namespace MelveLin.DTO.Models.Financeiro.Connect
 {
-    using MelveLin.DTO.Models.Faturamento;
 
     /// <summary>
     /// Origin parameters read when an advance is recorded.

@@ -1,7 +1,5 @@
 namespace MelveLin.DTO.Models.Financeiro.Connect
 {
-    using MelveLin.DTO.Requests.Financeiro.Connect;
-    using MelveLin.Utils;
     using Newtonsoft.Json;
 
     /// <summary>

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.DTOAuxiliares;
 
 namespace MelveLin.DTO.Models.Gerencial.Oficina
 {

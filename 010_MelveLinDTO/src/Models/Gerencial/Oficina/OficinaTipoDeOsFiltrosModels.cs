@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.DTOAuxiliares;
 using Swashbuckle.AspNetCore.Filters;
 
 namespace MelveLin.DTO.Models.Gerencial.Oficina

@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using MelveLin.Utils.Util;
 
 namespace MelveLin.DTO.Models.Oficina.Cadastro
 {

@@ -1,5 +1,3 @@
-using MelveLin.Utils.Exceptions;
-using MelveLin.Utils.Util;
 
 namespace MelveLin.DTO.Models.Oficina.EncerramentoCdt
 {

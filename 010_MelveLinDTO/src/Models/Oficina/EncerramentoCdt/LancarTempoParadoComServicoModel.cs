@@ -1,4 +1,3 @@
-using MelveLin.Utils.Enum;
 
 namespace MelveLin.DTO.Models.Oficina.EncerramentoCdt
 {

@@ -1,4 +1,3 @@
-using MelveLin.Utils.Exceptions;
 
 namespace MelveLin.DTO.Models.Oficina.EncerramentoCdt
 {

@@ -1,4 +1,3 @@
-using MelveLin.Utils.Util;
 
 namespace MelveLin.DTO.Models.Oficina.EncerramentoCdt
 {

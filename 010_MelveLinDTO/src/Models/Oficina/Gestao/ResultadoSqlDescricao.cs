@@ -1,4 +1,3 @@
-using MelveLin.Utils.Model.DataAnnotations;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 

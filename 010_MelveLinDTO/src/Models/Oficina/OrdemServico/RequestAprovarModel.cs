@@ -1,4 +1,3 @@
-using MelveLin.Utils.Validations;
 using System.ComponentModel.DataAnnotations;
 
 namespace MelveLin.DTO.Models.Oficina.OrdemServico

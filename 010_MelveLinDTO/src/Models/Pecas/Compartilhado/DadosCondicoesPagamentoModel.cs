@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Pecas.Vendas;
 
 namespace MelveLin.DTO.Models.Pecas.Compartilhado
 {

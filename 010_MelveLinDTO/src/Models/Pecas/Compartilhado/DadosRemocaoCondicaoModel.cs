@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Pecas.Vendas;
 using System.ComponentModel.DataAnnotations;
 
 namespace MelveLin.DTO.Models.Pecas.Compartilhado

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Pecas.Vendas;
 
 namespace MelveLin.DTO.Models.Pecas.Compartilhado
 {

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Pecas.Vendas;
 using MelveLin.DTO.Models.Geral;
 using System;
 using System.ComponentModel.DataAnnotations;

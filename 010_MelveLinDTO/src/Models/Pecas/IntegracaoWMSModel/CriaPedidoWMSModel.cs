@@ -1,4 +1,3 @@
-using MelveLin.DTO.Results.Pecas.IntegracaoWMSResults.Criapedido;
 using System.Collections.Generic;
 
 namespace MelveLin.DTO.Models.Pecas.IntegracaoWMSModel

@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using MelveLin.DTO.Validations.Anotations;
 
 namespace MelveLin.DTO.Requests.Fabrica.Scania
 {

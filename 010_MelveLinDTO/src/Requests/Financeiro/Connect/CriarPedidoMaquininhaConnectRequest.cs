@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models.Financeiro.Connect;
-using MelveLin.Utils.Sanitizer;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using MelveLin.Utils.Sanitizer;
 using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;
 

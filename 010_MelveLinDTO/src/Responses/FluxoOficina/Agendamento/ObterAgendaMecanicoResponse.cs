@@ -1,6 +1,7 @@
 using MelveLin.Oficina.CheckinOficina;
 using System;
 using System.Collections.Generic;
+using MelveLin.DTO.Models.Oficina;
 
 namespace MelveLin.DTO.Responses.FluxoOficina.Agendamento
 {

@@ -1,5 +1,4 @@
 using MelveLin.Utils;
-using MelveLin.Utils.Model.Paginacao;
 
 namespace MelveLin.DTO.Results.Oficina.Atendimento
 {

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Geral.Menu;
 using MelveLin.DTO.Results.Geral;
 using System.Collections.Generic;
 

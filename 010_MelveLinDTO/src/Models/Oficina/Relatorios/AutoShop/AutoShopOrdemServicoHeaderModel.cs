@@ -1,4 +1,3 @@
-using MelveLin.Utils.Converters;
 using MelveLin.Utils.Enums;
 using Newtonsoft.Json;
 using System;

@@ -1,4 +1,3 @@
-using MelveLin.Infra.Types;
 using System;
 
 namespace MelveLin.DTO.Models.Veiculo.ConsultaCustoVeiculo.Strategies

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Text.Json.Serialization;
-using MelveLin.Utils.Resources.Clara.Consts;
 
 namespace MelveLin.DTO.Requests.Fabrica.RENNOTIA.Clara
 {

@@ -1,6 +1,3 @@
-using MelveLin.Utils.JWT;
-using MelveLin.Utils.Resources;
-using MelveLin.Utils.Resources.Consts.Message;
 using System.ComponentModel.DataAnnotations;
 
 namespace MelveLin.DTO.Requests.Fabrica.Selrozo.Relatorios

@@ -1,7 +1,4 @@
 using MelveLin.DTO.Results.Fabrica.Selrozo.Relatorios;
-using MelveLin.Utils.JWT;
-using MelveLin.Utils.Resources;
-using MelveLin.Utils.Resources.Consts.Message;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 

@@ -1,6 +1,3 @@
-using MelveLin.Utils.JWT;
-using MelveLin.Utils.Resources;
-using MelveLin.Utils.Resources.Consts.Message;
 using System;
 using System.ComponentModel.DataAnnotations;
 

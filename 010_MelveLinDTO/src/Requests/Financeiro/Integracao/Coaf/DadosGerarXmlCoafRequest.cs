@@ -1,4 +1,3 @@
-using MelveLin.Utils.Sanitizer;
 using System.ComponentModel.DataAnnotations;
 
 namespace MelveLin.DTO.Requests.Financeiro.Integracao.Coaf

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Faturamento.BuscarDadosNota;
 
 namespace MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt4010 {
     /// <summary>

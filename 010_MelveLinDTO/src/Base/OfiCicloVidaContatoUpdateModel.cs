@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Base
+{
+    public class OfiCicloVidaContatoUpdateModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Enum
+{
+    public class ScaCancelamentoJobDdResult
+    {
+    }
+}

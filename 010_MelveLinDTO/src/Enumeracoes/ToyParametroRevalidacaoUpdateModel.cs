@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Enumeracoes
+{
+    public class ToyParametroRevalidacaoUpdateModel
+    {
+    }
+}

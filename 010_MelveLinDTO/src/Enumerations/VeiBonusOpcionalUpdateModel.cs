@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Enumerations
+{
+    public class VeiBonusOpcionalUpdateModel
+    {
+    }
+}

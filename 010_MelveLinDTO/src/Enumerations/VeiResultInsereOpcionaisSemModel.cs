@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Enumerations
+{
+    public class VeiResultInsereOpcionaisSemModel
+    {
+        public string Opcional { get; set; }
+    }
+}

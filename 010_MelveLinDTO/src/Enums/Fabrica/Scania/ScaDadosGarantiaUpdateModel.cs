@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Enums.Fabrica.Scania
+{
+    public class ScaDadosGarantiaUpdateModel
+    {
+    }
+}

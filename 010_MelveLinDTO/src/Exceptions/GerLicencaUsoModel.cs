@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Exceptions
+{
+    public class GerLicencaUsoModel
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Exceptions
+{
+    public class OpenBankingResponse
+    {
+        public string payload { get; set; }
+    }
+}

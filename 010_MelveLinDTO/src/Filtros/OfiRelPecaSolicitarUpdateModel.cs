@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Filtros
+{
+    public class OfiRelPecaSolicitarUpdateModel
+    {
+    }
+}

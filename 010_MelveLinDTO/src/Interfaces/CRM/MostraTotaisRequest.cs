@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Interfaces.CRM
+{
+    public class MostraTotaisRequest
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+    }
+}

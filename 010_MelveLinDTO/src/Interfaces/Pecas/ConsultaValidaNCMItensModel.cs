@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Interfaces.Pecas
+{
+    public class ConsultaValidaNCMItensModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Aplicacao.Controllers
+{
+    public class AtualizarPrecoUnitarioRequest
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Base
+{
+    public class ObterInfoVeiculoResult
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.BeltaroPromo.Motor
+{
+    public class NorvinoPromoServicoRequest
+    {
+    }
+}

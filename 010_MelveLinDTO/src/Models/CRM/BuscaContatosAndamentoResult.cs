@@ -1,0 +1,10 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class BuscaContatosAndamentoResult
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public long Contato { get; set; }
+        public int UsuarioEncaminhado { get; set; }
+    }
+}

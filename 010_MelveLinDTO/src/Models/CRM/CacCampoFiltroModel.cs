@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class CacCampoFiltroModel : CacCampoFiltroBaseModel
+    {
+        public int CampoFiltro { get; set; }
+    }
+}

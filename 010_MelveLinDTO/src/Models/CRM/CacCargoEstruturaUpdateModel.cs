@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class CacCargoEstruturaUpdateModel
+    {
+        public CacCargoModel NovosDadosRegistro { get; set; }
+        public CacCargoBaseModel IdentificadorRegistro { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class CacContatoOrigemModel
+    {
+        public string Origem { get; set; }
+    }
+}

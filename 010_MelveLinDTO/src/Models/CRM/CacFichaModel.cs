@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class CacFichaModel
+    {
+        public long Ficha { get; set; }
+    }
+}

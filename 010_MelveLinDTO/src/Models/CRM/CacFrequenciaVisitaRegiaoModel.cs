@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class CacFrequenciaVisitaRegiaoModel : CacFrequenciaVisitaRegiaoBaseModel
+    {
+        public long Frequencia { get; set; }
+    }
+}

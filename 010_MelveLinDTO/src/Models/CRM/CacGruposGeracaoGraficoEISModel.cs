@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class CacGruposGeracaoGraficoEISModel
+    {
+        public int empresa { get; set; }
+        public string grupo { get; set; }
+        public string desGrupo { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class CacLigacaoHistoricoModel : CacLigacaoHistoricoBaseModel
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public int Ramal { get; set; }
+        public long Sequencia { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class CacRamoAtividadeModel
+    {
+        public string ramoAtividade { get; set; }
+    }
+}

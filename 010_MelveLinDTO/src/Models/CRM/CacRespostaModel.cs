@@ -1,0 +1,16 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class CacRespostaModel
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public string Contato { get; set; }
+        public int Cliente { get; set; }
+        public int NroOS { get; set; }
+        public string Questionario { get; set; }
+        public int Nota { get; set; }
+        public bool Respondeu { get; set; }
+        public List<string> ItemRespostas { get; set; }
+        public string Dispositivo { get; set; }
+    }
+}

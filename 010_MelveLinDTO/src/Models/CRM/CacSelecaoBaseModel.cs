@@ -1,0 +1,10 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class CacSelecaoBaseModel
+    {
+        public int Empresa { get; set; }
+        public long Selecao { get; set; }
+        public int Revenda { get; set; }
+        public int PastaSelecao { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class CacSubTipoContatoDadosAdicionaisModel
+    {
+        public int TipoContato { get; set; }
+    }
+}

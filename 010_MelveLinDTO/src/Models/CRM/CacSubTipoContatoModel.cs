@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class CacSubTipoContatoModel : CacSubTipoContatoBaseModel
+    {
+        public int Empresa { get; set; }
+        public int TipoContato { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class Cac_FormaContatoModel
+    {
+        public int Empresa { get; set; }
+        public string TipoFormaContato { get; set; }
+        public string FormaContato { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace MelveLin.DTO.Models.CRM.Cadastros
+{
+    public class ManutencaoTipoAtendimentoModels
+    {
+        public int empresa { get; set; }
+        public int codTipoAtendimento { get; set; }
+        public string descricao { get; set; }
+        public string efetivo { get; set; }
+    }
+}

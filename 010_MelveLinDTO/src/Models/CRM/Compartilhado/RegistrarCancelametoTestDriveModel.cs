@@ -1,0 +1,11 @@
+namespace MelveLin.DTO.Models.CRM.Compartilhado
+{
+    public class RegistrarCancelametoTestDriveModel
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public string Ficha { get; set; }
+        public int Usuario { get; set; }
+        public long IdAtividade { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class ConfirmaVendasPerdidasRequest
+    {
+        public DateTime? DtaVendaPerdida { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class DirecionamentoCentralTelefonicaResult
+    {
+        public string Tela { get; set; }
+        public string NomeFuncao { get; set; }
+        public bool ParametroTela { get; set; }
+    }
+}

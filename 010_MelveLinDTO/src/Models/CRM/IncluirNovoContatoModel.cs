@@ -1,0 +1,11 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class IncluirNovoContatoModel
+    {
+        public string Perguntas { get; set; }
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public int UsuarioAplicacao { get; set; }
+        public string ClienteSelecionadoCodigo { get; set; }
+    }
+}

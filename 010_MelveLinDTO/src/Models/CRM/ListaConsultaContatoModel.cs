@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class ListaConsultaContatoModel
+    {
+        public string Contato { get; set; }
+    }
+}

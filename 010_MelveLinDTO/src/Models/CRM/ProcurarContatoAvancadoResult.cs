@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class ProcurarContatoAvancadoResult
+    {
+        public string FiltroPerfil { get; set; }
+        public List<ContatosAvancado> ListaContatos { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class ResgateCacContatoModel
+    {
+        public char Resgate { get; set; }
+        public string UsuarioEncaminhado { get; set; }
+    }
+}

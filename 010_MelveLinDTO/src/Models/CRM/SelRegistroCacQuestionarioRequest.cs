@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class SelRegistroCacQuestionarioRequest
+    {
+        public int Empresa { get; set; }
+        public string MultiplaEscolha { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class SelRegistroTipoRequest
+    {
+        public int Empresa { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.CRM.Sincronizacao
+{
+    public class ConsultaLogSincronizacaoResponse
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Cadastro
+{
+    public class FiltroBuscarVeiculosModel
+    {
+    }
+}

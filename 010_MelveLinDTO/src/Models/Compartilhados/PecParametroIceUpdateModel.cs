@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Compartilhados
+{
+    public class PecParametroIceUpdateModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Contabilidade
+{
+    public class CTBHistoricoComplementarModel
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Contabilidade
+{
+    public class CTBHistoricoPadraolModel
+    {
+        public string empresa { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace MelveLin.DTO.Models.Contabilidade
+{
+    public class CtbCentroCustoModel
+    {
+        public int empresa { get; set; }
+        public int revenda { get; set; }
+        public string centroSuperior { get; set; }
+        public string centroCusto { get; set; }
+        public string inativoConsultas { get; set; }
+        public string identificacao { get; set; }
+        public string geraResultado { get; set; }
+    }
+}

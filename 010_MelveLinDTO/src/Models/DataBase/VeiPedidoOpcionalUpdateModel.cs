@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.DataBase
+{
+    public class VeiPedidoOpcionalUpdateModel
+    {
+    }
+}

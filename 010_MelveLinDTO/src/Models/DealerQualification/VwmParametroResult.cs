@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.DealerQualification
+{
+    public class VwmParametroResult
+    {
+        public string NomeFantasia { get; set; }
+    }
+}

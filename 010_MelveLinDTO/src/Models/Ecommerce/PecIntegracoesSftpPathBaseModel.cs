@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Ecommerce
+{
+    public class PecIntegracoesSftpPathBaseModel
+    {
+    }
+}

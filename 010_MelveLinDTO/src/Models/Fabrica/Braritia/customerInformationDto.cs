@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Fabrica.Braritia
+{
+    public class customerInformationDto
+    {
+        public customerInformationHeaderDto customerInformationHeader { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Fabrica.Braritia
+{
+    public class customerInformationHeaderDto
+    {
+        public string documentDateTime { get; set; }
+        public bool documentDateTimeSpecified { get; set; }
+        public documentIdentificationGroupDto documentIdentificationGroup { get; set; }
+    }
+}

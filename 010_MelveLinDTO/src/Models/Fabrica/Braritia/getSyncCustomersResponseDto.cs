@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Fabrica.Braritia
+{
+    public class getSyncCustomersResponseDto
+    {
+        public string customers { get; set; }
+    }
+}

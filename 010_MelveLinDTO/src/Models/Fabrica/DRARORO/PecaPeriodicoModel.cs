@@ -1,0 +1,11 @@
+namespace MelveLin.DTO.Models.Fabrica.DRARORO
+{
+    public class PecaPeriodicoModel
+    {
+        public int ItemEstoque { get; set; }
+        public string ItemEstoquePublico { get; set; }
+        public decimal Quantidade { get; set; }
+        public decimal ValorUnitario { get; set; }
+        public string Descricao { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace MelveLin.DTO.Models.Fabrica.DRARORO
+{
+    public class ServicoPeriodicoModel
+    {
+        public int Servico { get; set; }
+        public string MaoDeObra { get; set; }
+        public decimal UnidadeTempo { get; set; }
+        public decimal ValorUnitario { get; set; }
+        public string Descricao { get; set; }
+    }
+}

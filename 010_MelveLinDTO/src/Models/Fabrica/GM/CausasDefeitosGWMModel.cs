@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Fabrica.GM
+{
+    public class CausasDefeitosGWMModel
+    {
+    }
+}

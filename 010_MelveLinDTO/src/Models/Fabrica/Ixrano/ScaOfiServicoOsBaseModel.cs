@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Fabrica.Ixrano
+{
+    public class ScaOfiServicoOsBaseModel
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.Fabrica.Lorneren
+{
+    public class HonParametroModel
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+    }
+}

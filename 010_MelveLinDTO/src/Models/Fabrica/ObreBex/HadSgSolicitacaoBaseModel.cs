@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Fabrica.ObreBex
+{
+    public class HadSgSolicitacaoBaseModel
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace MelveLin.DTO.Models.Fabrica.ObreBex
+{
+    public class HadSgSolicitacaoModel : HadSgSolicitacaoBaseModel
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public int NroOs { get; set; }
+        public int Lancamento { get; set; }
+    }
+}

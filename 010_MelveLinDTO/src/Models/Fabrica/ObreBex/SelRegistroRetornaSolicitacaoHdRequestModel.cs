@@ -1,0 +1,10 @@
+namespace MelveLin.DTO.Models.Fabrica.ObreBex
+{
+    public class SelRegistroRetornaSolicitacaoHdRequestModel
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public int NroOs { get; set; }
+        public string Selecionados { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Fabrica.Obvavex
+{
+    public class SaleForceHyundaiProposal_cModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Fabrica.PRIRALOR.Address
+{
+    public class CountryModelApi
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Fabrica.PRIRALOR.Leads
+{
+    public class LeadReportModelApi
+    {
+    }
+}

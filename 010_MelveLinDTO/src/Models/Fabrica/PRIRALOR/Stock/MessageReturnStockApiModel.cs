@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Fabrica.PRIRALOR.Stock
+{
+    public class MessageReturnStockApiModel
+    {
+    }
+}

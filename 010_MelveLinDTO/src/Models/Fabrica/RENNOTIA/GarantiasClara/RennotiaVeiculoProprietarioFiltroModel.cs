@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Fabrica.RENNOTIA.GarantiasClara
+{
+    public class RennotiaVeiculoProprietarioFiltroModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Fabrica.RENNOTIA.Pecas.ImportacaoItensAlternativos
+{
+    public class RequestImportaArquivoModel
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Fabrica.RENNOTIA.Pecas.ImportacaoItensAlternativos
+{
+    public class RequestSelRegistroCodigoTributacaoModel
+    {
+        public int Empresa { get; set; }
+    }
+}

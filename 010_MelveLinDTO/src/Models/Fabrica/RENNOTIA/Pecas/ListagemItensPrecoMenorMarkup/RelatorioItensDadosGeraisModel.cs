@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Fabrica.RENNOTIA.Pecas.ListagemItensPrecoMenorMarkup
+{
+    public class RelatorioItensDadosGeraisModel
+    {
+        public string NomeFantasia { get; set; }
+    }
+}

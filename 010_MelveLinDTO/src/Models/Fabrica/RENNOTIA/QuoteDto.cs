@@ -1,0 +1,18 @@
+namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
+{
+    public class QuoteDto
+    {
+        public List<QuoteDetailDto> QuoteDetails { get; set; }
+        public Guid? QuoteId { get; set; }
+        public long Proposta { get; set; }
+        public string PdfFile { get; set; }
+        public bool? GerarPDFDetalhado { get; set; }
+        public bool? GerarPDFSimplificado { get; set; }
+        public bool? IncluirFichaTecnica { get; set; }
+        public bool? IncluirImagemSerie { get; set; }
+        public bool? IncluirServicos { get; set; }
+        public int? Cliente { get; set; }
+        public string Contato { get; set; }
+        public string Status { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
+{
+    public class RennotiaMontaStarClassParametrosModel
+    {
+        public int Tipo { get; set; }
+        public string TipoServico { get; set; }
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public string PeriodoEmissaoNotaFiscalInicial { get; set; }
+        public string PeriodoEmissaoNotaFiscalFinal { get; set; }
+        public string Revendas { get; set; }
+        public string Departamento { get; set; }
+        public string GrupoPecas { get; set; }
+        public string TiposTransacao { get; set; }
+        public bool ImprimeRelatorio { get; set; }
+        public bool IncluirServicosFeitosFora { get; set; }
+    }
+}

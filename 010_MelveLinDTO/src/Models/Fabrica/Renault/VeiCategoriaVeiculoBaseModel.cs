@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.Fabrica.Renault
+{
+    public class VeiCategoriaVeiculoBaseModel
+    {
+        public int Empresa { get; set; }
+        public int CategoriaVeiculo { get; set; }
+    }
+}

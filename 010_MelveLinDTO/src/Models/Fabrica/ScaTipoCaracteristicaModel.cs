@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Fabrica
+{
+    public class ScaTipoCaracteristicaModel : ScaTipoCaracteristicaBaseModel
+    {
+        public int CodCaracteristica { get; set; }
+    }
+}

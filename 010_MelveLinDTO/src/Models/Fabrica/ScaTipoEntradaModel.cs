@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Fabrica
+{
+    public class ScaTipoEntradaModel : ScaTipoEntradaBaseModel
+    {
+        public string TipoEntrada { get; set; }
+    }
+}

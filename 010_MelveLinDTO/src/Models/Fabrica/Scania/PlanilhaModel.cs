@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Fabrica.Scania
+{
+    public class PlanilhaModel
+    {
+        public List<InformacaoPlanilha> Celulas { get; set; }
+        public string NomePlanilha { get; set; }
+        public string ExcelMergedCells { get; set; }
+    }
+}

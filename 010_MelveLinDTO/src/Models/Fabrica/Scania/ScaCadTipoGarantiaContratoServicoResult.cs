@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Fabrica.Scania
+{
+    public class ScaCadTipoGarantiaContratoServicoResult
+    {
+        public string ScaContratoManutencao { get; set; }
+    }
+}

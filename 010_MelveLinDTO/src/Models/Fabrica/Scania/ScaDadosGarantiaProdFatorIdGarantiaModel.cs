@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Fabrica.Scania
+{
+    public class ScaDadosGarantiaProdFatorIdGarantiaModel
+    {
+        public int IdGarantia { get; set; }
+    }
+}

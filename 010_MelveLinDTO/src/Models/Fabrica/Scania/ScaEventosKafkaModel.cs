@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Fabrica.Scania
+{
+    public class ScaEventosKafkaModel
+    {
+    }
+}

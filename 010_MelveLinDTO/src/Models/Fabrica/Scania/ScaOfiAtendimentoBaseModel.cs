@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Fabrica.Scania
+{
+    public class ScaOfiAtendimentoBaseModel
+    {
+        public long SeqAtendimento { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Fabrica.Scania
+{
+    public class ScaOfiTipoServicoModel : ScaOfiTipoServicoBaseModel
+    {
+        public char? GoodWill { get; set; }
+        public string CodTipoGarantia { get; set; }
+        public int? IdTipoGarantia { get; set; }
+    }
+}

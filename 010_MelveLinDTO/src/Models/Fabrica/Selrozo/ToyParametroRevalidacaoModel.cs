@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Fabrica.Selrozo
+{
+    public class ToyParametroRevalidacaoModel : ToyParametroRevalidacaoBaseModel
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public string CodigoSerie { get; set; }
+    }
+}

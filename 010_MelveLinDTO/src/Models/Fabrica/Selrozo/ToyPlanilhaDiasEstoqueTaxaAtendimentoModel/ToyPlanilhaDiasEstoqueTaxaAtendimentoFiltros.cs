@@ -1,0 +1,12 @@
+namespace MelveLin.DTO.Models.Fabrica.Selrozo.ToyPlanilhaDiasEstoqueTaxaAtendimentoModel
+{
+    public class ToyPlanilhaDiasEstoqueTaxaAtendimentoFiltros
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public int AnoInicial { get; set; }
+        public int AnoFinal { get; set; }
+        public int MesInicial { get; set; }
+        public string MesFinal { get; set; }
+    }
+}

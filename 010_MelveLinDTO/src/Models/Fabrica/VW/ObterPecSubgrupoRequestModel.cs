@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Fabrica.VW
+{
+    public class ObterPecSubgrupoRequestModel
+    {
+        public int Empresa { get; set; }
+    }
+}

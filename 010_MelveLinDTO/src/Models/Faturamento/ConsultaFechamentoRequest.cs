@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class ConsultaFechamentoRequest
+    {
+        public int Usuario { get; set; }
+    }
+}

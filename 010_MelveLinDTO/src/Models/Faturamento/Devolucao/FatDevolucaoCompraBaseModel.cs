@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Faturamento.Devolucao
+{
+    public class FatDevolucaoCompraBaseModel
+    {
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Faturamento.Devolucao
+{
+    public class FatDevolucaoVendaBaseModel
+    {
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class DiaSemanaModel
+    {
+        public string DiaSemana { get; set; }
+        public int Quantidade { get; set; }
+    }
+}

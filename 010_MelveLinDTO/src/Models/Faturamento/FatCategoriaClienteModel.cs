@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class FatCategoriaClienteModel
+    {
+        public int categoria { get; set; }
+    }
+}

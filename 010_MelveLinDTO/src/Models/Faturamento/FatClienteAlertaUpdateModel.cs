@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class FatClienteAlertaUpdateModel
+    {
+    }
+}

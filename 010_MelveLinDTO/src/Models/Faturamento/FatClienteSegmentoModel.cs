@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class FatClienteSegmentoModel : FatClienteSegmentoBaseModel
+    {
+        public string DesSegmento { get; set; }
+    }
+}

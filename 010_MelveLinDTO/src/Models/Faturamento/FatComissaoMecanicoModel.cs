@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class FatComissaoMecanicoModel : FatComissaoMecanicoBaseModel
+    {
+        public string Formula { get; set; }
+        public string Padrao { get; set; }
+        public int CodComissao { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class InputVisiveisPeriodoTrocaModel
+    {
+        public string KmCaption { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class InputVisiveisTelaBancoResult
+    {
+        public bool Funcao29 { get; set; }
+    }
+}

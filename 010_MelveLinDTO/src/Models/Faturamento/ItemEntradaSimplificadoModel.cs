@@ -1,0 +1,23 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class ItemEntradaSimplificadoModel
+    {
+        public int ItemEstoque { get; set; }
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public int Ordem { get; set; }
+        public string Pedido { get; set; }
+        public int? NroOs { get; set; }
+        public string ItemEstoquePub { get; set; }
+        public double Quantidade { get; set; }
+        public int NfeNumeroAdicao { get; set; }
+        public long PosicaoFiscal { get; set; }
+        public long NumeroNotaFiscal { get; set; }
+        public string SerieNotaFiscal { get; set; }
+        public string TipoTransacao { get; set; }
+        public int Contador { get; set; }
+        public string DesItemEstoque { get; set; }
+        public int ValFrete { get; set; }
+        public int ValCreditoIcmsSimplesNac { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class MidiaLocalModel
+    {
+        public string DescMidia { get; set; }
+        public int Quantidade { get; set; }
+    }
+}

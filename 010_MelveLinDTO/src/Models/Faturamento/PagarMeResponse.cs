@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class PagarMeResponse
+    {
+        public string Payload { get; set; }
+    }
+}

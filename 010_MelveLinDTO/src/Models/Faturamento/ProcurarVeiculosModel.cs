@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class ProcurarVeiculosModel
+    {
+        public string NomeFamilia { get; set; }
+    }
+}

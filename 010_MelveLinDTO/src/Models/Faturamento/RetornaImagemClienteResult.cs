@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class RetornaImagemClienteResult
+    {
+        public string NomeArquivo { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class SelRegistroCepRequest
+    {
+        public string Selecionados { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class SelRegistroClientePagtoRequest
+    {
+        public string MultiplaEscolha { get; set; }
+        public string Selecionados { get; set; }
+        public bool MostrarTodas { get; set; }
+    }
+}

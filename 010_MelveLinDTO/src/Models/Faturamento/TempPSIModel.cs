@@ -1,0 +1,13 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class TempPSIModel
+    {
+        public int NroEntrevista { get; set; }
+        public string DesEscolha { get; set; }
+        public string Questao { get; set; }
+        public int Nota { get; set; }
+        public string DesQuestao { get; set; }
+        public int Percentual { get; set; }
+        public string Resultado { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Financeiro
+{
+    public class FiltroTituloControleBancario
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Financeiro.Integracao.Coaf.Comunicacao.Envio
+{
+    public class FinCoafEnquadramentoResponse
+    {
+    }
+}

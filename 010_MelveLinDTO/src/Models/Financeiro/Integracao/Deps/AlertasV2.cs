@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Financeiro.Integracao.Deps
+{
+    public class AlertasV2
+    {
+        public List<string> Alertas { get; set; }
+    }
+}

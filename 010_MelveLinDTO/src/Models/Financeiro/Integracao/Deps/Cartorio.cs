@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Financeiro.Integracao.Deps
+{
+    public class Cartorio
+    {
+    }
+}

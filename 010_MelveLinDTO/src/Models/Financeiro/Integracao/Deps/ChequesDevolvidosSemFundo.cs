@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Financeiro.Integracao.Deps
+{
+    public class ChequesDevolvidosSemFundo
+    {
+        public int TotalCheques { get; set; }
+    }
+}

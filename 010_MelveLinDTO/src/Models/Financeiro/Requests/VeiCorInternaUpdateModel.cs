@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Financeiro.Requests
+{
+    public class VeiCorInternaUpdateModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Fulfillment
+{
+    public class FulfillmentGerLogModel
+    {
+    }
+}

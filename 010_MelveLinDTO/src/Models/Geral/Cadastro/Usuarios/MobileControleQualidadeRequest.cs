@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Geral.Cadastro.Usuarios
+{
+    public class MobileControleQualidadeRequest
+    {
+    }
+}

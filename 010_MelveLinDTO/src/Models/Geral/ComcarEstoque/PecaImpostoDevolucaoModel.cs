@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Geral.ComcarEstoque
+{
+    public class PecaImpostoDevolucaoModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Geral.Compartilhado.Relatorios.Bematech
+{
+    public class BematechOrcamentoServicoModel
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.Geral
+{
+    public class ConsultaFichaColaboracaoVendaModel
+    {
+        public long FichaColaboracaoVenda { get; set; }
+        public char ColaboracaoVenda { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Geral
+{
+    public class EndSyncPackageResultModel
+    {
+        public DateTime DateLastSync { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Geral
+{
+    public class GerFormularioCapaModel
+    {
+        public string Serie { get; set; }
+    }
+}

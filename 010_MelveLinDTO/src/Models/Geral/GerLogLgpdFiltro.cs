@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Geral
+{
+    public class GerLogLgpdFiltro
+    {
+        public List<GerLogLgpd> Filtro { get; set; }
+    }
+}

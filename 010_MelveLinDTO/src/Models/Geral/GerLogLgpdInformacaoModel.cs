@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Geral
+{
+    public class GerLogLgpdInformacaoModel
+    {
+        public string Instituicao { get; set; }
+        public string Cnpj { get; set; }
+        public string TipoDeInformacao { get; set; }
+    }
+}

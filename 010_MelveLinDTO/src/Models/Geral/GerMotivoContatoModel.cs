@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.Geral
+{
+    public class GerMotivoContatoModel
+    {
+        public int Motivo { get; set; }
+        public string DesMotivo { get; set; }
+    }
+}

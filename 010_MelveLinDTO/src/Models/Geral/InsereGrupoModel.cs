@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Geral
+{
+    public class InsereGrupoModel
+    {
+        public string DesGrupo { get; set; }
+    }
+}

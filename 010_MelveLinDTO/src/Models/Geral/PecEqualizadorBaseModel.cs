@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Geral
+{
+    public class PecEqualizadorBaseModel
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public string ItemEstoque { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+using MelveLin.DTO.Models.Compartilhados;
+
+namespace MelveLin.DTO.Models.Geral
+{
+    public class PecParametroIceModel : PecParametroIceBaseModel
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public int CodigoPecaInicio { get; set; }
+        public int QuantidadeInicio { get; set; }
+        public int ValorInicio { get; set; }
+        public bool LayoutImportacaoSelrozo { get; set; }
+        public int CodigoPecaFim { get; set; }
+        public decimal QuantidadeFim { get; set; }
+        public decimal ValorFim { get; set; }
+        public char ValorUtilizar { get; set; }
+    }
+}

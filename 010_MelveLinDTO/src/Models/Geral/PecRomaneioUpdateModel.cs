@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Geral
+{
+    public class PecRomaneioUpdateModel
+    {
+    }
+}

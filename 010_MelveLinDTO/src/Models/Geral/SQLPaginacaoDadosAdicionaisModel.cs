@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Geral
+{
+    public class SQLPaginacaoDadosAdicionaisModel
+    {
+        public string Filiais { get; set; }
+    }
+}

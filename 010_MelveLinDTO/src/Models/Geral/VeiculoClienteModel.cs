@@ -1,0 +1,20 @@
+namespace MelveLin.DTO.Models.Geral
+{
+    public class VeiculoClienteModel
+    {
+        public string Chassi { get; set; }
+        public int Quilometragem { get; set; }
+        public int AnoFabricacao { get; set; }
+        public int AnoModelo { get; set; }
+        public DateTime DataVenda { get; set; }
+        public DateTime DataUltServico { get; set; }
+        public string TipoRevisao { get; set; }
+        public string DescricaoUltimoServico { get; set; }
+        public int CodigoModelo { get; set; }
+        public string DescricaoModelo { get; set; }
+        public string Placa { get; set; }
+        public string CorExterna { get; set; }
+        public string TipoCombustivel { get; set; }
+        public int NroVirada { get; set; }
+    }
+}

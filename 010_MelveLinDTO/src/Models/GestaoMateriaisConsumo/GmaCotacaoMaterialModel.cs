@@ -1,0 +1,13 @@
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace MelveLin.DTO.Models.GestaoMateriaisConsumo
+{
+    public class GmaCotacaoMaterialModel : GmaCotacaoMaterialBaseModel
+    {
+        [Column("QUANTIDADE")]
+        public decimal Quantidade { get; set; }
+
+        [Column("APRESENTACAO")]
+        public string Apresentacao { get; set; }
+    }
+}

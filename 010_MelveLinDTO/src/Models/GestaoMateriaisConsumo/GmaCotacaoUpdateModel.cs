@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.GestaoMateriaisConsumo
+{
+    public class GmaCotacaoUpdateModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Helpers
+{
+    public class ScaItemEstoqueUpdateModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models
+{
+    public class MergeObject
+    {
+    }
+}

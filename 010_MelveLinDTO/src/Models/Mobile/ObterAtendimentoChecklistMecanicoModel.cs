@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Mobile
+{
+    public class ObterAtendimentoChecklistMecanicoModel
+    {
+    }
+}

@@ -1,0 +1,21 @@
+namespace MelveLin.DTO.Models.Oficina
+{
+    public class BotaoEncerrarModalCdt
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public List<RetornaSqlOutrosServicosAnd> ServicosEmAndamento { get; set; }
+        public int? NroOs { get; set; }
+        public DateTime HoraFinal { get; set; }
+        public int? CodigoMecanico { get; set; }
+        public OfiParametroCDTModel ParametroCdt { get; set; }
+        public List<string> ServicosLancados { get; set; }
+        public string PerguntaPararTodosServicos { get; set; }
+        public DateTime? DataInicioCdt { get; set; }
+        public int NroLancamento { get; set; }
+        public string PerguntaPecasNaoUtilizadas { get; set; }
+        public int Usuario { get; set; }
+        public string ServicoEmAndamentoSelecionado { get; set; }
+        public int NroLancamentoOs { get; set; }
+    }
+}

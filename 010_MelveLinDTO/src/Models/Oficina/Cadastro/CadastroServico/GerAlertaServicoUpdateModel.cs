@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Oficina.Cadastro.CadastroServico
+{
+    public class GerAlertaServicoUpdateModel
+    {
+    }
+}

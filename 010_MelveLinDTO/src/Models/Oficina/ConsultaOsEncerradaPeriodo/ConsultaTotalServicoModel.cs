@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Oficina.ConsultaOsEncerradaPeriodo
+{
+    public class ConsultaTotalServicoModel
+    {
+    }
+}

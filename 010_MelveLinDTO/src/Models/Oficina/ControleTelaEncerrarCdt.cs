@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Oficina
+{
+    public class ControleTelaEncerrarCdt
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Oficina.Gestao
+{
+    public class ObterComparecimentoResult
+    {
+        public List<string> Items { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Oficina
+{
+    public class NorvinoPromoServicoBaseModel
+    {
+        public long Id { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace MelveLin.DTO.Models.Oficina
+{
+    public class ObterMecanicoModel
+    {
+        public int? HorarioOficinaSabado { get; set; }
+        public int SecaoOficina { get; set; }
+        public int HorarioOficina { get; set; }
+        public DateTime UltimoCdtFechado { get; set; }
+        public char? CdtAberto { get; set; }
+        public int Status { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Oficina
+{
+    public class OfiCheckVeiculoModel : OfiCheckVeiculoBaseModel
+    {
+        public DateTime DtaRealizacao { get; set; }
+        public int UsuResponsavel { get; set; }
+        public char Tipo { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Oficina
+{
+    public class OfiCicloModeloModel
+    {
+        public int Id { get; set; }
+        public string Modelo { get; set; }
+        public string Marca { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+namespace MelveLin.DTO.Models.Oficina
+{
+    public class OfiCicloVidaContatoModel : OfiCicloVidaContatoBaseModel
+    {
+        public int? Empresa { get; set; }
+        public int? Revenda { get; set; }
+        public string ContatoAnterior { get; set; }
+        public DateTime DtaPrevista { get; set; }
+        public string Contato { get; set; }
+        public string Chassi { get; set; }
+        public string KilometragemAnterior { get; set; }
+        public int Kilometragem { get; set; }
+        public DateTime DtaContatoAnterior { get; set; }
+        public int QtdMeses { get; set; }
+        public DateTime? DtaAtualizacao { get; set; }
+        public int Usuario { get; set; }
+        public string Observacoes { get; set; }
+        public string CicloVidaId { get; set; }
+        public char Situacao { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Oficina
+{
+    public class OfiCustoIndustrializacaoModel
+    {
+        public int empresa { get; set; }
+    }
+}

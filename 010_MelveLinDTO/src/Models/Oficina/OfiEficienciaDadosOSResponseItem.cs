@@ -1,0 +1,11 @@
+namespace MelveLin.DTO.Models.Oficina
+{
+    public class OfiEficienciaDadosOSResponseItem
+    {
+        public DateTime DataEmissao { get; set; }
+        public int NroOs { get; set; }
+        public List<string> ItemsServicoOs { get; set; }
+        public string Eficiencia { get; set; }
+        public string PercEficiencia { get; set; }
+    }
+}

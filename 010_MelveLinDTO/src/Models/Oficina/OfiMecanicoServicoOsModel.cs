@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Oficina
+{
+    public class OfiMecanicoServicoOsModel : OfiMecanicoServicoOsBaseModel
+    {
+        public int ExecutadoSecao { get; set; }
+    }
+}

@@ -1,0 +1,29 @@
+namespace MelveLin.DTO.Models.Oficina
+{
+    public class RetornaValidacaoCdt
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public decimal? Quantidade { get; set; }
+        public ObterMecanicoModel InformacaoMecanico { get; set; }
+        public int CodigoMecanico { get; set; }
+        public char MostrarTodosServicos { get; set; }
+        public OfiParametroCDTModel ParametroCdt { get; set; }
+        public int NroOs { get; set; }
+        public int NroLancamento { get; set; }
+        public string DesSecaoMecanico { get; set; }
+        public DateTime? DataInicioCdt { get; set; }
+        public int NroLancamentoOs { get; set; }
+        public string Servico { get; set; }
+        public string Descricao { get; set; }
+        public string MaoDeObra { get; set; }
+        public string DesMaoDeObra { get; set; }
+        public string TipoServico { get; set; }
+        public int Usuario { get; set; }
+        public string Modelo { get; set; }
+        public string Engenharia { get; set; }
+        public string Adicional { get; set; }
+        public string DesMecanico { get; set; }
+        public string SecaoMecanico { get; set; }
+    }
+}

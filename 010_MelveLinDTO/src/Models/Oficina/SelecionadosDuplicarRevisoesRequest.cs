@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Oficina
+{
+    public class SelecionadosDuplicarRevisoesRequest
+    {
+        public string Selecionados { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Oficina
+{
+    public class SelecionadosImportarModeloRequest
+    {
+        public string Selecionados { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Peca
+{
+    public class ServicosAgendasModel
+    {
+    }
+}

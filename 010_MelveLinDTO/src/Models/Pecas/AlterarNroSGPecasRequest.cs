@@ -1,0 +1,12 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class AlterarNroSGPecasRequest
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public int NroOs { get; set; }
+        public int NroLancamento { get; set; }
+        public long Contato { get; set; }
+        public int NovoValorSg { get; set; }
+    }
+}

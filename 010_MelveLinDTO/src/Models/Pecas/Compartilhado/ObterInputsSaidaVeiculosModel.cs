@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Pecas.Compartilhado
+{
+    public class ObterInputsSaidaVeiculosModel
+    {
+        public bool HabilitaValorVeiculo { get; set; }
+    }
+}

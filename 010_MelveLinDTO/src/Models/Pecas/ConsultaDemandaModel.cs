@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class ConsultaDemandaModel
+    {
+        public int? Demanda { get; set; }
+    }
+}

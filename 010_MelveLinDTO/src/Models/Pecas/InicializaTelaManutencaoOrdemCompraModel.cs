@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class InicializaTelaManutencaoOrdemCompraModel
+    {
+        public bool IntegracaoComLink { get; set; }
+        public bool ParametrosDRARORO { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class ListaAgrupaItemRequestModel
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public string AgrupoItem { get; set; }
+    }
+}

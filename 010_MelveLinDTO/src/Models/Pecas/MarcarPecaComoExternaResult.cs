@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class MarcarPecaComoExternaResult
+    {
+        public string BtnPecaExternaCaption { get; set; }
+        public string MensagemSucesso { get; set; }
+    }
+}

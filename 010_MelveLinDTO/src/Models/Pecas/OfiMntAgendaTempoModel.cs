@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class OfiMntAgendaTempoModel
+    {
+        public bool Tempo { get; set; }
+    }
+}

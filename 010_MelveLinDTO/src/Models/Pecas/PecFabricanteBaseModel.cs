@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class PecFabricanteBaseModel
+    {
+        public int CodigoFabricante { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class PecKitDescOsModel
+    {
+        public int Empresa { get; set; }
+        public int SequencialDescOS { get; set; }
+        public string DescricaoOs { get; set; }
+    }
+}

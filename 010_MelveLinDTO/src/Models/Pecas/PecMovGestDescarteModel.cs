@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class PecMovGestDescarteModel : PecMovGestDescarteBaseModel
+    {
+        public long Id { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class PecMovGestDescarteUpdateModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class PecParametrosAltContagemInventarioModel
+    {
+        public string ItemEstoque { get; set; }
+        public string ItemEstoquePub { get; set; }
+        public string DesItemEstoque { get; set; }
+    }
+}

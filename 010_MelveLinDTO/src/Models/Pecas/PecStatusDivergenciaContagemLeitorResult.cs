@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class PecStatusDivergenciaContagemLeitorResult
+    {
+        public string Mensagem { get; set; }
+        public bool QuestionaImprimeDivergencias { get; set; }
+        public string Contagem { get; set; }
+    }
+}

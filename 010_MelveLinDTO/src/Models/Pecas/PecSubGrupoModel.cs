@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class PecSubGrupoModel
+    {
+        public string SubGrupo { get; set; }
+        public int Empresa { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class PecTabelaPrecoItemBaseModel
+    {
+        public int Empresa { get; set; }
+        public int Tabela { get; set; }
+        public string ItemEstoque { get; set; }
+    }
+}

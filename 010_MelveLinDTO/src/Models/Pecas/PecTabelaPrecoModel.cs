@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class PecTabelaPrecoModel : PecTabelaPrecoBaseModel
+    {
+        public string Descricao { get; set; }
+    }
+}

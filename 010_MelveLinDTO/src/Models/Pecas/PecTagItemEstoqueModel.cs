@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class PecTagItemEstoqueModel : PecTagItemEstoqueBaseModel
+    {
+        public string Nome { get; set; }
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class SelRegistroSegmentoNCMRequest
+    {
+        public string Selecionados { get; set; }
+    }
+}

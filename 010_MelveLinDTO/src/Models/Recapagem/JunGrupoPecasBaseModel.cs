@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Recapagem
+{
+    public class JunGrupoPecasBaseModel
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public int Sequencia { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace MelveLin.DTO.Models.Recapagem
+{
+    public class JunGrupoPecasModel : JunGrupoPecasBaseModel
+    {
+        public string Marca { get; set; }
+        public string Grupo { get; set; }
+        public int CodigoGrupoAlvodor { get; set; }
+        public string DesGrupoAlvodor { get; set; }
+        public char StatusEnvioAlvodor { get; set; }
+    }
+}

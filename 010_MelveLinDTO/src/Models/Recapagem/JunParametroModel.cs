@@ -1,0 +1,38 @@
+namespace MelveLin.DTO.Models.Recapagem
+{
+    public class JunParametroModel : JunParametroBaseModel
+    {
+        public string UrlServico { get; set; }
+        public int AbeOsIdMovimentoAlvodor { get; set; }
+        public int RecCarIdMovimentoAlvodor { get; set; }
+        public string PedidoDetalhado { get; set; }
+        public int CodigoEmpresaAlvodor { get; set; }
+        public int DevCarIdMovimentoAlvodor { get; set; }
+        public int? AbeOsServicoPadrao { get; set; }
+        public string EntEstTipoTransacao { get; set; }
+        public string EntEstSerieNf { get; set; }
+        public string AbeOsChassiPadrao { get; set; }
+        public string AbeOsTipoServicoServicos { get; set; }
+        public string AbeOsTipoServicoPecas { get; set; }
+        public int IdMarcaItensAlvodor { get; set; }
+        public string RecCarTipoTransacao { get; set; }
+        public string DevCarTipoTransacao { get; set; }
+        public string RecCarSerieNf { get; set; }
+        public string RecCarViaTransporte { get; set; }
+        public string RecCarCodModeloNf { get; set; }
+        public string RecCarCondicaoPagamento { get; set; }
+        public string RecCarCodigoTributacao { get; set; }
+        public string DevCarSerieNf { get; set; }
+        public string DevCarViaTransporte { get; set; }
+        public string DevCarCodModeloNf { get; set; }
+        public string DevCarCondicaoPagamento { get; set; }
+        public string DevCarCodigoTributacao { get; set; }
+        public DateTime DtaUltimaNfEnviada { get; set; }
+        public string EntEstViaTransporte { get; set; }
+        public string EntEstCodModeloNf { get; set; }
+        public string EntEstCodigoTributacao { get; set; }
+        public string EntEstCondicaoPagamento { get; set; }
+        public int AbeOsDepartamento { get; set; }
+        public string AbeOsCategoriaOs { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Recapagem
+{
+    public class JunPedidoCapaUpdateModel
+    {
+    }
+}

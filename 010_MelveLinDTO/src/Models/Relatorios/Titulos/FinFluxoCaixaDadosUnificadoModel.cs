@@ -1,0 +1,11 @@
+namespace MelveLin.DTO.Models.Relatorios.Titulos
+{
+    public class FinFluxoCaixaDadosUnificadoModel
+    {
+        public FinFluxoDeCaixaTabelaDeDadosItemModel ColunaSubcategoria { get; set; }
+        public RelFluxoCaixaRequestModel Request { get; set; }
+        public string Tipo { get; set; }
+        public var SubCategoria { get; set; }
+        public List<string> OrigemDados { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.Relatorios.Titulos
+{
+    public class FinFluxoDeCaixaSaldosBancoModel
+    {
+        public int Total { get; set; }
+        public List<FinFluxoDeCaixaDadosSaldosBancoModel> SaldoBancos { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.Relatorios.Titulos
+{
+    public class FinFluxoDeCaixaSaldosCaixaModel
+    {
+        public List<FinFluxoDeCaixaDadosSaldosCaixaModel> SaldoCaixas { get; set; }
+        public int Total { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Relatorios.Titulos
+{
+    public class FinFluxoDeCaixaTotalTitulosModel
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using MelveLin.DTO.Enums;
+
+namespace MelveLin.DTO.Models.Relatorios.Titulos
+{
+    public class RelFluxoCaixaAtualizaSaldosBancosRequestModel
+    {
+        public DataPeriodoInicioFimModel DatasPeriodo { get; set; }
+        public IEnumerable<string> EmpresasRevendas { get; set; }
+        public List<string> Bancos { get; set; }
+        public bool SubtraiValorRemessaPgto { get; set; }
+        public bool ConsiderarSaldoBancoIndependente { get; set; }
+        public EnumAtivoInativoTodos SelecionaBancosEnum { get; set; }
+        public bool MostrarSaldoInicial { get; set; }
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public bool Arredondamento { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace MelveLin.DTO.Models.Relatorios.Titulos
+{
+    public class RelFluxoCaixaAtualizaSaldosCaixasRequestModel
+    {
+        public DataPeriodoInicioFimModel DatasPeriodo { get; set; }
+        public List<string> Caixas { get; set; }
+        public IEnumerable<string> EmpresasRevendas { get; set; }
+        public bool ManterSaldoAtualCaixa { get; set; }
+        public bool Arredondamento { get; set; }
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public string SelecionaCaixasEnum { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.RennotiaFamo
+{
+    public class RennotiaFamoSaldoAnteriorModel : RennotiaFamoSaldoAnteriorBaseModel
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public DateTime DtaSaldo { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.RennotiaFamo
+{
+    public class RennotiaFamoSaldoAnteriorUpdateModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.ScaClienteCws
+{
+    public class ScaReservaCreditoUpdateModel
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace MelveLin.DTO.Models.ScaReservaCredito
+{
+    public class ScaReservaCreditoModel : ScaReservaCreditoBaseModel
+    {
+        public DateTime DataAgendamento { get; set; }
+        public DateTime DataConfirmacao { get; set; }
+        public DateTime DataReserva { get; set; }
+        public char Situacao { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Tordavo
+{
+    public class FraItemEstoqueBaseModel
+    {
+        public long IdFraItemEstoque { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Tordavo
+{
+    public class FraMarcasVinculadasFiltroModel
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Tordavo
+{
+    public class FraProdutoBaseModel
+    {
+        public int IdFraProduto { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace MelveLin.DTO.Models.Tordavo
+{
+    public class FraProdutoModel : FraProdutoBaseModel
+    {
+        public int IdFraMarca { get; set; }
+        public int Id { get; set; }
+        public string ProdutoId { get; set; }
+        public string Partnumber { get; set; }
+        public string Descricao { get; set; }
+        public string DescricaoAplicacao { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace MelveLin.DTO.Models.Tordavo
+{
+    public class TordavoProduto
+    {
+        public string Id { get; set; }
+        public string PartNumber { get; set; }
+        public string Especificacoes { get; set; }
+        public string Descricao { get; set; }
+        public string ProdutoId { get; set; }
+        public string AplicacaoResumo { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.VeiAvaliacaoOpcionais
+{
+    public class VeiOpcionalAvalBaseModel
+    {
+        public string OpcionalAval { get; set; }
+    }
+}

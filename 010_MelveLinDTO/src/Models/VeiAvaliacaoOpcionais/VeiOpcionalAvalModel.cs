@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.VeiAvaliacaoOpcionais
+{
+    public class VeiOpcionalAvalModel : VeiOpcionalAvalBaseModel
+    {
+        public int Empresa { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.VeiAvaliacaoOpcionais
+{
+    public class VeiOpcionalAvalUpdateModel
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.VeiCoresInternas
+{
+    public class VeiCorInternaModel : VeiCorInternaBaseModel
+    {
+        public int Empresa { get; set; }
+    }
+}

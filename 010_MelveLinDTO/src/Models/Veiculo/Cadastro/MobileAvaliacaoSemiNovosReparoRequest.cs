@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Veiculo.Cadastro
+{
+    public class MobileAvaliacaoSemiNovosReparoRequest
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Veiculo.Cadastro
+{
+    public class SelRegistroLocalizacaoRequest
+    {
+        public string Selecionados { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace MelveLin.DTO.Models.Veiculo.Cadastro
+{
+    public class VeiItensSerieBaseModel
+    {
+        public int Empresa { get; set; }
+        public string Modelo { get; set; }
+        public int AnoModelo { get; set; }
+        public string Edicao { get; set; }
+    }
+}

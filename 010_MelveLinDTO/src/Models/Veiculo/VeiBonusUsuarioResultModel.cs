@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Veiculo
+{
+    public class VeiBonusUsuarioResultModel
+    {
+        public int Usuario { get; set; }
+    }
+}

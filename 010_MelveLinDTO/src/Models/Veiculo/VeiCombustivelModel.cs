@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Veiculo
+{
+    public class VeiCombustivelModel
+    {
+        public string Codigo { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Veiculo
+{
+    public class VeiRequestInsereUsuariosModel
+    {
+        public int Empresa { get; set; }
+        public string Bonus { get; set; }
+        public string ListaUsuarios { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Veiculo
+{
+    public class VeiResultInsereRevendasModel
+    {
+        public int Revenda { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Veiculos
+{
+    public class ObterModelosTaxasModel
+    {
+        public int CodigoModelo { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Models.Veiculos
+{
+    public class VeiTaxaModeloModel
+    {
+        public int Empresa { get; set; }
+        public int Codigo { get; set; }
+        public var Modelo { get; set; }
+    }
+}

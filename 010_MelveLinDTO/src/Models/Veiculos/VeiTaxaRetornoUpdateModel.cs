@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Veiculos
+{
+    public class VeiTaxaRetornoUpdateModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.ixrano
+{
+    public class ScaPecItemSortimentoUpdateModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.veiculos
+{
+    public class FinCoafDetalhamentoUpdateModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Request
+{
+    public class GravaVendaPerdidaRequest
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Requests.BeltaroPromo.Motor
+{
+    public class BeltaroPromoMessageBenefitVoid
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Requests.Fabrica.Ixrano
+{
+    public class ScaPlanningRequest
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Requests.Fabrica.RENNOTIA.Clara
+{
+    public class ConsultaSGClaraResponse
+    {
+    }
+}

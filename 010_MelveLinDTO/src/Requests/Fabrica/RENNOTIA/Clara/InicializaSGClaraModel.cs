@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Requests.Fabrica.RENNOTIA.Clara
+{
+    public class InicializaSGClaraModel
+    {
+        public int CodigoConcessaoVega { get; set; }
+    }
+}

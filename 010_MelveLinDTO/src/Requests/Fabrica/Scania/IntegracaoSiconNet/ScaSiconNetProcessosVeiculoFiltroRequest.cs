@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Requests.Fabrica.Scania.IntegracaoSiconNet
+{
+    public class ScaSiconNetProcessosVeiculoFiltroRequest
+    {
+    }
+}

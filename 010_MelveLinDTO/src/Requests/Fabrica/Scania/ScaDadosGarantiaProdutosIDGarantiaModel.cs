@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Requests.Fabrica.Scania
+{
+    public class ScaDadosGarantiaProdutosIDGarantiaModel
+    {
+    }
+}

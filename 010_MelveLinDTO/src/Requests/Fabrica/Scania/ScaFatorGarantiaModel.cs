@@ -1,0 +1,9 @@
+namespace MelveLin.DTO.Requests.Fabrica.Scania
+{
+    public class ScaFatorGarantiaModel : ScaFatorGarantiaBaseModel
+    {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public int CodFatorGarantia { get; set; }
+    }
+}

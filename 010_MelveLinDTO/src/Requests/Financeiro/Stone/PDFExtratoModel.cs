@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Requests.Financeiro.Stone
+{
+    public class PDFExtratoModel
+    {
+    }
+}

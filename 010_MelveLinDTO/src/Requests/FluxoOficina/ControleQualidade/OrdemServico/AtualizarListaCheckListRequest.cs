@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Requests.FluxoOficina.ControleQualidade.OrdemServico
+{
+    public class AtualizarListaCheckListRequest
+    {
+    }
+}

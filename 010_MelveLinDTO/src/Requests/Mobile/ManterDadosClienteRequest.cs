@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Requests.Mobile
+{
+    public class ManterDadosClienteRequest
+    {
+    }
+}

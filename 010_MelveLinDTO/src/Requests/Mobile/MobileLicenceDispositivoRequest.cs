@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Requests.Mobile
+{
+    public class MobileLicenceDispositivoRequest
+    {
+        public string Alias { get; set; }
+    }
+}

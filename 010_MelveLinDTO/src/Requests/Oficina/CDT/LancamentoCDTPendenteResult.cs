@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Requests.Oficina.CDT
+{
+    public class LancamentoCDTPendenteResult
+    {
+    }
+}

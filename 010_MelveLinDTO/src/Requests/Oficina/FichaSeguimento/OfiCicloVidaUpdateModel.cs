@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Requests.Oficina.FichaSeguimento
+{
+    public class OfiCicloVidaUpdateModel
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Requests.Pecas.PecItem
+{
+    public class ObterClientesVeiculoResult
+    {
+        public int Cliente { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Responses.FluxoOficina.ControleQualidade.Manutencao
+{
+    public class SolicitacaoOs
+    {
+        public string SolicitacaoAprovada { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Responses.Geral
+{
+    public class MobileCheckoutOficinaAssinaturaRequest
+    {
+    }
+}

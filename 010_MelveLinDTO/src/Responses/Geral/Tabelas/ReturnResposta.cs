@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Responses.Geral.Tabelas
+{
+    public class ReturnResposta
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Results.Fabrica.Ixrano
+{
+    public class ScaDadosGarantiaProdutosUpdateModel
+    {
+    }
+}

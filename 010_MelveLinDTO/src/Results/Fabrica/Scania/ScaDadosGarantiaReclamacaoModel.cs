@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Results.Fabrica.Scania
+{
+    public class ScaDadosGarantiaReclamacaoModel : ScaDadosGarantiaReclamacaoBaseModel
+    {
+    }
+}

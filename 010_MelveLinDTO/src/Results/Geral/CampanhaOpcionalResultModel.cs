@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Results.Geral
+{
+    public class CampanhaOpcionalResultModel
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Results.Oficina.Atendimento
+{
+    public class ExcluirServicoResult
+    {
+        public bool FluxoMotivoServicoCancelado { get; set; }
+        public string MensagemSucesso { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Results.Oficina.Atendimento
+{
+    public class VendaPerdidaModel
+    {
+    }
+}

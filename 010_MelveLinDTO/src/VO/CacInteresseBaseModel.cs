@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.VO
+{
+    public class CacInteresseBaseModel
+    {
+        public long Interesse { get; set; }
+    }
+}

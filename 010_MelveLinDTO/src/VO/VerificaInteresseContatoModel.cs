@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.VO
+{
+    public class VerificaInteresseContatoModel
+    {
+    }
+}
