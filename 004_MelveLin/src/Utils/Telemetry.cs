@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.ProjectOptions;
 using MelveLin.Seguranca.Modulo;
 using Microsoft.ApplicationInsights.Channel;
 using Microsoft.ApplicationInsights.DataContracts;
@@ -41,7 +40,7 @@ namespace MelveLin.Utils
 
                     if (!request.Properties.ContainsKey("Aplicacao"))
                     {
-                        var aplicacao = MelveLin.ProjectOptions.ContextRequest.GetContextNomeAplicativo("MelveLin");
+                        var aplicacao = MelveLin.Utils.ContextRequest.GetContextNomeAplicativo("MelveLin");
                         telemetry.Context.GlobalProperties.Add("Aplicacao", aplicacao);
                     }
                 }
