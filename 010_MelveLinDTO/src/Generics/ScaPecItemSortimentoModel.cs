@@ -22,5 +22,20 @@ namespace MelveLin.DTO.Generics
         public int QtdeItem { get; set; }
         public int ClasseItemScania { get; set; }
         public string AplicacaoItemScania { get; set; }
+        public string AplicacaoItemIxrano { get; set; }
+        public string ClasseItemIxrano { get; set; }
+        public int CodComponenteIxrano { get; set; }
+        public int Empresa { get; set; }
+        public string ItemEstoque { get; set; }
+        public string ItemNovoIxrano { get; set; }
+        public string ModeloAplicIxrano { get; set; }
+        public string ObsItemIxrano { get; set; }
+        public string ObsUtilIxrano { get; set; }
+        public decimal PesoIxrano { get; set; }
+        public string ProcedenciaIxrano { get; set; }
+        public decimal QtdEmbalagemIxrano { get; set; }
+        public decimal QtdItem { get; set; }
+        public decimal QtdKitIxrano { get; set; }
+        public int Revenda { get; set; }
     }
 }

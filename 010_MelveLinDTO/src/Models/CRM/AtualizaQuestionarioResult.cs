@@ -6,5 +6,7 @@ namespace MelveLin.DTO.Models.CRM
         public int Revenda { get; set; }
         public string Contato { get; set; }
         public string Questionario { get; set; }
+        public DateTime DataResposta { get; set; }
+        public string DescQuestionario { get; set; }
     }
 }

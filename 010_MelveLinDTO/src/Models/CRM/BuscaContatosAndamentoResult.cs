@@ -6,5 +6,7 @@ namespace MelveLin.DTO.Models.CRM
         public int Revenda { get; set; }
         public long Contato { get; set; }
         public int UsuarioEncaminhado { get; set; }
+        public string Icone { get; set; }
+        public string IconeDescricao { get; set; }
     }
 }

@@ -7,5 +7,6 @@ namespace MelveLin.DTO.Models.CRM
         public long PastaSelecao { get; set; }
         public long Selecao { get; set; }
         public int CampoFiltro { get; set; }
+        public decimal ValFiltro { get; set; }
     }
 }

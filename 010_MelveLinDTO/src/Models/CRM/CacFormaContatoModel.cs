@@ -6,5 +6,6 @@ namespace MelveLin.DTO.Models.CRM
         public string tipoFormaContato { get; set; }
         public int empresa { get; set; }
         public string desFormaContato { get; set; }
+        public string LeadPadraoRennotia { get; set; }
     }
 }

@@ -4,5 +4,7 @@ namespace MelveLin.DTO.Models.CRM
     {
         public int Empresa { get; set; }
         public int TipoContato { get; set; }
+        public string DesSubTipoContato { get; set; }
+        public string SubTipoContato { get; set; }
     }
 }

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Database;
 
 namespace MelveLin.DTO.Models.CRM
 {

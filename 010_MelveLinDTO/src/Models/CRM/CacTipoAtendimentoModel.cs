@@ -4,5 +4,7 @@ namespace MelveLin.DTO.Models.CRM
     {
         public int Empresa { get; set; }
         public long CodTipoAtendimento { get; set; }
+        public string Descricao { get; set; }
+        public string Efetivo { get; set; }
     }
 }

@@ -6,5 +6,7 @@ namespace MelveLin.DTO.Models.Cac
         public char Tipo { get; set; }
         public int Id { get; set; }
         public string Chave { get; set; }
+        public DateTime DataAlteracao { get; set; }
+        public string Tabela { get; set; }
     }
 }

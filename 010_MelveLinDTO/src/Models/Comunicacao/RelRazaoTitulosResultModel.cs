@@ -31,5 +31,7 @@ namespace MelveLin.DTO.Models.Comunicacao
         public string NomeCliente { get; set; }
         public DateTime DataVencimento { get; set; }
         public string Historico { get; set; }
+        public string MaiorDevolucao { get; set; }
+        public string Ordem { get; set; }
     }
 }

@@ -4,5 +4,6 @@ namespace MelveLin.DTO.Models.Contabilidade
     {
         public int Empresa { get; set; }
         public int Revenda { get; set; }
+        public string Conta { get; set; }
     }
 }

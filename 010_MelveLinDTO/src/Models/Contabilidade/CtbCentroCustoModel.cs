@@ -9,5 +9,7 @@ namespace MelveLin.DTO.Models.Contabilidade
         public string inativoConsultas { get; set; }
         public string identificacao { get; set; }
         public string geraResultado { get; set; }
+        public string DesCentroCusto { get; set; }
+        public string DesCentroCustoTerceiros { get; set; }
     }
 }

@@ -6,5 +6,11 @@ namespace MelveLin.DTO.Models.Ecommerce
     {
         [Column("ID_INTSFPT")]
         public int IdIntsfpt { get; set; }
+        public string Descricao { get; set; }
+        public string Host { get; set; }
+        public int IdIntegracao { get; set; }
+        public string Porta { get; set; }
+        public string Senha { get; set; }
+        public int Usuario { get; set; }
     }
 }

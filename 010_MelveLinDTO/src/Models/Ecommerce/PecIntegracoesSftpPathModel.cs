@@ -6,5 +6,8 @@ namespace MelveLin.DTO.Models.Ecommerce
     {
         [Column("ID_INTSFPT_PATH")]
         public int IdIntsfptPath { get; set; }
+        public int IdFila { get; set; }
+        public int IdIntsfpt { get; set; }
+        public string Path { get; set; }
     }
 }

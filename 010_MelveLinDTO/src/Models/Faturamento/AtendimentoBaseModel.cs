@@ -6,5 +6,6 @@ namespace MelveLin.DTO.Models.Faturamento
         public int? Sexo { get; set; }
         public string DesOrigemTrafego { get; set; }
         public DateTime DataNascimento { get; set; }
+        public string OrigemTrafego { get; set; }
     }
 }

@@ -4,5 +4,9 @@ namespace MelveLin.DTO.Models.Faturamento
     {
         public int Cliente { get; set; }
         public int Sequencia { get; set; }
+        public string Descricao { get; set; }
+        public string Tipo { get; set; }
+        public string Valatual { get; set; }
+        public string Valonus { get; set; }
     }
 }

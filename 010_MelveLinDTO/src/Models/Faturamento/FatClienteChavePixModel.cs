@@ -8,5 +8,8 @@ namespace MelveLin.DTO.Models.Faturamento
         public char TipoChavePix { get; set; }
         public int Cliente { get; set; }
         public string Observacoes { get; set; }
+        public string DescricaoTipoChavePix { get; set; }
+        public string DescricaoTipoContaPix { get; set; }
+        public string TipoContaPix { get; set; }
     }
 }

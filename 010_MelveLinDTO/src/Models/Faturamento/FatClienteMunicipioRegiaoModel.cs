@@ -2,5 +2,6 @@ namespace MelveLin.DTO.Models.Faturamento
 {
     public class FatClienteMunicipioRegiaoModel
     {
+        public string MunicipioEntrega { get; set; }
     }
 }

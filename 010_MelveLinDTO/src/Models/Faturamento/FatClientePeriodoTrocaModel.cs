@@ -4,5 +4,7 @@ namespace MelveLin.DTO.Models.Faturamento
     {
         public string KmTroca { get; set; }
         public string DiasTroca { get; set; }
+        public int Cliente { get; set; }
+        public string Modelo { get; set; }
     }
 }

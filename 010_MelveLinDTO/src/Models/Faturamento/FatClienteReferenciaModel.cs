@@ -4,5 +4,11 @@ namespace MelveLin.DTO.Models.Faturamento
     {
         public int Cliente { get; set; }
         public int Sequencia { get; set; }
+        public string Contato { get; set; }
+        public string Ddd { get; set; }
+        public string Nome { get; set; }
+        public string Parecer { get; set; }
+        public string Telefone { get; set; }
+        public string Tipo { get; set; }
     }
 }

@@ -2,5 +2,7 @@ namespace MelveLin.DTO.Models.Faturamento
 {
     public class FatComissaoMecanicoCategoriaOsModel
     {
+        public string CategoriaOs { get; set; }
+        public string DesCategoria { get; set; }
     }
 }

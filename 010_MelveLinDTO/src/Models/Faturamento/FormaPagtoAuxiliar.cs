@@ -6,5 +6,6 @@ namespace MelveLin.DTO.Models.Faturamento
         public string Condicao { get; set; }
         public string DesCondicao { get; set; }
         public int Peramortiza { get; set; }
+        public int Empresa { get; set; }
     }
 }

@@ -19,5 +19,12 @@ namespace MelveLin.DTO.Models.Faturamento
         public string DesItemEstoque { get; set; }
         public int ValFrete { get; set; }
         public int ValCreditoIcmsSimplesNac { get; set; }
+        public string Calculado { get; set; }
+        public int CodigoLivrofiscal { get; set; }
+        public string CodtributacaoAux { get; set; }
+        public string CstNfEntrada { get; set; }
+        public string ItemEdicao { get; set; }
+        public string OrigemCstNfEntrada { get; set; }
+        public decimal ValTotalNotaItem { get; set; }
     }
 }

@@ -29,5 +29,12 @@ namespace MelveLin.DTO.Models.Faturamento
         public string DriveNaoRealizado { get; set; }
         public string DriveRealizadoVenda { get; set; }
         public string DriveNaoRealizadoVenda { get; set; }
+        public int Empresa { get; set; }
+        public string Nome { get; set; }
+        public int Revenda { get; set; }
+        public int Usuario { get; set; }
+        public string VendasShowroom { get; set; }
+        public string VendasTotais { get; set; }
+        public string Vendedor { get; set; }
     }
 }

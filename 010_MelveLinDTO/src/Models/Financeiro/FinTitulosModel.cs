@@ -1,5 +1,3 @@
-using CNPJ.RFB.InfraCNP;
-using MelveLin.DTO.Models.Service;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;

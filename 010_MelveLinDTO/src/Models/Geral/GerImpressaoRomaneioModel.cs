@@ -11,5 +11,6 @@ namespace MelveLin.DTO.Models.Geral
         public int UsuarioSolicitacao { get; set; }
         public DateTime DataSolicitacao { get; set; }
         public int Id { get; set; }
+        public DateTime DataImpressao { get; set; }
     }
 }

@@ -8,5 +8,6 @@ namespace MelveLin.DTO.Models.Geral
         public string Menu { get; set; }
         public DateTime DataHoraAcesso { get; set; }
         public string MelveLin { get; set; }
+        public decimal QtdAcessos { get; set; }
     }
 }

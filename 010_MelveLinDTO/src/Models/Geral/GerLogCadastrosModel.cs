@@ -9,5 +9,8 @@ namespace MelveLin.DTO.Models.Geral
         public DateTime DtaAlteracao { get; set; }
         public string TipoAlteracao { get; set; }
         public string Tabela { get; set; }
+        public DateTime DataAlteracao { get; set; }
+        public string Login { get; set; }
+        public string TabelaAmigavel { get; set; }
     }
 }

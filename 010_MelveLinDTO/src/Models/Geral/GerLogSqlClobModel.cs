@@ -5,5 +5,6 @@ namespace MelveLin.DTO.Models.Geral
         public DateTime DtaExec { get; set; }
         public int Id { get; set; }
         public string Sql { get; set; }
+        public int IdLogSql { get; set; }
     }
 }

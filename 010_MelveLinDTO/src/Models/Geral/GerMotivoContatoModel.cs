@@ -4,5 +4,7 @@ namespace MelveLin.DTO.Models.Geral
     {
         public int Motivo { get; set; }
         public string DesMotivo { get; set; }
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
     }
 }

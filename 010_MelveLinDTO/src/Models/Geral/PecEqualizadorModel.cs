@@ -7,5 +7,8 @@ namespace MelveLin.DTO.Models.Geral
         public string DesItemEstoque { get; set; }
         public int QtdSugerida { get; set; }
         public string Status { get; set; }
+        public int Empresa { get; set; }
+        public string ItemEstoque { get; set; }
+        public int Revenda { get; set; }
     }
 }

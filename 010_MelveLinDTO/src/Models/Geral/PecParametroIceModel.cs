@@ -14,5 +14,8 @@ namespace MelveLin.DTO.Models.Geral
         public decimal QuantidadeFim { get; set; }
         public decimal ValorFim { get; set; }
         public char ValorUtilizar { get; set; }
+        public string DiretorioPadrao { get; set; }
+        public string IdentificadorRegistroPecas { get; set; }
+        public string LinhasCabecalho { get; set; }
     }
 }

@@ -2,5 +2,7 @@ namespace MelveLin.DTO.Models.Geral
 {
     public class QuantidadeEstoqueModel
     {
+        public string ItemEstoquePub { get; set; }
+        public decimal QtdePedida { get; set; }
     }
 }

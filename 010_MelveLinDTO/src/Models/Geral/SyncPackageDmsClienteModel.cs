@@ -27,5 +27,10 @@ namespace MelveLin.DTO.Models.Geral
         public string DddCelular { get; set; }
         public string Celular { get; set; }
         public string Email { get; set; }
+        public DateTime DtaAlteracao { get; set; }
+        public int IdReshop { get; set; }
+        public string Nome { get; set; }
+        public int NumeroCobranca { get; set; }
+        public int NumeroEntrega { get; set; }
     }
 }

@@ -24,5 +24,9 @@ namespace MelveLin.DTO.Models.GestaoMateriaisConsumo
 
         [Column("CRIADO_APOLLO")]
         public char CriadoApollo { get; set; }
+        public DateTime DtaEnvioAprovacao { get; set; }
+        public DateTime DtaFinalizada { get; set; }
+        public string Observacao { get; set; }
+        public string TipoCotacaoSelecionada { get; set; }
     }
 }

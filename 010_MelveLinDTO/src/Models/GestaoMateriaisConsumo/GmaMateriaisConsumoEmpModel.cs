@@ -39,5 +39,20 @@ namespace MelveLin.DTO.Models.GestaoMateriaisConsumo
 
         [Column("APRESENTACAO_COMPRA")]
         public string ApresentacaoCompra { get; set; }
+        public string AprovacaoGrupo { get; set; }
+        public string Classe { get; set; }
+        public string ConsumoMedio { get; set; }
+        public string ControlaAprovacao { get; set; }
+        public string ControlaEstoque { get; set; }
+        public decimal CustoMedio { get; set; }
+        public DateTime DtaAlteracao { get; set; }
+        public int Fornecedor { get; set; }
+        public string Obrigatoriedade { get; set; }
+        public string PosicaoFiscal { get; set; }
+        public string PrazoEntrega { get; set; }
+        public string TipoServico { get; set; }
+        public string UnidadeMedida { get; set; }
+        public string Utilizacao { get; set; }
+        public decimal ValorUltimaCompra { get; set; }
     }
 }

@@ -21,5 +21,18 @@ namespace MelveLin.DTO.Models.GestaoMateriaisConsumo
 
         [Column("CUSTO")]
         public int Custo { get; set; }
+        public string GrupoAprovadorAprovacao { get; set; }
+        public string GrupoAprovadorSolicitacao { get; set; }
+        public string LocacaoEstanteA { get; set; }
+        public string LocacaoNumeroA { get; set; }
+        public string LocacaoPrateleiraA { get; set; }
+        public string LocacaoRuaA { get; set; }
+        public string LocacaoZonaA { get; set; }
+        public string NivelMinimo { get; set; }
+        public string Origem { get; set; }
+        public decimal QtdConferencia { get; set; }
+        public decimal QtdCotacao { get; set; }
+        public decimal QtdPedida { get; set; }
+        public decimal QtdTransferencia { get; set; }
     }
 }

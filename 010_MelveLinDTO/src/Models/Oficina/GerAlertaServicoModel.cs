@@ -3,5 +3,13 @@ namespace MelveLin.DTO.Models.Oficina
     public class GerAlertaServicoModel : GerAlertaServicoBaseModel
     {
         public long Id { get; set; }
+        public string AtendeuAlerta { get; set; }
+        public DateTime DtaConclusao { get; set; }
+        public DateTime DtaInclusao { get; set; }
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public string Servico { get; set; }
+        public string Status { get; set; }
+        public int Usuario { get; set; }
     }
 }

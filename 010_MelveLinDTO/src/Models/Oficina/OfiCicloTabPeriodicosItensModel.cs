@@ -9,5 +9,7 @@ namespace MelveLin.DTO.Models.Oficina
         public string TipoRevisaoServico { get; set; }
         public string Maodeobra { get; set; }
         public string Km { get; set; }
+        public int EmpresaKit { get; set; }
+        public decimal QtdMeses { get; set; }
     }
 }

@@ -17,5 +17,7 @@ namespace MelveLin.DTO.Models.Oficina
         public string Observacoes { get; set; }
         public string CicloVidaId { get; set; }
         public char Situacao { get; set; }
+        public DateTime DtaRealizacao { get; set; }
+        public int Id { get; set; }
     }
 }

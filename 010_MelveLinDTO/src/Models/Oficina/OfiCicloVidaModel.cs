@@ -15,5 +15,8 @@ namespace MelveLin.DTO.Models.Oficina
         public int DiasAntecipacao { get; set; }
         public string Modelos { get; set; }
         public int Empresa { get; set; }
+        public DateTime DtaUltimoProcess { get; set; }
+        public string Familias { get; set; }
+        public string Marcas { get; set; }
     }
 }

@@ -4,5 +4,7 @@ namespace MelveLin.DTO.Models.Oficina
     {
         public int Empresa { get; set; }
         public string DetalhamentoEngenharia { get; set; }
+        public string DesDetalhamentoCompleta { get; set; }
+        public string DesDetalhamentoresumida { get; set; }
     }
 }

@@ -7,5 +7,9 @@ namespace MelveLin.DTO.Models.Oficina
         public List<string> ItemsServicoOs { get; set; }
         public string Eficiencia { get; set; }
         public string PercEficiencia { get; set; }
+        public int Cliente { get; set; }
+        public DateTime DataEncerramento { get; set; }
+        public int Departamento { get; set; }
+        public string Placa { get; set; }
     }
 }

@@ -6,5 +6,7 @@ namespace MelveLin.DTO.Models.Oficina
         public int Empresa { get; set; }
         public string DesModeloServico { get; set; }
         public string ColunaArquivoTmo { get; set; }
+        public string Modelo { get; set; }
+        public string Servico { get; set; }
     }
 }

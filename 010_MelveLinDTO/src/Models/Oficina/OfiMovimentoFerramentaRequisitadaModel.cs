@@ -8,5 +8,6 @@ namespace MelveLin.DTO.Models.Oficina
         public string Locacao { get; set; }
         public decimal Quantidade { get; set; }
         public string Observacao { get; set; }
+        public DateTime DtaMovimento { get; set; }
     }
 }

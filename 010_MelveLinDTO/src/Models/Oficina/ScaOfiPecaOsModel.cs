@@ -13,5 +13,8 @@ namespace MelveLin.DTO.Models.Oficina
         public string LabourDescription { get; set; }
         public char PartFluido { get; set; }
         public string PartDescription { get; set; }
+        public int SeqAtendimento { get; set; }
+        public int SeqPeca { get; set; }
+        public int SeqSolicitacao { get; set; }
     }
 }

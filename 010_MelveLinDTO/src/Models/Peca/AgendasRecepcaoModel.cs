@@ -4,5 +4,10 @@ namespace MelveLin.DTO.Models.Peca
     {
         public int EmpresaVendedor { get; set; }
         public int RevendaVendedor { get; set; }
+        public int CodigoConsultor { get; set; }
+        public int CodigoUsuario { get; set; }
+        public string Foto { get; set; }
+        public string NomeConsultor { get; set; }
+        public string StatusConsultor { get; set; }
     }
 }

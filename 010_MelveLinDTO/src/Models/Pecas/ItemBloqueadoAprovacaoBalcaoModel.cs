@@ -2,5 +2,21 @@ namespace MelveLin.DTO.Models.Pecas
 {
     public class ItemBloqueadoAprovacaoBalcaoModel
     {
+        public int CodigoItem { get; set; }
+        public string CondicaoBloqueio { get; set; }
+        public string Contato { get; set; }
+        public string DescricaoCondicaoBloqueio { get; set; }
+        public string DescricaoItem { get; set; }
+        public int Empresa { get; set; }
+        public string GerenteUsuario { get; set; }
+        public string ItemEstoque { get; set; }
+        public string NomeGerenteUsuario { get; set; }
+        public string NomeUsuarioAprovador { get; set; }
+        public string Ordem { get; set; }
+        public decimal PercentualBloqueado { get; set; }
+        public decimal PercentualDescontoItemAtendimento { get; set; }
+        public decimal PercentualPlusGerenteDiretor { get; set; }
+        public int Revenda { get; set; }
+        public string UsuarioAprovador { get; set; }
     }
 }

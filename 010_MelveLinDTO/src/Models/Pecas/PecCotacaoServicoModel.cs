@@ -4,5 +4,9 @@ namespace MelveLin.DTO.Models.Pecas
     {
         public int DesServico { get; set; }
         public decimal Quantidade { get; set; }
+        public string Cotacao { get; set; }
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public int Sequencia { get; set; }
     }
 }

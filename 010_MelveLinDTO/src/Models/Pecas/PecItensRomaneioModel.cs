@@ -21,5 +21,15 @@ namespace MelveLin.DTO.Models.Pecas
         public int ValorDesconto { get; set; }
         public List<ItemRomaneioFerramentas> ItemRomaneioFerramentas { get; set; }
         public string LocacaoAlternativa { get; set; }
+        public string EstanteAlternativa { get; set; }
+        public string Marca { get; set; }
+        public string Mecanico { get; set; }
+        public int NumeroAlternativo { get; set; }
+        public int NumeroVolume { get; set; }
+        public string PrateleiraAlternativa { get; set; }
+        public string RuaAlternativa { get; set; }
+        public string TipoAtendimento { get; set; }
+        public string TipoServico { get; set; }
+        public string ZonaAlternativa { get; set; }
     }
 }

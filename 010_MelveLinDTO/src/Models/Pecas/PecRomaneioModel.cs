@@ -20,5 +20,15 @@ namespace MelveLin.DTO.Models.Pecas
         public string Observacao { get; set; }
         public decimal ValUnitario { get; set; }
         public char? TipoAtendimento { get; set; }
+        public DateTime DtaEntregaExpedicao { get; set; }
+        public DateTime DtaInicioSeparacao { get; set; }
+        public string EspecieVolume { get; set; }
+        public string MotivoProblema { get; set; }
+        public int NumeroNotaFiscalEntrada { get; set; }
+        public int NumeroVolume { get; set; }
+        public decimal QtdConferida { get; set; }
+        public decimal QtdVolumes { get; set; }
+        public string UsuarioConferencia { get; set; }
+        public string UsuarioSeparacao { get; set; }
     }
 }

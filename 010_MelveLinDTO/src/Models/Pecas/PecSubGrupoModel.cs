@@ -4,5 +4,7 @@ namespace MelveLin.DTO.Models.Pecas
     {
         public string SubGrupo { get; set; }
         public int Empresa { get; set; }
+        public string Descricao { get; set; }
+        public string Status { get; set; }
     }
 }

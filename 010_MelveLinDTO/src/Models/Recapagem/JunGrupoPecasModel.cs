@@ -7,5 +7,8 @@ namespace MelveLin.DTO.Models.Recapagem
         public int CodigoGrupoAlvodor { get; set; }
         public string DesGrupoAlvodor { get; set; }
         public char StatusEnvioAlvodor { get; set; }
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public int Sequencia { get; set; }
     }
 }

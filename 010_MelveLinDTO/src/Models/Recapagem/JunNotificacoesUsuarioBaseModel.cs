@@ -2,5 +2,6 @@ namespace MelveLin.DTO.Models.Recapagem
 {
     public class JunNotificacoesUsuarioBaseModel
     {
+        public int Usuario { get; set; }
     }
 }

@@ -34,5 +34,14 @@ namespace MelveLin.DTO.Models.Recapagem
         public string EntEstCondicaoPagamento { get; set; }
         public int AbeOsDepartamento { get; set; }
         public string AbeOsCategoriaOs { get; set; }
+        public string AbeOsCondicaoPagamento { get; set; }
+        public string AbeOsTipoTransacaoPecas { get; set; }
+        public string AbeOsTipoTransacaoServicos { get; set; }
+        public int Empresa { get; set; }
+        public string EstoqueInicialEnviado { get; set; }
+        public string IntervaloHorasLc { get; set; }
+        public int Revenda { get; set; }
+        public string SenhaAlvodor { get; set; }
+        public string UsuarioAlvodor { get; set; }
     }
 }

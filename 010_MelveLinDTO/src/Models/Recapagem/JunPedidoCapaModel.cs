@@ -12,5 +12,8 @@ namespace MelveLin.DTO.Models.Recapagem
         public string CodigoEmpresaAlvodor { get; set; }
         public int? CondicaoPagamentoAlvodor { get; set; }
         public char StatusPedidoAlvodor { get; set; }
+        public int Empresa { get; set; }
+        public string Pedido { get; set; }
+        public int Revenda { get; set; }
     }
 }

@@ -5,5 +5,6 @@ namespace MelveLin.DTO.Models.RennotiaFamo
         public int Empresa { get; set; }
         public int Revenda { get; set; }
         public DateTime DtaSaldo { get; set; }
+        public decimal ValSaldo { get; set; }
     }
 }

@@ -8,5 +8,9 @@ namespace MelveLin.DTO.Models.Tordavo
         public string Partnumber { get; set; }
         public string Descricao { get; set; }
         public string DescricaoAplicacao { get; set; }
+        public int IdFraFamilia { get; set; }
+        public int IdFraGrupo { get; set; }
+        public int IdFraProduto { get; set; }
+        public int IdFraSistema { get; set; }
     }
 }

@@ -12,5 +12,6 @@ namespace MelveLin.DTO.Models.Veiculos
 
         [Column("TEXTO_PADRAO")]
         public string TextoPadrao { get; set; }
+        public int Codigo { get; set; }
     }
 }

@@ -4,6 +4,6 @@ namespace MelveLin.DTO.Models.Veiculos
     {
         public int Empresa { get; set; }
         public int Codigo { get; set; }
-        public var Modelo { get; set; }
+        public string Modelo { get; set; }
     }
 }

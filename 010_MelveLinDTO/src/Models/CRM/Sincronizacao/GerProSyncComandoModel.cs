@@ -6,5 +6,8 @@ namespace MelveLin.DTO.Models.CRM.Sincronizacao
         public char? MomentoExecucao { get; set; }
         public long Numero { get; set; }
         public DateTime DtaInclusao { get; set; }
+        public string Comando { get; set; }
+        public string MensagemExecucao { get; set; }
+        public int Usuario { get; set; }
     }
 }

@@ -2,5 +2,10 @@ namespace MelveLin.DTO.Models.Fabrica.GM
 {
     public class GmcGsaBasenoteltModel : GmcGsaBasenoteltBaseModel
     {
+        public string Descricao { get; set; }
+        public DateTime DtaModificacao { get; set; }
+        public int Empresa { get; set; }
+        public string Ltnote { get; set; }
+        public string Tipo { get; set; }
     }
 }

@@ -1,4 +1,3 @@
-using iText.Layout.Element;
 using MelveLin.DTO.Models.Fabrica.Selrozo;
 
 namespace MelveLin.DTO.Models.Fabrica.Hyundai

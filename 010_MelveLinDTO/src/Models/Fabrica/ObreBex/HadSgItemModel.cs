@@ -7,5 +7,13 @@ namespace MelveLin.DTO.Models.Fabrica.ObreBex
         public int NroOs { get; set; }
         public int Lancamento { get; set; }
         public int Sequencia { get; set; }
+        public string Comentario8888 { get; set; }
+        public string ItemEstoque { get; set; }
+        public string ItemSublet { get; set; }
+        public string LctoPs { get; set; }
+        public decimal Quantidade { get; set; }
+        public string Servico { get; set; }
+        public string Servico8888 { get; set; }
+        public decimal ValLancamento { get; set; }
     }
 }

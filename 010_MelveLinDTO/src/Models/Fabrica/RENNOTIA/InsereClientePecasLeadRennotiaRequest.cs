@@ -1,4 +1,3 @@
-using DataAccessLayer.Base;
 using System;
 using System.ComponentModel.DataAnnotations;
 

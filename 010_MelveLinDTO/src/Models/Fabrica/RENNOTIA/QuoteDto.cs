@@ -14,5 +14,16 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
         public int? Cliente { get; set; }
         public string Contato { get; set; }
         public string Status { get; set; }
+        public string Cr093VendedorConcessionariaEmail { get; set; }
+        public string Cr093VendedorConcessionariaNome { get; set; }
+        public string Cr093VendedorConcessionariaTelefone { get; set; }
+        public decimal CustomerIdString { get; set; }
+        public string QuoteIdString { get; set; }
+        public string SituacaoProposta { get; set; }
+        public string SmGerenteConcessionariaEmail { get; set; }
+        public string SmGerenteConcessionariaNome { get; set; }
+        public string SmGerenteConcessionariaTelefone { get; set; }
+        public string SmLocalEntrega { get; set; }
+        public string SmProposalDescription { get; set; }
     }
 }

@@ -1,4 +1,3 @@
-using DataAccessLayer.Base;
 using MelveLin.Utils;
 using System;
 using System.Collections.Generic;

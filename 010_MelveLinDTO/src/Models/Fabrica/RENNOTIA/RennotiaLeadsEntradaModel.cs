@@ -1,4 +1,3 @@
-using DataAccessLayer.Base;
 using MelveLin.DTO.Application;
 using MelveLin.Utils;
 using System;

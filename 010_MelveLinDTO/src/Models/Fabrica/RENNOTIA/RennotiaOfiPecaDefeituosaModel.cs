@@ -17,5 +17,16 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
         public char Situacao { get; set; }
         public long Contato { get; set; }
         public int PrcUnitario { get; set; }
+        public string ContatoNotaRec { get; set; }
+        public string ContatoNotaRem { get; set; }
+        public string Defeito { get; set; }
+        public string Descricao { get; set; }
+        public DateTime DtaCertificadoGar { get; set; }
+        public string ItemEstoquePub { get; set; }
+        public string SituacaoEnvio { get; set; }
+        public string SomaIcmsRetido { get; set; }
+        public string TipoGarantia { get; set; }
+        public decimal ValBaseIcmsRetido { get; set; }
+        public decimal ValIcmsRetido { get; set; }
     }
 }

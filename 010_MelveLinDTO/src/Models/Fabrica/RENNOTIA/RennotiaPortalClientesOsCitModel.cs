@@ -5,5 +5,9 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
         public string DesSolicitacao { get; set; }
         public char StatusPortalClientesRennotia { get; set; }
         public DateTime DtaEnvioRennotia { get; set; }
+        public int Empresa { get; set; }
+        public int NroOs { get; set; }
+        public int Revenda { get; set; }
+        public string TipoServico { get; set; }
     }
 }

@@ -6,5 +6,6 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
         public char Situacao { get; set; }
         public string Descricao { get; set; }
         public DateTime? DtaInativacao { get; set; }
+        public int IdGrupoDefeito { get; set; }
     }
 }

@@ -9,5 +9,9 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
         public string ScaDesVariant { get; set; }
         public string ScaInvoice { get; set; }
         public char ScaCodSkill { get; set; }
+        public int Empresa { get; set; }
+        public string Maodeobra { get; set; }
+        public string ScaDesProd { get; set; }
+        public string ScaDesSerie { get; set; }
     }
 }

@@ -6,5 +6,8 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
         public string Tipo { get; set; }
         public char Ativo { get; set; }
         public char Autorizacao { get; set; }
+        public int Empresa { get; set; }
+        public string Natureza { get; set; }
+        public int Revenda { get; set; }
     }
 }

@@ -8,5 +8,6 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
         public int Revenda { get; set; }
         public string WorkorderId { get; set; }
         public string TagId { get; set; }
+        public int SeqAtendimento { get; set; }
     }
 }

@@ -5,5 +5,8 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
         public char? GoodWill { get; set; }
         public string CodTipoGarantia { get; set; }
         public int? IdTipoGarantia { get; set; }
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public string TipoServico { get; set; }
     }
 }

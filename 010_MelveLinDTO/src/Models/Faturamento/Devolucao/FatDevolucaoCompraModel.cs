@@ -18,5 +18,9 @@ namespace MelveLin.DTO.Models.Faturamento.Devolucao
         public string SomarIpiTotalNF { get; set; }
         public string TipoTransacaoAdjPri { get; set; }
         public string TipoTransacaoAdjSeg { get; set; }
+        public string ConsiderarFrete { get; set; }
+        public int Id { get; set; }
+        public string Tipo { get; set; }
+        public string TipoTransacaoNf { get; set; }
     }
 }

@@ -1,6 +1,6 @@
 namespace MelveLin.DTO.Models.Financeiro.Connect
 {
-    using MelveLin.DTO.Models.Faturamento;
+    using global::MelveLin.DTO.Models.Faturamento;
 
     /// <summary>
     /// An advance that has already been paid. It holds the terminal item and the receipt data, such

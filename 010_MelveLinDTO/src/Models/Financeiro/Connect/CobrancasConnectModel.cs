@@ -1,6 +1,6 @@
 namespace MelveLin.DTO.Models.Financeiro.Connect
 {
-    using MelveLin.DTO.Requests.Financeiro.Connect;
+    using global::MelveLin.DTO.Requests.Financeiro.Connect;
     using Newtonsoft.Json;
     /// <summary>
     /// Charge returned by the payment gateway. The JsonProperty names bind the gateway's snake_case

@@ -1,7 +1,7 @@
 namespace MelveLin.DTO.Models.Financeiro.Connect
 {
-    using MelveLin.DTO.Models.Faturamento;
-    using MelveLin.DTO.Models.Geral;
+    using global::MelveLin.DTO.Models.Faturamento;
+    using global::MelveLin.DTO.Models.Geral;
     /// <summary>
     /// Every filter except the base pair is nullable, so a null value leaves that criterion out of
     /// the query.

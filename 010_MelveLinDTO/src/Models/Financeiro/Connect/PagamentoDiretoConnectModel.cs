@@ -1,7 +1,7 @@
 namespace MelveLin.DTO.Models.Financeiro.Connect
 {
     using Newtonsoft.Json;
-using MelveLin.DTO.Requests.Financeiro.Connect;
+using global::MelveLin.DTO.Requests.Financeiro.Connect;
     /// <summary>
     /// Order created for direct payment on a terminal. poi_payment_settings carries the terminal
     /// display and payment setup.

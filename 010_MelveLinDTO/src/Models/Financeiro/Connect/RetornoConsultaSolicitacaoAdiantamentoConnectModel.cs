@@ -1,6 +1,6 @@
 namespace MelveLin.DTO.Models.Financeiro.Connect
 {
-    using MelveLin.DTO.Models.Faturamento;
+    using global::MelveLin.DTO.Models.Faturamento;
 
     /// <summary>
     /// Adds display texts and customer and user names to a payment item for listing results.

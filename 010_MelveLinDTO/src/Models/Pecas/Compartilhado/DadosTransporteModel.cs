@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Geral;
-using BeltaroDimensoes.Utils.HttpMessageModels;
 using System;
 using System.ComponentModel.DataAnnotations;
 

@@ -5,7 +5,7 @@ namespace MelveLin.DTO.Models.Relatorios.Titulos
         public FinFluxoDeCaixaTabelaDeDadosItemModel ColunaSubcategoria { get; set; }
         public RelFluxoCaixaRequestModel Request { get; set; }
         public string Tipo { get; set; }
-        public var SubCategoria { get; set; }
+        public FinFluxoDeCaixaLinhaNivel1Model SubCategoria { get; set; }
         public List<string> OrigemDados { get; set; }
     }
 }

@@ -5,5 +5,7 @@ namespace MelveLin.DTO.Requests.Fabrica.Scania
         public int Empresa { get; set; }
         public int Revenda { get; set; }
         public int CodFatorGarantia { get; set; }
+        public string FatorGarantia { get; set; }
+        public string TipoServico { get; set; }
     }
 }

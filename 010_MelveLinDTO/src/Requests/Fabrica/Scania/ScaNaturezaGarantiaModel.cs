@@ -9,5 +9,6 @@ namespace MelveLin.DTO.Requests.Fabrica.Scania
         public string CodNaturezaGarantia { get; set; }
         public string DescNaturezaGarantia { get; set; }
         public char StatusNatureza { get; set; }
+        public int IdNaturezaGarantia { get; set; }
     }
 }

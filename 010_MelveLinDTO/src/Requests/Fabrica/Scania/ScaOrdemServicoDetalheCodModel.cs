@@ -8,5 +8,7 @@ namespace MelveLin.DTO.Requests.Fabrica.Scania
         public long Contato { get; set; }
         public int NroOs { get; set; }
         public char AlocarChecklist { get; set; }
+        public int IdOsDetalhe { get; set; }
+        public string IxranoAssistance { get; set; }
     }
 }

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 
 namespace MelveLin.DTO.Requests.Fabrica.Scania
 {
-	using BD.Fabrica;
 
 	/// <summary>
 	/// Pairs an id and a sequence number with an origin value and a description.

@@ -2,5 +2,26 @@ namespace MelveLin.DTO.Requests.Oficina.CDT
 {
     public class LancamentoCDTPendenteResult
     {
+        public string AdicionalServico { get; set; }
+        public string Autorizacao { get; set; }
+        public string Contato { get; set; }
+        public string DesModeloServico { get; set; }
+        public string DesResumida { get; set; }
+        public string Descricao { get; set; }
+        public string DetalhamentoEngenharia { get; set; }
+        public DateTime DtaAgendamento { get; set; }
+        public DateTime DtaTermino { get; set; }
+        public int Empresa { get; set; }
+        public string Maodeobra { get; set; }
+        public string ModeloServico { get; set; }
+        public int NroLancamento { get; set; }
+        public int NroOs { get; set; }
+        public string Placa { get; set; }
+        public decimal Quantidade { get; set; }
+        public int Revenda { get; set; }
+        public string Servico { get; set; }
+        public string Situacao { get; set; }
+        public string TipoServico { get; set; }
+        public string UnidadeTempo { get; set; }
     }
 }

@@ -14,5 +14,7 @@ namespace MelveLin.DTO.Results.Fabrica.Scania
         public string Maingroup { get; set; }
         public string Subgroup { get; set; }
         public char? Tipo { get; set; }
+        public int SeqAtendimento { get; set; }
+        public int SeqSolicitacao { get; set; }
     }
 }

@@ -27,5 +27,6 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA.GarantiasClara
 
         [Column("REVENDA")]
         public int Revenda { get; set; }
+        public string DescCategoria { get; set; }
     }
 }

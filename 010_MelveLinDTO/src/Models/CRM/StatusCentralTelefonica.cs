@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class StatusCentralTelefonica
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
+{
+    public class OsServicos
+    {
+        public string DesResumida { get; set; }
+        public int Empresa { get; set; }
+        public string MaoDeObra { get; set; }
+        public string ModeloServico { get; set; }
+        public int NroLancamento { get; set; }
+        public int NroOs { get; set; }
+        public decimal Quantidade { get; set; }
+        public int Revenda { get; set; }
+        public string Servico { get; set; }
+        public decimal ValServico { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelveLin.DTO.Models.Geral.Fabrica
+{
+    public class Ck3001
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.Geral.Fabrica
+{
+    public class Ck5001
+    {
+        public string AnoReferencia { get; set; }
+        public string MesReferencia { get; set; }
+    }
+}

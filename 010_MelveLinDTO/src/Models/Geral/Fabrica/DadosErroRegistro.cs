@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Geral.Fabrica
+{
+    public class DadosErroRegistro
+    {
+        public List<string> DetalhesErro { get; set; }
+    }
+}

@@ -1,6 +1,0 @@
-namespace MelveLin.DTO.Models
-{
-    public class MergeObject
-    {
-    }
-}

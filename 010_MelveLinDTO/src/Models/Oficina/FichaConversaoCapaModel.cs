@@ -1,6 +1,0 @@
-namespace MelveLin.DTO.Models.Oficina
-{
-    public class FichaConversaoCapaModel
-    {
-    }
-}
