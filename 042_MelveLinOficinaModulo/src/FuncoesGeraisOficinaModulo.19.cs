@@ -13,7 +13,7 @@ using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Oficina.Modulo
 {
-	public class FuncoesGeraisOficinaModulo : BaseModulo
+	public partial class FuncoesGeraisOficinaModulo : BaseModulo
 	{
 		/// <summary>
 		/// Closes the OS service lines tied to a mechanic's time-clock entries from dDataUltimoCdt

@@ -9,7 +9,7 @@ using System.Data;
 
 namespace MelveLin.Oficina.Modulo
 {
-    public class OfiCdtModulo : BaseModulo
+    public partial class OfiCdtModulo : BaseModulo
     {
         private readonly int Empresa;
         private readonly int Revenda;

@@ -16,7 +16,7 @@ namespace MelveLin.Oficina.Modulo
         /// so a thrown precondition error leaves the caller's transaction to undo any gap entries
         /// written before it.
         /// </summary>
-        private void RegistraCdtInicial(ref DadosRegistroCdt refObjOdu)
+        private void RegistraCdtInicial(ref InicioCdtContexto refObjOdu)
         {
             OfiCdtCompletoModel iOfiCdtCompletoDTO = new OfiCdtCompletoModel
             {
@@ -128,19 +128,19 @@ namespace MelveLin.Oficina.Modulo
                         {
                             if (refObjOdu.cdt.ParametroCdt.ConsiderarMinutoTP == "S")
                             {
-                                FuncaoRegistraIntervalo(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaIniIntervalo1, refObjOdu.cdt.ParametroCdt.TipoServico, 'F', ref refObjOdu);
+                                GravarCdtOutrosLancamentos(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaIniIntervalo1, refObjOdu.cdt.ParametroCdt.TipoServico, 'F', ref refObjOdu);
                             }
                         }
                         else
                         {
-                            FuncaoRegistraIntervalo(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaIniIntervalo1, refObjOdu.cdt.ParametroCdt.TipoServico, 'F', ref refObjOdu);
+                            GravarCdtOutrosLancamentos(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaIniIntervalo1, refObjOdu.cdt.ParametroCdt.TipoServico, 'F', ref refObjOdu);
                             dataUltimoCdtAberto = refObjOdu.horaIniIntervalo1;
                         }
                     }
 
                     // The break itself is recorded as "LANCHE" up to the break end, and the cursor
                     // moves there.
-                    FuncaoRegistraIntervalo(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaFimIntervalo1, "LANCHE", 'F', ref refObjOdu);
+                    GravarCdtOutrosLancamentos(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaFimIntervalo1, "LANCHE", 'F', ref refObjOdu);
                     dataUltimoCdtAberto = refObjOdu.horaFimIntervalo1;
                 }
 
@@ -153,19 +153,19 @@ namespace MelveLin.Oficina.Modulo
                         {
                             if (refObjOdu.cdt.ParametroCdt.ConsiderarMinutoTP == "S")
                             {
-                                FuncaoRegistraIntervalo(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaFimTurno1, refObjOdu.cdt.ParametroCdt.TipoServico, 'F', ref refObjOdu);
+                                GravarCdtOutrosLancamentos(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaFimTurno1, refObjOdu.cdt.ParametroCdt.TipoServico, 'F', ref refObjOdu);
                             }
                         }
                         else
                         {
-                            FuncaoRegistraIntervalo(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaFimTurno1, refObjOdu.cdt.ParametroCdt.TipoServico, 'F', ref refObjOdu);
+                            GravarCdtOutrosLancamentos(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaFimTurno1, refObjOdu.cdt.ParametroCdt.TipoServico, 'F', ref refObjOdu);
                             dataUltimoCdtAberto = refObjOdu.horaFimTurno1;
                         }
                     }
 
                     // The time between the end of shift 1 and the start of shift 2 is also
                     // recorded as "LANCHE".
-                    FuncaoRegistraIntervalo(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaIniTurno2, "LANCHE", 'F', ref refObjOdu);
+                    GravarCdtOutrosLancamentos(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaIniTurno2, "LANCHE", 'F', ref refObjOdu);
                     dataUltimoCdtAberto = refObjOdu.horaIniTurno2;
                 }
 
@@ -178,17 +178,17 @@ namespace MelveLin.Oficina.Modulo
                         {
                             if (refObjOdu.cdt.ParametroCdt.ConsiderarMinutoTP == "S")
                             {
-                                FuncaoRegistraIntervalo(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaIniIntervalo2, refObjOdu.cdt.ParametroCdt.TipoServico, 'F', ref refObjOdu);
+                                GravarCdtOutrosLancamentos(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaIniIntervalo2, refObjOdu.cdt.ParametroCdt.TipoServico, 'F', ref refObjOdu);
                             }
                         }
                         else
                         {
-                            FuncaoRegistraIntervalo(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaIniIntervalo2, refObjOdu.cdt.ParametroCdt.TipoServico, 'F', ref refObjOdu);
+                            GravarCdtOutrosLancamentos(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaIniIntervalo2, refObjOdu.cdt.ParametroCdt.TipoServico, 'F', ref refObjOdu);
                             dataUltimoCdtAberto = refObjOdu.horaIniIntervalo2;
                         }
                     }
 
-                    FuncaoRegistraIntervalo(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaFimIntervalo2, "LANCHE", 'F', ref refObjOdu);
+                    GravarCdtOutrosLancamentos(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.horaFimIntervalo2, "LANCHE", 'F', ref refObjOdu);
                     dataUltimoCdtAberto = refObjOdu.horaFimIntervalo2;
                 }
 
@@ -201,7 +201,7 @@ namespace MelveLin.Oficina.Modulo
                 //Pega a diferença em minutos da data para o CDT anterior, e caso atinja a diferença mínima cria o CDT de intervalo. 
                 if (refObjOdu.dataInicial > dataUltimoCdtAberto && Math.Round(CNPUtils.MinuteSpan(refObjOdu.dataInicial, dataUltimoCdtAberto), 0) >= _diferencaMinimaRegistroTpVaziol)
                 {
-                    FuncaoRegistraIntervalo(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.dataInicial, refObjOdu.cdt.ParametroCdt.TipoServico, 'F', ref refObjOdu);
+                    GravarCdtOutrosLancamentos(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.cdt.SecaoMecanico ?? 0, dataUltimoCdtAberto, refObjOdu.dataInicial, refObjOdu.cdt.ParametroCdt.TipoServico, 'F', ref refObjOdu);
                     dataUltimoCdtAberto = refObjOdu.dataInicial;
                 }
 
@@ -320,7 +320,7 @@ namespace MelveLin.Oficina.Modulo
                             iOfiServicoOS.DtaInicioServico = refObjOdu.dataInicial;
                             iOfiServicoOS.Mecanico = refObjOdu.cdt.CodigoMecanico;
 
-                            GravaParceiroXmlCompensacao(iOfiServicoOS, ref refObjOdu);
+                            GravaOfiCdtProgramacao(iOfiServicoOS, ref refObjOdu);
 
                             // Quantidade is in hours. For example, 1.5 gives 90 minutes, so the
                             // estimated end is dataInicial plus 90 minutes. This value seeds the
@@ -482,7 +482,7 @@ namespace MelveLin.Oficina.Modulo
                                 if (quantidadeMecanico > 0)
                                 {
                                     iOfiServicoOutroServico.Mecanico = refObjOdu.cdt.CodigoMecanico ?? iOfiServicoOutroServico.Mecanico;
-                                    GravaParceiroXmlCompensacao(iOfiServicoOutroServico, ref refObjOdu);
+                                    GravaOfiCdtProgramacao(iOfiServicoOutroServico, ref refObjOdu);
                                 }
                             }
                         }

@@ -29,7 +29,7 @@ namespace MelveLin.Oficina.Modulo
 {
     public partial class OfiCdtModulo : BaseModulo
     {
-        private void GravarCdt(ref GravarCdtArguments a)
+        private void GravarCdt(ref InicioCdtContexto a)
         {
             int empresa = a.cdt.Empresa;
             int revenda = a.cdt.Revenda;
@@ -300,7 +300,7 @@ namespace MelveLin.Oficina.Modulo
         /// hours. Minutes are truncated, so 1.26 hours (75.6 minutes) ends after 75 minutes.
         /// Without a start date it falls back to DateTime's default.
         /// </summary>
-        private void GravaOfiCdtProgramacao(OfiServicoOSModel servico, ref GravarCdtArguments a)
+        private void GravaOfiCdtProgramacao(OfiServicoOSModel servico, ref InicioCdtContexto a)
         {
             OfiProgramacaoOficinaModulo programacaoModulo = new OfiProgramacaoOficinaModulo(this.DbContext);
             programacaoModulo.CriaRegistroOfiProgramacaoOficina(new OfiProgramacaoOficinaCompletoModel
@@ -321,7 +321,7 @@ namespace MelveLin.Oficina.Modulo
             }, a.transaction);
         }
 
-        private void GravarCdtOutrosLancamentos(int empresa, int revenda, int mecanico, int secaoOficina, DateTime dtaInicio, DateTime dtaEncerramento, string tipoServico, char situacao, ref GravarCdtArguments a)
+        private void GravarCdtOutrosLancamentos(int empresa, int revenda, int mecanico, int secaoOficina, DateTime dtaInicio, DateTime dtaEncerramento, string tipoServico, char situacao, ref InicioCdtContexto a)
         {
             // Seconds are cleared before the lookup so that the search by DtaInicio finds entries
             // stored with whole minutes.

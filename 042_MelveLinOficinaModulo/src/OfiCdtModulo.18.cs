@@ -24,7 +24,7 @@ namespace MelveLin.Oficina.Modulo
         /// service order. Returns true on every path that does not throw; each rejection is a
         /// BeltaroException with code 412, or 209 when a confirmation is needed.
         /// </summary>
-        private bool flh(string tipoHora, ref OfiCdtModulo.aeb a, ref OfiCdtModulo.aec e)
+        private bool ValidaTipoHoraMecanico(string tipoHora, ref EncerramentoCdtContexto a, ref HorarioTurnoContexto e)
         {
             var request = a.request;
             // OADate 0.0 is the "no time set" marker; every shift or break field equal to it, or
@@ -138,10 +138,10 @@ namespace MelveLin.Oficina.Modulo
             {
                 foreach (RetornaSqlOutrosServicosAnd servicoEmAndamento in request.ServicosEmAndamento)
                 {
-                    // fll receives each in-progress service before the open entry is split. This
+                    // FinalizaServicoOs receives each in-progress service before the open entry is split. This
                     // runs after all validations, so a rejection above leaves these services
                     // untouched.
-                    fll(servicoEmAndamento, ref a);
+                    FinalizaServicoOs(servicoEmAndamento, ref a);
                 }
             }
             if (MelveLin.Utils.CNPComponentes.EnumerableExtensions.IsAny<RetornaOutrosServicosOs>(request.ServicosLancados))
@@ -226,14 +226,14 @@ namespace MelveLin.Oficina.Modulo
                     {
                         // Break times are placed on a.dataProcessamento, not on the date of
                         // dataHoraFinal. The existing row is only updated once; later stretches
-                        // become new rows through fli.
+                        // become new rows through GravaRegistroCdt.
                         cdt.DtaEncerramento = a.dataProcessamento + e.horaIniIntervalo1.TimeOfDay;
                         cdt.HoraReal = CNPUtils.SimpleRoundTo(CNPUtils.MinuteSpan(cdt.DtaEncerramento.GetValueOrDefault(horaVazia), inicioTrecho) / 60.0, -2);
                         cdt.Situacao = 'F';
                         AlteraRegistroOfiCdt(cdt, a.transaction);
                         cdtEncerrado = "S";
-                        flj(a.servicoAberto.NroLancamento.GetValueOrDefault(0), a.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, cdt.DtaInicio, a.dataProcessamento + e.horaIniIntervalo1.TimeOfDay, ref a);
-                        fli(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, 0, secaoOficina, 1, 0, 0, 0, a.dataProcessamento + e.horaIniIntervalo1.TimeOfDay, a.dataProcessamento + e.horaFimIntervalo1.TimeOfDay, 'N', "LANCHE", 'F', 0.0, ref a);
+                        EncerraOutrosServicos(a.servicoAberto.NroLancamento.GetValueOrDefault(0), a.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, cdt.DtaInicio, a.dataProcessamento + e.horaIniIntervalo1.TimeOfDay, ref a);
+                        GravaRegistroCdt(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, 0, secaoOficina, 1, 0, 0, 0, a.dataProcessamento + e.horaIniIntervalo1.TimeOfDay, a.dataProcessamento + e.horaFimIntervalo1.TimeOfDay, 'N', "LANCHE", 'F', 0.0, ref a);
                         inicioTrecho = a.dataProcessamento + e.horaFimIntervalo1.TimeOfDay;
                     }
                     if (e.horaIniIntervalo1 > horaVazia)
@@ -252,10 +252,10 @@ namespace MelveLin.Oficina.Modulo
                             }
                             else
                             {
-                                fli(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, a.servicoAberto.Servico.GetValueOrDefault(0), secaoOficina, 1, executadoSecao, a.servicoAberto.NroOs.GetValueOrDefault(0), a.servicoAberto.NroLancamento.GetValueOrDefault(0), inicioTrecho, a.dataProcessamento + e.horaFimTurno1.TimeOfDay, tipoHora.ToChar(), a.servicoAberto.TipoServico, 'F', 0.0, ref a);
+                                GravaRegistroCdt(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, a.servicoAberto.Servico.GetValueOrDefault(0), secaoOficina, 1, executadoSecao, a.servicoAberto.NroOs.GetValueOrDefault(0), a.servicoAberto.NroLancamento.GetValueOrDefault(0), inicioTrecho, a.dataProcessamento + e.horaFimTurno1.TimeOfDay, tipoHora.ToChar(), a.servicoAberto.TipoServico, 'F', 0.0, ref a);
                             }
-                            flj(a.servicoAberto.NroLancamento.GetValueOrDefault(0), a.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, inicioTrecho, a.dataProcessamento + e.horaFimTurno1.TimeOfDay, ref a);
-                            fli(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, 0, secaoOficina, 1, 0, 0, 0, a.dataProcessamento + e.horaFimTurno1.TimeOfDay, a.dataProcessamento + e.horaIniTurno2.TimeOfDay, 'N', "LANCHE", 'F', 0.0, ref a);
+                            EncerraOutrosServicos(a.servicoAberto.NroLancamento.GetValueOrDefault(0), a.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, inicioTrecho, a.dataProcessamento + e.horaFimTurno1.TimeOfDay, ref a);
+                            GravaRegistroCdt(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, 0, secaoOficina, 1, 0, 0, 0, a.dataProcessamento + e.horaFimTurno1.TimeOfDay, a.dataProcessamento + e.horaIniTurno2.TimeOfDay, 'N', "LANCHE", 'F', 0.0, ref a);
                             inicioTrecho = a.dataProcessamento + e.horaIniTurno2.TimeOfDay;
                         }
                     }
@@ -269,10 +269,10 @@ namespace MelveLin.Oficina.Modulo
                             AlteraRegistroOfiCdt(cdt, a.transaction);
                             cdtEncerrado = "S";
                         }
-                        flj(a.servicoAberto.NroLancamento.GetValueOrDefault(0), a.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, inicioTrecho, a.dataProcessamento + e.horaFimTurno1.TimeOfDay, ref a);
+                        EncerraOutrosServicos(a.servicoAberto.NroLancamento.GetValueOrDefault(0), a.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, inicioTrecho, a.dataProcessamento + e.horaFimTurno1.TimeOfDay, ref a);
                         if (e.horaIniTurno2 > horaVazia)
                         {
-                            fli(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, 0, secaoOficina, 1, 0, 0, 0, a.dataProcessamento + e.horaFimTurno1.TimeOfDay, a.dataProcessamento + e.horaIniTurno2.TimeOfDay, 'N', "LANCHE", 'F', 0.0, ref a);
+                            GravaRegistroCdt(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, 0, secaoOficina, 1, 0, 0, 0, a.dataProcessamento + e.horaFimTurno1.TimeOfDay, a.dataProcessamento + e.horaIniTurno2.TimeOfDay, 'N', "LANCHE", 'F', 0.0, ref a);
                         }
                         inicioTrecho = a.dataProcessamento + e.horaIniTurno2.TimeOfDay;
                     }
@@ -291,10 +291,10 @@ namespace MelveLin.Oficina.Modulo
                         }
                         else
                         {
-                            fli(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, a.servicoAberto.Servico.GetValueOrDefault(0), secaoOficina, 1, executadoSecao, a.servicoAberto.NroOs.GetValueOrDefault(0), a.servicoAberto.NroLancamento.GetValueOrDefault(0), inicioTrecho, a.dataProcessamento + e.horaIniIntervalo2.TimeOfDay, tipoHora.ToChar(), a.servicoAberto.TipoServico, 'F', 0.0, ref a);
+                            GravaRegistroCdt(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, a.servicoAberto.Servico.GetValueOrDefault(0), secaoOficina, 1, executadoSecao, a.servicoAberto.NroOs.GetValueOrDefault(0), a.servicoAberto.NroLancamento.GetValueOrDefault(0), inicioTrecho, a.dataProcessamento + e.horaIniIntervalo2.TimeOfDay, tipoHora.ToChar(), a.servicoAberto.TipoServico, 'F', 0.0, ref a);
                         }
-                        flj(a.servicoAberto.NroLancamento.GetValueOrDefault(0), a.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, inicioTrecho, a.dataProcessamento + e.horaIniIntervalo2.TimeOfDay, ref a);
-                        fli(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, 0, secaoOficina, 1, 0, 0, 0, a.dataProcessamento + e.horaIniIntervalo2.TimeOfDay, a.dataProcessamento + e.horaFimIntervalo2.TimeOfDay, 'N', "LANCHE", 'F', 0.0, ref a);
+                        EncerraOutrosServicos(a.servicoAberto.NroLancamento.GetValueOrDefault(0), a.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, inicioTrecho, a.dataProcessamento + e.horaIniIntervalo2.TimeOfDay, ref a);
+                        GravaRegistroCdt(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, 0, secaoOficina, 1, 0, 0, 0, a.dataProcessamento + e.horaIniIntervalo2.TimeOfDay, a.dataProcessamento + e.horaFimIntervalo2.TimeOfDay, 'N', "LANCHE", 'F', 0.0, ref a);
                         inicioTrecho = a.dataProcessamento + e.horaFimIntervalo2.TimeOfDay;
                     }
                     // With no break crossed, the original row simply ends at dataHoraFinal. A stop
@@ -325,11 +325,11 @@ namespace MelveLin.Oficina.Modulo
                         {
                             quantidadeRateio = 0.0;
                         }
-                        fli(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, a.servicoAberto.Servico.GetValueOrDefault(0), secaoOficina, 1, executadoSecao, a.servicoAberto.NroOs.GetValueOrDefault(0), a.servicoAberto.NroLancamento.GetValueOrDefault(0), inicioTrecho, dataHoraFinal, tipoHora.ToChar(), a.servicoAberto.TipoServico, 'F', quantidadeRateio, ref a);
+                        GravaRegistroCdt(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, a.servicoAberto.Servico.GetValueOrDefault(0), secaoOficina, 1, executadoSecao, a.servicoAberto.NroOs.GetValueOrDefault(0), a.servicoAberto.NroLancamento.GetValueOrDefault(0), inicioTrecho, dataHoraFinal, tipoHora.ToChar(), a.servicoAberto.TipoServico, 'F', quantidadeRateio, ref a);
                     }
-                    // flj gets the last stretch in both branches, so every cut stretch, including
-                    // the first one, has passed through flj once.
-                    flj(a.servicoAberto.NroLancamento.GetValueOrDefault(0), a.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, inicioTrecho, dataHoraFinal, ref a);
+                    // EncerraOutrosServicos gets the last stretch in both branches, so every cut stretch, including
+                    // the first one, has passed through EncerraOutrosServicos once.
+                    EncerraOutrosServicos(a.servicoAberto.NroLancamento.GetValueOrDefault(0), a.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, inicioTrecho, dataHoraFinal, ref a);
                 }
                 OfiServicoOSModel servicoOs = AbreDataSetAltServicoOs(request.Empresa, request.Revenda, a.servicoAberto.NroOs.GetValueOrDefault(0), a.servicoAberto.NroLancamento.GetValueOrDefault(0), a.transaction);
                 if (servicoOs != null)

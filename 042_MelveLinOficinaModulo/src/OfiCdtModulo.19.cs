@@ -437,6 +437,25 @@ namespace MelveLin.Oficina.Modulo
             }
         }
 
+        /// <summary>
+        /// Starts a normal-hours entry (TipoHora 'N'): the start must fall inside the mechanic's
+        /// shift, and the idle and break gaps since the last entry are filled first.
+        /// </summary>
+        private void ExecutarInserirCdtNormal(ref InicioCdtContexto contexto, DateTime dataInicial)
+        {
+            contexto.dataInicial = dataInicial;
+            RegistraCdtInicial(ref contexto);
+        }
+
+        /// <summary>
+        /// Starts an extra-hours entry: the start must fall outside the mechanic's shift.
+        /// </summary>
+        private void ExecutarInserirCdt(ref InicioCdtContexto contexto, DateTime dataInicial)
+        {
+            contexto.dataInicial = dataInicial;
+            GravarCdt(ref contexto);
+        }
+
         [SuppressMessage("ReSharper", "InconsistentNaming")]
         private struct InicioCdtContexto
         {

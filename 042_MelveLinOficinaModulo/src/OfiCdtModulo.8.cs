@@ -217,14 +217,15 @@ namespace MelveLin.Oficina.Modulo
 
             // FromOADate(0) serves as the "not set" marker for every shift and break time. The
             // comparisons below against the mechanic's schedule depend on that same marker.
-            cdt.horaIniTurno1 = DateTime.FromOADate(0);
-            cdt.horaFimTurno1 = DateTime.FromOADate(0);
-            cdt.horaIniTurno2 = DateTime.FromOADate(0);
-            cdt.horaFimTurno2 = DateTime.FromOADate(0);
-            cdt.horaIniIntervalo1 = DateTime.FromOADate(0);
-            cdt.horaFimIntervalo1 = DateTime.FromOADate(0);
-            cdt.horaIniIntervalo2 = DateTime.FromOADate(0);
-            cdt.horaFimIntervalo2 = DateTime.FromOADate(0);
+            InicioCdtContexto contexto = new InicioCdtContexto { cdt = cdt, modulo = this, transaction = transaction, infoRevenda = infoRevenda, ofiServicoOsModulo = ofiServicoOsModulo, insereChipRENNOTIA = insereChipRENNOTIA, ofiMecanicoServico = ofiMecanicoServico };
+            contexto.horaIniTurno1 = DateTime.FromOADate(0);
+            contexto.horaFimTurno1 = DateTime.FromOADate(0);
+            contexto.horaIniTurno2 = DateTime.FromOADate(0);
+            contexto.horaFimTurno2 = DateTime.FromOADate(0);
+            contexto.horaIniIntervalo1 = DateTime.FromOADate(0);
+            contexto.horaFimIntervalo1 = DateTime.FromOADate(0);
+            contexto.horaIniIntervalo2 = DateTime.FromOADate(0);
+            contexto.horaFimIntervalo2 = DateTime.FromOADate(0);
 
             var mecanico = new OfiMecanicoModulo(DbContext).ObterOfiMecanico(cdt.Empresa, cdt.Revenda, cdt.CodigoMecanico.GetValueOrDefault(0), transaction);
             int usedHoranOficina = mecanico.HorarioOficina;
@@ -243,14 +244,14 @@ namespace MelveLin.Oficina.Modulo
             {
                 // Only the time of day from the schedule is used. It is placed on the service date
                 // so the shift bounds fall on the same day as the start time.
-                if (programacaoMecanico.inicioTurno1 != DateTime.FromOADate(0)) cdt.horaIniTurno1 = dtaAtendimentoOs + programacaoMecanico.inicioTurno1.TimeOfDay;
-                if (programacaoMecanico.finalTurno1 != DateTime.FromOADate(0)) cdt.horaFimTurno1 = dtaAtendimentoOs + programacaoMecanico.finalTurno1.TimeOfDay;
-                if (programacaoMecanico.inicioTurno2 != DateTime.FromOADate(0)) cdt.horaIniTurno2 = dtaAtendimentoOs + programacaoMecanico.inicioTurno2.TimeOfDay;
-                if (programacaoMecanico.finalTurno2 != DateTime.FromOADate(0)) cdt.horaFimTurno2 = dtaAtendimentoOs + programacaoMecanico.finalTurno2.TimeOfDay;
-                if (programacaoMecanico.inicioIntervalo1.HasValue) cdt.horaIniIntervalo1 = dtaAtendimentoOs + programacaoMecanico.inicioIntervalo1.Value.TimeOfDay;
-                if (programacaoMecanico.finalIntervalo1.HasValue) cdt.horaFimIntervalo1 = dtaAtendimentoOs + programacaoMecanico.finalIntervalo1.Value.TimeOfDay;
-                if (programacaoMecanico.inicioIntervalo2.HasValue) cdt.horaIniIntervalo2 = dtaAtendimentoOs + programacaoMecanico.inicioIntervalo2.Value.TimeOfDay;
-                if (programacaoMecanico.finalIntervalo2.HasValue) cdt.horaFimIntervalo2 = dtaAtendimentoOs + programacaoMecanico.finalIntervalo2.Value.TimeOfDay;
+                if (programacaoMecanico.inicioTurno1 != DateTime.FromOADate(0)) contexto.horaIniTurno1 = dtaAtendimentoOs + programacaoMecanico.inicioTurno1.TimeOfDay;
+                if (programacaoMecanico.finalTurno1 != DateTime.FromOADate(0)) contexto.horaFimTurno1 = dtaAtendimentoOs + programacaoMecanico.finalTurno1.TimeOfDay;
+                if (programacaoMecanico.inicioTurno2 != DateTime.FromOADate(0)) contexto.horaIniTurno2 = dtaAtendimentoOs + programacaoMecanico.inicioTurno2.TimeOfDay;
+                if (programacaoMecanico.finalTurno2 != DateTime.FromOADate(0)) contexto.horaFimTurno2 = dtaAtendimentoOs + programacaoMecanico.finalTurno2.TimeOfDay;
+                if (programacaoMecanico.inicioIntervalo1.HasValue) contexto.horaIniIntervalo1 = dtaAtendimentoOs + programacaoMecanico.inicioIntervalo1.Value.TimeOfDay;
+                if (programacaoMecanico.finalIntervalo1.HasValue) contexto.horaFimIntervalo1 = dtaAtendimentoOs + programacaoMecanico.finalIntervalo1.Value.TimeOfDay;
+                if (programacaoMecanico.inicioIntervalo2.HasValue) contexto.horaIniIntervalo2 = dtaAtendimentoOs + programacaoMecanico.inicioIntervalo2.Value.TimeOfDay;
+                if (programacaoMecanico.finalIntervalo2.HasValue) contexto.horaFimIntervalo2 = dtaAtendimentoOs + programacaoMecanico.finalIntervalo2.Value.TimeOfDay;
             }
 
             bool enviarSms = false;
@@ -268,11 +269,11 @@ namespace MelveLin.Oficina.Modulo
             // unset one, goes to the general insert.
             if (cdt.TipoHora == 'N')
             {
-                ExecutarInserirCdtNormal(ref cdt, dataInicial);
+                ExecutarInserirCdtNormal(ref contexto, dataInicial);
             }
             else
             {
-                ExecutarInserirCdt(ref cdt, dataInicial);
+                ExecutarInserirCdt(ref contexto, dataInicial);
             }
 
             // For this brand and brand type, starting a service removes the vehicle's

@@ -19,7 +19,7 @@ using System.Data.Common;
 
 namespace MelveLin.Oficina.Modulo
 {
-    public class OfiFichaSeguimentoModulo : BaseModulo, IOfiFichaSeguimentoModulo
+    public partial class OfiFichaSeguimentoModulo : BaseModulo, IOfiFichaSeguimentoModulo
     {
         public RespostaGenericaDelphiModel ManterDadosVeiculo(ManterDadosVeiculoModel parametros)
         {

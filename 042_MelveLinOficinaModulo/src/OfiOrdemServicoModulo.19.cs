@@ -13,7 +13,7 @@ using MelveLin.Geral.Modulos;
 
 namespace MelveLin.Oficina.Modulo
 {
-    public class OfiOrdemServicoModulo : BaseModulo, IOfiOrdemServicoModulo
+    public partial class OfiOrdemServicoModulo : BaseModulo, IOfiOrdemServicoModulo
     {
         public void GeraNotaEntradaVeiculo(int empresa, int revenda, long contato, string entradaSaida, string geraNFVeiculoOS, double valorVeiculo, int usuario)
         {

@@ -17,48 +17,6 @@ namespace MelveLin.Oficina.Modulo;
 public partial class OfiOrdemServicoModulo
 {
     /// <summary>
-    /// Throws if the Scania close-by-request option is on and a requisition's request is not in
-    /// situation "A" (open). Anything else counts as at the cashier or invoiced.
-    /// </summary>
-    private void ValidaEncerramenteOsPorSolicitacaoRemover(List<OfiPecaDisponivelPorOs> dtsPecasRequisitadasList, int empresa, int revenda, bool encerrarOSPorSolicitacao, bool todosRegistros)
-    {
-        //Validação do parâmetro onde valida se a solicitação está na situação:[ Aberta, No Frente de Caixa e Faturada]
-        if (encerrarOSPorSolicitacao)
-        {
-            string situacaoNf = string.Empty;
-            if (todosRegistros)
-            {
-                foreach (var item in dtsPecasRequisitadasList)
-                {
-                    //Verifica a situação da Solicitação selecionada.
-                    situacaoNf = RetornaSituacaoNfSolicitacaoScania(empresa,
-                                                                    revenda,
-                                                                    item.Contato,
-                                                                    item.NroSolicitacao);
-                    // Stops at the first request not in "A", so the check below sees that value.
-                    // If all are "A", it sees the last one read.
-                    if (situacaoNf != "A")
-                    {
-                        break;
-                    }
-                }
-            }
-            else
-            {
-                //Verifica a situação da Solicitação selecionada.
-                situacaoNf = RetornaSituacaoNfSolicitacaoScania(empresa,
-                                                                revenda,
-                                                                dtsPecasRequisitadasList.FirstOrDefault()?.Contato ?? 0,
-                                                                dtsPecasRequisitadasList.FirstOrDefault()?.NroSolicitacao ?? 0);
-            }
-            if (situacaoNf != "A")
-            {
-                throw new BeltaroExceptionManager.BeltaroParametrosRequestInvalidos("Solicitação já está no Frente de Caixa ou Faturada. Não pode manipular");
-            }
-        }
-    }
-
-    /// <summary>
     /// Returns the invoice situation of a request. It returns "A" without querying when the Scania
     /// close-by-request option is off or when contato or nroSolicitacao is not positive.
     /// </summary>

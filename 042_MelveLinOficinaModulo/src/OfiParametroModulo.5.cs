@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using MelveLin.DTO.Constants.Enumeradores;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Oficina;
@@ -67,5 +68,78 @@ public partial class OfiParametroModulo : BaseModulo, IOfiParametroModulo
     public OfiParametroCompletoModel ObterRegistroOfiParametro(int empresa, int revenda, IDbTransaction transaction = null)
     {
         return this.ObterRegistroOfiParametro(new OfiParametroBaseModel() { Empresa = empresa, Revenda = revenda}, transaction);
+    }
+
+    /// <summary>
+    /// SELECT of every column of OFI_PARAMETRO that OfiParametroCompletoModel maps with [Column],
+    /// each aliased to its property, for one company and store. Built once from the model.
+    /// </summary>
+    private static readonly Lazy<string> sqlRegistroOfiParametro = new Lazy<string>(() => MontaSelectOfiParametro(typeof(OfiParametroCompletoModel)));
+
+    /// <summary>
+    /// Builds "SELECT COLUNA Propriedade, ... FROM OFI_PARAMETRO WHERE EMPRESA = :Empresa AND
+    /// REVENDA = :Revenda" from the [Column] attributes of the model's public properties.
+    /// Properties without [Column] are left out.
+    /// </summary>
+    public static string MontaSelectOfiParametro(Type modelo)
+    {
+        var colunas = modelo.GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)
+            .Select(p => new { Propriedade = p.Name, Coluna = (System.Reflection.CustomAttributeExtensions.GetCustomAttribute<System.ComponentModel.DataAnnotations.Schema.ColumnAttribute>(p))?.Name })
+            .Where(c => !string.IsNullOrEmpty(c.Coluna))
+            .Select(c => c.Coluna + " " + c.Propriedade);
+
+        return "SELECT " + string.Join(",\n       ", colunas) + "\n  FROM OFI_PARAMETRO\n WHERE EMPRESA = :Empresa\n   AND REVENDA = :Revenda";
+    }
+
+    /// <summary>
+    /// Reads the full parameter record identified by the base model; null when the store has no
+    /// OFI_PARAMETRO row.
+    /// </summary>
+    public OfiParametroCompletoModel ObterRegistroOfiParametro(OfiParametroBaseModel identificadorRegistro, IDbTransaction transaction = null)
+    {
+        return DbContext.Obter<OfiParametroCompletoModel>(sqlRegistroOfiParametro.Value, new { identificadorRegistro.Empresa, identificadorRegistro.Revenda }, transaction);
+    }
+
+    /// <summary>
+    /// Reads the entry-invoice parameters (industrialisation and the disaggregation invoice's
+    /// transaction and series) for one company and store.
+    /// </summary>
+    public ObterParametroNotaEntradaModel ObterParametroNotaEntrada(int empresa, int revenda)
+    {
+        var query = @"SELECT UTILIZA_INDUSTRIALIZACAO UtilizaIndustrializacao,
+                             TRANSACAO_NF_DESAGREGA TransacaoNfDesagrega,
+                             SERIE_NF_DESAGREGA SerieNfDesagrega
+                        FROM OFI_PARAMETRO
+                       WHERE EMPRESA = :empresa
+                         AND REVENDA = :revenda";
+
+        return DbContext.Obter<ObterParametroNotaEntradaModel>(query, new { empresa, revenda });
+    }
+
+    /// <summary>
+    /// Value of one OFI_PARAMETRO column, as text, for one company and store. The column name is
+    /// spliced into the SQL, so it must be a single plain identifier; anything else is rejected
+    /// before the query is built. Company and store stay bound parameters.
+    /// </summary>
+    public string ObterParametroOficina(int empresa, int revenda, string parametro, IDbTransaction transaction = null)
+    {
+        if (!ParametroOficinaValido(parametro))
+            throw new ArgumentException("Parâmetro inválido.", nameof(parametro));
+
+        string query = "SELECT " + parametro + @"
+                          FROM OFI_PARAMETRO
+                         WHERE EMPRESA = :empresa
+                           AND REVENDA = :revenda";
+
+        return DbContext.ObterScalar<string>(query, new { empresa, revenda }, transaction);
+    }
+
+    /// <summary>
+    /// A column name accepted by ObterParametroOficina: a letter or underscore, then letters,
+    /// digits, underscore, $ or #.
+    /// </summary>
+    public static bool ParametroOficinaValido(string parametro)
+    {
+        return !string.IsNullOrEmpty(parametro) && System.Text.RegularExpressions.Regex.IsMatch(parametro, "^[A-Za-z_][A-Za-z0-9_$#]*$");
     }
 }

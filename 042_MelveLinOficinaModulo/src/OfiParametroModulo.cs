@@ -18,7 +18,7 @@ using MelveLin.DTO.Results.Faturamento;
 namespace MelveLin.Oficina.Modulo
 {
     // OfiParametroModulo
-    public class OfiParametroModulo : BaseModulo, IOfiParametroModulo
+    public partial class OfiParametroModulo : BaseModulo, IOfiParametroModulo
     {
         public int Empresa { get; set; }
         public int Revenda { get; set; }

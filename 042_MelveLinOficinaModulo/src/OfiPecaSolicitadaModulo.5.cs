@@ -19,22 +19,6 @@ namespace MelveLin.Oficina.Modulo
 {
     public partial class OfiPecaSolicitadaModulo : Infra.Modulos.BaseModulo
     {
-        private readonly FuncoesGerais funcoesGerais;
-        private readonly GerUsuarioModulo gerUsuarioModulo;
-
-        private IOfiSolicitacaoModulo ofiSolicitacaoModulo;
-        private IPecRomaneioModulo pecRomaneioModulo;
-        private readonly OfiPecaOSModulo ofiPecaOSModulo;
-
-        private readonly GerRevendaModulo gerRevendaModulo;
-
-        private IConfiguraRomaneioModulo configuraRomaneioModulo;
-        private readonly MovimentaItemModulo movimentaItemModulo;
-        private readonly FatVendedorModulo fatVendedorModulo;
-        private readonly GerAprovacaoModulo gerAprovacaoModulo;
-
-        private IOrdemServicoModulo ordemServicoModulo;
-
         //metodo (AtualizaIcmsRetidoItemDevolvido) criado para tratar o metodo que pode lancar excessao.
         private void AtualizaIcmsRetidoItemDevolvidoDevolucao(AlocarDevolverPecasPorOsRequest request, DbTransaction transaction, OfiPecaDisponivelPorOs ofiPecaDisponivel)
         {

@@ -13,7 +13,7 @@ namespace MelveLin.Oficina.Modulo
     /// scoped by EMPRESA and REVENDA, and most also by NRO_OS. A line within an order is identified
     /// by NRO_LANCAMENTO.
     /// </summary>
-    public class OfiServicoOSModulo : BaseModulo
+    public partial class OfiServicoOSModulo : BaseModulo
     {
         /// <summary>
         /// Returns every column of the order's service lines. A situacao of 'T' means all

@@ -11,7 +11,7 @@ using MelveLin.Utils.CNPSistema;
 
 namespace MelveLin.Oficina.Modulo
 {
-    public class OfiServicoOSModulo : BaseModulo
+    public partial class OfiServicoOSModulo : BaseModulo
     {
         public List<RetornaOutrosServicosOs> RetornaOutrosServicosOs(OutrosServicosOsRequest request, IDbTransaction transaction = null)
         {

@@ -10,7 +10,7 @@ namespace MelveLin.Oficina.Modulo
 	/// Reads the service lines of a work order. Keeps no state of its own and uses only the
 	/// DbContext supplied by BaseModulo.
 	/// </summary>
-	public class OfiServicoOSModulo : BaseModulo
+	public partial class OfiServicoOSModulo : BaseModulo
 	{
 		/// <summary>
 		/// Returns every service line of one work order, with no ORDER BY, so callers must not rely

@@ -6,7 +6,7 @@ namespace MelveLin.DTO.Interfaces.Oficina
     /// <summary>
     /// Workshop parameters.
     /// </summary>
-    public interface IOfiParametroModulo
+    public partial interface IOfiParametroModulo
     {
         /// <summary>
         /// Reads the entry-invoice parameters for one company and branch.

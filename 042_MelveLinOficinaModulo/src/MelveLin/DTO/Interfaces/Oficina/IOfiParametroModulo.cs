@@ -5,7 +5,7 @@ using System.Data;
 namespace MelveLin.DTO.Interfaces.Oficina
 {
     // OfiParametroModulo
-    public interface IOfiParametroModulo
+    public partial interface IOfiParametroModulo
     {
         /// <summary>
         /// Empresa and Revenda key the single OFI_PARAMETRO row read by the parameterless members;
