@@ -195,6 +195,23 @@ namespace MelveLin.Oficina.Modulo
             return DbContext.ExecuteScalar<DateTime>(SQL, new { Empresa, Revenda, Mecanico }, null);
         }
 
+        /// <summary>
+        /// Latest closing time of the order's CDT entries, as text; null when the order has no
+        /// closed entry.
+        /// </summary>
+        public string UltCDTFecPorOS(int Empresa, int Revenda, int NroOs)
+        {
+            const string SQL = @" SELECT MAX(DTA_ENCERRAMENTO) DTA_ENCERRAMENTO 
+                                                        FROM OFI_CDT 
+                                                        WHERE EMPRESA = :Empresa 
+                                                          AND REVENDA = :Revenda 
+                                                          AND NRO_OS = :NroOs ";
+
+            DateTime? ultimoEncerramento = DbContext.ExecuteScalar<DateTime?>(SQL, new { Empresa, Revenda, NroOs }, null);
+
+            return ultimoEncerramento?.ToString();
+        }
+
         public DateTime? DataInicioCdt(int Empresa, int Revenda, int NroOs, int NroLancamento)
         {
 

@@ -6,6 +6,7 @@ using MelveLin.Geral;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Veiculo.CicloVida;
+using OfiFichaPeriodicosModel = MelveLin.DTO.Models.Oficina.OfiFichaPeriodicosModel;
 using MelveLin.Infra.Modulos;
 using System.Data;
 using MelveLin.ExceptionManager;

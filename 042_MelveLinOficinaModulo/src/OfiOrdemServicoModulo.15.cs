@@ -21,7 +21,7 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
 using static MelveLin.DTO.Models.Oficina.SelRegistroOfiListaCategoriaOS;
-using static MelveLin.Utils.Enums;
+using MelveLin.Utils.Enums;
 
 namespace MelveLin.Oficina.Modulo
 {

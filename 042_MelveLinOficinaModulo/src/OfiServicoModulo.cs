@@ -34,7 +34,7 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using System.Text;
-using static MelveLin.Utils.Enums;
+using MelveLin.Utils.Enums;
 
 namespace MelveLin.Oficina.Modulo
 {

@@ -1,13 +1,12 @@
 using Dapper;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.Oficina.PpsVwModel;
+using static MelveLin.DTO.Models.Oficina.PpsVwModel;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static MelveLin.DTO.Models.Oficina.PpsVwModel.PropriedadesPpsVw;
 
 namespace MelveLin.Oficina.Modulo
 {
