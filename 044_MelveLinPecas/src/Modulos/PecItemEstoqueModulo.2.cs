@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 
 namespace MelveLin.Pecas.Modulos
 {
-    public class PecItemEstoqueModulo : BaseModulo, IPecItemEstoqueModulo
+    public partial class PecItemEstoqueModulo : BaseModulo, IPecItemEstoqueModulo
     {
         private const string ITEM_ESTOQUE = "ITEM_ESTOQUE";
         private const string PEC_ITEM_ESTOQUE = "PEC_ITEM_ESTOQUE";
