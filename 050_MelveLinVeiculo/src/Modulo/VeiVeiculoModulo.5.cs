@@ -11,7 +11,7 @@ using System.Collections.Generic;
 
 namespace MelveLin.Veiculo.Modulo
 {
-    public class VeiVeiculoModulo : BaseModulo, IVeiVeiculoModulo
+    public partial class VeiVeiculoModulo : BaseModulo, IVeiVeiculoModulo
     {
         /// <summary>
         /// Lists vehicles of one company, narrowed by each filter that is filled in the request.

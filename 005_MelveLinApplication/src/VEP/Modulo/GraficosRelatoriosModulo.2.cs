@@ -6,7 +6,7 @@ using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Application.VEP.Modulo
 {
-    public class GraficosRelatoriosModulo : BaseModulo
+    public partial class GraficosRelatoriosModulo : BaseModulo
     {
         private readonly MelveLin.Geral.FuncoesGerais funcoesGerais;
 
