@@ -2,6 +2,7 @@ using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using MelveLin.Veiculo.Modulo;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 
 namespace MelveLin.Controllers.Veiculos;

@@ -7,6 +7,7 @@ using MelveLin.Modulos.Veiculos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Veiculo.Modulo;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 
 namespace MelveLin.Controllers.Veiculos

@@ -8,6 +8,7 @@ using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.VeiculoCompartilhado.Modulo;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 
 namespace MelveLin.Controllers.Veiculos.ConsultasRelatorios
