@@ -25,7 +25,6 @@ using MelveLin.Contabilidade.Modulo;
 using MelveLin.GestaoMateriaisConsumo.Modulo;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Contabilidade.Enum;
-using MelveLin.Veiculo.Models;
 using MelveLin.Integracao.Integradores.Siv;
 using Renault.Options;
 using RestSharp.Extensions;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Veiculo.DataContracts.Request;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Models.SHL;

@@ -6,7 +6,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text.Json;
 using MelveLin.Geral.Models;
 using MelveLin.Geral;
-using MelveLin.Veiculo.Utils;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Utils.CNPComponentes;
 using System.Net.Security;

@@ -4,7 +4,6 @@ using MelveLin.DTO.Requests.Veiculo;
 using MelveLin.Geral;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Veiculo.Entity;
 using System;
 using System.Linq;
 

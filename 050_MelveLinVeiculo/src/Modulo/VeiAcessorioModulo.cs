@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelveLin.Utils;
-using MelveLin.Veiculo.Entity;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Attributes;

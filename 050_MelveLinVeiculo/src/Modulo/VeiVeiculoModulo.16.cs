@@ -14,7 +14,6 @@ using System.Linq;
 using MelveLin.Geral;
 using MelveLin.Utils.ConfigurationSettings;
 using MelveLin.Veiculo.Modulo;
-using MelveLin.Modulos.Veiculo.Models;
 using MelveLin.Seguranca.Sessao;
 using maior = MelveLin.ExceptionManager.BeltaroException;
 using MelveLin.Geral.Modulo;

@@ -23,7 +23,6 @@ using MelveLin.Report.Models;
 using MelveLin.Fabrica.Chrysler.Modulo;
 using MelveLin.DTO.Models.DadosAdicionais;
 using MelveLin.Fabrica.Renault.Modulo;
-using MelveLin.Veiculo.Orm.BD;
 using MelveLin.Comunicacao.Orm.BD;
 using MelveLin.Financeiro.Compartilhado.BD;
 using MelveLin.DTO.Models.IntegracaoWanci;

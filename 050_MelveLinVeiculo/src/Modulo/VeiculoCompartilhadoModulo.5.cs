@@ -9,7 +9,6 @@ namespace MelveLin.Veiculo.Modulo
     using MelveLin.DTO.Models.Geral;
     using System.Collections.Generic;
     using MelveLin.Utils;
-    using MelveLin.Veiculo.DataAccess;
     using MelveLin.DTO.ModelsJson.Veiculo;
     using System.Data;
     using MelveLin.Utils.CNPComponentes;

@@ -13,7 +13,6 @@ using MelveLin.DTO.Results.VeiculoCompartilhado.Proposta;
 
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos.Cadastro.Veiculos;
-using MelveLin.Veiculo.Modulo.Cadastro;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos.Calculo;
 using MelveLin.Geral.Modulos;

@@ -22,8 +22,6 @@ using MelveLin.Utils.Entidades;
 using MelveLin.Utils.Geral;
 using MelveLin.Utils.Model.Geral;
 using MelveLin.Utils.Model.Modulos;
-using MelveLin.Veiculo.Modulos.Configuracao;
-using MelveLin.Veiculo.Utils.Constantes;
 
 #endregion
 

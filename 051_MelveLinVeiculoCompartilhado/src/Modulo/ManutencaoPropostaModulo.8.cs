@@ -18,8 +18,6 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Helpers;
 using MelveLin.Utils;
 using MelveLin.Utils.AttributeExtensions;
-using MelveLin.VeiculoCompartilhado.Helpers;
-using MelveLin.VeiculoCompartilhado.Services;
 
 using MelveLin.ExceptionManager;
 using static MelveLin.Utils.BeltaroEnums;

@@ -24,7 +24,6 @@ using Newtonsoft.Json;
 using System.Text.Json;
 using MelveLin.DTO.Models.Veiculo.ControleVendas;
 using MelveLin.Pecas.Modulo;
-using MelveLin.Veiculo.Modulos;
 
 #endregion Imports
 

@@ -11,7 +11,6 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Modulos.API.Gateway;
 using MelveLin.Infra.Modulos.API.Gateway.Content;
 using MelveLin.Geral.Modulos.Faturamento;
-using MelveLin.Veiculo.Modulos;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.DTO.Models.VeiculoCompartilhado;

@@ -23,8 +23,6 @@ using MelveLin.DTO.Models.CRM;
 using MelveLin.Fabrica.Selrozo.Modulos;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.CRM.Modulo;
-using MelveLin.Veiculo.DTO.Base;
-using MelveLin.Veiculo.Model;
 using MelveLin.DTO.Models.Oficina.Simulacao;
 using MelveLin.Infra.Models;
 using MelveLin.DTO.Models.Veiculo;

@@ -20,7 +20,6 @@ using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Utilitarios;
 using MelveLin.Veiculo.Modulo;
-using MelveLin.Veiculo.VeiVeiculosModulos;
 using MelveLin.Veiculos.Modulos;
 using Microsoft.AspNetCore.Mvc;
 using System;

@@ -14,7 +14,6 @@ using System.Data.Common;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Caching.Memory;
 using MelveLin.Seguranca;
-using MelveLin.VeiculoCompartilhado.ORM;
 using MelveLin.DTO.Models.Financeiro.Relatorios;
 using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.CRM.Core.DTO.Negociacao;

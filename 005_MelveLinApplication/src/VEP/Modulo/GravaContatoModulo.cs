@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
 using MelveLin.Pecas.Compartilhado.Modulos;
-using MelveLin.Veiculo.CRM.Modulos;
 
 namespace MelveLin.Application.VEP.Modulo
 {

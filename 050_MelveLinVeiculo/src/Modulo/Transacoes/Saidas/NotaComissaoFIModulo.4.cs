@@ -17,7 +17,6 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Financeiro.Compartilhado;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Models.Veiculo.Transacoes.Saidas;
-using MelveLin.Veiculo.Controllers.Transacoes.Saidas;
 using MelveLin.DTO.Models.Contabilidade;
 using MelveLin.Geral;
 using MelveLin.Utils.CNPComponentes;
