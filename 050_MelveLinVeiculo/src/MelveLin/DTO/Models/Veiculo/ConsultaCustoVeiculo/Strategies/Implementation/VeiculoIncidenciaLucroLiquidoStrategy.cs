@@ -11,7 +11,7 @@ namespace MelveLin.DTO.Models.Veiculo.ConsultaCustoVeiculo.Strategies.Implementa
             _data = data;
         }
 
-        public (decimal valorIncidenciaPI, decimal valorIncidenciaVenda) Execute(IVeiculoCompartilhadoModulo modulo = null)
+        public (decimal, decimal) Execute(IVeiculoCompartilhadoModulo modulo = null)
         {
             // Either difference can be negative when cost exceeds value; the sign is kept through
             // the scaling.

@@ -12,7 +12,7 @@ namespace MelveLin.DTO.Models.Veiculo.ConsultaCustoVeiculo.Strategies.Implementa
             _data = data;
         }
 
-        public (decimal valorIncidenciaPI, decimal valorIncidenciaVenda) Execute(IVeiculoCompartilhadoModulo modulo = null)
+        public (decimal, decimal) Execute(IVeiculoCompartilhadoModulo modulo = null)
         {
             // The interface makes the module optional, but this rule needs it to fetch the rebate.
             if (modulo == null)
