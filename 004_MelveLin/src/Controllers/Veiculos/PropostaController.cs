@@ -19,7 +19,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using FatPropostaOrigemModulo = MelveLin.Faturamento.Modulo.FatPropostaOrigemModulo;
-using GerEmpresaModulo = MelveLin.Recapagem.Modulo.GerEmpresaModulo;
+using GerEmpresaModulo = MelveLin.Geral.Modulos.GerEmpresaModulo;
 using Utils = MelveLin.Utils;
 using Requests = MelveLin.DTO.Requests;
 using Results = MelveLin.DTO.Results;
