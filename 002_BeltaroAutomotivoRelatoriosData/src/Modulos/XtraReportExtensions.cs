@@ -1,3 +1,4 @@
+using System.IO;
 using DevExpress.XtraReports.UI;
 
 namespace Beltaro.Automotivo.Relatorios.Data.Modulos;

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Drawing;
 
 using DevExpress.DataAccess.ObjectBinding;
+using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 
 using Beltaro.Automotivo.Relatorios.DTO.Requests;
