@@ -6,7 +6,7 @@ using MelveLin.Geral.Modulos;
 
 namespace MelveLin.Geral
 {
-    public class FuncoesGerais : BaseModulo
+    public partial class FuncoesGerais : BaseModulo
     {
         public string RetornaCodBenefFiscalRBC(int pEmpresa, int pRevenda, int pCliente, int pCodTributacao, string pTipoTransacao, string pUF, string pNCM = "", Int32 pIndicadorPresenca = 0)
         {

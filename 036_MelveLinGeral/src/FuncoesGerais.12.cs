@@ -12,7 +12,7 @@ using Microsoft.AspNetCore.Http.Features;
 
 namespace MelveLin.Geral
 {
-    public class FuncoesGerais : BaseModulo
+    public partial class FuncoesGerais : BaseModulo
     {
         /// <summary>
         /// Returns the open, not yet invoiced amount for one billing customer or, when pGrupo is

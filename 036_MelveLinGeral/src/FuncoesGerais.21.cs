@@ -9,7 +9,6 @@ using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.DTO.Requests.Financeiro.Alcadas;
 using MelveLin.ExceptionManager;
-using MelveLin.Geral.Dao;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Seguranca.Services;

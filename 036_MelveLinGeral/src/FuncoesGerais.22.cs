@@ -21,7 +21,6 @@ using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
-using MelveLin.Geral.Modulos.Veiculos;
 using MelveLin.Infra.Extensions;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;

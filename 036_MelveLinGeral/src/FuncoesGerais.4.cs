@@ -7,7 +7,7 @@ namespace MelveLin.Geral
     /// <summary>
     /// Classe destinada a realizar funções gerais
     /// </summary>
-    public class FuncoesGerais : BaseModulo
+    public partial class FuncoesGerais : BaseModulo
     {
 		  /// <summary>
         /// Converte um valor para o tipo SQL definido

@@ -11,7 +11,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Modulos;
 using System.Diagnostics;
-using MelveLin.Geral.Modulos.Cadastro.Usuarios.Enums;
 
 namespace MelveLin.Geral.Modulo
 {

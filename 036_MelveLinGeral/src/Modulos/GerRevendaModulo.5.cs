@@ -13,13 +13,9 @@ namespace MelveLin.Geral.Modulos
     /// Empresa, Revenda, Usuario and RazaoSocial are never read by the methods here. Every query
     /// takes empresa and revenda as arguments instead.
     /// </summary>
-    public class GerRevendaModulo : BaseModulo
+    public partial class GerRevendaModulo : BaseModulo
     {
 
-        public int Empresa { get; set; }
-        public int Revenda { get; set; }
-        public int Usuario { get; set; }
-        public string RazaoSocial { get; set; }
 
         public ValidaFornecedorComRevendaResult ValidaFornecedorComRevenda(int revendaLogada, int revendaSelecionada, int codClienteRevendaSelecionada)
         {

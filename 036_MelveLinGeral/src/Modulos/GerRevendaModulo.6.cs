@@ -12,20 +12,14 @@ using System.Data.Common;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
-using MelveLin.Geral.Modulos.Cadastro.Usuarios.Cache;
 
 using System.Data.SqlTypes;
 using System.Linq;
 
 namespace MelveLin.Geral.Modulos
 {
-    public class GerRevendaModulo : BaseModulo
+    public partial class GerRevendaModulo : BaseModulo
     {
-        public int Empresa { get; set; }
-        public int Revenda { get; set; }
-        public int Usuario { get; set; }
-        public bool MultiplaEscolha { get; set; }
-        public string Selecionados;
         public List<GerRevendaCompleto> ObterListaGerRevendaParaMapeamento(
             int empresa, 
             IDbTransaction transaction = null)

@@ -9,8 +9,6 @@ using MelveLin.DTO.Models.MPecas.Clientes;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Requests.Geral;
 using MelveLin.ExceptionManager;
-using MelveLin.Geral.Entidades;
-using MelveLin.Geral.Entidades.Administrativo.SAC;
 using MelveLin.Infra;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;

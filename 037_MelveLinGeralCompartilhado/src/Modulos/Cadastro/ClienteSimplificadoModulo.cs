@@ -11,7 +11,6 @@ using MelveLin.DTO.Results.Faturamento;
 using MelveLin.DTO.Results.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
-using MelveLin.Geral.Compartilhado.Estruturas;
 using MelveLin.Geral.Compartilhado.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra;

@@ -1,7 +1,6 @@
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using MelveLin.DTO.Models.Geral.Compartilhado.Relatorios.Bematech;
-using MelveLin.Geral.Resources;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;

@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Geral;
 using MelveLin.Geral.Compartilhado.Modulo;
-using MelveLin.Geral.Compartilhado.Request;
 using MelveLin.Geral.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

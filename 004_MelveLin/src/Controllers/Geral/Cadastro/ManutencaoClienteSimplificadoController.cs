@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Geral.Compartilhado;
 using MelveLin.ExceptionManager;
-using MelveLin.Geral.Compartilhado.Autorizador.Modulos.Administracao;
 using MelveLin.Geral.Compartilhado.Modulos.Cadastro;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Models.Faturamento;

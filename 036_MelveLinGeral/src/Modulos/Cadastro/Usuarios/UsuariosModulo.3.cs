@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;
 using MelveLin.DTO;
 using MelveLin.Utils.ExtensionMethods;
 using MelveLin.Utils.ExtensionMethods.Mensagens;
-using MelveLin.Geral.Busca.IntegracaoProxy;
 using MelveLin.Geral;
 using MelveLin.Seguranca.UsuarioCliente;
 using MelveLin.Utils.Enums;

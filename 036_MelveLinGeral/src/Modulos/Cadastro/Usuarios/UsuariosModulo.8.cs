@@ -11,7 +11,7 @@ using static MelveLin.Utils.QueryCommandsAuxiliar;
 
 namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
 {
-    public class UsuariosModulo : BaseModulo
+    public partial class UsuariosModulo : BaseModulo
     {
         #region Métodos
         public void CopiaMenus(int usuOrigem, int usuDestino, int revPadrao, string empRev, string sobrescrever, bool copiaFuncoes, string perguntaUsuarioNaoPossuiRevendaPadraoConfigurada = null)

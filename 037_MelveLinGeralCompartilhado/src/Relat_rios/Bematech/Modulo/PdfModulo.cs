@@ -2,7 +2,6 @@ using iTextSharp.text;
 using iTextSharp.text.pdf;
 using MelveLin.Utils;
 using MelveLin.Faturamento.Dto;
-using MelveLin.Geral.Resources;
 using MelveLin.Infra.Libs.Logging;
 using MelveLin.Infra.Utils;
 using MelveLin.Oficina.Dto;
