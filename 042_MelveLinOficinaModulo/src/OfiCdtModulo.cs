@@ -3,13 +3,33 @@ using System.Collections.Generic;
 using System.Linq;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Requests.Oficina.CDT;
+using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
+using MelveLin.Geral;
 using MelveLin.ExceptionManager;
 
 namespace MelveLin.Oficina.Modulo
 {
     public partial class OfiCdtModulo : BaseModulo
     {
+        private readonly FuncoesGerais funcoesGerais;
+
+        public OfiCdtModulo() : this(null) { }
+
+        public OfiCdtModulo(IMelveLinDbContext dbContext) : base(dbContext)
+        {
+            funcoesGerais = new FuncoesGerais(DbContext);
+        }
+
+        /// <summary>
+        /// Module scoped to one company and store, as the CDT launch screens create it.
+        /// </summary>
+        public OfiCdtModulo(int empresa, int revenda) : this()
+        {
+            Empresa = empresa;
+            Revenda = revenda;
+        }
+
         /// <summary>
         /// Builds the mechanic's service board. Items are appended to Pendentes in a fixed order:
         /// scheduled, stopped, open, general service types, then in-progress. Andamento holds the

@@ -30,6 +30,9 @@ namespace MelveLin.Oficina.Modulo
 {
     public partial class OfiSolicitacaoModulo : BaseModulo, DTO.Interfaces.Oficina.IOfiSolicitacaoModulo
     {
+        public OfiSolicitacaoModulo() : this(null) { }
+        public OfiSolicitacaoModulo(Infra.Interfaces.IMelveLinDbContext dbContext) : base(dbContext) { }
+
         public OfiSolicitacaoResultModel ObterOfiSolicitacao(int empresa, int revenda, long contato, int nroSolicitacao, IDbTransaction dbTransaction = null)
         {
             // Status codes 3 and 4 have no label, so they come back as an empty DesSituacao, as
