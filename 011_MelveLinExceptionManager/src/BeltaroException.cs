@@ -21,6 +21,18 @@ namespace MelveLin.ExceptionManager
 
 
         /// <summary>
+        /// Message and status code only (500 when null); the trace is taken where the exception is
+        /// made.
+        /// </summary>
+        public BeltaroException(string message, int? statusCode = null) : this(message, new StackTrace(true), statusCode)
+        {
+        }
+
+        public BeltaroException(Exception e, string message, string detailedMessage) : this(e, message, detailedMessage, new StackTrace(true))
+        {
+        }
+
+        /// <summary>
         /// The detailed message is the same as the message. The trace keeps at most 4 frames (see
         /// StackTraceList).
         /// </summary>

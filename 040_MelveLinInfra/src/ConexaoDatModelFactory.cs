@@ -40,7 +40,7 @@ namespace MelveLin.Infra
             }
             catch (Exception ex)
             {
-                throw new BeltaroException("Falha ao localizar o arquivo de configuração nos caminhos de pesquisa: " + caminhoCompletoArquivo, ex.ToString());
+                throw new BeltaroException("Falha ao localizar o arquivo de configuração nos caminhos de pesquisa: " + caminhoCompletoArquivo, ex.ToString(), new System.Diagnostics.StackTrace(true));
             }
 
             if (linhas != null)

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.EntityFrameworkCore;
 using MelveLin.Infra.Utils;
-using MelveLin.Ferramentas;
 using Oracle.EntityFrameworkCore;
 
 namespace MelveLin.Infra

@@ -32,6 +32,22 @@ namespace MelveLin.Infra.Utils
                 return "";
         }
 
+        /// <summary>
+        /// Replaces only the first occurrence of the text (ordinal match); the text is returned as
+        /// is when it does not occur.
+        /// </summary>
+        public static string ReplaceFirstInfra(this string texto, string procurado, string substituto)
+        {
+            if (string.IsNullOrEmpty(texto) || string.IsNullOrEmpty(procurado))
+                return texto;
+
+            int pos = texto.IndexOf(procurado, StringComparison.Ordinal);
+            if (pos < 0)
+                return texto;
+
+            return texto.Substring(0, pos) + substituto + texto.Substring(pos + procurado.Length);
+        }
+
         public static string CombinarTextosParaGerarAssinatura(string appPath, string serverPath)
         {
             var bytesAppPath = Encoding.UTF8.GetBytes(appPath);
@@ -186,7 +202,7 @@ namespace MelveLin.Infra.Utils
             return result;
         }
 
-        public static string CompatBanco(string Texto, string BancoDados, int iPfRevenda = 1, bool bPfInicializa = false)
+        public static string CompatBanco(this string Texto, string BancoDados, int iPfRevenda = 1, bool bPfInicializa = false)
         {
 
             string Resultado = "";
@@ -956,7 +972,7 @@ namespace MelveLin.Infra.Utils
             throw new InvalidOperationException("O tipo " + typeof(T).FullName + " não suportado para conversão.");
         }
 
-        public static Dictionary<string, object> getPropertyValues(object o, string[] filter = null)
+        public static Dictionary<string, object> getPropertyValues(this object o, string[] filter = null)
         {
             Dictionary<string, object> values = new Dictionary<string, object>();
             foreach (System.Reflection.PropertyInfo prop in o.GetType().GetProperties())

@@ -5,7 +5,7 @@ using System.Linq;
 using MelveLin.Infra.Modulos;
 
 
-namespace MelveLin.Utils.FENLEMEXComponentes
+namespace MelveLin.Utils.CNPComponentes
 {
     public class BuscaSelRegistro : BaseModulo
     {
