@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.Reflection;
+using MelveLin.DTO.Models.Fabrica.Ford;
+using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Faturamento;
+using MelveLin.DTO.Models.Parcerias;
+using MelveLin.DTO.Responses.Ecommerce;
+using MelveLin.DTO.Responses.Fabrica.DRARORO;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using SchemaColumn = System.ComponentModel.DataAnnotations.Schema.ColumnAttribute;
+
+namespace MelveLin.Tests.DTO
+{
+    public class DtoRulesTests
+    {
+        private static List<ValidationResult> Validate(object model)
+        {
+            var results = new List<ValidationResult>();
+            Validator.TryValidateObject(model, new ValidationContext(model), results, validateAllProperties: true);
+            return results;
+        }
+
+        [Theory]
+        [InlineData('A', true)]
+        [InlineData('F', true)]
+        [InlineData('R', true)]
+        [InlineData('G', true)]
+        [InlineData('X', false)]
+        [InlineData('a', false)]
+        public void ScaOsTransitoWhi_movimento_accepts_one_of_AFRG(char movimento, bool valido)
+        {
+            var model = new ScaOsTransitoWhiModel { Sequencia = 1, DataHora = System.DateTime.Now, Movimento = movimento, Status = 0 };
+            var erros = Validate(model);
+            Assert.Equal(valido, !erros.Exists(e => new List<string>(e.MemberNames).Contains(nameof(ScaOsTransitoWhiModel.Movimento))));
+        }
+
+        [Theory]
+        [InlineData(0, true)]
+        [InlineData(99999, true)]
+        [InlineData(100000, false)]
+        [InlineData(-1, false)]
+        public void ForParametro_numero_dn_has_at_most_five_digits(int numeroDn, bool valido)
+        {
+            var model = new ForParametroModel { NumeroDn = numeroDn };
+            var erros = Validate(model);
+            Assert.Equal(valido, !erros.Exists(e => new List<string>(e.MemberNames).Contains(nameof(ForParametroModel.NumeroDn))));
+        }
+
+        [Theory]
+        [InlineData(typeof(ForParametroModel), nameof(ForParametroModel.NumeroDn), "NUMERO_DN")]
+        [InlineData(typeof(ScaOsTransitoWhiModel), nameof(ScaOsTransitoWhiModel.Movimento), "MOVIMENTO")]
+        public void Column_names_map_through_the_data_annotations_attribute(System.Type tipo, string propriedade, string coluna)
+        {
+            var atributo = tipo.GetProperty(propriedade).GetCustomAttribute<SchemaColumn>();
+            Assert.Equal(coluna, atributo?.Name);
+        }
+
+        [Fact]
+        public void Computed_properties_follow_their_sources()
+        {
+            var equipamento = new SincronizaEquipamentoSimovaModel { ChassiEquipamento = "9BWZZZ377VT004251" };
+            Assert.Equal("9BWZZZ377VT004251", equipamento.CodigoEquipamento);
+            Assert.Equal("1", equipamento.Ativo);
+
+            Assert.True(new FabricaDRARORORegistroIVVModel { DRARORO_IVV_ENVIADO = 'S' }.Enviado);
+            Assert.False(new FabricaDRARORORegistroIVVModel { DRARORO_IVV_ENVIADO = 'N' }.Enviado);
+            Assert.False(new FabricaDRARORORegistroIVVModel().Enviado);
+        }
+
+        [Fact]
+        public void Preco_estoque_serializes_with_feed_names_and_composite_keys()
+        {
+            var linha = new BuscaPrecoEstoqueResponse { Empresa = 1, Revenda = 2, ItemEstoque = 345, ItemEstoquePub = "AB", ListPrice = 10.5 };
+            var json = JObject.Parse(JsonConvert.SerializeObject(linha));
+
+            Assert.Equal("1:2-345-AB", (string)json["sku"]);
+            Assert.Equal("1.2", (string)json["priceListId"]);
+            Assert.Equal(10.5, (double)json["priceIncreased"]);
+            Assert.Null(json["Empresa"]);
+            Assert.Null(json["priceTable"]);
+        }
+
+        [Theory]
+        [InlineData(SituacaoPagamentoQRBeltaro.Criado, 1)]
+        [InlineData(SituacaoPagamentoQRBeltaro.Iniciado, 2)]
+        [InlineData(SituacaoPagamentoQRBeltaro.Liquidado, 5)]
+        public void Situacao_pagamento_qr_matches_the_stored_status_codes(SituacaoPagamentoQRBeltaro situacao, int codigo)
+        {
+            Assert.Equal(codigo, (int)situacao);
+        }
+    }
+}
