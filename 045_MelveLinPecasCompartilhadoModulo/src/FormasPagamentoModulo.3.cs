@@ -10,7 +10,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Modulos;
 using MelveLin.Pecas.Modulos;
-using MelveLin.Pecas.Parametros;
 using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;

@@ -18,7 +18,6 @@ using MelveLin.Geral.Modulos.Compartilhado;
 using MelveLin.Geral.Modulos.Compartilhado.ModuloTributacaoSaida;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina;
-using MelveLin.Pecas.Conexao.Pedidos;
 using MelveLin.Pecas.Modulos;
 using MelveLin.SisLog;
 using MelveLin.Utils;

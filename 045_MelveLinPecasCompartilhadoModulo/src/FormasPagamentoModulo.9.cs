@@ -11,7 +11,6 @@ using MelveLin.Oficina.Modulo;
 using MelveLin.Oficina.Modulos;
 using MelveLin.Pecas.Modulo;
 using MelveLin.Pecas.Modulos;
-using MelveLin.Pecas.Modulos.Fifo;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Veiculo.Interfaces;
 using System;

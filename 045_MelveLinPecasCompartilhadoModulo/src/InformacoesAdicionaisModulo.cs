@@ -13,7 +13,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Modulos.Geral;
-using MelveLin.Pecas.Enums;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

@@ -13,8 +13,6 @@ using MelveLin.Infra.Extensions;
 using MelveLin.Infra.Helpers;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Response;
-using MelveLin.Pecas.Interface;
-using MelveLin.Pecas.Tabelas;
 
 namespace MelveLin.Pecas.Modulos
 {

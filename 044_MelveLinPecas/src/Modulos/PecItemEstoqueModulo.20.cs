@@ -8,7 +8,6 @@ using MelveLin.Fabrica.VW.Modulos;
 using MelveLin.Faturamento.Modulos;
 using MelveLin.Faturamento.Modulos.DML;
 using MelveLin.GestaoMateriaisConsumo.Modulos;
-using MelveLin.GestaoMateriaisConsumo.Modulos.Utils;
 using MelveLin.Financeiro.ContasPagar.Modulos;
 using MelveLin.Financeiro.ContasReceber.Modulos;
 using MelveLin.Geral.Modulos;

@@ -47,14 +47,8 @@ using MelveLin.DTO.Models.Veiculo.Filtros;
 using MelveLin.DTO.Viagem;
 using MelveLin.Geral.Modulos.MobileMarketPlace;
 using MelveLin.Infra.BancoDados.Servico;
-using MelveLin.Pecas.Modulos.Compra;
-using MelveLin.Pecas.Modulos.Compra.XML.v500;
 using MelveLin.DTO.Integracoes.Interno;
-using MelveLin.Pecas.Modulos.Compra.PedidoCompra;
-using MelveLin.Pecas.Modulos.Compra.PedidoCompraSubstituicao;
-using MelveLin.Pecas.Modulos.Importadores;
 using Dapper;
-using MelveLin.Pecas.Modulos.Voyager;
 
 #endregion
 

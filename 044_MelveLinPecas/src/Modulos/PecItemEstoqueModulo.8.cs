@@ -10,7 +10,6 @@ using MelveLin.Faturamento.Modulo;
 using MelveLin.Financeiro.Modulo;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Utils;
-using MelveLin.Pecas.Dao;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 

@@ -19,8 +19,6 @@ using MelveLin.Geral.Compartilhado.Logger;
 using MelveLin.Geral.Compartilhado.Utils;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Pecas.Abstratos;
-using MelveLin.Pecas.UND.Producao.Compartilhado.Utils;
 using MelveLin.SisLog.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using Newtonsoft.Json;

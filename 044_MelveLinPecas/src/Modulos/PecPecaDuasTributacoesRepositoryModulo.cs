@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.Pecas.Vendas;
 using MelveLin.Utils.CNPComponentes;
 using System.Data.Common;
 

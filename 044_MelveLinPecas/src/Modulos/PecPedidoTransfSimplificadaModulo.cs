@@ -8,7 +8,6 @@ using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Pecas.Interfaces;
 using MelveLin.Seguranca.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;

@@ -37,7 +37,6 @@ using MelveLin.DTO.Models.Pecas.ViewModel;
 using MelveLin.DTO.Models.Faturamento.Requests;
 using System.Linq;
 using MelveLin.DTO.Models.Geral.Veiculos;
-using MelveLin.Pecas.Repositories;
 
 namespace MelveLin.Pecas.Modulos
 {

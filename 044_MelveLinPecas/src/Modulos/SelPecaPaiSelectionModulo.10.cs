@@ -34,8 +34,6 @@ using MelveLin.Infra.Entities.Pecas;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Repository.Pecas;
 using MelveLin.Oficina.Dependencies;
-using MelveLin.Pecas.Impressoes;
-using MelveLin.Pecas.Service;
 using MelveLin.SisLog.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

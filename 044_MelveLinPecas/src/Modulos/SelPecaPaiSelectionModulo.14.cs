@@ -13,8 +13,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Geral.Modulos.Vendedor;
 using MelveLin.Infra.Modulos;
-using MelveLin.Pecas.Enumeradores.Pedidos;
-using MelveLin.Pecas.Models.Modulo.Pecas;
 using MelveLin.Seguranca.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

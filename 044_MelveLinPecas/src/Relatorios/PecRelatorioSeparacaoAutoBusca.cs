@@ -10,7 +10,6 @@ using MelveLin.Geral.Modulos.Modelos;
 using MelveLin.Geral.Modulos.Parametros;
 using MelveLin.Oficina.Mapeamentos.Ordens;
 using MelveLin.Pecas.Modulos;
-using MelveLin.Pecas.PecModulosMapeamentos;
 using System;
 using System.Diagnostics;
 using System.IO;

@@ -20,12 +20,10 @@ using MelveLin.DTO.Models.Geral.Documentos;
 using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Models.Geral.Documentos.Enums;
 using MelveLin.Data.Repository.Geral.Documentos;
-using MelveLin.Pecas.Repositorios;
 using MelveLin.Modulos.Compartilhado;
 using MelveLin.Geral.Compartilhado;
 using MelveLin.CRM.Compartilhado.Modulo;
 using MelveLin.Contabilidade.Modulo;
-using MelveLin.Pecas.Modulos.Interfaces;
 
 namespace MelveLin.Controllers.Pecas
 {

@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Requests.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Pecas.Modulos;
-using MelveLin.Pecas.Modulos.Enum;
 using MelveLin.Application.Pecas.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

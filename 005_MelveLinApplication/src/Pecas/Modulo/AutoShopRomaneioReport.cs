@@ -5,7 +5,6 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Oficina.Relatorios.AutoShop;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Oficina.Relatorios.AutoShop.Modulo;
-using MelveLin.Pecas.Compartilhado.Utils;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Application.Ecommerce;
 using MelveLin.ExceptionManager;

@@ -21,7 +21,6 @@ using MelveLin.Geral.Modulos.Dms;
 using MelveLin.Pecas.Model;
 using Microsoft.AspNetCore.Http;
 using MelveLin.Utils.Model;
-using MelveLin.Pecas.Util;
 
 namespace MelveLin.Controllers.Pecas.Cadastros
 {

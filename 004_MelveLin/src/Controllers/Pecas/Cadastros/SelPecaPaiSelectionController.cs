@@ -12,8 +12,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Infra;
 using MelveLin.Pecas.Compartilhado.Modulos;
 using MelveLin.Pecas.Modulos;
-using MelveLin.Pecas.Modulos.Faturamento;
-using MelveLin.Pecas.Modulos.SelPecaPaiPlanilha;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Http;

@@ -10,7 +10,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Pecas.Compartilhado.Modulos;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Pecas.Relatorios;
-using MelveLin.Pecas.Relatorios.Models;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Http;

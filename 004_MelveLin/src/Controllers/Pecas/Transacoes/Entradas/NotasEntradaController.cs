@@ -4,7 +4,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulo;
 using MelveLin.Parcerias.Modulo;
-using MelveLin.Pecas.Modulo.PecasModulos;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;

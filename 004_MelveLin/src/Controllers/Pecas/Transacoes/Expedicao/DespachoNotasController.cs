@@ -6,7 +6,6 @@ using MelveLin.Geral;
 using MelveLin.Geral.Compartilhado.Enums;
 using MelveLin.Infra;
 using MelveLin.Pecas;
-using MelveLin.Pecas.IEmpresa;
 using MelveLin.Pecas.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
