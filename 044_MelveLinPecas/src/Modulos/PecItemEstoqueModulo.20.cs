@@ -24,7 +24,6 @@ using MelveLin.DTO.Models.Infra.BaseClassesModel;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Oficina.Pacote;
-using static MelveLin.GestaoMateriaisConsumo.Modulos.PecItemEstoqueModulo;
 
 namespace MelveLin.Pecas.Modulos
 {

@@ -32,6 +32,47 @@ namespace MelveLin.Pecas.Modulos
 {
     public partial class PecItemEstoqueModulo : BaseModulo, IPecItemEstoqueModulo
     {
+        #region Construtores e módulos usados
+
+        private readonly PecItemEstoqueFuncoesModulo pecItemEstoqueFuncoes;
+        private readonly PecParametroModulo pecParametroModulo;
+        private readonly PecTabelaPrecoItemModulo pecTabelaPrecoItemModulo;
+        private readonly PecEstoqueInicialModulo pecEstoqueInicialModulo;
+        private readonly PecPrecoHistoricoModulo pecPrecoHistoricoModulo;
+        private readonly PecClassFiscalModulo pecClassFiscalModulo;
+        private readonly GerAlertaProdutoModulo gerAlertaProdutoModulo;
+        private readonly PecGrupoDescontoModulo _pecGrupoDescontoModulo;
+        private readonly MelveLin.Oficina.Modulo.OfiOrdemServicoModulo ofiOrdemServicoModulo;
+        private readonly MelveLin.Fabrica.Ford.Modulo.ForParametroModulo _forParametroModulo;
+
+        public PecItemEstoqueModulo() : this(null)
+        {
+        }
+
+        /// <summary>
+        /// Os módulos usados pelo cadastro do item compartilham o contexto (e a transação) deste
+        /// módulo; sem contexto, cada um obtém o seu.
+        /// </summary>
+        public PecItemEstoqueModulo(MelveLin.Infra.Interfaces.IMelveLinDbContext dbContext) : base(dbContext)
+        {
+            funcoesGerais = new FuncoesGerais(dbContext);
+            pecItemEstoqueFuncoes = new PecItemEstoqueFuncoesModulo();
+            pecParametroModulo = new PecParametroModulo(dbContext);
+            pecTabelaPrecoItemModulo = new PecTabelaPrecoItemModulo(dbContext);
+            pecEstoqueInicialModulo = new PecEstoqueInicialModulo(dbContext);
+            pecPrecoHistoricoModulo = new PecPrecoHistoricoModulo(dbContext);
+            pecClassFiscalModulo = new PecClassFiscalModulo { DbContext = dbContext };
+            gerAlertaProdutoModulo = new GerAlertaProdutoModulo(dbContext);
+            _pecGrupoDescontoModulo = new PecGrupoDescontoModulo(dbContext);
+            ofiOrdemServicoModulo = new MelveLin.Oficina.Modulo.OfiOrdemServicoModulo(dbContext);
+            _forParametroModulo = new MelveLin.Fabrica.Ford.Modulo.ForParametroModulo(dbContext);
+            citParametroModulo = new MelveLin.Fabrica.Citroen.Modulo.CitParametroModulo(dbContext);
+            peuParametroModulo = new MelveLin.Fabrica.Tordavik.Modulo.PeuParametroModulo(dbContext);
+            moduloGerRevenda = new GerRevendaModulo(dbContext);
+        }
+
+        #endregion
+
         public SelRegistro SelClassFiscaisPecas(SelPecUnidadeMedidaModel fSelecionados, int empresa)
         {
             var retorno = pecItemEstoqueFuncoes.CriaSelRegistro(new SelRegistroParam
