@@ -1,5 +1,3 @@
-using CNPJ.RFB.InfraCNP;
-using MelveLin.DTO.Models.Service;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;
@@ -7,6 +5,7 @@ using RestSharp.Extensions;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using ColumnAttribute = System.ComponentModel.DataAnnotations.Schema.ColumnAttribute;
 using System.Text.Json.Serialization;
 
 namespace MelveLin.DTO.Models.Financeiro;

@@ -1,0 +1,73 @@
+namespace MelveLin.DTO.Models.Fabrica.VW
+{
+    public class VwbPpaModel : VwbPpaBaseModel
+    {
+        public DateTime? DtaTransmissao { get; set; }
+        public DateTime DtaPreenchim { get; set; }
+        public string NomeRespons { get; set; }
+        public string AcessoriosCv { get; set; }
+        public string AcessoriosVl { get; set; }
+        public string AdmOutros { get; set; }
+        public int AnoRef { get; set; }
+        public string BalcaoOficina { get; set; }
+        public string BalcaoVarejo { get; set; }
+        public string Cli1BalcaoCv { get; set; }
+        public string Cli1BalcaoVl { get; set; }
+        public string ComprasEspec { get; set; }
+        public string ConsumoCv { get; set; }
+        public string ConsumoVl { get; set; }
+        public string DemaisCliCv { get; set; }
+        public string DemaisCliVl { get; set; }
+        public int Empresa { get; set; }
+        public string Estoque3112 { get; set; }
+        public string Fabricantes { get; set; }
+        public string Frotista1Cv { get; set; }
+        public string Frotista1Vl { get; set; }
+        public string Frotista2Cv { get; set; }
+        public string Frotista2Vl { get; set; }
+        public string GarantiaCv { get; set; }
+        public string GarantiaVl { get; set; }
+        public string Gerentes { get; set; }
+        public string Loj1PecasCv { get; set; }
+        public string Loj1PecasVl { get; set; }
+        public string LojaPecas { get; set; }
+        public string MesRef { get; set; }
+        public string Mod1GovCv { get; set; }
+        public string Mod1GovVl { get; set; }
+        public string Mod2GovCv { get; set; }
+        public string Mod2GovVl { get; set; }
+        public string NumTransmissao { get; set; }
+        public string Ofic1IndepCv { get; set; }
+        public string Ofic1IndepVl { get; set; }
+        public string OutraVendaCv { get; set; }
+        public string OutraVendaVl { get; set; }
+        public string OutrasCompras { get; set; }
+        public string Outros3112 { get; set; }
+        public string OutrosTe { get; set; }
+        public string OutrosTs { get; set; }
+        public string PecAces3112 { get; set; }
+        public string PecAcesOrig { get; set; }
+        public string PecAcesTe { get; set; }
+        public string PecAcesTs { get; set; }
+        public string Rede { get; set; }
+        public string Rede1OutroCv { get; set; }
+        public string Rede1OutroVl { get; set; }
+        public int Revenda { get; set; }
+        public string Seguradora1Cv { get; set; }
+        public string Seguradora1Vl { get; set; }
+        public string Seguradora2Cv { get; set; }
+        public string Seguradora2Vl { get; set; }
+        public string TotGeral { get; set; }
+        public string TotGeralCv { get; set; }
+        public string TotGeralVl { get; set; }
+        public string TotPecAceCv { get; set; }
+        public string TotPecAceVl { get; set; }
+        public string TotRedeTerc { get; set; }
+        public string VeicPasOfic { get; set; }
+        public string VeicVendidos { get; set; }
+        public string VendaAcessorio { get; set; }
+        public string VendaAtacado { get; set; }
+        public string VendaPendCv { get; set; }
+        public string VendaPendVl { get; set; }
+    }
+}
