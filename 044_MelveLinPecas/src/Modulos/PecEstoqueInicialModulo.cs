@@ -1,3 +1,5 @@
+using MelveLin.DTO.Models.Fabrica.VW;
+using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
