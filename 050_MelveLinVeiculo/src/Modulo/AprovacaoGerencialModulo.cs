@@ -12,6 +12,7 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Requests.Oficina.FichaSeguimento;
 using MelveLin.DTO.Requests.Veiculo;
+using VeiPagamentoModel = MelveLin.DTO.Requests.Veiculo.VeiPagamentoModel;
 using MelveLin.DTO.Requests.Veiculo.Proposta.AprovacaoGerencial;
 using MelveLin.DTO.Responses.Veiculo.Proposta.AprovacaoGerencial;
 using MelveLin.ExceptionManager;

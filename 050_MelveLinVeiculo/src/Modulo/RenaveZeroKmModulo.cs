@@ -23,7 +23,7 @@ using MelveLin.DTO.Models.Geral.Revenda;
 using MelveLin.DTO.Models.Geral.ParametroSistema;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Faturamento.Modulo;
-using MelveLin.DTO.Models.Faturamento.FatClienteModel;
+using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Utils.Enums;
 using System.Text.RegularExpressions;
 using MelveLin.Utils.DataContem;

@@ -10,8 +10,6 @@ namespace MelveLin.Veiculo.Modulo
 {
     public partial class VeiculoCompartilhadoModulo : BaseModulo, IVeiculoCompartilhadoModulo
     {
-        public VeiculoCompartilhadoModel Veiculo { get; set; }
-
         #region Nota Entrada
         /// <summary>
         /// pfIncidencia selects which part of the value is returned: 'C' cost, 'F' freight, '('

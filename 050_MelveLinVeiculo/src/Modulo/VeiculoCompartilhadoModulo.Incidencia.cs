@@ -15,27 +15,6 @@ namespace MelveLin.Veiculo.Modulo
 {
     public partial class VeiculoCompartilhadoModulo : BaseModulo, IVeiculoCompartilhadoModulo
     {
-        public decimal DPbValorVenda { get; set; }
-        public decimal? Incidencia { get; set; } = null;
-        /// <summary>
-        /// An unset Incidencia reads as 0 when a line asks for the auxiliary value.
-        /// </summary>
-        private decimal DPbValorAuxiliar { get => Incidencia ?? 0; }
-        public int IPvProposta { get; set; }
-        public int IPvNegociacao { get; set; }
-        public decimal RPbDeflacaoPagamento { get; set; }
-        public decimal DPvPrecoPublicoOri { get; set; }
-        public decimal DPvFreteVenda { get; set; }
-        public decimal DPvValorSeguro { get; set; }
-        private decimal BaseComissaoVendedor { get; set; }
-        public decimal PrecoAVista { get; set; }
-        private decimal BaseFinanceiro { get; set; }
-        private decimal PisCofins { get; set; }
-        private decimal PisCofinsUsados { get; set; }
-        private decimal DPvValorFixo { get; set; }
-        public VeiculoCompartilhadoModel Veiculo { get; set; }
-        public ParametroCompartilhado Parametro { get; set; }
-        public FormulaLinhaCompartilhado FormulaLinha { get; set; }
 
         public decimal BuscaIncidencia(BuscaIncidenciaData data)
         {

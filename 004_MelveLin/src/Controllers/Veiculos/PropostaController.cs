@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.DTO.Models.Veiculo.AprovacaoPropostaModel;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
 using MelveLin.DTO.Requests.VeiculoCompartilhado;
 using MelveLin.ExceptionManager;
@@ -520,7 +519,7 @@ namespace MelveLin.Controllers.Veiculos
 
         [HttpPost]
         [Route("Calculo/SomaTotal")]
-        public ActionResult<decimal> SomaTotal(Requests.VeiculoCompartilhado.Proposta.SomaTotalRequest Filtros)
+        public ActionResult<decimal> SomaTotal(MelveLin.DTO.Requests.VeiculoCompartilhado.Proposta.SomaTotalRequest Filtros)
         {
             try
             {
@@ -535,7 +534,7 @@ namespace MelveLin.Controllers.Veiculos
 
         [HttpPost]
         [Route("Calculo/ModeloAfterFind")]
-        public ActionResult<Results.VeiculoCompartilhado.Proposta.ModeloAfterFindResult> ModeloAfterFind(Requests.VeiculoCompartilhado.Proposta.ModeloAfterFindRequest Filtros)
+        public ActionResult<Results.VeiculoCompartilhado.Proposta.ModeloAfterFindResult> ModeloAfterFind(MelveLin.DTO.Requests.VeiculoCompartilhado.Proposta.ModeloAfterFindRequest Filtros)
         {
             try
             {
@@ -550,7 +549,7 @@ namespace MelveLin.Controllers.Veiculos
 
         [HttpPost]
         [Route("Calculo/EdtPerDesconto")]
-        public ActionResult<Results.VeiculoCompartilhado.Proposta.EdtPerDescontoResult> EdtPerDesconto(Requests.VeiculoCompartilhado.Proposta.EdtPerDescontoRequest Filtros)
+        public ActionResult<Results.VeiculoCompartilhado.Proposta.EdtPerDescontoResult> EdtPerDesconto(MelveLin.DTO.Requests.VeiculoCompartilhado.Proposta.EdtPerDescontoRequest Filtros)
         {
             try
             {
@@ -565,7 +564,7 @@ namespace MelveLin.Controllers.Veiculos
 
         [HttpPost]
         [Route("Calculo/EdtValDesconto")]
-        public ActionResult<Results.VeiculoCompartilhado.Proposta.EdtValDescontoResult> EdtValDesconto(Requests.VeiculoCompartilhado.Proposta.EdtValDescontoRequest Filtros)
+        public ActionResult<Results.VeiculoCompartilhado.Proposta.EdtValDescontoResult> EdtValDesconto(MelveLin.DTO.Requests.VeiculoCompartilhado.Proposta.EdtValDescontoRequest Filtros)
         {
             try
             {
@@ -580,7 +579,7 @@ namespace MelveLin.Controllers.Veiculos
 
         [HttpPost]
         [Route("Calculo/EdtPerEntrada")]
-        public ActionResult<Results.VeiculoCompartilhado.Proposta.EdtPerEntradaResult> EdtPerEntrada(Requests.VeiculoCompartilhado.Proposta.EdtPerEntradaRequest Filtros)
+        public ActionResult<Results.VeiculoCompartilhado.Proposta.EdtPerEntradaResult> EdtPerEntrada(MelveLin.DTO.Requests.VeiculoCompartilhado.Proposta.EdtPerEntradaRequest Filtros)
         {
             try
             {
@@ -595,7 +594,7 @@ namespace MelveLin.Controllers.Veiculos
 
         [HttpPost]
         [Route("Calculo/EdtValEntrada")]
-        public ActionResult<Results.VeiculoCompartilhado.Proposta.EdtValEntradaResult> EdtValEntrada(Requests.VeiculoCompartilhado.Proposta.EdtValEntradaRequest Filtros)
+        public ActionResult<Results.VeiculoCompartilhado.Proposta.EdtValEntradaResult> EdtValEntrada(MelveLin.DTO.Requests.VeiculoCompartilhado.Proposta.EdtValEntradaRequest Filtros)
         {
             try
             {
@@ -610,7 +609,7 @@ namespace MelveLin.Controllers.Veiculos
 
         [HttpPost]
         [Route("Calculo/TotalGeral")]
-        public ActionResult<Results.VeiculoCompartilhado.Proposta.TotalGeralResult> TotalGeral(Requests.VeiculoCompartilhado.Proposta.TotalGeralRequest Filtros)
+        public ActionResult<Results.VeiculoCompartilhado.Proposta.TotalGeralResult> TotalGeral(MelveLin.DTO.Requests.VeiculoCompartilhado.Proposta.TotalGeralRequest Filtros)
         {
             try
             {
@@ -692,7 +691,7 @@ namespace MelveLin.Controllers.Veiculos
 
         [HttpPost]
         [Route("Alerta/ManutencaoProposta")]
-        public ActionResult AlertaManutencaoProposta(Requests.VeiculoCompartilhado.Proposta.ManterPropostaRequest Filtros)
+        public ActionResult AlertaManutencaoProposta(MelveLin.DTO.Requests.VeiculoCompartilhado.Proposta.ManterPropostaRequest Filtros)
         {
             try
             {
@@ -713,7 +712,7 @@ namespace MelveLin.Controllers.Veiculos
         [ProducesResponseType(200, Type = typeof(int))]
         [ProducesResponseType(412, Type = typeof(string))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<int> ManterProposta(Requests.VeiculoCompartilhado.Proposta.ManterPropostaRequest Filtros)
+        public ActionResult<int> ManterProposta(MelveLin.DTO.Requests.VeiculoCompartilhado.Proposta.ManterPropostaRequest Filtros)
         {
             try
             {

@@ -11,6 +11,7 @@ using MelveLin.Utils.Enums;
 using MelveLin.Utils.Model;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.VeiculoCompartilhado.Modulo;
+using VeiModeloModulo = MelveLin.Veiculo.Modulo.VeiModeloModulo;
 using Microsoft.AspNetCore.Mvc;
 using Swashbuckle.AspNetCore.Filters;
 using System;

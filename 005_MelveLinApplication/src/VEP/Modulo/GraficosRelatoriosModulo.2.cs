@@ -8,8 +8,6 @@ namespace MelveLin.Application.VEP.Modulo
 {
     public partial class GraficosRelatoriosModulo : BaseModulo
     {
-        private readonly MelveLin.Geral.FuncoesGerais funcoesGerais;
-
         public List<RelatorioCompraPecas> ConsultaRelatorioGraficoCompraPecas(FiltroRelatorioGraficosModel dadosPesquisa, bool sintetico)
         {
             bool configSQLServer = base.DbContext.IsSqlServer();

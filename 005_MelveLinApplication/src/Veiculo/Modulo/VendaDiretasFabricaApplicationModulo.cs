@@ -19,6 +19,7 @@ using MelveLin.Veiculo.Modulo;
 using System.Collections.Generic;
 using System.Data;
 using MelveLin.VeiculoCompartilhado.Modulo;
+using VeiModeloModulo = MelveLin.Veiculo.Modulo.VeiModeloModulo;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Models.GerPortaria;
 using MelveLin.DTO.Models.Financeiro.FinTitulo;

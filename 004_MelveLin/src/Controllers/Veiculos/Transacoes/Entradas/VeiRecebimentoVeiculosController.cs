@@ -23,6 +23,7 @@ using MelveLin.Utils.CNPComponentes;
 using System.Net;
 using System.Net.Http;
 using MelveLin.VeiculoCompartilhado.Modulo;
+using VeiModeloModulo = MelveLin.Veiculo.Modulo.VeiModeloModulo;
 using MelveLin.CRM.Compartilhado;
 using MelveLin.Utils.Model;
 using MelveLin.DTO.Models.Pecas;
