@@ -1,0 +1,10 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class FatClientePeriodoTrocaModel : FatClientePeriodoTrocaBaseModel
+    {
+        public string KmTroca { get; set; }
+        public string DiasTroca { get; set; }
+        public int Cliente { get; set; }
+        public string Modelo { get; set; }
+    }
+}
