@@ -57,7 +57,7 @@ namespace MelveLin.Controllers.Ecommerce
             {
                 // Severity is fixed by the endpoint, not read from the request, so a caller cannot
                 // log an error through this route.
-                sisLogEcommerceModulo.GravarLog(log, EnumListaSeveridades.INFORMATION);
+                sisLogEcommerceModulo.GravarLog(log, EnumListaSeveridades.Informacao);
 
                 return Ok("Log registrado com sucesso!");
             }
@@ -78,7 +78,7 @@ namespace MelveLin.Controllers.Ecommerce
             {
                 // Recorded with ERROR severity. The reply text is identical to the information
                 // endpoint, so a caller can tell them apart only by the route.
-                sisLogEcommerceModulo.GravarLog(log, EnumListaSeveridades.ERROR);
+                sisLogEcommerceModulo.GravarLog(log, EnumListaSeveridades.Erro);
 
                 return Ok("Log registrado com sucesso!");
             }
