@@ -1,3 +1,5 @@
+using MelveLin.DTO.Models.CRM.Gestao;
+
 namespace MelveLin.DTO.Models.CRM
 {
     public class ProcurarContatoAvancadoResult

@@ -1,3 +1,5 @@
+using MelveLin.DTO.Models.Oficina.Checklist.Listas;
+
 namespace MelveLin.DTO.Models.Oficina
 {
     public class AberturaOSModel

@@ -1,3 +1,5 @@
+using MelveLin.DTO.Models.Geral;
+
 namespace MelveLin.DTO.Models.Oficina
 {
     public class InicializaDmsOficinaResponse

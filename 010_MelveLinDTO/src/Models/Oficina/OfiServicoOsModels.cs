@@ -538,7 +538,7 @@ public class InicializaSelServicoModel
     public string? Mensagem { get; set; }
     public bool AbrirModalBaumuster { get; set; }
     public List<ModeloServicoBaumusterModel>? ModeloServicoBaumuster { get; set; }
-    public DTO.Models.Baumuster.Response.DadosVeiculoBaumusterRennotia? DadosVeiculo { get; set; }
+    public DTO.Models.Oficina.DadosVeiculoBaumusterRennotia? DadosVeiculo { get; set; }
     public string? ModeloServico { get; set; }
     public string? Tipo { get; set; }
     public string? Familia { get; set; }

@@ -1,7 +1,7 @@
 using System;
 
 using MelveLin.Utils;
-using static MelveLin.DTO.Constants.Enums;
+
 
 
 namespace MelveLin.DTO.Models.Gerencial.Pecas

@@ -1,4 +1,4 @@
-using static MelveLin.DTO.Constants.Enums;
+
 
 
 namespace MelveLin.DTO.Models.Gerencial.Pecas
