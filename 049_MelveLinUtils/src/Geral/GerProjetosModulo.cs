@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Data;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils.Geral;
-using Utils;
 
 namespace MelveLin.Utils.Geral
 {

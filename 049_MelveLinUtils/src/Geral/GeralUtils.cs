@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using Utils;
 
 namespace MelveLin.Utils.Geral
 {

@@ -1,4 +1,3 @@
-using Utils;
 using System;
 using System.ComponentModel.DataAnnotations;
 using MelveLin.Infra.Modulos;
