@@ -212,6 +212,69 @@ namespace MelveLin.Oficina.Modulo
             return ultimoEncerramento?.ToString();
         }
 
+        /// <summary>
+        /// True when the order's service launch has any CDT entry.
+        /// </summary>
+        public bool VerificaLancamentoServico(int empresa, int revenda, int nroOs, int nroLancamento, IDbTransaction transaction = null)
+        {
+            const string SQL = @" SELECT COUNT(*)
+                                    FROM OFI_CDT
+                                   WHERE EMPRESA = :empresa
+                                     AND REVENDA = :revenda
+                                     AND NRO_OS = :nroOs
+                                     AND NRO_LANCAMENTO = :nroLancamento ";
+
+            return DbContext.ExecuteScalar<int>(SQL, new { empresa, revenda, nroOs, nroLancamento }, transaction) > 0;
+        }
+
+        /// <summary>
+        /// True when the order's service launch has any CDT entry, so the service cannot be
+        /// removed from the order.
+        /// </summary>
+        public bool ServicoOsPossuiLancamentoCDT(int empresa, int revenda, int nroOs, int nroLancamento, IDbTransaction transaction = null)
+        {
+            return VerificaLancamentoServico(empresa, revenda, nroOs, nroLancamento, transaction);
+        }
+
+        /// <summary>
+        /// True when the order still has a CDT entry open (SITUACAO 'A'), i.e. a service pending
+        /// its end time.
+        /// </summary>
+        public bool TemCDTAberto(int empresa, int revenda, int nroOs, IDbTransaction transaction = null)
+        {
+            const string SQL = @" SELECT COUNT(*)
+                                    FROM OFI_CDT
+                                   WHERE EMPRESA = :empresa
+                                     AND REVENDA = :revenda
+                                     AND NRO_OS = :nroOs
+                                     AND SITUACAO = 'A' ";
+
+            return DbContext.ExecuteScalar<int>(SQL, new { empresa, revenda, nroOs }, transaction) > 0;
+        }
+
+        /// <summary>
+        /// Moves the CDT entries of the request's services on the order to the new service type,
+        /// when the request changes type. The entries are those whose launch belongs to the
+        /// request in OFI_SERVICO_OS.
+        /// </summary>
+        public void AlterarTipoServicoCDT(int empresa, int revenda, int nroOs, long contato, int nroSolicitacao, string tipoServico, IDbTransaction transaction = null)
+        {
+            const string SQL = @" UPDATE OFI_CDT
+                                     SET TIPO_SERVICO = :tipoServico
+                                   WHERE EMPRESA = :empresa
+                                     AND REVENDA = :revenda
+                                     AND NRO_OS = :nroOs
+                                     AND NRO_LANCAMENTO IN (SELECT SOS.NRO_LANCAMENTO
+                                                              FROM OFI_SERVICO_OS SOS
+                                                             WHERE SOS.EMPRESA = :empresa
+                                                               AND SOS.REVENDA = :revenda
+                                                               AND SOS.NRO_OS = :nroOs
+                                                               AND SOS.CONTATO = :contato
+                                                               AND SOS.NRO_SOLICITACAO = :nroSolicitacao) ";
+
+            DbContext.Execute(SQL, new { empresa, revenda, nroOs, contato, nroSolicitacao, tipoServico }, transaction);
+        }
+
         public DateTime? DataInicioCdt(int Empresa, int Revenda, int NroOs, int NroLancamento)
         {
 
