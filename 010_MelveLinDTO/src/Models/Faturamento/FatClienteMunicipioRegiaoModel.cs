@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Faturamento
+{
+    public class FatClienteMunicipioRegiaoModel
+    {
+        public string MunicipioEntrega { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelveLin.DTO.Models.Geral
+{
+    public class QuantidadeEstoqueModel
+    {
+        public string ItemEstoquePub { get; set; }
+        public decimal QtdePedida { get; set; }
+    }
+}

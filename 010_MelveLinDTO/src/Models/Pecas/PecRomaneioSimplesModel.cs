@@ -1,0 +1,10 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    public class PecRomaneioSimplesModel
+    {
+        public int Empresa { get; set; }
+        public int NroOs { get; set; }
+        public int Revenda { get; set; }
+        public string Romaneio { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Recapagem
+{
+    public class JunNotificacoesUsuarioBaseModel
+    {
+        public int Usuario { get; set; }
+    }
+}
