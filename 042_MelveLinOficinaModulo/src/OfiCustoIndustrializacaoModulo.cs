@@ -1,6 +1,7 @@
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Utils;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using System.Collections.Generic;
 
 namespace MelveLin.Oficina.Modulo

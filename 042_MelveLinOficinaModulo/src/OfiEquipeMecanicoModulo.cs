@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Infra.Modulos;
 using MelveLin.Geral;
 using MelveLin.Utils.Model;

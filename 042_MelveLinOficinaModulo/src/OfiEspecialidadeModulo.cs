@@ -8,6 +8,7 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Geral;
 using System.Reflection;
 using MelveLin.Utils.Enums;

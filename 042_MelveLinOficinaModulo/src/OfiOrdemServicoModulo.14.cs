@@ -9,6 +9,7 @@ using MelveLin.IntegracaoContabil.Util;
 using MelveLin.Oficina.Modulo.FDW;
 using MelveLin.Utils;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enumerados;
 using MelveLin.Utils.Enumerados.Faturamento;
 using MelveLin.Utils.Enumerados.Oficina;

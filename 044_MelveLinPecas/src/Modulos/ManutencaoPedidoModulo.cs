@@ -17,6 +17,7 @@ using System.Threading;
 using System.Data;
 using System.Data.Common;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.CRM.Modulo;
 using MelveLin.Infra.Modulos;

@@ -6,6 +6,7 @@ using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -8,6 +8,7 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Atributos;
 using MelveLin.Infra.Controller;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Mvc;
 using System.Collections.Generic;
 

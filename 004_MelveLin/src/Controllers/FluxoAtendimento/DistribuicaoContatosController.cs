@@ -5,6 +5,7 @@ using MelveLin.Modulos;
 using MelveLin.Modulos.Faturamento;
 using MelveLin.Utils;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Mvc;
 
 namespace MelveLin.Controllers.FluxoAtendimento

@@ -7,6 +7,7 @@ using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral.Compartilhado.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Collections.Generic;

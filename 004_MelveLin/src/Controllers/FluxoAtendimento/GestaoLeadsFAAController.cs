@@ -7,6 +7,7 @@ using MelveLin.ExceptionManager;
 using MelveLin.Utils.Model;
 using MelveLin.CRM.Modulos;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Faturamento.Modulo;

@@ -14,6 +14,7 @@ using MelveLin.DTO.Models.Seguranca;
 using MelveLin.Oficina.Enums;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.Application.Oficina.Modulo;
 using MelveLin.Faturamento.Modulo;

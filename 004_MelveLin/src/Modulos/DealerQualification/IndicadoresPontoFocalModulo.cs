@@ -4,6 +4,7 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using System.Collections.Generic;
 using System;
 using MelveLin.ExceptionManager;

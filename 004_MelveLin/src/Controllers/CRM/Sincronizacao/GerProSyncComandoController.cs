@@ -5,6 +5,7 @@ using MelveLin.Infra.Atributos;
 using MelveLin.Infra.Controller;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Mvc;
 using System.Collections.Generic;
 

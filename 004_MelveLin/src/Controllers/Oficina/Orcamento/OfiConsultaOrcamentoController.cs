@@ -8,6 +8,7 @@ using MelveLin.Infra.Atributos;
 using MelveLin.Geral.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Mvc;
 using System.Collections.Generic;
 

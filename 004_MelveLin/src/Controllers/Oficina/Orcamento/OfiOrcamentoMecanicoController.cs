@@ -8,6 +8,7 @@ using Microsoft.AspNetCore.Mvc;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Controllers.Oficina.Orcamento
 {

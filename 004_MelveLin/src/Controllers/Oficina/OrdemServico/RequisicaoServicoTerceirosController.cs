@@ -6,6 +6,7 @@ using MelveLin.Infra;
 using MelveLin.Infra.Atributos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Mvc;
 using System.Collections.Generic;
 

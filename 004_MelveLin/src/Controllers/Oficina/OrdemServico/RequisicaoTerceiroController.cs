@@ -5,6 +5,7 @@ using MelveLin.Infra;
 using MelveLin.Infra.Atributos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Mvc;
 
 namespace MelveLin.Controllers.Oficina.OrdemServico
