@@ -15,7 +15,7 @@ namespace MelveLin.Faturamento.Modulo
     /// billing. Filter values reach SQL only as named parameters, except the comma lists passed
     /// through ListaValoresIn.
     /// </summary>
-    public class FatClienteModulo : BaseModulo
+    public partial class FatClienteModulo : BaseModulo
     {
         /// <summary>
         /// The request object is also the parameter source for the query, so the values this method

@@ -17,7 +17,7 @@ namespace MelveLin.Faturamento.Modulo
     /// Every write is keyed by EMPRESA, REVENDA, TIPO_TRANSACAO, NUMERO_NOTA_FISCAL,
     /// SERIE_NOTA_FISCAL and CONTADOR, except the delete, which fixes CONTADOR at 0.
     /// </summary>
-    public class FatMovimentoCapaModulo : BaseModulo, IFatMovimentoCapaModulo
+    public partial class FatMovimentoCapaModulo : BaseModulo, IFatMovimentoCapaModulo
     {
         /// <summary>
         /// This overwrites the average and replacement cost totals on one header, and also sets the

@@ -14,7 +14,7 @@ using MelveLin.Infra.Modulos;
 
 namespace MelveLin.Faturamento.Modulo
 {
-    public class FatMovimentoItemModulo : BaseModulo
+    public partial class FatMovimentoItemModulo : BaseModulo
     {
         /// <summary>
         /// Reads the amounts of one invoice's items for posting, one row per item line. The item

@@ -9,7 +9,7 @@ using ListaNotasModel = MelveLin.DTO.Models.Faturamento.ListaNotasModel;
 
 namespace MelveLin.Faturamento.Modulo
 {
-    public class FatMovimentoItemModulo : BaseModulo
+    public partial class FatMovimentoItemModulo : BaseModulo
     {
         public List<NfStarClassVendaPecasModel> ObterListaNfStarClassVendaPecas(StarClassGeracaoModel parametros, FatMovimentoCapaStarClassVendaPecas itemStarClass)
         {

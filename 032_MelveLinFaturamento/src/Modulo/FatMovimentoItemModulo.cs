@@ -9,7 +9,7 @@ using System.Data;
 
 namespace MelveLin.Faturamento.Modulo
 {
-    public class FatMovimentoItemModulo : BaseModulo
+    public partial class FatMovimentoItemModulo : BaseModulo
     {
         /// <summary>
         /// Passes a null context to the base class.
