@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.Faturamento;
+using MelveLin.DTO.Models.Atendimentos;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;

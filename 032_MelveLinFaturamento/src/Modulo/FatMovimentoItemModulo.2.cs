@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Mvc;
 
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Faturamento;
+using FatMovimentoItemModel = Beltaro.Automotivo.Relatorios.DTO.Requests.FatMovimentoItemModel;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models.OficinaDMS;
 using MelveLin.DTO.Models.CRM;

@@ -1,6 +1,7 @@
 using System.Data;
 using System.Linq;
 using MelveLin.DTO.Models.Faturamento;
+using FatMovimentoItemModel = Beltaro.Automotivo.Relatorios.DTO.Requests.FatMovimentoItemModel;
 using MelveLin.Infra.Modulos;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;

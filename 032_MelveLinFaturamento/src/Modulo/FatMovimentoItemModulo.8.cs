@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.Faturamento;
+using FatMovimentoItemModel = Beltaro.Automotivo.Relatorios.DTO.Requests.FatMovimentoItemModel;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Infra.Modulos;
 
