@@ -4,7 +4,7 @@ using iText.Kernel.Pdf;
 using MelveLin.DTO.Models.Fabrica.Selrozo;
 using MelveLin.Utils.CNPComponentes;
 using iText.Kernel.Geom;
-using MelveLin.Utils.CNPUtils;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Fabrica.Selrozo.Resources;
 
 namespace MelveLin.Fabrica.Selrozo.Relatorios

@@ -9,7 +9,7 @@ using MelveLin.Utils.CNPComponentes.CNPModelBase;
 using MelveLin.Utils.CNPComponentes.CNPServiceBase;
 using MelveLin.Utils.CNPComponentes.CNPDapper.Helpers;
 using MelveLin.Utils.CNPComponentes.CNPDapper.ParametrosConsulta;
-using MelveLin.Utils.CNPComponentes.CNPUtils;
+using MelveLin.Utils.CNPComponentes;
 using System.Collections.Generic;
 using MelveLin.Infra.ExpressionBuilder;
 using MelveLin.Infra;
