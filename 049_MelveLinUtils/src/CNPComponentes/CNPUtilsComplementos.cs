@@ -290,5 +290,62 @@ namespace MelveLin.Utils.CNPComponentes
         }
 
         #endregion
+            #region Html e arquivos
+
+        /// <summary>
+        /// The start of an HTML e-mail body (html, head with the rvts4 text style, body); the
+        /// callers append the paragraphs.
+        /// </summary>
+        public static StringBuilder MontaCabecalhoHtml()
+        {
+            var html = new StringBuilder();
+            html.Append("<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\">");
+            html.Append("<style type=\"text/css\">");
+            html.Append("body { margin: 5px; font-family: Arial, Helvetica, sans-serif; font-size: 10pt; }");
+            html.Append("p { margin: 0px; }");
+            html.Append(".rvts4 { font-family: Arial, Helvetica, sans-serif; font-size: 10pt; color: #000000; }");
+            html.Append("</style></head><body>");
+            return html;
+        }
+
+        /// <summary>
+        /// Fits a value to a fixed-width field: cut to tamanho, then padded with preenchimento on
+        /// the left (Direita, right aligned) or on the right (Esquerda).
+        /// </summary>
+        public static string FormataCampo(string valor, int tamanho, MelveLin.Utils.Enums.AlinhamentoEnum alinhamento, string preenchimento = " ")
+        {
+            valor = valor ?? "";
+            if (valor.Length > tamanho)
+                valor = valor.Substring(0, tamanho);
+
+            var caracter = string.IsNullOrEmpty(preenchimento) ? ' ' : preenchimento[0];
+            return alinhamento == MelveLin.Utils.Enums.AlinhamentoEnum.Direita
+                ? valor.PadLeft(tamanho, caracter)
+                : valor.PadRight(tamanho, caracter);
+        }
+
+        /// <summary>
+        /// Whether the bytes start like a JPEG, PNG, GIF or BMP image; extensao gets the file
+        /// extension (with the dot), or empty.
+        /// </summary>
+        public static bool ImagemValida(byte[] imagem, out string extensao)
+        {
+            extensao = "";
+            if (imagem == null || imagem.Length < 4)
+                return false;
+
+            if (imagem[0] == 0xFF && imagem[1] == 0xD8 && imagem[2] == 0xFF)
+                extensao = ".jpg";
+            else if (imagem[0] == 0x89 && imagem[1] == 0x50 && imagem[2] == 0x4E && imagem[3] == 0x47)
+                extensao = ".png";
+            else if (imagem[0] == 0x47 && imagem[1] == 0x49 && imagem[2] == 0x46)
+                extensao = ".gif";
+            else if (imagem[0] == 0x42 && imagem[1] == 0x4D)
+                extensao = ".bmp";
+
+            return extensao != "";
+        }
+
+        #endregion
     }
 }
