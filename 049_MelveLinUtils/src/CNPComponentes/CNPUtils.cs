@@ -790,7 +790,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// </summary>
         public static void GravaLogRequest(string url, string request, string response, string usuario = "", string pasta = "log", bool logDiario = true)
         {
-            var diretorio = Path.Combine(AppContext.BaseDirectory, string.IsNullOrEmpty(pasta) ? "log" : pasta);
+            var diretorio = Path.Combine(System.AppContext.BaseDirectory, string.IsNullOrEmpty(pasta) ? "log" : pasta);
             Directory.CreateDirectory(diretorio);
 
             var arquivo = Path.Combine(diretorio, logDiario ? DateTime.Now.ToString("yyyyMMdd", Invariante) + ".log" : (string.IsNullOrEmpty(pasta) ? "log" : pasta) + ".log");

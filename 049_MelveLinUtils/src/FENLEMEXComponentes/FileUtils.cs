@@ -51,7 +51,7 @@ namespace MelveLin.Utils.FENLEMEXComponentes
                     else
                     {
                         if (exception)
-                            throw new BeltaroException("Informe o diretorio completo.", code: 412);
+                            throw new BeltaroException("Informe o diretorio completo.", statusCode: 412);
                     }
                     
                 }
@@ -112,14 +112,14 @@ namespace MelveLin.Utils.FENLEMEXComponentes
                     if (!userRuleExists)
                     {
                         if (exception)
-                            throw new BeltaroException($"O usuario [{WindowsIdentity.GetCurrent().Name}] utilizado pelo MelveLin não possui permissão para acessar o diretório especificado [{directoryPath}].", code: 412);
+                            throw new BeltaroException($"O usuario [{WindowsIdentity.GetCurrent().Name}] utilizado pelo MelveLin não possui permissão para acessar o diretório especificado [{directoryPath}].", statusCode: 412);
                         else
                             return false;
                     }
                     if (!addFilesAllowed)
                     {
                         if (exception)
-                            throw new BeltaroException($"O usuario [{WindowsIdentity.GetCurrent().Name}] utilizado pelo MelveLin não possui permissão para criar arquivos no diretório [{directoryPath}].", code: 412);
+                            throw new BeltaroException($"O usuario [{WindowsIdentity.GetCurrent().Name}] utilizado pelo MelveLin não possui permissão para criar arquivos no diretório [{directoryPath}].", statusCode: 412);
                         else
                             return false;
                     }
@@ -127,7 +127,7 @@ namespace MelveLin.Utils.FENLEMEXComponentes
                     if (!writeAllowed)
                     {
                         if(exception)
-                            throw new BeltaroException($"O usuario [{WindowsIdentity.GetCurrent().Name}] utilizado pelo MelveLin não possui permissão para escrever em arquivos dentro do diretório especificado. [{directoryPath}]", code: 412);
+                            throw new BeltaroException($"O usuario [{WindowsIdentity.GetCurrent().Name}] utilizado pelo MelveLin não possui permissão para escrever em arquivos dentro do diretório especificado. [{directoryPath}]", statusCode: 412);
                         else
                             return false;
                     }
@@ -135,7 +135,7 @@ namespace MelveLin.Utils.FENLEMEXComponentes
                     if (!deleteAllowed)
                     {
                         if (exception)
-                            throw new BeltaroException($"O usuario [{WindowsIdentity.GetCurrent().Name}] utilizado pelo MelveLin não possui permissão para excluir arquivos no diretório. [{directoryPath}]", code: 412);
+                            throw new BeltaroException($"O usuario [{WindowsIdentity.GetCurrent().Name}] utilizado pelo MelveLin não possui permissão para excluir arquivos no diretório. [{directoryPath}]", statusCode: 412);
                         else
                             return false;
                     }

@@ -12,6 +12,7 @@ using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.CNPComponentes;
+using BeltaroExceptionManager = MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Obvavex.Modulos;
 using MelveLin.Fabrica.Lorneren.Modulos;
 using MelveLin.Fabrica.VW.Modulos;
