@@ -40,7 +40,6 @@ using MelveLin.DTO.Models.Seguranca.Acesso;
 using MelveLin.DTO.Models.Seguranca.Filiais;
 using MelveLin.DTO.Models.Seguranca.SegUsuario;
 using MelveLin.ExceptionManager.Exception;
-using MelveLin.Geral.Interfaces;
 using MelveLin.Utils.Extensions;
 
 namespace MelveLin.Pecas.Compartilhado.Modulos

@@ -1,4 +1,3 @@
-using MelveLin.Core.Application;
 using MelveLin.DTO.Interfaces.Faturamento;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.CRM.Maladireta;
@@ -14,8 +13,6 @@ using MelveLin.Faturamento.Modulo;
 using MelveLin.Financeiro;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Geral.Modulos.Compartilhado;
-using MelveLin.Geral.Modulos.Compartilhado.ModuloTributacaoSaida;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina;
 using MelveLin.Pecas.Modulos;
@@ -28,14 +25,11 @@ using System.Globalization;
 using System;
 using MelveLin.DTO.Models.Cache;
 using MelveLin.DTO.Models.Filtro;
-using MelveLin.Cache;
 using Microsoft.AspNetCore.Http;
-using MelveLin.Geral.Modulos.GerenciadorParametros;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.DTO.Models.Seguranca.Login;
 using MelveLin.DTO.Models.Seguranca;
 using MelveLin.DTO.Geral;
-using MelveLin.Operacoes.Modulo;
 using MelveLin.Oficina.Modulo;
 
 namespace MelveLin.Pecas.Compartilhado.Modulos

@@ -12,7 +12,6 @@ using MelveLin.Oficina.Modulos;
 using MelveLin.Pecas.Modulo;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Veiculo.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;

@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.SqlHelper.Connections;
 using MelveLin.DTO.Models.Pecas.Compartilhado;
 using System.Net;
 using MelveLin.ExceptionManager;

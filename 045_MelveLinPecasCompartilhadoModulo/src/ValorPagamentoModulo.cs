@@ -6,7 +6,6 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using System;
 using System.Net;
-using MelveLin.SqlHelper.Connections;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Pecas.Compartilhado;
 using MelveLin.Faturamento.Modulo;

@@ -1,4 +1,3 @@
-using MelveLin.Core;
 using MelveLin.DTO.Models.Recapagem;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Requests.Recapagem;

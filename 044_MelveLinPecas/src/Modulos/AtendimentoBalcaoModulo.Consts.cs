@@ -5,7 +5,6 @@ using MelveLin.Utils.Excecoes;
 using System;
 using System.Globalization;
 using static MelveLin.Utils.CNPComponentes.CNPUtils;
-using MelveLin.Geral.Compartilhado.Utils;
 using System.Runtime.CompilerServices;
 namespace MelveLin.Pecas.Modulos
 {

@@ -31,7 +31,6 @@ using MelveLin.DTO.Pecas;
 using MelveLin.DTO.Proxies.Drabetix;
 using MelveLin.DTO.Services;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.Ford.Model;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Padronizacao;
 using MelveLin.Seguranca;

@@ -1,4 +1,3 @@
-using MelveLin.Contabilidade.Modulos;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
@@ -7,7 +6,6 @@ using MelveLin.DTO.Models.Pecas.Financeiro;
 using MelveLin.Financeiro.Modulos;
 using MelveLin.Geral.Compartilhado.Modulos;
 using MelveLin.Geral.Modulos;
-using MelveLin.Geral.Modulos.SqlClass;
 using MelveLin.Infra.Modulos;
 using MelveLin.SisLog.Modulos;
 using MelveLin.Utils;

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra;
-using MelveLin.Contexto;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Geral;
 using MelveLin.Utils;

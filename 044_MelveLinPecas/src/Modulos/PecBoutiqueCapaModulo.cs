@@ -8,7 +8,6 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
-using MelveLin.Geral.Menu;
 using MelveLin.Infra.Extensions;
 using MelveLin.Infra.Helpers;
 using MelveLin.Infra.Modulos;

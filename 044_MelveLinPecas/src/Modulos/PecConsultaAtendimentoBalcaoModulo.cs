@@ -5,7 +5,6 @@ using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Geral.Compartilhado;
-using MelveLin.Geral.Interfaces.Repositorios.Cadastro.Usuarios;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Modulos;
 using MelveLin.Pecas.Modulo;

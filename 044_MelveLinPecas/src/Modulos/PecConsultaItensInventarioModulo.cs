@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
-using MelveLin.Geral.Models.Geral.Parametros;
-using MelveLin.Geral.Modulos.Cadastro.Parametros;
 
 namespace MelveLin.Pecas.Modulos
 {

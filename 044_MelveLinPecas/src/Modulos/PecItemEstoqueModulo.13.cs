@@ -23,7 +23,6 @@ using MelveLin.DTO.Models.Pecas.PedidosFillParts;
 using MelveLin.DTO.Models.Pecas.Tabelas;
 using MelveLin.DTO.Models.Revisao;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.Geral.Compartilhado.DTO;
 using MelveLin.Oficina.Modulos;
 using PecEstLogModel = MelveLin.DTO.Models.Oficina.PecEstoqueLogModel;
 using MelveLin.CRM.Modulos;

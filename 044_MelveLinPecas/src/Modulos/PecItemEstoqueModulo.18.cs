@@ -24,7 +24,6 @@ using Newtonsoft.Json;
 using MelveLin.Geral.Modulos;
 using MelveLin.Fabrica.Citroen;
 using MelveLin.DTO.Modulos.Fabrica.Ford;
-using MelveLin.Faturamento.Interfaces;
 using MelveLin.DTO.Models.Fabrica.Ford;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Fabrica.Tordavik;

@@ -31,12 +31,10 @@ using MelveLin.Fabrica.Tordavik;
 using MelveLin.Fabrica.VW;
 using MelveLin.CRM;
 using MelveLin.CRM.Modulos;
-using MelveLin.Veiculo.Modulos;
 using MelveLin.GestaoMateriaisConsumo.Modulos;
 using MelveLin.DTO.Models.Seguranca;
 using MelveLin.Oficina.Modulos;
 using System.Collections.Concurrent;
-using MelveLin.Contabilidade.Modulos;
 
 namespace MelveLin.Pecas.Modulos
 {

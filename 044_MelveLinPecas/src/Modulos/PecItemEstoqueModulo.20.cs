@@ -1,15 +1,10 @@
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Pecas.Auxiliares;
 using MelveLin.Fabrica.Citroen.Modulo;
-using MelveLin.Fabrica.Drabetix.Modulos;
 using MelveLin.Fabrica.Tordavik.Modulo;
-using MelveLin.Fabrica.Renault.Modulos;
 using MelveLin.Fabrica.VW.Modulos;
 using MelveLin.Faturamento.Modulos;
-using MelveLin.Faturamento.Modulos.DML;
 using MelveLin.GestaoMateriaisConsumo.Modulos;
-using MelveLin.Financeiro.ContasPagar.Modulos;
-using MelveLin.Financeiro.ContasReceber.Modulos;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulos;

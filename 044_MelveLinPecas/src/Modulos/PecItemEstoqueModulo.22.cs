@@ -25,12 +25,9 @@ using MelveLin.Geral;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulos;
 using MelveLin.DTO.Interfaces.Pecas;
-using MelveLin.Faturamento.Interface;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Fabrica.VW.Modulo;
 using MelveLin.Fabrica.VW.Modulos;
-using MelveLin.Veiculo.Interfaces;
-using MelveLin.Geral.Interfaces;
 using Dapper;
 
 namespace MelveLin.Pecas.Modulos

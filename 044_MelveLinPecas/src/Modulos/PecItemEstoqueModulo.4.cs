@@ -45,7 +45,6 @@ using MelveLin.DTO.Models.Pecas.VendasLojistaInterno;
 using MelveLin.DTO.Models.Pecas.VendasLojistaInterno.Filtros;
 using MelveLin.DTO.Models.Veiculo.Filtros;
 using MelveLin.DTO.Viagem;
-using MelveLin.Geral.Modulos.MobileMarketPlace;
 using MelveLin.Infra.BancoDados.Servico;
 using MelveLin.DTO.Integracoes.Interno;
 using Dapper;

@@ -9,7 +9,6 @@ using MelveLin.DTO.Telas.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using MelveLin.Seguranca.DTO.Modulos;
-using MelveLin.Geral.DTO;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.DTO.Modulos.SisLog;

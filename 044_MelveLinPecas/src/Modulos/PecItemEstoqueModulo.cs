@@ -1,5 +1,4 @@
 using Dapper;
-using MelveLin.Base;
 using MelveLin.DTO;
 using MelveLin.DTO.Enumeradores.Oficina;
 using MelveLin.DTO.Enumeradores.Pecas;
@@ -12,11 +11,6 @@ using MelveLin.DTO.Models.SisLog;
 using MelveLin.ExceptionManager;
 using MelveLin.ExceptionManager.Exceptions.BadRequest;
 using MelveLin.Geral;
-using MelveLin.Geral.Compartilhado.DTO;
-using MelveLin.Geral.Compartilhado.DTO.Models;
-using MelveLin.Geral.Compartilhado.Extensao;
-using MelveLin.Geral.Compartilhado.Logger;
-using MelveLin.Geral.Compartilhado.Utils;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.SisLog.Modulo;

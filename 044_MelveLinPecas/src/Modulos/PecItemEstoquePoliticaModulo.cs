@@ -4,7 +4,6 @@ using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Results.Oficina;
 using MelveLin.ExceptionManager;
-using MelveLin.Oficina.SA.Modulos.Modulos;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Pecas.Model;
 using System;

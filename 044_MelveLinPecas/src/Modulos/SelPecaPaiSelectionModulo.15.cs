@@ -12,7 +12,6 @@ using System.Diagnostics;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Pecas.Model;
-using MelveLin.Geral.Enumeradores;
 using Dapper;
 
 namespace MelveLin.Pecas.Modulos

@@ -22,7 +22,6 @@ using Newtonsoft.Json;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Seguranca.Interface;
 using MelveLin.ExceptionManager.CNPExceptionControl;
-using MelveLin.Faturamento.Interfaces;
 using MelveLin.Utils.FiltrosDataGrid;
 using MelveLin.Faturamento;
 

@@ -6,7 +6,6 @@ using MelveLin.Utils;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils.CNPComponentes;
 using System.Data.Common;
-using MelveLin.Geral.Orm;
 using MelveLin.Geral;
 using MelveLin.Utils.ApiManager;
 using MelveLin.Utils.Relatorios;
@@ -14,15 +13,10 @@ using MelveLin.Seguranca.Modulos;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.PreVenda;
-using MelveLin.Pendencia.DTO.Models.PendenciaItem;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.Pecas.SelectionItem;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.Geral.Orm.Models;
-using MelveLin.Interface;
 using MelveLin.DTO.Models.Atendimento;
-using MelveLin.DirtyCode.PartesEPecas;
-using MelveLin.Autoshop.DTO.Autorizacao;
 
 namespace MelveLin.Pecas.Modulos
 {

@@ -12,8 +12,6 @@ using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Veiculos;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
-using MelveLin.Fabrica.Ford.Modulos;
-using MelveLin.Fabrica.Drabetix.Modulos;
 using MelveLin.Fabrica.Tordavik.Modulo;
 using MelveLin.Geral.Compartilhado.Modulos;
 using MelveLin.Geral.Modulos;

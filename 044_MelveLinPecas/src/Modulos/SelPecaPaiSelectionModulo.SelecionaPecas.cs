@@ -14,7 +14,6 @@ using System.Linq;
 using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Pecas.Modulos;
-using MelveLin.Geral.Modulos.Financeiro;
 using MelveLin.ExceptionManager;
 
 namespace MelveLin.Pecas.Modulos

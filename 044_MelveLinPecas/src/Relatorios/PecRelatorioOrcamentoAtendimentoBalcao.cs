@@ -22,7 +22,6 @@ using MelveLin.Seguranca;
 using MelveLin.DTO.Models.SisLog.Log;
 using MelveLin.DTO.Models.SisLog.Log.LogEmIntegracaoCRM;
 using System.Linq;
-using MelveLin.Geral.Modulos.Financeiro;
 using MelveLin.Utils.Extensions;
 
 namespace MelveLin.Pecas.Relatorios

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using MelveLin.ExceptionManager;
 using MelveLin.Data.Modulos.Ecommerce;
 using MelveLin.DTO.Models.Ecommerce;
-using MelveLin.Data.Manager;
 using MelveLin.Utils;
 using MelveLin.Ecommerce.Modulos;
 

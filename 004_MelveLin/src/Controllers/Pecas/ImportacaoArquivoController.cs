@@ -1,4 +1,3 @@
-using MelveLin.Data.DAO.ClassesBase.Tabelas.Pecas;
 using MelveLin.DTO.Models.ImportacaoArquivo;
 using MelveLin.Modulos.ImportacaoArquivos;
 using MelveLin.Utils;

@@ -1,5 +1,4 @@
 using MelveLin.CRM.Modulo;
-using MelveLin.Data.ContextModel;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
@@ -19,8 +18,6 @@ using MelveLin.Application.Veiculos;
 using MelveLin.DTO.Models.Geral.Documentos;
 using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Models.Geral.Documentos.Enums;
-using MelveLin.Data.Repository.Geral.Documentos;
-using MelveLin.Modulos.Compartilhado;
 using MelveLin.Geral.Compartilhado;
 using MelveLin.CRM.Compartilhado.Modulo;
 using MelveLin.Contabilidade.Modulo;

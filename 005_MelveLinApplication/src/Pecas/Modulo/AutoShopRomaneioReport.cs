@@ -12,7 +12,6 @@ using MelveLin.DTO.Models.Pecas;
 using MelveLin.Utils.Enums;
 using MelveLin.Application.Oficina.Modulo;
 using MelveLin.Infra.Modulos;
-using MelveLin.Geral.Resources;
 using MelveLin.Geral;
 
 namespace MelveLin.Application.Pecas.Modulo

@@ -18,7 +18,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Infra;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.IntegracaoContabil.Pecas.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Compartilhado.Modulos;
 using MelveLin.Pecas.Modulos;

@@ -7,8 +7,6 @@ using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
-using MelveLin.Geral.Modulos.CondicoesPagamento.Descontos;
-using MelveLin.Geral.QuerysCachedModulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Pecas.Modulos;

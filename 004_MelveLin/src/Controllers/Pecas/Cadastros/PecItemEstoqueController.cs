@@ -17,7 +17,6 @@ using static MelveLin.DTO.Models.Pecas.ConsultaLiberacaoItensEmConferenciaModel;
 using MelveLin.Infra.Atributos;
 using MelveLin.Infra.SignalR;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.Geral.Modulos.Dms;
 using MelveLin.Pecas.Model;
 using Microsoft.AspNetCore.Http;
 using MelveLin.Utils.Model;

@@ -6,8 +6,6 @@ using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Requests.Pecas;
 using MelveLin.ExceptionManager;
-using MelveLin.Geral.Compartilhado.Extensions;
-using MelveLin.Geral.Compartilhado.Plataforma;
 using MelveLin.Geral.Modulos;
 using MelveLin.Pecas.Modulo;
 using MelveLin.Pecas.Modulos;

@@ -1,4 +1,3 @@
-using MelveLin.Data.Beltaro;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Pecas.Modulos;

@@ -1,5 +1,4 @@
 using MelveLin.Data;
-using MelveLin.Data.Beltaro;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils;

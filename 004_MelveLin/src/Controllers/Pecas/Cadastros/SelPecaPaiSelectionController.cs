@@ -1,7 +1,4 @@
 using MelveLin.Application.BeltaroPromo.Motor;
-using MelveLin.Application.Models.Wkf;
-using MelveLin.Application.Modelscd.Pecas;
-using MelveLin.Application.Modelscd.Pecas.Processa;
 using MelveLin.Application.Pecas.Modulo;
 using MelveLin.DTO.Attributes;
 using MelveLin.DTO.Interfaces;

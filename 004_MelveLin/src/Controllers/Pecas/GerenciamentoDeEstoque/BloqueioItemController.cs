@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
-using MelveLin.Parcerias.Modulos;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Mvc;
