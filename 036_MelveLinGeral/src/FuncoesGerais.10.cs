@@ -2,7 +2,6 @@ using MelveLin.Infra.Modulos;
 using System;
 using System.Collections.Generic;
 using MelveLin.Utils;
-using static MelveLin.Utils.CNPComponentes.StringExtensionMethods;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Infra.Utils;
 

@@ -1,8 +1,6 @@
-using MelveLin.DTO.ControllerModels.Geral;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Seguranca.Criptografia;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using System;

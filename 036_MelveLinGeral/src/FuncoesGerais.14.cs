@@ -1,7 +1,5 @@
-using MelveLin.DTO.Models.Filial;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.POS;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.Infra.Modulos;
 using MelveLin.SisLog.Modulo;

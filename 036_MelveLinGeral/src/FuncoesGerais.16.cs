@@ -1,4 +1,3 @@
-using MelveLin.Infra.Enums;
 using MelveLin.Utils;
 using MelveLin.Utils.Enums;
 using MelveLin.ExceptionManager;
@@ -16,9 +15,7 @@ using MelveLin.SisLog.Modulo;
 using MelveLin.DTO.Models.SisLog;
 using Newtonsoft.Json;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Flags;
 using MelveLin.Infra.Modulos;
-using MelveLin.Seguranca.Modulos;
 using MelveLin.Infra;
 
 namespace MelveLin.Geral

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using MelveLin.Infra.Utils;
-using static MelveLin.Infra.Tipos.Enums;
 
 namespace MelveLin.Geral
 {

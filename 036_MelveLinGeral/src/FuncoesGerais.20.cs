@@ -4,7 +4,6 @@ using MelveLin.DTO.Models.SisLog;
 using MelveLin.DTO.Responses.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
-using MelveLin.SisLog.Enums;
 using MelveLin.SisLog.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using MelveLin.DTO.Models.Contas;
 using MelveLin.DTO.Models.Financeiro;
-using MelveLin.DTO.Models.Financeiro.RetencaoTributos;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.SisLog;
@@ -11,19 +9,14 @@ using MelveLin.DTO.Requests.Financeiro.Alcadas;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Seguranca.Services;
 using MelveLin.SisLog.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Extensions;
-using MelveLin.Utils.Global;
 using MelveLin.Utils.Model;
-using MelveLin.Utils.NF56.Services;
 using Newtonsoft.Json;
-using MelveLin.Utils.RegraDeNegocio;
 using MelveLin.DTO.Models.Oficina;
 using System.Linq;
-using MelveLin.DTO.Models.Geral.EmailUpload;
 
 namespace MelveLin.Geral
 {

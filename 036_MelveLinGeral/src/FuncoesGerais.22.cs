@@ -15,7 +15,6 @@ using iTextSharp.text;
 using MelveLin.DTO;
 using MelveLin.DTO.Models.Barramentos.BarramentoBeltaro;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Nfe;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.VeiculoCompartilhado;

@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using System.Text;
 using System.Security.Cryptography;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.DbBeltaro;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.IdentityModel.Tokens;
 using System.Linq;
@@ -18,7 +17,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Requests.Financeiro.Alcadas;
 using MelveLin.DTO.Models.Pecas;
 using System.IO;
-using MelveLin.Utils.Comum.Extensions;
 using System.Data.Common;
 using MelveLin.Utils.Extensions;
 

@@ -8,7 +8,6 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.ExceptionManager;
 using System.Collections;
-using static MelveLin.Infra.Extensions.ContextQueriesExtension;
 using static MelveLin.ExceptionManager.ConfiguracoesComunsDeDialogo;
 namespace MelveLin.Geral
 {

@@ -8,10 +8,7 @@ using MelveLin.Infra.Modulos;
 using System.Collections.Generic;
 using System.Linq;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Servicos.API;
-using MelveLin.DTO.Models.Patio;
 using MelveLin.Utils;
-using MelveLin.Utils.Email;
 
 namespace MelveLin.Geral
 {
@@ -36,6 +33,7 @@ namespace MelveLin.Geral
             string slBloqueioCredito;
             string _slcTitulosCredito = "";
             string valStr = string.Empty;
+            string strBDSQL;
 
             bool bLcUtilizarLimiteGrupo = false;
             bool bLcLimiteCreditoMensal = false;

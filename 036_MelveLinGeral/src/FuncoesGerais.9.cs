@@ -11,11 +11,8 @@ using QRCoder;
 using System.Drawing.Imaging;
 using MelveLin.Utils;
 using QRCoder.Exceptions;
-using MelveLin.DTO.Enumeradores;
-using MelveLin.DTO.Constantes;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
-using MelveLin.DTO.Comum;
 using System.ComponentModel.DataAnnotations;
 using MelveLin.DTO.Models.Financeiro;
 

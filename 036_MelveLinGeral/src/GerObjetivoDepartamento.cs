@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Geral;
-using MelveLin.Infra.GP;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using System;

@@ -14,7 +14,6 @@ using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Interfaces.Pecas;
 using System.Data.Common;
 using MelveLin.DTO.Requests.Geral;
-using MelveLin.Utils.CNPComponentes.Database;
 using MelveLin.ExceptionManager;
 
 namespace MelveLin.Geral.Modulo

@@ -8,7 +8,6 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Requests.Veiculo;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Repositorios;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;

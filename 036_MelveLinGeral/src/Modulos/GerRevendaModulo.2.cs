@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
-using MelveLin.Utils.Exceptions;
 using MelveLin.Utils;
 using MelveLin.DTO.Models.Geral;
 using System.Linq;

@@ -7,7 +7,6 @@ using System.Linq;
 using MelveLin.Infra.Interfaces;
 using Microsoft.AspNetCore.Http;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.Infra.Config;
 using MelveLin.Infra.Modulos;
 using MelveLin.Geral;
 using MelveLin.Utils;

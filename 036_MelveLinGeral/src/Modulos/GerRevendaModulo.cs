@@ -3,22 +3,16 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using System.Linq.Expressions;
-using MelveLin.DTO.Models.Administrativo.SAC;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.MPecas.Clientes;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Requests.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.POCO.Insert;
-using MelveLin.Infra.POCO.Select.Geral;
-using MelveLin.Infra.POCO.Update;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;
-using MelveLin.Utils.ModelHelpers;
 
 namespace MelveLin.Geral.Modulos
 {

@@ -4,7 +4,6 @@ using MelveLin.Geral;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Seguranca;
-using MelveLin.Utils.Classes;
 using Microsoft.IdentityModel.Tokens;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models;
-using MelveLin.DTO.Models.CAC;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra;

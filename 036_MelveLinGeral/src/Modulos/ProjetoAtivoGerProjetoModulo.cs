@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using MelveLin.Infra.Modulos;
-using MelveLin.Utils.ExtensionMethods;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Geral;
 

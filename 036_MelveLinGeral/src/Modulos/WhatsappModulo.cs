@@ -1,8 +1,6 @@
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Infra.Modulos;
-using MelveLin.Utils.Conversao;
 using MelveLin.Utils.Geral;
-using MelveLin.Utils.Geral.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Geral.RelatoriosApollo;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra;
 using MelveLin.Infra.Modulos;
-using MelveLin.Utils.Conversao;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

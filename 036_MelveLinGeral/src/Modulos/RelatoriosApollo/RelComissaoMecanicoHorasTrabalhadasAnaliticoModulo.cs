@@ -6,7 +6,6 @@ using MelveLin.Infra.Modulos;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Conversao;
 using MelveLin.DTO.Requests.Geral.RelatoriosApollo;
 using MelveLin.DTO.Requests.Geral;
 using System.Data;

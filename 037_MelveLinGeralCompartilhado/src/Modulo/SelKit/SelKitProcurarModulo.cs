@@ -7,7 +7,6 @@ using MelveLin.DTO.Results.Geral.Compartilhado.SelKit;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Repositorios;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Extensions;

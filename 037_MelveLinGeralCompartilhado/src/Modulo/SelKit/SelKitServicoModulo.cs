@@ -3,7 +3,6 @@ using MelveLin.Infra.Modulos;
 using System.Collections.Generic;
 using MelveLin.Utils;
 using System.Data.Common;
-using MelveLin.Infra.EFCore;
 using MelveLin.DTO.Results.Geral.Compartilhado.SelKit;
 using MelveLin.DTO.Requests.Geral.Compartilhado.SelKit;
 

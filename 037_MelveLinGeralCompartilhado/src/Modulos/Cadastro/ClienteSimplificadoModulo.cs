@@ -1,7 +1,6 @@
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.DTO.Models.Faturamento.Contatos;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Geral.Compartilhado;
 using MelveLin.DTO.Requests.Faturamento;
@@ -20,7 +19,6 @@ using MelveLin.Oficina.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;
-using MelveLin.Veiculo.Modulo.Cadastros;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,18 +1,8 @@
 using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;
 using MelveLin.ExceptionManager;
-using MelveLin.Infra.Uteis;
-using MelveLin.Infra.API.Apollo.Microservicos;
-using MelveLin.Infra.BC.MNT.ParametrosSistema;
-using MelveLin.DTO.Models.Geral.Cadastro.ParametrosSistema.ValoresGenericos;
-using MelveLin.Infra.BC.Geral.Cadastro.ParametrosSistema;
-using MelveLin.DTO.ApiModels.Geral.Apollo;
-using MelveLin.Infra.API.Apollo.Microservicos.Geral;
-using MelveLin.DTO.ApiModels.Geral.Apollo.Usuario;
 using Newtonsoft.Json.Linq;
-using static MelveLin.DTO.ApiModels.Geral.Apollo.ApolloEnumerables;
 using MelveLin.Utils;
 using APP.Infra.Apollo.ApolloIntegracao;
-using MelveLin.DTO.ApiModels.Geral.Usuario.ADF;
 using Newtonsoft.Json;
 
 namespace MelveLin.Geral.Modulos.Cadastro.Usuarios

@@ -1,12 +1,8 @@
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;
 using MelveLin.DTO;
-using MelveLin.Utils.ExtensionMethods;
-using MelveLin.Utils.ExtensionMethods.Mensagens;
 using MelveLin.Geral;
-using MelveLin.Seguranca.UsuarioCliente;
 using MelveLin.Utils.Enums;
-using MelveLin.Utils.Exceptions;
 using System;
 using System.Net.NetworkInformation;
 using System.Collections.Generic;

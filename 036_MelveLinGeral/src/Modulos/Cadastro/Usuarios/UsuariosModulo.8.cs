@@ -1,10 +1,8 @@
 using System.Linq;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Interfaces;
-using MelveLin.Infra.DbExtensions;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
-using MelveLin.Utils.Exceptions;
 using MelveLin.Utils.CNPComponentes;
 using static MelveLin.Utils.QueryCommandsAuxiliar;
 

@@ -5,8 +5,6 @@ using System;
 using System.Collections.Generic;
 using MelveLin.DTO.Models.Geral;
 using System.Linq;
-using MelveLin.DTO.Models.Email;
-using MelveLin.Email;
 using System.Data;
 using MelveLin.ExceptionManager;
 using System.Data.Common;

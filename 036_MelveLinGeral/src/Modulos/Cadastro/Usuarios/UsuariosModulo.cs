@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using MelveLin.DTO.Models.VO;
 using MelveLin.Seguranca.Modulo;
 using MelveLin.Utils.Geral;
-using MelveLin.DTO.Models.VO.Cadastro.Usuarios;
 using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Infra.Interfaces;

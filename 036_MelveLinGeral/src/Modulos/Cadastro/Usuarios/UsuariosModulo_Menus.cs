@@ -1,8 +1,4 @@
-using MelveLin.DTO.Enumerador.Geral.Cadastro;
 using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;
-using MelveLin.DTO.Models.Geral.Usuario;
-using MelveLin.ExceptionManager.Extensions;
-using MelveLin.Seguranca.Filters;
 using Microsoft.IdentityModel.Tokens;
 using System;
 using System.Collections.Generic;

@@ -1,15 +1,9 @@
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using MelveLin.Utils;
-using MelveLin.Faturamento.Dto;
-using MelveLin.Infra.Libs.Logging;
 using MelveLin.Infra.Utils;
-using MelveLin.Oficina.Dto;
-using MelveLin.Seguranca.Framework.Session;
-using MelveLin.Utils.Session;
 using Image = iTextSharp.text.Image;
 using MelveLin.DTO.Models.Geral.Compartilhado.Relatorios.Bematech.Pdf;
-using MelveLin.DTO.Utils.Cript;
 
 namespace MelveLin.Geral.Compartilhado.Relatórios.Bematech.Modulo
 {
