@@ -104,6 +104,22 @@ namespace MelveLin.ExceptionManager
         }
 
         /// <summary>
+        /// source is the object sent back with the error (as parametros): the dialog model for
+        /// 208/209, the data for 423/206.
+        /// </summary>
+        public BeltaroException(string message, StackTrace stack, object source, int? statusCode = null) : this(message, stack, statusCode, "", source)
+        {
+        }
+
+        public BeltaroException(string message, int? statusCode, object source) : this(message, new StackTrace(true), statusCode, "", source)
+        {
+        }
+
+        public BeltaroException(string message, string detailedMessage, int? statusCode, object source) : this(message, detailedMessage, new StackTrace(true), statusCode, "", source)
+        {
+        }
+
+        /// <summary>
         /// Fixed order: detail, message, trace. SQL and its JSON parameters are appended only when
         /// sqlQuery is non-empty, so the list has 3, 4 or 5 items.
         /// </summary>

@@ -16,6 +16,7 @@ using MelveLin.ExceptionManager;
 using MelveLin.Infra;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Utils
 {

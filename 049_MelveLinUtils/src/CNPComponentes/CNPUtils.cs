@@ -99,7 +99,12 @@ namespace MelveLin.Utils.CNPComponentes
             return "TO_DATE('" + data.ToString("dd/MM/yyyy HH:mm:ss", Invariante) + "', 'DD/MM/YYYY HH24:MI:SS')";
         }
 
-        public static string DataHoraPDtHrSQL(DateTime data)
+        public static string DataHoraPDtHrORA(this DateTime data)
+        {
+            return DataHoraPDtHrOra(data);
+        }
+
+        public static string DataHoraPDtHrSQL(this DateTime data)
         {
             return "CONVERT(DATETIME, '" + data.ToString("yyyy-MM-dd HH:mm:ss", Invariante) + "', 120)";
         }

@@ -112,5 +112,42 @@ namespace MelveLin.Utils.CNPComponentes
 
             return valor.Substring(0, tamanho);
         }
+
+        public static double ToDouble(this string valor)
+        {
+            return ToFloat(valor);
+        }
+
+        /// <summary>
+        /// The text read as a hexadecimal number (Delphi StrToInt('$' + valor)): "A1" gives 161 and
+        /// eight digits keep the sign bit, so "FFFFFFFF" gives -1. A text that is not hexadecimal
+        /// throws FormatException.
+        /// </summary>
+        public static int HexToInt(this string valor)
+        {
+            return int.Parse(valor.Trim(), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The value as an int, or padrao when it is null, empty or not a number: "12" gives 12,
+        /// "a" gives padrao, the character '7' gives 7 (its digit, not its code) and 12.7M gives 13.
+        /// </summary>
+        public static int ToInt32OrDefault(this object valor, int padrao = 0)
+        {
+            if (valor == null || valor is DBNull)
+                return padrao;
+
+            if (valor is string || valor is char)
+                return int.TryParse(valor.ToString().Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out var inteiro) ? inteiro : padrao;
+
+            try
+            {
+                return Convert.ToInt32(valor, CultureInfo.InvariantCulture);
+            }
+            catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException)
+            {
+                return padrao;
+            }
+        }
     }
 }
