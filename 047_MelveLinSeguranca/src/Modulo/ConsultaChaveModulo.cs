@@ -1,5 +1,4 @@
 using System;
-using MelveLin.DTO.Extensions;
 using MelveLin.Infra.Modulos;
 
 namespace MelveLin.Seguranca.Modulo;
