@@ -27,6 +27,11 @@ namespace MelveLin.Utils.FENLEMEXComponentes
             return texto.CompatBanco(bancoDados, iPfRevenda);
         }
 
+        public static string MontaSQLInsert(Insert insert)
+        {
+            return CNPUtils.MontaSQLInsert(insert);
+        }
+
         public static string DataPSql(DateTime? data, string bancoDados)
         {
             return CNPUtils.DataPSql(data, bancoDados);
