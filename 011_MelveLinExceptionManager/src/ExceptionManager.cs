@@ -6,6 +6,21 @@ namespace MelveLin.ExceptionManager
     public static class ExceptionManager
     {
         /// <summary>
+        /// The HTTP statuses the actions declare, each with the body BeltaroException gives it:
+        /// OK 200; ValidarComUsuario 208, a confirmation dialog (BeltaroDialogConfirmationModel);
+        /// MensagemDoUsuario 412, the bare message; ErroDeParametrizacao 400 and ErroGenerico 500,
+        /// a message/detail object.
+        /// </summary>
+        public enum StatusCodeDeErro
+        {
+            OK = 200,
+            ValidarComUsuario = 208,
+            ErroDeParametrizacao = 400,
+            MensagemDoUsuario = 412,
+            ErroGenerico = 500
+        }
+
+        /// <summary>
         /// BeltaroException keeps its own status code and body. Any other exception becomes a 500
         /// with a short user message plus the exception type name.
         /// </summary>
