@@ -21,7 +21,7 @@ namespace MelveLin.Geral.Modulos
                                          RESULTADO  as  Resultado,
                                          ERRO  as  Erro
                                   from GER_MONITORAMENTO_SERVICO ";
-            return DbContext.ObterLista<GerMonitoramentoServicoModel>(sql, isInternal: true);
+            return DbContext.ObterLista<GerMonitoramentoServicoModel>(sql, internalExec: true);
         }
 
         public DateTime GetDtaUltimaExecucao(string service)
@@ -37,7 +37,7 @@ namespace MelveLin.Geral.Modulos
                                 values
                                  (:Identificacao, :DtaUltimaExecucao, :Resultado, :Erro)";
 
-            DbContext.Execute(strSQL, model, interno: true);
+            DbContext.Execute(strSQL, model, internalExec: true);
         }
 
         public void GravaLog(string Identificacao, string Resultado, string Erro)
@@ -65,7 +65,7 @@ namespace MelveLin.Geral.Modulos
             string strSQL = @"delete from GER_MONITORAMENTO_SERVICO
                                  where IDENTIFICACAO = :identificacao ";
 
-            DbContext.Execute(strSQL, new { identificacao }, interno: true);
+            DbContext.Execute(strSQL, new { identificacao }, internalExec: true);
         }
 
         /// <summary>
