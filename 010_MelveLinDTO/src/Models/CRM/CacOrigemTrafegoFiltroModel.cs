@@ -1,5 +1,3 @@
-using MelveLin.DTO.Enumeradores;
-using MelveLin.DTO.Database;
 using MelveLin.Utils.Model;
 
 namespace MelveLin.DTO.Models.CRM
