@@ -1,6 +1,8 @@
 using System.Reflection;
 using System.Text.RegularExpressions;
 using MelveLin.DTO.Models.CRM;
+using MelveLin.DTO.Models.Telefonia;
+using MelveLin.Infra;
 using MelveLin.Utils.FENLEMEXComponentes;
 
 namespace MelveLin.Utils.CNPComponentes
@@ -59,6 +61,22 @@ namespace MelveLin.Utils.CNPComponentes
                 FENLEMEXUtils.ReturnObj("clAqua", 0, "#00FFFF"),
                 FENLEMEXUtils.ReturnObj("clWhite", 0, "#FFFFFF"),
             };
+        }
+
+        /// <summary>
+        /// The fields of the table that FAT_CAMPOS_OBRIGATORIOS marks as required (OBRIGATORIO =
+        /// 'S'): column name and the description shown to the user.
+        /// </summary>
+        public static List<CamposObrigatoriosModel> VerificaCamposObr(string tabela)
+        {
+            const string sql = @"select NOME_CAMPO as NomeCampo,
+                                        DESCRICAO_CAMPO as DescricaoCampo
+                                   from FAT_CAMPOS_OBRIGATORIOS
+                                  where TABELA = :tabela
+                                    and OBRIGATORIO = 'S'";
+
+            using var dbContext = new MelveLinDbContextBuilder().Build();
+            return dbContext.ObterLista<CamposObrigatoriosModel>(sql, new { tabela = tabela ?? string.Empty });
         }
     }
 }
