@@ -4,15 +4,11 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using System.Text.RegularExpressions;
-using MelveLin.Fabrica.Chrysler.InformacoesGarantia;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.DTO;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.DTO;
 using MelveLin.Utils;
-using MelveLin.Veiculo.DTO;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils.Extensions;
 

@@ -1,12 +1,8 @@
-using MelveLin.DTO.Models.Fatura;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.IntegracaoContabil;
-using MelveLin.Oficina.DAL;
-using MelveLin.Oficina.Modelos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.BeltaroTypes;
 using MelveLin.Veiculo;
 using System;
 using System.Collections.Generic;

@@ -1,12 +1,10 @@
 using Dapper;
-using MelveLin.DTO.Databinding.Oficina;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Results.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Databind.Filters;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Utils;
 using MelveLin.Utils.Extensions;

@@ -9,11 +9,8 @@ using iTextSharp.text.pdf;
 using iTextSharp.text;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Infra.Constants;
 using MelveLin.Infra.Interfaces;
-using MelveLin.Infra.Models;
 using System.Security.Claims;
-using MelveLin.Fabrica.VW.FuncoesGerais;
 using Microsoft.IdentityModel.Tokens;
 
 namespace MelveLin.Oficina.Modulo

@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.Fabrica.VW;
 using MelveLin.Fabrica.VW.Modulo;
 using MelveLin.Infra.Extensions;
-using MelveLin.Infra.Implementacao;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using Newtonsoft.Json;

@@ -1,12 +1,9 @@
 using System;
 using System.Data;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.Classes;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Veiculo.Classes;
 using MelveLin.Veiculo.Modulo;
 using System.Linq;
-using MelveLin.DTO.OFI;
 
 namespace MelveLin.Oficina.Modulo {
     public partial class FuncoesGeraisOficinaModulo : BaseModulo {

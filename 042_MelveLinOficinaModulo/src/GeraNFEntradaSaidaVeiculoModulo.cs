@@ -1,7 +1,6 @@
 using System;
 using System.Data.Common;
 using MelveLin.Geral;
-using MelveLin.Infra.Attributes;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models.Oficina;

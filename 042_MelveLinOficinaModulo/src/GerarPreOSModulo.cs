@@ -1,6 +1,5 @@
 using System;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Requests.Oficina.ServiceLayer;
 using MelveLin.DTO.Responses.FluxoOficina.Agendamento;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;

@@ -17,10 +17,8 @@ using MelveLin.Utils.CNPComponentes;
 using MelveLin.Geral.Modulos;
 using MelveLin.Fabrica.RENNOTIA.Modulo;
 using MelveLin.Veiculo.Modulo;
-using MelveLin.Seguranca.BaseForms;
 using MelveLin.DTO.Models.Seguranca;
 using MelveLin.Geral;
-using MelveLin.DTO.Models.Geral.Nfe;
 using MelveLin.Utils.Model;
 
 namespace MelveLin.Oficina.Modulo

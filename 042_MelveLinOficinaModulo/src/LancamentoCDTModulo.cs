@@ -1,6 +1,5 @@
 using Dapper;
 using MelveLin.Application.Oficina.CDT.Model;
-using MelveLin.Application.Oficina.CDT.Result;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Requests.Oficina.CDT;
 using MelveLin.ExceptionManager;

@@ -1,6 +1,5 @@
 using System;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.Infra.Dapper;
 using MelveLin.Utils;
 
 using Dapper;

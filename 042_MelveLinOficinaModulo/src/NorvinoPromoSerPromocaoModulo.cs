@@ -10,7 +10,6 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
-using MelveLin.Geral.Modulo.Geral;
 
 namespace MelveLin.Oficina.Modulo
 {

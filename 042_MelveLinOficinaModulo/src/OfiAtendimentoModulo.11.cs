@@ -1,5 +1,4 @@
 using MelveLin.DTO;
-using MelveLin.DTO.Constants;
 using MelveLin.DTO.Interfaces.CRM;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Faturamento;
@@ -21,9 +20,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using MelveLin.DTO.Interfaces.FluxoOficina.Agendamento.Modulos;
-using MelveLin.DTO.Responses.FluxoOficina.Agendamento.Odin;
-using MelveLin.DTO.Requests.FluxoOficina.Agendamento.ObterAgendaConsultor;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Responses.FluxoOficina.Agendamento;
 

@@ -13,7 +13,6 @@ using MelveLin.DTO.Results.Oficina;
 using MelveLin.DTO.Results.Oficina.Atendimento;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.Model;
-using MelveLin.DTO.Models.Oficina.RelatorioAberturaVsFaturamento;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Oficina.ConsultaOsEncerradaPeriodo;

@@ -4,15 +4,12 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using MelveLin.DTO.DAO.Oficina;
-using MelveLin.DTO.DAO.Geral;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Geral.Modulos;
 using MelveLin.Utils;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Interfaces.CRM;
-using MelveLin.Oficina.DAO;
 using MelveLin.DTO.Models.Geral;
 
 namespace MelveLin.Oficina.Modulo

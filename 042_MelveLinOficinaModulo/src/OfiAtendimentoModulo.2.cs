@@ -1,17 +1,10 @@
 using Dapper;
-using MelveLin.DTO.Constantes.Oficina;
-using MelveLin.DTO.Constantes.Peca;
 using MelveLin.DTO.Enums;
-using MelveLin.DTO.Enums.Pecas.Venda;
 using MelveLin.DTO.Exceptions;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Requests.Oficina.Atendimento;
-using MelveLin.DTO.Requests.Oficina.Oficina.OrdemServico;
-using MelveLin.DTO.Requests.Oficina.Oficina.Orcamento;
 using MelveLin.DTO.Results.Oficina.Atendimento;
-using MelveLin.DTO.Results.Oficina.Financeiro;
-using MelveLin.DTO.Results.Oficina.Oficina.OrdemServico;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo.Checklist;
 using System.Collections.Generic;

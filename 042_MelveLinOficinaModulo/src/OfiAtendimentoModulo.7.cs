@@ -1,12 +1,4 @@
 using MelveLin.DTO.Interfaces.Oficina;
-using MelveLin.DTO.Objetos;
-using MelveLin.DTO.Objetos.ControleAcesso;
-using MelveLin.DTO.Objetos.Faturamento;
-using MelveLin.DTO.Objetos.Oficina;
-using MelveLin.DTO.Objetos.PecasBalcao;
-using MelveLin.DTO.Objetos.Servico;
-using MelveLin.DTO.Objetos.Veiculo;
-using MelveLin.DTO.XMLObjeto.BuscaRevisao;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using System.IO.Compression;

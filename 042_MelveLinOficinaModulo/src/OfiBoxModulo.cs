@@ -5,8 +5,6 @@ using System.Data.Common;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 
-using MelveLin.Oficina.Modelos.AssistenciaTecnica.AtendimentoModeloLorneren;
-using MelveLin.Oficina.Modelos.AssistenciaTecnica.OrdemServicoModeloLorneren;
 
 using MelveLin.DTO.Models.Oficina;
 

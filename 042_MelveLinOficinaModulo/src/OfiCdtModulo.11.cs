@@ -7,7 +7,6 @@ using MelveLin.ExceptionManager;
 using System.Data;
 
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Models.Resultados.Geral;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using Newtonsoft.Json;

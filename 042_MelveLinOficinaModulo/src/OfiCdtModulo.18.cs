@@ -1,13 +1,10 @@
 using Dapper;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.OFI;
 using MelveLin.ExceptionManager;
-using MelveLin.Infra.Enums;
 using MelveLin.Infra.Extensions;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.Scripts.OFI;
 using MelveLin.Utils.CNPComponentes;
 using modulos;
 using System;

@@ -8,11 +8,7 @@ namespace MelveLin.Oficina.Modulo
     using Dapper;
     using MelveLin.DTO.Models.Geral;
     using MelveLin.DTO.Models.Oficina;
-    using MelveLin.DTO.Models.Vendas;
     using MelveLin.DTO.Requests.Oficina.CDT;
-    using MelveLin.DTO.Requests.Oficina.CDT.Historico;
-    using MelveLin.DTO.Requests.Oficina.CDT.PaineisCdt;
-    using MelveLin.DTO.Responses.WS.Veiculo.DmsApi;
     using MelveLin.Geral.Modulos;
     using MelveLin.Infra.Modulos;
     using MelveLin.Utils.CNPComponentes;

@@ -4,17 +4,12 @@ using MelveLin.DTO;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Fabrica.Chrysler.Modulo;
-using MelveLin.Infra.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MelveLin.DTO.Interfaces.Estoque;
-using MelveLin.Infra.Enumeradores;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Interfaces.Oficina;
-using MelveLin.Infra.Constantes;
-using MelveLin.Infra.Models.Responses;
 using Newtonsoft.Json.Schema;
 
 namespace MelveLin.Oficina.Modulo

@@ -1,16 +1,11 @@
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Models;
-using MelveLin.Infra.Comunicacao;
 using MelveLin.Infra.Extensions;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Interfaces.Faturamento;
-using MelveLin.Oficina.Entity;
 using MelveLin.Veiculo.Modulo;
-using MelveLin.DTO.Models.ERP;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.DTO.Models.Requests.Oficina;
-using MelveLin.DTO.Models.Responses.Oficina;
 using MelveLin.DTO.Interfaces.Oficina;
 using System;
 using MelveLin.Utils;
@@ -26,8 +21,6 @@ using MelveLin.Fabrica.Ford;
 using MelveLin.Fabrica.Chrysler;
 using MelveLin.Fabrica.Drabetix;
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.IntegracaoContabil.MetodosIntegracao.FPW;
-using MelveLin.Fabrica.Importadora.LANRERIA;
 using MelveLin.Fabrica.RENNOTIA;
 
 namespace MelveLin.Oficina.Modulo

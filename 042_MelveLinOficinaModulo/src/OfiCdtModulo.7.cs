@@ -1,10 +1,8 @@
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Contextos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.Modulo.Validacoes;
 using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;

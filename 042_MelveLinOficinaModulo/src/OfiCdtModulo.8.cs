@@ -11,7 +11,6 @@ using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models.Oficina.CDT;
 using MelveLin.Geral;
 using MelveLin.Infra;
-using MelveLin.Infra.Modulos.Querys.OficinaQueries;
 using MelveLin.Utils;
 using MelveLin.DTO.Models.Oficina.CDT.Servico;
 

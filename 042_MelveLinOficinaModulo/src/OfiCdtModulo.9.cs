@@ -5,9 +5,7 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.DAO;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.DAO;
 using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Oficina.Modulo

@@ -1,7 +1,6 @@
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Oficina.Checklist;
-using MelveLin.Infra.Constantes;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.ExceptionManager;

@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.Geral.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.ExtensionMethods;
 using MelveLin.Veiculo.CicloVida;
 using MelveLin.Veiculo.Modulo;
 using System;

@@ -11,15 +11,11 @@ using System.Net;
 using MelveLin.Utils.CNPComponentes;
 using System.Linq;
 using MelveLin.ExceptionManager;
-using MelveLin.DTO.Enum.Geral;
 using MelveLin.Infra.Enum;
 using MelveLin.Infra.Extensions;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models;
-using MelveLin.DTO.Models.Enum;
-using MelveLin.Veiculo.Model;
 using MelveLin.Oficina;
-using MelveLin.Utils.CNPComponentesParametros.Oficina;
 using Microsoft.IdentityModel.Tokens;
 
 namespace MelveLin.Oficina.Modulo

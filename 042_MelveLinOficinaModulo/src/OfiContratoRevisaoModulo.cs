@@ -7,7 +7,6 @@ using System.Data;
 using Dapper;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Utils.CNPComponentesParametros;
 
 
 namespace MelveLin.Oficina.Modulo

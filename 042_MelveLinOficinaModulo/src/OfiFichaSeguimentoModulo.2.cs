@@ -10,8 +10,6 @@ using MelveLin.Utils;
 using System.Collections;
 using System.Data.Common;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.Utils.Model.Linq;
-using MelveLin.Infra.Helpers;
 using MelveLin.ExceptionManager;
 using static MelveLin.DTO.Enums.Geral;
 using MelveLin.Utils.Model;

@@ -5,7 +5,6 @@ using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Requests.Oficina.FichaSeguimento;
 using MelveLin.DTO.Results.Oficina;
 using MelveLin.Geral;
-using MelveLin.Infra.Fabrica.CNP.Resposta;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

@@ -4,22 +4,17 @@ using Dapper;
 using System.Collections.Generic;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Infra;
-using MelveLin.DTO.Request.Oficina;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils;
 using System.Linq;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils.Enums;
 using MelveLin.DTO.Models.Fabrica.Ford;
-using MelveLin.Fabrica.Ford.Modulos;
-using MelveLin.DTO.Models.Fabrica.Tracker;
 using System.Net.Http.Json;
 using MelveLin.DTO.Models.Pecas;
 using Microsoft.IdentityModel.Tokens;
 using MelveLin.DTO.Models.Fabrica.RTPT;
-using MelveLin.Faturamento.Interface;
 using MelveLin.Faturamento.Modulo;
-using MelveLin.Oficina.Interface;
 
 namespace MelveLin.Oficina.Modulo
 {

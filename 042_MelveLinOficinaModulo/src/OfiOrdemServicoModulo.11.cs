@@ -2,7 +2,6 @@ using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
-using MelveLin.Infra.Extensoes;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using System;

@@ -1,8 +1,6 @@
 using MelveLin.DTO.Interfaces.Oficina;
-using MelveLin.DTO.Models.Geral.Veiculo;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Seguranca;
-using MelveLin.DTO.Models.Servico;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.Enums;
 using System;

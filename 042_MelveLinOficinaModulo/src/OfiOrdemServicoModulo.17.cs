@@ -2,31 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.DTO.Models.FatPedido;
-using MelveLin.DTO.Models.Ralretor;
-using MelveLin.DTO.Models.Geral.SqlParametros;
-using MelveLin.DTO.Models.Geral.SqlParametros.Ralretor;
-using MelveLin.DTO.Models.Geral.SqlParametros.InputParams;
 using MelveLin.DTO.Models.Mobile;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.Ralretor.Models.Response;
 using MelveLin.Faturamento;
 using MelveLin.Geral;
-using MelveLin.Infra.Integracao;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.Enums;
 using MelveLin.Seguranca.Modulo;
-using MelveLin.Seguranca.Modulo.Biz;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Veiculo.Modulo;
 using Dapper;
 using RestSharp;
 using MelveLin.Fabrica.RENNOTIA.Modulo;
 using MelveLin.DTO.Interfaces.Oficina;
-using MelveLin.DTO.Models.Geral.Enums;
 using MelveLin.Geral.Modulos;
-using MelveLin.DTO.Models.Oficina.Solicitacao;
 
 namespace MelveLin.Oficina.Modulo
 {

@@ -6,7 +6,6 @@ using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Interfaces.Oficina;
 using Dapper;
 using MelveLin.ExceptionManager;
-using MelveLin.Oficina.Modulo.EspelhoContatoPortalModulo;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Geral.Modulos;

@@ -4,7 +4,6 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Dapper;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,6 +1,5 @@
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Fabrica;
-using MelveLin.Utils.ConstParameters;
 using MelveLin.Infra.Modulos;
 using System;
 using System.Collections.Generic;
@@ -8,7 +7,6 @@ using System.Data;
 using System.Linq;
  using MelveLin.Geral.Modulos;
  using MelveLin.DTO.Models.Oficina;
-using MelveLin.Utils.ConstParameters.Fabricas;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using System.Text;

@@ -1,17 +1,11 @@
 using Beltaro.Commons.Extensions;
 using Dapper;
-using MelveLin.DTO.Enums.Oficina;
-using MelveLin.DTO.Exceptions.Oficina;
-using MelveLin.DTO.Filters.Oficina;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Base;
-using MelveLin.DTO.Models.Base.Vendas;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Results;
-using MelveLin.DTO.Results.Faturamento.TefWeb;
 using MelveLin.DTO.Results.Oficina.OrdemServico;
-using MelveLin.DTO.Results.Vendas;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using System.Data;

@@ -4,11 +4,9 @@ using MelveLin.DTO.Results.Oficina.OrdemServico;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Data;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;
-using MelveLin.Utils.UtilsGenerico;
 using System;
 
 namespace MelveLin.Oficina.Modulo

@@ -1,19 +1,14 @@
 using Dapper;
 using MelveLin.DTO.Interfaces.Oficina;
-using MelveLin.DTO.Models.CadastroGeral;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.Utils;
-using MelveLin.DTO.Request.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.Utils;
 using QueryModels = MelveLin.Oficina.Modulo.DataWareHouse;
 using System;
 using System.Data;
 using System.Diagnostics;
 using System.Linq;
-using MelveLin.Util;
 
 namespace MelveLin.Oficina.Modulo
 {

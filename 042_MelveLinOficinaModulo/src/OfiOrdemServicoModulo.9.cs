@@ -4,16 +4,12 @@ using System.Collections.Generic;
 using System.Text;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Atributos;
-using MelveLin.Infra.ConstrutorComandos;
 using MelveLin.Utils;
-using MelveLin.Utils.Exceptions;
 using MelveLin.Utils.Extensions;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.Geral.Modulo;
-using MelveLin.DTO.EntidadesPersonalizadas;
 using MelveLin.DTO.Models;
-using MelveLin.Seguranca.Usuario;
 using MelveLin.IntegracaoContabil;
 
 namespace MelveLin.Oficina.Modulo

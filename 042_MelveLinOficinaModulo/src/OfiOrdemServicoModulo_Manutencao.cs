@@ -1,31 +1,18 @@
-using MelveLin.Colecoes.Helper;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Interfaces; 
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.Faturamento.DTO.Enumeradores;
-using MelveLin.Faturamento.DTO.Models;
-using MelveLin.Faturamento.DTO.SaidasPrestador;
-using MelveLin.Faturamento.DTO;
 using MelveLin.Faturamento.Modulos;
-using MelveLin.Geral.DTO.Models;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.Helper;
 using MelveLin.Utils;
-using MelveLin.Utils.Enumeradores;
 using MelveLin.Veiculo;
 using System;
 using System.Linq;
 using static MelveLin.Utils.CNPComponentes.CNPUtils;
 using MelveLin.Pecas.Modulos;
-using MelveLin.Pecas.DTO.Models;
-using MelveLin.Vendas.Modulos;
-using MelveLin.Vendas.DTO.Models;
-using MelveLin.Utils.EspecialidadesNegocio;
-using MelveLin.Oficina.Services;
 
 namespace MelveLin.Oficina.Modulo
 {

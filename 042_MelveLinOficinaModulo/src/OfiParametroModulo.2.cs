@@ -6,21 +6,15 @@ using MelveLin.DTO.Models;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Helpers;
 using Dapper;
-using MelveLin.DTO.Last;
-using MelveLin.Utils.Config;
 using MelveLin.Infra.Interfaces;
-using MelveLin.Utils.Topmotive;
 using Newtonsoft.Json;
 using MelveLin.DTO.Models.Oficina;
 using Newtonsoft.Json.Linq;
 using System.Linq;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.Utils.Rest;
 using MelveLin.DTO.Enums;
-using MelveLin.DTO.Models.Last;
 using MelveLin.DTO.Models.Tordavo;
 #endregion
 

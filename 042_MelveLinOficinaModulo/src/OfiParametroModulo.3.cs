@@ -1,12 +1,8 @@
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.Faturamento.Veiculo;
-using MelveLin.Geral.Utils;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.TablesContext;
 using MelveLin.Utils.Geral;
 using System.Net;
-using MelveLin.Veiculos.TablesContext;
 using MelveLin.Seguranca.Modulo;
 
 namespace MelveLin.Oficina.Modulo

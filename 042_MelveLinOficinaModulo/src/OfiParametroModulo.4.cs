@@ -12,33 +12,20 @@ using MelveLin.Utils.Enums;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Atributos;
-using MelveLin.Infra.Transacoes;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral;
 using MelveLin.DTO.Geral.Models;
 using MelveLin.Geral.Modulos;
 
-using MelveLin.DTO.Dto.Fabrica.GM;
-using MelveLin.DTO.Dto.Fabrica.GM.Request;
-using MelveLin.DTO.Dto.Fabrica.VW;
 
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Tordavo;
-using MelveLin.DTO.Models.Consultores;
 
 using MelveLin.DTO.Interfaces.Oficina;
-using MelveLin.DTO.Interfaces.Tordavo;
-using MelveLin.DTO.Interfaces.Financeiro;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Peca;
-using MelveLin.DTO.Interfaces.Consultores;
-using MelveLin.Seguranca.AcessoUsuarios;
-using MelveLin.Seguranca.Modulos;
-using MelveLin.Oficina.Oficina.Models;
-using MelveLin.DTO.Dto.Oficina;
-using MelveLin.Oficina.Oficina.Autoshop.Models;
 
 namespace MelveLin.Oficina.Modulo
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using MelveLin.DTO.Constants.Enumeradores;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Infra.Modulos;

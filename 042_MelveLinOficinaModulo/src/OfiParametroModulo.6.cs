@@ -5,7 +5,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.Geral.Modulos;
-using MelveLin.Oficina.Model.Dados;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Veiculo.Modulo;

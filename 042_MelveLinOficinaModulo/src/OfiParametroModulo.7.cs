@@ -4,7 +4,6 @@ using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Ralretor;
-using MelveLin.Infra.Model;
 using MelveLin.Infra.Modulos;
 using System;
 using System.Collections.Generic;

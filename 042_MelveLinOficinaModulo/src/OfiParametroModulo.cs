@@ -1,5 +1,3 @@
-using MelveLin.Common;
-using MelveLin.DTO.Enums.FeaturesFlags;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Results.Oficina;
@@ -7,7 +5,6 @@ using MelveLin.DTO.Results.Oficina.OrdemServico;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Utils;
 using MelveLin.Geral.Modulo;
 using MelveLin.Veiculo.Modulo;
 using System.Collections.Generic;

@@ -7,13 +7,11 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.Utils;
 using MelveLin.Geral;
 using System.Data.Common;
-using MelveLin.Oficina.Enum;
 using MelveLin.Oficina.Model;
 using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
-using MelveLin.DTO.Models.Oficina.Enum;
 
 namespace MelveLin.Oficina.Modulo
 {

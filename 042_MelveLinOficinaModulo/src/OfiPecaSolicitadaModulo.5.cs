@@ -7,8 +7,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.IntegracaoContabil.Interfaces;
-using MelveLin.Oficina.Modulo.PontoVenda;
 using MelveLin.Veiculo.Modulo;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Interfaces.Pecas;
-using MelveLin.DTO.Models.Cliente;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.Oficina.ApiOrdemServico;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Results.Oficina.OrdemServico;
 using MelveLin.DTO.Results.Pecas;
@@ -11,7 +9,6 @@ using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.IntegracaoContabil.Modulos;
 using MelveLin.Utils;
 using System.Collections.Generic;
 using System.Data;

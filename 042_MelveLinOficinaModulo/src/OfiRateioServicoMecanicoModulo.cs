@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using MelveLin.Geral;
-using MelveLin.DTO.Enums.Oficina;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Results.Oficina.Atendimento;
 using MelveLin.ExceptionManager;

@@ -13,7 +13,6 @@ using MelveLin.Utils.CNPComponentes;
 using MelveLin.Geral.Modulos;
 using Microsoft.IdentityModel.Tokens;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Administrativo;
 using MimeKit;
 using QRCoder;
 using System.ComponentModel.DataAnnotations;

@@ -5,7 +5,6 @@ using MelveLin.Oficina.Model;
 using MelveLin.Infra.Interfaces;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
-using MelveLin.Oficina.Model.Filtros;
 using MelveLin.DTO.Filtros;
 using MelveLin.Infra.Modulos;
 using Microsoft.IdentityModel.Tokens;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.Data.Common;
-using MelveLin.DTO.Models.EstoqueFaturamento;
 using MelveLin.Utils;
 
 namespace MelveLin.Oficina.Modulo

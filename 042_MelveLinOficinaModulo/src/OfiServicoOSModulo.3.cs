@@ -1,7 +1,6 @@
 using MelveLin.Infra.Modulos;
 using System;
 using System.Collections.Generic;
-using MelveLin.Infra.Banco;
 using System.Linq;
 #region Usings Basicos
 
@@ -10,10 +9,7 @@ using Dapper;
 using System.Data;
 using System.Data.Common;
 using MelveLin.Infra;
-using MelveLin.DTO.Abstracts;
 using MelveLin.DTO.Interfaces;
-using MelveLin.ExceptionManager.BusinessException;
-using MelveLin.Infra.Comunicacao.AcessoExterno;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Geral.Modulos;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MelveLin.DTO.Atributos;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Infra.Modulos;

@@ -1,6 +1,5 @@
 using MelveLin.DTO.Enums;
 using MelveLin.DTO.Models.Oficina.OrdemServico;
-using MelveLin.DTO.Requests.Oficina.OrdemServico.ObterServicosPorOs;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;

@@ -7,7 +7,6 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.ExceptionManager;
 using System.Data.Common;
-using MelveLin.Utils.CNPSistema;
 
 namespace MelveLin.Oficina.Modulo
 {

@@ -1,6 +1,5 @@
 using MelveLin.DTO;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.Infra.Mapeamento;
 using MelveLin.DTO.Models;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Constants;
 using MelveLin.Utils.Enums;
 using MelveLin.Utils.Model;
 using System;

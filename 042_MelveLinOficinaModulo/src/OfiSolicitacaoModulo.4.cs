@@ -1,6 +1,5 @@
 using MelveLin.DTO.Enum;
 using MelveLin.DTO.Interfaces.Oficina;
-using MelveLin.DTO.Interfaces.Veiculo;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Oficina.Checklist;
@@ -8,11 +7,8 @@ using MelveLin.DTO.Responses.FluxoOficina.ControleQualidade.Manutencao;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.VW.Modulo;
 using MelveLin.Geral.Modulo;
-using MelveLin.Infra.Extension;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.DBQuery;
-using MelveLin.Resources.Log;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Veiculo.Modulo;
 using System;

@@ -12,7 +12,6 @@ using MelveLin.Fabrica.Renault.Modulo;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Fabrica.Renault;
 using MelveLin.Fabrica.Ralretor.Modulo;
-using MelveLin.Utils.MensagensSistema;
 using MelveLin.Geral;
 using System.Linq;
 using MelveLin.Geral.Modulos;

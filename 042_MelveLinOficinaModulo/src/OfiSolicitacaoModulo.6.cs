@@ -4,7 +4,6 @@ using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Results.Oficina.Atendimento;
-using MelveLin.DTO.Results.Oficina.Atendimento.OrdemServico;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;

@@ -2,26 +2,20 @@ using System.Collections.Generic;
 using System.Data;
 using AspNetCore.Reporting;
 using MelveLin.DTO.Interfaces.Oficina;
-using MelveLin.DTO.Models.Digitacao;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Seguranca;
 using MelveLin.Fabrica.Ford;
-using MelveLin.Fabrica.Ford.Models;
 using MelveLin.Fabrica.VW.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.IntegracaoContabil.LogicaDominio;
-using MelveLin.Seguranca.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Geral;
 using Dapper;
-using MelveLin.Utils.Data;
 using MelveLin.Utils;
 using MelveLin.ExceptionManager;
 using RestSharp;
 using Newtonsoft.Json;
-using MelveLin.Utils.Debug;
 
 namespace MelveLin.Oficina.Modulo
 {

@@ -1,13 +1,11 @@
 using Beltaro.Utils.Extensions;
 using MelveLin.Infra;
-using MelveLin.Infra.Contexto;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Go.Modulos.Builds;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -21,10 +19,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Geral;
 using CnpComponentes;
 using CnpComponentes.Utils;
-using MelveLin.Faturamento.ServicosNFe.ServDestinoOperacao;
-using MelveLin.Go.Modulos.RENNOTIA.Builds.Faturamento;
-using MelveLin.Infra.Modulos.Builds;
-using MelveLin.Go.Modulos.Builds.Geral;
 
 namespace MelveLin.Oficina.Modulo
 {

@@ -1,39 +1,24 @@
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.OfiOS;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Infra.Modulos;
 using MelveLin.ExceptionManager;
 using System.Diagnostics;
-using MelveLin.Oficina.Request;
-using MelveLin.DTO.Models.Oficina.Request;
 using Dapper;
 using static MelveLin.Oficina.Modulo.OfiSolicitacaoModulo;
 using MelveLin.Utils;
-using MelveLin.Oficina.BLL;
 using System.Collections.Generic;
-using MelveLin.DTO.Models.Estoque.Request;
-using MelveLin.DTO.Models.Pecas.Request;
 using System;
 using MelveLin.Seguranca;
-using MelveLin.DTO.Modulos.Obras.Request;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Utils.Enums;
-using MelveLin.IntegracaoContabil.Interfaces;
 using MelveLin.IntegracaoContabil;
-using MelveLin.IntegracaoContabil.Integracao;
 using MelveLin.DTO.Interfaces;
-using MelveLin.DTO.Modulos.Obras;
 using MelveLin.DTO.Models.Geral.Request;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Veiculo;
-using MelveLin.Utils.Controlador.Arquivo.Base;
 using MelveLin.Geral;
 using Newtonsoft.Json;
-using MelveLin.Fabrica.Renault.Endpoint;
-using MelveLin.Fabrica.Renault.Model.Response.ManagerRO;
-using MelveLin.Fabrica.Renault.Uteis;
-using MelveLin.Fabrica.Drabetix.Integracao;
 
 namespace MelveLin.Oficina.Modulo
 {

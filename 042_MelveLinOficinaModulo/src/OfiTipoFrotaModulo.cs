@@ -1,7 +1,6 @@
 using Dapper;
 using System.Collections.Generic;
 using System.Linq;
-using MelveLin.DTO.Models.OfiOS;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.TabelaTempoPadrao;
 using MelveLin.Utils;
 
 namespace MelveLin.Oficina.Modulo

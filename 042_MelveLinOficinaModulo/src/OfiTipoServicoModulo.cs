@@ -1,16 +1,11 @@
 using MelveLin.DTO.Models.CRM;
-using MelveLin.DTO.Models.Faturamento.ApiPecas;
 using MelveLin.DTO.Models.Fabrica.Scania;
-using MelveLin.DTO.Models.Fiscal;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.TabManutencao;
 using MelveLin.DTO.Requests.Oficina;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.Drabetix.DTO;
 using MelveLin.Fabrica.Drabetix.Modulo;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Funcoes;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Utils;

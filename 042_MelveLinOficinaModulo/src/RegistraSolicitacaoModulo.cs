@@ -1,7 +1,6 @@
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.Oficina.VendaBalcao;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.GM.Modulo;
 using MelveLin.Geral;

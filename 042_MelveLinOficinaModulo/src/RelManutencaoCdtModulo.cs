@@ -6,7 +6,6 @@ using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.Relatorios.DataSets;
 using MelveLin.Utils.CNPComponentes;
 using System;
 

@@ -1,7 +1,6 @@
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using AspNetCore.Reporting;
-using MelveLin.Oficina.Relatorios.DataSets;
 using System.Linq;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Utils.CNPComponentes;

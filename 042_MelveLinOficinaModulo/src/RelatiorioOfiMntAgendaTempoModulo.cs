@@ -3,7 +3,6 @@ using AspNetCore.Reporting;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.Relatorios.DataSets;
 
 namespace MelveLin.Oficina.Modulo
 {

@@ -5,7 +5,6 @@ namespace MelveLin.Oficina.Modulo
     using MelveLin.ExceptionManager;
     using MelveLin.Infra.Interfaces;
     using MelveLin.Infra.Modulos;
-    using MelveLin.Oficina.Relatorios.DataSets;
     using System;
 
     /// <summary>

@@ -6,7 +6,6 @@ namespace MelveLin.Oficina.Modulo
     using MelveLin.Geral.Modulos.Cadastro.Usuarios;
     using MelveLin.Infra.Interfaces;
     using MelveLin.Infra.Modulos;
-    using MelveLin.Oficina.Relatorios.DataSets;
     using MelveLin.Utils;
     using System.Collections.Generic;
 

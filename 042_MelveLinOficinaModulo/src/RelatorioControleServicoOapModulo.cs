@@ -6,7 +6,6 @@ using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.Relatorios.DataSets;
 
 namespace MelveLin.Oficina.Modulo
 {

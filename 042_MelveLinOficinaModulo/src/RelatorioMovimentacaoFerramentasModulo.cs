@@ -2,7 +2,6 @@ using AspNetCore.Reporting;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.Relatorios.DataSets;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.Relatorios.DataSets;
 using MelveLin.Utils.CNPComponentes;
 using Newtonsoft.Json;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Utils;
-using MelveLin.Oficina.Relatorios.DataSets;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

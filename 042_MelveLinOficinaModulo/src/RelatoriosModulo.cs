@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.Relatorios.DataSets;
 using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 #region
 
-using MelveLin.DTO.Models.Faturamento.ListaPreco;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina.Relatorios.AutoShop;
 using MelveLin.DTO.Models.Televendas;

@@ -1,14 +1,10 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
-using MelveLin.DTO.Enumeradores;
 using MelveLin.DTO.Models.Base;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Mensagens.Faturamento;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Oficina.Checklist;
-using MelveLin.DTO.Models.Oficina.VeiculosAgendados;
-using MelveLin.DTO.Models.Romaneio;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Infra.Interfaces;

@@ -4,8 +4,6 @@ using MelveLin.DTO.Models.Oficina.Checklist;
 using MelveLin.DTO.Models.Oficina.OrdemServico;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
-using MelveLin.Geral.Util;
-using MelveLin.GeralUtils.Utils;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;

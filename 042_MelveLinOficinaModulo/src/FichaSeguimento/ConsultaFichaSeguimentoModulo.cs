@@ -12,7 +12,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.Modulo.FichaConversao.FichaConversaoCapa;
 using MelveLin.Seguranca.Modulo;
 using MelveLin.Utils;
 using MelveLin.Veiculo.Modulo;

@@ -8,7 +8,6 @@ using System.Linq;
 using MelveLin.DTO.Models.Oficina.Gestao;
 using MelveLin.DTO.Results.Fabrica.RENNOTIA;
 using MelveLin.Geral.Modulos;
-using MelveLin.Utils.Attribute;
 using MelveLin.Utils.Model;
 
 namespace MelveLin.Oficina.Modulo.Gestao

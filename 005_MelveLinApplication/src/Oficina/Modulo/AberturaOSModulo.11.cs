@@ -22,8 +22,6 @@ namespace MelveLin.Application.Oficina.Modulo
     using MelveLin.Geral;
     using MelveLin.Geral.Modulos;
     using MelveLin.Infra.Modulos;
-    using MelveLin.Pecas.Compartilhado.Modulo;
-    using MelveLin.Mobile.Modulo;
     using MelveLin.Oficina.Modulo;
     using MelveLin.Oficina.Modulo.Checklist;
     using MelveLin.Pecas.Modulo;

@@ -1,11 +1,6 @@
 using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
-using MelveLin.Financeiro.Modulo.Financeiro.VendasCartao;
-using MelveLin.Tordavo.Modulo;
 using MelveLin.Geral.Modulos;
-using MelveLin.Mobile.Modulo.OrdemServico;
-using MelveLin.Oficina.Modelo;
-using MelveLin.Oficina.Modelo.Checklist;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Oficina.Modulo.Checklist;
 using RestSharp;
@@ -13,18 +8,15 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Modulos.Dapper;
 using MelveLin.DTO.Models.Oficina;
 using System.Linq;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils;
 using MelveLin.Geral;
-using MelveLin.Oficina.Modulo.Integracoes.Imagens;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Veiculo.CicloVida;
 using MelveLin.Utils.Extensions;
 using MelveLin.Seguranca.Modulo;
-using MelveLin.Veiculo.Enum;
 
 namespace MelveLin.Application.Oficina.Modulo
 {

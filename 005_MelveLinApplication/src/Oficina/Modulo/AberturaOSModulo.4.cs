@@ -1,7 +1,6 @@
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.Hyundai.Modulo;
 using MelveLin.Fabrica.Selrozo.Modulos;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral.Modulos;

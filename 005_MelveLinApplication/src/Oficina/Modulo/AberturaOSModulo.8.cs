@@ -1,10 +1,8 @@
-using MelveLin.DTO.Context;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Mobile.Modulo;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Oficina.Modulo.Checklist;
 using MelveLin.Utils.CNPComponentes;

@@ -9,7 +9,6 @@ using MelveLin.Veiculo.Modulo;
 using MelveLin.Oficina.Modulo;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
-using MelveLin.DTO.Cadastros.Enum;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Enum;
 using DtoModels = global::MelveLin.DTO.Models;

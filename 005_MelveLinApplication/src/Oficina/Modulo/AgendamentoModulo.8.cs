@@ -3,7 +3,6 @@ using System.Data;
 using MelveLin.DTO.Interfaces.Fabrica.Scania;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Geral.Documento;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Requests.Fabrica.Scania;

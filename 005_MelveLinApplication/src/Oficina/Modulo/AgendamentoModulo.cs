@@ -1,4 +1,3 @@
-using MelveLin.Application.Modulos;
 using MelveLin.DTO.Requests.FluxoOficina.Agendamento;
 using MelveLin.DTO.Responses.FluxoOficina.Agendamento;
 using MelveLin.Geral;
@@ -7,7 +6,6 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.CheckinOficina;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils;
-using MelveLin.Utils.External;
 using System;
 using System.Collections.Generic;
 using System.Linq;

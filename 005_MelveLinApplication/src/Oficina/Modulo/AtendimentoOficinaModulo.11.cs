@@ -1,12 +1,10 @@
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO;
 using MelveLin.DTO.Interfaces.Oficina;
-using MelveLin.DTO.Models.Admin;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.BeltaroPromo.Motor;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.SAC;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Results.Oficina;
 using MelveLin.DTO.Results.Oficina.Atendimento;

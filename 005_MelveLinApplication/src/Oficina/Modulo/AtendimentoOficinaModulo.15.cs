@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using MelveLin.DTO.Attributes;
-using MelveLin.DTO.Constantes.ControleExecucao;
-using MelveLin.DTO.Helper;
 using MelveLin.DTO.Interfaces;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models;

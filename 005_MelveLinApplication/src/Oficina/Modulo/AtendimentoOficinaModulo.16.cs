@@ -2,7 +2,6 @@ using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
-using MelveLin.Mobile.DTO.Models;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;

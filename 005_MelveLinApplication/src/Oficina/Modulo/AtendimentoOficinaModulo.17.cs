@@ -3,37 +3,24 @@ namespace MelveLin.Application.Oficina.Modulo
     using System;
     using System.Collections.Generic;
 
-    using MelveLin.Application.Oficina.Funcoes;
-    using MelveLin.Application.To;
     using MelveLin.DTO.Enums;
-    using MelveLin.DTO.Enums.Faturamento;
-    using MelveLin.DTO.Estoque;
     using MelveLin.DTO.Interfaces.Oficina;
     using MelveLin.DTO.Interfaces.Pecas;
-    using MelveLin.DTO.Models.Exceptions;
     using MelveLin.DTO.Models.Geral;
-    using MelveLin.DTO.Models.DRARORO;
     using MelveLin.DTO.Models.IntegracaoContabil;
     using MelveLin.DTO.Models.Mobile;
     using MelveLin.DTO.Models.Oficina;
     using MelveLin.DTO.Models.Pecas;
     using MelveLin.DTO.Models.VeiculoCompartilhado;
     using MelveLin.ExceptionManager;
-    using MelveLin.Fabrica.DRARORO.Modulo;
-    using MelveLin.GestaoMateriaisConsumo.Interface;
     using MelveLin.Infra.Extensions;
-    using MelveLin.Infra.Funcoes;
     using MelveLin.Infra.Modulos;
-    using MelveLin.Integracao.Zalvavio;
-    using MelveLin.Mobile.Interfaces;
     using MelveLin.Oficina.Modulo;
     using MelveLin.Pecas.Compartilhado.Modulos;
     using MelveLin.Pecas.Modulos;
     using MelveLin.Utils.CNPComponentes;
-    using MelveLin.Utils.CNPFormatadores;
     using MelveLin.Utils.Enums;
     using MelveLin.Utils.Extensions;
-    using MelveLin.VeiculoCompartilhado.Modulos;
 
     using RestSharp.Extensions;
 

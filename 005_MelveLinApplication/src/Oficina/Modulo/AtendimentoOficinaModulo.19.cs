@@ -12,7 +12,6 @@ using MelveLin.Geral;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.Utils.Extensions;
 using MelveLin.Utils;
-using MelveLin.Utils.Constants.Oficina;
 using MelveLin.Utils.Enums;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Infra.Modulos;

@@ -13,7 +13,6 @@ using MelveLin.DTO.Interfaces.Pecas;
 using System.Data.Common;
 using MelveLin.Geral;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Consts;
 
 namespace MelveLin.Application.Oficina.Modulo
 {

@@ -11,7 +11,6 @@ using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Results.Oficina.OrdemServico;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Mobile.Modulo;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils.CNPComponentes;

@@ -7,7 +7,6 @@ using MelveLin.DTO;
 using MelveLin.DTO.Interfaces;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Interfaces.Pecas;
-using MelveLin.DTO.Interfaces.Veiculo;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;

@@ -5,12 +5,10 @@ using System.Linq;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Interfaces.Oficina;
-using MelveLin.Geral.Interfaces;
 using MelveLin.Geral;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.Oficina.Models;
 using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Application.Oficina.Modulo

@@ -5,7 +5,6 @@ using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.Oficina.AgendamentoOficina;
 using MelveLin.DTO.Results.Oficina.Atendimento;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;

@@ -8,19 +8,14 @@ using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Fabrica.Selrozo.Modulos;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Configuration.StaticConfig;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils.Geral;
-using MelveLin.Utils.Sistema;
 using System;
 using System.Linq;
 using MelveLin.DTO.Interfaces.Oficina;
-using MelveLin.DTO.ModelsJSon.ServiceBus.Oficina;
 using MelveLin.Geral;
-using MelveLin.IntegracaoContabil.Interface;
-using MelveLin.Utils.DataProviderManager;
 
 namespace MelveLin.Application.Oficina.Modulo
 {

@@ -19,7 +19,6 @@ using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.GestaoMateriaisConsumo.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Mobile.Modulo;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils.CNPComponentes;

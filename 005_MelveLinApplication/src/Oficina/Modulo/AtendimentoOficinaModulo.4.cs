@@ -1,8 +1,5 @@
 using MelveLin.Application.Televendas.Modulos;
-using MelveLin.DTO.Interfaces.Assistencia;
-using MelveLin.DTO.Interfaces.BI;
 using MelveLin.DTO.Interfaces.Oficina;
-using MelveLin.DTO.Interfaces.Veiculo;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;

@@ -17,15 +17,10 @@ using MelveLin.Oficina.Modulo;
 using MelveLin.ExceptionManager;
 using MelveLin.Pecas.Modulos;
 using Renci.SshNet;
-using MelveLin.Utils.Patterns;
 using MelveLin.DTO.Results.Oficina.Atendimento;
-using MelveLin.Pecas.Compartilhado.DTO;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
 using MelveLin.Tordavo;
 using MelveLin.Application.BeltaroPromo;
-using MelveLin.Oficina.Compartilhado.DTO;
-using MelveLin.Oficina.Compartilhado.Util;
-using MelveLin.Utils.Oficina;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Utils.Geral;
 

@@ -16,7 +16,6 @@ using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;
 using MelveLin.Utils.Geral;
 using MelveLin.Veiculo;
-using MelveLin.Veiculo.Dto.Results;
 using System;
 using System.Collections.Generic;
 using System.Data;

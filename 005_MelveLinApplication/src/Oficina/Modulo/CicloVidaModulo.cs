@@ -10,7 +10,6 @@ using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Mobile.CheckinApI.DTO;
 using MelveLin.Oficina.CheckinOficina;
 using MelveLin.Oficina.Modulo.CicloVida;
 using MelveLin.Utils.CNPComponentes;

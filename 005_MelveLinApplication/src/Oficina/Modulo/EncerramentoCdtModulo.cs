@@ -1,14 +1,10 @@
-using MelveLin.DTO.ExtensionMethods.DateTimeExtensions;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Geral.PesquisaObservacaoDiaria;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Oficina.EncerramentoCdt;
-using MelveLin.DTO.Models.Parcerias.Simova;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Compartilhado;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
-using MelveLin.Geral.Persistencia.Calendario;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;

@@ -19,9 +19,6 @@ using MelveLin.Pecas.Modulo;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Faturamento.NotaFiscalSaida;
-using MelveLin.DTO.Parametros.Geral;
-using MelveLin.Seguranca.Modulos;
-using MelveLin.Contabilidade.Modulos;
 using System.Data.Common;
 
 namespace MelveLin.Application.Oficina.Modulo

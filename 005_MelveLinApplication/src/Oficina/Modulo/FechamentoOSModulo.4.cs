@@ -6,18 +6,11 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
-using MelveLin.Geral.Enum;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Consts.Frameworks.Dapper.Queries.Geral;
 using MelveLin.Infra.Modulos;
-using MelveLin.Integracao.Compartilhado.Cartao.DTO;
-using MelveLin.Integracao.Compartilhado.Cartao.Enum;
 using MelveLin.Oficina.Modulo;
-using MelveLin.Pecas.EnumObj.ItemEstoque;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils.FENLEMEXComponentes;
-using MelveLin.Veiculo.Modulos;
-using MelveLin.Veiculo.Modulos.TabelasEnum;
 
 namespace MelveLin.Application.Oficina.Modulo
 {

@@ -4,7 +4,6 @@ using MelveLin.DTO.Models.Faturamento;
 using System;
 using System.Data.Common;
 using MelveLin.Pecas.Modulos;
-using MelveLin.Pecas.Modulos.Cadastro;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Geral;
@@ -18,7 +17,6 @@ using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Seguranca;
 using MelveLin.Faturamento.Modulo;
-using MelveLin.DTO.Models.Faturamento.Enumeradores;
 
 namespace MelveLin.Application.Oficina.Modulo
 {

@@ -15,7 +15,6 @@ using System.Diagnostics;
 using MelveLin.DTO.Requests.Oficina;
 using System.Data;
 using System.Data.Common;
-using MelveLin.DTO.Models.Request.Oficina;
 using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Application.Oficina.Modulo

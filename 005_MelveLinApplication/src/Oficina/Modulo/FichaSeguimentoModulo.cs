@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Requests.Oficina.FichaNecessidade;
 using MelveLin.DTO.Requests.Oficina.FichaSeguimento;
 using MelveLin.DTO.Results.Geral;
 using MelveLin.DTO.Results.Oficina;

@@ -19,7 +19,6 @@ using System.Linq;
 using MelveLin.Geral;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.CRM.Modulo;
-using MelveLin.Contabilidade.Modulos;
 using MelveLin.Fabrica.Selrozo.Modulos;
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Requests.Fabrica.Scania;
@@ -27,7 +26,6 @@ using MelveLin.Geral.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.CRM.Compartilhado.Modulo;
 using MelveLin.DTO.Models.CRM.Compartilhado;
-using MelveLin.Mobile.Modulo;
 using MelveLin.Faturamento.Modulos;
 
 namespace MelveLin.Application.Oficina.Modulo

@@ -1,11 +1,9 @@
 using CurlThin.Helpers;
-using MelveLin.Contabilidade.Modulos;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina.Gestao;
-using MelveLin.DTO.Models.Oficina.GestaoMaoObra;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;

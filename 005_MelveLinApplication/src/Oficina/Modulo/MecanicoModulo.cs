@@ -4,7 +4,6 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Geral.Objetos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;

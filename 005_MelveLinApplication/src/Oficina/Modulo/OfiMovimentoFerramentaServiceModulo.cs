@@ -11,7 +11,6 @@ using System.Data;
 using System.Data.Common;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
-using MelveLin.Pecas.Compartilhado.Estoque.Modulo;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Infra.Interfaces;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MelveLin.DTO.Interfaces.Tordavo;
 using OfiOrcamentoService = MelveLin.DTO.Interfaces.Oficina.IOfiOrcamentoServico;
 using OfiStatusSolicitacaoEnum = MelveLin.DTO.Enum.Oficina.OfiStatusSolicitacaoEnum;
 using OfiOrcamentoModulo = MelveLin.Oficina.Modulo.OfiOrcamentoModulo;
@@ -20,9 +19,7 @@ using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral;
 using MelveLin.Utils.Extensions;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.DTO.Models.Email;
 using MelveLin.Oficina.Modulo;
-using MelveLin.DTO.Models.Compartilhado.Requests.AppLogws;
 
 namespace MelveLin.Application.Oficina.Modulo
 {

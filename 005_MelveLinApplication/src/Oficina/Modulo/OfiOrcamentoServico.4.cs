@@ -12,18 +12,12 @@ using MelveLin.Utils;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Application.VEP.Modulo;
-using MelveLin.Seguranca.Compartilhado;
-using MelveLin.Seguranca.Modulo.Cadastro;
-using MelveLin.Infra.Bancos;
-using MelveLin.Application.VEP.DTO;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.DTO.Models;
-using MelveLin.DTO.Models.Geral.FIPE;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Geral;
 using MelveLin.Infra.Modulos;
-using MelveLin.Gerencial.Modulo;
 
 namespace MelveLin.Application.Oficina.Modulo
 {

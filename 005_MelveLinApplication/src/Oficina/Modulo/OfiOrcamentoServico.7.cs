@@ -1,4 +1,3 @@
-using MelveLin.Core;
 using MelveLin.DTO.Interfaces.CRM;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models;
@@ -6,7 +5,6 @@ using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
-using MelveLin.OficinaDB;
 using MelveLin.Oficina.Modulo;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,34 +8,23 @@ using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Integracao;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
-using MelveLin.DTO.Models.VeiculoServico;
-using MelveLin.DTO.ViewModels.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral;
 using MelveLin.Geral.Compartilhado.Modulos;
-using MelveLin.Geral.Compartilhado.Modulos.Services;
 using MelveLin.Geral.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Parametros;
 using MelveLin.IntegracaoContabil.Modulo;
-using MelveLin.Mobile.Modulo;
 using MelveLin.Oficina;
-using MelveLin.Oficina.Enum;
 using MelveLin.Oficina.Modulo;
-using MelveLin.Oficina.Servicos;
-using MelveLin.Pecas.Enum;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Seguranca;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;
 using MelveLin.VeiculoCompartilhado.Modulo;
-using MelveLin.VeiculoCompartilhado.Modulo.Departamentos;
-using MelveLin.VeiculoServicos;
 
 namespace MelveLin.Application.Oficina.Modulo
 {

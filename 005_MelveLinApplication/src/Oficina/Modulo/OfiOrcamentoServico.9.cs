@@ -5,25 +5,16 @@ using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.DTO.Params.Contabilidade;
-using MelveLin.DTO.Results.Contabilidade;
-using MelveLin.DTO.Results.Oficina.Orcamento;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral;
-using MelveLin.Geral.Enumeradores;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulos;
-using MelveLin.Seguranca.Modulo.Permissao;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.View.Models;
-using MelveLin.View.Models.Oficina;
-using MelveLin.View.Models.Pecas;
 using MelveLin.IntegracaoContabil;
 using MelveLin.DTO.Results.Oficina.OrdemServico;
-using MelveLin.Geral.Classes.CriterioAtribuicao;
 
 
 namespace MelveLin.Application.Oficina.Modulo

@@ -1,35 +1,17 @@
 using System.Text.RegularExpressions;
-using MelveLin.DTO.Enums.Pecas;
-using MelveLin.DTO.Models.Contabilidade.Balcao;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Enums.Financeiro;
-using MelveLin.DTO.Enums.Oficina;
 using MelveLin.DTO.Interfaces.Oficina;
-using MelveLin.DTO.Kafka.Models;
 using MelveLin.DTO.Models.Financeiro;
-using MelveLin.DTO.Models.Financeiro.Ficha;
-using MelveLin.DTO.Models.GeracoesOrigens;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Geral.Comum;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.Oficina.Comum;
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.DTO.Models.Pecas.Balcao;
-using MelveLin.DTO.Request.Contabilidade.Balcao;
-using MelveLin.DTO.Request.Oficina;
-using MelveLin.DTO.Response.Comum;
 using MelveLin.ExceptionManager;
-using MelveLin.Faturamento.Enum;
 using MelveLin.Faturamento.Modulo;
-using MelveLin.Faturamento.Servicos;
-using MelveLin.Financeiro.Financeiro.Modulo;
-using MelveLin.Infra.Kafka.Manager;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Mvc;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils;
-using MelveLin.Utils.Crosscutting.Extensions;
 
 namespace MelveLin.Application.Oficina.Modulo
 {

@@ -21,8 +21,6 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Results;
 using MelveLin.CRM.Modulo;
 using MelveLin.Geral;
-using MelveLin.DTO.Dtos.GestaoEstoque;
-using MelveLin.DTO.Enumeracoes.GeracaoPedido;
 using Microsoft.AspNetCore.Http.Features;
 
 namespace MelveLin.Application.Oficina.Modulo

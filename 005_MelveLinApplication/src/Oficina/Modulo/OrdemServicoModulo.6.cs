@@ -7,12 +7,9 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.Fabrica.RENNOTIA.Modulo;
-using MelveLin.Fabrica.Scania.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Util;
 using MelveLin.Oficina.Modulo;
-using MelveLin.Oficina.Utils;
 using MelveLin.Pecas.Modulo;
 using MelveLin.Utils;
 

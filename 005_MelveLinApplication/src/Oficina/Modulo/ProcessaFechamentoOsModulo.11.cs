@@ -14,18 +14,9 @@ using MelveLin.Infra;
 using MelveLin.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
-using MelveLin.Oficina.Compartilhado.Modulo;
-using MelveLin.DTO.Models.Ged;
-using MelveLin.DTO.Requests.Geral.Ged;
-using MelveLin.DTO.Models.Geral.Ged;
-using MelveLin.Geral.Ged;
-using MelveLin.Geral.Ged.Modulos;
-using MelveLin.Oficina.Compartilhado;
 using MelveLin.Pecas;
 using MelveLin.DTO.Requests.Oficina;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.Oficina.Compartilhado.Enum;
-using MelveLin.DTO.enumeradores.Oficina;
 #endregion
 
 namespace MelveLin.Application.Oficina.Modulo;

@@ -1,7 +1,6 @@
 using MelveLin.DTO.Interfaces;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.Infra.Base;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Requests.Oficina;
 using MelveLin.Pecas.Model;

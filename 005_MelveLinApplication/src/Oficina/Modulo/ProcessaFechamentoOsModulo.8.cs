@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using MelveLin.DTO.Enumeration;
 using MelveLin.DTO.Interfaces;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.Utilities;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
-using MelveLin.DTO.Enumeration.Oficina;
 
 namespace MelveLin.Application.Oficina.Modulo
 {

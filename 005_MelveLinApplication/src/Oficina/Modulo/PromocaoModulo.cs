@@ -1,7 +1,5 @@
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Responses;
-using MelveLin.Infra.Enums;
-using MelveLin.Infra.Factories;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;

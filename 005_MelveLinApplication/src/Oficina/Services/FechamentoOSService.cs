@@ -1,7 +1,5 @@
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.DTO.Models.Faturamento.Services;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.Oficina.Fechamento;
 using MelveLin.DTO.Models.Oficina.Services;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
@@ -9,7 +7,6 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Oficina.Modulos;
-using MelveLin.Oficina.Services;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using System;

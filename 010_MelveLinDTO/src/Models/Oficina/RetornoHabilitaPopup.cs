@@ -20,21 +20,4 @@ namespace MelveLin.DTO.Models.Oficina
         /// </summary>
         public ListaBotõesTelaManutencaoOrdemServico? ListaBotoes { get; set; }
     }
-
-    /// <summary>
-    /// The type name contains "õ", while the property that holds it is spelled ListaBotoes.
-    /// </summary>
-    public class ListaBotõesTelaManutencaoOrdemServico
-    {
-        public bool BtnItensOS { get; set; } = false;
-        public bool BtnFecharOS { get; set; } = false;
-        public bool BtnReabrirOS { get; set; } = false;
-        public bool BtnCancelarOS { get; set; } = false;
-        public bool BtnDatasStatus { get; set; } = false;
-        public bool BtnConsultarOS { get; set; } = false;
-        public bool BtnIncluirItem { get; set; } = false;
-        public bool BtnMaisOpcoesOS { get; set; } = false;
-        public bool BtnAutorizacao { get; set; } = false;
-        public bool BtnAnexosOS { get; set; } = false;
-    }
 }

@@ -20,7 +20,6 @@ using MelveLin.Fabrica.Ford.Modulo;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Fabrica.GM.Modulo;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.Fabrica.Ford.Model;
 using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Models.Faturamento;
 using Newtonsoft.Json;

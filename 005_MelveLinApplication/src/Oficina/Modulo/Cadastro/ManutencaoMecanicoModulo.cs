@@ -7,8 +7,6 @@ using MelveLin.Utils.CNPComponentes;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Oficina.Enum;
-using MelveLin.Parcerias.Enum;
 using System;
 using System.Data;
 using System.Linq;

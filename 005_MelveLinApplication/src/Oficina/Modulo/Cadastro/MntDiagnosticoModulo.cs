@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using MelveLin.DTO.Models;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.DataAccess;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Infra.Interfaces;

@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.Oficina.MockUp;
 using Dapper;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;

@@ -9,8 +9,6 @@ using iTextSharp.text.pdf;
 using MelveLin.Utils.Extensions;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Geral;
-using MelveLin.Geral.Resources;
-using MelveLin.Utils.Assets;
 using MelveLin.DTO.Models.Geral.RelatoriosApollo;
 using MelveLin.DTO.Models;
 

@@ -1,7 +1,6 @@
 using System;
 using MelveLin.DTO.Models.Oficina.Relatorios.AutoShop;
 using MelveLin.Geral;
-using MelveLin.Geral.Resources;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;
 using iTextSharp.text;

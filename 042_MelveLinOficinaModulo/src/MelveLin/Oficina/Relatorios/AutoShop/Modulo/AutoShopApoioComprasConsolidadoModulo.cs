@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using MelveLin.ExceptionManager;
-using MelveLin.Geral.Helpers;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models.Oficina.Relatorios.AutoShop;
 using MelveLin.Utils.CNPComponentes;
