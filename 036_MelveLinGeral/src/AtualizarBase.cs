@@ -21,7 +21,7 @@ namespace MelveLin.Geral
         public static void Atualizar()
         {
             ListaTags = new List<string>();
-            SisLogSingleton.GravarLogAsync(new SisLogBaseModel() { Descricao = "Iniciando atualização de scripts no processo antigo", Processo = EnumListaProcessos.SISTEMA, Operacao = EnumOperacoes.ATUALIZACAO }, EnumListaSeveridades.DEBUG);
+            SisLogSingleton.GravarLogAsync(new SisLogBaseModel() { Descricao = "Iniciando atualização de scripts no processo antigo", Processo = EnumListaProcessos.Sistema, Operacao = EnumOperacoes.ATUALIZACAO }, EnumListaSeveridades.Debug);
 
             ScriptsAnalisados = 0;
             ScriptsExecutados = 0;
@@ -133,12 +133,12 @@ namespace MelveLin.Geral
                 #endregion
             }
 
-            SisLogSingleton.GravarLogAsync(new SisLogBaseModel() { Descricao = $"Atualização de scripts no processo antigo concluída: {ScriptsAnalisados} scripts analisados, {ScriptsExecutados} executados com sucesso e {ScriptsComErro} executados com erro", Processo = EnumListaProcessos.SISTEMA, Operacao = EnumOperacoes.ATUALIZACAO }, EnumListaSeveridades.DEBUG);
+            SisLogSingleton.GravarLogAsync(new SisLogBaseModel() { Descricao = $"Atualização de scripts no processo antigo concluída: {ScriptsAnalisados} scripts analisados, {ScriptsExecutados} executados com sucesso e {ScriptsComErro} executados com erro", Processo = EnumListaProcessos.Sistema, Operacao = EnumOperacoes.ATUALIZACAO }, EnumListaSeveridades.Debug);
         }
 
         public static void AtualizarGUID(bool scriptsCriticos)
         {
-            SisLogSingleton.GravarLogAsync(new SisLogBaseModel() { Descricao = "Iniciando atualização de scripts " + (scriptsCriticos ? "críticos" : string.Empty) + " no processo novo (com GUID)", Processo = EnumListaProcessos.SISTEMA, Operacao = EnumOperacoes.ATUALIZACAO }, EnumListaSeveridades.DEBUG);
+            SisLogSingleton.GravarLogAsync(new SisLogBaseModel() { Descricao = "Iniciando atualização de scripts " + (scriptsCriticos ? "críticos" : string.Empty) + " no processo novo (com GUID)", Processo = EnumListaProcessos.Sistema, Operacao = EnumOperacoes.ATUALIZACAO }, EnumListaSeveridades.Debug);
 
             ScriptsAnalisados = 0;
             ScriptsExecutados = 0;
@@ -228,14 +228,14 @@ namespace MelveLin.Geral
                     SisLogSingleton.GravarLogAsync(new SisLogBaseModel()
                     {
                         Descricao = $"Ocorreu um erro na atualização de scripts {(scriptsCriticos ? "críticos" : string.Empty)}: {ex.Message}\n\n{ex.InnerException}",
-                        Processo = EnumListaProcessos.SISTEMA,
+                        Processo = EnumListaProcessos.Sistema,
                         Operacao = EnumOperacoes.ATUALIZACAO
-                    }, EnumListaSeveridades.CRITICAL);
+                    }, EnumListaSeveridades.Critico);
                 }
                 catch { }
             }
 
-            SisLogSingleton.GravarLogAsync(new SisLogBaseModel() { Descricao = $"Atualização de scripts {(scriptsCriticos ? "críticos" : string.Empty)} no processo novo concluída: {ScriptsAnalisados} scripts analisados, {ScriptsExecutados} executados com sucesso e {ScriptsComErro} executados com erro.", Processo = EnumListaProcessos.SISTEMA, Operacao = EnumOperacoes.ATUALIZACAO }, EnumListaSeveridades.DEBUG);
+            SisLogSingleton.GravarLogAsync(new SisLogBaseModel() { Descricao = $"Atualização de scripts {(scriptsCriticos ? "críticos" : string.Empty)} no processo novo concluída: {ScriptsAnalisados} scripts analisados, {ScriptsExecutados} executados com sucesso e {ScriptsComErro} executados com erro.", Processo = EnumListaProcessos.Sistema, Operacao = EnumOperacoes.ATUALIZACAO }, EnumListaSeveridades.Debug);
         }
 
         public static string ExecutaScriptsCriticosAsync()

@@ -310,7 +310,7 @@ namespace MelveLin.Geral
                 Descricao = $"{nameof(FuncoesGerais)}.{nameof(RetornaAliquotaFCPST)}: {JsonConvert.SerializeObject(new { Parametros = new { empresa, revenda, codigoCFO, codigoCliente }, Resultado = aliquotaFCPST })}",
                 Processo = EnumListaProcessos.Nota_Fiscal,
                 Operacao = 2
-            }, EnumListaSeveridades.Critical);
+            }, EnumListaSeveridades.Critico);
 
             return aliquotaFCPST;
         }

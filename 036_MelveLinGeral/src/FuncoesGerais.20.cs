@@ -317,7 +317,7 @@ public partial class FuncoesGerais : BaseModulo
                 Processo = EnumListaProcessos.MetodosGerais,
                 Operacao = MelveLin.SisLog.Enums.EnumOperacaoAcao.PROCESSAMENTO
             },
-            EnumListaSeveridades.DEBUG);
+            EnumListaSeveridades.Debug);
 
         decimal rateadoFrete = 0;
         decimal rateadoSeguro = 0;
@@ -335,7 +335,7 @@ public partial class FuncoesGerais : BaseModulo
                 Processo = EnumListaProcessos.MetodosGerais,
                 Operacao = MelveLin.SisLog.Enums.EnumOperacaoAcao.PROCESSAMENTO
             },
-            EnumListaSeveridades.DEBUG);
+            EnumListaSeveridades.Debug);
 
         // With "QL" the base is the sum of the items' own net values, not valorTotalPecas. If that
         // sum is below valorTotalPecas, each positive charge is first cut to the same ratio. With
@@ -384,7 +384,7 @@ public partial class FuncoesGerais : BaseModulo
                     Processo = EnumListaProcessos.MetodosGerais,
                     Operacao = MelveLin.SisLog.Enums.EnumOperacaoAcao.PROCESSAMENTO
                 },
-                EnumListaSeveridades.DEBUG);
+                EnumListaSeveridades.Debug);
 
         }
 
@@ -406,7 +406,7 @@ public partial class FuncoesGerais : BaseModulo
                         Processo = EnumListaProcessos.MetodosGerais,
                         Operacao = MelveLin.SisLog.Enums.EnumOperacaoAcao.PROCESSAMENTO
                     },
-                    EnumListaSeveridades.DEBUG);
+                    EnumListaSeveridades.Debug);
 
                 item.ValorFrete = (decimal?)CNPUtils.RoundToCNP(rateadoItem * 100.0 / totaldeitensparaRateio / 100.0 * Convert.ToDouble(fatDadoAdicional.ValorFrete.GetValueOrDefault(decimal.Zero)), -2);
                 rateadoFrete += item.ValorFrete.GetValueOrDefault(decimal.Zero);
@@ -427,7 +427,7 @@ public partial class FuncoesGerais : BaseModulo
                         Processo = EnumListaProcessos.MetodosGerais,
                         Operacao = MelveLin.SisLog.Enums.EnumOperacaoAcao.PROCESSAMENTO
                     },
-                    EnumListaSeveridades.DEBUG);
+                    EnumListaSeveridades.Debug);
                 // se o valor não bateu, vai ter que ajustar na mão depois
                 AtualizaDadosAdicionaisPecPecaBalcao(item, contato);
             }
@@ -461,7 +461,7 @@ public partial class FuncoesGerais : BaseModulo
                     Processo = EnumListaProcessos.MetodosGerais,
                     Operacao = MelveLin.SisLog.Enums.EnumOperacaoAcao.PROCESSAMENTO
                 },
-                EnumListaSeveridades.DEBUG);
+                EnumListaSeveridades.Debug);
 
             // Each remaining difference goes whole onto the first item, in list order, that
             // already holds a nonzero share of that charge. Items with a zero share are skipped,

@@ -205,7 +205,7 @@ namespace MelveLin.Geral
             sisLog.Processo = EnumListaProcessos.IcmsSt;
             // The log write is started without being awaited. A slow log never delays the tax
             // result.
-            SisLogSingleton.GravarLogAsync(sisLog, EnumListaSeveridades.Fatal);
+            SisLogSingleton.GravarLogAsync(sisLog, EnumListaSeveridades.Emergencia);
 
             return retorno;
         }
@@ -238,7 +238,7 @@ namespace MelveLin.Geral
             sisLog.Descricao = "FuncoesGerais.CalculaValorICMSRetido: " + JsonConvert.SerializeObject(new { parametros = new { paraIcmsRetido, quantidade, valorIpi, percentualMargemLucro, baseIcmsRetido, valorTotalItem, aliquotaIcms, aliquotaIcmsRetido, icmsInterestadual, ufRevenda, suframa, valorTotalItemIcmsNormal, PctCargaTribMedia, utilizaSuframaNordeste, somaIpiIcmsCalcST, pctBaseIcmsRetido, ufCliente, pctFECP, ehOrgaoPublico, somaICMSSTBasePCC }, retorno });
             sisLog.Operacao = (int)Enumerados.Operacoes.Consultar;
             sisLog.Processo = EnumListaProcessos.IcmsSt;
-            SisLogSingleton.GravarLogAsync(sisLog, EnumListaSeveridades.Fatal);
+            SisLogSingleton.GravarLogAsync(sisLog, EnumListaSeveridades.Emergencia);
             return retorno;
         }
 

@@ -6,6 +6,7 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using Microsoft.IdentityModel.Tokens;
 
 namespace MelveLin.Geral

@@ -10,6 +10,7 @@ using System.Xml.Serialization;
 using QRCoder;
 using System.Drawing.Imaging;
 using MelveLin.Utils;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using QRCoder.Exceptions;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;

@@ -44,7 +44,7 @@ namespace MelveLin.Geral
                     Descricao = "Solicitação de token para o usuário " + dadosLogin.username,
                     Processo = EnumListaProcessos.WEB,
                     Operacao = 1
-                }, EnumListaSeveridades.INFORMATIONAL);
+                }, EnumListaSeveridades.Informacao);
 
                 Int32 IdUsuario = login2.ApolloLogin(login, senha);
 
@@ -79,7 +79,7 @@ namespace MelveLin.Geral
                         Descricao = "Token autorizado para o usuário " + dadosLogin.username,
                         Processo = EnumListaProcessos.WEB,
                         Operacao = 1
-                    }, EnumListaSeveridades.INFORMATIONAL);
+                    }, EnumListaSeveridades.Informacao);
 
                     return result.Token;
                 }

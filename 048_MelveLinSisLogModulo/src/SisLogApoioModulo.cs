@@ -179,19 +179,19 @@ namespace MelveLin.SisLog.Modulo
                 {
                     switch (iStatusCode) 
                     {
-                        case >= 100 and < 200: mapeamentoRetorno.Add(iStatusCode, (int) EnumListaSeveridades.Informative              ); break;
-                        case >= 200 and < 300: mapeamentoRetorno.Add(iStatusCode, (int) EnumListaSeveridades.Verbose                   ); break;
-                        case >= 300 and < 400: mapeamentoRetorno.Add(iStatusCode, (int) EnumListaSeveridades.Informative              ); break;
+                        case >= 100 and < 200: mapeamentoRetorno.Add(iStatusCode, (int) EnumListaSeveridades.Informacao              ); break;
+                        case >= 200 and < 300: mapeamentoRetorno.Add(iStatusCode, (int) EnumListaSeveridades.Debug                   ); break;
+                        case >= 300 and < 400: mapeamentoRetorno.Add(iStatusCode, (int) EnumListaSeveridades.Informacao              ); break;
                         case >= 400 and < 500:
                             if (beltaroException && iStatusCode == (int) HttpStatusCode.PreconditionFailed) {
-                                mapeamentoRetorno.Add(iStatusCode, (int) EnumListaSeveridades.Verbose);
+                                mapeamentoRetorno.Add(iStatusCode, (int) EnumListaSeveridades.Debug);
                             } else {
-                                mapeamentoRetorno.Add(iStatusCode, (int) EnumListaSeveridades.Warning);
+                                mapeamentoRetorno.Add(iStatusCode, (int) EnumListaSeveridades.Aviso);
                             }
                             break;
-                        case >= 500 and < 600: mapeamentoRetorno.Add(iStatusCode, (int) EnumListaSeveridades.Error                   ); break;
+                        case >= 500 and < 600: mapeamentoRetorno.Add(iStatusCode, (int) EnumListaSeveridades.Erro                   ); break;
                         // Only reached by codes outside 100–599.
-                        default              : mapeamentoRetorno.Add(iStatusCode, (int) EnumListaSeveridades.Informative              ); break;
+                        default              : mapeamentoRetorno.Add(iStatusCode, (int) EnumListaSeveridades.Informacao              ); break;
                     }
                 }
             }

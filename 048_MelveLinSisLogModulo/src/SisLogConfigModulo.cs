@@ -121,10 +121,10 @@ namespace MelveLin.SisLog.Modulo
                 SisLogSingleton.GravarLogAsync(new SisLogBaseModel
                 {
                     Descricao = $"Gravando configuração de detalhes de retenção de logs: {JsonConvert.SerializeObject(configuracao)}",
-                    Processo = EnumListaProcessos.MelveLin_SisLog,
-                    Operacao = (int)EnumDmsOperacoesSisLog.gravarConfigLog,
+                    Processo = EnumListaProcessos.SisLog,
+                    Operacao = (int)EnumListaOperacoesSisLog.Configuracao,
                     Usuario = usuario
-                }, EnumListaSeveridades.INFO);
+                }, EnumListaSeveridades.Informacao);
                 if (criou)
                     DbContext.CommitTransaction(Transacao);
             }
@@ -218,10 +218,10 @@ namespace MelveLin.SisLog.Modulo
             SisLogSingleton.GravarLogAsync(new SisLogBaseModel
             {
                 Descricao = "Gravando configuração de retenção de logs por filial: " + JsonConvert.SerializeObject(configuracao),
-                Processo = EnumListaProcessos.MelveLin_SisLog,
-                Operacao = (int)EnumDmsOperacoesSisLog.gravarConfigLog,
+                Processo = EnumListaProcessos.SisLog,
+                Operacao = (int)EnumListaOperacoesSisLog.Configuracao,
                 Usuario = usuario
-            }, EnumListaSeveridades.INFO);
+            }, EnumListaSeveridades.Informacao);
         }
 
         private bool ExisteConfiguracaoFilial(int empresa, int revenda)
@@ -296,10 +296,10 @@ namespace MelveLin.SisLog.Modulo
             SisLogSingleton.GravarLogAsync(new SisLogBaseModel
             {
                 Descricao = "Gravando configuração especial de retenção de logs: " + JsonConvert.SerializeObject(configuracao),
-                Processo = EnumListaProcessos.MelveLin_SisLog,
-                Operacao = (int)EnumDmsOperacoesSisLog.gravarConfigLog,
+                Processo = EnumListaProcessos.SisLog,
+                Operacao = (int)EnumListaOperacoesSisLog.Configuracao,
                 Usuario = usuario
-            }, EnumListaSeveridades.INFO);
+            }, EnumListaSeveridades.Informacao);
         }
 
         private bool ExisteConfiguracaoEspecial(int empresa, int revenda, EnumListaProcessos processo, EnumListaSeveridades severidade)
@@ -340,10 +340,10 @@ namespace MelveLin.SisLog.Modulo
             SisLogSingleton.GravarLogAsync(new SisLogBaseModel
             {
                 Descricao = "Gravando configuração de retenção de logs por processo: " + JsonConvert.SerializeObject(configuracao),
-                Processo = EnumListaProcessos.MelveLin_SisLog,
-                Operacao = (int)EnumDmsOperacoesSisLog.gravarConfigLog,
+                Processo = EnumListaProcessos.SisLog,
+                Operacao = (int)EnumListaOperacoesSisLog.Configuracao,
                 Usuario = usuario
-            }, EnumListaSeveridades.INFO);
+            }, EnumListaSeveridades.Informacao);
         }
         #endregion
 
@@ -422,12 +422,12 @@ namespace MelveLin.SisLog.Modulo
             SisLogSingleton.GravarLogAsync(new SisLogBaseModel
             {
                 Descricao = "Excluindo configuração de retenção de logs por filial: " + retorno,
-                Processo = EnumListaProcessos.MelveLin_SisLog,
-                Operacao = (int)EnumDmsOperacoesSisLog.gravarConfigLog,
+                Processo = EnumListaProcessos.SisLog,
+                Operacao = (int)EnumListaOperacoesSisLog.Configuracao,
                 Usuario = usuario,
                 Empresa = empresa,
                 Revenda = revenda
-            }, EnumListaSeveridades.INFO);
+            }, EnumListaSeveridades.Informacao);
             return retorno;
         }
 
@@ -462,10 +462,10 @@ namespace MelveLin.SisLog.Modulo
             SisLogSingleton.GravarLogAsync(new SisLogBaseModel
             {
                 Descricao = $"Excluindo configuração de retenção de logs por processo ({processo}): " + retorno,
-                Processo = EnumListaProcessos.MelveLin_SisLog,
-                Operacao = (int)EnumDmsOperacoesSisLog.gravarConfigLog,
+                Processo = EnumListaProcessos.SisLog,
+                Operacao = (int)EnumListaOperacoesSisLog.Configuracao,
                 Usuario = usuario
-            }, EnumListaSeveridades.INFO);
+            }, EnumListaSeveridades.Informacao);
             return retorno;
         }
 
@@ -480,12 +480,12 @@ namespace MelveLin.SisLog.Modulo
             SisLogSingleton.GravarLogAsync(new SisLogBaseModel
             {
                 Descricao = $"Excluindo configuração especial de retenção de logs (filial = {empresa}.{revenda}, processo = {processo} e severidade = {severidade}): " + retorno,
-                Processo = EnumListaProcessos.MelveLin_SisLog,
-                Operacao = (int)EnumDmsOperacoesSisLog.gravarConfigLog,
+                Processo = EnumListaProcessos.SisLog,
+                Operacao = (int)EnumListaOperacoesSisLog.Configuracao,
                 Usuario = usuario,
                 Empresa = empresa,
                 Revenda = revenda
-            }, EnumListaSeveridades.INFO);
+            }, EnumListaSeveridades.Informacao);
             return retorno;
         }
 
@@ -504,10 +504,10 @@ namespace MelveLin.SisLog.Modulo
             SisLogSingleton.GravarLogAsync(new SisLogBaseModel
             {
                 Descricao = $"Excluindo configuração de detalhes de retenção de logs (id = {id}): " + retorno,
-                Processo = EnumListaProcessos.MelveLin_SisLog,
-                Operacao = (int)EnumDmsOperacoesSisLog.gravarConfigLog,
+                Processo = EnumListaProcessos.SisLog,
+                Operacao = (int)EnumListaOperacoesSisLog.Configuracao,
                 Usuario = usuario
-            }, EnumListaSeveridades.INFO);
+            }, EnumListaSeveridades.Informacao);
             return retorno;
         }
 

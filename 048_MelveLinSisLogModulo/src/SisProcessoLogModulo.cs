@@ -143,7 +143,7 @@ namespace MelveLin.SisLog.Modulo
                     FROM SIS_PROCESSO_LOG SP
                     LEFT OUTER JOIN SIS_LOG_CONFIG_RETENCAO SC ON (SP.CONFIG_RETENCAO_PADRAO = SC.ID)";
 
-            var lista = DbContext.ObterLista<SisProcessoLogModel>(sql, transacao: transacao);
+            var lista = DbContext.ObterLista<SisProcessoLogModel>(sql, transaction: transacao);
             foreach (var item in lista)
             {
                 try

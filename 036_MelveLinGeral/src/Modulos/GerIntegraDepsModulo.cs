@@ -155,7 +155,7 @@ namespace MelveLin.Geral.Modulos
             FinDepsMonitorLogsModel monitor = new FinDepsMonitorLogsModel {
                 Empresa = model.Empresa,
                 Revenda = model.Revenda,
-                Processo = EnumListaProcessos.INTEGRACAO_DEPS
+                Processo = EnumListaProcessos.IntegracaoDeps
             };
             FinDepsParametrosModel deps = ObterParametrosDeps(model.Empresa, model.Revenda);
             var gravarLog = deps.DepsGravaLog; 

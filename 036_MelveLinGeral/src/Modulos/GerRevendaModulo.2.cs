@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using MelveLin.Utils;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Geral;
 using System.Linq;
 using System.Globalization;

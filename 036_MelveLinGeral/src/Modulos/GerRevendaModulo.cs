@@ -810,6 +810,73 @@ namespace MelveLin.Geral.Modulos
             return Conexao.GetInstance().GetScalar<double?>(query, typeof(double)) ?? 0;
         }
 
+        /// <summary>
+        /// UF (state) of the branch, from GER_REVENDA.UF; null when the branch does not exist.
+        /// </summary>
+        public static string GetUF(int empresa, int revenda)
+        {
+            var modulo = new GerRevendaModulo();
+            return modulo.DbContext.ObterScalar<string>("SELECT UF FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
+                new { empresa, revenda });
+        }
+
+        /// <summary>
+        /// PIS/COFINS rates and the ICMS flags of the branch (GER_REVENDA); an unknown branch gives
+        /// zero rates and empty flags, never null.
+        /// </summary>
+        public static AliquotasPisCofinsModel BuscaAliquotasPisCofins(int empresa, int revenda)
+        {
+            var modulo = new GerRevendaModulo();
+            return modulo.DbContext.Obter<AliquotasPisCofinsModel>(
+                       @"SELECT UF Uf,
+                                COALESCE(PCT_PIS, 0) PctPis,
+                                COALESCE(PCT_COFINS, 0) PctCofins,
+                                UTILIZA_SUFRAMA_NORDESTE UtilizaSuframaNordeste,
+                                ICMSDESONERADO_NOVAFORMULA IcmsDesonerado,
+                                COMO_CALCULAR_ICMS_COMO_DESC ComoCalcularIcmsComoDesconto
+                           FROM GER_REVENDA
+                          WHERE EMPRESA = :empresa AND REVENDA = :revenda",
+                       new { empresa, revenda })
+                   ?? new AliquotasPisCofinsModel { PctPis = 0, PctCofins = 0, IcmsDesonerado = 'N', UtilizaSuframaNordeste = 'N' };
+        }
+
+        /// <summary>
+        /// True when the branch has GER_REVENDA.UTILIZA_SUFRAMA_NORDESTE = 'S' (PIS/COFINS then come
+        /// from GER_REVENDA rather than from the item).
+        /// </summary>
+        public static bool UtilizaSuframaNordeste(int empresa, int revenda)
+        {
+            var modulo = new GerRevendaModulo();
+            var utiliza = modulo.DbContext.ObterScalar<string>("SELECT UTILIZA_SUFRAMA_NORDESTE FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
+                new { empresa, revenda });
+            return utiliza == "S";
+        }
+
+        /// <summary>
+        /// Brand (GER_REVENDA.MARCA) of the branch this module was built for (Empresa, Revenda).
+        /// </summary>
+        public string Marca => ObterMarca(Empresa, Revenda);
+
+        /// <summary>
+        /// Brand type (GER_REVENDA.TIPO_MARCA) of the branch this module was built for.
+        /// </summary>
+        public string TipoMarca => ObterDadosMarca(Empresa, Revenda)?.TipoMarca;
+
+        public string RetornaRazaoSocial(int empresa, int revenda)
+            => DbContext.ObterScalar<string>("SELECT RAZAO_SOCIAL FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
+                new { empresa, revenda });
+
+        public string ObterNomeFantasia(int empresa, int revenda)
+            => DbContext.ObterScalar<string>("SELECT NOME_FANTASIA FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
+                new { empresa, revenda });
+
+        /// <summary>
+        /// True when the branch uses the EL integration (GER_REVENDA.INTEGRACAO_EL = 'S').
+        /// </summary>
+        public bool GetUsaIntegracaoEL(int empresa, int revenda)
+            => DbContext.ObterScalar<string>("SELECT INTEGRACAO_EL FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
+                new { empresa, revenda }) == "S";
+
         #endregion
     }
 }

@@ -45,7 +45,7 @@ namespace MelveLin.Geral.Modulos
                 Empresa = empresa,
                 Revenda = revenda,
                 Descricao = $"Movimentação de {quantidade} do item {codigoItem} para a situação {campo} [{opcao}]",
-            }, EnumListaSeveridades.DEBUG);
+            }, EnumListaSeveridades.Debug);
 
             var stringWhereEmpRvn = " WHERE EMPRESA = :Empresa AND REVENDA = :Revenda AND ITEM_ESTOQUE = :CodigoItem ";
             object dadosCapa = new

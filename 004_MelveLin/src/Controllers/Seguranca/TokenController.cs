@@ -46,7 +46,7 @@ namespace MelveLin.Controllers.Seguranca
                     Descricao = $"Falha ao buscar token para o usuário {dadosLogin.username}: {erro.Message}",
                     Processo = EnumListaProcessos.Seguranca,
                     Operacao = 1
-                }, EnumListaSeveridades.Error);
+                }, EnumListaSeveridades.Erro);
                 return BadRequest(Conexao.GetInstance().RetornaMensagemUsuario(erro,""));
             }
         }

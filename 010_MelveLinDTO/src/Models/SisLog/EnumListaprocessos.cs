@@ -147,6 +147,48 @@ namespace MelveLin.DTO.Models.SisLog
         [Description("Integração Renault PLR Api")]
         RenaultPlrApi = 53,
 
+        [Description("Métodos gerais")]
+        MetodosGerais = 54,
+
+        [Description("Faturamento")]
+        Faturamento = 55,
+
+        [Description("Fiscal")]
+        Fiscal = 56,
+
+        [Description("Nota Fiscal")]
+        Nota_Fiscal = 57,
+
+        [Description("ICMS Substituição Tributária")]
+        IcmsSt = 58,
+
+        [Description("Geral")]
+        Geral = 59,
+
+        [Description("Gerência de itens")]
+        GerenciaItens = 60,
+
+        [Description("Aprovação de solicitações")]
+        AprovacaoSolicitacaoAprovacao = 61,
+
+        [Description("Fila de processos MelveLin")]
+        MelveLinProcesso = 62,
+
+        [Description("Peças")]
+        Pecas = 63,
+
+        [Description("Sistema")]
+        Sistema = 64,
+
+        [Description("Segurança")]
+        Seguranca = 65,
+
+        [Description("Web")]
+        WEB = 66,
+
+        [Description("Console API")]
+        ConsoleApi = 67,
+
 
     }
 }

@@ -2,7 +2,6 @@ using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;
 using MelveLin.ExceptionManager;
 using Newtonsoft.Json.Linq;
 using MelveLin.Utils;
-using APP.Infra.Apollo.ApolloIntegracao;
 using Newtonsoft.Json;
 
 namespace MelveLin.Geral.Modulos.Cadastro.Usuarios

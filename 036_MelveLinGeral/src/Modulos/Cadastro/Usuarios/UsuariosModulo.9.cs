@@ -8,7 +8,6 @@ using System.Linq;
 using System.Data;
 using MelveLin.ExceptionManager;
 using System.Data.Common;
-using EmailConfig = MelveLin.Utils.EmailConfig;
 
 namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
 {

@@ -100,7 +100,7 @@ namespace MelveLin.Controllers.Geral.Cadastro.Usuarios
         {
           efetuarLogin = _login.DescriptarLogin(efetuarLogin);
         }
-        SisLogSingleton.GravarLogAsync(new SisLogBaseModel { Descricao = "Solicitação de login para o usuário " + efetuarLogin.login, Processo = EnumListaProcessos.Geral, Operacao = EnumListaOperacoes.consulta }, EnumListaSeveridades.Informativo);
+        SisLogSingleton.GravarLogAsync(new SisLogBaseModel { Descricao = "Solicitação de login para o usuário " + efetuarLogin.login, Processo = EnumListaProcessos.Geral, Operacao = EnumListaOperacoes.consulta }, EnumListaSeveridades.Informacao);
 
         var resultado = _login.ApolloLogin(efetuarLogin.login, efetuarLogin.senha);
         if (resultado >= 0)
@@ -149,7 +149,7 @@ namespace MelveLin.Controllers.Geral.Cadastro.Usuarios
 
           pecParametroMovInternaModulo.MandarMsgAlertaMiPendenteNoMes();
           
-          SisLogSingleton.GravarLogAsync(new SisLogBaseModel { Descricao = "Login aprovado para o usuário " + efetuarLogin.login + " nas filiais " + string.Join(',', filiaisLogadas), Processo = EnumListaProcessos.Geral, Operacao = EnumListaOperacoes.consulta }, EnumListaSeveridades.Informativo);
+          SisLogSingleton.GravarLogAsync(new SisLogBaseModel { Descricao = "Login aprovado para o usuário " + efetuarLogin.login + " nas filiais " + string.Join(',', filiaisLogadas), Processo = EnumListaProcessos.Geral, Operacao = EnumListaOperacoes.consulta }, EnumListaSeveridades.Informacao);
 
           var empresaEvent = 1;
           var revendaEvent = 1;
@@ -175,7 +175,7 @@ namespace MelveLin.Controllers.Geral.Cadastro.Usuarios
       catch (Exception ex)
       {
         var er = MelveLin.ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-        SisLogSingleton.GravarLogAsync(new SisLogBaseModel { Descricao = $"Falha ao solicitar login para o usuário {efetuarLogin.login}: {er.Value}", Processo = EnumListaProcessos.Geral, Operacao = EnumListaOperacoes.consulta }, EnumListaSeveridades.Informativo);
+        SisLogSingleton.GravarLogAsync(new SisLogBaseModel { Descricao = $"Falha ao solicitar login para o usuário {efetuarLogin.login}: {er.Value}", Processo = EnumListaProcessos.Geral, Operacao = EnumListaOperacoes.consulta }, EnumListaSeveridades.Informacao);
         return StatusCode(er.StatusCode ?? 412, er.Value);
       }
     }
