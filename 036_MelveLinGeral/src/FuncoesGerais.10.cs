@@ -29,12 +29,12 @@ namespace MelveLin.Geral
             string mBloqueioOrc = string.Empty;
             string mComando = string.Empty;
             string mConceito;
-            float mLimite = 0;
-            float mTitulos = 0;
-            float mTitRec = 0;
-            float mDevTit = 0;
-            float mDevChq = 0;
-            float mAdiantamento = 0;
+            double mLimite = 0;
+            double mTitulos = 0;
+            double mTitRec = 0;
+            double mDevTit = 0;
+            double mDevChq = 0;
+            double mAdiantamento = 0;
             bool mUtilizaGrupo = false;
             bool mLimMensal = false;
             bool mCondicao = false;

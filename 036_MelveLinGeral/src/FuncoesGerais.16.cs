@@ -349,7 +349,7 @@ namespace MelveLin.Geral
 
             // Vazio is always accepted, and so is any reason when none of the given CSTs restricts
             // the reasons.
-            if (motivoDesoneracao != MotivoDesoneracaoEnum.Vazio && motivos.Count > 0 && !motivos.Contains(motivoDesoneracao))
+            if (motivoDesoneracao != MotivoDesoneracaoEnum.Indefinido && motivos.Count > 0 && !motivos.Contains(motivoDesoneracao))
             {
                 foreach (var item in CST)
                     listaCST += $", {item}";
@@ -443,7 +443,7 @@ namespace MelveLin.Geral
                         // matches wins.
                         if (form.ToUpper() == prop.Name.ToUpper())
                         {
-                            con.MapeiaTipoParaGet(FormRequest[form].ToString(), prop.PropertyType.GetType(), ref valor);
+                            con.MapeiaTipoParaGet(FormRequest[form].ToString(), prop.PropertyType.GetType(), out valor);
                             prop.SetValue(RequestModel, valor);
                             break;
                         }

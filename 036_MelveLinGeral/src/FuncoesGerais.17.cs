@@ -621,8 +621,8 @@ namespace MelveLin.Geral
                     if (String.IsNullOrEmpty(PerguntaSimNao))
                     {
                         DbContext.RollbackTransaction();
-                        var config = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Solicitar autorização para o atendimento? ", callbackName: "PerguntaGeraContato");
-                        throw new BeltaroException(Pergunta, statusCode: 208, configDialog: config);
+                        var config = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Solicitar autorização para o atendimento? ", campoPergunta: "PerguntaGeraContato");
+                        throw new BeltaroException(Pergunta, statusCode: 208, source: config);
                     }
                     else
                     {

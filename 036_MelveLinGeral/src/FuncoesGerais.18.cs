@@ -159,7 +159,7 @@ namespace MelveLin.Geral
             }
             catch
             {
-                throw new BeltaroException("Erro ao gravar o contato de SMS", code: 412);
+                throw new BeltaroException("Erro ao gravar o contato de SMS", statusCode: 412);
             }
         }
 
@@ -332,7 +332,7 @@ namespace MelveLin.Geral
             }
             catch
             {
-                throw new BeltaroException("Erro ao gravar o contato de SMS", code: 412);
+                throw new BeltaroException("Erro ao gravar o contato de SMS", statusCode: 412);
             }
 
             // Commit happens after the try block; a caller-supplied transaction is left open for
@@ -413,7 +413,7 @@ namespace MelveLin.Geral
                     transaction.Rollback();
                     // The database error text is rethrown after rollback; the original exception
                     // object is not kept as the inner exception.
-                    throw new BeltaroException(ex.Message, ex.InnerException?.Message);
+                    throw new BeltaroException(ex.Message, ex.InnerException?.Message, statusCode: null, source: null);
                 }
             }
             else

@@ -981,7 +981,7 @@ namespace MelveLin.Geral
                     DbContext.RollbackTransaction();
                 // The original exception is rethrown wrapped, carrying only its message and its
                 // inner exception's message.
-                throw new BeltaroException(f.Message, f.InnerException?.Message);
+                throw new BeltaroException(f.Message, f.InnerException?.Message, statusCode: null, source: null);
             }
 
             // The commit happens only for a transaction this method opened itself. Inside a

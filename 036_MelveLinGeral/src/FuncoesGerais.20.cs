@@ -289,7 +289,7 @@ public partial class FuncoesGerais : BaseModulo
         catch (Exception ex)
         {
             // Only the messages are passed on, not the original exception.
-            throw new BeltaroException(ex.Message, ex.InnerException?.Message);
+            throw new BeltaroException(ex.Message, ex.InnerException?.Message, statusCode: null, source: null);
         }
 
     }

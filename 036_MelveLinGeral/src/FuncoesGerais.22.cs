@@ -358,7 +358,7 @@ namespace MelveLin.Geral
             }
             catch (Exception ex)
             {
-                return iTextSharp.text.Image.GetInstance(System.Drawing.Image.FromStream(new MemoryStream(array)), null);
+                return iTextSharp.text.Image.GetInstance(SkiaSharp.SKBitmap.Decode(array), SkiaSharp.SKEncodedImageFormat.Png);
             }
         }
 

@@ -880,7 +880,7 @@ namespace MelveLin.Geral
                           WHERE EMPRESA = :empresa 
                             AND REVENDA = :revenda";
 
-            return base.DbContext.ObterScalar<string>(strSql, param: new { empresa, revenda }, transaction: transaction);
+            return base.DbContext.ObterScalar<string>(strSql, parameters: new { empresa, revenda }, transaction: transaction);
         }
     }
 }

@@ -409,7 +409,7 @@ namespace MelveLin.Geral
                     _ => "Confirma geração da mensagem SMS?"
                 };
                 var mensagemDialog = ConfiguracoesComunsDeDialogo.PerguntaSimNao(mensagem);
-                throw new BeltaroException(mensagem, "", null, 208, "", mensagemDialogo: mensagemDialog);
+                throw new BeltaroException(mensagem, "", null, 208, "", parametros: mensagemDialog);
             }
         }  
         /// <summary>

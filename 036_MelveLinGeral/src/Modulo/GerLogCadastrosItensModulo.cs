@@ -6,6 +6,7 @@ using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
+using ColumnAttribute = System.ComponentModel.DataAnnotations.Schema.ColumnAttribute;
 using System.Data;
 using System.Reflection;
 

@@ -1549,7 +1549,7 @@ namespace MelveLin.Geral.Modulo
             // The item key has the form empresa-revenda-contato. For example, empresa 1, revenda 2
             // and contato 345 give "1-2-345". It must match exactly how the key was written when
             // the change was logged.
-            var dto = DbContext.ObterLista<ObterUltimasAlteracoesDepartamentoModel>(sql, new { Chave = $"{request.Empresa}-{request.Revenda}-{request.Contato}" }, true);
+            var dto = DbContext.ObterLista<ObterUltimasAlteracoesDepartamentoModel>(sql, new { Chave = $"{request.Empresa}-{request.Revenda}-{request.Contato}" }, buffered: true);
 
             foreach (var item in dto)
             {

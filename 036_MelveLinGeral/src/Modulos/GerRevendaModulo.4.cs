@@ -214,7 +214,7 @@ namespace MelveLin.Geral.Modulos
 
             // Lists every company and branch pair that has the integration flag set to 'S'. The
             // read is done with isLockRead set.
-            return DbContext.ObterLista<CodEmpresaRevendaModel>(Sql, isLockRead: true);
+            return DbContext.ObterLista<CodEmpresaRevendaModel>(Sql);
         }
 
         public string ObterDiretorioEquals(int empresa, int revenda)
@@ -579,7 +579,7 @@ namespace MelveLin.Geral.Modulos
                                 RAZAO_SOCIAL as RazaoSocial 
                          FROM GER_REVENDA    
                                 where EMPRESA = :empresa ";
-            return DbContext.ObterLista<ComboBoxRazaoSocialModel>(Sql, new { empresa }, isLockRead: true);
+            return DbContext.ObterLista<ComboBoxRazaoSocialModel>(Sql, new { empresa });
         }
     }
 

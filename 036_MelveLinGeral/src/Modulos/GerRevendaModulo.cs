@@ -149,7 +149,7 @@ namespace MelveLin.Geral.Modulos
 
             // Paged with applyLimit on and GR.REVENDA as the sort column. The queries end in a
             // space so the paging helper can append its own clauses.
-            return new SQLPaginacao().SQLPaginationExecute<FiliaisPaginadoFiltro, FiliaisPaginadoDadosAdicionais, FiliaisPaginadoResultado>(request, query.ToString(), applyLimit: true, "GR.REVENDA");
+            return new SQLPaginacao().SQLPaginationExecute<FiliaisPaginadoFiltro, FiliaisPaginadoDadosAdicionais, FiliaisPaginadoResultado>(request, query.ToString(), campoOrdenacao: "GR.REVENDA");
         }
         /// <summary>
         /// Lists branches of every company with no access filter. Paging runs with applyLimit off
@@ -162,7 +162,7 @@ namespace MelveLin.Geral.Modulos
                                    GR.NOME_FANTASIA as NomeFantasia
                             FROM GER_REVENDA GR ";
 
-            return new SQLPaginacao().SQLPaginationExecute<FiliaisPaginadoFiltro, FiliaisPaginadoDadosAdicionais, FiliaisPaginadoResultado>(request, query.ToString(), applyLimit: false, "GR.EMPRESA");
+            return new SQLPaginacao().SQLPaginationExecute<FiliaisPaginadoFiltro, FiliaisPaginadoDadosAdicionais, FiliaisPaginadoResultado>(request, query.ToString(), campoOrdenacao: "GR.EMPRESA");
         }
         /// <summary>
         /// Resolves Empresa, Revenda, CnpjMatriz and RazaoSocial from a CNPJ. When usaCnpjRaiz is
@@ -493,7 +493,7 @@ namespace MelveLin.Geral.Modulos
                     fSeparadorCampo = ".",
                     fSeparadorRegistro = ",",
                     fCommandText = new Modulos.Cadastro.Usuarios.UsuariosModulo()
-                        .BuscaEmpresaRevendaUsuario(93450, pFiltro.Usuario, fMostrarEmpresas: 1),
+                        .BuscaEmpresaRevendaUsuario(93450, pFiltro.Usuario, indice: 1),
                     Colunas = new string[] { "Emp.", "Rev.", "Razão Social" },
                     fIndice = 0,
                     fMultiplaEscolha = true,
@@ -755,7 +755,7 @@ namespace MelveLin.Geral.Modulos
             var usuarioModulo = new Modulos.Cadastro.Usuarios.UsuariosModulo();
             // This query is always built. It replaces the access-based query except when the
             // running application is the showroom one and the user has no showroom branches.
-            var queryGestaoShowroom = new Modulos.Cadastro.Usuarios.UsuariosModulo().BuscaEmpresaRevendaUsuario((int)Constantes.TIPOMENU.GestaoShowroom, pFiltro.Usuario, fMostrarEmpresas: 1);
+            var queryGestaoShowroom = new Modulos.Cadastro.Usuarios.UsuariosModulo().BuscaEmpresaRevendaUsuario((int)Constantes.TIPOMENU.GestaoShowroom, pFiltro.Usuario, indice: 1);
             if (ContextRequest.GetContextNomeAplicativo("MelveLinPrincipal") == "MelveLinGestaoShowroom" && !usuarioModulo.PossuiEmpresaRevendaUsuario((int)Constantes.TIPOMENU.GestaoShowroom, pFiltro.Usuario))
             {
                 selRegistro.fCommandText = query;

@@ -507,6 +507,26 @@ namespace MelveLin.Utils.Enums
         FabricaSelrozo,
         [Description("MelveLinFabrica")]
         Fabrica,
+        // The members below name the application in the menu routes UsuariosModulo builds
+        // ("menu/{id}/MelveLinPrincipal", "menu/{id}/MenusFabricaGM"...).
+        [Description("MelveLinPrincipal")]
+        MelveLinPrincipal,
+        [Description("MelveLinFabrica")]
+        MenusFabrica,
+        [Description("MelveLinFabrica")]
+        MenusFabricaGM,
+        [Description("MelveLinFabrica")]
+        MenusFabricaRennotia,
+        [Description("MelveLinFabrica")]
+        MenusFabricaHD,
+        [Description("MelveLinFabrica")]
+        MenusFabricaFord,
+        [Description("MelveLinFabrica")]
+        MenusFabricaRalretor,
+        [Description("MelveLinFabrica")]
+        MenusFabricaVW,
+        [Description("MelveLinFabrica")]
+        MenusFabricaSelrozo,
     }
 
     /// <summary>

@@ -67,15 +67,18 @@ namespace MelveLin.Utils.Geral
 
         /// <summary>
         /// Only DBNull maps to null. A plain null argument reaches ToString and throws.
+        /// addQuotes wraps the text in single quotes, as CharToString does.
         /// </summary>
-        public static string StringNull(object parametro, bool isUpper = false)
+        public static string StringNull(object parametro, bool isUpper = false, bool addQuotes = false)
         {
             if (parametro is DBNull)
                 return null;
 
-            return !isUpper
+            var texto = !isUpper
                 ? parametro.ToString()
                 : parametro.ToString().ToUpper();
+
+            return addQuotes ? "'" + texto + "'" : texto;
         }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
         {
             // A null list makes the lifted comparison false, so a null result and an empty result
             // both mean no access.
-            return ObtemMenusUsuario(usuario, MenusAutoShopCentralizados(false))?.Count > 0;
+            return ObtemMenusUsuario(usuario, MenusAutoShopCentralizados(false), false)?.Count > 0;
         }
 
         /// <summary>

@@ -57,8 +57,6 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
             string UsaControleSenhas = "N";
             bool inseriuRegistroHistorico = false;
 
-            CNPUtils cnpUtils = new CNPUtils();
-
             if(usuarioLogado != 0 && (!this.getObterPermissaoMenuUsuario(usuarioLogado, empresa, revenda, 15151)))
             {
                 throw new BeltaroException("Usuario não possui acesso ao menu (15151 - Troca Senha Usuario) para alterar a senha.");
@@ -80,14 +78,14 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
                 {
                     if (CriterioSeguranca == 1)
                     {
-                        if (cnpUtils.ForcaDaSenha(NovaSenha) < 1)
+                        if (CNPUtils.ForcaDaSenha(NovaSenha) < 1)
                         {
                             throw new MelveLin.ExceptionManager.BeltaroException(string.Format("Nível mínimo de segurança da senha exigido deve ser igual ou superior a [{0}]", "Média"));
                         }
                     }
                     else if (CriterioSeguranca == 2)
                     {
-                        if (cnpUtils.ForcaDaSenha(NovaSenha) < 2)
+                        if (CNPUtils.ForcaDaSenha(NovaSenha) < 2)
                         {
                             throw new MelveLin.ExceptionManager.BeltaroException(string.Format("Nível mínimo de segurança da senha exigido deve ser igual ou superior a [{0}]", "Forte"));
                         }
@@ -154,7 +152,7 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
 
         public int ValidaForcaSenha(string senha)
         {
-            return new CNPUtils().ForcaDaSenha(senha);
+            return CNPUtils.ForcaDaSenha(senha);
         }
 
         public static SelRegistro SelRegistroBuscaUsuarioVendedor(UsuariosModulo pFiltro)
@@ -311,10 +309,9 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
             SQLPaginacao sql = new SQLPaginacao();
 
             SQLPaginacaoResultado<UsuariosParaAprovacaoModel> usuarios = sql.SQLPaginationExecute<UsuariosParaAprovacaoFiltro, UsuariosParaAprovacaoRequest, UsuariosParaAprovacaoModel>(
-                  paginacao: request
-                , sqlSelect: SqlBuscaUsuariosParaAprovacao(request.DadosAdicionais.Funcao, request.DadosAdicionais.SomenteLogados)
-                , campoOrdenarAscendenteDescendente: true
-                , campoPadraoOrdenacao: "u.nome"
+                  request
+                , SqlBuscaUsuariosParaAprovacao(request.DadosAdicionais.Funcao, request.DadosAdicionais.SomenteLogados)
+                , campoOrdenacao: "u.nome"
                 );
 
             return usuarios;
@@ -644,10 +641,9 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
                 };
 
                 var mensagens = sql.SQLPaginationExecute<MensagemUsuarioFiltro, object, MensagemUsuario>(
-                    paginacao: request
-                  , sqlSelect: SQL
-                  , campoOrdenarAscendenteDescendente: true
-                  , campoPadraoOrdenacao: " GM.DTA_MENSAGEM "
+                    request
+                  , SQL
+                  , campoOrdenacao: " GM.DTA_MENSAGEM "
                   );
 
                 return mensagens;

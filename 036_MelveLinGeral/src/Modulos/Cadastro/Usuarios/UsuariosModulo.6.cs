@@ -407,7 +407,7 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
                         // Fixed menus are matched by desMenuPai against this row's MENU, yet each
                         // one is added with this row's MENU_PAI. That places it beside the matched
                         // menu in the tree rather than under it.
-                        var menusAuxiliares = menusFixos.FindAll((m) => m.desMenuPai == Convert.ToString(linha["MENU"]));
+                        var menusAuxiliares = menusFixos.FindAll((m) => m.menuPai == Convert.ToString(linha["MENU"]));
 
                         foreach (var menuAux in menusAuxiliares)
                         {

@@ -353,7 +353,7 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
             public string ObterStatusUsuario(int usuario, IDbTransaction transacao)
         {
             string comandSql = $"select STATUS from GER_USUARIO where USUARIO = {usuario}";
-            return DbContext.ObterScalar<string>(comandSql, transacao:transacao);
+            return DbContext.ObterScalar<string>(comandSql, transaction: transacao);
         }
 
         public List<UsuarioStatusModel> ObterUsuariosPorStatus(string status)
@@ -524,7 +524,7 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
         public string ObtemAssinaturaUsuario(int idUsuario)
         {
             if (idUsuario < 0)
-                throw new BeltaroException("O identificador do usuário deve ser um valor numérico não negativo.", HttpStatusCode: 412);
+                throw new BeltaroException("O identificador do usuário deve ser um valor numérico não negativo.", statusCode: 412);
 
             string comandSql = "select ASSINATURA from GER_USUARIO where USUARIO = :IdUsuario";
             byte[] blob = DbContext.Obter<byte[]>(comandSql, new { IdUsuario = idUsuario });
@@ -545,10 +545,10 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
         public void AlteraAssinaturaUsuario(int idUsuario, string assinatura)
         {
             if (idUsuario < 0)
-                throw new BeltaroException("O identificador do usuário deve ser um valor numérico não negativo.", HttpStatusCode: 412);
+                throw new BeltaroException("O identificador do usuário deve ser um valor numérico não negativo.", statusCode: 412);
 
             if (assinatura == null)
-                throw new BeltaroException("A argumento passado está vazio ou nulo.", HttpStatusCode: 412);
+                throw new BeltaroException("A argumento passado está vazio ou nulo.", statusCode: 412);
 
             byte[] blob = null;
 
@@ -572,11 +572,11 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
                     if (!formatoImagem.Equals(ImageFormat.Jpeg) &&
                         !formatoImagem.Equals(ImageFormat.Gif) &&
                         !formatoImagem.Equals(ImageFormat.Bmp))
-                        throw new BeltaroException("O formato da imagem é inválido. Os formatos aceitos são: Jpeg, Gif e Bmp.", HttpStatusCode: 412);
+                        throw new BeltaroException("O formato da imagem é inválido. Os formatos aceitos são: Jpeg, Gif e Bmp.", statusCode: 412);
                 }
                 catch (ArgumentException ex)
                 {
-                    throw new BeltaroException("O argumento passado não é uma imagem válida.", ex.Message, HttpStatusCode: 412);
+                    throw new BeltaroException("O argumento passado não é uma imagem válida.", ex.Message, statusCode: 412, source: null);
                 }
             }
 
@@ -594,7 +594,7 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
         public UsuarioMenusModel ObtemMenusUsuario(int idUsuario)
         {
             if (idUsuario < 0)
-                throw new BeltaroException("O identificador do usuário deve ser um valor numérico não negativo.", HttpStatusCode: 412);
+                throw new BeltaroException("O identificador do usuário deve ser um valor numérico não negativo.", statusCode: 412);
 
             // Only menus that exist in GER_MENU are listed. Links to menus missing there are
             // dropped by the inner join.
@@ -682,10 +682,10 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
         public void CopiaMenus(int idUsuarioOrigem, CopiaMenusUsuarios informacao)
         {
             if (string.IsNullOrEmpty(informacao.EmpresaRevenda))
-                throw new BeltaroException("É necessário selecionar a(s) Empresa(s) e Revenda(s) do usuário!", "", HttpStatusCode: 412);
+                throw new BeltaroException("É necessário selecionar a(s) Empresa(s) e Revenda(s) do usuário!", "", statusCode: 412, source: null);
 
             if (string.IsNullOrEmpty(informacao.CodUsuario))
-                throw new BeltaroException("Nenhum usuário selecionado", "", HttpStatusCode: 412);
+                throw new BeltaroException("Nenhum usuário selecionado", "", statusCode: 412, source: null);
 
             // CodUsuario is a comma-separated list of ids, for example "12,15". Each entry is
             // converted with ToInt and handled in order, so an earlier user is already changed if

@@ -4,7 +4,6 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using static MelveLin.Utils.QueryCommandsAuxiliar;
 
 
 namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
