@@ -3,7 +3,6 @@ using System.Net;
 using System.Text.Json;
 using MelveLin.DTO.Models.Fabrica.PRIRALOR.Authentication;
 using MelveLin.DTO.Models.Fabrica.PRIRALOR.Dealer;
-using MelveLin.DTO.Models.Fabrica.PRIRALOR.Requests;
 using MelveLin.DTO.Models.Fabrica.PRIRALOR.Responses;
 using MelveLin.Fabrica.PRIRALOR.Modulo.Config;
 using MelveLin.Infra.Modulos;

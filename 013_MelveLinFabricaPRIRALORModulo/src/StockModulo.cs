@@ -2,7 +2,6 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Text.Json;
 using MelveLin.DTO.Models.Fabrica.PRIRALOR.Authentication;
-using MelveLin.DTO.Models.Fabrica.PRIRALOR.ReferenciaStatusVeiculo;
 using MelveLin.DTO.Models.Fabrica.PRIRALOR.Responses;
 using MelveLin.DTO.Models.Fabrica.PRIRALOR.Stock;
 using MelveLin.Infra.Modulos;
