@@ -3,7 +3,6 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using ColumnAttribute = System.ComponentModel.DataAnnotations.Schema.ColumnAttribute;
 
-using FunctionsUtils = MelveLin.Utils.Functions;
 
 namespace MelveLin.DTO.Models.Pecas
 {

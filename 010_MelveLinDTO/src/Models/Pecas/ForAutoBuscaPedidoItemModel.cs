@@ -1,6 +1,5 @@
 using MelveLin.Utils;
 using System.ComponentModel.DataAnnotations;
-using FunctionsUtils = MelveLin.Utils.Functions;
 
 
 namespace MelveLin.DTO.Models.Pecas

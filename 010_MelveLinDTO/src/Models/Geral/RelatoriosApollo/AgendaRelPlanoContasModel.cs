@@ -11,7 +11,7 @@ namespace MelveLin.DTO.Models.Geral.RelatoriosApollo
         /// Copies the stored schedule field by field. Most names match, except the message body and
         /// the filter parameters.
         /// </summary>
-        public AgendaRelPlanoContasModel(Infra.Models.Geral.GerAgendamentoModel agenda)
+        public AgendaRelPlanoContasModel(GerAgendamentoModel agenda)
         {
             Contador = agenda.Contador;
             CorpoNoAssunto = agenda.CorpoNoAssunto;

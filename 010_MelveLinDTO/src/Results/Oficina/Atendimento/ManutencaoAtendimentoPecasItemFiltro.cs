@@ -1,6 +1,5 @@
 using MelveLin.Utils;
 using MelveLin.Utils.Model;
-using MelveLin.Utils.Model.Paginacao;
 
 namespace MelveLin.DTO.Results.Oficina.Atendimento
 {

@@ -1,5 +1,4 @@
 using MelveLin.Utils.Model;
-using MelveLin.Utils.Model.Paginacao;
 
 namespace MelveLin.DTO.Results.Oficina.Atendimento
 {
