@@ -6,7 +6,6 @@ using MelveLin.Infra.Extensions;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using modulos;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,6 +3,7 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using System.Collections.Generic;
 using System.Linq;
+using FichaConversaoAcompItemModel = MelveLin.DTO.Models.Oficina.FichaConversaoAcompItemModel;
 
 namespace MelveLin.Oficina.Modulo
 {

@@ -2,6 +2,7 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using System.Collections.Generic;
+using FichaConversaoAcompOsModel = MelveLin.DTO.Models.Oficina.FichaConversaoAcompOsModel;
 
 namespace MelveLin.Oficina.Modulo
 {

@@ -3,6 +3,7 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using System.Collections.Generic;
 using System.Text;
+using FichaConversaoCapaModel = MelveLin.DTO.Models.Oficina.FichaConversaoCapaModel;
 
 namespace MelveLin.Oficina.Modulo
 {

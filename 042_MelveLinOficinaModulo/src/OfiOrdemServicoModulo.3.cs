@@ -1,4 +1,3 @@
-using Beltaro.Commons.Extensions;
 using Dapper;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models;

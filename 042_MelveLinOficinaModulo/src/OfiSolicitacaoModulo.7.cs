@@ -16,6 +16,7 @@ using MelveLin.Utils;
 using MelveLin.ExceptionManager;
 using RestSharp;
 using Newtonsoft.Json;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Oficina.Modulo
 {

@@ -1,4 +1,3 @@
-using Beltaro.Utils.Extensions;
 using MelveLin.Infra;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Interfaces.Oficina;
@@ -17,8 +16,6 @@ using MelveLin.DTO.Responses.Oficina;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral;
-using CnpComponentes;
-using CnpComponentes.Utils;
 
 namespace MelveLin.Oficina.Modulo
 {

@@ -19,6 +19,8 @@ using MelveLin.Utils.Enums;
 using MelveLin.Utils.Geral;
 using MelveLin.Utils.CNPComponentes;
 using Newtonsoft.Json;
+using FichaConversaoCapaModel = MelveLin.DTO.Models.Oficina.FichaConversaoCapaModel;
+using FichaConversaoAcompOsModel = MelveLin.DTO.Models.Oficina.FichaConversaoAcompOsModel;
 
 namespace MelveLin.Oficina.Modulo.FichaSeguimento
 {

@@ -3,12 +3,12 @@ namespace MelveLin.DTO.Models.Oficina
     public class HorarioMecanicoCdt
     {
         public DateTime? InicioTurno1 { get; set; }
-        public string FinalTurno1 { get; set; }
-        public string InicioTurno2 { get; set; }
-        public string FinalTurno2 { get; set; }
-        public string InicioIntervalo1 { get; set; }
-        public string FinalIntervalo1 { get; set; }
-        public string InicioIntervalo2 { get; set; }
-        public string FinalIntervalo2 { get; set; }
+        public DateTime? FinalTurno1 { get; set; }
+        public DateTime? InicioTurno2 { get; set; }
+        public DateTime? FinalTurno2 { get; set; }
+        public DateTime? InicioIntervalo1 { get; set; }
+        public DateTime? FinalIntervalo1 { get; set; }
+        public DateTime? InicioIntervalo2 { get; set; }
+        public DateTime? FinalIntervalo2 { get; set; }
     }
 }
