@@ -5,7 +5,7 @@ using MelveLin.DTO.Models.Pecas;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Modulo.Faturamento;
-using MelveLin.Faturamento.Models.SchemaNFe_v4_00.procNFe;
+using MelveLin.Faturamento.Models.Belrorix.procNFe;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Pecas.Modulos;
@@ -14,7 +14,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
-using MelveLin.Pecas.Modulos.Fulfillment.NotaFiscalFulfillment;
 using MelveLin.ExceptionManager;
 
 namespace MelveLin.Application.NotaFiscal

@@ -1,5 +1,5 @@
 using MelveLin.DTO.Models.Faturamento.NFE;
-using MelveLin.Faturamento.Models.SchemaNFe_v4_00.procNFe;
+using MelveLin.Faturamento.Models.Belrorix.procNFe;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Interfaces;
@@ -215,7 +215,7 @@ namespace MelveLin.Application.NotaFiscal
             return listaDePagamentos;
         }
 
-        private FatCartaoNFEModel ExtrairInformacoesCartao(MelveLin.Faturamento.Models.SchemaNFe_v4_00.procNFe.TNFeInfNFePagDetPag detPag)
+        private FatCartaoNFEModel ExtrairInformacoesCartao(MelveLin.Faturamento.Models.Belrorix.procNFe.TNFeInfNFePagDetPag detPag)
         {
             var fatCartaoNFEModel = new FatCartaoNFEModel();
 

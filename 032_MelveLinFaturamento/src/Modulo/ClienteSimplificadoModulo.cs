@@ -7,10 +7,8 @@ using MelveLin.DTO.Models.Geral.Compartilhado;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.SisLog;
 using MelveLin.Utils.Extensions;
-using MelveLin.Utils.Logs;
 using MelveLin.Utils.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Seguranca.Modulos;
 using MelveLin.Utils;
 using MelveLin.Geral;
 

@@ -1,7 +1,5 @@
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Geral;
-using MelveLin.Geral.ModulosFuncionalidades.Modulos;
-using MelveLin.Seguranca.Modulos;
 using System;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Seguranca;

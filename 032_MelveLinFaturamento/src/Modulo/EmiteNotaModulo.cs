@@ -1,11 +1,9 @@
-using MelveLin.DTO.Interfaces.Ralretor;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
-using MelveLin.DTO.Interfaces.Geral.Modulos;
 using MelveLin.DTO.Interfaces.Faturamento;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Results;

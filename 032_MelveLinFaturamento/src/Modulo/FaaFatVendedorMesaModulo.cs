@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MelveLin.DTO.Services.Faturamento.RQ;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.ExceptionManager;

@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.Infra.DbContext;
 using MelveLin.Infra.Modulos;
 using System.Collections.Generic;
 using System.Data;

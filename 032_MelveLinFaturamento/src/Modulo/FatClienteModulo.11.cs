@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
-using MelveLin.IntegracaoContabil.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.Enums;
 using System;

@@ -14,8 +14,6 @@ using MelveLin.SisLog.Modulo;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.DTO.Models.Interface;
-using MelveLin.DTO.Models.Interface.JsonApiBeltaro;
 using MelveLin.DTO.Requests.Geral;
 
 using Newtonsoft.Json;

@@ -1,11 +1,8 @@
 using System.Data;
-using MelveLin.DTO.Common;
-using MelveLin.DTO.Database.Faturamento;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulo;
-using MelveLin.Infra.Dapper.Default;
 using MelveLin.Seguranca.Modulo;
 using Newtonsoft.Json;
 

@@ -1,25 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using MelveLin.Infra.DataBase;
-using MelveLin.Infra.Exceptions;
 using MelveLin.Infra.Modulos;
 using MelveLin.Geral.Modulo;
-using MelveLin.Geral.DAO;
-using MelveLin.Geral.Model;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.Faturamento.DAO;
-using MelveLin.Base.Modulo;
-using MelveLin.DTO.Usuarios;
 using Newtonsoft.Json;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.CRM;
-using MelveLin.DTO.Models.CRM.VO.VW;
-using MelveLin.CRM.Modulo.VW;
-using MelveLin.DTO.Models.AGR;
-using MelveLin.AGR.Modulo;
-using MelveLin.Infra.DAO;
 
 namespace MelveLin.Faturamento.Modulo
 {

@@ -10,12 +10,10 @@ using MelveLin.Faturamento.Models;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra;
-using MelveLin.Infra.Adapters;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.StringBuilders;
 
 namespace MelveLin.Faturamento.Modulo
 {

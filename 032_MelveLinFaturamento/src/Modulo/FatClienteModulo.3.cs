@@ -7,12 +7,8 @@ using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Infra.Modulos;
 using System.Collections.Generic;
 using System.Data;
-using MelveLin.DTO.DTO.Faturamento;
-using MelveLin.SisLog.Enum;
 using MelveLin.SisLog.Modulo;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.Contabil.IntegracaoContabil.DTO.Response.ConsultaCampoPlano;
-using MelveLin.Infra.Interface;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.IdentityModel.Tokens;
 

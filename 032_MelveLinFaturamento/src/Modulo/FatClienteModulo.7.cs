@@ -2,7 +2,6 @@ using MelveLin.DTO;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Requests.Geral;
-using MelveLin.DTO.Results.Fiscal;
 using MelveLin.DTO.Results.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulo;
@@ -11,7 +10,6 @@ using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;
 using MelveLin.Utils.Model;
-using MelveLin.Utils.Resources;
 using System.Data;
 using System.Text.RegularExpressions;
 

@@ -7,11 +7,9 @@ using MelveLin.DTO.Models.Parcerias.DrabetixServiceTablet;
 using MelveLin.DTO.Requests.Financeiro.Connect;
 using MelveLin.DTO.Results.Faturamento;
 using MelveLin.ExceptionManager;
-using MelveLin.Infra.Enums;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;
-using MelveLin.Utils.Utilitarios.ConversaoCNP;
 using Microsoft.AspNetCore.Mvc;
 using static MelveLin.Utils.CNPComponentes.CNPUtils;
 

@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.DTO.Util;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulo;

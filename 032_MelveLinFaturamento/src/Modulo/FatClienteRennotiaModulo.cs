@@ -4,17 +4,13 @@ using System.Data;
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Interfaces;
-using MelveLin.Core;
 using MelveLin.DTO.Models.Fabrica.Ralretor;
-using MelveLin.DTO.Models.Fabrica.Chevrolet;
 using MelveLin.DTO.Models.Fabrica.Drabetix;
 using MelveLin.DTO.Models.Fabrica.Ford;
 using MelveLin.DTO.Models.Fabrica.VW;
-using MelveLin.DTO.Models.ADM;
 using MelveLin.DTO.Models.Fabrica.Renault;
 using MelveLin.Utils;
 using Newtonsoft.Json;
-using MelveLin.Core.Tokens;
 
 namespace MelveLin.Faturamento.Modulo
 {

@@ -1,5 +1,3 @@
-using MelveLin.Infra.Attributes;
-using MelveLin.DTO.BeltaroAPI.Faturamento;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;

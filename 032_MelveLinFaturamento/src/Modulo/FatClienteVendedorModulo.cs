@@ -1,4 +1,3 @@
-using MelveLin.Infra.Attributes;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Infra.Modulos;
 using System.Collections.Generic;

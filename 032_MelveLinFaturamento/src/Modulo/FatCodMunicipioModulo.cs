@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Geral;
-using MelveLin.Infra.Models;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

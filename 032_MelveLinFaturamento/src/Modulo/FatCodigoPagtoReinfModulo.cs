@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Requests.Faturamento;
-using MelveLin.Infra.Models;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Geral;

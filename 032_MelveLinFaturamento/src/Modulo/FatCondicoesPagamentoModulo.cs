@@ -9,10 +9,8 @@ using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.DTO.Models.Geral.Parametro.Coringa;
 using System.Text.RegularExpressions;
 using MelveLin.Faturamento.Modulo;
-using MelveLin.DTO.Models.Geral.Workflow;
 
 namespace MelveLin.Faturamento.Modulo
 {

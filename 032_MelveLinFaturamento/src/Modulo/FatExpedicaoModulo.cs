@@ -1,9 +1,5 @@
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.DTO.Models.ModuloInteligente;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Results.Faturamento.Faturamento;
-using MelveLin.DTO.Results.Fiscal;
-using MelveLin.DTO.Results.Gerais;
 using MelveLin.DTO.Results.VEP;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;

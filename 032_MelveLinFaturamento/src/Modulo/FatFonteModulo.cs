@@ -9,7 +9,6 @@ using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Geral.Modulos;
 using Newtonsoft.Json.Linq;
-using MelveLin.Geral.ModulosSelRegistro;
 
 namespace MelveLin.Faturamento.Modulo
 {

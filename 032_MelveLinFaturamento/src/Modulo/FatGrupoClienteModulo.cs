@@ -1,5 +1,3 @@
-using MelveLin.Faturamento.Modulo.DTO;
-using MelveLin.Faturamento.Modulo.Seguranca;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models;
 using MelveLin.Seguranca.Modulo;

@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.Infra.Consts;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Utils;
 using MelveLin.Utils;

@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Geral;
-using MelveLin.Infra.Consts;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Utils;
 using MelveLin.Utils;

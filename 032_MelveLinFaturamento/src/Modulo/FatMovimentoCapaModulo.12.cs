@@ -1,17 +1,9 @@
-using MelveLin.DTO.Enums.Balcao;
-using MelveLin.DTO.Enums.Faturamento;
-using MelveLin.DTO.Enums.Utils;
 using MelveLin.DTO.Interfaces.Faturamento;
-using MelveLin.DTO.Models.Administrativo;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Utils;
 using MelveLin.ExceptionManager;
-using MelveLin.Geral.Library.Utils;
-using MelveLin.Infra.Enums.Utils;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Resources;
 using System.Collections.Generic;
 
 namespace MelveLin.Faturamento.Modulo

@@ -1,5 +1,4 @@
 using MelveLin.DTO.Interfaces.Faturamento;
-using MelveLin.DTO.Interfaces.Financeiro;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Veiculo;

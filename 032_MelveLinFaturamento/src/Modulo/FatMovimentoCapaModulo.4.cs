@@ -1,7 +1,4 @@
-using MelveLin.DTO.Interfaces.Compras;
 using MelveLin.DTO.Interfaces.Faturamento;
-using MelveLin.DTO.Interfaces.InventarioRotativo;
-using MelveLin.DTO.Models.Compras;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Requests.Faturamento;

@@ -1,9 +1,7 @@
 using MelveLin.DTO.Interfaces.Faturamento;
 using MelveLin.DTO.Interfaces.Geral;
-using MelveLin.DTO.Interfaces.Geral.Modulos;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Servicos.Faturamento;
 using MelveLin.ExceptionManager;
 using System;
 using System.Collections.Generic;

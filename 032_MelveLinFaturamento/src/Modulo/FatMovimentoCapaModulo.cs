@@ -1,10 +1,4 @@
-using MelveLin.DTO.Dto.Static.Faturamento;
-using MelveLin.DTO.DTOs.Faturamento;
 using MelveLin.DTO.Interfaces.Faturamento;
-using MelveLin.ExceptionManager.GerenciamentodeExcelts;
-using MelveLin.Faturamento.DAO;
-using MelveLin.Faturamento.Enums;
-using MelveLin.Faturamento.Interface;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;

@@ -7,15 +7,12 @@ using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Faturamento;
 using FatMovimentoItemModel = Beltaro.Automotivo.Relatorios.DTO.Requests.FatMovimentoItemModel;
 using MelveLin.DTO.Models.Financeiro;
-using MelveLin.DTO.Models.OficinaDMS;
 using MelveLin.DTO.Models.CRM;
 
 using MelveLin.Utils.Extensions;
-using MelveLin.Utils.Results;
 using MelveLin.Infra.Modulos;
 
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Mensagem;
 
 namespace MelveLin.Faturamento.Modulo
 {

@@ -1,10 +1,4 @@
 using MelveLin.DTO.Models;
-using MelveLin.DTO.Models.Fiscal;
-using MelveLin.DTO.Models.Contabil;
-using MelveLin.Infra.Core.Base;
-using MelveLin.Infra.Core.Extensions;
-using MelveLin.Infra.Core.ModeloRetorno;
-using MelveLin.Infra.Core.Uteis;
 using MelveLin.Utils;
 using System.Collections.Generic;
 using System.Data.Common;

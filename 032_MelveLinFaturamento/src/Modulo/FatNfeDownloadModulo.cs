@@ -1,9 +1,6 @@
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.DTO.Share;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulo;
-using MelveLin.Infra.Enumeradores.Faturamento;
-using MelveLin.Infra.Enumeradores.Geral;
 using MelveLin.Infra.Modulos;
 using System.IO.Compression;
 

@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.DTO.Share;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;

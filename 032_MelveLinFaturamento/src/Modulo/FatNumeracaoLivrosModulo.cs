@@ -10,7 +10,6 @@ using MelveLin.Geral;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.ListExtensions;
 
 namespace MelveLin.Faturamento.Modulo
 {

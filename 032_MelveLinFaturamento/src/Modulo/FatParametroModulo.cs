@@ -1,4 +1,3 @@
-using MelveLin.Core;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;

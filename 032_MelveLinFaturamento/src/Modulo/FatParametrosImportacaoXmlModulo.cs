@@ -1,4 +1,3 @@
-using MelveLin.Core;
 using MelveLin.Infra.Modulos;
 using System.Data;
 

@@ -3,7 +3,6 @@ using MelveLin.Geral;
 using MelveLin.Infra;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Querys;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Geral.Modulos;

@@ -2,7 +2,6 @@ using MelveLin.Geral;
 using MelveLin.Infra;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Utils.Helpers;
 using System;
 using MelveLin.DTO.Models.Geral;
 using System.Globalization;

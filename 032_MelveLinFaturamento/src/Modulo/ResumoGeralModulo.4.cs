@@ -3,14 +3,9 @@ using System.Linq;
 using System.Net.Mail;
 using System.Net.WebSockets;
 using System.Text.Json;
-using MelveLin.DTO.DbModel.Faturamento;
-using MelveLin.DTO.DbModel.Geral;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.Geral.Repositorio;
-using MelveLin.Infra.Dao;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Parametrizacoes;
 using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Faturamento.Modulo

@@ -3,8 +3,6 @@ using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Utils;
-using MelveLin.Utils.Queries;
-using MelveLin.Utils.Queries.Faturamento;
 
 namespace MelveLin.Faturamento.Modulo
 {

@@ -17,8 +17,6 @@ using System.Linq;
 using MelveLin.Application.BeltaroPromo.Motor;
 using MelveLin.Application.Oficina.Modulo;
 using MelveLin.Application.Pecas.Modulo;
-using MelveLin.Infra.Configuration;
-using MelveLin.Infra.IoC;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Application.Televendas.Modulos;
 using MelveLin.DTO.Model;

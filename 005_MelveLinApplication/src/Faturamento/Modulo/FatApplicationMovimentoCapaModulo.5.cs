@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
-using MelveLin.Infra.BancoDados.Utils;
 using MelveLin.Infra.Modulos;
 using System;
 using System.Collections.Generic;

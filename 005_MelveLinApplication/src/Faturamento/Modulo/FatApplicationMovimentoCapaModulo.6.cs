@@ -8,7 +8,6 @@ namespace MelveLin.Application.Faturamento.Modulo
     using MelveLin.Geral;
     using MelveLin.Geral.Modulos;
     using MelveLin.Infra.Modulos;
-    using MelveLin.Infra.Modulos.DataBase;
     using MelveLin.Pecas.Modulos;
     using MelveLin.Utils.CNPComponentes;
     using System;

@@ -14,7 +14,6 @@ using MelveLin.Financeiro.Modulo;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Oficina.Modulo;
-using MelveLin.Utils.Resources;
 
 namespace MelveLin.Application.Faturamento.Modulo
 {

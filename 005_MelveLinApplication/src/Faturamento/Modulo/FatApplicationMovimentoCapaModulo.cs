@@ -2,7 +2,6 @@ using MelveLin.Contabilidade.Modulo;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Interfaces.Faturamento;
 using MelveLin.DTO.Models;
-using MelveLin.DTO.Models.Compartilhado;
 using MelveLin.DTO.Models.Contabilidade;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Financeiro;
@@ -14,29 +13,19 @@ using MelveLin.DTO.Models.Veiculos;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral.Modulos;
-using MelveLin.Modelo;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils;
 using MelveLin.Veiculo.Modulo;
-using MelveLin.Veiculo.Modulo.Compartilhado;
-using MelveLin.VeiculoCompartilhado.Modulo.Compartilhado;
 using System;
 using System.Collections.Generic;
 using static MelveLin.Geral.FuncoesGerais;
 using MelveLin.Geral;
 using MelveLin.IntegracaoContabil.Modulo;
 using MelveLin.DTO.Models.IntegracaoContabil;
-using MelveLin.DTO.Models.IntegracaoContabil.Compartilhado;
-using MelveLin.ExceptionManager.DB;
-using MelveLin.DTO.Models.Financeiro.Modulo;
 using MelveLin.Financeiro.Compartilhado.Modulo;
 using MelveLin.Infra;
 using MelveLin.Infra.Modulos;
 using MelveLin.Financeiro.Modulo;
-using MelveLin.IntegracaoContabil.Compartilhado.Modulo;
-using MelveLin.Gerencial.Compartilhado.Modulo;
-using MelveLin.Geral.Modulos.OC;
-using MelveLin.Gerencial.Exec.Modulo;
 
 namespace MelveLin.Application.Faturamento.Modulo{
     public partial class FatApplicationMovimentoCapaModulo : BaseModulo{

@@ -8,7 +8,6 @@ using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral.Cadastro;
-using MelveLin.DTO.Models.Repositorio;
 using MelveLin.DTO.Models.Sped.Fiscal;
 using MelveLin.Infra.Modulos;
 using MelveLin.Faturamento.Models.Belrorix;

@@ -2,9 +2,8 @@ using System;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
-using MelveLin.Seguranca.Servicos.CertificadoDigital;
 using System.Xml.Serialization;
-using MelveLin.Faturamento.Models.SchemaNFe_v4_00.procNFe;
+using MelveLin.Faturamento.Models.Belrorix.procNFe;
 using System.Globalization;
 
 using MelveLin.DTO.Models.Faturamento.NFE.IMPOSTO.COFINS;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using MelveLin.Utils.Conexoes;
 using MelveLin.Utils;
 using System.Data;
 using static Dapper.SqlMapper;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Interfaces;
-using MelveLin.Faturamento.Funcoes;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
 using MelveLin.Faturamento.Modulo;
 

@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
-using MelveLin.Geral.Servidor;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.Geral;

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Abstracts.Faturamento.Reinf.EvtSerie4000.Evt9005;
 using MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt9005;
 using MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt9005;
 using MelveLin.DTO.Responses.EFDReinf;

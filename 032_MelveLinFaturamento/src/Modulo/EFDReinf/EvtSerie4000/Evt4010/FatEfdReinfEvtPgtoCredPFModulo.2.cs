@@ -1,6 +1,3 @@
-using MelveLin.DTO.Interfaces.Requests.Faturamento.EFDReinf;
-using MelveLin.Infra.Modulos.Faturamento.EFDReinf;
-using MelveLin.Utils.RegistroOperacoesSistema;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,18 +5,14 @@ using System.Security.Cryptography.X509Certificates;
 using MelveLin.Utils;
 using FluentValidation;
 using AppGeral = MelveLin.Infra.ConversorTemp.EFDReinfTemp;
-using MelveLin.IntegracaoContabil.Contabilizacao.Models;
 using MelveLin.Utils.Extensions;
 using MelveLin.DTO.Models.Faturamento.EFDReinf;
 using MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt4010;
 using MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Modulos.Geral.EFDReinf;
 using Dapper;
 using Newtonsoft.Json;
 using MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4010;
-using MelveLin.DTO.Models.Faturamento.PlanoDeContas;
-using MelveLin.Modulos.Faturamento.PlanoContas;
 using System.Data;
 
 namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010

@@ -1,7 +1,5 @@
 using Newtonsoft.Json;
-using MelveLin.Fabrica.VW.EFDReinf.Integracoes;
 using MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010;
-using MelveLin.Faturamento.Interfaces.EFDReinf.EvtSerie4000.Evt4010;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils.CNPComponentes;
 

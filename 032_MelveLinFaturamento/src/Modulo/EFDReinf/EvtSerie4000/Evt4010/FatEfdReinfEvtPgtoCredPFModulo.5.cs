@@ -5,7 +5,6 @@ using MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt4010;
 using MelveLin.DTO.Responses.EFDReinf.EvtSerie4000;
 using MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010;
 using MelveLin.Infra.Modulos;
-using MelveLin.Seguranca.Services;
 using System;
 using MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4010;
 

@@ -1,6 +1,4 @@
-using MelveLin.DTO.Models.Usuario;
 using MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010;
-using MelveLin.IntegracaoContabil.Utils;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.IdentityModel.Tokens;
 using System.Collections.Generic;

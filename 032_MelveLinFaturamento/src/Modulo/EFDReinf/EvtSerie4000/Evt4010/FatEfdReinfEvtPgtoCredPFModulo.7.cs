@@ -1,18 +1,12 @@
-using MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie2000;
-using MelveLin.Faturamento.Servicos;
 using MelveLin.DTO.Models.Faturamento.EFDReinf;
-using MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie2000.Evt1000;
 using MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt4010;
 using MelveLin.DTO.Requests.Faturamento.EFDReinf;
 using MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4010;
 using MelveLin.DTO.Responses.EFDReinf;
 using MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010;
-using MelveLin.Infra.Arquivos;
-using MelveLin.Infra.Facade;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.CNPComponentes.ExceptionCNP;
 using System;
 using System.Collections.Generic;
 

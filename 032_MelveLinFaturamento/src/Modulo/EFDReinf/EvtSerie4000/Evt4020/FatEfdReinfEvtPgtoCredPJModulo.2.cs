@@ -1,4 +1,3 @@
-using MelveLin.DAO.Repositories.Faturamento.EFDReinf.EvtSerie4000.Evt4020;
 using MelveLin.DTO.Models.Faturamento.EFDReinf;
 using MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt4020;
 using MelveLin.DTO.Models.Geral;
@@ -8,7 +7,6 @@ using MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000;
 using MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010;
 using MelveLin.Geral.Modulo;
 using MelveLin.Infra.Modulos;
-using MelveLin.Services.Faturamento.EFDReinf.EvtSerie4000.Evt4020;
 using Newtonsoft.Json;
 using static MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.EvtInfoContribuinteModulo;
 using static MelveLin.Faturamento.Modulo.EFDReinfConsts;

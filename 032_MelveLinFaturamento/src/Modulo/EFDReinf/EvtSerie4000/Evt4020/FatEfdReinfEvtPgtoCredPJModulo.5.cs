@@ -2,7 +2,6 @@ using MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie4000;
 using MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt4020;
 using MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4020;
 using MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4020;
-using MelveLin.Faturamento.Infra;
 using MelveLin.Infra.Modulos;
 using System.Data;
 using MelveLin.Utils.CNPComponentes;

@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using MelveLin.DTO.Models.Faturamento.EFDReinf;
-using MelveLin.DTO.Models.Geral.Seguranca;
 using MelveLin.Faturamento.Modulo.EFDReinf;
-using MelveLin.Infra.DbContexts.Faturamento.EFDReinf;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 

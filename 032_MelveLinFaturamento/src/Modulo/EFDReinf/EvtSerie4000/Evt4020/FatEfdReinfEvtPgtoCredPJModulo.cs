@@ -6,7 +6,6 @@ using MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4020;
 using MelveLin.DTO.Responses.EFDReinf;
 using MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4020;
 using MelveLin.ExceptionManager;
-using MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie2000;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
