@@ -1,3 +1,4 @@
+using MelveLin.DTO.Models.Updates;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.Geral.Modulos;

@@ -104,11 +104,11 @@ namespace MelveLin.Geral
 					// 412. The full inner exception text is appended to the message.
 					throw new BeltaroException(
 							"Erro ao atualizar registro na tabela 'GER_ALERTA_USUARIO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(),
-							Roteiro: "",
-							Trace: null,
-							Codigo: 412,
-							Detalhe: "",
-							Documentacao: null
+							detailedMessage: "",
+							stack: null,
+							errorCode: 412,
+							sqlQuery: "",
+							parametros: null
 							);
 				}
 
@@ -142,10 +142,10 @@ namespace MelveLin.Geral
 				{
 					throw new BeltaroException(
 							"Erro ao excluir registro na tabela 'GER_ALERTA_USUARIO'." + ex.ToString(),
-							Trace: null,
-							Codigo: 412,
-							Detalhe: "",
-							Documentacao: null);
+							stack: null,
+							errorCode: 412,
+							sqlQuery: "",
+							parametros: null);
 				}
 
 				return ret;

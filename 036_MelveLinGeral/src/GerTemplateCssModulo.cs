@@ -100,7 +100,7 @@ namespace MelveLin.Geral
             // commit. If that step fails, the row stays with an empty CSS.
             var sSql = @"Insert into GER_TEMPLATE_CSS (ID, ID_HTML) Values (:Id, :IdHtml)";
 
-            DbContext.Execute(sSql, new { model.Id, model.IdHtml }, commitTransaction: true);
+            DbContext.Execute(sSql, new { model.Id, model.IdHtml });
 
             Alterar(model);
 
@@ -136,7 +136,7 @@ namespace MelveLin.Geral
         {
             var sSql = @"Delete from GER_TEMPLATE_CSS Where ID = :Id";
 
-            DbContext.Execute(sSql, new { Id }, commitTransaction: true);
+            DbContext.Execute(sSql, new { Id });
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace MelveLin.Geral
         {
             var sSql = @"Delete from GER_TEMPLATE_CSS Where ID_HTML = :IdHtml";
 
-            DbContext.Execute(sSql, new { IdHtml }, commitTransaction: true);
+            DbContext.Execute(sSql, new { IdHtml });
         }
     }
 }

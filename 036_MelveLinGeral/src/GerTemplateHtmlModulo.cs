@@ -147,7 +147,7 @@ namespace MelveLin.Geral
             // second commit.
             var sSql = @"Insert into GER_TEMPLATE_HTML (ID) Values (:Id)";
 
-            DbContext.Execute(sSql, new { model.Id }, commitTransaction: true);
+            DbContext.Execute(sSql, new { model.Id });
 
             Alterar(model);
         }

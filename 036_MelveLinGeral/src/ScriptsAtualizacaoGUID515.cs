@@ -1,3 +1,4 @@
+using MelveLin.DTO.Models.Updates;
 using System.Collections.Generic;
 using MelveLin.DTO.Models.Geral;
 

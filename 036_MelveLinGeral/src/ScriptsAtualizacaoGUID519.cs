@@ -1,6 +1,7 @@
 namespace MelveLin.Geral
 {
     using MelveLin.DTO.Models.Geral;
+    using MelveLin.DTO.Models.Updates;
     using System.Collections.Generic;
     /// <summary>
     /// Supplies the update scripts for this release as ScriptsGUIDModel entries, in the order they

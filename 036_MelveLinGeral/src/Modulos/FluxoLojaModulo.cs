@@ -26,7 +26,7 @@ namespace MelveLin.Geral.Modulos
         {
             decimal valor;
             if (b != 0)
-                valor = ((decimal)a / (decimal)b * 100).Arredonda(0).Trunca();
+                valor = ((decimal)a / (decimal)b * 100).Arredonda(0).Trunca(0);
             else
                 valor = 0;
             return valor.ToString() + "%";

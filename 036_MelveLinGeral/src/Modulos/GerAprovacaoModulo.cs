@@ -17,6 +17,7 @@ using MelveLin.DTO.Responses.Geral;
 using System.Text.Json;
 using MelveLin.DTO.Models.SisLog;
 using static MelveLin.Utils.ControlSignalR;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.Geral;
 using MelveLin.SisLog.Modulo;
 

@@ -77,11 +77,11 @@ namespace MelveLin.Geral.Modulos
              new PermissoesCards
              {
                  Autoshop = ObterPermissaoAcessoCard(GerCardsUsuarios.Autoshop, usuario),
-                 ModuloOficina = ObterPermissaoAcessoCard(GerCardsUsuarios.Oficina, usuario),
-                 ModuloVeiculos = ObterPermissaoAcessoCard(GerCardsUsuarios.Veiculos, usuario),
-                 ModuloPecas = ObterPermissaoAcessoCard(GerCardsUsuarios.Pecas, usuario),
-                 ModuloFabrica = ObterPermissaoAcessoCard(GerCardsUsuarios.Fabrica, usuario),
-                 ModuloRelatorios = ObterPermissaoAcessoCard(GerCardsUsuarios.Relatorios, usuario),
+                 ModuloOficina = ObterPermissaoAcessoCard(GerCardsUsuarios.ModuloOficina, usuario),
+                 ModuloVeiculos = ObterPermissaoAcessoCard(GerCardsUsuarios.ModuloVeiculos, usuario),
+                 ModuloPecas = ObterPermissaoAcessoCard(GerCardsUsuarios.ModuloPecas, usuario),
+                 ModuloFabrica = ObterPermissaoAcessoCard(GerCardsUsuarios.ModuloFabrica, usuario),
+                 ModuloRelatorios = ObterPermissaoAcessoCard(GerCardsUsuarios.ModuloRelatorios, usuario),
                  AcessosSistemas = ObterPermissaoAcessoCard(GerCardsUsuarios.AcessosSistemas, usuario),
                  AprovacaoPropostas = ObterPermissaoAcessoCard(GerCardsUsuarios.AprovacaoPropostas, usuario),
                  AvaliacaoSeminovos = ObterPermissaoAcessoCard(GerCardsUsuarios.AvaliacaoSeminovos, usuario),

@@ -32,7 +32,7 @@ namespace MelveLin.Geral.Modulos
                 var sqlCheck = sqlBuscaCodigosBenefFiscal(dados.Empresa, dados.CodigoTributacao);
                 sqlCheck += "AND BF.COD_BENEF_FISCAL = :CodigoBeneficioFiscal";
                 if (base.DbContext.ObterScalar<bool>(sqlCheck, new { dados.Empresa, dados.CodigoTributacao, dados.CodigoBeneficioFiscal }))
-                    throw new BeltaroException("Registro já existente!", status: 412);
+                    throw new BeltaroException("Registro já existente!", statusCode: 412);
 
                 string sql = @"INSERT INTO GER_CODTRIB_BENEFFISCAL
                                 VALUES
@@ -41,7 +41,7 @@ namespace MelveLin.Geral.Modulos
                 base.DbContext.Execute(sql, dados);
             }
             else
-                throw new BeltaroException("Não é possível inserir um registro inexistente!", status: 412);
+                throw new BeltaroException("Não é possível inserir um registro inexistente!", statusCode: 412);
         }
         public void AlteraCodigoBeneficioFiscal(CodigoBeneficioFiscalModel dados)
         {
@@ -51,7 +51,7 @@ namespace MelveLin.Geral.Modulos
                 var sqlCheck = sqlBuscaCodigosBenefFiscal(dados.Empresa, dados.CodigoTributacao);
                 sqlCheck += "AND BF.COD_BENEF_FISCAL = :CodigoBeneficioFiscal";
                 if (base.DbContext.ObterScalar<bool>(sqlCheck, new { dados.Empresa, dados.CodigoTributacao, dados.CodigoBeneficioFiscal }))
-                    throw new BeltaroException("Registro já existente!", status: 412);
+                    throw new BeltaroException("Registro já existente!", statusCode: 412);
 
                 string sql = @"UPDATE GER_CODTRIB_BENEFFISCAL
                                     SET EMPRESA = :Empresa,
@@ -64,7 +64,7 @@ namespace MelveLin.Geral.Modulos
                 base.DbContext.Execute(sql, dados);
             }
             else
-                throw new BeltaroException("Não é possível alterar um registro inexistente!", status: 412);
+                throw new BeltaroException("Não é possível alterar um registro inexistente!", statusCode: 412);
         }
         public void DeletaCodigoBeneficioFiscal(CodigoBeneficioFiscalModel dados)
         {
@@ -80,10 +80,10 @@ namespace MelveLin.Geral.Modulos
             if(codBenefFiscal.Length > 1)
             {
                 if (!codBenefFiscal.Substring(2).IsMatch("^[0-9]+$"))
-                    throw new BeltaroException("Os demais caracteres do código após as letras iniciais precisam ser números!", status: 412);
+                    throw new BeltaroException("Os demais caracteres do código após as letras iniciais precisam ser números!", statusCode: 412);
             }
             else
-                throw new BeltaroException("O código precisa ter mais de 1 caracter!", status: 412);
+                throw new BeltaroException("O código precisa ter mais de 1 caracter!", statusCode: 412);
         }
     }
 }

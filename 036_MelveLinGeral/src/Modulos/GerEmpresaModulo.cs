@@ -250,7 +250,7 @@ namespace MelveLin.Geral.Modulos
 			}
 			catch (System.Exception e)
 			{
-				throw new BeltaroException("Erro ao atualizar registro na tabela 'GER_EMPRESA'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + e.ToString(), "");
+				throw new BeltaroException("Erro ao atualizar registro na tabela 'GER_EMPRESA'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + e.ToString(), "", statusCode: null, source: null);
 			}
 		}
 

@@ -99,7 +99,7 @@ namespace MelveLin.Geral.Modulos
 
             // Upsert: updates when a row exists for the empresa/revenda/contato key, otherwise
             // inserts.
-            if (ExisteRegistro(request.Empresa, request.Revenda, request.Contato))
+            if (ObterRegistro(request.Empresa, request.Revenda, request.Contato) != null)
                 Put(request);
             else
                 Insert(request);

@@ -39,7 +39,7 @@ namespace MelveLin.Geral.Modulos
                 DbContext.Execute(delGrupoSql, new
                 {
                     grupo,
-                }, dbTransaction: transaction);
+                }, transaction: transaction);
 
 
                 DbContext.CommitTransaction(null);

@@ -1,3 +1,4 @@
+using MelveLin.DTO.Models.Updates;
 using System;
 using MelveLin.DTO.Exceptions;
 using MelveLin.DTO.Models.Geral;

@@ -1,3 +1,4 @@
+using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Utils;
 

@@ -1,3 +1,4 @@
+using MelveLin.DTO.Models;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -1,3 +1,4 @@
+using MelveLin.DTO.Models.Updates;
 using System;
 using System.Collections.Generic;
 using System.Data;

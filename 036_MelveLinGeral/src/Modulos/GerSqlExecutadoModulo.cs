@@ -1,3 +1,4 @@
+using MelveLin.DTO.Models.Updates;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Infra.Modulos;
 using System.Collections.Generic;

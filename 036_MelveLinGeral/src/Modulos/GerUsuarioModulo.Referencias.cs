@@ -592,7 +592,7 @@ namespace MelveLin.Geral.Modulos
             }
             catch (Exception e)
             {
-               throw new BeltaroException($"Erro ao atualizar registro na tabela 'GER_USUARIO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada."+e, "");
+               throw new BeltaroException($"Erro ao atualizar registro na tabela 'GER_USUARIO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada."+e, "", statusCode: null, source: null);
             }
         }
 

@@ -33,7 +33,7 @@ namespace MelveLin.Geral.Modulos
                         if (abrirModal)
                         {
                             var confirmacao = ConfiguracoesComunsDeDialogo.DialogoOk($"Vendedor possui atendimentos com prazo de validade expirado. (Função: {"153"})" + "\r\n" + $"Contatos: ({contatosEmAberto})");
-                            throw new BeltaroException("Operação necessita de confirmação", modalType: ModalType.Confirmacao, dataModal: confirmacao);
+                            throw new BeltaroException("Operação necessita de confirmação", statusCode: 208, source: confirmacao);
                         }
                         throw new BeltaroException($"Vendedor possui atendimentos com prazo de validade expirado. (Função: {"153"})" + "\r\n" + $"Contatos: ({contatosEmAberto})");
                     }
@@ -113,7 +113,7 @@ namespace MelveLin.Geral.Modulos
                         if (abrirModal)
                         {
                             var confirmacao = ConfiguracoesComunsDeDialogo.DialogoOk($"Vendedor possui atendimentos com prazo de validade expirado. (Função: {"153"})" + "\r\n" + $"Contatos: ({contatosEmAberto})");
-                            throw new BeltaroException("Operação necessita de confirmação", modalType: ModalType.Confirmacao, dataModal: confirmacao);
+                            throw new BeltaroException("Operação necessita de confirmação", statusCode: 208, source: confirmacao);
                         }
                         // Unlike the modal text, this message labels the list as the client's
                         // contacts.

@@ -145,7 +145,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// <param name="dt"> Data que sera buscada a semana</param>
         /// <param name="inicioDaSemana">por padrão começa na segunda feira</param>
         /// <returns>Data do inicio da semana</returns>
-        public static DateTime InicioDaSemana(DateTime dt, DayOfWeek inicioDaSemana = DayOfWeek.Monday)
+        public static DateTime InicioDaSemana(this DateTime dt, DayOfWeek inicioDaSemana = DayOfWeek.Monday)
         {
             // Adding 7 before the modulo keeps the result in 0..6, because C# % keeps the sign of
             // a negative left operand. For example, a Sunday (0) with a Monday (1) start gives (7
@@ -159,7 +159,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// </summary>
         /// <param name="time">Data que pegaremos a semana</param>
         /// <returns>Retorna o número da semana conforme ISO8601</returns>
-        public static int SemanaDoAnoISO8601(DateTime time)
+        public static int SemanaDoAnoISO8601(this DateTime time)
         {
             // FirstFourDayWeek alone can number late-December days differently from ISO 8601.
             // Moving Monday through Wednesday forward three days lands them on Thursday through
@@ -377,7 +377,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// <param name="year">ano que sera buscado a semana</param>
         /// <param name="week">semana do ano que deseja buscar</param>
         /// <param name="dayWeek">uma semana pode contar os dias de 2-pra-2 ou 1-pra-1</param>
-        public static DateTime? StartOfAWeek(int year, int week, int dayWeek = 1)
+        public static DateTime? StartOfAWeek(this int year, int week, int dayWeek = 1)
         {
             var gc = new GregorianCalendar();
 
@@ -401,7 +401,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// <summary>
         /// Método usado para encontrar o número da semana de acordo com a data
         /// </summary>
-        public static int WeekOfTheYear(DateTime dt)
+        public static int WeekOfTheYear(this DateTime dt)
         {
             var gc = new GregorianCalendar();
 
@@ -414,7 +414,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// <param name="year">ano que sera buscado a semana</param>
         /// <param name="week">semana do ano que deseja buscar</param>
         /// <param name="dayWeek">uma semana pode contar os dias de 2-pra-2 ou 1-pra-1</param>
-        public static DateTime EndOfAWeek(int year, int week, int dayWeek = 1)
+        public static DateTime EndOfAWeek(this int year, int week, int dayWeek = 1)
         {
             var startDate = StartOfAWeek(year, week, dayWeek);
 

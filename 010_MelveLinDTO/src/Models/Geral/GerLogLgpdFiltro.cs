@@ -2,6 +2,15 @@ namespace MelveLin.DTO.Models.Geral
 {
     public class GerLogLgpdFiltro
     {
+        public GerLogLgpdFiltro()
+        {
+        }
+
+        public GerLogLgpdFiltro(List<GerLogLgpd> filtro)
+        {
+            Filtro = filtro;
+        }
+
         public List<GerLogLgpd> Filtro { get; set; }
     }
 }

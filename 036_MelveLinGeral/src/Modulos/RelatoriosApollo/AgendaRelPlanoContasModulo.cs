@@ -71,17 +71,17 @@ namespace MelveLin.Geral.Modulos.RelatoriosApollo
         {
             if (menu != -106035)
                 throw new BeltaroException(
-                    mensagemDoUsuario: "Método disponível somente para Relatório de Plano de Contas",
-                    mensagemDesenvolvedor: $"Menu inválido: {menu}",
-                    stackTrace: new StackTrace(true));
+                    message: "Método disponível somente para Relatório de Plano de Contas",
+                    detailedMessage: $"Menu inválido: {menu}",
+                    stack: new StackTrace(true));
 
             var agendamentos = modulo.ObterAgendamentos(menu, contador);
             // Only a null result is caught here; an empty list would fail at the [0] index below.
             if (agendamentos == null)
                 throw new BeltaroException(
-                    mensagemDoUsuario: "Contador indisponível para Agendamento de Relatório de Plano de Contas",
-                    mensagemDesenvolvedor: $"Contador inválido: {contador}",
-                    stackTrace: new StackTrace(true));
+                    message: "Contador indisponível para Agendamento de Relatório de Plano de Contas",
+                    detailedMessage: $"Contador inválido: {contador}",
+                    stack: new StackTrace(true));
 
             return new AgendaRelPlanoContasModel(agendamentos[0]);
         }

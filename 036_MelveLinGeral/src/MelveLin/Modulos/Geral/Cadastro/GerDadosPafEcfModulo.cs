@@ -3,7 +3,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using System;
 using System.Collections.Generic;
-using static MelveLin.Infra.Modulos.DbContextModulo;
 
 namespace MelveLin.Modulos.Geral.Cadastro
 {
@@ -269,7 +268,7 @@ namespace MelveLin.Modulos.Geral.Cadastro
             DbContext.Execute(query, model);
 
             _funcoesGerais.GravaLogAlteracao(1, 1, "A", "GER_DADOS_PAF_ECF", 
-                model.laudoMD5 + "-" + model.UF, dadosOriginal: dadossistema, dadosNovo:model, funcionalidade:null);
+                model.laudoMD5 + "-" + model.UF, objAnterior: dadossistema, objAtual: model);
         }
         /// <summary>
         /// Reads the row first because after the delete it is gone and the log needs its contents.
