@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SaleForceHyundaiProposal_cModel;
+using SaleForceZalvirioProposal_cModel;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.SisLog.Modulo;

@@ -14,9 +14,9 @@ namespace APISalesForceTokenModulo
     public class SaleForceHyundaiTokenModulo : BaseModulo
     {
 
-        public SaleForceHyundaiTokenModel GetTokenAPI(string client_id, string client_secret,string empresa,string revenda)
+        public SaleForceZalvirioTokenModel GetTokenAPI(string client_id, string client_secret,string empresa,string revenda)
         {
-            SaleForceHyundaiTokenModel resultado = new SaleForceHyundaiTokenModel();
+            SaleForceZalvirioTokenModel resultado = new SaleForceZalvirioTokenModel();
 
             // Only the first missing credential is reported; a non-empty msgValidacao skips the
             // request entirely and is returned as the result.
@@ -54,7 +54,7 @@ namespace APISalesForceTokenModulo
 
                 // The whole result is replaced by the server response, so any validation message
                 // set earlier is not kept on this path.
-                resultado = JsonConvert.DeserializeObject<SaleForceHyundaiTokenModel>(response.Content);
+                resultado = JsonConvert.DeserializeObject<SaleForceZalvirioTokenModel>(response.Content);
             }
 
             return resultado;

@@ -1,9 +1,7 @@
 using Dapper;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.Infra.Exceptions;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Utils.Infra;
 using Newtonsoft.Json;
 using RestSharp;
 using System;

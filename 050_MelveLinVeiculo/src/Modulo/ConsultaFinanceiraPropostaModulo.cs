@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Compartilhado;
 using MelveLin.DTO.Models.Financeiro.Compartilhado;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Geral.Request;
@@ -9,7 +8,6 @@ using MelveLin.Financeiro.Compartilhado.Modulo;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Paginacao;
 using MelveLin.Modulos.Faturamento;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

@@ -9,7 +9,6 @@ using System.Transactions;
 using System.ComponentModel.DataAnnotations;
 using System.Linq.Expressions;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Infra.Filtros;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.Financeiro.Compartilhado.Modulo;

@@ -3,10 +3,10 @@ using System.Data;
 
 using MelveLin.Infra.Interfaces;
 using MelveLin.DTO.Models.veiculos;
-using MelveLin.DTO.Enumerators;
 using MelveLin.DTO.Filtros;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models;
+using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Results;
 using MelveLin.Infra.Modulos;
 

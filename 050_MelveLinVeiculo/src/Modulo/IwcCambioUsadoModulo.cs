@@ -1,9 +1,6 @@
 using MelveLin.Contabilidade.Modulo;
-using MelveLin.DTO.Activity;
 using MelveLin.DTO.Enums;
 using MelveLin.DTO.Models;
-using MelveLin.DTO.Models.Configuracoes;
-using MelveLin.DTO.Models.ContabilidadeModels;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Fabrica.GM.Modulo;
 using MelveLin.Fabrica.VW.Modulo;
@@ -11,7 +8,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.CNPComponentes.CNPFiltersAspect;
 using System.Collections.Generic;
 using System.Data.Common;
 using MelveLin.DTO.Models.Veiculo;

@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Infra.Modulos;
 using MelveLin.Veiculo.Modulo;
-using MelveLin.Veiculo.Relatorios.DataSets;
 using System;
 using System.Data;
 using System.Text;

@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Infra.Modulos;
-using MelveLin.Veiculo.Relatorios.DataSets;
 using System.Data;
 
 namespace MelveLin.Veiculo.Modulo

@@ -6,7 +6,6 @@ namespace MelveLin.Veiculo.Modulo
     using MelveLin.Geral.Modulos;
     using MelveLin.Geral.Modulos.Cadastro.Usuarios;
     using MelveLin.Infra.Modulos;
-    using MelveLin.Veiculo.Relatorios.DataSets;
     using System.Collections.Generic;
     using System.Linq;
 

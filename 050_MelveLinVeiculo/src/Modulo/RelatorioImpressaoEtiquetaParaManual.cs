@@ -8,7 +8,6 @@ namespace MelveLin.Veiculo.Modulo
     using MelveLin.Geral.Modulos.Cadastro.Usuarios;
     using MelveLin.Infra.Modulos;
     using MelveLin.Utils.CNPComponentes;
-    using MelveLin.Veiculo.Relatorios.DataSets;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -2,7 +2,6 @@ using AspNetCore.Reporting;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Veiculo.Relatorios.DataSets;
 
 namespace MelveLin.Veiculo.Modulo
 {

@@ -1,7 +1,6 @@
 using AspNetCore.Reporting;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Infra.Modulos;
-using MelveLin.Veiculo.Relatorios.DataSets;
 using System.Text;
 
 namespace MelveLin.Veiculo.Modulo

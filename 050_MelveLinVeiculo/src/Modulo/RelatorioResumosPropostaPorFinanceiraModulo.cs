@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Veiculo.Relatorios.DataSets;
 
 namespace MelveLin.Veiculo.Modulo
 {

@@ -5,7 +5,6 @@ using MelveLin.DTO.Models.Veiculo.Atendimento;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Modulos;
-using MelveLin.Veiculo.Relatorios.DataSets;
 using System.Text;
 
 namespace MelveLin.Veiculo.Modulo

@@ -10,7 +10,6 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Seguranca.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.DMSComponentes;
 using MelveLin.Utils.Enums;
 using MelveLin.Utils.Extensions;
 using Newtonsoft.Json;

@@ -7,7 +7,6 @@ namespace MelveLin.Veiculo.Modulo
     using Dapper;
     using iTextSharp.text;
     using iTextSharp.text.pdf;
-    using iTextSharp.text.pdf.parser;
     using MelveLin.DTO.Models.Geral;
     using MelveLin.ExceptionManager;
     using MelveLin.Faturamento.Modulo;

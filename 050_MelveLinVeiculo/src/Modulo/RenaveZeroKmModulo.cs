@@ -4,7 +4,6 @@ using System.Linq;
 using Dapper;
 using System.Timers;
 using MelveLin.Geral.Modulos;
-using MelveLin.SisLog.Modelos;
 using iTextSharp.text.pdf;
 using iTextSharp.text;
 using System.Security.Cryptography.X509Certificates;
@@ -18,19 +17,12 @@ using MelveLin.ExceptionManager;
 using System.Collections.Generic;
 using MelveLin.Utils;
 using MelveLin.Utils.Extensions;
-using MelveLin.Utils.Seguranca;
-using MelveLin.DTO.Models.Geral.Revenda;
-using MelveLin.DTO.Models.Geral.ParametroSistema;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Utils.Enums;
 using System.Text.RegularExpressions;
-using MelveLin.Utils.DataContem;
-using MelveLin.DTO.Models.Veiculo.VeiculoProposta;
 using System.Data.Common;
-using MelveLin.ExceptionManager.SuccessOutClass;
-using MelveLin.DTO.Models.Geral.MotivoDevolucao;
 using System.Collections;
 
 namespace MelveLin.Veiculo.Modulo

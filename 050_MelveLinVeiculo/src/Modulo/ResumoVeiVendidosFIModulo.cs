@@ -7,11 +7,8 @@ using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;
 using RestSharp;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Base.Framework;
 using Microsoft.IdentityModel.Tokens;
 using System.Linq;
-using MelveLin.DTO.Interfaces.Model.Veiculo;
-using MelveLin.DTO.Models.Vendas;
 
 namespace MelveLin.Veiculo.Modulo;
 

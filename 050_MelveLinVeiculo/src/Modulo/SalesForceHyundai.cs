@@ -1,6 +1,5 @@
 using System;
 using System.Security.Cryptography;
-using MelveLin.Infra.Dados;
 using MelveLin.DTO.Models;
 using System.Security.Cryptography.X509Certificates;
 using System.Text.Json;

@@ -1,7 +1,6 @@
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.ExceptionManager.Models;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;

@@ -4,7 +4,6 @@ using System.Linq;
 using MelveLin.Utils;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Attributes;
 using Dapper;
 using MelveLin.Geral;
 using MelveLin.Utils.CNPComponentes;

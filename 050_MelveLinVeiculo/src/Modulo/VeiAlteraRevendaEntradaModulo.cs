@@ -6,17 +6,12 @@ using System.Collections.Generic;
 using MelveLin.Utils;
 using Newtonsoft.Json;
 using Dapper;
-using MelveLin.Utils.Utils;
 using MelveLin.Infra.Modulos;
-using MelveLin.Utils.Enum;
-using MelveLin.DTO.Globals;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models;
-using MelveLin.DTO.Models.Compartilhadas;
 using MelveLin.Geral;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.Utils.Enum.Trava;
 
 namespace MelveLin.Veiculo.Modulo
 {

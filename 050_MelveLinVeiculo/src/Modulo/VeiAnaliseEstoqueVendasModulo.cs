@@ -8,8 +8,6 @@ using MelveLin.DTO;
 using MelveLin.DTO.Models.Contabilidade;
 using MelveLin.DTO.Models.Fabrica.Drabetix;
 using MelveLin.DTO.Models.Financeiro;
-using MelveLin.DTO.Models.FMovimento;
-using MelveLin.DTO.Models.Geral.Loja;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Drabetix.Modulo;

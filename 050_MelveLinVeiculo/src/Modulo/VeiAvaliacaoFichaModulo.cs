@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using MelveLin.DTO.Models;
-using MelveLin.DTO.Models.Gerenciamento.Usuario;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Interfaces;

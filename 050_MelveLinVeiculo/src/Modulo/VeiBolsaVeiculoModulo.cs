@@ -6,7 +6,6 @@ using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Models.Veiculo.Atendimento;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
-using MelveLin.Geral.Paginacao;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;

@@ -4,7 +4,6 @@ using MelveLin.DTO.Base;
 using MelveLin.DTO.Interfaces.Veiculos;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
-using MelveLin.Geral.Paginacao;
 using MelveLin.Geral;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;

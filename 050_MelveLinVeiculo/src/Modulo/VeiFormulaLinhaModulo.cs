@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using Dapper;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.Infra.Extensoes;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;

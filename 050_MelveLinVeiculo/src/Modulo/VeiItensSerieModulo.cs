@@ -6,7 +6,6 @@ using System.Data.Common;
 using MelveLin.DTO.Models.Veiculo.Cadastro;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Repositorio.Interfaces;
 using MelveLin.DTO;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;

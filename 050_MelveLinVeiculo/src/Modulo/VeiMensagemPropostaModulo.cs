@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
-using MelveLin.Utils._Dados;
 using MelveLin.Infra.Interfaces;
 
 using System;

@@ -1,4 +1,3 @@
-using MelveLin.DTO.AppInfo;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

@@ -1,10 +1,8 @@
 using MelveLin.Contabilidade.Modulo;
 using MelveLin.DTO.Interfaces.VeiculoCompartilhado;
 using MelveLin.DTO.Models.Contabilidade;
-using MelveLin.DTO.Models.Fabricas.VW;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.OficinaClube;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.VW.Modulo;
@@ -20,10 +18,7 @@ using System.Data;
 using System.Linq;
 using System.Data.Common;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
-using MelveLin.DTO.Models.WebParametrizacao;
 using System.Linq.Expressions;
-using static MelveLin.Utils.QueryUtils;
-using MelveLin.DTO.Models.VeiculoCompartilhado.CarroReserva;
 
 namespace MelveLin.Veiculo.Modulo
 {

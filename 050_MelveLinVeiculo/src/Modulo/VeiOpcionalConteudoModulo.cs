@@ -9,7 +9,6 @@ using Dapper;
 using DTO.Models;
 using DTO.Filtros;
 using DTO.Models.VeiculoCompartilhado;
-using Utils.Assinatura;
 using Geral;
 using Utils;
 using DTO.Models.Veiculo;

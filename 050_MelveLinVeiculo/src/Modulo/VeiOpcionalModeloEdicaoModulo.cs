@@ -8,7 +8,6 @@ using Dapper;
 using DTO.Models;
 using DTO.Filtros;
 using DTO.Models.VeiculoCompartilhado;
-using Utils.Assinatura;
 using System.Linq;
 using Geral;
 using Utils;

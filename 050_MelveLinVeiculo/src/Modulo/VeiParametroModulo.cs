@@ -1,17 +1,12 @@
 using Dapper;
-using MelveLin.DTO.Models.Comum.Meta;
 using MelveLin.DTO.Models.Contabilidade;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.VW.Metodos.Modulos;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Core.VinculoFuncionarios;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Util;
 using MelveLin.Seguranca.Modulo;
-using MelveLin.SisLog.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using System;

@@ -88,11 +88,11 @@ namespace MelveLin.Veiculo.Modulo
             return retorno;
         }
 
-        public SaleForceHyundaiProposal_cModel.ProposalCModel GetModeloPropostaSalesForce(int Empresa, int Revenda, int Proposta)
+        public SaleForceZalvirioProposal_cModel.ProposalCModel GetModeloPropostaSalesForce(int Empresa, int Revenda, int Proposta)
         {
             string sql = GetSqlPropostaCompleta("Hyundai");
-            CNPUtils.AlterarAliasSQL(typeof(SaleForceHyundaiProposal_cModel.ProposalCModel), ref sql);
-            var retorno = DbContext.Obter<SaleForceHyundaiProposal_cModel.ProposalCModel>(sql, new { Empresa, Revenda, Proposta });
+            CNPUtils.AlterarAliasSQL(typeof(SaleForceZalvirioProposal_cModel.ProposalCModel), ref sql);
+            var retorno = DbContext.Obter<SaleForceZalvirioProposal_cModel.ProposalCModel>(sql, new { Empresa, Revenda, Proposta });
 
             if (retorno != null)
             {
@@ -126,8 +126,8 @@ namespace MelveLin.Veiculo.Modulo
                 retorno.CustomerPostalCode__c = Convert.ToInt64(retorno.CustomerPostalCode__c).ToString("00000000");
 
                 sql = GetSQLFormaPgtopropostaHYUN();
-                CNPUtils.AlterarAliasSQL(typeof(SaleForceHyundaiProposal_cModel.ProposalPaymentTypesL), ref sql);
-                retorno.ProposalPaymentTypes__l = DbContext.ObterLista<SaleForceHyundaiProposal_cModel.ProposalPaymentTypesL>(sql, new { Empresa, Revenda, Proposta, Negociacao = negociacao }, asNoLock: true);
+                CNPUtils.AlterarAliasSQL(typeof(SaleForceZalvirioProposal_cModel.ProposalPaymentTypesL), ref sql);
+                retorno.ProposalPaymentTypes__l = DbContext.ObterLista<SaleForceZalvirioProposal_cModel.ProposalPaymentTypesL>(sql, new { Empresa, Revenda, Proposta, Negociacao = negociacao }, asNoLock: true);
 
                 // If the proposal number is not numeric, IdNegociacao stays 0 and the accessory
                 // query runs with proposal 0.
@@ -166,7 +166,7 @@ namespace MelveLin.Veiculo.Modulo
         /// "2024-03-15". Only ApprovalDate__c keeps the time. A value in any other format is left
         /// untouched.
         /// </summary>
-        private static void FormatarDatasJson(ref SaleForceHyundaiProposal_cModel.ProposalCModel proposta)
+        private static void FormatarDatasJson(ref SaleForceZalvirioProposal_cModel.ProposalCModel proposta)
         {
             if (DateTime.TryParseExact(proposta.CreatedDate__c, "MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out var createdDate))
                 proposta.CreatedDate__c = createdDate.ToString("yyyy-MM-dd");
@@ -240,7 +240,7 @@ namespace MelveLin.Veiculo.Modulo
             return lista;
         }
 
-        private static void ValidaCancelamentoPropostaSalesForce(ref SaleForceHyundaiProposal_cModel.ProposalCModel proposta)
+        private static void ValidaCancelamentoPropostaSalesForce(ref SaleForceZalvirioProposal_cModel.ProposalCModel proposta)
         {
             // Status 3 marks a cancelled proposal. When its invoice is also cancelled, the invoice
             // key moves to the refund field and the key is cleared.

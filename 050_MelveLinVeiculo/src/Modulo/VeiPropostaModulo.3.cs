@@ -1,6 +1,3 @@
-using MelveLin.Infra.Comum;
-using MelveLin.Infra.Contexto;
-using MelveLin.Infra.Helper;
 using MelveLin.Infra.Modulos;
 
 namespace MelveLin.Veiculo.Modulo

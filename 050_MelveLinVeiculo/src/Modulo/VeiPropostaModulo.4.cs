@@ -9,7 +9,6 @@ using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra;
 using MelveLin.DTO;
-using MelveLin.Utils.Streams;
 using Dapper;
 using MelveLin.Geral.Modulo;
 using MelveLin.Utils;
@@ -17,20 +16,15 @@ using MelveLin.Geral;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Contabilidade.Modulo;
-using MelveLin.Utils.Emails;
 using System.Net.Mail;
 using System.Net.Mime;
 using QRCoder;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
-using MelveLin.Utils.Linq;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Seguranca;
-using MelveLin.DTO.Models.VeiculoMonitoramentoPrecoAtualizacao;
 using AspNetCore.Reporting;
-using MelveLin.DTO.Models.VeiEntregaCliente;
 using MelveLin.DTO.Models.Arquivos;
-using MelveLin.DTO.Models.VeiculoStatus;
 
 namespace MelveLin.Veiculo.Modulo
 {

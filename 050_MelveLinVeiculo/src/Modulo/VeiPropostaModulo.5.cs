@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using MelveLin.DTO.Models.Veiculo;
+using MelveLin.DTO.Models.Venda.Proposta;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Infra;

@@ -1,38 +1,19 @@
-using MelveLin.Contabilidade.Models.Lancamentos;
 using MelveLin.DTO.Enums;
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
-using MelveLin.DTO.Models.Fabrica.Renault.PropostaRenault;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Financeiro;
-using MelveLin.DTO.Models.Drabetix;
 using MelveLin.DTO.Models.Seguranca;
-using MelveLin.DTO.Models.VAD;
 using MelveLin.DTO.Models.Veiculo;
+using MelveLin.DTO.Models.VeiculoCompartilhado;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Chrysler;
-using MelveLin.Fabrica.Chrysler.Integracao.EnviaNotificacao.NotificaContato;
-using MelveLin.Fabrica.Ralretor.Models;
 using MelveLin.Fabrica.Ford;
-using MelveLin.Fabrica.GM.Util;
-using MelveLin.Fabrica.Drabetix.Negocio;
-using MelveLin.Fabrica.Drabetix.Vendas.Entidades.Models.Proposta;
-using MelveLin.Fabrica.Drabetix.Vendas.Ped_Quotation.Modulo;
-using MelveLin.Fabrica.Drabetix.Vendas.Servicos.Proposta;
-using MelveLin.Fabrica.Tordavik.Modelo;
-using MelveLin.Fabrica.Renault.Negocio;
-using MelveLin.Fabrica.Renault.Negocio.Proposta;
-using MelveLin.Financeiro.Tabelas.Servico.Tabelas;
 using MelveLin.Geral;
-using MelveLin.Geral.FuncoesFaturamento;
 using MelveLin.Geral.Models;
 using MelveLin.Infra;
-using MelveLin.Infra.Enums;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Modulos;
-using MelveLin.QRCode;
-using MelveLin.Seguranca.Modulos;
-using MelveLin.SisLog.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -41,7 +22,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Transactions;
-using static MelveLin.DTO.Enums.Enumerado.Seguranca;
 
 namespace MelveLin.Veiculo.Modulo
 {

@@ -6,7 +6,6 @@ using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Veiculo.Atendimento;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
-using MelveLin.Geral.Modelo.Cadastro.Usuarios;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Financeiro.Compartilhado.Modulo;
 

@@ -2,7 +2,6 @@ using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
-using MelveLin.Infra.Attributes;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using System.Collections.Generic;

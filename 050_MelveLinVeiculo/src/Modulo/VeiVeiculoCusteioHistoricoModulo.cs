@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using MelveLin.Common;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.Infra.CustomDynamicParameters;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.Extensions;

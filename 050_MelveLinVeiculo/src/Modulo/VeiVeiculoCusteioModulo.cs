@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using MelveLin.Common;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
-using MelveLin.Infra.CustomDynamicParameters;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.Extensions;

@@ -8,7 +8,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Renault.Modulo;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral;
-using MelveLin.Infra.Objetos;
 using MelveLin.Seguranca.Modulo;
 using MelveLin.Utils;
 using System;

@@ -1,4 +1,3 @@
-using MelveLin.Contabilidade.Modulos;
 using MelveLin.DTO.Interfaces.Veiculos;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Fabrica.Chrysler;
@@ -11,7 +10,6 @@ using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Repositorios;
 using MelveLin.Seguranca.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using System;
@@ -20,11 +18,8 @@ using System.Data;
 using System.Linq;
 using MelveLin.ExceptionManager;
 using static Dapper.SqlMapper;
-using MelveLin.Infra.Constantes;
 using MelveLin.Utils;
-using MelveLin.DTO.Models.Producao;
 using MelveLin.DTO.Interfaces.Mobile;
-using MelveLin.DTO.Models.Ambiente;
 using MelveLin.Fabrica.Renault.Modulo;
 
 namespace MelveLin.Veiculo.Modulo

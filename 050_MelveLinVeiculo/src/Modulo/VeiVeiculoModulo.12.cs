@@ -9,10 +9,8 @@ using MelveLin.DTO.Models.Peca;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Veiculo.Atendimento;
-using MelveLin.Project.Util.Enums;
 using MelveLin.Geral;
 using System.Collections.Generic;
-using MelveLin.DTO.Models.Usado;
 using System.Data;
 using System.Data.Common;
 using System;
@@ -26,7 +24,6 @@ using Microsoft.Extensions.DependencyInjection;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Faturamento.Modulo.BeltaroMessage;
 
 namespace MelveLin.Veiculo.Modulo
 {

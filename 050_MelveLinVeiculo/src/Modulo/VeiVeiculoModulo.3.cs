@@ -6,16 +6,13 @@ using System.Collections.Generic;
 using System.Linq;
 using MelveLin.Utils;
 using MelveLin.ExceptionManager;
-using MelveLin.SisLogManager;
 using MelveLin.Geral;
 using MelveLin.Financeiro.Compartilhado;
 using MelveLin.DTO.Models.Peca;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Contabilidade.Modulo;
-using MelveLin.Seguranca.Area;
 using MelveLin.DTO.Requests.Veiculo;
-using MelveLin.DTO.Requests.Peca;
 using System.Data;
 
 

@@ -7,7 +7,6 @@ using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Infra.Modulos;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Types;
 using MelveLin.Utils;
 using MelveLin.Geral;
 using MelveLin.DTO.Requests.Geral;

@@ -1,11 +1,9 @@
 using MelveLin.DTO.Interfaces.Veiculos;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
-using MelveLin.Infra.Enums;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.RelatoriosUtils;
 using Dapper;
 using System.Collections.Generic;
 

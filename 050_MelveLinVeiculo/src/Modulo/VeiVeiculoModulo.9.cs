@@ -8,24 +8,12 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Fabrica.VW.Modulo;
-using MelveLin.Fabrica.Drabetix.Modelo.Veiculo;
-using MelveLin.Fabrica.Drabetix.Modelo.Integracao;
 using MelveLin.SisLog;
 using System.Xml.Schema;
-using MelveLin.DTO.Models.Comunicacao.EmailSMTP;
-using MelveLin.Comunicacao.Modulos;
-using MelveLin.Comunicacao.Modulo;
 using MelveLin.DTO.Models.Comunicacao;
-using MelveLin.DTO.DtsParmRelatorioRequest;
 using MelveLin.Geral.Modulos;
-using MelveLin.DTO.Models.Fabrica.Financeiro;
-using MelveLin.Report.Models;
 using MelveLin.Fabrica.Chrysler.Modulo;
-using MelveLin.DTO.Models.DadosAdicionais;
 using MelveLin.Fabrica.Renault.Modulo;
-using MelveLin.Comunicacao.Orm.BD;
-using MelveLin.Financeiro.Compartilhado.BD;
-using MelveLin.DTO.Models.IntegracaoWanci;
 using MelveLin.DTO.Enum;
 
 namespace MelveLin.Veiculo.Modulo

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Filters.Veiculos;
 using MelveLin.DTO.Interfaces.Veiculos;
 using MelveLin.DTO.Results.Veiculo;
 using MelveLin.Fabrica.VW;
@@ -7,12 +6,9 @@ using MelveLin.Infra.Modulos;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
-using MelveLin.DTO.Parameters.Veiculo;
 using Newtonsoft.Json;
 using System.Net.Http;
-using MelveLin.Seguranca.Modulos;
 using MelveLin.Fabrica.Ford;
-using MelveLin.DTO.Filters.Oficina;
 
 namespace MelveLin.Veiculo.Modulo
 {

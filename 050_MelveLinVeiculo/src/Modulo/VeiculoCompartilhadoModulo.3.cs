@@ -6,7 +6,6 @@ using MelveLin.DTO.Interfaces.VeiculoCompartilhado;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils;
 using MelveLin.ExceptionManager;
-using MelveLin.Utils.Util;
 using System.Dynamic;
 
 namespace MelveLin.Veiculo.Modulo

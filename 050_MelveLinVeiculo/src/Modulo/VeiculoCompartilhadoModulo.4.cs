@@ -1,17 +1,14 @@
 using MelveLin.DTO.Interfaces.VeiculoCompartilhado;
-using MelveLin.DTO.Models.ContasReceber;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Drabetix.Modulo; 
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Paginacao;
 using MelveLin.SisLog.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using static MelveLin.DTO.Enums.ApiEnum;
 
 namespace MelveLin.Veiculo.Modulo
 {

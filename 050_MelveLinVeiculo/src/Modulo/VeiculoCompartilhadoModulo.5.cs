@@ -2,14 +2,12 @@ namespace MelveLin.Veiculo.Modulo
 {
     #region Includes
     using MelveLin.Infra.Modulos;
-    using MelveLin.Infra.UnitOfWork;
     using MelveLin.DTO.Models.Veiculo;
     using MelveLin.ExceptionManager;
     using System;
     using MelveLin.DTO.Models.Geral;
     using System.Collections.Generic;
     using MelveLin.Utils;
-    using MelveLin.DTO.ModelsJson.Veiculo;
     using System.Data;
     using MelveLin.Utils.CNPComponentes;
     using System.Data.Common;

@@ -1,7 +1,6 @@
 using MelveLin.DTO.Interfaces.VeiculoCompartilhado;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Geral.Modulo;
-using MelveLin.Infra.Constantes;
 using MelveLin.Infra.Modulos;
 using MelveLin.Seguranca.Modulo;
 using MelveLin.Utils;

@@ -8,7 +8,7 @@ using MelveLin.DTO.Models.Contabilidade;
 using MelveLin.DTO.Interfaces.VeiculoCompartilhado;
 using MelveLin.Utils;
 using MelveLin.Utils.FENLEMEXComponentes;
-using static MelveLin.Utils.FENLEMEXComponentes.StringExtensionMethods;
+using static MelveLin.Utils.CNPComponentes.StringExtensionMethods;
 using static MelveLin.Utils.FENLEMEXComponentes.FENLEMEXUtils;
 
 namespace MelveLin.Veiculo.Modulo

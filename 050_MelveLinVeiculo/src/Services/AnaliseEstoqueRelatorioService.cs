@@ -7,7 +7,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Veiculo.Modulo;
-using MelveLin.Veiculo.Relatorios.DataSets;
 using MimeKit;
 using System;
 using System.Linq;

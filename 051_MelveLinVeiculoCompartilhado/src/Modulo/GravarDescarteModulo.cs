@@ -7,16 +7,13 @@ using MelveLin.Fabrica.Ralretor.Modulo;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Fabrica.Ralretor;
 using Microsoft.IdentityModel.Tokens;
-using MelveLin.Geral.Enums;
 using MelveLin.VeiculoCompartilhado.Model;
-using MelveLin.CRM.Enums;
 using MelveLin.Pecas.Modulo;
 using MelveLin.CRM.Modulo;
 using MelveLin.Fabrica.Selrozo.Modulo;
 using MelveLin.Fabrica.Lorneren.Modulo;
 using MelveLin.Fabrica.Drabetix.Modulo;
 using MelveLin.Fabrica.GM.Modulo;
-using MelveLin.CRM.Interfaces;
 using MelveLin.DTO.Models.CRM;
 
 namespace MelveLin.VeiculoCompartilhado.Modulo

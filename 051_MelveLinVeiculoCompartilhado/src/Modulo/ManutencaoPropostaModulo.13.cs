@@ -1,38 +1,22 @@
 using MelveLin.DTO.Exceptions;
-using MelveLin.DTO.Interfaces.BO.VeiculoCompartilhado;
-using MelveLin.DTO.Interfaces.Business.VeiculoCompartilhado;
-using MelveLin.DTO.Interfaces.DAO;
-using MelveLin.DTO.Interfaces.DAO.VeiculoCompartilhado;
 using MelveLin.DTO.Interfaces.VeiculoCompartilhado;
 using MelveLin.DTO.Models.CRM;
-using MelveLin.DTO.Models.Enum;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Infra;
-using MelveLin.DTO.Models.Manager;
-using MelveLin.DTO.Models.Manager.VeiculoCompartilhado;
-using MelveLin.DTO.Models.Mobile.VeiculoCompartilhado;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Relatorios;
 using MelveLin.DTO.Models.Seguranca;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
-using MelveLin.DTO.Models.VeiculoCompartilhado.ConsultaAnaliseCredito;
-using MelveLin.DTO.Models.VeiculoCompartilhado.ConsultaAnaliseCredito.ConsultaDocumentosPF;
-using MelveLin.DTO.Models.VeiculoCompartilhado.TabelaComissao;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Models.Veiculo.IncomingOrder;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
-using MelveLin.Infra.DbContexts;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Manager.Modulos.DealerControl.Mobile;
-using MelveLin.Manager.Modulos.DealerControl.VeiculoCompartilhado;
 using MelveLin.Oficina.Modulos;
 using MelveLin.Pecas.Modulo;
-using MelveLin.Seguranca.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.VisualBasic;
@@ -42,7 +26,6 @@ using System.Collections.Generic;
 using System.Dynamic;
 using System.Globalization;
 using System.Linq;
-using static MelveLin.Utils.EnumeradoresVB;
 
 
 namespace MelveLin.VeiculoCompartilhado.Modulo

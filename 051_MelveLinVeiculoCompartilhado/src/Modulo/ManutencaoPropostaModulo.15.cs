@@ -5,24 +5,15 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.DTO.Results.VeiculoCompartilhado.Proposta;
 using MelveLin.DTO.Models.Seguranca;
-using MelveLin.DTO.Models.VeiculoCompartilhado.Proposta;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Request;
 using MelveLin.DTO.Results.Veiculo;
 using MelveLin.Utils;
 using MelveLin.DTO.Models.Fabrica.Lorneren;
-using MelveLin.DTO.Results.Fabrica.Lorneren;
 using MelveLin.Seguranca.Modulo;
-using MelveLin.DTO.Results.VeiculoCompartilhado.Simulador;
 using Retorno = MelveLin.DTO.Models.Retorno;
-using MelveLin.DTO.Models.Intermediario.IntermediarioIntegrações;
-using MelveLin.DTO.Results.Veiculo.Relatorio;
-using MelveLin.Fabrica.VW.Modulo.VWPromocao;
-using MelveLin.Fabrica.VW.DTO.Models.VWPromocao;
 using System.Text.Json;
-using MelveLin.Geral.Modulo.Vendedor;
 using MelveLin.Geral.Modulo;
-using MelveLin.Geral.Modulo.Models;
 
 namespace MelveLin.VeiculoCompartilhado.Modulo
 {

@@ -7,10 +7,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using MelveLin.Infra.Modulos;
 using MelveLin.Geral.Modulos;
-using MelveLin.Utils.Helpers;
-using MelveLin.Infra.Const;
 using MelveLin.Utils.Geral;
-using MelveLin.Utils.Validacao;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Extensions;
 
@@ -31,7 +28,6 @@ using MGerMarca = MelveLin.Geral.Modulos.GerMarcaModulo;
 
 
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.DTO.Models.Veiculo.EntidadeModel;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models;
@@ -41,9 +37,6 @@ using MelveLin.DTO.Requests.VeiculoCompartilhado.Proposta;
 using MelveLin.DTO.Requests.VeiculoCompartilhado;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Results.Pecas;
-using MelveLin.DTO.Requests.Oficina.OficinaDTO;
-using MelveLin.DTO.Models.Pecas.EntityModel;
-using MelveLin.DTO.Models.Pecas.EstoqueDisponivel;
 using MelveLin.DTO.Enum;
 using MelveLin.DTO.Requests.Geral;
 using MelveLin.DTO.Models.Veiculo.Proposta;

@@ -4,24 +4,12 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Net;
-using MelveLin.Apis.Responses.Veiculo.Venda.Proposta;
-using MelveLin.DTO.Entitys.Configuracao;
-using MelveLin.DTO.Entitys.Veiculo;
 using MelveLin.DTO.Requests.VeiculoCompartilhado.Proposta;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.Ralretor.Modulos;
-using MelveLin.Fabrica.Ralretor.Utils;
 using MelveLin.Geral.Modulos;
-using MelveLin.Geral.Modulos.Configuracao;
-using MelveLin.Infra.Exceptions;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Tables.Veiculo;
 using MelveLin.Utils;
-using MelveLin.Utils.Constantes;
-using MelveLin.Utils.Entidades;
 using MelveLin.Utils.Geral;
-using MelveLin.Utils.Model.Geral;
-using MelveLin.Utils.Model.Modulos;
 
 #endregion
 

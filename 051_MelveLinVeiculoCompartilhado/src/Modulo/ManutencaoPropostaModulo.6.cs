@@ -1,11 +1,7 @@
 using MelveLin.DTO.Models.VeiculoCompartilhado;
-using MelveLin.DTO.Parametros.Request;
-using MelveLin.DTO.Parametros.Response;
 using MelveLin.DTO.Models;
-using MelveLin.DTO.Models.CrossCutting;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.DTO.Models.Utils;
 using MelveLin.Infra;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
@@ -22,16 +18,10 @@ using MelveLin.Seguranca.Modulo;
 using MelveLin.Oficina.Modulo;
 using MelveLin.VeiculoCompartilhado.Modulo;
 using MelveLin.Geral.Modulo;
-using MelveLin.Utils.CNPComponentes.Tokens;
 using MelveLin.Veiculo.Modulo;
 using Microsoft.Reporting.NETCore;
 using MelveLin.CRM.Modulo;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.Prime;
-using MelveLin.Fabrica.Prime.Modulo;
-using MelveLin.Adquirente.Pagarme.Modulo;
-using MelveLin.Adquirente.Pagarme.Integracao;
-using MelveLin.DTO.Parametros.MongoDB;
 
 namespace MelveLin.VeiculoCompartilhado.Modulo
 {

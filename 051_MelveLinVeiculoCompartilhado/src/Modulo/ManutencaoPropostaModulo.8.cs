@@ -1,26 +1,14 @@
-using MelveLin.DTO.DetachedCriteria;
-using MelveLin.DTO.Helpers;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Mobile.Veiculos;
-using MelveLin.DTO.Models.VeiculoCompartilhado.Proposta;
 using MelveLin.DTO.Requests.VeiculoCompartilhado.Proposta;
-using MelveLin.DTO.Returns;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.DTO.Returns.VeiculoCompartilhado;
-using MelveLin.DTO.Returns.VeiculoCompartilhado.Proposta;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Geral.Services;
-using MelveLin.Infra.DAO.Implementacoes;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.Helpers;
 using MelveLin.Utils;
-using MelveLin.Utils.AttributeExtensions;
 
 using MelveLin.ExceptionManager;
-using static MelveLin.Utils.BeltaroEnums;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Fabrica.Ford.Modulo;
@@ -28,11 +16,8 @@ using MelveLin.Fabrica.GM.Modulo;
 using MelveLin.DTO.Models.Pecas;
 using System.Linq;
 using System;
-using MelveLin.Utils.Log;
-using MelveLin.Utils.Json;
 using MelveLin.Pecas.Modulo;
 using MelveLin.Fabrica.Lorneren.Modulo;
-using MelveLin.Geral.Interface;
 
 namespace MelveLin.VeiculoCompartilhado.Modulo
 {

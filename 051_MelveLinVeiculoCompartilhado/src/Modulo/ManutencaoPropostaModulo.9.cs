@@ -1,19 +1,12 @@
 using MelveLin.CRM.Modulo;
-using MelveLin.DTO.Enum.Veiculo;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.DTO.Requests.Oficina.ManutencaoFicha;
-using MelveLin.DTO.Requests.VeiculoCompartilhado.Negociacao;
 using MelveLin.DTO.Requests.VeiculoCompartilhado.Proposta;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Fabrica.Lorneren.Modulo;
 using MelveLin.Fabrica.Drabetix.Modulo;
-using MelveLin.Fabrica.Selrozo.Modulo.GetPedido;
 using MelveLin.Fabrica.VW.Modulo;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Exceptions;
-using MelveLin.Infra.Helpers;
-using MelveLin.Infra.Dto.Response;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
@@ -26,14 +19,11 @@ using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
 using Dapper;
 using Microsoft.Extensions.Localization;
-using MelveLin.DTO.Requests.Mobile.Sidebar;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Seguranca.Modulo;
 using MelveLin.Infra;
 using MelveLin.Infra.Interfaces;
-using MelveLin.Mobile.Dto.Request.Mktplace;
 using static MelveLin.Utils.Conexao;
-using MelveLin.DTO.Requests.VeiculoCompartilhado.Formacao;
 
 namespace MelveLin.VeiculoCompartilhado.Modulo
 {

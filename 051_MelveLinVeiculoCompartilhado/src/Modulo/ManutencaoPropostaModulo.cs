@@ -22,7 +22,6 @@ using System.Linq;
 using System.Net;
 using Newtonsoft.Json;
 using System.Text.Json;
-using MelveLin.DTO.Models.Veiculo.ControleVendas;
 using MelveLin.Pecas.Modulo;
 
 #endregion Imports

@@ -1,35 +1,23 @@
-using MelveLin.Infra.Attributes;
 using MelveLin.Infra.Modulos;
-using MelveLin.DTO.Utils;
-using MelveLin.Infra.DataBase;
 using MelveLin.Utils.Enums;
-using MelveLin.Utils.Exceptions;
 
 using System;
 using System.Collections.Generic;
 
 using System.Linq;
 
-using MelveLin.Utils.Reflection;
 using MelveLin.Geral.Modulos;
-using MelveLin.Billing.Adapters;
 using System.Linq.Expressions;
 using MelveLin.Utils;
-using MelveLin.CRM.Adapters;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.Geral;
-using MelveLin.Sinc.Util;
-using MelveLin.Billing.Models;
 using MelveLin.CRM.Modulo;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
 using MelveLin.Fabrica.VW.Modulos;
 using MelveLin.Fabrica.Ford.Modulo;
-using MelveLin.Utils.TiposCustomizados;
 using MelveLin.Seguranca.Modulo;
-using MelveLin.Security.Api;
-using MelveLin.Utils.Logging;
 using AspNetCore.Reporting;
 using MelveLin.DTO.Models;
 

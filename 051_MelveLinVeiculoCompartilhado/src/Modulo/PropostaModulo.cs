@@ -1,7 +1,6 @@
 using System.Data;
 using System.Globalization;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
-using MelveLin.DTO.ViewModels.VeiculoCompartilhado;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;
 using MelveLin.Faturamento.Modulo;
@@ -13,7 +12,6 @@ using MelveLin.Utils.Extensions;
 using MelveLin.Utils.Geral;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.ExceptionManager;
-using MelveLin.DTO.EntityBase;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Veiculo;
 

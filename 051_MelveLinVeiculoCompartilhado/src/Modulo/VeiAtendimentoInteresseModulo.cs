@@ -8,7 +8,6 @@ using MelveLin.Infra.Modulos;
 using System;
 using System.Collections.Generic;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Oficina.DTO;
 
 namespace MelveLin.VeiculoCompartilhado.Modulo
 {

@@ -14,7 +14,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using MelveLin.Mobile.Modulo;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

@@ -18,18 +18,13 @@ using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.Oficina.Modulos;
-using MelveLin.DTO.Models.CacPropostaFirmOrder;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.Fabrica.Selrozo.Modulos;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.CRM.Modulo;
-using MelveLin.DTO.Models.Oficina.Simulacao;
-using MelveLin.Infra.Models;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Models.Veiculo.Atendimento;
 using MelveLin.DTO.Interfaces.Veiculos;
-using MelveLin.DTO.Models.Compartilhado.TelaModelo;
-using MelveLin.DTO.Models.VeiculoCompartilhado.PedidoVeiculo;
 using MelveLin.Utils.Model;
 
 namespace MelveLin.VeiculoCompartilhado.Modulo

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using RestSharp;
 using MelveLin.Infra.Modulos;
-using MelveLin.DTO.DTOs;
 using System.IO;
 using System;
 using System.Linq;

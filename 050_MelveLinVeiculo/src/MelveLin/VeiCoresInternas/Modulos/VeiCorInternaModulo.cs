@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
-using MelveLin.DTO.Modulos;
 using MelveLin.DTO.Models.Financeiro.Requests;
-using MelveLin.DTO.Models.Financeiro.Responses;
 using MelveLin.DTO.Models.VeiCoresInternas;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;

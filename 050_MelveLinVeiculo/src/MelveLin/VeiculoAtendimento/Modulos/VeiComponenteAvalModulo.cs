@@ -5,7 +5,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Geral;
-using MelveLin.Infra.Extensoes;
 using MelveLin.Financeiro.Compartilhado;
 
 namespace MelveLin.VeiculoAtendimento.Modulos

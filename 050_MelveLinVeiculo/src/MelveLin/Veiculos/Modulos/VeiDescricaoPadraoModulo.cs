@@ -1,10 +1,8 @@
-using MelveLin.Contabilidade.DTO;
 using MelveLin.DTO.Enums;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Veiculos;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
-using MelveLin.Infra.Classes;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;

@@ -1,9 +1,7 @@
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Web;
 using System.Collections.Generic;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Veiculo.Transacoes.Entradas;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Base;
 using MelveLin.DTO.Models.Veiculo.Transacoes.Saidas;

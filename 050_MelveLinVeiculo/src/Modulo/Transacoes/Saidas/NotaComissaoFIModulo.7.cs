@@ -7,15 +7,9 @@ using MelveLin.Faturamento.Modulo.NFe;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Geral.Validations;
-using MelveLin.Seguranca.ExceptionManager.Cabecalhos;
 using MelveLin.Utils;
-using MelveLin.DTO.Models.Veiculo.VeiNatureza;
 using System;
 using System.Linq;
-using MelveLin.DTO.Models.Faturamento.FatTipoTransacao;
-using MelveLin.DTO.Models.Veiculo.Checklist;
-using MelveLin.DTO.Models.Veiculo.Checklist.Resultado;
 using System.Data;
 
 namespace MelveLin.Veiculo.Modulo.Transacoes.Saidas

@@ -1,38 +1,16 @@
-using MelveLin.Faturamento.Entidades;
 using MelveLin.Faturamento.Modulo;
-using MelveLin.Faturamento.Modulo.Constantes;
 using MelveLin.Faturamento.Modulo.NFe;
-using MelveLin.Faturamento.Modulo.Regras.NFe;
-using MelveLin.Financeiro.Compartilhado.EFI.Entidade;
-using MelveLin.Financeiro.Compartilhado.EFI.Modulos;
-using MelveLin.Fiscal.Modulo;
 using MelveLin.Geral;
-using MelveLin.Geral.Entidades;
 using MelveLin.Geral.Modulo;
 using MelveLin.Geral.Modulos;
-using MelveLin.Geral.Modulos.NfeRastreio;
 using MelveLin.Infra;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Modulos.Faturamento;
-using MelveLin.Faturamento.Modulo.Constantes.Transacao;
-using MelveLin.Geral.Enumeradores;
-using MelveLin.Financeiro.Compartilhado.Constantes;
-using MelveLin.Financeiro.Compartilhado.EFI.Modulos.Agregados;
 using MelveLin.Seguranca.Interfaces;
-using MelveLin.Suprimentos.Administracao.Modulo;
 using MelveLin.Financeiro.Compartilhado;
 using MelveLin.Financeiro.Modulo;
-using MelveLin.Geral.Componentes;
-using MelveLin.Contabilidade.Interfaces;
-using MelveLin.Pecas.Regras.Modulo;
-using MelveLin.Geral.Modulos.Empresa;
-using MelveLin.Geral.Modulos.Enumeradores;
 using static MelveLin.Veiculo.Modulo.Constantes.VeiRecebimentoConsignadoConstantes;
-using MelveLin.Financeiro.Compartilhado.EFI.Dtos;
-using MelveLin.Geral.Entidades.Rest;
-using MelveLin.Suprimentos.Modulo.Modulos;
-using MelveLin.Geral.Dtos;
 
 namespace MelveLin.Veiculo.Modulo.Transacoes.Saidas
 {

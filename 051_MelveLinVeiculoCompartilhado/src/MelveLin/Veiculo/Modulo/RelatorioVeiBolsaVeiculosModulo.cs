@@ -5,7 +5,6 @@ using MelveLin.Utils;
 using AspNetCore.Reporting;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Geral.Modulos;
-using MelveLin.VeiculoCompartilhado.Relatorios.DataSets;
 
 namespace MelveLin.Veiculo.Modulo
 {
