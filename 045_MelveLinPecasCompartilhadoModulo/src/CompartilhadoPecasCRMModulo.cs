@@ -21,6 +21,7 @@ using MelveLin.SisLog.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;
+using MelveLin.DTO.Models.Atendimentos;
 namespace MelveLin.Pecas.Compartilhado.Modulos
 {
     public class CompartilhadoPecasCRMModulo : BaseModulo

@@ -26,6 +26,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using MelveLin.DTO.Models.Atendimentos;
 
 namespace MelveLin.Pecas.Compartilhado.Modulos
 {

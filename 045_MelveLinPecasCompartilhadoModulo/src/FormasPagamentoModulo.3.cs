@@ -16,6 +16,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
+using OfiParametroModel = MelveLin.DTO.Models.Pecas.Compartilhado.OfiParametroModel;
+using MelveLin.DTO.Models.Atendimentos;
 
 namespace MelveLin.Pecas.Compartilhado.Modulos
 {

@@ -7,7 +7,6 @@ using MelveLin.DTO.Models.Pecas.Compartilhado;
 using MelveLin.DTO.Requests.Oficina;
 using MelveLin.DTO.Results.Oficina.OrdemServico;
 using MelveLin.ExceptionManager;
-using MelveLin.Infra.Database.Extensions;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulos;

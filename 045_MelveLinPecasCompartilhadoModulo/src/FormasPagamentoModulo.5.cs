@@ -1,18 +1,10 @@
 using System;
 using System.Linq;
-using MelveLin.DTO.Enumeradores.Pecas;
 using MelveLin.DTO.Interfaces.Pecas;
-using MelveLin.DTO.Models.DTO;
-using MelveLin.DTO.Models.Faturamento.NFce;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Pecas.Compartilhado;
-using MelveLin.DTO.Models.Pecas.PecPacPedPecas;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
-using MelveLin.Infra.Context;
-using MelveLin.Infra.Data.Pecas;
-using MelveLin.Infra.Geral;
-using MelveLin.Infra.InfraApp;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using Core = MelveLin.DTO.Models.Pecas.Compartilhado;

@@ -1,8 +1,6 @@
 using MelveLin.DTO.Interfaces.Faturamento;
 using MelveLin.DTO.Interfaces.Pecas;
-using MelveLin.DTO.Models.CRM.Maladireta;
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.DTO.Models.Financeiro.Duplicata;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Base;
 using MelveLin.DTO.Models.Oficina;
@@ -23,14 +21,12 @@ using System.Data;
 using System.Linq;
 using System.Globalization;
 using System;
-using MelveLin.DTO.Models.Cache;
-using MelveLin.DTO.Models.Filtro;
 using Microsoft.AspNetCore.Http;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
-using MelveLin.DTO.Models.Seguranca.Login;
 using MelveLin.DTO.Models.Seguranca;
 using MelveLin.DTO.Geral;
 using MelveLin.Oficina.Modulo;
+using MelveLin.DTO.Models.Atendimentos;
 
 namespace MelveLin.Pecas.Compartilhado.Modulos
 {

@@ -16,6 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
+using MelveLin.DTO.Models.Oficina.NfRemessaCampo;
 
 namespace MelveLin.Pecas.Compartilhado.Modulos
 {

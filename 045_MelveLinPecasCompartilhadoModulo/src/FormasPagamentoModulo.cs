@@ -1,25 +1,16 @@
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Geral.Integracao.Conexao;
-using MelveLin.DTO.Models.Geral.Integracao.Protheus;
-using MelveLin.DTO.Models.Geral.Monitor;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Pecas.Compartilhado;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
-using MelveLin.Infra.Constants;
-using MelveLin.Infra.Enumeradores;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
-using MelveLin.DTO.Constants;
-using MelveLin.DTO.Extensions;
 using MelveLin.DTO.Interfaces;
 using MelveLin.DTO.Interfaces.Pecas;
-using MelveLin.DTO.Suporte.Conexao;
-using MelveLin.Infra.Utils.Principal;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils;
@@ -27,7 +18,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Models.Financeiro.Integracao.Deps;
-using MelveLin.Infra.Attributes;
 
 namespace MelveLin.Pecas.Compartilhado.Modulos
 {

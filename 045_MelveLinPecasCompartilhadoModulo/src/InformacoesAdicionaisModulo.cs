@@ -1,10 +1,7 @@
 #nullable enable
-using MelveLin.DTO.DTO.Writes;
-using MelveLin.DTO.Models.GenericBuilder;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Pecas.Compartilhado;
-using MelveLin.DTO.Models.Tecnico;
 using MelveLin.DTO.Results.Oficina.Atendimento;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulos;
@@ -12,7 +9,6 @@ using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Modulos.Geral;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

@@ -6,7 +6,6 @@ using MelveLin.Veiculo.Modulo;
 using MelveLin.Infra.Modulos;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Utils.Extensions;
-using MelveLin.Pecas.Compartilhado.Relatorios.DataSets;
 using MelveLin.Pecas.Modulos;
 using System.Linq;
 

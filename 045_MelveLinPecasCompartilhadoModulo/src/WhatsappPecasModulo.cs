@@ -6,12 +6,8 @@ using System.Web;
 using System;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Utils.Geral;
-using MelveLin.Utils.Exceptions.Classes;
-using MelveLin.DTO.Models.Oficina.Kanban;
-using MelveLin.DTO.Models.Oficina.Kanban.Compartilhado;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Utils.Tipos;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Televendas;
 

@@ -7,7 +7,6 @@ using MelveLin.Infra;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.CNPJavaConverter;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;

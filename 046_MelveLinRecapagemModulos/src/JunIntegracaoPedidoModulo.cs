@@ -23,6 +23,7 @@ using Microsoft.IdentityModel.Tokens;
 using MelveLin.Geral.Modulos;
 using MelveLin.Oficina.Modulos;
 using System.Linq;
+using ItensPedido = MelveLin.DTO.Results.Recapagem.ItensPedido;
 
 namespace MelveLin.Recapagem.Modulos
 {

@@ -13,13 +13,10 @@ using System.Data.Common;
 using MelveLin.DTO.Requests.Recapagem;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Pecas.Compartilhado.Modulos;
-using MelveLin.DTO.Requests.Pecas.Compartilhado;
 using MelveLin.DTO.Requests.Geral;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Pecas.Compartilhado;
-using MelveLin.Infra.DTO.QueryHelpers;
 using MelveLin.Infra.Interfaces;
-using MelveLin.Infra.Modelos;
 using MelveLin.Infra.Modulos;
 
 namespace MelveLin.Recapagem.Modulos

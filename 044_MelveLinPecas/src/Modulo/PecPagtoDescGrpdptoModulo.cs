@@ -7,6 +7,7 @@ using MelveLin.DTO.Models.Pecas;
 using System;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral;
+using MelveLin.DTO.Models.Oficina.NfRemessaCampo;
 
 namespace MelveLin.Pecas.Modulo {
     public class PecPagtoDescGrpdptoModulo : BaseModulo {

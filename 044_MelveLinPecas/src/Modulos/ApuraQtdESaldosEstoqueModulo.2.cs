@@ -1,7 +1,6 @@
 using MelveLin.Contabilidade.Modulo;
 using MelveLin.DTO;
 using MelveLin.DTO.Models.Contabilidade;
-using MelveLin.DTO.Models.Fisco;
 using MelveLin.DTO.Models.Geral.Compartilhado;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.SisLog;

@@ -1,4 +1,3 @@
-using MelveLin.DTO.ENUM;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
@@ -9,11 +8,9 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Utils;
 using MelveLin.Pecas.Modulos;
-using MelveLin.Seguranca.BD;
 using MelveLin.Financeiro.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Const;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -7,7 +7,6 @@ using MelveLin.Geral.Compartilhado;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Extensions;
-using MelveLin.Utils.Helpers;
 using System;
 using System.Collections.Generic;
 

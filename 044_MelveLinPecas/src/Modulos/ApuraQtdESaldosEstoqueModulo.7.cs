@@ -1,7 +1,6 @@
 namespace MelveLin.Pecas.Modulos
 {
     using Dapper;
-    using global::Utils;
     using MelveLin.DTO.Models.Pecas;
     using MelveLin.ExceptionManager;
     using MelveLin.Geral;

@@ -1,7 +1,5 @@
-using MelveLin.DTO.Enumeradores;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Excecoes;
 using System;
 using System.Globalization;
 using static MelveLin.Utils.CNPComponentes.CNPUtils;

@@ -1,13 +1,10 @@
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Pecas.AtendimentoBalcao;
-using MelveLin.DTO.Models.Pecas.Financeiro;
 using MelveLin.Financeiro.Modulos;
 using MelveLin.Geral.Compartilhado.Modulos;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.SisLog.Modulos;
 using MelveLin.Utils;
 using System.Data.SqlClient;
 using MelveLin.DTO.Models.Pecas;

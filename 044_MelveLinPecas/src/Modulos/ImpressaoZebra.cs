@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.Utils.ExtensionMethods;
 using System.Collections.Generic;
 using System.Text;
 

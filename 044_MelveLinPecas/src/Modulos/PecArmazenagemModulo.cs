@@ -8,7 +8,6 @@ using MelveLin.DTO.Models.Pecas;
 using MelveLin.Utils;
 using MelveLin.Infra.Interfaces;
 using MelveLin.ExceptionManager;
-using MelveLin.Infra.Extensoes;
 using MelveLin.Infra.Modulos;
 
 namespace MelveLin.Pecas.Modulos

@@ -1,11 +1,9 @@
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Geral.Classes;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulo;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Helpers;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulos;

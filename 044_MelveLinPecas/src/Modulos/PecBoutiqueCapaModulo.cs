@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
 using Dapper;
-using MelveLin.DTO.BaseDto.BaseRetorno;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Infra.Extensions;
-using MelveLin.Infra.Helpers;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Response;
 
 namespace MelveLin.Pecas.Modulos
 {

@@ -2,7 +2,6 @@ using MelveLin.DTO.Interfaces.Faturamento;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.DTO.Models.Veiculo.Request;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;

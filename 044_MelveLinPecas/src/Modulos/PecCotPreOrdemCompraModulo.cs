@@ -3,8 +3,6 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using System.Collections.Generic;
 using MelveLin.DTO;
-using MelveLin.Infra.Utils.DbContext.DbQueryUtils;
-using MelveLin.Infra.Utils.DbContext.DbQueryUtils.Parametros;
 using System.Data;
 using MelveLin.ExceptionManager;
 

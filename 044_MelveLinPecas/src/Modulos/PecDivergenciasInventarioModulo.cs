@@ -4,12 +4,10 @@ using System.Data;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Geral.Compartilhado;
-using MelveLin.DTO.Models.Geral.Compartilhado.CompartilhadosBuilder;
 using MelveLin.Utils.CNPComponentes;
 
 using MelveLin.ExceptionManager;
 
-using MelveLin.Infra.Helpers;
 using MelveLin.Infra.Modulos;
 
 namespace MelveLin.Pecas.Modulos

@@ -7,7 +7,6 @@ using MelveLin.DTO.Models.Pecas;
 
 using MelveLin.ExceptionManager;
 
-using MelveLin.Infra.Helpers.Dml;
 using MelveLin.Infra.Modulos;
 
 namespace MelveLin.Pecas.Modulos

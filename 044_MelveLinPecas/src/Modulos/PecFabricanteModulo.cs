@@ -8,17 +8,12 @@ using MelveLin.ExceptionManager;
 using MelveLin.Infra;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Seguranca.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Enumeradores.Seguranca;
-using MelveLin.Utils.Extensoes;
 using MelveLin.Utils.Geral;
-using MelveLin.Utils.BeltaroDataBaseDefs.Pecas.PEC_FABRICANTE;
 using static System.Text.RegularExpressions.Regex;
 using MelveLin.Geral;
 using MelveLin.DTO.Results.Pecas;
 using System.Collections.Concurrent;
-using static MelveLin.Infra.Util.CollectionUtils;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Utils;
 

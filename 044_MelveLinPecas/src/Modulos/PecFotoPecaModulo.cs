@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Infra.Interfaces;
-using MelveLin.Utils.Builder;
 using MelveLin.Infra.Modulos;
 using System;
 using MelveLin.ExceptionManager;

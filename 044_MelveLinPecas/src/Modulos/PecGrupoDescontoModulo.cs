@@ -6,7 +6,6 @@ using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Interfaces;
-using MelveLin.Utils.Builder;
 using System.Data.Common;
 using System.Linq;
 

@@ -4,7 +4,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.Utils.Exceptions;
 using MelveLin.Utils.Model;
 using System;
 using System.Collections.Generic;

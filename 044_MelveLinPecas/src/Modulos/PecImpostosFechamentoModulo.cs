@@ -6,7 +6,6 @@ using MelveLin.Geral.Compartilhado;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Extensions;
-using MelveLin.Utils.Query;
 using System.Collections.Generic;
 
 namespace MelveLin.Pecas.Modulos

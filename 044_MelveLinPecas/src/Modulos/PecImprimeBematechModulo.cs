@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using System.Collections.Generic;
 using MelveLin.Utils.Extensions;
-using MelveLin.Utils.CrossCutting;
 
 namespace MelveLin.Pecas.Modulos
 {

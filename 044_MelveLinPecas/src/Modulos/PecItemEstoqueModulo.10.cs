@@ -9,7 +9,6 @@ using MelveLin.DTO.Interfaces.Pecas;
 using System.Linq;
 using MelveLin.Utils;
 using System;
-using MelveLin.Infra.Modulos.CNPConfigBanco;
 using MelveLin.Geral.Modulos;
 using MelveLin.Fabrica.Ford.Modulo;
 using MelveLin.Seguranca.Modulo;

@@ -1,11 +1,9 @@
 using Dapper;
-using MelveLin.DTO.Constantes;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Geral.Compartilhado;
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.DTO.Models.Pecas.Ecommerce;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Infra.Modulos;

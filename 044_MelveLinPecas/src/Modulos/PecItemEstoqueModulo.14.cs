@@ -1,9 +1,6 @@
-using MelveLin.DTO.Core.Filters.Compartilhado;
 using MelveLin.DTO.Interfaces.Pecas;
-using MelveLin.DTO.Models.Compartilhado;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.DTO.ModelsEnum.Geral;
 using System;
 using System.Collections.Generic;
 using System.Data;

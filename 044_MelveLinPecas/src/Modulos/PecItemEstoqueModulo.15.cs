@@ -8,8 +8,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Drabetix.Modulo;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Conectores;
-using MelveLin.Infra.Modelos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils;

@@ -10,28 +10,20 @@ using MelveLin.Infra.Modulos;
 using System.Text.RegularExpressions;
 using static MelveLin.Utils.CNPComponentes.CNPUtils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.DTO.Context;
-using MelveLin.Seguranca.Modulos;
 using System.Transactions;
-using MelveLin.DTO.Modulos;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Fabrica.VW;
-using MelveLin.DTO.Models.Fabrica.Ford.Request;
-using MelveLin.DTO.Models.Faturamento.Response;
 using MelveLin.Faturamento.Modulos;
 using MelveLin.Fabrica.VW;
 using Newtonsoft.Json;
 using MelveLin.Geral.Modulos;
 using MelveLin.Fabrica.Citroen;
-using MelveLin.DTO.Modulos.Fabrica.Ford;
 using MelveLin.DTO.Models.Fabrica.Ford;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Fabrica.Tordavik;
 using MelveLin.Fabrica.Renault;
 using MelveLin.Oficina.Modulos;
 using MelveLin.Fabrica.Drabetix;
-using MelveLin.DTO.Modulos.Fabrica.VW;
-using static MelveLin.DTO.Modulos.Fabrica.VW.VWConfig;
 
 #nullable disable
 namespace MelveLin.Pecas.Modulos;

@@ -1,6 +1,4 @@
-using MelveLin.DTO.Dto;
 using MelveLin.DTO.Enum;
-using MelveLin.DTO.ErrorsResource;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.Contabilidade;
 using MelveLin.DTO.Models.CRM;

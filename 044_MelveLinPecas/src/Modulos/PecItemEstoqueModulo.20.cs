@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.DTO.Models.Pecas.Auxiliares;
 using MelveLin.Fabrica.Citroen.Modulo;
 using MelveLin.Fabrica.Tordavik.Modulo;
 using MelveLin.Fabrica.VW.Modulos;
@@ -15,10 +14,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Infra.BaseClassesModel;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
-using MelveLin.DTO.Models.Oficina.Pacote;
 
 namespace MelveLin.Pecas.Modulos
 {

@@ -3,12 +3,9 @@ using MelveLin.DTO.Enums;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.Infra.Context;
-using MelveLin.Infra.Interfaces.Utils;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Comparer;
 using MelveLin.Utils.Extensions;
 
 namespace MelveLin.Pecas.Modulos

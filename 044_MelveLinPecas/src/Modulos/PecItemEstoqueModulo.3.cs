@@ -8,7 +8,6 @@ using System.Linq.Expressions;
 using MelveLin.Infra;
 using MelveLin.Infra.Modulos;
 using MelveLin.ExceptionManager;
-using MelveLin.DTO.Enumeradores;
 using MelveLin.Utils;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Interfaces.Pecas;

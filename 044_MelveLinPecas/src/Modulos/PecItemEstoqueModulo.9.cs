@@ -5,14 +5,10 @@ using MelveLin.DTO;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Interfaces.Pecas;
-using MelveLin.DTO.Telas.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
-using MelveLin.Seguranca.DTO.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Interfaces;
-using MelveLin.DTO.Modulos.SisLog;
-using MelveLin.DTO.Interfaces.Seguranca;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Utils;
@@ -679,6 +675,30 @@ namespace MelveLin.Pecas.Modulos
             string sDesItemEstoque = this.DbContext.ObterScalar<string>(sql, new { empresa, itemEstoque }, dbTransaction);
 
             return sDesItemEstoque;
+        }
+
+        /// <summary>
+        /// Public code (ITEM_ESTOQUE_PUB) of the internal item code; null when the item does not exist.
+        /// </summary>
+        public string ObterItemEstoquePub(int empresa, int itemEstoque, System.Data.Common.DbTransaction transaction = null)
+        {
+            const string sql = @"select ITEM_ESTOQUE_PUB from PEC_ITEM_ESTOQUE
+                            where EMPRESA = :empresa
+                              and ITEM_ESTOQUE = :itemEstoque";
+
+            return this.DbContext.ObterScalar<string>(sql, new { empresa, itemEstoque }, transaction);
+        }
+
+        /// <summary>
+        /// Internal code (ITEM_ESTOQUE) of the public code; null when no item has that public code.
+        /// </summary>
+        public int? RetornaItemEstoque(int empresa, string itemEstoque, System.Data.IDbTransaction transaction = null)
+        {
+            const string sql = @"select ITEM_ESTOQUE from PEC_ITEM_ESTOQUE
+                            where EMPRESA = :empresa
+                              and ITEM_ESTOQUE_PUB = :itemEstoque";
+
+            return this.DbContext.ObterScalar<int?>(sql, new { empresa, itemEstoque }, transaction);
         }
     }
 }

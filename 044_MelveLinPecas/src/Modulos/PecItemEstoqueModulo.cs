@@ -1,15 +1,10 @@
 using Dapper;
 using MelveLin.DTO;
-using MelveLin.DTO.Enumeradores.Oficina;
-using MelveLin.DTO.Enumeradores.Pecas;
-using MelveLin.DTO.Enumeradores.SisLog;
-using MelveLin.DTO.Get;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.ExceptionManager;
-using MelveLin.ExceptionManager.Exceptions.BadRequest;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;

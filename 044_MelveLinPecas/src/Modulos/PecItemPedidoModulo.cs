@@ -1,9 +1,7 @@
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
-using MelveLin.DTO.Models.Geral.SequencialOperacao;
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.DTO.Models.Pecas.Entrada;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;

@@ -10,7 +10,6 @@ using MelveLin.Geral;
 using MelveLin.Geral.Compartilhado;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Reflections;
 using MelveLin.SisLog.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
@@ -18,6 +17,7 @@ using MimeKit;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MelveLin.DTO.Models.Atendimentos;
 
 namespace MelveLin.Pecas.Modulos
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static MelveLin.Utils.BeltaroExtensibilityComponents.ExtensibilityModel;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Infra.Modulos;
 using Dapper;
@@ -10,7 +9,6 @@ using MelveLin.DTO.Models.Geral;
 using System.Text;
 using System.Net.Http.Json;
 using System.Linq.Expressions;
-using MelveLin.DTO.Utils.Reflexao;
 using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Models.Compartilhados;
 using MelveLin.Utils.CNPComponentes;

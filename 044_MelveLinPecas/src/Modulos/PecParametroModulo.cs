@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.DTO.Tipos;
 using MelveLin.Utils;
 using System;
 using System.Collections.Generic;

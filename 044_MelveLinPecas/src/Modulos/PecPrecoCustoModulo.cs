@@ -8,7 +8,6 @@ using MelveLin.Utils.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using MelveLin.Utils.DadosAuxiliares;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Compartilhado;

@@ -10,7 +10,6 @@ using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Modulos;
-using MelveLin.Pecas.Relatorios.DataSets;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.EntityFrameworkCore;
 

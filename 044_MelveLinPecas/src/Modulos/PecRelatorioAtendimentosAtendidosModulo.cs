@@ -5,7 +5,6 @@ using System.Text;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Pecas.Relatorios.DataSet;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using AspNetCore.Reporting;
 

@@ -9,7 +9,6 @@ using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Modulos;
-using MelveLin.Pecas.Relatorios.DataSets;
 
 namespace MelveLin.Pecas.Modulos
 {

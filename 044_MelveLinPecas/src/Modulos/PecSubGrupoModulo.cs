@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
-using MelveLin.Infra.FW;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;

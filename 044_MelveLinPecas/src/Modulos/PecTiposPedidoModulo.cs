@@ -8,7 +8,6 @@ namespace MelveLin.Pecas.Modulos
     using MelveLin.Geral;
     using MelveLin.Infra.Interfaces;
     using MelveLin.Infra.Modulos;
-    using MelveLin.Seguranca.Modulos;
     using MelveLin.Utils;
 
     public class PecTiposPedidoModulo

@@ -6,7 +6,6 @@ using System.Data;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.FENLEMEXComponentes;
-using MelveLin.Pecas.Relatorios.DataSets;
 using MelveLin.Geral;
 
 namespace MelveLin.Pecas.Modulos

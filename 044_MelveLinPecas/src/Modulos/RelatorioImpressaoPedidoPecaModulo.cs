@@ -2,7 +2,6 @@ using MelveLin.DTO.Models.Pecas;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Pecas.Relatorios.DataSet;
 using MelveLin.Utils.FENLEMEXComponentes;
 
 namespace MelveLin.Pecas.Modulos

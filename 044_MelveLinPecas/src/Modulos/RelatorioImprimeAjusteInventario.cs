@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.Pecas.Relatorios.DataSets;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using MelveLin.Infra.Modulos;

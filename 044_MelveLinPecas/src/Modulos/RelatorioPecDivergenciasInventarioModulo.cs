@@ -3,7 +3,6 @@ using System.Text;
 using MelveLin.DTO.Models.Pecas;
 using System.Data;
 using MelveLin.Geral;
-using MelveLin.Pecas.Relatorios.DataSets;
 using MelveLin.Infra.Modulos;
 using MelveLin.Geral.Modulos;
 using MelveLin.ExceptionManager;

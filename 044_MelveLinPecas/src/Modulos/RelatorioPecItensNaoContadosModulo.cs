@@ -4,7 +4,6 @@ using MelveLin.DTO.Models.Pecas;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Modulos;
-using MelveLin.Pecas.Relatorios.DataSets;
 
 namespace MelveLin.Pecas.Modulos
 {

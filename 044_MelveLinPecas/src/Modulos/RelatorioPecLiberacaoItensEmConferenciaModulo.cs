@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using AspNetCore.Reporting;
 using MelveLin.DTO;
-using MelveLin.DTO.Relatorios.Relatorio;
 using MelveLin.Geral;
 using MelveLin.Infra.Modulos;
 using MelveLin.Geral.Modulos;
-using MelveLin.Pecas.Relatorios.DataSets;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.ExceptionManager;
 

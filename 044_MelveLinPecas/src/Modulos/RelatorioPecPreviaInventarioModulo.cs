@@ -7,7 +7,6 @@ using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Modulos;
-using MelveLin.Pecas.Relatorios.DataSets;
 
 namespace MelveLin.Pecas.Modulos
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.Pecas.Relatorios.DataSets;
 using AspNetCore.Reporting;
 using MelveLin.Infra.Modulos;
 

@@ -3,7 +3,6 @@ using AspNetCore.Reporting;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Modulos;
 using MelveLin.Pecas.Model;
-using MelveLin.Pecas.Relatorios.DataSets;
 
 namespace MelveLin.Pecas.Modulos
 {

@@ -2,7 +2,6 @@ using System;
 using AspNetCore.Reporting;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Modulos;
-using MelveLin.Pecas.Relatorios.DataSets;
 
 namespace MelveLin.Pecas.Modulos
 {

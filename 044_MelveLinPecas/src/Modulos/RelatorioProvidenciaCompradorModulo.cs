@@ -3,7 +3,6 @@ using System.Data;
 using System.Text;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.Pecas.Relatorios.DataSets;
 using AspNetCore.Reporting;
 using MelveLin.Infra.Modulos;
 

@@ -3,7 +3,6 @@ using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models.Pecas;
 using System;
 using System.Data;
-using MelveLin.Pecas.Relatorios.DataSets;
 using AspNetCore.Reporting;
 
 namespace MelveLin.Pecas.Modulos

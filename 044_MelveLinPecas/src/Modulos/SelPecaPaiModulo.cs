@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Geral.Cadastro.Atendimento;
 using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Geral;
@@ -13,13 +12,11 @@ using MelveLin.CRM.Modulo;
 using Microsoft.AspNetCore.Http;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using System.Data;
-using static MelveLin.DTO.Models.Pecas.PecaUltimaCompraSelPecaModel;
 using static MelveLin.DTO.Models.Pecas.PecaAlocacoesRequestModel;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.ExceptionManager;
 using MelveLin.GestaoMateriaisConsumo;
-using MelveLin.DTO.Models.GestaoMateriaisConsumo.SistemaAdiantado;
 using MelveLin.DTO.Responses.Tordavo;
 using System.Web;
 using MelveLin.Geral.Compartilhado.Modulo;
@@ -27,13 +24,8 @@ using MelveLin.Utils.Model;
 using System.Text.RegularExpressions;
 using MelveLin.DTO.Requests.Tordavo;
 using MelveLin.Pecas.Model;
-using MelveLin.DTO.Models.Geral.Contabilidade;
 using MelveLin.Utils.Extensions;
-using MelveLin.DTO.Models.Geral.Empresas;
-using MelveLin.DTO.Models.Pecas.ViewModel;
-using MelveLin.DTO.Models.Faturamento.Requests;
 using System.Linq;
-using MelveLin.DTO.Models.Geral.Veiculos;
 
 namespace MelveLin.Pecas.Modulos
 {

@@ -5,7 +5,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Utils;
-using MelveLin.Utils.ConstantesPecas;
 using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,3 @@
-using MelveLin.DTO.Enumerations.Comum;
-using MelveLin.DTO.Enumerations.Geral;
-using MelveLin.DTO.Enumerations.CRM;
-using MelveLin.DTO.FaturamentoEntradaServico;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Financeiro;
@@ -10,17 +6,10 @@ using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Faturamento.Modulos;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Entities.Pecas;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Repository.Pecas;
-using MelveLin.SisLog.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.CnpUtils;
-using MelveLin.Utils.Conf;
 using MelveLin.Utils.Extensions;
-using MelveLin.Utils.Pages;
-using MelveLin.Utils.Repository;
 using MimeKit;
 using Newtonsoft.Json.Serialization;
 using System;
@@ -30,7 +19,6 @@ using System.Data.Common;
 using System.Linq;
 using System.Runtime.ConstrainedExecution;
 using System.Security.Policy;
-using static MelveLin.Pecas.Service.SelPecaPaiSelectionService;
 
 namespace MelveLin.Pecas.Modulos
 {

@@ -1,19 +1,11 @@
 using MelveLin.DTO.Exceptions;
 using MelveLin.DTO.Interfaces.Pecas;
-using MelveLin.DTO.Interfaces.Pecas.Taxas;
-using MelveLin.DTO.BeltaroPromo;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Geral.Menu.Exportacao;
-using MelveLin.DTO.Models.Oficina.OSInterfones;
-using MelveLin.DTO.Models.Oficina.Trello.ListaOS;
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.DTO.Models.Pecas.Format.Faturamento.PecasFaturamento.PedidoBuilder;
-using MelveLin.DTO.Models.Pecas.SelecaoItemLibreBalcao;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
-using MelveLin.SisLog.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulos;
 using MelveLin.Pecas.Modulos;
@@ -28,19 +20,8 @@ using System.Data.Common;
 using System.Linq;
 using System.Net.Http;
 using System.Xml.Linq;
-using MelveLin.DTO.Models.Pecas.InputFornecedorExterno;
-using MelveLin.DTO.Models.Pecas.Transferencias;
-using MelveLin.Seguranca.Modulos.Menu;
 using Dapper;
-using MelveLin.DTO.Models.Pecas.Consts;
-using MelveLin.DTO.Models.Pecas.InputFornecedorExterno.Validators;
-using MelveLin.DTO.Models.Pecas.MarketPlace;
-using MelveLin.DTO.Models.Geral.Login;
-using MelveLin.DTO.Interfaces.Pecas.TabelaPreco;
 using System.Runtime.CompilerServices;
-using MelveLin.DTO.Models.Pecas.TabelaManutencaoPreventiva;
-using MelveLin.DTO.Models.Pecas.Filtros.Consulta;
-using MelveLin.DTO.Models.Pecas.Taxas;
 
 namespace MelveLin.Pecas.Modulos
 {

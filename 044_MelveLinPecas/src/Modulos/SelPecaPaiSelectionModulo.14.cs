@@ -1,6 +1,4 @@
 using MelveLin.CRM.Modulo;
-using MelveLin.DTO.Enumerations.Pecas;
-using MelveLin.DTO.Helper;
 using MelveLin.DTO.Interfaces.Geral;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.CRM;
@@ -18,7 +16,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
-using static MelveLin.ExceptionManager.HandleExceptionHelper;
 
 namespace MelveLin.Pecas.Modulos
 {

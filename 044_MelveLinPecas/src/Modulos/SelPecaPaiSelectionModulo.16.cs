@@ -1,8 +1,6 @@
 using MelveLin.DTO.Interfaces;
 using MelveLin.DTO.Interfaces.Pecas;
-using MelveLin.DTO.Models.Contabilidade.Enums;
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.DTO.Object;
 using MelveLin.Infra.Modulos;
 using MelveLin.Pecas.Model;
 using MelveLin.Utils;

@@ -5,7 +5,6 @@ using Dapper;
 using System.Globalization;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models;
-using MelveLin.DTO.Models.Broker;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
@@ -17,12 +16,8 @@ using MelveLin.Seguranca.Modulo;
 using MelveLin.SisLog.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Constantes.Pecas;
 using Newtonsoft.Json;
 using MelveLin.Faturamento.Modulo;
-using MelveLin.Seguranca.Interface;
-using MelveLin.ExceptionManager.CNPExceptionControl;
-using MelveLin.Utils.FiltrosDataGrid;
 using MelveLin.Faturamento;
 
 namespace MelveLin.Pecas.Modulos

@@ -7,16 +7,11 @@ using MelveLin.ExceptionManager;
 using MelveLin.Utils.CNPComponentes;
 using System.Data.Common;
 using MelveLin.Geral;
-using MelveLin.Utils.ApiManager;
-using MelveLin.Utils.Relatorios;
-using MelveLin.Seguranca.Modulos;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.DTO.PreVenda;
 using MelveLin.DTO.Interfaces.Pecas;
-using MelveLin.DTO.Models.Pecas.SelectionItem;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Atendimento;
+using MelveLin.DTO.Models.Atendimentos;
 
 namespace MelveLin.Pecas.Modulos
 {

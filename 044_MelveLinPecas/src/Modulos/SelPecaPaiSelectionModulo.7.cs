@@ -1,7 +1,6 @@
 using AspNetCore.Reporting;
 using MelveLin.DTO;
 using MelveLin.DTO.Attributes;
-using MelveLin.DTO.Enumeradores;
 using MelveLin.DTO.Interfaces.CRM;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.Faturamento;
@@ -15,9 +14,7 @@ using MelveLin.Faturamento.Modulo;
 using MelveLin.Fabrica.Tordavik.Modulo;
 using MelveLin.Geral.Compartilhado.Modulos;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Helper;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.PECMPS;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Extensions;
@@ -26,6 +23,7 @@ using System;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
+using MelveLin.DTO.Models.Atendimentos;
 
 namespace MelveLin.Pecas.Modulos
 {

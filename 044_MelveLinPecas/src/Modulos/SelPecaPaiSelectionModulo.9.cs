@@ -1,6 +1,5 @@
 using System;
 using MelveLin.Geral;
-using MelveLin.DTO.Enumeradores;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils;

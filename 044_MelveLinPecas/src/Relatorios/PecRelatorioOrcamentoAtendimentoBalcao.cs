@@ -10,8 +10,6 @@ using MelveLin.Pecas.Modulos;
 using MelveLin.DTO.Models.Geral.Compartilhado;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Geral.Compartilhado.Relatorios.Bematech;
-using MelveLin.DTO.Models.Faturamento.FatEmissaoCupom;
-using MelveLin.DTO.Models.GestaoMateriaisConsumo.Pdv.Vendas;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.CSharp.RuntimeBinder;
 using MelveLin.Utils;
@@ -19,10 +17,9 @@ using Dapper;
 using MelveLin.Geral.Compartilhado;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.Seguranca;
-using MelveLin.DTO.Models.SisLog.Log;
-using MelveLin.DTO.Models.SisLog.Log.LogEmIntegracaoCRM;
 using System.Linq;
 using MelveLin.Utils.Extensions;
+using MelveLin.DTO.Models.Atendimentos;
 
 namespace MelveLin.Pecas.Relatorios
 {
