@@ -489,7 +489,7 @@ namespace MelveLin.Geral.Modulo
 
             string SQLFrom = " SELECT MOTIVO, DES_MOTIVO DesMotivo FROM GER_MOTIVO GM WHERE GM.EMPRESA = :Empresa AND GM.REVENDA = :Revenda AND GM.TIPO_MOTIVO = 'R' ";
 
-            return new SQLPaginacao().SQLPaginationExecute(request,SQLFrom, true, "MOTIVO");
+            return new SQLPaginacao().SQLPaginationExecute<GerMotivoFiltro, SQLPaginacaoDadosAdicionaisModel, GerMotivoFiltro>(request,SQLFrom, true, "MOTIVO");
         }
 
         #region SEL_REGISTRO

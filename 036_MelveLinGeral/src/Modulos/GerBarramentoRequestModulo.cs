@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.Geral;
+using MelveLin.DTO.Models;
 using MelveLin.Utils;
 using MelveLin.Infra.Modulos;
 using System;

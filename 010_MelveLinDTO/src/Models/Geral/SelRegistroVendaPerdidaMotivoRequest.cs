@@ -6,6 +6,6 @@ namespace MelveLin.DTO.Models.Geral
         public int Revenda { get; set; }
         public int Usuario { get; set; }
         public string Selecionados { get; set; }
-        public string TipoMotivo { get; set; }
+        public char? TipoMotivo { get; set; }
     }
 }
