@@ -71,7 +71,22 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
         /// </summary>
         [XmlElement("refCTe", typeof(string))]
         [XmlElement("refNFe", typeof(string))]
+        [XmlChoiceIdentifier("ItemElementName")]
         public object Item { get; set; }
+
+        /// <summary>
+        /// Which element Item came from: both hold text, so the serializer needs it to tell them apart.
+        /// </summary>
+        [XmlIgnore]
+        public TNFeInfNFeIdeNFrefItemChoiceType ItemElementName { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(IncludeInSchema = false, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeIdeNFrefItemChoiceType
+    {
+        refCTe,
+        refNFe,
     }
 
     [System.Serializable]
@@ -404,6 +419,11 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
         public string vISSQN { get; set; }
         public string cMunFG { get; set; }
         public string cListServ { get; set; }
+
+        /// <summary>
+        /// The service's code in the municipality's own list.
+        /// </summary>
+        public string cServico { get; set; }
     }
 
     [System.Serializable]

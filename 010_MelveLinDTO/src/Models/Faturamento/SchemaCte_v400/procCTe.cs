@@ -67,7 +67,14 @@ namespace MelveLin.DTO.Models.Faturamento.SchemaCte_v400.procCTe
         /// </summary>
         [XmlElement("CNPJ", typeof(string))]
         [XmlElement("CPF", typeof(string))]
+        [XmlChoiceIdentifier("ItemElementName")]
         public string Item { get; set; }
+
+        /// <summary>
+        /// Whether Item is a CNPJ or a CPF.
+        /// </summary>
+        [XmlIgnore]
+        public ItemChoiceTypeCNPJCPF ItemElementName { get; set; }
     }
 
     [System.Serializable]
@@ -79,7 +86,22 @@ namespace MelveLin.DTO.Models.Faturamento.SchemaCte_v400.procCTe
         /// </summary>
         [XmlElement("CNPJ", typeof(string))]
         [XmlElement("CPF", typeof(string))]
+        [XmlChoiceIdentifier("ItemElementName")]
         public string Item { get; set; }
+
+        /// <summary>
+        /// Whether Item is a CNPJ or a CPF.
+        /// </summary>
+        [XmlIgnore]
+        public ItemChoiceTypeCNPJCPF ItemElementName { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(IncludeInSchema = false, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public enum ItemChoiceTypeCNPJCPF
+    {
+        CNPJ,
+        CPF,
     }
 
     [System.Serializable]
