@@ -1,5 +1,6 @@
 using MelveLin.Utils.Enums;
 using MelveLin.Utils.Model;
+using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.DTO.Models.Veiculo;
 
@@ -18,7 +19,7 @@ public class VeiControleFinanceiroVendaDiretaFiltroModel
         get
         {
             var tipoVenda = this.TipoVenda;
-            var tipoVendaTodos = EnumExtension.ObterDescricao(TipoVendaEnum.Todos);
+            var tipoVendaTodos = EnumExtension.ObterDescricao(TipoVendaEnum.Todas);
 
             // TipoVenda must be set before reading this property.
             if (tipoVenda.Equals(tipoVendaTodos))
