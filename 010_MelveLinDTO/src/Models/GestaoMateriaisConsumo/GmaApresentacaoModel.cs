@@ -9,6 +9,5 @@ namespace MelveLin.DTO.Models.GestaoMateriaisConsumo
 
         [Column("QTD_APRESENTACAO")]
         public int QtdApresentacao { get; set; }
-        public string Apresentacao { get; set; }
     }
 }

@@ -5,12 +5,12 @@ namespace MelveLin.DTO.Models.GestaoMateriaisConsumo
     public class GmaCotacaoMaterialBaseModel
     {
         [Column("MATERIAL")]
-        public string Material { get; set; }
+        public int Material { get; set; }
 
         [Column("LANCAMENTO")]
         public int Lancamento { get; set; }
 
         [Column("COTACAO")]
-        public string Cotacao { get; set; }
+        public int Cotacao { get; set; }
     }
 }

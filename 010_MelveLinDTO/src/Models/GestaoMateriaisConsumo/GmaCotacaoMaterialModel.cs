@@ -9,10 +9,7 @@ namespace MelveLin.DTO.Models.GestaoMateriaisConsumo
 
         [Column("APRESENTACAO")]
         public string Apresentacao { get; set; }
-        public string Cotacao { get; set; }
         public string DescricaoAdicional { get; set; }
-        public string Lancamento { get; set; }
-        public string Material { get; set; }
         public string Situacao { get; set; }
         public decimal ValorUnitario { get; set; }
     }

@@ -4,8 +4,6 @@ namespace MelveLin.DTO.Models.GestaoMateriaisConsumo
 {
     public class GmaCotacaoModel : GmaCotacaoBaseModel
     {
-        [Column("COTACAO")]
-        public int Cotacao { get; set; }
 
         [Column("COMPRADOR")]
         public int Comprador { get; set; }

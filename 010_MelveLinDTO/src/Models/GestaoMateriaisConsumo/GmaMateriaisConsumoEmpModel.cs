@@ -4,8 +4,6 @@ namespace MelveLin.DTO.Models.GestaoMateriaisConsumo
 {
     public class GmaMateriaisConsumoEmpModel : GmaMateriaisConsumoEmpBaseModel
     {
-        [Column("MATERIAL")]
-        public int Material { get; set; }
 
         [Column("EMPRESA_ITEM")]
         public int EmpresaItem { get; set; }

@@ -4,14 +4,6 @@ namespace MelveLin.DTO.Models.GestaoMateriaisConsumo
 {
     public class GmaMateriaisConsumoRevModel : GmaMateriaisConsumoRevBaseModel
     {
-        [Column("MATERIAL")]
-        public int Material { get; set; }
-
-        [Column("EMPRESA")]
-        public int Empresa { get; set; }
-
-        [Column("REVENDA")]
-        public int Revenda { get; set; }
 
         [Column("QTD_CONTABIL")]
         public int QtdContabil { get; set; }

@@ -109,25 +109,25 @@ namespace MelveLin.DTO.Models.Pecas
                     //Atendimento Parcial
                     if (this.Disponivel > 0)
                     {
-                        return (int)CorCSSProvidenciaEnun.ATENDIMENTO_PARCIAL;
+                        return (int)CorCSSProvidenciaEnun.Blue;
                     }
                     //Reservadas
                     if (this.QtdPedida >= this.Quantidade)
                     {
-                        return (int)CorCSSProvidenciaEnun.RESERVADAS;
+                        return (int)CorCSSProvidenciaEnun.Red;
                     }
                     //Leste
                     if (DoubleExtensions.IsEqual(this.Disponivel, 0) && this.QtdeFilial > 0)
                     {
-                        return (int)CorCSSProvidenciaEnun.LESTE;
+                        return (int)CorCSSProvidenciaEnun.Gray;
                     }
                     //Faltas
-                    return (int)CorCSSProvidenciaEnun.FALTAS;
+                    return (int)CorCSSProvidenciaEnun.Black;
                 }
                 else
                 {
                     //Providenciadas
-                    return (int)CorCSSProvidenciaEnun.PROVIDENCIADAS;
+                    return (int)CorCSSProvidenciaEnun.Green;
                 }
             }
         }
