@@ -449,7 +449,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// Rounds to 10^digito (Delphi RoundTo: digito -2 is two decimal places), halves away from
         /// zero.
         /// </summary>
-        public static double RoundToCNP(double valor, int digito)
+        public static double RoundToCNP(this double valor, int digito = -2)
         {
             return (double)RoundToCNPDecimal((decimal)valor, digito);
         }
@@ -646,7 +646,7 @@ namespace MelveLin.Utils.CNPComponentes
             return char.ToUpper(tipo) == 'N' ? texto.PadLeft(tamanho, '0') : texto.PadRight(tamanho, ' ');
         }
 
-        public static string RemoveEspacosExtras(string texto)
+        public static string RemoveEspacosExtras(this string texto)
         {
             if (string.IsNullOrEmpty(texto))
                 return texto;
