@@ -47,7 +47,7 @@ namespace MelveLin.Services
             {
                 await Task.Yield();
 
-                var agendas = agendaProcessoModulo.ObterTodosAgendamentos(sistemaOrigem: 'L');
+                var agendas = agendaProcessoModulo.ObterTodosAgendamentos(situacao: 'L');
 
                 foreach (var agenda in agendas)
                 {

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Text;
 using MelveLin.DTO.Models.ArqRemessa;
 using MelveLin.Geral.Modulos;
-using MelveLin.Geral.Resources;
 using MelveLin.Application.Financeiro.Modulo;
 using MelveLin.Financeiro.Helpers.ItauApi;
 using MelveLin.DTO.Models.Geral;

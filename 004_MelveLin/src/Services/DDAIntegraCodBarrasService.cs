@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using MelveLin.DTO.Models.ArqRemessa;
 using MelveLin.Geral.Modulos;
-using MelveLin.Geral.Resources;
 using ItauWebApi.Controllers;
 using MelveLin.Financeiro.Modulos.ItauApi;
 using MelveLin.DTO.Models.Financeiro.Itau;

@@ -7,11 +7,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using MelveLin.Application.Financeiro.Modulo;
-using MelveLin.Geral.Controllers;
-using MelveLin.Geral.Interfaces;
 using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.Geral.Resources;
 
 namespace MelveLin.Services
 {

@@ -2,7 +2,6 @@ using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Geral.Modulos;
-using MelveLin.SisLog.Exceptionsss;
 using MelveLin.SisLog.Modulo;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;

@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using MelveLin.ExceptionManager;
-using MelveLin.Utils.Extensions.ListExtensions;
+using MelveLin.Utils.Extensions;
 using MelveLin.Geral.Modulo;
 
 namespace MelveLin.Services

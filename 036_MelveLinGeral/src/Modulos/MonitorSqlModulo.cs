@@ -28,7 +28,7 @@ namespace MelveLin.Geral.Modulos
             {
                 // The remote identifier combines the dealer's CNPJ with the session ID, e.g. CNPJ
                 // "123" and session "45" give "123_45".
-                var identificador = gerRevendaModulo.CNPJ + "_" + model.IdSeq;
+                var identificador = gerRevendaModulo.ObterCnpj(model.Empresa, model.Revenda) + "_" + model.IdSeq;
 
                 // Binds :IdUsuario from the model's IdUsuario property; yields null when no such
                 // user exists.
@@ -132,7 +132,7 @@ namespace MelveLin.Geral.Modulos
 
         public SelRegistro SelecionaUsuariosAtivos(bool permiteSelecaoMultipla)
         {
-            SelRegistro campoUsuario = UsuariosModulo.SelRegistroBuscaUsuariosAtivos(permiteSelecaoMultipla);
+            SelRegistro campoUsuario = UsuariosModulo.SelRegistroBuscaUsuariosAtivos(permiteSelecaoMultipla, false);
             campoUsuario.execute();
             return campoUsuario;
         }

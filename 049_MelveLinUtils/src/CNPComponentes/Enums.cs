@@ -193,6 +193,8 @@ namespace MelveLin.Utils.Enums
     {
         [Description("MelveLin.Pecas.Modulos.ClassificacaoItensModulo.ExecutaClassificacaoItens")]
         ClassificacaoItens,
+        [Description("MelveLin.Services.AgendaProcessoService.DisparaExecucao")]
+        ProcessoAgendamento,
     }
 
     /// <summary>

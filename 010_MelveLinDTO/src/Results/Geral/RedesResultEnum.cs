@@ -9,5 +9,6 @@ public enum RedesResultEnum
     Facebook = 2,
     Instagram = 3,
     Twitter = 4,
-    Outros = 5
+    Outros = 5,
+    Linkedin = 6
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Text.Json;
 using System.Threading.Tasks;
-using DalroZo = MelveLin.Utils.DalroZo;
+using DalroZo = MelveLin.Utils.CNPComponentes;
 using DTORequests = MelveLin.DTO.Requests;
 using DTOResponses = MelveLin.DTO.Responses;
 using ExceptionManager = MelveLin.ExceptionManager;

@@ -82,6 +82,22 @@ public partial class UsuariosModulo : BaseModulo
     }
 
     /// <summary>
+    /// Every user (code and name) of GER_USUARIO, as offered for "send alert to".
+    /// </summary>
+    public List<cadastroUsuarioEnvioAlerta> GetUsuariosEnvioAlerta()
+    {
+        return DbContext.ObterLista<cadastroUsuarioEnvioAlerta>("select usuario, nome from ger_usuario");
+    }
+
+    /// <summary>
+    /// The user's listener port (GER_USUARIO.PORTA_LISTENER); null when not set.
+    /// </summary>
+    public string ObterPortaListener(int usuario)
+    {
+        return DbContext.ObterScalar<string>("SELECT PORTA_LISTENER FROM GER_USUARIO WHERE USUARIO = :Usuario", new { Usuario = usuario });
+    }
+
+    /// <summary>
     /// Returns a new list on each call, so callers may modify it. Every user gets these two entries
     /// regardless of empresa, revenda or licensed products.
     /// </summary>
