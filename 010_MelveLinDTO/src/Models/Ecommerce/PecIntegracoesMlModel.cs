@@ -4,14 +4,11 @@ namespace MelveLin.DTO.Models.Ecommerce
 {
     public class PecIntegracoesMlModel : PecIntegracoesMlBaseModel
     {
-        [Column("ID_INT_ML")]
-        public int IdIntMl { get; set; }
         public string AccessToken { get; set; }
         public string ChaveSecreta { get; set; }
         public string CodeTg { get; set; }
         public DateTime DtaUltimoRefresh { get; set; }
         public int IdAplicacao { get; set; }
-        public int IdIntegracao { get; set; }
         public string UrlAuth { get; set; }
         public string UrlBarramento { get; set; }
         public string UrlBarramentoUrlConector { get; set; }

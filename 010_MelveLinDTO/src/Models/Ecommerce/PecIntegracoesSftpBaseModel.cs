@@ -2,8 +2,15 @@ using System.ComponentModel.DataAnnotations.Schema;
 
 namespace MelveLin.DTO.Models.Ecommerce
 {
+    /// <summary>
+    /// Identifies PEC_INTEGRACOES_SFTP rows: every row of the integration when IdIntegracao is
+    /// above zero, otherwise the row IdIntsfpt.
+    /// </summary>
     public class PecIntegracoesSftpBaseModel
     {
+        [Column("ID_INTSFPT")]
+        public int IdIntsfpt { get; set; }
+
         [Column("ID_INTEGRACAO")]
         public int IdIntegracao { get; set; }
     }

@@ -1,6 +1,30 @@
 namespace MelveLin.DTO.Models.Ecommerce
 {
-    public class PecIntegracoesSftpUpdateModel
+    /// <summary>
+    /// New values of PEC_INTEGRACOES_SFTP rows. The update binds the same name in SET and WHERE,
+    /// so the identifying field (IdIntegracao when above zero, otherwise IdIntsfpt) keeps the
+    /// original value and selects the rows.
+    /// </summary>
+    public class PecIntegracoesSftpUpdateModel : PecIntegracoesSftpModel
     {
+        public PecIntegracoesSftpUpdateModel(PecIntegracoesSftpModel registroBase, PecIntegracoesSftpBaseModel registroOriginal)
+        {
+            IdIntsfpt = registroBase.IdIntsfpt;
+            IdIntegracao = registroBase.IdIntegracao;
+            Descricao = registroBase.Descricao;
+            Host = registroBase.Host;
+            Porta = registroBase.Porta;
+            Usuario = registroBase.Usuario;
+            Senha = registroBase.Senha;
+
+            if (registroOriginal.IdIntegracao > 0)
+            {
+                IdIntegracao = registroOriginal.IdIntegracao;
+            }
+            else
+            {
+                IdIntsfpt = registroOriginal.IdIntsfpt;
+            }
+        }
     }
 }

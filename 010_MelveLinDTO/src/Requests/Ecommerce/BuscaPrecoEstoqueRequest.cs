@@ -34,5 +34,10 @@ namespace MelveLin.DTO.Requests.Ecommerce
         public string Cnpj { get; set; }
         public int IntegrationType { get; set; }
 
+        /// <summary>
+        /// The e-commerce integration (PEC_ITENS_INTEGRADOS.INTEGRACAO) whose items are listed; bound as :IdEcommerce.
+        /// </summary>
+        public int IdEcommerce { get; set; }
+
     }
 }

@@ -146,7 +146,7 @@ namespace MelveLin.Data.Modulos.Ecommerce
             }
             catch (Exception e)
             {
-                throw new BeltaroException($"Erro ao atualizar registro na tabela 'PEC_INTEGRACOES_APPLICATION_ID'. Verifique se a tabela está em uso, ou se há alguma FK vinculada.{e.ToString()}", strExceptionID: 412);
+                throw new BeltaroException($"Erro ao atualizar registro na tabela 'PEC_INTEGRACOES_APPLICATION_ID'. Verifique se a tabela está em uso, ou se há alguma FK vinculada.{e.ToString()}", statusCode: 412);
             }
         }
         #endregion
@@ -175,7 +175,7 @@ namespace MelveLin.Data.Modulos.Ecommerce
             }
             catch (Exception e)
             {
-                throw new BeltaroException($"Erro ao excluir registro na tabela 'PEC_INTEGRACOES_APPLICATION_ID'.{e.ToString()}", strExceptionID: 412);
+                throw new BeltaroException($"Erro ao excluir registro na tabela 'PEC_INTEGRACOES_APPLICATION_ID'.{e.ToString()}", statusCode: 412);
             }
         }
         #endregion
