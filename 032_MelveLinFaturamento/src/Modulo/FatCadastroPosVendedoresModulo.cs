@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using MelveLin.Faturamento.Models;
+using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using System.Data;

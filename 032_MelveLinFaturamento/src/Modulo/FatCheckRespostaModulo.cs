@@ -4,7 +4,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.IntegracaoContabil;
 using MelveLin.Utils;
 using System.Data;
 using System.Data.Common;

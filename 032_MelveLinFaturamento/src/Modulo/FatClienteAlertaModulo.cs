@@ -2,7 +2,6 @@ using MelveLin.DTO.Models.Faturamento;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.IntegracaoContabil;
 using MelveLin.Utils;
 using System;
 using System.Collections.Generic;

@@ -10,7 +10,6 @@ namespace MelveLin.Faturamento.Modulo
     using MelveLin.ExceptionManager;
     using MelveLin.Geral;
     using MelveLin.Infra.Modulos;
-    using MelveLin.IntegracaoContabil.Modulo;
     using MelveLin.Utils;
     using MelveLin.Utils.CNPComponentes;
     using MelveLin.Utils.Model;

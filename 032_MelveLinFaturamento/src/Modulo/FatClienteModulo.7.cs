@@ -3,6 +3,7 @@ using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Requests.Geral;
 using MelveLin.DTO.Results.Geral;
+using MelveLin.DTO.Results.Faturamento;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulo;
 using MelveLin.Infra.Modulos;
@@ -17,7 +18,6 @@ using System.Text.RegularExpressions;
 #nullable enable
 namespace MelveLin.Faturamento.Modulo {
 public partial class FatClienteModulo : BaseModulo {    
-        private GerReshopModulo ReshopModulo { get; set; }
 
         /// <summary>
         /// Atualiza os clientes no DMS Conforme lista de clientes de resultado

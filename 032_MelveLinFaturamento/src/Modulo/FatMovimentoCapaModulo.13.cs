@@ -18,11 +18,6 @@ namespace MelveLin.Faturamento.Modulo
     {
         #region Private Const
 
-        private const string strEmpresa = "Nenhuma empresa informada!";
-        private const string strRevenda = "Nenhuma revenda informada!";
-        private const string strNumeroNotaFiscal = "Nenhum número nota fiscal informado!";
-        private const string strContador = "Nenhum contador informado!";
-        private const string strSerie = "Série";
         #endregion
 
         /// <summary>

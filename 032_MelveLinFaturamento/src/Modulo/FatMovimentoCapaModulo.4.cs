@@ -20,7 +20,6 @@ namespace MelveLin.Faturamento.Modulo
     public partial class FatMovimentoCapaModulo : BaseModulo, IFatMovimentoCapaModulo
     {
         #region Constantes
-        private const string strSerie = "Série";
         #endregion
 
         /// <summary>

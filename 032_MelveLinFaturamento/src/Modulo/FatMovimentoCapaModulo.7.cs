@@ -11,10 +11,6 @@ namespace MelveLin.Faturamento.Modulo;
 
 public partial class FatMovimentoCapaModulo : BaseModulo, IFatMovimentoCapaModulo
 {
-    private const string strTipoTransacao = "Nenhum tipo de transação informado!";
-    private const string strNumeroNotaFiscal = "Nenhum número nota fiscal informado!";
-    private const string strSerieNotaFiscal = "Nenhuma serie nota fiscal informada!";
-    private const string strSerie = "Série";
 
     /// <inheritdoc cref="IFatMovimentoCapaModulo.EmbalagemCFOExit(EmbalagemCFOExitRequest)"/>
     public EmbalagemCFOExitResult EmbalagemCFOExit(EmbalagemCFOExitRequest request)

@@ -14,9 +14,6 @@ namespace MelveLin.Faturamento.Modulo
 {
     public partial class FatMovimentoCapaModulo : BaseModulo, IFatMovimentoCapaModulo
     {
-        private const string strTipoTransacao = "Nenhum tipo de transação informado!";
-        private const string strSerieNotaFiscal = "Nenhuma serie nota fiscal informada!";
-        private const string strSerie = "Série";
         /// <summary>
         /// Loads the NF-e fields of one invoice header. The header is identified by company,
         /// dealership, number, series, transaction type and counter. All six must be set; the two

@@ -5,7 +5,6 @@ using MelveLin.Utils;
 using Newtonsoft.Json;
 using System;
 using System.Net.Http;
-using Random = Utils.Random;
 
 namespace MelveLin.Faturamento.Modulo
 {

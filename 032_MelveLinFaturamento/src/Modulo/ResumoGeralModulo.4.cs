@@ -5,6 +5,7 @@ using System.Net.WebSockets;
 using System.Text.Json;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
+using ParametrosCAC = MelveLin.DTO.Models.Faturamento.ParametrosCAC;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 

@@ -1,6 +1,5 @@
 using MelveLin.DTO;
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.IntegracaoContabil;
 using MelveLin.Fabrica.VW;
 using MelveLin.Fabrica.Renault;
 using MelveLin.Infra.Modulos;

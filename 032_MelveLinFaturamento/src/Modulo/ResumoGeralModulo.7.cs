@@ -3,6 +3,7 @@ using System.Data;
 using System.Linq;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models.Faturamento;
+using MelveLin.DTO.Models.Geral;
 using MelveLin.Utils.FENLEMEXComponentes;
 using iTextSharp.text;
 using iTextSharp.text.pdf;

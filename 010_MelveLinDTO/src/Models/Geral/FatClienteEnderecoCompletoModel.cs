@@ -9,7 +9,9 @@ namespace MelveLin.DTO.Models.Geral
         public string Complemento { get; set; }
         public string InscricaoEstadual { get; set; }
         public string Logradouro { get; set; }
+        public string Cep { get; set; }
         public string Municipio { get; set; }
+        public string Uf { get; set; }
         public string TipoVia { get; set; }
     }
 }

@@ -1,5 +1,5 @@
 using MelveLin.DTO.Interfaces.Faturamento.EFDReinf;
-using MelveLin.DTO.Models.Faturamento.EFDReinf.FatEFDReinfExcluirEventoBaseModel;
+using static MelveLin.DTO.Models.Faturamento.EFDReinf.FatEFDReinfExcluirEventoBaseModel;
 using MelveLin.DTO.Requests.Faturamento.EFDReinf;
 using MelveLin.DTO.Responses.EFDReinf;
 using MelveLin.ExceptionManager;

@@ -7,6 +7,7 @@ using MelveLin.Utils.CNPComponentes;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
+using MelveLin.DTO.Models.Pecas;
 using MelveLin.Faturamento.Modulo;
 
 namespace MelveLin.Modulos.Faturamento

@@ -1009,11 +1009,11 @@ namespace MelveLin.Veiculos.Modulos
                         {
                             excedeuBasePcc = true;
                         }
-                        if (transacao.TotServicos != null)
+                        if (transacao.TotalServicos != null)
                         {
                             // ?? binds looser than +, so this reads as (outrasDespesas +
                             // TotServicos) ?? 0.
-                            outrasDespesas = outrasDespesas + transacao.TotServicos ?? 0;
+                            outrasDespesas = outrasDespesas + transacao.TotalServicos ?? 0;
                         }
                         if (calculaValorPecasSaidaVeiculo == "S")
                         {
