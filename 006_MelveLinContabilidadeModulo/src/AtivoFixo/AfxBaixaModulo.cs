@@ -10,8 +10,6 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.DTO.Interfaces.Contabilidade.AtivoFixo;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Contabilidade.AtivoFixo;
-using MelveLin.DTO.ModelsView;
-using MelveLin.DTO.Enums.AtivoFixo;
 using MelveLin.Geral;
 using MelveLin.DTO.Models.Contabilidade;
 

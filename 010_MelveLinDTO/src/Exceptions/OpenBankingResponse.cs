@@ -1,7 +1,9 @@
+using MelveLin.DTO.Models.Financeiro.OpenBanking;
+
 namespace MelveLin.DTO.Exceptions
 {
     public class OpenBankingResponse
     {
-        public string payload { get; set; }
+        public OpenBankingProxyPayloadResponse payload { get; set; }
     }
 }

@@ -4,12 +4,9 @@ using MelveLin.DTO.Models.Base;
 using MelveLin.DTO.Models.Financeiro.Cadastros;
 using MelveLin.Financeiro.Compartilhado;
 using MelveLin.Geral;
-using MelveLin.Infra.Exceptions;
-using MelveLin.Infra.Helpers;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Utils.Sort;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -9,6 +9,7 @@ using MelveLin.Utils.Model;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
+using MelveLin.DTO.Models.Geral;
 
 namespace MelveLin.Financeiro.Modulo
 {

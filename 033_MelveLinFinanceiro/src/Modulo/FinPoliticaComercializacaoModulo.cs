@@ -3,7 +3,6 @@ using MelveLin.DTO;
 using MelveLin.Utils;
 using MelveLin.Geral;
 using MelveLin.DTO.Models.Financeiro;
-using MelveLin.Infra.Models.Geral;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using System.Data.SqlClient;

@@ -7,7 +7,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Financeiro.Modulos;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Lib.BD;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.Extensions;
@@ -18,7 +17,6 @@ using System.Linq;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.DTO.Models.Geral;
 using System.IO;
-using MelveLin.DTO.Response.Financeiro;
 using MelveLin.DTO.Models.Faturamento;
 
 namespace MelveLin.Financeiro.Modulos

@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Utils.Geral;
-using MelveLin.Utils.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Text;

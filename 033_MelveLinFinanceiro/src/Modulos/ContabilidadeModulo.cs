@@ -2,7 +2,6 @@ using MelveLin.DTO.Models.Contabilidade;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.ExceptionManager;
 using MelveLin.Financeiro.Responses;
-using MelveLin.Infra.Context;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using Newtonsoft.Json;

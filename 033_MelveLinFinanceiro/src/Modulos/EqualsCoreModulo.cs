@@ -1,5 +1,4 @@
 using CsvHelper;
-using CsvHelper.Configuration;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
@@ -7,7 +6,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.WebAPI;
 using Renci.SshNet;
 using Renci.SshNet.Sftp;
 using System;

@@ -5,7 +5,6 @@ using System.Linq;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra;
-using MelveLin.Infra.Extension;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 

@@ -14,6 +14,7 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using System.ComponentModel.DataAnnotations;
+using MelveLin.DTO.Models.Financeiro.ImportacaoPagamento;
 
 namespace MelveLin.Financeiro.Modulos;
 

@@ -1,13 +1,9 @@
-using MelveLin.DTO.Models.ExceptionManager;
 using MelveLin.DTO.Models.Financeiro;
-using MelveLin.ExceptionManager.Classes;
 using MelveLin.Financeiro.Compartilhado;
 using MelveLin.Geral;
 using MelveLin.Infra.Extensions;
 using MelveLin.Infra.Modulos;
-using MelveLin.Seguranca.Models;
 using MelveLin.Utils;
-using static MelveLin.Financeiro.Compartilhado.FinanceiroConsts;
 
 namespace MelveLin.Financeiro.Modulos
 {

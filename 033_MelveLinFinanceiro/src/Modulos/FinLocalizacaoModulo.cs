@@ -1,14 +1,10 @@
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;
-using static MelveLin.Financeiro.Compartilhado.FinanceiroConsts;
-using MelveLin.DTO.Models.ExceptionManager;
 using MelveLin.DTO.Models.Financeiro;
-using MelveLin.ExceptionManager.Classes;
 using MelveLin.Financeiro.Compartilhado;
 using MelveLin.Geral;
 using MelveLin.Infra.Extensions;
 using MelveLin.Infra.Modulos;
-using MelveLin.Seguranca.Models;
 using MelveLin.Utils;
 
 

@@ -2,7 +2,6 @@ using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.DTO.Requests.Financeiro;
 using MelveLin.DTO.Responses;
-using MelveLin.DTO.Responses.AgendamentoTransferencia;
 using MelveLin.DTO.Responses.OpenBanking;
 using MelveLin.ExceptionManager;
 using MelveLin.Financeiro.Responses;

@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Financeiro.Modulos;
-using MelveLin.Infra.Extensoes;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;

@@ -1,26 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MelveLin.DTO.Abstract;
-using MelveLin.DTO.App;
 using MelveLin.DTO.Models.Financeiro;
-using MelveLin.DTO.Models.Fiscal;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Tabela.Dicionario;
 using MelveLin.DTO.Requests.Financeiro;
 using MelveLin.ExceptionManager;
-using MelveLin.Financeiro.Compartilhado.Enums;
 using MelveLin.Financeiro.Compartilhado.Modulos;
-using MelveLin.Financeiro.Compartilhado.Utils;
-using MelveLin.Financeiro.Historico;
 using MelveLin.Financeiro.Modulos;
 using MelveLin.Financeiro.Responses;
 using MelveLin.Infra.Extensions;
 using MelveLin.Infra.Modulos;
-using MelveLin.IntegracaoContabil.Enums;
-using MelveLin.SecurityLogger.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Veiculo.Modulos;
 
 namespace MelveLin.Financeiro.Modulos
 {

@@ -5,6 +5,7 @@ using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using MelveLin.DTO.Models.Financeiro.ImportacaoPagamento;
 
 namespace MelveLin.Financeiro.Modulos
 {

@@ -3,12 +3,12 @@ using MelveLin.DTO.Requests.Financeiro;
 using MelveLin.DTO.Responses;
 using MelveLin.DTO.Results.Financeiro;
 using MelveLin.Infra;
-using MelveLin.Infra.Database.SQL;
 using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using MelveLin.DTO.Models.Financeiro.ImportacaoPagamento;
 
 namespace MelveLin.Financeiro.Modulos
 {
@@ -54,16 +54,6 @@ namespace MelveLin.Financeiro.Modulos
                         and T.BANCO IN ({ListaBancos(banco)})
                         and T.TIPO = 'CT'
                         and T.STATUS = 'EM'";
-        }
-
-        /// <summary>
-        /// Rebuilds the comma-separated bank list from parsed integers before it is placed in the
-        /// IN clause. For example, " 1, 23" becomes "1,23". Any entry that is empty or not numeric
-        /// makes Convert.ToInt64 throw, so an empty Banco fails here rather than producing "IN ()".
-        /// </summary>
-        private static string ListaBancos(string banco)
-        {
-            return string.Join(",", banco.Split(',').Select(b => Convert.ToInt64(b.Trim())));
         }
 
         public List<ObterTitulosOutros> ObterTitulosOutrosAntecipacao(int ini_data_emissao, int fim_data_emissao, InicialImportacaoRequest request, GravaAntecipacaoModel valores)

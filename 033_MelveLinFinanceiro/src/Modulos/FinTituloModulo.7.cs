@@ -1,21 +1,12 @@
-using MelveLin.DTO.Financeiro.Request;
-using MelveLin.DTO.Financeiro.Response;
 using MelveLin.DTO.Models.Financeiro;
-using MelveLin.Financeiro.Compartilhado.Const;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Exceptions;
 using MelveLin.Utils.Extensions;
 using MelveLin.Utils.Model;
-using MelveLin.Utils.Util;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using UtilTamanhoCNAB240 = MelveLin.Utils.CNPComponentes.CNABParcferWriterUtil.TamanhoCNAB240;
-using UtilTamanhoCNAB400 = MelveLin.Utils.CNPComponentes.CNABParcferWriterUtil.TamanhoCNAB400;
-using UtilHeaderCNAB240 = MelveLin.Utils.CNPComponentes.CNABParcferWriterUtil.HeaderCNAB240;
-using UtilHeaderCNAB400 = MelveLin.Utils.CNPComponentes.CNABParcferWriterUtil.HeaderCNAB400;
 
 namespace MelveLin.Financeiro.Modulos
 {

@@ -1,17 +1,8 @@
 using MelveLin.DTO.Models.Ecommerce;
 using MelveLin.DTO.Models.Financeiro;
-using MelveLin.DTO.Models.Financeiro.Compras;
-using MelveLin.DTO.Models.Financeiro.Enum;
-using MelveLin.DTO.Models.Financeiro.Relatorio;
-using MelveLin.DTO.Models.Financeiro.Telas;
-using MelveLin.Financeiro.Compartilhado.Business;
-using MelveLin.Financeiro.Compartilhado.Business.Compras;
-using MelveLin.Financeiro.Compartilhado.Enums;
-using MelveLin.DTO.Models.Faturamento.Enums;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Geral;
 using MelveLin.Infra.Modulos;
-using MelveLin.IntegracaoContabil.Enums;
 using MelveLin.Utils;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.Utils.CNPComponentes;
@@ -23,7 +14,6 @@ using System.Data.Common;
 using System.IO;
 using System.Linq;
 using ClosedXML.Excel;
-using MelveLin.ExceptionManager.Exceptions;
 using Spire.Pdf;
 using Spire.Pdf.Security;
 

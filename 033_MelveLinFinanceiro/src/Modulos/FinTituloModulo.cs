@@ -1,6 +1,4 @@
 using Dapper;
-using MelveLin.DTO.Enums.ExceptionManager;
-using MelveLin.DTO.Interfaces.ApplicationInterface;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.SisLog;
@@ -19,7 +17,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using static MelveLin.Infra.Modulos.LoadSQLFile;
 
 namespace MelveLin.Financeiro.Modulos
 {

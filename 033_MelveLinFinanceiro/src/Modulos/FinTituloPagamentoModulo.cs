@@ -9,6 +9,7 @@ using MelveLin.IntegracaoContabil.Modulo;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Financeiro.Compartilhado.Modulo;
 using MelveLin.DTO.Models.Financeiro.Compartilhado;
+using FinTituloModel = MelveLin.DTO.Models.Financeiro.Compartilhado.FinTituloModel;
 using MelveLin.Geral.Modulos;
 using Microsoft.IdentityModel.Tokens;
 using System.Linq;

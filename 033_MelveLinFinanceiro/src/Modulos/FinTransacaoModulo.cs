@@ -6,6 +6,7 @@ using MelveLin.DTO.Models.Financeiro;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;
 using System.Linq;
+using MelveLin.DTO.Models.Financeiro.ImportacaoPagamento;
 
 namespace MelveLin.Financeiro.Modulos
 {

@@ -6,7 +6,6 @@ using MelveLin.Geral;
 using MelveLin.Infra;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Parametros;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.SisLog.Modulo;
 using System;

@@ -16,7 +16,6 @@ namespace MelveLin.Financeiro.Modulos
     using MelveLin.Utils.CNPComponentes;
     using MelveLin.Utils.Model;
     using MelveLin.Faturamento.Modulo;
-    using MelveLin.Seguranca.Enuns;
     using MelveLin.Veiculo.Modulo;
     using Models;
     using Newtonsoft.Json;

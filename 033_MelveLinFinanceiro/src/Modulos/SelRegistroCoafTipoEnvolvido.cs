@@ -1,5 +1,4 @@
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Database;
 
 namespace MelveLin.Financeiro.Modulos
 {

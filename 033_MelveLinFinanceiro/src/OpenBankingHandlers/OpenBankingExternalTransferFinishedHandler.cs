@@ -1,7 +1,7 @@
-using MelveLin.Financeiro.Compartilhado.Enumeradores.OpenBanking;
 using MelveLin.Financeiro.Modulos;
 using MelveLin.Financeiro.Responses;
 using System;
+using MelveLin.DTO.Models.Financeiro.OpenBanking;
 
 namespace MelveLin.Financeiro.OpenBankingHandlers
 {

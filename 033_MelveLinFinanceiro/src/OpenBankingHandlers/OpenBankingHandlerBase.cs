@@ -3,6 +3,7 @@ using MelveLin.Financeiro.Responses;
 using MelveLin.SisLog.Modulo;
 using Newtonsoft.Json;
 using System;
+using MelveLin.DTO.Models.Financeiro.OpenBanking;
 
 namespace MelveLin.Financeiro.OpenBankingHandlers
 {

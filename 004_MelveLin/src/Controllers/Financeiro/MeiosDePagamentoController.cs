@@ -6,7 +6,6 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Atributos;
-using MelveLin.Models;
 using MelveLin.Oficina.Modulos;
 using MelveLin.Services;
 using MelveLin.Utils.CNPComponentes;

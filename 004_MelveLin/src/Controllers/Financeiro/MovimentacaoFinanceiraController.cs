@@ -1,10 +1,8 @@
 using MelveLin.Financeiro.Modulos;
 using MelveLin.DTO.Models.Financeiro;
-using MelveLin.Models;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.Infra.Atributos;
-using MelveLin.Services.Financeiro;
 using MelveLin.DTO.Responses.Geral;
 
 namespace MelveLin.Controllers.Financeiro

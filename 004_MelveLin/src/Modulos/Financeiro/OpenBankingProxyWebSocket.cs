@@ -1,7 +1,6 @@
 using MelveLin.DTO.Exceptions;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models.SisLog;
-using MelveLin.DTO.Models.StoneOpenBanking;
 using MelveLin.Financeiro.Modulos;
 using MelveLin.Financeiro.OpenBankingHandlers;
 using MelveLin.Financeiro.Responses;

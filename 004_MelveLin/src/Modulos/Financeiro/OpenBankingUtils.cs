@@ -1,5 +1,6 @@
 using MelveLin.Financeiro.OpenBankingHandlers;
 using MelveLin.Financeiro.Responses;
+using MelveLin.DTO.Exceptions;
 
 namespace MelveLin.Modulos.Financeiro
 {

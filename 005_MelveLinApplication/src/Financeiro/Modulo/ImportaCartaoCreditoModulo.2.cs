@@ -6,6 +6,7 @@ using MelveLin.Infra.Modulos;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using MelveLin.DTO.Models.Financeiro.ImportacaoPagamento;
 
 namespace MelveLin.Application.Financeiro.Modulo
 {

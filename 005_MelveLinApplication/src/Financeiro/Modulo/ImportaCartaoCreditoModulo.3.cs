@@ -1,6 +1,5 @@
 using MelveLin.Financeiro.Modulos;
 using MelveLin.Geral.Modulos;
-using MelveLin.Geral.Repositorios;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models.Financeiro;
 using Microsoft.AspNetCore.Http;
@@ -9,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.DTO.Models.Financeiro.ImportacaoPagamento;
 
 namespace MelveLin.Application.Financeiro.Modulo
 {

@@ -1,9 +1,6 @@
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Utils;
 using MelveLin.Financeiro.Modulos;
-using MelveLin.Infra.Contexto;
-using MelveLin.Infra.DapperPg;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using NPOI.HSSF.UserModel;
@@ -12,6 +9,7 @@ using NPOI.XSSF.UserModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MelveLin.DTO.Models.Financeiro.ImportacaoPagamento;
 
 namespace MelveLin.Application.Financeiro.Modulo
 {

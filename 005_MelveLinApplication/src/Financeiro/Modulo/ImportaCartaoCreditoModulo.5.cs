@@ -4,20 +4,12 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;
+using MelveLin.DTO.Models.Financeiro.ImportacaoPagamento;
 
 namespace MelveLin.Application.Financeiro.Modulo
 {
     public partial class ImportaCartaoCreditoModulo : BaseModulo
     {
-        private int Sequencia = 0;
-        private int vQtdImporta;       
-        private int Operacao;
-       
-        private readonly FinTituloModulo FinTituloModulo;
-
-        private readonly List<CartoesCreditoModel> ObterGrids;
-        private readonly List<string> ValoresDesc;
-
         private static void ValImportacaoRecalcular(ObterGridModel gridModel, string sender, ref decimal dLcVlrDesconto, ref decimal dLcVlrTotal)
         {
             // Only the start-import action accumulates totals and takes the import copies. Any

@@ -13,11 +13,10 @@ using MelveLin.Financeiro.Responses;
 using System.Transactions;
 using MelveLin.DTO.Models.GestaoMateriaisConsumo;
 using IsolationLevel = System.Data.IsolationLevel;
-using MelveLin.Financeiro.Dao;
 using System.Data;
-using MelveLin.Infra.Interface;
 using MelveLin.Faturamento;
 using System.IO;
+using MelveLin.DTO.Models.Financeiro.ImportacaoPagamento;
 
 namespace MelveLin.Application.Financeiro.Modulo
 {

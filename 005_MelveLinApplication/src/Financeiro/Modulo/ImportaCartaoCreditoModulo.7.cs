@@ -8,20 +8,14 @@ using MelveLin.Financeiro.Modulos;
 using MelveLin.Financeiro.Responses;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Geral.Requests;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.DTO.Models.Financeiro.ImportacaoPagamento;
 
 namespace MelveLin.Application.Financeiro.Modulo
 {
     public partial class ImportaCartaoCreditoModulo : BaseModulo
     {
-        private readonly FinTituloModulo FinTituloModulo;
-        private int Operacao;
-        private int Lancamento;
-        private readonly List<string> LstHistorico;
-        private string Historico_Titulo;
-
         private void ValidaInsereLancaBanco(int opMutuo,
             ProcessarRequest request,
             ProcessarConfiguracao config,

@@ -4,7 +4,7 @@ using System.Linq;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.Financeiro.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Utils.FuncoesParaStrings;
+using MelveLin.DTO.Models.Financeiro.ImportacaoPagamento;
 
 namespace MelveLin.Application.Financeiro.Modulo
 {

@@ -16,14 +16,11 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Geral.Modulos;
-using static MelveLin.Utils.Informacoes.ImplantacaoComponentes;
 using MelveLin.DTO.Models.Comunicacao;
-using MelveLin.Comunicacao.Modulos;
 using MelveLin.Utils.Enums;
 using MelveLin.Gerencial.Modulos;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Seguranca;
-using MelveLin.Seguranca.Modulos;
 using MelveLin.DTO.Models.Gerencial;
 using MelveLin.DTO.Models.Relatorios.Titulos;
 

@@ -6,7 +6,7 @@ using MelveLin.Infra.Modulos;
 using System;
 using System.Collections.Generic;
 using AspNetCore.Reporting;
-using MelveLin.Financeiro.Relatorios.DataSets;
+using MelveLin.DTO.Models.Financeiro.ImportacaoPagamento;
 
 namespace MelveLin.Application.Financeiro.Modulo
 {

@@ -1,4 +1,3 @@
-using MelveLin.Application.Financeiro.Requests;
 using MelveLin.DTO.Enums;
 using MelveLin.DTO.Interfaces;
 using MelveLin.DTO.Models.Financeiro.Titulo;
@@ -13,7 +12,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Seguranca.Modulo;
-using MelveLin.Seguranca.Requests;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;
 using MelveLin.Utils.Model;

@@ -4,7 +4,6 @@ using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models.Financeiro.Connect;
-using MelveLin.DTO.Models.Financeiro.FinRefPagtoCartaoUpdateModel;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;

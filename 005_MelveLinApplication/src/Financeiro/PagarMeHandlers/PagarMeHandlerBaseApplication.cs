@@ -1,4 +1,5 @@
 using MelveLin.Financeiro.Responses;
+using MelveLin.DTO.Models.Faturamento;
 
 namespace MelveLin.Application.Financeiro.PagarMeHandlers;
 

@@ -45,6 +45,9 @@ namespace MelveLin.DTO.Models.SisLog
         /// shifts it.
         /// </summary>
         [Description("Depuração = Situações de registro especial para investigação de problemas")]
-        Debug
+        Debug,
+
+        [Description("Sucesso = Registro de uma operação concluída com êxito (mensagens recebidas e processadas)")]
+        Sucesso
     }
 }

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Mvc;
 using System.Data;
 using System.Linq;
 using MelveLin.DTO.Models.IntegracaoContabil.Cadastros;
-using MelveLin.Processos;
 using MelveLin.Utils;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

@@ -3,13 +3,10 @@ using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.ExceptionManager;
 using MelveLin.Financeiro.Modulos;
-using MelveLin.ObTComponentes;
 using System;
 using System.Collections.Generic;
 using Microsoft.AspNetCore.Authorization;
-using MelveLin.Filters.Attributes;
 using MelveLin.Filters;
-using ExceptionBeltaro;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Modulos.Financeiro;
 

@@ -1,6 +1,3 @@
-using MelveLin.Application.Controllers.Veiculo.Cadastro.ModeloVeiculo;
-using MelveLin.Configuracao.Cadastro.Usuarios;
-using MelveLin.Configuracao.Empresas;
 using MelveLin.Contabilidade.Modulo;
 using MelveLin.Financeiro.Compartilhado.Modulo;
 using MelveLin.Financeiro.Modulo;

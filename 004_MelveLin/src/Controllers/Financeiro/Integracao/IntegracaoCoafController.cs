@@ -1,7 +1,5 @@
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models.Financeiro.Integracao.Coaf.Comunicacao.Envio;
-using MelveLin.DTO.Responses.Financeiro.Integracao.Coaf;
-using MelveLin.DTO.Responses.Financeiro.Integracao.Coaf.Comunicacao.Envio;
 using MelveLin.ExceptionManager;
 using MelveLin.Financeiro.Modulos;
 using MelveLin.Geral.Modulos;

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Dtos;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Requests.Financeiro;
 using MelveLin.DTO.Responses.OpenBanking;

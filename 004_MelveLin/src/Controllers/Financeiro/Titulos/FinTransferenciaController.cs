@@ -7,7 +7,6 @@ using MelveLin.DTO.Models.Financeiro;
 using MelveLin.ExceptionManager;
 using MelveLin.Financeiro.Modulo;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.DTO.Models._Base;
 using MelveLin.Financeiro.Modulos;
 
 namespace MelveLin.Controllers.Financeiro.Titulos

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.ExceptionManager;
-using MelveLin.DTO.Models._Base;
 using MelveLin.Financeiro.Modulos;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Requests.Financeiro;

@@ -7,7 +7,6 @@ using MelveLin.DTO.Models.Relatorios.Titulos;
 using MelveLin.DTO.Responses.Geral;
 using MelveLin.Infra;
 using MelveLin.Infra.Atributos;
-using MelveLin.infra.MelveLinController;
 using MelveLin.Modulos.Financeiro.Caixa;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;

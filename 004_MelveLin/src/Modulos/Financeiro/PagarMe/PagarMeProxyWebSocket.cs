@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.SisLog;
-using MelveLin.DTO.Models.WsMessages;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Financeiro.Modulos;
 using MelveLin.Financeiro.Responses;

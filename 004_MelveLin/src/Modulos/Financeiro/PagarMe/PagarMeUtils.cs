@@ -1,6 +1,7 @@
 using MelveLin.Application.Financeiro.PagarMeHandlers;
 using MelveLin.Financeiro.Modulos;
 using MelveLin.Financeiro.Responses;
+using MelveLin.DTO.Models.Faturamento;
 
 namespace MelveLin.Modulos.Financeiro.PagarMe
 {
