@@ -43,6 +43,26 @@ namespace MelveLin.CRM
                 }, transaction);
             }
             /// <summary>
+            /// Saves the contact's revision type (TIPO_REVISAO_SERVICO); called without one, it
+            /// clears the column, as when the revision no longer matches the order's labour.
+            /// </summary>
+            public void AtualizarTipoRevisaoServico(int empresa, int revenda, long contato, int? tipoRevisaoServico = null, IDbTransaction transaction = null)
+            {
+                string sql = @"Update CAC_CONTATO
+                           set TIPO_REVISAO_SERVICO = :tipoRevisaoServico
+                           WHERE EMPRESA = :empresa
+                             AND REVENDA = :revenda
+                             AND CONTATO = :contato";
+
+                DbContext.ExecuteCommand(sql, new
+                {
+                    empresa,
+                    revenda,
+                    contato,
+                    tipoRevisaoServico
+                }, transaction);
+            }
+            /// <summary>
             /// Filters on CONTATO_ORIGEM_SMS, not CONTATO, so it lists the contacts created from
             /// the given contact rather than that contact itself. The result is empty when there
             /// are none.

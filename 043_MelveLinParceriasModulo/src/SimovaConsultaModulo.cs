@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using MelveLin.DTO.Models.Parcerias;
 using MelveLin.Geral.Compartilhado;
-using MelveLin.Parcerias.Enum;
 using MelveLin.Pecas;
 using MelveLin.Pecas.Compartilhado;
 using MelveLin.Utils;

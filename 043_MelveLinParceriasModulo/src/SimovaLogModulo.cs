@@ -2,8 +2,6 @@ using MelveLin.DTO.Models.Parcerias;
 using MelveLin.Geral;
 using MelveLin.Geral.Compartilhado;
 using MelveLin.Infra.Utils;
-using MelveLin.Parcerias.Enum;
-using MelveLin.Parcerias.Utils;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using System;

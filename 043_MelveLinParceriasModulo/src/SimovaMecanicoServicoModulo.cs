@@ -1,8 +1,6 @@
 using MelveLin.DTO.Models.Parcerias;
 using MelveLin.Geral.Compartilhado;
 using MelveLin.Oficina.Modulo;
-using MelveLin.Parcerias.Enum;
-using MelveLin.Parcerias.Utils;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using System;

@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.Parcerias;
 using MelveLin.Geral.Compartilhado;
 using MelveLin.Infra.Utils;
-using MelveLin.Parcerias.Utils;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using System;

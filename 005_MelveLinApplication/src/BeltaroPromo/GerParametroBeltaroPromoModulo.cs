@@ -7,7 +7,6 @@ using MelveLin.Geral;
 using MelveLin.Utils;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Infra.DTOs.Filters;
 using MelveLin.Infra.Interfaces;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.BeltaroPromo;

@@ -1,7 +1,5 @@
 using MelveLin.DTO.Models.BeltaroPromo.Motor;
-using MelveLin.Infra.Enumeradores;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Queries;
 using System;
 using System.Collections.Generic;
 using System.Data;

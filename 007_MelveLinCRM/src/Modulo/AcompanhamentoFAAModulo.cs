@@ -10,9 +10,7 @@ using Dapper;
 using MelveLin.Fabrica.RENNOTIA.Modulo;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.Geral.Modulos;
-using MelveLin.DTO.Services.Produtos;
 using MelveLin.Fabrica.Ralretor.Modulo;
-using MelveLin.DTO.Models.Oficina.Ralretor;
 using MelveLin.Geral;
 
 namespace MelveLin.CRM.Modulo

@@ -5,7 +5,6 @@ using System.Linq;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
-using MelveLin.Fabrica.RENNOTIA.Controllers;
 using MelveLin.Fabrica.RENNOTIA.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;

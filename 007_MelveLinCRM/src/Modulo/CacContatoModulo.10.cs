@@ -10,8 +10,6 @@ using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Oficina;
 using ErrorParameterBaseValidationException = MelveLin.Utils.FENLEMEXComponentes.ErrorParameterBaseValidationException;
 using System.Transactions;
-using MelveLin.Utils.FENLEMEXComponentes.Linq;
-using MelveLin.Utils.FENLEMEXComponentes.Xml.Serialize;
 namespace MelveLin.CRM.Modulo
 {
     public partial class CacContatoModulo : BaseModulo, ICacContatoModulo

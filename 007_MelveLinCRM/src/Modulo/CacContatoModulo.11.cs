@@ -7,7 +7,6 @@ using System.Text;
 using Dapper;
 using System.Linq;
 using MelveLin.ExceptionManager;
-using MelveLin.DTO.Models.LoginContext;
 using System;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Models;

@@ -1,12 +1,8 @@
-using MelveLin.Common;
-using MelveLin.CRM.Api;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Integration.ClienteAPI.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Modulo;
 using System.Collections.Generic;
 using System.Data;
 using System;

@@ -4,8 +4,6 @@ using System.Data.Common;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models;
 using MelveLin.Faturamento.Modulo;
-using MelveLin.CRM.Difere;
-using MelveLin.CRM.Agendam;
 using MelveLin.DTO.Interfaces.CRM;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;

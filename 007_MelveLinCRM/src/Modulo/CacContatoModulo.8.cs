@@ -1,16 +1,12 @@
 using Dapper;
-using MelveLin.DTO.Dominio;
-using MelveLin.DTO.Dominio._Base;
 using MelveLin.DTO.Interfaces.CRM;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.CRM.SMS;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.Veiculo.Pedido;
 using MelveLin.Geral;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.ExceptionManager.Validacoes;
 using System;
 using System.Data;
 using System.Linq;

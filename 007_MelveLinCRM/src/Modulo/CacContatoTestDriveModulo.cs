@@ -9,23 +9,18 @@ using NPOI.HSSF.Record;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.OperationalResult;
 using MelveLin.Utils.CNPComponentes;
 using NPOI.SS.Formula.Functions;
 using static MelveLin.DTO.Models.Geral.GeradorAcaoTela;
 using static NPOI.HSSF.Util.HSSFColor;
 using static MelveLin.DTO.Models.Geral.GeradorAcaoTela.spFILTRO_GERADOR_TELA;
-using MelveLin.DTO.Models.Oficina.Atividade;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Seguranca;
-using MelveLin.DTO.Models.PreencherItensCombos;
 using MelveLin.DTO.Models.Parcerias.DrabetixServiceTablet;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Ralretor.Modulo;
 using MelveLin.DTO.Models.Fabrica.Ralretor;
 using System.Data.Common;
-using MelveLin.Utils.DqlBuilder;
-using MelveLin.Interface;
 
 namespace MelveLin.CRM.Modulo
 {

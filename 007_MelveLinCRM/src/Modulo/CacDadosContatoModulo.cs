@@ -1,7 +1,6 @@
 using System;
 using System.Dynamic;
 using MelveLin.DTO.Models.CRM;
-using MelveLin.Interface;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;

@@ -6,17 +6,13 @@ using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;
 using MelveLin.Geral;
 using MelveLin.Faturamento;
-using MelveLin.Seguranca.Modulos;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.Infra.Modulos;
 using System.Collections.Generic;
 using MelveLin.DTO.Models.VEP;
-using MelveLin.Utils.CNPComponentes.Enumerador;
-using MelveLin.Utils.File;
 using MelveLin.Oficina.Modulo;
-using MelveLin.Seguranca.Static;
 
 namespace MelveLin.CRM.Modulo
 {

@@ -5,20 +5,15 @@ using System.Text;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using MelveLin.Geral.Modulos;
-using MelveLin.DTO.Enumeradores.CRM;
 using MelveLin.DTO.Models.CRM;
 
-using MelveLin.DTO.Enumeradores.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.DTO.Interfaces.CRM;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Servicos;
-using MelveLin.Infra.Repositorios;
 using MelveLin.DTO.VO;
 using MelveLin.DTO.Interfaces.Geral;
-using MelveLin.Infra.Enumeradores;
 using Microsoft.IdentityModel.Tokens;
 
 namespace MelveLin.CRM.Modulo

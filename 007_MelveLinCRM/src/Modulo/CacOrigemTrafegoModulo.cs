@@ -11,7 +11,6 @@ using MelveLin.Utils.Model;
 using MelveLin.ExceptionManager;
 using System;
 using System.Collections.Generic;
-using MelveLin.Utils.Extensions.ImplicitInterfaces;
 using System.Data;
 using System.Linq;
 

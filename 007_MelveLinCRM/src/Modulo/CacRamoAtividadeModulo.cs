@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Dynamic;
 using System.Linq;
 
-using MelveLin.DTO.Filter;
 using MelveLin.DTO.Interfaces.Fabrica.Lorneren;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Geral.Compartilhado;

@@ -3,7 +3,6 @@ using System.Data;
 using System.Collections.Generic;
 
 using MelveLin.Utils;
-using MelveLin.Utils.Helps;
 using MelveLin.Utils.Enums;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Extensions;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using MelveLin.DTO.Models.CRM;
-using MelveLin.Utils.Conexoes.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.CNPComponentes.CNPCapital;
 using System.Data.Common;
 
 namespace MelveLin.CRM.Modulo

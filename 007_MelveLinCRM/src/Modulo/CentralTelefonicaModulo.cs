@@ -6,15 +6,12 @@ using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils.FENLEMEXComponentes;
-using MelveLin.Utils.FENLEMEXComponentes.Dapper;
 using System.Linq;
 using System.Threading;
-using MelveLin.Utils.FENLEMEXComponentes.Dapper.Ex;
 using MelveLin.Infra.Interfaces;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Seguranca;
-using MelveLin.Utils.FENLEMEXComponentes.Dapper.Ex.DynamicReturn;
 
 namespace MelveLin.CRM.Modulo
 {

@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Geral.ModulosFuncionalidades.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Utils;
 using RestSharp;

@@ -1,9 +1,5 @@
-using MelveLin.CRM.Entidade;
-using MelveLin.CRM.Nucleo;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.ExceptionManager;
-using MelveLin.Geral.Entidade;
-using MelveLin.Geral.Nucleo;
 using MelveLin.Infra;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;

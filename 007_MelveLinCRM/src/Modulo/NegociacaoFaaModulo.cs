@@ -1,4 +1,3 @@
-using MelveLin.CRM.Models;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
 using System;
@@ -15,7 +14,6 @@ using MelveLin.DTO.Models.CRM;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.CRM.Services;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
 using MelveLin.Oficina.Modulo;
@@ -23,7 +21,6 @@ using MelveLin.Utils.Geral;
 using System.Net;
 using MelveLin.DTO.Interfaces.CRM;
 using MelveLin.Fabrica.Drabetix.Modulo;
-using MelveLin.Seguranca.Modulos;
 using Dapper;
 using MelveLin.DTO.Models.Compartilhados;
 

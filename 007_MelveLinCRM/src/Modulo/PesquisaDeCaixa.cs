@@ -5,7 +5,6 @@ using MelveLin.DTO.Models.CRM;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.BeltaroComponentes;
 
 
 namespace MelveLin.CRM.Modulo

@@ -1,4 +1,3 @@
-using MelveLin.CRM.Relatorios.DataSets;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Requests.Geral;
 using MelveLin.Faturamento.Modulo;

@@ -1,8 +1,5 @@
 using MelveLin.Geral;
-using MelveLin.Geral.Entidade;
-using MelveLin.Geral.Nucleo;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.CRM.Entidade;
 
 namespace MelveLin.CRM.Modulo
 {

@@ -1,4 +1,3 @@
-using MelveLin.CRM.Models;
 using MelveLin.DTO.Interfaces;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.ExceptionManager;

@@ -1,8 +1,6 @@
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Utils.DataBaseComponentes;
-using MelveLin.Utils.DataComponentes;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.Utils.Enums;
 

@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
-using MelveLin.Geral.Interfaces;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using System;

@@ -1,7 +1,6 @@
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO;
 using MelveLin.DTO.Models.CRM;
-using MelveLin.DTO.Models.Fatura;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.VW.Modulos;

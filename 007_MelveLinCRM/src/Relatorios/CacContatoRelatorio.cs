@@ -7,7 +7,6 @@ using iTextSharp.text;
 using iTextSharp.text.pdf;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Requests.Geral;
-using MelveLin.DTO.Shared;
 using System.Globalization;
 using MelveLin.Utils;
 using MelveLin.DTO.Models.CRM;

@@ -9,15 +9,9 @@ using MelveLin.DTO.Models;
 using MelveLin.Utils;
 using MelveLin.ExceptionManager;
 using System.Net.NetworkInformation;
-using MelveLin.Utils.Helpers;
-using MelveLin.DTO.Models.Compartilhado;
-using MelveLin.CRM.Modulo.SMS;
 using MelveLin.Utils.Geral;
-using MelveLin.DTO.Models.CRM.Compartilhado.Parametros;
-using MelveLin.CRM.Compartilhado.Dao;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.CRM.Compartilhado.Modulo;
-using MelveLin.Utils.JsonConvert;
 using System.ComponentModel.DataAnnotations;
 
 namespace MelveLin.CRM.Compartilhado.Modulo

@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.CRM.Compartilhado;
-using MelveLin.DTO.Models.CRM.Filtros;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;

@@ -5,7 +5,6 @@ using MelveLin.Utils.Geral;
 using MelveLin.DTO.Models.CRM.Compartilhado;
 using MelveLin.DTO.Results.CRM.Compartilhado;
 using MelveLin.Infra.Modulos;
-using MelveLin.Utils.Classes;
 using System.Collections.Generic;
 using System.Linq;
 using static MelveLin.Utils.Classes.BeltaroEnum;

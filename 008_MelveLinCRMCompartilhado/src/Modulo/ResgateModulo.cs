@@ -1,6 +1,5 @@
 using System;
 using MelveLin.CRM.Modulo;
-using MelveLin.DAO.Geral;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.CRM.Compartilhado;
 using MelveLin.Infra.Modulos;

@@ -4,7 +4,6 @@ using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.DTO.Results.Base;
 using MelveLin.DTO.Results.Veiculo;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral.Compartilhado.Modulo;

@@ -1,7 +1,6 @@
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.Hyundai.Modulo;
 using MelveLin.Fabrica.VW.Modulo;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Veiculo.Modulo;

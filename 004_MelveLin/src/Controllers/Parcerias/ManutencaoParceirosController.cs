@@ -3,14 +3,12 @@ using MelveLin.DTO.Requests.Parcerias;
 using MelveLin.DTO.Responses.Parcerias;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
-using MelveLin.Data.Modulos.Barramentos.BarramentoBeltaro;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.Collections.Generic;
 using MelveLin.Data.Modulos;
-using MelveLin.Data.Modulos.Barramentos;
 namespace MelveLin.Controllers.Parcerias
 {
     [Route("Parceiros/Manutencao")]

@@ -4,7 +4,6 @@ using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Parcerias;
 using MelveLin.ExceptionManager;
 using MelveLin.Parcerias.Modulo;
-using MelveLin.Parcerias.Modulo.TrocaMarca;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Http;

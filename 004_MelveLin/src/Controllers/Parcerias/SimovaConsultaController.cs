@@ -1,7 +1,6 @@
 using System;
 using MelveLin.DTO.Models.Parcerias;
 using MelveLin.ExceptionManager;
-using MelveLin.Parcerias.Enum;
 using MelveLin.Parcerias.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Http.Extensions;

@@ -20,7 +20,6 @@ using System.Data;
 using System.Dynamic;
 using Dapper;
 using System.Linq;
-using MelveLin.Utils.Email;
 using MelveLin.ExceptionManager;
 using MimeKit;
 

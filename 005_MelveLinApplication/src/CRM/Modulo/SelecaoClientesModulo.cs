@@ -6,10 +6,7 @@ using System.Text;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO;
 using MelveLin.DTO.Enums;
-using MelveLin.DTO.Enums.CRM;
-using MelveLin.DTO.Enums.Faturamento;
 using MelveLin.DTO.Models;
-using MelveLin.DTO.Models.AutoCom;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
@@ -19,24 +16,14 @@ using MelveLin.Faturamento.Modulo;
 using MelveLin.Financeiro.Modulo;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Geral.Modulos.Base;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Enum;
-using MelveLin.Infra.EstadosGlobais;
-using MelveLin.Infra.Fastlo;
-using MelveLin.Infra.Helpers;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Tools.Services;
 using MelveLin.IntegracaoContabil.Modulo;
-using MelveLin.Mobile.DTO.Models.Wac;
-using MelveLin.Mobile.Modulo.Wac;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Seguranca.Modulo;
 using MelveLin.Utils.FENLEMEXComponentes;
-using MelveLin.Utils.FENLEMEXComponentes.Comunicacao;
-using MelveLin.Utils.FENLEMEXComponentes.ServicosNFE.Interface;
-using MelveLin.Utils.FENLEMEXComponentes.ServicosNFSE.Interface;
 
 namespace MelveLin.Application.CRM.Modulo
 {

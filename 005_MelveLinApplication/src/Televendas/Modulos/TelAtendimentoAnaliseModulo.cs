@@ -1,15 +1,10 @@
-using MelveLin.DTO.Entidades.Televendas;
-using MelveLin.DTO.Models.Escrita.Faturamento;
-using MelveLin.DTO.Models.Escrita.Oficina;
 using MelveLin.DTO.Models.Televendas;
-using MelveLin.DTO.Models.Utils;
 using MelveLin.DTO.Results.Oficina.Atendimento;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Helpers;
 using MelveLin.Utils.Model;
 using System.Collections.Generic;
 using static MelveLin.DTO.Dominios.Genericos;

@@ -8,7 +8,6 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using MelveLin.Infra.Interfaces;
-using MelveLin.Utils.Enum;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.DTO.Requests.Oficina.Atendimento;

@@ -13,7 +13,6 @@ using Newtonsoft.Json;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Requests.Tordavo;
-using MelveLin.DTO.Response.Tordavo;
 using Marca = MelveLin.DTO.Models.Tordavo.Marca;
 
 namespace MelveLin.Application.Tordavo.Services

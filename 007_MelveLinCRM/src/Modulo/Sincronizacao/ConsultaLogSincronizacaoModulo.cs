@@ -1,7 +1,5 @@
 using MelveLin.DTO.Models.CRM.Sincronizacao;
 using MelveLin.Infra.Modulos;
-using MelveLin.Utils.DataBaseComponentes;
-using MelveLin.Utils.DataComponentes;
 using MelveLin.Utils.Enums;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using MelveLin.Infra.Modulos;
-using MelveLin.Utils.DataComponentes;
 using System;
 using System.Collections.Generic;
 using System.Data;

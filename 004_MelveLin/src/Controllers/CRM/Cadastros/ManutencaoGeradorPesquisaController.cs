@@ -12,7 +12,6 @@ using MelveLin.Modulos.CRM.Cadastros;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Veiculo.Modulo;
-using MelveLin.Veiculo.Modulos;
 using Microsoft.AspNetCore.Mvc;
 
 namespace MelveLin.Controllers.CRM.Cadastros

@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.CRM.Cadastros;
 using MelveLin.Geral;
-using MelveLin.Infra.FormatadorResposta;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using System;

@@ -1,4 +1,3 @@
-using MelveLin.Data.Extensions;
 using MelveLin.DTO.Models.CRM.Cadastros;
 using MelveLin.Geral;
 using MelveLin.Infra.Modulos;

@@ -1,28 +1,19 @@
-using MelveLin.Application.Common.Model;
-using MelveLin.Application.BeltaroPromo.Integracao.Catalogos.Models;
-using MelveLin.DTO.Models.Common;
 using MelveLin.DTO.Models.BeltaroPromo.Catalogos;
 using MelveLin.DTO.Models.BeltaroPromo.Request;
 using MelveLin.DTO.Models.BeltaroPromo.Response;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Infra.Modulos;
 using System.Net.Http;
-using MelveLin.Application.Common;
 using System.Collections.Generic;
 using System.Linq;
-using MelveLin.DTO.Models.BeltaroPromo.Catalogos.Enuns;
 using MelveLin.DTO.Models.BeltaroPromo;
 using System;
 using System.Threading.Tasks;
 using System.Net.Http.Headers;
 using MelveLin.Infra.Enum;
-using MelveLin.Faturamento.Models.Segmentos;
-using MelveLin.Seguranca.Models;
 using System.Text.Json;
-using MelveLin.Tordavo.Modulo;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Utils;
-using MelveLin.Infra.Jobjets;
 
 namespace MelveLin.Application.BeltaroPromo.Integracao.Catalogos
 {

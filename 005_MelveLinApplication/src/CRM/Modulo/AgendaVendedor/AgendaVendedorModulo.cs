@@ -8,7 +8,6 @@ using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.ExceptionManager;
-using MelveLin.Geral.Modulos.Requests;
 using MelveLin.Infra.Modulos;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils.FENLEMEXComponentes;

@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.CRM;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,7 +10,6 @@ using MelveLin.DTO.Models.Faturamento;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral;
-using MelveLin.Infra.Classes;
 using MelveLin.Infra.Enum;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;

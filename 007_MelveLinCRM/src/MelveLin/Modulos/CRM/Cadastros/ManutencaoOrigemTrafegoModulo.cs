@@ -8,7 +8,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Seguranca;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Geral.Interfaces.Modulos;
 using MelveLin.DTO.Models.CRM.Cadastros;
 using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Interfaces.Fabrica.Lorneren;
