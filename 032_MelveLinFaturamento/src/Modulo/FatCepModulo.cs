@@ -11,7 +11,7 @@ using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Models.Faturamento.GetCep;
 using MelveLin.DTO.Models.Geral;
-using static MelveLin.Utils.CnpUtils;
+using static MelveLin.Utils.CNPComponentes.CNPUtils;
 using MelveLin.ExceptionManager;
 using Newtonsoft.Json;
 using System.Data;
