@@ -1,6 +1,5 @@
 using System.ComponentModel.Design;
 using MelveLin.Infra.Modulos;
-using MelveLin.Domain;
 using MelveLin.Infra.Interfaces;
 using System.Data;
 using MelveLin.Geral;

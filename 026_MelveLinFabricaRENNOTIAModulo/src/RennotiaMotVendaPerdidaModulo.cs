@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.Infra.BaseConexao.Extensions;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;

@@ -1,4 +1,3 @@
-using MelveLin.Infra.Dapper;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using System;

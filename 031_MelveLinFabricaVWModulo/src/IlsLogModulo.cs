@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel.Design;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.SigFacil;
 using MelveLin.Fabrica.VW.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;

@@ -5,7 +5,6 @@ namespace MelveLin.Fabrica.VW.Modulo
 	using System.Dynamic;
 	using MelveLin.ExceptionManager;
 	using MelveLin.DTO.Models.Fabrica.VW;
-	using MelveLin.Extensions;
 	using MelveLin.Infra.Interfaces;
 	using MelveLin.Infra.Modulos;
 

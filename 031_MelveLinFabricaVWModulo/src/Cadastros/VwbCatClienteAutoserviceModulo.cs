@@ -7,7 +7,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Infra;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Helpers;
 using MelveLin.DTO.Interfaces.Faturamento;
 
 namespace MelveLin.Fabrica.VW.Modulo.Cadastros

@@ -6,7 +6,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Infra;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Helpers;
 
 namespace MelveLin.Fabrica.VW.Modulo.Cadastros
 {

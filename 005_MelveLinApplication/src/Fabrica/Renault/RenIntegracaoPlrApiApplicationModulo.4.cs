@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Fabrica.Renault;
-using MelveLin.Infra.Isolamento;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;
