@@ -456,7 +456,7 @@ namespace MelveLin.Fabrica.GM.Modulo
 			if(pFiltro.NroOs.HasValue && pFiltro.NroOs == 0)
 				throw new BeltaroException(strNroOs, null, 412);
 		}
-		public CNPComponentes.SelRegistro SelRegistroRetornaSCLinha(SelRegistroRetornaSCLinhaRequestModel pFiltro, bool fMultiplaEscolha)
+		public SelRegistro SelRegistroRetornaSCLinha(SelRegistroRetornaSCLinhaRequestModel pFiltro, bool fMultiplaEscolha)
 		{
 			// This is the same query as ObterScLinha, but with the values written into the text,
 			// because SelRegistro runs fCommandText itself and takes no parameters. The values are
@@ -489,7 +489,7 @@ namespace MelveLin.Fabrica.GM.Modulo
 			if (!registros.Any())
 				throw new BeltaroException("O.S. não possui Transações para realizar o recebimento de peças", null, 412);
 
-			CNPComponentes.SelRegistro arg = new CNPComponentes.SelRegistro()
+			SelRegistro arg = new SelRegistro()
 			{
 				fChaveTipoString = false,
 				fCampoChave = "Código",

@@ -89,6 +89,16 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             DbContext.Execute(sql, new { Empresa = empresa, Revenda = revenda }, transaction);
         }
 
+        /// <summary>
+        /// A revenda integra com o XEntry (UTILIZA_XENTRY = 'S')
+        /// </summary>
+        public bool UtilizaXentry(int empresa, int revenda)
+        {
+            var utiliza = BuscaAtributoParametroRENNOTIA<string>(empresa, revenda, "UTILIZA_XENTRY");
+
+            return string.Equals(utiliza?.Trim(), "S", StringComparison.OrdinalIgnoreCase);
+        }
+
         public string ObterDiretorioEntrada(int empresa, int revenda)
         {
             return ObterDiretorio(empresa, revenda, "DIR_ARQ_ENTRADA");

@@ -39,7 +39,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 			// Gives the next ID as the current max + 1, or 1 when the table is empty. Two callers
 			// that read before either inserts get the same value.
 			var sql = @"select coalesce(max(ID_INTERNO),0) + 1 NRO_MAX from RENNOTIA_PROCESSO_XENTRY";
-			return DbContext.ObterScalar<long>(sql: sql, parametros: new { }, transacaoAtual: transaction);
+			return DbContext.ObterScalar<long>(sqlCommand: sql, parameters: new { }, transaction: transaction);
 		}
 
 		public void CriaRegistroRennotiaProcessoXentry(RennotiaProcessoXentryModel registro, IDbTransaction transaction = null)
@@ -80,7 +80,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 					:Mensagem,
 					:Adicional1,
 					:Adicional2)";
-			DbContext.Execute(sql: sql, parametros: registro, transacaoAtual: transaction);
+			DbContext.Execute(sqlCommand: sql, parameters: registro, transaction: transaction);
 		}
 
 		public List<AtualizaXEntry> RetornaDadosXentry(int empresa, int revenda, int tipoJob, long? contato, int? nroOrcamento, int? nroOs, IDbTransaction transaction = null)
@@ -135,7 +135,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 			}
 
 			sqlDadosRENNOTIAXentry += " order by 1";
-			lista = DbContext.ObterLista<AtualizaXEntry>(sql: sqlDadosRENNOTIAXentry, parametros: new { tipoJobAux = operacao, empresa, revenda, contato, nroOrcamento, nroOs }, transacaoAtual: transaction);
+			lista = DbContext.ObterLista<AtualizaXEntry>(sqlCommand: sqlDadosRENNOTIAXentry, parameters: new { tipoJobAux = operacao, empresa, revenda, contato, nroOrcamento, nroOs }, transaction: transaction);
 			return lista;
 		}
 
@@ -167,9 +167,9 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                            and NRO_OS = :nroOs";
 			}
 
-			var resp = DbContext.Obter<string>(sql: sqlPortalXentry,
-				parametros: new { empresa, revenda, contato, nroOrcamento, nroOs },
-				transacaoAtual: transaction);
+			var resp = DbContext.Obter<string>(sqlCommand: sqlPortalXentry,
+				parameters: new { empresa, revenda, contato, nroOrcamento, nroOs },
+				transaction: transaction);
 
 			return resp;
 		}
@@ -199,8 +199,8 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                            (:empresa, :revenda, :idInterno, :tipoJob, :operacao, :situacao, :dataUltAtualizacao, :contato, :nroOs)";
 			}
 
-			DbContext.Execute(sql: sqlInsere,
-				parametros: new
+			DbContext.Execute(sqlCommand: sqlInsere,
+				parameters: new
 				{
 					request.Empresa,
 					request.Revenda,
@@ -213,7 +213,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 					request.NroOs,
 					request.DataUltAtualizacao
 				},
-				transacaoAtual: transaction);
+				transaction: transaction);
 		}
 
 		public void InsereRennotiaProcessoXentryAlternativo(RequestInsereProcessoXentryAlternativo request, IDbTransaction transaction = null)
@@ -249,7 +249,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 			}
 
 			// If TipoJob is outside 0 to 2, the SQL stays empty and is still executed.
-			DbContext.Execute(sql: sqlInserePortalXentry, parametros: new { request.Empresa, request.Revenda, request.Operacao, request.NroOrcamento, request.Contato, request.NroOs, request.DataHora }, transacaoAtual: transaction);
+			DbContext.Execute(sqlCommand: sqlInserePortalXentry, parameters: new { request.Empresa, request.Revenda, request.Operacao, request.NroOrcamento, request.Contato, request.NroOs, request.DataHora }, transaction: transaction);
 		}
 
 		public RetornoXEntry AtualizaGradeXentry(int empresa, int revenda, int tipoJob, long? contato, int? nroOrcamento, int? nroOs, IDbTransaction transaction = null)
@@ -335,7 +335,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                                                      and CONTATO = :contato
                                                      and SITUACAO = 'S')";
 
-			var result = DbContext.Obter<RennotiaProcessoXentryModel>(sql: sqlRennotiaProcessoXentry, parametros: new { empresa, revenda, contato }, transacaoAtual: transaction);
+			var result = DbContext.Obter<RennotiaProcessoXentryModel>(sqlCommand: sqlRennotiaProcessoXentry, parameters: new { empresa, revenda, contato }, transaction: transaction);
 
 			return result;
 		}
@@ -345,7 +345,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 			var sqlNroMax = "SELECT max (ID_INTERNO) NRO_MAX from RENNOTIA_PROCESSO_XENTRY";
 			// This max is not coalesced. On an empty table the result depends on how ObterScalar
 			// maps a null to int.
-			var result = DbContext.ObterScalar<int>(sql: sqlNroMax, parametros: new { }, transacaoAtual: transaction);
+			var result = DbContext.ObterScalar<int>(sqlCommand: sqlNroMax, parameters: new { }, transaction: transaction);
 
 			return result;
 		}
@@ -374,7 +374,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 				sqlOperacao += " and NRO_OS = :nroOs ";
 			}
 			sqlOperacao += ")";
-			var resp = DbContext.ObterScalar<int>(sql: sqlOperacao, parametros: new { empresa, revenda, contato, nroOrcamento, nroOs }, transacaoAtual: transaction);
+			var resp = DbContext.ObterScalar<int>(sqlCommand: sqlOperacao, parameters: new { empresa, revenda, contato, nroOrcamento, nroOs }, transaction: transaction);
 
 			return resp;
 		}
@@ -433,7 +433,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 			sqlInserePortalXentry += ", :contato, :dataHora, :orderId, :mensagem)";
 
 			// The timestamp is the local server time at insert, not a value from the request.
-			DbContext.Execute(sql: sqlInserePortalXentry, parametros: new { request.Empresa, request.Revenda, request.IdInterno, request.NroOs, request.NroOrcamento, request.Contato, DataHora = System.DateTime.Now, request.OrderId, request.Mensagem }, transacaoAtual: transaction);
+			DbContext.Execute(sqlCommand: sqlInserePortalXentry, parameters: new { request.Empresa, request.Revenda, request.IdInterno, request.NroOs, request.NroOrcamento, request.Contato, DataHora = System.DateTime.Now, request.OrderId, request.Mensagem }, transaction: transaction);
 		}
 
 		public void InsereProcessoXentry(int empresa, int revenda, double idTarefa, int nroOs, long contato, IDbTransaction transaction = null)
@@ -444,7 +444,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                                                      (EMPRESA, REVENDA, ID_INTERNO, TIPO_JOB, OPERACAO, SITUACAO, NRO_OS, CONTATO, DATA_ULT_ATUALIZACAO)
                                                      values (:empresa, :revenda, :idTarefa, 'S', '1', 'I', :nroOs, :contato, :dataHora)";
 
-			DbContext.Execute(sql: sqlInserePortalXentry, parametros: new { empresa, revenda, idTarefa, nroOs, contato, DataHora = System.DateTime.Now }, transacaoAtual: transaction);
+			DbContext.Execute(sqlCommand: sqlInserePortalXentry, parameters: new { empresa, revenda, idTarefa, nroOs, contato, DataHora = System.DateTime.Now }, transaction: transaction);
 		}
 
 		public double ObtemMaximoIdInterno()
@@ -614,7 +614,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                  group by MPX.ORDERID, MPX.EMPRESA, MPX.REVENDA, MPX.NRO_OS, MPX.CONTATO
                  order by MPX.NRO_OS";
 
-			var registros = DbContext.ObterLista<RennotiaProcessoXentryModel>(sql: sql, parametros: new { empresa, revenda });
+			var registros = DbContext.ObterLista<RennotiaProcessoXentryModel>(sqlCommand: sql, parameters: new { empresa, revenda });
 			return registros;
 		}
 

@@ -11,7 +11,7 @@ using System.Linq;
 
 namespace MelveLin.Application.Fabrica.Renault
 {
-    public class RenIntegracaoPlrApiApplicationModulo : BaseModulo
+    public partial class RenIntegracaoPlrApiApplicationModulo : BaseModulo
     {
         /// <summary>
         /// Builds the SQL text and its parameter object for the service-order upload query,

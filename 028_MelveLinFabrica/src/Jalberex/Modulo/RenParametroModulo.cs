@@ -1,6 +1,6 @@
-namespace MelveLin.Fabrica.Jalberex.Modulo
+namespace MelveLin.Fabrica.Renault.Modulo
 {
-    using MelveLin.DTO.Models.Fabrica.Jalberex;
+    using MelveLin.DTO.Models.Fabrica.Renault;
     using MelveLin.Geral;
     using MelveLin.Geral.Modulos;
     using MelveLin.Infra.Modulos;
