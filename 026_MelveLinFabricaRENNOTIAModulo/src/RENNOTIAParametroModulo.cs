@@ -144,7 +144,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
         }
 
         /// <summary>
-        /// Nome do próximo arquivo de garantia Vega: código de concessão Vega (5) + "_VEGA_" e o
+        /// Nome do próximo arquivo de garantia Vega: código de concessão Vega (5) + "VEGA_" e o
         /// número do arquivo com 8 dígitos a partir da posição 10, seguido de ".TXT".
         /// </summary>
         public string ProximoNomeArquivoVega(int empresa, int revenda, bool atualiza)
@@ -173,7 +173,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 
         public static string MontaNomeArquivoVega(string codigoConcessaoVega, int contador)
         {
-            return $"{(codigoConcessaoVega ?? string.Empty).Trim().PadLeft(5, '0')}_VEGA_{contador:D8}.TXT";
+            return $"{(codigoConcessaoVega ?? string.Empty).Trim().PadLeft(5, '0')}VEGA_{contador:D8}.TXT";
         }
 
         public static int ProximoContador(int contadorAtual, int limite)
