@@ -249,7 +249,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 			}
 
 			// If TipoJob is outside 0 to 2, the SQL stays empty and is still executed.
-			DbContext.Execute(sqlCommand: sqlInserePortalXentry, parameters: new { request.Empresa, request.Revenda, request.Operacao, request.NroOrcamento, request.Contato, request.NroOs, request.DataHora }, transaction: transaction);
+			DbContext.Execute(sqlCommand: sqlInserePortalXentry, parameters: new { request.Empresa, request.Revenda, opXentry = request.Operacao, request.NroOrcamento, request.Contato, request.NroOs, request.DataHora }, transaction: transaction);
 		}
 
 		public RetornoXEntry AtualizaGradeXentry(int empresa, int revenda, int tipoJob, long? contato, int? nroOrcamento, int? nroOs, IDbTransaction transaction = null)
