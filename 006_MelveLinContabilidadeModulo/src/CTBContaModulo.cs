@@ -790,7 +790,7 @@ namespace MelveLin.Contabilidade.Modulo
                     request,
                     queryContasTransitoriaFilial,
                     true,
-                    orderBy: "cc.DES_CONTA"
+                    campoOrdenacao: "cc.DES_CONTA"
             );
 
             return result;

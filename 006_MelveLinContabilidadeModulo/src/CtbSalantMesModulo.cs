@@ -67,7 +67,7 @@ namespace MelveLin.Contabilidade.Modulo
                                                                            and REVENDA = :codigoRevenda
                                                                            and CONTA = :conta
                                                                            and ANO_MES = :anoMes",
-                                                                            param: new { codigoEmpresa = intEmpresa, codigoRevenda = intRevenda, Conta = conta, anoMes }, transaction: null) < 1)
+                                                                            parameters: new { codigoEmpresa = intEmpresa, codigoRevenda = intRevenda, Conta = conta, anoMes }, transaction: null) < 1)
                         {
                             try
                             {
@@ -77,7 +77,7 @@ namespace MelveLin.Contabilidade.Modulo
                                 DbContext.Execute(@"INSERT INTO CTB_SALANT_MES
                                                                  (EMPRESA, REVENDA, CONTA, ANO_MES, SALDO)
                                                           values (:codigoEmpresa, :codigoRevenda, :conta, :anoMes, :saldo)",
-                                                  param: new { codigoEmpresa = intEmpresa, codigoRevenda = intRevenda, conta = conta,
+                                                  parameters: new { codigoEmpresa = intEmpresa, codigoRevenda = intRevenda, conta = conta,
                                                                anoMes = anoMes, saldo = String.Format("{0:#########0.00}", vl).Replace(",", ".") }, transaction, true);
                             }
                             catch
@@ -94,7 +94,7 @@ namespace MelveLin.Contabilidade.Modulo
                                                         and REVENDA = :codigoRevenda
                                                         and CONTA = :conta
                                                         and ANO_MES = :anoMes",
-                                                  param: new { saldo = String.Format("{0:#########0.00}", vl).Replace(",", "."), codigoEmpresa = intEmpresa, 
+                                                  parameters: new { saldo = String.Format("{0:#########0.00}", vl).Replace(",", "."), codigoEmpresa = intEmpresa, 
                                                                codigoRevenda = intRevenda, conta = conta, anoMes = anoMes }, transaction, true);
                             }
                             catch
@@ -114,7 +114,7 @@ namespace MelveLin.Contabilidade.Modulo
                                                         and REVENDA = :codigoRevenda
                                                         and CONTA = :conta
                                                         and ANO_MES = :anoMes",
-                                            param: new { saldo = String.Format("{0:#########0.00}", vl).Replace(",", "."),
+                                            parameters: new { saldo = String.Format("{0:#########0.00}", vl).Replace(",", "."),
                                                          codigoEmpresa = intEmpresa, codigoRevenda = intRevenda, conta = conta, anoMes = anoMes }, transaction, true);
                         }
                         catch
@@ -275,7 +275,7 @@ namespace MelveLin.Contabilidade.Modulo
                                                   where EMPRESA = :empresa
                                                     and REVENDA = :revenda
                                                     and ANO_MES = :anoMes",
-                                        param: new { empresa, revenda, anoMes }, transaction: null) <= 0)
+                                        parameters: new { empresa, revenda, anoMes }, transaction: null) <= 0)
             {
                 retorno = false;
             }

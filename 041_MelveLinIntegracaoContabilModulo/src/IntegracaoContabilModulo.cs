@@ -8,6 +8,7 @@ using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.FENLEMEXComponentes;
 
 namespace MelveLin.IntegracaoContabil.Modulo
@@ -922,11 +923,11 @@ namespace MelveLin.IntegracaoContabil.Modulo
             try
             {
                 // data de lançamento no sistema de origem
-                vMaiorDataDiario = ctbLancamento.RetornaAnoMesDia(empresa, revenda, sende_origem, operacao, g_RLIA_DOCUMENTO, true);
+                vMaiorDataDiario = ctbLancamento.RetornaAnoMesDia(empresa, revenda, sende_origem, operacao, g_RLIA_DOCUMENTO, true)?.ParaData();
 
                 if (vMaiorDataDiario == null)
                 {
-                    vMaiorDataDiario = ctbLancamento.RetornaAnoMesDia(empresa, revenda, sende_origem, operacao, g_RLIA_DOCUMENTO, false);
+                    vMaiorDataDiario = ctbLancamento.RetornaAnoMesDia(empresa, revenda, sende_origem, operacao, g_RLIA_DOCUMENTO, false)?.ParaData();
 
                     if (vMaiorDataDiario != null)
                     {

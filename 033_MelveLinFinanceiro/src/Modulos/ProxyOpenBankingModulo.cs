@@ -171,7 +171,7 @@ namespace MelveLin.Financeiro.Modulos
         {
             string sql = "SELECT CNPJ, RAZAO_SOCIAL FROM GER_REVENDA WHERE EMPRESA = 1 AND REVENDA = 1";
 
-            var dados = DbContext.ToDictionary(sql);
+            var dados = DbContext.ToDictionary(sql, null);
 
             var nomeRevenda = dados["RAZAO_SOCIAL"].ToString().Split()[0];
             var cnpjRevenda = dados["CNPJ"].ToString().Substring(0, 5);

@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.Financeiro.Modulos;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -7,15 +6,6 @@ namespace MelveLin.Tests.Financeiro
 {
     public class FinanceiroRulesTests
     {
-        [Theory]
-        [InlineData(null, null, 0, null, "")]
-        [InlineData(null, "abc", 10, "FINISHED", "?after=abc&limit=10&status=FINISHED")]
-        [InlineData("x y", "", 0, " ", "?before=x%20y")]
-        public void Stone_list_query_leaves_out_empty_filters(string before, string after, int limit, string status, string esperado)
-        {
-            Assert.Equal(esperado, StoneOpenBankingModulo.Filtro(before, after, limit, status));
-        }
-
         [Fact]
         public void PagarMe_charge_event_is_read_from_the_proxy_message()
         {

@@ -14,5 +14,12 @@ public class AnoMesAux
     [Required]
     [Range(00, 99, ErrorMessage = "Campo pode ter no máximo de 2 digitos")]
     public int Dia { get; set; }
-    
+
+    /// <summary>
+    /// The day as a date: AnoMes 202403 with Dia 15 gives 2024-03-15.
+    /// </summary>
+    public DateTime ParaData()
+    {
+        return new DateTime(AnoMes / 100, AnoMes % 100, Dia);
+    }
 }
