@@ -163,7 +163,7 @@ namespace MelveLin.Utils.CNPComponentes
         private static Dictionary<PropertyInfo, string> ColunasFiltro(Type tipo)
         {
             return tipo.GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                .Select(p => new { Propriedade = p, Atributo = p.GetCustomAttribute<SQLPaginacaoFiltroAttribute>() })
+                .Select(p => new { Propriedade = p, Atributo = p.GetCustomAttributes<SQLPaginacaoFiltroAttribute>().FirstOrDefault() })
                 .Where(x => x.Atributo != null && !string.IsNullOrWhiteSpace(x.Atributo.Coluna))
                 .ToDictionary(x => x.Propriedade, x => x.Atributo.Coluna);
         }

@@ -4,7 +4,6 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
-using MelveLin.Seguranca.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Http;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MelveLin.DTO.Models.CRM.Propostas;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Faturamento;
@@ -10,9 +9,7 @@ using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Funcoes;
 using MelveLin.VeiculoCompartilhado.Modulo;
-using MelveLin.Utils.Extensoes;
 using Microsoft.AspNetCore.Mvc;
 using Swashbuckle.AspNetCore.Filters;
 using MelveLin.DTO.Models.CRM;
@@ -22,7 +19,6 @@ using MelveLin.DTO;
 using System.Diagnostics.CodeAnalysis;
 using MelveLin.Geral.Compartilhado.Modulo;
 using MelveLin.Veiculo.Modulo;
-using MelveLin.Veiculo.ModuloNovo;
 
 namespace MelveLin.Controllers.FluxoAtendimento
 {

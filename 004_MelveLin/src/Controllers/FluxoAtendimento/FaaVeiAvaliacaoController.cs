@@ -10,10 +10,8 @@ using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Models.Veiculo.Cadastro;
 using MelveLin.DTO.Models.Veiculos;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.Drabetix.Modulos;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral.Compartilhado.Modulo;
-using MelveLin.Mobile.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Mvc;
 

@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
 using MelveLin.ExceptionManager;
-using MelveLin.Oficina.Contracts.Interfaces;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Http;

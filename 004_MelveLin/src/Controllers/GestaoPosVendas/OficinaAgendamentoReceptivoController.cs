@@ -1,13 +1,9 @@
 using Microsoft.AspNetCore.Mvc;
 using System;
-using MelveLin.Infra.ModuloHelper;
 using System.Collections.Generic;
 using MelveLin.ExceptionManager;
-using MelveLin.ExceptionManager.Validations;
 using MelveLin.DTO.Models.Oficina.GestaoPosVendas;
 using MelveLin.Oficina.Modulo.GestaoPosVendas;
-using MelveLin.Application.Oficina.ModuloHelper;
-using MelveLin.DTO.Interfaces.Oficina.GestaoPosVendas;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Geral;

@@ -11,7 +11,6 @@ using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Seguranca;
-using MelveLin.Oficina.Enums;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.Utils.CNPComponentes;

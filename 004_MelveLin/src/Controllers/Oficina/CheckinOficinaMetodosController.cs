@@ -12,7 +12,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Infra.Atributos;
-using MelveLin.Mobile.Modulo;
 using MelveLin.Oficina.CheckinOficina;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils;

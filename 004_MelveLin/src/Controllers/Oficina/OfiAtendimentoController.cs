@@ -4,7 +4,6 @@ using MelveLin.Application.Oficina.Relatorio;
 using MelveLin.Application.Pecas.Modulo;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Interfaces.CRM;
-using MelveLin.DTO.Interfaces.Financeiro;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.CRM;
@@ -16,16 +15,12 @@ using MelveLin.DTO.Requests.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Obvavex.Modulo;
 using MelveLin.Fabrica.Lorneren.Modulo;
-using MelveLin.Fabrica.Hyundai.Modulo;
 using MelveLin.Fabrica.RENNOTIA.Modulo;
 using MelveLin.Fabrica.Selrozo.Modulos;
 using MelveLin.Financeiro.Modulo;
-using MelveLin.Geral.Compartilhado.Enum;
 using MelveLin.Geral.Modulo;
 using MelveLin.Geral.Modulos;
-using MelveLin.Mobile.Modulo;
 using MelveLin.Oficina.Modulo;
-using MelveLin.Pecas.Compartilhado.Enum;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Mvc;
@@ -39,7 +34,6 @@ using Microsoft.AspNetCore.Http.Extensions;
 using MelveLin.DTO.Responses.Faturamento;
 using Microsoft.Net.Http.Headers;
 using Microsoft.AspNetCore.Rewrite;
-using MelveLin.Application.Interfaces.Pecas;
 
 namespace MelveLin.Controllers.Oficina
 {

@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
-using MelveLin.Mobile.Modulo;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Http.Extensions;

@@ -1,5 +1,4 @@
 using MelveLin.Application.Oficina.CDT.Model;
-using MelveLin.Application.Oficina.CDT.Result;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;

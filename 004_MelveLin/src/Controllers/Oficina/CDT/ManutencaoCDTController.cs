@@ -4,16 +4,11 @@ using MelveLin.Geral;
 using MelveLin.ExceptionManager;
 
 using MelveLin.DTO.Requests.Oficina.CDT;
-using MelveLin.Modulo.Oficina.CDT;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.Geral.Auxiliares;
-using MelveLin.Swagger;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Parcerias.Modulo;
 using MelveLin.DTO.Models.Parcerias;
-using MelveLin.Utils.Helpers.Data;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Atendimento.Modulo;
 
 namespace MelveLin.Controllers.Oficina.CDT
 {

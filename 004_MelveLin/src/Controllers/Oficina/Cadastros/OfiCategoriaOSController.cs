@@ -12,8 +12,6 @@ using System;
 using System.Collections.Generic;
 using MelveLin.Fabrica.Lorneren.Modulo;
 using MelveLin.Contabilidade.Modulo;
-using MelveLin.ExceptionManager.Extension;
-using MelveLin.DTO.Models.Orcamentos;
 
 namespace MelveLin.Controllers.Oficina.Cadastros
 {

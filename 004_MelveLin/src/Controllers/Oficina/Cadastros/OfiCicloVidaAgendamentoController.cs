@@ -6,8 +6,6 @@ Oficina.Modulo
 ;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.Selrozo.Utils.Model;
-using MelveLin.Oficina.Facade.Oficina;
 using Microsoft.AspNetCore.Mvc;
 
 namespace MelveLin.Controllers.Oficina.Cadastros

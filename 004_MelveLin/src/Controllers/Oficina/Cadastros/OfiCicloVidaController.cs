@@ -1,4 +1,3 @@
-using MelveLin.Application.Geral.Modulo;
 using MelveLin.Application.Oficina.Modulo;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;

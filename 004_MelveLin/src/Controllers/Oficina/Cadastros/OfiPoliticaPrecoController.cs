@@ -1,4 +1,3 @@
-using MelveLin.DTO.Collections.Oficina;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;

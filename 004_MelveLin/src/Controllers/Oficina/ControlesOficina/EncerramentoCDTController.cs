@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Oficina.EncerramentoCdt;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Oficina.Modulo;
-using MelveLin.Oficina.Modulo.PecasOficina;
 using MelveLin.Pecas.Modulo;
 using MelveLin.Application.Oficina.Modulo;
 using MelveLin.ExceptionManager;

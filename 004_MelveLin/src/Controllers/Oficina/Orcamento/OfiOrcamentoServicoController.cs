@@ -1,5 +1,4 @@
 using MelveLin.Application.Fabrica.RENNOTIA.Modulos;
-using MelveLin.Application.Oficina.BLL;
 using MelveLin.Application.Oficina.Modulo;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Interfaces.CRM;
@@ -8,7 +7,6 @@ using MelveLin.DTO.Models.Fabrica.RENNOTIA;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.RENNOTIA.Business;
 using MelveLin.Fabrica.RENNOTIA.Modulo;
 using MelveLin.Infra;
 using MelveLin.Infra.Atributos;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 
-using MelveLin.Controllers.Base;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Oficina.ProgramacaoOficina.AgendaMecanico;
 using MelveLin.ExceptionManager;

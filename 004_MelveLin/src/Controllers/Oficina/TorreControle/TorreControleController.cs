@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MelveLin.Application.Interfaces.Oficina.Modulo;
-using MelveLin.Application.Interfaces.Utils.DOM;
-using MelveLin.Application.Interfaces.Oficina.Services;
 using MelveLin.Application.Oficina.Modulo;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Geral.Compartilhado;

@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.PecasGerencial;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils;
 
