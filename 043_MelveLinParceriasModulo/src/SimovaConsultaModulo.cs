@@ -7,7 +7,7 @@ using MelveLin.Pecas.Compartilhado;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Extensions;
-using MelveLin.Utils.Extensions.ArrayExtensions;
+using static MelveLin.Utils.Extensions.ArrayExtensions;
 
 namespace MelveLin.Parcerias.Modulo
 {

@@ -4,7 +4,7 @@ using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;
-using MelveLin.Utils.Extensions.ArrayExtensions;
+using static MelveLin.Utils.Extensions.ArrayExtensions;
 
 namespace MelveLin.Parcerias.Modulo
 {

@@ -19,7 +19,7 @@ namespace MelveLin.Controllers.CRM
         /// 412 is declared to the attribute as the status code it handles for exceptions raised by
         /// this query.
         /// </summary>
-        [HttpPostBeltaro("ConsultaVendasPerdidas", exceptionHandledStatusCodes: new[] { StatusCodes.Status412PreconditionFailed })]
+        [HttpPostBeltaro("ConsultaVendasPerdidas", new[] { StatusCodes.Status412PreconditionFailed })]
         public ActionResult<List<ConfirmacaoVendasPerdidasResult>> ConsultaVendasPerdidas(ConfirmacaoVendasPerdidasRequest request)
         {
             return Ok(new ConfirmacaoVendasPerdidasModulo().ConsultaVendasPerdidas(request));
@@ -29,7 +29,7 @@ namespace MelveLin.Controllers.CRM
         /// Callers use the route "ConfirmaVendasPerdidas"; the method name differs from it and is
         /// not part of the URL.
         /// </summary>
-        [HttpPutBeltaro("ConfirmaVendasPerdidas", exceptionHandledStatusCodes: new[] { StatusCodes.Status412PreconditionFailed })]
+        [HttpPutBeltaro("ConfirmaVendasPerdidas", new[] { StatusCodes.Status412PreconditionFailed })]
         public ActionResult<string> ConfirmnaVendasPerdidas(List<ConfirmaVendasPerdidasRequest> request)
         {
             return Ok(new ConfirmacaoVendasPerdidasModulo().AlteraVendasPerdidas(request));

@@ -8,7 +8,7 @@ using MelveLin.Geral;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
-using static MelveLin.Utils.CNPComponentes;
+using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Controllers.CRM
 {

@@ -3,7 +3,7 @@ using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
-using static MelveLin.Utils.CNPComponentes;
+using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Controllers.CRM
 {

@@ -6,6 +6,7 @@ using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Atributos;
+using MelveLin.Infra.Controller;
 using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Mvc;

@@ -9,7 +9,7 @@ using MelveLin.DTO.Results.BeltaroPromo.Motor;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Pecas.Compartilhado.Modulos;
-using MelveLin.Utils.Extensions.DoubleExtensions;
+using static MelveLin.Utils.Extensions.DoubleExtensions;
 using System.Collections.Generic;
 
 namespace MelveLin.Application.BeltaroPromo.Motor

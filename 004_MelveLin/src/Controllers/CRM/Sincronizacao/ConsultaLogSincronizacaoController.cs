@@ -2,6 +2,7 @@ using MelveLin.CRM.Modulo.Sincronizacao;
 using MelveLin.DTO.Models.CRM.Sincronizacao;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Atributos;
+using MelveLin.Infra.Controller;
 using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Mvc;

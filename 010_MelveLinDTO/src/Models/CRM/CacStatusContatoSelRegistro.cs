@@ -1,0 +1,10 @@
+namespace MelveLin.DTO.Models.CRM
+{
+    public class CacStatusContatoSelRegistro
+    {
+        public int Empresa { get; set; }
+        public bool SomenteAtivos { get; set; }
+        public bool MultiplaEscolha { get; set; }
+        public string Selecionados { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Tordavo
+{
+    public class FraAno
+    {
+        public string Ano { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Tordavo
+{
+    public class FraVeiculoModelo
+    {
+        public string Modelo { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Tordavo
+{
+    public class FraVersao
+    {
+        public string Versao { get; set; }
+    }
+}
