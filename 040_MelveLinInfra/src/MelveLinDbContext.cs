@@ -24,6 +24,13 @@ namespace MelveLin.Infra
 {
     public class MelveLinDbContext : EFUnitOfWork, IMelveLinDbContext
     {
+        // Columns such as VAL_SALDO fill properties such as ValSaldo: the modules read "select *" rows that way
+        // (FechamentoCaixaModulo.BuscaSaldoCaixa(...).ValSaldo).
+        static MelveLinDbContext()
+        {
+            DefaultTypeMap.MatchNamesWithUnderscores = true;
+        }
+
         public MelveLinDbContext(DbContextOptions options) : base(options)
         {
         }
