@@ -1,4 +1,5 @@
 using MelveLin.DTO.Interfaces.Pecas;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Interfaces;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
-using MelveLin.Geral.Compartilhado.Modulos;
 using MelveLin.Geral.Modulos;
 using MelveLin.Utils.CNPComponentes;
 

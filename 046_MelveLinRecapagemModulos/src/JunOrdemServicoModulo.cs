@@ -1,4 +1,5 @@
 using MelveLin.Application.Oficina.Modulo;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.Application.Pecas.Modulo;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.Geral;

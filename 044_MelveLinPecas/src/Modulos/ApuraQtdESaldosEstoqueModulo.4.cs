@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Faturamento.Modulo;
-using MelveLin.Geral.Compartilhado.Modulos;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Utils;

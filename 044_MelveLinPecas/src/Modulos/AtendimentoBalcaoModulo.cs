@@ -2,7 +2,6 @@ using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Financeiro.Modulos;
-using MelveLin.Geral.Compartilhado.Modulos;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;

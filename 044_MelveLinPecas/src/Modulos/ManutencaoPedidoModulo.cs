@@ -27,7 +27,6 @@ using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
 using MelveLin.Utils;
 using MelveLin.Utils.Extensions;
-using Contatos = MelveLin.Infra.Modulos.Contatos;
 using RestSharp.Extensions;
 
 namespace MelveLin.Pecas.Modulos

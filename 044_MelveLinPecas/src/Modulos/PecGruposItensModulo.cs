@@ -1,4 +1,5 @@
 using System;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;

@@ -1,4 +1,5 @@
 using Dapper;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.Contabilidade;
 using MelveLin.DTO.Models.CRM;

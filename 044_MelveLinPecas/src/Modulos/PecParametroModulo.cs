@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.Pecas;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using DTO.Extensions;
 using MelveLin.DTO.Interfaces;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;

@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.Pecas;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;

@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.Geral;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Geral;

@@ -1,4 +1,5 @@
 using MelveLin.CRM.Modulo;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Interfaces.Geral;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.CRM;

@@ -1,4 +1,5 @@
 using MelveLin.DTO.Interfaces;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Infra.Modulos;

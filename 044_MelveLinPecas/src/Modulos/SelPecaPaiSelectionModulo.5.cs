@@ -1,4 +1,5 @@
 using System;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using System.Linq;
 using System.Collections.Generic;
 using MelveLin.Infra.Modulos;

@@ -12,7 +12,6 @@ using MelveLin.DTO.Models.Veiculos;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Fabrica.Tordavik.Modulo;
-using MelveLin.Geral.Compartilhado.Modulos;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;

@@ -1,4 +1,5 @@
 using System;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using System.Collections.Generic;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;

@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.Geral;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Results.Pecas;
 using MelveLin.ExceptionManager;

@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.Geral;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.ExceptionManager;
 using MelveLin.Pecas.Model;
 using MelveLin.Pecas.Modulos;

@@ -1,9 +1,12 @@
 namespace MelveLin.DTO.Models.Pecas
 {
-    public class PecAltContagemInventarioItemModel
+    /// <summary>
+    /// One inventory item on the count-change screen: the row of the list, the readable text of
+    /// its situation and which count round the user may edit.
+    /// </summary>
+    public class PecAltContagemInventarioItemModel : PecAltContagemInventarioModel
     {
-        public string Situacao { get; set; }
-        public string PermissaoEdicao { get; set; }
-        public int SeqContagem { get; set; }
+        public string DesSituacao { get; set; }
+        public PecAltContagemInventarioPermissaoEdicao PermissaoEdicao { get; set; }
     }
 }

@@ -6,6 +6,6 @@ namespace MelveLin.DTO.Models.Pecas
         public int Revenda { get; set; }
         public string Arquivo { get; set; }
         public int SequenciaAtual { get; set; }
-        public string OrigemContagem { get; set; }
+        public int OrigemContagem { get; set; }
     }
 }

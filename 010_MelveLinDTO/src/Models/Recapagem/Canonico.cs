@@ -11,6 +11,14 @@ namespace MelveLin.DTO.Models.Recapagem
         CadastroGrupoItem = 2,
         CadastroItem = 3,
         MovimentoEstoque = 4,
-        Pedido = 5
+        Pedido = 5,
+
+        // Names the integration modules log under: each is the canonical record of the table or
+        // flow it names.
+        JUN_CLIENTE = CadastroCliente,
+        JUN_GRUPO_PECAS = CadastroGrupoItem,
+        JUN_ITEM_ESTOQUE = CadastroItem,
+        PRO = MovimentoEstoque,
+        ECANPECBeltaro = Pedido
     }
 }

@@ -8,6 +8,22 @@ namespace MelveLin.DTO.Models.Recapagem
         Controle = 0,
         Entrada = 1,
         Saida = 2,
-        Solicitacao = 3
+        Solicitacao = 3,
+
+        // Other names the integration modules use for the same four directions.
+        NAO_INFORMADO = Controle,
+        PROCESSAMENTO = Controle,
+        ENTRADA = Entrada,
+        RESPOSTA = Entrada,
+        RetornoSolicitacao = Entrada,
+        ParaSistema = Entrada,
+        ParaInterno = Entrada,
+        SAIDA = Saida,
+        ENVIO = Saida,
+        Envio = Saida,
+        ParaFinanceiro = Saida,
+        CONSULTA = Solicitacao,
+        REQUISICAO = Solicitacao,
+        Requisicao = Solicitacao
     }
 }

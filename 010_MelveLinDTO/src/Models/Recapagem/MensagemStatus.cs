@@ -15,6 +15,17 @@ namespace MelveLin.DTO.Models.Recapagem
         /// ordered progression.
         /// </summary>
         Erro = 3,
-        TentativaEntrega = 4
+        TentativaEntrega = 4,
+
+        // Other names the integration modules use for the same states.
+        PENDENTE = Criado,
+        Pendente = Criado,
+        INICIO = Entregando,
+        SUCESSO = Entregue,
+        Sucesso = Entregue,
+        Processado = Entregue,
+        FIM = Entregue,
+        FALHA = Erro,
+        ERRO = Erro
     }
 }

@@ -12,5 +12,19 @@ namespace MelveLin.DTO.Models.Recapagem
         NOTASRECEPCAO = 4,
         NOTASDEVOLUCAO = 5,
 
+        // Other names the retreading modules use for the same kinds.
+        CriarOS = CRIAROS,
+        AberturaOS = CRIAROS,
+        AlterarOS = ALTERAROS,
+        CancelamentoOS = ALTERAROS,
+        CriarCliente = CRIARCLIENTE,
+        Sucesso = CRIARCLIENTE,
+        AlterarCliente = ALTERARCLIENTE,
+        Atualizacao = ALTERARCLIENTE,
+        NotasRecepcao = NOTASRECEPCAO,
+        NFRecap = NOTASRECEPCAO,
+        NotasDevolucao = NOTASDEVOLUCAO,
+        NFDevol = NOTASDEVOLUCAO
+
     }
 }

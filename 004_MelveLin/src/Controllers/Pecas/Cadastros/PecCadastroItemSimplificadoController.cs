@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.Pecas;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using MelveLin.Pecas.Modulos;

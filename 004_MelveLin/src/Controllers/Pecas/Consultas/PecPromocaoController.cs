@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.Fabrica.Ford;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;

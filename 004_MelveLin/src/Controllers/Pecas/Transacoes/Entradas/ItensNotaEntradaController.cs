@@ -1,4 +1,5 @@
 using System;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using System.Collections.Generic;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Models.Faturamento;

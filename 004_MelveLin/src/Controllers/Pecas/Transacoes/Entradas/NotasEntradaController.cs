@@ -1,4 +1,5 @@
 using System;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using System.Collections.Generic;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;

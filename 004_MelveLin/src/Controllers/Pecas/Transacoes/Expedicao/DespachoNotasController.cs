@@ -1,4 +1,5 @@
 using MelveLin.Application.Pecas.Modulo;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.Data;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;

@@ -1,0 +1,12 @@
+namespace MelveLin.DTO.Models.Pecas
+{
+    /// <summary>
+    /// Quantity to add to the current count round of one inventory item; the module negates it to
+    /// take a reading back.
+    /// </summary>
+    public class PecDigitacaoContagemLeitorAlteraQtdeContagem : PecDigitacaoContagemLeitorOrigemContagemBase
+    {
+        public int ItemEstoque { get; set; }
+        public double Quantidade { get; set; }
+    }
+}
