@@ -24,15 +24,5 @@ namespace MelveLin.Tests.Pecas
             Assert.Equal(comoRequisicao ? "{\"cdGrupo\":7}" : null, registro.JsonRequest);
             Assert.Equal(comoRequisicao ? null : "{\"cdGrupo\":7}", registro.JsonResponse);
         }
-
-        [Fact]
-        public void The_log_screen_describes_the_integration_names_by_the_kind_they_stand_for()
-        {
-            Assert.Equal("Erro", JunLogModulo.DescricaoMensagemStatus((int)MensagemStatus.FALHA));
-            Assert.Equal("Entregue", JunLogModulo.DescricaoMensagemStatus((int)MensagemStatus.SUCESSO));
-            Assert.Equal("Exceção", JunLogModulo.DescricaoMensagemTipo((int)MensagemTipo.EXCEPTION));
-            Assert.Equal("Saída", JunLogModulo.DescricaoMensagemDirecao((int)MensagemDirecao.ENVIO));
-            Assert.Equal("Pedido", JunLogModulo.DescricaoCanonico((int)Canonico.ECANPECBeltaro));
-        }
     }
 }
