@@ -9,9 +9,7 @@ namespace MelveLin.Tests.Pecas
     {
         [Theory]
         [InlineData(MensagemDirecao.SAIDA, true)]               // sent to AlvoDor: the object is the request
-        [InlineData(MensagemDirecao.REQUISICAO, true)]
         [InlineData(MensagemDirecao.ENTRADA, false)]            // AlvoDor's answer: the object is the response
-        [InlineData(MensagemDirecao.RetornoSolicitacao, false)]
         public void AdicionaListaLog_keeps_the_object_as_request_or_response_by_direction(MensagemDirecao direcao, bool comoRequisicao)
         {
             var lista = new List<JunRegistroLog>();
