@@ -11,7 +11,6 @@ using MelveLin.Fabrica.Ralretor.Modulo;
 using MelveLin.Fabrica.Ford.Modulo;
 using MelveLin.Fabrica.GM.Modulo;
 using MelveLin.Fabrica.Drabetix.Modulo;
-using MelveLin.Fabrica.Tordavik.Modulo;
 using MelveLin.Fabrica.Renault.Modulo;
 using MelveLin.Fabrica.VW.Modulo;
 using MelveLin.Faturamento.Modulo;
@@ -33,7 +32,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Data.Common;
 using Microsoft.AspNetCore.Http;
 using System.Security.AccessControl;
-using AdobeNSPI.SPI.Adapters;
+using MelveLin.DTO.Interfaces.Veiculos;
 using System.Security.Policy;
 using MelveLin.DTO.Models.Seguranca;
 using MelveLin.DTO.Models.Fabrica.Drabetix;
@@ -57,7 +56,7 @@ using System.Net.Http.Headers;
 using MelveLin.Seguranca.Modulo;
 using static System.Net.Mime.MediaTypeNames;
 using System.Xml.Linq;
-using sisLog.Compartilhado.Integracoes.DTO;
+using MelveLin.DTO.Interfaces.CRM;
 
 namespace MelveLin.Veiculo.Modulo
 {

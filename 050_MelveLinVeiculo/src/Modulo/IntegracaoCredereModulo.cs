@@ -6,8 +6,6 @@ using MelveLin.Fabrica.GM;
 using MelveLin.Infra.Modulos;
 using MelveLin.Seguranca.Modulo;
 using MelveLin.Utils;
-using ContatoService = MelveLin.Fabrica.VW.Services.ContatoService;
-using Models = MelveLin.Fabrica.VW.Models;
 using Newtonsoft.Json;
 
 namespace MelveLin.Veiculo.Modulo

@@ -32,7 +32,6 @@ using MelveLin.Faturamento.Modulo;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Fabrica.Drabetix;
 using MelveLin.SisLog;
-using MelveLin.Fabrica.Tordavik;
 using MelveLin.Fabrica.Chrysler.Modulo;
 using MelveLin.Contabilidade;
 using MelveLin.Financeiro.Compartilhado;

@@ -11,7 +11,6 @@ using MelveLin.DTO.Results.Veiculo;
 using MelveLin.Utils;
 using MelveLin.DTO.Models.Fabrica.Lorneren;
 using MelveLin.Seguranca.Modulo;
-using Retorno = MelveLin.DTO.Models.Retorno;
 using System.Text.Json;
 using MelveLin.Geral.Modulo;
 
