@@ -8,6 +8,7 @@ using MelveLin.Infra.Modulos;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Fabrica;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 #endregion
 
 namespace MelveLin.Fabrica.Modulos

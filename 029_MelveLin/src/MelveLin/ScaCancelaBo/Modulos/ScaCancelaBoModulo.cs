@@ -6,6 +6,7 @@ using MelveLin.DTO;
 using MelveLin.Infra.Modulos;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 #endregion
 
 namespace MelveLin.ScaCancelaBo.Modulos
@@ -25,7 +26,7 @@ namespace MelveLin.ScaCancelaBo.Modulos
 		/// This overload passes an empty parameter object although the query still names :empresa
 		/// and :revenda.
 		/// </summary>
-		public List<DTO.Models.Fabrica.Ixrano.ScaCancelaBoModel> ObterListaScaCancelaBo(IDbTransaction transaction = null)
+		public List<DTO.Models.Fabrica.Scania.ScaCancelaBoModel> ObterListaScaCancelaBo(IDbTransaction transaction = null)
 			{
 				string query = $@"SELECT 
 						EMPRESA Empresa,
@@ -40,14 +41,14 @@ namespace MelveLin.ScaCancelaBo.Modulos
 						QTD_CANCELAMENTO QtdCancelamento
 					FROM SCA_CANCELA_BO
 						 WHERE EMPRESA = :empresa AND REVENDA = :revenda ";
-				return DbContext.ObterLista<DTO.Models.Fabrica.Ixrano.ScaCancelaBoModel>(query, new { }, transaction);
+				return DbContext.ObterLista<DTO.Models.Fabrica.Scania.ScaCancelaBoModel>(query, new { }, transaction);
 				
 			}
 		/// <summary>
 		/// Lists the cancellations for one company and branch, with both values bound as
 		/// parameters.
 		/// </summary>
-		public List<DTO.Models.Fabrica.Ixrano.ScaCancelaBoModel> ObterListaScaCancelaBo(int empresa, int revenda, IDbTransaction transaction = null)
+		public List<DTO.Models.Fabrica.Scania.ScaCancelaBoModel> ObterListaScaCancelaBo(int empresa, int revenda, IDbTransaction transaction = null)
 			{
 				string query = $@"SELECT 
 						EMPRESA Empresa,
@@ -62,7 +63,7 @@ namespace MelveLin.ScaCancelaBo.Modulos
 						QTD_CANCELAMENTO QtdCancelamento
 					FROM SCA_CANCELA_BO
 						 WHERE EMPRESA = :empresa AND REVENDA = :revenda ";
-					return DbContext.ObterLista<DTO.Models.Fabrica.Ixrano.ScaCancelaBoModel>(query, new { empresa = empresa, revenda = revenda }, transaction);
+					return DbContext.ObterLista<DTO.Models.Fabrica.Scania.ScaCancelaBoModel>(query, new { empresa = empresa, revenda = revenda }, transaction);
 				
 				
 			}
@@ -71,7 +72,7 @@ namespace MelveLin.ScaCancelaBo.Modulos
 		/// Looks up by company, branch and PEDIDO; ITEM_ESTOQUE_PUB is not part of the filter, so
 		/// an order with several cancelled items matches several rows.
 		/// </summary>
-		public DTO.Models.Fabrica.Ixrano.ScaCancelaBoModel ObterRegistroScaCancelaBo(DTO.Models.Fabrica.Ixrano.ScaCancelaBoBaseModel identificadorRegistro, IDbTransaction transaction = null)
+		public DTO.Models.Fabrica.Scania.ScaCancelaBoModel ObterRegistroScaCancelaBo(DTO.Models.Fabrica.Scania.ScaCancelaBoBaseModel identificadorRegistro, IDbTransaction transaction = null)
 			{
 				string query = @"SELECT 
 						EMPRESA Empresa,
@@ -90,11 +91,11 @@ namespace MelveLin.ScaCancelaBo.Modulos
 					AND REVENDA = :Revenda
 					AND PEDIDO = :Pedido";
 				
-				return DbContext.Obter<DTO.Models.Fabrica.Ixrano.ScaCancelaBoModel>(query, identificadorRegistro, transaction);
+				return DbContext.Obter<DTO.Models.Fabrica.Scania.ScaCancelaBoModel>(query, identificadorRegistro, transaction);
 				
 			}
 
-		public string CriaRegistroScaCancelaBo(DTO.Models.Fabrica.Ixrano.ScaCancelaBoModel registro, IDbTransaction transaction = null)
+		public string CriaRegistroScaCancelaBo(DTO.Models.Fabrica.Scania.ScaCancelaBoModel registro, IDbTransaction transaction = null)
 			{
 				string stringSqlInsert = $@"INSERT INTO SCA_CANCELA_BO (
 					EMPRESA,
@@ -133,7 +134,7 @@ namespace MelveLin.ScaCancelaBo.Modulos
 		/// Every column, key columns included, can be changed; the row is found by the Original*
 		/// key, so one call can move a record to another company, branch or order.
 		/// </summary>
-		public string AlteraRegistroScaCancelaBo(DTO.Models.Fabrica.Ixrano.ScaCancelaBoModel registro, DTO.Models.Fabrica.Ixrano.ScaCancelaBoBaseModel identificadorRegistro, IDbTransaction transaction = null)
+		public string AlteraRegistroScaCancelaBo(DTO.Models.Fabrica.Scania.ScaCancelaBoModel registro, DTO.Models.Fabrica.Scania.ScaCancelaBoBaseModel identificadorRegistro, IDbTransaction transaction = null)
 			{
 				string stringSqlUpdate = $@"UPDATE SCA_CANCELA_BO SET 
 						EMPRESA = :Empresa,
@@ -155,7 +156,7 @@ namespace MelveLin.ScaCancelaBo.Modulos
 					{
 						// The update model exposes both the new values and the Original* key,
 						// since SET and WHERE use different parameter names.
-						if (DbContext.Execute(stringSqlUpdate, new DTO.Models.Fabrica.Ixrano.ScaCancelaBoUpdateModel(registro, identificadorRegistro), transaction) > 0)
+						if (DbContext.Execute(stringSqlUpdate, new DTO.Models.Fabrica.Scania.ScaCancelaBoUpdateModel(registro, identificadorRegistro), transaction) > 0)
 						{
 							return "Registro atualizado com sucesso";
 						}
@@ -186,7 +187,7 @@ namespace MelveLin.ScaCancelaBo.Modulos
 					{
 					// Only the key properties are filled in; the other members are not referenced
 					// by the DELETE.
-					int num = DbContext.Execute(stringSqlDelete, new DTO.Models.Fabrica.Ixrano.ScaCancelaBoModel {
+					int num = DbContext.Execute(stringSqlDelete, new DTO.Models.Fabrica.Scania.ScaCancelaBoModel {
 						Empresa = Empresa,
 						Revenda = Revenda,
 						Pedido = Pedido,

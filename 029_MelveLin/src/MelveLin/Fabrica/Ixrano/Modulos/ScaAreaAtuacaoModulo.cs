@@ -1,10 +1,9 @@
 using Dapper;
-using MelveLin.DTO.Filters.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Utilities.Field;
 using MelveLin.Utils;
 using Microsoft.Extensions.Configuration;
 using System;

@@ -1,11 +1,11 @@
 using Dapper;
-using MelveLin.DTO.Filters.Fabrica.Ixrano;
-using MelveLin.DTO.Models.Fabrica.Ixrano.Cores;
+using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.Geral;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Utilities.Field;
 using MelveLin.Utils;
 using Microsoft.Extensions.Configuration;
 using System.Collections.Generic;

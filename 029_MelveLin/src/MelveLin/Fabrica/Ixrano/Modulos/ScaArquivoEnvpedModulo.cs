@@ -1,6 +1,6 @@
-using MelveLin.DTO.Filters.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
-using MelveLin.DTO.Models.Fabrica.Ixrano.Cores;
+using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;

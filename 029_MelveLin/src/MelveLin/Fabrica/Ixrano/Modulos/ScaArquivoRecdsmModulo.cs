@@ -1,11 +1,11 @@
-using MelveLin.DTO.Filters.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
-using MelveLin.DTO.Models.Fabrica.Ixrano.Cores;
+using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulos;
-using MelveLin.SisLog.Modulos;
 using MelveLin.Utils;
 using System.Collections.Generic;
 using System.Data;

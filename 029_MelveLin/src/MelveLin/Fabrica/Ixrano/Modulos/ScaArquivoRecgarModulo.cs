@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using System.Data;
-using MelveLin.DTO.Models.Fabrica.Ixrano.Cores;
+using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.ExceptionManager;
 using MelveLin.SisLog;

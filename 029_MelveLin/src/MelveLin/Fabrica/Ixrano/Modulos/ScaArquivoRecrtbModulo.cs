@@ -3,8 +3,10 @@ using System.Data;
 using MelveLin.Infra.Modulos;
 
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
-using MelveLin.DTO.Models.Fabrica.Ixrano.Cores;
+using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Fabrica.Ixrano.Modulos

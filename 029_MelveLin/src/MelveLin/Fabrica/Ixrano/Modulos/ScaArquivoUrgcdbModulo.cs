@@ -4,7 +4,8 @@ using System.Data;
 using MelveLin.Infra.Modulos;
 
 using MelveLin.DTO.Models.Fabrica.Ixrano;
-using MelveLin.DTO.Models.Fabrica.Ixrano.Cores;
+using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 
 namespace MelveLin.Fabrica.Ixrano.Modulos
 {

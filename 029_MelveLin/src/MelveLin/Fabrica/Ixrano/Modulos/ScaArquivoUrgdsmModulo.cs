@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
-using MelveLin.DTO.Models.Fabrica.Ixrano.Cores;
+using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.Infra.Modulos;
 
 namespace MelveLin.Fabrica.Ixrano.Modulos;

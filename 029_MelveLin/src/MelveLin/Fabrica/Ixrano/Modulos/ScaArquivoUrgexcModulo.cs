@@ -1,8 +1,9 @@
 #nullable disable
 using System.Collections.Generic;
 using MelveLin.Infra.Modulos;
-using MelveLin.DTO.Models.Fabrica.Ixrano.Cores;
+using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 
 namespace MelveLin.Fabrica.Ixrano.Modulos
 {

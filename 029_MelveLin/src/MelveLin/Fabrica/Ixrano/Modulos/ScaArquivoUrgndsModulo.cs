@@ -1,10 +1,9 @@
 using System.Collections.Generic;
 using System.Data;
-using MelveLin.DTO.EntitiesV2;
 using MelveLin.DTO.Models;
-using MelveLin.DTO.Models.Fabrica.Ixrano.Cores;
-using MelveLin.DTO.Models.Oficina.FilaEspera;
+using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.Infra;
 using MelveLin.Infra.Modulos;
 

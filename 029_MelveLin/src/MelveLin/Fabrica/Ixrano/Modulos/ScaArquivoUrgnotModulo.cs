@@ -2,8 +2,9 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 {
     using System.Collections.Generic;
     using MelveLin.Infra.Modulos;
-    using MelveLin.DTO.Models.Fabrica.Ixrano.Cores;
+    using MelveLin.DTO.Models.Fabrica.Scania.Cores;
     using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 
     /// <summary>
     /// Reads each segment of the notification file from invoice tables and then groups the rows per

@@ -1,7 +1,7 @@
-using MelveLin.DTO.Models.Fabrica.Ixrano.Cores;
+using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Theta;
 using System;
 using System.Data;
 using System.Collections.Generic;

@@ -3,6 +3,7 @@ using System.Data;
 using MelveLin.Infra.Modulos;
 
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 
 namespace MelveLin.Fabrica.Ixrano.Modulos
 {

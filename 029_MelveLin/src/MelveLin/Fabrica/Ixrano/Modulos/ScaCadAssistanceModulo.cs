@@ -1,6 +1,9 @@
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;

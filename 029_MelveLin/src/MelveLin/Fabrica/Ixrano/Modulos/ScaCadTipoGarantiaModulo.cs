@@ -1,18 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using MelveLin.DTO.QueryModels;
 using MelveLin.DTO.Models;
-using MelveLin.DTO.Models.PDV;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
-using MelveLin.DTO.Enumerators;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using System.Linq;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
+using MelveLin.DTO.Results.Fabrica.Scania;
 
 namespace MelveLin.Fabrica.Ixrano.Modulos
 {

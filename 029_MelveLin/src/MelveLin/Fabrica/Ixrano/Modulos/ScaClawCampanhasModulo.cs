@@ -1,4 +1,5 @@
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using System.Collections.Generic;

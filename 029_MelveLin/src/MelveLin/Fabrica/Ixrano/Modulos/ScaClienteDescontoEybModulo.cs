@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Interfaces;

@@ -4,6 +4,7 @@ using System.Data;
 using MelveLin.Infra.Interfaces; 
 using System; 
 using MelveLin.DTO.Models.Fabrica.Ixrano; 
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.ExceptionManager; 
 using MelveLin.Fabrica.Ixrano.Modulos;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Data;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
-using MelveLin.Infra.ExtensionMethods;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models;

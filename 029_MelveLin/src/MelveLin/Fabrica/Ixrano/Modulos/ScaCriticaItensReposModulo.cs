@@ -6,17 +6,13 @@ using MelveLin.Infra;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.Utils;
 using MelveLin.Utils.Geral;
 using MelveLin.Infra.Interfaces;
-using MelveLin.Geral.Entities;
 using MelveLin.ExceptionManager;
 using System.Linq.Expressions;
-using MelveLin.SisLog.Entities;
 using MelveLin.SisLog;
-using MelveLin.ExceptionManager.Utils;
-using static MelveLin.ExceptionManager.Enums.ExceptionEnum;
-using static MelveLin.SisLog.Enums.LogEnum;
 
 namespace MelveLin.Fabrica.Ixrano.Modulos
 {

@@ -1,5 +1,6 @@
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using System;

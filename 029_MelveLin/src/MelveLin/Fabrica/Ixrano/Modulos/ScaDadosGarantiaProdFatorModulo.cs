@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 
 namespace MelveLin.Fabrica.Ixrano.Modulos
 {

@@ -1,3 +1,4 @@
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +9,9 @@ using MelveLin.DTO.Models;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Geral;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 
 namespace MelveLin.Fabrica.Ixrano.Modulos
 {

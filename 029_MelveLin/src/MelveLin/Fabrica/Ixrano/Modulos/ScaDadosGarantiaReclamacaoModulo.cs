@@ -1,15 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using MelveLin.Infra.Attributes;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.Utils.CNPComponentes;
 namespace MelveLin.Fabrica.Ixrano.Modulos
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using MelveLin.Infra.Attributes;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Geral;
 using MelveLin.ExceptionManager;
@@ -10,7 +9,9 @@ using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 namespace MelveLin.Fabrica.Ixrano.Modulos
 {
 	/// <summary>

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using MelveLin.Infra.Attributes;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 namespace MelveLin.Fabrica.Ixrano.Modulos
 {
 	/// <summary>

@@ -1,7 +1,9 @@
 namespace MelveLin.Fabrica.Ixrano.Modulos;
 
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.Infra.Modulos;
 
 public class ScaIntegracaoScrmVeiculosModulo : BaseModulo

@@ -2,12 +2,10 @@ using MelveLin.Infra.Modulos;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MelveLin.Core;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Utils;
-using MelveLin.DTO.Models.Estoque;
-using MelveLin.Fabrica.Ixrano.Interfaces;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 
 namespace MelveLin.Fabrica.Ixrano.Modulos
 {

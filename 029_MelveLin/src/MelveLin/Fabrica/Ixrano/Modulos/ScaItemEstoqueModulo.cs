@@ -1,10 +1,10 @@
-using MelveLin.Infra.Classes;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using System.Data;
 using MelveLin.DTO.Models.Helpers;
 using System.Collections.Generic;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models;
 using MelveLin.ExceptionManager;
 namespace MelveLin.Fabrica.Ixrano.Modulos

@@ -1,4 +1,6 @@
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.Geral;

@@ -1,11 +1,11 @@
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.ExceptionManager;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using MelveLin.Utils.BeltaroUtils;
 
 
 namespace MelveLin.Fabrica.Ixrano.Modulos

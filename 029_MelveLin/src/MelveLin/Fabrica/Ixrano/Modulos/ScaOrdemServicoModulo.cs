@@ -1,10 +1,10 @@
 using MelveLin.DTO.Models;
-using MelveLin.DTO.Models.Contatos;
-using MelveLin.DTO.Models.CRMAgenda;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
-using MelveLin.DTO.Models.Pessoas;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Infra.Modulos;

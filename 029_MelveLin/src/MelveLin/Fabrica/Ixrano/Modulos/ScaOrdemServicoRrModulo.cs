@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.Infra.Modulos;
 
 namespace MelveLin.Fabrica.Ixrano.Modulos

@@ -1,3 +1,4 @@
+using MelveLin.DTO.Generics;
 using System;
 using System.Collections.Generic;
 using System.Data;

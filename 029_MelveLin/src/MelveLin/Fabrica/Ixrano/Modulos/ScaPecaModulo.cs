@@ -1,8 +1,11 @@
+using MelveLin.DTO.Models.Oficina;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Extensions;
 using MelveLin.Infra.Interfaces;

@@ -1,6 +1,8 @@
 using System.Data;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 

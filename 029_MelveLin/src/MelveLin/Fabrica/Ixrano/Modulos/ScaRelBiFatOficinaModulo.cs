@@ -2,7 +2,9 @@ using System.Data;
 using System.Collections.Generic;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.Utils.CNPComponentes;
 using static MelveLin.Utils.CNPComponentes.CNPUtils;
 

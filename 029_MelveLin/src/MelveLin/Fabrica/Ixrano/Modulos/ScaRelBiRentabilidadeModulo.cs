@@ -6,7 +6,9 @@ using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Infra;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 
 namespace MelveLin.Fabrica.Ixrano.Modulos
 {

@@ -1,6 +1,7 @@
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
-using MelveLin.Infra.Contextos;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using System.Collections.Generic;

@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Fabrica.Ixrano.Modulos

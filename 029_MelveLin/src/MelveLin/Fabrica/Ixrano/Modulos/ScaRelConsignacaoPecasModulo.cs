@@ -1,10 +1,10 @@
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.ScaClienteCws;
-using MelveLin.DTO.Models.ScaLocalOperacaoCws;
 using MelveLin.DTO.Models.ScaReservaCredito;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
-using MelveLin.Infra.Factory;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using System.Collections.Generic;

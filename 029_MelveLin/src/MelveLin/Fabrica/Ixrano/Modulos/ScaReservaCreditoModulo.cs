@@ -1,9 +1,7 @@
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.ScaClienteCws;
-using MelveLin.DTO.Models.ScaLocalOperacaoCws;
 using MelveLin.DTO.Models.ScaReservaCredito;
 using MelveLin.ExceptionManager;
-using MelveLin.Geral.DB;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;

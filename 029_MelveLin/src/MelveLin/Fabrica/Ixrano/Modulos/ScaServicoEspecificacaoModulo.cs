@@ -1,5 +1,6 @@
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Infra.Interfaces;

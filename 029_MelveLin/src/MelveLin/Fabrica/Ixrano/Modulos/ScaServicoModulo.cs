@@ -1,3 +1,4 @@
+using MelveLin.DTO.Results.Fabrica.Scania;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -5,6 +6,7 @@ using System.Dynamic;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 
 namespace MelveLin.Fabrica.Ixrano.Modulos
 {

@@ -1,4 +1,4 @@
-using MelveLin.Fabrica.Ixrano.Model;
+using MelveLin.Fabrica.Scania.Model;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using System;

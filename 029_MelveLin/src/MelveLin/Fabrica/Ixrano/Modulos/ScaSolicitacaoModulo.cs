@@ -1,6 +1,9 @@
+using MelveLin.DTO.Enum;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
-using MelveLin.DTO.Models.Publico.SisCm;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.Infra;
 using MelveLin.Utils;
 using System;

@@ -1,6 +1,7 @@
 namespace MelveLin.Fabrica.Ixrano.Modulos
     {
     using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
     using MelveLin.Infra.Interfaces;
     using MelveLin.Infra.Modulos;
 

@@ -3,6 +3,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
     using System.Collections.Generic;
 
     using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
     using MelveLin.Infra.Interfaces;
     using MelveLin.Infra.Modulos;
 

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using MelveLin.Infra.Modulos;
-using MelveLin.Fabrica.Ixrano.Interfaces;
-using MelveLin.Fabrica.Ixrano.DbContext;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Enums;
 using MelveLin.DTO.Exceptions;
 using System.Net;

@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using System.Xml.Serialization;
 using MelveLin.DTO.Models.SisLog;
-using MelveLin.Fabrica.Ixrano.DbContext;
-using MelveLin.Fabrica.Ixrano.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.SisLog.Modulo;
 

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Attributes;
 using MelveLin.Infra.Extensions;
 using MelveLin.Infra.Interfaces;
 

@@ -1,7 +1,9 @@
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.Geral;
 using System;
@@ -10,7 +12,6 @@ using System.IO;
 using System.Net;
 using Document = iTextSharp.text.Document;
 using static MelveLin.Geral.FuncoesGerais;
-using MelveLin.Fabrica.Ixrano.Resources;
 
 namespace MelveLin.Fabrica.Ixrano.Relatorios
 {

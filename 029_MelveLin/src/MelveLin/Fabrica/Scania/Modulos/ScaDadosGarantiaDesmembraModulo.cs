@@ -3,23 +3,14 @@
 using System;
 using System.Collections.Generic;
 using MelveLin.Utils;
-using MelveLin.Utils.Assertion;
 using MelveLin.Utils.Attributes;
-using MelveLin.Servicos.Models;
-using MelveLin.Utils.DataHora;
-using MelveLin.Utils.Dados;
-using MelveLin.Utils.SQLExtensions;
-using MelveLin.Utils.Constantes;
 using System.Data;
 using MelveLin.Geral;
 using MelveLin.DTO.Models.Fabrica.Scania;
-using MelveLin.DTO.Models.Suprimentos.Pecas;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.ExceptionManager;
-using MelveLin.Utils.Enumeradores;
-using MelveLin.Utils.Dados.Interfaces;
-using MelveLin.Infra.DbBase;
 
 #endregion
 

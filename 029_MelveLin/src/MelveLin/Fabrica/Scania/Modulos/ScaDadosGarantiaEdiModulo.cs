@@ -1,23 +1,17 @@
 #region using Diversos
 
 using MelveLin.Utils;
-using MelveLin.Utils.Assertion;
 using MelveLin.Utils.Attributes;
-using MelveLin.Servicos.Models;
-using MelveLin.Utils.DataHora;
-using MelveLin.Utils.Dados;
-using MelveLin.Utils.SQLExtensions;
-using MelveLin.Utils.Constantes;
 using MelveLin.Geral;
 using MelveLin.DTO.Models.Fabrica.Scania;
-using MelveLin.DTO.Models.Suprimentos.Pecas;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.ExceptionManager;
-using MelveLin.Utils.Enumeradores;
-using MelveLin.Utils.Dados.Interfaces;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 
 #endregion
 

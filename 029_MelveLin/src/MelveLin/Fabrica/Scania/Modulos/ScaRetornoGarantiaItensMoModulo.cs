@@ -1,8 +1,8 @@
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Fabrica.Scania.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Data;
