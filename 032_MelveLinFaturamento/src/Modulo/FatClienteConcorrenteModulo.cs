@@ -243,7 +243,7 @@ namespace MelveLin.Faturamento.Modulo
             // and competitor share one key under ExisteRegistro.
             DbContext.Execute(query,
                 new { Empresa = pEmpresa, Revenda = pRevenda, Contato = pContato, ContatoOrigem = pContatoOrigem, DtaCadastro = DateTime.Now },
-                    transaction, commandStructure: false);
+                    transaction, executaCompatBanco: false);
         }
         /// <summary>
         /// The same join as ObterListaConcorrentes, but it also returns the competitor's NOME and

@@ -310,7 +310,7 @@ namespace MelveLin.Faturamento.Modulo
             // A note with no image raises an error instead of returning an empty array.
             if (registro.FotoHistorico == null)
             {
-                throw new BeltaroException("Esse registro não possui foto", "");
+                throw new BeltaroException("Esse registro não possui foto");
             }
 
             return registro.FotoHistorico;

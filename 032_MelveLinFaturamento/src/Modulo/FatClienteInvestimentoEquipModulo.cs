@@ -56,7 +56,7 @@ namespace MelveLin.Faturamento.Modulo
 					AND EQUIPAMENTO = :Equipamento";
 
             // This returns at most one row, since the three columns together identify a record.
-            FatClienteInvestimentoEquipModel result = DbContext.Obter<FatClienteInvestimentoEquipModel>(query, identificadorRegistro, transaction, false);
+            FatClienteInvestimentoEquipModel result = DbContext.Obter<FatClienteInvestimentoEquipModel>(query, identificadorRegistro, transaction, internalExec: false);
             return result;
         }
 

@@ -11,7 +11,6 @@ using MelveLin.Utils.CNPComponentes;
 using Newtonsoft.Json;
 using Microsoft.IdentityModel.Tokens;
 using MelveLin.Infra.Modulos;
-using static iTextSharp.text.pdf.PdfStructTreeController;
 using MelveLin.Infra.Interfaces;
 using MelveLin.DTO.Models.Geral;
 using System.IO;

@@ -65,7 +65,7 @@ namespace MelveLin.Faturamento.Modulo
             // Finding no file, or having an empty extension parameter, is reported as status 412
             // instead of returning an empty list.
             if (lstImagem == null)
-                throw new BeltaroException("Arquivo de imagem digitalizada não encontrado.", httpErrorResult: 412);
+                throw new BeltaroException("Arquivo de imagem digitalizada não encontrado.", statusCode: 412);
 
 
             return lstImagem;
@@ -311,13 +311,13 @@ namespace MelveLin.Faturamento.Modulo
            if (registro.MotoristaAusente == 'N')
             {
                 if (!registro.Motorista.HasValue)
-                    throw new BeltaroException("É necessário informar os dados do motorista. (aba Dados Gerais > Dados Motorista", httpErrorResult: 412);
+                    throw new BeltaroException("É necessário informar os dados do motorista. (aba Dados Gerais > Dados Motorista", statusCode: 412);
             }
 
             if (registro.MotoristaAusente == 'S')
             {
                 if (!registro.MotivoAusencia.HasValue)
-                    throw new BeltaroException("É necessário informar o Motivo da Ausência do Motorista. (aba Dados Gerais > Dados Motorista", httpErrorResult: 412);
+                    throw new BeltaroException("É necessário informar o Motivo da Ausência do Motorista. (aba Dados Gerais > Dados Motorista", statusCode: 412);
 
             }
 
@@ -328,7 +328,7 @@ namespace MelveLin.Faturamento.Modulo
                 var clienteModel = this.ObterClienteSimplificado(registro.Motorista.Value);
 
                 if (clienteModel is null)
-                    throw new BeltaroException("Motorista inexistente ou inválido", httpErrorResult: 412);
+                    throw new BeltaroException("Motorista inexistente ou inválido", statusCode: 412);
             }
         }
 

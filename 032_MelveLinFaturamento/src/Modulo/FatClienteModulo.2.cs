@@ -274,7 +274,7 @@ namespace MelveLin.Faturamento.Modulo
                 // chassis.
                 if (!string.IsNullOrEmpty(base.DbContext.ObterScalar<string>(sqlValidaCondutor, model)))
                 {
-                    throw new BeltaroException("O cliente selecionado já está cadastrado como condutor deste veículo! \r\n Operação não executada.", httpCode: 412);
+                    throw new BeltaroException("O cliente selecionado já está cadastrado como condutor deste veículo! \r\n Operação não executada.", statusCode: 412);
                 }
 
                 sqlValidaCondutor = "SELECT CLIENTE FROM OFI_FICHA_PROPRIETARIO where CHASSI = :Chassi";
@@ -285,7 +285,7 @@ namespace MelveLin.Faturamento.Modulo
 
                 if (clientePropietario != model.Cliente)
                 {
-                    throw new BeltaroException($"Cliente atual [{model.Cliente}], não é o cliente [{clientePropietario}] dono do veiculo! \r\n Operação não executada.", httpCode: 412);
+                    throw new BeltaroException($"Cliente atual [{model.Cliente}], não é o cliente [{clientePropietario}] dono do veiculo! \r\n Operação não executada.", statusCode: 412);
                 }
                 else
                 {
@@ -301,7 +301,7 @@ namespace MelveLin.Faturamento.Modulo
             }
             else
             {
-                throw new BeltaroException("Nenhum condutor selecionador!", httpCode: 412);
+                throw new BeltaroException("Nenhum condutor selecionador!", statusCode: 412);
             }
 
             #endregion
@@ -393,7 +393,7 @@ namespace MelveLin.Faturamento.Modulo
             FatClienteModel fatCliente = this.GetFatCliente(cliente);
 
             if (fatCliente == null)
-                throw new BeltaroException("Cliente não existe!", httpCode: 412);
+                throw new BeltaroException("Cliente não existe!", statusCode: 412);
 
             if (dataProcessamento == null)
                 dataProcessamento = DateTime.Now;

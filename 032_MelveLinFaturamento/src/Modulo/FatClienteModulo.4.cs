@@ -23,7 +23,6 @@ namespace MelveLin.Faturamento.Modulo
     using System.Linq;
     using System.Reflection;
     using System.Text;
-    using static MelveLin.Infra.Extensions.DictionaryExtension;
 
     public partial class FatClienteModulo : BaseModulo
     {

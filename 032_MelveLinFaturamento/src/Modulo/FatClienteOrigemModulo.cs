@@ -69,7 +69,7 @@ namespace MelveLin.Faturamento.Modulo
             if (DbContext.Execute(SQL, registro, transaction) > 0)
                 return "Registro gravado com sucesso";
             else
-                throw new BeltaroException("Nenhum registro foi gravado", httpErrorResult: 412);
+                throw new BeltaroException("Nenhum registro foi gravado", statusCode: 412);
         }
         /// <summary>O método AlteraRegistroFatClienteOrigem.</summary>
         public string AlteraRegistroFatClienteOrigem(FatClienteOrigemModel registro, FatClienteOrigemBaseModel identificadorRegistro, IDbTransaction transaction = null)
@@ -91,7 +91,7 @@ namespace MelveLin.Faturamento.Modulo
                 if (DbContext.Execute(SQL, new FatClienteOrigemUpdateModel(registro, identificadorRegistro), transaction) > 0)
                     return "Registro atualizado com sucesso";
                 else
-                    throw new BeltaroException("Nenhum registro foi atualizado", httpErrorResult: 412);
+                    throw new BeltaroException("Nenhum registro foi atualizado", statusCode: 412);
             }
             catch (Exception ex)
             {
@@ -116,7 +116,7 @@ namespace MelveLin.Faturamento.Modulo
                 if (QtdExcluida > 0)
                     return QtdExcluida.ToString() + " registro(s) excluído(s) com sucesso";
                 else
-                    throw new BeltaroException("Nenhum registro foi excluído.", httpErrorResult: 412);
+                    throw new BeltaroException("Nenhum registro foi excluído.", statusCode: 412);
 
             }
             catch (Exception ex)

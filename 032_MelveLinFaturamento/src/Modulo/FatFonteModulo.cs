@@ -264,9 +264,9 @@ namespace MelveLin.Faturamento.Modulo
             var cmd = @"SELECT END_NF_PECA FROM GER_ENDERECO_EMISSAO_NF where EMPRESA = :Empresa
                                                                                                    and REVENDA = :Revenda
                                                                                                    and CONTATO = :Contato";
-            var endereco = DbContext.Obter<string>(cmd, new { Empresa = empresa, Revenda = revenda, Contato = contato });
+            var enderecoContato = DbContext.Obter<string>(cmd, new { Empresa = empresa, Revenda = revenda, Contato = contato });
 
-            if (!string.IsNullOrEmpty(endereco))
+            if (!string.IsNullOrEmpty(enderecoContato))
             {
                 // This is an inner join with GER_TIPOVIA, so an address whose street type has no
                 // row there is not found.
@@ -286,7 +286,7 @@ namespace MelveLin.Faturamento.Modulo
                                      and NRO_ENDERECO = :NroEndereco";
                 // Obter returns a single row. The dereferences below expect the configured address
                 // number to exist for this customer.
-                var enderecos = DbContext.Obter<EnderecoTipoVia>(cpString, new { NroEndereco = endereco });
+                var enderecos = DbContext.Obter<EnderecoTipoVia>(cpString, new { NroEndereco = enderecoContato });
 
                 // City code lookup by name and state. Both are trimmed and upper-cased so "
                 // Curitiba " and "CURITIBA" match the same row.

@@ -1,4 +1,5 @@
 using MelveLin.DTO.Interfaces.Faturamento;
+using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Infra.Modulos;
 using System.Collections.Generic;

@@ -4,8 +4,6 @@ using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
 using System.Collections.Generic;
 using System.Text;
-using static MelveLin.DTO.Models.Faturamento.NotaFiscalModel;
-using ListaNotasModel = MelveLin.DTO.Models.Faturamento.ListaNotasModel;
 
 namespace MelveLin.Faturamento.Modulo
 {

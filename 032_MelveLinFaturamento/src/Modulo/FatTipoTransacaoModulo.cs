@@ -1396,7 +1396,7 @@ namespace MelveLin.Faturamento.Modulo
         public SQLPaginacaoResultado<TipoTransacaoDadosFiltro> ObterFatTipoTransacaoPaginado(
             SQLPaginacaoRequest<TipoTransacaoDadosFiltro, TipoTransacaoDadosAdicional> request)
         {
-            return new SQLPaginacao().SQLPaginationExecute(request,
+            return new SQLPaginacao().SQLPaginationExecute<TipoTransacaoDadosFiltro, TipoTransacaoDadosAdicional, TipoTransacaoDadosFiltro>(request,
                 SqlSelRegistroTransacao(request.DadosAdicionais.Tipo, request.DadosAdicionais.SubTipo),
                 true, "TIPO_TRANSACAO");
 

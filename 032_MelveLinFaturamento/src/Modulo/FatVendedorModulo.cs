@@ -1237,7 +1237,7 @@ FROM FAT_VENDEDOR FV
             // PutFatMntVendedor and DeleteFatMntVendedor.
             if (!funcoes.PermissaoFuncao(UsuarioSite, 521))
             {
-                throw new BeltaroException("Usuario não possui permissão para executar a função 521", "");
+                throw new BeltaroException("Usuario não possui permissão para executar a função 521");
             }
           
 
@@ -1465,7 +1465,7 @@ FROM FAT_VENDEDOR FV
             model.Nome = model.Nome.Trim();
             if (!funcoes.PermissaoFuncao(UsuarioSite, 521))
             {
-                throw new BeltaroException("Usuario não possui permissão para executar a função 521", "");
+                throw new BeltaroException("Usuario não possui permissão para executar a função 521");
             }
             var revenda = new GerRevendaModulo(model.Empresa, model.Revenda);
 
@@ -1629,7 +1629,7 @@ FROM FAT_VENDEDOR FV
         public void DeleteFatMntVendedor(int empresa, int revenda, int vendedor, int UsuarioSite)
         {
             if (!funcoes.PermissaoFuncao(UsuarioSite, 521))
-                throw new BeltaroException("Usuario não possui permissão para executar a função 521", "");
+                throw new BeltaroException("Usuario não possui permissão para executar a função 521");
 
             var sSql = GetSelectString() + $"where EMPRESA = {empresa} and REVENDA = {revenda} and VENDEDOR = {vendedor}";
             var vendedorDelete = DbContext.Obter<FatMntVendedorModel>(sSql);
@@ -1780,7 +1780,7 @@ FROM FAT_VENDEDOR FV
             {
                 if (exception)
                 {
-                    throw new BeltaroException(string.Format("[Erro 2031] Usuário [{0}] não está cadastrado como Vendedor na empresa [{1}] e revenda [{2}]. O cadastro deve ser feito em Faturamento > Cadastros > Vendedores > Cadastro Vendedores.", usuario, empresa, revenda), "");
+                    throw new BeltaroException(string.Format("[Erro 2031] Usuário [{0}] não está cadastrado como Vendedor na empresa [{1}] e revenda [{2}]. O cadastro deve ser feito em Faturamento > Cadastros > Vendedores > Cadastro Vendedores.", usuario, empresa, revenda));
                 }
                 else
                 {
@@ -3778,7 +3778,7 @@ FROM FAT_VENDEDOR FV
 
             // A null date is returned as DateTime.MinValue, so only a missing or non-external
             // salesperson gives null.
-            string sql = @" SELECT COALESCE(DTA_ULT_AGENDA_PERIODO_TROCA, " + CNPUtils.DataHoraPSql(DateTime.MinValue, banco) + @")
+            string sql = @" SELECT COALESCE(DTA_ULT_AGENDA_PERIODO_TROCA, " + CNPUtils.DataHoraPSql(DateTime.MinValue, banco == TipoBanco.Oracle) + @")
                          FROM FAT_VENDEDOR FV 
                          INNER JOIN GER_DEPARTAMENTO GP ON (GP.EMPRESA = FV.EMPRESA
                                                         AND GP.REVENDA = FV.REVENDA
@@ -3801,7 +3801,7 @@ FROM FAT_VENDEDOR FV
 
             // The current time is written as a literal formatted for the database in use.
             string sql = @" UPDATE FAT_VENDEDOR SET 
-                            DTA_ULT_AGENDA_PERIODO_TROCA = " + CNPUtils.DataHoraPSql(DateTime.Now, banco) + @"                         
+                            DTA_ULT_AGENDA_PERIODO_TROCA = " + CNPUtils.DataHoraPSql(DateTime.Now, banco == TipoBanco.Oracle) + @"                         
                          WHERE EMPRESA = :empresa
                            AND REVENDA = :revenda
                            AND VENDEDOR = :vendedor ";

@@ -4,8 +4,6 @@ namespace MelveLin.DTO.Models.Faturamento
     {
         public string OutroTitular { get; set; }
         public char Terceiro { get; set; }
-        public int Cliente { get; set; }
-        public string ContaCorrente { get; set; }
         public char ContaDeposito { get; set; }
         public string Cidade { get; set; }
         public string DesAgencia { get; set; }

@@ -2,8 +2,6 @@ namespace MelveLin.DTO.Models.Faturamento
 {
     public class FatClienteBensModel : FatClienteBensBaseModel
     {
-        public int Cliente { get; set; }
-        public int Sequencia { get; set; }
         public string Descricao { get; set; }
         public string Tipo { get; set; }
         public string Valatual { get; set; }

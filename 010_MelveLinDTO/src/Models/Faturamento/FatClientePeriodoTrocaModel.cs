@@ -4,7 +4,5 @@ namespace MelveLin.DTO.Models.Faturamento
     {
         public string KmTroca { get; set; }
         public string DiasTroca { get; set; }
-        public int Cliente { get; set; }
-        public string Modelo { get; set; }
     }
 }

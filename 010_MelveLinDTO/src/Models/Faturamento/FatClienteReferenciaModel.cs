@@ -2,8 +2,6 @@ namespace MelveLin.DTO.Models.Faturamento
 {
     public class FatClienteReferenciaModel : FatClienteReferenciaBaseModel
     {
-        public int Cliente { get; set; }
-        public int Sequencia { get; set; }
         public string Contato { get; set; }
         public string Ddd { get; set; }
         public string Nome { get; set; }

@@ -2,7 +2,5 @@ namespace MelveLin.DTO.Models.Faturamento
 {
     public class FatClienteRegiaoModel : FatClienteRegiaoBaseModel
     {
-        public int Cliente { get; set; }
-        public int Regiao { get; set; }
     }
 }
