@@ -104,7 +104,7 @@ namespace MelveLin.Veiculo.Modulo
 			catch (System.Exception ex)
 			{
 				// The message includes the full underlying exception text.
-				throw new BeltaroException("Erro ao atualizar registro na tabela 'FIN_COAF_DETALHAMENTO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), "");
+				throw new BeltaroException("Erro ao atualizar registro na tabela 'FIN_COAF_DETALHAMENTO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString());
 			}
 		}
 

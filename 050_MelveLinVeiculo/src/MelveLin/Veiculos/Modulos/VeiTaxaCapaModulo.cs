@@ -165,7 +165,7 @@ namespace MelveLin.Veiculos.Modulos
 			}
 			catch (Exception ex)
 			{
-				throw new BeltaroException("Erro ao atualizar registro na tabela 'VEI_TAXA_CAPA'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), "");
+				throw new BeltaroException("Erro ao atualizar registro na tabela 'VEI_TAXA_CAPA'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString());
 			}
 		}
 
