@@ -2,7 +2,6 @@ using MelveLin.DTO.Models.Fabrica.PRIRALOR.IntegrationWithDMS;
 using MelveLin.DTO.Models.Fabrica.PRIRALOR.Leads;
 using MelveLin.DTO.Models.Fabrica.PRIRALOR.Responses;
 using MelveLin.Fabrica.PRIRALOR.Modulo;
-using MelveLin.Fabrica.PRIRALOR.Modulo.Interfaces;
 using MelveLin.ExceptionManager;
 using Microsoft.AspNetCore.Mvc;
 

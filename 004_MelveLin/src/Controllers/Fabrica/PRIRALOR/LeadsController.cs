@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Models.Fabrica.PRIRALOR.Leads;
 using MelveLin.DTO.Models.Fabrica.PRIRALOR.Responses;
-using MelveLin.Fabrica.PRIRALOR.Modulo.Interfaces;
 using MelveLin.Fabrica.PRIRALOR.Modulo;
 using MelveLin.ExceptionManager;
 

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Models.Fabrica.PRIRALOR.Responses;
 using MelveLin.DTO.Models.Fabrica.PRIRALOR.Price;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.PRIRALOR.Modulo.Interfaces;
 using MelveLin.Fabrica.PRIRALOR.Modulo;
 
 namespace MelveLin.Controllers.Fabrica.PRIRALOR;

@@ -1,5 +1,4 @@
 using MelveLin.Fabrica.PRIRALOR.Modulo;
-using MelveLin.Fabrica.PRIRALOR.Modulo.Interfaces;
 using MelveLin.DTO.Models.Fabrica.PRIRALOR.Product;
 using MelveLin.DTO.Models.Fabrica.PRIRALOR.Responses;
 using MelveLin.ExceptionManager;
