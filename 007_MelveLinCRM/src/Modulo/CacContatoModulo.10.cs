@@ -3,12 +3,10 @@ using System.Data.Common;
 using System;
 using System.Data;
 using MelveLin.Utils.FENLEMEXComponentes;
-using OpenAuthenticate = MelveLin.DTO.Models.Seguranca.OpenAuthenticateContexto;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Interfaces.CRM;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Oficina;
-using ErrorParameterBaseValidationException = MelveLin.Utils.FENLEMEXComponentes.ErrorParameterBaseValidationException;
 using System.Transactions;
 namespace MelveLin.CRM.Modulo
 {

@@ -15,13 +15,6 @@ using System.Data.Common;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using MelveLin.Utils;
-using FatProdutoModulo = MelveLin.Faturamento.Modulo.FatProdutoModulo;
-using FatVendaModulo = MelveLin.Faturamento.Modulo.FatVendaModulo;
-using OfiMovimentoContract = MelveLin.Oficina.Contracts.OfiMovimentoContract;
-using OfiOrdemServicoModulo = MelveLin.Oficina.Modulo.OfiOrdemServicoModulo;
-using VeiMarcaModulo = MelveLin.Veiculo.Modulo.VeiMarcaModulo;
-using VeiPlanoCorModulo = MelveLin.Veiculo.Modulo.VeiPlanoCorModulo;
-using VeiVeiculosContract = MelveLin.DTO.Models.VeiVeiculosContract;
 
 namespace MelveLin.CRM.Modulo
 {

@@ -6,6 +6,8 @@ using System.Xml.Serialization;
 using System.Collections.Generic;
 using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Models.CRM;
+using MelveLin.DTO.Models.Veiculo;
+using MelveLin.VeiculoCompartilhado.Model;
 
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;

@@ -20,7 +20,7 @@ namespace MelveLin.DTO.Models.CRM
         public int cliente { get; set; }
         public string clienteMarca { get; set; }
         public int? marcaVeiculoCliente { get; set; }
-        public string modeloVeiculoCliente { get; set; }
+        public int? modeloVeiculoCliente { get; set; }
         public bool VendaGerente { get; set; }
         public bool? NegocioFechado { get; set; }
         public long? CodigoMarca { get; set; }
@@ -28,7 +28,7 @@ namespace MelveLin.DTO.Models.CRM
         public long? VersaoModelo { get; set; }
         public string ContatoRealizado { get; set; }
         public string CampanhaClienteId { get; set; }
-        public string MotivoProspecaoPerdida { get; set; }
+        public int? MotivoProspecaoPerdida { get; set; }
         public int? AnoModelo { get; set; }
     }
 }

@@ -80,6 +80,8 @@ namespace MelveLin.VeiculoCompartilhado.Model
     public class RespostaVerificaInteresseContato
     {
         public bool PossuiInteresse { get; set; }
+        public bool LiberaAbaRegistar { get; set; }
+        public string MensagemErro { get; set; }
     }
 
     public class ReturnDescartarContato

@@ -1,0 +1,238 @@
+using MelveLin.DTO.Interfaces.CRM;
+using MelveLin.DTO.Models.CRM;
+using MelveLin.Infra.Interfaces;
+using MelveLin.Infra.Modulos;
+using System.ComponentModel.DataAnnotations.Schema;
+using System.Data;
+using System.Reflection;
+
+namespace MelveLin.CRM.Modulo
+{
+    /// <summary>
+    /// Reads the CRM parameters (CAC_PARAMETRO), one row per empresa and revenda. The methods
+    /// without empresa/revenda arguments read the row of the pair given to the constructor.
+    /// A flag reads as set only when its column holds 'S'; a missing row reads as not set.
+    /// </summary>
+    public class CacParametroModulo : BaseModulo, ICacParametroModulo
+    {
+        private readonly int empresa;
+        private readonly int revenda;
+
+        /// <summary>
+        /// "COLUNA as Propriedade" for every [Column] property of CacParametroCompletoModel, so
+        /// Dapper fills the model by property name.
+        /// </summary>
+        private static readonly Dictionary<string, string> colunasCompleto = typeof(CacParametroCompletoModel)
+            .GetProperties(BindingFlags.Public | BindingFlags.Instance)
+            .Where(p => p.CanWrite && p.GetCustomAttribute<ColumnAttribute>() != null)
+            .ToDictionary(p => p.GetCustomAttribute<ColumnAttribute>().Name.ToUpperInvariant(), p => p.Name);
+
+        public CacParametroModulo() : this(null)
+        { }
+
+        public CacParametroModulo(IMelveLinDbContext dbContext) : base(dbContext)
+        { }
+
+        public CacParametroModulo(int empresa, int revenda) : this(null)
+        {
+            this.empresa = empresa;
+            this.revenda = revenda;
+        }
+
+        #region Registro
+
+        /// <summary>
+        /// The whole parameter row of the pair, or null when the pair has none.
+        /// </summary>
+        public CacParametroCompletoModel ObterRegistroCacParametro(int empresa, int revenda, IDbTransaction transaction = null)
+        {
+            string sql = "select " + string.Join(", ", colunasCompleto.Select(c => c.Key + " as " + c.Value)) + @"
+                            from CAC_PARAMETRO
+                           where EMPRESA = :empresa
+                             and REVENDA = :revenda";
+
+            return DbContext.Obter<CacParametroCompletoModel>(sql, new { empresa, revenda }, transaction);
+        }
+
+        /// <summary>
+        /// The value of one column of the row, as text; null when the row or the value is missing.
+        /// Only the columns of CacParametroCompletoModel are accepted.
+        /// </summary>
+        public string ObterColunaEspecificoCacParametro(int empresa, int revenda, string coluna)
+        {
+            string nome = (coluna ?? string.Empty).Trim().ToUpperInvariant();
+            if (!colunasCompleto.ContainsKey(nome))
+                throw new ArgumentException($"Coluna [{coluna}] não pertence a CAC_PARAMETRO.", nameof(coluna));
+
+            return ObterValor<object>(nome, empresa, revenda)?.ToString();
+        }
+
+        /// <summary>
+        /// The visit-record contact defaults and the users told of suggestions and complaints.
+        /// </summary>
+        public CacParametroRegistroVisitaModel ObterParametrosRegistroVisita(int empresa, int revenda)
+        {
+            string sql = @"select EMPRESA as Empresa,
+                                  REVENDA as Revenda,
+                                  DIAS_ATUALIZACAO_CLIENTE as DiasAtualizacaoCliente,
+                                  FORMA_CONTATO_REG_VIS as FormaContatoRegVis,
+                                  TIPO_CONTATO_REG_VIS as TipoContatoRegVis,
+                                  SUB_TIPO_CONTATO_REG_VIS as SubTipoContatoRegVis,
+                                  ORIGEM_TRAFEGO_REG_VIS as OrigemTrafegoRegVis,
+                                  USU_SUGESTAO_VEICULOS as UsuSugestaoVeiculos,
+                                  USU_SUGESTAO_ASSIS_TECNICA as UsuSugestaoAssisTecnica,
+                                  USU_SUGESTAO_PECAS as UsuSugestaoPecas,
+                                  USU_SUGESTAO_FINANCEIRO as UsuSugestaoFinanceiro,
+                                  USU_RECLAMACAO_VEICULOS as UsuReclamacaoVeiculos,
+                                  USU_RECLAMACAO_ASSIS_TECNICA as UsuReclamacaoAssisTecnica,
+                                  USU_RECLAMACAO_PECAS as UsuReclamacaoPecas,
+                                  USU_RECLAMACAO_FINANCEIRO as UsuReclamacaoFinanceiro
+                             from CAC_PARAMETRO
+                            where EMPRESA = :empresa
+                              and REVENDA = :revenda";
+
+            return DbContext.Obter<CacParametroRegistroVisitaModel>(sql, new { empresa, revenda });
+        }
+
+        /// <summary>
+        /// The alert window (start and end hour) of the pair, or null without a row.
+        /// </summary>
+        public CacParametroHoraLAertaModel ObterHoraAlerta(int empresa, int revenda)
+        {
+            string sql = @"select HORA_ALERTA_INI as HoraAlertaIni,
+                                  HORA_ALERTA_FIM as HoraAlertaFim
+                             from CAC_PARAMETRO
+                            where EMPRESA = :empresa
+                              and REVENDA = :revenda";
+
+            return DbContext.Obter<CacParametroHoraLAertaModel>(sql, new { empresa, revenda });
+        }
+
+        /// <summary>
+        /// Whether a contact is blocked per client and whether contacts of other stores can be
+        /// searched.
+        /// </summary>
+        public CacParametroBloqueioPesquisaContatoModel ObterRegistroCacParametroModulo(int empresa, int revenda, IDbTransaction transaction = null)
+        {
+            string sql = @"select BLOQUEIO_CONTATO_POR_CLIENTE as BloqueioContatoPorCliente,
+                                  PESQ_CONTATO_OUTRAS_REV as PesqContatoOutrasRev
+                             from CAC_PARAMETRO
+                            where EMPRESA = :empresa
+                              and REVENDA = :revenda";
+
+            return DbContext.Obter<CacParametroBloqueioPesquisaContatoModel>(sql, new { empresa, revenda }, transaction);
+        }
+
+        #endregion
+
+        #region Flags
+
+        public bool MostrarCampanhas(int empresa, int revenda)
+        {
+            return Marcado("MOSTRAR_CAMPANHAS", empresa, revenda);
+        }
+
+        /// <summary>
+        /// "S" when clients are also classified as gold, silver and bronze; "N" otherwise.
+        /// </summary>
+        public string ClassificaClienteEspecial(int empresa, int revenda)
+        {
+            return Marcado("CLASSIFICA_CLIENTE_ESPECIAL", empresa, revenda) ? "S" : "N";
+        }
+
+        public bool UtilizaIntegracaoDigitro(int empresa, int revenda)
+        {
+            return Marcado("DIGITRO_UTILIZA_INTEGRACAO", empresa, revenda);
+        }
+
+        /// <summary>
+        /// Whether new contacts are shared out by the sellers' number of contacts.
+        /// </summary>
+        public bool UtilizarNroContatos(int empresa, int revenda)
+        {
+            return Marcado("UTILIZAR_NRO_CONTATOS", empresa, revenda);
+        }
+
+        public bool UsaSMS()
+        {
+            return Marcado("ENVIAR_MENSAGEM_SMS", empresa, revenda);
+        }
+
+        public bool ObrigaCPFCliSimplificado()
+        {
+            return Marcado("OBRIGA_CPF_CLI_SIMPLIFICADO", empresa, revenda);
+        }
+
+        public bool CPFSemRGProspect()
+        {
+            return Marcado("CPF_SEM_RG_PROSPECT", empresa, revenda);
+        }
+
+        public bool RequisitarTelefone()
+        {
+            return Marcado("REQUISITAR_TELEFONE", empresa, revenda);
+        }
+
+        public bool RequisitarCategoria()
+        {
+            return Marcado("REQUISITAR_CATEGORIA", empresa, revenda);
+        }
+
+        #endregion
+
+        #region Valores
+
+        public int? PaisCelularPadrao()
+        {
+            return ObterValor<int?>("PAIS_CELULAR_PADRAO", empresa, revenda);
+        }
+
+        public int? CategoriaPadrao()
+        {
+            return ObterValor<int?>("CATEGORIA_PADRAO", empresa, revenda);
+        }
+
+        /// <summary>
+        /// The SMS provider letter ('H', 'M', 'S'...), or '\0' when none is set.
+        /// </summary>
+        public char ObterProvedorSMS(int empresa, int revenda)
+        {
+            string provedor = ObterValor<string>("PROVEDOR_SMS", empresa, revenda);
+            return string.IsNullOrEmpty(provedor) ? '\0' : provedor[0];
+        }
+
+        public string ObterUrlServicoSMS(int empresa, int revenda)
+        {
+            return ObterValor<string>("URL_SERVICO_SMS", empresa, revenda);
+        }
+
+        public string GetDescricaoNovoContatoFAA(int empresa, int revenda)
+        {
+            return ObterValor<string>("DESCRICAO_NOVO_CONTATO_FAA", empresa, revenda);
+        }
+
+        #endregion
+
+        #region Auxiliares
+
+        /// <summary>
+        /// One column of the pair's row; the column name comes from this class, never from a caller.
+        /// </summary>
+        private T ObterValor<T>(string coluna, int empresa, int revenda)
+        {
+            string sql = $@"select {coluna}
+                              from CAC_PARAMETRO
+                             where EMPRESA = :empresa
+                               and REVENDA = :revenda";
+
+            return DbContext.ObterScalar<T>(sql, new { empresa, revenda });
+        }
+
+        private bool Marcado(string coluna, int empresa, int revenda)
+        {
+            return ObterValor<string>(coluna, empresa, revenda)?.Trim() == "S";
+        }
+
+        #endregion
+    }
+}
