@@ -1,4 +1,5 @@
 using System.ComponentModel.DataAnnotations;
+using MelveLin.DTO.Models.Autoshop;
 
 namespace MelveLin.ExceptionManager
 {
@@ -19,5 +20,29 @@ namespace MelveLin.ExceptionManager
         public int? UsuarioAprovador { get; set; }
         public object? InformacoesComplementares { get; set; }
         public string? CampoPergunta { get; set; }
+        public string? Titulo { get; set; }
+        /// <summary>
+        /// Where the front end shows the title (see PublicConstants).
+        /// </summary>
+        public string? TituloPara { get; set; }
+        /// <summary>
+        /// Title/value lines shown above the question, in list order.
+        /// </summary>
+        public List<BeltaroDialogConfirmationPerguntaModel>? Pergunta { get; set; }
+
+        public BeltaroDialogConfirmationModel() { }
+
+        /// <summary>
+        /// Yes/No question (the buttons of ConfiguracoesComunsDeDialogo.PerguntaSimNao) with a title.
+        /// </summary>
+        public BeltaroDialogConfirmationModel(string titulo, string textoDeConfirmacao, string? tituloPara = null, List<BeltaroDialogConfirmationPerguntaModel>? pergunta = null)
+        {
+            Titulo = titulo;
+            TextoDeConfirmacao = textoDeConfirmacao;
+            TituloPara = tituloPara;
+            Pergunta = pergunta;
+            IdentificadorIcone = '?';
+            ListaDeBotoes = ConfiguracoesComunsDeDialogo.PerguntaSimNao(textoDeConfirmacao).ListaDeBotoes;
+        }
     }
 }

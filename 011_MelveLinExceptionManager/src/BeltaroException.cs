@@ -120,6 +120,33 @@ namespace MelveLin.ExceptionManager
         }
 
         /// <summary>
+        /// Message and HTTP status code; the detailed message is the message itself.
+        /// </summary>
+        public BeltaroException(string message, int httpCode) : this(message, new StackTrace(true), errorCode: httpCode)
+        {
+        }
+
+        /// <summary>
+        /// Message, detail (the message when null) and HTTP status code; with a dialog the body of a
+        /// 208/209 is that dialog (see GetErrorObject).
+        /// </summary>
+        public BeltaroException(string message, string detailedMessage, int httpCode, BeltaroDialogConfirmationModel dialog = null) : this(message, detailedMessage ?? message, new StackTrace(true), httpCode, "", dialog)
+        {
+        }
+
+        /// <summary>
+        /// Confirmation dialog (status 209): the body is the dialog and the message its title.
+        /// </summary>
+        public BeltaroException(BeltaroDialogConfirmationModel dialog) : this(dialog.Titulo ?? dialog.TextoDeConfirmacao, dialog.TextoDeConfirmacao, new StackTrace(true), 209, "", dialog)
+        {
+        }
+
+        /// <summary>
+        /// Extra data the thrower attaches to the exception (null when there is none).
+        /// </summary>
+        public object? ExceptionInnerData { get; set; }
+
+        /// <summary>
         /// Fixed order: detail, message, trace. SQL and its JSON parameters are appended only when
         /// sqlQuery is non-empty, so the list has 3, 4 or 5 items.
         /// </summary>

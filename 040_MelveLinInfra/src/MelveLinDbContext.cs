@@ -594,11 +594,15 @@ namespace MelveLin.Infra
         /// executaCompatBanco = false skips the CompatBanco translation but still applies the "@"
         /// rewrite on SQL Server.
         /// </summary>
-        public int Execute(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool executaCompatBanco = true, bool internalExec = false)
+        public int Execute(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool executaCompatBanco = true, bool internalExec = false, bool useNomePropriedadesParams = false)
         {
             if (parameters is null)
             {
                 parameters = new { };
+            }
+            else if (useNomePropriedadesParams)
+            {
+                parameters = ParametrosPorNomePropriedade(sqlCommand, parameters);
             }
             try
             {
@@ -616,6 +620,21 @@ namespace MelveLin.Infra
                 }
                 throw new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()) + " - " + ex.Message, ex.ToString(), new StackTrace(true), 500, sqlCommand, parameters); ;
             }
+        }
+
+        /// <summary>
+        /// One parameter per public property of the model that the command names as ":Property",
+        /// under the property's name; the other properties (computed ones included) are not read.
+        /// </summary>
+        private static DynamicParameters ParametrosPorNomePropriedade(string sqlCommand, object parameters)
+        {
+            var parametros = new DynamicParameters();
+            foreach (var prop in parameters.GetType().GetProperties().Where(p => p.CanRead && p.GetIndexParameters().Length == 0))
+            {
+                if (System.Text.RegularExpressions.Regex.IsMatch(sqlCommand, ":" + prop.Name + @"\b"))
+                    parametros.Add(prop.Name, prop.GetValue(parameters));
+            }
+            return parametros;
         }
 
         public IDbTransaction IniciaTransacao()

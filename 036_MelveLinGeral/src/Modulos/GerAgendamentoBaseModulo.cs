@@ -7,6 +7,7 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.Utils.Model;
 using System;
 using System.Collections.Generic;
@@ -75,7 +76,7 @@ namespace MelveLin.Geral.Modulos
             // ORDER BY is left out because the paging helper orders by CONTADOR itself. An ORDER
             // BY inside the SQL would conflict with that.
             var sql = this.SqlObterListaAgendamentosMelveLin(null, request.DadosAdicionais.Menu, incluirOrderBy: false);
-            SQLPaginacaoResultado<GerAgendamentoModel> lista = new SQLPaginacao().SQLPaginationExecute<FiltroAgendamentosAutoshopModel, ObterAgendamentosAutoshopModel, GerAgendamentoModel>(request, sql, desabilitarOrderByBanco: true, "CONTADOR");
+            SQLPaginacaoResultado<GerAgendamentoModel> lista = new SQLPaginacao().SQLPaginationExecute<FiltroAgendamentosAutoshopModel, ObterAgendamentosAutoshopModel, GerAgendamentoModel>(request, sql, true, "CONTADOR");
             var resultado = new SQLPaginacaoResultado<AutshopGerAgendamentosModel<R>>()
             {
                 PaginaAtual = lista.PaginaAtual,

@@ -210,7 +210,7 @@ namespace MelveLin.Geral.Modulos
                     Log("Processou a busca do token da Deps", AUTENTICAR_LOG + DateTime.Now.ToString(FORMATO_DATA) + @".txt", gravarLog);
 
                     Log("Buscar os dados de Contas a Receber a seren enviados para a Deps", @"ContasReceber_" + DateTime.Now.ToString(FORMATO_DATA) + @".txt", gravarLog);
-                    BuscarContasReceber(model.Empresa, model.Revenda, cliente, out FinDepsContasReceber dadosContasReceber, out FinDepsContasReceberResumido? contasReceberResumido);
+                    BuscarContasReceber(model.Empresa, model.Revenda, cliente, out FinDepsContasReceber dadosContasReceber, out ContasReceberResumido? contasReceberResumido);
                     Log("Processou a busca dos dados de Contas a Receber a seren enviados para a Deps", @"ContasReceber_" + DateTime.Now.ToString(FORMATO_DATA) + @".txt", gravarLog);
 
                     var httpClient = new HttpClient();
@@ -591,7 +591,7 @@ namespace MelveLin.Geral.Modulos
         /// </summary>
         private void BuscarContasReceber(int pEmpresa, int pRevenda, FinDepsCliente pCliente
             , out FinDepsContasReceber pDadosContasReceber
-            , out FinDepsContasReceberResumido? pContasReceberResumido)
+            , out ContasReceberResumido? pContasReceberResumido)
         {
 
             pDadosContasReceber = new FinDepsContasReceber();
@@ -671,7 +671,7 @@ namespace MelveLin.Geral.Modulos
             // Averages use integer division, which drops the fraction toward zero. For example,
             // overdue days 4, 3 and 3 over 3 titles give 10 / 3 = 3. Days to come of -4 and -3
             // over 2 titles give -7 / 2 = -3. A zero count yields 0 instead of dividing.
-            pContasReceberResumido = new FinDepsContasReceberResumido()
+            pContasReceberResumido = new ContasReceberResumido()
             {
                 // Quando a contagem for 0 nao ha divisao para calcular a media, por isso o if ternario.
                 MediaDiasAtraso = (qtdPagamentosVencidos == 0 ? qtdPagamentosVencidos : (somaDiasAtraso / qtdPagamentosVencidos)),
@@ -844,7 +844,7 @@ namespace MelveLin.Geral.Modulos
                     Descricao = monitor.Descricao + monitor.Ambiente
                 };
 
-                _ = SisLogSingleton.GravarLogRequisicaoAsync(sisLogModel, Method.Post,
+                _ = SisLogSingleton.GravarLogRequisicaoAsync(sisLogModel, Method.POST,
                     monitor.Headers, monitor.StatusCode, monitor.EndPointApi, monitor.JsonBody, monitor.Content);
             }
             else

@@ -446,8 +446,9 @@ namespace MelveLin.Infra.Interfaces
         /// <param name="transaction"></param>
         /// <param name="executaCompatBanco"></param>
         /// <param name="internalExec"></param>
+        /// <param name="useNomePropriedadesParams">binds only the properties of parameters that the command names (":Nome")</param>
         /// <returns></returns>
-        int Execute(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool executaCompatBanco = true, bool internalExec = false);
+        int Execute(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool executaCompatBanco = true, bool internalExec = false, bool useNomePropriedadesParams = false);
 
         /// <summary>
         /// Inicia uma transação.

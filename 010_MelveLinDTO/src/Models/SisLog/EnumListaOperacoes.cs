@@ -7,5 +7,13 @@ namespace MelveLin.DTO.Models.SisLog
     public static class EnumListaOperacoes
     {
         public const int Select = 2;
+
+        /// <summary>
+        /// HTTP calls of an integration, coded as the Deps operations (EnumListaOperacoesDeps): GET of
+        /// the token, POST of the query, PUT of the receivables.
+        /// </summary>
+        public const int GET = (int)EnumListaOperacoesDeps.Token;
+        public const int POST = (int)EnumListaOperacoesDeps.Consultas;
+        public const int PUT = (int)EnumListaOperacoesDeps.ContasReceber;
     }
 }

@@ -2,6 +2,6 @@ namespace MelveLin.DTO.Models.Financeiro.Integracao.Deps
 {
     public class AlertasV2
     {
-        public List<string> Alertas { get; set; }
+        public List<Alerta> Alertas { get; set; }
     }
 }

@@ -3,7 +3,7 @@ namespace MelveLin.DTO.Models.Financeiro.Integracao.Deps
     public class FinDepsParametrosModel
     {
         public char DepsAtivo { get; set; }
-        public string DepsGravaLog { get; set; }
+        public char DepsGravaLog { get; set; }
         public string DepsIdentificadorProducao { get; set; }
         public string DepsIdentificadorHomologacao { get; set; }
         public string DepsUsuarioProducao { get; set; }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt9005;
 
 namespace MelveLin.DTO.Models.Financeiro.Integracao.Deps
 {
