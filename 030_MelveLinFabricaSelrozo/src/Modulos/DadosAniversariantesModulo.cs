@@ -13,13 +13,10 @@ using MelveLin.DTO.Filtros;
 using System.Dynamic;
 using System.Net;
 using static MelveLin.Utils.CNPComponentes.CNPUtils;
-using MelveLin.Geral.Modulos.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Requests.Fabrica.Selrozo.Relatorios;
 using MelveLin.Utils.Model;
 using MelveLin.DTO.Results.Fabrica.Selrozo.Relatorios;
-using MelveLin.Geral.Interfaces;
-using MelveLin.DTO.Entities;
 
 namespace MelveLin.Fabrica.Selrozo.Modulos
 {

@@ -3,8 +3,6 @@ using MelveLin.DTO.Requests.Fabrica.Selrozo.Relatorios;
 using MelveLin.DTO.Results.Fabrica.Selrozo.Relatorios;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Configuracoes;
-using MelveLin.Utils.Constants;
 using MelveLin.Utils.Extensions;
 using MelveLin.Utils.Geral;
 using Newtonsoft.Json;

@@ -8,7 +8,7 @@ using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Fabrica.Selrozo.Modulos
 {
-    public class DadosTestDriveModulo : BaseModulo
+    public partial class DadosTestDriveModulo : BaseModulo
     {
         public List<TestDriveResult> ObterTestDrive(TestDriveRequest Filtros)
         {

@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
 using System.Net;
-using MelveLin.Infra.Geral;
 using MelveLin.DTO.Requests.Fabrica.Selrozo.Relatorios;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Results.Fabrica.Selrozo.Relatorios;
-using MelveLin.Utils.DB;
-using MelveLin.Utils.DB.Models;
 using MelveLin.Utils.Geral;
-using MelveLin.Utils.Validacoes;
 
 namespace MelveLin.Fabrica.Selrozo.Modulos
 {

@@ -3,10 +3,8 @@ using MelveLin.Utils.Extensions;
 using System.Text.RegularExpressions;
 using System.Net;
 using MelveLin.DTO.Requests.Fabrica.Selrozo.Relatorios;
-using MelveLin.Infra.FluentQuery;
 using System;
 using System.Xml.Serialization;
-using MelveLin.Utils.Xml;
 
 namespace MelveLin.Fabrica.Selrozo.Modulos
 {

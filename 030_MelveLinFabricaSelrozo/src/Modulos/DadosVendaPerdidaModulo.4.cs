@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 
-using MelveLin.Infra.Exceptions;
 using MelveLin.Utils;
 using MelveLin.Utils.Model;
 using MelveLin.Utils.FENLEMEXComponentes;

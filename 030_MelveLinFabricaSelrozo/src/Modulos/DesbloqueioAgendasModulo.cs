@@ -6,8 +6,6 @@ using System.Net;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Geral;
 
-using MelveLin.Infra.Dapper;
-using MelveLin.Infra.Hyprlinkr;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.Model;
 using MelveLin.CRM.Modulo;

@@ -7,7 +7,6 @@ using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Fabrica.Selrozo;
 using MelveLin.DTO.Requests.Fabrica.Selrozo;
 using MelveLin.DTO.Responses.Fabrica.Selrozo;
-using MelveLin.ExceptionManager.Custom;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;

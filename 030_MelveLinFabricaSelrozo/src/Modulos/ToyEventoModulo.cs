@@ -1,6 +1,5 @@
 using System.Data;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Attributes;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;

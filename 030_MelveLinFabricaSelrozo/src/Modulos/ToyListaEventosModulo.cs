@@ -91,6 +91,36 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
             else
                 GeraEventoRevertRetailWithoutOrder(request);
         }
+
+        /// <summary>
+        /// Queues the FSP event (Fatura sem Pedido: retail sale without a factory order) for the
+        /// vehicle's chassis, pending until the event sender posts it.
+        /// </summary>
+        public void GeraEventoSaveRetailWithoutOrder(ValidaSituacaoVeiculoRequest request)
+        {
+            GravaEventoRetailWithoutOrder(request, "FSP");
+        }
+
+        /// <summary>
+        /// Queues the CFP event (Cancelamento de Fatura sem Pedido), reverting an earlier FSP.
+        /// </summary>
+        public void GeraEventoRevertRetailWithoutOrder(ValidaSituacaoVeiculoRequest request)
+        {
+            GravaEventoRetailWithoutOrder(request, "CFP");
+        }
+
+        private void GravaEventoRetailWithoutOrder(ValidaSituacaoVeiculoRequest request, string evento)
+        {
+            GravarToyListaEventos(new ToyListaEventosModel
+            {
+                Empresa = request.Empresa,
+                Revenda = request.Revenda,
+                Chassi = request.Chassi,
+                Evento = evento,
+                DtaEvento = DateTime.Now,
+                Status = "P"
+            });
+        }
     }
 
     public class ToyListaEventosXMLModulo

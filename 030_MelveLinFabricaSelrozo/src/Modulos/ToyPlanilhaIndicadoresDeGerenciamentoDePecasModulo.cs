@@ -4,7 +4,6 @@ using System.Linq;
 using MelveLin.DTO.Models.Fabrica.Selrozo;
 using MelveLin.DTO.Models.Fabrica.Selrozo.Relatorios;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Textos;
 using MelveLin.SisLog;
 using MelveLin.Utils;
 using MelveLin.Utils.Excel;

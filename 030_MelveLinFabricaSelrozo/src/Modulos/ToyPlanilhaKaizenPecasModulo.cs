@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.Fabrica.Selrozo;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.Infra.DBContext;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

@@ -9,8 +9,6 @@ using MelveLin.Utils.Geral;
 using MelveLin.Utils.Excel;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;
-using MelveLin.Oficina.Modulos.Agenda;
-using MelveLin.DTO.Models.Oficina.Agenda;
 using MelveLin.Fabrica.Selrozo.Modulo;
 using MelveLin.DTO.Models.Fabrica.Selrozo;
 using static MelveLin.DTO.Models.Fabrica.Selrozo.ToyRelatorioClientesAgendadosPreOSModel;

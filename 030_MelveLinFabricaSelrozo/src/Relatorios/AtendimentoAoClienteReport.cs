@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Fabrica.Selrozo.Relatorios;
-using MelveLin.DTO.Parameters.CRM;
 using MelveLin.DTO.Requests.Fabrica.Selrozo.Relatorios;
 using MelveLin.DTO.Results.CRM;
 using MelveLin.DTO.Results.Fabrica.Selrozo.Relatorios;

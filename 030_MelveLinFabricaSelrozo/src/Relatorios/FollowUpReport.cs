@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
-using Arquivo = MelveLin.Utils.Arquivos;
 
 namespace MelveLin.Fabrica.Selrozo.Relatorios
 {

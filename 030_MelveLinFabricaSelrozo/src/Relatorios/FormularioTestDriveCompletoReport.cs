@@ -4,7 +4,6 @@ using iText.Layout.Element;
 using iText.Layout.Properties;
 
 using MelveLin.DTO.Models.Fabrica.Selrozo;
-using MelveLin.Fabrica.Selrozo.Resources;
 
 using CNPMarcas = MelveLin.Utils.CNPComponentes.CNPMarcas;
 

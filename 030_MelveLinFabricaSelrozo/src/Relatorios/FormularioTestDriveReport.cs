@@ -5,7 +5,6 @@ using MelveLin.DTO.Models.Fabrica.Selrozo;
 using MelveLin.Utils.CNPComponentes;
 using iText.Kernel.Geom;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Fabrica.Selrozo.Resources;
 
 namespace MelveLin.Fabrica.Selrozo.Relatorios
 {

@@ -11,7 +11,6 @@ using System.Linq;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Fabrica.Selrozo;
 using MelveLin.DTO.Results.Fabrica.Selrozo;
-using MelveLin.Utils.Dapper;
 using static MelveLin.DTO.Requests.Fabrica.Selrozo.Relatorios.GestaoAcessoriosRequest;
 
 namespace MelveLin.Fabrica.Selrozo.Relatorios

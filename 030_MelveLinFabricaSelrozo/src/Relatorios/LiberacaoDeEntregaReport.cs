@@ -7,7 +7,6 @@ using iText.Layout.Borders;
 using iText.Layout.Element;
 using iText.Layout.Properties;
 using MelveLin.DTO.Models.Fabrica.Selrozo;
-using MelveLin.Fabrica.Selrozo.Resources;
 
 namespace MelveLin.Fabrica.Selrozo.Relatorios
 {

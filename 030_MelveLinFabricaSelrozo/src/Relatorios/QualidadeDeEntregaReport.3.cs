@@ -7,7 +7,6 @@ using MelveLin.Utils;
 using MelveLin.DTO.Requests.Fabrica.Selrozo.Relatorios;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Global;
 
 namespace MelveLin.Fabrica.Selrozo.Relatorios
 {
@@ -15,9 +14,8 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
     /// Builds the delivery quality report. It loads one query for the fichas and then three detail
     /// queries per ficha.
     /// </summary>
-    public class QualidadeDeEntregaReport : BaseModulo
+    public partial class QualidadeDeEntregaReport : BaseModulo
     {
-        private string BancoDados { get; set; }
         private void Analitico(QualidadeDeEntregaRequest Filtros)
         {
             AnaliticoCarregarDados(Filtros);

@@ -1,19 +1,14 @@
 using AspNetCore.Reporting;
-using MelveLin.DTO.Mensagens.Responses.Fabrica.Selrozo.Relatorios;
 using MelveLin.DTO.Requests.Fabrica.Selrozo.Relatorios;
-using MelveLin.Fabrica.Selrozo.Persistencia;
 using MelveLin.Geral.Compartilhado.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.SisLog.Credenciais;
 using MelveLin.Utils;
 using MelveLin.Utils.Excel;
-using MelveLin.Utils.Pdf;
 using MelveLin.Veiculo.Modulo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MelveLin.Utils.Dto;
 using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Fabrica.Selrozo.Relatorios

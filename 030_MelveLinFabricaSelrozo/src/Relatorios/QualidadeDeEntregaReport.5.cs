@@ -1,8 +1,4 @@
 using MelveLin.DTO.Models.Fabrica.Selrozo.Relatorios;
-using MelveLin.Fabrica.Selrozo.Arquivos;
-using MelveLin.Fabrica.Selrozo.Arquivos.Modulo;
-using MelveLin.Fabrica.Selrozo.Arquivos.Repositorio;
-using MelveLin.Fabrica.Selrozo.Relatorios.Repositorio;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.Excel;

@@ -1,7 +1,5 @@
 using MelveLin.DTO.Models.Fabrica.Selrozo.Relatorios;
-using MelveLin.Fabrica.Selrozo.Arquivos;
 using MelveLin.Fabrica.Selrozo.Relatorios.DataSets;
-using MelveLin.Fabrica.Selrozo.Relatorios.Repositorio;
 using MelveLin.Infra.Modulos;
 
 namespace MelveLin.Fabrica.Selrozo.Relatorios

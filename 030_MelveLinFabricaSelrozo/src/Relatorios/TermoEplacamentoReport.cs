@@ -7,11 +7,9 @@ using iText.Layout.Properties;
 
 using System.IO;
 using System.Resources;
-using MelveLin.Fabrica.Selrozo.Resources;
 using MelveLin.DTO.Models.Faturamento;
 using Image = iText.Layout.Element.Image;
 using MelveLin.DTO.Models.Fabrica.Selrozo;
-using MelveLin.Infra.Relatorios.Utilitarios.Extensions;
 using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Fabrica.Selrozo.Relatorios

@@ -5,7 +5,6 @@ using MelveLin.Geral.Compartilhado.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.Excel;
-using MelveLin.Utils.RetornoAcoesPadrao;
 using MelveLin.Veiculo.Modulo;
 using System;
 using System.Collections.Generic;

@@ -17,7 +17,7 @@ namespace MelveLin.Controllers.Fabrica.Selrozo
     /// </summary>
     [Route("Fabrica/Selrozo/Relatorio")]
     [ApiController]
-    public class RelatoriosController : ControllerBase
+    public partial class RelatoriosController : ControllerBase
     {
         #region Quadro de Entrega
         /// <summary>

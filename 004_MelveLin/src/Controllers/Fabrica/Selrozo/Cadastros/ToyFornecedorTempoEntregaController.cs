@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Fabrica.Selrozo;
-using MelveLin.DTO.Models.Fabrica.Selrozo.FuncoesComplementar;
 using MelveLin.Fabrica.Selrozo.Modulos;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral;

@@ -1,4 +1,4 @@
-using MelveLin.DTO.Requests.Fabrica.Selrozo.Relatorios.GestaoAcessoriosRequest;
+using static MelveLin.DTO.Requests.Fabrica.Selrozo.Relatorios.GestaoAcessoriosRequest;
 using MelveLin.DTO.Results.Fabrica.Selrozo.Relatorios;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Selrozo.Relatorios;

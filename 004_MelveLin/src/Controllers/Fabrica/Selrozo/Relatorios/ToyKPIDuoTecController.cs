@@ -1,5 +1,5 @@
 using ClosedXML.Excel;
-using MelveLin.DTO.Models.Fabrica.Selrozo.ToyKPIDuoTecModel;
+using static MelveLin.DTO.Models.Fabrica.Selrozo.ToyKPIDuoTecModel;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Selrozo.Modulos;
 using MelveLin.Geral.Modulos;

@@ -1,5 +1,5 @@
 using MelveLin.DTO.Models.Fabrica.Selrozo;
-using MelveLin.DTO.Models.Fabrica.Selrozo.ToyPlanilhaDiasEstoqueTaxaAtendimentoModel;
+using static MelveLin.DTO.Models.Fabrica.Selrozo.ToyPlanilhaDiasEstoqueTaxaAtendimentoModel;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Selrozo.Modulos;
 using MelveLin.Geral.Modulos;

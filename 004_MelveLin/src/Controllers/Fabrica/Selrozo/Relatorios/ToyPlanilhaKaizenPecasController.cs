@@ -1,7 +1,7 @@
 using Microsoft.AspNetCore.Mvc;
 using System;
 using MelveLin.ExceptionManager;
-using MelveLin.DTO.Models.Fabrica.Selrozo.ToyPlanilhaKaizenPecasModel;
+using static MelveLin.DTO.Models.Fabrica.Selrozo.ToyPlanilhaKaizenPecasModel;
 using MelveLin.Fabrica.Selrozo.Modulos;
 using MelveLin.Geral.Modulos;
 using MelveLin.Utils.CNPComponentes;

@@ -1,6 +1,6 @@
 using System;
 using MelveLin.Fabrica.Selrozo.Modulos;
-using MelveLin.DTO.Models.Fabrica.Selrozo.ToyPoliticaEstocagemModel;
+using static MelveLin.DTO.Models.Fabrica.Selrozo.ToyPoliticaEstocagemModel;
 using MelveLin.Utils;
 using Microsoft.AspNetCore.Mvc;
 

@@ -1,4 +1,4 @@
-using MelveLin.DTO.Models.Fabrica.Selrozo.ToyRelatorioClientesAgendadosPreOSModel;
+using static MelveLin.DTO.Models.Fabrica.Selrozo.ToyRelatorioClientesAgendadosPreOSModel;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Selrozo.Modulos;
 using MelveLin.Geral.Modulos;

@@ -1,4 +1,4 @@
-using MelveLin.DTO.Models.Fabrica.Selrozo.ToyRelatorioServicosTerceirosModel;
+using static MelveLin.DTO.Models.Fabrica.Selrozo.ToyRelatorioServicosTerceirosModel;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Selrozo.Modulos;
 using MelveLin.Utils.CNPComponentes;

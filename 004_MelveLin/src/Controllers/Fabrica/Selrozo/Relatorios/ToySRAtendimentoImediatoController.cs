@@ -1,4 +1,4 @@
-using MelveLin.DTO.Models.Fabrica.Selrozo.ToySRAtendimentoImediatoModel;
+using static MelveLin.DTO.Models.Fabrica.Selrozo.ToySRAtendimentoImediatoModel;
 using MelveLin.Fabrica.Selrozo.Modulos;
 using MelveLin.Utils;
 using Microsoft.AspNetCore.Mvc;

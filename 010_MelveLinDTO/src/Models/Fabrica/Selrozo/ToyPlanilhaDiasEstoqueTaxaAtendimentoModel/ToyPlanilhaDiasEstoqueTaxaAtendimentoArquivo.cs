@@ -1,12 +1,15 @@
-namespace MelveLin.DTO.Models.Fabrica.Selrozo.ToyPlanilhaDiasEstoqueTaxaAtendimentoModel
+namespace MelveLin.DTO.Models.Fabrica.Selrozo
 {
-    /// <summary>
-    /// Generated spreadsheet. Arquivo holds the Base64 text of the file or its raw bytes,
-    /// depending on which module method filled it.
-    /// </summary>
-    public class ToyPlanilhaDiasEstoqueTaxaAtendimentoArquivo
+    public partial class ToyPlanilhaDiasEstoqueTaxaAtendimentoModel
     {
-        public string NomeArquivo { get; set; }
-        public object Arquivo { get; set; }
+        /// <summary>
+        /// Generated spreadsheet. Arquivo holds the Base64 text of the file or its raw bytes,
+        /// depending on which module method filled it.
+        /// </summary>
+        public class ToyPlanilhaDiasEstoqueTaxaAtendimentoArquivo
+        {
+            public string NomeArquivo { get; set; }
+            public object Arquivo { get; set; }
+        }
     }
 }

@@ -1,12 +1,15 @@
-namespace MelveLin.DTO.Models.Fabrica.Selrozo.ToyPlanilhaDiasEstoqueTaxaAtendimentoModel
+namespace MelveLin.DTO.Models.Fabrica.Selrozo
 {
-    public class ToyPlanilhaDiasEstoqueTaxaAtendimentoFiltros
+    public partial class ToyPlanilhaDiasEstoqueTaxaAtendimentoModel
     {
-        public int Empresa { get; set; }
-        public int Revenda { get; set; }
-        public int AnoInicial { get; set; }
-        public int AnoFinal { get; set; }
-        public int MesInicial { get; set; }
-        public string MesFinal { get; set; }
+        public class ToyPlanilhaDiasEstoqueTaxaAtendimentoFiltros
+        {
+            public int Empresa { get; set; }
+            public int Revenda { get; set; }
+            public int AnoInicial { get; set; }
+            public int AnoFinal { get; set; }
+            public int MesInicial { get; set; }
+            public int MesFinal { get; set; }
+        }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using MelveLin.DTO.Models.Fabrica.Selrozo;
-using MelveLin.DTO.Models.Fabrica.Selrozo.ToyCicloContratoModel;
+using static MelveLin.DTO.Models.Fabrica.Selrozo.ToyCicloContratoModel;
 using MelveLin.Infra.Modulos;
 
 namespace MelveLin.Veiculos.ConsultasRelatorios.Modulos
