@@ -3,7 +3,7 @@ namespace MelveLin.DTO.Models.Faturamento
     public class DefinirSegmentoPadraoRequest
     {
         public string PerguntaSegmentoPadrao { get; set; }
-        public string Segmento { get; set; }
+        public int Segmento { get; set; }
         public int Cliente { get; set; }
     }
 }

@@ -3,7 +3,7 @@ namespace MelveLin.DTO.Models.Faturamento
     public class FatClienteBancoModel : FatClienteBancoBaseModel
     {
         public string OutroTitular { get; set; }
-        public char Terceiro { get; set; }
+        public char? Terceiro { get; set; }
         public char ContaDeposito { get; set; }
         public string Cidade { get; set; }
         public string DesAgencia { get; set; }

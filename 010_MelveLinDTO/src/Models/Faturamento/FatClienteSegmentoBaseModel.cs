@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Faturamento
 {
     public class FatClienteSegmentoBaseModel
     {
-        public string Segmento { get; set; }
+        public int Segmento { get; set; }
         public int Cliente { get; set; }
     }
 }

@@ -16,6 +16,6 @@ namespace MelveLin.DTO.Models.Faturamento
         }
 
         public int OriginalCliente { get; set; }
-        public string OriginalSegmento { get; set; }
+        public int OriginalSegmento { get; set; }
     }
 }

@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Faturamento
 {
     public class InicializaDropDownModel
     {
-        public List<string> ListaTipoChavePix { get; set; }
-        public List<string> ListaTipoConta { get; set; }
+        public List<CamposDropDownModel> ListaTipoChavePix { get; set; } = new List<CamposDropDownModel>();
+        public List<CamposDropDownModel> ListaTipoConta { get; set; } = new List<CamposDropDownModel>();
     }
 }
