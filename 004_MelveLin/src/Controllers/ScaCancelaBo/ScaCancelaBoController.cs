@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.ExceptionManager;
 using MelveLin.Application.Fabrica.Scania.Services;

@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Authorization;
 using MelveLin.Infra.Atributos;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.ExceptionManager;
 using Microsoft.Extensions.Configuration;

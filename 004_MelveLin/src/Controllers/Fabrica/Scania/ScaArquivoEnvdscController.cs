@@ -4,6 +4,7 @@ using System;
 using Microsoft.AspNetCore.Authorization;
 using MelveLin.Infra.Atributos;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.ExceptionManager;
 using Microsoft.Extensions.Configuration;

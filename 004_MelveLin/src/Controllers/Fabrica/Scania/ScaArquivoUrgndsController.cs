@@ -1,6 +1,7 @@
 using System;
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using Microsoft.AspNetCore.Mvc;
 

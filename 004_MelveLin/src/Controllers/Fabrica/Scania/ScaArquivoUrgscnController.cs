@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

@@ -1,7 +1,9 @@
 using MelveLin.Application.Fabrica.Scania.Services;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using Swashbuckle.AspNetCore.Annotations;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils.CNPComponentes;

@@ -1,7 +1,9 @@
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils.CNPComponentes;

@@ -1,6 +1,8 @@
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using Microsoft.AspNetCore.Mvc;
 using System;

@@ -1,7 +1,9 @@
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.Utils.CNPComponentes;
 

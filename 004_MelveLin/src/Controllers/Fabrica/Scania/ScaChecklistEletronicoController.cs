@@ -1,6 +1,8 @@
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using Microsoft.AspNetCore.Mvc;
 using System.Collections.Generic;
 

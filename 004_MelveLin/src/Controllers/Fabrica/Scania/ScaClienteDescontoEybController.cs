@@ -2,6 +2,7 @@
 
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.Controllers.Fabrica.Scania;
 using Microsoft.AspNetCore.Mvc;
 using System;

@@ -9,6 +9,7 @@ using MelveLin.DTO.Results.DadosIniciais;
 using MelveLin.DTO.Results.Fabrica.Lorneren;
 using MelveLin.DTO.Results.Financeiro;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 
 namespace MelveLin.Controllers.Fabrica.Scania
 {

@@ -1,5 +1,6 @@
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

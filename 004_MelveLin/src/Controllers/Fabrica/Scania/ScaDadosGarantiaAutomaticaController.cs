@@ -2,6 +2,7 @@ using System;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 
 namespace MelveLin.Controllers.Fabrica.Scania

@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Controllers.Fabrica.Scania

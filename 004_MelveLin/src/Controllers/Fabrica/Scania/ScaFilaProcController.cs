@@ -1,8 +1,11 @@
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 
 namespace MelveLin.Controllers.Fabrica.Scania
 {

@@ -1,5 +1,7 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.ExceptionManager;
 

@@ -1,6 +1,9 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.ExceptionManager;

@@ -1,8 +1,10 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using System;
 using System.Collections.Generic;
 using MelveLin.ExceptionManager;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.Fabrica.Scania.Modulos;
 
 namespace MelveLin.Controllers.Fabrica.Scania

@@ -1,6 +1,8 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using System;
 using System.Collections.Generic;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

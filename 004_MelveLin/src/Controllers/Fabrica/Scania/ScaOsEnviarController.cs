@@ -1,6 +1,8 @@
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using MelveLin.SisLog.Modulo;
 using MelveLin.Application.Fabrica.Scania.Services;

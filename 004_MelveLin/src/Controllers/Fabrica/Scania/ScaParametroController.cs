@@ -6,9 +6,12 @@ using System.Collections.Generic;
 using System.Data.Common;
 
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Oficina;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;

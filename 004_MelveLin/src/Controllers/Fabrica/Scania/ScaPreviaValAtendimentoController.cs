@@ -1,7 +1,9 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.DTO.Models;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;

@@ -1,5 +1,6 @@
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using Microsoft.AspNetCore.Mvc;
 using System;

@@ -5,6 +5,7 @@ using MelveLin.Data.Config;
 using MelveLin.Data.Config.Transaction;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.DTO.Requests.SisLog;
 using MelveLin.DTO.Results.SisLog;

@@ -1,6 +1,8 @@
 #region Bibliotecas
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.Controllers.Utils;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.Geral.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Authorization;

@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.Application.Fabrica.Scania.Services;
 
 namespace MelveLin.Controllers.Fabrica.Scania

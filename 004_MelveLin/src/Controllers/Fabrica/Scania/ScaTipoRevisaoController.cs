@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using MelveLin.ExceptionManager;
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Controllers.Fabrica.Scania

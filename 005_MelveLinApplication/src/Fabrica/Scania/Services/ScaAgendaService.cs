@@ -1,7 +1,9 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using System;
 using System.Collections.Generic;
 
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Geral.Modulos;

@@ -1,8 +1,10 @@
 using System;
 using MelveLin.Application.Fabrica.Scania.Sftp;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
 

@@ -1,7 +1,9 @@
 using MelveLin.Application.Fabrica.Scania.Sftp;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
 using System;

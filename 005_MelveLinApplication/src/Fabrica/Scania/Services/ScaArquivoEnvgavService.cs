@@ -1,8 +1,12 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.DTO.Generics;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.Fabrica.Scania.Modulos;
 using System;
 using MelveLin.Utils.Enums;

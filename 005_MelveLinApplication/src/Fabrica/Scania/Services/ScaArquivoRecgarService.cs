@@ -1,9 +1,12 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.Fabrica.Scania.Modulos;
 using System;
 using System.IO;
 using System.Linq;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 
 namespace MelveLin.Application.Fabrica.Scania.Services

@@ -1,9 +1,11 @@
 using System;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.ScaArquivoEspped;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Pecas.Modulos;
 

@@ -1,8 +1,11 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using System;
 using System.IO;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.Fabrica.Scania.Modulos;
 
 namespace MelveLin.Application.Fabrica.Scania.Services

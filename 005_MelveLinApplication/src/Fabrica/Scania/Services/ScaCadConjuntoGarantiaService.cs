@@ -1,10 +1,14 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Geral;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Infra.Interfaces;

@@ -1,8 +1,12 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using System;
 using System.Collections.Generic;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.ExceptionManager;

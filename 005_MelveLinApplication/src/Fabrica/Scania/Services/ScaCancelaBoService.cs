@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using System.Collections.Generic;
 using MelveLin.ScaCancelaBo.Modulos;
 

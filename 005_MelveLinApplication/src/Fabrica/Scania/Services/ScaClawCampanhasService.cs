@@ -1,3 +1,4 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -6,8 +7,11 @@ using System.ServiceModel;
 using System.Text;
 using System.Xml;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Infra.Modulos;

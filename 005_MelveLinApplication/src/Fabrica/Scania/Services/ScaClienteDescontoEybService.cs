@@ -1,8 +1,10 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using System.Collections.Generic;
 using System.Data;
 using MelveLin.Infra.Modulos;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {

@@ -1,3 +1,4 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Infra.Modulos;

@@ -1,3 +1,4 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using System;
 using System.IO;
 using System.Text;
@@ -5,10 +6,13 @@ using System.Xml;
 using EduClawServiceReference;
 using MelveLin.Utils;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {

@@ -1,7 +1,10 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using System;
 using System.Collections.Generic;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Infra.Interfaces;
@@ -9,6 +12,7 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Modulos.ModuloWMS;
 using System.Data;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {

@@ -1,12 +1,16 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using System.Collections.Generic;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Modulos.ModuloWMS;
 using System.Data;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {

@@ -1,9 +1,13 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using System;
 using System.Net;
 using System.Data;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;

@@ -1,3 +1,4 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using System.Data;
 using System.Net;
 using System.Text;
@@ -18,8 +19,11 @@ using MelveLin.SisLog.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Seguranca;
 using System.Net.Security;
 

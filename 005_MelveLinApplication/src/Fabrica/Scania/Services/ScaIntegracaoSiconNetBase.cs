@@ -1,6 +1,8 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Fabrica.Scania.IntegracaoSiconNet;
 using MelveLin.DTO.Results.Fabrica.Scania.IntegracaoSiconNet;
 using MelveLin.ExceptionManager;

@@ -1,12 +1,16 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.ScaReservaCredito;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Oficina;
 using MelveLin.DTO.Requests.Oficina.Atendimento;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral.Modulos;

@@ -1,3 +1,4 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using Confluent.Kafka;
 using CurlThin.Helpers;
 using MelveLin.Application.Fabrica.Scania.Compartilhado.Services;
@@ -14,10 +15,13 @@ using MelveLin.Pecas.Modulos;
 using MelveLin.Utils;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.Infra.Modulos;
 using MelveLin.SisLog.Modulo;
 using System;

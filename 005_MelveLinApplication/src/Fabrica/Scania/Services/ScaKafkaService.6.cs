@@ -1,6 +1,9 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Oficina;
 using MelveLin.DTO.Responses.Fabrica.Scania;
 using MelveLin.DTO.Results.Oficina.OrdemServico;
@@ -14,6 +17,7 @@ using MelveLin.Utils.Geral;
 using System.Data;
 using MelveLin.DTO.Responses.Oficina.BoxPatioLavagem;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.DTO.Responses.Upload;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.DTO.Requests;

@@ -1,11 +1,15 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.DTO.Enum;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Requests;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.DTO.Response;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;

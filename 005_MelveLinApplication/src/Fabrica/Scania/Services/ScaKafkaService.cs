@@ -1,12 +1,16 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.Application.Fabrica.Scania.Services.BaseServices;
 using MelveLin.Application.Oficina.Modulo;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.ScaReservaCredito;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania.Events;
 using MelveLin.DTO.Results.Fabrica.Scania.Item;
 using MelveLin.DTO.Results.Fabrica.Scania.Jobs;

@@ -1,5 +1,7 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Pagedlist;
 using MelveLin.DTO.Models.Pagedlist.Filtro.Fabrica.Scania;
 using System.Collections.Generic;
@@ -8,6 +10,7 @@ using MelveLin.ExceptionManager;
 using MelveLin.Utils.Arquivo;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.Application.Fabrica.Scania.Services;
 using System.Data;
 using MelveLin.Infra.Interfaces;

@@ -1,5 +1,7 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using System.Collections.Generic;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Oficina.Modulo;

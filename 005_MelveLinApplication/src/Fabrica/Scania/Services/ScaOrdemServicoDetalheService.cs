@@ -1,10 +1,14 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.Application.Oficina.Modulo;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Oficina;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Oficina.Atendimento;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;

@@ -1,6 +1,8 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using System.Collections.Generic;
 using System.Data;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Infra.Interfaces;

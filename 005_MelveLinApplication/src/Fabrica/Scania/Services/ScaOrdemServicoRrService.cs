@@ -1,7 +1,10 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using System.Collections.Generic;
 using System.Data;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.Fabrica.Scania.Modulos;
 
 namespace MelveLin.Application.Fabrica.Scania.Services

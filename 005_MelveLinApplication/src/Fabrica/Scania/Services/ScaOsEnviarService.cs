@@ -1,6 +1,8 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.DTO.Interfaces.Fabrica.Scania;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.Geral;
 using System;
@@ -11,6 +13,7 @@ using System.Diagnostics;
 using MelveLin.Infra.Interfaces;
 using System.Data;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.Geral;
 using MelveLin.SisLog.Modulo;
 using MelveLin.DTO.Models.SisLog;

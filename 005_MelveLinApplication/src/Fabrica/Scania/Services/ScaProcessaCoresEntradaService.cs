@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.Seguranca;
 
 namespace MelveLin.Application.Fabrica.Scania.Services

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {

@@ -1,6 +1,8 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.Fabrica.Scania.Modulos;
 using System.Collections.Generic;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {

@@ -16,6 +16,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
     using MelveLin.Infra.Modulos;
     using MelveLin.Utils;
     using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.Fabrica.Ixrano.Modulos;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
     using Newtonsoft.Json;
     using ExceptionManager;
 

@@ -1,10 +1,13 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.IO;
 using MelveLin.DTO.Enums.Obj;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Geral.Modulos;
@@ -17,6 +20,7 @@ using System.Collections;
 using System.Text;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 
 
 namespace MelveLin.Application.Fabrica.Scania.Services

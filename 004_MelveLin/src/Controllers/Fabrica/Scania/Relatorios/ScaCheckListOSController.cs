@@ -1,5 +1,7 @@
 using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Scania.Relatorios;
 using Microsoft.AspNetCore.Mvc;
