@@ -84,7 +84,7 @@ namespace MelveLin.Recapagem.Modulos
                           FROM JUN_PARAMETRO
                          WHERE EMPRESA = :Empresa
                            AND REVENDA = :Revenda";
-			return DbContext.ObterLista<JunParametroModel>(query: query, parametros: new { Empresa = empresa, Revenda = revenda }, transaction: transaction);
+			return DbContext.ObterLista<JunParametroModel>(sqlCommand: query, parameters: new { Empresa = empresa, Revenda = revenda }, transaction: transaction);
 		}
 
 		/// <summary>
@@ -196,7 +196,7 @@ namespace MelveLin.Recapagem.Modulos
                            AND REVENDA = :Revenda";
 			// Returns whatever Obter yields when no row matches, so callers should check before
 			// using the result.
-			return DbContext.Obter<JunParametroModel>(query: query, parametros: identificadorRegistro, transaction: transaction);
+			return DbContext.Obter<JunParametroModel>(sqlCommand: query, parameters: identificadorRegistro, transaction: transaction);
 		}
 
 		/// <summary>
@@ -293,7 +293,7 @@ namespace MelveLin.Recapagem.Modulos
                                                    :PedidoDetalhado)";
 			// The outcome is reported only as a Portuguese message string, not a boolean or
 			// exception, so callers that need to branch must compare these exact strings.
-			if (DbContext.Execute(query: query, parametros: registro, transaction: transaction) > 0)
+			if (DbContext.Execute(sqlCommand: query, parameters: registro, transaction: transaction) > 0)
 			{
 				return "Registro gravado com sucesso";
 			}
@@ -357,7 +357,7 @@ namespace MelveLin.Recapagem.Modulos
                            AND REVENDA = :OriginalRevenda";
 			// Zero affected rows, meaning no row with the original key, returns the "not updated"
 			// message rather than raising an error.
-			if (DbContext.Execute(query: query, parametros: new JunParametroUpdateModel(registro, identificadorRegistro), transaction: transaction) > 0)
+			if (DbContext.Execute(sqlCommand: query, parameters: new JunParametroUpdateModel(registro, identificadorRegistro), transaction: transaction) > 0)
 			{
 				return "Registro atualizado com sucesso";
 			}
@@ -376,7 +376,7 @@ namespace MelveLin.Recapagem.Modulos
                            AND REVENDA = :OriginalRevenda";
 			// The anonymous object's property names must match :DtaUltimaNfEnviada,
 			// :OriginalEmpresa and :OriginalRevenda exactly.
-			if (DbContext.Execute(query: query, parametros: new
+			if (DbContext.Execute(sqlCommand: query, parameters: new
 			{
 				DtaUltimaNfEnviada,
 				OriginalEmpresa = identificadorRegistro.Empresa,

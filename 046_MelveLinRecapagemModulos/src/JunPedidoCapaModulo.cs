@@ -42,7 +42,7 @@ namespace MelveLin.Recapagem.Modulos
                           FROM JUN_PEDIDO_CAPA
                          WHERE EMPRESA = :Empresa
                            AND REVENDA = :Revenda";
-			return DbContext.ObterLista<JunPedidoCapaModel>(query: query, parametros: new { Empresa = empresa, Revenda = revenda }, transaction: transaction);
+			return DbContext.ObterLista<JunPedidoCapaModel>(sqlCommand: query, parameters: new { Empresa = empresa, Revenda = revenda }, transaction: transaction);
 		}
 
 		/// <summary>
@@ -68,7 +68,7 @@ namespace MelveLin.Recapagem.Modulos
                          WHERE EMPRESA = :Empresa
                            and REVENDA = :Revenda
                            and PEDIDO  = :Pedido";
-			return DbContext.Obter<JunPedidoCapaModel>(query: query, parametros: identificadorRegistro, transaction: transaction);
+			return DbContext.Obter<JunPedidoCapaModel>(sqlCommand: query, parameters: identificadorRegistro, transaction: transaction);
 		}
 
 		/// <summary>
@@ -103,7 +103,7 @@ namespace MelveLin.Recapagem.Modulos
                                                      :CodigoEmpresaAlvodor,
                                                      :CondicaoPagamentoAlvodor,
                                                      :StatusPedidoAlvodor)";
-			if (DbContext.Execute(query: query, parametros: registro, transaction: transaction) > 0)
+			if (DbContext.Execute(sqlCommand: query, parameters: registro, transaction: transaction) > 0)
 			{
 				return "Registro gravado com sucesso";
 			}
@@ -132,7 +132,7 @@ namespace MelveLin.Recapagem.Modulos
                          WHERE EMPRESA = :OriginalEmpresa
                            and REVENDA = :OriginalRevenda
                            and PEDIDO = :OriginalPedido";
-			if (DbContext.Execute(query: query, parametros: new JunPedidoCapaUpdateModel(registro, identificadorRegistro), transaction: transaction) > 0)
+			if (DbContext.Execute(sqlCommand: query, parameters: new JunPedidoCapaUpdateModel(registro, identificadorRegistro), transaction: transaction) > 0)
 			{
 				return "Registro atualizado com sucesso";
 			}
@@ -150,7 +150,7 @@ namespace MelveLin.Recapagem.Modulos
                           WHERE EMPRESA = :Empresa
                             and REVENDA = :Revenda
                             and PEDIDO = :Pedido";
-			if (DbContext.Execute(query: query, parametros: new
+			if (DbContext.Execute(sqlCommand: query, parameters: new
 			{
 				StatusEnvioAlvodor,
 				Empresa,
@@ -172,7 +172,7 @@ namespace MelveLin.Recapagem.Modulos
                           WHERE EMPRESA = :Empresa
                             and REVENDA = :Revenda
                             and PEDIDO = :Pedido";
-			if (DbContext.Execute(query: query, parametros: new
+			if (DbContext.Execute(sqlCommand: query, parameters: new
 			{
 				NroOs,
 				Empresa,
@@ -194,7 +194,7 @@ namespace MelveLin.Recapagem.Modulos
                           WHERE EMPRESA = :Empresa
                             and REVENDA = :Revenda
                             and PEDIDO = :Pedido";
-			if (DbContext.Execute(query: query, parametros: new
+			if (DbContext.Execute(sqlCommand: query, parameters: new
 			{
 				StatusPedidoAlvodor,
 				Empresa,

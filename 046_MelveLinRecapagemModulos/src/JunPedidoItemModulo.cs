@@ -36,7 +36,7 @@ namespace MelveLin.Recapagem.Modulos
                           FROM JUN_PEDIDO_ITEM
                          WHERE EMPRESA = :Empresa
                            AND REVENDA = :Revenda";
-			return DbContext.ObterLista<JunPedidoItemModel>(query: query, parametros: new { Empresa = empresa, Revenda = revenda }, transaction: transaction);
+			return DbContext.ObterLista<JunPedidoItemModel>(sqlCommand: query, parameters: new { Empresa = empresa, Revenda = revenda }, transaction: transaction);
 		}
 
 		/// <summary>
@@ -56,7 +56,7 @@ namespace MelveLin.Recapagem.Modulos
                            and REVENDA = :Revenda
                            and PEDIDO  = :Pedido
                            and ITEM    = :Item";
-			return DbContext.Obter<JunPedidoItemModel>(query: query, parametros: identificadorRegistro, transaction: transaction);
+			return DbContext.Obter<JunPedidoItemModel>(sqlCommand: query, parameters: identificadorRegistro, transaction: transaction);
 
 		}
 
@@ -80,7 +80,7 @@ namespace MelveLin.Recapagem.Modulos
                                                      :CodProduto,
                                                      :Quantidade,
                                                      :PrcUnitario)";
-			if (DbContext.Execute(query: query, parametros: registro, transaction: transaction) > 0)
+			if (DbContext.Execute(sqlCommand: query, parameters: registro, transaction: transaction) > 0)
 			{
 				return "Registro gravado com sucesso";
 			}
@@ -106,7 +106,7 @@ namespace MelveLin.Recapagem.Modulos
                            and REVENDA = :OriginalRevenda
                            and PEDIDO = :OriginalPedido
                            and ITEM = :OriginalItem";
-			if (DbContext.Execute(query: query, parametros: new JunPedidoItemUpdateModel(registro, identificadorRegistro), transaction: transaction) > 0)
+			if (DbContext.Execute(sqlCommand: query, parameters: new JunPedidoItemUpdateModel(registro, identificadorRegistro), transaction: transaction) > 0)
 			{
 				return "Registro atualizado com sucesso";
 			}
@@ -130,7 +130,7 @@ namespace MelveLin.Recapagem.Modulos
                          WHERE EMPRESA = :Empresa
                            AND REVENDA = :Revenda
                            AND PEDIDO = :Pedido";
-			return DbContext.ObterLista<JunPedidoItemModel>(query: query, parametros: new { Empresa = empresa, Revenda = revenda, Pedido = pedido }, transaction: transaction);
+			return DbContext.ObterLista<JunPedidoItemModel>(sqlCommand: query, parameters: new { Empresa = empresa, Revenda = revenda, Pedido = pedido }, transaction: transaction);
 		}
 
 		/// <summary>
@@ -144,7 +144,7 @@ namespace MelveLin.Recapagem.Modulos
                           WHERE EMPRESA = :Empresa
                             and REVENDA = :Revenda
                             and PEDIDO = :Pedido";
-			if (DbContext.Execute(query: query, parametros: new
+			if (DbContext.Execute(sqlCommand: query, parameters: new
 			{
 				Empresa = empresa,
 				Revenda = revenda,

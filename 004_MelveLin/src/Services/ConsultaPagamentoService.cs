@@ -1,6 +1,5 @@
 using MelveLin.Application.Financeiro.Modulo;
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.Infra.Attributes;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using System;

@@ -7,14 +7,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Text;
-using MelveLin.DTO.Models.ArqRemessa;
 using MelveLin.Geral.Modulos;
 using MelveLin.Application.Financeiro.Modulo;
-using MelveLin.Financeiro.Helpers.ItauApi;
 using MelveLin.DTO.Models.Geral;
-using ItauWebApi.Controllers;
-using MelveLin.Financeiro.Modulos.ItauApi;
-using MelveLin.DTO.Models.Financeiro.Itau;
 using MelveLin.DTO.Models;
 
 namespace MelveLin.Services

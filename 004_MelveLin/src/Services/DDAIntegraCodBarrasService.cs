@@ -6,11 +6,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Generic;
-using MelveLin.DTO.Models.ArqRemessa;
 using MelveLin.Geral.Modulos;
-using ItauWebApi.Controllers;
-using MelveLin.Financeiro.Modulos.ItauApi;
-using MelveLin.DTO.Models.Financeiro.Itau;
 using MelveLin.DTO.Models;
 
 namespace MelveLin.Services

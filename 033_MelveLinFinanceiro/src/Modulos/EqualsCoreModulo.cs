@@ -1,4 +1,5 @@
 using CsvHelper;
+using CsvHelper.Configuration;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
@@ -467,7 +468,7 @@ namespace MelveLin.Financeiro.Modulos
             autenticarDados.Add(new PrivateKeyAuthenticationMethod(dadosFTPEquals.UsuarioEquals, keyFiles));
             
             // The client is returned unconnected. Callers must call Connect and dispose of it.
-            return new SftpClient(new ConnectionInfo(dadosFTPEquals.HostEquals, dadosFTPEquals.PortaEquals, dadosFTPEquals.UsuarioEquals, autenticarDados.ToArray()));
+            return new SftpClient(new Renci.SshNet.ConnectionInfo(dadosFTPEquals.HostEquals, dadosFTPEquals.PortaEquals, dadosFTPEquals.UsuarioEquals, autenticarDados.ToArray()));
         }
 
         public string RequisicaoFTPUpload(EnviaFtpEqualsModel model, bool utilizaService = false)

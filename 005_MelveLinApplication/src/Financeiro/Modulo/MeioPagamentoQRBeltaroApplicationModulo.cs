@@ -383,7 +383,7 @@ namespace MelveLin.Application.Financeiro.Modulo
             if (execucaoManual)
             {
                 BeltaroDialogConfirmationModel dialogo = ConfiguracoesComunsDeDialogo.DialogoOk(message);
-                throw new BeltaroException("Operação necessita de confirmação", "", null, System.Net.HttpStatusCode.AlreadyReported, "", dialogo);
+                throw new BeltaroException("Operação necessita de confirmação", "", null, (int)System.Net.HttpStatusCode.AlreadyReported, "", dialogo);
             }
 
             return lista;
@@ -926,7 +926,7 @@ namespace MelveLin.Application.Financeiro.Modulo
                 string MensagemQuestionamento = "Tem certeza de que deseja cancelar este pagamento? Caso o valor tenha sido debitado da conta do cliente, o mesmo será estornado em até 48h.";
 
                 var dialogo = ConfiguracoesComunsDeDialogo.PerguntaSimNao(MensagemQuestionamento);
-                throw new BeltaroException("Operação necessita de confirmação", "", null, System.Net.HttpStatusCode.AlreadyReported, "", dialogo);
+                throw new BeltaroException("Operação necessita de confirmação", "", null, (int)System.Net.HttpStatusCode.AlreadyReported, "", dialogo);
             }
             
             // Any answer other than "N" proceeds with the cancellation.
@@ -1150,7 +1150,7 @@ namespace MelveLin.Application.Financeiro.Modulo
                 return true;
 
             BeltaroDialogConfirmationModel dialogo = ConfiguracoesComunsDeDialogo.DialogoOk(message);
-            throw new BeltaroException("Operação necessita de confirmação", "", null, System.Net.HttpStatusCode.AlreadyReported, "", dialogo);
+            throw new BeltaroException("Operação necessita de confirmação", "", null, (int)System.Net.HttpStatusCode.AlreadyReported, "", dialogo);
         }
 
         public byte[] RelatorioQrBeltaro(RelatorioQrBeltaroCupomModel relatorioQr)
