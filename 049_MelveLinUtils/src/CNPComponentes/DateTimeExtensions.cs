@@ -120,7 +120,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// <summary>
         /// Retorna o numero de dias entre duas datas
         /// </summary>
-        public static double DaysBetween(DateTime StartDate, DateTime EndDate)
+        public static double DaysBetween(this DateTime StartDate, DateTime EndDate)
         {
             return (EndDate - StartDate).TotalDays;
         }

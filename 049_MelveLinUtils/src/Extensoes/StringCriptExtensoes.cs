@@ -31,5 +31,13 @@ namespace MelveLin.Utils
         {
             return Encoding.UTF8.GetString(Convert.FromBase64String(valor));
         }
+
+        /// <summary>
+        /// Encodes the string's UTF-8 bytes as Base64 text: the inverse of Base64Decode.
+        /// </summary>
+        public static string Base64Encode(this string valor)
+        {
+            return Convert.ToBase64String(Encoding.UTF8.GetBytes(valor));
+        }
     }
 }

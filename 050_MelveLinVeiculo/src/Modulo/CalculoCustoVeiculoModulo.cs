@@ -186,7 +186,7 @@ namespace MelveLin.Veiculo.Modulo
                 // Every failure, including the empty-filter one above, is rethrown as a 412 with
                 // the original message appended.
                 throw new BeltaroException("Falha ao executar cálculo de custo de veículo. " + ex.Message,
-                    codigoRetorno: 412);
+                    statusCode: 412);
             }
         }
 
@@ -226,7 +226,7 @@ namespace MelveLin.Veiculo.Modulo
             if (compartilhadoAux.Veiculo == null)
             {
                 throw new BeltaroException($"Não foi possível ler o veículo: {veiculo} da empresa {empresa} e revenda {revenda}",
-                    codigoRetorno: 500);
+                    statusCode: 500);
             }
 
             List<FormulaLinhaCompartilhado> listFormula = compartilhadoAux.FormulaLinhas;

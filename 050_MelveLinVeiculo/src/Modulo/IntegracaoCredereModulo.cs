@@ -42,7 +42,7 @@ namespace MelveLin.Veiculo.Modulo
 
             if (exception)
             {
-                throw new BeltaroException(message: "Token não localizado", errorCode: 412);
+                throw new BeltaroException(message: "Token não localizado", statusCode: 412);
             }
 
             return null; 
@@ -238,7 +238,7 @@ namespace MelveLin.Veiculo.Modulo
             var CPF = DbContext.ObterScalar<string>(sql);
             if (CPF == null || CPF == "")
             {
-                throw new BeltaroException(message: $"Contato não localizado", errorCode: 400);
+                throw new BeltaroException(message: $"Contato não localizado", statusCode: 400);
             }
 
             if (CPF.Length > 11)
@@ -385,7 +385,7 @@ namespace MelveLin.Veiculo.Modulo
             var loja = this.DbContext.ObterScalar<int>(sqlLoja);
 
             if (loja == null || loja == 0)
-                throw new BeltaroException($"Loja não vinculada com CREDERE", errorCode: 400);
+                throw new BeltaroException($"Loja não vinculada com CREDERE", statusCode: 400);
 
             var sql = "";
 
@@ -424,7 +424,7 @@ namespace MelveLin.Veiculo.Modulo
             {
                 var id = DbContext.ObterLista<IdIntegracaoModel>(sql).FirstOrDefault();
                 if (id == null)
-                    throw new BeltaroException($"Simulação Credere não encontrada", errorCode: 412);
+                    throw new BeltaroException($"Simulação Credere não encontrada", statusCode: 412);
 
                 if(id.IdPropostaCredere != null && id.IdPropostaCredere > 0)
                 {
@@ -436,9 +436,9 @@ namespace MelveLin.Veiculo.Modulo
                     return $"https://m.meucredere.com.br/simulations/{id.IdCredere}?store_id={loja}";
                 }
                 else
-                    throw new BeltaroException($"Simulação Credere não encontrada", errorCode: 412);
+                    throw new BeltaroException($"Simulação Credere não encontrada", statusCode: 412);
             }
-            throw new BeltaroException($"Simulação Credere não encontrada", errorCode: 412);
+            throw new BeltaroException($"Simulação Credere não encontrada", statusCode: 412);
         }
 
         /// <summary>

@@ -16,6 +16,7 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Veiculo.Modulo
 {
@@ -55,7 +56,7 @@ namespace MelveLin.Veiculo.Modulo
                     BeltaroDialogConfirmationModel laDialog =
                         ConfiguracoesComunsDeDialogo.PerguntaSimNao(
                             $"Processo de Calculo de Custo de Veículos realizado no dia {parametro?.DtaUltCalcCusto}! Deseja realizar o calculo de custo Hoje?");
-                    throw new BeltaroException("Operação necessita de confirmação", "", statusCode: 208, dialog: laDialog);
+                    throw new BeltaroException("Operação necessita de confirmação", "", httpCode: 208, dialog: laDialog);
                 }
                 else if (request.PerguntaRealizarCalcCusto == "S")
                 {
@@ -211,7 +212,7 @@ namespace MelveLin.Veiculo.Modulo
                         rrevenda = veiculo.Revenda;
                         veiculoCompartilhadoModulo.LerParametro(veiculo.Empresa, veiculo.Revenda);
                     }
-                    calculoCustoVeiculoModulo.CalculoCustoVeiculo(veiculo.Veiculo, DateTime.Now.Date, veiculo.Empresa, veiculo.Revenda, 0);
+                    calculoCustoVeiculoModulo.CalculoCustoVeiculo(veiculo.Veiculo, DateTime.Now.Date, veiculo.Empresa, veiculo.Revenda, 0, 0);
                 }
             }
 
@@ -1030,7 +1031,7 @@ namespace MelveLin.Veiculo.Modulo
             if (!string.IsNullOrEmpty(parametros.ConOpcionais))
             {
                 var resultadoCommand = FENLEMEXUtils.GetSqlInClauseEmpresaRevenda(parametros.ConOpcionais.Replace(",", "!!").Replace(".", "$$").Replace(":", ".").Replace("#", ","), "OFO.MODELO", "OFO.OPCIONAL", dynamicParameters);
-                StringBuilder command = resultadoCommand.Command.Replace("!!", ",").Replace("$$", ".");
+                var command = resultadoCommand.Command.Replace("!!", ",").Replace("$$", ".");
 
                 comm = comm + ($@" AND EXISTS (SELECT CHASSI FROM OFI_FICHA_OPCIONAL OFO WHERE OFO.EMPRESA = FIC.EMPRESA AND OFO.CHASSI = FIC.CHASSI AND ({command}))");
                 dynamicParameters = resultadoCommand.Parameter;
@@ -1087,7 +1088,7 @@ namespace MelveLin.Veiculo.Modulo
                           AND N1.TIPO_TRANSACAO = VEI.TIPO_TRANSACAO_NFSAIDA
                           AND N1.CONTADOR = VEI.CONTADOR_NFSAIDA
                           AND ((N1.TIPO_VENDEDOR = 'N') OR (N1.TIPO_VENDEDOR IS NULL)) 
-                          AND " + funcoesGerais.SQLChaveCompostaFENLEMEXUtilsV2(parametros.Vendedor, "V1.EMPRESA;V1.REVENDA;V1.VENDEDOR", ".", ",", "") + ")");
+                          AND " + funcoesGerais.SQLChaveCompostaCNPUtilsV2(parametros.Vendedor, "V1.EMPRESA;V1.REVENDA;V1.VENDEDOR", ".", ",", "") + ")");
                 }
             }
 

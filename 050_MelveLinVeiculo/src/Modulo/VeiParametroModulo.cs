@@ -1333,7 +1333,7 @@ namespace MelveLin.Veiculo.Modulo
                 // with the full inner exception text appended to the message.
                 throw new BeltaroException(
                     "Erro ao atualizar registro na tabela 'VEI_PARAMETRO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + e.ToString(),
-                    "");
+                    "", 500);
             }
 		}
 

@@ -751,6 +751,19 @@ namespace MelveLin.Veiculo.Modulo
                 throw new BeltaroException("Falha ao buscar despesas do Veículo: " + Veiculo + " tabela VEI_DESPESA_VEICULO/VEI_DESPESA. " + e.Message);
             }
         }
+        /// <summary>
+        /// The bonus data of the vehicle as VeiCompartilhado.BuscaDadosBonus gives it (Tipo 1 the
+        /// total value, 2 the first notice, 3 all notices, 4 the bonus records); the dates go as ISO
+        /// text, which its date parsing reads in any culture.
+        /// </summary>
+        public string BuscaDadosBonus(FiltrosBuscaDadosBonusModel filtro)
+        {
+            return new MelveLin.VeiculoCompartilhado.VeiCompartilhado { DbContext = DbContext }.BuscaDadosBonus(
+                filtro.Veiculo, filtro.Chassi, filtro.Modelo, filtro.Edicao?.ToString() ?? string.Empty, filtro.Pacote,
+                filtro.DataCompra.ToString("yyyy-MM-dd"), filtro.DataVenda.ToString("yyyy-MM-dd"),
+                filtro.Empresa, filtro.AnoFab, filtro.AnoMod, filtro.Portas, filtro.Bonus ?? string.Empty, filtro.Tipo);
+        }
+
         public decimal BuscaValorBonus(string pfVeiculo, string pfChassi, string pfModelo, char? pfEdicao, string pfPacote, DateTime pfDataCompra, DateTime pfDataVenda, int pfEmpresa, int pfAnoFab, int pfAnoMod, int pfPortas, string pfBonus = "") 
         {
             try

@@ -123,7 +123,7 @@ namespace MelveLin.Veiculo.Modulo
         /// midpoint away from zero. Example: 100000 - 3000 + 2000 + 500 = 99500.00, and a raw
         /// 99500.125 becomes 99500.13.
         /// </summary>
-        private decimal DPbValorAuxiliar => decimal.Round(DPbValorVenda - BaseComissaoVendedor + Veiculo.PrecoConcessionaria + Parametro.ValVeiculoCR, 2, MidpointRounding.AwayFromZero);
+        private decimal DPbValorAuxiliar => decimal.Round(DPbValorVenda - BaseComissaoVendedor + (Veiculo.PrecoConcessionaria ?? 0) + Parametro.ValVeiculoCR, 2, MidpointRounding.AwayFromZero);
         public int IPvProposta { get; set; }
         public int IPvNegociacao { get; set; }
         public decimal RPbDeflacaoPagamento { get; set; }
