@@ -252,7 +252,7 @@ namespace MelveLin.Pecas.Modulos
             }
             catch (System.Exception error)
             {
-                throw new BeltaroException("Erro ao atualizar registro na tabela 'pec_integracoes'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + error.ToString(), "");
+                throw new BeltaroException("Erro ao atualizar registro na tabela 'pec_integracoes'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + error.ToString(), "", statusCode: null, source: null);
             }
         }
 

@@ -18,10 +18,11 @@ namespace MelveLin.DTO.Requests.BeltaroPromo.Motor
         public int? OrdemSel { get; set; }
         public BeltaroPromoItemModel Servico { get; set; }
         public int? NroOs { get; set; }
-        public string Cartao { get; set; }
+        public int? Cliente { get; set; }
+        public BeltaroPromoCartaoModel Cartao { get; set; }
         public int? Ordem { get; set; }
         public int? ItemSel { get; set; }
-        public string Cupom { get; set; }
+        public BeltaroPromoCupomModel Cupom { get; set; }
         public BeltaroPromoItemOpcaoModel OpcaoSelecionada { get; set; }
         public BeltaroPromoPagamentoModel Pagamento { get; set; }
         public string MapVersion { get; set; }
