@@ -858,6 +858,11 @@ namespace MelveLin.Geral.Modulos
         public string Marca => ObterMarca(Empresa, Revenda);
 
         /// <summary>
+        /// CNPJ (GER_REVENDA.CNPJ) of the branch this module was built for (Empresa, Revenda).
+        /// </summary>
+        public string CNPJ => ObterCnpj(Empresa, Revenda);
+
+        /// <summary>
         /// Brand type (GER_REVENDA.TIPO_MARCA) of the branch this module was built for.
         /// </summary>
         public string TipoMarca => ObterDadosMarca(Empresa, Revenda)?.TipoMarca;

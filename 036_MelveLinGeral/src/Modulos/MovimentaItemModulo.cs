@@ -1524,7 +1524,7 @@ namespace MelveLin.Geral.Modulos
                 SerieNotaFiscal = capaNotaFiscalDevolucao.SerieNotaFiscal,
                 TipoTransacao = capaNotaFiscalDevolucao.TipoTransacao,
                 Contador = capaNotaFiscalDevolucao.Contador,
-                Ordem = ((FatMovimentoItemBaseModel)produtoNotaFiscalDevolucao).Ordem,
+                Ordem = produtoNotaFiscalDevolucao.Ordem,
                 ContaNotaDevol = capaNotaFiscalDevolucao.Contador,
                 ItemEstoque = produtoNotaFiscalDevolucao.ItemEstoque,
                 NfReferencialNota = capaNotaFiscalVenda.NumeroNotaFiscal,

@@ -312,7 +312,7 @@ namespace MelveLin.Modulos.Geral
         {
             string comandoSQL = "select   EMPRESA as empresa,\n                                    REVENDA as revenda,\n                                    CODFISCAL_OPERACAO as codfiscalOperacao,\n                                    UF as uf,\n                                    ALIQ_ICMS_UF_DESTINO as aliqIcmsUfDestino,\n                                    ALIQ_ICMS_UF_ENVOLVI as aliqIcmsUfEnvolvi,\n                                    ALIQ_ICMS_COMB_POBRE as aliqIcmsCombPobre,\n                                    PCT_BASE as pctBase,\n                                    PER_ACRESCIMO_PARTILHA as perAcrescimoPartilha,\n                                    ALIQ_FCP_ST as aliqFcpSt\n                                    from FAT_CFOP_UF where EMPRESA = " + empresa + " and REVENDA = " + revenda + " and CODFISCAL_OPERACAO = " + codigoFiscal + " ORDER BY UF, CODFISCAL_OPERACAO";
 
-            return DbContext.ObterLista<FatCfopUfModelOld>(comandoSQL, isEntity: true).ToArray();
+            return DbContext.ObterLista<FatCfopUfModelOld>(comandoSQL).ToArray();
 
         }
 

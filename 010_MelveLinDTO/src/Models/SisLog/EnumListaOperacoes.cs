@@ -9,6 +9,13 @@ namespace MelveLin.DTO.Models.SisLog
         public const int Select = 2;
 
         /// <summary>
+        /// Change of a record (3, after the insertion 1 of EnumOperacaoLog and the select 2); a
+        /// stock movement of an item logs it as a change of its register.
+        /// </summary>
+        public const int Alterar = 3;
+        public const int AlteraçãoCadastro = Alterar;
+
+        /// <summary>
         /// HTTP calls of an integration, coded as the Deps operations (EnumListaOperacoesDeps): GET of
         /// the token, POST of the query, PUT of the receivables.
         /// </summary>

@@ -5,6 +5,6 @@ namespace MelveLin.DTO.Models.Geral.Cadastro.Usuarios
         public int Situacao { get; set; }
         public string Aprovado { get; set; }
         public int Aprovacao { get; set; }
-        public decimal ValAprovado { get; set; }
+        public decimal? ValAprovado { get; set; }
     }
 }
