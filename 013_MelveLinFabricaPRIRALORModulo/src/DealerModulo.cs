@@ -88,7 +88,7 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                                         registerTax = dealerInfo.RegisterTaxNo,
                                         upperOrgCode = dealerInfo.UpperOrgCode,
                                         orgCode = dealerInfo.OrgCode
-                                    }, transaction, commit:true, isSelect:false);
+                                    }, transaction);
                                 }
                             }
                         }
@@ -243,7 +243,7 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                         appId = credenciais.AppId, 
                         appSecret = credenciais.AppSecret,
                         dealerCode = credenciais.DealerCode
-                    }, transaction, commit: true, isSelect: false);
+                    }, transaction);
 
                     DbContext.CommitTransaction(transaction);
 
@@ -294,7 +294,7 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                         appSecret = credenciais.AppSecret,
                         orgCode = credenciais.OrgCode,
                         dealerCode = credenciais.DealerCode
-                    }, transaction, commit: true, isSelect: false);
+                    }, transaction);
 
                     DbContext.CommitTransaction(transaction);
 

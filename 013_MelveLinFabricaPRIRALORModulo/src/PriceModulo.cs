@@ -116,7 +116,7 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
             try
             {
                 var sql = @$"DELETE FROM {_tabela}";
-                await DbContext.ExecuteCommandAsync(sql);
+                await DbContext.ExecuteCommandAsync(sql, null);
                 responseModel.Message = "Tabela de Retail Price limpa.";
             }
             catch (Exception ex)

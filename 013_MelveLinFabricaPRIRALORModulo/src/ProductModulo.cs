@@ -247,7 +247,7 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
             try
             {
                 var sqlCmd = $"DELETE FROM {_tabela}";
-                await DbContext.ExecuteCommandAsync(sqlCmd);
+                await DbContext.ExecuteCommandAsync(sqlCmd, null);
                 responseModel.Message = "Tabela temporária de Product limpa.";
             }
             catch (Exception ex)

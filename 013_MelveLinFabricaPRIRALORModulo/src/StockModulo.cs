@@ -137,7 +137,7 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
             // part of the query.
             var sqlQueryListagemSiglasEstoque = @"SELECT SITUACAO_VEICULO FROM PRIRALOR_REFERENCIA_SITUACAO_VEI WHERE STATUS_VEICULO_PRIRALOR != 0";
 
-            var listSiglaEstoque = DbContext.ObterLista<string>(sqlQueryListagemSiglasEstoque, new { EmpresaParam }, pendenteEmpresaPadrao: true);
+            var listSiglaEstoque = DbContext.ObterLista<string>(sqlQueryListagemSiglasEstoque, new { EmpresaParam });
 
             // Transformar os itens em strings com aspas simples
             var siglaEstoqueColocaAspas = listSiglaEstoque.Select(item => "'" + (item ?? "").Replace("'", "''") + "'");

@@ -1,4 +1,3 @@
-using MelveLin.Infra.Contexto;
 using MelveLin.Infra.Enum;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
@@ -15,7 +14,6 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils.Extensions;
-using MelveLin.Geral.nfe.Helpers;
 using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Fabrica.RENNOTIA.Modulo

@@ -5,7 +5,6 @@ using RestSharp;
 using Newtonsoft.Json;
 using System.Net;
 using System.Collections.Generic;
-using MelveLin.Mobile.Modulo;
 using MelveLin.Oficina.CheckinOficina;
 using MelveLin.DTO.Requests.Mobile;
 using MelveLin.DTO.Responses.Mobile;
@@ -18,6 +17,7 @@ using MelveLin.Geral.Modulos;
 using System.Text;
 using MelveLin.SisLog.Modulo;
 using MelveLin.DTO.Models.SisLog;
+using FatVendedor = MelveLin.DTO.Models.Fabrica.Lorneren.FatVendedor;
 
 namespace MelveLin.Fabrica.Lorneren.Modulo
 {
