@@ -59,9 +59,9 @@ namespace MelveLin.Fabrica.Drabetix.Modulo
                 {
                     Empresa = nisParametros.Empresa,
                     Revenda = nisParametros.Revenda,
-                    Operacao = EnumListaOperadores.Conversor,
+                    Operacao = (int)EnumListaOperacoesIntegracaoDrabetix.AgendaTesteDrive,
                     Descricao = $"Transmitir Agenda Teste Driver - {er.RetornaMensagemDeErro()} - Response: {response} - hostname: {Dns.GetHostName()}",
-                    Processo = EnumListaProcessos.VeiculoTestDrive,
+                    Processo = EnumListaProcessos.IntegracaoDrabetix,
                 }, er);
 
                 // The reply is built by concatenation, so quotes in the error message or non-JSON
@@ -120,9 +120,9 @@ namespace MelveLin.Fabrica.Drabetix.Modulo
                     {
                         Empresa = nisParametros.Empresa,
                         Revenda = nisParametros.Revenda,
-                        Operacao = EnumListaOperadores.Conversor,
+                        Operacao = (int)EnumListaOperacoesIntegracaoDrabetix.AgendaTesteDrive,
                         Descricao = $"Transmitir Agenda Teste Driver - Response: {response} - hostname: {Dns.GetHostName()}",
-                        Processo = EnumListaProcessos.VeiculoTestDrive
+                        Processo = EnumListaProcessos.IntegracaoDrabetix
                     },
                 });
             }
@@ -132,9 +132,9 @@ namespace MelveLin.Fabrica.Drabetix.Modulo
                 {
                     Empresa = nisParametros.Empresa,
                     Revenda = nisParametros.Revenda,
-                    Operacao = EnumListaOperadores.Conversor,
+                    Operacao = (int)EnumListaOperacoesIntegracaoDrabetix.AgendaTesteDrive,
                     Descricao = $"Falha ao transmitir Agenda Teste Driver - {z.RetornaMensagemDeErro()} - Response: {response} - hostname: {Dns.GetHostName()}",
-                    Processo = EnumListaProcessos.VeiculoTestDrive
+                    Processo = EnumListaProcessos.IntegracaoDrabetix
                 }, z);
             }
 
@@ -204,9 +204,9 @@ namespace MelveLin.Fabrica.Drabetix.Modulo
                 {
                     Empresa = nisParametros.Empresa,
                     Revenda = nisParametros.Revenda,
-                    Operacao = EnumListaOperadores.Conversor,
+                    Operacao = (int)EnumListaOperacoesIntegracaoDrabetix.AgendaTesteDrive,
                     Descricao = $"Transmitir Agenda Teste Driver - {ex.RetornaMensagemDeErro()}",
-                    Processo = EnumListaProcessos.VeiculoTestDrive
+                    Processo = EnumListaProcessos.IntegracaoDrabetix
                 }, EnumListaSeveridades.Erro);
             }
 

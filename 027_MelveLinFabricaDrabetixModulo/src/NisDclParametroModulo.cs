@@ -88,7 +88,7 @@ namespace MelveLin.Fabrica.Drabetix.Modulo
 
                 var authenticationMethod = new PrivateKeyAuthenticationMethod(parametros.NisDclUsername, privateKeyFile);
 
-                using var sftpClient = new SftpClient(new ConnectionInfo(parametros.NisDclHost, parametros.NisDclPort, parametros.NisDclUsername, authenticationMethod));
+                using var sftpClient = new SftpClient(new Renci.SshNet.ConnectionInfo(parametros.NisDclHost, parametros.NisDclPort, parametros.NisDclUsername, authenticationMethod));
                 try
                 {
                     sftpClient.Connect();

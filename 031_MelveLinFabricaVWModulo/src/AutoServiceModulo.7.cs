@@ -116,7 +116,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                         {
                             // A failed update is logged and swallowed; the method still writes the
                             // change log and returns the source below.
-                            this._gerFabricasModulo.GravarLogErro(this._gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(this._parametrosAutoService.Empresa), Convert.ToInt32(this._parametrosAutoService.Revenda), EnumListaProcessos.AutoServicoConfig, 99, $"AtualizarFontePagadora - {e.Message}"), e);
+                            this._gerFabricasModulo.GravarLogErro(this._gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(this._parametrosAutoService.Empresa), Convert.ToInt32(this._parametrosAutoService.Revenda), EnumListaProcessos.IntegracaoAutoserviceVW, 99, $"AtualizarFontePagadora - {e.Message}"), e);
                         }
                         finally
                         {
@@ -126,7 +126,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                             // nroOs is a string, so Join treats it as a sequence of characters;
                             // "123" becomes "1,2,3".
                             descLog = $"Alterada Fonte Pagadora da O.S. Nro: {String.Join(",", nroOs)}";
-                            SisLogSingleton.GravarLog(this._gerFabricasModulo.ParseToSisLogBaseModel(empresa, revenda, EnumListaProcessos.AutoServicoConfig, 5, descLog), EnumListaSeveridades.Information);
+                            SisLogSingleton.GravarLog(this._gerFabricasModulo.ParseToSisLogBaseModel(empresa, revenda, EnumListaProcessos.IntegracaoAutoserviceVW, 5, descLog), EnumListaSeveridades.Informacao);
                         }
                         return Convert.ToString(FontePagadora);
                     }

@@ -1,6 +1,4 @@
 using MelveLin.DTO.Models.Fabrica.VW;
-using MelveLin.Fabrica.VW.DbContext;
-using MelveLin.Fabrica.VW.Utils;
 
 using Newtonsoft.Json;
 
@@ -13,29 +11,16 @@ using MelveLin.DTO.Models.SisLog;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Seguranca;
-using MelveLin.DTO.Models.Seguranca.Filtros;
-using MelveLin.DTO.Models.Fabrica.VW.Filtros;
 using MelveLin.DTO.Models.Fabrica.VW.Ck91;
-using MelveLin.DTO.Models.Fabrica.VW.Retornos;
-using MelveLin.DTO.Models.Utils.Combo;
 using MelveLin.DTO.Models.Fabrica;
-using MelveLin.DTO.Models.Uploader.Filtros;
 using System;
-using MelveLin.DTO.Models.OrdemServico;
-using MelveLin.DTO.Models.OrdemServico.Filtros;
-using MelveLin.Utils.CDPCryptography.Implementation;
 using MelveLin.DTO.Models.Geral.Fabrica;
 using MelveLin.Geral.Modulos.Fabricas;
 using System.Linq;
 using System.Collections.Generic;
-using MelveLin.DTO.Models.Geral.Fabrica.Ck;
 using System.Xml.Serialization;
-using MelveLin.DTO.Models.Geral.Fabrica.Teltara;
 using Microsoft.IdentityModel.Tokens;
 using MelveLin.Infra.Modulos;
-using MelveLin.DTO.Models.VeiculoProntos.Filtros;
-using MelveLin.DTO.Models.VeiculoProntos;
-using MelveLin.DTO.Models.VeiculoProntos.Modelos;
 
 namespace MelveLin.Fabrica.VW.Modulo
 {
@@ -85,7 +70,7 @@ namespace MelveLin.Fabrica.VW.Modulo
             }
             else
             {
-                _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(_parametrosAutoService.Empresa), Convert.ToInt32(_parametrosAutoService.Revenda), EnumListaProcessos.CK3, 99, $"Erro ao preencher Ck3003"));
+                _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(_parametrosAutoService.Empresa), Convert.ToInt32(_parametrosAutoService.Revenda), EnumListaProcessos.IntegracaoAutoserviceVW, 99, $"Erro ao preencher Ck3003"));
             }
 
             return lista;
@@ -392,10 +377,10 @@ namespace MelveLin.Fabrica.VW.Modulo
                             ListaCk4001 = new List<Ck4001TipoNotaFiscal>() { ck4Atual }
                         });
 
-                        var response = TransmitirNotaFiscal(dados, tipoRequisicao, objeto, ck4Atual.NroNotaFiscal.ToString(), EnumListaOperacoesIntegracaoAutoserviceVw.CancelarNotaFiscal);
+                        var response = TransmitirNotaFiscal(dados, tipoRequisicao, objeto, ck4Atual.NroNotaFiscal.ToString(), EnumListaOperacoesIntegracaoAutoserviceVw.CK4);
 
                         // The flag passed here is true for invoices and false for service orders.
-                        LogsAutoService(logDetalhado, response, true);
+                        LogsAutoService(logDetalhado, response, true, false);
 
                     }
                 }
@@ -457,9 +442,9 @@ namespace MelveLin.Fabrica.VW.Modulo
                                 tipoRequisicao,
                                 objeto,
                                 ck4Atual.NumeroOrdemServico,
-                                EnumListaOperacoesIntegracaoAutoserviceVw.CancelarNotaFiscal);
+                                EnumListaOperacoesIntegracaoAutoserviceVw.CK4);
 
-                        LogsAutoService(logDetalhado, response, false);
+                        LogsAutoService(logDetalhado, response, false, false);
                     }
                 }
 
@@ -475,7 +460,7 @@ namespace MelveLin.Fabrica.VW.Modulo
             {
                 // Errors are logged under the CK3 process code, not CK4. The method still returns
                 // the 200 text, and the count may be partial.
-                _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(dados.Empresa), Convert.ToInt32(dados.Revenda), EnumListaProcessos.CK3, 99, "TransmitirCK4 - " + ex.Message), ex);
+                _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(dados.Empresa), Convert.ToInt32(dados.Revenda), EnumListaProcessos.IntegracaoAutoserviceVW, 99, "TransmitirCK4 - " + ex.Message), ex);
             }
 
             return

@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.Fabrica.VW;
 using MelveLin.DTO.Models.Geral.Fabrica;
 using MelveLin.DTO.Models.SisLog;
-using MelveLin.Geral.Extensions;
 using MelveLin.Geral.Modulos.Fabricas;
 using MelveLin.Infra.Extensions;
 using MelveLin.Infra.Modulos;
@@ -228,7 +227,7 @@ namespace MelveLin.Fabrica.VW.Modulo
 
                         string content = Newtonsoft.Json.JsonConvert.SerializeObject(estruturaFisicaDn);
 
-                        ContentCkResponse response = TransmitirNotaFiscal(dados, acao, content, (ord.MesReferencia + "/" + ord.AnoReferencia), EnumListaOperacoesIntegracaoAutoserviceVw.CK5001);
+                        ContentCkResponse response = TransmitirNotaFiscal(dados, acao, content, (ord.MesReferencia + "/" + ord.AnoReferencia), EnumListaOperacoesIntegracaoAutoserviceVw.CK5);
                         LogsAutoService(registroTemporario, response, false, true);
 
                         // The last-send date moves only after a row was found and sent; when no
@@ -240,7 +239,7 @@ namespace MelveLin.Fabrica.VW.Modulo
             catch (Exception ex)
             {
                 _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(dados.Empresa), Convert.ToInt32(dados.Revenda),
-                                    EnumListaProcessos.Autoservice, 99, $"TransmitirCK5 - {ex.Message}"), ex);
+                                    EnumListaProcessos.IntegracaoAutoserviceVW, 99, $"TransmitirCK5 - {ex.Message}"), ex);
             }
 
             // rowsAffected is at most 1 here and stays 0 when nothing was sent or an exception was
@@ -452,7 +451,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                         if (string.IsNullOrEmpty(validacoes.ToString()))
                         {
                             var response = TransmitirNotaFiscal(dados, acao, content, ck6011.NumeroOrdemServico,
-                                EnumListaOperacoesIntegracaoAutoserviceVw.CK6011);
+                                EnumListaOperacoesIntegracaoAutoserviceVw.CK6);
                             LogsAutoService(registroTemporario, response, false, false);
                         }
                         else
@@ -464,7 +463,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                             RegistrarLogDetalhado(registroTemporario);
                             _gerFabricasModulo.EnviarCorreioInterno(_parametrosAutoService.UsuariosSuporteCk6, "Erro na integração CK6", mensagemEnvio);
                             _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(dados.Empresa), Convert.ToInt32(dados.Revenda),
-                                EnumListaProcessos.Autoservice, 99, $"TransmitirCK6 - {numeroOs} - {validacoes.ToString()}"));
+                                EnumListaProcessos.IntegracaoAutoserviceVW, 99, $"TransmitirCK6 - {numeroOs} - {validacoes.ToString()}"));
                         }
 
                         // Both builders are reused across orders and must be cleared here, or one
@@ -480,7 +479,7 @@ namespace MelveLin.Fabrica.VW.Modulo
             catch (Exception ex)
             {
                 _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(dados.Empresa), Convert.ToInt32(dados.Revenda),
-                    EnumListaProcessos.Autoservice, 99, $"TransmitirCK6 - {numeroOs} - {ex.Message}"), ex);
+                    EnumListaProcessos.IntegracaoAutoserviceVW, 99, $"TransmitirCK6 - {numeroOs} - {ex.Message}"), ex);
             }
             return "StatusDescription: 200 OK,  Retorno: " + rowsAffected + " CKs6 transmitidas com sucesso.";
         }

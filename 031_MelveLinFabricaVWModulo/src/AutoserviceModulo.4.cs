@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Fabrica.VW;
-using MelveLin.Infra.DAO;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using System;

@@ -1,5 +1,4 @@
 using MelveLin.Infra.Modulos;
-using MelveLin.Fabrica.VW.Services;
 using MelveLin.DTO.Models.Fabrica.VW;
 using MelveLin.DTO.Models.Geral.Fabrica;
 using MelveLin.Utils.CNPComponentes;
@@ -11,9 +10,7 @@ using System.Text;
 using MelveLin.ExceptionManager;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using MelveLin.DTO.Models.TMK;
 using MelveLin.DTO.Models.Veiculos;
-using MelveLin.DTO.Models.Usuario;
 using MelveLin.DTO.Models.Fabrica;
 using MelveLin.DTO.Models.Veiculo;
 using System.Globalization;
@@ -155,8 +152,8 @@ namespace MelveLin.Fabrica.VW.Modulo
             catch (Exception ex)
             {
                 _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(dados.Empresa),
-                                                 Convert.ToInt32(dados.Revenda), EnumListaProcessos.AUTO_SERVICE,
-                                                 (int)EnumListaRotinasDms.Rotina.AS_TRANSMITIR_CK7, $"TransmitirCK7 - {sbLogErro} - {ex.Message}"), ex);
+                                                 Convert.ToInt32(dados.Revenda), EnumListaProcessos.IntegracaoAutoserviceVW,
+                                                 (int)EnumListaOperacoesIntegracaoAutoserviceVw.Erro, $"TransmitirCK7 - {sbLogErro} - {ex.Message}"), ex);
             }
             return $"StatusDescription: 200 OK,  Retorno: {retorno} CKs7 transmitidas com sucesso.";
         }

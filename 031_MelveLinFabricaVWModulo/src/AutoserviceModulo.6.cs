@@ -4,12 +4,9 @@ using System.Data.Common;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
-using MelveLin.DTO.Models.Dms;
 using MelveLin.DTO.Models.Fabrica.VW;
 using MelveLin.DTO.Models.Geral.Fabrica;
-using MelveLin.DTO.Models.Sisdmi;
 using MelveLin.DTO.Models.SisLog;
-using MelveLin.Fabrica.VW.Repositorio;
 using MelveLin.Geral.Modulos.Fabricas;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Request;
@@ -31,7 +28,7 @@ namespace MelveLin.Fabrica.VW.Modulo
 
             // The logged URL is the configured base plus the endpoint plus a trailing slash. The
             // id of the created log record is returned, or 0 when none is returned.
-            return SisLogSingleton.GravarLogRequisicao(sisLogBase, Method.POST, (int)response.StatusCode, _parametrosAutoService.AutoServiceUrl + endpoint + "/", requestBody, response.Content, EnumListaSeveridades.INFORMACAO, false, headers)?.Id ?? 0;
+            return SisLogSingleton.GravarLogRequisicao(sisLogBase, Method.POST, (int)response.StatusCode, _parametrosAutoService.AutoServiceUrl + endpoint + "/", requestBody, response.Content, EnumListaSeveridades.Informacao)?.Id ?? 0;
 
         }
 
@@ -56,27 +53,27 @@ namespace MelveLin.Fabrica.VW.Modulo
             // message empty. Joining a single-element array returns campoChave unchanged.
             switch (operacao)
             {
-                case EnumListaOperacoesIntegracaoAutoserviceVw.NotaFicalServico:
+                case EnumListaOperacoesIntegracaoAutoserviceVw.CK7:
                     mensagem = "Nota Fiscal/O.S. Nro: " + string.Join(",", new[] { campoChave });
                     break;
-                case EnumListaOperacoesIntegracaoAutoserviceVw.NotaFicalVenda:
+                case EnumListaOperacoesIntegracaoAutoserviceVw.CK3:
                     mensagem = "Nota Fiscal Nro: " + string.Join(",", new[] { campoChave });
                     break;
-                case EnumListaOperacoesIntegracaoAutoserviceVw.ConsultaPecasSimilares:
+                case EnumListaOperacoesIntegracaoAutoserviceVw.CK4:
                     mensagem = "Nota Fiscal/O.S. Nro: " + string.Join(",", new[] { campoChave });
                     break;
-                case EnumListaOperacoesIntegracaoAutoserviceVw.ResumoMensal:
+                case EnumListaOperacoesIntegracaoAutoserviceVw.CK5:
                     mensagem = "Resumo DN " + string.Join(",", new[] { campoChave });
                     break;
-                case EnumListaOperacoesIntegracaoAutoserviceVw.OrdemServico:
+                case EnumListaOperacoesIntegracaoAutoserviceVw.CK6:
                     mensagem = "O.S. Nro: " + string.Join(",", new[] { campoChave });
                     break;
-                case EnumListaOperacoesIntegracaoAutoserviceVw.NotaFicalVeiculos:
+                case EnumListaOperacoesIntegracaoAutoserviceVw.NFe:
                     mensagem = "Nota Fiscal Nro: " + string.Join(",", new[] { campoChave });
                     break;
             }
 
-            var sisLogBase = _gerFabricasModulo.ParseToSisLogBaseModel(dadosEmpresa.Empresa, dadosEmpresa.Revenda, EnumListaProcessos.FABRICA_FILIA_1034, (int)operacao, mensagem);
+            var sisLogBase = _gerFabricasModulo.ParseToSisLogBaseModel(dadosEmpresa.Empresa, dadosEmpresa.Revenda, EnumListaProcessos.IntegracaoAutoserviceVW, (int)operacao, mensagem);
             var sisLogId = GravarLog(sisLogBase, endpoint, dadosJson, response);
             ContentCkResponse result;
 
@@ -134,7 +131,7 @@ namespace MelveLin.Fabrica.VW.Modulo
             {
                 // The failure is written to the error log with the given company and dealer before
                 // it is rethrown, wrapped, to the caller.
-                _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(empresa, revenda, EnumListaProcessos.FABRICA_FILIA_1034, (int)EnumListaStatus.ERRO, "GetMaxSequencia - " + e.Message), e);
+                _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(empresa, revenda, EnumListaProcessos.IntegracaoAutoserviceVW, (int)EnumListaOperacoesIntegracaoAutoserviceVw.Erro, "GetMaxSequencia - " + e.Message), e);
                 throw new BeltaroException(e, "Erro GetMaxSequencia, Erro=" + e.Message + ".", e.Message, new StackTrace(true));
             }
 
@@ -259,7 +256,7 @@ namespace MelveLin.Fabrica.VW.Modulo
             {
                 // Company and dealer come from the log model here, while the insert and update
                 // paths use the configured parameters.
-                _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(logDetalhado.Empresa), Convert.ToInt32(logDetalhado.Revenda), EnumListaProcessos.FABRICA_FILIA_1034, (int)EnumListaStatus.ERRO, "ObterListaLogsDetalhados - " + e.Message), e);
+                _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(logDetalhado.Empresa), Convert.ToInt32(logDetalhado.Revenda), EnumListaProcessos.IntegracaoAutoserviceVW, (int)EnumListaOperacoesIntegracaoAutoserviceVw.Erro, "ObterListaLogsDetalhados - " + e.Message), e);
                 throw new BeltaroException(e, "Erro ao ObterListaLogsDetalhados, Erro=" + e.Message + ".", e.Message, new StackTrace(true));
             }
         }
@@ -309,7 +306,7 @@ namespace MelveLin.Fabrica.VW.Modulo
             catch (Exception e)
             {
                 DbContext.RollbackTransaction();
-                _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(_parametrosAutoService.Empresa), Convert.ToInt32(_parametrosAutoService.Revenda), EnumListaProcessos.FABRICA_FILIA_1034, (int)EnumListaStatus.ERRO, "InserirLogDetalhado - " + e.Message), e);
+                _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(_parametrosAutoService.Empresa), Convert.ToInt32(_parametrosAutoService.Revenda), EnumListaProcessos.IntegracaoAutoserviceVW, (int)EnumListaOperacoesIntegracaoAutoserviceVw.Erro, "InserirLogDetalhado - " + e.Message), e);
                 throw new BeltaroException(e, $"Erro ao Armazenar o Log Detalhado AutoService VW: Empresa = {logDetalhado.Empresa}, Revenda={logDetalhado.Revenda}, Interface={logDetalhado.Interface}.", e.Message,
                                         new StackTrace(true));
             }
@@ -373,7 +370,7 @@ namespace MelveLin.Fabrica.VW.Modulo
             catch (Exception e)
             {
                 DbContext.RollbackTransaction();
-                _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(_parametrosAutoService.Empresa), Convert.ToInt32(_parametrosAutoService.Revenda), EnumListaProcessos.FABRICA_FILIA_1034, (int)EnumListaStatus.ERRO, "AtualizarLogDetalhado - " + e.Message), e);
+                _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(_parametrosAutoService.Empresa), Convert.ToInt32(_parametrosAutoService.Revenda), EnumListaProcessos.IntegracaoAutoserviceVW, (int)EnumListaOperacoesIntegracaoAutoserviceVw.Erro, "AtualizarLogDetalhado - " + e.Message), e);
                 throw new BeltaroException(e, $"Erro ao Armazenar o Log Detalhado AutoService VW: Empresa = {logDetalhado.Empresa}, Revenda={logDetalhado.Revenda}, Interface={logDetalhado.Interface}.", e.Message,
                                         new StackTrace(true));
             }
@@ -430,7 +427,7 @@ namespace MelveLin.Fabrica.VW.Modulo
             }
             catch (Exception e)
             {
-                _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(_parametrosAutoService.Empresa), Convert.ToInt32(_parametrosAutoService.Revenda), EnumListaProcessos.FABRICA_FILIA_1034, (int)EnumListaStatus.ERRO, "AlterarDataUltimoEnvio - " + e.Message), e);
+                _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(_parametrosAutoService.Empresa), Convert.ToInt32(_parametrosAutoService.Revenda), EnumListaProcessos.IntegracaoAutoserviceVW, (int)EnumListaOperacoesIntegracaoAutoserviceVw.Erro, "AlterarDataUltimoEnvio - " + e.Message), e);
             }
         }
 
@@ -631,7 +628,7 @@ namespace MelveLin.Fabrica.VW.Modulo
             }
             catch (Exception e)
             {
-                _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(_parametrosAutoService.Empresa), Convert.ToInt32(_parametrosAutoService.Revenda), EnumListaProcessos.FABRICA_FILIA_1034, (int)EnumListaStatus.ERRO, "EnviarTeltaRa - " + e.Message), e);
+                _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(_parametrosAutoService.Empresa), Convert.ToInt32(_parametrosAutoService.Revenda), EnumListaProcessos.IntegracaoAutoserviceVW, (int)EnumListaOperacoesIntegracaoAutoserviceVw.Erro, "EnviarTeltaRa - " + e.Message), e);
                 throw new BeltaroException(e, $"Erro ao Obter Token: ", e.Message, new StackTrace(true));
             }
         }

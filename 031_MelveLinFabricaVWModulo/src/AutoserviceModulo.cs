@@ -12,6 +12,7 @@ using MelveLin.Geral.Modulos.Fabricas;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using Newtonsoft.Json;
+using RestSharp;
 
 namespace MelveLin.Fabrica.VW.Modulo;
 
@@ -92,7 +93,7 @@ public partial class AutoserviceModulo : BaseModulo
 
                     var xmlNotaEletronica = JsonConvert.SerializeObject(notasFiscaisEletronica);
 
-                    var retornoModel = TransmitirNotaFiscal(dados, metodo, xmlNotaEletronica, notaEletronica.NroNotaFiscal, EnumListaOperacoesIntegracaoAutoserviceVw.NFeEntradaSaidaPdv);
+                    var retornoModel = TransmitirNotaFiscal(dados, metodo, xmlNotaEletronica, notaEletronica.NroNotaFiscal, EnumListaOperacoesIntegracaoAutoserviceVw.NFe);
                     // This updates the log entry written above with the outcome returned by the
                     // integration.
                     LogsAutoService(logDetalhado, retornoModel, true, false);
@@ -110,8 +111,8 @@ public partial class AutoserviceModulo : BaseModulo
             // after the failing one are not sent in this run, and the return value is unchanged.
             _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(dados.Empresa),
                                                                                        Convert.ToInt32(dados.Revenda),
-                                                                                       EnumListaProcessos.InterfaceTeltaRa,
-                                                                                       (int)EnumListaPrioridadeLogErro.MuitoAlta, $"TransmitirNFe - {e.Message}"), e);
+                                                                                       EnumListaProcessos.IntegracaoAutoserviceVW,
+                                                                                       (int)EnumListaOperacoesIntegracaoAutoserviceVw.Erro, $"TransmitirNFe - {e.Message}"), e);
         }
 
         // The text always reports 200 OK, even when an exception was logged.
@@ -471,8 +472,8 @@ public partial class AutoserviceModulo : BaseModulo
                         _gerFabricasModulo.EnviarCorreioInterno(_parametrosAutoService.UsuariosSuporteCk3, "Erro na integração CK3", $"{msg}");
                         _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(dados.Empresa),
                                                                                                    Convert.ToInt32(dados.Revenda),
-                                                                                                   EnumListaProcessos.InterfaceTeltaRa,
-                                                                                                   (int)EnumListaPrioridadeLogErro.MuitoAlta, $"TransmitirCK3 - {erroMsg} - {erros}"));
+                                                                                                   EnumListaProcessos.IntegracaoAutoserviceVW,
+                                                                                                   (int)EnumListaOperacoesIntegracaoAutoserviceVw.Erro, $"TransmitirCK3 - {erroMsg} - {erros}"));
                     }
                     // Both builders are reused across notes and must be cleared here. Otherwise
                     // one note's errors would block every note after it.
@@ -488,7 +489,7 @@ public partial class AutoserviceModulo : BaseModulo
         {
             // An exception stops the remaining notes. erroMsg shows which note and which stage
             // (ck3001 or ck3002) was being processed when it happened.
-            _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(dados.Empresa), Convert.ToInt32(dados.Revenda), EnumListaProcessos.InterfaceTeltaRa, (int)EnumListaPrioridadeLogErro.MuitoAlta, $"TransmitirCK3 - {erroMsg} - {e.Message}"), e);
+            _gerFabricasModulo.GravarLogErro(_gerFabricasModulo.ParseToSisLogBaseModel(Convert.ToInt32(dados.Empresa), Convert.ToInt32(dados.Revenda), EnumListaProcessos.IntegracaoAutoserviceVW, (int)EnumListaOperacoesIntegracaoAutoserviceVw.Erro, $"TransmitirCK3 - {erroMsg} - {e.Message}"), e);
         }
         // As with the NFe method, the count is the number of rows fetched, and the text reports
         // 200 OK even when notes were rejected.
@@ -564,6 +565,206 @@ public partial class AutoserviceModulo : BaseModulo
         ck3002.ListaCk3003 = ObterCk3003(nroNotaFiscal, serie, tipoTransacao, contador);
 
         return ck3002;
+    }
+    #endregion
+
+    #region Parâmetros, envio e listas de contato
+    /// <summary>
+    /// Colunas de VWB_PARAMETRO lidas para o Autoservice. Em homologação (API_AUTOSERVICE_HOMOLOGACAO
+    /// = 'S') a URL, a URL do token e as credenciais vêm das colunas _HOMO.
+    /// </summary>
+    private const string SelectParametrosAutoservice = @"SELECT VWB.EMPRESA                        AS Empresa,
+                               VWB.REVENDA                        AS Revenda,
+                               VWB.NUMERO_DN                      AS NumeroDn,
+                               VWB.API_AUTOSERVICE_ATIVA          AS AutoServiceHabilitado,
+                               VWB.API_AUTOSERVICE_HOMOLOGACAO    AS IsHomologacao,
+                               CASE WHEN VWB.API_AUTOSERVICE_HOMOLOGACAO = 'S' THEN VWB.API_AUTOSERVICE_URL_HOMO ELSE VWB.API_AUTOSERVICE_URL END          AS AutoServiceUrl,
+                               CASE WHEN VWB.API_AUTOSERVICE_HOMOLOGACAO = 'S' THEN VWB.API_AUTOSERVICE_TOKEN_HOMO ELSE VWB.API_AUTOSERVICE_TOKEN END      AS AutoServiceToken,
+                               CASE WHEN VWB.API_AUTOSERVICE_HOMOLOGACAO = 'S' THEN VWB.API_AUTOSERVICE_CLIENT_HOMO ELSE VWB.API_AUTOSERVICE_CLIENT_ID END  AS ClientId,
+                               CASE WHEN VWB.API_AUTOSERVICE_HOMOLOGACAO = 'S' THEN VWB.API_AUTOSERVICE_SECRET_HOMO ELSE VWB.API_AUTOSERVICE_SECRET_ID END  AS SecretId,
+                               VWB.API_AUTOSERVICE_INTERVALO      AS IntervaloExecucaoService,
+                               VWB.API_AUTOSERVICE_ENVIA_NFE      AS ApiAutoServiceNfe,
+                               VWB.API_AUTOSERVICE_ENVIA_CK3      AS ApiAutoServiceCk3,
+                               VWB.API_AUTOSERVICE_ENVIA_CK4      AS ApiAutoServiceCk4,
+                               VWB.API_AUTOSERVICE_ENVIA_CK5      AS ApiAutoServiceCk5,
+                               VWB.API_AUTOSERVICE_ENVIA_CK6      AS ApiAutoServiceCk6,
+                               VWB.API_AUTOSERVICE_ENVIA_CK7      AS ApiAutoServiceCk7,
+                               COALESCE(VWB.API_AUTOSERVICE_DIA_CK5, 0) AS DiaCk5,
+                               VWB.API_AUTOSERVICE_USUARIOS_NFE   AS UsuariosSuporteNfe,
+                               VWB.API_AUTOSERVICE_USUARIOS_CK3   AS UsuariosSuporteCk3,
+                               VWB.API_AUTOSERVICE_USUARIOS_CK4   AS UsuariosSuporteCk4,
+                               VWB.API_AUTOSERVICE_USUARIOS_CK5   AS UsuariosSuporteCk5,
+                               VWB.API_AUTOSERVICE_USUARIOS_CK6   AS UsuariosSuporteCk6,
+                               VWB.API_AUTOSERVICE_USUARIOS_CK7   AS UsuariosSuporteCk7,
+                               VWB.API_AUTOSERVICE_ULT_ENVIO_XML  AS UltEnvioNfe,
+                               VWB.API_AUTOSERVICE_ULT_ENVIO_CK3  AS UltEnvioCk3,
+                               VWB.API_AUTOSERVICE_ULT_ENVIO_CK4  AS UltEnvioCk4,
+                               VWB.API_AUTOSERVICE_ULT_ENVIO_CK5  AS UltEnvioCk5,
+                               VWB.API_AUTOSERVICE_ULT_ENVIO_CK6  AS UltEnvioCk6,
+                               VWB.API_AUTOSERVICE_ULT_ENVIO_CK7  AS UltEnvioCk7,
+                               VWB.API_AUTOSERVICE_RETRANS_XML    AS RetransmissaoNFe,
+                               VWB.API_AUTOSERVICE_RETRANS_CK3    AS RetransmissaoCK3,
+                               VWB.API_AUTOSERVICE_RETRANS_CK4    AS RetransmissaoCK4,
+                               VWB.API_AUTOSERVICE_RETRANS_CK6    AS RetransmissaoCK6,
+                               VWB.API_AUTOSERVICE_RETRANS_CK7    AS RetransmissaoCK7
+                          FROM VWB_PARAMETRO VWB ";
+
+    /// <summary>
+    /// Empresas e revendas com o Autoservice ativo (API_AUTOSERVICE_ATIVA = 'S'); os serviços de
+    /// envio percorrem esta lista.
+    /// </summary>
+    public List<ParametrosAutoServiceModel> ObterListaParametros()
+    {
+        return DbContext.ObterLista<ParametrosAutoServiceModel>(
+            SelectParametrosAutoservice + " WHERE VWB.API_AUTOSERVICE_ATIVA = :Ativa ORDER BY VWB.EMPRESA, VWB.REVENDA",
+            new { Ativa = "S" });
+    }
+
+    /// <summary>
+    /// Parâmetros do Autoservice da empresa e revenda informadas, ou null quando não há linha.
+    /// </summary>
+    private ParametrosAutoServiceModel ObterParametros(DadosFabricaModel dados)
+    {
+        return DbContext.Obter<ParametrosAutoServiceModel>(
+            SelectParametrosAutoservice + " WHERE VWB.EMPRESA = :Empresa AND VWB.REVENDA = :Revenda",
+            new { dados.Empresa, dados.Revenda });
+    }
+
+    /// <summary>
+    /// A interface só é enviada com o Autoservice ativo e o envio da interface ligado ('S').
+    /// </summary>
+    private bool ValidaAutoservice(AutoserviceOperacoes operacao)
+    {
+        if (_parametrosAutoService == null || _parametrosAutoService.AutoServiceHabilitado != "S")
+        {
+            return false;
+        }
+
+        var habilitada = operacao switch
+        {
+            AutoserviceOperacoes.IntegracaoNFeEntrada => _parametrosAutoService.ApiAutoServiceNfe,
+            AutoserviceOperacoes.IntegracaoNFeSaidaCk3 => _parametrosAutoService.ApiAutoServiceCk3,
+            AutoserviceOperacoes.CK4 => _parametrosAutoService.ApiAutoServiceCk4,
+            AutoserviceOperacoes.CK5 => _parametrosAutoService.ApiAutoServiceCk5,
+            AutoserviceOperacoes.CK6 => _parametrosAutoService.ApiAutoServiceCk6,
+            AutoserviceOperacoes.CK7 => _parametrosAutoService.ApiAutoServiceCk7,
+            _ => null
+        };
+
+        return habilitada == "S";
+    }
+
+    /// <summary>
+    /// Cabeçalhos fixos das chamadas ao Autoservice (o token vai à parte, em EnviarTeltaRa, e não
+    /// entra no log).
+    /// </summary>
+    private Dictionary<string, string> GetHeaders()
+    {
+        return new Dictionary<string, string>
+        {
+            { "Content-Type", "application/json" },
+            { "Accept", "application/json" }
+        };
+    }
+
+    /// <summary>
+    /// Envia o JSON da interface por POST à URL configurada (AutoServiceUrl + endpoint + "/"),
+    /// autenticado com o token OAuth obtido em GetToken.
+    /// </summary>
+    private IRestResponse EnviarTeltaRa(DadosTransmissaoVw transmissao)
+    {
+        var token = GetToken(new DadosFabricaModel { Empresa = transmissao.Empresa, Revenda = transmissao.Revenda });
+
+        var client = new RestClient(_parametrosAutoService.AutoServiceUrl + transmissao.Endpoint + "/");
+        var request = new RestRequest(Method.POST);
+        foreach (var header in GetHeaders())
+        {
+            if (!header.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase))
+            {
+                request.AddHeader(header.Key, header.Value);
+            }
+        }
+        request.AddHeader("Authorization", "Bearer " + token);
+        request.AddParameter("application/json", transmissao.ArquivoJson, ParameterType.RequestBody);
+
+        return client.Execute(request);
+    }
+
+    /// <summary>
+    /// Itens (peças) da nota do CK7: as mesmas linhas de FAT_MOVIMENTO_ITEM, com os mesmos nomes e
+    /// parâmetros, que o CK3 lê.
+    /// </summary>
+    private string ObterQueryCk7003()
+    {
+        return ObterQueryCk3003();
+    }
+
+    /// <summary>
+    /// Mão de obra da nota do CK7: os serviços da nota (FAT_MOVIMENTO_SERVICO) com o código e a
+    /// descrição da mão de obra, as horas vendidas e o valor líquido (total menos desconto).
+    /// </summary>
+    private string ObterQueryCk7004()
+    {
+        return @"SELECT OMO.MAODEOBRA       AS Cos,
+                        OMO.DES_RESUMIDA    AS DescricaoServico,
+                        FMS.QUANTIDADE      AS HoraVendida,
+                        (COALESCE(FMS.VAL_NOTA_TOTAL,0) - COALESCE(FMS.VAL_DESCONTO,0)) AS VlrTotalLiqMaoDeObra
+                   FROM FAT_MOVIMENTO_SERVICO FMS
+                        INNER JOIN OFI_SERVICO OSV ON (FMS.EMPRESA = OSV.EMPRESA AND FMS.SERVICO = OSV.SERVICO)
+                        INNER JOIN OFI_MAODEOBRA OMO ON (OSV.EMPRESA = OMO.EMPRESA AND OSV.MAODEOBRA = OMO.MAODEOBRA)
+                  WHERE FMS.EMPRESA = :CodEmpresa
+                    AND FMS.REVENDA = :CodRevenda
+                    AND FMS.NUMERO_NOTA_FISCAL = :NroNotaFiscal
+                    AND FMS.SERIE_NOTA_FISCAL = :SerieNotaFiscal
+                    AND FMS.TIPO_TRANSACAO = :TipoTransacao
+                    AND FMS.CONTADOR = :Contador";
+    }
+
+    /// <summary>
+    /// Lista de telefones do JSON: uma entrada por número preenchido (celular, residencial,
+    /// comercial), com as autorizações de pesquisa e contato de cada um.
+    /// </summary>
+    private List<TeltaRaTelefoneModel> PreencherListaTelefones(TelefoneTeltaRaModel telefones)
+    {
+        var lista = new List<TeltaRaTelefoneModel>();
+
+        if (!string.IsNullOrEmpty(telefones.TelefoneCelular))
+        {
+            lista.Add(new TeltaRaTelefoneModel { Telefone = telefones.TelefoneCelular, Descricao = "Celular", AutorizaPesquisa = telefones.AutorizaPesquisaCelular, AutorizaContato = telefones.AutorizaContatoCelular });
+        }
+
+        if (!string.IsNullOrEmpty(telefones.TelefoneResidencial))
+        {
+            lista.Add(new TeltaRaTelefoneModel { Telefone = telefones.TelefoneResidencial, Descricao = "Residencial", AutorizaPesquisa = telefones.AutorizaPesquisaTelRes, AutorizaContato = telefones.AutorizaContatoTelRes });
+        }
+
+        if (!string.IsNullOrEmpty(telefones.TelefoneComercial))
+        {
+            lista.Add(new TeltaRaTelefoneModel { Telefone = telefones.TelefoneComercial, Descricao = "Comercial", AutorizaPesquisa = telefones.AutorizaPesquisaTelCom, AutorizaContato = telefones.AutorizaContatoTelCom });
+        }
+
+        return lista;
+    }
+
+    /// <summary>
+    /// Lista de e-mails do JSON: uma entrada por e-mail preenchido (pessoal, trabalho), com as
+    /// autorizações de pesquisa e contato de cada um.
+    /// </summary>
+    private List<TeltaRaEmailModel> PreencherListaEmails(EmailTeltaRaModel emails)
+    {
+        var lista = new List<TeltaRaEmailModel>();
+
+        if (!string.IsNullOrEmpty(emails.EmailPessoal))
+        {
+            lista.Add(new TeltaRaEmailModel { Email = emails.EmailPessoal, Descricao = "Pessoal", AutorizaPesquisa = emails.AutorizaPesquisaEmailPes, AutorizaContato = emails.AutorizaContatoEmailPes });
+        }
+
+        if (!string.IsNullOrEmpty(emails.EmailTrabalho))
+        {
+            lista.Add(new TeltaRaEmailModel { Email = emails.EmailTrabalho, Descricao = "Trabalho", AutorizaPesquisa = emails.AutorizaPesquisaEmailTrab, AutorizaContato = emails.AutorizaContatoEmailTrab });
+        }
+
+        return lista;
     }
     #endregion
 }

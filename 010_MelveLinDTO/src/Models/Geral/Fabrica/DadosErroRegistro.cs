@@ -2,6 +2,6 @@ namespace MelveLin.DTO.Models.Geral.Fabrica
 {
     public class DadosErroRegistro
     {
-        public List<string> DetalhesErro { get; set; }
+        public List<DetalheErro> DetalhesErro { get; set; } = new List<DetalheErro>();
     }
 }

@@ -18,7 +18,7 @@ namespace MelveLin.DTO.Models.Geral.Fabrica
         public DateTime DtaTransmissao { get; set; }
         public int Sequencia { get; set; }
         public int CodRetorno { get; set; }
-        public int SequenciaSisLog { get; set; }
+        public long? SequenciaSisLog { get; set; }
         public int? SituacaoOs { get; set; }
         public DateTime? DtaUltimaAlteracaoOs { get; set; }
     }
