@@ -472,7 +472,7 @@ namespace MelveLin.Infra
             return result;
         }
 
-        public List<T> ObterLista<T>(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool buffered = false, int? commandTimeout = null, CommandType? commandType = null, bool internalExec = false) where T : class
+        public List<T> ObterLista<T>(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool buffered = false, int? commandTimeout = null, CommandType? commandType = null, bool internalExec = false, bool convertArrayBase64 = false) where T : class
         {
             if (parameters is null)
             {
@@ -484,6 +484,11 @@ namespace MelveLin.Infra
                 {
                     sqlMonitor.MonitorSQL(sqlCommand, parameters);
                 }
+                if (convertArrayBase64)
+                {
+                    return Query<dynamic>(sqlCommand, parameters, transaction, buffered, commandTimeout, commandType)
+                        .Select(linha => MapeiaLinhaConvertendoBase64<T>((IDictionary<string, object>)linha)).ToList();
+                }
                 return Query<T>(sqlCommand, parameters, transaction, buffered, commandTimeout, commandType);
             }
             catch (Exception ex)
@@ -494,6 +499,40 @@ namespace MelveLin.Infra
                 }
                 throw new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()) + " - " + ex.Message, ex.ToString(), new StackTrace(true), 500, sqlCommand, parameters); ;
             }
+        }
+
+        /// <summary>
+        /// Fills a T from one row the way Dapper does here (column names matched to property names
+        /// ignoring case and underscores), but a binary (byte[]) column that lands on a string
+        /// property arrives as its Base64 text.
+        /// </summary>
+        private static T MapeiaLinhaConvertendoBase64<T>(IDictionary<string, object> linha) where T : class
+        {
+            var registro = Activator.CreateInstance<T>();
+            var propriedades = typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                .Where(p => p.CanWrite && p.GetIndexParameters().Length == 0)
+                .GroupBy(p => p.Name.Replace("_", ""), StringComparer.OrdinalIgnoreCase)
+                .ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
+
+            foreach (var coluna in linha)
+            {
+                if (coluna.Value == null || !propriedades.TryGetValue(coluna.Key.Replace("_", ""), out var propriedade))
+                {
+                    continue;
+                }
+                var tipo = Nullable.GetUnderlyingType(propriedade.PropertyType) ?? propriedade.PropertyType;
+                object valor = coluna.Value;
+                if (valor is byte[] bytes && tipo == typeof(string))
+                    valor = Convert.ToBase64String(bytes);
+                else if (tipo == typeof(char) && !(valor is char))
+                    valor = valor.ToString().FirstOrDefault();
+                else if (tipo.IsEnum)
+                    valor = System.Enum.ToObject(tipo, Convert.ToInt64(valor));
+                else if (!tipo.IsInstanceOfType(valor))
+                    valor = Convert.ChangeType(valor, tipo, System.Globalization.CultureInfo.InvariantCulture);
+                propriedade.SetValue(registro, valor);
+            }
+            return registro;
         }
 
         public async Task<List<T>> ObterListaAsync<T>(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool buffered = false, int? commandTimeout = null, CommandType? commandType = null) where T : class
@@ -601,15 +640,15 @@ namespace MelveLin.Infra
         /// executaCompatBanco = false skips the CompatBanco translation but still applies the "@"
         /// rewrite on SQL Server.
         /// </summary>
-        public int Execute(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool executaCompatBanco = true, bool internalExec = false, bool useNomePropriedadesParams = false)
+        public int Execute(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool executaCompatBanco = true, bool internalExec = false, bool useNomePropriedadesParams = false, bool convertArrayBase64 = false)
         {
             if (parameters is null)
             {
                 parameters = new { };
             }
-            else if (useNomePropriedadesParams)
+            else if (useNomePropriedadesParams || convertArrayBase64)
             {
-                parameters = ParametrosPorNomePropriedade(sqlCommand, parameters);
+                parameters = ParametrosPorNomePropriedade(sqlCommand, parameters, convertArrayBase64);
             }
             try
             {
@@ -632,14 +671,18 @@ namespace MelveLin.Infra
         /// <summary>
         /// One parameter per public property of the model that the command names as ":Property",
         /// under the property's name; the other properties (computed ones included) are not read.
+        /// With convertArrayBase64, a byte[] value is bound as its Base64 text.
         /// </summary>
-        private static DynamicParameters ParametrosPorNomePropriedade(string sqlCommand, object parameters)
+        private static DynamicParameters ParametrosPorNomePropriedade(string sqlCommand, object parameters, bool convertArrayBase64 = false)
         {
             var parametros = new DynamicParameters();
             foreach (var prop in parameters.GetType().GetProperties().Where(p => p.CanRead && p.GetIndexParameters().Length == 0))
             {
                 if (System.Text.RegularExpressions.Regex.IsMatch(sqlCommand, ":" + prop.Name + @"\b"))
-                    parametros.Add(prop.Name, prop.GetValue(parameters));
+                {
+                    var valor = prop.GetValue(parameters);
+                    parametros.Add(prop.Name, convertArrayBase64 && valor is byte[] bytes ? Convert.ToBase64String(bytes) : valor);
+                }
             }
             return parametros;
         }

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.Fabrica.Scania.Modulos;
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.Geral.Modulos;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;

@@ -1,6 +1,7 @@
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.Fabrica.Scania.Modulos;
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.Geral.Modulos;
 using MelveLin.SisLog.Modulo;
 using Microsoft.Extensions.Hosting;

@@ -363,8 +363,9 @@ namespace MelveLin.Infra.Interfaces
         /// <param name="commandTimeout"></param>
         /// <param name="commandType"></param>
         /// <param name="internalExec"></param>
+        /// <param name="convertArrayBase64">binary (byte[]) column values reach string properties as Base64 text</param>
         /// <returns></returns>
-        List<T> ObterLista<T>(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool buffered = true, int? commandTimeout = null, CommandType? commandType = null, bool internalExec = false) where T : class;
+        List<T> ObterLista<T>(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool buffered = true, int? commandTimeout = null, CommandType? commandType = null, bool internalExec = false, bool convertArrayBase64 = false) where T : class;
 
         /// <summary>
         /// Retorna uma lista de objetos da consulta.
@@ -447,8 +448,9 @@ namespace MelveLin.Infra.Interfaces
         /// <param name="executaCompatBanco"></param>
         /// <param name="internalExec"></param>
         /// <param name="useNomePropriedadesParams">binds only the properties of parameters that the command names (":Nome")</param>
+        /// <param name="convertArrayBase64">byte[] values of the parameters are sent as Base64 text (only the properties the command names are bound)</param>
         /// <returns></returns>
-        int Execute(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool executaCompatBanco = true, bool internalExec = false, bool useNomePropriedadesParams = false);
+        int Execute(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool executaCompatBanco = true, bool internalExec = false, bool useNomePropriedadesParams = false, bool convertArrayBase64 = false);
 
         /// <summary>
         /// Inicia uma transação.

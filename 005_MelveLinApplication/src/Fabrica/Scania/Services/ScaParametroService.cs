@@ -546,6 +546,62 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return null;
         }
 
+        /// <summary>
+        /// Calls the SAINT web service operation GetGOP at request.LinkWsSaint (the link of the
+        /// active environment, read from SCA_PARAMETRO) and returns the GOP value it answers.
+        /// UsuarioSaint/SenhaSaint, when given, go as HTTP basic credentials. A non-empty
+        /// s_message from the service is an error.
+        /// </summary>
+        public GetGOPValorSaintResult ObterGepGOPValor(ScaParametroValorSaintRequest request)
+        {
+            if (string.IsNullOrWhiteSpace(request.LinkWsSaint))
+            {
+                throw new BeltaroException("Link do web service SAINT não informado nos parâmetros Scania.", "", null, 400);
+            }
+
+            var https = request.LinkWsSaint.StartsWith("https", StringComparison.OrdinalIgnoreCase);
+            var comCredencial = !string.IsNullOrEmpty(request.UsuarioSaint);
+            var binding = new System.ServiceModel.BasicHttpBinding(https
+                ? System.ServiceModel.BasicHttpSecurityMode.Transport
+                : (comCredencial ? System.ServiceModel.BasicHttpSecurityMode.TransportCredentialOnly : System.ServiceModel.BasicHttpSecurityMode.None));
+            if (comCredencial)
+            {
+                binding.Security.Transport.ClientCredentialType = System.ServiceModel.HttpClientCredentialType.Basic;
+            }
+
+            var factory = new System.ServiceModel.ChannelFactory<SAINTWebServiceReference.SAINTWebServicesSoapType>(binding, new System.ServiceModel.EndpointAddress(request.LinkWsSaint));
+            if (comCredencial)
+            {
+                factory.Credentials.UserName.UserName = request.UsuarioSaint;
+                factory.Credentials.UserName.Password = request.SenhaSaint;
+            }
+
+            try
+            {
+                var canal = factory.CreateChannel();
+                var getGOPResponse = canal.GetGOPAsync(new SAINTWebServiceReference.GetGOPRequest()).GetAwaiter().GetResult();
+                ((System.ServiceModel.IClientChannel)canal).Close();
+
+                if (!string.IsNullOrEmpty(getGOPResponse.s_message))
+                {
+                    throw new BeltaroException("Não foi possível obter o valor GOP no SAINT. Campo s_message: " + getGOPResponse.s_message, "", null, 400);
+                }
+
+                return new GetGOPValorSaintResult
+                {
+                    GetGopValue = (double)getGOPResponse.GetGOPResult,
+                    GetGOPResult = getGOPResponse.s_message
+                };
+            }
+            finally
+            {
+                if (factory.State == System.ServiceModel.CommunicationState.Faulted)
+                    factory.Abort();
+                else
+                    factory.Close();
+            }
+        }
+
         public List<ScaCadAssistenceAtualizaListaResult> ObterListaSetGOPDealer(IDbTransaction transaction = null)
         {
             return scaCadAssistanceBDModulo.ObterListaSetGOPDealer(transaction);
@@ -553,7 +609,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
         public string AlteraDtaAtualizaScaniaScaCadAssistance(DateTime dtaAtualizaScania, int idAssistance, IDbTransaction transaction = null)
         {
-            return scaCadAssistanceBDModulo.AlteraDtaAtualizaScaniaScaCadAssistance(dtaAtualizaScania, idAssistance, transaction);
+            return scaCadAssistanceBDModulo.AlteraDtaAtualizaIxranoScaCadAssistance(dtaAtualizaScania, idAssistance, transaction);
         }
 
         /// <summary>

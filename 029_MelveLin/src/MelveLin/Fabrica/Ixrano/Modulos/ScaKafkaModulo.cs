@@ -9,6 +9,7 @@ using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
 using System.Data;
 using MelveLin.Utils;
+using Dominios = MelveLin.DTO.Dominios;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Oficina.Modulo;
