@@ -63,6 +63,22 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
         }
 
         /// <summary>
+        /// Minutos entre dois envios ao Portal de Clientes: o menor INTEVALO_ENVIO_PORTAL_CLIENTES
+        /// positivo das revendas que utilizam o portal; 5 quando nenhuma o define.
+        /// </summary>
+        public int RetornaIntervaloEnvioPortalClientes()
+        {
+            var intervalo = DbContext.ExecuteScalar<int?>(
+                @"SELECT MIN(P.INTEVALO_ENVIO_PORTAL_CLIENTES)
+                    FROM RENNOTIA_PARAMETRO P
+                   WHERE P.UTILIZA_PORTAL_CLIENTES = :Utiliza
+                     AND P.INTEVALO_ENVIO_PORTAL_CLIENTES > 0",
+                new { Utiliza = "S" });
+
+            return intervalo.HasValue && intervalo.Value > 0 ? intervalo.Value : 5;
+        }
+
+        /// <summary>
         /// Valor de uma coluna de RENNOTIA_PARAMETRO. Só aceita as colunas do modelo de parâmetros.
         /// </summary>
         public T BuscaAtributoParametroRENNOTIA<T>(int empresa, int revenda, string atributo, IDbTransaction transaction = null)

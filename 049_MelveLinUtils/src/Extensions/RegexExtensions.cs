@@ -23,7 +23,7 @@ namespace MelveLin.Utils.Extensions
             return Regex.IsMatch(input ?? string.Empty, pattern, options, Limite(timeout));
         }
 
-        public static Match Match(string input, string pattern, RegexOptions options = RegexOptions.None, TimeSpan? timeout = null)
+        public static Match Match(this string input, string pattern, RegexOptions options = RegexOptions.None, TimeSpan? timeout = null)
         {
             return Regex.Match(input ?? string.Empty, pattern, options, Limite(timeout));
         }

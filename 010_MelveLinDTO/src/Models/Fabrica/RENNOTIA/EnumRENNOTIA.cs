@@ -872,7 +872,10 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
     {
         Gravacao,
         Mensagem,
-        Retorno
+        Retorno,
+        Envio,
+        Recebimento,
+        PossivelSolucao
     }
 
     /// <summary>
@@ -883,7 +886,9 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
         Controle,
         Entrada,
         Saida,
-        Solicitacao
+        Solicitacao,
+        Out,
+        In
     }
 
     /// <summary>
@@ -895,6 +900,8 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
         Entregando,
         Entregue,
         Erro,
-        TentativaEntrega
+        TentativaEntrega,
+        Solicitacao,
+        Recebimento
     }
 }
