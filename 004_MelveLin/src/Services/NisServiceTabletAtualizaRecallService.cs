@@ -1,4 +1,3 @@
-using MelveLin.Application.Fabrica.Drabetix;
 using MelveLin.DTO.Models.Parcerias.DrabetixServiceTablet;
 using MelveLin.Fabrica.Drabetix.Modulo;
 using MelveLin.Fabrica.Selrozo.Modulos;
