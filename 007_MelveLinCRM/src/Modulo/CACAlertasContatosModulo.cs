@@ -172,7 +172,7 @@ namespace MelveLin.CRM.Modulo
 				// Any failure, including a foreign key conflict, is rethrown as BeltaroException
 				// with status 412, and the text of the original exception is appended to the
 				// message.
-				throw new BeltaroException("Erro ao atualizar registro na tabela 'CAC_ALERTAS_CONTATOS'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), "", httpStatusCode: 412);
+				throw new BeltaroException("Erro ao atualizar registro na tabela 'CAC_ALERTAS_CONTATOS'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), "", httpCode: 412);
 			}
 		}
 
@@ -196,7 +196,7 @@ namespace MelveLin.CRM.Modulo
 			}
 			catch (Exception ex)
 			{
-				throw new BeltaroException("Erro ao excluir registro na tabela 'CAC_ALERTAS_CONTATOS'." + ex.ToString(), httpStatusCode: 412);
+				throw new BeltaroException("Erro ao excluir registro na tabela 'CAC_ALERTAS_CONTATOS'." + ex.ToString(), httpCode: 412);
 			}
 		}
  

@@ -38,7 +38,7 @@ namespace MelveLin.CRM.Modulo
             var stringBuilder = new StringBuilder("UPDATE CAC_CONTATO SET ");
             foreach (var campo in camposAlterados)
             {
-                var campoFormatado = campo.ConverteParaPascalCase();
+                var campoFormatado = FuncoesGerais.ConverteParaPascalCase(campo);
                 // The column name goes in as given and the parameter name is its PascalCase form.
                 // The parameter object must expose a property under that converted name.
                 stringBuilder.Append($"{campo} = :{campoFormatado}, ");

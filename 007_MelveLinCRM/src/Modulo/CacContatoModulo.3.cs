@@ -11,6 +11,7 @@ using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Enum;
 using MelveLin.Infra.Modulos;
+using static MelveLin.Utils.CNPComponentes.CNPUtils;
 
 namespace MelveLin.CRM.Modulo;
 

@@ -337,5 +337,22 @@ namespace MelveLin.CRM.Modulo
 					FROM CAC_CONTATO";
 
         #endregion
+
+        /// <summary>
+        /// The user the contact is forwarded to (USUARIO_ENCAMINHADO) and its contact form
+        /// (FORMA_CONTATO); both 0 when the contact is not found or the column is empty.
+        /// </summary>
+        public void ObterUsuarioFormaContato(int empresa, int revenda, long contato, out int usuario, out int formaContato)
+        {
+            const string sql = @"select USUARIO_ENCAMINHADO, FORMA_CONTATO
+                                   from CAC_CONTATO
+                                  where EMPRESA = :empresa
+                                    and REVENDA = :revenda
+                                    and CONTATO = :contato";
+
+            var registro = DbContext.ToDictionary(sql, new { empresa, revenda, contato });
+            usuario = registro?["USUARIO_ENCAMINHADO"] is object u && u != DBNull.Value ? Convert.ToInt32(u) : 0;
+            formaContato = registro?["FORMA_CONTATO"] is object f && f != DBNull.Value ? Convert.ToInt32(f) : 0;
+        }
     }
 }

@@ -126,7 +126,7 @@ namespace MelveLin.CRM.Modulo
 
             // Returns a message rather than throwing when no row is written. Callers must check
             // the text to tell the two outcomes apart.
-            if (DbContext.Execute(strSqlCommand, registro, transaction, validaTipoDados: false) > 0)
+            if (DbContext.Execute(strSqlCommand, registro, transaction) > 0)
                 return "Registro gravado com sucesso";
             else
                 return "Nenhum registro foi gravado";
@@ -171,7 +171,7 @@ namespace MelveLin.CRM.Modulo
 
             try
             {
-                if (DbContext.Execute(strSqlCommand, new CacOrigemTrafegoUpdateModel(registro, identificadorRegistro), transaction, validaTipoDados: false) > 0)
+                if (DbContext.Execute(strSqlCommand, new CacOrigemTrafegoUpdateModel(registro, identificadorRegistro), transaction) > 0)
                     return "Registro atualizado com sucesso";
                 else
                     return "Nenhum registro foi atualizado";
@@ -212,7 +212,7 @@ namespace MelveLin.CRM.Modulo
                 {
                     Empresa = empresa,
                     OrigemTrafego = origemTrafego,
-                }, transaction, validaTipoDados: false);
+                }, transaction);
 
                 // The message includes the count of deleted rows. Zero rows is not an error.
                 if (linhasAfetadas > 0)

@@ -193,6 +193,39 @@ namespace MelveLin.CRM.Modulo
         }
 
         /// <summary>
+        /// DIAS_RECEPCAO: the days the contact screen looks back for reception records.
+        /// </summary>
+        public int? ObtemDiasRecepcaoCacParametro(int empresa, int revenda)
+        {
+            return ObterValor<int?>("DIAS_RECEPCAO", empresa, revenda);
+        }
+
+        /// <summary>
+        /// TIPO_ATENDIMENTO: the default attendance type of new contacts.
+        /// </summary>
+        public long? ObtemTipoAtendimentoCacParametro(int empresa, int revenda)
+        {
+            return ObterValor<long?>("TIPO_ATENDIMENTO", empresa, revenda);
+        }
+
+        /// <summary>
+        /// UTILIZA_INTEGRACAO_LEADVW: 'S' when the dealership takes the VW leads integration.
+        /// </summary>
+        public char? ObtemUtilizaIntegracaoLeadvwCacParametro(int empresa, int revenda)
+        {
+            string valor = ObterValor<string>("UTILIZA_INTEGRACAO_LEADVW", empresa, revenda)?.Trim();
+            return string.IsNullOrEmpty(valor) ? null : valor[0];
+        }
+
+        /// <summary>
+        /// INTERESSES_POR_CONTATO: how many interests one contact may hold.
+        /// </summary>
+        public int? ObtemInteressesPorContatoCacParametro(int empresa, int revenda)
+        {
+            return ObterValor<int?>("INTERESSES_POR_CONTATO", empresa, revenda);
+        }
+
+        /// <summary>
         /// The SMS provider letter ('H', 'M', 'S'...), or '\0' when none is set.
         /// </summary>
         public char ObterProvedorSMS(int empresa, int revenda)

@@ -161,7 +161,7 @@ namespace MelveLin.CRM.Modulo
             // Sub-activities are removed first, so the parent row is deleted only after nothing
             // refers to it. This call uses its own module instance with the default context, not
             // this module's DbContext.
-            cacSubRamoAtividade.DeleteSubRamoAtividade(ramoAtividade);
+            cacSubRamoAtividade.DeleteSubRamoAtividade(ramoAtividade, null);
 
             var sqlDelete = $@"DELETE FROM CAC_RAMO_ATIVIDADE WHERE RAMO_ATIVIDADE = {ramoAtividade}";
 

@@ -120,7 +120,7 @@ namespace MelveLin.CRM.Modulo
             return new List<string>() { "1. Vendas de Novos", "2. Serviços", "3. Peças", "4. Consórcios", "5. Financiamento", "6.Seguros", "7. Agendamento de Teste Drive", "8. Acessórios", "9. Vendas Seminovos", "999. Outros"  };
         }
 
-        public SelRegistro SelRegistroTipoContato(SelRegistroTipoRequest pFiltro, int indice, bool multiplaEscolha = true)
+        public SelRegistro SelRegistroTipoContato(SelRegistroTipoRequest pFiltro, int indice = 0, bool multiplaEscolha = true)
         {
             var selRegTiposContato = new SelRegistro();
             selRegTiposContato.fChaveTipoString = true;

@@ -441,7 +441,7 @@ namespace MelveLin.CRM.Modulo
                                            LEFT JOIN FAT_PESSOA_JURIDICA FPJ ON (CLI.CLIENTE = FPJ.CLIENTE)
                                                WHERE FPJ.TELEFONE_LOCADOR = {Num}";
 
-                        var queryPessoa = DbContext.ToDictionary(sqlPessoa);
+                        var queryPessoa = DbContext.ToDictionary(sqlPessoa, null);
 
                         // A Pessoa is stored even when nothing is found, so that miss is cached
                         // too.

@@ -162,7 +162,7 @@ namespace MelveLin.CRM.Modulos
                                                                     :Modelo) ";
 
             // An insert that touches no row is reported as status 412.
-            if (DbContext.Execute(sql, registro, transaction, validaRegistroAlterado: true) > 0)
+            if (DbContext.Execute(sql, registro, transaction) > 0)
             {
                 return "Registro gravado com sucesso";
             }
@@ -1378,7 +1378,7 @@ namespace MelveLin.CRM.Modulos
         {
             string ret = "";
 
-            if (tipoData == EnumCacMovimentoMarketShareOpcaoSelecaoVendaPerdidaTipoData.DtaFechamento)
+            if (tipoData == EnumCacMovimentoMarketShareOpcaoSelecaoVendaPerdidaTipoData.DataConfirmacao)
             {
                 ret = $@" and ((CCO.DTA_FECHAMENTO between :dataHoraInicial and :dataHoraFinal) or (CCO.DTA_FECHAMENTO between :dataHoraInicial and :dataHoraFinal)) ";
             }

@@ -149,7 +149,7 @@ namespace MelveLin.CRM.Modulos
 			{
 				// Any database failure, such as a key clash after renumbering, is rewrapped with
 				// the inner exception text appended.
-				throw new BeltaroException($"Erro ao atualizar registro na tabela 'CAC_PERIODO_TROCA'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex, "" );
+				throw new BeltaroException($"Erro ao atualizar registro na tabela 'CAC_PERIODO_TROCA'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex);
 			}
 		}
 		

@@ -259,7 +259,7 @@ namespace MelveLin.Tordavo.Modulos
 			}
 			catch (System.Exception ex)
 			{
-				throw new BeltaroException("Erro ao atualizar registro na tabela 'FRA_PARAMETRO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), "");
+				throw new BeltaroException("Erro ao atualizar registro na tabela 'FRA_PARAMETRO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString());
 			}
 
 			return "Nenhum registro foi atualizado";

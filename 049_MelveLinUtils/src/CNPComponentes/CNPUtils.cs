@@ -404,9 +404,10 @@ namespace MelveLin.Utils.CNPComponentes
         /// A condition over a composite key: selecionados holds records separated by
         /// separadorRegistro, each with fields separated by separadorCampo, matching the fields of
         /// campos (separated by ';'). tipos ("S;N", by ';') says which fields are text (S, quoted).
-        /// Gives ((f1 = v1 and f2 = v2) or (...)).
+        /// Gives ((f1 = v1 and f2 = v2) or (...)). By default "." parts the fields, "," the records,
+        /// and every field is numeric.
         /// </summary>
-        public static string SQLChaveCompostaCNPUtils(string selecionados, string campos, string separadorCampo, string separadorRegistro, string tipos)
+        public static string SQLChaveCompostaCNPUtils(string selecionados, string campos, string separadorCampo = ".", string separadorRegistro = ",", string tipos = null)
         {
             var listaCampos = campos.Split(';');
             var listaTipos = (tipos ?? "").Split(';');

@@ -476,5 +476,32 @@ namespace MelveLin.Utils.CNPComponentes
 
             return MonthsBetween;
         }
+
+        /// <summary>
+        /// The date as a SQL date literal of the given database (see CNPUtils.DataPSql), written
+        /// after the value: data.DataPSql(bancoDados).
+        /// </summary>
+        public static string DataPSql(this DateTime data, string bancoDados)
+        {
+            return CNPUtils.DataPSql(data, bancoDados);
+        }
+
+        public static string DataPSql(this DateTime? data, string bancoDados)
+        {
+            return CNPUtils.DataPSql(data, bancoDados);
+        }
+
+        /// <summary>
+        /// The date and time as a SQL literal of the given database (see CNPUtils.DataHoraPSql).
+        /// </summary>
+        public static string DataHoraPSql(this DateTime data, string bancoDados)
+        {
+            return CNPUtils.DataHoraPSql(data, bancoDados);
+        }
+
+        public static string DataHoraPSql(this DateTime? data, string bancoDados)
+        {
+            return CNPUtils.DataHoraPSql(data, bancoDados);
+        }
     }
 }

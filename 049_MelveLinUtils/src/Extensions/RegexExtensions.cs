@@ -23,12 +23,12 @@ namespace MelveLin.Utils.Extensions
             return Regex.IsMatch(input ?? string.Empty, pattern, options, Limite(timeout));
         }
 
-        public static Match Match(string input, string pattern, RegexOptions options = RegexOptions.None, TimeSpan? timeout = null)
+        public static Match Match(this string input, string pattern, RegexOptions options = RegexOptions.None, TimeSpan? timeout = null)
         {
             return Regex.Match(input ?? string.Empty, pattern, options, Limite(timeout));
         }
 
-        public static string Replace(string input, string pattern, string replacement, RegexOptions options = RegexOptions.None, TimeSpan? timeout = null)
+        public static string Replace(this string input, string pattern, string replacement, RegexOptions options = RegexOptions.None, TimeSpan? timeout = null)
         {
             return Regex.Replace(input ?? string.Empty, pattern, replacement, options, Limite(timeout));
         }

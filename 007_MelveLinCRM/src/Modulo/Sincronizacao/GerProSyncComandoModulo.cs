@@ -123,7 +123,7 @@ namespace MelveLin.CRM.Modulo.Sincronizacao
             {
                 // Any database error is wrapped with the full original exception text appended to
                 // the message.
-                throw new MelveLin.ExceptionManager.BeltaroException("Erro ao atualizar registro na tabela 'GER_PRO_SYNC_COMANDO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), "");
+                throw new MelveLin.ExceptionManager.BeltaroException("Erro ao atualizar registro na tabela 'GER_PRO_SYNC_COMANDO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString());
             }
         }
 

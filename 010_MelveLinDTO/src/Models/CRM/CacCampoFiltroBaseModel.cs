@@ -2,5 +2,6 @@ namespace MelveLin.DTO.Models.CRM
 {
     public class CacCampoFiltroBaseModel
     {
+        public int CampoFiltro { get; set; }
     }
 }

@@ -2,8 +2,6 @@ namespace MelveLin.DTO.Models.CRM
 {
     public class CacCargoModel : CacCargoBaseModel
     {
-        public int Empresa { get; set; }
-        public int Cargo { get; set; }
         public int CodigoH3s { get; set; }
         public int Revenda { get; set; }
         public string Nivel { get; set; }

@@ -2,10 +2,6 @@ namespace MelveLin.DTO.Models.CRM
 {
     public class CacClienteSelModel : CacClienteSelBaseModel
     {
-        public long PastaSelecao { get; set; }
-        public int Cliente { get; set; }
-        public long Selecao { get; set; }
-        public int Contador { get; set; }
         public char Excluido { get; set; }
         public string Chassi { get; set; }
         public string ChaveSelecionada { get; set; }
@@ -13,13 +9,11 @@ namespace MelveLin.DTO.Models.CRM
         public DateTime DtaTentativa2 { get; set; }
         public DateTime DtaTentativa3 { get; set; }
         public string EmailEnviado { get; set; }
-        public int Empresa { get; set; }
         public int EmpresaOrigem { get; set; }
         public int EmpresaVendedor { get; set; }
         public int NroTentativas { get; set; }
         public string Observacao { get; set; }
         public string Resposta { get; set; }
-        public int Revenda { get; set; }
         public int RevendaOrigem { get; set; }
         public int RevendaVendedor { get; set; }
         public string TipoRevisaoServico { get; set; }

@@ -5,7 +5,7 @@ namespace MelveLin.DTO.Models.CRM
         public int Codigo { get; set; }
         public string Descricao { get; set; }
         public string Tipo { get; set; }
-        public string Ordem { get; set; }
-        public string Nota { get; set; }
+        public int Ordem { get; set; }
+        public int Nota { get; set; }
     }
 }

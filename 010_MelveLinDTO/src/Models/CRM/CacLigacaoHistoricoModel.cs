@@ -2,10 +2,6 @@ namespace MelveLin.DTO.Models.CRM
 {
     public class CacLigacaoHistoricoModel : CacLigacaoHistoricoBaseModel
     {
-        public int Empresa { get; set; }
-        public int Revenda { get; set; }
-        public int Ramal { get; set; }
-        public long Sequencia { get; set; }
         public string ArquivoGravacao { get; set; }
         public string CausaLiberacao { get; set; }
         public string CentralTelefonica { get; set; }

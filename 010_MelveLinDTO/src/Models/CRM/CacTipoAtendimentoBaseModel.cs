@@ -2,5 +2,7 @@ namespace MelveLin.DTO.Models.CRM
 {
     public class CacTipoAtendimentoBaseModel
     {
+        public int Empresa { get; set; }
+        public long CodTipoAtendimento { get; set; }
     }
 }

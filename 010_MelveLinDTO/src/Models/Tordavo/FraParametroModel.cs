@@ -16,7 +16,6 @@ namespace MelveLin.DTO.Models.Tordavo
         public string EspecificacaoIdNcm { get; set; }
         public string GrantType { get; set; }
         public string GrantTypeV1 { get; set; }
-        public int IdFraParam { get; set; }
         public string Mercadoid { get; set; }
         public string PageSizeConsultaApi { get; set; }
         public string PecCodSegmentoNcm { get; set; }

@@ -157,7 +157,7 @@ namespace MelveLin.Controllers.CRM.Cadastros
         {
             try
             {
-                var oSelRegistro = CacCampanhaModulo.SelRegistro(pFiltro);
+                var oSelRegistro = CacCampanhaModulo.SelRegistro(pFiltro, false);
                 oSelRegistro.execute();
 
                 return Ok(oSelRegistro);

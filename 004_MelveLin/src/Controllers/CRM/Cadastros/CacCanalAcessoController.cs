@@ -22,11 +22,11 @@ namespace MelveLin.Controllers.CRM.Cadastros
 
         [AcceptVerbs("GET")]
         [Route("{empresa}")]
-        public ActionResult<CacCanalAcessoModel> Get(int empresa)
+        public ActionResult<CacCanalAcessoModel[]> Get(int empresa)
         {
             try
             {
-                CacCanalAcessoModel cacCanalAcesso = canalAcessoModulo.GetCanalAcesso(empresa);
+                CacCanalAcessoModel[] cacCanalAcesso = canalAcessoModulo.GetCanalAcesso(empresa);
 
                 return Ok(cacCanalAcesso);
             }

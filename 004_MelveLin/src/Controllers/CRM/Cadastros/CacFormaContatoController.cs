@@ -25,11 +25,11 @@ namespace MelveLin.Controllers.CRM.Cadastros
 
         [AcceptVerbs("GET")]
         [Route("ObterFormaContato/{Empresa}")]
-        public ActionResult<Cac_FormaContatoModel> Get(int Empresa)
+        public ActionResult<Cac_FormaContatoModel[]> Get(int Empresa)
         {
             try
             {
-                Cac_FormaContatoModel formaContatos = Contato.GetFormaContato(Empresa);
+                Cac_FormaContatoModel[] formaContatos = Contato.GetFormaContato(Empresa);
 
                 return Ok(formaContatos);
             }

@@ -6,6 +6,6 @@ namespace MelveLin.DTO.Models.CRM.Cadastros
         public int statusContato { get; set; }
         public string desStatusContato { get; set; }
         public char ativo { get; set; }
-        public string tipoVisualizacao { get; set; }
+        public char? tipoVisualizacao { get; set; }
     }
 }

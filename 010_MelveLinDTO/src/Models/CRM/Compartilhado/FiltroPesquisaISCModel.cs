@@ -6,6 +6,6 @@ namespace MelveLin.DTO.Models.CRM.Compartilhado
         public int Revenda { get; set; }
         public long Contato { get; set; }
         public int CodigoUsuario { get; set; }
-        public string Ficha { get; set; }
+        public long Ficha { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace MelveLin.DTO.Models.CRM.Compartilhado
     {
         public DadosGravarSimulacao DadosSimulacao { get; set; }
         public List<ParametrosOpcionaisModel> ParametrosOpcionais { get; set; }
-        public string SubTotal { get; set; }
+        public decimal SubTotal { get; set; }
         public string NomeGerUsuario { get; set; }
         public string Observacao { get; set; }
         public string Chassi { get; set; }

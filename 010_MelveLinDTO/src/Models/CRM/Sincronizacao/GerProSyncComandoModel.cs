@@ -4,7 +4,6 @@ namespace MelveLin.DTO.Models.CRM.Sincronizacao
     {
         public int Status { get; set; }
         public char? MomentoExecucao { get; set; }
-        public long Numero { get; set; }
         public DateTime DtaInclusao { get; set; }
         public string Comando { get; set; }
         public string MensagemExecucao { get; set; }

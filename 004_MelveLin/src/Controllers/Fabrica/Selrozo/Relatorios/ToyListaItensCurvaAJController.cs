@@ -32,7 +32,7 @@ namespace MelveLin.Controllers.Fabrica.Selrozo.Relatorios
             {
                 // Any exception is mapped by ExceptionManager to a status and body; when it gives
                 // no status code the response falls back to 500.
-                var exceptionResult = ExceptionManager.RetornaMensagemDeErro(ex);
+                var exceptionResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exceptionResult.StatusCode ?? 500, exceptionResult.Value);
             }
         }
@@ -52,7 +52,7 @@ namespace MelveLin.Controllers.Fabrica.Selrozo.Relatorios
             }
             catch (Exception ex)
             {
-                var exceptionResult = ExceptionManager.RetornaMensagemDeErro(ex);
+                var exceptionResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exceptionResult.StatusCode ?? 500, exceptionResult.Value);
             }
         }
