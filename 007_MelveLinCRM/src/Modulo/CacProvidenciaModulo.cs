@@ -2265,7 +2265,7 @@ namespace MelveLin.CRM.Modulo
                 revenda,
                 contato
             }, 
-            dbTransaction: transaction);
+            transaction: transaction);
         }
         public List<InicializaAbaProvidenciasResult> InicializaAbaProvidenciasContatosInteresses(int empresa, int revenda, long contato)
         {
@@ -2460,7 +2460,7 @@ namespace MelveLin.CRM.Modulo
                 Cliente = request.ClienteVisita,
                 Data = data
             }, 
-            dbTransaction: transaction);
+            transaction: transaction);
         }
         #endregion
 
@@ -2481,7 +2481,7 @@ namespace MelveLin.CRM.Modulo
                 Contato = contato,
                 Providencia = providencia
             }, 
-            dbTransaction: transaction);
+            transaction: transaction);
         }
         #endregion
         #region [CRM_ExisteRegistroProvidencia]
@@ -2585,7 +2585,7 @@ namespace MelveLin.CRM.Modulo
                 DataFEnvioOportunidades = request.DataFEnvioOportunidades,
                 Data = data
             }, 
-            dbTransaction: transaction);
+            transaction: transaction);
         }
         #endregion
 
@@ -2606,7 +2606,7 @@ namespace MelveLin.CRM.Modulo
                 Contato = contato,
                 Providencia = providencia
             }, 
-            dbTransaction: transaction);
+            transaction: transaction);
         }
         #endregion
         #region [CRM_DeletaContatoAgendaTipoProvR]

@@ -14,7 +14,7 @@ namespace MelveLin.DTO.Models.CRM
 
         public CacEscolha() { }
 
-        public CacEscolha(int empresa, int escolha, string desEscolha, string tipoEscolha, int? nota)
+        public CacEscolha(int empresa, int escolha, string desEscolha, string tipoEscolha, int? nota = null)
         {
             Empresa = empresa;
             Escolha = escolha;

@@ -1,8 +1,14 @@
+using MelveLin.Utils.CNPComponentes;
+
 namespace MelveLin.DTO.Models.CRM
 {
-    public class SelRegistroCacQuestionarioRequest
+    /// <summary>
+    /// Filter of the questionnaire pick list: the company's questionnaires, with the codes
+    /// already chosen in Selecionados.
+    /// </summary>
+    public class SelRegistroCacQuestionarioRequest : BuscaSelRegistro
     {
         public int Empresa { get; set; }
-        public string MultiplaEscolha { get; set; }
+        public bool MultiplaEscolha { get; set; }
     }
 }

@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.CRM.SMS
 {
     public class AtualizaStatusSMSModel
     {
-        public string SmsId { get; set; }
+        public int? SmsId { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
         public int Contato { get; set; }
