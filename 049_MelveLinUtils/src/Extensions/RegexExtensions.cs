@@ -28,7 +28,7 @@ namespace MelveLin.Utils.Extensions
             return Regex.Match(input ?? string.Empty, pattern, options, Limite(timeout));
         }
 
-        public static string Replace(string input, string pattern, string replacement, RegexOptions options = RegexOptions.None, TimeSpan? timeout = null)
+        public static string Replace(this string input, string pattern, string replacement, RegexOptions options = RegexOptions.None, TimeSpan? timeout = null)
         {
             return Regex.Replace(input ?? string.Empty, pattern, replacement, options, Limite(timeout));
         }
