@@ -546,7 +546,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// Delphi Copy: tamanho characters from the 1-based position inicio; past the end gives
         /// what is left (or empty).
         /// </summary>
-        public static string Copy(string texto, int inicio, int tamanho)
+        public static string Copy(this string texto, int inicio, int tamanho)
         {
             if (string.IsNullOrEmpty(texto) || tamanho <= 0)
                 return "";
