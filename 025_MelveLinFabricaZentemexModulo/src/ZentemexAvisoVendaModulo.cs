@@ -26,6 +26,19 @@ namespace MelveLin.Fabrica.Zentemex.Modulo
             DbContext.Execute(commandText, model, transaction, true);
         }
 
+        /// <summary>
+        /// Whether the vehicle already has a sale notice in the company, read inside the caller's
+        /// transaction so the choice between update and insert sees its own writes.
+        /// </summary>
+        public bool ExisteAvisoVenda(int empresa, string veiculo, IDbTransaction transaction)
+        {
+            string commandText = @"SELECT COUNT(*) FROM ZENTEMEX_AVISO_VENDA
+                                    Where EMPRESA = :empresa
+                                      And VEICULO = :veiculo";
+
+            return DbContext.ExecuteScalar<int>(commandText, new { empresa, veiculo }, transaction) > 0;
+        }
+
         public void AtualizarAvisoVenda(ZentemexAvisoVendaModel model, IDbTransaction transaction)
         {
             // Clearing DTA_TRANSMISSAO and setting TIPO_MOVIMENTO back to 1 marks the notice as
