@@ -37,7 +37,6 @@ using MelveLin.DTO.Responses.Veiculo;
 using MelveLin.DTO.Models.Base;
 using MelveLin.Geral.Compartilhado;
 using MetodosDictionaryList = System.Collections.Generic.Dictionary<int, string>;
-using ObtencaoPreco = MelveLin.DTO.Enumeradores.PecasModuloSelection.Enum.ObtencaoPreco;
 using MetodosDictionary = System.Collections.Generic.Dictionary<string, int>;
 using System.Security.Cryptography;
 using MimeKit;

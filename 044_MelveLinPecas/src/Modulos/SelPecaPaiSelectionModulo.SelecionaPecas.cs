@@ -6,7 +6,6 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using PecFornecedorConfiguracoesModulo = MelveLin.Pecas.Modulos.Cadastro.PecFornecedorConfiguracoesModulo;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
