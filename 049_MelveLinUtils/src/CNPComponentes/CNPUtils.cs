@@ -404,9 +404,10 @@ namespace MelveLin.Utils.CNPComponentes
         /// A condition over a composite key: selecionados holds records separated by
         /// separadorRegistro, each with fields separated by separadorCampo, matching the fields of
         /// campos (separated by ';'). tipos ("S;N", by ';') says which fields are text (S, quoted).
-        /// Gives ((f1 = v1 and f2 = v2) or (...)).
+        /// Gives ((f1 = v1 and f2 = v2) or (...)). By default "." parts the fields, "," the records,
+        /// and every field is numeric.
         /// </summary>
-        public static string SQLChaveCompostaCNPUtils(string selecionados, string campos, string separadorCampo, string separadorRegistro, string tipos)
+        public static string SQLChaveCompostaCNPUtils(string selecionados, string campos, string separadorCampo = ".", string separadorRegistro = ",", string tipos = null)
         {
             var listaCampos = campos.Split(';');
             var listaTipos = (tipos ?? "").Split(';');
@@ -546,7 +547,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// Delphi Copy: tamanho characters from the 1-based position inicio; past the end gives
         /// what is left (or empty).
         /// </summary>
-        public static string Copy(string texto, int inicio, int tamanho)
+        public static string Copy(this string texto, int inicio, int tamanho)
         {
             if (string.IsNullOrEmpty(texto) || tamanho <= 0)
                 return "";
