@@ -732,7 +732,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// The public readable properties of the object (or the entries of a dictionary/expando) as
         /// a new ExpandoObject, e.g. for Dapper parameters that will get more values.
         /// </summary>
-        public static ExpandoObject GetExpandibleObject(object objeto)
+        public static ExpandoObject GetExpandibleObject(this object objeto)
         {
             var expando = new ExpandoObject();
             var dic = (IDictionary<string, object>)expando;

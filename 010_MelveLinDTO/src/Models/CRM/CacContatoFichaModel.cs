@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.CRM
 {
     public class CacContatoFichaModel
     {
-        public string Ficha { get; set; }
-        public string Contato { get; set; }
+        public double Ficha { get; set; }
+        public double Contato { get; set; }
     }
 }

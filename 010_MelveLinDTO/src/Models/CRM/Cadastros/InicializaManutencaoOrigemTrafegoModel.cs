@@ -6,6 +6,6 @@ namespace MelveLin.DTO.Models.CRM.Cadastros
         public bool MyLorneren { get; set; }
         public bool ValidacaoSelrozo { get; set; }
         public bool ValidacaoDrabetix { get; set; }
-        public string CentralTelefonica { get; set; }
+        public bool CentralTelefonica { get; set; }
     }
 }
