@@ -331,7 +331,7 @@ namespace MelveLin.VeiculoCompartilhado
 
         )
         {
-            return BuscaDadosBonus(
+            return (float)BuscaDadosBonus(
                 pfVeiculo,
                 pfChassi,
                 pfModelo,
@@ -369,7 +369,7 @@ namespace MelveLin.VeiculoCompartilhado
 
         )
         {
-            return BuscaDadosBonus(
+            return (float)BuscaDadosBonus(
                 pfVeiculo,
                 pfChassi,
                 pfModelo,

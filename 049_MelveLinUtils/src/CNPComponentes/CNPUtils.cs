@@ -157,7 +157,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// <summary>
         /// Removes the trailing comma (and blanks after it) of a list built piece by piece.
         /// </summary>
-        public static string FiltroVirgula(string texto)
+        public static string FiltroVirgula(this string texto)
         {
             if (string.IsNullOrEmpty(texto))
                 return texto;
@@ -528,7 +528,7 @@ namespace MelveLin.Utils.CNPComponentes
             return valor.HasValue && valor.Value != 0;
         }
 
-        public static bool IsNumber(string valor)
+        public static bool IsNumber(this string valor)
         {
             return !string.IsNullOrWhiteSpace(valor) && valor.Trim().All(char.IsDigit);
         }
@@ -731,7 +731,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// The public readable properties of the object (or the entries of a dictionary/expando) as
         /// a new ExpandoObject, e.g. for Dapper parameters that will get more values.
         /// </summary>
-        public static ExpandoObject GetExpandibleObject(object objeto)
+        public static ExpandoObject GetExpandibleObject(this object objeto)
         {
             var expando = new ExpandoObject();
             var dic = (IDictionary<string, object>)expando;

@@ -290,7 +290,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// Zera as horas 0 minutos e 0 segungos de uma data
         /// </summary>
         /// <param name="data">data que sera ajustada</param>
-        public static DateTime? ZeraHora(DateTime? data)
+        public static DateTime? ZeraHora(this DateTime? data)
         {
             // A null date is returned unchanged.
             if (data != null)

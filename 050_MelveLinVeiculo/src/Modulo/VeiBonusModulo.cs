@@ -465,7 +465,7 @@ namespace MelveLin.Veiculo.Modulo
 					:DataFabricacaoFim)";
 		// The return value is a status text, not a bool. DuplicaVeiBonus compares against the
 		// success string exactly.
-		var result = DbContext.Execute(sql, registro, transaction, inTransaction: true);
+		var result = DbContext.Execute(sql, registro, transaction);
 			if (result > 0)
 				return "Registro gravado com sucesso";
 			return "Nenhum registro foi gravado";
@@ -510,7 +510,7 @@ namespace MelveLin.Veiculo.Modulo
                 // VeiBonusUpdateModel supplies both the new values and the
                 // OriginalEmpresa/OriginalBonus keys. This lets an update change the company or
                 // bonus code of the row itself.
-                var result = DbContext.Execute(sql, new VeiBonusUpdateModel(registro, identificadorRegistro), transaction, inTransaction: true);
+                var result = DbContext.Execute(sql, new VeiBonusUpdateModel(registro, identificadorRegistro), transaction);
                 if (result > 0)
                     return "Registro atualizado com sucesso";
                 return "Nenhum registro foi atualizado";
@@ -532,7 +532,7 @@ namespace MelveLin.Veiculo.Modulo
 			{
 				// Only Empresa and Bonus are set on the model. The rest of its properties are
 				// unused by the DELETE.
-				var result = DbContext.Execute(sql, new VeiBonusModel { Empresa = Empresa, Bonus = Bonus }, transaction, inTransaction: true);
+				var result = DbContext.Execute(sql, new VeiBonusModel { Empresa = Empresa, Bonus = Bonus }, transaction);
 				if (result > 0)
 					return result.ToString() + " registro(s) excluído(s) com sucesso";
 				return "Nenhum registro foi excluído.";

@@ -215,7 +215,7 @@ namespace MelveLin.Veiculo.Modulo
 			{
 				// Any database failure, such as a foreign key conflict, reaches the caller as this
 				// exception type.
-				throw new BeltaroException("Erro ao atualizar registro na tabela 'VEI_BONUS_OPCIONAL'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), "");
+				throw new BeltaroException("Erro ao atualizar registro na tabela 'VEI_BONUS_OPCIONAL'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString());
 			}
 		}
 		

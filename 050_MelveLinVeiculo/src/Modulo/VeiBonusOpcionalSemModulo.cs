@@ -204,7 +204,7 @@ namespace MelveLin.Veiculo.Modulo
 			{
 				// Wraps any database error, such as a foreign key violation, in this exception
 				// type.
-				throw new BeltaroException("Erro ao atualizar registro na tabela 'VEI_BONUS_OPCIONAL_SEM'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), "");
+				throw new BeltaroException("Erro ao atualizar registro na tabela 'VEI_BONUS_OPCIONAL_SEM'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString());
 			}
 		}
 		

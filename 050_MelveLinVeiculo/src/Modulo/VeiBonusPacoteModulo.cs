@@ -159,7 +159,7 @@ namespace MelveLin.Veiculo.Modulo
 			catch(Exception ex)
 			{
 				// Database errors reach the caller as this exception type.
-				throw new BeltaroException("Erro ao atualizar registro na tabela 'VEI_BONUS_PACOTE'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), "");
+				throw new BeltaroException("Erro ao atualizar registro na tabela 'VEI_BONUS_PACOTE'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString());
 			}
 		}
 		

@@ -103,7 +103,7 @@ namespace MelveLin.Veiculo.Modulo
                 {
                     // The log is written inside the same transaction as the update, so a rollback
                     // by the caller discards both together.
-                    new FuncoesGerais().GravaLogAlteracao(registro.Empresa, 1, "A", "VEI_VEICULO", $"{registro.Empresa}-{registro.Veiculo}", registroAntigo, registro, transaction: transaction);
+                    new FuncoesGerais().GravaLogAlteracao(registro.Empresa, 1, "A", "VEI_VEICULO", $"{registro.Empresa}-{registro.Veiculo}", registroAntigo, registro, transacao: transaction);
                     return "Registro atualizado com sucesso";
                 }
                 throw new maior("Nenhum registro foi atualizado");

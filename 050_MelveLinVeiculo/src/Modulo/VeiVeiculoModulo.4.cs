@@ -191,7 +191,7 @@ namespace MelveLin.Veiculo.Modulo
                 // then run in sale-date order within each.
                 sql += " order by 1 , 2 , FS.DTA_VENDA  ";
 
-                List<ReturnMostraVeiculos> result = DbContext.ObterLista<ReturnMostraVeiculos>(sql, command, transaction: null, novaSessao: true);
+                List<ReturnMostraVeiculos> result = DbContext.ObterLista<ReturnMostraVeiculos>(sql, command, transaction: null);
                 // Only the exact value "S" keeps former owners; any other value, empty or null,
                 // limits the result to rows whose ProprietarioAtual is "S".
                 if (model.TodosVeiculos != "S")
@@ -331,7 +331,7 @@ namespace MelveLin.Veiculo.Modulo
                 command = sqlTemp.Parameter;
             }
 
-            var listOutrasDespesasVeiculo = DbContext.ObterLista<ConsultaVeiculoOutrasDespesasResult>(sql, command, transaction: null, novaSessao: true);
+            var listOutrasDespesasVeiculo = DbContext.ObterLista<ConsultaVeiculoOutrasDespesasResult>(sql, command, transaction: null);
 
             // When nothing matches, one row is built from the requested vehicle with a null model
             // description, so callers always get at least one entry and must check DesModelo to

@@ -380,7 +380,7 @@ namespace MelveLin.Veiculo.Modulo
             // Callers must handle that exception for the "nothing found" case.
             if (retorno.Count == 0)
             {
-                throw new BeltaroException("Nenhum registro foi encontrado para as opções informadas.", statusDefinido: 412);
+                throw new BeltaroException("Nenhum registro foi encontrado para as opções informadas.", statusCode: 412);
             }
 
             return retorno;

@@ -4,9 +4,5 @@ namespace MelveLin.DTO.Models.Veiculo
 {
     public class VeiBonusOpcionalSemModel : VeiBonusOpcionalSemBaseModel
     {
-        public int Empresa { get; set; }
-        public int Bonus { get; set; }
-        public string Modelo { get; set; }
-        public int Opcional { get; set; }
     }
 }

@@ -10,7 +10,7 @@ namespace MelveLin.DTO.Models.Veiculo
         public string Situacao { get; set; }
         public int RevendaOrigem { get; set; }
         public string Modelo { get; set; }
-        public string VendedorReserva { get; set; }
+        public int? VendedorReserva { get; set; }
         public char Reservado { get; set; }
         public long? NumeroNotaNfentrada { get; set; }
         public int TributaVeiculo { get; set; }
@@ -103,7 +103,7 @@ namespace MelveLin.DTO.Models.Veiculo
         public double PctImpostoImportacao { get; set; }
         public double AliqMajoracaoCofins { get; set; }
         public char OrigemVeiculo { get; set; }
-        public string TipoReserva { get; set; }
+        public int? TipoReserva { get; set; }
         public char DisponivelEcommerce { get; set; }
         public decimal? PrecoEcommerce { get; set; }
     }

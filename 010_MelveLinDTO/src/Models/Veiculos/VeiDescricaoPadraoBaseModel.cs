@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations.Schema;
+
 namespace MelveLin.DTO.Models.Veiculos
 {
     /// <summary>
@@ -6,7 +8,9 @@ namespace MelveLin.DTO.Models.Veiculos
     /// </summary>
     public class VeiDescricaoPadraoBaseModel
     {
+        [Column("EMPRESA")]
         public int Empresa { get; set; }
+        [Column("DESCRICAO_PADRAO")]
         public string DescricaoPadrao { get; set; }
     }
 }

@@ -4,11 +4,6 @@ namespace MelveLin.DTO.Models.Veiculos
 {
     public class VeiDescricaoPadraoModel : VeiDescricaoPadraoBaseModel
     {
-        [Column("EMPRESA")]
-        public int Empresa { get; set; }
-
-        [Column("DESCRICAO_PADRAO")]
-        public string DescricaoPadrao { get; set; }
 
         [Column("TEXTO_PADRAO")]
         public string TextoPadrao { get; set; }
