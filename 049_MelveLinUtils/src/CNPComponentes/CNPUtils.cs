@@ -157,7 +157,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// <summary>
         /// Removes the trailing comma (and blanks after it) of a list built piece by piece.
         /// </summary>
-        public static string FiltroVirgula(string texto)
+        public static string FiltroVirgula(this string texto)
         {
             if (string.IsNullOrEmpty(texto))
                 return texto;
@@ -529,7 +529,7 @@ namespace MelveLin.Utils.CNPComponentes
             return valor.HasValue && valor.Value != 0;
         }
 
-        public static bool IsNumber(string valor)
+        public static bool IsNumber(this string valor)
         {
             return !string.IsNullOrWhiteSpace(valor) && valor.Trim().All(char.IsDigit);
         }
