@@ -33,6 +33,13 @@ namespace MelveLin.ExceptionManager
         }
 
         /// <summary>
+        /// Message and detailed message (the message itself when empty); status 500.
+        /// </summary>
+        public BeltaroException(string message, string detailedMessage) : this(message, string.IsNullOrEmpty(detailedMessage) ? message : detailedMessage, new StackTrace(true))
+        {
+        }
+
+        /// <summary>
         /// The detailed message is the same as the message. The trace keeps at most 4 frames (see
         /// StackTraceList).
         /// </summary>

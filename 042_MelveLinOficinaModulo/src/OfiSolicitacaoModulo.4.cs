@@ -15,7 +15,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using static MelveLin.Infra.Consts.Enum.SEnum;
 namespace MelveLin.Oficina.Modulo
 {
     /// <summary>

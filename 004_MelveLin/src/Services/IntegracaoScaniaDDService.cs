@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.Geral.Modulos;
@@ -71,6 +72,51 @@ namespace MelveLin.Services
             // The interval parameter is read as seconds, unlike the other workers, which read
             // minutes.
             await Task.Delay(TimeSpan.FromSeconds(moduloParametroBD.RetornaIntervaloIntegracaoDigitalDealer()));
+        }
+
+        /// <summary>
+        /// Sends every pending SCA_OS_ENVIAR row to Digital Dealer, by its event: order, request,
+        /// labour, part or attendance tag. Each row is marked processed on success, or failed with
+        /// the error text (to be retried after the branch's interval) so one bad row does not stop
+        /// the others.
+        /// </summary>
+        private void ProcessaDigitalDealer()
+        {
+            var scaOsEnviarService = new ScaOsEnviarService();
+
+            foreach (var OSenviar in scaOsEnviarService.SelecionaOSEnviarPendentes())
+            {
+                try
+                {
+                    var param = moduloParametro.ObterRegistroScaParametro(new ScaParametroBaseModel { Empresa = OSenviar.Empresa, Revenda = OSenviar.Revenda });
+
+                    switch (OSenviar.Evento)
+                    {
+                        case ScaOsEnviarEvento.OS:
+                            ProcessaOrdemServico(OSenviar, param);
+                            break;
+                        case ScaOsEnviarEvento.SOLICITACAO:
+                            ProcessaReclame(OSenviar, param);
+                            break;
+                        case ScaOsEnviarEvento.SERVICO:
+                            ProcessaServico(OSenviar, param);
+                            break;
+                        case ScaOsEnviarEvento.PEPECA:
+                            ProcessaPeca(OSenviar, param);
+                            break;
+                        case ScaOsEnviarEvento.ATENDIMENTO:
+                            ProcessaTag(OSenviar, param);
+                            break;
+                    }
+
+                    scaOsEnviarService.AtualizaProcessoStatusTentativa(OSenviar);
+                }
+                catch (Exception ex)
+                {
+                    _logger.LogDebug("Erro ao enviar sequência " + OSenviar.Sequencia + " ao Digital Dealer: " + ex.Message);
+                    scaOsEnviarService.AtualizaProcessoErro(OSenviar, ex.Message);
+                }
+            }
         }
 
         /// <summary>

@@ -48,6 +48,11 @@ namespace MelveLin.DTO.Models.SisLog
         Debug,
 
         [Description("Sucesso = Registro de uma operação concluída com êxito (mensagens recebidas e processadas)")]
-        Sucesso
+        Sucesso,
+
+        /// <summary>
+        /// Alias of Erro, for logs of a caught exception.
+        /// </summary>
+        EXCEPTION = Erro
     }
 }

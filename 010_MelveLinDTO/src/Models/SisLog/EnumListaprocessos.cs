@@ -189,6 +189,9 @@ namespace MelveLin.DTO.Models.SisLog
         [Description("Console API")]
         ConsoleApi = 67,
 
+        [Description("Fábrica Scania")]
+        FABR_SCANIA = 68,
+
 
     }
 }

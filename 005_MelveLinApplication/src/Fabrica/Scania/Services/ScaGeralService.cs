@@ -12,10 +12,6 @@ using RestSharp;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Seguranca;
 using Confluent.Kafka;
-using BeltaroUtils;
-using MelveLin.DTO.Constants.Fabrica.Scania;
-using MelveLin.DTO.Constants.SisLog;
-using MelveLin.Utils.Guard;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {

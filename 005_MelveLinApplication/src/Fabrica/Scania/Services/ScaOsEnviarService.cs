@@ -129,7 +129,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             try
             {
                 // gera a sequencia 
-                int sequencia = funcoesGerais.BuscaProximoNumero(1, Empresa: 1, Tabela: "SCA_OS_ENVIAR");
+                int sequencia = funcoesGerais.BuscaProximoNumero(1, 1, "SCA_OS_ENVIAR", "SEQUENCIA");
 
                 // Every event gets a header row with status 0 and no attempts; detail rows for the
                 // event reuse the same sequence as their key.
@@ -213,7 +213,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     {
                         var OsEnviarModel_OS = new ScaOsEnviarModel()
                         {
-                            Sequencia = funcoesGerais.BuscaProximoNumero(1, Empresa: 1, Tabela: "SCA_OS_ENVIAR"),
+                            Sequencia = funcoesGerais.BuscaProximoNumero(1, 1, "SCA_OS_ENVIAR", "SEQUENCIA"),
                             DtaLog = DateTime.Now,
                             Empresa = request.Empresa,
                             Revenda = request.Revenda,

@@ -200,7 +200,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
             {
                 // A model with only SeqAtendimento set is reused as the parameter object because
                 // only that placeholder is bound.
-                var RowsAfectados = this.DbContext.Execute(sql, new ScaOfiAtendimentoModel { SeqAtendimento = SeqAtendimento }, transaction);
+                var RowsAfectados = this.DbContext.Execute(sql, new ScaOfiAtendimentoModel { SeqAtendimento = (int)SeqAtendimento }, transaction);
 
                 if (RowsAfectados > 0)
                 {

@@ -374,7 +374,7 @@ public class ScaPecaModulo : BaseModulo
             // parameters.
             var dados = DbContext.Execute(sql, new ScaOfiPecaOsModel
                                       {
-                                          SeqAtendimento = SeqAtendimento,
+                                          SeqAtendimento = (int)SeqAtendimento,
                                           SeqSolicitacao = SeqSolicitacao,
                                           SeqPeca = SeqPeca
                                       }, transaction);

@@ -111,7 +111,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
                           where sos.SEQ_ATENDIMENTO = :SeqAtendimento
                             and sos.SEQ_SOLICITACAO = :SeqSolicitacao";
             // One model per matching link row; an order with no link rows gives an empty list.
-            var retorno = DbContext.ObterLista<ScaServicoModel>(sql, new { SeqAtendimento = seqAtendimento, SeqSolicitacao = seqSolicitacao }, transaction, asDictionary: true);
+            var retorno = DbContext.ObterLista<ScaServicoModel>(sql, new { SeqAtendimento = seqAtendimento, SeqSolicitacao = seqSolicitacao }, transaction);
             return retorno;
         }
 
@@ -181,7 +181,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 
             // An empty anonymous object is passed because the statement has no bind parameters; it
             // reads the whole table.
-            var dados = DbContext.ObterLista<ScaOfiServicoOsModel>(sql, new { }, transaction, asDictionary: true);
+            var dados = DbContext.ObterLista<ScaOfiServicoOsModel>(sql, new { }, transaction);
 
             return dados;
         }
@@ -434,7 +434,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 
             // All link rows for the request, in the order the database returns them; the list is
             // empty when there are none.
-            var dados = DbContext.ObterLista<ScaOfiServicoOsModel>(sql, new { SeqAtendimento = seqAtendimento, SeqSolicitacao = seqSolicitacao }, transaction, asDictionary: true);
+            var dados = DbContext.ObterLista<ScaOfiServicoOsModel>(sql, new { SeqAtendimento = seqAtendimento, SeqSolicitacao = seqSolicitacao }, transaction);
 
             return dados;
         }

@@ -38,7 +38,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 							ARQUIVO_CORES ArquivoCores 
 						FROM SCA_SISLOG ";
 
-            var dados = DbContext.ObterLista<ScaSislogModel>(sql, new { }, transaction, asDictionary: true);
+            var dados = DbContext.ObterLista<ScaSislogModel>(sql, new { }, transaction);
 
             return dados;
         }

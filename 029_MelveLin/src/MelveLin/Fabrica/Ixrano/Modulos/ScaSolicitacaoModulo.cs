@@ -78,7 +78,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 
             // comparaMaiuscula is passed so the uppercase column names returned by the database
             // match the aliased properties.
-            return this.DbContext.ObterLista<ScaSolicitacaoAlteraRequest>(sql, new { OSenviar.Sequencia }, comparaMaiuscula: true);
+            return this.DbContext.ObterLista<ScaSolicitacaoAlteraRequest>(sql, new { OSenviar.Sequencia });
         }
 
         /// <summary>
@@ -313,7 +313,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 
             try
             {
-                int linhasAfetadas = DbContext.Execute(sql, new ScaOfiSolicitacaoModel { SeqAtendimento = SeqAtendimento, SeqSolicitacao = SeqSolicitacao }, transaction);
+                int linhasAfetadas = DbContext.Execute(sql, new ScaOfiSolicitacaoModel { SeqAtendimento = (int)SeqAtendimento, SeqSolicitacao = SeqSolicitacao }, transaction);
 
                 // Deleting nothing is not an error here, unlike create and update, which throw
                 // when no row is affected.
