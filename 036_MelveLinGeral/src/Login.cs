@@ -208,10 +208,10 @@ public class Login : BaseModulo
         {
             if (isApolloAutoshop && permissaodeacesso)
             {
-                throw new BeltaroException("Usuário sem acesso aos menus WEB do AutoShop. Para acessar o sistema o usuário precisa de pelo menos um menu liberado ex.: Menu 70150 Oficina -> Recepção Atendimento", lockedCode: 412, userMessage: "");
+                throw new BeltaroException("Usuário sem acesso aos menus WEB do AutoShop. Para acessar o sistema o usuário precisa de pelo menos um menu liberado ex.: Menu 70150 Oficina -> Recepção Atendimento", httpCode: 412);
             }
 
-            throw new BeltaroException("[Erro 2009] Nenhuma Revenda vinculada a este usuário. Comunique o administrador do sistema.", lockedCode: 412, userMessage: "");
+            throw new BeltaroException("[Erro 2009] Nenhuma Revenda vinculada a este usuário. Comunique o administrador do sistema.", httpCode: 412);
         }
 
         int Revenda = 0;
@@ -307,9 +307,9 @@ public class Login : BaseModulo
                             }, login),
                         }
                     };
-                    throw new BeltaroException(errorBLokedResponse.Message, lockedCode: 423, objectError: errorBLokedResponse);
+                    throw new BeltaroException(errorBLokedResponse.Message, statusCode: 423, source: errorBLokedResponse);
                 }
-                throw new BeltaroException("Chave do produto inválida ou expirada, contate o administrador", lockedCode: 412);
+                throw new BeltaroException("Chave do produto inválida ou expirada, contate o administrador", httpCode: 412);
             }
         }
 
@@ -442,7 +442,7 @@ public class Login : BaseModulo
 
         if (!strMsg.Equals(""))
         {
-            throw new BeltaroException(strMsg, new System.Diagnostics.StackTrace(true), lockedCode: null);
+            throw new BeltaroException(strMsg, new System.Diagnostics.StackTrace(true), errorCode: null);
         }
     }
 
@@ -481,11 +481,11 @@ public class Login : BaseModulo
                         }, erro.LoginToken),
                     }
                 };
-                throw new BeltaroException(errorBLokedResponse.Message, lockedCode: 423, objectError: errorBLokedResponse);
+                throw new BeltaroException(errorBLokedResponse.Message, statusCode: 423, source: errorBLokedResponse);
             }
 
         }
-        throw new BeltaroException(erro.MensagemErro, new System.Diagnostics.StackTrace(true), lockedCode: 412);
+        throw new BeltaroException(erro.MensagemErro, new System.Diagnostics.StackTrace(true), errorCode: 412);
 
     }
 

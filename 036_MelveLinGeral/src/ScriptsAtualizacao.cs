@@ -31,7 +31,7 @@ namespace MelveLin.Geral
                         INNER JOIN INFORMATION_SCHEMA.REFERENTIAL_CONSTRAINTS R ON R.CONSTRAINT_NAME = T.CONSTRAINT_NAME
                         INNER JOIN INFORMATION_SCHEMA.TABLE_CONSTRAINTS TR ON TR.CONSTRAINT_NAME = R.UNIQUE_CONSTRAINT_NAME
                         WHERE T.TABLE_NAME = '{tabela}' AND T.CONSTRAINT_TYPE = 'FOREIGN KEY' 
-                            AND TR.TABLE_NAME = '{tabelaReferencia}' AND C.COLUMN_NAME = '{colunaUnica}')", tipoBanco: "SQLSERVER"),
+                            AND TR.TABLE_NAME = '{tabelaReferencia}' AND C.COLUMN_NAME = '{colunaUnica}')", exclusivo: "SQLSERVER"),
                 new ScriptsModel($@" ALTER TABLE {tabela}
                     ADD CONSTRAINT {chave}
                     FOREIGN KEY({colunas})
@@ -42,7 +42,7 @@ namespace MelveLin.Geral
 	                    SELECT A.CONSTRAINT_NAME FROM
 	                    DBA_CONS_COLUMNS A
 	                    INNER JOIN DBA_CONSTRAINTS C ON C.OWNER = A.OWNER AND C.CONSTRAINT_NAME = A.CONSTRAINT_NAME
-	                    WHERE C.CONSTRAINT_TYPE = 'R' AND A.TABLE_NAME = '{tabela}' AND A.COLUMN_NAME = '{colunaUnica}' )", tipoBanco: "ORACLE")
+	                    WHERE C.CONSTRAINT_TYPE = 'R' AND A.TABLE_NAME = '{tabela}' AND A.COLUMN_NAME = '{colunaUnica}' )", exclusivo: "ORACLE")
             };
         }
 
@@ -53,10 +53,10 @@ namespace MelveLin.Geral
             return new List<ScriptsModel>
             {
                 new ScriptsModel($@"CREATE INDEX {indice} ON {tabela} ({colunas});",
-                    $@"= {totalColunas} = SELECT COUNT(1) FROM ALL_IND_COLUMNS WHERE TABLE_NAME = '{tabela}' AND INDEX_NAME = '{indice}'", tipoBanco: "ORACLE"),
+                    $@"= {totalColunas} = SELECT COUNT(1) FROM ALL_IND_COLUMNS WHERE TABLE_NAME = '{tabela}' AND INDEX_NAME = '{indice}'", exclusivo: "ORACLE"),
                 new ScriptsModel($@"CREATE INDEX {indice} ON {tabela} ({colunas});", $@"= {totalColunas} = SELECT COUNT(*) FROM SYS.INDEX_COLUMNS IC 
                     INNER JOIN SYS.INDEXES IX ON IX.OBJECT_ID = IC.OBJECT_ID AND IX.INDEX_ID = IC.INDEX_ID
-                    WHERE IX.NAME = '{indice}'", tipoBanco: "SQLSERVER")
+                    WHERE IX.NAME = '{indice}'", exclusivo: "SQLSERVER")
             };
         }
 
@@ -68,9 +68,9 @@ namespace MelveLin.Geral
             return new List<ScriptsModel>()
             {
                 new ScriptsModel($@"ALTER TABLE {tabela} ADD CONSTRAINT {chave} PRIMARY KEY({colunas});"
-                        , $@"= 1 = SELECT COUNT(1) FROM INFORMATION_SCHEMA.TABLE_CONSTRAINTS WHERE TABLE_NAME = '{tabela}' AND CONSTRAINT_TYPE = 'PRIMARY KEY'",tipoBanco: "SQLSERVER"),
+                        , $@"= 1 = SELECT COUNT(1) FROM INFORMATION_SCHEMA.TABLE_CONSTRAINTS WHERE TABLE_NAME = '{tabela}' AND CONSTRAINT_TYPE = 'PRIMARY KEY'",exclusivo: "SQLSERVER"),
                 new ScriptsModel($@"ALTER TABLE {tabela} ADD CONSTRAINT {chave} PRIMARY KEY({colunas});"
-                        , $@"= 1 = SELECT COUNT(1) FROM USER_CONSTRAINTS WHERE TABLE_NAME = '{tabela}' AND CONSTRAINT_TYPE = 'P'",tipoBanco: "ORACLE")
+                        , $@"= 1 = SELECT COUNT(1) FROM USER_CONSTRAINTS WHERE TABLE_NAME = '{tabela}' AND CONSTRAINT_TYPE = 'P'",exclusivo: "ORACLE")
             };
         }
 

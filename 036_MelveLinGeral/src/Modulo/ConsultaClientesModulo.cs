@@ -182,7 +182,7 @@ namespace MelveLin.Geral.Modulo
                 && String.IsNullOrEmpty(model.Placa)
                 && String.IsNullOrEmpty(model.NumeroDN)
                 && !model.Cliente.HasValue)
-                throw new BeltaroException("Informe pelo menos um campo para a pesquisa", httpStatusCode: 412);
+                throw new BeltaroException("Informe pelo menos um campo para a pesquisa", httpCode: 412);
 
             if (!String.IsNullOrEmpty(model.Placa))
             {
@@ -199,7 +199,7 @@ namespace MelveLin.Geral.Modulo
 
                 // No row for the plate ends the search with 404 before the main query runs.
                 if (listaFiltro.Count == 0)
-                    throw new BeltaroException("Nenhum cliente encontrado!", httpStatusCode: 404);
+                    throw new BeltaroException("Nenhum cliente encontrado!", httpCode: 404);
 
                 // If every row had a null client the list is empty and "IN ()" is invalid SQL.
                 var clientesFiltro = string.Join(",", listaFiltro.Where(item => item.HasValue));
@@ -1317,10 +1317,10 @@ namespace MelveLin.Geral.Modulo
             // receptive one; a missing function throws 412 instead of returning false, so callers
             // cannot fall back to the plain client search.
             if(codigoOrigem == 30 && respPresencial.UsuarioPossuiFuncao != "S")
-                throw new BeltaroException("Usuario não possui a função " + respPresencial.Funcao + " - " + respPresencial.DescricaoFuncao, "", httpStatusCode: 412);
+                throw new BeltaroException("Usuario não possui a função " + respPresencial.Funcao + " - " + respPresencial.DescricaoFuncao, "", httpCode: 412);
             
             if(codigoOrigem == 31 && respReceptivo.UsuarioPossuiFuncao != "S")
-                throw new BeltaroException("Usuario não possui a função " + respReceptivo.Funcao + " - " + respReceptivo.DescricaoFuncao, "", httpStatusCode: 412);
+                throw new BeltaroException("Usuario não possui a função " + respReceptivo.Funcao + " - " + respReceptivo.DescricaoFuncao, "", httpCode: 412);
 
             // Only these four origins enable the workshop counter search; the permission checks
             // above run first, so origins 30 and 31 throw without the function before ever

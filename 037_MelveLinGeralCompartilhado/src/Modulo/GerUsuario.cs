@@ -699,8 +699,6 @@ namespace MelveLin.Geral.Compartilhado.Modulo
 
             var senha = this.DbContext.ExecuteScalar<string>(@"SELECT SENHA FROM GER_USUARIO WHERE USUARIO = :Usuario ", model);
 
-            CNPUtils cNPUtils = new CNPUtils();
-
             if (model.ForcaSenha == 0)
             {
                 senhaAtual = BeltaroUtilsComponentes.Cript(BeltaroUtilsComponentes.DeCript(senha).ToUpper());
@@ -725,14 +723,14 @@ namespace MelveLin.Geral.Compartilhado.Modulo
             {
                 if (model.ForcaSenha == 1)
                 {
-                    if (cNPUtils.ForcaDaSenha(model.SenhaNova) < 1)
+                    if (CNPUtils.ForcaDaSenha(model.SenhaNova) < 1)
                     {
                         throw new BeltaroException(string.Format("Nível mínimo de segurança da senha exigido deve ser igual ou superior a [{0}]", "Média"));
                     }
                 }
                 else if (model.ForcaSenha == 2)
                 {
-                    if (cNPUtils.ForcaDaSenha(model.SenhaNova) < 2)
+                    if (CNPUtils.ForcaDaSenha(model.SenhaNova) < 2)
                     {
                         throw new BeltaroException(string.Format("Nível mínimo de segurança da senha exigido deve ser igual ou superior a [{0}]", "Forte"));
                     }
@@ -757,7 +755,7 @@ namespace MelveLin.Geral.Compartilhado.Modulo
 
             model.SenhaNova = BeltaroUtilsComponentes.Cript(model.SenhaNova);
 
-            if (base.DbContext.Execute(sql, model, snakeCaseColumnNames: true) == 1)
+            if (base.DbContext.Execute(sql, model) == 1)
             {
                 GerUsuarioHistorico gerUsuarioHistorico = new GerUsuarioHistorico();
                 gerUsuarioHistorico.GravaHistoricoSenha(model.Usuario, model.SenhaNova);

@@ -157,7 +157,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// <summary>
         /// Removes the trailing comma (and blanks after it) of a list built piece by piece.
         /// </summary>
-        public static string FiltroVirgula(string texto)
+        public static string FiltroVirgula(this string texto)
         {
             if (string.IsNullOrEmpty(texto))
                 return texto;
@@ -404,9 +404,10 @@ namespace MelveLin.Utils.CNPComponentes
         /// A condition over a composite key: selecionados holds records separated by
         /// separadorRegistro, each with fields separated by separadorCampo, matching the fields of
         /// campos (separated by ';'). tipos ("S;N", by ';') says which fields are text (S, quoted).
-        /// Gives ((f1 = v1 and f2 = v2) or (...)).
+        /// Gives ((f1 = v1 and f2 = v2) or (...)). By default "." parts the fields, "," the records,
+        /// and every field is numeric.
         /// </summary>
-        public static string SQLChaveCompostaCNPUtils(string selecionados, string campos, string separadorCampo, string separadorRegistro, string tipos)
+        public static string SQLChaveCompostaCNPUtils(string selecionados, string campos, string separadorCampo = ".", string separadorRegistro = ",", string tipos = null)
         {
             var listaCampos = campos.Split(';');
             var listaTipos = (tipos ?? "").Split(';');
@@ -528,7 +529,7 @@ namespace MelveLin.Utils.CNPComponentes
             return valor.HasValue && valor.Value != 0;
         }
 
-        public static bool IsNumber(string valor)
+        public static bool IsNumber(this string valor)
         {
             return !string.IsNullOrWhiteSpace(valor) && valor.Trim().All(char.IsDigit);
         }
@@ -546,7 +547,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// Delphi Copy: tamanho characters from the 1-based position inicio; past the end gives
         /// what is left (or empty).
         /// </summary>
-        public static string Copy(string texto, int inicio, int tamanho)
+        public static string Copy(this string texto, int inicio, int tamanho)
         {
             if (string.IsNullOrEmpty(texto) || tamanho <= 0)
                 return "";
@@ -731,7 +732,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// The public readable properties of the object (or the entries of a dictionary/expando) as
         /// a new ExpandoObject, e.g. for Dapper parameters that will get more values.
         /// </summary>
-        public static ExpandoObject GetExpandibleObject(object objeto)
+        public static ExpandoObject GetExpandibleObject(this object objeto)
         {
             var expando = new ExpandoObject();
             var dic = (IDictionary<string, object>)expando;

@@ -290,7 +290,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// Zera as horas 0 minutos e 0 segungos de uma data
         /// </summary>
         /// <param name="data">data que sera ajustada</param>
-        public static DateTime? ZeraHora(DateTime? data)
+        public static DateTime? ZeraHora(this DateTime? data)
         {
             // A null date is returned unchanged.
             if (data != null)
@@ -475,6 +475,33 @@ namespace MelveLin.Utils.CNPComponentes
             }
 
             return MonthsBetween;
+        }
+
+        /// <summary>
+        /// The date as a SQL date literal of the given database (see CNPUtils.DataPSql), written
+        /// after the value: data.DataPSql(bancoDados).
+        /// </summary>
+        public static string DataPSql(this DateTime data, string bancoDados)
+        {
+            return CNPUtils.DataPSql(data, bancoDados);
+        }
+
+        public static string DataPSql(this DateTime? data, string bancoDados)
+        {
+            return CNPUtils.DataPSql(data, bancoDados);
+        }
+
+        /// <summary>
+        /// The date and time as a SQL literal of the given database (see CNPUtils.DataHoraPSql).
+        /// </summary>
+        public static string DataHoraPSql(this DateTime data, string bancoDados)
+        {
+            return CNPUtils.DataHoraPSql(data, bancoDados);
+        }
+
+        public static string DataHoraPSql(this DateTime? data, string bancoDados)
+        {
+            return CNPUtils.DataHoraPSql(data, bancoDados);
         }
     }
 }
