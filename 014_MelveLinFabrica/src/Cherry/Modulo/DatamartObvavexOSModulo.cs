@@ -50,7 +50,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             var retorno = 0;
             try
             {
-                if (!ValidaIntegracao(DatamartOperacoesEnum.OSpcs))
+                if (!ValidaIntegracao(DatamartOperacoesEnum.OSPecas))
                     throw new BeltaroException("Integração para Peças de Ordem de Serviços não habilitada", null,
                         (int)System.Net.HttpStatusCode.PreconditionFailed);
 
@@ -63,8 +63,8 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                 var token = getToken();
                 var endpoint = "sta_ospcs";
 
-                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica(_marca, DatamartOperacoesEnum.OSpcs);
-                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.OSpcs);
+                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica(_marca, DatamartOperacoesEnum.OSPecas);
+                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.OSPecas);
 
                 // The initial-load mode is used only inside the scheduled window and only while
                 // this operation's first load is not yet recorded as sent. Outside that, the
@@ -76,7 +76,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                     // earliest date found in the source tables is used as the upper bound of the
                     // initial load.
                     dataCargaInicioIntegracao = integradorFabrica?.DtaInicioIntegracao ??
-                                                ObterDataCargaInicial(osDados, DatamartOperacoesEnum.OSpcs);
+                                                ObterDataCargaInicial(osDados, DatamartOperacoesEnum.OSPecas);
                 }
 
                 // Whether a stored load-start date exists picks the filter shape. With a date, the
@@ -86,7 +86,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                 // The parameter object built in ObterDados must match the named placeholders that
                 // ObterQueryPecaOS added for the same flags. Changing one without the other leaves
                 // a placeholder unbound.
-                var dados = ObterDados<PecaOrdemServicoModel>(DatamartOperacoesEnum.OSpcs, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
+                var dados = ObterDados<PecaOrdemServicoModel>(DatamartOperacoesEnum.OSPecas, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
 
                 if (dados.Any())
                 {
@@ -115,7 +115,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                             // Every single send records a process entry with the method's start
                             // time and the success flag. This happens whether or not request
                             // logging is switched on.
-                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dataTransmissao, (int)DatamartOperacoesEnum.OSpcs, response.IsSuccessful, _marca);
+                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dataTransmissao, (int)DatamartOperacoesEnum.OSPecas, response.IsSuccessful, _marca);
                             _gerFabricasModulo.RegistrarProcessoFabrica(rpFabricaModel);
 
                             // Detailed request logging happens only when the ApiIntegradorLog
@@ -151,7 +151,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                                 // throw ends the run in the catch below.
                                 if (dataTransmissao.Hour < parametros.DtHorarioCargaFim.Value.Hour)
                                 {
-                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.DataRequisicao, (int)DatamartOperacoesEnum.OSpcs);
+                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.DataRequisicao, (int)DatamartOperacoesEnum.OSPecas);
                                     _gerFabricasModulo.AtualizarDataCargaInicial(processoFabricaModel);
                                 }
                             }
@@ -185,7 +185,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                                 // never written, so the next scheduled window runs the initial
                                 // load again from the last checkpoint.
                                 if (count == dados.Count)
-                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.OSpcs);
+                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.OSPecas);
                             }
                         }
                     }
@@ -196,7 +196,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                 // Every exception, including the disabled-integration one thrown above, is written
                 // to the error log and swallowed. The caller still receives the success text
                 // below.
-                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_DATAMART_OBVAVEX, $"TrasmitirOSPecas - {ex.Message}"));
+                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.Erro, $"TrasmitirOSPecas - {ex.Message}"));
             }
 
             // The text always starts with "200 OK". Only the count varies, and it is 0 when
@@ -286,8 +286,8 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             {
                 Empresa = osDados.Empresa,
                 Revenda = osDados.Revenda,
-                Operacao = DatamartOperacoesEnum.OSpcs,
-                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_OS_DETALHE,
+                Operacao = DatamartOperacoesEnum.OSPecas,
+                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.OSPecas,
                 Token = _token,
                 EndPoint = _endpoint,
                 ResultadoEnvio = response,
@@ -303,7 +303,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             var retorno = 0;
             try
             {
-                if (!ValidaIntegracao(DatamartOperacoesEnum.OSsrv))
+                if (!ValidaIntegracao(DatamartOperacoesEnum.Servicos))
                     throw new BeltaroException("Integração para Serviços não habilitada", null,
                         (int)System.Net.HttpStatusCode.PreconditionFailed);
 
@@ -317,20 +317,20 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                 var dataCargaInicioIntegracao = DateTime.Now.AddDays(-1000);
                 // The operation data lookup for services uses the brand code "CHE" directly. The
                 // later calls in this method use _marca.
-                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica("CHE", DatamartOperacoesEnum.OSsrv);
-                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.OSsrv);
+                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica("CHE", DatamartOperacoesEnum.Servicos);
+                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.Servicos);
 
                 if (cargaInicial)
                 {
                     dtaCargaInicial = integradorFabrica?.DtaCargaInicial;
-                    dataCargaInicioIntegracao = integradorFabrica?.DtaInicioIntegracao ?? ObterDataCargaInicial(osDados, DatamartOperacoesEnum.OSsrv);
+                    dataCargaInicioIntegracao = integradorFabrica?.DtaInicioIntegracao ?? ObterDataCargaInicial(osDados, DatamartOperacoesEnum.Servicos);
                 }
 
                 // The services query already limits its own row count through
                 // IntervaloExecucaoService, so an initial load here reads at most that many rows
                 // per run.
                 var query = ObterQueryServicos(cargaInicial, dtaCargaInicial.HasValue);
-                var dados = ObterDados<ServicoModel>(DatamartOperacoesEnum.OSsrv, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
+                var dados = ObterDados<ServicoModel>(DatamartOperacoesEnum.Servicos, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
 
                 if (dados.Any())
                 {
@@ -352,7 +352,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                             dadosTransmissao.ArquivoJson = JsonConvert.SerializeObject(item, settingsJson);
                             var response = TransmitirObvavex(dadosTransmissao);
 
-                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dataTransmissao, (int)DatamartOperacoesEnum.OSsrv, response.IsSuccessful, _marca);
+                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dataTransmissao, (int)DatamartOperacoesEnum.Servicos, response.IsSuccessful, _marca);
                             _gerFabricasModulo.RegistrarProcessoFabrica(rpFabricaModel);
 
                             if (parametros.ApiIntegradorLog == "S")
@@ -378,7 +378,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                                     // services this is either the service start date or the
                                     // cancellation date, depending on which half of the union
                                     // produced the row.
-                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.Atualizacao, (int)DatamartOperacoesEnum.OSsrv);
+                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.Atualizacao, (int)DatamartOperacoesEnum.Servicos);
                                     _gerFabricasModulo.AtualizarDataCargaInicial(processoFabricaModel);
                                 }
                             }
@@ -402,7 +402,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                                 contadorLote = 0;
 
                                 if (count == dados.Count)
-                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.OSsrv);
+                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.Servicos);
                             }
                         }
                     }
@@ -410,7 +410,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             }
             catch (Exception ex)
             {
-                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_DATAMART_OBVAVEX, $"TrasmitirServicos - {ex.Message}"));
+                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.Erro, $"TrasmitirServicos - {ex.Message}"));
             }
 
             return $"StatusDescription: 200 OK,  Retorno: {retorno} Serviços transmitidas com sucesso.";
@@ -425,8 +425,8 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             {
                 Empresa = osDados.Empresa,
                 Revenda = osDados.Revenda,
-                Operacao = DatamartOperacoesEnum.OSsrv,
-                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_GERAL_OBVAVEX,
+                Operacao = DatamartOperacoesEnum.Servicos,
+                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.Servicos,
                 Token = token,
                 EndPoint = endpoint,
                 ResultadoEnvio = response,
@@ -555,7 +555,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
 
             try
             {
-                if (!ValidaIntegracao(DatamartOperacoesEnum.OSos))
+                if (!ValidaIntegracao(DatamartOperacoesEnum.OrdemServico))
                     throw new BeltaroException("Integração para Ordem de Serviço não habilitada", null,
                         (int)System.Net.HttpStatusCode.PreconditionFailed);
 
@@ -564,17 +564,17 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                 var _endpoint = "sta_os";
                 DateTime? dtaCargaInicial = null;
                 var dataCargaInicioIntegracao = DateTime.Now.AddDays(-1000);
-                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica(_marca, DatamartOperacoesEnum.OSos);
-                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.OSos);
+                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica(_marca, DatamartOperacoesEnum.OrdemServico);
+                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.OrdemServico);
 
                 if (cargaInicial)
                 {
                     dtaCargaInicial = integradorFabrica?.DtaCargaInicial;
-                    dataCargaInicioIntegracao = integradorFabrica?.DtaInicioIntegracao ?? ObterDataCargaInicial(osDados, DatamartOperacoesEnum.OSos);
+                    dataCargaInicioIntegracao = integradorFabrica?.DtaInicioIntegracao ?? ObterDataCargaInicial(osDados, DatamartOperacoesEnum.OrdemServico);
                 }
 
                 var query = ObterQueryOrdemServico(cargaInicial, dtaCargaInicial.HasValue);
-                var dados = ObterDados<OrdemServicoModel>(DatamartOperacoesEnum.OSos, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
+                var dados = ObterDados<OrdemServicoModel>(DatamartOperacoesEnum.OrdemServico, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
 
                 if (dados.Any())
                 {
@@ -600,7 +600,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
 
                             // Here the process entry uses dtInicio, captured at method start, as
                             // the transmission time.
-                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dtInicio, (int)DatamartOperacoesEnum.OSos, response.IsSuccessful, _marca);
+                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dtInicio, (int)DatamartOperacoesEnum.OrdemServico, response.IsSuccessful, _marca);
                             _gerFabricasModulo.RegistrarProcessoFabrica(rpFabricaModel);
 
                             if (parametros.ApiIntegradorLog == "S")
@@ -624,7 +624,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                                 {
                                     // The checkpoint takes the order's last-change date, which is
                                     // the Atualizacao column of the header query.
-                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.Atualizacao, (int)DatamartOperacoesEnum.OSos);
+                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.Atualizacao, (int)DatamartOperacoesEnum.OrdemServico);
                                     _gerFabricasModulo.AtualizarDataCargaInicial(processoFabricaModel);
                                 }
                             }
@@ -648,7 +648,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                                 countLote = 0;
 
                                 if (count == dados.Count)
-                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.OSos);
+                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.OrdemServico);
                             }
                         }
                     }
@@ -656,7 +656,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             }
             catch (Exception ex)
             {
-                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_DATAMART_OBVAVEX, $"TrasmitirOrdemServico - {ex.Message}"));
+                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.Erro, $"TrasmitirOrdemServico - {ex.Message}"));
             }
 
             return $"StatusDescription: 200 OK,  Retorno: {result} Serviços transmitidas com sucesso.";
@@ -670,8 +670,8 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             {
                 Empresa = osDados.Empresa,
                 Revenda = osDados.Revenda,
-                Operacao = DatamartOperacoesEnum.OSos,
-                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_OS_GERAL,
+                Operacao = DatamartOperacoesEnum.OrdemServico,
+                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.OrdemServico,
                 Token = token,
                 EndPoint = endpoint,
                 ResultadoEnvio = response,
@@ -842,7 +842,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             var retorno = 0;
             try
             {
-                if (!ValidaIntegracao(DatamartOperacoesEnum.OSestpcs))
+                if (!ValidaIntegracao(DatamartOperacoesEnum.EstoquePecas))
                     throw new BeltaroException("Integração Estoque de Peças não habilitada", null,
                         (int)System.Net.HttpStatusCode.PreconditionFailed);
 
@@ -852,16 +852,16 @@ namespace MelveLin.Fabrica.Cherry.Modulo
 
                 DateTime? dtaCargaInicial = null;
                 var dataCargaInicioIntegracao = DateTime.Now.AddDays(-1000);
-                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica(_marca, DatamartOperacoesEnum.OSestpcs);
-                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.OSestpcs);
+                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica(_marca, DatamartOperacoesEnum.EstoquePecas);
+                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.EstoquePecas);
 
                 if (cargaInicial)
                 {
                     dtaCargaInicial = integradorFabrica?.DtaCargaInicial;
-                    dataCargaInicioIntegracao = integradorFabrica?.DtaInicioIntegracao ?? ObterDataCargaInicial(osDados, DatamartOperacoesEnum.OSestpcs);
+                    dataCargaInicioIntegracao = integradorFabrica?.DtaInicioIntegracao ?? ObterDataCargaInicial(osDados, DatamartOperacoesEnum.EstoquePecas);
                 }
                 var query = ObterQueryEstoquePecas(cargaInicial, dtaCargaInicial.HasValue);
-                var dados = ObterDados<EstoquePecasModel>(DatamartOperacoesEnum.OSestpcs, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
+                var dados = ObterDados<EstoquePecasModel>(DatamartOperacoesEnum.EstoquePecas, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
 
                 if (dados.Any())
                 {
@@ -884,7 +884,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                             dadosTransmissao.ArquivoJson = JsonConvert.SerializeObject(item, settingsJson);
                             var response = TransmitirObvavex(dadosTransmissao);
 
-                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dataTransmissao, (int)DatamartOperacoesEnum.OSestpcs, response.IsSuccessful, _marca);
+                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dataTransmissao, (int)DatamartOperacoesEnum.EstoquePecas, response.IsSuccessful, _marca);
                             _gerFabricasModulo.RegistrarProcessoFabrica(rpFabricaModel);
 
                             if (parametros.ApiIntegradorLog == "S")
@@ -906,7 +906,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
 
                                 if (dataTransmissao.Hour < parametros.DtHorarioCargaFim.Value.Hour)
                                 {
-                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.Atualizacao, (int)DatamartOperacoesEnum.OSestpcs);
+                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.Atualizacao, (int)DatamartOperacoesEnum.EstoquePecas);
                                     _gerFabricasModulo.AtualizarDataCargaInicial(processoFabricaModel);
                                 }
                             }
@@ -930,7 +930,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                                 contadorLote = 0;
 
                                 if (count == dados.Count)
-                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.OSestpcs);
+                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.EstoquePecas);
                             }
                         }
                     }
@@ -938,7 +938,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             }
             catch (Exception ex)
             {
-                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_DATAMART_OBVAVEX, $"TransmitirEstoquePecas - {ex.Message}"));
+                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.Erro, $"TransmitirEstoquePecas - {ex.Message}"));
             }
 
             return $"StatusDescription: 200 OK,  Retorno: {retorno} Estoque de Peças transmitidas com sucesso.";
@@ -950,8 +950,8 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             {
                 Empresa = osDados.Empresa,
                 Revenda = osDados.Revenda,
-                Operacao = DatamartOperacoesEnum.OSestpcs,
-                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_ESTOQUE_PECA,
+                Operacao = DatamartOperacoesEnum.EstoquePecas,
+                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.EstoquePecas,
                 Token = token,
                 EndPoint = endpoint,
                 ResultadoEnvio = response,
@@ -1019,7 +1019,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             var retorno = 0;
             try
             {
-                if (!ValidaIntegracao(DatamartOperacoesEnum.OSaptm))
+                if (!ValidaIntegracao(DatamartOperacoesEnum.OSApontamentos))
                     throw new BeltaroException("Integração para Apontamentos de Ordem Serviços não habilitada", null,
                         (int)System.Net.HttpStatusCode.PreconditionFailed);
 
@@ -1029,17 +1029,17 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                 var token = getToken();
                 var endpoint = "sta_aptm";
 
-                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica(_marca, DatamartOperacoesEnum.OSaptm);
-                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.OSaptm);
+                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica(_marca, DatamartOperacoesEnum.OSApontamentos);
+                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.OSApontamentos);
 
                 if (cargaInicial)
                 {
                     dtaCargaInicial = integradorFabrica?.DtaCargaInicial;
-                    dataCargaInicioIntegracao = integradorFabrica?.DtaInicioIntegracao ?? ObterDataCargaInicial(osDados, DatamartOperacoesEnum.OSaptm);
+                    dataCargaInicioIntegracao = integradorFabrica?.DtaInicioIntegracao ?? ObterDataCargaInicial(osDados, DatamartOperacoesEnum.OSApontamentos);
                 }
 
                 var query = ObterQueryApontamentos(cargaInicial, dtaCargaInicial.HasValue);
-                var dados = ObterDados<ApontamentoOrdemServicoModel>(DatamartOperacoesEnum.OSaptm, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
+                var dados = ObterDados<ApontamentoOrdemServicoModel>(DatamartOperacoesEnum.OSApontamentos, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
 
                 if (dados.Any())
                 {
@@ -1061,7 +1061,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                             dadosTransmissao.ArquivoJson = JsonConvert.SerializeObject(item, settingsJson);
                             var response = TransmitirObvavex(dadosTransmissao);
 
-                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dataTransmissao, (int)DatamartOperacoesEnum.OSaptm, response.IsSuccessful, _marca);
+                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dataTransmissao, (int)DatamartOperacoesEnum.OSApontamentos, response.IsSuccessful, _marca);
                             _gerFabricasModulo.RegistrarProcessoFabrica(rpFabricaModel);
 
                             if (parametros.ApiIntegradorLog == "S")
@@ -1083,7 +1083,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
 
                                 if (dataTransmissao.Hour < parametros.DtHorarioCargaFim.Value.Hour)
                                 {
-                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.Atualizacao, (int)DatamartOperacoesEnum.OSaptm);
+                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.Atualizacao, (int)DatamartOperacoesEnum.OSApontamentos);
                                     _gerFabricasModulo.AtualizarDataCargaInicial(processoFabricaModel);
                                 }
                             }
@@ -1107,7 +1107,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                                 contadorLote = 0;
 
                                 if (count == dados.Count)
-                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.OSaptm);
+                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.OSApontamentos);
                             }
                         }
                     }
@@ -1115,7 +1115,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             }
             catch (Exception ex)
             {
-                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_DATAMART_OBVAVEX, $"TrasmitirOSApontamentos - {ex.Message}"));
+                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.Erro, $"TrasmitirOSApontamentos - {ex.Message}"));
             }
 
             return $"StatusDescription: 200 OK,  Retorno: {retorno}  Ordem de Serviço Apontamentos transmitidas com sucesso.";
@@ -1128,8 +1128,8 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             {
                 Empresa = osDados.Empresa,
                 Revenda = osDados.Revenda,
-                Operacao = DatamartOperacoesEnum.OSaptm,
-                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_OS_APONTAMENTO,
+                Operacao = DatamartOperacoesEnum.OSApontamentos,
+                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.OSApontamentos,
                 Token = token,
                 EndPoint = endpoint,
                 ResultadoEnvio = response,
@@ -1214,7 +1214,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             var retorno = 0;
             try
             {
-                if (!ValidaIntegracao(DatamartOperacoesEnum.OSorcpcs))
+                if (!ValidaIntegracao(DatamartOperacoesEnum.OrcamentoPecas))
                     throw new BeltaroException("Integração para Orçamentos e Peças não habilitada", null,
                         (int)System.Net.HttpStatusCode.PreconditionFailed);
 
@@ -1224,17 +1224,17 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                 var token = getToken();
                 var endpoint = "sta_orcpcs";
 
-                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica(_marca, DatamartOperacoesEnum.OSorcpcs);
-                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.OSorcpcs);
+                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica(_marca, DatamartOperacoesEnum.OrcamentoPecas);
+                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.OrcamentoPecas);
 
                 if (cargaInicial)
                 {
                     dtaCargaInicial = integradorFabrica?.DtaCargaInicial;
-                    dataCargaInicioIntegracao = integradorFabrica?.DtaInicioIntegracao ?? ObterDataCargaInicial(osDados, DatamartOperacoesEnum.OSorcpcs);
+                    dataCargaInicioIntegracao = integradorFabrica?.DtaInicioIntegracao ?? ObterDataCargaInicial(osDados, DatamartOperacoesEnum.OrcamentoPecas);
                 }
 
                 var query = ObterQueryOrcamentoPecas(cargaInicial, dtaCargaInicial.HasValue);
-                var dados = ObterDados<OrcamentoPecasModel>(DatamartOperacoesEnum.OSorcpcs, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
+                var dados = ObterDados<OrcamentoPecasModel>(DatamartOperacoesEnum.OrcamentoPecas, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
 
                 if (dados.Any())
                 {
@@ -1257,7 +1257,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                             dadosTransmissao.ArquivoJson = JsonConvert.SerializeObject(item, settingsJson);
                             var response = TransmitirObvavex(dadosTransmissao);
 
-                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dataTransmissao, (int)DatamartOperacoesEnum.OSorcpcs, response.IsSuccessful, _marca);
+                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dataTransmissao, (int)DatamartOperacoesEnum.OrcamentoPecas, response.IsSuccessful, _marca);
                             _gerFabricasModulo.RegistrarProcessoFabrica(rpFabricaModel);
 
                             if (parametros.ApiIntegradorLog == "S")
@@ -1279,7 +1279,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
 
                                 if (dataTransmissao.Hour < parametros.DtHorarioCargaFim.Value.Hour)
                                 {
-                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.Atualizacao, (int)DatamartOperacoesEnum.OSorcpcs);
+                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.Atualizacao, (int)DatamartOperacoesEnum.OrcamentoPecas);
                                     _gerFabricasModulo.AtualizarDataCargaInicial(processoFabricaModel);
                                 }
                             }
@@ -1306,7 +1306,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                                 contadorLote = 0;
 
                                 if (count == dados.Count)
-                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.OSorcpcs);
+                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.OrcamentoPecas);
                             }
                         }
                     }
@@ -1314,7 +1314,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             }
             catch (Exception ex)
             {
-                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_DATAMART_OBVAVEX, $"TransmitirOrcamentoPecas - {ex.Message}"));
+                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.Erro, $"TransmitirOrcamentoPecas - {ex.Message}"));
             }
 
             return $"StatusDescription: 200 OK,  Retorno: {retorno}  Orçamento de Peças transmitidas com sucesso.";
@@ -1327,8 +1327,8 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             {
                 Empresa = osDados.Empresa,
                 Revenda = osDados.Revenda,
-                Operacao = DatamartOperacoesEnum.OSorcpcs,
-                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_ORCAMENTO_PECAS,
+                Operacao = DatamartOperacoesEnum.OrcamentoPecas,
+                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.OrcamentoPecas,
                 Token = token,
                 EndPoint = endpoint,
                 ResultadoEnvio = response,
@@ -1445,7 +1445,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             var retorno = 0;
             try
             {
-                if (!ValidaIntegracao(DatamartOperacoesEnum.OSestvei))
+                if (!ValidaIntegracao(DatamartOperacoesEnum.EstoqueVeiculos))
                     throw new ArgumentException("Integração Estoque de Veículos não habilitada");
 
                 DateTime? dtaCargaInicial = null;
@@ -1453,17 +1453,17 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                 var dataTransmissao = DateTime.Now;
                 var token = getToken();
                 var endpoint = "sta_estvei";
-                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica(_marca, DatamartOperacoesEnum.OSestvei);
-                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.OSestvei);
+                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica(_marca, DatamartOperacoesEnum.EstoqueVeiculos);
+                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.EstoqueVeiculos);
 
                 if (cargaInicial)
                 {
                     dtaCargaInicial = integradorFabrica?.DtaCargaInicial;
-                    dataCargaInicioIntegracao = integradorFabrica?.DtaInicioIntegracao ?? ObterDataCargaInicial(osDados, DatamartOperacoesEnum.OSestvei);
+                    dataCargaInicioIntegracao = integradorFabrica?.DtaInicioIntegracao ?? ObterDataCargaInicial(osDados, DatamartOperacoesEnum.EstoqueVeiculos);
                 }
 
                 var query = ObterQueryEstoqueVeiculos(cargaInicial, dtaCargaInicial.HasValue);
-                var dados = ObterDados<EstoqueVeiculoModel>(DatamartOperacoesEnum.OSestvei, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
+                var dados = ObterDados<EstoqueVeiculoModel>(DatamartOperacoesEnum.EstoqueVeiculos, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
 
                 if (dados.Any())
                 {
@@ -1486,7 +1486,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                             dadosTransmissao.ArquivoJson = JsonConvert.SerializeObject(item, settingsJson);
                             var response = TransmitirObvavex(dadosTransmissao);
 
-                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dataTransmissao, (int)DatamartOperacoesEnum.OSestvei, response.IsSuccessful, _marca);
+                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dataTransmissao, (int)DatamartOperacoesEnum.EstoqueVeiculos, response.IsSuccessful, _marca);
                             _gerFabricasModulo.RegistrarProcessoFabrica(rpFabricaModel);
 
                             if (parametros.ApiIntegradorLog == "S")
@@ -1508,7 +1508,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
 
                                 if (dataTransmissao.Hour < parametros.DtHorarioCargaFim.Value.Hour)
                                 {
-                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.Atualizacao, (int)DatamartOperacoesEnum.OSestvei);
+                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.Atualizacao, (int)DatamartOperacoesEnum.EstoqueVeiculos);
                                     _gerFabricasModulo.AtualizarDataCargaInicial(processoFabricaModel);
                                 }
                             }
@@ -1532,7 +1532,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                                 contadorLote = 0;
 
                                 if (count == dados.Count)
-                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.OSestvei);
+                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.EstoqueVeiculos);
                             }
                         }
                     }
@@ -1540,7 +1540,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             }
             catch (Exception ex)
             {
-                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_DATAMART_OBVAVEX, $"TransmitirEstoqueVeiculos - {ex.Message}"));
+                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.Erro, $"TransmitirEstoqueVeiculos - {ex.Message}"));
             }
 
             return $"StatusDescription: 200 OK,  Retorno: {retorno} Estoque de Veículos transmitidas com sucesso.";
@@ -1553,8 +1553,8 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             {
                 Empresa = osDados.Empresa,
                 Revenda = osDados.Revenda,
-                Operacao = DatamartOperacoesEnum.OSestvei,
-                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_ESTOQUE_VEICULO,
+                Operacao = DatamartOperacoesEnum.EstoqueVeiculos,
+                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.EstoqueVeiculos,
                 Token = token,
                 EndPoint = endpoint,
                 ResultadoEnvio = response,
@@ -1626,7 +1626,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             var retorno = 0;
             try
             {
-                if (!ValidaIntegracao(DatamartOperacoesEnum.OSorcsrv))
+                if (!ValidaIntegracao(DatamartOperacoesEnum.OrcamentoServicos))
                     throw new BeltaroException("Integração para Peças de Ordem de Serviços não habilitada", null,
                         (int)System.Net.HttpStatusCode.PreconditionFailed);
 
@@ -1636,17 +1636,17 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                 var token = getToken();
                 var endpoint = "sta_orcsrv";
 
-                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica(_marca, DatamartOperacoesEnum.OSorcsrv);
-                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.OSorcsrv);
+                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica(_marca, DatamartOperacoesEnum.OrcamentoServicos);
+                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.OrcamentoServicos);
 
                 if (cargaInicial)
                 {
                     dtaCargaInicial = integradorFabrica?.DtaCargaInicial;
-                    dataCargaInicioIntegracao = integradorFabrica?.DtaInicioIntegracao ?? ObterDataCargaInicial(osDados, DatamartOperacoesEnum.OSorcsrv);
+                    dataCargaInicioIntegracao = integradorFabrica?.DtaInicioIntegracao ?? ObterDataCargaInicial(osDados, DatamartOperacoesEnum.OrcamentoServicos);
                 }
 
                 var query = ObterQueryOrcamentoServicos(cargaInicial, dtaCargaInicial.HasValue);
-                var dados = ObterDados<OrcamentoServicoModel>(DatamartOperacoesEnum.OSorcsrv, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
+                var dados = ObterDados<OrcamentoServicoModel>(DatamartOperacoesEnum.OrcamentoServicos, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
 
                 if (dados.Any())
                 {
@@ -1667,7 +1667,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                             dadosTransmissao.ArquivoJson = JsonConvert.SerializeObject(item, settingsJson);
                             var response = TransmitirObvavex(dadosTransmissao);
 
-                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dataTransmissao, (int)DatamartOperacoesEnum.OSorcsrv, response.IsSuccessful, _marca);
+                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dataTransmissao, (int)DatamartOperacoesEnum.OrcamentoServicos, response.IsSuccessful, _marca);
                             _gerFabricasModulo.RegistrarProcessoFabrica(rpFabricaModel);
 
                             if (parametros.ApiIntegradorLog == "S")
@@ -1689,7 +1689,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
 
                                 if (dataTransmissao.Hour < parametros.DtHorarioCargaFim.Value.Hour)
                                 {
-                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.Atualizacao, (int)DatamartOperacoesEnum.OSorcsrv);
+                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.Atualizacao, (int)DatamartOperacoesEnum.OrcamentoServicos);
                                     _gerFabricasModulo.AtualizarDataCargaInicial(processoFabricaModel);
                                 }
                             }
@@ -1713,7 +1713,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                                 contadorLote = 0;
 
                                 if (count == dados.Count)
-                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.OSorcsrv);
+                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.OrcamentoServicos);
                             }
                         }
                     }
@@ -1721,7 +1721,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             }
             catch (Exception ex)
             {
-                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_DATAMART_OBVAVEX, $"TransmitirOrcaServicos - {ex.Message}"));
+                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.Erro, $"TransmitirOrcaServicos - {ex.Message}"));
             }
 
             return $"StatusDescription: 200 OK,  Retorno: {retorno} Orçamentos de Serviços transmitidas com sucesso.";
@@ -1734,8 +1734,8 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             {
                 Empresa = osDados.Empresa,
                 Revenda = osDados.Revenda,
-                Operacao = DatamartOperacoesEnum.OSorcsrv,
-                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_ORCAMENTO_SERVICO,
+                Operacao = DatamartOperacoesEnum.OrcamentoServicos,
+                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.OrcamentoServicos,
                 Token = token,
                 EndPoint = endpoint,
                 ResultadoEnvio = response,
@@ -1803,7 +1803,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
 
             try
             {
-                if (!ValidaIntegracao(DatamartOperacoesEnum.OSorc))
+                if (!ValidaIntegracao(DatamartOperacoesEnum.Orcamentos))
                     throw new BeltaroException("Integração para Orçamentos não habilitada", null,
                         (int)System.Net.HttpStatusCode.PreconditionFailed);
 
@@ -1813,17 +1813,17 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                 var token = getToken();
                 var endpoint = "sta_orc";
 
-                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica(_marca, DatamartOperacoesEnum.OSorc);
-                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.OSorc);
+                var integradorFabrica = _gerFabricasModulo.ObterDadosOperacaoFabrica(_marca, DatamartOperacoesEnum.Orcamentos);
+                var cargaInicial = HorarioAgendadoCargaInicial(_marca, DatamartOperacoesEnum.Orcamentos);
 
                 if (cargaInicial)
                 {
                     dtaCargaInicial = integradorFabrica?.DtaCargaInicial;
-                    dataCargaInicioIntegracao = integradorFabrica?.DtaInicioIntegracao ?? ObterDataCargaInicial(osDados, DatamartOperacoesEnum.OSorc);
+                    dataCargaInicioIntegracao = integradorFabrica?.DtaInicioIntegracao ?? ObterDataCargaInicial(osDados, DatamartOperacoesEnum.Orcamentos);
                 }
 
                 var query = ObterQueryOrcamentos(cargaInicial, dtaCargaInicial.HasValue);
-                var dados = ObterDados<OrcamentoCapaModel>(DatamartOperacoesEnum.OSorc, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
+                var dados = ObterDados<OrcamentoCapaModel>(DatamartOperacoesEnum.Orcamentos, query, osDados, dtaCargaInicial, dataCargaInicioIntegracao, cargaInicial);
 
                 if (dados.Any())
                 {
@@ -1846,7 +1846,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                             dadosTransmissao.ArquivoJson = JsonConvert.SerializeObject(item, settingsJson);
                             var response = TransmitirObvavex(dadosTransmissao);
 
-                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dataTransmissao, (int)DatamartOperacoesEnum.OSorc, response.IsSuccessful, _marca);
+                            var rpFabricaModel = _gerFabricasModulo.ParseToProcessofabricaModel(osDados, dataTransmissao, (int)DatamartOperacoesEnum.Orcamentos, response.IsSuccessful, _marca);
                             _gerFabricasModulo.RegistrarProcessoFabrica(rpFabricaModel);
 
                             if (parametros.ApiIntegradorLog == "S")
@@ -1868,7 +1868,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
 
                                 if (dataTransmissao.Hour < parametros.DtHorarioCargaFim.Value.Hour)
                                 {
-                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.Atualizacao, (int)DatamartOperacoesEnum.OSorc);
+                                    var processoFabricaModel = _gerFabricasModulo.ParseToProcessoFabricaModel(_marca, osDados, item.Atualizacao, (int)DatamartOperacoesEnum.Orcamentos);
                                     _gerFabricasModulo.AtualizarDataCargaInicial(processoFabricaModel);
                                 }
                             }
@@ -1892,7 +1892,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                                 contadorLote = 0;
 
                                 if (count == dados.Count)
-                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.OSorc);
+                                    RegistrarFinalCargaInicial(DatamartOperacoesEnum.Orcamentos);
                             }
                         }
                     }
@@ -1900,7 +1900,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             }
             catch (Exception ex)
             {
-                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_DATAMART_OBVAVEX, $"TransmitirOrcamentos - {ex.Message}"));
+                GravarLogErro(ParseToSisLogModel(Convert.ToInt32(parametros.Empresa), Convert.ToInt32(parametros.Revenda), EnumListaOperacoesIntegracaoDatamartObvavex.Erro, $"TransmitirOrcamentos - {ex.Message}"));
             }
 
             return $"StatusDescription: 200 OK,  Retorno: {result}  Orçamentos transmitidas com sucesso.";
@@ -1993,8 +1993,8 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             {
                 Empresa = osDados.Empresa,
                 Revenda = osDados.Revenda,
-                Operacao = DatamartOperacoesEnum.OSorc,
-                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.TRANSMISSAO_ORCAMENTO,
+                Operacao = DatamartOperacoesEnum.Orcamentos,
+                OperacaoLog = EnumListaOperacoesIntegracaoDatamartObvavex.Orcamentos,
                 Token = token,
                 EndPoint = endpoint,
                 ResultadoEnvio = response,
@@ -2105,7 +2105,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
             // with that empty text.
             switch (tipoOperacao)
             {
-                case DatamartOperacoesEnum.OSpcs:
+                case DatamartOperacoesEnum.OSPecas:
                     query = @"SELECT PR.DTA_REQUISICAO AS DtCargaInicial FROM OFI_ORDEM_SERVICO OOS
                             INNER JOIN GER_REVENDA GER ON (GER.EMPRESA = OOS.EMPRESA AND GER.REVENDA = OOS.REVENDA)
                             INNER JOIN OFI_ATENDIMENTO OFA ON (OFA.EMPRESA = OOS.EMPRESA AND OFA.REVENDA = OOS.REVENDA AND OFA.CONTATO = OOS.CONTATO AND OFA.ORIGEM = 'O')
@@ -2115,7 +2115,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                             LEFT JOIN CHE_PARAMETRO CHE ON (CHE.EMPRESA = OOS.EMPRESA AND CHE.REVENDA = OOS.REVENDA)
                             WHERE OOS.EMPRESA = :CodEmpresa AND OOS.REVENDA = :CodRevenda ORDER BY PR.DTA_REQUISICAO ASC";
                     break;
-                case DatamartOperacoesEnum.OSsrv:
+                case DatamartOperacoesEnum.Servicos:
                     query = @"SELECT OSO.DTA_INICIO_SERVICO AS DtCargaInicial FROM OFI_ORDEM_SERVICO OOS
                                 INNER JOIN GER_REVENDA GER ON (GER.EMPRESA = OOS.EMPRESA AND GER.REVENDA = OOS.REVENDA)
                                 INNER JOIN OFI_ATENDIMENTO OFA ON (OFA.EMPRESA = OOS.EMPRESA AND OFA.REVENDA = OOS.REVENDA AND OFA.CONTATO = OOS.CONTATO AND OFA.ORIGEM = 'O')
@@ -2134,7 +2134,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                 	            LEFT JOIN CHE_PARAMETRO CHE ON (CHE.EMPRESA = OOS.EMPRESA AND CHE.REVENDA = OOS.REVENDA)
                             WHERE OOS.EMPRESA = :CodEmpresa AND OOS.REVENDA = :CodRevenda";
                     break;
-                case DatamartOperacoesEnum.OSos:
+                case DatamartOperacoesEnum.OrdemServico:
                     var strConcat = DbContext.IsOracle() ? "||" : "+";
                     query = $@"SELECT OFS.DTA_ULTIMA_ALTERACAO As DtCargaInicial FROM OFI_ORDEM_SERVICO OFS
 	                            INNER JOIN OFI_ATENDIMENTO OA ON (OA.EMPRESA = OFS.EMPRESA AND OA.REVENDA = OFS.REVENDA AND OA.CONTATO = OFS.CONTATO)
@@ -2193,12 +2193,12 @@ namespace MelveLin.Fabrica.Cherry.Modulo
 							                        ON (OFS.EMPRESA = OIO.EMPRESA AND OFS.REVENDA = OIO.REVENDA AND OFS.NRO_OS = OIO.NRO_OS)
                                 WHERE OFS.EMPRESA = :CodEmpresa AND OFS.REVENDA = :CodRevenda ORDER BY OFS.DTA_ULTIMA_ALTERACAO	ASC";
                     break;
-                case DatamartOperacoesEnum.OSestpcs:
+                case DatamartOperacoesEnum.EstoquePecas:
                     query = $@"SELECT IIE.DTA_ULTIMA_ALTERACAO AS DtCargaInicial FROM ITC_ITEM_ESTOQUE  IIE 
                         INNER JOIN CHE_PARAMETRO PAR ON (PAR.EMPRESA = IIE.EMPRESA AND PAR.REVENDA = IIE.REVENDA)
                      WHERE IIE.EMPRESA = :CodEmpresa AND IIE.REVENDA = :CodRevenda ORDER BY IIE.DTA_ULTIMA_ALTERACAO ASC";
                     break;
-                case DatamartOperacoesEnum.OSaptm:
+                case DatamartOperacoesEnum.OSApontamentos:
                     query = $@"select CCC.DTA_INICIO AS DtCargaInicial from OFI_CDT CCC
                             inner join CHE_PARAMETRO CP on (CP.EMPRESA = CCC.EMPRESA and CP.REVENDA = CCC.REVENDA)
                             inner join GER_REVENDA GR on (GR.EMPRESA = CP.EMPRESA and GR.REVENDA = CP.REVENDA)
@@ -2212,7 +2212,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                         WHERE CCC.EMPRESA = :CodEmpresa and CCC.REVENDA = :CodRevenda and CCC.SITUACAO = 'F' and CCC.NRO_OS is not null
                         order by CCC.DTA_INICIO, GU.CPF";
                     break;
-                case DatamartOperacoesEnum.OSorcpcs:
+                case DatamartOperacoesEnum.OrcamentoPecas:
                     query = $@"SELECT ORC.DTA_ORCAMENTO AS DtCargaInicial
                               FROM OFI_ORCAMENTO ORC
                                 INNER JOIN OFI_ATENDIMENTO ATE ON (ATE.EMPRESA = ORC.EMPRESA AND ATE.REVENDA = ORC.REVENDA AND ATE.CONTATO = ORC.CONTATO AND ATE.ORIGEM = 'O')
@@ -2233,7 +2233,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                             WHERE ORC.EMPRESA = :CodEmpresa AND ORC.REVENDA = :CodRevenda 
                             ORDER BY ORC.DTA_ORCAMENTO ASC, ORC.NRO_ORCAMENTO ASC";
                     break;
-                case DatamartOperacoesEnum.OSestvei:
+                case DatamartOperacoesEnum.EstoqueVeiculos:
                     query = $@"SELECT FMC.DTA_PROCESSAMENTO DtCargaInicial 
                               FROM FAT_MOVIMENTO_CAPA FMC
                                 INNER JOIN CHE_PARAMETRO PAR ON (PAR.EMPRESA = FMC.EMPRESA AND  PAR.REVENDA = FMC.REVENDA)
@@ -2250,7 +2250,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                                 INNER JOIN VEI_SITUACAO SIT ON (SIT.EMPRESA = VEI.EMPRESA AND SIT.SITUACAO = VEI.SITUACAO AND SIT.LOCALIZACAO = 'E')
                             WHERE FMC.EMPRESA = :CodEmpresa AND FMC.REVENDA = :CodRevenda ORDER BY FMC.DTA_PROCESSAMENTO ASC";
                     break;
-                case DatamartOperacoesEnum.OSorcsrv:
+                case DatamartOperacoesEnum.OrcamentoServicos:
                     query = $@"SELECT ORC.DTA_ORCAMENTO AS DtCargaInicial 
                             FROM OFI_ORCAMENTO ORC 
                                 INNER JOIN OFI_ATENDIMENTO ATE ON (ATE.EMPRESA = ORC.EMPRESA AND ATE.REVENDA = ORC.REVENDA AND ATE.CONTATO = ORC.CONTATO AND ATE.ORIGEM = 'O')
@@ -2261,7 +2261,7 @@ namespace MelveLin.Fabrica.Cherry.Modulo
                             INNER JOIN GER_REVENDA REV ON (REV.EMPRESA = ORC.EMPRESA AND REV.REVENDA = ORC.REVENDA)
                         WHERE ORC.EMPRESA = :CodEmpresa AND ORC.REVENDA = :CodRevenda ORDER BY ORC.DTA_ORCAMENTO ASC";
                     break;
-                case DatamartOperacoesEnum.OSorc:
+                case DatamartOperacoesEnum.Orcamentos:
                     query = $@"SELECT ORC.DTA_ORCAMENTO AS DtCargaInicial
                         FROM OFI_ORCAMENTO ORC
 	                        INNER JOIN CHE_PARAMETRO PAR ON (PAR.EMPRESA = ORC.EMPRESA AND PAR.REVENDA = ORC.REVENDA)
