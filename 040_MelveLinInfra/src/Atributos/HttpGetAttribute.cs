@@ -53,6 +53,17 @@ namespace MelveLin.Infra.Atributos
         {
             HttpAux.AddStatusCode(statusCode, this.StatusCode);
         }
+        /// <summary>
+        /// Versions of the system (VersaoSistema values) the route is enabled for; empty means all.
+        /// </summary>
+        public List<int> VersoesHabilitadas { get; private set; } = new List<int>();
+        public HttpPostBeltaroAttribute(string template, VersaoSistema versao) : this(template, versoesHabilitadas: new[] { (int)versao })
+        { }
+        public HttpPostBeltaroAttribute(string template, int[] statusCode = null, int[] versoesHabilitadas = null) : base(template)
+        {
+            HttpAux.AddStatusCode(statusCode ?? new int[0], this.StatusCode);
+            VersoesHabilitadas.AddRange(versoesHabilitadas ?? new int[0]);
+        }
     }
     /// <summary>
     /// Same as the GET variant, for DELETE.
@@ -74,6 +85,14 @@ namespace MelveLin.Infra.Atributos
         public HttpDeleteBeltaroAttribute(string template, params int[] statusCode) : base(template)
         {
             HttpAux.AddStatusCode(statusCode, this.StatusCode);
+        }
+        /// <summary>
+        /// Versions of the system (VersaoSistema values) the route is enabled for; empty means all.
+        /// </summary>
+        public List<int> VersoesHabilitadas { get; private set; } = new List<int>();
+        public HttpDeleteBeltaroAttribute(string template, VersaoSistema versao) : base(template)
+        {
+            VersoesHabilitadas.Add((int)versao);
         }
     }
     /// <summary>
@@ -97,6 +116,21 @@ namespace MelveLin.Infra.Atributos
         {
             HttpAux.AddStatusCode(statusCode, this.StatusCode);
         }
+        /// <summary>
+        /// Versions of the system (VersaoSistema values) the route is enabled for; empty means all.
+        /// </summary>
+        public List<int> VersoesHabilitadas { get; private set; } = new List<int>();
+        public HttpPutBeltaroAttribute(string template, VersaoSistema versao) : base(template)
+        {
+            VersoesHabilitadas.Add((int)versao);
+        }
+    }
+    /// <summary>
+    /// System versions a route can be restricted to (value: major * 100 + minor).
+    /// </summary>
+    public enum VersaoSistema
+    {
+        VERSAO_4_12 = 412
     }
     static class HttpAux
     {
