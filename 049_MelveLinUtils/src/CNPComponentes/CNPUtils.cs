@@ -611,15 +611,7 @@ namespace MelveLin.Utils.CNPComponentes
             return Regex.Replace(semAcento, @"[^A-Za-z0-9\s]", "", RegexOptions.None, TimeSpan.FromMilliseconds(100));
         }
 
-        private static string RemoveAcentos(string texto)
-        {
-            var normalizado = texto.Normalize(NormalizationForm.FormD);
-            var sb = new StringBuilder();
-            foreach (var c in normalizado)
-                if (CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark)
-                    sb.Append(c);
-            return sb.ToString().Normalize(NormalizationForm.FormC);
-        }
+        private static string RemoveAcentos(string texto) => MelveLin.Utils.Extensions.StringExtensions.RemoveAcento(texto);
 
         /// <summary>
         /// Removes accents and the characters that break a ';' separated file line (';', quotes,
