@@ -1,8 +1,8 @@
 using ClosedXML.Excel;
+using Newtonsoft.Json.Linq;
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 
 namespace MelveLin.Utils.Excel
 {
@@ -17,28 +17,26 @@ namespace MelveLin.Utils.Excel
             using var workbook = new XLWorkbook();
             var planilha = workbook.Worksheets.Add("Planilha1");
 
-            var primeiro = dados?.FirstOrDefault(x => x != null);
-            if (primeiro != null)
+            // The records come from the request body as JSON objects (JObject) or from code as plain objects.
+            var registros = (dados ?? new object[0]).Where(x => x != null).Select(x => x as JObject ?? JObject.FromObject(x)).ToList();
+            if (registros.Count > 0)
             {
-                var propriedades = primeiro.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                                           .Where(p => p.GetIndexParameters().Length == 0)
-                                           .ToArray();
+                var colunas = registros[0].Properties().Select(p => p.Name).ToList();
 
-                for (int coluna = 0; coluna < propriedades.Length; coluna++)
+                for (int coluna = 0; coluna < colunas.Count; coluna++)
                 {
-                    planilha.Cell(1, coluna + 1).Value = propriedades[coluna].Name;
+                    planilha.Cell(1, coluna + 1).Value = colunas[coluna];
                 }
                 planilha.Row(1).Style.Font.Bold = true;
 
                 int linha = 2;
-                foreach (var registro in dados.Where(x => x != null))
+                foreach (var registro in registros)
                 {
-                    for (int coluna = 0; coluna < propriedades.Length; coluna++)
+                    for (int coluna = 0; coluna < colunas.Count; coluna++)
                     {
-                        // A record of another type leaves the cells of the properties it lacks empty.
-                        var propriedade = registro.GetType().GetProperty(propriedades[coluna].Name);
-                        var valor = propriedade?.GetValue(registro);
-                        planilha.Cell(linha, coluna + 1).Value = XLCellValue.FromObject(valor);
+                        // A record without one of the columns leaves its cell empty.
+                        var valor = registro[colunas[coluna]];
+                        planilha.Cell(linha, coluna + 1).Value = XLCellValue.FromObject(valor is JValue simples ? simples.Value : valor?.ToString());
                     }
                     linha++;
                 }
