@@ -437,7 +437,7 @@ namespace MelveLin.DTO.Models.Geral
             this.ContadorSubs = registroBase.ContadorSubs;
             this.EnviadoSvt = registroBase.EnviadoSvt;
             this.ConsiderarPiscofinsXml = registroBase.ConsiderarPiscofinsXml;
-            this.DtaCancelamentoNotaLorrivia = registroBase.DtaCancelamentoNotaLorrivia;
+            this.DtaCancelamentoNotaNissandi = registroBase.DtaCancelamentoNotaNissandi;
             this.SubstPiscofinsPeca = registroBase.SubstPiscofinsPeca;
             this.IntegradoApi = registroBase.IntegradoApi;
             this.ValSestSenatCte = registroBase.ValSestSenatCte;

@@ -2,18 +2,6 @@ using System.ComponentModel.DataAnnotations;
 
 namespace MelveLin.DTO.Models.Veiculo
 {
-    /// <summary>
-    /// Numbering starts at 1, so a default value of 0 matches no named member.
-    /// </summary>
-    public enum QuebraOpcoes
-    {
-        DiaUtil = 1,
-        MesUtil,
-        DiaCorrido,
-        MesCorrido,
-        Nenhuma
-    }
-
     public class ParametrosConsultaPropostaPorFinanceira
     {
         [Required]

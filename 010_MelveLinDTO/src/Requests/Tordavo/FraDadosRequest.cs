@@ -317,7 +317,7 @@ namespace MelveLin.DTO.Requests.Tordavo
             // 25. The configured value is used as is, even when it is 0. Every constructor shown
             // assigns PageSize before calling this, so the initial 10 never decides the result for
             // them.
-            PageSize = PageSize > 0 ? PageSize : fraParametroComunicacao.PageSizeConsultaApi;
+            PageSize = PageSize > 0 ? PageSize : System.Convert.ToInt32(fraParametroComunicacao.PageSizeConsultaApi);
         }
 
     }
