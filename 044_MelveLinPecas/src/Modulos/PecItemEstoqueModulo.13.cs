@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
+using IntegracaoWMSModel = MelveLin.DTO.Models.Pecas.IntegracaoWMSModel;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
@@ -16,13 +17,10 @@ using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Geral;
 using Newtonsoft.Json;
 using MaskFormatter = MelveLin.Utils.Geral.MaskFormatter;
-using DAB = MelveLin.Utils.CNPComponentes.DAB;
 using MelveLin.DTO.Models.GestaoMateriaisConsumo;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Oficina.Modulos;
-using PecEstLogModel = MelveLin.DTO.Models.Oficina.PecEstoqueLogModel;
 using MelveLin.CRM.Modulos;
-using SegurancaBusinessRules = MelveLin.Geral.Modulos.SegurancaBusinessRules;
 
 namespace MelveLin.Pecas.Modulos
 {

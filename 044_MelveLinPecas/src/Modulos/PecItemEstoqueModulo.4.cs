@@ -19,7 +19,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Infra;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Utils;
-using AtendimentoModel = MelveLin.DTO.Models.Oficina.AtendimentoModel;
 using Dapper;
 
 #endregion

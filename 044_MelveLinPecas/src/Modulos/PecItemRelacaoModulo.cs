@@ -40,7 +40,7 @@ namespace MelveLin.Pecas.Modulos
 			
 			// Callers learn the outcome only from the returned message; zero affected rows is not
 			// raised as an error.
-			if (DbContext.Execute(sql, registro, transaction: transaction, auditar: true) > 0)
+			if (DbContext.Execute(sql, registro, transaction: transaction) > 0)
 				return "Registro gravado com sucesso";
 
 			return "Nenhum registro foi gravado";
@@ -57,7 +57,7 @@ namespace MelveLin.Pecas.Modulos
 
 			// Unlike the other writes this takes no transaction, so it runs outside any
 			// transaction the caller has open.
-			if (DbContext.Execute(sql, new PecItemRelacaoUpdateModel(registro, identificadorRegistro), auditar: true) > 0)
+			if (DbContext.Execute(sql, new PecItemRelacaoUpdateModel(registro, identificadorRegistro)) > 0)
 				return "Registro atualizado com sucesso";
 
 			return "Nenhum registro foi atualizado";
@@ -81,7 +81,7 @@ namespace MelveLin.Pecas.Modulos
                             where EMPRESA = :EmpresaOriginal
                              and ITEM_ESTOQUE = :ItemEstoqueOriginal";
 
-            if (DbContext.Execute(sql, new { itemEstoque, EmpresaOriginal = identificadorRegistro.Empresa, ItemEstoqueOriginal = identificadorRegistro.ItemEstoque }, transaction: transaction, auditar: true) > 0)
+            if (DbContext.Execute(sql, new { itemEstoque, EmpresaOriginal = identificadorRegistro.Empresa, ItemEstoqueOriginal = identificadorRegistro.ItemEstoque }, transaction: transaction) > 0)
                 return "Registro atualizado com sucesso";
 
             return "Nenhum registro foi atualizado";

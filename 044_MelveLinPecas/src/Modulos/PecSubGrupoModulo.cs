@@ -95,7 +95,7 @@ namespace MelveLin.Pecas.Modulos
                     " AND EMPRESA = :empresa ";
             }
 
-            return DbContext.ExecuteScalar<string>(sql, parametros: new { empresa = empresa }, transaction);
+            return DbContext.ExecuteScalar<string>(sql, parameters: new { empresa = empresa }, transaction);
         }
 
         /// <summary>

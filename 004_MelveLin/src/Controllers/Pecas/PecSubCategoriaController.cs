@@ -1,5 +1,6 @@
 using MelveLin.ExceptionManager;
 using MelveLin.Pecas.Model;
+using MelveLin.DTO.Models;
 using MelveLin.Pecas.Modulos;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
