@@ -19,7 +19,6 @@ using MelveLin.Utils;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Interfaces.Pecas;
-using Pagamento = MelveLin.DTO.Models.Pecas.Compartilhado.Pagamento;
 using MelveLin.DTO.Interfaces.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Pecas.Compartilhado;

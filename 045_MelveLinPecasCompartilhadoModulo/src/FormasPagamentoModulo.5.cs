@@ -8,7 +8,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using Core = MelveLin.DTO.Models.Pecas.Compartilhado;
-using ModelCredicardSitef = MelveLin.DTO.Models.Pecas.PecPacPedPecas.PecCredicardSitefRedeModel;
 
 namespace MelveLin.Pecas.Compartilhado.Modulos
 {

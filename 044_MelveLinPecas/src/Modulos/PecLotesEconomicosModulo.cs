@@ -67,9 +67,9 @@ namespace MelveLin.Pecas.Modulos
             var obj = new { EMPRESA = empresa };
 
             return DbContext.ObterLista<PecLotesEconomicoModel>(
-                query: query,
-                objetoParam: obj,
-                dbTransaction: transaction
+                sqlCommand: query,
+                parameters: obj,
+                transaction: transaction
             );
         }
 
@@ -85,9 +85,9 @@ namespace MelveLin.Pecas.Modulos
             };
 
             return DbContext.Obter<PecLotesEconomicoModel>(
-                query: query,
-                objetoParam: obj,
-                dbTransaction: transaction
+                sqlCommand: query,
+                parameters: obj,
+                transaction: transaction
             );
         }
 
@@ -240,9 +240,9 @@ namespace MelveLin.Pecas.Modulos
             var query = "SELECT EMPRESA AS empresa, COD_LOTE as codLote FROM PEC_LOTE_ECONOMICO WHERE EMPRESA = :empresa AND COD_LOTE = :codLote";
 
             return DbContext.Obter<PecLotesEconomicoModel>(
-                query: query,
-                objetoParam: new { empresa = empresa, codLote = codLote },
-                dbTransaction: transaction
+                sqlCommand: query,
+                parameters: new { empresa = empresa, codLote = codLote },
+                transaction: transaction
             ) != null;
         }
 
@@ -324,8 +324,8 @@ namespace MelveLin.Pecas.Modulos
                                  ORDER BY COD_LOTE";
 
             return DbContext.ObterLista<PecLotesEconomicoDropDownModel>(
-                query: query,
-                objetoParam: new { empresa = empresa }
+                sqlCommand: query,
+                parameters: new { empresa = empresa }
             );
         }
     }

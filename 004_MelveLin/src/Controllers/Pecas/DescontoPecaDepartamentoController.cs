@@ -1,6 +1,7 @@
 using MelveLin.DTO.Models.Geral;
 using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Pecas;
+using MelveLin.DTO.Models.Oficina.NfRemessaCampo;
 using MelveLin.DTO.Results.Pecas;
 using MelveLin.ExceptionManager;
 using Microsoft.AspNetCore.Mvc;

@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Requests.BeltaroAutoIntegrador;
 using MelveLin.DTO.Responses.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Abstracoes;
 using MelveLin.Infra.Atributos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Modulos.Faturamento;

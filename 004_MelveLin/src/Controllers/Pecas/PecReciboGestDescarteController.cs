@@ -1,4 +1,3 @@
-using MelveLin.DTO.EnumeradoresInternos.Pecas;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils.CNPComponentes;

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Padroes;
 using MelveLin.ExceptionManager;
 using MelveLin.Filters;
 using MelveLin.Recapagem.Modulos;

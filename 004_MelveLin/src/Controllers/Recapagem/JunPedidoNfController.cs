@@ -1,4 +1,3 @@
-using MelveLin.DTO.Models.Clientes;
 using MelveLin.DTO.Models.Recapagem;
 using MelveLin.ExceptionManager;
 using MelveLin.Recapagem;

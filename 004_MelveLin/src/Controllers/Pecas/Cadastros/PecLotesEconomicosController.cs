@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Pecas.Modulos;
-using MelveLin.Seguranca.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;

@@ -1,6 +1,7 @@
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
+using MelveLin.DTO.Models.Updates;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Financeiro.Modulo;

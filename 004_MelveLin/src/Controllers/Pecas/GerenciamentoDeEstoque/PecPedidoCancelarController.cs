@@ -1,4 +1,3 @@
-using MelveLin.DTO.Common;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Pecas.Modulos;

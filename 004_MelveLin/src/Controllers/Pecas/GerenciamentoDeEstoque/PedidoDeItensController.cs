@@ -1,5 +1,4 @@
 using MelveLin.Application.Pecas.Modulo;
-using MelveLin.DTO.Common;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Pecas.Modulos;
