@@ -4,7 +4,7 @@ using System.Diagnostics;
 
 namespace MelveLin.ExceptionManager
 {
-    public class BeltaroException : Exception
+    public partial class BeltaroException : Exception
     {
         /// <summary>
         /// Stays null unless a non-null parametros is passed in.

@@ -66,16 +66,16 @@ public class FatClienteLGPDModulo : BaseModulo
 
             switch (formaAtendimento.ToUpper().ToEnum<TipoAtendimentoCliente>())
             {
-                case TipoAtendimentoCliente.Balcão:
+                case TipoAtendimentoCliente.RecepcaoPecas:
                     // The flag is released only when it is set and its text equals the description
                     // of EnumSimNao.Sim. A null flag or any other value keeps the customer
                     // blocked.
                     clienteDisponivelLGPD = fatClienteLGPD.LiberaAtendBalcao.HasValue && fatClienteLGPD.LiberaAtendBalcao.ToString() == EnumSimNao.Sim.ObterDescricao();
                     break;
-                case TipoAtendimentoCliente.Oficina:
+                case TipoAtendimentoCliente.RecepcaoOfi:
                     clienteDisponivelLGPD = fatClienteLGPD.LiberaAtendOficina.HasValue && fatClienteLGPD.LiberaAtendOficina.ToString() == EnumSimNao.Sim.ObterDescricao();
                     break;
-                case TipoAtendimentoCliente.Veículos:
+                case TipoAtendimentoCliente.AtendimentoCliente:
                     clienteDisponivelLGPD = fatClienteLGPD.LiberaAtendVeiculos.HasValue && fatClienteLGPD.LiberaAtendVeiculos.ToString() == EnumSimNao.Sim.ObterDescricao();
                     break;
                 default:
@@ -319,7 +319,7 @@ public class FatClienteLGPDModulo : BaseModulo
             throw new BeltaroException(String.Format("Diretório [{0}] não existe.", dirBase));
         }
 
-        var baseDirectory = CNPComponentes.FileUtils.IncludeTrailingPathDelimiter(dirBase) + "LGPD\\";
+        var baseDirectory = Utils.FENLEMEXComponentes.FileUtils.IncludeTrailingPathDelimiter(dirBase) + "LGPD\\";
 
         // The folder name is company-branch-customer; for example, company 1, branch 2 and
         // customer 345 give "...\LGPD\1-2-345".
@@ -452,11 +452,11 @@ public class FatClienteLGPDModulo : BaseModulo
             {
                 // The legal-person document is padded on the left with zeros to 14 digits; for
                 // example, "123" becomes eleven zeros followed by 123.
-                linha = SubstituiCampo(linha, "<CNPJCPF-CLIENTE>", CNPComponentes.CNPUtils.FormataCampo(dadosIdentidadeCliente.CnpjCpf, 14, AlinhamentoEnum.Direita, "0"));
+                linha = SubstituiCampo(linha, "<CNPJCPF-CLIENTE>", Utils.CNPComponentes.CNPUtils.FormataCampo(dadosIdentidadeCliente.CnpjCpf, 14, AlinhamentoEnum.Direita, "0"));
             }
             else
             {
-                linha = SubstituiCampo(linha, "<CNPJCPF-CLIENTE>", CNPComponentes.CNPUtils.FormataCPF(dadosIdentidadeCliente.CnpjCpf));
+                linha = SubstituiCampo(linha, "<CNPJCPF-CLIENTE>", Utils.CNPComponentes.CNPUtils.FormataCPF(dadosIdentidadeCliente.CnpjCpf));
             }
 
             linha = SubstituiCampo(linha, "<IERG-CLIENTE>", $"{dadosIdentidadeCliente.Ierg}");

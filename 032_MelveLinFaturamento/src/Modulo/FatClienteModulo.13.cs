@@ -315,6 +315,27 @@ namespace MelveLin.Faturamento.Modulo
         }
 
         /// <summary>
+        /// The checks shared by the insert (inclusao true) and the update of a client: required fields,
+        /// the two CEPs, the discount; for dealers using Drabetix DI, the Drabetix data of a new client, or
+        /// of an existing one that already has activity.
+        /// </summary>
+        private void ValidaDadosClienteGeral(FatClienteRequestModel request, bool inclusao)
+        {
+            CamposEmBranco(request.Registro);
+            ValidaCepEntrega(request.Registro);
+            ValidaCepCobranca(request.Registro);
+            ValidaPctDesconto(request);
+
+            if (MarcaUsoDrabetix(request))
+            {
+                if (inclusao)
+                    ValidaDadosClienteDrabetix(request);
+                else
+                    ClienteDrabetixDIPossuiMovimento(request);
+            }
+        }
+
+        /// <summary>
         /// Clients of type 'P' are exempt. Every other problem is collected first and reported in a
         /// single exception, so the user sees all missing fields at once instead of one at a time.
         /// </summary>

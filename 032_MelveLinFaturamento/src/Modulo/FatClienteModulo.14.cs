@@ -484,9 +484,9 @@ namespace MelveLin.Faturamento.Modulo
                                 Empresa = request.Empresa,
                                 Revenda = request.Revenda,
                                 Descricao = $"Alteração no cadastro do cliente: {request.Registro.Cliente}",
-                                Processo = DTO.Models.SisLog.EnumListaProcessos.clienteCadastro,
-                                Operacao = DTO.Models.SisLog.EnumTipoProcesso.Alteracao
-                            }, DTO.Models.SisLog.EnumListaSeveridades.DevolverDados);
+                                Processo = DTO.Models.SisLog.EnumListaProcessos.ScaniaScrm,
+                                Operacao = (int)DTO.Models.SisLog.EnumListaOperacoesScaniaScrm.AtualizacaoCliente
+                            }, DTO.Models.SisLog.EnumListaSeveridades.Notificacao);
                         }
                     }
                 }
@@ -504,9 +504,9 @@ namespace MelveLin.Faturamento.Modulo
                             Empresa = request.Empresa,
                             Revenda = request.Revenda,
                             Descricao = $"Incluído novo cliente: {request.Registro.Cliente}",
-                            Processo = DTO.Models.SisLog.EnumListaProcessos.clienteCadastro,
-                            Operacao = DTO.Models.SisLog.EnumTipoProcesso.Inclusao
-                        }, DTO.Models.SisLog.EnumListaSeveridades.DevolverDados);
+                            Processo = DTO.Models.SisLog.EnumListaProcessos.ScaniaScrm,
+                            Operacao = (int)DTO.Models.SisLog.EnumListaOperacoesScaniaScrm.InclusaoCliente
+                        }, DTO.Models.SisLog.EnumListaSeveridades.Notificacao);
                     }
                 }
 

@@ -334,12 +334,12 @@ namespace MelveLin.Faturamento.Modulo
                 // value is trimmed before its check digits are validated.
                 if (parametros.Cliente.Tppessoa == "F")
                 {
-                    if (!CNPComponentes.CNPUtils.CPFValido(parametros.Cliente.Cgccpf.Trim()))
+                    if (!Utils.CNPComponentes.CNPUtils.CPFValido(parametros.Cliente.Cgccpf.Trim()))
                         errors.AddMessage("CPF do cliente inválido.");
                 }
                 else
                 {
-                    if (!CNPComponentes.CNPUtils.CGCValido(parametros.Cliente.Cgccpf.Trim()))
+                    if (!Utils.CNPComponentes.CNPUtils.CGCValido(parametros.Cliente.Cgccpf.Trim()))
                         errors.AddMessage("CNPJ do cliente inválido.");
                 }
             }
@@ -510,11 +510,11 @@ namespace MelveLin.Faturamento.Modulo
                                    A.BAIRRO_ENTREGA Bairro, 
                                    A.FISJUR Tppessoa, 
                                    A.FORMA_CONTATO_PREFERIDA FormaContato, 
-                                   ({CNPComponentes.CNPUtils.MontaSQLReplicate("0", "B.CGC", 14, DbContext.IsOracle())}) Cgccpf, 
+                                   ({Utils.CNPComponentes.CNPUtils.MontaSQLReplicate("0", "B.CGC", 14, DbContext.IsOracle())}) Cgccpf, 
                                    B.DTA_FUNDACAO DataNascimento
                               from FAT_CLIENTE A, FAT_PESSOA_JURIDICA B 
                              where A.CLIENTE = B.CLIENTE 
-                               and ({CNPComponentes.CNPUtils.MontaSQLReplicate("0", "B.CGC", 14, DbContext.IsOracle())}) = :CGC
+                               and ({Utils.CNPComponentes.CNPUtils.MontaSQLReplicate("0", "B.CGC", 14, DbContext.IsOracle())}) = :CGC
                             ";
 
             return DbContext.ObterLista<ClienteCheckinModel>(sql, new { CGC = cgc });

@@ -195,9 +195,10 @@ public partial class FatClienteModulo : BaseModulo {
                             // because each one overwrites the previous value.
                             for (int idx = 0; idx < Cliente.Telefones.Count; idx++)
                             {
-                                switch(Cliente.Telefones[idx].TipoTelefone)
+                                // TipoTelefone comes as text: the number or the name of TelefonesResult.
+                                switch(Enum.TryParse(Cliente.Telefones[idx].TipoTelefone, out TelefonesResult tipoTelefone) ? tipoTelefone : default)
                                 {
-                                    case TelefonesResult.Telefone:
+                                    case TelefonesResult.Residencial:
                                         ClienteDms.DddTelefone = Cliente.Telefones[idx].Ddd;
                                         ClienteDms.Telefone = Cliente.Telefones[idx].Telefone;
                                         break;
@@ -611,17 +612,17 @@ public partial class FatClienteModulo : BaseModulo {
             
             var tipoPessoa = this.DbContext.ExecuteScalar<string>(sql, new { cliente = cliente });
 
-            // Any FISJUR value that matches neither E nor F, null included, is treated as J.
-            if (tipoPessoa == TipoPessoaEnum.E.ObterDescricao())
+            // Any FISJUR value that matches neither O nor F, null included, is treated as J.
+            if (tipoPessoa == TipoPessoaEnum.Outras.ObterDescricao())
             {
-                return TipoPessoaEnum.E;
+                return TipoPessoaEnum.Outras;
             }
-            else if (tipoPessoa == TipoPessoaEnum.F.ObterDescricao())
+            else if (tipoPessoa == TipoPessoaEnum.Fisica.ObterDescricao())
             {
-                return TipoPessoaEnum.F;
+                return TipoPessoaEnum.Fisica;
             }
 
-            return TipoPessoaEnum.J;
+            return TipoPessoaEnum.Juridica;
         }
 
         /// <summary>

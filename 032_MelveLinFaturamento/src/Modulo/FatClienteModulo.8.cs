@@ -113,9 +113,9 @@ namespace MelveLin.Faturamento.Modulo
         public bool ObterNotasCliente(int pCliente)
         {
             // Oracle and SQL Server need different syntax to limit the result to one row.
-            var tiposql = DbContext.IsOracle() ? TipoSql.ORACLE : TipoSql.SQLSERVER;
+            var tiposql = DbContext.IsOracle() ? Infra.Enum.TipoBanco.Oracle : Infra.Enum.TipoBanco.SqlServer;
             var query = "";
-            if (tiposql == TipoSql.ORACLE)
+            if (tiposql == Infra.Enum.TipoBanco.Oracle)
             {
                 query = $@"select FMC.EMPRESA, FTI.EMPRESA              
                         from FIN_TITULO FTI, FAT_MOVIMENTO_CAPA FMC
@@ -444,7 +444,7 @@ namespace MelveLin.Faturamento.Modulo
                 cmdTxtBuilder.Append(" WHERE NOME = :Nome ");
             }
 
-            return new SQLPaginacao().SQLPaginationExecute(
+            return new SQLPaginacao().SQLPaginationExecute<FatClientePaginadoFiltro, FatClientePaginadoDadosAdicionais, FatClientePaginadoResultado>(
                     request: request,
                     commandText: cmdTxtBuilder.ToString(),
                     temParametrosCommandText: !String.IsNullOrEmpty(request?.DadosAdicionais?.Nome),

@@ -158,7 +158,7 @@ namespace MelveLin.Faturamento.Modulo
             }
             if (request.TipoPessoa != null)
             {
-                switch (request.TipoPessoa)
+                switch ((TipoPessoa?)request.TipoPessoa)
                 {
                     case TipoPessoa.Fisica:
                         where += " and FC.FISJUR = 'F' ";

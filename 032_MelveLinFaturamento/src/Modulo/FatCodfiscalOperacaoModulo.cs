@@ -421,7 +421,7 @@ namespace MelveLin.Faturamento.Modulo
             }
 
             // Calculo do ICMS Retido
-            if (estPecasSt && !DoubleExtensions.IsEqual(PctIcmsRetido, 0.0, 1E-06f) && !DoubleExtensions.IsEqual(margemLucro, 0.0, 1E-06f) && (entradaSaida == 'E') && fICMSRetidoSTRecolher)
+            if (estPecasSt && !Utils.Extensions.DoubleExtensions.IsEqual(PctIcmsRetido, 0.0, 1E-06f) && !Utils.Extensions.DoubleExtensions.IsEqual(margemLucro, 0.0, 1E-06f) && (entradaSaida == 'E') && fICMSRetidoSTRecolher)
             {
                 // Example: value 1000 with margin 30 gives an ST base of 1300.00.
                 baseIcmsRet = CNPUtils.SimpleRoundTo(valorItem + (valorItem * (margemLucro / 100)), -2);
@@ -447,7 +447,7 @@ namespace MelveLin.Faturamento.Modulo
                     basePis = valorBaseIcms * (pctPis / 100);
                     basePis = CNPUtils.SimpleRoundTo(basePis, -2);
                 }
-                else if (DoubleExtensions.IsEqual(pctPis, 100, 1E-06f))
+                else if (Utils.Extensions.DoubleExtensions.IsEqual(pctPis, 100, 1E-06f))
                 {
                     basePis = valorItem;
                 }
@@ -466,7 +466,7 @@ namespace MelveLin.Faturamento.Modulo
                     baseCofins = valorBaseIcms * (pctCofins / 100);
                     baseCofins = CNPUtils.SimpleRoundTo(baseCofins, -2);
                 }
-                else if (DoubleExtensions.IsEqual(pctCofins, 100, 1E-06f))
+                else if (Utils.Extensions.DoubleExtensions.IsEqual(pctCofins, 100, 1E-06f))
                 {
                     baseCofins = valorItem;
                 }

@@ -24,7 +24,7 @@ namespace MelveLin.Faturamento.Modulo
             // Dates are written into the SQL as literals rather than bound as parameters. The
             // literal syntax differs between SQL Server and Oracle, so the engine name is worked
             // out once here and passed to every DataPSql call below.
-            string vDataBaseName = DbContext.IsSqlServer() ? AmbienteBancoEnum.SQLSERVER.ToString() : AmbienteBancoEnum.ORACLE.ToString();
+            string vDataBaseName = DbContext.IsSqlServer() ? Infra.Enum.TipoBanco.SqlServer.ToString() : Infra.Enum.TipoBanco.Oracle.ToString();
             // Each optional filter adds its own " AND ..." fragment. The fragments are placed
             // after the fixed conditions of the main query, so each must start with AND.
             string where = "";

@@ -85,7 +85,7 @@ namespace MelveLin.Faturamento.Modulo
             // Mechanic codes pass through the integer sanitiser before being inlined. Service
             // types and category keys are likewise inlined through their helpers, never bound.
             if (!parametros.Mecanico.IsNullOrEmpty())
-                sql += " AND OSO.MECANICO IN (" + CNPUtils.SQLHigenizaInParametroInt(parametros.Mecanico, "Mecanico", optionalComa: ",") + ")";
+                sql += " AND OSO.MECANICO IN (" + CNPUtils.SQLHigenizaInParametroInt(parametros.Mecanico, "Mecanico", separadorSaida: ",") + ")";
 
             if (!parametros.TipoServico.IsNullOrEmpty())
                 sql += " AND OSO.TIPO_SERVICO IN (" + CNPUtils.RetornaFiltroStringParaIn(parametros.TipoServico) + ")";

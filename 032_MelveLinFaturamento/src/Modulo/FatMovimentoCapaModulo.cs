@@ -1,4 +1,5 @@
 using MelveLin.DTO.Interfaces.Faturamento;
+using MelveLin.Geral;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
@@ -34,5 +35,16 @@ namespace MelveLin.Faturamento.Modulo
         public FatMovimentoCapaModulo() : this(null)
         {
         }
+
+        public FatMovimentoCapaModulo(IMelveLinDbContext dbContext) : base(dbContext)
+        {
+        }
+
+        private readonly FuncoesGerais _funcoesGerais = new FuncoesGerais();
+
+        /// <summary>
+        /// Start of the reads of one header row into FatMovimentoCapaDadosModel; the callers add the WHERE.
+        /// </summary>
+        private const string SelectFatMovimentoCapa = "SELECT * FROM FAT_MOVIMENTO_CAPA";
     }
 }

@@ -32,7 +32,7 @@ namespace MelveLin.DTO.Models.CRM
         public bool UsaPeriodoTroca { get; set; }
         public bool UsaIntegracaoSap { get; set; }
         public bool UtilizaMyLorneren { get; set; }
-        public string LblFonePrincipalVisivel { get; set; }
+        public bool LblFonePrincipalVisivel { get; set; }
         public bool BtnAlertaHabilita { get; set; }
         public bool BtnOrigemHabilita { get; set; }
         public bool BtnSociosHabilita { get; set; }
@@ -61,51 +61,51 @@ namespace MelveLin.DTO.Models.CRM
         public bool TstTurfViewVisivel { get; set; }
         public bool MarcaUsoDrabetix { get; set; }
         public bool UsuarioGrupoAdministradores { get; set; }
-        public string EdtCodigosPagtoIrReinfHabilita { get; set; }
-        public string EdtTipoServicoReinfHabilita { get; set; }
-        public string BtnPeriodoTrocaHabilita { get; set; }
-        public string BtnChavesPixHabilita { get; set; }
-        public string BtnConjugeHabilita { get; set; }
-        public string BtnDependentesHabilita { get; set; }
-        public string BtnExcluirDependenteHabilita { get; set; }
-        public string EdtPctIssqnRetidoHabilita { get; set; }
-        public string Label39Habilita { get; set; }
-        public string EdtPrecoGarantiaPecasHabilita { get; set; }
-        public string Label192Habilitado { get; set; }
-        public string EdtTrocaFrotaHabilitado { get; set; }
-        public string EdtTamanhoFrotaHabilitado { get; set; }
-        public string EdtSegmentoHabilita { get; set; }
-        public string EdtEMailTrabalhoHabilita { get; set; }
-        public string EdtTelefoneHabilita { get; set; }
-        public string EdtRamalHabilita { get; set; }
-        public string EdtDddFaxHabilita { get; set; }
-        public string EdtFaxHabilita { get; set; }
-        public string EdtRamalFaxHabilita { get; set; }
-        public string EdtPaisCelularHabilita { get; set; }
-        public string EdtDddCelularHabilita { get; set; }
-        public string EdtCelularHabilita { get; set; }
-        public string LblFilNumeroDnVisivel { get; set; }
-        public string EdtFilNumeroDnVisivel { get; set; }
-        public string ChkOuroFilVisivel { get; set; }
-        public string ChkPrataFilVisivel { get; set; }
-        public string ChkBronzeFilVisivel { get; set; }
-        public string EdtCodAriVisivel { get; set; }
-        public string LblCodInstalacaoAnpVisivel { get; set; }
-        public string EdtCodInstalacaoAnpVisivel { get; set; }
-        public string LblAtivEcoAnpVisivel { get; set; }
-        public string EdtCodAtivEcoAnpVisivel { get; set; }
-        public string LblSitCreditoSapVisivel { get; set; }
-        public string EdtClienteFordVisivel { get; set; }
-        public string EdtClienteCitroenVisivel { get; set; }
-        public string EdtHogVisivel { get; set; }
-        public string LblPercHogVisivel { get; set; }
-        public string LblValidadeHogVisivel { get; set; }
-        public string EdtHogPerDescVisivel { get; set; }
-        public string EdtDtaValidadeCartaoHogVisivel { get; set; }
-        public string EdtDtaTransmDbmVisivel { get; set; }
-        public string EdtFonePrincipalVisivel { get; set; }
-        public string TabComplementoVisivel { get; set; }
-        public string TabOutrasInfoVisivel { get; set; }
-        public string TabCreditoVisivel { get; set; }
+        public bool EdtCodigosPagtoIrReinfHabilita { get; set; }
+        public bool EdtTipoServicoReinfHabilita { get; set; }
+        public bool BtnPeriodoTrocaHabilita { get; set; }
+        public bool BtnChavesPixHabilita { get; set; }
+        public bool BtnConjugeHabilita { get; set; }
+        public bool BtnDependentesHabilita { get; set; }
+        public bool BtnExcluirDependenteHabilita { get; set; }
+        public bool EdtPctIssqnRetidoHabilita { get; set; }
+        public bool Label39Habilita { get; set; }
+        public bool EdtPrecoGarantiaPecasHabilita { get; set; }
+        public bool Label192Habilitado { get; set; }
+        public bool EdtTrocaFrotaHabilitado { get; set; }
+        public bool EdtTamanhoFrotaHabilitado { get; set; }
+        public bool EdtSegmentoHabilita { get; set; }
+        public bool EdtEMailTrabalhoHabilita { get; set; }
+        public bool EdtTelefoneHabilita { get; set; }
+        public bool EdtRamalHabilita { get; set; }
+        public bool EdtDddFaxHabilita { get; set; }
+        public bool EdtFaxHabilita { get; set; }
+        public bool EdtRamalFaxHabilita { get; set; }
+        public bool EdtPaisCelularHabilita { get; set; }
+        public bool EdtDddCelularHabilita { get; set; }
+        public bool EdtCelularHabilita { get; set; }
+        public bool LblFilNumeroDnVisivel { get; set; }
+        public bool EdtFilNumeroDnVisivel { get; set; }
+        public bool ChkOuroFilVisivel { get; set; }
+        public bool ChkPrataFilVisivel { get; set; }
+        public bool ChkBronzeFilVisivel { get; set; }
+        public bool EdtCodAriVisivel { get; set; }
+        public bool LblCodInstalacaoAnpVisivel { get; set; }
+        public bool EdtCodInstalacaoAnpVisivel { get; set; }
+        public bool LblAtivEcoAnpVisivel { get; set; }
+        public bool EdtCodAtivEcoAnpVisivel { get; set; }
+        public bool LblSitCreditoSapVisivel { get; set; }
+        public bool EdtClienteFordVisivel { get; set; }
+        public bool EdtClienteCitroenVisivel { get; set; }
+        public bool EdtHogVisivel { get; set; }
+        public bool LblPercHogVisivel { get; set; }
+        public bool LblValidadeHogVisivel { get; set; }
+        public bool EdtHogPerDescVisivel { get; set; }
+        public bool EdtDtaValidadeCartaoHogVisivel { get; set; }
+        public bool EdtDtaTransmDbmVisivel { get; set; }
+        public bool EdtFonePrincipalVisivel { get; set; }
+        public bool TabComplementoVisivel { get; set; }
+        public bool TabOutrasInfoVisivel { get; set; }
+        public bool TabCreditoVisivel { get; set; }
     }
 }
