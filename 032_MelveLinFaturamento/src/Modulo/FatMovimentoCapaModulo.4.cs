@@ -457,35 +457,6 @@ namespace MelveLin.Faturamento.Modulo
             }
         }
 
-        public async Task<int> TemMovimentoNfeAsync(int empresa, int revenda)
-        {
-
-            // Each database gets its own "now" expression. Subtracting 3 counts back three days
-            // where date arithmetic is in days.
-            var hora2 = DbContext.IsOracle() ? "SYSDATE" : "CURRENT_TIMESTAMP";
-
-            // Counts output invoices of subtype 'N' that have an electronic-invoice row and are
-            // dated within the last three days. Zero means none.
-            var comandoSql = @"select count(FMC.EMPRESA)
-                                   from FAT_MOVIMENTO_CAPA FMC
-                                  inner join FAT_MOVIMENTO_NFE FMN 
-                                          on (FMC.EMPRESA = FMN.EMPRESA
-                                         and FMC.REVENDA = FMN.REVENDA
-                                         and FMC.NUMERO_NOTA_FISCAL = FMN.NUMERO_NOTA_FISCAL
-                                         and FMC.SERIE_NOTA_FISCAL = FMN.SERIE_NOTA_FISCAL
-                                         and FMC.TIPO_TRANSACAO = FMN.TIPO_TRANSACAO
-                                         and FMC.CONTADOR = FMN.CONTADOR)
-                                  inner join FAT_TIPO_TRANSACAO FTT 
-                                          on (FMC.TIPO_TRANSACAO = FTT.TIPO_TRANSACAO)
-                                  where FMC.EMPRESA = :empresa
-                                    and FMC.REVENDA = :revenda
-                                    and FMC.DTA_ENTRADA_SAIDA > " + hora2 + @" - 3
-                                    and FTT.TIPO = 'S'
-                                    and FTT.SUBTIPO_TRANSACAO = 'N'";
-
-            return await DbContext.ExecuteScalarAsync<int>(comandoSql, new { empresa, revenda });
-        }
-
         /// <summary>
         /// Only finished invoices (STATUS 'F') containing the given stock item on the given order
         /// are found.
