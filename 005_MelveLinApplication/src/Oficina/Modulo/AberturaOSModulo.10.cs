@@ -332,7 +332,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
             if (string.IsNullOrEmpty(mensagemFalha))
             {
-                var nroOrcamento = new Geral.Modulos.ManipulaOrcamentoModulo(DbContext).CriarOrcamentoAutoshop(infoContato, transaction);
+                var nroOrcamento = new MelveLin.Geral.Modulos.ManipulaOrcamentoModulo(DbContext).CriarOrcamentoAutoshop(infoContato, transaction);
 
                 modOfiOrcamento.EspelhaSolicitacaoParaOrcamento(infoContato.Empresa, infoContato.Revenda, infoContato.Contato, nroOrcamento, transaction);
 
@@ -385,7 +385,7 @@ namespace MelveLin.Application.Oficina.Modulo
             // to a 412.
             if (transaction != null)
             {
-                var moduloOrcamento = new Geral.Modulos.ManipulaOrcamentoModulo(DbContext, transaction);
+                var moduloOrcamento = new MelveLin.Geral.Modulos.ManipulaOrcamentoModulo(DbContext, transaction);
                 _ = moduloOrcamento.CancelaOrcamento(dadosOrcamento, System.DateTime.Now, true, true);
             }
             else
@@ -393,7 +393,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 DbTransaction dbTransaction = DbContext.BeginTrasaction();
                 try
                 {
-                    new Geral.Modulos.ManipulaOrcamentoModulo(DbContext, dbTransaction).CancelaOrcamento(dadosOrcamento, System.DateTime.Now, true, true);
+                    new MelveLin.Geral.Modulos.ManipulaOrcamentoModulo(DbContext, dbTransaction).CancelaOrcamento(dadosOrcamento, System.DateTime.Now, true, true);
                     DbContext.CommitTransaction();
                 }
                 catch
@@ -438,7 +438,7 @@ namespace MelveLin.Application.Oficina.Modulo
             if (pecas != null && pecas.Count > 0)
             {
                 var moduloOrdemServico = new OrdemServicoModulo(DbContext);
-                var moduloMovimentaItem = new Geral.Modulos.MovimentaItemModulo(DbContext);
+                var moduloMovimentaItem = new MelveLin.Geral.Modulos.MovimentaItemModulo(DbContext);
                 var estoqueEcommerceModulo = new EstoqueEcommerceModulo(DbContext);
 
                 foreach (var peca in pecas)
@@ -493,7 +493,7 @@ namespace MelveLin.Application.Oficina.Modulo
         }
 
         //Método responsável por validar qual a situação da peça solicitada e efetuar sua alocação.
-        private OfiPecaSolicitadaModel ReservaPecaOrcada(OfiPecaSolicitadaModel ofiPecaSolicitada, Geral.Modulos.MovimentaItemModulo movimentaItemModulo, DbTransaction dbTransaction)
+        private OfiPecaSolicitadaModel ReservaPecaOrcada(OfiPecaSolicitadaModel ofiPecaSolicitada, MelveLin.Geral.Modulos.MovimentaItemModulo movimentaItemModulo, DbTransaction dbTransaction)
         {
             var ofiParametroModulo = new OfiParametroModulo(DbContext);
             var estoqueZero = ofiParametroModulo.ObterAutoshopEstoqueZero(ofiPecaSolicitada.Empresa, ofiPecaSolicitada.Revenda, dbTransaction);
@@ -559,7 +559,7 @@ namespace MelveLin.Application.Oficina.Modulo
         }
 
 
-        private OfiPecaSolicitadaModel MovimentacaoItem(OfiPecaSolicitadaModel ofiPecaSolicitada, Geral.Modulos.MovimentaItemModulo movimentaItemModulo, decimal disponivel, decimal qtdSolicitada, bool estZero, DbTransaction dbTransaction, bool providencia)
+        private OfiPecaSolicitadaModel MovimentacaoItem(OfiPecaSolicitadaModel ofiPecaSolicitada, MelveLin.Geral.Modulos.MovimentaItemModulo movimentaItemModulo, decimal disponivel, decimal qtdSolicitada, bool estZero, DbTransaction dbTransaction, bool providencia)
         {
             // Split only when zero-stock mode is on, the item is not a purchase provision, and
             // stock covers part of the request. Example: 5 requested and 3 available keeps 3 on

@@ -7,7 +7,6 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Seguranca;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
-using MelveLinResources = MelveLin.Geral.Resources.Resources;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral.Modulo;
 using MelveLin.Oficina.Modulo;

@@ -1,7 +1,7 @@
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;
-using FENLEMEX.DTO.DamGenerico.DTO;
 using System.Linq;
 using System.Data;
 using System.Diagnostics;
@@ -20,18 +20,9 @@ using MelveLin.Fabrica.RENNOTIA.Modulo;
 
 namespace MelveLin.Application.Oficina.Modulo
 {
-    public class AberturaOSModulo : BaseModulo, IAberturaOSModulo
+    public partial class AberturaOSModulo : BaseModulo, IAberturaOSModulo
     {
-        public bool AtendimentoRapido;
-        private int NroOS;
-        private int Situacao;
-        private decimal QtdAlocada;
 
-        Geral.FuncoesGerais funcoesGerais { get; set; }
-        OfiPecaSolicitadaModulo moduloOfiPecaSolicitada { get; set; }
-        MovimentaItemModulo moduloMovimentaItem { get; set; }
-        OfiServicoOSModulo ofiServicoOSModulo { get; set; }
-        OfiSolicitacaoModulo ofiSolicitacaoModulo { get; set; }
 
         public void InsereSolicitacaoPadrao(int empresa, int revenda, long contato, int nroOs, string tipoOs, IDbTransaction transaction, bool isAutoshop)
         {

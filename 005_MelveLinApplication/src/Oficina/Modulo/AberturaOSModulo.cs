@@ -73,7 +73,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
 
         private Int32 Situacao;
-        private Decimal QtdAlocada;
+        private decimal QtdAlocada;
         public Boolean DigitaDesLivre;
         public Boolean AtendimentoRapido;
         private Double ValorStaticoVeiculo;

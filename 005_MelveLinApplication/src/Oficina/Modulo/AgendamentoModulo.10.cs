@@ -34,6 +34,7 @@ using MelveLin.Pecas.Modulo;
 using NPOI.HSSF.Record;
 using System.ServiceModel;
 using MelveLin.Pecas.Modulos;
+using MelveLin.Infra.Modulos;
 
 namespace MelveLin.Application.Oficina.Modulo
 {
@@ -111,7 +112,7 @@ namespace MelveLin.Application.Oficina.Modulo
         {
             var pecParametroModulo = new PecParametroModulo();
             var oficinaModulo = new FuncoesGeraisOficinaModulo();
-            var funcoesGerais = new Geral.FuncoesGerais();
+            var funcoesGerais = new MelveLin.Geral.FuncoesGerais();
             var resultado = new ControlaPoliticasPreco();
             var utilizaPoliticaPreco = oficinaModulo.UtilizaPoliticaPrecoPecas(empresa, revenda);
             int? PoliticaAtual = null;
@@ -315,7 +316,7 @@ namespace MelveLin.Application.Oficina.Modulo
             var PecParametroModulo = new PecParametroModulo();
             var rennotiaParametroModulo = new RENNOTIAParametroModulo();
             var processoXEntryModulo = new RennotiaProcessoXentryModulo();
-            var funcoesGerais = new Geral.FuncoesGerais();
+            var funcoesGerais = new MelveLin.Geral.FuncoesGerais();
             var resultado = new ControlaPoliticasPreco();
             var politicas = PecParametroModulo.ObterRegistroPecParametro(empresa, revenda);
             var politicasRennotia = new PecParametroModulo().VerificaPolitica(empresa, revenda, usuario);

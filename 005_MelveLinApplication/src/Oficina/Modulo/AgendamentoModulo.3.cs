@@ -33,7 +33,7 @@ namespace MelveLin.Application.Oficina.Modulo
         private void FormShow(ref IniciarAgendamentoResponse response, IniciarAgendamentoRequest request,
             GerRevendaModulo gerRevendaModulo, string marca, string tipoMarca)
         {
-            var funcoes = new Geral.FuncoesGerais();
+            var funcoes = new MelveLin.Geral.FuncoesGerais();
             if (response.ControleInputVisiveis == null)
             {
                 response.ControleInputVisiveis = new ControleInputVisivelAgendamentoModel();
@@ -208,7 +208,7 @@ namespace MelveLin.Application.Oficina.Modulo
         public void FormCreate(ref IniciarAgendamentoResponse response, IniciarAgendamentoRequest request, string marca,
             string tipoMarca)
         {
-            var funcoes = new Geral.FuncoesGerais();
+            var funcoes = new MelveLin.Geral.FuncoesGerais();
 
             response.DescricoesDropDown = new List<GerTabelasLista>();
             if (response.ControleInputVisiveis == null)

@@ -10,7 +10,7 @@ namespace MelveLin.Application.Oficina.Modulo
             MelveLin.Oficina.Modulo.OfiServicoSolicitadoModulo ofiServicoSolicitadoModulo = new MelveLin.Oficina.Modulo.OfiServicoSolicitadoModulo();
             MelveLin.Oficina.Modulo.OfiPecaSolicitadaModulo ofiPecaSolicitadaModulo = new MelveLin.Oficina.Modulo.OfiPecaSolicitadaModulo();
             MelveLin.Oficina.Modulo.OfiSolicitacaoModulo ofiSolicitacaoModulo = new MelveLin.Oficina.Modulo.OfiSolicitacaoModulo();
-            Geral.Modulos.GerRevendaModulo gerRevendaModulo = new Geral.Modulos.GerRevendaModulo();
+            MelveLin.Geral.Modulos.GerRevendaModulo gerRevendaModulo = new MelveLin.Geral.Modulos.GerRevendaModulo();
             MelveLin.Oficina.Modulo.OfiAtendimentoModulo ofiAtendimentoModulo = new MelveLin.Oficina.Modulo.OfiAtendimentoModulo();
             FuncoesGeraisOficinaApplicationModulo funcoesGeraisOficinaApplicationModulo = new FuncoesGeraisOficinaApplicationModulo(null);
 
@@ -120,7 +120,7 @@ namespace MelveLin.Application.Oficina.Modulo
         /// </summary>
         private DTO.Models.Oficina.DadosPecaCausadoraModel RetornaPecasCausadoras(DTO.Models.Oficina.OfiSolicitacaoResultModel dadosOfiSolicitacao, int empresa, System.Data.IDbTransaction transaction = null)
         {
-            var pecItemEstoqueModulo = new Pecas.Modulos.PecItemEstoqueModulo();
+            var pecItemEstoqueModulo = new MelveLin.Pecas.Modulos.PecItemEstoqueModulo();
             var dadosPecaCausadora = new DTO.Models.Oficina.DadosPecaCausadoraModel();
 
             // The check is done on the trimmed string form, so a code that is only whitespace is
@@ -212,7 +212,7 @@ namespace MelveLin.Application.Oficina.Modulo
         /// </summary>
         public DTO.Models.Oficina.PlacaChassiChangeAgendaResult PlacaChangeAgenda(DTO.Models.Oficina.PlacaChassiChangeAgendaRequest request)
         {
-            var gerRevendaModulo = new Geral.Modulos.GerRevendaModulo(DbContext);
+            var gerRevendaModulo = new MelveLin.Geral.Modulos.GerRevendaModulo(DbContext);
             var revendaResult = gerRevendaModulo.ObterDadosMarca(request.Empresa, request.Revenda);
             var result = new DTO.Models.Oficina.PlacaChassiChangeAgendaResult();
             result.Dados = new DTO.Models.Oficina.ObterVeiculoChassiResult();
@@ -299,11 +299,11 @@ namespace MelveLin.Application.Oficina.Modulo
             bool tabSolicitacoesRennotiaServiceMeasureVisible = false;
             if (!string.IsNullOrEmpty(modelo))
             {
-                var rennoTiaParametroModulo = new Fabrica.RENNOTIA.Modulo.RENNOTIAParametroModulo();
+                var rennoTiaParametroModulo = new MelveLin.Fabrica.RENNOTIA.Modulo.RENNOTIAParametroModulo();
                 if (rennoTiaParametroModulo.UtilizaXentry(request.Empresa, request.Revenda))
                 {
                     var visibilidade = false;
-                    var veiFamiliaModulo = new Veiculo.Modulo.VeiFamiliaModulo();
+                    var veiFamiliaModulo = new MelveLin.Veiculo.Modulo.VeiFamiliaModulo();
                     var marcaXentry = veiFamiliaModulo.RetornaMarcaXentryFamilia(request.Empresa, modelo);
                     
                     if (marcaXentry == "RENNOTIA" || marcaXentry == "SMT")
@@ -398,7 +398,7 @@ namespace MelveLin.Application.Oficina.Modulo
         {
             if (!string.IsNullOrEmpty(combustivel.ToString()))
             {
-                var veiCombustivelModulo = new Veiculo.Modulo.VeiCombustivelModulo();
+                var veiCombustivelModulo = new MelveLin.Veiculo.Modulo.VeiCombustivelModulo();
                 return veiCombustivelModulo.GetDesCombustivel(combustivel.ToString());
             }
             else
@@ -411,8 +411,8 @@ namespace MelveLin.Application.Oficina.Modulo
         public DTO.Models.Oficina.PlacaChassiChangeAgendaResult ChassiChangeAgenda(DTO.Models.Oficina.PlacaChassiChangeAgendaRequest request)
         {
             var ofiFichaSeguimentoModulo = new MelveLin.Oficina.Modulo.OfiFichaSeguimentoModulo();
-            var toyVeiculoRestricaoGarantiaModulo = new Fabrica.Selrozo.Modulos.ToyVeiculoRestricaoGarantiaModulo();
-            var gerRevendaModulo = new Geral.Modulos.GerRevendaModulo(DbContext);
+            var toyVeiculoRestricaoGarantiaModulo = new MelveLin.Fabrica.Selrozo.Modulos.ToyVeiculoRestricaoGarantiaModulo();
+            var gerRevendaModulo = new MelveLin.Geral.Modulos.GerRevendaModulo(DbContext);
             var revendaResult = gerRevendaModulo.ObterDadosMarca(request.Empresa, request.Revenda);
             var result = new DTO.Models.Oficina.PlacaChassiChangeAgendaResult();
             result.Dados = new DTO.Models.Oficina.ObterVeiculoChassiResult();
@@ -484,7 +484,7 @@ namespace MelveLin.Application.Oficina.Modulo
             {
                 // For VW, whether the classify button is enabled depends on the user's permission
                 // for function 716.
-                result.ControleInputVisiveis.BotaoClassificaCondicaoHabilitado = new Geral.FuncoesGerais().PermissaoFuncao(usuario, 716);
+                result.ControleInputVisiveis.BotaoClassificaCondicaoHabilitado = new MelveLin.Geral.FuncoesGerais().PermissaoFuncao(usuario, 716);
                 result.ControleInputVisiveis.RadioGrupoManutencaoVwIndex = ValidaIndexGrupoManutencaoVw(result.Dados.GrupoManutencao);
             }
 

@@ -15,7 +15,6 @@ using MelveLin.Seguranca.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Geral;
 using MelveLin.Veiculo.Modulo;
-using static MelveLin.DTO.Models.Faturamento.FluxosVenda;
 
 namespace MelveLin.Application.Oficina.Modulo
 {

@@ -11,10 +11,11 @@ using System.Collections.Generic;
 using System.Linq;
 using MelveLin.DTO.Interfaces.Fabrica.Hyundai;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.DTO.Models.Oficina;
 
 namespace MelveLin.Application.Oficina.Modulo
 {
-    public class AgendamentoModulo : BaseModulo
+    public partial class AgendamentoModulo : BaseModulo
     {
         public AgendamentoModulo() : this(null) { }
         public AgendamentoModulo(IMelveLinDbContext _dbContext) : base(_dbContext) { }
@@ -88,7 +89,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 
                 if (marca == "VW")
                 {
-                    CheckinOficinaMetodosModulo checkinOficinaMetodosModulo = new CheckinOficinaMetodosModulo();
+                    MelveLin.Oficina.CheckinOficina.CheckinOficinaMetodosModulo checkinOficinaMetodosModulo = new MelveLin.Oficina.CheckinOficina.CheckinOficinaMetodosModulo();
                     item.CorVwbCorServico = checkinOficinaMetodosModulo.ObterStatusIdVwbCorServicoModel(Convert.ToInt32(item.CodigoCorVW));
                     // For VW the brand blocks below are skipped. The legend keeps its default
                     // values, and only the VW service colour is added.

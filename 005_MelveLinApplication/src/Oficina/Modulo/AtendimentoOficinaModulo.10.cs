@@ -23,7 +23,6 @@ using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Data.Common;
 using System.Transactions;
-using static MelveLin.Geral.Compartilhado.MontadorSqlAtendimento;
 
 namespace MelveLin.Application.Oficina.Modulo
 {

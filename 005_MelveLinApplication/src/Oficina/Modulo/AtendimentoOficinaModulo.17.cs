@@ -34,7 +34,7 @@ namespace MelveLin.Application.Oficina.Modulo
         public void AtualizarValorServicoPorSolicitacao(int empresa, int revenda, long contato, int nroSolicitacao, string tipoServico, System.Data.Common.DbTransaction dbTransaction = null, MelveLin.DTO.Interfaces.IPecKitModulo peckit = null, int? codigoPoliticaPrecoServico = null)
         {
             var marca = MelveLin.Geral.Modulos.GerMarcaModulo.ObterMarca(empresa, revenda);
-            var tipoMarca = Geral.Modulos.GerRevendaModulo.BuscaGerRevenda(empresa, revenda, "TIPO_MARCA");
+            var tipoMarca = MelveLin.Geral.Modulos.GerRevendaModulo.BuscaGerRevenda(empresa, revenda, "TIPO_MARCA");
 
             OfiTipoServicoModulo ofiTipoServicoModulo = new OfiTipoServicoModulo(this.DbContext);
             TipoServicoOficinaEnum ofiTipoServicoOs = ofiTipoServicoModulo.GetOfiTipoServicoOs(empresa, revenda, tipoServico, dbTransaction);

@@ -24,7 +24,6 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
 
 using MelveLin.DTO.Models.Gerencial;
-using static MelveLin.DTO.Constants.Oficina.Dashboard;
 using MelveLin.Geral.Modulos;
 using MelveLin.Utils.Enums;
 using MelveLin.Utils.CNPComponentes;

@@ -8,7 +8,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.CRM;
-using static MelveLin.Oficina.Entidades.EOfiSolicitacao;
 using MelveLin.DTO.Interfaces.Pecas;
 using System.Data.Common;
 using MelveLin.Geral;

@@ -30,22 +30,7 @@ namespace MelveLin.Application.Oficina.Modulo
 {
     public partial class AtendimentoOficinaModulo : BaseModulo, IAtendimentoOficinaModulo
     {
-        private OfiAtendimentoModulo ofiAtendimentoModulo { get; set; }
-        private OfiPecaSolicitadaModulo ofiPecaSolicitadaModulo { get; set; }
-        private OfiPecaOrcamentoModulo ofiPecaOrcamentoModulo { get; set; }
-        private OfiPecaOSModulo ofiPecaOSModulo { get; set; }
-        private OfiSolicitacaoModulo ofiSolicitacaoModulo { get; set; }
-        private OrdemServicoModulo ordemServicoModulo { get; set; }
-        private OfiOrdemServicoModulo ofiOrdemServicoModulo { get; set; }
-        private OfiParametroModulo ofiParametroModulo { get; set; }
-        private OfiPoliticaPrecoModulo ofiPoliticaPrecoModulo { get; set; }
-        private PecKitModulo pecKitModulo { get; set; }
-        private VwbParametroModulo vwbParametroModulo { get; set; }
 
-        private FuncoesGeraisOficinaModulo moduloFuncoesGeraisOficina { get; set; }
-        private OfiCategoriaServicoModulo ofiCategoriaServicoModulo { get; set; }
-        private FatTipoTransacaoModulo fatTipoTransacaoModulo { get; set; }
-        private OfiSecaoModulo ofiSecaoModulo { get; set; }
 
         /// <summary>
         /// Runs during requisition cancellation to keep the contact's default service group in step

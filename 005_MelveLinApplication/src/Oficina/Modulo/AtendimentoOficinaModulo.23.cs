@@ -19,28 +19,12 @@ using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;
 using MelveLin.Veiculo.Modulo;
 using Microsoft.AspNetCore.Http;
-using static MelveLin.Utils.Aplicacao.Tags;
-using static MelveLin.Utils.Enums.EnumOFI;
 using MelveLin.Faturamento.Modulo;
 
 namespace MelveLin.Application.Oficina.Modulo
 {
     public partial class AtendimentoOficinaModulo : BaseModulo, IAtendimentoOficinaModulo
     {
-        private OfiAtendimentoModulo ofiAtendimentoModulo { get; set; }
-        private OfiSolicitacaoModulo ofiSolicitacaoModulo { get; set; }
-        private OfiTipoServicoModulo ofiTipoServicoModulo { get; set; }
-        private OfiOrdemServicoModulo ofiOrdemServicoModulo { get; set; }
-        private OfiParametroModulo ofiParametroModulo { get; set; }
-        private FuncoesGerais funcoesGerais { get; set; }
-        private OfiFichaSeguimentoModulo ofiFichaSeguimentoModulo { get; set; }
-        private VeiModeloModulo veiModeloModulo { get; set; }
-        private FuncoesGeraisOficinaModulo moduloFuncoesGeraisOficina { get; set; }
-        private GerAprovacaoModulo gerAprovacaoModulo { get; set; }
-        private OfiFormaPagamentoOsModulo ofiFormaPagamentoOsModulo { get; set; }
-        private OfiFormaPagamentoModulo ofiFormaPagamentoModulo { get; set; }
-        private OfiCdtModulo OfiCdtModulo { get; set; }
-        private FatDadoAdicionalModulo fatDadoAdicionalModulo { get; set; }
 
         /// <summary>
         /// Changes the service type of one request inside a work order. Every check runs before any

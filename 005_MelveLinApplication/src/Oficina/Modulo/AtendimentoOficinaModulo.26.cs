@@ -46,26 +46,6 @@ namespace MelveLin.Application.Oficina.Modulo
             BaseModulo,
             IAtendimentoOficinaModulo
     {
-        private CacContatoModulo cacContatoModulo { get; set; }
-        private OfiAtendimentoModulo ofiAtendimentoModulo { get; set; }
-        private OfiPecaSolicitadaModulo ofiPecaSolicitadaModulo { get; set; }
-        private OfiSolicitacaoModulo ofiSolicitacaoModulo { get; set; }
-        private OfiOrdemServicoModulo ofiOrdemServicoModulo { get; set; }
-        private OfiParametroModulo ofiParametroModulo { get; set; }
-        private FuncoesGerais funcoesGerais { get; set; }
-        private GerRevendaModulo gerRevendaModulo { get; set; }
-        private VeiModeloModulo veiModeloModulo { get; set; }
-        private OfiOrcamentoModulo ofiOrcamentoModulo { get; set; }
-        private RenParametroModulo renParametroModulo { get; set; }
-        private VwbParametroModulo vwbParametroModulo { get; set; }
-        private FuncoesGeraisOficinaModulo moduloFuncoesGeraisOficina { get; set; }
-        private OfiProgramacaoOficinaModulo ofiProgramacaoOficinaModulo { get; set; }
-        private OfiFichaPeriodicosModulo ofiFichaPeriodicosModulo { get; set; }
-        private PecParametroModulo pecParametroModulo { get; set; }
-        private RENNOTIAParametroModulo rennotiaParametroModulo { get; set; }
-        private GerParametroPPSModulo gerParametroPPSModulo { get; set; }
-        private HonParametroModulo honParametroModulo { get; set; }
-        private DRARORORecallRealizadoModulo draroroRecallRealizadoModulo { get; set; }
 
         /// <summary>
         /// Builds the visibility and enabled state of the service-desk screen. First come the

@@ -29,14 +29,12 @@ using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils;
 using MelveLin.Fabrica.Renault.Modulo;
 using MelveLin.CRM.Modulos;
-using IModEstoque = MelveLin.Pecas.Modulo.IModEstoque;
 using MelveLin.Fabrica.Chrysler;
 using MelveLin.Fabrica.Chrysler.Modulo;
 using MelveLin.Fabrica.Ralretor.Modulo;
 using MelveLin.Geral.Compartilhado;
 using MelveLin.VeiculoCompartilhado.Modulo;
 using Microsoft.VisualBasic;
-using Check = MelveLin.DTO.Models.Oficina.Check;
 using DateTimeExtensions = MelveLin.Utils.CNPComponentes.DateTimeExtensions;
 
 namespace MelveLin.Application.Oficina.Modulo
@@ -709,6 +707,45 @@ namespace MelveLin.Application.Oficina.Modulo
                 }
             }
             return "";
+        }
+        /// <summary>
+        /// Refuses a change to an item of the order when the Scania per-request closing rule is on
+        /// and the item's request is no longer open (SITUACAO_NF other than 'A'); complementoMsg
+        /// names the item ("Peça", "Serviço") in the message of PermiteAlterarSolSerPecScania.
+        /// </summary>
+        private void ValidaEncerrarOsPorSolicitacaoScania(int empresa, int revenda, long? nroOs, long? nroSolicitacao, string complementoMsg)
+        {
+            if (!funcoesGerais.EncerrarOsPorSolicitacaoScania(empresa, revenda) || nroOs.GetValueOrDefault() <= 0 || nroSolicitacao.GetValueOrDefault() <= 0)
+            {
+                return;
+            }
+
+            string sql = @"select COALESCE(OS.SITUACAO_NF, 'A') SituacaoNf,
+                                  case when COALESCE(OS.SITUACAO_NF, 'A') = 'A' then 'Aberto'
+                                       when OS.SITUACAO_NF = 'P' then 'Pend. Frente Caixa'
+                                       when OS.SITUACAO_NF = 'F' then 'Frente Caixa'
+                                       when OS.SITUACAO_NF = 'E' then 'Encerrada/Faturada'
+                                       else 'Aberto' end SituacaoNfDesc
+                             from OFI_SOLICITACAO OS
+                             join OFI_ORDEM_SERVICO ORS on (ORS.EMPRESA = OS.EMPRESA
+                                                        and ORS.REVENDA = OS.REVENDA
+                                                        and ORS.CONTATO = OS.CONTATO)
+                            where OS.EMPRESA = :Empresa
+                              and OS.REVENDA = :Revenda
+                              and ORS.NRO_OS = :NroOs
+                              and OS.NRO_SOLICITACAO = :NroSolicitacao";
+
+            var solicitacao = DbContext.Obter<DadosOfiSolicitacao>(sql, new { Empresa = empresa, Revenda = revenda, NroOs = nroOs, NroSolicitacao = nroSolicitacao });
+            if (solicitacao == null)
+            {
+                return;
+            }
+
+            string mensagem = PermiteAlterarSolSerPecScania(empresa, revenda, solicitacao.SituacaoNf, solicitacao.SituacaoNfDesc, complementoMsg);
+            if (!string.IsNullOrEmpty(mensagem))
+            {
+                throw new BeltaroException(mensagem, 412);
+            }
         }
         #endregion
     }

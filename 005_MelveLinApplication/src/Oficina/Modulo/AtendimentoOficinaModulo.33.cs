@@ -25,22 +25,12 @@ using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Geral;
 using System;
 using System.Linq;
-using static MelveLin.DTO.Constants.Geral.GerProjetosConstant;
-using static MelveLin.DTO.Constants.GestaoMateriaisConsumo.GmaRequisicaoConstant;
-using static MelveLin.DTO.Constants.Oficina.OfiConstant;
-using static MelveLin.DTO.Constants.Oficina.OfiOrcamentoConstant;
 
 namespace MelveLin.Application.Oficina.Modulo
 {
     public partial class AtendimentoOficinaModulo : BaseModulo, IAtendimentoOficinaModulo
     {
         // @dependency - BEGIN
-        OfiSolicitacaoModulo ofiSolicitacaoModulo { get; set; }
-        OfiParametroModulo ofiParametroModulo { get; set; }
-        FuncoesGerais funcoesGerais { get; set; }
-        OfiServicoModulo ofiServicoModulo { get; set; }
-        OfiCdtModulo OfiCdtModulo { get; set; }
-        ScaTipoServicoDescontoServService scaTipoServicoDescontoServService { get; set; }
         // @dependency - END
 
         #region Methods

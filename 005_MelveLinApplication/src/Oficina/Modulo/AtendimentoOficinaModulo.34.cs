@@ -20,7 +20,6 @@ using MelveLin.Seguranca.Modulo;
 using System;
 using System.Data.Common;
 using System.Linq;
-using static MelveLin.Fabrica.Chrysler.Helper.WebServiceBATHelper;
 using MelveLin.Infra.Modulos;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Enums;

@@ -27,19 +27,8 @@ namespace MelveLin.Application.Oficina.Modulo
     /// Coordinates workshop attendances: opening them (standard or telesales), switching between
     /// external, internal and warranty service, and setting the invoice customer.
     /// </summary>
-    public class AtendimentoOficinaModulo : BaseModulo, IAtendimentoOficinaModulo
+    public partial class AtendimentoOficinaModulo : BaseModulo, IAtendimentoOficinaModulo
     {
-        private OfiAtendimentoModulo ofiAtendimentoModulo { get; set; }
-        private OfiSolicitacaoModulo ofiSolicitacaoModulo { get; set; }
-        private OfiParametroModulo ofiParametroModulo { get; set; }
-        private FuncoesGerais funcoesGerais { get; set; }
-        private FormasPagamentoModulo formasPagamentoModulo { get; set; }
-        private OfiFichaSeguimentoModulo ofiFichaSeguimentoModulo { get; set; }
-        private OfiServicoModulo ofiServicoModulo { get; set; }
-        private AberturaOSModulo aberturaOSModulo { get; set; }
-        private OfiCicloVidaContatoModulo ofiCicloVidaContatoModulo { get; set; }
-        private TelParametroModulo telParametroModulo { get; set; }
-        private CompartilhadoPecasCRMModulo compartilhadoPecasCRMModulo { get; set; }
 
         /// <summary>
         /// Marks exactly one of the external, internal and warranty flags on the service order and

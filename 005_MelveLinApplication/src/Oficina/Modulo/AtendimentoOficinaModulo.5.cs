@@ -20,7 +20,6 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.Enums;
-using BeltaroPromoEventoDTO;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Extensions;
 using MelveLin.Pecas.Modulos;

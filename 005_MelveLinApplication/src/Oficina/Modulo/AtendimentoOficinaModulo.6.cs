@@ -26,16 +26,6 @@ namespace MelveLin.Application.Oficina.Modulo
 {
     public partial class AtendimentoOficinaModulo : BaseModulo, IAtendimentoOficinaModulo
     {
-        private OfiAtendimentoModulo ofiAtendimentoModulo { get; set; }
-        private OfiPecaSolicitadaModulo ofiPecaSolicitadaModulo { get; set; }
-        private OfiSolicitacaoModulo ofiSolicitacaoModulo { get; set; }
-        private OrdemServicoModulo ordemServicoModulo { get; set; }
-        private SelPecaPaiSelectionModulo selPecaPaiSelectionModulo { get; set; }
-        private OfiParametroModulo ofiParametroModulo { get; set; }
-        private MovimentaItemModulo movimentaItemModulo { get; set; }
-        private GerAprovacaoModulo gerAprovacaoModulo { get; set; }
-        private PecPedidoTransfSimplificadaModulo pecPedidoTransfSimplificadaModulo { get; set; }
-        private PecItemEstoqueModulo pecItemEstoqueModulo { get; set; }
         public void ExcluirServicos(CancelarOrdemServicoRequest request, DbTransaction Transaction, int? kit = null, long? TopmotiveIdCesta = null)
         {
             var lstServicos = ofiAtendimentoModulo.ObterManutencaoAtendimentoServicos(request.Empresa, request.Revenda, request.Contato, kit, true, Transaction, TopmotiveIdCesta);

@@ -28,17 +28,6 @@ namespace MelveLin.Application.Oficina.Modulo
     {
         #region Propriedades
 
-        private OfiPecaSolicitadaModulo ofiPecaSolicitadaModulo { get; set; }
-        private OfiSolicitacaoModulo ofiSolicitacaoModulo { get; set; }
-        private OfiOrdemServicoModulo ofiOrdemServicoModulo { get; set; }
-        private FuncoesGerais funcoesGerais { get; set; }
-        private MovimentaItemModulo movimentaItemModulo { get; set; }
-        private OfiMecanicoModulo ofiMecanicoModulo { get; set; }
-        private PecKitModulo pecKitModulo { get; set; }
-        private OfiOrcamentoModulo ofiOrcamentoModulo { get; set; }
-        private OfiParametroModulo moduloOfiParametro { get; set; }
-        private FuncoesGeraisOficinaApplicationModulo funcoesGeraisOficinaApplicationModulo { get; set; }
-        private PecItemEstoqueModulo pecItemEstoqueModulo { get; set; }
         #endregion
 
         #region métodos
@@ -51,7 +40,6 @@ namespace MelveLin.Application.Oficina.Modulo
         /// </summary>
         public string AlterarMecanicoPeca(AlterarMecanicoPecaRequest request)
         {
-            OfiPecaOSModulo ofiPecaOSModulo;
             OfiPecaOS peca;
 
             if (request.MecanicoNovo == null)

@@ -34,7 +34,7 @@ namespace MelveLin.Application.Oficina.Modulo
         private readonly OfiSolicitacaoModulo ofiSolicitacaoModulo;
         private readonly OfiFichaSeguimentoModulo ofiFichaSeguimentoModulo;
         private readonly ConsultaClientesModulo consultaClientesModulo;
-        private readonly CheckinOficinaMetodosModulo checkinOficinaMetodosModulo;
+        private readonly MelveLin.Oficina.CheckinOficina.CheckinOficinaMetodosModulo checkinOficinaMetodosModulo;
 
         private ObterPadroesNovoContatoOficinaResult ofiParametros { get; set; }
 
@@ -47,7 +47,7 @@ namespace MelveLin.Application.Oficina.Modulo
             ofiFichaSeguimentoModulo = new OfiFichaSeguimentoModulo(DbContext);
             ofiSolicitacaoModulo = new OfiSolicitacaoModulo(DbContext);
             consultaClientesModulo = new ConsultaClientesModulo();
-            checkinOficinaMetodosModulo = new CheckinOficinaMetodosModulo();
+            checkinOficinaMetodosModulo = new MelveLin.Oficina.CheckinOficina.CheckinOficinaMetodosModulo();
         }
 
         /// <summary>

@@ -10,7 +10,6 @@ using System.Data;
 using System.Linq;
 using System.Globalization;
 using MelveLin.DTO.Models.Geral;
-using static MelveLin.Gerencial.Modulo.Gerencial.GerencialReport;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral.Modulos;
@@ -22,6 +21,7 @@ using MelveLin.ExceptionManager;
 using MelveLin.Veiculo;
 using MelveLin.Veiculo.Modulo;
 using System.Runtime.Versioning;
+using ManterCheckinRequestModel = MelveLin.Oficina.CheckinOficina.ManterCheckinRequestModel;
 
 namespace MelveLin.Application.Oficina.Modulo
 {

@@ -42,7 +42,7 @@ namespace MelveLin.Application.Oficina.Modulo
         private readonly VeiModeloModulo veiModeloModulo;
         private readonly OfiCicloVidaContatoModulo ofiCicloVidaContatoModulo;
         private readonly AtendimentoOficinaModulo atendimentoOficinaModulo;
-        private readonly CheckinOficinaMetodosModulo checkinOficinaMetodosModulo;
+        private readonly MelveLin.Oficina.CheckinOficina.CheckinOficinaMetodosModulo checkinOficinaMetodosModulo;
         private readonly CheckinMelveLinModulo checkinMelveLinModulo;
         private readonly OfiSolicitacaoModulo ofiSolicitacaoModulo;
         private readonly WhatsappModulo whatsappModulo;

@@ -55,7 +55,7 @@ namespace MelveLin.Application.Oficina.Modulo
             // This runs before the transaction opens, so a failed partner call never leaves any
             // records half written.
             IntegracaoSimova(model);
-            Geral.GerCalendario geral = new Geral.GerCalendario();
+            MelveLin.Geral.GerCalendario geral = new MelveLin.Geral.GerCalendario();
             GerCalendarioModel calendario = geral.ObterCalendario(model.empresa, model.revenda, model.edtDataCDT!.Value);
             char tipoDia = calendario == null ? 'N' : calendario.TipoDaData;
             OfiMecanicoModulo ofiMecanicoModulo = new OfiMecanicoModulo();
@@ -257,7 +257,7 @@ namespace MelveLin.Application.Oficina.Modulo
             if (!data.HasValue)
                 return 0;
 
-            var calendario = new Geral.GerCalendario();
+            var calendario = new MelveLin.Geral.GerCalendario();
             return calendario.VerificaDiaUtil(empresa, revenda, data.Value);
         }
 

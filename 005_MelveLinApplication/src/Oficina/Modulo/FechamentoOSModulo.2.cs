@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Requests.Oficina;
 using MelveLin.DTO.Responses.Oficina;
 using MelveLin.DTO.Responses;

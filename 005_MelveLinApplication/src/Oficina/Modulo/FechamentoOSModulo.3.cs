@@ -13,6 +13,7 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Extensions;
 using MelveLin.Geral;
 using MelveLin.Pecas.Modulo;

@@ -11,6 +11,7 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Application.Oficina.Modulo
 {

@@ -9,7 +9,6 @@ using MelveLin.Pecas.Compartilhado.Modulos;
 using MelveLin.Pecas.Modulos;
 using Microsoft.AspNetCore.Http;
 using MelveLin.Infra.Interfaces;
-using FuncoesGeraisModulo = MelveLin.Oficina.Modulo.FuncoesGeraisModulo;
 using MelveLin.Infra.Modulos;
 using MelveLin.Faturamento.Modulos;
 using Microsoft.AspNetCore.Mvc;

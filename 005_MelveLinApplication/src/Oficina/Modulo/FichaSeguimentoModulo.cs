@@ -37,7 +37,7 @@ namespace MelveLin.Application.Oficina.Modulo
             // OFI_FICHA_SEGUIMENTO.CHASSI, padded to seven digits; for example 42 gives
             // "AUTOMATICO0000042". Numbers above seven digits are not cut, so the string just gets
             // longer.
-            result.Chassi = "AUTOMATICO" + new Geral.FuncoesGerais().BuscaProximoNumero(1, 1, "OFI_FICHA_SEGUIMENTO", "CHASSI", 1, "", 0).ToString().PadLeft(7, '0');
+            result.Chassi = "AUTOMATICO" + new MelveLin.Geral.FuncoesGerais().BuscaProximoNumero(1, 1, "OFI_FICHA_SEGUIMENTO", "CHASSI", 1, "", 0).ToString().PadLeft(7, '0');
 
             return result;
         }
@@ -123,10 +123,10 @@ namespace MelveLin.Application.Oficina.Modulo
         {
             var funcoesGerais = new FuncoesGerais();
             var moduloOfiParametro = new OfiParametroModulo(empresa, revenda);
-            var moduloAgendaEntregaVeiculo = new Veiculo.Modulo.AgendaEntregaVeiculosModulo();
-            var moduloDrabetixParametro = new Fabrica.Drabetix.Modulo.NisParametroModulo();
+            var moduloAgendaEntregaVeiculo = new MelveLin.Veiculo.Modulo.AgendaEntregaVeiculosModulo();
+            var moduloDrabetixParametro = new MelveLin.Fabrica.Drabetix.Modulo.NisParametroModulo();
             var moduloAberturaOSModulo = new AberturaOSModulo(null);
-            var moduloLornerenParametro = new Fabrica.Lorneren.Modulo.HonParametroModulo();
+            var moduloLornerenParametro = new MelveLin.Fabrica.Lorneren.Modulo.HonParametroModulo();
 
             var result = new InicializaFichaSeguimentoModel();
 

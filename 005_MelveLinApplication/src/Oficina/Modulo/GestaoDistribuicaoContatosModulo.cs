@@ -42,7 +42,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
         private CacParametroModulo _cacParametroModulo { get; set; }
         private CacContatoModulo _cacContatoModulo { get; set; }
-        private Geral.Modulos.GerRevendaModulo _moduloRevenda { get; set; }
+        private MelveLin.Geral.Modulos.GerRevendaModulo _moduloRevenda { get; set; }
         private MelveLin.Oficina.Modulo.OfiCicloTabPeriodicosItensModulo _ofiCicloTabPerItensModulo { get; set; }
         private FatVendedorModulo _fatVendedorModulo { get; set; }
         private GerCalendario _gerCalendario { get; set; }
@@ -118,7 +118,7 @@ namespace MelveLin.Application.Oficina.Modulo
             }
             // Brand, brand type and the VW flags are read per request, because the grupo de
             // manutenção filter further down depends on them.
-            _moduloRevenda = new Geral.Modulos.GerRevendaModulo(request.CodigoEmpresa, request.CodigoRevenda);
+            _moduloRevenda = new MelveLin.Geral.Modulos.GerRevendaModulo(request.CodigoEmpresa, request.CodigoRevenda);
             _ofiCicloTabPerItensModulo = new MelveLin.Oficina.Modulo.OfiCicloTabPeriodicosItensModulo(request.CodigoEmpresa, request.CodigoRevenda);
             Marca = _moduloRevenda.Marca;
             TipoMarca = _moduloRevenda.TipoMarca;
@@ -743,7 +743,7 @@ namespace MelveLin.Application.Oficina.Modulo
         /// <returns></returns>
         public List<DistribuicaoContatosResponse> ObterListaContatosAtualizacaoKM(GestaoAtualizacaoKmRequest request)
         {
-            _moduloRevenda = new Geral.Modulos.GerRevendaModulo(request.Empresa, request.Revenda);
+            _moduloRevenda = new MelveLin.Geral.Modulos.GerRevendaModulo(request.Empresa, request.Revenda);
 
             string vFiltro = "";
 
@@ -987,7 +987,7 @@ namespace MelveLin.Application.Oficina.Modulo
         /// </summary>
         public IList<DistribuicaoContatosResponse> ConsultaVeiculosAfastados(ConsultarVeiculosAfastadosRequest request)
         {
-            _moduloRevenda = new Geral.Modulos.GerRevendaModulo(request.Empresa, request.Revenda);
+            _moduloRevenda = new MelveLin.Geral.Modulos.GerRevendaModulo(request.Empresa, request.Revenda);
             ClienteRevenda = _moduloRevenda.ObterRevendaCliente(request.Empresa, request.Revenda);
             // A missing parameter becomes 0 so the NOT IN list keeps two values.
             ILcAgendaClienteNaoIdentificado = _cacParametroModulo.ObterAgendaClienteNaoIdentificado(request.EmpresaRevenda) ?? 0;
@@ -1247,7 +1247,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
         public IList<DistribuicaoContatosResponse> ConsultaContatosExistentes(ConsultarContatosExistentesRequest request)
         {
-            _moduloRevenda = new Geral.Modulos.GerRevendaModulo(request.Empresa, request.Revenda);
+            _moduloRevenda = new MelveLin.Geral.Modulos.GerRevendaModulo(request.Empresa, request.Revenda);
             ClienteRevenda = _moduloRevenda.ObterRevendaCliente(request.Empresa, request.Revenda);
             ILcAgendaClienteNaoIdentificado = _cacParametroModulo.ObterAgendaClienteNaoIdentificado(request.EmpresaRevenda) ?? 0;
             string mensagem = "";
@@ -1373,7 +1373,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
         public IList<DistribuicaoContatosResponse> ConsultaParqueCirculante(ConsultarParqueCirculanteRequest request)
         {
-            _moduloRevenda = new Geral.Modulos.GerRevendaModulo(request.Empresa, request.Revenda);
+            _moduloRevenda = new MelveLin.Geral.Modulos.GerRevendaModulo(request.Empresa, request.Revenda);
             ClienteRevenda = _moduloRevenda.ObterRevendaCliente(request.Empresa, request.Revenda);
             ILcAgendaClienteNaoIdentificado = _cacParametroModulo.ObterAgendaClienteNaoIdentificado(request.EmpresaRevenda) ?? 0;
             string mensagem = "";

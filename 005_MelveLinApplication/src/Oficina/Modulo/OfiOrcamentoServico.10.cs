@@ -1,4 +1,3 @@
-using BeltaroAutoIntegradorCamadaModelo.Models;
 using MelveLin.Contabilidade;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Interfaces.Oficina;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using OfiOrcamentoService = MelveLin.DTO.Interfaces.Oficina.IOfiOrcamentoServico;
-using OfiStatusSolicitacaoEnum = MelveLin.DTO.Enum.Oficina.OfiStatusSolicitacaoEnum;
 using OfiOrcamentoModulo = MelveLin.Oficina.Modulo.OfiOrcamentoModulo;
 using OfiSolicitacaoModulo = MelveLin.Oficina.Modulo.OfiSolicitacaoModulo;
 using OfiAtendimentoModulo = MelveLin.Oficina.Modulo.OfiAtendimentoModulo;
 using OfiParametroModulo = MelveLin.Oficina.Modulo.OfiParametroModulo;
 using OfiServicoModulo = MelveLin.Oficina.Modulo.OfiServicoModulo;
-using GerRevendaService = MelveLin.DTO.Interfaces.Geral.Cadastro.IGerRevendaService;
 using GerCodigoTributacaoModulo = MelveLin.Geral.Modulos.GerCodigoTributacaoModulo;
 using GerRevendaModulo = MelveLin.Geral.Modulos.GerRevendaModulo;
 using MelveLin.DTO.Models.Oficina;

@@ -21,13 +21,11 @@ using Microsoft.AspNetCore.Http;
 using System;
 using System.Data.Common;
 using System.Security.Cryptography.X509Certificates;
-using static MelveLin.DTO.Models.Oficina.GravarPecasOrcamentoRequestModel;
-using static MelveLin.DTO.Models.Oficina.GravarServicosOrcamentoRequestModel;
-using static MelveLin.DTO.Models.Oficina.GravarCliConsRequestModel;
 using MelveLin.Veiculo.Modulo;
 using System.Transactions;
 using System.Security.Cryptography;
 using System.Web;
+using MelveLin.Infra.Modulos;
 
 namespace MelveLin.Application.Oficina.Modulo
 {

@@ -15,12 +15,8 @@ using MelveLin.Seguranca;
 
 namespace MelveLin.Application.Oficina.Modulo
 {
-    public class OrdemServicoModulo : BaseModulo, IOrdemServicoModulo
+    public partial class OrdemServicoModulo : BaseModulo, IOrdemServicoModulo
     {
-        private readonly OfiOrdemServicoModulo ofiOrdemServicoModulo;
-        private readonly OfiAtendimentoModulo ofiAtendimentoModulo;
-        private readonly OfiCategoriaOSModulo ofiCategoriaOSModulo;
-        private readonly OfiIndustrializacaoModulo ofiIndustrializacaoModulo;
         public List<VincularDocumentosListaResponse> BtnCheckInClickListar(int empresa, int revenda, long contato, long? nroOs)
         {
             char? mobUtilizaCheckinPdf = new OfiParametroModulo().ObterRegistroOfiParametro(empresa, revenda).MobUtilizaCheckinPdf;

@@ -31,7 +31,6 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.ExceptionManager;
 using MelveLin.IntegracaoContabil.Modulo;
-using static MelveLin.Dao.Oficina.OfiServicoOsDao;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.Utils.CNPComponentes;
 
@@ -125,7 +124,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
             OfiAtendimentoAux ofiAtendimentoOriginal = ofiOrdemServicoModulo.ObterOfiAtendimentoAux(request.Empresa, request.Revenda, Convert.ToInt64(request.Contato));
 
-            if ((new Fabrica.Lorneren.Modulo.HonParametroModulo()).UtilizaMyLorneren(request.Empresa, request.Revenda) &&
+            if ((new MelveLin.Fabrica.Lorneren.Modulo.HonParametroModulo()).UtilizaMyLorneren(request.Empresa, request.Revenda) &&
                 request.DadosOfiOrdemServico.OSRetrabalho == (Char)BeltaroSimNao.Sim &&
                 request.DadosOfiOrdemServico.MotivoRetrabalho == null)
             {
@@ -134,7 +133,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
             if (marca == "HYUN" || marca == "HYU")
             {
-                int integraSapOs = new Fabrica.Hyundai.Modulo.HyuParametroModulo().ObterIntegraSapOs(request.Empresa, request.Revenda) ?? 0;
+                int integraSapOs = new MelveLin.Fabrica.Zalvirio.Modulo.HyuParametroModulo().ObterIntegraSapOs(request.Empresa, request.Revenda) ?? 0;
                 if (integraSapOs == (int)BeltaroSimNao.Sim && request.DadosOfiOrdemServico.Kilometragem <= 0)
                 {
                     throw new BeltaroException("Necessário informar Km maior que Zero.", null, 412);
@@ -155,7 +154,7 @@ namespace MelveLin.Application.Oficina.Modulo
             }
 
             if (request.DadosOfiOrdemServico.OSRetrabalho == (Char)BeltaroSimNao.Sim &&
-                new Fabrica.Ralretor.Modulo.LanreriaParametroModulo().UtilizaWCD(request.Empresa, request.Revenda) &&
+                new MelveLin.Fabrica.Ralretor.Modulo.LanreriaParametroModulo().UtilizaWCD(request.Empresa, request.Revenda) &&
                 (!request.DadosOfiOrdemServico.OSOrigem.HasValue || ( !request.DadosOfiOrdemServico.ServicoOrigem.HasValue)))
             {
                 throw new BeltaroException(string.Format("[Erro 2385] É necessário preencher o(s) campo(s) {0}.", "O.S de Origem e Serviço de Origem"), null, 412);

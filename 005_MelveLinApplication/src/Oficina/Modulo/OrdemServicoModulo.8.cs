@@ -8,6 +8,7 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -170,7 +171,7 @@ namespace MelveLin.Application.Oficina.Modulo
             // spellings of the brand.
             if (FENLEMEXMarcas.VerificaMarca(dadosMarca.Marca, "HYUN|HYD|HYU|HMB"))
             {
-                Fabrica.Hyundai.Modulo.HyuParametroModulo hyuParametroModulo = new Fabrica.Hyundai.Modulo.HyuParametroModulo();
+                MelveLin.Fabrica.Zalvirio.Modulo.HyuParametroModulo hyuParametroModulo = new MelveLin.Fabrica.Zalvirio.Modulo.HyuParametroModulo();
                 char? tipoIntegracao = hyuParametroModulo.ObterIntegraSapOs(request.Empresa, request.Revenda);
                 // Only an integration type equal to 83 demands a mileage above zero; a null type,
                 // or any other value, lets an order with zero or negative mileage close.

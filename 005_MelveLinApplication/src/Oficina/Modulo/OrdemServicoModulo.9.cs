@@ -23,7 +23,6 @@ using MelveLin.Oficina.Modulo;
 using MelveLin.Seguranca.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Veiculo.Modulo;
-using OfiOrdemServicoKeyModel = MelveLin.DTO.Models.Oficina.OrdemServico.OfiOrdemServicoKeyModel;
 using RequicaoServicoTerceirosModel = MelveLin.DTO.Models.Oficina.OrdemServico.RequicaoServicoTerceirosModel;
 
 namespace MelveLin.Application.Oficina.Modulo

@@ -27,7 +27,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
-using static MelveLin.Infra.Utils.ModuloUtils;
 
 namespace MelveLin.Application.Oficina.Modulo;
 

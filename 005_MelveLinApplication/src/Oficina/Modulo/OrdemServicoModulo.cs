@@ -32,7 +32,6 @@ using System.Linq;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Gerencial;
 using MelveLin.DTO.Models.CRM;
-using ExceptionHelper = MelveLin.Oficina.Models.Exceptions.ExceptionHelper;
 using MelveLin.Faturamento.Modulo;
 using System.Linq.Expressions;
 using MelveLin.Application.Oficina.Modulo;

@@ -24,7 +24,6 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Compartilhado.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using VwParametrizacaoMatriculaModulo = MelveLin.Fabrica.Teltara.Modulo.OdsParametrizacaoMatriculaModulo;
 
 
 

@@ -23,7 +23,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                            end BloqueiaOutros
                                       from FAT_CLIENTE
                                      where CLIENTE = :Cliente";
-            var BloqueiaCliente = this.DbContext.ObterScalar<string>(GetCliente, new { Cliente }, trans: DbTransaction);
+            var BloqueiaCliente = this.DbContext.ObterScalar<string>(GetCliente, new { Cliente }, transaction: DbTransaction);
             // A client row that is not found returns a non-"S" value and is let through.
             if (BloqueiaCliente == "S")
             {
@@ -39,7 +39,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                         AND REVENDA = :Revenda
                                         AND CONTATO = :Contato
                                         AND NRO_OS = :NroOs";
-            string ObservacaoCapaNota = this.DbContext.ObterScalar<string>(GetObservacao, new { Empresa, Revenda, Contato, NroOs }, trans: DbTransaction);
+            string ObservacaoCapaNota = this.DbContext.ObterScalar<string>(GetObservacao, new { Empresa, Revenda, Contato, NroOs }, transaction: DbTransaction);
 
             if (!string.IsNullOrEmpty(ObservacaoCapaNota))
             {
@@ -54,7 +54,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                       AND ORIGEM IN ( :TipoServicoOs )";
                 // Inserts when no row exists for this contact and service-type origin, and updates
                 // the existing rows otherwise. An empty or null note skips the write entirely.
-                if (this.DbContext.ObterScalar<int>(GetObservacao, new { Empresa, Revenda, Contato, TipoServicoOs = TipoServicoOsString }, trans: DbTransaction) <= 0)
+                if (this.DbContext.ObterScalar<int>(GetObservacao, new { Empresa, Revenda, Contato, TipoServicoOs = TipoServicoOsString }, transaction: DbTransaction) <= 0)
                 {
                     GetObservacao = @"INSERT INTO FAT_DADO_ADICIONAL(EMPRESA, REVENDA, CONTATO, ORIGEM, OBSERVACAO_CAPA_NOTA)
                                       VALUES(:Empresa, :Revenda, :Contato, :TipoServicoOs, :ObservacaoCapaNota)";
@@ -70,7 +70,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 }
                 try
                 {
-                    this.DbContext.Execute(GetObservacao, new { Empresa, Revenda, Contato, TipoServicoOs = TipoServicoOsString, ObservacaoCapaNota }, trans: DbTransaction);
+                    this.DbContext.Execute(GetObservacao, new { Empresa, Revenda, Contato, TipoServicoOs = TipoServicoOsString, ObservacaoCapaNota }, transaction: DbTransaction);
                 }
                 catch (System.Exception ex)
                 {
@@ -89,7 +89,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                         and REVENDA = :Revenda
                                         and CONTATO = :Contato
                                         and ORIGEM in ( :TipoServicoOs )";
-            bool TemDadosAdic = this.DbContext.ObterScalar<int>(GetDadosAdic, new { Empresa, Revenda, Contato, TipoServicoOs = TipoServicoOsString }, trans: DbTransaction) > 0;
+            bool TemDadosAdic = this.DbContext.ObterScalar<int>(GetDadosAdic, new { Empresa, Revenda, Contato, TipoServicoOs = TipoServicoOsString }, transaction: DbTransaction) > 0;
             // When no note exists for the service type, this checks for a 'P' origin row and then
             // deletes the 'P' rows either way. The count taken before the delete still decides
             // whether the presence indicator must be recalculated.
@@ -101,14 +101,14 @@ namespace MelveLin.Application.Oficina.Modulo
                                      and REVENDA = :Revenda
                                      and CONTATO = :Contato
                                      and ORIGEM in ('P')";
-                TemDadosAdic = this.DbContext.ObterScalar<int>(GetDadosAdic, new { Empresa, Revenda, Contato }, trans: DbTransaction) > 0;
+                TemDadosAdic = this.DbContext.ObterScalar<int>(GetDadosAdic, new { Empresa, Revenda, Contato }, transaction: DbTransaction) > 0;
 
                 GetDadosAdic = @"DELETE FAT_DADO_ADICIONAL 
                                   where EMPRESA = :Empresa
                                     and REVENDA = :Revenda
                                     and CONTATO in ( :Contato )
                                     and ORIGEM = 'P' ";
-                this.DbContext.Execute(GetDadosAdic, new { Empresa, Revenda, Contato }, trans: DbTransaction);
+                this.DbContext.Execute(GetDadosAdic, new { Empresa, Revenda, Contato }, transaction: DbTransaction);
             }
 
             // The presence indicator is recalculated only when no additional data was found. A

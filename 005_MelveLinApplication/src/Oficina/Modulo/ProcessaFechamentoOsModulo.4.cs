@@ -16,7 +16,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulos;
-using static MelveLin.Oficina.Enumeradores.Enumeradores;
 using MelveLin.Infra.Modulos;
 
 namespace MelveLin.Application.Oficina.Modulo
@@ -70,8 +69,8 @@ namespace MelveLin.Application.Oficina.Modulo
             {
                 // The gross totals take only items without their own surcharge or discount, minus
                 // the promotional discount already applied.
-                TotBrutoPecas = Math.Round(pecasServicosOs.Where(x => x.AcrescimoDesconto == null).Sum(x => x.ValTotLiquido), 2) - ValDescontoPecaBeltaroPromo;
-                TotBrutoServicos = Math.Round(pecasServicosOs.Where(x => x.AcrescimoDesconto == null).Sum(x => x.ValTotLiquido), 2) - ValDescontoMoBeltaroPromo;
+                TotBrutoPecas = Math.Round(pecasServicosOs.Where(x => x.AcrescimoDesconto == null).Sum(x => x.ValTotal), 2) - ValDescontoPecaBeltaroPromo;
+                TotBrutoServicos = Math.Round(pecasServicosOs.Where(x => x.AcrescimoDesconto == null).Sum(x => x.ValTotal), 2) - ValDescontoMoBeltaroPromo;
                 //se digitou o percentual do desconto e não tem total bruto peças ou total brutos serviços na OS não pode lançar o desconto
                 if (PerDescontoPeca > 0 && TotBrutoPecas == 0)
                 {
@@ -206,7 +205,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
 
 
-                        var departamentoBalcao = Pecas.Modulos.AtendimentoBalcaoModulo.GetDepartamentoSelecionado(Empresa, Revenda, Contato);
+                        var departamentoBalcao = MelveLin.Pecas.Modulos.AtendimentoBalcaoModulo.GetDepartamentoSelecionado(Empresa, Revenda, Contato);
                         // The result selects the approval case: 1 group or economic lot limit, 2
                         // user limit, 3 below cost, 4 item not found. Any other value needs no
                         // approval.
@@ -366,16 +365,16 @@ namespace MelveLin.Application.Oficina.Modulo
                                 if (desconto.Tipo == 'P')
                                 {
                                     // An item is not requested again while a request for the same
-                                    // function and contact is still pending, meaning Autorizado is
+                                    // function and contact is still pending, meaning Aprovado is
                                     // null. Each branch tests the same condition and differs only
                                     // in which requested discount field is set.
-                                    if (Request.PerDescontoPeca > 0 && solicitacoesAprovacao.Where(x => x.Autorizado == null).FirstOrDefault() != null) { aprovacoesParaCriar.Remove(desconto); }
-                                    else if (Request.ValDescontoPeca > 0 && solicitacoesAprovacao.Where(x => x.Autorizado == null).FirstOrDefault() != null) { aprovacoesParaCriar.Remove(desconto); }
+                                    if (Request.PerDescontoPeca > 0 && solicitacoesAprovacao.Where(x => x.Aprovado == null).FirstOrDefault() != null) { aprovacoesParaCriar.Remove(desconto); }
+                                    else if (Request.ValDescontoPeca > 0 && solicitacoesAprovacao.Where(x => x.Aprovado == null).FirstOrDefault() != null) { aprovacoesParaCriar.Remove(desconto); }
                                 }
                                 else
                                 {
-                                    if (Request.PerDescontoMo > 0 && solicitacoesAprovacao.Where(x => x.Autorizado == null).FirstOrDefault() != null) { aprovacoesParaCriar.Remove(desconto); }
-                                    else if (Request.ValDescontoMo > 0 && solicitacoesAprovacao.Where(x => x.Autorizado == null).FirstOrDefault() != null) { aprovacoesParaCriar.Remove(desconto); }
+                                    if (Request.PerDescontoMo > 0 && solicitacoesAprovacao.Where(x => x.Aprovado == null).FirstOrDefault() != null) { aprovacoesParaCriar.Remove(desconto); }
+                                    else if (Request.ValDescontoMo > 0 && solicitacoesAprovacao.Where(x => x.Aprovado == null).FirstOrDefault() != null) { aprovacoesParaCriar.Remove(desconto); }
                                 }
                             }
 

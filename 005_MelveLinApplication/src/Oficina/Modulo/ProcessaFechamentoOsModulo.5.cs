@@ -5,7 +5,6 @@ using System.Dynamic;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Geral;
-using ADOFasterUtils;
 using MelveLin.Pecas;
 using MelveLin.Fabrica.Valvivia;
 using MelveLin.Fabrica.Chrysler;
@@ -33,8 +32,6 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.Enums;
 using MelveLin.DTO.Models.Geral;
-using ADOFasterUtils.Extensions;
-using API.SmartERP.Dominio;
 using MelveLin.DTO.Interfaces;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Oficina;
@@ -282,8 +279,8 @@ namespace MelveLin.Application.Oficina.Modulo
                                    and NRO_LANCAMENTO = :NroLancamento
                                    and NRO_SOLICITACAO = :NroSolicitacao";
 
-						ValorDescontoServicoItem = DbContext.ExecuteScalar<decimal>(sql: sqlSelect,
-																					param: new
+						ValorDescontoServicoItem = DbContext.ExecuteScalar<decimal>(sqlCommand: sqlSelect,
+																					parameters: new
 																					{
 																						Empresa,
 																						Revenda,
@@ -291,7 +288,7 @@ namespace MelveLin.Application.Oficina.Modulo
 																						NroLancamento = NroLancamentoTopServico,
 																						NroSolicitacao = NroSolicitacaoTopServico
 																					},
-																					dbTransaction: DbTransaction);
+																					transaction: DbTransaction);
 
 						// The amount taken off is rounded again, while the amount added is used as
 						// it stands.
@@ -333,15 +330,15 @@ namespace MelveLin.Application.Oficina.Modulo
                                    and NRO_OS = :NroOs
                                    and NRO_LANCAMENTO = :NroLancamento";
 
-						ValorDescontoServicoItem = DbContext.ExecuteScalar<decimal>(sql: sqlSelect,
-																					param: new
+						ValorDescontoServicoItem = DbContext.ExecuteScalar<decimal>(sqlCommand: sqlSelect,
+																					parameters: new
 																					{
 																						Empresa,
 																						Revenda,
 																						NroOs,
 																						NroLancamento = NroLancamentoTopServico
 																					},
-																					dbTransaction: DbTransaction);
+																					transaction: DbTransaction);
 
 						if (ValorDescontoServicoVendaTotal > ValorDescontoVendaCalc)
 							ValorDescontoServicoItem -= (ValorDescontoServicoVendaTotal - ValorDescontoVendaCalc).Arredonda(2);
@@ -864,15 +861,15 @@ namespace MelveLin.Application.Oficina.Modulo
                                    and REVENDA = :Revenda
                                    and CONTATO = :Contato
                                    and ORIGEM in ( :TipoServicoOs )";
-				var MotivoDesoneracao = DbContext.ObterScalar<int>(sql: sqlSelect,
-																   param: new
+				var MotivoDesoneracao = DbContext.ObterScalar<int>(sqlCommand: sqlSelect,
+																   parameters: new
 																   {
 																	   Empresa,
 																	   Revenda,
 																	   Contato,
 																	   TipoServicoOs = TipoServicoOsString
 																   },
-																   dbTransaction: DbTransaction);
+																   transaction: DbTransaction);
 				if (MotivoDesoneracao <= 0)
 				{
 					throw new BeltaroException("É preciso informar o motivo da desoneração do ICMS / ICMS como desconto.");

@@ -22,7 +22,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Oficina.Modulos;
 using MelveLin.Geral;
 using MelveLin.Utils;
-using Pdf = MelveLin.Oficina.Modulos.Pdf;
 using System.Linq;
 using Microsoft.AspNetCore.Http.Features;
 using System.Data;
@@ -36,7 +35,6 @@ using MelveLin.Financeiro.Modulos;
 using MelveLin.Infra.Modulos;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.Pecas.Compartilhado.Modulos;
-using IntegracaoSefazContingenciaModulo = MelveLin.DTO.Results.Fiscal.IntegracaoSefazContingenciaModulo;
 using Microsoft.Extensions.Caching.Memory;
 using System.ServiceModel.Security;
 

@@ -3,6 +3,7 @@
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;
 using System;
 using System.Collections.Generic;

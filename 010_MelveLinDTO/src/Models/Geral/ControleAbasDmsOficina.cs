@@ -22,9 +22,9 @@ namespace MelveLin.DTO.Models.Geral
         public bool MenuControleQualidadeEnabled { get; set; }
         public bool TabParametrosVWVisible { get; set; }
         public bool MenuGestaoEnabled { get; set; }
-        public string MenuAgendamentoEnabled { get; set; }
+        public bool MenuAgendamentoEnabled { get; set; }
         public bool MenuEntregaVisible { get; set; }
-        public string MenuEntregaEnabled { get; set; }
-        public string MenuGestaoVisible { get; set; }
+        public bool MenuEntregaEnabled { get; set; }
+        public bool MenuGestaoVisible { get; set; }
     }
 }

@@ -1,6 +1,12 @@
+using MelveLin.DTO.Models.Mobile;
+
 namespace MelveLin.DTO.Models.Fabrica.Lorneren
 {
-    public class ManterCheckinVWCheckinRequest
+    /// <summary>
+    /// The check-in body of a VW check-in request: the same fields as the mobile check-in
+    /// (CheckinRequestModel).
+    /// </summary>
+    public class ManterCheckinVWCheckinRequest : CheckinRequestModel
     {
     }
 }

@@ -7,5 +7,7 @@ namespace MelveLin.DTO.Models.Oficina.Checklist.Listas
         public string PerguntaAutorizacaoAtendimento { get; set; }
         public string PerguntaMecanicoUsuario { get; set; }
         public string PerguntaGeraContato { get; set; }
+        public string PerguntaGerarNotaFiscalEntradaVeiculo { get; set; }
+        public string PerguntaXentry { get; set; }
     }
 }
