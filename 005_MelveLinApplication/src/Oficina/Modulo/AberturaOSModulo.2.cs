@@ -229,7 +229,7 @@ namespace MelveLin.Application.Oficina.Modulo
             }
 
             if ((gerRevenda.Marca == "HYUN" || gerRevenda.Marca == "HYU") && 
-                new MelveLin.Fabrica.Hyundai.Modulo.HyuParametroModulo().ObterIntegraSapOs(model.Empresa, model.Revenda) == (int)IntegraSapOs.Sim)
+                new MelveLin.Fabrica.Zalvirio.Modulo.HyuParametroModulo().ObterIntegraSapOs(model.Empresa, model.Revenda) == (int)IntegraSapOs.Sim)
             {
                 // Mileage must be greater than zero when this brand's SAP integration is enabled.
                 // For example, an empty or "0" value is rejected with 412.

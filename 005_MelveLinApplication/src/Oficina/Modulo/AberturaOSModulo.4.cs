@@ -205,7 +205,7 @@ namespace MelveLin.Application.Oficina.Modulo
             if (revenda.Marca == "RENA")
                 this.VerificaKmPacoteRenault(model.Empresa, model.Revenda, model.Cliente, model.Contato, model.Kilometragem);
 
-            if ((revenda.Marca == "HYUN" || revenda.Marca == "HYU") && new HyuParametroModulo().ObterIntegraSapOs(model.Empresa, model.Revenda) == 'S' && model.Kilometragem.ToDecimal() <= 0)
+            if ((revenda.Marca == "HYUN" || revenda.Marca == "HYU") && new MelveLin.Fabrica.Zalvirio.Modulo.HyuParametroModulo().ObterIntegraSapOs(model.Empresa, model.Revenda) == 'S' && model.Kilometragem.ToDecimal() <= 0)
                 throw new BeltaroException("Necessário informar Km maior que Zero.", null, (int)HttpStatusCode.PreconditionFailed);
 
             var dictConAtendimento = this.DictionaryConAtendimentoOrc(model.Empresa, model.Revenda, model.Cliente, model.Contato);

@@ -380,7 +380,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         NumeroOrcamento = (long)solicitacao.NroOrcamento,
                     };
 
-                    var ManipularOrcamentoModulo = new ManipulaOrcamentoModulo(DbContext, dbTransaction);
+                    var ManipularOrcamentoModulo = new MelveLin.Geral.Modulos.ManipulaOrcamentoModulo(DbContext, dbTransaction);
                     // A linked quote is cancelled with the request's transaction and origin code
                     // 16, so a later failure also undoes the quote cancellation when this method
                     // owns the transaction.

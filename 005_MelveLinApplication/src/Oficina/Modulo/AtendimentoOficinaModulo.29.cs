@@ -226,7 +226,7 @@ namespace MelveLin.Application.Oficina.Modulo
             foreach (var registro in dadosGrid.Select(x => x.DtaEncerramento))
             {
                 if (DateTimeExtensions.ComparaDatasDatime(retorno.Value,
-                        registro.Value) < 0)
+                        registro) < 0)
                 {
                     retorno = registro;
                 }
