@@ -2,6 +2,7 @@ using System.Linq;
 using System.Data.Common;
 using System;
 using System.Data;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Interfaces.CRM;

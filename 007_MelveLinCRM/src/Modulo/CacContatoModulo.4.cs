@@ -15,6 +15,7 @@ using MelveLin.Infra.Modulos;
 using MelveLin.ExceptionManager;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.FENLEMEXComponentes;
 
 namespace MelveLin.CRM.Modulo

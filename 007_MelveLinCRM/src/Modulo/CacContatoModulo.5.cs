@@ -149,7 +149,7 @@ namespace MelveLin.CRM.Modulo
                            AND (OOS.SITUACAO_OS not in (7,9) OR OOS.SITUACAO_OS IS NULL) ";
 			// The recent-only filter is added only when the flag is exactly 'S'. A null or any
 			// other value returns the whole history.
-			if((model.ApenasRecentes ?? null) == 'S')
+			if((model.ApenasRecentes ?? null) == "S")
 			{
 				report += "  and CC.DTA_CONTATO >= :DataProcessamento ";
 			}
@@ -276,7 +276,7 @@ namespace MelveLin.CRM.Modulo
 			// Best period maps 0 to 'M', 1 to 'T' and 2 to 'N'. Any other value adds no filter.
 			if((model.MelhorPeriodo ?? null) != null)
 			{
-				switch(model.MelhorPeriodo)
+				switch(model.MelhorPeriodo.ToInt())
 				{
 					case 0:
 						SQLFilter = SQLFilter + " AND CONTATO.MELHOR_PERIODO = 'M' ";
@@ -296,7 +296,7 @@ namespace MelveLin.CRM.Modulo
 			// are ignored.
 			if((model.OSAberta ?? null) != null)
 			{
-				switch(model.OSAberta)
+				switch(model.OSAberta.ToInt())
 				{
 					case 0:
 						SQLFilter = SQLFilter + " AND OS.NRO_OS is null ";
@@ -311,7 +311,7 @@ namespace MelveLin.CRM.Modulo
 			// For VeiculoRecebido, 0 means the vehicle has not been checked in and 1 means it has.
 			if((model.VeiculoRecebido ?? null) != null)
 			{
-				switch(model.VeiculoRecebido)
+				switch(model.VeiculoRecebido.ToInt())
 				{
 					case 0:
 						SQLFilter = SQLFilter + " AND ATENDE.DTA_ENTRADA_VEICULO is null ";
@@ -327,7 +327,7 @@ namespace MelveLin.CRM.Modulo
 			// confirmed.
 			if((model.AgendaConfirmada ?? null) != null)
 			{
-				switch(model.AgendaConfirmada)
+				switch(model.AgendaConfirmada.ToInt())
 				{
 					case 0:
 						SQLFilter = SQLFilter + " AND ATENDE.DTA_CONFIRMACAO_AGENDAMENTO is null ";
@@ -343,7 +343,7 @@ namespace MelveLin.CRM.Modulo
 			// unknown code adds no filter.
 			if((model.Status ?? null) != null)
 			{
-				switch(model.Status)
+				switch(model.Status.ToInt())
 				{
 					case 0:
 						SQLFilter = SQLFilter + " AND ATENDE.STATUS = 'AE' ";

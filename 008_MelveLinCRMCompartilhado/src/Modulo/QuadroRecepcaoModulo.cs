@@ -7,7 +7,6 @@ using MelveLin.DTO.Results.CRM.Compartilhado;
 using MelveLin.Infra.Modulos;
 using System.Collections.Generic;
 using System.Linq;
-using static MelveLin.Utils.Classes.BeltaroEnum;
 using System.Data;
 
 

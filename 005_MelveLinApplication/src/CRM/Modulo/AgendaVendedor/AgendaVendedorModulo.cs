@@ -14,7 +14,6 @@ using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.Utils.Model;
 using MelveLin.Fabrica.Ralretor.Modulo;
 using System;
-using static MelveLin.Infra.Dapper.Repository.DapperConstraints;
 
 namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
 {
