@@ -20,7 +20,7 @@ public partial class CacContatoModulo : BaseModulo, ICacContatoModulo
     public int NovoContato(
         string Situacao, string Des_Contato, string Ativo_Passivo, string Origem,
         int Departamento, long Tipo, long Sub_Tipo, int Usuario,
-        int Encaminhado, int Cliente, int Forma, int? Origem_Trafego, int Empresa, int Revenda, long ContatoOrigem,
+        int Encaminhado, int Cliente, int Forma, int? Origem_Trafego, int Empresa, int Revenda, long ContatoOrigem = 0,
         string pDataHoraContato = "0", string TipoAtendimento = "", string TipoTrafego = "",
         int Ano_Agenda = 0, int Mes_Agenda = 0, bool bPbPrevenda = false, bool bOrigemIntegracao = false, string tipoTransacao = null, string idLeadRennotia = null, IDbTransaction transaction = null)
     {
@@ -563,5 +563,23 @@ public partial class CacContatoModulo : BaseModulo, ICacContatoModulo
         }
 
         return Contato;
+    }
+
+    /// <summary>
+    /// The Renault dealer number (REN_PARAMETRO.NUMERO_DN) of the branch, or null; read by
+    /// FuncoesGeraisVeiculoModulo.
+    /// </summary>
+    public string BuscaCodigoDNRenault(int Empresa, int Revenda, IDbTransaction transaction = null)
+    {
+        return new MelveLin.Veiculo.Modulo.FuncoesGeraisVeiculoModulo(DbContext).BuscaCodigoDNRenault(Empresa, Revenda, transaction);
+    }
+
+    /// <summary>
+    /// "S" when the customer owns a Renault vehicle, otherwise "N"; read by
+    /// FuncoesGeraisVeiculoModulo.
+    /// </summary>
+    public string BuscaClienteRenault(int Cliente, IDbTransaction transaction = null)
+    {
+        return new MelveLin.Veiculo.Modulo.FuncoesGeraisVeiculoModulo(DbContext).BuscaClienteRenault(Cliente, transaction);
     }
 }

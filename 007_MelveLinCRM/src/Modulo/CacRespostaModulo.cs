@@ -5,7 +5,6 @@ using System.Linq;
 using MelveLin.DTO.Interfaces;
 using MelveLin.DTO.Interfaces.CRM;
 using MelveLin.DTO.Models.CRM;
-using MelveLin.DTO.Models.Geral.Cadastros.AppVendor;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Requests.Geral;

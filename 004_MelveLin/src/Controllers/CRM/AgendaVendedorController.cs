@@ -1,6 +1,7 @@
 using MelveLin.Application.CRM.Modulo.AgendaVendedor;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.CRM;
+using MelveLin.DTO.Models.Veiculo.Atendimento;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Veiculo;

@@ -24,6 +24,7 @@ using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Seguranca.Modulo;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.Model;
 
 namespace MelveLin.Application.CRM.Modulo
 {

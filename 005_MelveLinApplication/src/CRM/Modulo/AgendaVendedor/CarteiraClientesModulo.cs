@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using MelveLin.DTO.Models.CRM;
+using MelveLin.DTO.Models.Veiculo.Atendimento;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils.Model;
 using MelveLin.Utils.FENLEMEXComponentes;
