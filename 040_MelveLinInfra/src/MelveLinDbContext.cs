@@ -472,8 +472,14 @@ namespace MelveLin.Infra
             return result;
         }
 
-        public List<T> ObterLista<T>(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool buffered = false, int? commandTimeout = null, CommandType? commandType = null, bool internalExec = false, bool convertArrayBase64 = false) where T : class
+        public List<T> ObterLista<T>(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool buffered = false, int? commandTimeout = null, CommandType? commandType = null, bool internalExec = false, bool convertArrayBase64 = false, bool asNoLock = false) where T : class
         {
+            if (asNoLock && IsSqlServer())
+            {
+                sqlCommand = "SET TRANSACTION ISOLATION LEVEL READ UNCOMMITTED; "
+                    + sqlCommand.TrimEnd().TrimEnd(';')
+                    + "; SET TRANSACTION ISOLATION LEVEL READ COMMITTED;";
+            }
             if (parameters is null)
             {
                 parameters = new { };
@@ -640,8 +646,11 @@ namespace MelveLin.Infra
         /// executaCompatBanco = false skips the CompatBanco translation but still applies the "@"
         /// rewrite on SQL Server.
         /// </summary>
-        public int Execute(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool executaCompatBanco = true, bool internalExec = false, bool useNomePropriedadesParams = false, bool convertArrayBase64 = false)
+        public int Execute(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool executaCompatBanco = true, bool internalExec = false, bool useNomePropriedadesParams = false, bool convertArrayBase64 = false, bool commit = false)
         {
+            if (commit)
+                return ExecuteComCommit(sqlCommand, parameters, transaction, executaCompatBanco, internalExec, useNomePropriedadesParams, convertArrayBase64);
+
             if (parameters is null)
             {
                 parameters = new { };
@@ -665,6 +674,33 @@ namespace MelveLin.Infra
                     sqlMonitor.MonitorSQL("Erro ao executar comando SQL(Monitor): " + ex?.ToString());
                 }
                 throw new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()) + " - " + ex.Message, ex.ToString(), new StackTrace(true), 500, sqlCommand, parameters); ;
+            }
+        }
+
+        /// <summary>
+        /// Execute with commit: the command is committed at once, in the transaction given or in
+        /// one of its own (rolled back if the command fails).
+        /// </summary>
+        private int ExecuteComCommit(string sqlCommand, object parameters, IDbTransaction transaction, bool executaCompatBanco, bool internalExec, bool useNomePropriedadesParams, bool convertArrayBase64)
+        {
+            if (transaction != null)
+            {
+                var linhas = Execute(sqlCommand, parameters, transaction, executaCompatBanco, internalExec, useNomePropriedadesParams, convertArrayBase64);
+                FazCommit(transaction);
+                return linhas;
+            }
+
+            var transacao = IniciaTransacao();
+            try
+            {
+                var linhas = Execute(sqlCommand, parameters, transacao, executaCompatBanco, internalExec, useNomePropriedadesParams, convertArrayBase64);
+                FazCommit(transacao);
+                return linhas;
+            }
+            catch
+            {
+                FazRollback(transacao);
+                throw;
             }
         }
 

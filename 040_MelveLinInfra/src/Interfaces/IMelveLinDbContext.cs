@@ -364,8 +364,9 @@ namespace MelveLin.Infra.Interfaces
         /// <param name="commandType"></param>
         /// <param name="internalExec"></param>
         /// <param name="convertArrayBase64">binary (byte[]) column values reach string properties as Base64 text</param>
+        /// <param name="asNoLock">the query reads without waiting on locks (READ UNCOMMITTED on SQL Server; Oracle readers never wait on locks)</param>
         /// <returns></returns>
-        List<T> ObterLista<T>(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool buffered = true, int? commandTimeout = null, CommandType? commandType = null, bool internalExec = false, bool convertArrayBase64 = false) where T : class;
+        List<T> ObterLista<T>(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool buffered = true, int? commandTimeout = null, CommandType? commandType = null, bool internalExec = false, bool convertArrayBase64 = false, bool asNoLock = false) where T : class;
 
         /// <summary>
         /// Retorna uma lista de objetos da consulta.
@@ -449,8 +450,9 @@ namespace MelveLin.Infra.Interfaces
         /// <param name="internalExec"></param>
         /// <param name="useNomePropriedadesParams">binds only the properties of parameters that the command names (":Nome")</param>
         /// <param name="convertArrayBase64">byte[] values of the parameters are sent as Base64 text (only the properties the command names are bound)</param>
+        /// <param name="commit">the command is committed at once: in the transaction given, or in one of its own when none is given (rolled back if the command fails)</param>
         /// <returns></returns>
-        int Execute(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool executaCompatBanco = true, bool internalExec = false, bool useNomePropriedadesParams = false, bool convertArrayBase64 = false);
+        int Execute(string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool executaCompatBanco = true, bool internalExec = false, bool useNomePropriedadesParams = false, bool convertArrayBase64 = false, bool commit = false);
 
         /// <summary>
         /// Inicia uma transação.

@@ -655,6 +655,13 @@ namespace MelveLin.Utils.Enums
         RenaveZero = 0,
         [Description("U")]
         RenaveUsado = 1,
+        // The names the Renave modules pass to the approval check (only "Z" reads the zero-km flag).
+        [Description("Z")]
+        ZeroUsado = 2,
+        [Description("E")]
+        ESTOQUE = 3,
+        [Description("U")]
+        RealizarAptidaoDenuncias = 4,
     }
 
     public enum ExportacaoServicoCatalogoEnum

@@ -31,7 +31,7 @@ namespace MelveLin.Veiculo.Modulo
             return DbContext.ObterScalar<string>(sql, new { empresa, revenda, placa });
         }
         
-        public void GravarEntrada(int empresa, int revenda, string chassi, int tipoRenave, string placa, int usuario, int? idRenave, string observacao = null, char? saida = 'N')
+        public void GravarEntrada(int empresa, int revenda, string chassi, int tipoRenave, string placa, int usuario, int? idRenave, string observacao = null, char? transferencia = 'N')
         {
             // A missing chassis is looked up by plate in the follow-up sheet; when none is found,
             // the checks below filter on plate alone.
@@ -45,7 +45,7 @@ namespace MelveLin.Veiculo.Modulo
                 DateTime? dtaSaida = null;
                 // Only 'S' sets an exit date, truncated to today; 'N', null or any other value
                 // inserts a null exit date.
-                if (saida == 'S')
+                if (transferencia == 'S')
                 {
                     dtaSaida = DateTime.Now.Date;
                 }
@@ -168,7 +168,7 @@ namespace MelveLin.Veiculo.Modulo
         /// <summary>
         /// Blank filters are skipped, so fewer filters match a wider set of rows.
         /// </summary>
-        public bool VerificaSeExisteCadastro(int empresa, int revenda, int? tipoRenave, string chassi, string placa)
+        public bool VerificaSeExisteCadastro(int empresa, int revenda, int? tipoRenave, string chassi, string placa = null)
         {
             var sql = @"SELECT 
 	                        TIPO_RENAVE 
@@ -198,7 +198,7 @@ namespace MelveLin.Veiculo.Modulo
             return DbContext.ObterScalar<int>(sql, new {empresa, revenda, tipoRenave, chassi, placa}) > 0;
         }
 
-        public void DeletarEntradaRealizada(int empresa, int revenda, string chassi, string placa)
+        public void DeletarEntradaRealizada(int empresa, int revenda, string chassi, string placa = null)
         {
             var sql = @"DELETE 
 	                        from OFI_RENAVE_CAPA

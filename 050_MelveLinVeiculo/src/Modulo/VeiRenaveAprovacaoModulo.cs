@@ -462,7 +462,7 @@ namespace MelveLin.Veiculo.Modulo
             });
         }
 
-        public void DeletarAprovacao(int empresa, int revenda, string chassi, string placa)
+        public void DeletarAprovacao(int empresa, int revenda, string chassi, string placa = null)
         {
             var sql = @"DELETE FROM 
                                 VEI_RENAVE_APROVACAO 
@@ -514,7 +514,7 @@ namespace MelveLin.Veiculo.Modulo
             });
         }
 
-        public void AtualizaIDRenave(int empresa, int revenda, int idRenave, string chassi, string placa)
+        public void AtualizaIDRenave(int empresa, int revenda, int idRenave, string chassi, string placa = null)
         {
             var sql = @"update VEI_RENAVE_APROVACAO 
 							set ID_RENAVE = :idRenave 

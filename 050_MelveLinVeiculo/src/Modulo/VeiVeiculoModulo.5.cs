@@ -493,5 +493,18 @@ namespace MelveLin.Veiculo.Modulo
             return false;
         }
 
+        /// <summary>
+        /// The Lorneren sale mode and instalment count written on the vehicle (VEI_VEICULO) at the sale.
+        /// </summary>
+        public DadosLorneren ObterDadosLorneren(string veiculo)
+        {
+            var strSQL = @"select VV.MODALIDADE_VENDA_LORNEREN ModalidadeVendaLorneren,
+                                  VV.QTD_PARCELAS QtdParcelas
+                             from VEI_VEICULO VV
+                            where VV.VEICULO = :veiculo ";
+
+            return base.DbContext.Obter<DadosLorneren>(strSQL, new { veiculo });
+        }
+
     }
 }

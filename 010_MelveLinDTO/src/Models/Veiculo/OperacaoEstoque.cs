@@ -17,5 +17,22 @@ public enum OperacaoEstoque
     PedidoEstoque = 9,
     BloqQualidade = 10,
     BloqComercial = 11,
-    Imobilizado = 12
+    Imobilizado = 12,
+    // Stock operations the callers pass (FuncoesSalesForceChryslerBD.AtualizaEstoque), after the situation names above.
+    EstoqueTransito = 13,
+    EstoqueDisponivel = 14,
+    EstoqueDevolvido = 15,
+    BloqueaVeiculo = 16,
+    FaturarVeiculo = 17,
+    EsperandoProposta = 18,
+    GeraProposta = 19,
+    GeraPedido = 20,
+    Orcamento_Bloqueado = 21,
+    Orcamento_Liberado = 22,
+    RetirarReservaProposta = 23,
+    RetirarReservaVenda = 24,
+    RESERVA = 25,
+    Cancelca_Reserva = 26,
+    SaidaPorVenda = 27,
+    Agendar_entrega = 28
 }

@@ -11,7 +11,13 @@ namespace MelveLin.DTO.Models.Veiculo
         MesUtil,
         DiaCorrido,
         MesCorrido,
-        Nenhuma
+        Nenhuma,
+        // The breaks the proposal-by-finance query switches on, with the numbers of Models/Veiculo/QuebraOpcoes.cs.
+        Departamento = 0,
+        Caixa = 1,
+        Financeira = 2,
+        Vendedor = 3,
+        SemQuebra = 4
     }
 
     public class ParametrosConsultaPropostaPorFinanceira

@@ -8,5 +8,10 @@ public enum StatusPreReserva
     Aguardando = 0,
     VeiculoDisponivel = 1,
     Confirmado = 2,
-    Cancelada = 3
+    Cancelada = 3,
+    Cancelado = Cancelada,
+    VeicOutraPreRes = 4,
+    CRIADA = 5,
+    CANCELAR = 6,
+    Finalizado = 7
 }

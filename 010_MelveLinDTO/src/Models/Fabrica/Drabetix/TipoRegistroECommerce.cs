@@ -30,6 +30,32 @@ namespace MelveLin.DTO.Models.Fabrica.Drabetix
         CancelamentoAutomaticoVeiculo = 18,
         ManutencaoParametros = 19,
         ReservaProposta = 20,
-        PropostaTrocaVeiculo = 21
+        PropostaTrocaVeiculo = 21,
+        // The names VeiVeiculoModulo.InserirRegistroECommerce and its callers use, on the numbers above.
+        ManutencaoPropostaRecepcaoVeiculo = PropostaEnvio,
+        ManutencaoPropostaCancelamento = PropostaCancelamento,
+        ManutencaoReservaVeiculosInclusao = ManutencaoReservaInclusao,
+        ManutencaoReservaVeiculosCancelamento = ManutencaoReservaCancelamento,
+        DrabetixDiAtacadoNfe = NDIAT001,
+        DrabetixDiAtacadoCancNfe = NDIAT002,
+        DrabetixDiFichaEvtanix = NDIDM001,
+        CargaNotaVei = CargaNotaVeiculoImportacao,
+        ManutencaoDeVeiculosAlterarCadastro = ManutencaoVeiculoAlteracaoCampos,
+        ManutencaoDeVeiculosCancelarReserva = ManutencaoVeiculoCancelamentoReserva,
+        FichaEvtanixAlterarCadastro = FichaEvtanixAlteracaoCampos,
+        RecebimentoDeVeiculosImportar = RecebimentoVeiculoRecebecimento,
+        ManutencaoDePrecoEcommerceAlterarCadastro = ManutencaoPrecoAlteracaoCampos,
+        ManutencaoDeMovimentoNotaFiscalExcluir = MotoNotaExclusao,
+        CancelamentoReservaAutomatic = CancelamentoAutomaticoVeiculo,
+        ManutencaoParametroDrabetix = ManutencaoParametros,
+        ManutencaoPropostaInclusaoReserva = ReservaProposta,
+        ManutencaoPropostaTrocaVeiculo = PropostaTrocaVeiculo,
+        // Record types the callers send that have no description of their own.
+        Reserva = 22,
+        VEND_GER = 23,
+        RESERVA_ECOMMERCE = 24,
+        Aprovacao = 25,
+        AprovadoCredito = 26,
+        CheckIn = 27
     }    
 }
