@@ -5,7 +5,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
 using static Dapper.SqlMapper;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Dominios;
 using System.Data;
 using System;
 using MelveLin.Infra.Interfaces;

@@ -6,7 +6,6 @@ using MelveLin.DTO.Responses.Fabrica.DRARORO;
 using MelveLin.DTO.Results.Fabrica.DRARORO;
 using MelveLin.DTO.Results.Mobile;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.DRARORO.Relatorios.DataSets;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Utils;

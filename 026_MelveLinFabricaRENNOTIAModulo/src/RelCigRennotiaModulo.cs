@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.RENNOTIA.Relatorios.DataSets;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Interfaces;

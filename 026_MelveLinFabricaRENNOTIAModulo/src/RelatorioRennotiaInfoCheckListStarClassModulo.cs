@@ -2,7 +2,6 @@ using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.Fabrica.RENNOTIA.Relatorios.DataSets;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;

@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.Fabrica.RENNOTIA.Pecas.ListagemItensPrecoMenorMarkup;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.RENNOTIA.Modulo.Pecas;
-using MelveLin.Fabrica.RENNOTIA.Relatorios.DataSets;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;

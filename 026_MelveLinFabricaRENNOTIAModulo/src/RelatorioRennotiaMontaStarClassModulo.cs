@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
-using MelveLin.Fabrica.RENNOTIA.Relatorios.DataSets;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Modulos;

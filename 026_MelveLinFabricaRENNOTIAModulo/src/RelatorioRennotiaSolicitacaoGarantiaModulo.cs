@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MelveLin.Fabrica.RENNOTIA.Relatorios.DataSets;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;

@@ -10,7 +10,6 @@ using MelveLin.Infra.Enum;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.CNPComponentes.Json;
 using MelveLin.Utils.Geral;
 using MelveLin.Utils.Model;
 

@@ -2,7 +2,6 @@ using MelveLin.DTO.Models.Fabrica.VW;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Fabrica.VW.Relatorios.DataSets;
 using MelveLin.Fabrica.VW.Modulos;
 using MelveLin.Infra.Interfaces;
 

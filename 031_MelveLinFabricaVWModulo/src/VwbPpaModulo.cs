@@ -1,5 +1,4 @@
 using System.Data;
-using MelveLin.DTO.Comparer.Fabrica.VW;
 using MelveLin.DTO.Models.Fabrica.VW;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;

@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.Fabrica.VW;
 using MelveLin.Infra;
 using MelveLin.Infra.Modulos;
-using MelveLin.Utils.PropertyChangedBase;
 using System.Collections.Generic;
 
 namespace MelveLin.Fabrica.VW.Modulo

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Hosting;
 using MelveLin.Parcerias.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Application.BeltaroPromo.Motor;
-using MelveLin.Infra.Contexts;
 using MelveLin.Infra.Interfaces;
 
 

@@ -14,8 +14,6 @@ using MelveLin.DTO.Models.Fabrica.Lorneren;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.Financeiro.Modulos;
 using MelveLin.Financeiro.Responses;
-using MelveLin.Mobile.Modulos;
-using MelveLin.Fabrica.Lorneren.DataAccess.Interface;
 using Microsoft.AspNetCore.Http;
 using MelveLin.Geral;
 using MelveLin.Oficina.Modulos;

@@ -1,27 +1,19 @@
 using System;
 using System.Data;
 using System.Text.RegularExpressions;
-using FENLEMEX.ManipulacaoTextoJson.JsonWrite;
 using MelveLin.DTO.Interfaces.Fabrica.Lorneren;
 using MelveLin.DTO.Models.Fabrica.Lorneren;
 using MelveLin.DTO.Models.Financeiro.Compartilhado;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.Lorneren.Modelos;
-using MelveLin.Financeiro.Modules.Compartilhado;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Mobile.Compra.Modulos;
-using MelveLin.Mobile.Financeiro.Modulo;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.FENLEMEXComponentes;
-using MelveLin.Utils.Constantes;
 using MelveLin.Utils.Enums;
-using MelveLin.Utils.Extensoes;
-using MelveLin.Utils.Utils;
 
 namespace MelveLin.Fabrica.Lorneren.Modulo
 {

@@ -8,7 +8,6 @@ using MelveLin.Oficina.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.Utils.Enums;
-using MelveLin.Utils.Extensoes;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Interfaces.Fabrica.Zalvirio;
 using MelveLin.Infra.Modulos;
 
 namespace MelveLin.Fabrica.Zalvirio.Modulo

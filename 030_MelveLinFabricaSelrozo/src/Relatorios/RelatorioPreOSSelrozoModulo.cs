@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Fabrica.Selrozo.Relatorios;
-using MelveLin.Fabrica.Selrozo.Relatorios.DataSets;
 using MelveLin.Infra.Modulos;
 
 namespace MelveLin.Fabrica.Selrozo.Relatorios

@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Fabrica.RENNOTIA.Modulo;
-using MelveLin.Fabrica.RENNOTIA.Relatorios.DataSets;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;

@@ -6,26 +6,17 @@ namespace MelveLin.Application.Fabrica.RENNOTIA {
 
 	using MelveLin.Infra;
 	using MelveLin.Infra.Modulos; 
-	using MelveLin.Infra.Repositorios;
-	using MelveLin.Infra.Utils.Data;
 
 	using MelveLin.DTO; 
-	using MelveLin.DTO.Helpers; 
 	using MelveLin.DTO.Models;
-	using MelveLin.DTO.Database;
-	using MelveLin.DTO.Database.Repositorio;
 
-	using MelveLin.DTO.Mapeamento.Exceptions;
 	using MelveLin.Utils.CNPComponentes;
 	using MelveLin.DTO.Models.Geral;
-	using MelveLin.DTO.Models.Visao;
-	using MelveLin.DTO.Models.Enumerador;
 	using MelveLin.DTO.Models.Seguranca;
 	using MelveLin.DTO.Models.Oficina;
 	using MelveLin.DTO.Interfaces;
 
 	using MelveLin.Geral.Modulos;
-	using MelveLin.Geral.Modulos.Base;
 	using MelveLin.ExceptionManager;
 
 	using MelveLin.DTO.Models.Fabrica.RENNOTIA;

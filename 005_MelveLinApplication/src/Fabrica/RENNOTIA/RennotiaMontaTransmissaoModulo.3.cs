@@ -1,6 +1,5 @@
 using Confluent.Kafka;
 using MelveLin.DTO.Enums;
-using MelveLin.DTO.Interfaces.Custom.Compartilhado;
 using MelveLin.DTO.Interfaces.Fabrica;
 using MelveLin.DTO.Interfaces.Fabrica.RENNOTIA;
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;

@@ -1,6 +1,4 @@
-using MelveLin.DTO.Enums.Fabrica.RENNOTIA;
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
-using MelveLin.DTO.Models.Fabrica.RENNOTIA.EmpresasConfiguradas;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
@@ -16,20 +14,11 @@ using System.Data;
 using System.IO.Compression;
 using System.Linq;
 using System.Xml.Serialization;
-using MelveLin.Gerencial.Modulo;
-using MelveLin.Gerencial.EF.Models;
-using MelveLin.DTO.Models.Fabrica.RENNOTIA.EsquemaVenda;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Configuration.Memory;
 using System.Text.Json;
-using MelveLin.DTO.Models.Fabrica.RENNOTIA.VisitaRealizada;
-using MelveLin.Veiculo.Tabelas.GerVeiculo.Modulos;
-using MelveLin.DTO.Models.Fabrica.RENNOTIA.Devolucao;
-using MelveLin.Fabrica.Modulo.Geral.Modulos;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.Veiculo.Tabelas.GerVeiculo.DTO;
 using static MelveLin.DTO.Models.Geral.VerificaSeExisteRecursoRevendaResult;
-using MelveLin.Application.SQLServer.MelveLin;
 
 namespace MelveLin.Application.Fabrica.RENNOTIA
 {

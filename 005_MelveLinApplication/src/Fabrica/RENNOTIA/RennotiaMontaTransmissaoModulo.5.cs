@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
-using MelveLin.Application.Modulos;
-using MelveLin.DTO.Enumeradores;
-using MelveLin.DTO.Enumeradores.Fabrica.RENNOTIA;
 using MelveLin.DTO.Interfaces;
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
 using MelveLin.Faturamento.Modulo;
@@ -13,11 +10,9 @@ using MelveLin.Fabrica.RENNOTIA.Modulo;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.UtilRequest;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.DTO.Models.GerenciadorArquivos;
 
 namespace MelveLin.Application.Fabrica.RENNOTIA
 {

@@ -1,22 +1,14 @@
 using MelveLin.DTO.Models.Fabrica.Renault;
-using MelveLin.Fabrica.Renault.Dao.Especificas;
 using MelveLin.Financeiro.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.MapModulo.Tables;
-using MelveLin.DTO.Models.Fabrica.Renault.Facede.Response;
-using MelveLin.DTO.Models.Renault;
-using MelveLin.DTO.Interface;
 using MelveLin.DTO.Models.Financeiro;
 using System.Linq;
-using MelveLin.DTO.Models.Fabrica.Renault.Response;
 using static MelveLin.Utils.WSConfigUtils;
 using System.IO.Compression;
 using System.Net.Http;
 using System.Text.Json;
-using MelveLin.DTO.Models.Fabrica.Renault.Request;
 using Microsoft.AspNetCore.Http;
-using MelveLin.DTO.Models.Fabrica.Renault.Entidade;
 
 namespace MelveLin.Application.Fabrica.Renault
 {

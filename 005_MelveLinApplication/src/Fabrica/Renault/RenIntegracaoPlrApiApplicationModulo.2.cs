@@ -5,15 +5,11 @@ using System.Threading.Tasks;
 using MelveLin.DTO.Models.Fabrica.Renault;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Financeiro;
-using MelveLin.DTO.Models.Financeiro.Flash;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.Renault.Interface;
 using MelveLin.Fabrica.Renault.Modulo;
 using MelveLin.SisLog.Modulo;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Connection;
-using MelveLin.Infra.DBModel;
 
 namespace MelveLin.Application.Fabrica.Renault
 {

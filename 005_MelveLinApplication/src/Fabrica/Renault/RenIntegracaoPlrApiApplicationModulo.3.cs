@@ -1,5 +1,3 @@
-using MelveLin.Application.Fabrica.Renault.Interfaces;
-using MelveLin.ApplicationEntities.Util;
 using MelveLin.DTO.Models.Fabrica.Renault;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.ExceptionManager;

@@ -2,9 +2,7 @@ using MelveLin.DTO.Models.Fabrica.Renault;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
-using MelveLin.Infra.Attributes;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Modulos.Integracao.Renault.PlrApi;
 using MelveLin.Pecas.Modulos;
 
 using Microsoft.AspNetCore.Http;

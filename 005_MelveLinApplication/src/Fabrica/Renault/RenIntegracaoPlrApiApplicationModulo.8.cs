@@ -1,10 +1,7 @@
 using Dapper;
-using MelveLin.DB.ORM.Fabrica.Renault;
-using MelveLin.DB.ORM.Oficina;
 using MelveLin.DTO.Models.Fabrica.Renault;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Veiculo.Application;
 using System.Collections.Generic;
 using System.Dynamic;
 using System.Linq;

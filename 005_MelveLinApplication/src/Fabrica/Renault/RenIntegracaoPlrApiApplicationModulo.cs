@@ -8,8 +8,6 @@ using System.Collections.Generic;
 using System.Dynamic;
 using System.Linq;
 using System.Threading.Tasks;
-using MelveLin.Geral.Compartilhado.Util.Constantes;
-using MelveLin.Geral.Compartilhado.Util;
 using MelveLin.Fabrica.Renault.Modulo;
 using SisLogModel = MelveLin.DTO.Models.SisLog;
 

@@ -2,7 +2,6 @@ using MelveLin.DTO.Models.Fabrica.Renault;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Fabrica.Renault.Modulo;
-using MelveLin.Infra.Connections;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Interfaces.Veiculos;
 using MelveLin.Veiculo.Modulo;
@@ -13,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelveLin.DTO.Models.Veiculo.Atendimento;
-using MelveLin.DTO.Models.Veiculo.OutrasMarcas;
 
 namespace MelveLin.Application.Fabrica.Renault
 {

@@ -1,4 +1,3 @@
-using MelveLin.Core;
 using MelveLin.DTO.Models.Fabrica.VW;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;

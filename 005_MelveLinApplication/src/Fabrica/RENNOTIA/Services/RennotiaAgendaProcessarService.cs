@@ -1,4 +1,3 @@
-using MelveLin.Application.Fabrica.RENNOTIA.Services.RennotiaCrmClassificacaoClientes;
 using MelveLin.Application.Geral;
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
 using MelveLin.DTO.Models.Geral;

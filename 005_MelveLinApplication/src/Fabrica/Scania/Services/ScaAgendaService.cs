@@ -11,7 +11,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Infra;
 using MelveLin.Infra.Interfaces;
 using System.Diagnostics;
-using MelveLin.Geral.Context;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {

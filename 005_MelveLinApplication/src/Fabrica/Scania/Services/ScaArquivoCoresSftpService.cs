@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
-using MelveLin.DTO.Models.Fabrica.Scania.Base;
 using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
 

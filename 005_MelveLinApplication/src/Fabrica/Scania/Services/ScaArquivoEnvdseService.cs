@@ -1,5 +1,4 @@
 using System;
-using MelveLin.Application.Fabrica.Scania.Sftp;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Fabrica.Scania.Cores;

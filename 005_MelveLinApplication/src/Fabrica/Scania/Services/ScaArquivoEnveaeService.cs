@@ -1,4 +1,3 @@
-using MelveLin.Application.Fabrica.Scania.Sftp;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Fabrica.Scania.Cores;

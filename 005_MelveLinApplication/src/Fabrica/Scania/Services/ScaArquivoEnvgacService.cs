@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
-using MelveLin.Infra.Exceptions;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using System;

@@ -5,7 +5,6 @@ using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
-using MelveLin.ExceptionManager.Extensions;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Extensions;

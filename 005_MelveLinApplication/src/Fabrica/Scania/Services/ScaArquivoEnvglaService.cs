@@ -2,7 +2,6 @@ using MelveLin.DTO.Generics;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Fabrica.Scania.Cores;
-using MelveLin.DTO.Models.scania;
 using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.Infra.Modulos;

@@ -14,7 +14,6 @@ using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Pecas.Compartilhado.Modulos;
 using MelveLin.DTO.Requests.Oficina;
 using MelveLin.DTO.Models.Pecas.Compartilhado;
-using MelveLin.Pecas.Compartilhado.Models;
 using MelveLin.Utils.Geral;
 using System.Net;
 using MelveLin.Oficina.Modulo;

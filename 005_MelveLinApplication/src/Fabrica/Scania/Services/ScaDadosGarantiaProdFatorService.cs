@@ -5,7 +5,6 @@ using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Modulos.ModuloWMS;
 using System.Data;
 
 namespace MelveLin.Application.Fabrica.Scania.Services

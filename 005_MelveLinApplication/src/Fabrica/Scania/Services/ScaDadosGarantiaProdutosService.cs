@@ -9,7 +9,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Modulos.ModuloWMS;
 using System.Data;
 using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;

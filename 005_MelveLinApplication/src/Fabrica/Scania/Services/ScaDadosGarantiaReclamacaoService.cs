@@ -7,7 +7,6 @@ using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Modulos.ModuloWMS;
 using System.Data;
 using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;

@@ -12,7 +12,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Modulos.ModuloWMS;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {

@@ -1,5 +1,3 @@
-using MelveLin.Application.Fabrica.Scania.Interfaces;
-using MelveLin.Application.ThreadScripts;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Fabrica.Scania;

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Enums.Fabrica.Dimep;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Fabrica.Scania;

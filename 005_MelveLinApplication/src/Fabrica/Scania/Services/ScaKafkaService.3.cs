@@ -1,16 +1,11 @@
 using MelveLin.Fabrica.Ixrano.Modulos;
 using Confluent.Kafka;
 using CurlThin.Helpers;
-using MelveLin.Application.Fabrica.Scania.Compartilhado.Services;
 using MelveLin.Application.Oficina.Modulo;
-using MelveLin.Application.Pecas.CadastroPecas.Services;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.Scania.Compartilhados.Uteis;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Geral.Compartilhado;
-using MelveLin.Infra.Enumerador.Fabrica.Scania;
 using MelveLin.Oficina.Modulo;
-using MelveLin.Pecas.Compartilhado.Uteis;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils;
 using MelveLin.Veiculo.Modulo;

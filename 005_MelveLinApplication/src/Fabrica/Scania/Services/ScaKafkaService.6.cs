@@ -5,7 +5,6 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Oficina;
-using MelveLin.DTO.Responses.Fabrica.Scania;
 using MelveLin.DTO.Results.Oficina.OrdemServico;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Scania.Modulos;
@@ -15,10 +14,8 @@ using MelveLin.SisLog.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Geral;
 using System.Data;
-using MelveLin.DTO.Responses.Oficina.BoxPatioLavagem;
 using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
-using MelveLin.DTO.Responses.Upload;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.DTO.Requests;
 

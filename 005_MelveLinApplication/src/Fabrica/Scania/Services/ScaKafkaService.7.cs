@@ -9,11 +9,8 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
-using MelveLin.DTO.Requests.Geral.GerServico;
-using MelveLin.DTO.Requests.Oficina.Analise;
 using MelveLin.DTO.Requests.Oficina.Atendimento;
 using MelveLin.DTO.Requests.Oficina.FichaSeguimento;
-using MelveLin.DTO.Requests.Oficina.Solicitacao;
 using MelveLin.DTO.Requests.Pecas;
 using MelveLin.DTO.Requests.Pecas.PecItem;
 using MelveLin.DTO.Results.Fabrica.Scania;
@@ -23,21 +20,17 @@ using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Helpers;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulo;
 using MelveLin.Utils.Enums;
-using MelveLin.Utils.Helpers;
-using MelveLin.Utils.Log;
 using MelveLin.Veiculo;
 using System;
 using System.Data;
 using System.Linq;
 using System.Collections.Generic;
 using MelveLin.Utils;
-using MelveLin.DTO.Requests.Geral.GerItemLista;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {

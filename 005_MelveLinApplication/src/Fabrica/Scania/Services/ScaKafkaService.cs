@@ -1,5 +1,4 @@
 using MelveLin.Fabrica.Ixrano.Modulos;
-using MelveLin.Application.Fabrica.Scania.Services.BaseServices;
 using MelveLin.Application.Oficina.Modulo;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.Fabrica.Scania;
@@ -11,9 +10,6 @@ using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
-using MelveLin.DTO.Results.Fabrica.Scania.Events;
-using MelveLin.DTO.Results.Fabrica.Scania.Item;
-using MelveLin.DTO.Results.Fabrica.Scania.Jobs;
 using MelveLin.DTO.Results.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;

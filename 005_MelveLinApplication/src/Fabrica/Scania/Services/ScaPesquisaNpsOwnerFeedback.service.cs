@@ -4,7 +4,6 @@ using System.Net;
 using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
-using MelveLin.Application.Fabrica.Scania.Repository.Procedure.Request;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Utils.Excel;
 using MelveLin.Utils.Enums;

@@ -24,9 +24,6 @@ using MelveLin.DTO.Models.Fabrica.VW;
 using MelveLin.Fabrica.VW.Modulos;
 using System.Collections.Concurrent;
 using System.Text.Json;
-using MelveLin.Fabrica.Renault.Modulos;
-using MelveLin.DTO.Requests.Fabrica.Renault;
-using MelveLin.DTO.Results.Fabrica.Renault;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {

@@ -11,7 +11,6 @@ using System.Collections;
 using System.Text;
 using Newtonsoft.Json;
 using MelveLin.Infra.Modulos;
-using MelveLin.Fabrica.Scania.Enuns;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Requests.Geral;

@@ -1,5 +1,4 @@
 using MelveLin.Fabrica.Ixrano.Modulos;
-using MelveLin.Application.Geral.Services;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Geral;

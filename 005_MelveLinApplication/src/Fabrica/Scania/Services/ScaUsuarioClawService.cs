@@ -8,7 +8,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using MelveLin.Utils.CsvComponentes;
 using MelveLin.Utils;
 
 namespace MelveLin.Application.Fabrica.Scania.Services

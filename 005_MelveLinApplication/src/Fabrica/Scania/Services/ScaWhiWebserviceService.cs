@@ -11,11 +11,9 @@ using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Infra.Extensions;
-using MelveLin.Infra.Extenssions;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.SisLog.Modulo;
-using MelveLin.Utils.DBUtils;
 using MelveLin.Utils;
 using WHIService_V2;
 

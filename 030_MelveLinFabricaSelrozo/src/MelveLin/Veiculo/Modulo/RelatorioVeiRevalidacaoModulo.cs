@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using MelveLin.Fabrica.Selrozo.Modulos;
-using MelveLin.Fabrica.Selrozo.Relatorios.DataSets;
 using MelveLin.DTO.Models.Fabrica.Selrozo;
 using System.Data;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
