@@ -16,7 +16,7 @@ namespace MelveLin.Fabrica.Ford.Modulo
             string sql = @"Select MAODEOBRA_NOVA From FOR_DE_PARA_GSLTS Where EMPRESA = :empresa AND MAODEOBRA = :maodeobra ";
 
             return DbContext.ObterScalar<string>(sql,
-                parametros: new
+                parameters: new
                 {
                     empresa,
                     maodeobra

@@ -49,7 +49,7 @@ namespace MelveLin.Fabrica.Ford.Modulo
 	                                EMPRESA = :Empresa
 	                                AND REVENDA = :Revenda";
 
-            return DbContext.ObterScalar<char?>(sql, parametros: new { Empresa = empresa, Revenda = revenda }, transaction: transaction) == 'S';
+            return DbContext.ObterScalar<char?>(sql, parameters: new { Empresa = empresa, Revenda = revenda }, transaction: transaction) == 'S';
         }
 
         /// <summary>

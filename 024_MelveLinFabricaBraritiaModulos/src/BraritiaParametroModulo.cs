@@ -174,7 +174,7 @@ public class BraritiaParametroModulo : BaseModulo
 		var httpContent = new StringContent(
 			JsonConvert.SerializeObject(new IveParametroTokenRequest(registro, null)),
 			Encoding.UTF8,
-			Application.Json);
+			System.Net.Mime.MediaTypeNames.Application.Json);
 
 		// Executar a requisição
 		using (HttpClient client = new HttpClient())
@@ -239,7 +239,7 @@ public class BraritiaParametroModulo : BaseModulo
 		var httpContent = new StringContent(
 			JsonConvert.SerializeObject(new IveParametroTokenRequest(registro, token)),
 					Encoding.UTF8,
-					Application.Json);
+					System.Net.Mime.MediaTypeNames.Application.Json);
 
 		using (HttpClient client = new HttpClient())
 		{

@@ -84,7 +84,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                          and PD.NRO_SG in ( " + CNPUtils.RetornaFiltroStringParaIn(request.NumeroSgSelecionadas) + @" )
                     order by PD.NRO_OS, PD.NRO_SG";
 
-            var listaSgPecasDefeituosas = DbContext.ObterLista<RetornaPecasDefeituosasSGModel>(sql, param: request);
+            var listaSgPecasDefeituosas = DbContext.ObterLista<RetornaPecasDefeituosasSGModel>(sql, parameters: request);
 
             if (!listaSgPecasDefeituosas.Any())
             {

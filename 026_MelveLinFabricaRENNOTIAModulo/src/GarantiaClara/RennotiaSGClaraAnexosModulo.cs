@@ -31,7 +31,7 @@ public class RennotiaSGClaraAnexosModulo : RennotiaSGClaraBaseModulo
 
             DbContext.Execute(
                 query,
-                param: new
+                parameters: new
                 {
                     CodEmpresa,
                     CodRevenda,
@@ -53,7 +53,7 @@ public class RennotiaSGClaraAnexosModulo : RennotiaSGClaraBaseModulo
 
         return DbContext.ObterLista<RennotiaSgArquivosClaraResponse>(
             query,
-            param: new
+            parameters: new
             {
                 CodEmpresa,
                 CodRevenda,
@@ -179,7 +179,7 @@ public class RennotiaSGClaraAnexosModulo : RennotiaSGClaraBaseModulo
 
             return DbContext.ObterLista<SgArquivoClaraModel>(
                 query,
-                param: new
+                parameters: new
                 {
                     CodEmpresa,
                     CodRevenda,

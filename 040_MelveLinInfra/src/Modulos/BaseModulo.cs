@@ -7,7 +7,7 @@ namespace MelveLin.Infra.Modulos
     /// Base of the modules: holds the db context the module's SQL runs through. A module built
     /// without a context (null) gets its own from MelveLinDbContextBuilder, made on first use.
     /// </summary>
-    public class BaseModulo
+    public partial class BaseModulo
     {
         private IMelveLinDbContext _dbContext;
 

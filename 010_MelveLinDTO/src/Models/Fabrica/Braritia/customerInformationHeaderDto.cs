@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Fabrica.Braritia
 {
     public class customerInformationHeaderDto
     {
-        public string documentDateTime { get; set; }
+        public System.DateTime documentDateTime { get; set; }
         public bool documentDateTimeSpecified { get; set; }
         public documentIdentificationGroupDto documentIdentificationGroup { get; set; }
     }
