@@ -2,6 +2,6 @@ namespace MelveLin.DTO.Models.Fabrica.Braritia
 {
     public class getSyncCustomersResponseDto
     {
-        public string customers { get; set; }
+        public customerInformationDto[] customers { get; set; }
     }
 }

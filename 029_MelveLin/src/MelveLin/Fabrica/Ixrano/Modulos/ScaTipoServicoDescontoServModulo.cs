@@ -115,10 +115,10 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 						PER_DESCONTO = :{nameof(ScaTipoServicoDescontoServModel.PerDesconto)},
 						DTA_ATUALIZACAO = :{nameof(ScaTipoServicoDescontoServModel.DtaAtualizacao)}
 					WHERE
-						EMPRESA = :{nameof(ScaTipoServicoDescontoServModel.OriginalEmpresa)}
-					AND REVENDA = :{nameof(ScaTipoServicoDescontoServModel.OriginalRevenda)}
-					AND TIPO_SERVICO = :{nameof(ScaTipoServicoDescontoServModel.OriginalTipoServico)}
-					AND CATEGORIA_SERVICO = :{nameof(ScaTipoServicoDescontoServModel.OriginalCategoriaServico)}";
+						EMPRESA = :{nameof(ScaTipoServicoDescontoServUpdateModel.OriginalEmpresa)}
+					AND REVENDA = :{nameof(ScaTipoServicoDescontoServUpdateModel.OriginalRevenda)}
+					AND TIPO_SERVICO = :{nameof(ScaTipoServicoDescontoServUpdateModel.OriginalTipoServico)}
+					AND CATEGORIA_SERVICO = :{nameof(ScaTipoServicoDescontoServUpdateModel.OriginalCategoriaServico)}";
 			try
 			{
 				var result = DbContext.Execute(sql, new ScaTipoServicoDescontoServUpdateModel(registro, identificadorRegistro), transaction);

@@ -77,7 +77,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 					USUARIO_CLAW = :{nameof(ScaUsuarioClawModel.UsuarioClaw)},
 					SENHA_CLAW = :{nameof(ScaUsuarioClawModel.SenhaClaw)},
 					DTA_CRIACAO = :{nameof(ScaUsuarioClawModel.DtaCriacao)},
-					DTA_ALTERACAO = :{nameof(ScaUsuarioClawModel.DtaAlteracao)} WHERE USUARIO = :{nameof(ScaUsuarioClawModel.OriginalUsuario)}";
+					DTA_ALTERACAO = :{nameof(ScaUsuarioClawModel.DtaAlteracao)} WHERE USUARIO = :{nameof(ScaUsuarioClawUpdateModel.OriginalUsuario)}";
 			try
 			{
 				var result = DbContext.Execute(sql, new ScaUsuarioClawUpdateModel(registro, identificadorRegistro), transaction);
