@@ -7,7 +7,6 @@ using static MelveLin.Utils.CNPComponentes.CNPUtils;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using System;
-using static MelveLin.Geral.Entidades.GerEntidade;
 
 namespace MelveLin.Oficina.Modulo
 {

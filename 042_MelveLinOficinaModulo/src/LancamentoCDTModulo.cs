@@ -370,7 +370,7 @@ namespace MelveLin.Oficina.Modulo
         public ObterDadosSelecaoServicoResponse ObterDadosSelecaoServico(int empresa, int revenda, int? nroOs)
         {
             if (funcoesGerais.EncerrarOsPorSolicitacaoScania(empresa, revenda))
-                throw new BeltaroException("Solicitação já está no Frente ou Faturada, serviço não pode ser alterado.", httpStatusCode: 412);
+                throw new BeltaroException("Solicitação já está no Frente ou Faturada, serviço não pode ser alterado.", statusCode: 412);
 
             var query = ObterChassiQuery;
             // A null order number is sent as 0. With no matching order, the chassis comes back

@@ -19,12 +19,10 @@ using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
-using MelveLin.Pecas.Compartilhado;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;
-using static MelveLin.Core.DapperHelper;
 
 namespace MelveLin.Oficina.Modulo
 {

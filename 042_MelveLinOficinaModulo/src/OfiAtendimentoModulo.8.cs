@@ -8,6 +8,7 @@ namespace MelveLin.Oficina.Modulo
     using MelveLin.DTO.Models.Faturamento;
     using MelveLin.DTO.Requests.Oficina.Atendimento;
     using MelveLin.DTO.Models.Oficina;
+    using MelveLin.DTO.Models;
     using MelveLin.DTO.Requests.Oficina.FichaSeguimento;
     using MelveLin.DTO.Interfaces.Oficina;
     using MelveLin.ExceptionManager;

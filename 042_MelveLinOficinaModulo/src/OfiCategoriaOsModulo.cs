@@ -6,6 +6,7 @@ using MelveLin.DTO.Requests.Oficina;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Oficina.Modulo
 {

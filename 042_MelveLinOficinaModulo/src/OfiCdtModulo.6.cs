@@ -16,7 +16,6 @@ using System.Linq;
 using MelveLin.Fabrica.Renault;
 using MelveLin.Fabrica.VW;
 using MelveLin.Fabrica.GM;
-using MelveLin.Fabrica.Braritia;
 using MelveLin.Fabrica.Ford;
 using MelveLin.Fabrica.Chrysler;
 using MelveLin.Fabrica.Drabetix;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelveLin.DTO.Models.Oficina;
+using MelveLin.DTO.Models.CRM;
 using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Infra.Modulos;

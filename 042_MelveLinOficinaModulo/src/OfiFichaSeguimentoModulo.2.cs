@@ -11,9 +11,7 @@ using System.Collections;
 using System.Data.Common;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
-using static MelveLin.DTO.Enums.Geral;
 using MelveLin.Utils.Model;
-using static MelveLin.DTO.Enums.Faturamento;
 using MelveLin.DTO.Enums;
 using MelveLin.DTO;
 using MelveLin.DTO.Interfaces;
@@ -22,6 +20,7 @@ using MelveLin.Veiculo.Modulo;
 using MelveLin.DTO.Requests.Oficina.FichaSeguimento;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Faturamento;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Oficina.Modulo
 {

@@ -204,8 +204,9 @@ namespace MelveLin.Oficina.Modulo
                 if (cliente != result.Cliente)
                 {
                     throw new BeltaroException("Operação necessita de confirmação",
-                                            icone: 208,
-                                            dados: ConfiguracoesComunsDeDialogo.PerguntaSimNao(mensagem));
+                                            detailedMessage: null,
+                                            httpCode: 208,
+                                            dialog: ConfiguracoesComunsDeDialogo.PerguntaSimNao(mensagem));
                 }
             }
 

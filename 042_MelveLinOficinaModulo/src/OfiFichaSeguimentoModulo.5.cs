@@ -298,7 +298,7 @@ namespace MelveLin.Oficina.Modulo
             // opened just above, with the three text arguments passed empty. The commit below
             // makes the recalculation durable.
             new CalculaPeriodicoTransacionada(DbContext, transaction).CalculaPeriodicos(model.Empresa, model.Revenda, model.Chassi,
-                model.KmAtual, string.Empty, string.Empty, string.Empty);
+                model.KmAtual, string.Empty, string.Empty, string.Empty, null, false);
 
             DbContext.CommitTransaction(transaction);
         }
@@ -442,7 +442,7 @@ namespace MelveLin.Oficina.Modulo
             {
                 // The query text and the chassis are attached to the exception to show what
                 // failed. The method returns true only when the update did not throw.
-                throw new BeltaroException($"Erro ao atualiza o campo OFI_FICHA_SEGUIMENTO.DTA_ENVIO_SCANIA: {ex.Message}", StackTrace: null, StatusCode: 500, Query: querySelect, Variaveis: chassi);
+                throw new BeltaroException($"Erro ao atualiza o campo OFI_FICHA_SEGUIMENTO.DTA_ENVIO_SCANIA: {ex.Message}", stack: null, errorCode: 500, sqlQuery: querySelect, parametros: chassi);
             }
         }
 

@@ -19,7 +19,7 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using System.Net;
-using DataModel = MelveLin.DTO;
+using DataModel = MelveLin.DTO.Models;
 using DTO = MelveLin.DTO;
 using ExceptionManager = MelveLin.ExceptionManager;
 
@@ -186,7 +186,7 @@ namespace MelveLin.Oficina.Modulo
                 CalculaPeriodicoTransacionada calculaPeriodicoTransacionada = new CalculaPeriodicoTransacionada(DbContext, transaction);
                 // The current mileage from the request drives the recalculation. The last three
                 // arguments are passed as empty strings.
-                calculaPeriodicoTransacionada.CalculaPeriodicos(request.Empresa, request.Revenda, request.Chassi, request.KmAtual, "", "", "");
+                calculaPeriodicoTransacionada.CalculaPeriodicos(request.Empresa, request.Revenda, request.Chassi, request.KmAtual, "", "", "", null, false);
 
                 DbContext.CommitTransaction();
                 return "Atualização Efetuada com Sucesso.";

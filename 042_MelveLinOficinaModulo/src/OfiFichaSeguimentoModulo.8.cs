@@ -375,7 +375,7 @@ namespace MelveLin.Oficina.Modulo
             // taken from the application server clock, not the database clock. Every chassis in
             // the list receives the same value.
             var sql = @" update OFI_FICHA_SEGUIMENTO 
-                         set DTA_ULT_AGENDA_PERIODO_TROCA = " + CNPUtils.DataHoraPSql(DateTime.Now, banco) + @"
+                         set DTA_ULT_AGENDA_PERIODO_TROCA = " + CNPUtils.DataHoraPSql(DateTime.Now, banco == TipoBanco.Oracle) + @"
                          where CHASSI in ( :chassi )";
 
             // The chassis list is bound to the IN clause, and Dapper expands an enumerable

@@ -17,7 +17,6 @@ using System.Linq.Expressions;
 using System.Web;
 using static MelveLin.Utils.CNPComponentes.CNPUtils;
 using static MelveLin.Utils.CNPComponentes.StringExtensionMethods;
-using static MelveLin.Utils.Constantes;
 
 
 namespace MelveLin.Oficina.Modulo

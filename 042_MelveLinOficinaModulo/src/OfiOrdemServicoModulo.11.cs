@@ -140,10 +140,10 @@ namespace MelveLin.Oficina.Modulo
             {
                 switch (request.SituacaoLanctos.Value)
                 {
-                    case OfiOrdemServicoRequest.EnumSituacaoLanctos.Abertos:
+                    case OfiOrdemServicoRequest.EnumSituacaoLanctos.Aberto:
                         selFiltroLicencas.Add($" OS.SITUACAO_LANCAMENTO = 'A' ");
                         break;
-                    case OfiOrdemServicoRequest.EnumSituacaoLanctos.Fechados:
+                    case OfiOrdemServicoRequest.EnumSituacaoLanctos.Fechado:
                         selFiltroLicencas.Add($" OS.SITUACAO_LANCAMENTO = 'F' ");
                         break;
                 }
@@ -152,11 +152,11 @@ namespace MelveLin.Oficina.Modulo
             // The condition is true both when TipoOS is null and when it is any type other than
             // Find. The second half of the OR repeats the null check the first half already
             // covers.
-            if (request.TipoOS is null || (request.TipoOS is not null && request.TipoOS != OfiOrdemServicoRequest.EnumTipoOS.Find))
+            if (request.TipoOS is null || (request.TipoOS is not null && request.TipoOS != OfiOrdemServicoRequest.EnumTipoOS.Todas))
             {
                 if (request.SituacaoTipoOS is not null)
                 {
-                    if (request.SituacaoTipoOS.Value == OfiOrdemServicoRequest.EnumSituacaoTipoOS.Encerrada)
+                    if (request.SituacaoTipoOS.Value == OfiOrdemServicoRequest.EnumSituacaoTipoOS.Fechada)
                     {
                         // When the situation is Encerrada, the closing-date range must include
                         // both ends. With only one end given, no closing-date condition is added.
@@ -201,19 +201,19 @@ namespace MelveLin.Oficina.Modulo
             // in the select's mapping (as blank). Find never adds a type status condition.
             if (request.TipoOS is not null)
             {
-                if (request.TipoOS != OfiOrdemServicoRequest.EnumTipoOS.Find)
+                if (request.TipoOS != OfiOrdemServicoRequest.EnumTipoOS.Todas)
                 {
                     if (request.SituacaoTipoOS is not null)
                     {
                         // Closed situation: the chosen service type must have status 9.
-                        if (request.SituacaoTipoOS.Value == OfiOrdemServicoRequest.EnumSituacaoTipoOS.Encerrada)
+                        if (request.SituacaoTipoOS.Value == OfiOrdemServicoRequest.EnumSituacaoTipoOS.Fechada)
                         {
                             switch (request.TipoOS.Value)
                             {
-                                case OfiOrdemServicoRequest.EnumTipoOS.Externo:
+                                case OfiOrdemServicoRequest.EnumTipoOS.Externa:
                                     selFiltroLicencas.Add($" OS.SERVICO_EXTERNO = 9 ");
                                     break;
-                                case OfiOrdemServicoRequest.EnumTipoOS.Interno:
+                                case OfiOrdemServicoRequest.EnumTipoOS.Interna:
                                     selFiltroLicencas.Add($" OS.SERVICO_INTERNO = 9 ");
                                     break;
                                 case OfiOrdemServicoRequest.EnumTipoOS.Garantia:
@@ -230,10 +230,10 @@ namespace MelveLin.Oficina.Modulo
                             // 8.
                             switch (request.TipoOS.Value)
                             {
-                                case OfiOrdemServicoRequest.EnumTipoOS.Externo:
+                                case OfiOrdemServicoRequest.EnumTipoOS.Externa:
                                     selFiltroLicencas.Add($" OS.SERVICO_EXTERNO in (1,8) ");
                                     break;
-                                case OfiOrdemServicoRequest.EnumTipoOS.Interno:
+                                case OfiOrdemServicoRequest.EnumTipoOS.Interna:
                                     selFiltroLicencas.Add($" OS.SERVICO_INTERNO in (1,8) ");
                                     break;
                                 case OfiOrdemServicoRequest.EnumTipoOS.Garantia:
@@ -251,10 +251,10 @@ namespace MelveLin.Oficina.Modulo
                         // orders where that service type has status 0.
                         switch (request.TipoOS.Value)
                         {
-                            case OfiOrdemServicoRequest.EnumTipoOS.Externo:
+                            case OfiOrdemServicoRequest.EnumTipoOS.Externa:
                                 selFiltroLicencas.Add($" OS.SERVICO_EXTERNO in (1,8, 9) ");
                                 break;
-                            case OfiOrdemServicoRequest.EnumTipoOS.Interno:
+                            case OfiOrdemServicoRequest.EnumTipoOS.Interna:
                                 selFiltroLicencas.Add($" OS.SERVICO_INTERNO in (1,8, 9) ");
                                 break;
                             case OfiOrdemServicoRequest.EnumTipoOS.Garantia:
@@ -272,7 +272,7 @@ namespace MelveLin.Oficina.Modulo
             {
                 // Find filters only on the general closing date, DTA_ENCERRAMENTO, and does not
                 // use the per-type closing columns.
-                if (request.TipoOS == OfiOrdemServicoRequest.EnumTipoOS.Find)
+                if (request.TipoOS == OfiOrdemServicoRequest.EnumTipoOS.Todas)
                 {
                     // Skipped when a closing-date block was already added, so the range is not
                     // applied twice.
@@ -284,19 +284,19 @@ namespace MelveLin.Oficina.Modulo
                 }
             }
 
-            // Warranty status letters: 'A' approved, 'R' rejected, 'N' none. Other enum values add
+            // Warranty status letters: 'A', 'R' and 'N', the initials of the enum members. Other enum values add
             // no condition.
             if (request.StatusGarantiaILS is not null)
             {
                 switch (request.StatusGarantiaILS.Value)
                 {
-                    case OfiOrdemServicoRequest.EnumStatusGarantiaILS.Aprovado:
+                    case OfiOrdemServicoRequest.EnumStatusGarantiaILS.AguardandoRetorno:
                         selFiltroLicencas.Add($" OS.WARRANTY_STATUS = 'A' ");
                         break;
-                    case OfiOrdemServicoRequest.EnumStatusGarantiaILS.Reprovado:
+                    case OfiOrdemServicoRequest.EnumStatusGarantiaILS.RetornoRecebido:
                         selFiltroLicencas.Add($" OS.WARRANTY_STATUS = 'R' ");
                         break;
-                    case OfiOrdemServicoRequest.EnumStatusGarantiaILS.Nenhum:
+                    case OfiOrdemServicoRequest.EnumStatusGarantiaILS.NaoEnviado:
                         selFiltroLicencas.Add($" OS.WARRANTY_STATUS = 'N' ");
                         break;
                 }
@@ -364,15 +364,15 @@ namespace MelveLin.Oficina.Modulo
             {
                 switch (request.SituacaoFranquia.Value)
                 {
-                    case OfiOrdemServicoRequest.EnumSituacaoFranquia.Aberto:
+                    case OfiOrdemServicoRequest.EnumSituacaoFranquia.Aberta:
                         selFiltroLicencas.Add($" OS.SITUACAO_FRANQUIA in (1, 8, 9)");
                         selFiltroLicencas.Add($" OS.VAL_FRANQUIA > 0 ");
                         break;
-                    case OfiOrdemServicoRequest.EnumSituacaoFranquia.Encerrado:
+                    case OfiOrdemServicoRequest.EnumSituacaoFranquia.Fechada:
                         selFiltroLicencas.Add($" OS.SITUACAO_FRANQUIA in (1, 8)");
                         selFiltroLicencas.Add($" OS.VAL_FRANQUIA > 0 ");
                         break;
-                    case OfiOrdemServicoRequest.EnumSituacaoFranquia.Cancelado:
+                    case OfiOrdemServicoRequest.EnumSituacaoFranquia.Cancelada:
                         selFiltroLicencas.Add($" OS.SITUACAO_FRANQUIA in (9)");
                         selFiltroLicencas.Add($" OS.VAL_FRANQUIA > 0 ");
                         break;
@@ -385,14 +385,14 @@ namespace MelveLin.Oficina.Modulo
             {
                 if (request.TipoOS is not null)
                 {
-                    if (request.TipoOS != OfiOrdemServicoRequest.EnumTipoOS.Find)
+                    if (request.TipoOS != OfiOrdemServicoRequest.EnumTipoOS.Todas)
                     {
                         switch (request.TipoOS.Value)
                         {
-                            case OfiOrdemServicoRequest.EnumTipoOS.Externo:
+                            case OfiOrdemServicoRequest.EnumTipoOS.Externa:
                                 selFiltroLicencas.Add($" OS.DTA_FIM_EXTERNO between {CNPUtils.DataPSql(request.DataInicialEncerramentoTipoOS.Value, BancoDeDados)} and {CNPUtils.DataPSql(request.DataFinalEncerramentoTipoOS.Value, BancoDeDados)}");
                                 break;
-                            case OfiOrdemServicoRequest.EnumTipoOS.Interno:
+                            case OfiOrdemServicoRequest.EnumTipoOS.Interna:
                                 selFiltroLicencas.Add($" OS.DTA_FIM_INTERNO between {CNPUtils.DataPSql(request.DataInicialEncerramentoTipoOS.Value, BancoDeDados)} and {CNPUtils.DataPSql(request.DataFinalEncerramentoTipoOS.Value, BancoDeDados)}");
                                 break;
                             case OfiOrdemServicoRequest.EnumTipoOS.Garantia:

@@ -27,7 +27,6 @@ using MelveLin.Utils;
 using MelveLin.Utils.Extensions;
 using Newtonsoft.Json;
 using static MelveLin.Geral.FuncoesGerais;
-using OfiOrdemServicoItemModel = MelveLin.DTO.Models.Oficina.OfiOrdemServicoItemModel;
 
 namespace MelveLin.Oficina.Modulo
 {

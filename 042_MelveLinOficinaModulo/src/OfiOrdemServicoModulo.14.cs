@@ -654,7 +654,7 @@ namespace MelveLin.Oficina.Modulo
             {
                 return RetornaDadosOfiPecaOS(empresa, revenda, nroOs, atendimento.TipoAtendimento, true);
             }
-            return RetornaDadosOfiPecaOS(empresa, revenda, nroOs);
+            return RetornaDadosOfiPecaOS(empresa, revenda, nroOs, null, false);
         }
     }
 }

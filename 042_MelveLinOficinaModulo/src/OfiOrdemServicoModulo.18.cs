@@ -81,7 +81,7 @@ namespace MelveLin.Oficina.Modulo
                 // follow-up records matched by chassis, must have a row for the order to be found.
                 if (osCheckinDados == null)
                 {
-                    throw new BeltaroException("Ordem de Serviço não encontrada.", code: 412);
+                    throw new BeltaroException("Ordem de Serviço não encontrada.", statusCode: 412);
                 }
 
                 // When a client is sent and it differs from the order's client, this method
@@ -109,19 +109,19 @@ namespace MelveLin.Oficina.Modulo
                     }
                     else
                     {
-                        throw new BeltaroException("Cliente não alterado!", code: 412);
+                        throw new BeltaroException("Cliente não alterado!", statusCode: 412);
                     }
                 }
 
                 return osCheckinDados;
             }
             else
-                throw new BeltaroException("Nenhum numero de Ordem de Serviço selecionado!", code: 412);
+                throw new BeltaroException("Nenhum numero de Ordem de Serviço selecionado!", statusCode: 412);
         }
 
         private void ValidaAlterarOs(ImprimirOrdemServicoParametrosModel pParametros, ImprimirOrdemServicoModel parametrosImpressao)
         {
-            ListaBotõesTelaManutencaoOrdemServico lstBtn = InicializaListaBotõesTelaManutencaoOrdemServico();
+            ListaBotõesTelaManutencaoOrdemServico lstBtn = InicializaListaBotõesTelaManutencaoOrdemServico(null);
             GerRevendaModulo gerRevendaModulo = new GerRevendaModulo();
             OfiOrdemServicoModulo _ordemServico = new OfiOrdemServicoModulo();
             string msgConfirmacao = "";
@@ -130,7 +130,7 @@ namespace MelveLin.Oficina.Modulo
             // and uses PAF-ECF. In every other case this method does nothing.
             if (gerRevendaModulo.Homologacao(pParametros.Empresa, pParametros.Revenda) && (gerRevendaModulo.UsaPAFECF(pParametros.Empresa, pParametros.Revenda)))
                 if (!(_ordemServico.VerificaSePodeAlterarOS(ref lstBtn, ref msgConfirmacao, pParametros.Empresa, pParametros.Revenda, pParametros.NroOS, parametrosImpressao.NroContato)))
-                    throw new BeltaroException(msgConfirmacao, code: 412);
+                    throw new BeltaroException(msgConfirmacao, statusCode: 412);
         }
 
         public RelatorioBeltaroAutoIntegradorResponseModel GeraImpressaoOS(ImprimirOrdemServicoParametrosModel pParametros, bool pSomenteOS = false)
@@ -151,7 +151,7 @@ namespace MelveLin.Oficina.Modulo
             // Only the order header is read here. The remaining print fields are filled from the
             // parameters and the dealer settings below.
             if (dados == null)
-                throw new BeltaroException(string.Format("[Erro 2572] Ordem de serviço [{0}] não cadastrada.", pParametros.NroOS), code: 412);
+                throw new BeltaroException(string.Format("[Erro 2572] Ordem de serviço [{0}] não cadastrada.", pParametros.NroOS), statusCode: 412);
 
             // The change check runs before the printout options are read. A blocked order
             // therefore fails before any confirmation dialog is shown.
@@ -170,7 +170,7 @@ namespace MelveLin.Oficina.Modulo
             // text shown to the user.
             if (dadosOfiParametro.CodOSEspecial.Equals(22))
             {
-                throw new BeltaroException("Revendas Hyundai devem utilizar o [Formulário Padrão Hyundai 2].\r\nPara alterá-lo, acesse Oficina > Parâmetros > Módulos > Aba O.S. > Subaba Modelos e selecione o formulário correto.", code: 412);
+                throw new BeltaroException("Revendas Hyundai devem utilizar o [Formulário Padrão Hyundai 2].\r\nPara alterá-lo, acesse Oficina > Parâmetros > Módulos > Aba O.S. > Subaba Modelos e selecione o formulário correto.", statusCode: 412);
             }
 
             // A Lorneren revision coupon with no configured FatDebitoRevisaoLorneren needs a client for
@@ -179,7 +179,7 @@ namespace MelveLin.Oficina.Modulo
             if (dados.CupomRevisaoLorneren == "S" && string.IsNullOrEmpty(dadosOfiParametro.FatDebitoRevisaoLorneren))
             {
                 if ((pParametros.ClienteNF ?? 0) == 0)
-                    throw new BeltaroException("Necessário informar o cliente para emissão da nota fiscal.", code: 412);
+                    throw new BeltaroException("Necessário informar o cliente para emissão da nota fiscal.", statusCode: 412);
 
                 clienteNF = (int)pParametros.ClienteNF;
             }
@@ -228,7 +228,7 @@ namespace MelveLin.Oficina.Modulo
             {
                 if (pParametros.ListarDevolucoes == null)
                 {
-                    throw new BeltaroException("Necessário especificar se deseja imprimir as devoluções.", code: 412);
+                    throw new BeltaroException("Necessário especificar se deseja imprimir as devoluções.", statusCode: 412);
                 }
                 else
                     dados.ListarDevolucoes = (bool)pParametros.ListarDevolucoes;
@@ -238,7 +238,7 @@ namespace MelveLin.Oficina.Modulo
             {
                 if (pParametros.ListarTodosTipos == null)
                 {
-                    throw new BeltaroException("Necessário especificar se deseja imprimir as categorias de serviços adicionais como 'Outros'.", code: 412);
+                    throw new BeltaroException("Necessário especificar se deseja imprimir as categorias de serviços adicionais como 'Outros'.", statusCode: 412);
                 }
                 else
                     dados.ListarTodosTipos = (bool)pParametros.ListarTodosTipos;
@@ -257,7 +257,7 @@ namespace MelveLin.Oficina.Modulo
                 {
                     if (pParametros.MarcaSelecionada == null)
                     {
-                        throw new BeltaroException("Necessário especificar a marca para continuar com a impressão.", code: 412);
+                        throw new BeltaroException("Necessário especificar a marca para continuar com a impressão.", statusCode: 412);
                     }
                     else
                         dados.MarcaSelecionada = (int)pParametros.MarcaSelecionada;
@@ -271,7 +271,7 @@ namespace MelveLin.Oficina.Modulo
                 // because the null answer counts as false.
                 if (dados.TipoItens?.Count > 0 && pParametros.ImprimirCapaAssinatura == null)
                 {
-                    throw new BeltaroException("Necessário especificar se a capa de assinaturas deve ser impressa.", code: 412);
+                    throw new BeltaroException("Necessário especificar se a capa de assinaturas deve ser impressa.", statusCode: 412);
                 }
 
                 if (pSomenteOS)

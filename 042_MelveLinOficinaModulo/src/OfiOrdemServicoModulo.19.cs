@@ -775,7 +775,7 @@ namespace MelveLin.Oficina.Modulo
                 lcTipoContato = dadosOfiParamAux.TipoContato;
                 strSubTipoContato = dadosOfiParamAux.SubTipoContato;
                 intFormaContato = dadosOfiParamAux.FormaContato;
-                strOrigemTrafego = dadosOfiParamAux.OrigemTrafego;
+                strOrigemTrafego = dadosOfiParamAux.OrigemTrafego.ToString();
             }
 
             try

@@ -40,7 +40,7 @@ namespace MelveLin.Oficina.Modulo
 		#region Controle de Serviço OAP
 		public ControleServicoOapDadosBasicos ObterDadosControleServicoOap(ControleServicoOapRequest request, EnumTipoEndereco tipoEndereco, DbTransaction transaction = null)
 		{
-			string tipoEnderecoV = tipoEndereco == EnumTipoEndereco.Entrega ? "ENTREGA" : "COBRANCA";
+			string tipoEnderecoV = tipoEndereco == EnumTipoEndereco.ENTREGA ? "ENTREGA" : "COBRANCA";
 
 
 			string query = $@"select OS.NRO_OS as NroOs,

@@ -512,8 +512,7 @@ namespace MelveLin.Oficina.Modulo
             {
                 throw new BeltaroException(
                                 message: $"Não exite item disponível",
-                                statusCode: 412,
-                                exceptionType: ""
+                                statusCode: 412
                 );
             }
 
@@ -565,8 +564,7 @@ namespace MelveLin.Oficina.Modulo
             {
                 throw new BeltaroException(
                                 message: $"Não exite item disponível",
-                                statusCode: 412,
-                                exceptionType: ""
+                                statusCode: 412
                 );
             }
 

@@ -32,17 +32,15 @@ using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Interfaces;
-using BarcodeStandard;
 using QRCoder;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Data.SqlTypes;
-using FastReport.Preview;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Interfaces.Pecas;
 using Z.BulkOperations;
-using LocacaoGerenciaModel = MelveLin.DTO.Interfaces.Oficina.LocacaoGerenciaModel;
 using MelveLin.DTO.Models.Geral;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Oficina.Modulo
 {
@@ -140,7 +138,7 @@ namespace MelveLin.Oficina.Modulo
                     if (string.IsNullOrEmpty(request.PerguntaConfirmaCancelamento))
                     {
                         var dialogResult = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Confirma reabertura da O.S.?");
-                        throw new BeltaroException("Operação necessita de confirmação", httpStatusCode: 208, confirmationDialogResult: dialogResult);
+                        throw new BeltaroException("Operação necessita de confirmação", detailedMessage: null, httpCode: 208, dialog: dialogResult);
                     }
 
                     #endregion
@@ -226,7 +224,7 @@ namespace MelveLin.Oficina.Modulo
                     if (string.IsNullOrEmpty(request.PerguntaConfirmaCancelamento))
                     {
                         var dialogResult = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Confirma cancelamento da O.S.?");
-                        throw new BeltaroException("Operação necessita de confirmação", httpStatusCode: 208, confirmationDialogResult: dialogResult);
+                        throw new BeltaroException("Operação necessita de confirmação", detailedMessage: null, httpCode: 208, dialog: dialogResult);
                     }
                     #endregion
 
@@ -281,7 +279,7 @@ namespace MelveLin.Oficina.Modulo
                         if (string.IsNullOrEmpty(request.PerguntaGerarNFSaidaVeiculo))
                         {
                             var dialogResult = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Gerar a Nota Fiscal de entrada / saída do veículo na oficina?");
-                            throw new BeltaroException("Operação necessita de confirmação", httpStatusCode: 209, confirmationDialogResult: dialogResult);
+                            throw new BeltaroException("Operação necessita de confirmação", detailedMessage: null, httpCode: 209, dialog: dialogResult);
                         }
                         else
                         {

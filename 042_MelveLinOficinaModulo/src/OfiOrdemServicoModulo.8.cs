@@ -4,7 +4,6 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Infra.Modulos;
-using QueryModels = MelveLin.Oficina.Modulo.DataWareHouse;
 using System;
 using System.Data;
 using System.Diagnostics;

@@ -232,11 +232,11 @@ namespace MelveLin.Oficina.Modulo
                 return null;
 
             if (!funcoesGerais.PermissaoFuncao(model.Usuario))
-                throw new BeltaroException("Usuário não possui permissão para executar a função.", status: 412);
+                throw new BeltaroException("Usuário não possui permissão para executar a função.", statusCode: 412);
             // Reopening is allowed only from 'F'. When dictOS is null, the comparison is not equal
             // to "F" and the call throws "already open".
             if (dictOS?["SITUACAO_LANCAMENTO"].ToString() != "F")
-                throw new BeltaroException("Ordem de Serviço já está aberta para lançamentos.", status: 412);
+                throw new BeltaroException("Ordem de Serviço já está aberta para lançamentos.", statusCode: 412);
             // Confirmation works in two passes. The first call carries no answer and throws status
             // 208 with a yes/no question, and the client calls again with the answer. Only "S"
             // reopens the order. Any other answer returns the response unchanged, which may be
@@ -281,11 +281,11 @@ namespace MelveLin.Oficina.Modulo
                 return null;
 
             if (!funcoesGerais.PermissaoFuncao(model.Usuario))
-                throw new BeltaroException("Usuário não possui permissão para executar a função.", status: 412);
+                throw new BeltaroException("Usuário não possui permissão para executar a função.", statusCode: 412);
             // Closing is refused only when the order is already 'F'. Any other value, including a
             // missing order, continues.
             if (dictOS?["SITUACAO_LANCAMENTO"]?.ToString() == "F")
-                throw new BeltaroException("Ordem de Serviço já está fechada para lançamentos.", status: 412);
+                throw new BeltaroException("Ordem de Serviço já está fechada para lançamentos.", statusCode: 412);
 
             // encontra variaveis necessárias para esta regra..
             Geral.Modulos.GerRevendaModulo revendaModulo = new Geral.Modulos.GerRevendaModulo(model.Empresa, model.Revenda);
@@ -331,7 +331,7 @@ namespace MelveLin.Oficina.Modulo
             string nomeMecanico = DbContext.ExecuteScalar<string>(Mec, new { model.Empresa, model.Revenda, model.NroOS });
             if (!string.IsNullOrEmpty(nomeMecanico))
             {
-                throw new BeltaroException($"Não é possível fechar a Ordem de Serviço. O mecânico [{nomeMecanico}] possui um serviço em andamento no CDT.", status: 412);
+                throw new BeltaroException($"Não é possível fechar a Ordem de Serviço. O mecânico [{nomeMecanico}] possui um serviço em andamento no CDT.", statusCode: 412);
             }
             // critica parametro fechamento
             var dictOfiParametro = moduloOfiParametro.OfiParametroDictionary(model.Empresa, model.Revenda);
@@ -491,7 +491,7 @@ namespace MelveLin.Oficina.Modulo
                                         {
                                             throw new BeltaroException(@"Não existe apontamento de C.D.T. encerrado para esta O.S. \n
                                                   Esta informação é obrigatória para o processo de garantia. \n
-                                                  Fechamento não permitido.", status: 412);
+                                                  Fechamento não permitido.", statusCode: 412);
                                         }
                                     }
                                 }

@@ -466,7 +466,8 @@ public partial class OfiPecaSolicitadaModulo : BaseModulo
                                           "ORCADA",
                                           "OFICINA",
                                           quantidade,
-                                          dbTransaction: dbTransaction);
+                                          dataProcessamento: null,
+                                          transacaoEmUso: dbTransaction);
     }
 
     /// <summary>

@@ -226,9 +226,9 @@ namespace MelveLin.Oficina.Modulo
             // Only returns need approval 556. A pending approval stops the call with status 412.
             // When the approval is neither granted nor pending, an approval request is created and
             // processing continues.
-            if (request.Operacao == EnumOperacao.Devolucao)
+            if (request.Operacao == EnumOperacao.Devolver)
             {
-                if (!gerAprovacaoModulo.SolicitacaoAprovada(request.Empresa, request.Revenda, request.Contato, 556, request.Usuario, out aprovacaoPendente, 0, 0, 0, 0, pInformaVerificarExistente: false, out aprovacaoMensagem))
+                if (!gerAprovacaoModulo.SolicitacaoAprovada(request.Empresa, request.Revenda, request.Contato, 556, request.Usuario, ref aprovacaoPendente, 0, 0, 0, 0, verificaTipoTela: false, ref aprovacaoMensagem))
                 {
                     if (aprovacaoPendente)
                     {
@@ -260,7 +260,7 @@ namespace MelveLin.Oficina.Modulo
                 // reads their values after the last part.
                 verifGravouRegistro = true;
                 verifMovEstoqueCerto = true;
-                if (request.Operacao == EnumOperacao.Alocacao)
+                if (request.Operacao == EnumOperacao.Alocar)
                 {
                     // For allocation the order is fixed: stock movement first, then the slip row,
                     // then the requested part, then the service-order part. The log entry is
@@ -429,9 +429,9 @@ namespace MelveLin.Oficina.Modulo
 
                     OfiPecaOSModel ofiPecaOS;
 
-                    // This relies on NroOs and NroLancamento having values on open slip rows. A
-                    // null in either one throws before the try block.
-                    ofiPecaOS = ofiPecaOSModulo.ObterOfiPecaOS(request.Empresa, request.Revenda, BuscaOfiPecaSolicitadaAtaRomaneio.NroOs.Value, BuscaOfiPecaSolicitadaAtaRomaneio.NroLancamento.Value, transaction); ;
+                    // This relies on NroOs having a value on open slip rows. A null throws before
+                    // the try block.
+                    ofiPecaOS = ofiPecaOSModulo.ObterOfiPecaOS(request.Empresa, request.Revenda, BuscaOfiPecaSolicitadaAtaRomaneio.NroOs.Value, BuscaOfiPecaSolicitadaAtaRomaneio.NroLancamento, transaction); ;
 
                     try
                     {

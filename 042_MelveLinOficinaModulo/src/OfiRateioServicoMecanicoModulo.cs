@@ -8,7 +8,6 @@ using MelveLin.DTO.Results.Oficina.Atendimento;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
-using static MelveLin.Infra.Extensoes.MelveLinCondicoesExtension;
 using static MelveLin.Utils.CNPComponentes.EnumerableExtensions;
 using static MelveLin.Utils.Extensions.DoubleExtensions;
 

@@ -7,10 +7,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using MelveLin.DTO.Enums;
-using static MelveLin.Utils.Extensions.EnumExtensions;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils.Extensions;
-using static MelveLin.Utils.CNPComponentes.CNPLinq;
 
 namespace MelveLin.Oficina.Modulo
 {

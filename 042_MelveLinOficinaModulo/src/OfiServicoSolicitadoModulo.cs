@@ -912,7 +912,7 @@ $@"SELECT	  OSS.EMPRESA Empresa,
             if (model1.Marca == "GM")
             {
                 if (request.Chassi?.Length != 17)
-                    throw new BeltaroException("Número do Chassi incorreto.", httpStatus: 412);
+                    throw new BeltaroException("Número do Chassi incorreto.", statusCode: 412);
             }
 
             model.Titulo = "Seleção de Serviços";

@@ -255,8 +255,8 @@ namespace MelveLin.Oficina.Modulo
 				//Fazer a desvinculação das peças e serviços
 				var ofiAtendimentoModulo = new OfiAtendimentoModulo(this.DbContext);
 
-				IList<ManutencaoAtendimentoPecasItem> atendimentoPecas = ofiAtendimentoModulo.ObterManutencaoAtendimentoPecas(empresa, revenda, contato, dbTransaction: dbTransaction, nroSolicitacao: nroSolicitacao);
-				IList<ManutencaoAtendimentoServicosItem> atendimentoServicos = ofiAtendimentoModulo.ObterManutencaoAtendimentoServicos(empresa, revenda, contato, dbTransaction: dbTransaction, nroSolicitacao: nroSolicitacao);
+				IList<ManutencaoAtendimentoPecasItem> atendimentoPecas = ofiAtendimentoModulo.ObterManutencaoAtendimentoPecas(empresa, revenda, contato, Transaction: dbTransaction, nroSolicitacao: nroSolicitacao);
+				IList<ManutencaoAtendimentoServicosItem> atendimentoServicos = ofiAtendimentoModulo.ObterManutencaoAtendimentoServicos(empresa, revenda, contato, Transaction: dbTransaction, nroSolicitacao: nroSolicitacao);
 
 				string strSQl = string.Empty;
 
@@ -363,7 +363,7 @@ namespace MelveLin.Oficina.Modulo
 			}
 			else
 			{
-				return DbContext.ObterScalar<int?>(strSQL, dbTransaction: dbTransaction) > 0;
+				return DbContext.ObterScalar<int?>(strSQL, transaction: dbTransaction) > 0;
 			}
 		}
 

@@ -355,7 +355,7 @@ namespace MelveLin.Oficina.Modulo
 					      AND CONTATO = :contato
 					      AND NRO_ORCAMENTO = :nroOrcamento ";
 
-			return DbContext.ObterLista<SolicitacaoConsultaOrcamentoModel>(sql: SQL, param: new { empresa, revenda, contato, nroOrcamento }, dbTransaction);
+			return DbContext.ObterLista<SolicitacaoConsultaOrcamentoModel>(sqlCommand: SQL, parameters: new { empresa, revenda, contato, nroOrcamento }, dbTransaction);
 		}
 
 		public void AtualizaOrcamentoSolicitacao(SolicitacaoConsultaOrcamentoModel filtro, IDbTransaction dbTransaction = null)
@@ -381,7 +381,7 @@ namespace MelveLin.Oficina.Modulo
 						   AND NRO_ORCAMENTO <> :nroOrcamento
 						   AND TIPO_SERVICO_OS = :tipoServicoOs ";
 
-			return DbContext.ObterScalar<int?>(sql: sql, new { empresa, revenda, contato, nroOrcamento, tipoServicoOs }, transaction: dbTransaction).HasValue;
+			return DbContext.ObterScalar<int?>(sqlCommand: sql, new { empresa, revenda, contato, nroOrcamento, tipoServicoOs }, transaction: dbTransaction).HasValue;
 		}
 
 		public List<OfiSolicitacaoOsPesquisaSatisfacaoCliente> ObterListaOsPesquisaSatisfacaoCliente(int empresa, int revenda, long contato)

@@ -199,9 +199,9 @@ namespace MelveLin.Oficina.Modulo
                 // generic message; the original exception is kept as inner.
                 DbContext.RollbackTransaction(dbTransaction);
                 throw new BeltaroException(e,
-                    mensagem: "[Erro 2979] Não foi possível obter a lista de solicitações.",
-                    exceptionDetail: e.Message,
-                    stackTrace: new StackTrace(true));
+                    message: "[Erro 2979] Não foi possível obter a lista de solicitações.",
+                    detailedMessage: e.Message,
+                    stack: new StackTrace(true));
             }
         }
 

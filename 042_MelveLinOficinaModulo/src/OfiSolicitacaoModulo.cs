@@ -30,6 +30,87 @@ namespace MelveLin.Oficina.Modulo
         public OfiSolicitacaoModulo() : this(null) { }
         public OfiSolicitacaoModulo(Infra.Interfaces.IMelveLinDbContext dbContext) : base(dbContext) { }
 
+        #region SQL
+
+        /// <summary>
+        /// Columns of OFI_SOLICITACAO as FuncoesGeraisOficinaModulo copies them between contacts,
+        /// bound by the names of OfiSolicitacaoModel.
+        /// </summary>
+        private const string INSERT_INTO_OFI_SOLICITACAO = @"INSERT INTO OFI_SOLICITACAO
+                                       (EMPRESA, REVENDA, CONTATO, NRO_SOLICITACAO, NRO_ORCAMENTO,
+                                         DES_SOLICITACAO, SITUACAO, TIPO_SERVICO_OS, TIPO_SERVICO, PROBLEMA,
+                                         DTA_PROVAVEL, BRIRAZO_PECA, PROXIMO_SERVICO, INFORMADA_ATENDIMENTO, DES_DIAGNOSTICO,
+                                         POLITICA_PRECO_PECA, RECLAMACAO_GWM, COD_CCC_RECLAMACAO, CATEGORIA_SERVICO, SECAO_OFICINA,
+                                         ITEM_CHECKLIST, MOTIVO_CANCELAMENTO, CONTADOR_CUPOM_FISCAL, NUMERO_COO, QUANDO_OCORREM,
+                                         ONDE_OCORREM, FREQ_OCORREM, HIST_VEICULO, DTA_INCLUSAO, RENAULT_EDR, REVISAO_EXPRESSA)
+                                 VALUES
+                                       (:Empresa, :Revenda, :Contato, :NroSolicitacao, :NroOrcamento,
+                                         :DesSolicitacao, :Situacao, :TipoServicoOs, :TipoServico, :Problema,
+                                         :DtaProvavel, :BrirazoPeca, :ProximoServico, :InformadaAtendimento, :DesDiagnostico,
+                                         :PoliticaPrecoPeca, :ReclamacaoGwm, :CodCccReclamacao, :CategoriaServico, :SecaoOficina,
+                                         :ItemChecklist, :MotivoCancelamento, :ContadorCupomFiscal, :NumeroCoo, :QuandoOcorrem,
+                                         :OndeOcorrem, :FreqOcorrem, :HistVeiculo, :DtaInclusao, :RenaultEdr, :RevisaoExpressa)";
+
+        /// <summary>
+        /// Rewrites the request found by its key (EMPRESA, REVENDA, CONTATO, NRO_SOLICITACAO).
+        /// </summary>
+        private const string UPDATE_OFI_SOLICITACAO = @"UPDATE OFI_SOLICITACAO
+                                   SET NRO_ORCAMENTO = :NroOrcamento, DES_SOLICITACAO = :DesSolicitacao, SITUACAO = :Situacao,
+                                       TIPO_SERVICO_OS = :TipoServicoOs, TIPO_SERVICO = :TipoServico, PROBLEMA = :Problema,
+                                       DTA_PROVAVEL = :DtaProvavel, BRIRAZO_PECA = :BrirazoPeca, PROXIMO_SERVICO = :ProximoServico,
+                                       INFORMADA_ATENDIMENTO = :InformadaAtendimento, DES_DIAGNOSTICO = :DesDiagnostico, POLITICA_PRECO_PECA = :PoliticaPrecoPeca,
+                                       RECLAMACAO_GWM = :ReclamacaoGwm, COD_CCC_RECLAMACAO = :CodCccReclamacao, CATEGORIA_SERVICO = :CategoriaServico,
+                                       SECAO_OFICINA = :SecaoOficina, ITEM_CHECKLIST = :ItemChecklist, MOTIVO_CANCELAMENTO = :MotivoCancelamento,
+                                       CONTADOR_CUPOM_FISCAL = :ContadorCupomFiscal, NUMERO_COO = :NumeroCoo, QUANDO_OCORREM = :QuandoOcorrem,
+                                       ONDE_OCORREM = :OndeOcorrem, FREQ_OCORREM = :FreqOcorrem, HIST_VEICULO = :HistVeiculo,
+                                       RENAULT_EDR = :RenaultEdr, DTA_EXCLUSAO = :DtaExclusao,
+                                       REVISAO_EXPRESSA = :RevisaoExpressa
+                                 WHERE EMPRESA = :Empresa
+                                   AND REVENDA = :Revenda
+                                   AND CONTATO = :Contato
+                                   AND NRO_SOLICITACAO = :NroSolicitacao";
+
+        /// <summary>
+        /// The requests under the alias os; the caller appends the WHERE clause.
+        /// </summary>
+        private const string SELECT_FROM_OFI_SOLICITACAO = @"SELECT os.* FROM OFI_SOLICITACAO os";
+
+        #endregion
+
+        #region Módulos
+
+        private OfiTipoServicoModulo _ofiTipoServicoModulo;
+        private OfiOrcamentoModulo _ofiOrcamentoModulo;
+        private OfiSecaoModulo _ofiSecaoModulo;
+        private OfiCategoriaServicoModulo _ofiCategoriaServicoModulo;
+        private GerMotivoModulo _gerMotivoModulo;
+        private Geral.Modulos.GerRevendaModulo _gerRevendaModulo;
+        private OfiAtendimentoModulo _ofiAtendimentoModulo;
+        private OfiParametroModulo _ofiParametroModulo;
+        private Fabrica.Renault.Modulo.RenParametroModulo _renParametroModulo;
+        private FuncoesGerais _funcoesGerais;
+        private OfiFichaPeriodicosModulo _ofiFichaPeriodicosModulo;
+        private OfiPecaSolicitadaModulo _ofiPecaSolicitadaModulo;
+
+        /// <summary>
+        /// The helper modules are made on first use, on this module's context: several of them
+        /// make an OfiSolicitacaoModulo in turn, so making them in the constructor would loop.
+        /// </summary>
+        private OfiTipoServicoModulo ofiTipoServicoModulo => _ofiTipoServicoModulo ??= new OfiTipoServicoModulo(DbContext);
+        private OfiOrcamentoModulo ofiOrcamentoModulo => _ofiOrcamentoModulo ??= new OfiOrcamentoModulo(DbContext);
+        private OfiSecaoModulo ofiSecaoModulo => _ofiSecaoModulo ??= new OfiSecaoModulo();
+        private OfiCategoriaServicoModulo ofiCategoriaServicoModulo => _ofiCategoriaServicoModulo ??= new OfiCategoriaServicoModulo();
+        private GerMotivoModulo gerMotivoModulo => _gerMotivoModulo ??= new GerMotivoModulo(DbContext);
+        private Geral.Modulos.GerRevendaModulo gerRevendaModulo => _gerRevendaModulo ??= new Geral.Modulos.GerRevendaModulo(DbContext);
+        private OfiAtendimentoModulo ofiAtendimentoModulo => _ofiAtendimentoModulo ??= new OfiAtendimentoModulo(DbContext);
+        private OfiParametroModulo ofiParametroModulo => _ofiParametroModulo ??= new OfiParametroModulo(DbContext);
+        private Fabrica.Renault.Modulo.RenParametroModulo renParametroModulo => _renParametroModulo ??= new Fabrica.Renault.Modulo.RenParametroModulo(DbContext);
+        private FuncoesGerais funcoesGerais => _funcoesGerais ??= new FuncoesGerais(DbContext);
+        private OfiFichaPeriodicosModulo ofiFichaPeriodicosModulo => _ofiFichaPeriodicosModulo ??= new OfiFichaPeriodicosModulo(DbContext);
+        private OfiPecaSolicitadaModulo ofiPecaSolicitadaModulo => _ofiPecaSolicitadaModulo ??= new OfiPecaSolicitadaModulo(DbContext);
+
+        #endregion
+
         public OfiSolicitacaoResultModel ObterOfiSolicitacao(int empresa, int revenda, long contato, int nroSolicitacao, IDbTransaction dbTransaction = null)
         {
             // Status codes 3 and 4 have no label, so they come back as an empty DesSituacao, as
@@ -343,6 +424,109 @@ namespace MelveLin.Oficina.Modulo
         public void CriaRegistroOfiSolicitacaoServiceBook(OfiSolicitacaoModel registro, OfiAtendimento atendimento)
         {
             DbContext.Execute(INSERT_INTO_OFI_SOLICITACAO, registro);
+        }
+
+        /// <summary>
+        /// Inserts the record as the caller filled it (number, situation and defaults included),
+        /// on the caller's transaction.
+        /// </summary>
+        public void CriaRegistroOfiSolicitacaoLimpo(OfiSolicitacaoModel registro, IDbTransaction transaction = null)
+        {
+            DbContext.Execute(INSERT_INTO_OFI_SOLICITACAO, registro, transaction);
+        }
+
+        /// <summary>
+        /// The requests of the contact in number order; with somenteNaoCanceladas the cancelled
+        /// ones (SITUACAO 8) are left out.
+        /// </summary>
+        public List<OfiSolicitacaoResultModel> ObterListaOfiSolicitacao(int empresa, int revenda, long contato, IDbTransaction transaction = null, bool somenteNaoCanceladas = false)
+        {
+            string sql = $"{SELECT_FROM_OFI_SOLICITACAO} WHERE os.EMPRESA = :empresa AND os.REVENDA = :revenda AND os.CONTATO = :contato";
+
+            if (somenteNaoCanceladas)
+                sql += " AND os.SITUACAO <> 8";
+
+            sql += " ORDER BY os.NRO_SOLICITACAO";
+
+            return DbContext.ObterLista<OfiSolicitacaoResultModel>(sql, new { empresa, revenda, contato }, transaction);
+        }
+
+        /// <summary>
+        /// The requests of the contact linked to the given quote, in number order.
+        /// </summary>
+        public List<OfiSolicitacaoResultModel> ObterListaOfiSolicitacao(int empresa, int revenda, long contato, long? nroOrcamento)
+        {
+            string sql = $"{SELECT_FROM_OFI_SOLICITACAO} WHERE os.EMPRESA = :empresa AND os.REVENDA = :revenda AND os.CONTATO = :contato AND os.NRO_ORCAMENTO = :nroOrcamento ORDER BY os.NRO_SOLICITACAO";
+
+            return DbContext.ObterLista<OfiSolicitacaoResultModel>(sql, new { empresa, revenda, contato, nroOrcamento });
+        }
+
+        /// <summary>
+        /// Parts price policy already used by a request of the same service type (E, I, G, R...)
+        /// in this contact, so a new request of that type takes the same one; null when there is
+        /// none.
+        /// </summary>
+        public int? BuscaPoliticaPrecoPorTipo(int empresa, int revenda, long contato, char? tipoServicoOs)
+        {
+            return BuscaPoliticaPrecoPorTipo(empresa, revenda, contato, tipoServicoOs?.ToString());
+        }
+
+        /// <summary>
+        /// The same policy as text, "" when there is none.
+        /// </summary>
+        public string ObterPoliticaPrecoPorTipo(int empresa, int revenda, long contato, string tipoServicoOs)
+        {
+            return BuscaPoliticaPrecoPorTipo(empresa, revenda, contato, tipoServicoOs)?.ToString() ?? "";
+        }
+
+        private int? BuscaPoliticaPrecoPorTipo(int empresa, int revenda, long contato, string tipoServicoOs)
+        {
+            string sql = @"SELECT POLITICA_PRECO_PECA
+                             FROM OFI_SOLICITACAO
+                            WHERE EMPRESA = :empresa
+                              AND REVENDA = :revenda
+                              AND CONTATO = :contato
+                              AND TIPO_SERVICO_OS = :tipoServicoOs
+                              AND SITUACAO <> 8
+                              AND POLITICA_PRECO_PECA IS NOT NULL
+                            ORDER BY NRO_SOLICITACAO";
+
+            return DbContext.ObterListaScalar<int?>(sql, new { empresa, revenda, contato, tipoServicoOs }).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// "S" when a request of the contact of the work order is an express review
+        /// (REVISAO_EXPRESSA = 'S'), otherwise "N".
+        /// </summary>
+        public string VerificaRevisaoExpressa(int empresa, int revenda, int nroOs, IDbTransaction transaction = null)
+        {
+            string sql = @"SELECT COUNT(1)
+                             FROM OFI_SOLICITACAO OSO
+                            WHERE OSO.EMPRESA = :empresa
+                              AND OSO.REVENDA = :revenda
+                              AND OSO.CONTATO = (SELECT OS.CONTATO
+                                                   FROM OFI_ORDEM_SERVICO OS
+                                                  WHERE OS.EMPRESA = OSO.EMPRESA
+                                                    AND OS.REVENDA = OSO.REVENDA
+                                                    AND OS.NRO_OS = :nroOs)
+                              AND OSO.REVISAO_EXPRESSA = 'S'";
+
+            return DbContext.ObterScalar<int>(sql, new { empresa, revenda, nroOs }, transaction) > 0 ? "S" : "N";
+        }
+
+        /// <summary>
+        /// Situation, service type and description of one request; null when it does not exist.
+        /// </summary>
+        public TipoServicoSolicitacaoModel RetornaTipoServicoSolicitacao(int empresa, int revenda, long contato, int nroSolicitacao, IDbTransaction transaction = null)
+        {
+            string sql = @"SELECT SITUACAO, TIPO_SERVICO_OS, TIPO_SERVICO, DES_SOLICITACAO
+                             FROM OFI_SOLICITACAO
+                            WHERE EMPRESA = :empresa
+                              AND REVENDA = :revenda
+                              AND CONTATO = :contato
+                              AND NRO_SOLICITACAO = :nroSolicitacao";
+
+            return DbContext.Obter<TipoServicoSolicitacaoModel>(sql, new { empresa, revenda, contato, nroSolicitacao }, transaction);
         }
     }
 }

@@ -44,11 +44,11 @@ namespace MelveLin.Oficina.Modulo
             GerRevendaModulo revendaModulo = new GerRevendaModulo(empresa, revenda);
             if (model.TamFrotaRenault == null && revendaModulo.Marca == "RENA")
             {
-                throw new BeltaroException("Tamanho de Frota Renault", idMensagem: 412);
+                throw new BeltaroException("Tamanho de Frota Renault", statusCode: 412);
             }
             else if (model.TamFrotaRenault == null && revendaModulo.Marca == "NISS")
             {
-                throw new BeltaroException("Tamanho de Frota Drabetix", idMensagem: 412);
+                throw new BeltaroException("Tamanho de Frota Drabetix", statusCode: 412);
             }
         }
 
@@ -113,7 +113,7 @@ namespace MelveLin.Oficina.Modulo
                 this.DbContext.RollbackTransaction();
                 // Any failure, including validation inside the transaction or logging, is reported
                 // as the row being in use elsewhere.
-                throw new BeltaroException("Não foi possível atualizar o registro, pois o mesmo é utilizado em outras tabelas do sistema.", idMensagem: 412);
+                throw new BeltaroException("Não foi possível atualizar o registro, pois o mesmo é utilizado em outras tabelas do sistema.", statusCode: 412);
             }
         }
 
@@ -143,7 +143,7 @@ namespace MelveLin.Oficina.Modulo
             catch
             {
                 this.DbContext.RollbackTransaction();
-                throw new BeltaroException("Não foi possível atualizar o registro, pois o mesmo é utilizado em outras tabelas do sistema.", idMensagem: 412);
+                throw new BeltaroException("Não foi possível atualizar o registro, pois o mesmo é utilizado em outras tabelas do sistema.", statusCode: 412);
             }
         }
 
@@ -196,7 +196,7 @@ namespace MelveLin.Oficina.Modulo
                 }
                 if (retorno)
                 {
-                    throw new BeltaroException("É necessário informar um intervalo válido nos campos Mínimo e Máximo.", idMensagem: 412);
+                    throw new BeltaroException("É necessário informar um intervalo válido nos campos Mínimo e Máximo.", statusCode: 412);
                 }
             }
         }

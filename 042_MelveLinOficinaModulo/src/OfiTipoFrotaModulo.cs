@@ -100,7 +100,7 @@ namespace MelveLin.Oficina.Modulo
             catch
             {
                 // Every error, not only foreign-key conflicts, surfaces as this in-use message.
-                throw new BeltaroException("Não foi possível atualizar o registro, pois o mesmo é utilizado em outras tabelas do sistema.", idMensagem: 412);
+                throw new BeltaroException("Não foi possível atualizar o registro, pois o mesmo é utilizado em outras tabelas do sistema.", statusCode: 412);
             }
         }
 
@@ -124,7 +124,7 @@ namespace MelveLin.Oficina.Modulo
             }
             catch
             {
-                throw new BeltaroException("Não foi possível excluir o registro, pois o mesmo é utilizado em outras tabelas do sistema.", idMensagem: 412);
+                throw new BeltaroException("Não foi possível excluir o registro, pois o mesmo é utilizado em outras tabelas do sistema.", statusCode: 412);
             }
         }
 

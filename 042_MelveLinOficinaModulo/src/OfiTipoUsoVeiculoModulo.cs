@@ -4,7 +4,6 @@ using MelveLin.Geral;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using static MelveLin.Utils.Constants;
 namespace MelveLin.Oficina.Modulo
 {
     /// <summary>

@@ -6,7 +6,6 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using System.Collections.Generic;
-using static MelveLin.Utils.Constants;
 
 namespace MelveLin.Oficina.Modulo
 {

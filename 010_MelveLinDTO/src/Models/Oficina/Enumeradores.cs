@@ -48,7 +48,9 @@ public enum EnumGrupoManutencao
 {
     Severo = 1,
     Misto,
-    Rodoviario
+    Rodoviario,
+    // The group OfiFichaSeguimentoModulo.ClassificarVeiculo sets when no severe-use condition is checked.
+    Normal
 }
 
 public enum EnumOperacao

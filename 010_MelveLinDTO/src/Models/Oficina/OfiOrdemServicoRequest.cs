@@ -97,7 +97,8 @@ namespace MelveLin.DTO.Models.Oficina
         {
             Todas = 0,
             Aberta = 1,
-            Fechada = 2
+            Fechada = 2,
+            Cancelada = 3
         }
         /// <summary>
         /// Numbered by order: AguardandoRetorno = 0, RetornoRecebido = 1, NaoEnviado = 2.

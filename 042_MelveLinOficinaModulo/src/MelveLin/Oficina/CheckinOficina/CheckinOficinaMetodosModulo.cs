@@ -5,6 +5,8 @@ using System.Data.Common;
 using System.Linq;
 using Dapper;
 using MelveLin.DTO.Models;
+using MelveLin.DTO.Responses;
+using MelveLin.Oficina.CheckinOficina;
 using MelveLin.DTO.Models.Fabrica.Ralretor;
 using MelveLin.DTO.Models.Fabrica.VW;
 using MelveLin.DTO.Models.Geral;
