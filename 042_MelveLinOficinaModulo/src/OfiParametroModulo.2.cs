@@ -451,5 +451,23 @@ namespace MelveLin.Oficina.Modulo
 
 			return parametroConfiguracao;
 		}
+
+		/// <summary>
+		/// The layout models the branch chose for its quote, packing slip and work order prints
+		/// (MODELO_LAYOUT_* of OFI_PARAMETRO); null when the branch has no parameters.
+		/// </summary>
+		public OfiParametrosImpressaoLayoutModel ObterConfiguracaoLayoutImpressao(int empresa, int revenda, IDbTransaction transaction = null)
+		{
+			string sql = @"SELECT EMPRESA Empresa,
+			                      REVENDA Revenda,
+			                      MODELO_LAYOUT_ORCAMENTO ModeloLayoutOrcamento,
+			                      MODELO_LAYOUT_ROMANEIO ModeloLayoutRomaneio,
+			                      MODELO_LAYOUT_OS ModeloLayoutOS
+			                 FROM OFI_PARAMETRO
+			                WHERE EMPRESA = :empresa
+			                  AND REVENDA = :revenda";
+
+			return DbContext.Obter<OfiParametrosImpressaoLayoutModel>(sql, new { empresa, revenda }, transaction);
+		}
 	}
 }

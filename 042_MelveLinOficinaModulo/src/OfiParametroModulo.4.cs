@@ -48,7 +48,7 @@ namespace MelveLin.Oficina.Modulo
                 case DocumentosParaEscolhaDoLayoutEnum.Romaneio:
                     layoutId = config.ModeloLayoutRomaneio;
                     break;
-                case DocumentosParaEscolhaDoLayoutEnum.OS:
+                case DocumentosParaEscolhaDoLayoutEnum.OrdemDeServico:
                     layoutId = config.ModeloLayoutOS;
                     break;
                 case DocumentosParaEscolhaDoLayoutEnum.OrcamentoBalcao:
@@ -400,7 +400,7 @@ namespace MelveLin.Oficina.Modulo
             // Interno takes the internal type. Garantia takes the warranty type only when one is
             // set, and otherwise falls back to the external type, as every other service type
             // does.
-            return tipoServico == TipoServicoOficinaEnum.Interno ? tipoTransacao.TipoTransacaoInterna
+            return tipoServico == TipoServicoOficinaEnum.Interna ? tipoTransacao.TipoTransacaoInterna
                 : tipoServico == TipoServicoOficinaEnum.Garantia && tipoTransacao.TipoTransacaoGarantia != null
                 ? tipoTransacao.TipoTransacaoGarantia : tipoTransacao.TipoTransacaoExterna;
         }
@@ -551,7 +551,7 @@ namespace MelveLin.Oficina.Modulo
 
             // Person type and state both come from the client record. The branch's state sets
             // whether the _FE columns apply.
-            Boolean pPessoaJuridica = TipoPessoaEnum.PessoaJuridica.Equals(clienteModulo.ObterTipoPessoa(pCliente));
+            Boolean pPessoaJuridica = TipoPessoaEnum.Juridica.Equals(clienteModulo.ObterTipoPessoa(pCliente));
             Boolean pForaEstado = clienteModulo.ObterUf(pCliente) != GerRevendaModulo.GetUF(pEmpresa, pRevenda);
 
             ImpressaoNFVeiculosOSModel impNFVeiculoOsModel = ObterImpressaoNFVeiculosOS(pEmpresa, pRevenda, pEntrada, pPessoaJuridica, pForaEstado);
@@ -570,19 +570,19 @@ namespace MelveLin.Oficina.Modulo
 
             switch (parametros.TipoAlerta)
             {
-                case TipoAlerta.NovoCq:
+                case TipoAlerta.AjusteFeito:
                     campoAlerta = "USU_ALERTA_CQ_RESPONSAVEL";
                     break;
 
-                case TipoAlerta.CqEmAndamento:
+                case TipoAlerta.Andamento:
                     campoAlerta = "USU_ALERTA_CQ_ANDAMENTO";
                     break;
 
-                case TipoAlerta.CqConcluido:
+                case TipoAlerta.Conclusao:
                     campoAlerta = "USU_ALERTA_CQ_CONCLUIDO";
                     break;
 
-                case TipoAlerta.CqNok:
+                case TipoAlerta.NaoConformidade:
                     campoAlerta = "USU_ALERTA_CQ_NOK";
                     break;
             }

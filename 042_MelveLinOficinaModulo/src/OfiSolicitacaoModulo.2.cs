@@ -568,7 +568,7 @@ namespace MelveLin.Oficina.Modulo
 		{
 			TipoServicoOficinaEnum tipoServicoOsEnum = this.ObterTipoServicoOs(empresa, revenda, contato, nroSolicitacao);
 
-			if(tipoServicoOsEnum == TipoServicoOficinaEnum.Expressa)
+			if(tipoServicoOsEnum == TipoServicoOficinaEnum.Externa)
 			{
 				return 'E';
 			}
@@ -600,9 +600,9 @@ namespace MelveLin.Oficina.Modulo
 			// written in an uncommitted transaction is not seen.
 			string tipoServicoOs = Conexao.GetInstance().GetScalar<string>(strSQL);
 
-			if(tipoServicoOs == TipoServicoOficinaEnum.Expressa.ObterDescricao())
+			if(tipoServicoOs == TipoServicoOficinaEnum.Externa.ObterDescricao())
 			{
-				return TipoServicoOficinaEnum.Expressa;
+				return TipoServicoOficinaEnum.Externa;
 			}
 			else if(tipoServicoOs == TipoServicoOficinaEnum.Interna.ObterDescricao())
 			{

@@ -201,7 +201,7 @@ namespace MelveLin.Oficina.Modulo
             {
                 throw new BeltaroException("Ordem de Serviço cancelada.", null, 412);
             }
-            if (request.SituacaoOS == EnumSituacaoOs.Encerrada)
+            if (request.SituacaoOS == EnumSituacaoOs.Faturada)
             {
                 throw new BeltaroException("Ordem de Serviço já encerrada.", null, 412);
             }
@@ -262,7 +262,7 @@ namespace MelveLin.Oficina.Modulo
             {
                 throw new BeltaroException("Ordem de Serviço cancelada.", null, 412);
             }
-            if (request.SituacaoOS == EnumSituacaoOs.Encerrada)
+            if (request.SituacaoOS == EnumSituacaoOs.Faturada)
             {
                 throw new BeltaroException("Ordem de Serviço já encerrada.", null, 412);
             }

@@ -91,16 +91,16 @@ namespace MelveLin.Oficina.Modulo
                     switch (dsSolicitacaoDestino.TipoServicoOs)
                     {
                         case "E":
-                            servicoVenda = TipoServicoOficinaEnum.TipoServicoOficinaEnum_E;
+                            servicoVenda = TipoServicoOficinaEnum.Externa;
                             break;
                         case "R":
-                            servicoVenda = TipoServicoOficinaEnum.TipoServicoOficinaEnum_R;
+                            servicoVenda = TipoServicoOficinaEnum.Revisao;
                             break;
                         case "G":
-                            servicoVenda = TipoServicoOficinaEnum.TipoServicoOficinaEnum_G;
+                            servicoVenda = TipoServicoOficinaEnum.Garantia;
                             break;
                         case "I":
-                            servicoVenda = TipoServicoOficinaEnum.TipoServicoOficinaEnum_I;
+                            servicoVenda = TipoServicoOficinaEnum.Interna;
                             break;
                     }
 

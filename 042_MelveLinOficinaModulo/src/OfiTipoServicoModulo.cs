@@ -115,14 +115,14 @@ namespace MelveLin.Oficina.Modulo
 
             var tipoServicoOs = this.DbContext.ObterScalar<string>(sql, new { Empresa = pEmpresa, Revenda = pRevenda, TipoServico = pTipoServico }, transaction);
 
-            if (TipoServicoOficinaEnum.Externo.ObterDescricao() == tipoServicoOs)
-                return TipoServicoOficinaEnum.Externo;
+            if (TipoServicoOficinaEnum.Externa.ObterDescricao() == tipoServicoOs)
+                return TipoServicoOficinaEnum.Externa;
 
             if (TipoServicoOficinaEnum.Revisao.ObterDescricao() == tipoServicoOs)
                 return TipoServicoOficinaEnum.Revisao;
 
-            if (TipoServicoOficinaEnum.Contrato.ObterDescricao() == tipoServicoOs)
-                return TipoServicoOficinaEnum.Contrato;
+            if (TipoServicoOficinaEnum.ContratoManutencaoPMS.ObterDescricao() == tipoServicoOs)
+                return TipoServicoOficinaEnum.ContratoManutencaoPMS;
 
             if (TipoServicoOficinaEnum.Garantia.ObterDescricao() == tipoServicoOs)
                 return TipoServicoOficinaEnum.Garantia;

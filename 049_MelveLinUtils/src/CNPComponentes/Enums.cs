@@ -148,7 +148,16 @@ namespace MelveLin.Utils.Enums
         [Description("R")]
         Regime,
         [Description("O")]
-        Opcional
+        Opcional,
+        // Settings read by ImpressaoNFVeiculosOSModel and OfiOrdemServicoModulo. No file shows the
+        // code each is stored under, so they carry no Description (ObterDescricao gives the name).
+        NaoImprimir,
+        UnificaOS,
+        UnificaEOrdenaPorData,
+        NaoUnifica,
+        DigitacaoManual,
+        NotaAutomaticaAposAprovacao,
+        NotaAutomaticaAposFechamento
     }
 
     /// <summary>

@@ -34,15 +34,15 @@ namespace MelveLin.DTO.Results.Oficina.Atendimento
             {
                 if (!String.IsNullOrEmpty(ServicoExterno) && ServicoExterno == "S")
                 {
-                    return TipoAtendimentoAutoshopEnum.EXTERNO.ObterDescricao();
+                    return TipoAtendimentoAutoshopEnum.Externo.ObterDescricao();
                 }
                 else if (!String.IsNullOrEmpty(ServicoInterno) && ServicoInterno == "S")
                 {
-                    return TipoAtendimentoAutoshopEnum.INTERNO.ObterDescricao();
+                    return TipoAtendimentoAutoshopEnum.Interno.ObterDescricao();
                 }
                 else if (!String.IsNullOrEmpty(ServicoGarantia) && ServicoGarantia == "S")
                 {
-                    return TipoAtendimentoAutoshopEnum.GARANTIA.ObterDescricao();
+                    return TipoAtendimentoAutoshopEnum.Garantia.ObterDescricao();
                 }
                 return String.Empty;
             }
