@@ -91,16 +91,16 @@ namespace MelveLin.Oficina.Modulo
                     switch (dsSolicitacaoDestino.TipoServicoOs)
                     {
                         case "E":
-                            servicoVenda = TipoServicoOficinaEnum.TipoServicoOficinaEnum_E;
+                            servicoVenda = TipoServicoOficinaEnum.Externa;
                             break;
                         case "R":
-                            servicoVenda = TipoServicoOficinaEnum.TipoServicoOficinaEnum_R;
+                            servicoVenda = TipoServicoOficinaEnum.Revisao;
                             break;
                         case "G":
-                            servicoVenda = TipoServicoOficinaEnum.TipoServicoOficinaEnum_G;
+                            servicoVenda = TipoServicoOficinaEnum.Garantia;
                             break;
                         case "I":
-                            servicoVenda = TipoServicoOficinaEnum.TipoServicoOficinaEnum_I;
+                            servicoVenda = TipoServicoOficinaEnum.Interna;
                             break;
                     }
 
@@ -199,9 +199,9 @@ namespace MelveLin.Oficina.Modulo
                 // generic message; the original exception is kept as inner.
                 DbContext.RollbackTransaction(dbTransaction);
                 throw new BeltaroException(e,
-                    mensagem: "[Erro 2979] Não foi possível obter a lista de solicitações.",
-                    exceptionDetail: e.Message,
-                    stackTrace: new StackTrace(true));
+                    message: "[Erro 2979] Não foi possível obter a lista de solicitações.",
+                    detailedMessage: e.Message,
+                    stack: new StackTrace(true));
             }
         }
 
