@@ -3,6 +3,7 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Geral.Compartilhado;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Faturamento.Modulo;
+using MelveLin.Geral.Compartilhado.Modulos.Cadastro;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;

@@ -11,14 +11,15 @@ using MelveLin.Utils.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Utils;
 using MelveLin.Geral;
+using MelveLin.Faturamento.Modulo;
 
-namespace MelveLin.Faturamento.Modulo
+namespace MelveLin.Geral.Compartilhado.Modulos.Cadastro
 {
     /// <summary>
     /// Builds the data behind the simplified customer registration screen and formats customer
     /// documents and phones for service orders.
     /// </summary>
-    public class ClienteSimplificadoModulo
+    public partial class ClienteSimplificadoModulo
     {
         private readonly FuncoesGerais funcoes = new MelveLin.Geral.FuncoesGerais();
         private readonly FatCamposObrigatoriosModulo fatCamposObrigatoriosModulo = new FatCamposObrigatoriosModulo();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Financeiro.Modulos;
+using MelveLin.Financeiro.Compartilhado.Modulos;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.Utils;
 using System.Data;

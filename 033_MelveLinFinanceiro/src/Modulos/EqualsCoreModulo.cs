@@ -1,6 +1,7 @@
 using CsvHelper;
 using CsvHelper.Configuration;
 using MelveLin.DTO.Models.Financeiro;
+using MelveLin.Financeiro.Compartilhado.Modulos;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;

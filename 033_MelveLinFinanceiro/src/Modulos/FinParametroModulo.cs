@@ -5,18 +5,14 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 
-namespace MelveLin.Financeiro.Modulos
+namespace MelveLin.Financeiro.Compartilhado.Modulos
 {
     /// <summary>
     /// Each method reads one row of FIN_PARAMETRO keyed by company and branch; the pair is expected
     /// to identify a single parameter row.
     /// </summary>
-    public class FinParametroModulo : BaseModulo
+    public partial class FinParametroModulo : BaseModulo
     {
-        public FinParametroModulo(IMelveLinDbContext dbContext) : base(dbContext) { }
-
-        public FinParametroModulo() : this(null) { }
-
         /// <summary>
         /// Returns null when no row exists or the column itself is null; callers must treat null
         /// separately from 'N'.

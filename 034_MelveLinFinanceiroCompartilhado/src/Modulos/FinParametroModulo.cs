@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 
 namespace MelveLin.Financeiro.Compartilhado.Modulos
 {
-    public class FinParametroModulo : BaseModulo
+    public partial class FinParametroModulo : BaseModulo
     {
         #region Construtor
         public FinParametroModulo(IMelveLinDbContext dbContext = null) : base(dbContext)

@@ -2,7 +2,6 @@ using MelveLin.DTO.Models.Gerencial;
 using MelveLin.DTO.Models.Gerencial.Oficina;
 using MelveLin.Geral;
 using MelveLin.Infra;
-using MelveLin.Infra.Core;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

@@ -7,7 +7,6 @@ using MelveLin.Utils.Geral;
 using MelveLin.Utils.Gerencial;
 using Newtonsoft.Json;
 using MelveLin.Modulos.Faturamento;
-using MelveLin.DTO.Models.Geral.Parameters;
 using System;
 using System.Collections.Generic;
 using System.Linq;

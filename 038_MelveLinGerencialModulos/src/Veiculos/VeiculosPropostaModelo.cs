@@ -5,8 +5,6 @@ using System.Data.Common;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
-using MelveLin.Infra.BancoDados;
-using MelveLin.Infra.Exceptions;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

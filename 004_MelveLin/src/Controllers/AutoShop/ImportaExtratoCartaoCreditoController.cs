@@ -6,6 +6,7 @@ using MelveLin.DTO.Models.Requisicao;
 using MelveLin.ExceptionManager;
 using MelveLin.Financeiro.Modulo;
 using MelveLin.Financeiro.Modulos;
+using MelveLin.Financeiro.Compartilhado.Modulos;
 using MelveLin.Geral.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Exceptions;

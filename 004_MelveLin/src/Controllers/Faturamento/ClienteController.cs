@@ -5,6 +5,7 @@ using MelveLin.DTO.Requests.Faturamento;
 using MelveLin.DTO.Results.Faturamento;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
+using MelveLin.Geral.Compartilhado.Modulos.Cadastro;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

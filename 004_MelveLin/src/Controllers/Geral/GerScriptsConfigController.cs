@@ -1,3 +1,4 @@
+using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Utils;

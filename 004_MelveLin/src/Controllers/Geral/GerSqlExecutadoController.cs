@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.Geral;
+using MelveLin.DTO.Models.Updates;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.ExceptionManager;

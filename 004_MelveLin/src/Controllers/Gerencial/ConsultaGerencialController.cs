@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Gerencial;
-using MelveLin.DTO.Models.Oficina.GestaoArquivosCliente;
 using MelveLin.DTO.Models.Seguranca;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using Microsoft.AspNetCore.Http;

@@ -1,6 +1,7 @@
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Financeiro.Modulos;
+using MelveLin.Financeiro.Compartilhado.Modulos;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using System;

@@ -3,6 +3,7 @@ using MelveLin.Oficina.Modulo;
 using MelveLin.Oficina.Modulos;
 using MelveLin.Geral.Modulos;
 using MelveLin.Financeiro.Modulos;
+using MelveLin.Financeiro.Compartilhado.Modulos;
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Geral;

@@ -28,7 +28,7 @@ using System.Web;
 
 namespace MelveLin.Geral.Compartilhado.Modulos.Cadastro
 {
-    public class ClienteSimplificadoModulo : BaseModulo
+    public partial class ClienteSimplificadoModulo : BaseModulo
     {
         private readonly FuncoesGerais funcoesGerais;
         private readonly FatVendedorModulo vendedorModulo;

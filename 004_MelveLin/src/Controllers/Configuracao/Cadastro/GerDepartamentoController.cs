@@ -1,7 +1,5 @@
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Geral.Cadastro.Redes;
 using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;
-using MelveLin.DTO.Models.Imports;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;

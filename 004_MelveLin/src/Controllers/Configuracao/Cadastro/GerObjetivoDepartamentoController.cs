@@ -1,15 +1,11 @@
 using Microsoft.AspNetCore.Mvc;
-using MelveLin.CNPComponentes.Funcoes;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using System.Collections.Generic;
 using System;
-using MelveLin.DTO.Extensions;
-using MelveLin.DTO.Configuracao.Cadastros;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;
-using MelveLin.Utils.Funcoes;
 using MelveLin.Geral.Modulos;
 using Microsoft.AspNetCore.Http;
 using MelveLin.DTO.Models.Veiculos;

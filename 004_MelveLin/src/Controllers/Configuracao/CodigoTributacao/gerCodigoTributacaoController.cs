@@ -1,4 +1,3 @@
-using Dominio;
 using MelveLin.DTO.Models.Geral.CodigoTributacao;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;

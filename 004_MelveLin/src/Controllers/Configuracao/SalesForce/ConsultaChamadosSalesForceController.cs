@@ -1,6 +1,5 @@
 using MelveLin.DTO.Models.Configuracao.SalesForce;
 using MelveLin.ExceptionManager;
-using MelveLin.Modulos.Configuracao.SalesForce;
 
 namespace MelveLin.Controllers.Configuracao.SalesForce
 {

@@ -5,7 +5,6 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Atributos;
-using MelveLin.Infra.Attributes;
 
 namespace MelveLin.Controllers.Geral.CardsUsuario
 {

@@ -2,7 +2,6 @@ using MelveLin.DTO.Models.Gerencial;
 using MelveLin.DTO.Models.Gerencial.Oficina;
 using MelveLin.Gerencial.Modulos.Oficina;
 using MelveLin.Geral;
-using MelveLin.Geral.FuncoesComuns;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Geral;
 using Microsoft.AspNetCore.Mvc;

@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.Gerencial;
 using MelveLin.DTO.Models.Gerencial.Oficina;
 using MelveLin.Geral;
-using MelveLin.Geral.CGeral;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Geral;
 using Microsoft.AspNetCore.Mvc;

@@ -1,5 +1,4 @@
 using MelveLin.Data;
-using MelveLin.DTO.Infra.Exceptions;
 using MelveLin.DTO.Models.Gerencial;
 using MelveLin.DTO.Models.Gerencial.Oficina;
 using MelveLin.Gerencial.Modulos.Oficina;

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Infra.Exceptions;
 using MelveLin.DTO.Models.Gerencial;
 using MelveLin.DTO.Models.Gerencial.Oficina;
 using MelveLin.Gerencial.Modulos.Oficina;

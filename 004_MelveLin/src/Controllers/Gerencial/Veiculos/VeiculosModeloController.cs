@@ -8,16 +8,11 @@ using Microsoft.AspNetCore.SignalR;
 
 using MelveLin.Utils;
 using MelveLin.Geral;
-using MelveLin.Geral.Hubs;
-using MelveLin.Gerencial.Hubs;
-using MelveLin.Payload.Geral;
 using MelveLin.Modulos.Faturamento;
-using MelveLin.Modulos.Oficina.APIProcedures;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.DTO.Models.Gerencial.Veiculos;
 using MelveLin.DTO.Models.Gerencial;
-using MelveLin.Gerencial.Models.Gerencial.Veiculos;
 using MelveLin.Gerencial.Modulos.Veiculos;
 using MelveLin.Utils.Geral;
 using MelveLin.Veiculo;

@@ -6,10 +6,6 @@ using Microsoft.AspNetCore.SignalR;
 
 using MelveLin.Utils;
 using MelveLin.Geral;
-using MelveLin.Geral.Hubs;
-using MelveLin.Gerencial.Hubs;
-using MelveLin.Payload.Geral;
-using MelveLin.Modulos.Oficina.APIProcedures;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Gerencial.Veiculos;
 using MelveLin.DTO.Models.Gerencial;

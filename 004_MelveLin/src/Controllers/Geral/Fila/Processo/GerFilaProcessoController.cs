@@ -9,7 +9,6 @@ using MelveLin.DTO.Results.Geral;
 using MelveLin.DTO.Responses.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Atributos;
-using MelveLin.Infra.Attributes;
 
 namespace MelveLin.Controllers.Geral.Fila.Processo
 {
