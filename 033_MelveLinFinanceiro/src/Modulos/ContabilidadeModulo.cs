@@ -112,11 +112,11 @@ namespace MelveLin.Financeiro.Modulos
                                                         int operacao,
                                                         int operacaoTitulo,
                                                         string tipo,
-                                                        string pIdentificador,
-                                                        int pLctoInicial,
-                                                        string pDuplicata,
-                                                        Int64 pRefCruzada,
-                                                        string pTitulo,
+                                                        string pIdentificador = "null",
+                                                        int pLctoInicial = 0,
+                                                        string pDuplicata = "",
+                                                        Int64 pRefCruzada = 0,
+                                                        string pTitulo = "",
                                                         int pLctoOrigem = 0,
                                                         DateTime? dataContabil = null)
         {
@@ -200,7 +200,7 @@ namespace MelveLin.Financeiro.Modulos
         public int LancaCaixaBancos(int empresa, int revenda, int pRevendaTitulo, int usuario,
             int operacao, int operacaoPagamento, int pNrPagamento,
             DateTime dataLancamento, string tipoIntegracao,
-            int ppUsuario, Int64 ppTitulo, string ppDuplicata, string ppTipo)
+            int ppUsuario = 0, Int64 ppTitulo = 0, string ppDuplicata = "", string ppTipo = "")
         {
 
             MontaConexaContabilidade(empresa, revenda);

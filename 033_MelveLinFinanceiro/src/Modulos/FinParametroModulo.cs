@@ -61,7 +61,7 @@ namespace MelveLin.Financeiro.Compartilhado.Modulos
                                 WHERE EMPRESA = :Empresa
                                 AND REVENDA = :Revenda";
 
-            return DbContext.Obter<FinParametroModel>(query: query, param: new { Empresa = empresa, Revenda = revenda });
+            return DbContext.Obter<FinParametroModel>(query, new { Empresa = empresa, Revenda = revenda });
         }
 
         public char? RetornaPermitirOrigemNaoMapeada(int empresa, int revenda)
@@ -73,7 +73,7 @@ namespace MelveLin.Financeiro.Compartilhado.Modulos
                                 AND REVENDA = :revenda";
 
             // Yields null both when the row is missing and when the column is null.
-            return DbContext.ExecuteScalar<char?>(query: query, param: new { empresa, revenda });
+            return DbContext.ExecuteScalar<char?>(query, new { empresa, revenda });
         }
 
         public string RetornaUtilizaRedeEEFI(int empresa, int revenda)
@@ -82,7 +82,7 @@ namespace MelveLin.Financeiro.Compartilhado.Modulos
                          FROM FIN_PARAMETRO
                          WHERE EMPRESA = :Empresa and REVENDA = :Revenda";
             // The raw string is returned, so null and any stored value reach the caller untouched.
-            return DbContext.ExecuteScalar<string>(query: query, param: new { Empresa = empresa, Revenda = revenda });
+            return DbContext.ExecuteScalar<string>(query, new { Empresa = empresa, Revenda = revenda });
         }
     
     
@@ -110,7 +110,7 @@ namespace MelveLin.Financeiro.Compartilhado.Modulos
                         AND 
 	                        revenda = :revenda";
 
-            return DbContext.ExecuteScalar<char?>(query: query, param: new { empresa, revenda }) ?? 'N';
+            return DbContext.ExecuteScalar<char?>(query, new { empresa, revenda }) ?? 'N';
         }
     }
 }

@@ -385,7 +385,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
                LucroGerencial, ValorVendaPres, ValorCortesia, ValorRetorno, ValorTAC, ValorPLUS,
                ValorBonusFabrica, ValorBonusEmplacamento, VendasInternas, VendasInternasMA;
 
-        float NumeroContador = row["FATOPERACAO"].ToString().ToFloat();
+        float NumeroContador = (float)row["FATOPERACAO"].ToString().ToFloat();
         DateTime DataVenda = row["DTA_VENDA"].ToString().ToDateTime();
         int MesVenda = row["MESVENDA"].ToString().ToInt();
         string NovoUsado = row["NOVO_USADO"].ToString();
@@ -556,7 +556,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
         int _empresa, _revenda;
         GeralUtils _geralUtils = new GeralUtils();
         _geralUtils.DesmontaEmpRev(row["EMPRESA_REVENDA"].ToString(), out _empresa, out _revenda);
-        new GerCalendario().DiasUteisPeriodo(_empresa, _revenda, dataFim, ref DiasUteisMes, ref DiasUteisPeriodo);
+        new GerCalendario().DiasUteisPeriodo(_empresa, _revenda, dataFim, out DiasUteisMes, out DiasUteisPeriodo);
 
         row["DIAS_UTEIS_MES"] = DiasUteisMes;
         row["DIAS_UTEIS_PERIODO"] = DiasUteisPeriodo;

@@ -170,7 +170,7 @@ namespace MelveLin.Modulos.Financeiro
                         // other failure is logged as an error. Both cases return false.
                         if (ExisteEvento(Registro.payload.idempotentEventId))
                         {
-                            GravaLogNotificacaoAsync("Evento de identificador [" + Registro.payload.idempotentEventId + "] já processado.", EnumListaSeveridades.Informativo);
+                            GravaLogNotificacaoAsync("Evento de identificador [" + Registro.payload.idempotentEventId + "] já processado.", EnumListaSeveridades.Informacao);
                         }
                         else
                         {

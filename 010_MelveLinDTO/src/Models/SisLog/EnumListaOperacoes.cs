@@ -22,5 +22,11 @@ namespace MelveLin.DTO.Models.SisLog
         public const int GET = (int)EnumListaOperacoesDeps.Token;
         public const int POST = (int)EnumListaOperacoesDeps.Consultas;
         public const int PUT = (int)EnumListaOperacoesDeps.ContasReceber;
+
+        /// <summary>
+        /// Messages received from an outside source over WebSocket (open banking, Pagar.me), coded
+        /// as the Hooks operation of their lists (1).
+        /// </summary>
+        public const int AcessoFontesExternas = (int)EnumListaOperacoesOpenBanking.Hooks;
     }
 }

@@ -191,6 +191,10 @@ namespace MelveLin.DTO.Models.SisLog
 
         [Description("Fábrica Scania")]
         FABR_SCANIA = 68,
+        /// <summary>
+        /// The open banking WebSocket and API logs are the Conta Digital Integrada process.
+        /// </summary>
+        OpenBanking = ContaDigitalIntegrada,
 
 
     }

@@ -226,7 +226,7 @@ namespace MelveLin.Modulos.Financeiro.PagarMe
                         // processed, otherwise as an error. Either way the handler is not queued.
                         if (_mensageria.ExisteMensagem(response.Payload.Data.Id, response.Payload.EventType))
                         {
-                            GravaLogNotificacaoAsync("Evento de identificador [" + response.Payload.Data.Id + "] já processado.", EnumListaSeveridades.Informativo);
+                            GravaLogNotificacaoAsync("Evento de identificador [" + response.Payload.Data.Id + "] já processado.", EnumListaSeveridades.Informacao);
                         }
                         else
                         {
