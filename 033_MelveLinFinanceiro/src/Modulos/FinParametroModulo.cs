@@ -5,18 +5,14 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 
-namespace MelveLin.Financeiro.Modulos
+namespace MelveLin.Financeiro.Compartilhado.Modulos
 {
     /// <summary>
     /// Each method reads one row of FIN_PARAMETRO keyed by company and branch; the pair is expected
     /// to identify a single parameter row.
     /// </summary>
-    public class FinParametroModulo : BaseModulo
+    public partial class FinParametroModulo : BaseModulo
     {
-        public FinParametroModulo(IMelveLinDbContext dbContext) : base(dbContext) { }
-
-        public FinParametroModulo() : this(null) { }
-
         /// <summary>
         /// Returns null when no row exists or the column itself is null; callers must treat null
         /// separately from 'N'.
@@ -65,7 +61,7 @@ namespace MelveLin.Financeiro.Modulos
                                 WHERE EMPRESA = :Empresa
                                 AND REVENDA = :Revenda";
 
-            return DbContext.Obter<FinParametroModel>(query: query, param: new { Empresa = empresa, Revenda = revenda });
+            return DbContext.Obter<FinParametroModel>(query, new { Empresa = empresa, Revenda = revenda });
         }
 
         public char? RetornaPermitirOrigemNaoMapeada(int empresa, int revenda)
@@ -77,7 +73,7 @@ namespace MelveLin.Financeiro.Modulos
                                 AND REVENDA = :revenda";
 
             // Yields null both when the row is missing and when the column is null.
-            return DbContext.ExecuteScalar<char?>(query: query, param: new { empresa, revenda });
+            return DbContext.ExecuteScalar<char?>(query, new { empresa, revenda });
         }
 
         public string RetornaUtilizaRedeEEFI(int empresa, int revenda)
@@ -86,7 +82,7 @@ namespace MelveLin.Financeiro.Modulos
                          FROM FIN_PARAMETRO
                          WHERE EMPRESA = :Empresa and REVENDA = :Revenda";
             // The raw string is returned, so null and any stored value reach the caller untouched.
-            return DbContext.ExecuteScalar<string>(query: query, param: new { Empresa = empresa, Revenda = revenda });
+            return DbContext.ExecuteScalar<string>(query, new { Empresa = empresa, Revenda = revenda });
         }
     
     
@@ -114,7 +110,7 @@ namespace MelveLin.Financeiro.Modulos
                         AND 
 	                        revenda = :revenda";
 
-            return DbContext.ExecuteScalar<char?>(query: query, param: new { empresa, revenda }) ?? 'N';
+            return DbContext.ExecuteScalar<char?>(query, new { empresa, revenda }) ?? 'N';
         }
     }
 }
