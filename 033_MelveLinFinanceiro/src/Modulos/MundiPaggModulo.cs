@@ -5,6 +5,7 @@ using MelveLin.DTO.Responses;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
+using MelveLin.Infra;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using Newtonsoft.Json;
@@ -16,11 +17,12 @@ namespace MelveLin.Financeiro.Modulos
 {
     /// <summary>
     /// Mundipagg (Pagar.me) orders of the PayHub payment link: hosted checkout, order lookup, the
-    /// branch's e-mail flags and the card advance booked when a payment is approved.
+    /// branch's e-mail flags and the card advance booked when a payment is approved. The API's address
+    /// is the [URL_MUNDIPAGG] tag of conexao.dat.
     /// </summary>
     public class MundiPaggModulo : BaseModulo
     {
-        private const string UrlApiMundipagg = "https://api.mundipagg.com/core/v1";
+        public const string TagUrlMundipagg = "URL_MUNDIPAGG";
 
         public MundiPaggModulo() { }
         public MundiPaggModulo(IMelveLinDbContext dbContext) : base(dbContext) { }
@@ -46,7 +48,11 @@ namespace MelveLin.Financeiro.Modulos
 
         private T ExecutaRequisicao<T>(int empresa, int revenda, string recurso, Method metodo, object corpo = null)
         {
-            var client = new RestClient(UrlApiMundipagg + recurso);
+            var url = ConexaoDatModelFactory.TagConexaoDatParam(TagUrlMundipagg);
+            if (string.IsNullOrWhiteSpace(url))
+                throw new BeltaroException($"O endereço da Mundipagg não está configurado ([{TagUrlMundipagg}] no conexao.dat).", 412);
+
+            var client = new RestClient(url.TrimEnd('/') + recurso);
             client.Timeout = -1;
             var request = new RestRequest(metodo);
             request.AddHeader("Authorization", ObterAutorizacao(empresa, revenda));
