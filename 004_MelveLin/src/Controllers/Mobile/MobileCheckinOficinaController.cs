@@ -19,7 +19,7 @@ namespace MelveLin.Controllers.Mobile
         [HttpPostBeltaroAttribute("ObterKits", new int[] { 412 })]
         public ActionResult<List<ObterKitsResponseModel>> ObterListaKits(ObterKitsFiltroModel pFiltro)
         {
-            return Ok(modulo.ObterListaKit(filtro: pFiltro)); //200
+            return Ok(modulo.ObterListaKit(pFiltro)); //200
         }
 
         [HttpPostBeltaroAttribute("Cliente", new int[] { 412 })]

@@ -285,7 +285,7 @@ namespace MelveLin.Application.Mobile.Modulo
             return mobileCheckinOficinaModulo.GeraPdfCheckin(pEmpresa, pRevenda, pNroCheckin);
         }
 
-        public string GeraPdfAtendimentoExpresso(int pEmpresa, int pRevenda, int pNroOs, bool bChamadoMelveLin)
+        public string GeraPdfAtendimentoExpresso(int pEmpresa, int pRevenda, int pNroOs, bool bChamadoMelveLin = false)
         {
             return mobileCheckinOficinaModulo.GeraPdfAtendimentoExpresso(pEmpresa, pRevenda, pNroOs, bChamadoMelveLin);
         }

@@ -102,6 +102,16 @@ namespace MelveLin.Application.Televendas.Modulos
         }
 
         /// <summary>
+        /// Método para obter registro de parâmetro do televendas, sem as informações de pagamentos
+        /// </summary>
+        /// <param name="identificadorRegistro">Identificador do registro</param>
+        /// <returns>Retorna o registro de parâmetro do televendas</returns>
+        public TelParametroModel ObterRegistroTelParametro(TelParametroBaseModel identificadorRegistro, IDbTransaction transaction = null)
+        {
+            return ObterRegistroTelParametro(identificadorRegistro, false, transaction);
+        }
+
+        /// <summary>
         /// Método para obter registro de parâmetro do televendas
         /// </summary>
         /// <param name="identificadorRegistro">Identificador do registro</param>
