@@ -21,6 +21,7 @@ using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils;
 using MelveLin.Faturamento.Modulo;
+using MelveLin.Utils.CNPComponentes;
 using static MelveLin.Utils.CNPComponentes.CNPMarcas;
 using static MelveLin.Utils.CNPComponentes.StringExtensionMethods;
 using MelveLin.Fabrica.VW.Modulos;

@@ -2,8 +2,8 @@ namespace MelveLin.DTO.Models.Oficina
 {
     public class SeparaAtendimentoModel
     {
-        public string Contato { get; set; }
-        public List<string> Solicitacoes { get; set; }
+        public long Contato { get; set; }
+        public List<OfiSolicitacaoPadraoModel> Solicitacoes { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
     }
