@@ -485,7 +485,7 @@ namespace MelveLin.Geral
             }
         }
 
-        public void GravaLogErro( int? empresa, int? revenda, string mensagem, string formulario, string eMessage, string sql, IDbTransaction transacao = null)
+        public void GravaLogErro( int? empresa, int? revenda, string mensagem, string formulario, string eMessage, string sql = null, IDbTransaction transacao = null)
         {
             try
             {

@@ -17,6 +17,7 @@ using System.Linq;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.DTO.Models.Geral;
 using System.IO;
+using StatusCodes = System.Net.HttpStatusCode;
 using MelveLin.DTO.Models.Faturamento;
 
 namespace MelveLin.Financeiro.Modulos

@@ -1,6 +1,7 @@
 using System;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Extensions;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.Geral;

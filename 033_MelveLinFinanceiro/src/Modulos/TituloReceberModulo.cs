@@ -1,5 +1,6 @@
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.Geral;
 using System;

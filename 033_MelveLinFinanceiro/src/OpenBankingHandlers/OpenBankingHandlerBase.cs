@@ -32,12 +32,12 @@ namespace MelveLin.Financeiro.OpenBankingHandlers
 
         protected void GravaLog(string Descricao, int? Empresa = null, int? Revenda = null, int? Usuario = null)
         {
-            SisLogSingleton.GravarLogAsync(new SisLogBaseModel { Processo = EnumListaProcessos.FINANCEIRO_OPEN_BANKING, Descricao = Descricao, Operacao = 2, Empresa = Empresa, Revenda = Revenda, Usuario = Usuario }, EnumListaSeveridades.INFORMACAO);
+            SisLogSingleton.GravarLogAsync(new SisLogBaseModel { Processo = EnumListaProcessos.OpenBanking, Descricao = Descricao, Operacao = 2, Empresa = Empresa, Revenda = Revenda, Usuario = Usuario }, EnumListaSeveridades.Informacao);
         }
 
         protected void GravaLogErro(Exception E, string Descricao, int? Empresa = null, int? Revenda = null, int? Usuario = null)
         {
-            SisLogSingleton.GravarLogExcecaoAsync(new SisLogBaseModel { Processo = EnumListaProcessos.FINANCEIRO_OPEN_BANKING, Descricao = Descricao, Operacao = 2, Empresa = Empresa, Revenda = Revenda, Usuario = Usuario }, E);
+            SisLogSingleton.GravarLogExcecaoAsync(new SisLogBaseModel { Processo = EnumListaProcessos.OpenBanking, Descricao = Descricao, Operacao = 2, Empresa = Empresa, Revenda = Revenda, Usuario = Usuario }, E);
         }
     }
 }

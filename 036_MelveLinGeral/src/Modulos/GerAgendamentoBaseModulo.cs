@@ -184,7 +184,7 @@ namespace MelveLin.Geral.Modulos
         /// <summary>
         /// Obtém todos os agendamentos que possuem próxima geração, ordenados pela próxima geração
         /// </summary>
-        public List<GerAgendamentoModel> ObterTodosAgendamentos(char? situacao)
+        public List<GerAgendamentoModel> ObterTodosAgendamentos(char? situacao = null)
         {
             var filtrados = ObterListaAgendamentosMelveLin(situacao, null);
             // Rows with no BrirazoGeracao must be removed before sorting, because the comparison

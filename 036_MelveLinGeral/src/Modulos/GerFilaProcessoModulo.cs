@@ -152,6 +152,11 @@ namespace MelveLin.Geral.Modulos
         }
 
         /// <summary>
+        /// Solicitações do usuário em todos os status.
+        /// </summary>
+        public List<GerFilaProcessoModel> ObterLista(int usuario) => ObterLista(null, usuario);
+
+        /// <summary>
         /// Obtenção de lista de solicitações no processo
         /// </summary>
         /// <param name="status">Status das solicitações</param>

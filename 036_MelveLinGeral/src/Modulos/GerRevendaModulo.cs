@@ -882,6 +882,56 @@ namespace MelveLin.Geral.Modulos
             => DbContext.ObterScalar<string>("SELECT INTEGRACAO_EL FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
                 new { empresa, revenda }) == "S";
 
+        /// <summary>
+        /// Assembler flag (GER_REVENDA.REVENDA_MONTADORA, 'S' or 'N') of the branch this module was built for.
+        /// </summary>
+        public string RevendaMontadora => ObterGerRevenda(Empresa, Revenda)?.RevendaMontadora?.ToString();
+
+        public string RetornaNomeFantasia(int empresa, int revenda)
+            => ObterNomeFantasia(empresa, revenda);
+
+        public string ObterUf(int empresa, int revenda, IDbTransaction transaction = null)
+            => ObterUF(empresa, revenda, transaction);
+
+        /// <summary>
+        /// Customer code of the branch itself (GER_REVENDA.CLIENTE); null when the branch has none.
+        /// </summary>
+        public int? ObterRevendaCliente(int empresa, int revenda, IDbTransaction transaction = null)
+            => (int?)ClienteRevenda(empresa, revenda, transaction);
+
+        /// <summary>
+        /// True when the branch adds the sharing surcharge (GER_REVENDA.USAR_PER_ACRESCIMO_PARTILHA = 'S').
+        /// </summary>
+        public static bool GetAcrescimoPartilha(int empresa, int revenda)
+            => new GerRevendaModulo().ObtemUsarPerACrescimoPartilha(empresa, revenda) == 'S';
+
+        /// <summary>
+        /// True when parts prices use four decimal places (GER_REVENDA.USAR_4DECIMAIS_PECAS = 'S').
+        /// </summary>
+        public static bool UsaQuatroCasasDecimais(int empresa, int revenda)
+            => new GerRevendaModulo().DbContext.ObterScalar<string>("SELECT USAR_4DECIMAIS_PECAS FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
+                new { empresa, revenda }) == "S";
+
+        /// <summary>
+        /// SELECT of every GER_REVENDA column that GerRevendaCompleto maps with [Column], each aliased
+        /// to its property, for one company and branch. Built once from the model.
+        /// </summary>
+        private static readonly Lazy<string> sqlObterGerRevenda = new Lazy<string>(() =>
+        {
+            var colunas = typeof(GerRevendaCompleto).GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)
+                .Select(p => (System.Reflection.CustomAttributeExtensions.GetCustomAttribute<MelveLin.Utils.ColumnAttribute>(p)?.NomeColuna
+                              ?? System.Reflection.CustomAttributeExtensions.GetCustomAttribute<System.ComponentModel.DataAnnotations.Schema.ColumnAttribute>(p)?.Name
+                              ?? p.Name.ToUpperInvariant()) + " " + p.Name);
+
+            return "SELECT " + string.Join(",\n       ", colunas) + "\n  FROM GER_REVENDA\n WHERE EMPRESA = :empresa\n   AND REVENDA = :revenda";
+        });
+
+        /// <summary>
+        /// The full GER_REVENDA record of one company and branch; null when the branch does not exist.
+        /// </summary>
+        public GerRevendaCompleto ObterGerRevenda(int empresa, int revenda, IDbTransaction transaction = null)
+            => DbContext.Obter<GerRevendaCompleto>(sqlObterGerRevenda.Value, new { empresa, revenda }, transaction);
+
         #endregion
     }
 }

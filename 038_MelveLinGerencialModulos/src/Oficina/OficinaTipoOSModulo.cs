@@ -1,5 +1,6 @@
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.Utils.Geral;
 using System;

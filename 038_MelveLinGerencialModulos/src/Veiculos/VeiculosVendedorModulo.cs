@@ -971,7 +971,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
                         // Net profitability uses present values. Its percentage is left at 0 when
                         // present sales are within 1e-06 of zero, which avoids dividing by zero.
                         row["RENTABILIDADE_LIQ"] = StringExtensionMethods.ToFloat(row["VAL_VENDA_PRES"].ToString()) - StringExtensionMethods.ToFloat(row["VAL_CUSTO_PRES"].ToString());
-                        if(!FloatExtensions.IsEqual(StringExtensionMethods.ToFloat(row["VAL_VENDA_PRES"].ToString()), 0, 1e-06f))
+                        if(!StringExtensionMethods.ToFloat(row["VAL_VENDA_PRES"].ToString()).IsEqual(0, 1e-06f))
                             row["RENTABILIDADE_LIQ_PER"] = StringExtensionMethods.ToFloat(row["RENTABILIDADE_LIQ"].ToString()) / StringExtensionMethods.ToFloat(row["VAL_VENDA_PRES"].ToString()) * 100;
                         else
                             row["RENTABILIDADE_LIQ_PER"] = 0;

@@ -73,7 +73,7 @@ namespace MelveLin.Controllers.Financeiro
             MovimentacaoFinanceiraRelatorioModel retorno = modulo.RelatorioMovimentacaoFinanceira(request);
             // The response is always labelled application/pdf, whatever bytes the module put in
             // Arquivo. NomeRelatorio becomes the file name.
-            return new FileResponse(retorno.Arquivo, retorno.NomeRelatorio, a_MimeType: "application/pdf");
+            return new FileResponse(retorno.Arquivo, retorno.NomeRelatorio, TipoArquivo: "application/pdf");
         }
 
         /// <summary>

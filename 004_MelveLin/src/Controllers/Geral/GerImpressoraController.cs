@@ -69,7 +69,7 @@ namespace MelveLin.Controllers.Geral
         [Route("PutGerImpressora/{Impressora}")]
         public ActionResult PutGerImpressora([FromBody] GerImpressoraModel model, int Impressora)
         {
-            if (!modulo.VerificaBanco(Empresa: model.Empresa, Revenda: model.Revenda, Impressora: Impressora))
+            if (!modulo.VerificaBanco(empresa: model.Empresa, revenda: model.Revenda, impressora: Impressora))
             {
                 return StatusCode(400, $"Erro ao identificar o Código {Impressora}");
             }
@@ -92,7 +92,7 @@ namespace MelveLin.Controllers.Geral
         [Route("DeleteGerImpressora/{Empresa}/{Revenda}/{Impressora}")]
         public ActionResult DeleteGerImpressora(int Empresa, int Revenda, int Impressora)
         {
-            if (!modulo.VerificaBanco(Empresa: Empresa, Revenda: Revenda, Impressora: Impressora))
+            if (!modulo.VerificaBanco(empresa: Empresa, revenda: Revenda, impressora: Impressora))
             {
                 return StatusCode(400, $"Erro ao identificar o Código {Impressora}");
             }

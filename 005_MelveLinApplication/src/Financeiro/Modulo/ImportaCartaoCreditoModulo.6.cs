@@ -5,6 +5,7 @@ using MelveLin.Geral;
 using MelveLin.Infra.Extensions;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
+using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;

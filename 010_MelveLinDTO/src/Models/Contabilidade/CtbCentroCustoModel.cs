@@ -4,8 +4,8 @@ namespace MelveLin.DTO.Models.Contabilidade
     {
         public int empresa { get; set; }
         public int revenda { get; set; }
-        public string centroSuperior { get; set; }
-        public string centroCusto { get; set; }
+        public int? centroSuperior { get; set; }
+        public int centroCusto { get; set; }
         public string inativoConsultas { get; set; }
         public string identificacao { get; set; }
         public string geraResultado { get; set; }

@@ -2,8 +2,9 @@ namespace MelveLin.DTO.Models.Faturamento
 {
     public class PutFinanceiraBancoModel
     {
-        public string Banco { get; set; }
+        public int? Banco { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
+        public int? CodigoFinanceira { get; set; }
     }
 }

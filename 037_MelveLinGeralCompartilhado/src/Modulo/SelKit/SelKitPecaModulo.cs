@@ -135,22 +135,22 @@ namespace MelveLin.Geral.Compartilhado.Modulo.SelKit
 
         /// <summary>
         /// Maps the one-letter service type to the enum case-insensitively; null and unknown codes
-        /// both fall back to Normal.
+        /// both fall back to Externa.
         /// </summary>
         private TipoServicoOficinaEnum ObterTipoServicoOficina(string tipoServico)
         {
             switch ((tipoServico ?? "E").ToUpper())
             {
                 case "E":
-                    return TipoServicoOficinaEnum.Normal;
+                    return TipoServicoOficinaEnum.Externa;
                 case "R":
-                    return TipoServicoOficinaEnum.Rapido;
+                    return TipoServicoOficinaEnum.Revisao;
                 case "G":
                     return TipoServicoOficinaEnum.Garantia;
                 case "I":
-                    return TipoServicoOficinaEnum.Interno;
+                    return TipoServicoOficinaEnum.Interna;
                 default:
-                    return TipoServicoOficinaEnum.Normal;
+                    return TipoServicoOficinaEnum.Externa;
             }
         }
     }

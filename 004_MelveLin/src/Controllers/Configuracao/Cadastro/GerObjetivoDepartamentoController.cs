@@ -97,7 +97,7 @@ namespace MelveLin.Controllers.Configuracao.Cadastro
 
                 // Permission over several dealerships is turned on, so the list can span more than
                 // one dealership the user may access.
-                var SelRegistro = GerDepartamento.SelDepartamentoEmpresaRevenda(pFiltro, habilitaPermissaoMultipla: true);
+                var SelRegistro = GerDepartamento.SelDepartamentoEmpresaRevenda(pFiltro, MultiplaEscolha: true);
 
                 // The query runs here, before the result is returned. Without this call the client
                 // would receive the unexecuted selector.
@@ -245,7 +245,7 @@ namespace MelveLin.Controllers.Configuracao.Cadastro
             {
                 GerRevendaModulo geral = new GerRevendaModulo();
                 // Permission over several dealerships is turned on here as well.
-                return geral.SelRevendaDuplicada(pFiltro, habilitaPermissaoMultipla: true);
+                return geral.SelRevendaDuplicada(pFiltro, MultiplaEscolha: true);
             }
             catch (Exception exception)
             {
@@ -264,7 +264,7 @@ namespace MelveLin.Controllers.Configuracao.Cadastro
         {
             try
             {
-                SelRegistro SelRegistro = GerDepartamento.SelDepartamentoMultiplaEmpresa(pFiltro, habilitaPermissaoMultipla: true);
+                SelRegistro SelRegistro = GerDepartamento.SelDepartamentoMultiplaEmpresa(pFiltro, MultiplaEscolha: true);
 
 
                 return Ok(SelRegistro);

@@ -326,9 +326,9 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             // exactly the cases in RetornaTipoSolicitacao that filter on ORC or GA, which exist
             // only in the budget FROM clause. Keep both lists in step when adding a request type.
             return filtroTipoSolicitacao != null && filtroTipoSolicitacao.OficinaSimuladorServico != null &&
-                   (filtroTipoSolicitacao.OficinaSimuladorServico.TipoSolicitacao == TiposSolicitacoes.TODAS_AS_SOLICITACOES ||
-                    filtroTipoSolicitacao.OficinaSimuladorServico.TipoSolicitacao == TiposSolicitacoes.ORCADAS ||
-                    filtroTipoSolicitacao.OficinaSimuladorServico.TipoSolicitacao == TiposSolicitacoes.ORCADAS_SEM_OS);
+                   (filtroTipoSolicitacao.OficinaSimuladorServico.TipoSolicitacao == TiposSolicitacoes.Orcamentos_EmAberto ||
+                    filtroTipoSolicitacao.OficinaSimuladorServico.TipoSolicitacao == TiposSolicitacoes.Orcamentos_Desaprovados ||
+                    filtroTipoSolicitacao.OficinaSimuladorServico.TipoSolicitacao == TiposSolicitacoes.Orcamentos_AbertoEDesaprovados);
         }
 
         private string GeraSQLFromPadrao()
@@ -424,32 +424,32 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                     // Service order types filter on the closing date of the order,
                     // OOS.DTA_ENCERRAMENTO. They are only valid when IsOrcamento is false, because
                     // only then is OOS joined.
-                    case TiposSolicitacoes.SAID:
+                    case TiposSolicitacoes.OS_SolicitacoesExternasRevisao:
                         query += $"SOL.TIPO_SERVICO_OS in ('R', 'E') AND OOS.DTA_ENCERRAMENTO BETWEEN " +
                             $"{CNPUtils.DataHoraPSql(dataInicio.PrimeiraHora(), bancoDeDados)} AND {CNPUtils.DataHoraPSql(dataFim.UltimaHora(), bancoDeDados)}";
                         break;
 
-                    case TiposSolicitacoes.SAID_MAIS_GARANTIA:
+                    case TiposSolicitacoes.OS_TodasSolicitacoes:
                         query += $"SOL.TIPO_SERVICO_OS in ('R', 'E', 'I', 'G') AND OOS.DTA_ENCERRAMENTO BETWEEN " +
                             $"{CNPUtils.DataHoraPSql(dataInicio.PrimeiraHora(), bancoDeDados)} AND {CNPUtils.DataHoraPSql(dataFim.UltimaHora(), bancoDeDados)}";
                         break;
 
-                    case TiposSolicitacoes.SAIDS:
+                    case TiposSolicitacoes.OS_SolicitacoesExternas:
                         query += $"SOL.TIPO_SERVICO_OS in ('E') AND OOS.DTA_ENCERRAMENTO BETWEEN " +
                             $"{CNPUtils.DataHoraPSql(dataInicio.PrimeiraHora(), bancoDeDados)} AND {CNPUtils.DataHoraPSql(dataFim.UltimaHora(), bancoDeDados)}";
                         break;
 
-                    case TiposSolicitacoes.GARANTIA:
+                    case TiposSolicitacoes.OS_SolicitacoesRevisao:
                         query += $"SOL.TIPO_SERVICO_OS in ('R') AND OOS.DTA_ENCERRAMENTO BETWEEN " +
                             $"{CNPUtils.DataHoraPSql(dataInicio.PrimeiraHora(), bancoDeDados)} AND {CNPUtils.DataHoraPSql(dataFim.UltimaHora(), bancoDeDados)}";
                         break;
 
-                    case TiposSolicitacoes.INTERNA:
+                    case TiposSolicitacoes.OS_SolicitacoesInternas:
                         query += $"SOL.TIPO_SERVICO_OS in ('I') AND OOS.DTA_ENCERRAMENTO BETWEEN " +
                             $"{CNPUtils.DataHoraPSql(dataInicio.PrimeiraHora(), bancoDeDados)} AND {CNPUtils.DataHoraPSql(dataFim.UltimaHora(), bancoDeDados)}";
                         break;
 
-                    case TiposSolicitacoes.APROVADA:
+                    case TiposSolicitacoes.OS_SolicitacoesGarantia:
                         query += $"SOL.TIPO_SERVICO_OS in ('G') AND OOS.DTA_ENCERRAMENTO BETWEEN " +
                             $"{CNPUtils.DataHoraPSql(dataInicio.PrimeiraHora(), bancoDeDados)} AND {CNPUtils.DataHoraPSql(dataFim.UltimaHora(), bancoDeDados)}";
                         break;
@@ -457,17 +457,17 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                     // Budget types filter on the budget date and reference ORC, and GA in the next
                     // cases. These tables exist only in the budget FROM clause, which IsOrcamento
                     // selects for exactly these three types.
-                    case TiposSolicitacoes.TODAS_AS_SOLICITACOES:
+                    case TiposSolicitacoes.Orcamentos_EmAberto:
                         query += $"ORC.SITUACAO in (0) AND ORC.DTA_ORCAMENTO BETWEEN " +
                             $"{CNPUtils.DataHoraPSql(dataInicio.PrimeiraHora(), bancoDeDados)} AND {CNPUtils.DataHoraPSql(dataFim.UltimaHora(), bancoDeDados)}";
                         break;
 
-                    case TiposSolicitacoes.ORCADAS:
+                    case TiposSolicitacoes.Orcamentos_Desaprovados:
                         query += $" GA.APROVADO <> 'S'  AND ORC.DTA_ORCAMENTO BETWEEN " +
                             $"{CNPUtils.DataHoraPSql(dataInicio.PrimeiraHora(), bancoDeDados)} AND {CNPUtils.DataHoraPSql(dataFim.UltimaHora(), bancoDeDados)}";
                         break;
 
-                    case TiposSolicitacoes.ORCADAS_SEM_OS:
+                    case TiposSolicitacoes.Orcamentos_AbertoEDesaprovados:
                         query += $"(GA.APROVADO <> 'S' OR ORC.SITUACAO in (0)) AND ORC.DTA_ORCAMENTO BETWEEN " +
                             $"{CNPUtils.DataHoraPSql(dataInicio.PrimeiraHora(), bancoDeDados)} AND {CNPUtils.DataHoraPSql(dataFim.UltimaHora(), bancoDeDados)}";
                         break;
