@@ -341,6 +341,14 @@ namespace MelveLin.CRM.Modulo
             DbContext.Execute(sqlCommand, registro, transaction);
         }
 
+        /// <summary>
+        /// Code of the contact form with this description (the CRM callers pass "TELA", "SHOW"); CacFormaContatoModulo holds the lookup.
+        /// </summary>
+        public int ObterFormaContato(int empresa, string descricaoFormaContato)
+        {
+            return new CacFormaContatoModulo().ObterFormaContato(empresa, descricaoFormaContato);
+        }
+
         public int ObterFormaContato(int pEmpresa, int pRevenda, long pContato, IDbTransaction transaction = null)
         {
             string comple = "Select FORMA_CONTATO From CAC_CONTATO" +

@@ -505,7 +505,7 @@ namespace MelveLin.CRM.Modulo
                     dtaInicial = new DateTime(anoReferenciaBus, i, 1, 0, 0, 0, DateTimeKind.Local);
                     var sqlFinal = sql001 +
                         $@" and ((CC.DTA_FECHAMENTO >= {CNPUtils.PreparaSqlGravaData(dtaInicial)}) or (CC.SITUACAO<> 'F')) and CC.DTA_CONTATO < {CNPUtils.PreparaSqlGravaData(dtaInicial)} ";
-                    BuscaPreencheItens(sqlFinal, request, responseItem, mesParametro: i, transaction: transaction);
+                    BuscaPreencheItens(sqlFinal, request, responseItem, mesProcessamento: i, transaction: transaction);
                 }
             }
         }

@@ -2,6 +2,7 @@ using MelveLin.DTO.Models.CRM;
 using MelveLin.Geral;
 using MelveLin.Utils;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Data;
 using System.Data.Common;

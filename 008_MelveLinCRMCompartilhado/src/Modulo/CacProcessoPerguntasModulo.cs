@@ -4,6 +4,7 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;
 using MelveLin.Utils.Geral;
 using MelveLin.Infra;
@@ -705,7 +706,7 @@ public class CacProcessoPerguntasModulo : BaseModulo
         var processo = processos.FirstOrDefault();
 
         BuscaPlanoAcaoResult result = new BuscaPlanoAcaoResult { Processos = processos };
-        string sMes2 = MelveLin.Utils.FENLEMEXComponentes.DateTimeExtensions.NomeMes(model.Mes);
+        string sMes2 = MelveLin.Utils.CNPComponentes.DateTimeExtensions.NomeMes(model.Mes);
         // This capitalises the first letter of the month name for the period label, which is shown
         // as month/year.
         sMes2 = sMes2.First().ToString().ToUpper() + sMes2.Substring(1);

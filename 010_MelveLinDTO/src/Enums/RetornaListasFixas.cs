@@ -27,6 +27,17 @@ namespace MelveLin.DTO.Enums
         ComboBoxSexo = 5,
 
         [Description("Estado Civil do cliente")]
-        ComboBoxEstadoCivil = 6
+        ComboBoxEstadoCivil = 6,
+
+        /// <summary>
+        /// The names SelecaoClientesModulo reads, each on the list of the same caption.
+        /// </summary>
+        MetodoSelecaoClientes = RgpSelecionarServicoPor,
+        MenorKmPara = RgpSelecionarServicoPorTipoMarca,
+        TipoEndereco = RgpTipoEndereco,
+        TipoAno = RgpTipoDeMovimentacao,
+        CondVeiculo = RgpTodosNovosUsados,
+        TipoSexo = ComboBoxSexo,
+        TipoEstadoCivil = ComboBoxEstadoCivil
     }
 }

@@ -242,7 +242,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// </summary>
         /// <param name="mes">Numero do mês que queremos saber o nome</param>
         /// <returns>Retorna o nome do mês do número enviado</returns>
-        public static string NomeMes(int mes)
+        public static string NomeMes(this int mes)
         {
             // mes must be 1..13. 13 gives an empty name in the Gregorian calendar, and any other
             // value throws.

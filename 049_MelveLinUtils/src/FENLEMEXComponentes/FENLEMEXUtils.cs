@@ -52,6 +52,14 @@ namespace MelveLin.Utils.FENLEMEXComponentes
             return CNPUtils.DataHoraPSql(data, isOracle);
         }
 
+        /// <summary>
+        /// The date-and-time literal for the database this installation uses ([BANCODADOS] of conexao.dat).
+        /// </summary>
+        public static string DataHoraPSql(DateTime? data)
+        {
+            return CNPUtils.DataHoraPSql(data, Conexao.BancoDados());
+        }
+
         public static string PreparaSqlGravaData(DateTime? data)
         {
             return CNPUtils.PreparaSqlGravaData(data);

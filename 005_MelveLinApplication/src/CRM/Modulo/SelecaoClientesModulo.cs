@@ -24,6 +24,8 @@ using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Seguranca.Modulo;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
+using MelveLin.ExceptionManager;
 using MelveLin.Utils.Model;
 
 namespace MelveLin.Application.CRM.Modulo

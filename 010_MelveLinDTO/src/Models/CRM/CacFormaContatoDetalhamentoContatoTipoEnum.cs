@@ -6,6 +6,10 @@ namespace MelveLin.DTO.Models.CRM
     public enum CacFormaContatoDetalhamentoContatoTipoEnum
     {
         ApenasClientes = 1,
-        Propostas = 2
+        Propostas = 2,
+        /// <summary>
+        /// The name CacFormaContatoModulo reads: the contacts joined to their vehicle proposals.
+        /// </summary>
+        VENDAS = Propostas
     }
 }

@@ -8,6 +8,13 @@ namespace MelveLin.DTO.Models.CRM
         ContatosEmDia = 1,
         ContatosAtrasados = 2,
         VendasPerdidas = 3,
-        VendasRealizadas = 4
+        VendasRealizadas = 4,
+        /// <summary>
+        /// The names CacFormaContatoModulo reads: open and late contacts, won and lost sales.
+        /// </summary>
+        CLIENTES_EM_ABERTO = ContatosEmDia,
+        CLIENTES_ATRASADOS = ContatosAtrasados,
+        PERDA = VendasPerdidas,
+        VENDAS = VendasRealizadas
     }
 }

@@ -2,8 +2,10 @@ namespace MelveLin.DTO.Models.CRM
 {
     public class CacLigacaoCentralModel : CacLigacaoCentralBaseModel
     {
-        public string TipoCentral { get; set; }
-        public int CentralTelefonica { get; set; }
+        /// <summary>
+        /// F, P or D (CacLigacaoCentralModulo.ValidaTipoCentral).
+        /// </summary>
+        public char? TipoCentral { get; set; }
         public string Ativo { get; set; }
         public string CallIp { get; set; }
         public string CallPorta { get; set; }

@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.CRM
 {
     public class CacRespostaItemModel
     {
-        public string Justificativa { get; set; }
+        public CacRespostaItemModel Justificativa { get; set; }
         public string Descricao { get; set; }
         public string Questao { get; set; }
         public string Escolha { get; set; }

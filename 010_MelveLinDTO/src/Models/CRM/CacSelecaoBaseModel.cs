@@ -5,6 +5,6 @@ namespace MelveLin.DTO.Models.CRM
         public int Empresa { get; set; }
         public long Selecao { get; set; }
         public int Revenda { get; set; }
-        public int PastaSelecao { get; set; }
+        public long PastaSelecao { get; set; }
     }
 }

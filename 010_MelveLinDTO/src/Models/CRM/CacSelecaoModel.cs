@@ -9,9 +9,5 @@ namespace MelveLin.DTO.Models.CRM
         public char EmailEnviado { get; set; }
         public int Usuario { get; set; }
         public char PossibilidadeSms { get; set; }
-        public int Empresa { get; set; }
-        public string PastaSelecao { get; set; }
-        public int Revenda { get; set; }
-        public string Selecao { get; set; }
     }
 }

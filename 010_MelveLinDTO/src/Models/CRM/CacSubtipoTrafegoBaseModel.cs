@@ -3,7 +3,7 @@ namespace MelveLin.DTO.Models.CRM
     public class CacSubtipoTrafegoBaseModel
     {
         public int Empresa { get; set; }
-        public string OrigemTrafego { get; set; }
-        public string Subtipo { get; set; }
+        public int OrigemTrafego { get; set; }
+        public int Subtipo { get; set; }
     }
 }

@@ -5,7 +5,7 @@ namespace MelveLin.DTO.Models.CRM
         public int Empresa { get; set; }
         public int Revenda { get; set; }
         public int Usuario { get; set; }
-        public string MultiplaEscolha { get; set; }
+        public bool MultiplaEscolha { get; set; }
         public string Selecionados { get; set; }
     }
 }

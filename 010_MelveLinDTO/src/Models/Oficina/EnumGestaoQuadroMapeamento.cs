@@ -66,6 +66,33 @@ public enum EnumGestaoQuadroMapeamentoItemOrdem : int
     SQLItensSolicitados046 = 46,
     SQLAtendidos047 = 47,
     SQLNaoAtendidos045 = 45,
+    /// <summary>
+    /// The names CacContatoModulo reads; each stands for the item whose SQL its case runs.
+    /// </summary>
+    TOTAL_EVENTOS = SQLTotalEventos001,
+    TOTAL_EVENTOS_MESANTERIOR = SQLTotalEventosMesAnterior044,
+    AGENDAMENTOS_ADESMARCADOS = SQLEventosDescartados002,
+    LIGACOES_EFETIVAS = SQLLigacoesEfetivas004,
+    LIGACOES_NAOPRODUTIVAS = SQLLigacoesNaoProdutivas005,
+    ATIVO_CONTATOS_SEM_SUCESSO = SQLAtivoContatosSemSucesso006,
+    ATIVO_CONTATOS_COM_SUCESSO = SQLAtivoContatosComSucesso007,
+    ATIVO_CONTATOS_CLIENTE_NAO_AGENDOU = SQLAtivoContatosClienteNaoAgendou008,
+    ATIVO_CONTATOS_CLIENTE_AGENDOU = SQLAtivoContatosClienteAgendou009,
+    RECEPTIVO_OUTROS = SQLReceptivoOutros011,
+    RECEPTIVO_AGENDADO_NAO = SQLReceptivoNaoAgendado012,
+    RECEPTIVO_AGENDADO_SIM = SQLReceptivoAgendado013,
+    AGENDAMENTOS_PROGRAMADOS_ATIVO_RECEPTIVO = SQLAgendamentosProgramMesAtivoRecep015,
+    REAGENDAMENTOS = SQLReagendamentos036,
+    EXCLUSAO_AGENDAMENTO = SQLExclusoesAgendamento043,
+    COMPARECIDOS_ORIGEM_ATIVO = SQLComparecidosOrigemAtivo039,
+    COMPARECIDOS_ORIGEM_RECEPTIVO = SQLComparecidosOrigemReceptivo040,
+    COMPARECIDOS_TOTAIS_COM_OSSEM_OS = SQLComparecidosTotaisComOsSemOs016,
+    PASSANTES = SQLPassantes017,
+    FATURAMENTO = SQLFaturamento019,
+    AGENDADOS_PECAS = SQLAgendadosPecas037,
+    ITENS_SOLICITADOS = SQLItensSolicitados046,
+    ATENDIDOS = SQLAtendidos047,
+    NAO_ATENDIDOS = SQLNaoAtendidos045,
 }
 
 /// <summary>
@@ -74,7 +101,13 @@ public enum EnumGestaoQuadroMapeamentoItemOrdem : int
 public enum EnumGestaoQuadroMapeamentoTipoColuna : int
 {
     Geral = 0,
-    Campanha = 1
+    Campanha = 1,
+    /// <summary>
+    /// The monthly board (one column a month plus the average) is the general one; the campaign board
+    /// has the single total column.
+    /// </summary>
+    MENSAL = Geral,
+    TOTAL = Campanha
 }
 
 /// <summary>

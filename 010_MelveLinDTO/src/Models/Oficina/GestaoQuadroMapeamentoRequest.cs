@@ -10,6 +10,6 @@ namespace MelveLin.DTO.Models.Oficina
         public string SelRegistroTipoServicoFaturamento { get; set; }
         public string SelRegistroVendedores { get; set; }
         public string SelRegistroRevendas { get; set; }
-        public string MesReferencia { get; set; }
+        public int MesReferencia { get; set; }
     }
 }

@@ -3,7 +3,7 @@ namespace MelveLin.DTO.Models.Tordavo
     public class FraParametroModel : FraParametroBaseModel
     {
         public string MarcaPadrao { get; set; }
-        public string GrupoPadrao { get; set; }
+        public int? GrupoPadrao { get; set; }
         public string EspecificacaoIdEan { get; set; }
         public string Ativo { get; set; }
         public string AzureFunctionsKey { get; set; }

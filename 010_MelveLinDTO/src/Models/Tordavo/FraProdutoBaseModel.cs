@@ -2,6 +2,6 @@ namespace MelveLin.DTO.Models.Tordavo
 {
     public class FraProdutoBaseModel
     {
-        public int IdFraProduto { get; set; }
+        public long IdFraProduto { get; set; }
     }
 }

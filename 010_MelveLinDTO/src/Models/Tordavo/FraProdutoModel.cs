@@ -10,7 +10,7 @@ namespace MelveLin.DTO.Models.Tordavo
         public string DescricaoAplicacao { get; set; }
         public int IdFraFamilia { get; set; }
         public int IdFraGrupo { get; set; }
-        public int IdFraProduto { get; set; }
+        public long IdFraProduto { get; set; }
         public int IdFraSistema { get; set; }
     }
 }

@@ -21,7 +21,7 @@ namespace MelveLin.DTO.Models.Tordavo
             OriginalIdFraProduto = identificadorRegistro.IdFraProduto;
         }
 
-        public int IdFraProduto { get; set; }
+        public long IdFraProduto { get; set; }
         public int Id { get; set; }
         public string ProdutoId { get; set; }
         public string Partnumber { get; set; }
@@ -31,6 +31,6 @@ namespace MelveLin.DTO.Models.Tordavo
         public int IdFraSistema { get; set; }
         public string Descricao { get; set; }
         public string DescricaoAplicacao { get; set; }
-        public int OriginalIdFraProduto { get; set; }
+        public long OriginalIdFraProduto { get; set; }
     }
 }

@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.CRM.Cadastros;
+using MelveLin.DTO.Models.CRM;
 using MelveLin.Geral;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Veiculo.Atendimento;
 using MelveLin.ExceptionManager;

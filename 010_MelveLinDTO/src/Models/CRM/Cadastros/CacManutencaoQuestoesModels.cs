@@ -6,10 +6,10 @@ namespace MelveLin.DTO.Models.CRM.Cadastros
         public long questao { get; set; }
         public string desQuestao { get; set; }
         public string tipoQuestao { get; set; }
-        public string questaoJustificativa { get; set; }
-        public string codigoMyLorneren { get; set; }
-        public string psi { get; set; }
+        public int? questaoJustificativa { get; set; }
+        public int? codigoMyLorneren { get; set; }
+        public int? psi { get; set; }
         public long? QuestaoExtraVwCem { get; set; }
-        public int NroMinimoQuestaoExtra { get; set; }
+        public int? NroMinimoQuestaoExtra { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace MelveLin.DTO.Models.CRM.Cadastros
         public DateTime? DataFinalContato { get; set; }
         public string TipoRevisao { get; set; }
         public string Usuario { get; set; }
-        public string OrigemContato { get; set; }
+        public char? OrigemContato { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
     }

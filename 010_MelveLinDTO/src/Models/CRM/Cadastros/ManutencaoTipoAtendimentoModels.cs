@@ -5,6 +5,6 @@ namespace MelveLin.DTO.Models.CRM.Cadastros
         public int empresa { get; set; }
         public int codTipoAtendimento { get; set; }
         public string descricao { get; set; }
-        public string efetivo { get; set; }
+        public char? efetivo { get; set; }
     }
 }

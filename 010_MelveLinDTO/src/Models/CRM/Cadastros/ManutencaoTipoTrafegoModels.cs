@@ -6,6 +6,6 @@ namespace MelveLin.DTO.Models.CRM.Cadastros
         public int tipoTrafego { get; set; }
         public string desTipoTrafego { get; set; }
         public char ativo { get; set; }
-        public string tipo { get; set; }
+        public char? tipo { get; set; }
     }
 }

@@ -70,7 +70,7 @@ namespace MelveLin.Modulos.CRM.Cadastros
 		{
 			ValidaFiltroAgendaPeriodoTrocaModel filtroAgendaPeriodoModel = new ValidaFiltroAgendaPeriodoTrocaModel();
 
-			TipoBanco tipoBanco = DbContext.IsOracle() ? TipoBanco.Oracle : TipoBanco.SQLServer;
+			TipoBanco tipoBanco = DbContext.IsOracle() ? TipoBanco.Oracle : TipoBanco.SqlServer;
 
 			// The sale-date filter applies only when both bounds are set; a null bound compares
 			// false against MinValue.
@@ -150,7 +150,7 @@ namespace MelveLin.Modulos.CRM.Cadastros
 		/// </summary>
 		public string ConsultaContato(FiltroAgendaPeriodoTrocaModel filtro, ref ValidaFiltroAgendaPeriodoTrocaModel filtroAgendaPeriodoModel)
 		{
-			TipoBanco tipoBanco = DbContext.IsOracle() ? TipoBanco.Oracle : TipoBanco.SQLServer;
+			TipoBanco tipoBanco = DbContext.IsOracle() ? TipoBanco.Oracle : TipoBanco.SqlServer;
 
 			string complemento = (filtro.DataInicialContato > DateTime.MinValue && filtro.DataFinalContato > DateTime.MinValue)
 				? @$" AND CC.DTA_CONTATO BETWEEN {CNPUtils.DataHoraPSql(filtro.DataInicialContato?.Date, tipoBanco)}
@@ -591,7 +591,7 @@ namespace MelveLin.Modulos.CRM.Cadastros
 				if (!fatRegiaoVendedorModulo.ExisteRegiaoVendedor(empresa, revenda, vendedorUsuario.Value))
 					throw new BeltaroException($"Vendedor {vendedorUsuario.Value} não possui nenhuma região de atuação definida no cadastro de vendedor.");
 
-				var tipoBanco = DbContext.IsOracle() ? TipoBanco.Oracle : TipoBanco.SQLServer;
+				var tipoBanco = DbContext.IsOracle() ? TipoBanco.Oracle : TipoBanco.SqlServer;
 
 				// The fixed floor date puts a vehicle with a null DTA_ULT_AGENDA_PERIODO_TROCA
 				// below any cutoff, so a vehicle never scheduled always qualifies. The cutoff is

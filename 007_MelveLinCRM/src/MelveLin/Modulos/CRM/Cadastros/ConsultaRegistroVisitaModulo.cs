@@ -37,7 +37,7 @@ namespace MelveLin.Modulos.CRM.Cadastros
         public List<RegistroVisitaModel> Procurar(FiltroConsultaRegistroVisitaModel filtro)
         {
             ValidaCampos(filtro);
-            var isOracle = DbContext.IsOracle() ? TipoBanco.Oracle : TipoBanco.SQLServer;
+            var isOracle = DbContext.IsOracle() ? TipoBanco.Oracle : TipoBanco.SqlServer;
             var comandoAdcinalWhere = "";
 
             var sqlInEmpresaRevenda = filtro.EmpresaRevenda.IsNullOrEmpty() == false
@@ -292,7 +292,7 @@ namespace MelveLin.Modulos.CRM.Cadastros
             var comandoAdcinalWhere = "";
             if (filtro.PossuiPrevisaoInvestimento)
             {
-                var isOracle = DbContext.IsOracle() ? TipoBanco.Oracle : TipoBanco.SQLServer;
+                var isOracle = DbContext.IsOracle() ? TipoBanco.Oracle : TipoBanco.SqlServer;
 
                 comandoAdcinalWhere += $@" and exists (select FCI.CLIENTE
                                                  from FAT_CLIENTE_INVESTIMENTO FCI

@@ -33,7 +33,7 @@ namespace MelveLin.Modulos.CRM.Cadastros
         {
             // The database type decides how the contact-period dates are written as SQL literals,
             // so the same filter works on Oracle and SQL Server.
-            TipoBanco tipoBanco = DbContext.IsOracle() ? TipoBanco.Oracle : TipoBanco.MSSQL;
+            TipoBanco tipoBanco = DbContext.IsOracle() ? TipoBanco.Oracle : TipoBanco.SqlServer;
 
             string where = "";
             List<int> TipoRevisaoList = null, UsuarioList = null;
