@@ -195,6 +195,11 @@ namespace MelveLin.DTO.Models.SisLog
         /// The open banking WebSocket and API logs are the Conta Digital Integrada process.
         /// </summary>
         OpenBanking = ContaDigitalIntegrada,
+        /// <summary>
+        /// The Lorneren integration service (Digital Appointment Center) logs under the Lorneren
+        /// Digital-Service process.
+        /// </summary>
+        ProcessosFabricaLorneren_IntegracaoLorneren = Lorneren,
 
 
     }

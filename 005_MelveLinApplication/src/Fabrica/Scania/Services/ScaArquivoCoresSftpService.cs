@@ -110,7 +110,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             List<AuthenticationMethod> Methods = new List<AuthenticationMethod>();
             Methods.Add(new PasswordAuthenticationMethod(UserName, Password));
 
-            return new SftpClient(new ConnectionInfo(FtpHost, PortNumber, UserName, Methods.ToArray()));
+            return new SftpClient(new Renci.SshNet.ConnectionInfo(FtpHost, PortNumber, UserName, Methods.ToArray()));
         }
 
         public bool EnviaSFTP(ScaDadosArquivoCoresModel dadosArquivoCores, ScaParametroModel parametro)
@@ -214,7 +214,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                         throw new BeltaroException($"Falha ao conectar diretório leitura SFTP: {parametro.DiretorioCoresEntrada}, empresa = {dadosArquivoCores.Empresa}, revenda = {dadosArquivoCores.Revenda}, arquivo = {dadosArquivoCores.DadosArquivo.Arquivo}-{dadosArquivoCores.DadosArquivo.NomeArquivo}", new StackTrace(true));
                     }
 
-                    IEnumerable<Renci.SshNet.Sftp.SftpFile> files = sftpClient.ListDirectory(parametro.DiretorioCoresEntrada);
+                    IEnumerable<Renci.SshNet.Sftp.ISftpFile> files = sftpClient.ListDirectory(parametro.DiretorioCoresEntrada);
 
                     if (!String.IsNullOrEmpty(filtroNomeArquivo))
                     {
