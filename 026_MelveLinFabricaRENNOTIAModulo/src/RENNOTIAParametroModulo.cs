@@ -214,6 +214,11 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             return BuscaAtributoParametroRENNOTIA<string>(empresa, revenda, "URL_PROPOSTA");
         }
 
+        public string RetornaURLXentry(int empresa, int revenda)
+        {
+            return BuscaAtributoParametroRENNOTIA<string>(empresa, revenda, "URL_PORTAL_XENTRY");
+        }
+
         public string ObterUrlStatusPropostaVeiculo(int empresa, int revenda)
         {
             return BuscaAtributoParametroRENNOTIA<string>(empresa, revenda, "URL_STATUS_PROPOSTA");

@@ -680,11 +680,11 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 
 			if (request.TipoJob == 2)
 			{
-				registroAdicional.NroOs = request.NumeroProcesso;
+				registroAdicional.NroOs = (int)request.NumeroProcesso;
 			}
 			else if (request.TipoJob == 1)
 			{
-				registroAdicional.NroOrcamento = request.NumeroProcesso;
+				registroAdicional.NroOrcamento = (int)request.NumeroProcesso;
 			}
 
 			CriaRegistroRennotiaProcessoXentry(registroAdicional);

@@ -408,7 +408,7 @@ namespace MelveLin.Oficina.Modulo
 
             // The anonymous object's member names must match the parameter names used in the
             // shared query's SQL.
-            var lista = DbContext.ObterLista<ManutencaoAtendimentoServicosItem>(sqlFil, new { empresa, revenda, contato, kit, TopmotiveIdCesta, nroSolicitacao }, Transaction: Transaction);
+            var lista = DbContext.ObterLista<ManutencaoAtendimentoServicosItem>(sqlFil, new { empresa, revenda, contato, kit, TopmotiveIdCesta, nroSolicitacao }, transaction: Transaction);
 
             lista.ForEach(x => CarregaBeneficioBeltaroPromoAplicado(x, Transaction));
             return lista;

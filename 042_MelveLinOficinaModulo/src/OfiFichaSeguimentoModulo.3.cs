@@ -240,7 +240,7 @@ namespace MelveLin.Oficina.Modulo
 
                 if (proprietario)
                 {
-                    new OfiFichaProprietarioModulo().TrocaProprietario(model: new OfiTrocarProprietarioModel { Chassi = veiculo.Chassi, CodigoCliente = veiculo.Cliente.Value, NomeCliente = veiculo.ClienteNome });
+                    new OfiFichaProprietarioModulo().TrocaProprietario(new OfiTrocarProprietarioModel { Chassi = veiculo.Chassi, CodigoCliente = veiculo.Cliente.Value, NomeCliente = veiculo.ClienteNome });
                 }
                 else
                 {

@@ -253,7 +253,7 @@ namespace MelveLin.Oficina.Modulo
         /// </summary>
         public List<string> DevolverItens(DevolverItensRequest request, bool usaItemUnico, IPecParametroModulo moduloPecaParametro = null, IPecPecaBalcaoModulo moduloPecaBalcao = null, ICacContatoModulo moduloCacContato = null, bool perguntaSimNao = false)
         {
-            var novaGarantiaRenault = renParametroModulo.RetornaNovaGarantiaRenault(request.DadosPesquisa.Empresa, request.DadosPesquisa.Revenda);
+            var novaGarantiaRenault = renParametroModulo.RetornaNovaGarantiaJalberex(request.DadosPesquisa.Empresa, request.DadosPesquisa.Revenda);
             var comprometeItem = moduloPecaParametro.RetornaComprometeItemPendente(request.DadosPesquisa.Empresa, request.DadosPesquisa.Revenda);
 
             if (perguntaSimNao == false)

@@ -10,6 +10,7 @@ using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
+using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -38,7 +39,7 @@ namespace MelveLin.Oficina.Modulo
             double qtdAtualizaDisponivel = 0;
             result.GravouRegistro = true;
 
-            char novaGarantiaParametro = renParametroModulo.RetornaNovaGarantiaRenault(request.Empresa, request.Revenda);
+            char novaGarantiaParametro = renParametroModulo.RetornaNovaGarantiaJalberex(request.Empresa, request.Revenda);
 
             var tipoPedido = RetornaTipoPedidoRenaultEstoque(request.Empresa, request.Revenda, request.Contato, request.ItemEstoque, novaGarantiaParametro);
 

@@ -128,23 +128,23 @@ public partial class OfiPecaSolicitadaModulo : BaseModulo
                                                                         int? nroSolicitacao = null,
                                                                         int? nroLancamento = null,
                                                                         IDbTransaction dbTransaction = null,
-                                                                        bool usaMelveLin = false)
+                                                                        bool usaMelveLinOrcamento = false)
     {
         string complemento = string.Empty;
         if (nroOrcamento != null)
         {
             complemento = $" AND OS.NRO_ORCAMENTO = {nroOrcamento}";
-            // Only a positive quote number together with usaMelveLin excludes requests with
+            // Only a positive quote number together with usaMelveLinOrcamento excludes requests with
             // SITUACAO 8. A quote number of 0 still filters on NRO_ORCAMENTO = 0 and keeps every
             // SITUACAO.
-            if (nroOrcamento > 0 && usaMelveLin)
+            if (nroOrcamento > 0 && usaMelveLinOrcamento)
             {
                 complemento += " and OS.SITUACAO <> 8 ";
             }
         }
-        else if (usaMelveLin)
+        else if (usaMelveLinOrcamento)
         {
-            // Without a quote number, usaMelveLin restricts the list to requests whose SITUACAO is
+            // Without a quote number, usaMelveLinOrcamento restricts the list to requests whose SITUACAO is
             // 1.
             complemento = " AND OS.SITUACAO = 1";
         }

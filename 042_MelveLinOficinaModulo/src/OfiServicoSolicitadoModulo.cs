@@ -260,21 +260,21 @@ namespace MelveLin.Oficina.Modulo
         }
 
         public List<ServicosOrcamentoModel> ObterOfiServicoSolicitadoPorOrcamento(int empresa, int revenda,
-                long contato, int? nroOrcamento, TipoServicoOficinaEnum? tipoServico, int? nroSolicitacao = null, int? nroLancamento = null, IDbTransaction transaction = null, bool usaMelveLin = false)
+                long contato, int? nroOrcamento, TipoServicoOficinaEnum? tipoServico, int? nroSolicitacao = null, int? nroLancamento = null, IDbTransaction transaction = null, bool usaMelveLinOrcamento = false)
         {
             var strNroOrcamento = string.Empty;
 
-            // When a quote number is given, lines are filtered by it. With usaMelveLin and a
+            // When a quote number is given, lines are filtered by it. With usaMelveLinOrcamento and a
             // positive quote, requests in situation 8 are also left out.
             if (nroOrcamento.HasValue)
             {
                 strNroOrcamento = $" AND OS.NRO_ORCAMENTO = {nroOrcamento}";
-                if (nroOrcamento > 0 && usaMelveLin)
+                if (nroOrcamento > 0 && usaMelveLinOrcamento)
                 {
                     strNroOrcamento += " and OS.SITUACAO <> 8 ";
                 }
             }
-            else if (usaMelveLin)
+            else if (usaMelveLinOrcamento)
             {
                 //somente quando for no dms os atendimentos ABEERTOS
                 strNroOrcamento = " AND OS.SITUACAO = 1";
@@ -285,7 +285,7 @@ namespace MelveLin.Oficina.Modulo
                 strNroOrcamento += " AND OS.TIPO_SERVICO_OS = '" + tipoServico.Value.ObterDescricao() + "'";
 
             // With no quote but a service type, only requests not linked to any quote are kept.
-            // With no quote, no type and no usaMelveLin, the quote is not filtered at all.
+            // With no quote, no type and no usaMelveLinOrcamento, the quote is not filtered at all.
             if (nroOrcamento == null && tipoServico != null)
                 strNroOrcamento += " AND OS.NRO_ORCAMENTO is null";
 

@@ -928,6 +928,14 @@ namespace MelveLin.Infra.Utils
             return N1;
         }
 
+        /// <summary>
+        /// Form with the ignored properties given one by one.
+        /// </summary>
+        public static T ConverteObjeto<T>(object registro, string propriedadeIgnorada, string outraPropriedadeIgnorada, params string[] demaisPropriedadesIgnoradas) where T : new()
+        {
+            return ConverteObjeto<T>(registro, new[] { propriedadeIgnorada, outraPropriedadeIgnorada }.Concat(demaisPropriedadesIgnoradas ?? new string[0]).ToArray());
+        }
+
         public static T ConverteObjeto<T>(object registro, string[] propriedadesIgnoradas = null) where T : new()
         {
             var values = CNPUtilsInfra.getPropertyValues(registro);

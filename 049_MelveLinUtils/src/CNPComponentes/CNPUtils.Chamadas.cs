@@ -23,5 +23,13 @@ namespace MelveLin.Utils.CNPComponentes
 
             return valor == true ? "Sim" : "Não";
         }
+
+        /// <summary>
+        /// Extension form of GetSimNao(valor, abreviado) for a flag.
+        /// </summary>
+        public static string GetSimNao(this bool valor, bool abreviado)
+        {
+            return GetSimNao((bool?)valor, abreviado);
+        }
     }
 }

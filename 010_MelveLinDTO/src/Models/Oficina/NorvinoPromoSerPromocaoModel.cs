@@ -4,8 +4,8 @@ namespace MelveLin.DTO.Models.Oficina
     {
         public long IdNorvinoPromoServico { get; set; }
         public long Id { get; set; }
-        public double ValDesconto { get; set; }
-        public double PerDesconto { get; set; }
+        public double? ValDesconto { get; set; }
+        public double? PerDesconto { get; set; }
         public string Beneficio { get; set; }
         public string TipoBeneficio { get; set; }
         public string Promocao { get; set; }

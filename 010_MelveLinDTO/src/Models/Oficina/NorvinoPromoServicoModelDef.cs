@@ -14,7 +14,7 @@ namespace MelveLin.DTO.Models.Oficina
         public int? NroLancamentoSol { get; set; }
         public string Status { get; set; }
         public DateTime? DtaAplicacao { get; set; }
-        public int Sequencia { get; set; }
+        public int? Sequencia { get; set; }
         public int NroOs { get; set; }
         public int NroLancamentoOs { get; set; }
         public DateTime DtaAtualizacao { get; set; }
