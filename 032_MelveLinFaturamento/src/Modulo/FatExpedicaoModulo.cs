@@ -45,7 +45,7 @@ namespace MelveLin.Faturamento.Modulo
             var insert = @"INSERT INTO FAT_EXPEDICAO (EMPRESA, REVENDA, CONTATO, ORIGEM, SITUACAO, TIPO_TRANSACAO, CAIXA, TIPO_OPERACAO, NRO_ORCAMENTO, TIPO_OS, TIPO_VENDA, DIMINUI_IPI_DO_TOTAL, CLIENTE_EMISSAO_NF, EXPEDICAO_BALCAO) 
                          VALUES (:Empresa, :Revenda, :Contato, :Origem, :Situacao, :TipoTransacao, :Caixa, :TipoOperacao, :NumeroOrcamento, :TipoOS, :TipoVenda, :DiminuiIPIDoTotal, :ClienteEmissaoNF, :ExpedicaoBalcao)";
 
-            DbContext.Execute(insert, item,autoCommit:true);
+            DbContext.Execute(insert, item, commit: true);
         }
 
         public char VerificaExpedicaoBalcao(int empresa, int revenda, long contato)
@@ -66,7 +66,7 @@ namespace MelveLin.Faturamento.Modulo
                             AND REVENDA = :revenda
                             AND CONTATO = :contato";
 
-            DbContext.Execute(update, new { empresa, revenda, contato }, autoCommit: true);
+            DbContext.Execute(update, new { empresa, revenda, contato }, commit: true);
         }
 
         /// <summary>

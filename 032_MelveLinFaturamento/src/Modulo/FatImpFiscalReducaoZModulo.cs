@@ -8,6 +8,7 @@ using MelveLin.Geral;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Infra;
+using MelveLin.Utils;
 
 namespace MelveLin.Faturamento.Modulo
 {

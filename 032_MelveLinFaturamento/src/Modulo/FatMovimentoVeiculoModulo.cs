@@ -868,7 +868,7 @@ namespace MelveLin.Faturamento.Modulo
                 // Any database error is rethrown as a `BeltaroException` with code 412. The
                 // message includes the inner exception's full text, which points at tables in use
                 // or foreign key conflicts.
-                throw new BeltaroException("Erro ao atualizar registro na tabela 'FAT_MOVIMENTO_VEICULO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + e.ToString(), code: 412);
+                throw new BeltaroException("Erro ao atualizar registro na tabela 'FAT_MOVIMENTO_VEICULO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + e.ToString(), statusCode: 412);
             }
         }
         /// <summary>

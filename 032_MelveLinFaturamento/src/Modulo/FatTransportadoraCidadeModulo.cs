@@ -72,7 +72,7 @@ namespace MelveLin.Faturamento.Modulo
 			}
 			else
 			{
-				throw new BeltaroException("Nenhum registro foi gravado", status: 412);
+				throw new BeltaroException("Nenhum registro foi gravado", statusCode: 412);
 			}
 		}
 
@@ -99,7 +99,7 @@ namespace MelveLin.Faturamento.Modulo
 				}
 				else
 				{
-					throw new BeltaroException("Nenhum registro foi atualizado", status: 412);
+					throw new BeltaroException("Nenhum registro foi atualizado", statusCode: 412);
 				}
 			}
 			catch (Exception e)
@@ -125,7 +125,7 @@ namespace MelveLin.Faturamento.Modulo
 				}
 				else
 				{
-					throw new BeltaroException("Nenhum registro foi excluído.", status: 412);
+					throw new BeltaroException("Nenhum registro foi excluído.", statusCode: 412);
 				}
 			}
 			catch (Exception e)

@@ -264,7 +264,7 @@ namespace MelveLin.Faturamento.Relatorios
 
             // Placed directly below the header table, whose height CalculateHeights gives once its
             // width is locked.
-            tab4.WriteSelectedRows(0, -1, document.Left, document.PageSize.Height - 30 - tab2.CalculateHeights(), writer.DirectContent);
+            tab4.WriteSelectedRows(0, -1, document.Left, document.PageSize.Height - 30 - tab2.CalculateHeights(true), writer.DirectContent);
         }
     }
     public class FatCodMunicipioRelatorio

@@ -23,5 +23,14 @@ namespace MelveLin.Utils.CNPComponentes
 
             return valor == true ? "Sim" : "Não";
         }
+
+        /// <summary>
+        /// As GravaLogRequest(url, "", resposta): a call whose request has no body, logged with its
+        /// answer.
+        /// </summary>
+        public static void GravaLogRequest(string url, string resposta)
+        {
+            GravaLogRequest(url, "", resposta);
+        }
     }
 }

@@ -8,6 +8,13 @@ namespace MelveLin.DTO.Models.CRM
         public int Usuario { get; set; }
         public DateTime DtaResposta { get; set; }
         public long Resposta { get; set; }
-        public string Questionario { get; set; }
+        public long Questionario { get; set; }
+        /// <summary>
+        /// The invoice the answer belongs to, when there is one (null otherwise).
+        /// </summary>
+        public long? NumeroNotaFiscal { get; set; }
+        public string SerieNotaFiscal { get; set; }
+        public string TipoTransacao { get; set; }
+        public int? Contador { get; set; }
     }
 }

@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Faturamento
 {
     public class ConsulaFechamentoResult
     {
-        public List<string> ListaProdutos { get; set; }
+        public List<DadoProdutoModel> ListaProdutos { get; set; }
         public bool BtnTotalizaEnabled { get; set; }
         public bool NotaEntradaErro { get; set; }
         public string LabelCampoValorIpi { get; set; }

@@ -1,6 +1,9 @@
 namespace MelveLin.DTO.Models.Faturamento
 {
-    public class ConsultaFechamentoRequest
+    /// <summary>
+    /// Key of the invoice whose closing is checked, and the user asking.
+    /// </summary>
+    public class ConsultaFechamentoRequest : FatMovimentoCapaBaseModel
     {
         public int Usuario { get; set; }
     }

@@ -2,7 +2,6 @@ namespace MelveLin.DTO.Models.Faturamento
 {
     public class FatClienteMunicipioModel : FatClienteMunicipioBaseModel
     {
-        public int Cliente { get; set; }
-        public int CodMunicipio { get; set; }
+        public char? IsentarIss { get; set; }
     }
 }

@@ -36,6 +36,16 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
         public TNFeInfNFeIde ide { get; set; }
 
         /// <summary>
+        /// Billing: the invoice (fat) and its instalments (dup).
+        /// </summary>
+        public TNFeInfNFeCobr cobr { get; set; }
+
+        /// <summary>
+        /// Means of payment.
+        /// </summary>
+        public TNFeInfNFePag pag { get; set; }
+
+        /// <summary>
         /// One element per item of the invoice, in the order of nItem.
         /// </summary>
         [XmlElement("det")]
@@ -466,5 +476,111 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
         public string vBC { get; set; }
         public string pCOFINS { get; set; }
         public string vCOFINS { get; set; }
+    }
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeCobr
+    {
+        public TNFeInfNFeCobrFat fat { get; set; }
+
+        [XmlElement("dup")]
+        public TNFeInfNFeCobrDup[] dup { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeCobrFat
+    {
+        public string nFat { get; set; }
+
+        public string vOrig { get; set; }
+
+        public string vDesc { get; set; }
+
+        public string vLiq { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeCobrDup
+    {
+        public string nDup { get; set; }
+
+        /// <summary>
+        /// Due date, as text (AAAA-MM-DD).
+        /// </summary>
+        public string dVenc { get; set; }
+
+        public string vDup { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFePag
+    {
+        [XmlElement("detPag")]
+        public TNFeInfNFePagDetPag[] detPag { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFePagDetPag
+    {
+        public TNFeInfNFePagDetPagIndPag indPag { get; set; }
+
+        /// <summary>
+        /// Means of payment code (01 cash, 03 credit card...), as text.
+        /// </summary>
+        public string tPag { get; set; }
+
+        public string xPag { get; set; }
+
+        public string vPag { get; set; }
+
+        public TNFeInfNFePagDetPagCard card { get; set; }
+    }
+
+    /// <summary>
+    /// 0 payment in cash, 1 payment in instalments.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFePagDetPagIndPag
+    {
+        [XmlEnum("0")]
+        Item0,
+
+        [XmlEnum("1")]
+        Item1,
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFePagDetPagCard
+    {
+        public TNFeInfNFePagDetPagCardTpIntegra tpIntegra { get; set; }
+
+        public string CNPJ { get; set; }
+
+        /// <summary>
+        /// Card brand code, as text.
+        /// </summary>
+        public string tBand { get; set; }
+
+        public string cAut { get; set; }
+    }
+
+    /// <summary>
+    /// 1 payment integrated with the automation system, 2 not integrated.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFePagDetPagCardTpIntegra
+    {
+        [XmlEnum("1")]
+        Item1,
+
+        [XmlEnum("2")]
+        Item2,
     }
 }

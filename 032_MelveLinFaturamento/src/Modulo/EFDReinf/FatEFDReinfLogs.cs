@@ -24,7 +24,7 @@ public class FatEFDReinfLogs : BaseModulo
     
     private const string sql_Param = "select valor GravarLogSQLeJSON from ger_param_coringa where nivel = 'B' and empresa=0 and revenda=0 and tipo='B' and parametro='GravarLogSQLeJSON'";
    
-    public void GravarLogSQLeJSON(string jsonOuSQL, string rotina, IDbTransaction transaction)
+    public void GravarLogSQLeJSON(string jsonOuSQL, string rotina, IDbTransaction transaction = null)
     {
         // Any value other than exactly "S", including null or a missing row, turns logging off.
         if (parametros?.GravarLogSQLeJSON != "S")

@@ -31,7 +31,7 @@ namespace MelveLin.Controllers.Faturamento.Cadastros
             {
                 // The customer code comes from the route and must parse as an int; otherwise
                 // routing rejects the call before this action runs.
-                string lRetorno = moduloCliente.GetNomeCliente(Cliente);
+                string lRetorno = moduloCliente.GetNomeCliente(Cliente).Nome;
 
                 return Ok(lRetorno);
             }

@@ -10,7 +10,7 @@ using MelveLin.DTO.Models.Faturamento.SchemaCte_v400.procCTe;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Geral.Compartilhado;
 using MelveLin.ExceptionManager;
-using MelveLin.Faturamento.Models.Belrorix.InfSped;
+using MelveLin.Faturamento.Models.Belrorix;
 using MelveLin.Faturamento.Models.Belrorix.procNFe;
 using MelveLin.Faturamento.Models.SchemaNFe_v4_00.procInutNFe;
 using MelveLin.Faturamento.Modulo.NFe;

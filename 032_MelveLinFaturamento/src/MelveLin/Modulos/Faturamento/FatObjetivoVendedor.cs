@@ -46,7 +46,7 @@ namespace MelveLin.Modulos.Faturamento
                                    from FAT_OBJETIVO_VENDEDOR 
                                   where VENDEDOR = {Vendedor.ToString()} 
                                     and ANO_MES  = {(nAno * 100 + nMes).ToString()} 
-                                    and ({GeralUtils.SQLEmpresaRevenda(sPvFiltroRevenda, composicaoDesmembramentoRevendaEmpresa: 2)})";
+                                    and ({GeralUtils.SQLEmpresaRevenda(sPvFiltroRevenda, Opcao: 2)})";
 
                 double fVal = 0, fQtd = 0, fLuc = 0;
 

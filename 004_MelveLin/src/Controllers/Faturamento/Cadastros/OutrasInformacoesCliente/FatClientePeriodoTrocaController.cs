@@ -9,7 +9,6 @@ using MelveLin.Faturamento.Modulo;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral;
-using MelveLin.Application.Controllers;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.Utils.CNPComponentes;

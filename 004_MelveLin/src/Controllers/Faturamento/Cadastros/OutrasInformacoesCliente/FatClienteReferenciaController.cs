@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Web;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.Infra.Atributos;
-using MelveLin.Application.Controllers;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Infra.Atributos;
 using MelveLin.DTO.Models.Faturamento;

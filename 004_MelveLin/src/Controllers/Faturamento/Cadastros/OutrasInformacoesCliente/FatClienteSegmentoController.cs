@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using Microsoft.AspNetCore.Mvc;
-using MelveLin.Application.Controllers;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Infra.Atributos;
 using MelveLin.Geral.Modulos;

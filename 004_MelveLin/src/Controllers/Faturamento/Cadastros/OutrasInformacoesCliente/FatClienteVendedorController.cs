@@ -4,7 +4,6 @@ using System.Web;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Faturamento.Modulo;
-using MelveLin.Application.Controllers;
 using MelveLin.Infra.Atributos;
 using MelveLin.Utils.CNPComponentes;
 

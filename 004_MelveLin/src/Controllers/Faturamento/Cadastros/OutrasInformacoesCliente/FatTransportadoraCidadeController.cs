@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Faturamento.Modulo;
-using MelveLin.Application.Controllers;
 using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Infra.Atributos;

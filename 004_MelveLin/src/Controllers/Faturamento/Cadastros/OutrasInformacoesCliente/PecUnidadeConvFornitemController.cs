@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.Application.Controllers;
 using MelveLin.Infra.Atributos;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Pecas.Modulos;
