@@ -1,6 +1,7 @@
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.Utils.Model;
 using System;

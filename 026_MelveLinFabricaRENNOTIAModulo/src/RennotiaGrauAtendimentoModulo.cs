@@ -77,13 +77,13 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
       {
         Empresa = empresa,
         Revenda = revenda,
-        DataInicio = new DateTime?(new DateTime(now.Year, 1, 1)),
-        DataFim = new DateTime?(DateTime.Now),
-        AnoMes = new int?((DateTime.Now.Year * 100) + DateTime.Now.Month),
-        ConsiderarCanalBalcao = new bool?(true),
-        ConsiderarCanalTelepeca = new bool?(true),
-        ConsiderarCanalOficina = new bool?(true),
-        MotivoVendaPerdidaDetalhes = new int?(0),
+        DataInicio = new DateTime(now.Year, 1, 1),
+        DataFim = DateTime.Now,
+        AnoMes = (DateTime.Now.Year * 100) + DateTime.Now.Month,
+        ConsiderarCanalBalcao = true,
+        ConsiderarCanalTelepeca = true,
+        ConsiderarCanalOficina = true,
+        MotivoVendaPerdidaDetalhes = 0,
         ClasseABCDetalhes = "",
         MobilidadeDetalhes = ""
       };

@@ -151,7 +151,7 @@ namespace MelveLin.Oficina.Modulo
             var retorno = DbContext.ExecuteScalar<string>(comando, new { empresa, itemEstoque }, dbTransaction);
             if (!string.IsNullOrEmpty(retorno))
             {
-                precoBalcaoGarantia = retorno.ToFloat();
+                precoBalcaoGarantia = (float)retorno.ToFloat();
             }
             //A IMPLEMENTACAO ORIGINAL DA G.W.M. ESPERA UM PRECO DIFERENTE DE ZERO PARA QUE REALIZE O CALCULO MESMO PARA
             //REGISTROS QUE ESTEJAM NA CRITICA DA SOLICITACAO COM PRECO ZERADO.

@@ -101,7 +101,7 @@ namespace MelveLin.Oficina.Modulo
                 // When quantidadePar matches the IsEqual test the row's own QUANTIDADE is used;
                 // otherwise the caller's quantity overrides every row. The out parameter
                 // quantidade keeps the value from the last row processed.
-                if (quantidadePar.IsEqual() && CdsItem["QUANTIDADE"] != null)
+                if (quantidadePar.IsEqual(0) && CdsItem["QUANTIDADE"] != null)
                 {
                     quantidade = Convert.ToDouble(CdsItem["QUANTIDADE"]);
                 }

@@ -40,8 +40,8 @@ namespace MelveLin.Oficina.Modulo
 				ExecutadoSecao = filtro.ExecutadoSecao,
 				HoraReal = default(decimal),
 				TipoHora = StringExtensionMethods.ToChar(filtro.TipoHora),
-				HoraPadrao = filtro.HoraPadrao,
-				HoraCobrada = filtro.HoraCobrada,
+				HoraPadrao = (decimal?)filtro.HoraPadrao,
+				HoraCobrada = (decimal?)filtro.HoraCobrada,
 				HoraMaquina = StringExtensionMethods.ToChar(filtro.HoraMaquina),
 				Situacao = 'A'
 			};
@@ -208,7 +208,7 @@ namespace MelveLin.Oficina.Modulo
 						Mecanico = filtro.Mecanico,
 						DataInicio = dataUltimoCdt.Value,
 						DataEncerramento = t,
-						HoraReal = ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, dataUltimoCdt.Value, t, transaction)
+						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, dataUltimoCdt.Value, t, transaction)
 					};
 					// Must close the running entry before reopening the services, so the reopened
 					// copies are not picked up as open ones.
@@ -225,7 +225,7 @@ namespace MelveLin.Oficina.Modulo
 						Sequencia = sequenciaCdt,
 						SecaoOficina = filtro.SecaoOficina,
 						TipoServico = "LANCHE",
-						HoraReal = ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, t, dt, transaction),
+						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, t, dt, transaction),
 						DataEncerramento = dt,
 						TipoHora = StringExtensionMethods.ToChar(filtro.TipoHora),
 						Situacao = 'F'
@@ -294,7 +294,7 @@ namespace MelveLin.Oficina.Modulo
 						Mecanico = filtro.Mecanico,
 						DataInicio = dataUltimoCdt.Value,
 						DataEncerramento = t,
-						HoraReal = ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, dataUltimoCdt.Value, t, transaction)
+						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, dataUltimoCdt.Value, t, transaction)
 					};
 					ofiCdtModulo.AtualizaDadosCdtAberto(model, transaction);
 				}
@@ -309,7 +309,7 @@ namespace MelveLin.Oficina.Modulo
 						Sequencia = 1,
 						SecaoOficina = filtro.SecaoOficina,
 						TipoServico = "LANCHE",
-						HoraReal = ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, t, dt, transaction),
+						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, t, dt, transaction),
 						DataEncerramento = dt,
 						TipoHora = StringExtensionMethods.ToChar(filtro.TipoHora),
 						Situacao = 'F'
@@ -375,7 +375,7 @@ namespace MelveLin.Oficina.Modulo
 						Mecanico = filtro.Mecanico,
 						DataInicio = dataUltimoCdt.Value,
 						DataEncerramento = t,
-						HoraReal = ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, dataUltimoCdt.Value, t, transaction)
+						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, dataUltimoCdt.Value, t, transaction)
 					};
 					ofiCdtModulo.AtualizaDadosCdtAberto(model, transaction);
 				}
@@ -390,7 +390,7 @@ namespace MelveLin.Oficina.Modulo
 						Sequencia = 1,
 						SecaoOficina = filtro.SecaoOficina,
 						TipoServico = "LANCHE",
-						HoraReal = ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, t, dt, transaction),
+						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, t, dt, transaction),
 						DataEncerramento = dt,
 						TipoHora = StringExtensionMethods.ToChar(filtro.TipoHora),
 						Situacao = 'F'
@@ -463,7 +463,7 @@ namespace MelveLin.Oficina.Modulo
 			int mecanico = filtro.Mecanico;
 			DateTime dataInicio = dDataUltimoCdt;
 			DateTime? dataEncerramento = filtro.DataEncerramento;
-			inclusaoCdtModel2.HoraReal = ofiHorarioMecanicoModulo2.CalculaHoraReal(empresa, revenda, mecanico, dataInicio, dataEncerramento.Value, transaction);
+			inclusaoCdtModel2.HoraReal = (decimal)ofiHorarioMecanicoModulo2.CalculaHoraReal(empresa, revenda, mecanico, dataInicio, dataEncerramento.Value, transaction);
 			InclusaoCdtModel filtro2 = inclusaoCdtModel;
 			ofiCdtModulo.AtualizaDadosCdtAberto(filtro2, transaction);
 			int nroLancamento = 0;

@@ -4,6 +4,7 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Data;
 using System.IO;

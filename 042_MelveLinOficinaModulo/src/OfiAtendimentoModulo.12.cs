@@ -15,6 +15,7 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Utils.Model;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.DTO.Models.Oficina.ConsultaOsEncerradaPeriodo;
 
 namespace MelveLin.Oficina.Modulo

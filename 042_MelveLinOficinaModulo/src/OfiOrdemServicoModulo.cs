@@ -231,7 +231,7 @@ namespace MelveLin.Oficina.Modulo
             if (dictOS != null && dictOS["SITUACAO_OS"].ToString().ToInt() > 6)
                 return null;
 
-            if (!funcoesGerais.PermissaoFuncao(model.Usuario))
+            if (!funcoesGerais.PermissaoFuncao(model.Usuario, (int)EFuncoes.LiberarFecharLancamentosOS))
                 throw new BeltaroException("Usuário não possui permissão para executar a função.", statusCode: 412);
             // Reopening is allowed only from 'F'. When dictOS is null, the comparison is not equal
             // to "F" and the call throws "already open".
@@ -280,7 +280,7 @@ namespace MelveLin.Oficina.Modulo
             if (dictOS != null && dictOS["SITUACAO_OS"]?.ToString().ToInt() > 6) //6: Finalizada.
                 return null;
 
-            if (!funcoesGerais.PermissaoFuncao(model.Usuario))
+            if (!funcoesGerais.PermissaoFuncao(model.Usuario, (int)EFuncoes.LiberarFecharLancamentosOS))
                 throw new BeltaroException("Usuário não possui permissão para executar a função.", statusCode: 412);
             // Closing is refused only when the order is already 'F'. Any other value, including a
             // missing order, continues.

@@ -458,7 +458,20 @@ namespace MelveLin.Utils.Enums
         [Description("I")]
         Interna,
         [Description("C")]
-        ContratoManutencaoPMS
+        ContratoManutencaoPMS,
+        // The price types the workshop modules name (FuncoesGeraisOficinaModulo maps TIPO_SERVICO_OS
+        // 'E'/'D'/'F'/'H' to OrcamentoPublico, 'I' to Interno, 'C' to Cortesia;
+        // OfiSolicitacaoModulo reads 'E' as Padrao and any code it does not list as Servico).
+        [Description("E")]
+        OrcamentoPublico,
+        [Description("I")]
+        Interno,
+        [Description("C")]
+        Cortesia,
+        [Description("E")]
+        Padrao,
+        Servico,
+        Agregado
     }
 
     /// <summary>

@@ -6,8 +6,8 @@ namespace MelveLin.DTO.Interfaces.CRM
         public int Revenda { get; set; }
         public int TipoServicoOs { get; set; }
         public long Contato { get; set; }
-        public int Departamento { get; set; }
+        public int? Departamento { get; set; }
         public int Usuario { get; set; }
-        public int ClienteEmissaoNf { get; set; }
+        public int? ClienteEmissaoNf { get; set; }
     }
 }

@@ -20,5 +20,10 @@ namespace MelveLin.DTO.Interfaces.Oficina
         /// earlier.
         /// </summary>
         void ExcluirAtendimento(int empresa, int revenda, long contato, IDbTransaction transaction = null);
+
+        /// <summary>
+        /// The customer (CAC_CONTATO.CLIENTE) of the attendance's contact.
+        /// </summary>
+        int ObterClienteContato(int empresa, int revenda, long contato);
     }
 }

@@ -78,7 +78,9 @@ namespace MelveLin.DTO.Models.Oficina
         public enum EnumSituacao
         {
             Aberto = 1,
-            Fechado =2
+            Fechado =2,
+            // ATENDE.SITUACAO 9, the value the visit filter reads for it.
+            Cancelado = 9
         }
     }
 

@@ -78,7 +78,13 @@ public enum SelecionaServicoTelaEnum
     MntOrdemServico,
     MntParametrosOficina,
     MntCdtMecanico,
-    LancamentoCdt
+    LancamentoCdt,
+    // codes made out: no file shows them; set to the database's values
+    OfiSolicitacao,
+    OfiSolicitacaoAux,
+    homologacaoDAV,
+    ExclusaoServicoPecaDAV,
+    OrcamentoDAV
 }
 
 public enum TipoChecklist

@@ -8,9 +8,9 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
         public string ModeloServico { get; set; }
         public int NroLancamento { get; set; }
         public int NroOs { get; set; }
-        public decimal Quantidade { get; set; }
+        public double Quantidade { get; set; }
         public int Revenda { get; set; }
-        public string Servico { get; set; }
+        public int Servico { get; set; }
         public decimal ValServico { get; set; }
     }
 }

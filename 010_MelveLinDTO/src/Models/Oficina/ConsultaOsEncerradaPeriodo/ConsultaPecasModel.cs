@@ -4,6 +4,6 @@ namespace MelveLin.DTO.Models.Oficina.ConsultaOsEncerradaPeriodo
     {
         public double Quantidade { get; set; }
         public decimal? PrecoVenda { get; set; }
-        public int ItemEstoque { get; set; }
+        public int? ItemEstoque { get; set; }
     }
 }

@@ -2,9 +2,10 @@ namespace MelveLin.DTO.Models.Oficina.ConsultaOsEncerradaPeriodo
 {
     public class ConsultaTotalServicoModel
     {
-        public decimal Quantidade { get; set; }
-        public string TipoServicoOs { get; set; }
-        public decimal ValDesconto { get; set; }
-        public decimal ValUnitario { get; set; }
+        public char Tipo { get; set; }
+        public double Quantidade { get; set; }
+        public char? TipoServicoOs { get; set; }
+        public double? ValDesconto { get; set; }
+        public double? ValUnitario { get; set; }
     }
 }

@@ -30,5 +30,22 @@ public enum MotivoVendaPerdida
     RestricaoCredito = 7,
 
     [Description("Cotação")]
-    Cotacao = 8
+    Cotacao = 8,
+
+    // The names RennotiaGrauAtendimentoModulo gives the same reasons: pending parts with no or part
+    // availability (1, 2) and the lost sales for no stock, too little stock and factory BO (3, 4, 5).
+    [Description("Estoque Inexistente (Reserva de Peça)")]
+    SemDisponibilidade = 1,
+
+    [Description("Estoque Insuficiente (Reserva de Peça)")]
+    DisponibilidadeParcial = 2,
+
+    [Description("Estoque Inexistente (Venda Perdida)")]
+    EstoqueInexistente = 3,
+
+    [Description("Estoque Insuficiente (Venda Perdida)")]
+    EstoqueInsuficiente = 4,
+
+    [Description("BO de Fábrica")]
+    BackOrderFabrica = 5
 }

@@ -128,8 +128,8 @@ namespace MelveLin.Oficina.Orcamento
             // in.
             if(ds.Tables.Count > 0)
             {
-                rTotalPeca = ds.Tables[0].Rows[0]["TOT_PECAS"].ToString().ToFloat();
-                rTotalPecaLiquido = ds.Tables[0].Rows[0]["TOT_PECAS_LIQ"].ToString().ToFloat();
+                rTotalPeca = (float)ds.Tables[0].Rows[0]["TOT_PECAS"].ToString().ToFloat();
+                rTotalPecaLiquido = (float)ds.Tables[0].Rows[0]["TOT_PECAS_LIQ"].ToString().ToFloat();
             }
         }
 
@@ -164,8 +164,8 @@ namespace MelveLin.Oficina.Orcamento
             {
                 // As with parts, a request with no matching service lines returns a single row
                 // whose sums are null.
-                refTotalServicos = ds.Tables[0].Rows[0]["TOT_SERVICOS"].ToString().ToFloat();
-                refTotalServicosLiquido = ds.Tables[0].Rows[0]["TOT_SERVICOS_LIQ"].ToString().ToFloat();
+                refTotalServicos = (float)ds.Tables[0].Rows[0]["TOT_SERVICOS"].ToString().ToFloat();
+                refTotalServicosLiquido = (float)ds.Tables[0].Rows[0]["TOT_SERVICOS_LIQ"].ToString().ToFloat();
             }
         }
 
@@ -200,10 +200,10 @@ namespace MelveLin.Oficina.Orcamento
                 oficinaSolicitacaoPecaModels.NumeroLancamento = row["NRO_LANCAMENTO"].ToString().ToInt();
                 oficinaSolicitacaoPecaModels.ItemEstoque = row["ITEM_ESTOQUE"].ToString().ToInt();
                 oficinaSolicitacaoPecaModels.DescricaoPeca = row["DES_ITEM_ESTOQUE"].ToString();
-                oficinaSolicitacaoPecaModels.Quantidade = row["QUANTIDADE"].ToString().ToFloat();
-                oficinaSolicitacaoPecaModels.ValorUnitario = row["VAL_UNITARIO"].ToString().ToFloat();
-                oficinaSolicitacaoPecaModels.ValorDesconto = row["VAL_DESCONTO"].ToString().ToFloat();
-                oficinaSolicitacaoPecaModels.PercentualDesconto = row["PER_DESCONTO"].ToString().ToFloat();
+                oficinaSolicitacaoPecaModels.Quantidade = (float)row["QUANTIDADE"].ToString().ToFloat();
+                oficinaSolicitacaoPecaModels.ValorUnitario = (float)row["VAL_UNITARIO"].ToString().ToFloat();
+                oficinaSolicitacaoPecaModels.ValorDesconto = (float)row["VAL_DESCONTO"].ToString().ToFloat();
+                oficinaSolicitacaoPecaModels.PercentualDesconto = (float)row["PER_DESCONTO"].ToString().ToFloat();
                 // Every line is marked approved here; the approval state is not read from the
                 // database.
                 oficinaSolicitacaoPecaModels.Aprovacao = 'S';
@@ -240,10 +240,10 @@ namespace MelveLin.Oficina.Orcamento
                 oficinaSolicitacaoServicoModels.NumeroSolicitacao = row["NRO_SOLICITACAO"].ToString().ToInt();
                 oficinaSolicitacaoServicoModels.NumeroLancamento = row["NRO_LANCAMENTO"].ToString().ToInt();
                 oficinaSolicitacaoServicoModels.Servico = row["SERVICO"].ToString().ToInt();
-                oficinaSolicitacaoServicoModels.Quantidade = row["QUANTIDADE"].ToString().ToFloat();
-                oficinaSolicitacaoServicoModels.ValorUnitario = row["VAL_UNITARIO"].ToString().ToFloat();
-                oficinaSolicitacaoServicoModels.ValorDesconto = row["VAL_DESCONTO"].ToString().ToFloat();
-                oficinaSolicitacaoServicoModels.PercentualDesconto = row["PER_DESCONTO"].ToString().ToFloat();
+                oficinaSolicitacaoServicoModels.Quantidade = (float)row["QUANTIDADE"].ToString().ToFloat();
+                oficinaSolicitacaoServicoModels.ValorUnitario = (float)row["VAL_UNITARIO"].ToString().ToFloat();
+                oficinaSolicitacaoServicoModels.ValorDesconto = (float)row["VAL_DESCONTO"].ToString().ToFloat();
+                oficinaSolicitacaoServicoModels.PercentualDesconto = (float)row["PER_DESCONTO"].ToString().ToFloat();
                 oficinaSolicitacaoServicoModels.Desricao = row["DESCRICAO"].ToString();
                 // As with parts, approval is always set to 'S' rather than read from the row.
                 oficinaSolicitacaoServicoModels.Aprovacao = 'S';
