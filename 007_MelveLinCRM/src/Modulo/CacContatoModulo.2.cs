@@ -496,5 +496,191 @@ namespace MelveLin.CRM.Modulo
 
             return usuario;
         }
+        /// <summary>
+        /// The client record (FAT_CLIENTE) of the contact's client, for the checks made before a
+        /// proposal goes on; null when the contact or its client is not found.
+        /// </summary>
+        public DataRow GetCacContatoDadosCliente(int empresa, int revenda, long contato)
+        {
+            const string sql = @"select CLI.*
+                                   from CAC_CONTATO CC
+                                  inner join FAT_CLIENTE CLI on (CLI.CLIENTE = CC.CLIENTE)
+                                  where CC.EMPRESA = :empresa
+                                    and CC.REVENDA = :revenda
+                                    and CC.CONTATO = :contato";
+
+            IDictionary<string, object> registro = DbContext.ToDictionary(sql, new { empresa, revenda, contato });
+            if (registro == null)
+            {
+                return null;
+            }
+
+            var tabela = new DataTable("FAT_CLIENTE");
+            foreach (var campo in registro)
+            {
+                tabela.Columns.Add(campo.Key.ToUpperInvariant(), typeof(object));
+            }
+
+            DataRow cliente = tabela.NewRow();
+            foreach (var campo in registro)
+            {
+                cliente[campo.Key.ToUpperInvariant()] = campo.Value ?? DBNull.Value;
+            }
+            tabela.Rows.Add(cliente);
+
+            return cliente;
+        }
+
+        /// <summary>
+        /// Whether the lead's client is already a client of the brand (S/N), as the lead brought it
+        /// in (TOY_LEADS_ENTRADA.CLIENTE_SELROZO). A lead without that answer counts as "N".
+        /// </summary>
+        private string ObterClienteMarca(int leadId, int revenda)
+        {
+            const string sql = @"select CLIENTE_SELROZO
+                                   from TOY_LEADS_ENTRADA
+                                  where REVENDA = :revenda
+                                    and LEAD_ID = :leadId";
+
+            string clienteMarca = DbContext.ObterScalar<string>(sql, new { revenda, leadId });
+
+            return string.IsNullOrEmpty(clienteMarca) ? "N" : clienteMarca;
+        }
+
+        /// <summary>
+        /// The reception text of a lead: what the lead brought in (TOY_LEADS_ENTRADA), written out
+        /// as the description of the contact's first follow-up.
+        /// </summary>
+        private string ObterDadosRecepcaoLead(int leadId, int revenda)
+        {
+            const string sql = @"select LEAD_ID,
+                                        DATA_INSERCAO,
+                                        NOME,
+                                        EMAIL,
+                                        TELEFONE,
+                                        CIDADE,
+                                        ESTADO,
+                                        CONCESSIONARIA_INTERESSE,
+                                        USADO_FORMA_PAGAMENTO,
+                                        COMENTARIO
+                                   from TOY_LEADS_ENTRADA
+                                  where REVENDA = :revenda
+                                    and LEAD_ID = :leadId";
+
+            IDictionary<string, object> lead = DbContext.ToDictionary(sql, new { revenda, leadId });
+
+            if (lead == null)
+            {
+                return "RECEPCAO AO CLIENTE.";
+            }
+
+            string Campo(string coluna) => lead.TryGetValue(coluna, out object valor) ? valor?.ToString() : null;
+
+            var dados = new List<string>
+            {
+                "RECEPCAO DE LEAD DIGITAL " + Campo("LEAD_ID")
+            };
+
+            if (lead.TryGetValue("DATA_INSERCAO", out object dataInsercao) && dataInsercao is DateTime dataLead)
+                dados.Add("DATA DO LEAD: " + dataLead.ToString("dd/MM/yyyy HH:mm"));
+            if (!string.IsNullOrEmpty(Campo("NOME")))
+                dados.Add("NOME: " + Campo("NOME"));
+            if (!string.IsNullOrEmpty(Campo("EMAIL")))
+                dados.Add("E-MAIL: " + Campo("EMAIL"));
+            if (!string.IsNullOrEmpty(Campo("TELEFONE")))
+                dados.Add("TELEFONE: " + Campo("TELEFONE"));
+            if (!string.IsNullOrEmpty(Campo("CIDADE")))
+                dados.Add("CIDADE: " + Campo("CIDADE") + (string.IsNullOrEmpty(Campo("ESTADO")) ? "" : "/" + Campo("ESTADO")));
+            if (!string.IsNullOrEmpty(Campo("CONCESSIONARIA_INTERESSE")))
+                dados.Add("CONCESSIONARIA: " + Campo("CONCESSIONARIA_INTERESSE"));
+            // USADO_FORMA_PAGAMENTO holds '1' when the lead offers a used car as payment.
+            dados.Add("USADO COMO FORMA DE PAGAMENTO: " + (Campo("USADO_FORMA_PAGAMENTO") == "1" ? "SIM" : "NAO"));
+            if (!string.IsNullOrEmpty(Campo("COMENTARIO")))
+                dados.Add("COMENTARIO: " + Campo("COMENTARIO"));
+
+            return string.Join("; ", dados);
+        }
+
+        /// <summary>
+        /// Follows the lead on the new sales record: a follow-up (providência) by the user for the
+        /// lead, and the realized LEA (Lead Digital) activity tied to it, not yet integrated, so the
+        /// brand's event list picks it up.
+        /// </summary>
+        private void GravarAcompanhamentoLead(int empresa, int revenda, int contato, int usuario, int formaContato, long ficha, DadosLeadModel leadInfo)
+        {
+            string descricao = ("LEAD DIGITAL " + leadInfo.LeadId + (string.IsNullOrEmpty(leadInfo.Comentario) ? "" : ": " + leadInfo.Comentario));
+
+            var providencia = new CacProvidenciaModulo().IncluirProvidencia(
+                empresa,
+                revenda,
+                contato,
+                usuario,
+                -1,
+                formaContato,
+                formaContato,
+                descricao,
+                null,
+                -1,
+                false,
+                CacAtividadeModulo.Leads,
+                "S",
+                "N",
+                "M",
+                null,
+                null);
+
+            new CacAtividadeModulo().PostCacAtividade(new DTO.Models.CRM.CacAtividadeModel
+            {
+                Empresa = empresa,
+                Revenda = revenda,
+                Contato = (long)contato,
+                Ficha = ficha,
+                Atividade = CacAtividadeModulo.Leads,
+                Status = "R",
+                DtaAtividade = DateTime.Now,
+                DtaContatoAgendado = null,
+                // The lead was made when it came in, before the DMS took it in.
+                DtaContatoRealizado = leadInfo.DataInsercao ?? leadInfo.DataInclusaoDms ?? DateTime.Now,
+                Observacao = leadInfo.Comentario,
+                Integrado = "N",
+                Providencia = providencia
+            });
+        }
+
+        /// <summary>
+        /// Records how the sales record was opened: a realized PRO (Prospecção) activity when the
+        /// form of contact is a prospection or lead one (CAC_FORMA_CONTATO.TIPO_CONTATO PROS/LEAD)
+        /// or the record comes from a lead, else a realized RCP (Recepção). These are the activities
+        /// the seller's agenda lists under reception/prospection.
+        /// </summary>
+        private void GravarRecepcaoProspecao(DTO.Models.CRM.FiltroCacContatoModel pFiltro, int contato, int formaContato, long ficha, DadosLeadModel leadInfo, bool fichaAPartirDeLead)
+        {
+            const string sql = @"select TIPO_CONTATO
+                                   from CAC_FORMA_CONTATO
+                                  where EMPRESA = :empresa
+                                    and FORMA_CONTATO = :formaContato";
+
+            string tipoContato = DbContext.ObterScalar<string>(sql, new { empresa = pFiltro.empresa, formaContato });
+            bool veioDeLead = fichaAPartirDeLead || (leadInfo != null && leadInfo.LeadId > 0);
+
+            string atividade = (veioDeLead || tipoContato == "PROS" || tipoContato == "LEAD")
+                ? CacAtividadeModulo.Prospeccao
+                : CacAtividadeModulo.Recepcao;
+
+            new CacAtividadeModulo().PostCacAtividade(new DTO.Models.CRM.CacAtividadeModel
+            {
+                Empresa = pFiltro.empresa,
+                Revenda = pFiltro.revenda,
+                Contato = (long)contato,
+                Ficha = ficha,
+                Atividade = atividade,
+                Status = "R",
+                DtaAtividade = DateTime.Now,
+                DtaContatoAgendado = null,
+                DtaContatoRealizado = DateTime.Now,
+                Observacao = pFiltro.descricao,
+                Integrado = "N"
+            });
+        }
     }
 }

@@ -5,6 +5,7 @@ using System.Data;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.Model;
 using System.Linq;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.FENLEMEXComponentes;
 
 namespace MelveLin.Fabrica.Selrozo.Modulos

@@ -9,6 +9,7 @@ using Newtonsoft.Json;
 
 using MelveLin.Utils;
 using MelveLin.Utils.Model;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.FENLEMEXComponentes;
 
 namespace MelveLin.Fabrica.Selrozo.Modulos

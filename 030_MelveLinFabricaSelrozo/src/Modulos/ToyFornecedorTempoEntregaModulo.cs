@@ -161,9 +161,9 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
             {
                 DateTime DataPedido = lista["dataPedido"].ToString().ToDateTime();
                 DateTime DataEntrega = lista["dataRecebimento"].ToString().ToDateTime();
-                // tempoEntrega is passed by ref and read right after the call, so each row stores
+                // tempoEntrega is set by the call and read right after it, so each row stores
                 // the working-day count computed for its own order and receipt dates.
-                gerCalendario.DiasUteisPeriodoIniFim(empresa, revenda, DataPedido, DataEntrega, ref tempoEntrega);
+                gerCalendario.DiasUteisPeriodoIniFim(empresa, revenda, DataPedido, DataEntrega, out tempoEntrega);
                 ListaFornecedorTempoEntrega.Add(new FornecedorTempoEntrega(lista["pedidoCompra"].ToString(),
                                                                            DataPedido.ToString("dd/MM/yyyy"),
                                                                            DataEntrega.ToString("dd/MM/yyyy"),

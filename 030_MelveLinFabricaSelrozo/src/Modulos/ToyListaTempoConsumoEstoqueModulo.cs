@@ -281,7 +281,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                         // OnEndPage, or the data would not line up under the titles.
                         PdfPTable tblItem = new PdfPTable(7)
                         {
-                            HorizontalAlignment = PdfPTable.ALIGN_LEFT,
+                            HorizontalAlignment = Element.ALIGN_LEFT,
                             TotalWidth = 565f,
                             LockedWidth = true
                         };
@@ -612,7 +612,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                 // name 8 + two blanks, title 10, period 10.
                 PdfPTable headerTableCapa = new PdfPTable(10)
                 {
-                    HorizontalAlignment = PdfPTable.ALIGN_LEFT,
+                    HorizontalAlignment = Element.ALIGN_LEFT,
                     TotalWidth = 565f,
                     LockedWidth = true
                 };
@@ -621,7 +621,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                 // 1 + 1 + 1 + 2, and the second row has 7 single cells.
                 PdfPTable headerTable = new PdfPTable(7)
                 {
-                    HorizontalAlignment = PdfPTable.ALIGN_LEFT,
+                    HorizontalAlignment = Element.ALIGN_LEFT,
                     TotalWidth = 565f,
                     LockedWidth = true
                 };
@@ -660,7 +660,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                     Rowspan = 1,
                     Colspan = 2,
                     Border = 0,
-                    HorizontalAlignment = PdfPTable.ALIGN_RIGHT
+                    HorizontalAlignment = Element.ALIGN_RIGHT
                 };
 
                 headerTableCapa.AddCell(empresaRevendaCell);

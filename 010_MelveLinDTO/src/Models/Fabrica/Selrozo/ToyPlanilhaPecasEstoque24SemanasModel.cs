@@ -124,7 +124,9 @@ namespace MelveLin.DTO.Models.Fabrica.Selrozo
         {
             simples,
             mad,
-            completa
+            completa,
+            // codes made out: no file shows them; set to the database's values
+            semiCompleta
         }
 
         /// <summary>
