@@ -39,6 +39,12 @@ namespace MelveLin.CRM.Modulo
             this.revenda = revenda;
         }
 
+        public CacParametroModulo(int empresa, int revenda, IMelveLinDbContext dbContext) : this(dbContext)
+        {
+            this.empresa = empresa;
+            this.revenda = revenda;
+        }
+
         #region Registro
 
         /// <summary>
@@ -190,6 +196,15 @@ namespace MelveLin.CRM.Modulo
         public int? CategoriaPadrao()
         {
             return ObterValor<int?>("CATEGORIA_PADRAO", empresa, revenda);
+        }
+
+        /// <summary>
+        /// TIPO_CLIENTE: the type a new client gets; 'P' (prospect) when the pair has none.
+        /// </summary>
+        public char TipoCliente()
+        {
+            string tipo = ObterValor<string>("TIPO_CLIENTE", empresa, revenda)?.Trim();
+            return string.IsNullOrEmpty(tipo) ? 'P' : tipo[0];
         }
 
         /// <summary>

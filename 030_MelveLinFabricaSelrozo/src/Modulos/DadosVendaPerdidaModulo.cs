@@ -24,6 +24,15 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
             BancoDados = ConexaoDat.BancoDados;
         }
 
+        /// <summary>
+        /// The company/dealership restriction of the lists (e.g. "1.1,1.2") on the sales records
+        /// (CF.EMPRESA, CF.REVENDA), with its bind values added to the filter's parameters.
+        /// </summary>
+        private static MelveLin.Utils.Model.SqlEmpresaRevendaResult GetSqlInClauseCacFicha(string empresaRevenda, object parametros)
+        {
+            return MelveLin.Utils.CNPComponentes.CNPUtils.GetSqlInClauseEmpresaRevenda(empresaRevenda, "CF.EMPRESA", "CF.REVENDA", parametros);
+        }
+
         public static void ValidarFiltros(VendaPerdidaRequest Filtros)
         {
             // Every failed rule adds its message before anything is raised, so the caller gets all

@@ -24,6 +24,14 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
         }
 
         /// <summary>
+        /// A stage of a reclassification still running (not yet concluded).
+        /// </summary>
+        public void GravaEtapaReclassificacao(string mensagem, bool erro)
+        {
+            GravaEtapaReclassificacao(mensagem, erro, false);
+        }
+
+        /// <summary>
         /// Each call stores a new status under the same key, so a reader sees the stage last
         /// written.
         /// </summary>
