@@ -156,7 +156,7 @@ namespace MelveLin.Fabrica.GM.Modulo
             {
                 // Any failure is rethrown with HTTP status 412 and the full exception text
                 // appended to the message.
-                throw new BeltaroException(@"Erro ao atualizar registro na tabela 'GMC_GWM_SG_ITEM'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + e.ToString(), "", httpStatusCode: 412);
+                throw new BeltaroException(@"Erro ao atualizar registro na tabela 'GMC_GWM_SG_ITEM'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + e.ToString(), "", httpStatusCode: System.Net.HttpStatusCode.PreconditionFailed);
             }
         }
 

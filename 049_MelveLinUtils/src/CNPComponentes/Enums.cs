@@ -652,7 +652,13 @@ namespace MelveLin.Utils.Enums
         [Description("P")]
         Proposta = 0,
         [Description("C")]
-        Contrato = 1
+        Contrato = 1,
+        // How a reservation is shown in the expiry messages: "P" (a proposal's) as Propria, any
+        // other as Outro; the values only tell them apart.
+        [Description("P")]
+        Propria = 2,
+        [Description("C")]
+        Outro = 3
     }
 
     /// <summary>
@@ -671,6 +677,12 @@ namespace MelveLin.Utils.Enums
         ESTOQUE = 3,
         [Description("U")]
         RealizarAptidaoDenuncias = 4,
+        // The names the Renave controllers pass to MostraAbaAprovacao: the zero-km screen "Z",
+        // the used-vehicle screen "U".
+        [Description("Z")]
+        Zero = 5,
+        [Description("U")]
+        Aprovacao = 6,
     }
 
     public enum ExportacaoServicoCatalogoEnum

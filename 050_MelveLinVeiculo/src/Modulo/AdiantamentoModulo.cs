@@ -13,6 +13,7 @@ using MelveLin.DTO.Results.Veiculo;
 using MelveLin.Utils;
 using MelveLin.Utils.Geral;
 using MelveLin.Utils.FENLEMEXComponentes;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using System.Diagnostics;

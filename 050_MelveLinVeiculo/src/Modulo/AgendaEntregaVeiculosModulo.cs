@@ -12,6 +12,8 @@ using MelveLin.Utils.Model;
 using static MelveLin.DTO.Models.Veiculo.AgendaEntregaVeiculosModel;
 using static MelveLin.DTO.Models.Veiculo.ConfirmarEntregaRequest;
 using static MelveLin.DTO.Models.Veiculo.InserirOkModel;
+using static MelveLin.DTO.Models.Veiculo.AgendaEntregaVeiculosOpcoes;
+using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Veiculo.CicloVida;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
@@ -221,7 +223,7 @@ Where AGE.EMPRESA = :Empresa
             else
             {
                 SqlEmpresaRevendaResult sqlEmpRev = CNPUtils.GetSqlInClauseEmpresaRevenda(
-                    filterEmpRevString: model.EmpresaRevenda, collumEmpresa: "AGE.EMPRESA", collumRevenda: "AGE.REVENDA", parameter: parametroSQL);
+                    model.EmpresaRevenda, "AGE.EMPRESA", "AGE.REVENDA", parametroSQL);
 
                 sql += $@"
  where {sqlEmpRev.Command}";
@@ -440,7 +442,7 @@ Where AGN.EMPRESA = :Empresa
             else
             {
                 SqlEmpresaRevendaResult sqlEmpRev = CNPUtils.GetSqlInClauseEmpresaRevenda(
-                    filterEmpRevString: model.EmpresaRevenda, collumEmpresa: "AGN.EMPRESA", collumRevenda: "AGN.REVENDA", parameter: parametroSQL);
+                    model.EmpresaRevenda, "AGN.EMPRESA", "AGN.REVENDA", parametroSQL);
 
                 sqlSegundaParte += $@"
  where {sqlEmpRev.Command}";

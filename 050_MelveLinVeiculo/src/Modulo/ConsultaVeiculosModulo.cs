@@ -45,6 +45,7 @@ using System.IO.Pipes;
 
 using MelveLin.Geral;
 using MelveLin.ExceptionManager;
+using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;
 using MelveLin.Utils.Extensions;

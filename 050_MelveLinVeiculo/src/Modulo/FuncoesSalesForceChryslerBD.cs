@@ -13,6 +13,7 @@ namespace MelveLin.Veiculo.Modulo
     using MelveLin.Fabrica.Renault.Modulo;
     using MelveLin.Faturamento;
     using MelveLin.DTO.Models.Faturamento;
+    using MelveLin.DTO.Models.Venda.Proposta;
 
     public class FuncoesSalesForceChryslerBD : BaseModulo
     {

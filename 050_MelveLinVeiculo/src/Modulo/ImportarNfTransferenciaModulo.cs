@@ -13,7 +13,7 @@ public class ImportarNfTransferenciaModulo : BaseModulo
     /// <summary>
     /// Passing a null context leaves the base module to work without an injected database context.
     /// </summary>
-    public ImportarNfTransferenciaModulo() : base(_dbContext: null) { }
+    public ImportarNfTransferenciaModulo() : base(dbContext: null) { }
 
     public ImportarNfTransferenciaModulo(IMelveLinDbContext _dbContext) : base(_dbContext) { }
 

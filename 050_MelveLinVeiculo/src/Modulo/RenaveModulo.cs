@@ -962,7 +962,7 @@ namespace MelveLin.Veiculo.Modulo
                 AtualizaTokenDataStock(tokenCadastrado);
             }
 
-            var tokenTemp = tokenCadastrado.Token;
+            var tokenTemp = (string)tokenCadastrado.Token;
 
             return tokenTemp;
         }

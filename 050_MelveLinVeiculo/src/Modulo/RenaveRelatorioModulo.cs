@@ -82,7 +82,7 @@ namespace MelveLin.Veiculo.Modulo
             }
         }
 
-        public void AtualizaSituacao(int empresa, int revenda, int usuario, int tipo, string chassi, string placa, DateTime? dtaSaida)
+        public void AtualizaSituacao(int empresa, int revenda, int usuario, int tipo, string chassi, string placa, DateTime? dtaSaida = null)
         {
             string sql = @"UPDATE 
 	                        OFI_RENAVE_CAPA 
@@ -110,7 +110,7 @@ namespace MelveLin.Veiculo.Modulo
             DbContext.Execute(sql, new { empresa, revenda, usuario, tipo, chassi, placa, dtaSaida }, commit: true);
         }
 
-        public void AtualizaEnvioATPV(int empresa, int revenda, int usuario, int idRenave, string placa, DateTime? dtaEnvio)
+        public void AtualizaEnvioATPV(int empresa, int revenda, int usuario, int idRenave, string placa, DateTime? dtaEnvio = null)
         {
             string sql = @"UPDATE 
 	                        OFI_RENAVE_CAPA 

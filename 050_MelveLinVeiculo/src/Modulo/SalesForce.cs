@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.Infra.Modulos;
+using MelveLin.Fabrica.Renault.Modulo;
 
 namespace MelveLin.Veiculo.Modulo
 {
@@ -8,7 +9,7 @@ namespace MelveLin.Veiculo.Modulo
     /// Base of the Salesforce CRM integrations: builds the SisLog record of a call and the headers
     /// written with it (the bearer token masked, so the log never holds a usable token).
     /// </summary>
-    public class SalesForce : BaseModulo
+    public partial class SalesForce : BaseModulo
     {
         public SalesForce() : base()
         {
@@ -23,6 +24,15 @@ namespace MelveLin.Veiculo.Modulo
         /// Operation under which the integration's calls are logged (proposal movements).
         /// </summary>
         protected virtual int OperacaoLog => (int)EnumListaOperacoesIntegracaoSalesForceHyundai.PropostaVeiculo;
+
+        /// <summary>
+        /// Whether the branch uses the full Salesforce integration: REN_PARAMETRO.UTILIZA_SALES_FORCE_FULL,
+        /// as RenParametroModulo reads it.
+        /// </summary>
+        public bool UtilizaSalesForceFull(int empresa, int revenda)
+        {
+            return new RenParametroModulo(DbContext).UtilizaSalesForceFull(empresa, revenda);
+        }
 
         protected SisLogBaseModel RegistroLog(string descricao, int empresa, int revenda)
         {

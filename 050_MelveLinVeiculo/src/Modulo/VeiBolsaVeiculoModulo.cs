@@ -505,7 +505,7 @@ namespace MelveLin.Veiculo.Modulo
                 // only affects that call if it returns a fresh list.
                 if (VerificarOpcionaisVeiculoBolsa(filtro.ListaOpcionais(), veiculo.Empresa, veiculo.Placa, veiculo.Modelo))
                 {
-                    veiculo.NovoUsado = EnumNovoUsado.USADO.ObterDescricao().ToChar();
+                    veiculo.NovoUsado = EnumNovoUsado.Usado.ObterDescricao().ToChar();
                     veiculo.Origem = "BOLSA";
                     veiculos.Add(veiculo);
                 }

@@ -989,7 +989,7 @@ namespace MelveLin.Veiculo.Modulo
 
             // All named parameters (:CodVeiculo, :Empresa, :Modelo and so on) come from the row of
             // idReserva, not from the caller.
-            IList<ModificaFilaReserva> filaReservasParaAtualizar = DbContext.ObterLista<ModificaFilaReserva>(sqlPreReservasVeiculo, request, null, true);
+            IList<ModificaVeiPreReservaRequest> filaReservasParaAtualizar = DbContext.ObterLista<ModificaVeiPreReservaRequest>(sqlPreReservasVeiculo, request, null, true);
 
             // Missing dates fall back to the current time, so promoted rows always get a concrete
             // reservation period.
@@ -1001,7 +1001,7 @@ namespace MelveLin.Veiculo.Modulo
                 // For each promoted row the order is: write the dates, set situation 'O', then
                 // switch the type to 'R' and attach the freed vehicle. Last comes the reservation
                 // flag on the vehicle itself.
-                foreach (ModificaFilaReserva pre_reserva in filaReservasParaAtualizar)
+                foreach (ModificaVeiPreReservaRequest pre_reserva in filaReservasParaAtualizar)
                 {
                     this.AtualizarDatasPreReserva(new ModificaVeiPreReservaRequest
                     {

@@ -14,6 +14,7 @@ using MelveLin.Fabrica.GM.Modulo;
 using MelveLin.Fabrica.Drabetix.Modulo;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Fabrica.VW.Modulo;
+using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Modulos;
 using MelveLin.Utils;

@@ -408,7 +408,7 @@ namespace MelveLin.Veiculo.Modulo
 
             // Drops the closing ">" and adds "@", so "<KM>" becomes "<KM@". That is the prefix of
             // every sized form of this tag.
-            string comparaStrog = Copy(palavraChave, 1, tamanhoPalavra - 1) + "@";
+            string comparaStrog = palavraChave.Copy(1, tamanhoPalavra - 1) + "@";
 
             int posicaoSaida = descricao.IndexOf(comparaStrog) + 1;
 
@@ -419,7 +419,7 @@ namespace MelveLin.Veiculo.Modulo
                 // posicaoSaida + tamanhoPalavra. For "<KM@6@>" at position 1, the digit is read at
                 // position 5.
                 int posicaoLeitura = posicaoSaida + tamanhoPalavra;
-                string caracterGeral = Copy(descricao, posicaoLeitura, 1);
+                string caracterGeral = descricao.Copy(posicaoLeitura, 1);
                 string numeros = "";
 
                 // Collects every consecutive digit, so widths above 9 work as well: "<KM@12@>"
@@ -428,7 +428,7 @@ namespace MelveLin.Veiculo.Modulo
                 {
                     numeros += caracterGeral;
                     posicaoLeitura++;
-                    caracterGeral = Copy(descricao, posicaoLeitura, 1);
+                    caracterGeral = descricao.Copy(posicaoLeitura, 1);
                 }
                 if (!string.IsNullOrEmpty(numeros))
                 {
@@ -439,7 +439,7 @@ namespace MelveLin.Veiculo.Modulo
                     // The width is applied twice. AlinhaEsq sizes the value to the width, then
                     // Copy keeps exactly that many characters. "<KM@6@>" therefore always yields 6
                     // characters, whatever the length of the value.
-                    descricao = descricao.Replace(comparaStrog2, Copy(FuncoesGerais.AlinhaEsq(conteudoTroca, quantidadeLeitura), 1, quantidadeLeitura));
+                    descricao = descricao.Replace(comparaStrog2, FuncoesGerais.AlinhaEsq(conteudoTroca, quantidadeLeitura).Copy(1, quantidadeLeitura));
                 }
                 else
                     break;

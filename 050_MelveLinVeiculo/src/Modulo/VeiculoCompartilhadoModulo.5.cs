@@ -39,7 +39,7 @@ namespace MelveLin.Veiculo.Modulo
             }
             catch (Exception e)
             {
-                throw new BeltaroException("Falha ao buscar valor do bonus na tabela VEI_PLANILHA_BONUS." + e.Message, null);
+                throw new BeltaroException("Falha ao buscar valor do bonus na tabela VEI_PLANILHA_BONUS." + e.Message, (string)null);
             }
         }
 
@@ -63,7 +63,7 @@ namespace MelveLin.Veiculo.Modulo
             }
             catch (Exception e)
             {
-                throw new BeltaroException("Falha ao buscar data do frete na tabela FAT_MOVIMENTO_CAPA." + e.Message, null);
+                throw new BeltaroException("Falha ao buscar data do frete na tabela FAT_MOVIMENTO_CAPA." + e.Message, (string)null);
             }
         }
 
@@ -199,7 +199,7 @@ namespace MelveLin.Veiculo.Modulo
             }
             catch (Exception e)
             {
-                throw new BeltaroException("Falha ao buscar data de referência. " + e.Message, null);
+                throw new BeltaroException("Falha ao buscar data de referência. " + e.Message, (string)null);
             }
         }
         #endregion
@@ -224,7 +224,7 @@ namespace MelveLin.Veiculo.Modulo
             }
             catch (Exception exc)
             {
-                throw new BeltaroException("Falha ao buscar períodos do Subsídio: " + Subsidio + " tabela VEI_SUBSIDIO_PERIODO. " + exc.Message, null);
+                throw new BeltaroException("Falha ao buscar períodos do Subsídio: " + Subsidio + " tabela VEI_SUBSIDIO_PERIODO. " + exc.Message, (string)null);
             }
         }
         #endregion
@@ -529,7 +529,7 @@ namespace MelveLin.Veiculo.Modulo
             }
             catch (Exception e)
             {
-                throw new BeltaroException("Falha ao buscar valor de venda interna. " + e.Message, null);
+                throw new BeltaroException("Falha ao buscar valor de venda interna. " + e.Message, (string)null);
             }
         }
         #endregion

@@ -528,7 +528,7 @@ namespace MelveLin.Veiculo.Modulo
         /// the present profitability percentage ("P"). Any other value returns 0. It reloads the
         /// parameters, the vehicle and the formula lines.
         /// </summary>
-        public decimal CalculaRentabilidade(int empresa, int revenda, string veiculo, string tipoRetorno, DateTime? dataProcessamento, IDbTransaction dbTransaction = null)
+        public decimal CalculaRentabilidade(int empresa, int revenda, string veiculo, string tipoRetorno, DateTime? dataProcessamento = null, IDbTransaction dbTransaction = null)
         {
             int
                 L = 0,

@@ -4,6 +4,7 @@ using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.Utils.Excel;
 using MelveLin.VeiculoCompartilhado.Modulo;
 using MimeKit;

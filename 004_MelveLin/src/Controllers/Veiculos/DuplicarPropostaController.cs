@@ -1,5 +1,4 @@
 using System;
-using MelveLin.DTO.Models.PedidoVenda;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils;

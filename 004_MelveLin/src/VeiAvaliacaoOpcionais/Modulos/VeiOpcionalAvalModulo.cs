@@ -2,9 +2,7 @@ using MelveLin.Data;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.VeiAvaliacaoOpcionais;
 using MelveLin.ExceptionManager;
-using MelveLin.ExceptionManager.Enum;
 using MelveLin.Geral;
-using MelveLin.Infra.Database;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
@@ -130,7 +128,7 @@ namespace MelveLin.VeiAvaliacaoOpcionais.Modulos
             {
                 // Any failure becomes a BeltaroException with status 412, and the inner exception
                 // text is appended to the message.
-                throw new BeltaroException("Erro ao atualizar registro na tabela 'VEI_OPCIONAL_AVAL'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), "", statusCode: 412);
+                throw new BeltaroException("Erro ao atualizar registro na tabela 'VEI_OPCIONAL_AVAL'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), "", statusCode: 412, source: null);
             }
         }
 

@@ -2,9 +2,7 @@ namespace MelveLin.DTO.Models.VeiCoresInternas
 {
     public class VeiCorInternaModel : VeiCorInternaBaseModel
     {
-        public int Empresa { get; set; }
         public int CodigoEstoqueveicMmc { get; set; }
-        public string Cor { get; set; }
         public string CorClara { get; set; }
         public string CorDenatran { get; set; }
         public string DesCor { get; set; }

@@ -66,6 +66,12 @@ namespace MelveLin.DTO.Models.Veiculo
 
     public class TipoVeiculo
     {
+        /// <summary>
+        /// New/used filter codes of the stock queries; numbered as EnumNovoUsado (Novo 0, Usado 1).
+        /// </summary>
+        public const int Novo = 0;
+        public const int Usado = 1;
+
         [JsonProperty(PropertyName = "name")]
         public string Nome { get; set; }
     }

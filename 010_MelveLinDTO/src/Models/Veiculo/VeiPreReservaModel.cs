@@ -14,6 +14,6 @@ namespace MelveLin.DTO.Models.Veiculo
         public DateTime DtaFimReserva { get; set; }
         public string Observacao { get; set; }
         public int? Usuario { get; set; }
-        public int NroPedido { get; set; }
+        public int? NroPedido { get; set; }
     }
 }

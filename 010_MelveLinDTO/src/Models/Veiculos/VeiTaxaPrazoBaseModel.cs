@@ -5,6 +5,6 @@ namespace MelveLin.DTO.Models.Veiculos
         public int Empresa { get; set; }
         public int Codigo { get; set; }
         public string TabelaRetorno { get; set; }
-        public string Prazo { get; set; }
+        public int Prazo { get; set; }
     }
 }

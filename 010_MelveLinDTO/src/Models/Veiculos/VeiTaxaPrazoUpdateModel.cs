@@ -8,7 +8,7 @@ namespace MelveLin.DTO.Models.Veiculos
     {
         public int OriginalCodigo { get; set; }
         public int OriginalEmpresa { get; set; }
-        public string OriginalPrazo { get; set; }
+        public int OriginalPrazo { get; set; }
         public string OriginalTabelaRetorno { get; set; }
 
         public VeiTaxaPrazoUpdateModel(VeiTaxaPrazoModel registroBase, VeiTaxaPrazoBaseModel registroOriginal)

@@ -8,6 +8,7 @@ using MelveLin.VeiCoresInternas.Modulos;
 
 namespace MelveLin.Controllers.Veiculos.Cadastros
 {
+    using ExceptionManager = MelveLin.ExceptionManager.ExceptionManager;
     /// <summary>
     /// Api Responsável por realizar CRUD em Cores Internas.
     /// </summary>

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 
 namespace MelveLin.Controllers.Veiculos.Cadastros
 {
+    using ExceptionManager = MelveLin.ExceptionManager.ExceptionManager;
     /// <summary>
     /// Api Responsável por realizar consultas e pesquisas nos acessorios modelo.
     /// </summary>

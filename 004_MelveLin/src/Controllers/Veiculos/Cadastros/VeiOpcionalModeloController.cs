@@ -6,7 +6,6 @@ using MelveLin.Veiculo.Modulo;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
 using System;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.DTO.Models.Geral.Parametro;
 using MelveLin.Geral.Modulo;
 
 namespace MelveLin.Controllers.Veiculos.Cadastros

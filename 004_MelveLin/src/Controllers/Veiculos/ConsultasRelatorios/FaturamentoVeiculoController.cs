@@ -8,6 +8,7 @@ using System.Collections.Generic;
 
 namespace MelveLin.Controllers.Veiculos.ConsultasRelatorios
 {
+    using ExceptionManager = MelveLin.ExceptionManager.ExceptionManager;
     /// <summary>
     /// The route prefix has no controller segment, so the full path is
     /// Veiculos/ConsultasRelatorios/FaturamentoVeiculo.

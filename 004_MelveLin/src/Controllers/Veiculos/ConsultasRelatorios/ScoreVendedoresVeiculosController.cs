@@ -9,6 +9,8 @@ using Microsoft.AspNetCore.Mvc;
 
 namespace MelveLin.Controllers.Veiculos.ConsultasRelatorios
 {
+    using Geral = MelveLin.Geral;
+    using Faturamento = MelveLin.Faturamento;
     /// <summary>
     /// Exceptions thrown by these actions are turned into responses by DefaultExceptionHandler,
     /// which is why no action here has its own try/catch. Removing the filter would let module

@@ -9,6 +9,8 @@ using System.Collections.Generic;
 
 namespace MelveLin.Controllers.Veiculos.ConsultasRelatorios
 {
+    using Geral = MelveLin.Geral;
+    using Faturamento = MelveLin.Faturamento;
     /// <summary>
     /// Every action sits under the fixed "Veiculos/VeiAnaliseEstoqueVendas" prefix, so renaming the
     /// constant changes every URL the front end and any scheduler call.

@@ -4,8 +4,6 @@ namespace MelveLin.DTO.Models.Fabrica.GM
     {
         public string Descricao { get; set; }
         public DateTime DtaModificacao { get; set; }
-        public int Empresa { get; set; }
-        public string Ltnote { get; set; }
         public string Tipo { get; set; }
     }
 }

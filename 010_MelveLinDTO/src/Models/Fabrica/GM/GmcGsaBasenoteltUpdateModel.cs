@@ -7,7 +7,7 @@ namespace MelveLin.DTO.Models.Fabrica.GM
     public class GmcGsaBasenoteltUpdateModel : GmcGsaBasenoteltModel
     {
         public int OriginalEmpresa { get; set; }
-        public string OriginalLtnote { get; set; }
+        public int OriginalLtnote { get; set; }
 
         public GmcGsaBasenoteltUpdateModel(GmcGsaBasenoteltModel registroBase, GmcGsaBasenoteltBaseModel registroOriginal)
         {

@@ -3,10 +3,8 @@ namespace MelveLin.DTO.Models.Fabrica.GM
     public class GmcGsaModeloModel : GmcGsaModeloBaseModel
     {
         public int AnoModelo { get; set; }
-        public int CodigoGsa { get; set; }
         public string DescModelo { get; set; }
         public DateTime DtaModificacao { get; set; }
-        public int Empresa { get; set; }
         public int IdModelo { get; set; }
         public string LetraVin { get; set; }
         public string Plataforma { get; set; }

@@ -10,11 +10,5 @@ namespace MelveLin.DTO.Models.Fabrica.GM
         public string Servico { get; set; }
         public string TipoAquisicaoPeca { get; set; }
         public string DescServico { get; set; }
-        public int CodigoBac { get; set; }
-        public int Empresa { get; set; }
-        public string Lancamento { get; set; }
-        public int NroOs { get; set; }
-        public int Revenda { get; set; }
-        public int Sequencia { get; set; }
     }
 }

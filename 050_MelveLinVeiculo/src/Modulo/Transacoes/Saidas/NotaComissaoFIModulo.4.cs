@@ -47,7 +47,7 @@ namespace MelveLin.Veiculo.Modulo.Transacoes.Saidas
 
         public ObterRemessaTerceiroResponseModel ObterRemessaTerceiro(ObterRemessaTerceiroRequestModel pFiltro)
         {
-            this.ValidationParameter(new ValidationParameterRequestModel 
+            ValidationParameter(new ValidationParameterRequestModel 
             { 
                 Empresa = pFiltro.Empresa, 
                 Revenda = pFiltro.Revenda 
@@ -203,7 +203,7 @@ namespace MelveLin.Veiculo.Modulo.Transacoes.Saidas
             // others get origins linked through cross-references of type 'ND'.
             if (new MelveLin.Geral.Modulos.GerRevendaModulo().NaoUsaContabilidade(pFiltro.Empresa, pFiltro.Revenda))
             {
-                retorno.fCommandText = this.SqlNaoUsaContabilidadeInterna(pFiltro.Empresa, pFiltro.Revenda);
+                retorno.fCommandText = SqlNaoUsaContabilidadeInterna(pFiltro.Empresa, pFiltro.Revenda);
             }
             else
             {
@@ -293,7 +293,7 @@ namespace MelveLin.Veiculo.Modulo.Transacoes.Saidas
 
         public ObterPermissoesGeraisResponseModel ObterPermissoesGerais(ObterPermissoesGeraisRequestModel pFiltro)
         {
-            this.ValidationParameter(new ValidationParameterRequestModel
+            ValidationParameter(new ValidationParameterRequestModel
             {
                 Contador = pFiltro.Contador,
                 Empresa = pFiltro.Empresa,

@@ -1,0 +1,31 @@
+using MelveLin.ExceptionManager;
+using MelveLin.Infra.Interfaces;
+using System.Data;
+using System.Runtime.ExceptionServices;
+
+namespace MelveLin.Infra.Modulos
+{
+    /// <summary>
+    /// IMelveLinDbContext calls in the form the vehicle modules write them (disableErrorHandling:);
+    /// positional calls keep going to the context's own methods.
+    /// </summary>
+    public static class MelveLinDbContextChamadasVeiculo
+    {
+        /// <summary>
+        /// Runs the command in the transaction; with disableErrorHandling the database's own
+        /// exception reaches the caller instead of the context's BeltaroException (500) around it.
+        /// </summary>
+        public static int Execute(this IMelveLinDbContext dbContext, string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool disableErrorHandling = false)
+        {
+            try
+            {
+                return dbContext.Execute(sqlCommand, parameters, transaction);
+            }
+            catch (BeltaroException e) when (disableErrorHandling && e.InnerException != null)
+            {
+                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
+        }
+    }
+}
