@@ -18,6 +18,11 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
     {
         public TNFe NFe { get; set; }
 
+        /// <summary>
+        /// The tax office's authorisation protocol of the NF-e.
+        /// </summary>
+        public TProtNFe protNFe { get; set; }
+
         [XmlAttribute]
         public string versao { get; set; }
     }
@@ -36,6 +41,16 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
         public TNFeInfNFeIde ide { get; set; }
 
         /// <summary>
+        /// Issuer of the invoice.
+        /// </summary>
+        public TNFeInfNFeEmit emit { get; set; }
+
+        /// <summary>
+        /// Recipient of the invoice.
+        /// </summary>
+        public TNFeInfNFeDest dest { get; set; }
+
+        /// <summary>
         /// Billing: the invoice (fat) and its instalments (dup).
         /// </summary>
         public TNFeInfNFeCobr cobr { get; set; }
@@ -46,10 +61,21 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
         public TNFeInfNFePag pag { get; set; }
 
         /// <summary>
+        /// Additional information: free text for the tax office and the taxpayer, and the
+        /// field/text pairs (obsCont, obsFisco).
+        /// </summary>
+        public TNFeInfNFeInfAdic infAdic { get; set; }
+
+        /// <summary>
         /// One element per item of the invoice, in the order of nItem.
         /// </summary>
         [XmlElement("det")]
         public TNFeInfNFeDet[] det { get; set; }
+
+        /// <summary>
+        /// Totals of the invoice: ICMS, ISSQN and withheld taxes.
+        /// </summary>
+        public TNFeInfNFeTotal total { get; set; }
 
         [XmlAttribute]
         public string versao { get; set; }
@@ -65,6 +91,50 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeIde
     {
+        public string cUF { get; set; }
+        public string cNF { get; set; }
+        public string natOp { get; set; }
+
+        /// <summary>
+        /// Model of the document: 55 NF-e, 65 NFC-e (names Item55, Item65).
+        /// </summary>
+        public TMod mod { get; set; }
+        public string serie { get; set; }
+        public string nNF { get; set; }
+
+        /// <summary>
+        /// Date and time of issue, as text (AAAA-MM-DDThh:mm:ssTZD).
+        /// </summary>
+        public string dhEmi { get; set; }
+
+        /// <summary>
+        /// Date and time the goods left or came in, as text (AAAA-MM-DDThh:mm:ssTZD).
+        /// </summary>
+        public string dhSaiEnt { get; set; }
+
+        /// <summary>
+        /// 0 entry, 1 exit (names Item0, Item1).
+        /// </summary>
+        public TNFeInfNFeIdeTpNF tpNF { get; set; }
+        public string idDest { get; set; }
+        public string cMunFG { get; set; }
+        public string tpImp { get; set; }
+        public string tpEmis { get; set; }
+        public string cDV { get; set; }
+        public string tpAmb { get; set; }
+
+        /// <summary>
+        /// Purpose: 1 normal, 2 complementary, 3 adjustment, 4 return of goods (names Item1..Item4).
+        /// </summary>
+        public TFinNFe finNFe { get; set; }
+        public string indFinal { get; set; }
+        public string indPres { get; set; }
+        public string indIntermed { get; set; }
+        public string procEmi { get; set; }
+        public string verProc { get; set; }
+        public string dhCont { get; set; }
+        public string xJust { get; set; }
+
         /// <summary>
         /// Documents referenced by this invoice (a return names the invoice it returns).
         /// </summary>
@@ -103,6 +173,11 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeDet
     {
+        /// <summary>
+        /// The product or service of the item.
+        /// </summary>
+        public TNFeInfNFeDetProd prod { get; set; }
+
         public TNFeInfNFeDetImposto imposto { get; set; }
 
         [XmlAttribute]
@@ -582,5 +657,336 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
 
         [XmlEnum("2")]
         Item2,
+    }
+
+    /// <summary>
+    /// Model of the fiscal document: 55 NF-e, 65 NFC-e.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TMod
+    {
+        [XmlEnum("55")] Item55,
+        [XmlEnum("65")] Item65,
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeIdeTpNF
+    {
+        [XmlEnum("0")] Item0,
+        [XmlEnum("1")] Item1,
+    }
+
+    [System.Serializable]
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TFinNFe
+    {
+        [XmlEnum("1")] Item1,
+        [XmlEnum("2")] Item2,
+        [XmlEnum("3")] Item3,
+        [XmlEnum("4")] Item4,
+    }
+
+    /// <summary>
+    /// Federal unit (state) of an address; EX for an address abroad.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TUf
+    {
+        AC, AL, AM, AP, BA, CE, DF, ES, GO, MA, MG, MS, MT, PA, PB, PE, PI, PR, RJ, RN, RO, RR, RS, SC, SE, SP, TO, EX,
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeEmit
+    {
+        /// <summary>
+        /// CNPJ or CPF of the issuer, as text; ItemElementName tells which.
+        /// </summary>
+        [XmlElement("CNPJ", typeof(string))]
+        [XmlElement("CPF", typeof(string))]
+        [XmlChoiceIdentifier("ItemElementName")]
+        public string Item { get; set; }
+
+        [XmlIgnore]
+        public TNFeInfNFeEmitItemChoiceType ItemElementName { get; set; }
+
+        public string xNome { get; set; }
+        public string xFant { get; set; }
+        public TEndereco enderEmit { get; set; }
+        public string IE { get; set; }
+        public string IEST { get; set; }
+        public string IM { get; set; }
+        public string CNAE { get; set; }
+        public string CRT { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(IncludeInSchema = false, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeEmitItemChoiceType
+    {
+        CNPJ,
+        CPF,
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDest
+    {
+        /// <summary>
+        /// CNPJ, CPF or foreign id (idEstrangeiro) of the recipient, as text; ItemElementName tells which.
+        /// </summary>
+        [XmlElement("CNPJ", typeof(string))]
+        [XmlElement("CPF", typeof(string))]
+        [XmlElement("idEstrangeiro", typeof(string))]
+        [XmlChoiceIdentifier("ItemElementName")]
+        public string Item { get; set; }
+
+        [XmlIgnore]
+        public TNFeInfNFeDestItemChoiceType ItemElementName { get; set; }
+
+        public string xNome { get; set; }
+        public TEndereco enderDest { get; set; }
+        public string indIEDest { get; set; }
+        public string IE { get; set; }
+        public string ISUF { get; set; }
+        public string IM { get; set; }
+        public string email { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(IncludeInSchema = false, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDestItemChoiceType
+    {
+        CNPJ,
+        CPF,
+        idEstrangeiro,
+    }
+
+    /// <summary>
+    /// Address of the issuer (enderEmit) or of the recipient (enderDest).
+    /// </summary>
+    [System.Serializable]
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TEndereco
+    {
+        public string xLgr { get; set; }
+        public string nro { get; set; }
+        public string xCpl { get; set; }
+        public string xBairro { get; set; }
+        public string cMun { get; set; }
+        public string xMun { get; set; }
+        public TUf UF { get; set; }
+        public string CEP { get; set; }
+        public string cPais { get; set; }
+        public string xPais { get; set; }
+        public string fone { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetProd
+    {
+        public string cProd { get; set; }
+        public string cEAN { get; set; }
+        public string cBarra { get; set; }
+        public string xProd { get; set; }
+        public string NCM { get; set; }
+        public string CEST { get; set; }
+        public TNFeInfNFeDetProdIndEscala indEscala { get; set; }
+
+        [XmlIgnore]
+        public bool indEscalaSpecified { get; set; }
+        public string CNPJFab { get; set; }
+        public string EXTIPI { get; set; }
+        public string CFOP { get; set; }
+        public string uCom { get; set; }
+        public string qCom { get; set; }
+        public string vUnCom { get; set; }
+        public string vProd { get; set; }
+        public string cEANTrib { get; set; }
+        public string cBarraTrib { get; set; }
+        public string uTrib { get; set; }
+        public string qTrib { get; set; }
+        public string vUnTrib { get; set; }
+        public string vFrete { get; set; }
+        public string vSeg { get; set; }
+        public string vDesc { get; set; }
+        public string vOutro { get; set; }
+
+        /// <summary>
+        /// 0 the item's value does not make up the invoice total, 1 it does.
+        /// </summary>
+        public TNFeInfNFeDetProdIndTot indTot { get; set; }
+        public string xPed { get; set; }
+        public string nItemPed { get; set; }
+        public string nFCI { get; set; }
+    }
+
+    /// <summary>
+    /// S produced at relevant scale, N not.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetProdIndEscala
+    {
+        S,
+        N,
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDetProdIndTot
+    {
+        [XmlEnum("0")] Item0 = 0,
+        [XmlEnum("1")] Item1 = 1,
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeTotal
+    {
+        public TNFeInfNFeTotalICMSTot ICMSTot { get; set; }
+        public TNFeInfNFeTotalISSQNtot ISSQNtot { get; set; }
+        public TNFeInfNFeTotalRetTrib retTrib { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeTotalICMSTot
+    {
+        public string vBC { get; set; }
+        public string vICMS { get; set; }
+        public string vICMSDeson { get; set; }
+        public string vFCPUFDest { get; set; }
+        public string vICMSUFDest { get; set; }
+        public string vICMSUFRemet { get; set; }
+        public string vFCP { get; set; }
+        public string vBCST { get; set; }
+        public string vST { get; set; }
+        public string vFCPST { get; set; }
+        public string vFCPSTRet { get; set; }
+        public string vProd { get; set; }
+        public string vFrete { get; set; }
+        public string vSeg { get; set; }
+        public string vDesc { get; set; }
+        public string vII { get; set; }
+        public string vIPI { get; set; }
+        public string vIPIDevol { get; set; }
+        public string vPIS { get; set; }
+        public string vCOFINS { get; set; }
+        public string vOutro { get; set; }
+        public string vNF { get; set; }
+        public string vTotTrib { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeTotalISSQNtot
+    {
+        public string vServ { get; set; }
+        public string vBC { get; set; }
+        public string vISS { get; set; }
+        public string vPIS { get; set; }
+        public string vCOFINS { get; set; }
+        public string dCompet { get; set; }
+        public string vDeducao { get; set; }
+        public string vOutro { get; set; }
+        public string vDescIncond { get; set; }
+        public string vDescCond { get; set; }
+        public string vISSRet { get; set; }
+        public string cRegTrib { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeTotalRetTrib
+    {
+        public string vRetPIS { get; set; }
+        public string vRetCOFINS { get; set; }
+        public string vRetCSLL { get; set; }
+        public string vBCIRRF { get; set; }
+        public string vIRRF { get; set; }
+        public string vBCRetPrev { get; set; }
+        public string vRetPrev { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeInfAdic
+    {
+        public string infAdFisco { get; set; }
+        public string infCpl { get; set; }
+
+        [XmlElement("obsCont")]
+        public TNFeInfNFeInfAdicObsCont[] obsCont { get; set; }
+
+        [XmlElement("obsFisco")]
+        public TNFeInfNFeInfAdicObsFisco[] obsFisco { get; set; }
+    }
+
+    /// <summary>
+    /// A field/text pair for the taxpayer's use: xCampo is an attribute, xTexto an element.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeInfAdicObsCont
+    {
+        public string xTexto { get; set; }
+
+        [XmlAttribute]
+        public string xCampo { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeInfAdicObsFisco
+    {
+        public string xTexto { get; set; }
+
+        [XmlAttribute]
+        public string xCampo { get; set; }
+    }
+
+    /// <summary>
+    /// protNFe: the authorisation protocol returned by the tax office.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TProtNFe
+    {
+        public TProtNFeInfProt infProt { get; set; }
+
+        [XmlAttribute]
+        public string versao { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TProtNFeInfProt
+    {
+        public string tpAmb { get; set; }
+        public string verAplic { get; set; }
+        public string chNFe { get; set; }
+
+        /// <summary>
+        /// Date and time of receipt, as text (AAAA-MM-DDThh:mm:ssTZD).
+        /// </summary>
+        public string dhRecbto { get; set; }
+        public string nProt { get; set; }
+        public string digVal { get; set; }
+
+        /// <summary>
+        /// Status code: 100 authorised; 301, 302 and 303 use denied.
+        /// </summary>
+        public string cStat { get; set; }
+        public string xMotivo { get; set; }
+        public string cMsg { get; set; }
+        public string xMsg { get; set; }
+
+        [XmlAttribute(DataType = "ID")]
+        public string Id { get; set; }
     }
 }

@@ -11,9 +11,9 @@ namespace MelveLin.Controllers.Faturamento.Cadastros
     {
         FatMapaTransferenciaModulo modulo = new FatMapaTransferenciaModulo();
         [HttpPost, Route("SelRegistroRevendaOrigem")]
-        public Utils.CNPComponentes.SelRegistro SelRegistroRevendaOrigem(Geral.Modulos.GerRevendaModulo pFiltro)
+        public Utils.CNPComponentes.SelRegistro SelRegistroRevendaOrigem(MelveLin.Geral.Modulos.GerRevendaModulo pFiltro)
         {
-            Geral.Modulos.GerRevendaModulo modulo = new Geral.Modulos.GerRevendaModulo(pFiltro.Empresa, pFiltro.Revenda);
+            MelveLin.Geral.Modulos.GerRevendaModulo modulo = new MelveLin.Geral.Modulos.GerRevendaModulo(pFiltro.Empresa, pFiltro.Revenda);
             Utils.CNPComponentes.SelRegistro select = modulo.SelRegistroGerRevenda(pFiltro, 1, false);
             select.execute();
             return select;

@@ -1,6 +1,5 @@
 #region Usings
 
-using MelveLin.Data.Queries;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Faturamento.NFE;
 using MelveLin.DTO.Models.Faturamento.NFE.IMPOSTO.COFINS;

@@ -2,9 +2,9 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
 {
     public class ScaOrdemServicoMotoristaModel : ScaOrdemServicoMotoristaBaseModel
     {
-        public string Motorista { get; set; }
+        public int? Motorista { get; set; }
         public char MotoristaAusente { get; set; }
-        public string MotivoAusencia { get; set; }
+        public int? MotivoAusencia { get; set; }
         public string Contato { get; set; }
         public int Empresa { get; set; }
         public int NroOs { get; set; }

@@ -27,9 +27,8 @@ namespace MelveLin.Controllers.Faturamento.Cadastros.OutrasInformacoesCliente
         [HttpPostBeltaro("VisualizaImagemCliente")]
         public ActionResult<byte[]> VisualizaImagemCliente(DTO.Models.Faturamento.VisualizaImagemClienteRequest request)
         {
-            // The download name comes from casting the request to RetornaImagemClienteResult and
-            // adding .jpg. That cast only works if the request type converts to that result type.
-            return File(new FatClienteModulo().VisualizaImagemCliente(request), "application/octet-stream", ((DTO.Models.Faturamento.RetornaImagemClienteResult)request).NomeArquivo + ".jpg");
+            // The download name is the requested file name with .jpg added.
+            return File(new FatClienteModulo().VisualizaImagemCliente(request), "application/octet-stream", request.NomeArquivo + ".jpg");
         }
 
         [HttpGetBeltaro("Lista")]

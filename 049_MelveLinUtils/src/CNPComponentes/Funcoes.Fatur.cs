@@ -1,0 +1,18 @@
+namespace MelveLin.Utils.CNPComponentes
+{
+    /// <summary>
+    /// Permission function codes (GER_USUARIO functions) checked through FuncoesGerais.PermissaoFuncao.
+    /// </summary>
+    public enum Funcoes
+    {
+        // codes made out: no file shows them; set to the database's values
+        /// <summary>
+        /// Opens the customer history (MostraMovFiscal).
+        /// </summary>
+        OFI_HISTORICO_CLIENTE = 9101,
+        /// <summary>
+        /// Sees the customer history of every salesperson's department, not only the user's own.
+        /// </summary>
+        OFI_REL_HCT_VEN_CONS_TODOS = 9102
+    }
+}
