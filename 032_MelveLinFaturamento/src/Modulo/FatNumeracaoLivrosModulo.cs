@@ -297,7 +297,7 @@ namespace MelveLin.Faturamento.Modulo
 
             // The named parameters bind by property name on the model, so renaming a model
             // property without changing the matching :Name in both statements breaks the save.
-            DbContext.Execute(sql, model, execLoggingActionDB: true);
+            DbContext.Execute(sql, model);
 
             // "A" marks a change and "I" a first insert. On insert there is no prior state, so the
             // model itself is passed as both before and after. The key is written as

@@ -1,4 +1,4 @@
-namespace MelveLin.DTO.Models.Faturamento
+namespace MelveLin.Infra.Atributos
 {
     /// <summary>
     /// Programs (screens) of the billing registrations, as the route attributes of their
