@@ -51,6 +51,7 @@ using System.IO;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
+using FacadeRequest = MelveLin.Utils.FacadeRequest;
 
 namespace MelveLin
 {

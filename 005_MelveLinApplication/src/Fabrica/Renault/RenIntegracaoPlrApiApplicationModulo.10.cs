@@ -204,7 +204,7 @@ namespace MelveLin.Application.Fabrica.Renault
 
             // The credit-type clause is appended last, just before the closing parentheses, so it
             // has to continue the WHERE as it stands.
-            string clauseTitulosCreditoTipos = MontaSqlClauseWhereTitulosCredito(dadosFinParametro, field: ALIAS_ATRIBUTO_FT_TIPO);
+            string clauseTitulosCreditoTipos = MontaSqlClauseWhereTitulosCredito(dadosFinParametro, aliasAtributo: ALIAS_ATRIBUTO_FT_TIPO);
 
             // "),0))" closes the SUM subquery, the COALESCE and the outer parenthesis, in that
             // order. The alias is the column name that the outer query reads.
@@ -239,7 +239,7 @@ namespace MelveLin.Application.Fabrica.Renault
                                                             AND FT.CLIENTE ";
 
             string clauseLimiteGrupo = MontaSqlClauseWhereCliente(dadosFinParametro.UtilizarLimiteGrupo);
-            string clauseTitulosCreditoTipos = MontaSqlClauseWhereTitulosCredito(dadosFinParametro, field: ALIAS_ATRIBUTO_FT_TIPO);
+            string clauseTitulosCreditoTipos = MontaSqlClauseWhereTitulosCredito(dadosFinParametro, aliasAtributo: ALIAS_ATRIBUTO_FT_TIPO);
 
             return sql + clauseLimiteGrupo + clauseTitulosCreditoTipos + "),0)) ValorAAbaterDevolucoes";
         }
@@ -265,7 +265,7 @@ namespace MelveLin.Application.Fabrica.Renault
                                                                     AND FT.CLIENTE ";
 
             string clauseLimiteGrupo = MontaSqlClauseWhereCliente(dadosFinParametro.UtilizarLimiteGrupo);
-            string clauseTitulosCreditoTipos = MontaSqlClauseWhereTitulosCredito(dadosFinParametro, field: ALIAS_ATRIBUTO_FT_TIPO);
+            string clauseTitulosCreditoTipos = MontaSqlClauseWhereTitulosCredito(dadosFinParametro, aliasAtributo: ALIAS_ATRIBUTO_FT_TIPO);
 
             return sql + clauseLimiteGrupo + clauseTitulosCreditoTipos + "),0)) ValorTitulosComPagamentoParcial";
         }
@@ -329,7 +329,7 @@ namespace MelveLin.Application.Fabrica.Renault
             sqlEmAberto += " AND CCO.CLIENTE ";
 
             string clauseLimiteGrupo = MontaSqlClauseWhereCliente(dadosFinParametro.UtilizarLimiteGrupo);
-            string clauseTitulosCreditoTipos = MontaSqlClauseWhereTitulosCredito(dadosFinParametro, field: ALIAS_ATRIBUTO_FT_TIPO);
+            string clauseTitulosCreditoTipos = MontaSqlClauseWhereTitulosCredito(dadosFinParametro, aliasAtributo: ALIAS_ATRIBUTO_FT_TIPO);
 
             return sqlEmAberto + clauseLimiteGrupo + clauseTitulosCreditoTipos + " ),0)) " + alias;
         }
@@ -359,7 +359,7 @@ namespace MelveLin.Application.Fabrica.Renault
                                                                AND FT.CLIENTE ";
 
             string clauseLimiteGrupo = MontaSqlClauseWhereCliente(dadosFinParametro.UtilizarLimiteGrupo);
-            string clauseTitulosCreditoTipos = MontaSqlClauseWhereTitulosCredito(dadosFinParametro, field: ALIAS_ATRIBUTO_FT_TIPO);
+            string clauseTitulosCreditoTipos = MontaSqlClauseWhereTitulosCredito(dadosFinParametro, aliasAtributo: ALIAS_ATRIBUTO_FT_TIPO);
 
             return sql + clauseLimiteGrupo + clauseTitulosCreditoTipos + "),0)) ValorTotalPagamentoParcial";
         }
@@ -399,7 +399,7 @@ namespace MelveLin.Application.Fabrica.Renault
                                                                          AND CCO.CLIENTE ";
 
             string clauseLimiteGrupo = MontaSqlClauseWhereCliente(dadosFinParametro.UtilizarLimiteGrupo);
-            string clauseTitulosCreditoTipos = MontaSqlClauseWhereTitulosCredito(dadosFinParametro, field: ALIAS_ATRIBUTO_FT_TIPO);
+            string clauseTitulosCreditoTipos = MontaSqlClauseWhereTitulosCredito(dadosFinParametro, aliasAtributo: ALIAS_ATRIBUTO_FT_TIPO);
 
             return sql + clauseLimiteGrupo + clauseTitulosCreditoTipos + "),0)) ValorAAbaterRefAVeiculosPorFinTitPag";
         }
@@ -430,7 +430,7 @@ namespace MelveLin.Application.Fabrica.Renault
                                                           AND FT.CLIENTE ";
 
             string clauseLimiteGrupo = MontaSqlClauseWhereCliente(dadosFinParametro.UtilizarLimiteGrupo);
-            string clauseTitulosCreditoTipos = MontaSqlClauseWhereTitulosCredito(dadosFinParametro, field: ALIAS_ATRIBUTO_FT_TIPO);
+            string clauseTitulosCreditoTipos = MontaSqlClauseWhereTitulosCredito(dadosFinParametro, aliasAtributo: ALIAS_ATRIBUTO_FT_TIPO);
 
             return sql + clauseLimiteGrupo + clauseTitulosCreditoTipos + "),0)) ValorTitulosVencidos";
         }

@@ -44,7 +44,7 @@ namespace MelveLin.Application.Fabrica.Renault
                 {
                     Empresa = pFiltro.Empresa,
                     Revenda = pFiltro.Revenda,
-                    Processo = EnumListaProcessos.INTEGRACAO_FLASH,
+                    Processo = EnumListaProcessos.RenaultPlrApi,
                     Operacao = 5,
                     Descricao = $"Erro no processo de transmissão da Carga de Veículo do PLR Api Renault."
                 }
@@ -189,7 +189,7 @@ namespace MelveLin.Application.Fabrica.Renault
                 {
                     Empresa = pFiltro.Empresa,
                     Revenda = pFiltro.Revenda,
-                    Processo = EnumListaProcessos.INTEGRACAO_FLASH,
+                    Processo = EnumListaProcessos.RenaultPlrApi,
                     Operacao = 6,
                     Descricao = $"Erro no processo de transmissão da Carga de Ordem de Serviço do PLR Api Renault."
                 }
@@ -319,7 +319,7 @@ namespace MelveLin.Application.Fabrica.Renault
                 {
                     Empresa = pFiltro.Empresa,
                     Revenda = pFiltro.Revenda,
-                    Processo = EnumListaProcessos.INTEGRACAO_FLASH,
+                    Processo = EnumListaProcessos.RenaultPlrApi,
                     Operacao = 7,
                     Descricao = $"Erro no processo de transmissão da Carga Limite de Crédito do PLR Api Renault."
                 }

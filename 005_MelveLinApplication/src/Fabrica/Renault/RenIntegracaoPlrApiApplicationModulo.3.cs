@@ -23,7 +23,7 @@ namespace MelveLin.Application.Fabrica.Renault
         /// </summary>
         public async Task RodarCargaLimiteCreditoAsync(PlrApiCargaLimiteCreditoRequest pFiltro)
         {
-            var operacao = (int)EnumListaOperacoesPlrApi.PlrApiRenCargaLimiteCreditoAtual;
+            var operacao = (int)EnumListaOperacoesRenaultPlrApi.CargaLimiteCredito;
             try
             {
                 var parametros = RetornaPlrApiParametros(pFiltro.Empresa, pFiltro.Revenda);
@@ -118,7 +118,7 @@ namespace MelveLin.Application.Fabrica.Renault
                     Revenda = pFiltro.Revenda,
                     Operacao = operacao,
                     Descricao = "Erro no Processo"
-                }, exception: ex);
+                }, excecao: ex);
             }
         }
 
@@ -141,8 +141,8 @@ namespace MelveLin.Application.Fabrica.Renault
                 {
                     Empresa = pFiltro.Empresa,
                     Revenda = pFiltro.Revenda,
-                    Processo = EnumListaProcessos.PlrApi,
-                    Operacao = (int)EnumListaOperacoesPlrApi.PlrApiRenCargaLimiteCreditoAtual,
+                    Processo = EnumListaProcessos.RenaultPlrApi,
+                    Operacao = (int)EnumListaOperacoesRenaultPlrApi.CargaLimiteCredito,
                     Descricao = "Erro durante a carga inicial de Limite de Crédito do PLR Api Renault."
                 }, ex);
                 // Rollback comes after the log write, and the exception is rethrown so the load
@@ -156,7 +156,7 @@ namespace MelveLin.Application.Fabrica.Renault
         #region PlrApi Pedido Exportar
         public async Task<string> PedidoExportarAsync(PlrApiExportarPedidosRequest pFiltro, IFormFile file)
         {
-            var operacao = (int)EnumListaOperacoesPlrApi.PlrApiRenPedidosExportar;
+            var operacao = (int)EnumListaOperacoesRenaultPlrApi.PedidoExportar;
             try
             {
                 // Valida se a revenda/empresa utiliza PLR API
@@ -261,7 +261,7 @@ namespace MelveLin.Application.Fabrica.Renault
                         {
                             Empresa = pFiltro.Empresa,
                             Revenda = pFiltro.Revenda,
-                            Processo = EnumListaProcessos.PlrApi,
+                            Processo = EnumListaProcessos.RenaultPlrApi,
                             Operacao = operacao,
                             Descricao = "Erro ao processar pedido [" + pedidoMuvstok.CodigoPedido + "]"
                         }, ex);
@@ -292,7 +292,7 @@ namespace MelveLin.Application.Fabrica.Renault
                 {
                     Empresa = pFiltro.Empresa,
                     Revenda = pFiltro.Revenda,
-                    Processo = EnumListaProcessos.PlrApi,
+                    Processo = EnumListaProcessos.RenaultPlrApi,
                     Operacao = operacao,
                     Descricao = "Não foi possível executar o processo."
                 }, ex);
@@ -304,7 +304,7 @@ namespace MelveLin.Application.Fabrica.Renault
         // Busca e processa transferências Muvstok
         public async Task<string> PedidoExportarRealocacao(PlrApiTransferenciaFiliaisRequest pFiltro, IFormFile file)
         {
-            var operacao = (int)EnumListaOperacoesPlrApi.PlrApiRenTransferenciasFiliais;
+            var operacao = (int)EnumListaOperacoesRenaultPlrApi.PedidoExportarRealocacao;
             try
             {
                 // Valida se a revenda/empresa utiliza PLR API
@@ -385,7 +385,7 @@ namespace MelveLin.Application.Fabrica.Renault
                 {
                     Empresa = pFiltro.Empresa,
                     Revenda = pFiltro.Revenda,
-                    Processo = EnumListaProcessos.PlrApi,
+                    Processo = EnumListaProcessos.RenaultPlrApi,
                     Operacao = operacao,
                     Descricao = "Não foi possível executar o processo."
                 }, ex);

@@ -177,7 +177,7 @@ namespace MelveLin.Application.Fabrica.Renault
 
                 plrPedidoId = $"PT{proximoNumPedido}";
             }
-            else if (origem == OrigemPedidoPlr.Api)
+            else if (origem == OrigemPedidoPlr.API)
             {
                 plrPedidoId = $"PA{pedido.CodigoPedido}";
             }

@@ -152,7 +152,7 @@ namespace MelveLin.Application.Fabrica.Renault
                 {
                     Empresa = pFiltro.Empresa,
                     Revenda = pFiltro.Revenda,
-                    Processo = SisLogModel.EnumListaProcessos.API_MUVSTOK,
+                    Processo = SisLogModel.EnumListaProcessos.RenaultPlrApi,
                     Operacao = 3,
                     Descricao = "Erro no processo de transmissão da Carga Análise do PLR Api Renault.",
                 }, e);
@@ -280,7 +280,7 @@ namespace MelveLin.Application.Fabrica.Renault
                 {
                     Empresa = pFiltro.Empresa,
                     Revenda = pFiltro.Revenda,
-                    Processo = SisLogModel.EnumListaProcessos.API_MUVSTOK,
+                    Processo = SisLogModel.EnumListaProcessos.RenaultPlrApi,
                     Operacao = 4,
                     Descricao = "Erro no processo de transmissão da Carga Notas do PLR Api Renault.",
                 }, e);

@@ -2,10 +2,6 @@ namespace MelveLin.DTO.Models.Fabrica.ObreBex
 {
     public class HadSgSolicitacaoModel : HadSgSolicitacaoBaseModel
     {
-        public int Empresa { get; set; }
-        public int Revenda { get; set; }
-        public int NroOs { get; set; }
-        public int Lancamento { get; set; }
         public string ClaimAdjusterId { get; set; }
         public int CodAutorizacao { get; set; }
         public string Contato { get; set; }

@@ -2,5 +2,6 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
 {
     public class ScaDadosGarantiaProdFatorBaseModel
     {
+        public long IdGarantiaProdFator { get; set; }
     }
 }

@@ -2,7 +2,6 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
 {
     public class ScaDadosGarantiaProdFatorModel : ScaDadosGarantiaProdFatorBaseModel
     {
-        public long IdGarantiaProdFator { get; set; }
         public long IdGarantia { get; set; }
         public decimal PercentualPeca { get; set; }
         public decimal PercentualServico { get; set; }

@@ -13,6 +13,5 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
         public int NroSolicitacao { get; set; }
         public double? VlrUnitario { get; set; }
         public char Tipo { get; set; }
-        public long IdGarantiaProduto { get; set; }
     }
 }

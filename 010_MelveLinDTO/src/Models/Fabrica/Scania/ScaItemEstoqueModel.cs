@@ -2,8 +2,6 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
 {
     public class ScaItemEstoqueModel : ScaItemEstoqueBaseModel
     {
-        public int Empresa { get; set; }
-        public int ItemEstoque { get; set; }
         public decimal AliqCofins { get; set; }
         public decimal AliqPis { get; set; }
         public int CodMargemContr { get; set; }

@@ -2,5 +2,6 @@ namespace MelveLin.DTO.Requests.Fabrica.Scania
 {
     public class ScaDadosGarantiaProdutosBaseModel
     {
+        public long IdGarantiaProduto { get; set; }
     }
 }

@@ -150,7 +150,7 @@ namespace MelveLin.Services.Fabrica.Renault.RenIntegracaoPlrApi
                     Empresa = empresa,
                     Revenda = revenda,
                     Descricao = "Erro na execução do serviço agendado",
-                }, ex: ex);
+                }, excecao: ex);
             }
         }
 
