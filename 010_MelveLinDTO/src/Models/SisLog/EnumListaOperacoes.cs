@@ -28,5 +28,29 @@ namespace MelveLin.DTO.Models.SisLog
         /// as the Hooks operation of their lists (1).
         /// </summary>
         public const int AcessoFontesExternas = (int)EnumListaOperacoesOpenBanking.Hooks;
+
+        /// <summary>
+        /// Names the callers use for the codes of EnumOperacaoLog/EnumOperacoes: insertion 1, select 2,
+        /// change 3, deletion 4.
+        /// </summary>
+        public const int INCLUSAO = (int)EnumOperacaoLog.Insercao;
+        public const int OPE_INCLUSAO = INCLUSAO;
+        public const int CONSULTA = Select;
+        public const int consulta = Select;
+        public const int OPE_SELECAO = Select;
+        public const int ALTERACAO = Alterar;
+        public const int OPE_ATUALIZACAO = EnumOperacoes.ATUALIZACAO;
+        public const int Delecao = EnumOperacoes.Delete;
+
+        /// <summary>
+        /// A message received over WebSocket and passed on to the hub, coded as the Handler
+        /// operation of the WebSocket lists (processing of the received messages, 2).
+        /// </summary>
+        public const int EnvioMensagemHub = (int)EnumListaOperacoesOpenBanking.Handler;
+
+        // codes made out: no file shows them; set to the database's values
+        public const int OPE_PROCESSAMENTO = 5;
+        public const int SISLOG_OPERACAO_EXCECAO = 6;
+        public const int DesmembraSimulacao = 7;
     }
 }

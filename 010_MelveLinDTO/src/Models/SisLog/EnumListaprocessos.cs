@@ -201,6 +201,109 @@ namespace MelveLin.DTO.Models.SisLog
         /// </summary>
         ProcessosFabricaLorneren_IntegracaoLorneren = Lorneren,
 
+        /// <summary>
+        /// Names the callers use for processes listed above.
+        /// </summary>
+        [Description("Lorneren Digital-Service")]
+        AAP_DIGITAL_APPOINTMENT = Lorneren,
+        [Description("Integração Uber")]
+        INTEGRACAO_UBER = Uber,
+        [Description("Integração Uber")]
+        Parceria_Uber = Uber,
+        [Description("Integração Renault PLR Api")]
+        PlrApi = RenaultPlrApi,
+        [Description("Scania-Scrm")]
+        Fabrica_Scania_Scrm_ClienteEnvio = ScaniaScrm,
+        [Description("Scania-WHI")]
+        ServicoWHI = ScaniaWHI,
+        [Description("Scania-Digital Dealer")]
+        ApagarAgendamentoDD = ScaniaDD,
+        [Description("Conta Digital Integrada")]
+        _StoneOpenBanking = ContaDigitalIntegrada,
+        [Description("Conciliação Conta Lorneren 2R")]
+        LornerenConciliacaoContaLorneren = ConciliacaoContaLorneren2R,
+        [Description("Garantia Clara-RENNOTIA")]
+        SGGarantiaClara = GarantiaClaraRennotia,
+        [Description("Integração Leads RENNOTIA")]
+        INTEGRACAO_FABRICA_RENNOTIA_LEADS = IntegracaoLeadsRennotia,
+        [Description("Integração BeltaroPromo")]
+        BeltaroPromoMotor = BeltaroPromo,
+        [Description("Peças")]
+        Peca = Pecas,
+
+        // codes made out: no file shows them; set to the database's values
+        [Description("Financeiro")]
+        Financeiro = 69,
+
+        [Description("Financeiro Stone")]
+        _FinStone = 70,
+
+        [Description("Cobrança")]
+        FinCobranca = 71,
+
+        [Description("Recebimento por maquinetas")]
+        FinReceberMaquinetas = 72,
+
+        [Description("Integração Contábil")]
+        IntegracaoContabil = 73,
+
+        [Description("Tomada de orçamento")]
+        TOMADAORCAMENTO = 74,
+
+        [Description("Seleção de peças")]
+        SelecaoDePecas = 75,
+
+        [Description("Manutenção de dados SPP - inclusão de item")]
+        PECAS_MANUTENCAO_DADOS_SPP_INSERTITEM = 76,
+
+        [Description("Faturamento de peças")]
+        FATURAMENTO_PECAS = 77,
+
+        [Description("Orçamento")]
+        Orcamento = 78,
+
+        [Description("Acerto de estoque")]
+        j_AcertaEstoque = 79,
+
+        [Description("Atualização de saldos")]
+        AtualizarSaldos = 80,
+
+        [Description("Oficina")]
+        OFICINA = 81,
+
+        [Description("Oficina - abertura de ordem de serviço")]
+        OFICINA_ABRIR_ORDERM_DE_SERVICO = 82,
+
+        [Description("ASP.NET Core")]
+        ASPNETCore = 83,
+
+        [Description("Sem referência")]
+        Sem_Referencia = 84,
+
+        [Description("Job")]
+        JOB = 85,
+
+        [Description("Notificações PopUp Hub")]
+        NotificationPopUpHub = 86,
+
+        [Description("Integração Mobile Scania")]
+        Integracao_Mobile_Scania = 87,
+
+        [Description("Scania OS")]
+        SCANIA_OS = 88,
+
+        [Description("Jornal protocolado WHI")]
+        JornalProtocolado = 89,
+
+        [Description("Consulta de leads")]
+        CONLEAD = 90,
+
+        [Description("Integração Flash")]
+        INTEGRACAO_FLASH = 91,
+
+        [Description("API Muvstok")]
+        API_MUVSTOK = 92,
+
 
     }
 }
