@@ -138,7 +138,7 @@ namespace MelveLin.Fabrica.ObreBex.Modulo
 			{
 				// Wraps any database error, including a key change blocked by a foreign key, and
 				// appends the full inner exception text to the message.
-				throw new BeltaroException("Erro ao atualizar registro na tabela 'HAD_SG_CAPA'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), MensagemAmigavel: "");
+				throw new BeltaroException("Erro ao atualizar registro na tabela 'HAD_SG_CAPA'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), "");
 			}
 		}
 

@@ -162,7 +162,7 @@ namespace MelveLin.Fabrica.ObreBex.Modulo
 			{
 				// Errors are rethrown as BeltaroException with the inner exception text appended,
 				// so no update failure escapes unwrapped.
-				throw new BeltaroException("Erro ao atualizar registro na tabela 'HAD_SG_ITEM'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), MensagemAmigavel: "");
+				throw new BeltaroException("Erro ao atualizar registro na tabela 'HAD_SG_ITEM'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), "");
 			}
 		}
 

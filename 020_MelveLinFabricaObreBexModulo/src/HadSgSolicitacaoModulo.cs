@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using MelveLin.DTO.Models;
+using MelveLin.DTO.Models.Fabrica.GM;
 using MelveLin.DTO.Models.Fabrica.ObreBex;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;

@@ -97,7 +97,7 @@ using System;
  			}
  			catch (Exception ex)
  			{
- 				throw new BeltaroException(ex, "Erro ao atualizar registro na tabela 'VWB_MONTADORA_ASSIST_TECNICA'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), userMessage: ex.Message);
+ 				throw new BeltaroException(ex, "Erro ao atualizar registro na tabela 'VWB_MONTADORA_ASSIST_TECNICA'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), ex.Message);
  			}
  		}
  		
@@ -118,7 +118,7 @@ using System;
   			}
   			catch (Exception ex)
   			{
-  				throw new BeltaroException(ex, "Erro ao excluir registro na tabela 'VWB_MONTADORA_ASSIST_TECNICA'." + ex.ToString(), userMessage: ex.Message);
+  				throw new BeltaroException(ex, "Erro ao excluir registro na tabela 'VWB_MONTADORA_ASSIST_TECNICA'." + ex.ToString(), ex.Message);
   			}
  		}
 		

@@ -92,7 +92,7 @@ using System;
  			}
  			catch (Exception ex)
  			{
- 				throw new BeltaroException(ex, "Erro ao atualizar registro na tabela 'VWB_MOTIVO_INCOMING_ORDER'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), userMessage: ex.Message);
+ 				throw new BeltaroException(ex, "Erro ao atualizar registro na tabela 'VWB_MOTIVO_INCOMING_ORDER'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), ex.Message);
  			}
  		}
  		
@@ -111,7 +111,7 @@ using System;
   			}
   			catch (Exception ex)
   			{
-  				throw new BeltaroException(ex, "Erro ao excluir registro na tabela 'VWB_MOTIVO_INCOMING_ORDER'." + ex.ToString(), userMessage: ex.Message);
+  				throw new BeltaroException(ex, "Erro ao excluir registro na tabela 'VWB_MOTIVO_INCOMING_ORDER'." + ex.ToString(), ex.Message);
   			}
  		}
 		

@@ -162,7 +162,7 @@ namespace MelveLin.Fabrica.VW.Modulo
 			}
 			catch (Exception ex)
 			{
-				throw new BeltaroException(ex, "Erro ao atualizar registro na tabela 'VWB_PEDIDO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), userMessage: ex.Message);
+				throw new BeltaroException(ex, "Erro ao atualizar registro na tabela 'VWB_PEDIDO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), ex.Message);
 			}
 		}
 
@@ -208,7 +208,7 @@ namespace MelveLin.Fabrica.VW.Modulo
             }
             catch (Exception ex)
             {
-                throw new BeltaroException(ex, "Erro ao atualizar registro na tabela 'VWB_PEDIDO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), userMessage: ex.Message);
+                throw new BeltaroException(ex, "Erro ao atualizar registro na tabela 'VWB_PEDIDO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), ex.Message);
             }
         }
 		
@@ -240,7 +240,7 @@ namespace MelveLin.Fabrica.VW.Modulo
             }
             catch (Exception ex)
             {
-                throw new BeltaroException(ex, "Erro ao excluir registro na tabela 'VWB_PEDIDO'." + ex.ToString(), userMessage: ex.Message);
+                throw new BeltaroException(ex, "Erro ao excluir registro na tabela 'VWB_PEDIDO'." + ex.ToString(), ex.Message);
             }
         }
     }

@@ -26,7 +26,7 @@ namespace MelveLin.Fabrica.VW.Modulo
         {
             // Oracle and the other database need different date literal syntax, so the dialect is
             // chosen once and reused for every date written into the SQL text.
-            TipoBanco banco = base.DbContext.IsOracle() ? TipoBanco.Oracle : TipoBanco.Beltaro ;
+            TipoBanco banco = base.DbContext.IsOracle() ? TipoBanco.Oracle : TipoBanco.SqlServer ;
             string comando = "";
 
             if(!filtro.Chassi.IsNullOrEmpty())
@@ -245,7 +245,7 @@ namespace MelveLin.Fabrica.VW.Modulo
 
 		public List<WvVeiculoRecebimentoModel> ListaVeiculos(int empresa, int revenda, DateTime dataInicial)
 		{
-			TipoBanco banco = base.DbContext.IsOracle() ? TipoBanco.Oracle : TipoBanco.Beltaro;
+			TipoBanco banco = base.DbContext.IsOracle() ? TipoBanco.Oracle : TipoBanco.SqlServer;
 
 			// Lists new vehicles (NOVO_USADO 'N') of the company that entered strictly after the
 			// start date and have no arrival record yet for this empresa and revenda. Because

@@ -158,7 +158,7 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
             }
 
             // Reached only when the listing itself comes back null, reported with HTTP status 412.
-            throw new BeltaroException("Não exitem Histórico Movimentos cadastrados", httpStatus: 412);
+            throw new BeltaroException("Não exitem Histórico Movimentos cadastrados", httpCode: 412);
         }
     }
 }

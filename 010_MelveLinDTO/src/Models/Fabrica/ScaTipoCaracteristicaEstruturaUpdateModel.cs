@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Fabrica
 {
     public class ScaTipoCaracteristicaEstruturaUpdateModel
     {
-        public string NovosDadosRegistro { get; set; }
-        public string IdentificadorRegistro { get; set; }
+        public ScaTipoCaracteristicaModel NovosDadosRegistro { get; set; }
+        public ScaTipoCaracteristicaBaseModel IdentificadorRegistro { get; set; }
     }
 }

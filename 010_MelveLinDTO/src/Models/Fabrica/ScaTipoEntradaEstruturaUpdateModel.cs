@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Fabrica
 {
     public class ScaTipoEntradaEstruturaUpdateModel
     {
-        public string NovosDadosRegistro { get; set; }
-        public string IdentificadorRegistro { get; set; }
+        public ScaTipoEntradaModel NovosDadosRegistro { get; set; }
+        public ScaTipoEntradaBaseModel IdentificadorRegistro { get; set; }
     }
 }

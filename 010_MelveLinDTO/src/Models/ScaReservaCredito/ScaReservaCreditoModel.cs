@@ -6,7 +6,6 @@ namespace MelveLin.DTO.Models.ScaReservaCredito
         public DateTime DataConfirmacao { get; set; }
         public DateTime DataReserva { get; set; }
         public char Situacao { get; set; }
-        public string Contato { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
     }

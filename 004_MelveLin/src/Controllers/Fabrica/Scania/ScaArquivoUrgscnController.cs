@@ -32,7 +32,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception ex)
             {
-                var erroModel = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erroModel = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 // When the mapped error carries no status code, the response falls back to 500 and
                 // the body is the error's value.
                 return StatusCode(erroModel.StatusCode.GetValueOrDefault((int)System.Net.HttpStatusCode.InternalServerError), erroModel.Value);

@@ -42,7 +42,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception ex)
             {
-                var erroModel = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erroModel = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 // Any exception becomes a response whose status comes from the mapped error, or
                 // 500 when that error has none.
                 return StatusCode(erroModel.StatusCode.GetValueOrDefault((int)System.Net.HttpStatusCode.InternalServerError), erroModel.Value);
@@ -65,7 +65,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception ex)
             {
-                var erroModel = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erroModel = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erroModel.StatusCode.GetValueOrDefault((int)System.Net.HttpStatusCode.InternalServerError), erroModel.Value);
             }
         }
@@ -86,7 +86,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception ex)
             {
-                var erroModel = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erroModel = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erroModel.StatusCode.GetValueOrDefault((int)System.Net.HttpStatusCode.InternalServerError), erroModel.Value);
             }
         }
@@ -105,7 +105,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception ex)
             {
-                var erroModel = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erroModel = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erroModel.StatusCode.GetValueOrDefault((int)System.Net.HttpStatusCode.InternalServerError), erroModel.Value);
             }
         }
@@ -124,7 +124,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception ex)
             {
-                var erroModel = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erroModel = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erroModel.StatusCode.GetValueOrDefault((int)System.Net.HttpStatusCode.InternalServerError), erroModel.Value);
             }
         }
@@ -145,7 +145,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception ex)
             {
-                var erroModel = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erroModel = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erroModel.StatusCode.GetValueOrDefault((int)System.Net.HttpStatusCode.InternalServerError), erroModel.Value);
             }
         }

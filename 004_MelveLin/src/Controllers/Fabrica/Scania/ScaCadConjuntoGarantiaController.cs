@@ -40,7 +40,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception ex)
             {
-                var erroModel = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erroModel = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erroModel.StatusCode.GetValueOrDefault((int)System.Net.HttpStatusCode.InternalServerError), erroModel.Value);
             }
         }
@@ -57,7 +57,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception ex)
             {
-                var erroModel = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erroModel = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erroModel.StatusCode.GetValueOrDefault((int)System.Net.HttpStatusCode.InternalServerError), erroModel.Value);
             }
         }
@@ -76,7 +76,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception ex)
             {
-                var erroModel = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erroModel = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 // A duplicate is recognised only by this text inside the exception message, so a
                 // message worded differently or in another language falls through to the general
                 // mapping.
@@ -104,7 +104,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception ex)
             {
-                var erroModel = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erroModel = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erroModel.StatusCode.GetValueOrDefault((int)System.Net.HttpStatusCode.InternalServerError), erroModel.Value);
             }
         }
@@ -122,7 +122,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
         	}
         	catch(Exception ex)
         	{
-        		var erroModel = ExceptionManager.RetornaMensagemDeErro(ex);
+        		var erroModel = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
         		return StatusCode(erroModel.StatusCode.GetValueOrDefault((int)System.Net.HttpStatusCode.InternalServerError), erroModel.Value);
         	}
         }

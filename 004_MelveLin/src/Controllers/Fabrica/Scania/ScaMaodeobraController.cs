@@ -12,7 +12,7 @@ using Microsoft.Extensions.Configuration.UserSecrets;
 using System.Transactions;
 using MelveLin.Geral.Compartilhado;
 using MelveLin.DTO.Models.CRM;
-using static MelveLin.Fabrica.Scania.Modulos.ScaMaodeobraModulo;
+using static MelveLin.Fabrica.Ixrano.Modulos.ScaMaodeobraModulo;
 
 namespace MelveLin.Controllers.Fabrica.Scania
 {

@@ -12,7 +12,7 @@ using System.Transactions;
 using MelveLin.Geral.Compartilhado;
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Models.CRM;
-using static MelveLin.Fabrica.Scania.Modulos.ScaMaodeobraModulo;
+using static MelveLin.Fabrica.Ixrano.Modulos.ScaMaodeobraModulo;
 
 namespace MelveLin.Controllers.Fabrica.Scania
 {

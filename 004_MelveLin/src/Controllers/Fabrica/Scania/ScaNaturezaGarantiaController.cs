@@ -12,7 +12,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using System.Net;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.DTO.Requests.Comum.ConsultasGenerica;
 
 namespace MelveLin.Controllers.Fabrica.Scania
 {

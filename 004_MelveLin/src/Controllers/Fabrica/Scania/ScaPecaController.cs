@@ -33,7 +33,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception e)
             {
-                var retorno = ExceptionManager.RetornaMensagemDeErro(e);
+                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
 
                 // A null StatusCode from the handler becomes 500, so an unclassified exception
                 // never surfaces as success.

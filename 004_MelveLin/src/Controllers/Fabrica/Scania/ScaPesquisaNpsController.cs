@@ -1,8 +1,6 @@
 using MelveLin.Application.Fabrica.Scania.Services;
-using MelveLin.Controllers.Base;
 using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
-using MelveLin.DTO.ViewModels.Fabrica.Scania;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Atributos;
 using MelveLin.Utils.Excel;

@@ -45,7 +45,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception e)
             {
-                var retorno = ExceptionManager.RetornaMensagemDeErro(e);
+                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
             }
         }
@@ -67,7 +67,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception e)
             {
-                var retorno = ExceptionManager.RetornaMensagemDeErro(e);
+                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
             }
         }
@@ -88,7 +88,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception e)
             {
-                var retorno = ExceptionManager.RetornaMensagemDeErro(e);
+                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
             }
         }
@@ -108,7 +108,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception e)
             {
-                var retorno = ExceptionManager.RetornaMensagemDeErro(e);
+                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
             }
         }
@@ -130,7 +130,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception e)
             {
-                var retorno = ExceptionManager.RetornaMensagemDeErro(e);
+                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
             }
         }

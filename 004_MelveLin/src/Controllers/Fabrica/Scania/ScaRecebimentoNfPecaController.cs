@@ -39,7 +39,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception e)
             {
-                var retorno = ExceptionManager.RetornaMensagemDeErro(e);
+                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
             }
         }
@@ -61,7 +61,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception e)
             {
-                var retorno = ExceptionManager.RetornaMensagemDeErro(e);
+                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
             }
         }
@@ -82,7 +82,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception e)
             {
-                var retorno = ExceptionManager.RetornaMensagemDeErro(e);
+                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
             }
         }
@@ -100,7 +100,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception e)
             {
-                var retorno = ExceptionManager.RetornaMensagemDeErro(e);
+                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
             }
         }
@@ -119,7 +119,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception e)
             {
-                var retorno = ExceptionManager.RetornaMensagemDeErro(e);
+                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
             }
         }
@@ -142,7 +142,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             }
             catch (Exception e)
             {
-                var retorno = ExceptionManager.RetornaMensagemDeErro(e);
+                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
             }
         }

@@ -2,7 +2,6 @@ using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.Controllers;
 using MelveLin.DTO.Models.ScaReservaCredito;
 using MelveLin.ExceptionManager;
-using MelveLin.Infra.Session;
 using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Scania.Modulos;
-using MelveLin.Infra.Session;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;
 using System;

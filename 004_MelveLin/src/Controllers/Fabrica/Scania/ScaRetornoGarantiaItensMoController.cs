@@ -2,7 +2,6 @@ using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
-using MelveLin.Infra.Session;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;
 using System;

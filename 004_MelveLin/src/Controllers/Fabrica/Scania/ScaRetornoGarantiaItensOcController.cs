@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
-using MelveLin.DTO.Shared;
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.ExceptionManager;
 

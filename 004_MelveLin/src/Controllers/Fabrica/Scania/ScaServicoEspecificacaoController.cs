@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using MelveLin.Application.Fabrica.Scania.Services;
-using MelveLin.Controllers.Shared;
-using MelveLin.Data.Config.Transaction;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;

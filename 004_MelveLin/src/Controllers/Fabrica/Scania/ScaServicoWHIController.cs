@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using MelveLin.Application.Fabrica.Scania.Services;
-using MelveLin.Controllers.Shared;
-using MelveLin.Data.Config.Transaction;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Fabrica.Scania;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MelveLin.Data.Config;
-using MelveLin.Data.Config.Transaction;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
@@ -11,7 +9,6 @@ using MelveLin.DTO.Requests.SisLog;
 using MelveLin.DTO.Results.SisLog;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
-using MelveLin.Geral.Compartilhado.Extentions;
 using MelveLin.SisLog.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

@@ -1,6 +1,5 @@
 #region Bibliotecas
 using MelveLin.Fabrica.Ixrano.Modulos;
-using MelveLin.Controllers.Utils;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.Geral.Modulos;
@@ -10,7 +9,6 @@ using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Collections.Generic;
 using MelveLin.Fabrica.Scania.Modulos;
-using MelveLin.Seguranca.Middlewares;
 using MelveLin.Utils;
 #endregion
 

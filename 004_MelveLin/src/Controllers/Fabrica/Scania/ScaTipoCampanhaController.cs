@@ -1,6 +1,5 @@
 #region Bibliotecas
 using MelveLin.Application.Fabrica.Scania.Services;
-using MelveLin.Controllers.Utils;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Http;

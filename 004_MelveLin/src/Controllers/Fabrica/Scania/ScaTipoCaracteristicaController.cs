@@ -5,9 +5,7 @@ using System.Collections.Generic;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.Application.Fabrica.Scania.Services;
-using MelveLin.Seguranca.Middlewares;
 using MelveLin.Utils;
-using MelveLin.Controllers.Utils;
 #endregion
 
 namespace MelveLin.Controllers.Fabrica.Scania

@@ -6,7 +6,6 @@ using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
 using Microsoft.AspNetCore.Mvc;
-using MelveLin.Geral.Compartilhado.Controllers;
 
 namespace MelveLin.Controllers.Fabrica.Scania
 {

@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
 {
     public class ScaItemEstoqueEstruturaUpdateModel
     {
-        public string NovosDadosRegistro { get; set; }
-        public string IdentificadorRegistro { get; set; }
+        public ScaItemEstoqueModel NovosDadosRegistro { get; set; }
+        public ScaItemEstoqueBaseModel IdentificadorRegistro { get; set; }
     }
 }

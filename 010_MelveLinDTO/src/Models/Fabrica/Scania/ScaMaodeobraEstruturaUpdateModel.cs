@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
 {
     public class ScaMaodeobraEstruturaUpdateModel
     {
-        public string NovosDadosRegistro { get; set; }
-        public string IdentificadorRegistro { get; set; }
+        public ScaMaodeobraModel NovosDadosRegistro { get; set; }
+        public ScaMaodeobraBaseModel IdentificadorRegistro { get; set; }
     }
 }

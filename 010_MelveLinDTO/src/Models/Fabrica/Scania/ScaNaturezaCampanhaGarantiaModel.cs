@@ -7,7 +7,6 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
         public char Ativo { get; set; }
         public char Autorizacao { get; set; }
         public int Empresa { get; set; }
-        public string Natureza { get; set; }
         public int Revenda { get; set; }
     }
 }

@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
 {
     public class ScaOrdemServicoMotoristaEstruturaUpdateModel
     {
-        public string NovosDadosRegistro { get; set; }
-        public string IdentificadorRegistro { get; set; }
+        public ScaOrdemServicoMotoristaModel NovosDadosRegistro { get; set; }
+        public ScaOrdemServicoMotoristaBaseModel IdentificadorRegistro { get; set; }
     }
 }

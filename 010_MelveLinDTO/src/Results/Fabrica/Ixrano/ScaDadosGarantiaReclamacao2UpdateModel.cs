@@ -8,7 +8,7 @@ namespace MelveLin.DTO.Results.Fabrica.Ixrano
     /// </summary>
     public class ScaDadosGarantiaReclamacao2UpdateModel : ScaDadosGarantiaReclamacao2IdModel
     {
-        public int OriginalIdGarantiaReclama2 { get; set; }
+        public long OriginalIdGarantiaReclama2 { get; set; }
 
         public ScaDadosGarantiaReclamacao2UpdateModel(ScaDadosGarantiaReclamacao2IdModel registroBase, ScaDadosGarantiaReclamacao2BaseModel registroOriginal)
         {

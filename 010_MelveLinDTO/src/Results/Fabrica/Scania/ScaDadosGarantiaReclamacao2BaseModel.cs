@@ -2,6 +2,6 @@ namespace MelveLin.DTO.Results.Fabrica.Scania
 {
     public class ScaDadosGarantiaReclamacao2BaseModel
     {
-        public int IdGarantiaReclama2 { get; set; }
+        public long IdGarantiaReclama2 { get; set; }
     }
 }

@@ -11,7 +11,6 @@ namespace MelveLin.DTO.Results.Fabrica.Scania
         public string ExtensaoGarantia { get; set; }
         public int IdFalha { get; set; }
         public int IdGarantia { get; set; }
-        public int IdGarantiaReclama2 { get; set; }
         public int IdGrupoDefeito { get; set; }
         public string KmGuincho { get; set; }
         public string KmPickup { get; set; }

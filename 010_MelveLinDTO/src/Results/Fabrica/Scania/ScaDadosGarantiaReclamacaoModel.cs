@@ -9,7 +9,6 @@ namespace MelveLin.DTO.Results.Fabrica.Scania
         public string DescricaoLaudo { get; set; }
         public int IdCgarantia { get; set; }
         public int IdGarantia { get; set; }
-        public int IdGarantiaReclama { get; set; }
         public int IdNaturezaGarantia { get; set; }
         public int IdTipoCampanha { get; set; }
         public string Laudo { get; set; }

@@ -30,7 +30,7 @@ namespace MelveLin.Controllers.Fabrica.Selrozo.Relatorios
             catch (Exception ex)
             {
                 // A null status code from the exception mapping falls back to 500.
-                var exceptionResult = ExceptionManager.RetornaMensagemDeErro(ex);
+                var exceptionResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exceptionResult.StatusCode ?? 500, exceptionResult.Value);
             }
         }
@@ -49,7 +49,7 @@ namespace MelveLin.Controllers.Fabrica.Selrozo.Relatorios
             }
             catch (Exception ex)
             {
-                var exceptionResult = ExceptionManager.RetornaMensagemDeErro(ex);
+                var exceptionResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exceptionResult.StatusCode ?? 500, exceptionResult.Value);
             }
         }
@@ -84,7 +84,7 @@ namespace MelveLin.Controllers.Fabrica.Selrozo.Relatorios
             }
             catch (Exception ex)
             {
-                var exceptionResult = ExceptionManager.RetornaMensagemDeErro(ex);
+                var exceptionResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exceptionResult.StatusCode ?? 500, exceptionResult.Value);
             }
         }

@@ -34,7 +34,7 @@ namespace MelveLin.Controllers.Fabrica.Selrozo.Relatorios
 			}
 			catch (Exception ex)
 			{
-				var exceptionResult = ExceptionManager.RetornaMensagemDeErro(ex);
+				var exceptionResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
 				return StatusCode(exceptionResult.StatusCode ?? 500, exceptionResult.Value);
 			}
 		}
@@ -54,7 +54,7 @@ namespace MelveLin.Controllers.Fabrica.Selrozo.Relatorios
 			}
 			catch (Exception ex)
 			{
-				var exceptionResult = ExceptionManager.RetornaMensagemDeErro(ex);
+				var exceptionResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
 				return StatusCode(exceptionResult.StatusCode ?? 500, exceptionResult.Value);
 			}
         }
@@ -77,7 +77,7 @@ namespace MelveLin.Controllers.Fabrica.Selrozo.Relatorios
 			}
 			catch (Exception ex)
 			{
-				var exceptionResult = ExceptionManager.RetornaMensagemDeErro(ex);
+				var exceptionResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
 				return StatusCode(exceptionResult.StatusCode ?? 500, exceptionResult.Value);
 			}
 		}
@@ -95,7 +95,7 @@ namespace MelveLin.Controllers.Fabrica.Selrozo.Relatorios
 			}
 			catch (Exception ex)
 			{
-				var exceptionResult = ExceptionManager.RetornaMensagemDeErro(ex);
+				var exceptionResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
 				return StatusCode(exceptionResult.StatusCode ?? 500, exceptionResult.Value);
 			}
 		}

@@ -126,7 +126,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 			{
 				// Any failure is rethrown with code 412 and the full inner exception text appended
 				// to the message.
-				throw new BeltaroException("Erro ao atualizar registro na tabela 'SCA_TIPO_FINANCIAMENTO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), errorCode: 412);
+				throw new BeltaroException("Erro ao atualizar registro na tabela 'SCA_TIPO_FINANCIAMENTO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), httpCode: 412);
 			}
 		}
 
@@ -155,7 +155,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 			}
 			catch (Exception ex)
 			{
-				throw new BeltaroException("Erro ao excluir registro na tabela 'SCA_TIPO_FINANCIAMENTO'." + ex.ToString(), errorCode: 412);
+				throw new BeltaroException("Erro ao excluir registro na tabela 'SCA_TIPO_FINANCIAMENTO'." + ex.ToString(), httpCode: 412);
 			}
 		}
 

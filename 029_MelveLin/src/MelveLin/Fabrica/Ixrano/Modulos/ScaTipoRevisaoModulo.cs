@@ -88,7 +88,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 			catch (Exception ex)
 			{
 				// Failures become code 412 with the inner exception text appended.
-				throw new BeltaroException("Erro ao atualizar registro na tabela 'SCA_TIPO_REVISAO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), errorCode: 412);
+				throw new BeltaroException("Erro ao atualizar registro na tabela 'SCA_TIPO_REVISAO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), httpCode: 412);
 			}
 		}
 		public string ExcluiRegistroScaTipoRevisao(int ScaTipo, IDbTransaction transaction = null)
@@ -112,7 +112,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 			}
 			catch (Exception ex)
 			{
-				throw new BeltaroException("Erro ao excluir registro na tabela 'SCA_TIPO_REVISAO'." + ex.ToString(), errorCode: 412);
+				throw new BeltaroException("Erro ao excluir registro na tabela 'SCA_TIPO_REVISAO'." + ex.ToString(), httpCode: 412);
 			}
 		}
 

@@ -146,7 +146,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 			catch (Exception ex)
 			{
 				// Failures are rethrown with code 412 and the inner exception text appended.
-				throw new BeltaroException("Erro ao atualizar registro na tabela 'SCA_TIPO_SERVICO_DESCONTO_PECA'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), errorCode: 412);
+				throw new BeltaroException("Erro ao atualizar registro na tabela 'SCA_TIPO_SERVICO_DESCONTO_PECA'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), httpCode: 412);
 			}
 		}
 
@@ -182,7 +182,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 			}
 			catch (Exception ex)
 			{
-				throw new BeltaroException("Erro ao excluir registro na tabela 'SCA_TIPO_SERVICO_DESCONTO_PECA'." + ex.ToString(), errorCode: 412);
+				throw new BeltaroException("Erro ao excluir registro na tabela 'SCA_TIPO_SERVICO_DESCONTO_PECA'." + ex.ToString(), httpCode: 412);
 			}
 		}
 	}
