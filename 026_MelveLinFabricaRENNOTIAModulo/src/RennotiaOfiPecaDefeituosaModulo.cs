@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
-using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
