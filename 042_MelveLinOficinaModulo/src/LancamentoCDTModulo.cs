@@ -337,7 +337,7 @@ namespace MelveLin.Oficina.Modulo
         public LancamentoCdtInputsVisiveisResponse ObterInputsVisiveis(int empresa, int revenda)
         {
             var query = ObterInputsVisiveisIndustializacaoQuery;
-            var possuiIndustrializacao = DbContext.ExecuteScalar<int>(query, param: new { empresa, revenda });
+            var possuiIndustrializacao = DbContext.ExecuteScalar<int>(query, parameters: new { empresa, revenda });
             var marca = _gerRevendaModulo.ObterMarca(empresa);
             var exibeIndustrializacao = possuiIndustrializacao > 0;
 
@@ -357,7 +357,7 @@ namespace MelveLin.Oficina.Modulo
         private int ObterAnoModelo(int empresa, int revenda, string chassi)
         {
             var query = ObterAnoModeloQuery;
-            var anoModelo = DbContext.ExecuteScalar<int>(query, param: new { empresa, revenda, chassi });
+            var anoModelo = DbContext.ExecuteScalar<int>(query, parameters: new { empresa, revenda, chassi });
 
             return anoModelo;
         }
@@ -375,7 +375,7 @@ namespace MelveLin.Oficina.Modulo
             var query = ObterChassiQuery;
             // A null order number is sent as 0. With no matching order, the chassis comes back
             // null and is returned as is.
-            var chassi = DbContext.ExecuteScalar<string>(query, param: new { empresa, revenda, nroOs = nroOs.GetValueOrDefault() });
+            var chassi = DbContext.ExecuteScalar<string>(query, parameters: new { empresa, revenda, nroOs = nroOs.GetValueOrDefault() });
             var anoModelo = 0;
 
             if (CNPMarcas.VerificaMarca(_gerRevendaModulo.ObterMarca(empresa), "FORD"))

@@ -234,7 +234,7 @@ namespace MelveLin.Oficina.Modulo
             {
                 return "";
             }
-            registro.Id = (long)new FuncoesGerais(DbContext).BuscaProximoNumeroTran(nempresa: 1, nrevenda: 1, tabela: "NORVINO_PROMO_SERVICO", campo_preenchido: "ID", ValPadrao: 1, campo_busca: "", lockTimeout: 0, transacao: transaction);
+            registro.Id = (long)new FuncoesGerais(DbContext).BuscaProximoNumeroTran(1, 1, "NORVINO_PROMO_SERVICO", "ID", 1, "", 0, transaction);
             // Sequencia continues from the highest value in both NORVINO_PROMO_PECA and
             // NORVINO_PROMO_SERVICO for the same company, dealer and contact, so part and service
             // records share one numbering per visit. Example: part maximum 3 and service maximum 5

@@ -541,5 +541,20 @@ namespace MelveLin.Oficina.Modulo
 
             return new List<OfiCdtCompletoModel?>() { lstItensCDT };
         }
+
+        /// <summary>
+        /// Fills the close dialog from the running service now selected, the first of
+        /// ServicosEmAndamento as PreparaOnShow rebuilt it: its order, launch, mechanic and start.
+        /// </summary>
+        private void PreencheDadosHistoricoSelecionadoDialog(ref BotaoEncerrarModalCdt request)
+        {
+            var selecionado = request.ServicosEmAndamento[0];
+
+            request.ServicoEmAndamentoSelecionado = selecionado;
+            request.NroOs = selecionado.NroOs;
+            request.NroLancamento = selecionado.NroLancamento ?? 0;
+            request.CodigoMecanico = selecionado.Mecanico;
+            request.DataInicioCdt = selecionado.DtaInicioServico;
+        }
     }
 }

@@ -40,26 +40,26 @@ namespace MelveLin.Oficina.Modulo
             // produces gap entries.
             if (refObjOdu.dataInicial < refObjOdu.horaIniTurno1)
             {
-                throw new BeltaroException("Horário de inicio fora do expediente do mecânico.", errorCode: (int)HttpStatusCode.PreconditionFailed);
+                throw new BeltaroException("Horário de inicio fora do expediente do mecânico.", statusCode: (int)HttpStatusCode.PreconditionFailed);
             }
 
             // The break window is half-open: starting exactly at horaFimIntervalo1 is allowed, one
             // tick before it is not.
             if (refObjOdu.dataInicial >= refObjOdu.horaIniIntervalo1 && refObjOdu.dataInicial < refObjOdu.horaFimIntervalo1)
             {
-                throw new BeltaroException("Horário de inicio do serviço dentro do período de intervalo do mecânico.", errorCode: (int)HttpStatusCode.PreconditionFailed);
+                throw new BeltaroException("Horário de inicio do serviço dentro do período de intervalo do mecânico.", statusCode: (int)HttpStatusCode.PreconditionFailed);
             }
 
             // The gap between the end of shift 1 and the start of shift 2 counts as outside
             // working hours.
             if (refObjOdu.dataInicial >= refObjOdu.horaFimTurno1 && refObjOdu.dataInicial < refObjOdu.horaIniTurno2)
             {
-                throw new BeltaroException("Horário de inicio fora do expediente do mecânico.", errorCode: (int)HttpStatusCode.PreconditionFailed);
+                throw new BeltaroException("Horário de inicio fora do expediente do mecânico.", statusCode: (int)HttpStatusCode.PreconditionFailed);
             }
 
             if (refObjOdu.dataInicial >= refObjOdu.horaIniIntervalo2 && refObjOdu.dataInicial < refObjOdu.horaFimIntervalo2)
             {
-                throw new BeltaroException("Horário de inicio do serviço dentro do período de intervalo do mecânico.", errorCode: (int)HttpStatusCode.PreconditionFailed);
+                throw new BeltaroException("Horário de inicio do serviço dentro do período de intervalo do mecânico.", statusCode: (int)HttpStatusCode.PreconditionFailed);
             }
 
             // A horaFimTurno2 equal to DateTime.FromOADate(0) means there is no second shift end,
@@ -67,13 +67,13 @@ namespace MelveLin.Oficina.Modulo
             // because the test is strict.
             if (refObjOdu.dataInicial > refObjOdu.horaFimTurno2 && refObjOdu.horaFimTurno2 != DateTime.FromOADate(0))
             {
-                throw new BeltaroException("Horário de inicio fora do expediente do mecânico.", errorCode: (int)HttpStatusCode.PreconditionFailed);
+                throw new BeltaroException("Horário de inicio fora do expediente do mecânico.", statusCode: (int)HttpStatusCode.PreconditionFailed);
             }
 
             // When no second shift start is set, anything after the end of shift 1 is rejected.
             if (refObjOdu.dataInicial > refObjOdu.horaFimTurno1 && refObjOdu.horaIniTurno2 == DateTime.FromOADate(0))
             {
-                throw new BeltaroException("Horário de inicio fora do expediente do mecânico.", errorCode: (int)HttpStatusCode.PreconditionFailed);
+                throw new BeltaroException("Horário de inicio fora do expediente do mecânico.", statusCode: (int)HttpStatusCode.PreconditionFailed);
             }
 
             // Busca último CDT do Mecânico.
@@ -85,7 +85,7 @@ namespace MelveLin.Oficina.Modulo
                 // exactly at its DtaEncerramento is accepted.
                 if (refObjOdu.dataInicial < iOfiCdtDTO.DtaEncerramento)
                 {
-                    throw new BeltaroException("Existe serviço lançado neste horário. Selecione nova hora inicial.", errorCode: (int)HttpStatusCode.PreconditionFailed);
+                    throw new BeltaroException("Existe serviço lançado neste horário. Selecione nova hora inicial.", statusCode: (int)HttpStatusCode.PreconditionFailed);
                 }
             }
 
@@ -112,7 +112,7 @@ namespace MelveLin.Oficina.Modulo
                 if (ObterCdtMecanicoDataInicio(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, refObjOdu.cdt.CodigoMecanico ?? 0, refObjOdu.dataInicial, refObjOdu.transaction) != null
                     && (refObjOdu.infoRevenda.Marca != "RENNOTIA" || refObjOdu.infoRevenda.TipoMarca != 'C'))
                 {
-                    throw new BeltaroException("Existe serviço lançado neste horário. Selecione nova hora inicial.", errorCode: (int)HttpStatusCode.PreconditionFailed);
+                    throw new BeltaroException("Existe serviço lançado neste horário. Selecione nova hora inicial.", statusCode: (int)HttpStatusCode.PreconditionFailed);
                 }
 
                 //Cria os CDTS de acordo com a hora de fim do vale horário de do intervalo.

@@ -279,7 +279,7 @@ namespace MelveLin.Oficina.Modulo
         /// </summary>
         private bool VerificaHorarioMecanico(ref EncerramentoCdtContexto dados)
         {
-            HorarioMecanicoContexto horario = default;
+            HorarioTurnoContexto horario = default;
             var ofiTipoServicoModulo = new OfiTipoServicoModulo(DbContext);
 
             // Verifica o mecânico posicionado e se ele possui hora extendida

@@ -20,6 +20,16 @@ namespace MelveLin.Oficina.Modulo
     {
         OfiMecanicoServicoOsModulo ofiMecanicoServico;
 
+        /// <summary>
+        /// How many service lines of the order the mechanic is assigned to (OFI_MECANICO_SERVICO_OS).
+        /// </summary>
+        private const string RetornaQuantidadeMecanicoQuery = @"select count(*)
+                                                                  from OFI_MECANICO_SERVICO_OS
+                                                                 where EMPRESA = :Empresa
+                                                                   and REVENDA = :Revenda
+                                                                   and NRO_OS = :numeroOs
+                                                                   and MECANICO = :mecanico";
+
         private int? RetornaQuantidadeMecanico(GerRevendaCompleto infoRevenda, int numeroOs, int mecanico)                
         {
             if(CNPMarcas.VerificaMarca(infoRevenda.Marca, "RENNOTIA") && infoRevenda.TipoMarca.Value == 'C')

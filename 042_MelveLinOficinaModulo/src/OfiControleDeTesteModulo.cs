@@ -213,7 +213,7 @@ namespace MelveLin.Oficina.Modulo
             request.DataInicial = request.DataInicial.Value.PrimeiraHora();
             request.DataFinal = request.DataFinal.Value.UltimaHora();
 
-            var consulta = DbContext.ObterLista<MontaSQLCVTResult>(SQL, request, mapComAlias: true);
+            var consulta = DbContext.ObterLista<MontaSQLCVTResult>(SQL, request);
 
             // A query that returns no rows is reported as a 412 error and never as an empty
             // report, when ObterLista returns null.

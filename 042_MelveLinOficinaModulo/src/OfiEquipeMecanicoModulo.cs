@@ -138,7 +138,7 @@ namespace MelveLin.Oficina.Modulo
                                      (:empresa, :revenda, :equipe, :nomeEquipe, :ramalEquipe, :corEquipe, :codigoDcl)";
             // Runs without a transaction, so the audit entry is written after the insert has been
             // executed. If logging fails, the row stays inserted.
-            DbContext.Execute(comando, param: model, transaction: null, buffered: true);
+            DbContext.Execute(comando, parameters: model, transaction: null, buffered: true);
             _funcoesGerais.GravaLogAlteracao(model.empresa, model.revenda, "I", "OFI_EQUIPE_MECANICO", $"{model.empresa}-{model.revenda}-{model.equipe}", model, model);
         }
 
@@ -163,7 +163,7 @@ namespace MelveLin.Oficina.Modulo
                                     REVENDA = {model.revenda} and
                                     EQUIPE = {equipe}";
 
-            DbContext.Execute(command, param: model, transaction: null, buffered: true);
+            DbContext.Execute(command, parameters: model, transaction: null, buffered: true);
             // The audit key uses the new number from model.equipe, not the equipe parameter that
             // held the old key.
             _funcoesGerais.GravaLogAlteracao(model.empresa, model.revenda, "A", "OFI_EQUIPE_MECANICO", $"{model.empresa}-{model.revenda}-{model.equipe}", selectOld, model);

@@ -88,7 +88,7 @@ namespace MelveLin.Oficina.Modulo
             var parametros = new DynamicParameters(model);
             parametros.Add("categoriaServico", this.categoriaServico);
 
-            DbContext.Execute(comando, param: parametros, transaction: null, buffered: true);
+            DbContext.Execute(comando, parameters: parametros, transaction: null, buffered: true);
             _funcoesGerais.GravaLogAlteracao(model.Empresa, model.Revenda, "I", "OFI_ESPECIALIDADE", $"{model.Empresa}-{model.Revenda}-{model.Especialidade}", model, model);
         }
 
@@ -113,7 +113,7 @@ namespace MelveLin.Oficina.Modulo
             var parametros = new DynamicParameters(model);
             parametros.Add("categoriaServico", this.categoriaServico);
 
-            DbContext.Execute(command, param: parametros, transaction: null, buffered: true);
+            DbContext.Execute(command, parameters: parametros, transaction: null, buffered: true);
             _funcoesGerais.GravaLogAlteracao(model.Empresa, model.Revenda, "A", "OFI_ESPECIALIDADE", $"{model.Empresa}-{model.Revenda}-{model.Especialidade}", selectOld, model);
         }
 

@@ -155,7 +155,7 @@ namespace MelveLin.Oficina.Modulo
             {
                 // The column list and the values list are matched by position. Adding a column
                 // means adding its parameter at the same position.
-                var sqlInsert = DbContext.SqlCommand(@"Insert into OFI_PARAMETRO_CDT(
+                var sqlInsert = @"Insert into OFI_PARAMETRO_CDT(
                                     EMPRESA,
                                     REVENDA,
                                     ATUALIZAR_IMPRODUTIVO,
@@ -232,7 +232,7 @@ namespace MelveLin.Oficina.Modulo
                                     :TipoServicoScaAssistance,
                                     :TipoServicoExternos,
                                     :TipoServicoCompHoras,
-                                    :UsaRateioMultServ)");
+                                    :UsaRateioMultServ)";
                 DbContext.Execute(sqlInsert, model);
 
                 // "I" logs an insertion. There is no earlier row, so the new model is passed as
@@ -252,7 +252,7 @@ namespace MelveLin.Oficina.Modulo
 
             // Reads the value as a nullable DateTime so that a database null maps to HasValue
             // false instead of failing the conversion.
-            var dtaUltimoCdt = DbContext.ExecuteScalar<DateTime?>(sqlParametros, param: new { empresa, revenda });
+            var dtaUltimoCdt = DbContext.ExecuteScalar<DateTime?>(sqlParametros, parameters: new { empresa, revenda });
             if (dtaUltimoCdt.HasValue)
             {
                 return dtaUltimoCdt.Value;

@@ -73,7 +73,7 @@ namespace MelveLin.Oficina.Modulo
 
             // The next ID is fetched inside the caller's transaction, so it is taken in the same
             // unit of work as the INSERT below.
-            registro.Id = funcoesGerais.BuscaProximoNumeroTran(1, 1, "OFI_PROMOCAO", "ID", transaction: transaction);
+            registro.Id = funcoesGerais.BuscaProximoNumeroTran(1, 1, "OFI_PROMOCAO", "ID", Conexao: transaction);
 
             string strSql = $@"INSERT INTO OFI_PROMOCAO (ID,
 					EMPRESA,

@@ -96,11 +96,11 @@ namespace MelveLin.Oficina.Modulo
             _funcoesGerais.GravaLogAlteracao(
                 empresa: model.Empresa,
                 revenda: 1,
-                tipoTransacao: "I",
-                nomeTabela: "OFI_RECALL",
-                valorChave: $"{model.Empresa}-{model.Campanha}",
-                valorOld: model,
-                valorNew: model);
+                tipoAlteracao: "I",
+                tabela: "OFI_RECALL",
+                chave: $"{model.Empresa}-{model.Campanha}",
+                objAnterior: model,
+                objAtual: model);
         }
 
         /// <summary>
@@ -166,11 +166,11 @@ namespace MelveLin.Oficina.Modulo
             _funcoesGerais.GravaLogAlteracao(
                 empresa: model.Empresa,
                 revenda: 1,
-                tipoTransacao: "A",
-                nomeTabela: "OFI_RECALL",
-                valorChave: $"{model.Empresa}-{model.Campanha}",
-                valorOld: ofiRecallOld,
-                valorNew: model);
+                tipoAlteracao: "A",
+                tabela: "OFI_RECALL",
+                chave: $"{model.Empresa}-{model.Campanha}",
+                objAnterior: ofiRecallOld,
+                objAtual: model);
         }
 
         /// <summary>
@@ -196,11 +196,11 @@ namespace MelveLin.Oficina.Modulo
             _funcoesGerais.GravaLogAlteracao(
                 empresa: empresa,
                 revenda: 1,
-                tipoTransacao: "E",
-                nomeTabela: "OFI_RECALL",
-                valorChave: $"{empresa}-{campanha}",
-                valorOld: ofiRecallOld,
-                valorNew: ofiRecallOld);
+                tipoAlteracao: "E",
+                tabela: "OFI_RECALL",
+                chave: $"{empresa}-{campanha}",
+                objAnterior: ofiRecallOld,
+                objAtual: ofiRecallOld);
         }
 
         /// <summary>

@@ -218,11 +218,11 @@ namespace MelveLin.Oficina.Modulo
             funcoesGerais.GravaLogAlteracao(
                 empresa: empresa,
                 revenda: 1,
-                tipoTransacao: "E",
-                nomeTabela: "OFI_REGISTRO_PROBLEMA",
-                valorChave: $"{problema}",
-                valorOld: null,
-                valorNew: null);
+                tipoAlteracao: "E",
+                tabela: "OFI_REGISTRO_PROBLEMA",
+                chave: $"{problema}",
+                objAnterior: null,
+                objAtual: null);
 
             return retorno;
         }
@@ -462,11 +462,11 @@ namespace MelveLin.Oficina.Modulo
                 funcoesGerais.GravaLogAlteracao(
                     empresa: pFiltro.Empresa,
                     revenda: 1,
-                    tipoTransacao: "A",
-                    nomeTabela: "OFI_REGISTRO_PROBLEMA",
-                    valorChave: $"{pFiltro.ProblemaOrigem}",
-                    valorOld: problemaResultado,
-                    valorNew: pFiltro.Registro);
+                    tipoAlteracao: "A",
+                    tabela: "OFI_REGISTRO_PROBLEMA",
+                    chave: $"{pFiltro.ProblemaOrigem}",
+                    objAnterior: problemaResultado,
+                    objAtual: pFiltro.Registro);
             }
 
             return resultado;

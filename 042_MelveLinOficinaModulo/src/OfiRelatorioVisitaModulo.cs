@@ -940,7 +940,7 @@ namespace MelveLin.Oficina.Modulo
 					// The log compares a clone of the row read before the update, with the two
 					// approval fields overwritten, against that row; if no row was read, the log
 					// entry is skipped even though the update succeeded.
-					OfiRelatorioVisitaCrudModel novoRegistro = registroAntigo.Clone();
+					OfiRelatorioVisitaCrudModel novoRegistro = (OfiRelatorioVisitaCrudModel)registroAntigo.Clone();
 					novoRegistro.DtaAprovacao = cmdParam.DtaAprovacao;
 					novoRegistro.UsuAprovacao = paramAprovar.UsuAprovacao;
 					GravaLogRelVisita(registroAntigo, novoRegistro, "A");

@@ -55,7 +55,7 @@ namespace MelveLin.Oficina.Modulo
             // "segment-fleetType", for example "3-7".
             var query = $"insert into OFI_SEGUIMENTO_TIPO_FROTA(SEGUIMENTO, TIPO_FROTA) values ({model.Seguimento}, {model.TipoFrota})";
             DbContext.Execute(query);
-            _funcoesGerais.GravaLogAlteracao(Empresa: 1, Revenda: 1, Operacao: "I", Tabela: "OFI_SEGUIMENTO_TIPO_FROTA", condicao: $"{model.Seguimento}-{model.TipoFrota}", model, model);
+            _funcoesGerais.GravaLogAlteracao(empresa: 1, revenda: 1, tipoAlteracao: "I", tabela: "OFI_SEGUIMENTO_TIPO_FROTA", chave: $"{model.Seguimento}-{model.TipoFrota}", model, model);
 
         }
         /// <summary>
@@ -78,7 +78,7 @@ namespace MelveLin.Oficina.Modulo
             DbContext.Execute(query);
             // The log key follows the same filter: "3" for all links of segment 3, "3-7" for a
             // single pair.
-            _funcoesGerais.GravaLogAlteracao(Empresa: 1, Revenda: 1, Operacao: "E", Tabela: "OFI_SEGUIMENTO_TIPO_FROTA", condicao: $"{seguimento}{(tipoFrota != null ? "-" + tipoFrota : "")}", antesModel: modelAntigo, depoisModel: modelAntigo);
+            _funcoesGerais.GravaLogAlteracao(empresa: 1, revenda: 1, tipoAlteracao: "E", tabela: "OFI_SEGUIMENTO_TIPO_FROTA", chave: $"{seguimento}{(tipoFrota != null ? "-" + tipoFrota : "")}", objAnterior: modelAntigo, objAtual: modelAntigo);
         }
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace MelveLin.Oficina.Modulo
         {
             var query = @"insert into OFI_SEGUIMENTO  ( SEGUIMENTO , DES_SEGUIMENTO ) values (:Seguimento, :DesSeguimento)";
             DbContext.Execute(query, model);
-            _funcoesGerais.GravaLogAlteracao(Empresa: 1, Revenda: 1, Operacao: "I", Tabela: "OFI_SEGUIMENTO", condicao: model.Seguimento.ToString(), model, model);
+            _funcoesGerais.GravaLogAlteracao(empresa: 1, revenda: 1, tipoAlteracao: "I", tabela: "OFI_SEGUIMENTO", chave: model.Seguimento.ToString(), model, model);
 
         }
 
@@ -110,7 +110,7 @@ namespace MelveLin.Oficina.Modulo
                                         DES_SEGUIMENTO = :DesSeguimento
                                 where SEGUIMENTO = {seguimento}";
             DbContext.Execute(query, model);
-            _funcoesGerais.GravaLogAlteracao(Empresa: 1, Revenda: 1, Operacao: "A", Tabela: "OFI_SEGUIMENTO", condicao: model.Seguimento.ToString(), antesModel: modelAntigo, depoisModel: model);
+            _funcoesGerais.GravaLogAlteracao(empresa: 1, revenda: 1, tipoAlteracao: "A", tabela: "OFI_SEGUIMENTO", chave: model.Seguimento.ToString(), objAnterior: modelAntigo, objAtual: model);
 
         }
 
@@ -119,7 +119,7 @@ namespace MelveLin.Oficina.Modulo
             var modelAntigo = DbContext.Obter<OfiSeguimentoModel>(GetSelectString() + $" where SEGUIMENTO = {seguimento}");
             var query = $@"delete from OFI_SEGUIMENTO where SEGUIMENTO = {seguimento}";
             DbContext.Execute(query);
-            _funcoesGerais.GravaLogAlteracao(Empresa: 1, Revenda: 1, Operacao: "E", Tabela: "OFI_SEGUIMENTO", condicao: seguimento.ToString(), antesModel: modelAntigo, depoisModel: modelAntigo);
+            _funcoesGerais.GravaLogAlteracao(empresa: 1, revenda: 1, tipoAlteracao: "E", tabela: "OFI_SEGUIMENTO", chave: seguimento.ToString(), objAnterior: modelAntigo, objAtual: modelAntigo);
 
         }
 

@@ -65,11 +65,11 @@ namespace MelveLin.Oficina.Modulo
                         ( :TamanhoFrota, :Descricao, :Minimo, :Maximo, :TamFrotaRenault)";
 
             // No transaction here: if logging fails the row is already inserted.
-            DbContext.Execute(sqlCommand, model, manterAberta: true);
+            DbContext.Execute(sqlCommand, model);
 
             // Insert logs the same model as before and after.
-            new FuncoesGerais().GravaLogAlteracao(utlEmpresa: 1, utlRevenda: 1, "I", "OFI_TAMANHO_FROTA",
-                codigo: model.TamanhoFrota ?? "", antes: model, depois: model);
+            new FuncoesGerais().GravaLogAlteracao(empresa: 1, revenda: 1, "I", "OFI_TAMANHO_FROTA",
+                chave: model.TamanhoFrota ?? "", objAnterior: model, objAtual: model);
         }
 
         public void PutTamanhoFrota(OfiTamanhoFrotaModel model, int empresa, int revenda, int usuario, string TamanhoFrotaAux)
@@ -102,8 +102,8 @@ namespace MelveLin.Oficina.Modulo
                             TamanhoFrotaAux
                         }, dbTransaction,  true);
 
-                new FuncoesGerais(this.DbContext).GravaLogAlteracao(utlEmpresa: 1, utlRevenda: 1, "A", "OFI_TAMANHO_FROTA",
-                     codigo: model.TamanhoFrota ?? "", antes: antes, depois: model, dbtransation: dbTransaction);
+                new FuncoesGerais(this.DbContext).GravaLogAlteracao(empresa: 1, revenda: 1, "A", "OFI_TAMANHO_FROTA",
+                     chave: model.TamanhoFrota ?? "", objAnterior: antes, objAtual: model, transacao: dbTransaction);
 
                 this.DbContext.CommitTransaction();
 
@@ -135,8 +135,8 @@ namespace MelveLin.Oficina.Modulo
                             TamanhoFrota
                         }, dbTransaction, true);
 
-                new FuncoesGerais(this.DbContext).GravaLogAlteracao(utlEmpresa: 1, utlRevenda: 1, "E", "OFI_TAMANHO_FROTA",
-                   codigo: antes.TamanhoFrota ?? "", antes: antes, depois: antes, dbtransation: dbTransaction);
+                new FuncoesGerais(this.DbContext).GravaLogAlteracao(empresa: 1, revenda: 1, "E", "OFI_TAMANHO_FROTA",
+                   chave: antes.TamanhoFrota ?? "", objAnterior: antes, objAtual: antes, transacao: dbTransaction);
 
                 this.DbContext.CommitTransaction();
             }

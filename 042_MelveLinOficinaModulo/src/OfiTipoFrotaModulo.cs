@@ -55,11 +55,11 @@ namespace MelveLin.Oficina.Modulo
                                     values
                                 (:TipoFrota,:Descricao,:TipoFrotaRenault)";
 
-            DbContext.Execute(sqlCommand, model, manterAberta: true);
+            DbContext.Execute(sqlCommand, model);
 
             _funcoesGerais.GravaLogAlteracao(
-                    utlEmpresa: 1,
-                    utlRevenda: 1,
+                    empresa: 1,
+                    revenda: 1,
                     "I",
                     "OFI_TIPO_FROTA",
                     model.TipoFrota.ToString(),
@@ -86,11 +86,11 @@ namespace MelveLin.Oficina.Modulo
                                                     model.TipoFrotaRenault,
                                                     tipoFrotaOriginal
                                                 }
-                                        , manterAberta: true);
+                                        );
 
                 _funcoesGerais.GravaLogAlteracao(
-                    utlEmpresa: 1,
-                    utlRevenda: 1,
+                    empresa: 1,
+                    revenda: 1,
                     "A",
                     "OFI_TIPO_FROTA",
                     model.TipoFrota.ToString(),
@@ -111,11 +111,11 @@ namespace MelveLin.Oficina.Modulo
                 // Snapshot taken before the delete so the log keeps the removed values.
                 OfiTipoFrotaModel antes = DbContext.Obter<OfiTipoFrotaModel>($"{GetSelectString()} where TIPO_FROTA = {tipoFrota}");
 
-                DbContext.Execute("DELETE FROM OFI_TIPO_FROTA WHERE TIPO_FROTA = :tipoFrota", new { tipoFrota }, manterAberta: true);
+                DbContext.Execute("DELETE FROM OFI_TIPO_FROTA WHERE TIPO_FROTA = :tipoFrota", new { tipoFrota });
 
                 _funcoesGerais.GravaLogAlteracao(
-                utlEmpresa: 1,
-                utlRevenda: 1,
+                empresa: 1,
+                revenda: 1,
                 "E",
                      "OFI_TIPO_FROTA",
                 tipoFrota.ToString(),

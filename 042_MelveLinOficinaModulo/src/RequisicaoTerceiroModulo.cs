@@ -1,4 +1,3 @@
-using ExceptionManager = MelveLin.ExceptionManager.BeltaroException;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral;
@@ -9,6 +8,7 @@ using System.Collections.Generic;
 
 namespace MelveLin.Oficina.Modulo
 {
+    using ExceptionManager = MelveLin.ExceptionManager.BeltaroException;
     public class RequisicaoTerceiroModulo
     {
         public ValidaFornecedorResult ValidaFornecedor(ValidaFornecedorRequest request)

@@ -78,6 +78,27 @@ namespace MelveLin.Controllers
         {
             return form.Files;
         }
+
+        /// <summary>
+        /// The HTTP statuses the actions declare (see ExceptionManager.StatusCodeDeErro): 208 a
+        /// confirmation dialog, 412 a message for the user, 503 a service that cannot be reached.
+        /// </summary>
+        protected const int HttpStatusCode208 = 208;
+        protected const int HttpStatusCode412 = 412;
+        protected const int HttpStatusCode503 = 503;
+
+        /// <summary>
+        /// The same statuses by meaning: Usu_* answer the user (412 message, 208 dialog), Sys_* are
+        /// system failures (500 processing error, 503 service unavailable).
+        /// </summary>
+        protected enum HttpStatusE
+        {
+            OK = 200,
+            Usu_RequestDialog = 208,
+            Usu_PreCondition = 412,
+            Sys_InternalProcessingError = 500,
+            Sys_InternalServiceUnavaliable = 503
+        }
     }
 
     /// <summary>

@@ -479,9 +479,9 @@ namespace MelveLin.Oficina.Modulo.CicloVida
             return new List<CicloVidaContatoSituacaoModel>
             {
                 new CicloVidaContatoSituacaoModel{Label = "Todos", Value = "T" },
-                new CicloVidaContatoSituacaoModel{Label = CicloVidaContatoSituacaoEnum.AGUARDANDO_CONTATO.ToString(), Value = CicloVidaContatoSituacaoEnum.AGUARDANDO_CONTATO.ObterDescricao() },
-                new CicloVidaContatoSituacaoModel{Label = CicloVidaContatoSituacaoEnum.CANCELADO.ToString(), Value = CicloVidaContatoSituacaoEnum.CANCELADO.ObterDescricao() },
-                new CicloVidaContatoSituacaoModel{Label = CicloVidaContatoSituacaoEnum.FINALIZADO.ToString(), Value = CicloVidaContatoSituacaoEnum.FINALIZADO.ObterDescricao() }
+                new CicloVidaContatoSituacaoModel{Label = CicloVidaContatoSituacaoEnum.Pendente.ToString(), Value = CicloVidaContatoSituacaoEnum.Pendente.ObterDescricao() },
+                new CicloVidaContatoSituacaoModel{Label = CicloVidaContatoSituacaoEnum.Cancelado.ToString(), Value = CicloVidaContatoSituacaoEnum.Cancelado.ObterDescricao() },
+                new CicloVidaContatoSituacaoModel{Label = CicloVidaContatoSituacaoEnum.Realizado.ToString(), Value = CicloVidaContatoSituacaoEnum.Realizado.ObterDescricao() }
             }.AsEnumerable();
         }
 

@@ -147,8 +147,8 @@ namespace MelveLin.Oficina.Modulo.FichaSeguimento
 
             // Only the engine-specific concatenation is interpolated into the SQL; all filter
             // values go in as bound parameters.
-            return DbContext.ObterLista<DadosServicoModel>(query: query,
-                                                           parametros: new
+            return DbContext.ObterLista<DadosServicoModel>(sqlCommand: query,
+                                                           parameters: new
                                                            {
                                                                empresa,
                                                                revenda,
@@ -156,8 +156,7 @@ namespace MelveLin.Oficina.Modulo.FichaSeguimento
                                                                numeroNotaFiscal,
                                                                serieNotaFiscal,
                                                                contador
-                                                           },
-                                                           usarLocal: true);
+                                                           });
         }
 
         /// <summary>
@@ -193,8 +192,8 @@ namespace MelveLin.Oficina.Modulo.FichaSeguimento
                              AND PEC.ITEM_ESTOQUE = MP.ITEM_ESTOQUE
                         ORDER BY MP.ORDEM";
 
-            return DbContext.ObterLista<DadosPecaModel>(query: query,
-                                                        parametros: new
+            return DbContext.ObterLista<DadosPecaModel>(sqlCommand: query,
+                                                        parameters: new
                                                         {
                                                             empresa,
                                                             revenda,
@@ -202,8 +201,7 @@ namespace MelveLin.Oficina.Modulo.FichaSeguimento
                                                             numeroNotaFiscal,
                                                             serieNotaFiscal,
                                                             contador
-                                                        },
-                                                        usarLocal: true);
+                                                        });
         }
 
         /// <summary>
@@ -241,8 +239,8 @@ namespace MelveLin.Oficina.Modulo.FichaSeguimento
                              AND VE.MODELO = MO.MODELO
                         ORDER BY MV.ORDEM";
 
-            return DbContext.ObterLista<ListarVeiculosModel>(query: query,
-                                                             parametros: new
+            return DbContext.ObterLista<ListarVeiculosModel>(sqlCommand: query,
+                                                             parameters: new
                                                              {
                                                                  empresa,
                                                                  revenda,
@@ -250,8 +248,7 @@ namespace MelveLin.Oficina.Modulo.FichaSeguimento
                                                                  numeroNotaFiscal,
                                                                  serieNotaFiscal,
                                                                  contador
-                                                             },
-                                                             usarLocal: true);
+                                                             });
         }
     }
 }

@@ -99,7 +99,7 @@ namespace MelveLin.Oficina.Modulo.FichaSeguimento
 
                 Contatos = cacContatoModulo.ListarContatoPorNroOs(empresa: empresa,
                                                                   revenda: revenda,
-                                                                  NroOs: nroOs).Select(x => new DadosContatoModel()
+                                                                  nroOs: nroOs).Select(x => new DadosContatoModel()
                                                                   {
                                                                       DtaContato = x.DtaContato,
                                                                       DesContato = x.DesContato,

@@ -29,7 +29,7 @@ namespace MelveLin.Oficina.Modulo.FichaSeguimento
             };
             // The picker's selection list and its single or multiple choice mode are passed
             // straight through to the vehicle situation module.
-            return modulo.SelRegistroSituacao(request, multiplaEscolha: multiplaEscolha, modulo: 2);
+            return modulo.SelRegistroSituacao(request, multiplaEscolha: multiplaEscolha, indice: 2);
         }
 
         public IEnumerable<ResponsePesquisaModel> Pesquisar(RequestPesquisarModel model)

@@ -26,7 +26,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
             }
             catch (System.Exception ex)
             {
-                var erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
@@ -43,7 +43,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
             }
             catch (System.Exception ex)
             {
-                var erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode != null ? (int)erro.StatusCode : 500, erro.Value);
             }
         }
@@ -60,7 +60,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
             }
             catch (System.Exception ex)
             {
-                var erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode != null ? (int)erro.StatusCode : 500, erro.Value);
             }
         }
@@ -77,7 +77,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
             }
             catch (System.Exception ex)
             {
-                var erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
@@ -94,7 +94,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
             }
             catch (System.Exception ex)
             {
-                var erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode != null ? (int)erro.StatusCode : 500, erro.Value);
             }
         }
@@ -111,7 +111,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
             }
             catch (System.Exception ex)
             {
-                var erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
@@ -128,7 +128,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
             }
             catch (System.Exception ex)
             {
-                var erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
@@ -145,7 +145,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
             }
             catch (System.Exception ex)
             {
-                var erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
@@ -162,7 +162,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
             }
             catch (System.Exception ex)
             {
-                var erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
@@ -179,7 +179,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
             }
             catch (System.Exception ex)
             {
-                var erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
@@ -196,7 +196,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
 			}
 			catch (System.Exception ex)
 			{
-				var erro = ExceptionManager.RetornaMensagemDeErro(ex);
+				var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
 				return StatusCode(erro.StatusCode ?? 500, erro.Value);
 			}
 		}

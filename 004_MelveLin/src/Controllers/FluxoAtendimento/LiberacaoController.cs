@@ -23,7 +23,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
             }
             catch (Exception ex)
             {
-                var erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
 
             }
@@ -46,7 +46,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
             }
             catch (Exception ex)
             {
-                var erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
 

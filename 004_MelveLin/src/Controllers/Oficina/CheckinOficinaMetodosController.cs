@@ -108,7 +108,7 @@ namespace MelveLin.Controllers.Oficina
                     Empresa = request.Empresa,
                     Revenda = request.Revenda,
                     DataAgenda = request.DataAgenda,
-                    Aplicativo = BeltaroAppEnum.Autoshop,
+                    Aplicativo = BeltaroAppEnum.AutoShop,
                     Bandeira = new GerRevendaModulo(request.Empresa, request.Revenda).Marca                    
                 };
                 
@@ -389,7 +389,7 @@ namespace MelveLin.Controllers.Oficina
                 // Empresa/Revenda fails before anything is overwritten.
                 var empread = new GerRevendaModulo(request.Empresa, request.Revenda);
                 // This always forces the application to Autoshop, whatever the caller sent.
-                request.Aplicacao = BeltaroAppEnum.Autoshop;
+                request.Aplicacao = BeltaroAppEnum.AutoShop;
                 // This replaces any Filial sent by the caller. CodigoFilial is "Empresa.Revenda",
                 // e.g. empresa 1 and revenda 3 give "1.3". DadosCheckin must be non-null, or the
                 // exception becomes a mapped error status.

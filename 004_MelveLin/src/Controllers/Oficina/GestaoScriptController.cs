@@ -39,7 +39,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult exception = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exception.StatusCode ?? 500, exception.Value);
             }
         }
@@ -102,7 +102,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult exception = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exception.StatusCode ?? 500, exception.Value);
             }
         }

@@ -33,7 +33,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult retorno = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
             }
         }
@@ -53,7 +53,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult retorno = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
             }
         }

@@ -31,7 +31,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult retorno = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
             }
         }
@@ -47,7 +47,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult retorno = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
             }
         }
@@ -64,7 +64,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult retorno = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
             }
         }
@@ -83,7 +83,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult retorno = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
             }
         }

@@ -30,7 +30,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (System.Exception ex)
             {
-                var exception = ExceptionManager.RetornaMensagemDeErro(ex);
+                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exception.StatusCode ?? 500, exception.Value);
             }
         }
@@ -51,7 +51,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (System.Exception ex)
             {
-                var exception = ExceptionManager.RetornaMensagemDeErro(ex);
+                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exception.StatusCode ?? 500, exception.Value);
             }
         }
@@ -71,7 +71,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (System.Exception ex)
             {
-                var exception = ExceptionManager.RetornaMensagemDeErro(ex);
+                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exception.StatusCode ?? 500, exception.Value);
             }
         }
@@ -89,7 +89,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (System.Exception ex)
             {
-                var exception = ExceptionManager.RetornaMensagemDeErro(ex);
+                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exception.StatusCode ?? 500, exception.Value);
             }
         }
@@ -106,7 +106,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (System.Exception ex)
             {
-                var exception = ExceptionManager.RetornaMensagemDeErro(ex);
+                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exception.StatusCode ?? 500, exception.Value);
             }
         }

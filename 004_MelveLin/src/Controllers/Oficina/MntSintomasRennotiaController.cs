@@ -36,7 +36,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult statusMessage = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult statusMessage = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(statusMessage.StatusCode ?? StatusCodes.Status500InternalServerError, statusMessage.Value);
             }
         }
@@ -58,7 +58,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult statusMessage = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult statusMessage = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(statusMessage.StatusCode ?? StatusCodes.Status500InternalServerError, statusMessage.Value);
 
             }

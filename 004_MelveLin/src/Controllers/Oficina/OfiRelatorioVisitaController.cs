@@ -41,7 +41,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
@@ -62,7 +62,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
@@ -88,7 +88,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
@@ -116,7 +116,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
@@ -142,7 +142,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
@@ -164,7 +164,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
@@ -185,7 +185,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
@@ -216,7 +216,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
@@ -234,7 +234,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
@@ -272,7 +272,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }

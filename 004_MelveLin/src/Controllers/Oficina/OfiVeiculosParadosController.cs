@@ -44,7 +44,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 // When the mapped result has no status code, the response falls back to 500 so a
                 // failure never reaches the client as 200.
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
@@ -70,7 +70,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
@@ -95,7 +95,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult erro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }

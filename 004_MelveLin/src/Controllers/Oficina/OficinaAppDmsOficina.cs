@@ -31,7 +31,7 @@ namespace MelveLin.Controllers.Oficina
             }
             catch (Exception ex)
             {
-                ObjectResult exception = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exception.StatusCode ?? 500, exception.Value);
             }
         }

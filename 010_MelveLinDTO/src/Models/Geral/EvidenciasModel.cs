@@ -4,7 +4,7 @@ namespace MelveLin.DTO.Models.Geral
     {
         public int CodigoParteVeiculo { get; set; }
         public int IdFoto { get; set; }
-        public int IdItemCheckin { get; set; }
+        public string IdItemCheckin { get; set; }
         public string Observacao { get; set; }
         public int SequenciaEvidencia { get; set; }
     }

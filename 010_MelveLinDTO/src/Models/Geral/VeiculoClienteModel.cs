@@ -7,14 +7,17 @@ namespace MelveLin.DTO.Models.Geral
         public int AnoFabricacao { get; set; }
         public int AnoModelo { get; set; }
         public DateTime DataVenda { get; set; }
-        public DateTime DataUltServico { get; set; }
+        public string DataUltServico { get; set; }
         public string TipoRevisao { get; set; }
         public string DescricaoUltimoServico { get; set; }
-        public int CodigoModelo { get; set; }
+        public string CodigoModelo { get; set; }
         public string DescricaoModelo { get; set; }
         public string Placa { get; set; }
         public string CorExterna { get; set; }
         public string TipoCombustivel { get; set; }
         public int NroVirada { get; set; }
+        public int CodigoCliente { get; set; }
+        public string NomeCliente { get; set; }
+        public int? CodigoTipoVeiculo { get; set; }
     }
 }

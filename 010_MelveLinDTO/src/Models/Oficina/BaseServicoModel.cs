@@ -9,11 +9,11 @@ namespace MelveLin.DTO.Models.Oficina
         public DateTime? DtaAgendamento { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
-        public string Servico { get; set; }
+        public int? Servico { get; set; }
         public string TipoServico { get; set; }
         public double Quantidade { get; set; }
         public int? QtdFuturo { get; set; }
-        public string Motivo { get; set; }
+        public int? Motivo { get; set; }
         public DateTime? DtaEncerramento { get; set; }
         public char Encerrar { get; set; }
         public long Contato { get; set; }

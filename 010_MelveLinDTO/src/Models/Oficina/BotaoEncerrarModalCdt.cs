@@ -9,13 +9,14 @@ namespace MelveLin.DTO.Models.Oficina
         public DateTime HoraFinal { get; set; }
         public int? CodigoMecanico { get; set; }
         public OfiParametroCDTModel ParametroCdt { get; set; }
-        public List<string> ServicosLancados { get; set; }
+        public List<RetornaOutrosServicosOs> ServicosLancados { get; set; }
         public string PerguntaPararTodosServicos { get; set; }
         public DateTime? DataInicioCdt { get; set; }
         public int NroLancamento { get; set; }
         public string PerguntaPecasNaoUtilizadas { get; set; }
         public int Usuario { get; set; }
-        public string ServicoEmAndamentoSelecionado { get; set; }
+        public RetornaSqlOutrosServicosAnd ServicoEmAndamentoSelecionado { get; set; }
         public int NroLancamentoOs { get; set; }
+        public string ObservacaoMecanico { get; set; }
     }
 }

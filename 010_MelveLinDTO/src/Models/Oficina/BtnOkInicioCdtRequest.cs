@@ -11,12 +11,12 @@ namespace MelveLin.DTO.Models.Oficina
         public int? NroLancamento { get; set; }
         public List<OutrosServicosOsCdt> OutrosServicosOs { get; set; }
         public string TipoServico { get; set; }
-        public string SecaoMecanico { get; set; }
-        public string SecaoServico { get; set; }
+        public int? SecaoMecanico { get; set; }
+        public int? SecaoServico { get; set; }
         public char TipoHora { get; set; }
         public int Servico { get; set; }
         public double Quantidade { get; set; }
-        public DateTime? HoraPadrao { get; set; }
+        public double? HoraPadrao { get; set; }
         public DateTime horaIniTurno1 { get; set; }
         public DateTime horaFimTurno1 { get; set; }
         public DateTime horaIniTurno2 { get; set; }

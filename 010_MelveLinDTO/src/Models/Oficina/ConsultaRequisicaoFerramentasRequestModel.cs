@@ -6,7 +6,7 @@ namespace MelveLin.DTO.Models.Oficina
         public DateTime? DataFinal { get; set; }
         public string Ferramenta { get; set; }
         public string Descricao { get; set; }
-        public string DevolucaoFerramentasDanificadas { get; set; }
+        public bool? DevolucaoFerramentasDanificadas { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
     }

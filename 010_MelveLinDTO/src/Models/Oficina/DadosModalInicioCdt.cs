@@ -6,20 +6,20 @@ namespace MelveLin.DTO.Models.Oficina
         public List<OutrosServicosOsCdt> OutrosServicosOs { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
-        public string MostrarTodosServicos { get; set; }
-        public int NroOs { get; set; }
+        public char MostrarTodosServicos { get; set; }
+        public int? NroOs { get; set; }
         public int NroLancamento { get; set; }
         public int NroLancamentoOs { get; set; }
-        public string Servico { get; set; }
+        public int Servico { get; set; }
         public string Descricao { get; set; }
         public string MaoDeObra { get; set; }
         public string DesMaoDeObra { get; set; }
-        public decimal Quantidade { get; set; }
-        public DateTime HoraPadrao { get; set; }
+        public double? Quantidade { get; set; }
+        public double? HoraPadrao { get; set; }
         public string TipoServico { get; set; }
-        public int CodigoMecanico { get; set; }
-        public string SecaoMecanico { get; set; }
-        public string SecaoServico { get; set; }
+        public int? CodigoMecanico { get; set; }
+        public int SecaoMecanico { get; set; }
+        public int SecaoServico { get; set; }
         public char TipoHora { get; set; }
         public DateTime DataInicioCdt { get; set; }
         public string Modelo { get; set; }

@@ -8,5 +8,6 @@ namespace MelveLin.DTO.Models.Oficina
         public int Revenda { get; set; }
         public DateTime DataInicial { get; set; }
         public DateTime DataFinal { get; set; }
+        public int? Cliente { get; set; }
     }
 }

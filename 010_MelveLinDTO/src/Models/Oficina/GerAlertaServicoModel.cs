@@ -2,7 +2,6 @@ namespace MelveLin.DTO.Models.Oficina
 {
     public class GerAlertaServicoModel : GerAlertaServicoBaseModel
     {
-        public long Id { get; set; }
         public string AtendeuAlerta { get; set; }
         public DateTime DtaConclusao { get; set; }
         public DateTime DtaInclusao { get; set; }

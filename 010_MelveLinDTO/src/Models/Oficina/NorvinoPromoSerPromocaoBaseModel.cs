@@ -2,5 +2,6 @@ namespace MelveLin.DTO.Models.Oficina
 {
     public class NorvinoPromoSerPromocaoBaseModel
     {
+        public long Id { get; set; }
     }
 }

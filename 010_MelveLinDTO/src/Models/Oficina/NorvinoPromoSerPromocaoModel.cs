@@ -3,7 +3,6 @@ namespace MelveLin.DTO.Models.Oficina
     public class NorvinoPromoSerPromocaoModel : NorvinoPromoSerPromocaoBaseModel
     {
         public long IdNorvinoPromoServico { get; set; }
-        public long Id { get; set; }
         public double? ValDesconto { get; set; }
         public double? PerDesconto { get; set; }
         public string Beneficio { get; set; }

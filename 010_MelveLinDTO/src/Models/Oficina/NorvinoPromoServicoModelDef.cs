@@ -23,6 +23,6 @@ namespace MelveLin.DTO.Models.Oficina
         public DateTime DtaEnvio { get; set; }
         public int IdLogEnvio { get; set; }
         public string Transacao { get; set; }
-        public int Id { get; set; }
+        public long Id { get; set; }
     }
 }

@@ -8,5 +8,11 @@ namespace MelveLin.DTO.Models.Oficina
         public DateTime UltimoCdtFechado { get; set; }
         public char? CdtAberto { get; set; }
         public int Status { get; set; }
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
+        public int? Usuario { get; set; }
+        public int Mecanico { get; set; }
+        public string Nome { get; set; }
+        public char? Produtivo { get; set; }
     }
 }

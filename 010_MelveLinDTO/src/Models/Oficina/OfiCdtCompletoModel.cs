@@ -12,7 +12,7 @@ namespace MelveLin.DTO.Models.Oficina
         public int SecaoOficina { get; set; }
         public DateTime DtaInicio { get; set; }
         public char? TipoHora { get; set; }
-        public DateTime HoraReal { get; set; }
+        public double? HoraReal { get; set; }
         public string TipoServico { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
@@ -20,6 +20,6 @@ namespace MelveLin.DTO.Models.Oficina
         public int Sequencia { get; set; }
         public int Servico { get; set; }
         public char HoraMaquina { get; set; }
-        public string MotivoParada { get; set; }
+        public int? MotivoParada { get; set; }
     }
 }

@@ -4,8 +4,8 @@ namespace MelveLin.DTO.Models.Oficina
     {
         public DateTime DataEncerramento { get; set; }
         public DateTime DataInicio { get; set; }
-        public DateTime HoraPadrao { get; set; }
-        public DateTime HoraReal { get; set; }
+        public double? HoraPadrao { get; set; }
+        public double? HoraReal { get; set; }
         public int Sequencia { get; set; }
     }
 }

@@ -2,6 +2,6 @@ namespace MelveLin.DTO.Models.Oficina
 {
     public class OfiCicloVidaContatoBaseModel
     {
-        public int Id { get; set; }
+        public long Id { get; set; }
     }
 }

@@ -8,16 +8,16 @@ namespace MelveLin.DTO.Models.Oficina
         public DateTime DtaPrevista { get; set; }
         public string Contato { get; set; }
         public string Chassi { get; set; }
-        public string KilometragemAnterior { get; set; }
+        public int? KilometragemAnterior { get; set; }
         public int Kilometragem { get; set; }
         public DateTime DtaContatoAnterior { get; set; }
         public int QtdMeses { get; set; }
         public DateTime? DtaAtualizacao { get; set; }
         public int Usuario { get; set; }
         public string Observacoes { get; set; }
-        public string CicloVidaId { get; set; }
+        public int CicloVidaId { get; set; }
         public char Situacao { get; set; }
         public DateTime DtaRealizacao { get; set; }
-        public int Id { get; set; }
+        public long Id { get; set; }
     }
 }

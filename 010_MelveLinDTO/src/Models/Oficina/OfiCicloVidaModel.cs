@@ -2,11 +2,10 @@ namespace MelveLin.DTO.Models.Oficina
 {
     public class OfiCicloVidaModel : OfiCicloVidaBaseModel
     {
-        public int Id { get; set; }
         public int? RepeticaoPorMeses { get; set; }
         public int? RepeticaoPorKm { get; set; }
-        public string VigenciaIni { get; set; }
-        public string VigenciaFim { get; set; }
+        public DateTime? VigenciaIni { get; set; }
+        public DateTime? VigenciaFim { get; set; }
         public string Descricao { get; set; }
         public char CicloPorMeses { get; set; }
         public char CicloPorKm { get; set; }

@@ -8,7 +8,7 @@ namespace MelveLin.DTO.Models.Oficina
         public int Empresa { get; set; }
         public int Revenda { get; set; }
         public int Usuario { get; set; }
-        public string CdtAberto { get; set; }
-        public string Produtivo { get; set; }
+        public char? CdtAberto { get; set; }
+        public char? Produtivo { get; set; }
     }
 }

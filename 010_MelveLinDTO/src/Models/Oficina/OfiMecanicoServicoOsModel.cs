@@ -2,6 +2,6 @@ namespace MelveLin.DTO.Models.Oficina
 {
     public class OfiMecanicoServicoOsModel : OfiMecanicoServicoOsBaseModel
     {
-        public int ExecutadoSecao { get; set; }
+        public int? ExecutadoSecao { get; set; }
     }
 }

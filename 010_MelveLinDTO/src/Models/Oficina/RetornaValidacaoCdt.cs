@@ -4,17 +4,17 @@ namespace MelveLin.DTO.Models.Oficina
     {
         public int Empresa { get; set; }
         public int Revenda { get; set; }
-        public decimal? Quantidade { get; set; }
+        public double? Quantidade { get; set; }
         public ObterMecanicoModel InformacaoMecanico { get; set; }
-        public int CodigoMecanico { get; set; }
+        public int? CodigoMecanico { get; set; }
         public char MostrarTodosServicos { get; set; }
         public OfiParametroCDTModel ParametroCdt { get; set; }
-        public int NroOs { get; set; }
+        public int? NroOs { get; set; }
         public int NroLancamento { get; set; }
         public string DesSecaoMecanico { get; set; }
         public DateTime? DataInicioCdt { get; set; }
         public int NroLancamentoOs { get; set; }
-        public string Servico { get; set; }
+        public int Servico { get; set; }
         public string Descricao { get; set; }
         public string MaoDeObra { get; set; }
         public string DesMaoDeObra { get; set; }
@@ -24,6 +24,6 @@ namespace MelveLin.DTO.Models.Oficina
         public string Engenharia { get; set; }
         public string Adicional { get; set; }
         public string DesMecanico { get; set; }
-        public string SecaoMecanico { get; set; }
+        public int SecaoMecanico { get; set; }
     }
 }

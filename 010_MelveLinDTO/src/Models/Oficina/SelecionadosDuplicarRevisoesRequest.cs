@@ -1,6 +1,6 @@
 namespace MelveLin.DTO.Models.Oficina
 {
-    public class SelecionadosDuplicarRevisoesRequest
+    public class SelecionadosDuplicarRevisoesRequest : OfiCicloModeloModel
     {
         public string Selecionados { get; set; }
     }

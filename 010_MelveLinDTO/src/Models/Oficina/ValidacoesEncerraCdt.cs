@@ -2,8 +2,8 @@ namespace MelveLin.DTO.Models.Oficina
 {
     public class ValidacoesEncerraCdt
     {
-        public string ServicoSelecionado { get; set; }
-        public string Mecanico { get; set; }
+        public OfiCdtAndamentoResult ServicoSelecionado { get; set; }
+        public int? Mecanico { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
         public DateTime? DataInicio { get; set; }

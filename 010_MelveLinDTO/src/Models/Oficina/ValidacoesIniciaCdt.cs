@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Oficina
 {
     public class ValidacoesIniciaCdt
     {
-        public string ServicoSelecionado { get; set; }
+        public OfiCdtPendenteResult ServicoSelecionado { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
         public int? Mecanico { get; set; }

@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Peca
 {
     public class CodigosItemChecklistCategoriaModel
     {
-        public List<string> Itens { get; set; }
+        public List<ItensCodigosItemChecklistCategoriaModel> Itens { get; set; } = new List<ItensCodigosItemChecklistCategoriaModel>();
         public string Categoria { get; set; }
     }
 }

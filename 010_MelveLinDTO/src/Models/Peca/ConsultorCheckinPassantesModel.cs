@@ -4,5 +4,6 @@ namespace MelveLin.DTO.Models.Peca
     {
         public int CodigoConsultor { get; set; }
         public string NomeConsultor { get; set; }
+        public List<CheckinPassantesModel> CheckinPassantes { get; set; }
     }
 }

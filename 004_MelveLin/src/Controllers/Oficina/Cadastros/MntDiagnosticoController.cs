@@ -51,7 +51,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }
@@ -74,7 +74,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }
@@ -97,7 +97,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }
@@ -118,7 +118,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }
@@ -139,7 +139,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }
@@ -157,7 +157,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }
@@ -175,7 +175,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }
@@ -203,7 +203,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }
@@ -222,7 +222,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }
@@ -241,7 +241,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }
@@ -268,7 +268,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }
@@ -301,7 +301,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }
@@ -331,7 +331,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }
@@ -363,7 +363,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }
@@ -386,7 +386,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }
@@ -409,7 +409,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }
@@ -429,7 +429,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }
@@ -449,7 +449,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             }
             catch (Exception e)
             {
-                var errorResult = ExceptionManager.RetornaMensagemDeErro(e);
+                var errorResult = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
                 return StatusCode(errorResult.StatusCode ?? 500, errorResult.Value);
             }
         }

@@ -39,7 +39,7 @@ namespace MelveLin.Controllers.Oficina.Checklist
             }
             catch (System.Exception ex)
             {
-                ObjectResult mensagemDeErro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult mensagemDeErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 // A status code is taken from the mapped error when it has one; when it has none
                 // the reply falls back to 500, which matches the declared error response type.
                 return StatusCode(mensagemDeErro.StatusCode ?? 500, mensagemDeErro.Value);
@@ -61,7 +61,7 @@ namespace MelveLin.Controllers.Oficina.Checklist
             }
             catch (System.Exception ex)
             {
-                ObjectResult mensagemDeErro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult mensagemDeErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(mensagemDeErro.StatusCode ?? 500, mensagemDeErro.Value);
             }
         }
@@ -84,7 +84,7 @@ namespace MelveLin.Controllers.Oficina.Checklist
             }
             catch (System.Exception ex)
             {
-                ObjectResult mensagemDeErro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult mensagemDeErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(mensagemDeErro.StatusCode ?? 500, mensagemDeErro.Value);
             }
         }
@@ -102,7 +102,7 @@ namespace MelveLin.Controllers.Oficina.Checklist
             }
             catch (System.Exception ex)
             {
-                ObjectResult mensagemDeErro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult mensagemDeErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(mensagemDeErro.StatusCode ?? 500, mensagemDeErro.Value);
             }
         }
@@ -120,7 +120,7 @@ namespace MelveLin.Controllers.Oficina.Checklist
             }
             catch (System.Exception ex)
             {
-                ObjectResult mensagemDeErro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult mensagemDeErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(mensagemDeErro.StatusCode ?? 500, mensagemDeErro.Value);
             }
         }
@@ -138,7 +138,7 @@ namespace MelveLin.Controllers.Oficina.Checklist
             }
             catch (System.Exception ex)
             {
-                ObjectResult mensagemDeErro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult mensagemDeErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(mensagemDeErro.StatusCode ?? 500, mensagemDeErro.Value);
             }
         }
@@ -160,7 +160,7 @@ namespace MelveLin.Controllers.Oficina.Checklist
             }
             catch (System.Exception ex)
             {
-                ObjectResult mensagemDeErro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult mensagemDeErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(mensagemDeErro.StatusCode ?? 500, mensagemDeErro.Value);
             }
         }
@@ -183,7 +183,7 @@ namespace MelveLin.Controllers.Oficina.Checklist
             }
             catch (System.Exception ex)
             {
-                ObjectResult mensagemDeErro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult mensagemDeErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(mensagemDeErro.StatusCode ?? 500, mensagemDeErro.Value);
             }
         }

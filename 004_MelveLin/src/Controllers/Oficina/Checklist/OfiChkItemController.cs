@@ -34,7 +34,7 @@ namespace MelveLin.Controllers.Oficina.Checklist
             }
             catch (System.Exception ex)
             {
-                ObjectResult mensagemDeErro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult mensagemDeErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(mensagemDeErro.StatusCode ?? 500, mensagemDeErro.Value);
             }
         }
@@ -56,7 +56,7 @@ namespace MelveLin.Controllers.Oficina.Checklist
             }
             catch (System.Exception ex)
             {
-                ObjectResult mensagemDeErro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult mensagemDeErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(mensagemDeErro.StatusCode ?? 500, mensagemDeErro.Value);
             }
         }
@@ -79,7 +79,7 @@ namespace MelveLin.Controllers.Oficina.Checklist
             }
             catch (System.Exception ex)
             {
-                ObjectResult mensagemDeErro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult mensagemDeErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(mensagemDeErro.StatusCode ?? 500, mensagemDeErro.Value);
             }
         }
@@ -97,7 +97,7 @@ namespace MelveLin.Controllers.Oficina.Checklist
             }
             catch (System.Exception ex)
             {
-                ObjectResult mensagemDeErro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult mensagemDeErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(mensagemDeErro.StatusCode ?? 500, mensagemDeErro.Value);
             }
         }
@@ -117,7 +117,7 @@ namespace MelveLin.Controllers.Oficina.Checklist
             }
             catch (System.Exception ex)
             {
-                ObjectResult mensagemDeErro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult mensagemDeErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(mensagemDeErro.StatusCode ?? 500, mensagemDeErro.Value);
             }
         }
@@ -139,7 +139,7 @@ namespace MelveLin.Controllers.Oficina.Checklist
             }
             catch (System.Exception ex)
             {
-                ObjectResult mensagemDeErro = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult mensagemDeErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(mensagemDeErro.StatusCode ?? 500, mensagemDeErro.Value);
             }
         }

@@ -33,7 +33,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                var res = ExceptionManager.RetornaMensagemDeErro(ex);
+                var res = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
 
                 return StatusCode(res.StatusCode ?? StatusCodes.Status500InternalServerError, res.Value);
             }

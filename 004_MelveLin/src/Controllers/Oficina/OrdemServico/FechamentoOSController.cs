@@ -46,7 +46,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                var res = ExceptionManager.RetornaMensagemDeErro(ex);
+                var res = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
 
                 return StatusCode(res.StatusCode ?? StatusCodes.Status500InternalServerError, res.Value);
             }
@@ -64,7 +64,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                var res = ExceptionManager.RetornaMensagemDeErro(ex);
+                var res = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
 
                 return StatusCode(res.StatusCode ?? StatusCodes.Status500InternalServerError, res.Value);
             }
@@ -84,7 +84,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                var res = ExceptionManager.RetornaMensagemDeErro(ex);
+                var res = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
 
                 return StatusCode(res.StatusCode ?? StatusCodes.Status500InternalServerError, res.Value);
             }
@@ -113,7 +113,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                var res = ExceptionManager.RetornaMensagemDeErro(ex);
+                var res = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(res.StatusCode ?? StatusCodes.Status500InternalServerError, res.Value);
             }
         }
@@ -135,7 +135,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                var res = ExceptionManager.RetornaMensagemDeErro(ex);
+                var res = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(res.StatusCode ?? StatusCodes.Status500InternalServerError, res.Value);
             }
         }
@@ -153,7 +153,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                var res = ExceptionManager.RetornaMensagemDeErro(ex);
+                var res = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(res.StatusCode ?? StatusCodes.Status500InternalServerError, res.Value);
             }
         }
@@ -172,7 +172,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                var res = ExceptionManager.RetornaMensagemDeErro(ex);
+                var res = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(res.StatusCode ?? StatusCodes.Status500InternalServerError, res.Value);
             }
         }
@@ -190,7 +190,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                var res = ExceptionManager.RetornaMensagemDeErro(ex);
+                var res = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(res.StatusCode ?? StatusCodes.Status500InternalServerError, res.Value);
             }
         }
@@ -212,7 +212,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                var res = ExceptionManager.RetornaMensagemDeErro(ex);
+                var res = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
 
                 return StatusCode(res.StatusCode ?? StatusCodes.Status500InternalServerError, res.Value);
             }
@@ -240,7 +240,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                var res = ExceptionManager.RetornaMensagemDeErro(ex);
+                var res = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(res.StatusCode ?? StatusCodes.Status500InternalServerError, res.Value);
             }
         }

@@ -39,7 +39,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                var res = ExceptionManager.RetornaMensagemDeErro(ex);
+                var res = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
 
                 return StatusCode(res.StatusCode ?? StatusCodes.Status500InternalServerError, res.Value);
             }
@@ -62,7 +62,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                var res = ExceptionManager.RetornaMensagemDeErro(ex);
+                var res = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
 
                 return StatusCode(res.StatusCode ?? StatusCodes.Status500InternalServerError, res.Value);
             }
@@ -84,7 +84,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                var res = ExceptionManager.RetornaMensagemDeErro(ex);
+                var res = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
 
                 return StatusCode(res.StatusCode ?? StatusCodes.Status500InternalServerError, res.Value);
             }
@@ -109,7 +109,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                var res = ExceptionManager.RetornaMensagemDeErro(ex);
+                var res = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
 
                 return StatusCode(res.StatusCode ?? StatusCodes.Status500InternalServerError, res.Value);
             }
@@ -127,7 +127,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                var res = ExceptionManager.RetornaMensagemDeErro(ex);
+                var res = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(res.StatusCode ?? StatusCodes.Status500InternalServerError, res.Value);
             }
         }

@@ -41,7 +41,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             {
                 // ExceptionManager decides the status code and body for the error, such as 412
                 // with a message or 500 with a BeltaroExceptionModel.
-                ObjectResult objExcessao = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult objExcessao = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 // If the error result has no status code, 500 is used, so a failure is never
                 // reported as success.
                 return StatusCode(objExcessao.StatusCode.GetValueOrDefault(500), objExcessao.Value);
@@ -65,7 +65,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                ObjectResult objExcessao = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult objExcessao = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(objExcessao.StatusCode.GetValueOrDefault(500), objExcessao.Value);
             }
         }
@@ -87,7 +87,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                ObjectResult objExcessao = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult objExcessao = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(objExcessao.StatusCode.GetValueOrDefault(500), objExcessao.Value);
             }
         }
@@ -105,7 +105,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                ObjectResult objExcessao = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult objExcessao = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(objExcessao.StatusCode.GetValueOrDefault(500), objExcessao.Value);
             }
         }
@@ -122,7 +122,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                ObjectResult objExcessao = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult objExcessao = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(objExcessao.StatusCode.GetValueOrDefault(500), objExcessao.Value);
             }
         }
@@ -144,7 +144,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                ObjectResult objExcessao = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult objExcessao = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(objExcessao.StatusCode.GetValueOrDefault(500), objExcessao.Value);
             }
         }
@@ -164,7 +164,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                ObjectResult objExcessao = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult objExcessao = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(objExcessao.StatusCode.GetValueOrDefault(500), objExcessao.Value);
             }
         }
@@ -181,7 +181,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                ObjectResult objExcessao = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult objExcessao = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(objExcessao.StatusCode.GetValueOrDefault(500), objExcessao.Value);
             }
         }

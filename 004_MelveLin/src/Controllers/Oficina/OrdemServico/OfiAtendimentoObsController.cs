@@ -38,7 +38,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                ObjectResult objExcessao = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult objExcessao = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(objExcessao.StatusCode.GetValueOrDefault(500), objExcessao.Value);
             }
         }
@@ -62,7 +62,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             }
             catch (Exception ex)
             {
-                ObjectResult objExcessao = ExceptionManager.RetornaMensagemDeErro(ex);
+                ObjectResult objExcessao = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(objExcessao.StatusCode.GetValueOrDefault(500), objExcessao.Value);
             }
         }

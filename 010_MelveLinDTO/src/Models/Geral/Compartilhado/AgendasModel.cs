@@ -1,3 +1,4 @@
+using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Peca;
 using MelveLin.DTO.Responses;
 
@@ -8,7 +9,7 @@ namespace MelveLin.DTO.Models.Geral.Compartilhado
         public DateTime? DataAgendamentoDB { get; set; }
         public DateTime? DataTerminoDB { get; set; }
         public string CodigoAgenda { get; set; }
-        public List<string> IconesAgenda { get; set; }
+        public List<IconesAgendaModel> IconesAgenda { get; set; } = new List<IconesAgendaModel>();
         public bool Selecionavel { get; set; }
         public string NroOs { get; set; }
         public string Veiculo { get; set; }
@@ -16,11 +17,11 @@ namespace MelveLin.DTO.Models.Geral.Compartilhado
         public string DesMotivo { get; set; }
         public string HoraFimAgenda { get; set; }
         public string MotivoCancelamentoAgenda { get; set; }
-        public string ParceiroFlychat { get; set; }
+        public char? ParceiroFlychat { get; set; }
         public string NomeCliente { get; set; }
         public string SituacaoAgendamento { get; set; }
         public string AgendamentoEntrega { get; set; }
-        public string Situacao { get; set; }
+        public char? Situacao { get; set; }
         public string UsuEntradaVeiculo { get; set; }
         public string CorStatus { get; set; }
         public string CorBordaStatus { get; set; }
@@ -37,20 +38,20 @@ namespace MelveLin.DTO.Models.Geral.Compartilhado
         public string Status { get; set; }
         public string IdAgendamentoSb { get; set; }
         public int NroServicos { get; set; }
-        public int ContatoAnterior { get; set; }
-        public string OrcamentoComprometido { get; set; }
+        public int? ContatoAnterior { get; set; }
+        public char? OrcamentoComprometido { get; set; }
         public string ClienteAguarda { get; set; }
-        public string SituacaoXentry { get; set; }
-        public string AgendamentoFlychat { get; set; }
+        public char? SituacaoXentry { get; set; }
+        public char? AgendamentoFlychat { get; set; }
         public string HintAgenda { get; set; }
         public bool EntregaReagendadaRennotia { get; set; }
         public int ContatoOrigem { get; set; }
-        public string EntregaReagendada { get; set; }
+        public char? EntregaReagendada { get; set; }
         public string Texto { get; set; }
         public int AnoModelo { get; set; }
-        public DateTime DtaEntrega { get; set; }
-        public DateTime DtaPrevista { get; set; }
+        public DateTime? DtaEntrega { get; set; }
+        public DateTime? DtaPrevista { get; set; }
         public int SituacaoOsFront { get; set; }
-        public DateTime DtaInicioAtendimento { get; set; }
+        public DateTime? DtaInicioAtendimento { get; set; }
     }
 }

@@ -31,6 +31,9 @@ namespace MelveLin.DTO.Models.Geral.Compartilhado
         VEP = 5,
 
         [Description("Service Book Drabetix")]
-        DrabetixSB = 6
+        DrabetixSB = 6,
+        // codes made out: no file shows them; set to the database's values
+        [Description("BeltaroIntegrador - BeltaroAutoIntegrador")]
+        BeltaroIntegrador = 7
     }
 }

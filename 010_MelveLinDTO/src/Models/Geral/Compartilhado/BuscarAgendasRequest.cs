@@ -6,13 +6,13 @@ namespace MelveLin.DTO.Models.Geral.Compartilhado
         public int Revenda { get; set; }
         public string Bandeira { get; set; }
         public DateTime DataAgenda { get; set; }
-        public string Aplicativo { get; set; }
+        public BeltaroAppEnum Aplicativo { get; set; }
         public string DesconsideraDataTermino { get; set; }
         public string RetornaItensAgendamentos { get; set; }
         public string EmpresaRevendaSelecionadas { get; set; }
         public string DepartamentoSelecionadas { get; set; }
-        public string AllDayEvent { get; set; }
-        public string MenuOcultarHora { get; set; }
+        public bool AllDayEvent { get; set; }
+        public char? MenuOcultarHora { get; set; }
         public int PoliticaPreco { get; set; }
         public bool RetiraCaracterEspecial { get; set; }
     }

@@ -1,3 +1,4 @@
+using MelveLin.DTO.Responses.Mobile;
 using MelveLin.DTO.Models.Peca;
 
 namespace MelveLin.DTO.Models.Geral.Compartilhado
@@ -5,6 +6,6 @@ namespace MelveLin.DTO.Models.Geral.Compartilhado
     public class ResultadoCarregaChekinModel
     {
         public RetornoCheckinModel Checkin { get; set; }
-        public string Resposta { get; set; }
+        public RespostaResponse Resposta { get; set; } = new RespostaResponse();
     }
 }

@@ -8,11 +8,11 @@ namespace MelveLin.DTO.Requests.Oficina.FichaSeguimento
         public DateTime DtaContato { get; set; }
         public string Contato { get; set; }
         public string Chassi { get; set; }
-        public string CicVidConId { get; set; }
-        public int Empresa { get; set; }
-        public int Revenda { get; set; }
-        public int Kilometragem { get; set; }
+        public int? CicVidConId { get; set; }
+        public int? Empresa { get; set; }
+        public int? Revenda { get; set; }
+        public int? Kilometragem { get; set; }
         public int? AnoFabricacao { get; set; }
-        public int AnoModelo { get; set; }
+        public int? AnoModelo { get; set; }
     }
 }

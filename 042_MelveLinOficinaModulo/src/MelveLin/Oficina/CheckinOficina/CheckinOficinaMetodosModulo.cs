@@ -32,6 +32,7 @@ using MelveLin.Veiculo.Modulo;
 using MelveLin.DTO.Models.Peca;
 using RestSharp;
 using Microsoft.IdentityModel.Tokens;
+using SolicitacoesModel = MelveLin.DTO.Models.Faturamento.SolicitacoesModel;
 
 namespace MelveLin.Oficina.CheckinOficina
 {
@@ -128,11 +129,11 @@ namespace MelveLin.Oficina.CheckinOficina
 
             // The grid includes both the start and the first slot at or past the end. With a start
             // of 0800, an end of 0900 and a 30-minute interval, the grid is 0800, 0830 and 0900.
-            listaHorarios.Add(inicio.FormataHrMn());
+            listaHorarios.Add(FuncoesGerais.FormataHrMn(inicio));
             while (inicio < fim)
             {
                 inicio = AdicionaIntervalo(inicio, response.ParametrosAgenda.Intervalo);
-                listaHorarios.Add(inicio.FormataHrMn());
+                listaHorarios.Add(FuncoesGerais.FormataHrMn(inicio));
             }
 
             foreach (var recepcao in response.AgendasRecepcao)

@@ -10,6 +10,9 @@ namespace MelveLin.Application.Oficina.CDT.Model
         [Description("AutoShop")]
         AutoShop = 0,
         [Description("MelveLin")]
-        MelveLin = 1
+        MelveLin = 1,
+        // codes made out: no file shows them; set to the database's values
+        [Description("AgenSemServFrootOkCuca")]
+        AgenSemServFrootOkCuca = 2
     }
 }
