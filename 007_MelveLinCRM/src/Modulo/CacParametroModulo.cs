@@ -61,6 +61,19 @@ namespace MelveLin.CRM.Modulo
         }
 
         /// <summary>
+        /// The value of one column of the row, typed; default(T) when the row or the value is
+        /// missing. Only the columns of CacParametroCompletoModel are accepted.
+        /// </summary>
+        public T ObterCampo<T>(int empresa, int revenda, string coluna)
+        {
+            string nome = (coluna ?? string.Empty).Trim().ToUpperInvariant();
+            if (!colunasCompleto.ContainsKey(nome))
+                throw new ArgumentException($"Coluna [{coluna}] não pertence a CAC_PARAMETRO.", nameof(coluna));
+
+            return ObterValor<T>(nome, empresa, revenda);
+        }
+
+        /// <summary>
         /// The value of one column of the row, as text; null when the row or the value is missing.
         /// Only the columns of CacParametroCompletoModel are accepted.
         /// </summary>

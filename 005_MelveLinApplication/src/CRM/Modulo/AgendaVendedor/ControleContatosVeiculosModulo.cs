@@ -833,7 +833,7 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
                     // Kept through the ref parameter so the caller continues with the object
                     // holding these company/branch parameters.
                     parInterno = sqlInEmpresaRevenda.Parameter;
-                    sqlEmpresaRevenda = sqlInEmpresaRevenda.Command;
+                    sqlEmpresaRevenda = new StringBuilder(sqlInEmpresaRevenda.Command);
                 }
 
                 if (parametros.SelecionarEmpresaRevendaPadrao)
