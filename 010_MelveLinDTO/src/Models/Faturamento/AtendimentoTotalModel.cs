@@ -8,6 +8,6 @@ namespace MelveLin.DTO.Models.Faturamento
         public List<MidiaLocalModel> MidiaLocal { get; set; }
         public List<DistribuicaoEtariaModel> DistribuicaoEtaria { get; set; }
         public List<SatisfacaoClienteModel> SatisfacaoCliente { get; set; }
-        public string OferecimentoBestDrive { get; set; }
+        public List<OferecimentoBestDriveModel> OferecimentoBestDrive { get; set; }
     }
 }

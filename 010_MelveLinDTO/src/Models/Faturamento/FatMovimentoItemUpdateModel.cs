@@ -6,7 +6,7 @@ namespace MelveLin.DTO.Models.Faturamento
     /// Update payload for an invoice line item: the Original* fields hold the key the row has now,
     /// so the row can be found even when the new values change its key.
     /// </summary>
-    public class FatMovimentoItemUpdateModel : FatMovimentoItemModel
+    public class FatMovimentoItemUpdateModel : Beltaro.Automotivo.Relatorios.DTO.Requests.FatMovimentoItemModel
     {
         /// <summary>
         /// The Original* fields are filled only from the registroOriginal argument of the
@@ -25,7 +25,7 @@ namespace MelveLin.DTO.Models.Faturamento
         /// registroBase supplies every new value and registroOriginal only the current key. Both
         /// must be non-null, since the constructor reads their members without checks.
         /// </summary>
-        public FatMovimentoItemUpdateModel(FatMovimentoItemModel registroBase, FatMovimentoItemBaseModel registroOriginal)
+        public FatMovimentoItemUpdateModel(Beltaro.Automotivo.Relatorios.DTO.Requests.FatMovimentoItemModel registroBase, FatMovimentoItemBaseModel registroOriginal)
         {
             // Each original key field is set next to its new counterpart, so a key column added to
             // the base model needs both lines here.

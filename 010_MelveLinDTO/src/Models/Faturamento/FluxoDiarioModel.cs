@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Faturamento
 {
     public class FluxoDiarioModel
     {
-        public int Dia { get; set; }
+        public DateTime Dia { get; set; }
         public int Quantidade { get; set; }
     }
 }
