@@ -696,6 +696,15 @@ namespace MelveLin.Financeiro.Modulos
             
         }
 
+        /// <summary>
+        /// The bill of a transfer (FinTransferenciaModulo.ExecutaTransferencia), settled in the paying
+        /// branch as the payment request of that transfer.
+        /// </summary>
+        public ExisteTituloResult ExisteTitulo(int Empresa, int Revenda, long Titulo, string Duplicata, int Cliente, decimal ValTitulo)
+        {
+            return ExisteTitulo(Empresa, Revenda, Titulo, Duplicata, Cliente, ValTitulo, true);
+        }
+
         public ExisteTituloResult ExisteTitulo(int Empresa, int Revenda, 
             long Titulo, string Duplicata, 
             int Cliente, decimal ValTitulo, 
@@ -1100,7 +1109,7 @@ namespace MelveLin.Financeiro.Modulos
                     mensagemErro = mensagemErro + "[Erro 2176] Erro ao inserir lançamento bancário.\n Histórico do Titulo \n  Motivo : " + ex.Message + "\n";
                 }
                 if (!String.IsNullOrEmpty(mensagemErro))
-                    throw new BeltaroException(mensagemErro, null);
+                    throw new BeltaroException(mensagemErro);
             }
         }
 

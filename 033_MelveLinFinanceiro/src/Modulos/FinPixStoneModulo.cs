@@ -142,7 +142,7 @@ namespace MelveLin.Financeiro.Modulos
                     string query = @"UPDATE FIN_TITULO SET ENVIADO = 2, STATUS = :Status WHERE EMPRESA = :Empresa AND REVENDA = :Revenda AND TITULO = :Titulo
                          AND DUPLICATA = :Duplicata AND CLIENTE = :Cliente AND TIPO = :Tipo";
 
-                    DbContext.Execute(query: query, param: new
+                    DbContext.Execute(query, new
                     {
                         Empresa = filter.Empresa,
                         Revenda = filter.Revenda,

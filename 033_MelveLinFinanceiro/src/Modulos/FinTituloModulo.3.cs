@@ -88,7 +88,7 @@ namespace MelveLin.Financeiro.Modulos
             // (CA) blocks the undo. This runs before any write, so nothing needs reverting.
             if (vConsultaTitulo.Find(x => x.Status == "PT" || x.Status == "PP" || x.Status == "CA") != null)
             {
-                throw new BeltaroException("Titulo da Renegociação Financeira: Existe(m) duplicata(s) paga(s), para cancelamento será necessário estornar o(s) pagamento(s).", httpStatus: 412);
+                throw new BeltaroException("Titulo da Renegociação Financeira: Existe(m) duplicata(s) paga(s), para cancelamento será necessário estornar o(s) pagamento(s).", httpCode: 412);
             }
 
             var vTituloPagRenegociado = tituloPagamentoModulo.ObterListaFinTituloPagamentosRenegociados(Payload.Empresa, null, Payload.Revenda, Payload.Operacao, Payload.Titulo, "PT,PP");
@@ -148,7 +148,7 @@ namespace MelveLin.Financeiro.Modulos
                     // is used when one is given.
                     if (refCruzada.Equals((long)-1))
                     {
-                        throw new BeltaroException(!string.IsNullOrEmpty(buscaRefCruzada.vMensagemErro) ? buscaRefCruzada.vMensagemErro : "Erro ao buscar referência cruzada", httpStatus: 412);
+                        throw new BeltaroException(!string.IsNullOrEmpty(buscaRefCruzada.vMensagemErro) ? buscaRefCruzada.vMensagemErro : "Erro ao buscar referência cruzada", httpCode: 412);
                     }
                     tituloPagamentoModulo.EstornaPagamento(new DTO.Models.Financeiro.FinTituloPagamentoModel
                     {
@@ -220,7 +220,7 @@ namespace MelveLin.Financeiro.Modulos
                 // compensation below.
                 if (retornoLctoConhecimento.status != 0)
                 {
-                    throw new BeltaroException("Erro ao realizar integração contabil de estorno de pagamentos - " + retornoLctoConhecimento.mensagem, httpStatus: 412);
+                    throw new BeltaroException("Erro ao realizar integração contabil de estorno de pagamentos - " + retornoLctoConhecimento.mensagem, httpCode: 412);
                 }
 
                 foreach (var vTitulo in vConsultaTitulo)
@@ -232,7 +232,7 @@ namespace MelveLin.Financeiro.Modulos
 
                     if (retornoExcluir.status != 0)
                     {
-                        throw new BeltaroException($"Erro ao realizar exclusão de lançamento contábil. título {Payload.Titulo} - {Payload.Duplicata} - " + retornoExcluir.mensagem, httpStatus: 412);
+                        throw new BeltaroException($"Erro ao realizar exclusão de lançamento contábil. título {Payload.Titulo} - {Payload.Duplicata} - " + retornoExcluir.mensagem, httpCode: 412);
                     }
                 }
 
@@ -295,7 +295,7 @@ namespace MelveLin.Financeiro.Modulos
                     }, vTituloRenegociado.Operacao);
                 }
 
-                throw new BeltaroException("Não foi possível estornar renegociação. - "+ex.Message, httpStatus: 412);
+                throw new BeltaroException("Não foi possível estornar renegociação. - "+ex.Message, httpCode: 412);
             }
         }
 

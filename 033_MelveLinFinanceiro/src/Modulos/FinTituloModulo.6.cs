@@ -13,6 +13,7 @@ using MelveLin.SisLog.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;
+using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.Utils.Model;
 using MelveLin.Veiculo.Modulo;
 using System;

@@ -194,7 +194,7 @@ public class FinTituloPagamentoModulo : BaseModulo
 
         // Commits on its own when asked, so later work in the same transaction runs after this row
         // is already committed.
-        DbContext.Execute(sql, Pagamento, Transacao, comCommit: true);
+        DbContext.Execute(sql, Pagamento, Transacao, commit: true);
     }
 
    
@@ -298,7 +298,7 @@ public class FinTituloPagamentoModulo : BaseModulo
 
             // Both the transaction type and its opposite are passed; the cross-reference is
             // resolved for the pair chosen by the switch. A null user is sent as -1.
-            MelveLin.Financeiro.Responses.BuscaRefCruzadaResponse refCruzadaResponse = contabilidadeModulo.BuscaCruzada(TituloPagamento.Empresa, TituloPagamento.Revenda, TituloPagamento.Caixa, TituloPagamento.Banco, TituloPagamento.Origem, TituloPagamento.Tipo, TipoTransacaoOposto, TituloPagamento.TipoCobranca, TipoTransacao, TituloPagamento.Usuario ?? -1);
+            BuscaRefCruzadaResponse refCruzadaResponse = contabilidadeModulo.BuscaCruzada(TituloPagamento.Empresa, TituloPagamento.Revenda, TituloPagamento.Caixa, TituloPagamento.Banco, TituloPagamento.Origem, TituloPagamento.Tipo, TipoTransacaoOposto, TituloPagamento.TipoCobranca, TipoTransacao, TituloPagamento.Usuario ?? -1);
 
             // -1 is the "not found" result of BuscaCruzada; the payment is never inserted without
             // a cross-reference.
@@ -594,7 +594,7 @@ public class FinTituloPagamentoModulo : BaseModulo
                                   and NRO_PAGAMENTO = :NroPagamento";
 
             // Also commits immediately, like InserePagamento.
-            DbContext.Execute(sql, Pagamento, Transacao, comCommit: true);
+            DbContext.Execute(sql, Pagamento, Transacao, commit: true);
         }
 
         public int BuscaProximoNumeroPagamento(FinTituloChaveModel Titulo, IDbTransaction tr = null)

@@ -285,7 +285,7 @@ namespace MelveLin.Financeiro.Modulos
             else
                 Filtro.DataAgendamentoFim = Filtro.DataAgendamentoFim.Value.UltimaHora();
 
-            return DbContext.ObterLista<FinTransferenciaStoneModel>(_query, Filtro, ValidarTiposBdParaEnum: true);
+            return DbContext.ObterLista<FinTransferenciaStoneModel>(_query, Filtro);
         }
 
         /// <summary>

@@ -25,6 +25,7 @@ namespace MelveLin.Financeiro.Modulos
         private const string PEDIDOS_ABERTURA_CONTA = "api/v1/signup_requests";
         private const string SACADOS_ELETRONICOS = "api/v1/dda/electronic_payers";
         private const string BOLETOS_DDA = "api/v1/dda/barcode_payment_invoices";
+        private const string ENTRADAS_EXTRATO = "api/v1/statement/entries";
 
         /// <summary>
         /// FIN_TITULO_IMPORTACAO.TIPO of the slips imported from the DDA; SITUACAO 'N' marks a slip
@@ -151,6 +152,21 @@ namespace MelveLin.Financeiro.Modulos
         public ConsultaDadosClienteResponse ConsultaDadosConta(string AccountId)
         {
             return Requisicao<ConsultaDadosClienteResponse>($"{CONTAS}/{Uri.EscapeDataString(AccountId)}", Method.GET);
+        }
+
+        /// <summary>
+        /// One entry of the account statement. A Pix entry ("pix_payment") is read as
+        /// StoneBankingPixExtratoResponse; any other type is returned as the bank's JSON object.
+        /// </summary>
+        public object ConsultaEntradaExtratoGenerico(string TipoEntrada, string IdEntrada)
+        {
+            // path made out: no file shows it; set to the bank's statement entry route
+            var url = $"{ENTRADAS_EXTRATO}/{Uri.EscapeDataString(IdEntrada)}";
+
+            if (TipoEntrada == "pix_payment")
+                return Requisicao<MelveLin.DTO.Responses.StoneBankingPixExtratoResponse>(url, Method.GET);
+
+            return Requisicao<Newtonsoft.Json.Linq.JObject>(url, Method.GET);
         }
 
         #endregion

@@ -17,6 +17,15 @@ namespace MelveLin.Geral.Modulos
         public string Selecionados { get; set; }
 
         /// <summary>
+        /// The company/branch picker of the user (indice 0) with multiple choice, as the user
+        /// register screen opens it.
+        /// </summary>
+        public SelRegistro SelRegistroGerUsuarioRevenda(GerUsuarioRevendaModulo pFiltro)
+        {
+            return SelRegistroGerUsuarioRevenda(pFiltro, true, 0);
+        }
+
+        /// <summary>
         /// Builds the company/branch picker for pFiltro.usuario; only indice 0 configures a query,
         /// 1 throws, and any other value leaves the SelRegistro unconfigured before execute.
         /// </summary>
@@ -53,6 +62,14 @@ namespace MelveLin.Geral.Modulos
             xSelRegistro.execute();
 
             return xSelRegistro;
+        }
+
+        /// <summary>
+        /// The users whose menus will be copied, with multiple choice ("Selecione Usuários").
+        /// </summary>
+        public SelRegistro SelRegistroCopiaMenus(GerUsuarioRevendaModulo pFiltro)
+        {
+            return SelRegistroCopiaMenus(pFiltro, true);
         }
 
         /// <summary>

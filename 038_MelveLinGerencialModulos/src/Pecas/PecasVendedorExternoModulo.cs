@@ -371,9 +371,9 @@ namespace MelveLin.Gerencial.Modulos.Pecas
                 new GeralUtils().DesmontaEmpRev(consultaGerencial.codigoFilial, out empCli, out revCli);
                 foreach (var item in retorno)
                 {
-                    // The same three variables are reused for every seller and are filled by
-                    // reference on each call.
-                    objetivosVendedor.BuscaObjetivosVendedor(item.vendedor, consultaGerencial.dataInicio, consultaGerencial.dataFim, ref valObjetivoVendedor, ref valObjetivoPeca, ref lucratividadeObjetivoVendedor, empCli, revCli, consultaGerencial.empresaRevenda);
+                    // The same three variables are reused for every seller and are filled
+                    // again on each call.
+                    objetivosVendedor.BuscaObjetivosVendedor(item.vendedor, consultaGerencial.dataInicio, consultaGerencial.dataFim, out valObjetivoVendedor, out valObjetivoPeca, out lucratividadeObjetivoVendedor, empCli, revCli, consultaGerencial.empresaRevenda);
                     resumoTemp.valObjetivo += valObjetivoPeca;
                     resumoTemp.lucObjetivo += lucratividadeObjetivoVendedor;
                     item.valObjetivo = ArredondaCentavos(valObjetivoPeca);

@@ -413,7 +413,7 @@ namespace MelveLin.Gerencial.Modulos.PecasPe
                 double quantidadeObjetivo = 0;
                 double lucroObjetivo = 0;
                 objetivoVendedorModulo.BuscaObjetivosVendedor((int)itemRetorno.Vendedor, consultaFiltro.dataInicio, consultaFiltro.dataFim, 
-                    ref valorObjetivo, ref quantidadeObjetivo, ref lucroObjetivo, 
+                    out valorObjetivo, out quantidadeObjetivo, out lucroObjetivo, 
                     int.Parse(empresa), int.Parse(revenda), consultaFiltro.empresaRevenda);
 
                 itemRetorno.ValorObjetivo = decimal.Parse(valorObjetivo.ToString());

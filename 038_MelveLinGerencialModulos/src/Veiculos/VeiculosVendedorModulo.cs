@@ -288,7 +288,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
                         linhaVen["VAL_VENDA_PRES"] = 0;
 
                         Double VAL_Obj = 0, QTD_Obj = 0, LUC_Obj = 0;
-                        new FatObjetivoVendedor().BuscaObjetivosVendedor(ven, data_inicio, data_fim, ref VAL_Obj, ref QTD_Obj, ref LUC_Obj, empresa, revenda, emp_Revenda);
+                        new FatObjetivoVendedor().BuscaObjetivosVendedor(ven, data_inicio, data_fim, out VAL_Obj, out QTD_Obj, out LUC_Obj, empresa, revenda, emp_Revenda);
                         linhaVen["VAL_OBJETIVO"] = VAL_Obj;
                         linhaVen["QTD_OBJETIVO"] = QTD_Obj;
                         linhaVen["LUC_OBJETIVO"] = LUC_Obj;
@@ -458,7 +458,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
                         vendas["VAL_VENDA_PRES"] = VALOR_VENDA_PRES * (-1);
 
                         double VAL_Obj = 0, QTD_Obj = 0, LUC_Obj = 0;
-                        new FatObjetivoVendedor().BuscaObjetivosVendedor(vendedorDev, data_inicio, data_fim, ref VAL_Obj, ref QTD_Obj, ref LUC_Obj, empresa, revenda, emp_Revenda);
+                        new FatObjetivoVendedor().BuscaObjetivosVendedor(vendedorDev, data_inicio, data_fim, out VAL_Obj, out QTD_Obj, out LUC_Obj, empresa, revenda, emp_Revenda);
                         vendas["VAL_OBJETIVO"] = VAL_Obj;
                         vendas["QTD_OBJETIVO"] = QTD_Obj;
                         vendas["LUC_OBJETIVO"] = LUC_Obj;
@@ -495,7 +495,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
                         vendas["NOME_VENDEDOR"] = nomeVendedorDev;
 
                         double VAL_Obj = 0, QTD_Obj = 0, LUC_Obj = 0;
-                        new FatObjetivoVendedor().BuscaObjetivosVendedor(vendedorDev, data_inicio, data_fim, ref VAL_Obj, ref QTD_Obj, ref LUC_Obj, empresa, revenda, emp_Revenda);
+                        new FatObjetivoVendedor().BuscaObjetivosVendedor(vendedorDev, data_inicio, data_fim, out VAL_Obj, out QTD_Obj, out LUC_Obj, empresa, revenda, emp_Revenda);
                         vendas["VAL_OBJETIVO"] = VAL_Obj;
                         vendas["QTD_OBJETIVO"] = QTD_Obj;
                         vendas["LUC_OBJETIVO"] = LUC_Obj;
@@ -897,7 +897,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
                         veiculosVendidos.Rows.Add(vendas);
 
                         double VAL_Obj = 0, QTD_Obj = 0, LUC_Obj = 0;
-                        new FatObjetivoVendedor().BuscaObjetivosVendedor(vendedor, data_inicio, data_fim, ref VAL_Obj, ref QTD_Obj, ref LUC_Obj, empresa, revenda, emp_Revenda);
+                        new FatObjetivoVendedor().BuscaObjetivosVendedor(vendedor, data_inicio, data_fim, out VAL_Obj, out QTD_Obj, out LUC_Obj, empresa, revenda, emp_Revenda);
                         vendas["VAL_OBJETIVO"] = VAL_Obj;
                         vendas["QTD_OBJETIVO"] = QTD_Obj;
                         vendas["LUC_OBJETIVO"] = LUC_Obj;
@@ -938,7 +938,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
                         veiculosVendidos.Rows.Add(vendas);
 
                         double VAL_Obj = 0, QTD_Obj = 0, LUC_Obj = 0;
-                        new FatObjetivoVendedor().BuscaObjetivosVendedor(vendedor, data_inicio, data_fim, ref VAL_Obj, ref QTD_Obj, ref LUC_Obj, empresa, revenda, emp_Revenda);
+                        new FatObjetivoVendedor().BuscaObjetivosVendedor(vendedor, data_inicio, data_fim, out VAL_Obj, out QTD_Obj, out LUC_Obj, empresa, revenda, emp_Revenda);
                         vendas["VAL_OBJETIVO"] = VAL_Obj;
                         vendas["QTD_OBJETIVO"] = QTD_Obj;
                         vendas["LUC_OBJETIVO"] = LUC_Obj;

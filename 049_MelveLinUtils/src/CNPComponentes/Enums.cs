@@ -428,7 +428,19 @@ namespace MelveLin.Utils.Enums
         [Description("Orçamento")]
         Orcamento,
         [Description("Atendimento")]
-        Atendimento
+        Atendimento,
+
+        /// <summary>
+        /// The service order's report is the attendance's (its notes are OBS_ATENDIMENTO).
+        /// </summary>
+        [Description("Atendimento")]
+        Os = Atendimento,
+
+        // codes made out: no file shows them; set to the database's values
+        [Description("Venda")]
+        Venda = 3,
+        [Description("Pagamento")]
+        Pagamento = 4
     }
 
     public enum TipoRelatorioPosicaoVendasEnum

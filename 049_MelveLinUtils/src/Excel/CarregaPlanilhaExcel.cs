@@ -10,6 +10,11 @@ namespace MelveLin.Utils.Excel
     /// </summary>
     public class CarregaPlanilhaExcel
     {
+        public byte[] GerarArquivo(PlanilhaExcel planilha)
+        {
+            return GerarArquivo(planilha, false);
+        }
+
         /// <summary>
         /// Builds the sheet from its cells. ajustarColunas fits the columns to their contents.
         /// XLS and XLSX are both written as Office Open XML (ClosedXML writes no binary .xls); SVC

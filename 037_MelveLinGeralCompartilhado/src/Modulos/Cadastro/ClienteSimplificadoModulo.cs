@@ -211,7 +211,7 @@ namespace MelveLin.Geral.Compartilhado.Modulos.Cadastro
                 // without one.
                 if (ex.GetType() == typeof(BeltaroException))
                 {
-                    throw new BeltaroException("Falha ao carregar dados no ClienteSimplificado.RetornaOnShow. " + ex.Message, ex.Message, statusCode: ((BeltaroException)ex).GetStatusCode());
+                    throw new BeltaroException("Falha ao carregar dados no ClienteSimplificado.RetornaOnShow. " + ex.Message, ex.Message, httpCode: ((BeltaroException)ex).GetStatusCode());
                 }
                 throw new Exception("Falha ao carregar dados no ClienteSimplificado.RetornaOnShow. " + ex.Message);
             }
@@ -804,7 +804,7 @@ namespace MelveLin.Geral.Compartilhado.Modulos.Cadastro
             {
                 // Status 412 is used so the caller can tell a missing permission apart from a
                 // general failure.
-                throw new BeltaroException("Para utilizar o cadastro simplificado são necessárias as funções 82 e 83 para o usuário! A função 83 é dispensada se estiver marcado o parâmetro [Obrigar preenchimento de CPF na tela de inclusão simplificada de cliente] em CRM Plus - Parâmetros - Módulo, aba [Geral], subaba [Inclusão de Clientes].", "", statusCode: 412);
+                throw new BeltaroException("Para utilizar o cadastro simplificado são necessárias as funções 82 e 83 para o usuário! A função 83 é dispensada se estiver marcado o parâmetro [Obrigar preenchimento de CPF na tela de inclusão simplificada de cliente] em CRM Plus - Parâmetros - Módulo, aba [Geral], subaba [Inclusão de Clientes].", "", httpCode: 412);
             }
 
             return true;            
@@ -1229,7 +1229,7 @@ namespace MelveLin.Geral.Compartilhado.Modulos.Cadastro
             catch (Exception ex)
             {
                 DbContext.RollbackTransaction(dbTransaction);
-                throw new BeltaroException("Falha ao executar o método ClienteSimplificado.CadastrarClienteSimplificado. " + ex.Message, ex.Message, statusCode: 500);
+                throw new BeltaroException("Falha ao executar o método ClienteSimplificado.CadastrarClienteSimplificado. " + ex.Message, ex.Message, httpCode: 500);
             }
 
             return resultado;
@@ -1664,7 +1664,7 @@ namespace MelveLin.Geral.Compartilhado.Modulos.Cadastro
                 {
                     DbContext.RollbackTransaction();
                 }
-                throw new BeltaroException("Falha ao executar o método ClienteSimplificado.CadastrarClienteAutoShop. " + ex.Message, ex.Message, statusCode: 500);
+                throw new BeltaroException("Falha ao executar o método ClienteSimplificado.CadastrarClienteAutoShop. " + ex.Message, ex.Message, httpCode: 500);
             }
 
             return retorno.Value;
@@ -2029,7 +2029,7 @@ namespace MelveLin.Geral.Compartilhado.Modulos.Cadastro
                 {
                     DbContext.RollbackTransaction();
                 }
-                throw new BeltaroException("Falha ao executar o método ClienteSimplificado.CadastrarClienteAutoShop. " + ex.Message, ex.Message, statusCode: ex is BeltaroException beltaroException ? beltaroException.GetStatusCode() : 500);
+                throw new BeltaroException("Falha ao executar o método ClienteSimplificado.CadastrarClienteAutoShop. " + ex.Message, ex.Message, httpCode: ex is BeltaroException beltaroException ? beltaroException.GetStatusCode() : 500);
             }
         }
 
@@ -2081,7 +2081,7 @@ namespace MelveLin.Geral.Compartilhado.Modulos.Cadastro
             }
             catch (Exception ex)
             {
-                throw new BeltaroException("Falha ao executar o método ClienteSimplificado.RetornarClienteAutoshop. " + ex.Message, ex.Message, statusCode: 500);
+                throw new BeltaroException("Falha ao executar o método ClienteSimplificado.RetornarClienteAutoshop. " + ex.Message, ex.Message, httpCode: 500);
             }
         }
         public IEnumerable<ClientePesquisaAutoshopResult> RetornarListaPesquisaClienteAutoshop(ClientePesquisaAutoshopModel model)
@@ -2092,7 +2092,7 @@ namespace MelveLin.Geral.Compartilhado.Modulos.Cadastro
             }
             catch (Exception ex)
             {
-                throw new BeltaroException("Falha ao executar o método ClienteSimplificado.RetornarListaPesquisaClienteAutoshop. " + ex.Message, ex.Message, statusCode: 500);
+                throw new BeltaroException("Falha ao executar o método ClienteSimplificado.RetornarListaPesquisaClienteAutoshop. " + ex.Message, ex.Message, httpCode: 500);
             }
         }
         public SQLPaginacaoResultado<ClientePesquisaAutoshopResult> RetornarListaPesquisaClienteAutoshopPaginada(SQLPaginacaoRequest<ClientePesquisaAutoshopFiltroModel, ClientePesquisaAutoshopModel> request, IDbTransaction transaction = null)
@@ -2104,7 +2104,7 @@ namespace MelveLin.Geral.Compartilhado.Modulos.Cadastro
             }
             catch (Exception ex)
             {
-                throw new BeltaroException("Falha ao executar o método ClienteSimplificado.RetornarListaPesquisaClienteAutoshopPaginada. " + ex.Message, ex.Message, statusCode: 500);
+                throw new BeltaroException("Falha ao executar o método ClienteSimplificado.RetornarListaPesquisaClienteAutoshopPaginada. " + ex.Message, ex.Message, httpCode: 500);
             }
         }
         public string MontaSqlRetornarListaPesquisaClienteAutoshop(ClientePesquisaAutoshopModel model)

@@ -149,7 +149,7 @@ namespace MelveLin.Controllers.Configuracao.Cadastro
         {
             try
             {
-                return Ok(new Geral.Modulos.GerObservacaoPadraoModulo().SelRegistroObservacaoPadrao(request));
+                return Ok(new global::MelveLin.Geral.Modulos.GerObservacaoPadraoModulo().SelRegistroObservacaoPadrao(request));
             }
             catch (Exception e)
             {

@@ -141,7 +141,7 @@ namespace MelveLin.Controllers.Configuracao.CodigoTributacao
                     if (gravarIsentoOutros == 'S')
                         throw new BeltaroException("Só é possivel marcar a opção \"Gravar Insentos e valor Outros\"" +
                             " No momento que o valor Base de Calculo esteja entre 0 e 100  e a Operação Fiscal " +
-                            "seja do tipo Tributada", exceptionStatusCode: 412);
+                            "seja do tipo Tributada", httpCode: 412);
                 }
 
                 string sql = "insert into ger_codigo_tributacao (empresa, aliquota_issqn, codigo_tributacao, codigo_ecf_de, " +
@@ -279,10 +279,10 @@ namespace MelveLin.Controllers.Configuracao.CodigoTributacao
                     if (gravarIsentoOutros == 'S')
                         throw new BeltaroException("Só é possivel marcar a opção \"Gravar Insentos e valor Outros\"" +
                             " No momento que o valor Base de Calculo esteja entre 0 e 100  e a Operação Fiscal " +
-                            "seja do tipo Tributada", exceptionStatusCode: 412);
+                            "seja do tipo Tributada", httpCode: 412);
                 }
 
-                var dadosAntesDaAlteracao = Conexao.GetInstance().Obter<gerCodigoTributacaoModels>($"{Geral.Modulos.GerCodigoTributacaoModulo.GetSelectString()} where EMPRESA = {gerCodigo.empresa} and CODIGO_TRIBUTACAO = {gerCodigo.codTributacao}");
+                var dadosAntesDaAlteracao = Conexao.GetInstance().Obter<gerCodigoTributacaoModels>($"{global::MelveLin.Geral.Modulos.GerCodigoTributacaoModulo.GetSelectString()} where EMPRESA = {gerCodigo.empresa} and CODIGO_TRIBUTACAO = {gerCodigo.codTributacao}");
                 
 
                 string sql = "update ger_codigo_tributacao set EMPRESA = "
@@ -349,7 +349,7 @@ namespace MelveLin.Controllers.Configuracao.CodigoTributacao
                     throw new BeltaroException($"Erro ao identificar o Código Tributação {codTributacao}");
                 }
 
-                var dadosAntesDaAlteracao = Conexao.GetInstance().Obter<gerCodigoTributacaoModels>($"{Geral.Modulos.GerCodigoTributacaoModulo.GetSelectString()} where EMPRESA = {empresa} and CODIGO_TRIBUTACAO = {codTributacao}");
+                var dadosAntesDaAlteracao = Conexao.GetInstance().Obter<gerCodigoTributacaoModels>($"{global::MelveLin.Geral.Modulos.GerCodigoTributacaoModulo.GetSelectString()} where EMPRESA = {empresa} and CODIGO_TRIBUTACAO = {codTributacao}");
 
                 string sql = "delete from ger_codigo_tributacao " +
                     "   where empresa = " + empresa.ToString() + " " +

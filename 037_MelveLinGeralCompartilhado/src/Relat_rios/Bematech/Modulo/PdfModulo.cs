@@ -13,7 +13,7 @@ namespace MelveLin.Geral.Compartilhado.Relatórios.Bematech.Modulo
         /// Falls back to the blank logo when no image is given, then sets border and an absolute
         /// size.
         /// </summary>
-        public static Image PdfImageCell(PdfCellImageModel dataImage)
+        public static Image PdfImageCell(this PdfCellImageModel dataImage)
         {
             var imageEmpresa = FuncoesGerais.PreparaImagemPDF(dataImage.LogoMarcaImage ?? Images.LogoEmBranco);
             imageEmpresa.Border = dataImage.BorderImage;
@@ -26,7 +26,7 @@ namespace MelveLin.Geral.Compartilhado.Relatórios.Bematech.Modulo
         /// Content priority is paragraph, then logo, then an empty cell. Each layout value is
         /// applied only when set, leaving the iTextSharp default otherwise.
         /// </summary>
-        public static PdfPCell PdfCell(PdfCellModel dataCell)
+        public static PdfPCell PdfCell(this PdfCellModel dataCell)
         {
             PdfPCell cell = null;
             if (dataCell.Paragrafo == null)
@@ -105,7 +105,7 @@ namespace MelveLin.Geral.Compartilhado.Relatórios.Bematech.Modulo
         /// TamanhoLinhaSemMargens, which must have that many entries. TotalWidth is honoured only
         /// when LockedWidth is true.
         /// </summary>
-        public static PdfPTable PdfPTable(PdfPTableModel dataTablet)
+        public static PdfPTable PdfPTable(this PdfPTableModel dataTablet)
         {
             PdfPTable table = new PdfPTable(dataTablet.NumCollumn);
             table.HorizontalAlignment = dataTablet.HorizontalAlignment;

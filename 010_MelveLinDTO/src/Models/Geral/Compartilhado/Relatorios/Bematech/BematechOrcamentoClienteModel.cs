@@ -5,20 +5,20 @@ namespace MelveLin.DTO.Models.Geral.Compartilhado.Relatorios.Bematech
         public string Nome { get; set; }
         public string FisJur { get; set; }
         public string Cnpj { get; set; }
-        public string Cpf { get; set; }
+        public long Cpf { get; set; }
         public string Bairro { get; set; }
-        public string Celular { get; set; }
-        public string Cep { get; set; }
+        public long Celular { get; set; }
+        public int Cep { get; set; }
         public string Cidade { get; set; }
         public int Cliente { get; set; }
         public string Complemento { get; set; }
-        public string DddCelular { get; set; }
+        public int DddCelular { get; set; }
         public int DddFax { get; set; }
-        public string DddTelefone { get; set; }
+        public int DddTelefone { get; set; }
         public string Endereco { get; set; }
         public int Fax { get; set; }
         public string RgIe { get; set; }
-        public string Telefone { get; set; }
+        public long Telefone { get; set; }
         public string Uf { get; set; }
         public string EmailCasa { get; set; }
     }

@@ -22,7 +22,7 @@ namespace MelveLin.DTO.Models.Geral.Compartilhado.Relatorios.Bematech
         public DateTime DtaOrcamento { get; set; }
         public int Situacao { get; set; }
         public string Complemento { get; set; }
-        public string Cep { get; set; }
+        public int Cep { get; set; }
         public DateTime DataEmissao { get; set; }
         public string Cnpj { get; set; }
         public string InscricaoEstadual { get; set; }

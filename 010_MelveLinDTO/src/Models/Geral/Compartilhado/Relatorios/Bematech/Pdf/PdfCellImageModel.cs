@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Geral.Compartilhado.Relatorios.Bematech.Pdf
 {
     public class PdfCellImageModel
     {
-        public string LogoMarcaImage { get; set; }
+        public byte[] LogoMarcaImage { get; set; }
         public int BorderImage { get; set; }
         public int WidthImage { get; set; }
         public int HeightImage { get; set; }
