@@ -282,7 +282,7 @@ namespace MelveLin.Controllers.Configuracao.CodigoTributacao
                             "seja do tipo Tributada", httpCode: 412);
                 }
 
-                var dadosAntesDaAlteracao = Conexao.GetInstance().Obter<gerCodigoTributacaoModels>($"{global::MelveLin.Geral.Modulos.GerCodigoTributacaoModulo.GetSelectString()} where EMPRESA = {gerCodigo.empresa} and CODIGO_TRIBUTACAO = {gerCodigo.codTributacao}");
+                var dadosAntesDaAlteracao = Conexao.GetInstance().Obter<gerCodigoTributacaoModels>($"{MelveLin.Geral.Modulos.GerCodigoTributacaoModulo.GetSelectString()} where EMPRESA = {gerCodigo.empresa} and CODIGO_TRIBUTACAO = {gerCodigo.codTributacao}");
                 
 
                 string sql = "update ger_codigo_tributacao set EMPRESA = "
@@ -349,7 +349,7 @@ namespace MelveLin.Controllers.Configuracao.CodigoTributacao
                     throw new BeltaroException($"Erro ao identificar o Código Tributação {codTributacao}");
                 }
 
-                var dadosAntesDaAlteracao = Conexao.GetInstance().Obter<gerCodigoTributacaoModels>($"{global::MelveLin.Geral.Modulos.GerCodigoTributacaoModulo.GetSelectString()} where EMPRESA = {empresa} and CODIGO_TRIBUTACAO = {codTributacao}");
+                var dadosAntesDaAlteracao = Conexao.GetInstance().Obter<gerCodigoTributacaoModels>($"{MelveLin.Geral.Modulos.GerCodigoTributacaoModulo.GetSelectString()} where EMPRESA = {empresa} and CODIGO_TRIBUTACAO = {codTributacao}");
 
                 string sql = "delete from ger_codigo_tributacao " +
                     "   where empresa = " + empresa.ToString() + " " +
