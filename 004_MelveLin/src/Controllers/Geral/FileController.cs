@@ -7,6 +7,8 @@ using MelveLin.Utils.Model;
 using MelveLin.Utils.Enums;
 using MelveLin.Infra.Modulos;
 using MelveLin.ExceptionManager;
+using MelveLin.DTO.Models.Geral;
+using MelveLin.Utils.FENLEMEXComponentes;
 
 namespace MelveLin.Controllers.Geral
 {
