@@ -314,7 +314,7 @@ public class JunIntegracaoMovimentoEstoqueModulo : BaseModulo
         foreach (var mvto in lstMvtoEtq)
         {
             var movto = new DTO.Models.Geral.FatMovimentoCapaDadosModel();
-            var movtoItem = new DTO.Models.Faturamento.FatMovimentoItemBaseModel();
+            var movtoItem = new DTO.Models.Faturamento.FatMovimentoItemModel();
             string operacao = "";
             string status = "";
 

@@ -190,7 +190,7 @@ namespace MelveLin.Pecas.Modulos
             }
                 if (!string.IsNullOrEmpty(request.FiltroGrupoDesconto))
             {
-                string filtroGD = request.FiltroGrupoDesconto.RetornaFiltroStringParaIn();
+                string filtroGD = CNPUtils.RetornaFiltroStringParaIn(request.FiltroGrupoDesconto);
 
                 sql += $" AND PIE.GRUPO_DESCONTO IN ({filtroGD})";
                 

@@ -435,7 +435,7 @@ namespace MelveLin.Pecas.Modulos
             }
             catch (Exception e)
             {
-                throw new BeltaroException($"Erro ao atualizar registro na tabela 'PEC_ITEM_ESTOQUE'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + e.ToString(), exceptionCode: 412);
+                throw new BeltaroException($"Erro ao atualizar registro na tabela 'PEC_ITEM_ESTOQUE'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + e.ToString(), 412);
             }
         }
 

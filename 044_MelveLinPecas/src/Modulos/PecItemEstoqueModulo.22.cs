@@ -36,6 +36,11 @@ namespace MelveLin.Pecas.Modulos
         /// </summary>
         /// <param name="request"></param>
         /// <param name="transaction"></param>
+        /// <summary>
+        /// Módulo da ordem de serviço que abre o contato do ajuste, no contexto deste módulo.
+        /// </summary>
+        private OfiOrdemServicoModulo ofiOrdemServicoModulo => new OfiOrdemServicoModulo(DbContext);
+
         private void ProcessarOfiPecaPendente(RealizaSubstituicaoPecasRequest request, IDbTransaction transaction)
         {
             // Finds the contacts that have pending-part rows for both the substitute and the
@@ -614,13 +619,13 @@ namespace MelveLin.Pecas.Modulos
                 // When a branch has no client, -1 is passed in its place. The resolved tax code is
                 // only used in the error message, and the CFOP lookup uses the item's own code.
                 codTributacao = FuncoesGerais.RetornaCodTributacao(request.Empresa, revenda.Revenda, transacaoEntrada, codTributacaoEntrada, (revenda.Cliente ?? -1));
-                if (GerRetornaCodigoFiscalDeOperacao.RetornaCFO(request.Empresa, revenda.Revenda, revenda.Uf, transacaoEntrada, (revenda.Cliente ?? -1), codTributacaoEntrada, "P") == -1)
+                if (GerRetornaCodigoFiscalDeOperacao.RetornaCFO(request.Empresa, revenda.Revenda, revenda.Uf, transacaoEntrada, (revenda.Cliente ?? -1), codTributacaoEntrada, "P", "", null) == -1)
                 {
                     throw new BeltaroException($"[Erro 2251] O item [{request.ItemSubstituido.ItemEstoquePub}] do Cód Tributação [{codTributacao}] não possui CFOP mapeado para esta Empresa [{request.Empresa}] e Revenda [{revenda.Revenda}] e esta Transacao [{transacaoEntrada}].\r\n Não é possível emitir a nota fiscal.", null, 412);
                 }
 
                 codTributacao = FuncoesGerais.RetornaCodTributacao(request.Empresa, revenda.Revenda, transacaoSaida, codTributacaoSaida, (revenda.Cliente ?? -1));
-                if (GerRetornaCodigoFiscalDeOperacao.RetornaCFO(request.Empresa, revenda.Revenda, revenda.Uf, transacaoSaida, (revenda.Cliente ?? -1), codTributacaoSaida, "P") == -1)
+                if (GerRetornaCodigoFiscalDeOperacao.RetornaCFO(request.Empresa, revenda.Revenda, revenda.Uf, transacaoSaida, (revenda.Cliente ?? -1), codTributacaoSaida, "P", "", null) == -1)
                 {
                     throw new BeltaroException($"[Erro 2251] O item [{request.ItemSubstituto.ItemEstoquePub}] do Cód Tributação [{codTributacao}] não possui CFOP mapeado para esta Empresa [{request.Empresa}] e Revenda [{revenda.Revenda}] e esta Transacao [{transacaoSaida}].\r\n Não é possível emitir a nota fiscal.", null, 412);
                 }

@@ -299,7 +299,7 @@ namespace MelveLin.Pecas.Modulos
             // and no data.
             if (!this.funcoesGerais.PermissaoFuncao(usuario, 326))
             {
-                throw new BeltaroException("Você não tem a função n°326 para consultar essa informação.", string.Empty, statusCode: 412);
+                throw new BeltaroException("Você não tem a função n°326 para consultar essa informação.", string.Empty, 412);
             }
 
             var commandText = @"select
@@ -332,7 +332,7 @@ namespace MelveLin.Pecas.Modulos
             // is given.
             if (!this.funcoesGerais.PermissaoFuncao(usuario, 326, transacao))
             {
-                throw new BeltaroException("Você não tem a função n°326 para atualizar essa informação.", string.Empty, statusCode: 412);
+                throw new BeltaroException("Você não tem a função n°326 para atualizar essa informação.", string.Empty, 412);
             }
 
             // The markup price and its date are read by ObtemPrecosFabricaItemEstoque but are not
@@ -517,7 +517,7 @@ namespace MelveLin.Pecas.Modulos
                 this.DbContext.RollbackTransaction(null);
                 // A BeltaroException is rethrown as is. Any other error is wrapped with status 500
                 // and the full exception text.
-                throw e is BeltaroException ? e : new BeltaroException(e, BeltaroException.MensagemResumida(e.ToString()), e.ToString(), new StackTrace(true), statusCode: 500);
+                throw e is BeltaroException ? e : new BeltaroException(e, BeltaroException.MensagemResumida(e.ToString()), e.ToString(), new StackTrace(true), 500);
             }
 
             // Commit is reached only when the delete did not throw. Deleting a link that does not

@@ -94,7 +94,7 @@ namespace MelveLin.Pecas.Modulos
                 {
                     funcoesGerais.GravaLogAlteracao(dadosAtualiza.Empresa, 1, "A", PEC_ITEM_ESTOQUE, $"{dadosAtualiza.Empresa}-{dadosAtualiza.ItemEstoque}", itemEstoqueOld, dadosAtualiza, transaction);
 
-                    moduloItemRevenda.ManterSaldoMinimoItemEstoqueRevenda(dados.Identificador.IdentificadorBase.Empresa, dados.Identificador.IdentificadorBase.Revenda, dados.Identificador.ItemEstoque, dados.SaldoMinimo ?? 0, transaction);
+                    moduloItemRevenda.CriaNovoRegistroSaldoMinimo(dados.Identificador.IdentificadorBase.Empresa, dados.Identificador.IdentificadorBase.Revenda, dados.Identificador.ItemEstoque, dados.SaldoMinimo ?? 0, transaction);
                     DbContext.CommitTransaction();
 
                     if (dadosAtualiza.PrecoPublicoAnter > 0)
@@ -254,7 +254,7 @@ namespace MelveLin.Pecas.Modulos
         {
             if (string.IsNullOrEmpty(dados.ItemEdicao))
             {
-                dados.ItemEdicao = Copy(dados.ItemEstoquePub, 0, dados.ItemEstoquePub.IndexOf('_') - 1);
+                dados.ItemEdicao = CNPComponentes.CNPUtils.Copy(dados.ItemEstoquePub, 0, dados.ItemEstoquePub.IndexOf('_') - 1);
             }
 
             if (dados.Situacao == null)

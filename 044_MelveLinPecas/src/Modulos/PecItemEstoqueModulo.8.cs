@@ -328,7 +328,7 @@ namespace MelveLin.Pecas.Modulos
             // A null or empty transaction type returns false without touching the database.
             if (!string.IsNullOrEmpty(pTipoTransacao))
             {
-                var tipo = new FatTipoTransacaoModulo(DbContext).CarregaDadosTransacao(pTipoTransacao);
+                var tipo = new FatTipoTransacaoModulo(DbContext).CarregaDadosTransacao(pTipoTransacao, false);
 
                 // All three transaction settings must hold: valuation 'M', the PIS/COFINS
                 // surcharge enabled, and PIS/COFINS calculation enabled.

@@ -31,7 +31,7 @@ namespace MelveLin.Pecas.Modulos
         private readonly PecClassFiscalModulo pecClassFiscalModulo;
         private readonly GerAlertaProdutoModulo gerAlertaProdutoModulo;
         private readonly PecGrupoDescontoModulo _pecGrupoDescontoModulo;
-        private readonly MelveLin.Oficina.Modulo.OfiOrdemServicoModulo ofiOrdemServicoModulo;
+        private readonly PecItemRevendaModulo moduloItemRevenda;
         private readonly MelveLin.Fabrica.Ford.Modulo.ForParametroModulo _forParametroModulo;
 
         public PecItemEstoqueModulo() : this(null)
@@ -53,7 +53,7 @@ namespace MelveLin.Pecas.Modulos
             pecClassFiscalModulo = new PecClassFiscalModulo { DbContext = dbContext };
             gerAlertaProdutoModulo = new GerAlertaProdutoModulo(dbContext);
             _pecGrupoDescontoModulo = new PecGrupoDescontoModulo(dbContext);
-            ofiOrdemServicoModulo = new MelveLin.Oficina.Modulo.OfiOrdemServicoModulo(dbContext);
+            moduloItemRevenda = new PecItemRevendaModulo(dbContext);
             _forParametroModulo = new MelveLin.Fabrica.Ford.Modulo.ForParametroModulo(dbContext);
             citParametroModulo = new MelveLin.Fabrica.Citroen.Modulo.CitParametroModulo(dbContext);
             peuParametroModulo = new MelveLin.Fabrica.Tordavik.Modulo.PeuParametroModulo(dbContext);
@@ -178,9 +178,9 @@ namespace MelveLin.Pecas.Modulos
                     Empresa = filtro.Empresa,
                     Revenda = filtro.Revenda,
                     Usuario = filtro.Usuario,
-                    Processo = EnumListaProcessos.Peca,
+                    Processo = EnumListaProcessos.Pecas,
                     Operacao = 1
-                }, EnumListaSeveridades.Informativo, descricaoDetalhada);
+                }, EnumListaSeveridades.Informacao, descricaoDetalhada);
 
             }
 
@@ -228,7 +228,7 @@ namespace MelveLin.Pecas.Modulos
             {
                 if (filtro.FiltrarItemPlanilha)
                 {
-                    where += " and " + CNPUtils.AjustaInSelect("IE.ITEM_ESTOQUE_PUB", filtro.CodigoFabricante, "in", 900, usaXin: true);
+                    where += " and " + CNPUtils.AjustaInSelect("IE.ITEM_ESTOQUE_PUB", CNPUtils.RetornaFiltroStringParaIn(filtro.CodigoFabricante), "in", 900);
                 }
                 else
                 {

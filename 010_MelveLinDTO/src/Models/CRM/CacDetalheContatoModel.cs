@@ -13,7 +13,8 @@ namespace MelveLin.DTO.Models.CRM
         public long TipoContato { get; set; }
         public long SubtipoContato { get; set; }
         public int UsuarioEncaminhado { get; set; }
-        public List<string> Origem { get; set; }
+        public string Origem { get; set; }
+        public string Situacao { get; set; }
         public string TipoTransacao { get; set; }
         public string AtivoPassivo { get; set; }
         public string TipoAtendimento { get; set; }

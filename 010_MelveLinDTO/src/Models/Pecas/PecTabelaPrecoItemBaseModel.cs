@@ -4,6 +4,6 @@ namespace MelveLin.DTO.Models.Pecas
     {
         public int Empresa { get; set; }
         public int Tabela { get; set; }
-        public string ItemEstoque { get; set; }
+        public int ItemEstoque { get; set; }
     }
 }

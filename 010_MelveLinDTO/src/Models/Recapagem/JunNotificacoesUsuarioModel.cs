@@ -8,6 +8,5 @@ namespace MelveLin.DTO.Models.Recapagem
         public string NotCriarOs { get; set; }
         public string NotNotasDevolucao { get; set; }
         public string NotNotasRecepcao { get; set; }
-        public int Usuario { get; set; }
     }
 }

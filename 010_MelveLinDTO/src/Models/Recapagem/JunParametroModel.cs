@@ -6,7 +6,7 @@ namespace MelveLin.DTO.Models.Recapagem
         public int AbeOsIdMovimentoAlvodor { get; set; }
         public int RecCarIdMovimentoAlvodor { get; set; }
         public string PedidoDetalhado { get; set; }
-        public int CodigoEmpresaAlvodor { get; set; }
+        public string CodigoEmpresaAlvodor { get; set; }
         public int DevCarIdMovimentoAlvodor { get; set; }
         public int? AbeOsServicoPadrao { get; set; }
         public string EntEstTipoTransacao { get; set; }
@@ -18,21 +18,21 @@ namespace MelveLin.DTO.Models.Recapagem
         public string RecCarTipoTransacao { get; set; }
         public string DevCarTipoTransacao { get; set; }
         public string RecCarSerieNf { get; set; }
-        public string RecCarViaTransporte { get; set; }
+        public int? RecCarViaTransporte { get; set; }
         public string RecCarCodModeloNf { get; set; }
-        public string RecCarCondicaoPagamento { get; set; }
-        public string RecCarCodigoTributacao { get; set; }
+        public int? RecCarCondicaoPagamento { get; set; }
+        public int? RecCarCodigoTributacao { get; set; }
         public string DevCarSerieNf { get; set; }
-        public string DevCarViaTransporte { get; set; }
+        public int? DevCarViaTransporte { get; set; }
         public string DevCarCodModeloNf { get; set; }
-        public string DevCarCondicaoPagamento { get; set; }
-        public string DevCarCodigoTributacao { get; set; }
+        public int? DevCarCondicaoPagamento { get; set; }
+        public int? DevCarCodigoTributacao { get; set; }
         public DateTime DtaUltimaNfEnviada { get; set; }
-        public string EntEstViaTransporte { get; set; }
+        public int? EntEstViaTransporte { get; set; }
         public string EntEstCodModeloNf { get; set; }
-        public string EntEstCodigoTributacao { get; set; }
-        public string EntEstCondicaoPagamento { get; set; }
-        public int AbeOsDepartamento { get; set; }
+        public int? EntEstCodigoTributacao { get; set; }
+        public int? EntEstCondicaoPagamento { get; set; }
+        public int? AbeOsDepartamento { get; set; }
         public string AbeOsCategoriaOs { get; set; }
         public string AbeOsCondicaoPagamento { get; set; }
         public string AbeOsTipoTransacaoPecas { get; set; }
