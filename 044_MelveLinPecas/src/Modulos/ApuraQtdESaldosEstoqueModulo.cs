@@ -306,7 +306,7 @@ namespace MelveLin.Pecas.Modulos
                         "       and    FMC.REVENDA = :Revenda\n" +
                         "       group by DTA_ENTRADA_SAIDA, TT.TIPO ";
 
-                var listaMovimentoItem = this.DbContext.ObterLista<MovimentacaoItemModel>(query: sbMovimentoitem,
+                var listaMovimentoItem = this.DbContext.ObterLista<MovimentacaoItemModel>(sqlCommand: sbMovimentoitem,
                                                                                           valores: new
                                                                                           {
                                                                                               Empresa = request.Empresa,
@@ -516,7 +516,7 @@ namespace MelveLin.Pecas.Modulos
                     "       " + sqlItemEstoque + "\n" +
                     "       group by DTA_ENTRADA_SAIDA, TT.TIPO ";
 
-            var listaMovimentoItem = this.DbContext.ObterLista<MovimentacaoItemModel>(query: sbMovimentoitem,
+            var listaMovimentoItem = this.DbContext.ObterLista<MovimentacaoItemModel>(sqlCommand: sbMovimentoitem,
                                                                                     valores: new
                                                                                     {
                                                                                         Empresa = request.Empresa,

@@ -505,7 +505,7 @@ namespace MelveLin.Pecas.Modulos
             // error.
             if (cabecalho == null)
             {
-                throw new BeltaroException($"Não foi possível localizar os dados do atendimento {contato}. Revise as configurações de filtro especificadas.", httpStatus: 412);
+                throw new BeltaroException($"Não foi possível localizar os dados do atendimento {contato}. Revise as configurações de filtro especificadas.", 412);
             }
 
             var valores = GetValoresTotaisParaCalculoRentabilidade(filtro.Empresa, filtro.Revenda, contato);
@@ -701,16 +701,16 @@ namespace MelveLin.Pecas.Modulos
             // refuses.
             if (itemParaAprovacao.Solicitacao == "2" && !function.PermissaoFuncao(codigoUsuario, 2))
             {
-                throw new BeltaroException("Você não possui a função 2 para aprovar a solicitação desse item.", httpStatus: 412);
+                throw new BeltaroException("Você não possui a função 2 para aprovar a solicitação desse item.", 412);
             }
             else if (itemParaAprovacao.Solicitacao == "4" && !function.PermissaoFuncao(codigoUsuario, 4))
             {
-                throw new BeltaroException("Você não possui a função 4 para aprovar a solicitação desse item.", httpStatus: 412);
+                throw new BeltaroException("Você não possui a função 4 para aprovar a solicitação desse item.", 412);
             }
             else if (itemParaAprovacao.Solicitacao == "5" &&
                      !new PecPagtoDescGrpdptoModulo().AprovaItemAtendimento(itemParaAprovacao.Empresa, itemParaAprovacao.Revenda, itemParaAprovacao.CodigoAtendimentoBalcao, codigoUsuario, itemParaAprovacao.CodigoItem, itemParaAprovacao.Ordem))
             {
-                throw new BeltaroException("Revenda utiliza controle de % de desconto máximo a partir das condições de pagamento. Você não possui permissão para aprovar/reprovar o desconto desse item. Um correio foi encaminhado ao seu Gerente/Diretor solicitando verificação.", httpStatus: 412);
+                throw new BeltaroException("Revenda utiliza controle de % de desconto máximo a partir das condições de pagamento. Você não possui permissão para aprovar/reprovar o desconto desse item. Um correio foi encaminhado ao seu Gerente/Diretor solicitando verificação.", 412);
             }
             else if (statusAprovacao == "S" && itemParaAprovacao.Solicitacao != "5")
             {
@@ -718,7 +718,7 @@ namespace MelveLin.Pecas.Modulos
 
                 if (itemParaAprovacao.DescontoPercentual > percDescontoPermitido)
                 {
-                    throw new BeltaroException($"Desconto solicitado ({Arredonda(itemParaAprovacao.DescontoPercentual, 100)}) é maior do que o seu limite para aprovação ({Arredonda(percDescontoPermitido, 100)}).", httpStatus: 412);
+                    throw new BeltaroException($"Desconto solicitado ({Arredonda(itemParaAprovacao.DescontoPercentual, 100)}) é maior do que o seu limite para aprovação ({Arredonda(percDescontoPermitido, 100)}).", 412);
                 }
             }
 
@@ -744,15 +744,15 @@ namespace MelveLin.Pecas.Modulos
                     // first type that fails aborts the whole update, and nothing is written.
                     if (tipo.strAux == "2" && !function.PermissaoFuncao(codigoUsuario, 2))
                     {
-                        throw new BeltaroException("Você não possui a função 2 para aprovar a solicitação dos itens desse atendimento.", httpStatus: 412);
+                        throw new BeltaroException("Você não possui a função 2 para aprovar a solicitação dos itens desse atendimento.", 412);
                     }
                     else if (tipo.strAux == "4" && !function.PermissaoFuncao(codigoUsuario, 4))
                     {
-                        throw new BeltaroException("Você não possui a função 4 para aprovar a solicitação dos itens desse atendimento.", httpStatus: 412);
+                        throw new BeltaroException("Você não possui a função 4 para aprovar a solicitação dos itens desse atendimento.", 412);
                     }
                     else if (tipo.strAux == "5" && !new PecPagtoDescGrpdptoModulo().AprovaItemAtendimento(empresa, revenda, codigoAtendimentoBalcao, codigoUsuario, 0, 0))
                     {
-                        throw new BeltaroException("Revenda utiliza controle de % de desconto máximo a partir das condições de pagamento. Você não possui permissão para aprovar/reprovar os descontos desse atendimento. Um correio foi encaminhado ao seu Gerente/Diretor solicitando verificação.", httpStatus: 412);
+                        throw new BeltaroException("Revenda utiliza controle de % de desconto máximo a partir das condições de pagamento. Você não possui permissão para aprovar/reprovar os descontos desse atendimento. Um correio foi encaminhado ao seu Gerente/Diretor solicitando verificação.", 412);
                     }
                 }
             }
@@ -768,7 +768,7 @@ namespace MelveLin.Pecas.Modulos
 
                 if (maiorDesconto.doubleAux > percDescontoPermitido)
                 {
-                    throw new BeltaroException($"Desconto solicitado ({Arredonda(maiorDesconto.doubleAux, 100)}) é maior do que o seu limite para aprovação ({Arredonda(percDescontoPermitido, 100)}).", httpStatus: 412);
+                    throw new BeltaroException($"Desconto solicitado ({Arredonda(maiorDesconto.doubleAux, 100)}) é maior do que o seu limite para aprovação ({Arredonda(percDescontoPermitido, 100)}).", 412);
                 }
             }
 
@@ -782,7 +782,7 @@ namespace MelveLin.Pecas.Modulos
             var verificaPermissao = UsuariosModulo.VerificaFuncao(codigoUsuario, 176);
             if (verificaPermissao.UsuarioPossuiFuncao != "S")
             {
-                throw new BeltaroException("Você não tem a função 176-" + verificaPermissao.DescricaoFuncao + " para aprovar a solicitação de mudança de data.", httpStatus: 412);
+                throw new BeltaroException("Você não tem a função 176-" + verificaPermissao.DescricaoFuncao + " para aprovar a solicitação de mudança de data.", 412);
             }
 
             var query = @"UPDATE OFI_ATENDIMENTO 
@@ -800,7 +800,7 @@ namespace MelveLin.Pecas.Modulos
             // reported as a 412 failure.
             if (alterou == 0)
             {
-                throw new BeltaroException("Falha na atualização da data", httpStatus: 412);
+                throw new BeltaroException("Falha na atualização da data", 412);
             }
 
             return string.Format("{0} alterado com sucesso!", "Atendimento balcão");
@@ -1026,7 +1026,7 @@ namespace MelveLin.Pecas.Modulos
             }
 
             var retorno = this.DbContext.ObterLista<PecConsultaAtendimentoBalcaoModel>(query,
-                new { filtro.Empresa, filtro.Revenda, splitEmpresasRevendas }, usarNoLock: true);
+                new { filtro.Empresa, filtro.Revenda, splitEmpresasRevendas }, asNoLock: true);
 
             // A status that starts with a digit is cleared to null, so only text status notes
             // reach the caller.

@@ -144,7 +144,7 @@ namespace MelveLin.Pecas.Modulos
             {
                 // Database errors are rethrown with code 412 and the full original exception text
                 // appended to the message.
-                throw new BeltaroException($"Erro ao atualizar registro na tabela \'PEC_COTACAO_SERVICO\'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), codigoErro: 412);
+                throw new BeltaroException($"Erro ao atualizar registro na tabela \'PEC_COTACAO_SERVICO\'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + ex.ToString(), 412);
             }
         }
 
@@ -168,7 +168,7 @@ namespace MelveLin.Pecas.Modulos
             }
             catch (Exception ex)
             {
-                throw new BeltaroException($"Erro ao excluir registro na tabela \'PEC_COTACAO_SERVICO\'." + ex.ToString(), codigoErro: 412);
+                throw new BeltaroException($"Erro ao excluir registro na tabela \'PEC_COTACAO_SERVICO\'." + ex.ToString(), 412);
             }
         }
     }

@@ -125,7 +125,7 @@ public class PecItemEstoqueFuncoesModulo
             if(!string.IsNullOrEmpty(linha))
             {
                 // IndiceColunaCsv is 1-based, hence the -1. Fields are split on ';'.
-                string registro = linha.SeparaCampos(filtro.IndiceColunaCsv - 1, ';');
+                string registro = CNPUtils.SeparaCampos(linha, filtro.IndiceColunaCsv - 1, ';');
                 listaCodigos.Add(registro);
 
                 if(!lstItensPlanilha.Select(b => b).Contains(registro))

@@ -26,6 +26,8 @@ namespace MelveLin.Pecas.Modulos
 {
     public partial class PecItemEstoqueModulo : BaseModulo, IPecItemEstoqueModulo
     {
+        private readonly WMSModulo wMS = new WMSModulo();
+
         public ObtemCamposUtilizaIndustrializacaoItemEstoqueModel ObtemCamposUtilizaIndustrializacaoItemEstoque(int Empresa, int Revenda, IDbTransaction transaction = null)
         {
             ObtemCamposUtilizaIndustrializacaoItemEstoqueModel camposPermissao = new ObtemCamposUtilizaIndustrializacaoItemEstoqueModel();

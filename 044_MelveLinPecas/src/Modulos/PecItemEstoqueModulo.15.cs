@@ -26,6 +26,11 @@ namespace MelveLin.Pecas.Modulos
 {
     public partial class PecItemEstoqueModulo : Infra.Modulos.BaseModulo, IPecItemEstoqueModulo
     {
+        /// <summary>
+        /// Módulo da classificação fiscal, no contexto deste módulo.
+        /// </summary>
+        private PecClassFiscalModulo pecClassFiscalModulo => new PecClassFiscalModulo { DbContext = DbContext };
+
         #region AtualizaImpostoNCM
         /// <summary>
         /// Looks up the fiscal classification by NCM and NCM segment. Both must be greater than

@@ -17,9 +17,6 @@ namespace MelveLin.Pecas.Modulos
 {
     public partial class PecItemEstoqueModulo : BaseModulo, IPecItemEstoqueModulo
     {
-        private const string ITEM_ESTOQUE = "ITEM_ESTOQUE";
-        private const string PEC_ITEM_ESTOQUE = "PEC_ITEM_ESTOQUE";
-        private readonly FuncoesGerais funcoesGerais;
 
         public PecItemEstoqueCompletoModel DetalheItemEstoque(FiltroDetalheItemEstoqueModel filtro)
         {

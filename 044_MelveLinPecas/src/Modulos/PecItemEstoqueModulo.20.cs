@@ -21,11 +21,6 @@ namespace MelveLin.Pecas.Modulos
 {
     public partial class PecItemEstoqueModulo : BaseModulo, DTO.Interfaces.Pecas.IPecItemEstoqueModulo
     {
-        private readonly CitParametroModulo citParametroModulo;
-        private readonly PeuParametroModulo peuParametroModulo;
-        private readonly GerRevendaModulo moduloGerRevenda;
-        private const string OP_CONF = "Operação necessita de confirmação";
-        private const string OFI_PECA_OS = "OFI_PECA_OS";
 
         public RetornaInformacoesModalSubstituicaoPecasResult RetornaInformacoesModalSubstituicaoPecas(RealizaSubstituicaoPecasRequest request)
         {

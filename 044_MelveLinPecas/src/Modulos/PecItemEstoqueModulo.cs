@@ -28,11 +28,18 @@ namespace MelveLin.Pecas.Modulos
         private readonly PecTabelaPrecoItemModulo pecTabelaPrecoItemModulo;
         private readonly PecEstoqueInicialModulo pecEstoqueInicialModulo;
         private readonly PecPrecoHistoricoModulo pecPrecoHistoricoModulo;
-        private readonly PecClassFiscalModulo pecClassFiscalModulo;
         private readonly GerAlertaProdutoModulo gerAlertaProdutoModulo;
         private readonly PecGrupoDescontoModulo _pecGrupoDescontoModulo;
         private readonly PecItemRevendaModulo moduloItemRevenda;
         private readonly MelveLin.Fabrica.Ford.Modulo.ForParametroModulo _forParametroModulo;
+        private readonly MelveLin.Fabrica.Citroen.Modulo.CitParametroModulo citParametroModulo;
+        private readonly MelveLin.Fabrica.Tordavik.Modulo.PeuParametroModulo peuParametroModulo;
+        private readonly GerRevendaModulo moduloGerRevenda;
+        private readonly FuncoesGerais funcoesGerais;
+        private const string ITEM_ESTOQUE = "ITEM_ESTOQUE";
+        private const string PEC_ITEM_ESTOQUE = "PEC_ITEM_ESTOQUE";
+        private const string OP_CONF = "Operação necessita de confirmação";
+        private const string OFI_PECA_OS = "OFI_PECA_OS";
 
         public PecItemEstoqueModulo() : this(null)
         {
@@ -50,7 +57,6 @@ namespace MelveLin.Pecas.Modulos
             pecTabelaPrecoItemModulo = new PecTabelaPrecoItemModulo(dbContext);
             pecEstoqueInicialModulo = new PecEstoqueInicialModulo(dbContext);
             pecPrecoHistoricoModulo = new PecPrecoHistoricoModulo(dbContext);
-            pecClassFiscalModulo = new PecClassFiscalModulo { DbContext = dbContext };
             gerAlertaProdutoModulo = new GerAlertaProdutoModulo(dbContext);
             _pecGrupoDescontoModulo = new PecGrupoDescontoModulo(dbContext);
             moduloItemRevenda = new PecItemRevendaModulo(dbContext);

@@ -253,7 +253,7 @@ namespace MelveLin.Pecas.Modulos
 					:OrderSapPlr4,
 					:OrderItemSapPlr4,
 					:FlagCancelPlr4)";
-            if (DbContext.Execute(strComando, registro, transaction, registerLog: true) > 0)
+            if (DbContext.Execute(strComando, registro, transaction) > 0)
                 return "Registro gravado com sucesso";
             else
                 return "Nenhum registro foi gravado";
@@ -313,7 +313,7 @@ namespace MelveLin.Pecas.Modulos
             try
             {
                 if (DbContext.Execute(strComando, new PecItemPedidoUpdateModel(registro, identificadorRegistro),
-                    transaction, registerLog: true) > 0)
+                    transaction) > 0)
                     return "Registro atualizado com sucesso";
                 else
                     return "Nenhum registro foi atualizado";
@@ -338,7 +338,7 @@ namespace MelveLin.Pecas.Modulos
                     Revenda = Revenda,
                     Pedido = Pedido,
                     ItemEstoque = ItemEstoque
-                }, transaction, registerLog: true);
+                }, transaction);
                 if (registrosExcluidos > 0)
                     return registrosExcluidos + " registro(s) excluído(s) com sucesso";
                 return "Nenhum registro foi excluído.";
@@ -601,7 +601,7 @@ namespace MelveLin.Pecas.Modulos
                 itemEstoque = itemEstoque,
                 pedido = pedido,
                 vendedorSolicitante = vendedorSolicitante,
-            }, transaction, registerLog: true);
+            }, transaction);
         }
 
         /// <summary>
@@ -619,7 +619,7 @@ namespace MelveLin.Pecas.Modulos
                 Empresa = Empresa,
                 Revenda = Revenda,
                 Pedido = Pedido
-            }, transaction, registerLog: true);
+            }, transaction);
         }
 
         /// <summary>
@@ -795,7 +795,7 @@ namespace MelveLin.Pecas.Modulos
                 Pedido = item.Pedido,
                 ItemEstoque = item.ItemEstoque,
                 Situacao = version.Situacao
-            }, registerLog: true);
+            });
 
             // Runs after the UPDATE and outside any transaction, so the log entry is written even
             // when the update matched no row. The key string has the form
@@ -871,7 +871,7 @@ namespace MelveLin.Pecas.Modulos
                 pedido = pedido,
                 itemEstoque = itemEstoque,
                 quantidade = quantidade,
-            }, dbTransaction, registerLog: true);
+            }, dbTransaction);
         }
 
         /// <summary>
@@ -933,7 +933,7 @@ namespace MelveLin.Pecas.Modulos
                     Pedido = registro.Pedido,
                     ItemEstoque = registro.ItemEstoque,
                     Situacao = registro.Situacao,
-                }, transaction, registerLog: true) > 0)
+                }, transaction) > 0)
                     return "Situação atualizado com sucesso";
                 else
                     return "Nenhuma situação foi atualizado";
@@ -964,7 +964,7 @@ namespace MelveLin.Pecas.Modulos
                     ItemEstoque = request.ItemEstoque,
                     QtdePedida = request.QtdePedida,
                     PrecoUnitario = request.PrecoUnitario,
-                }, transaction, registerLog: true) > 0)
+                }, transaction) > 0)
                     return "Quantidade e Preço atualizado com sucesso";
                 else
                     return "Nenhuma Quantidade ou Preço foi atualizado";
@@ -993,7 +993,7 @@ namespace MelveLin.Pecas.Modulos
                     Pedido = editaPedido.Pedido,
                     ItemEstoque = editaPedido.ItemEstoque,
                     PedidoMontadora = editaPedido.PedidoMontadora,
-                }, transaction, registerLog: true) > 0)
+                }, transaction) > 0)
                     return "Nome pedido atualizado com sucesso";
                 else
                     return "Nenhuma nome pedido foi atualizado";
@@ -1018,7 +1018,7 @@ namespace MelveLin.Pecas.Modulos
 					    PEDIDO = :Pedido ";
             try
             {
-                if (DbContext.Execute(strComando, montadoraRequest, transaction, registerLog: true) > 0)
+                if (DbContext.Execute(strComando, montadoraRequest, transaction) > 0)
                     return "Registro atualizado com sucesso";
                 else
                     return "Nenhum registro foi atualizado";

@@ -25,10 +25,10 @@ namespace MelveLin.Pecas.Modulos
             // commits nor rolls back, and only does so on one it opened itself.
             var commit = transaction != null;
             if (Empresa == 0)
-                throw new BeltaroException("Nenhuma Empresa informada!", HttpStatusCode: 412, ErrorCode: "");
+                throw new BeltaroException("Nenhuma Empresa informada!", 412);
 
             if (Kit == 0)
-                throw new BeltaroException("Nenhum kit informado!", HttpStatusCode: 412, ErrorCode: "");
+                throw new BeltaroException("Nenhum kit informado!", 412);
 
             if (!commit)
                 transaction = DbContext.BeginTrasaction();
@@ -108,13 +108,13 @@ namespace MelveLin.Pecas.Modulos
             #region Validações
 
             if (model.Empresa == 0)
-                throw new BeltaroException("Nenhuma Empresa informada!", HttpStatusCode: 412, ErrorCode: "");
+                throw new BeltaroException("Nenhuma Empresa informada!", 412);
 
             if (model.Kit == 0)
-                throw new BeltaroException("Nenhum kit informado!", HttpStatusCode: 412, ErrorCode: "");
+                throw new BeltaroException("Nenhum kit informado!", 412);
 
             if (model.Servico == 0)
-                throw new BeltaroException("Nenhum Servico informado!", HttpStatusCode: 412, ErrorCode: "");
+                throw new BeltaroException("Nenhum Servico informado!", 412);
 
             #endregion Validações
 
@@ -147,13 +147,13 @@ namespace MelveLin.Pecas.Modulos
             #region Validações
 
             if (Empresa == 0)
-                throw new BeltaroException("Nenhuma Empresa informada!", HttpStatusCode: 412, ErrorCode: "");
+                throw new BeltaroException("Nenhuma Empresa informada!", 412);
 
             if (Kit == 0)
-                throw new BeltaroException("Nenhum kit informado!", HttpStatusCode: 412, ErrorCode: "");
+                throw new BeltaroException("Nenhum kit informado!", 412);
 
             if (Servico == 0)
-                throw new BeltaroException("Nenhum Servico informado!", HttpStatusCode: 412, ErrorCode: "");
+                throw new BeltaroException("Nenhum Servico informado!", 412);
 
             // The row is read before deleting so the change log can record its old values.
             var logAntes = ObterServicoKit(new PecServicosKitRequest()
@@ -329,13 +329,13 @@ namespace MelveLin.Pecas.Modulos
             #region Validações
 
             if (filtro.Empresa == 0)
-                throw new BeltaroException("Nenhuma empresa informada!", HttpStatusCode: 412, ErrorCode: "");
+                throw new BeltaroException("Nenhuma empresa informada!", 412);
 
             if (filtro.Revenda == 0)
-                throw new BeltaroException("Nenhuma revenda informada!", HttpStatusCode: 412, ErrorCode: "");
+                throw new BeltaroException("Nenhuma revenda informada!", 412);
 
             if (filtro.Kit == 0)
-                throw new BeltaroException("Nenhum kit informado!", HttpStatusCode: 412, ErrorCode: "");
+                throw new BeltaroException("Nenhum kit informado!", 412);
 
             #endregion Validações
 

@@ -81,7 +81,7 @@ namespace MelveLin.Pecas.Modulos
             // Parameters are bound by name from the filter object, so the filter properties must
             // keep the names used after the colons.
             var retorno = DbContext.ObterLista<ObterIntegracaoEcommerceKitResponseModel>(
-                query: query,
+                sqlCommand: query,
                 objetoParam: filtro,
                 dbTransaction: dbTransaction);
 
@@ -145,7 +145,7 @@ namespace MelveLin.Pecas.Modulos
             // A single-row read; the ORDER BY has no effect once the id filter narrows the result
             // to one link.
             var retorno = DbContext.Obter<GetIntegracaoEcommerceKitResponseModel>(
-                query: query,
+                sqlCommand: query,
                 objetoParam: filtro,
                 dbTransaction: dbTransaction);
 

@@ -267,7 +267,7 @@ namespace MelveLin.Pecas.Modulos
 		{
 			// The Id is assigned on the passed object before the insert, so the caller sees the
 			// new Id even if no row is written.
-			registro.Id = this.funcoesGerais.BuscaProximoNumero("PEC_MOV_GEST_DESCARTE", "ID", incremento: 1);
+			registro.Id = this.funcoesGerais.BuscaProximoNumero("PEC_MOV_GEST_DESCARTE", "ID", PIncremento: 1);
 			string sqlComando = @"INSERT INTO PEC_MOV_GEST_DESCARTE (
 					ID,
 					EMPRESA,

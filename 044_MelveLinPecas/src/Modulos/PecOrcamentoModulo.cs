@@ -93,7 +93,7 @@ namespace MelveLin.Pecas.Modulos
             // Zero updated rows means the quote key did not match, which is reported as an error
             // instead of silently returning.
             if(this.DbContext.Execute(
-                comando: strUpdate,
+                sqlCommand: strUpdate,
                 param: new
                 {
                     DataValidade = dadosIdentificacao.DataValidade,
@@ -118,7 +118,7 @@ namespace MelveLin.Pecas.Modulos
         {
             string strUpdate = @"UPDATE OFI_ORCAMENTO SET GEROU_ORCAMENTO = 'S' WHERE EMPRESA = :Empresa AND REVENDA = :Revenda AND CONTATO = :Contato AND NRO_ORCAMENTO = :NumeroOrcamento";
             this.DbContext.Execute(
-                comando: strUpdate,
+                sqlCommand: strUpdate,
                 param: new
                 {
                     Empresa = dadosIdentificacao.InfoContato.Empresa,
@@ -140,7 +140,7 @@ namespace MelveLin.Pecas.Modulos
 
             string strUpdate = @"UPDATE OFI_ORCAMENTO SET OBSERVACAO = :Observacao WHERE EMPRESA = :Empresa AND REVENDA = :Revenda AND CONTATO = :Contato AND NRO_ORCAMENTO = :NumeroOrcamento";
             if (this.DbContext.Execute(
-                comando: strUpdate,
+                sqlCommand: strUpdate,
                 param: new
                 {
                     Observacao = observacao,
@@ -481,7 +481,7 @@ namespace MelveLin.Pecas.Modulos
             {
                 strCmmAtualizacao += "AND ORDEM IS NULL";
             }
-            this.DbContext.Execute(comando: strCmmAtualizacao, param: itemParaAtualizar);
+            this.DbContext.Execute(sqlCommand: strCmmAtualizacao, param: itemParaAtualizar);
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace MelveLin.Pecas.Modulos
             }
             else
             {
-                return base.DbContext.ObterLista<PecOrdemCompraModel>(sql, pTransaction: transaction);
+                return base.DbContext.ObterLista<PecOrdemCompraModel>(sql, transaction: transaction);
             }
         }
 
@@ -256,7 +256,7 @@ namespace MelveLin.Pecas.Modulos
             }
             else
             {
-                base.DbContext.Execute(sql, pTransaction: transaction);
+                base.DbContext.Execute(sql, transaction: transaction);
             }
         }
 

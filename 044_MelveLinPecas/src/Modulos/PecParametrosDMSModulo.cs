@@ -35,7 +35,7 @@ namespace MelveLin.Pecas.Modulos
                                     AND REVENDA = :revenda";
 
             string _retorno = DbContext.ExecuteScalar<string>(strSql,
-                param: new { empresa, revenda });
+                parameters: new { empresa, revenda });
 
             PecParametrosDMSModel parametros;
             // A null or empty column, or no matching row, yields a default model instead of null,
@@ -71,7 +71,7 @@ namespace MelveLin.Pecas.Modulos
             // ExecuteScalar<int> already turns a missing value into 0, so the nullable wrapper
             // never holds null here.
             int? _retorno = DbContext.ExecuteScalar<int>(strSql,
-                param: new { empresa, revenda });
+                parameters: new { empresa, revenda });
 
             int Retorno;
             // Zero or negative layout numbers are all treated as 0.
@@ -139,7 +139,7 @@ namespace MelveLin.Pecas.Modulos
             string strSql = "UPDATE PEC_PARAMETRO SET PARAMETROS_PECAS_DMS = :parametrosDMS WHERE EMPRESA = :empresa AND REVENDA = :revenda ";
 
             DbContext.Execute(strSql,
-                param: new { empresa, revenda, parametrosDMS });
+                parameters: new { empresa, revenda, parametrosDMS });
         }
 
         private void AlterarOfiParametrosPecasDMS(int empresa, int revenda, int ModeloLayoutOrcamento)
@@ -147,7 +147,7 @@ namespace MelveLin.Pecas.Modulos
             string strSql = "UPDATE OFI_PARAMETRO SET MOD_LAY_ORC_BALCAO = :ModeloLayoutOrcamento WHERE EMPRESA = :empresa AND REVENDA = :revenda ";
 
             DbContext.Execute(strSql,
-                param: new { empresa, revenda, ModeloLayoutOrcamento });
+                parameters: new { empresa, revenda, ModeloLayoutOrcamento });
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace MelveLin.Pecas.Modulos
         {
             var strSql = "SELECT REVENDA FROM GER_REVENDA WHERE EMPRESA = :empresa ";
             var listRevendas = DbContext.ObterListaScalar<int>(strSql,
-                param: new { empresa },
+                parameters: new { empresa },
                 useQuotedIdentifier: true);
 
             // These updates run without a transaction, so a failure partway leaves some dealers

@@ -424,7 +424,7 @@ namespace MelveLin.Pecas.Modulos
 
             // Returns the affected row count from Execute, which is 1 for a successful single-row
             // insert, not a generated key.
-            return DbContext.Execute(sql, param: model, transaction: transaction);
+            return DbContext.Execute(sql, parameters: model, transaction: transaction);
         }
         /// <summary>
         /// Deleta a peça do atendimento.
@@ -514,7 +514,7 @@ namespace MelveLin.Pecas.Modulos
             // Used together with SelecionaMaxOrdem and SelecionaOrdemPecPecaBalcao to copy a
             // line's quantities under a new ORDEM. Pass the same transaction to keep the read and
             // the write consistent.
-            DbContext.Execute(cMyIns, param: request, transaction: transaction);
+            DbContext.Execute(cMyIns, parameters: request, transaction: transaction);
         }
 
         /// <summary>
@@ -539,7 +539,7 @@ namespace MelveLin.Pecas.Modulos
 
             // The request must expose Contato, ItemEstoque and NroLancamento as properties for the
             // WHERE parameters to bind.
-            DbContext.Execute(sql: cMyUpd, param: request, transaction: transaction);
+            DbContext.Execute(sqlCommand: cMyUpd, param: request, transaction: transaction);
         }
 
         /// <summary>

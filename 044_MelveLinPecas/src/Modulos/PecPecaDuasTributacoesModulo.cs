@@ -999,14 +999,14 @@ namespace MelveLin.Pecas.Modulos
             // The dates must come as a pair; only one of them is refused with status 412.
             if (filtros.DataInicial is not null && filtros.DataFinal is null || filtros.DataInicial is null && filtros.DataFinal is not null)
             {
-                throw new BeltaroException("Necessário preencher ambas as datas inicial e final quando uma for preenchida.", statusCodeHttp: 412);
+                throw new BeltaroException("Necessário preencher ambas as datas inicial e final quando uma for preenchida.", 412);
             }
 
             // A Contador of 0 counts as a filter, so a Contador that is not negative alone
             // satisfies this check.
             if (!(filtros.NumeroNotaFiscal > 0 || !String.IsNullOrEmpty(filtros.SerieNotaFiscal) || !String.IsNullOrEmpty(filtros.TipoTransacao) || filtros.Contador >= 0 || filtros.ItemEstoque > 0 || !String.IsNullOrEmpty(filtros.ItemEstoquePublico) || !String.IsNullOrEmpty(filtros.ItemDescricao) || filtros.DataInicial is not null || filtros.DataFinal is not null))
             {
-                throw new BeltaroException("Necessário preencher ao menos um filtro para a consulta.", statusCodeHttp: 412);
+                throw new BeltaroException("Necessário preencher ao menos um filtro para a consulta.", 412);
             }
 
             List<ConsultaNotasBitributacaoRetorno> resultado = repository.ConsultaNotasBitributacao(filtros);
@@ -1015,7 +1015,7 @@ namespace MelveLin.Pecas.Modulos
             // list.
             if (resultado.Count == 0)
             {
-                throw new BeltaroException("Nenhum registro encontrado para os parâmetros informados.", statusCodeHttp: 412);
+                throw new BeltaroException("Nenhum registro encontrado para os parâmetros informados.", 412);
             }
 
             return resultado;

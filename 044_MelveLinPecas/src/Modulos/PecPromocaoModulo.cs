@@ -99,7 +99,7 @@ namespace MelveLin.Pecas.Modulos
                                                         $"{CNPUtils.SQLHigenizaInParametroInt(filtro.CodigosLotesEconomicos, "CodigosLotesEconomicos")})))";
             }
 
-            List<PecPromocaoModel> lista = DbContext.ObterLista<PecPromocaoModel>(sql, filtro, idTransaction: null, logarCommand: true);
+            List<PecPromocaoModel> lista = DbContext.ObterLista<PecPromocaoModel>(sql, filtro, transaction: null, logarCommand: true);
             if (!lista.Any())
             {
                 throw new BeltaroException("Nenhum registro foi encontrado para as opções informadas.", statusCode: 412);

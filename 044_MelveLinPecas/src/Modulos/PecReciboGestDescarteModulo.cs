@@ -245,7 +245,7 @@ public class PecReciboGestDescarteModulo : BaseModulo
         }
         // The filter object is the parameter source, so every :name used above must match one of
         // its properties.
-        return DbContext.ObterLista<PecReciboGestDescarteCompletoModel>(sql, param: filtro, transaction: transaction);
+        return DbContext.ObterLista<PecReciboGestDescarteCompletoModel>(sql, parameters: filtro, transaction: transaction);
     }
 
     /// <summary>
@@ -343,7 +343,7 @@ public class PecReciboGestDescarteModulo : BaseModulo
             sql += @" AND NroRecibo = :NroRecibo";
         }
 
-        List<PecReciboGestDescarteCompletoModel> registros = DbContext.ObterLista<PecReciboGestDescarteCompletoModel>(sql, param: filtro, transaction: null, buffered: true);
+        List<PecReciboGestDescarteCompletoModel> registros = DbContext.ObterLista<PecReciboGestDescarteCompletoModel>(sql, parameters: filtro, transaction: null, buffered: true);
 
         List<InformacaoPlanilha> Celulas = new List<InformacaoPlanilha>();
         int linha = 1;

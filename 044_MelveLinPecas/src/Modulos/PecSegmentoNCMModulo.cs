@@ -88,7 +88,7 @@ namespace MelveLin.Pecas.Modulos
 
             // descricaoOriginal is a separate name so it does not collide with the new
             // DescricaoSegmentoNCM taken from the model.
-            DbContext.Execute(update, param: new { model.DescricaoSegmentoNCM, descricaoOriginal = descricaoSegmentoNCM });
+            DbContext.Execute(update, parameters: new { model.DescricaoSegmentoNCM, descricaoOriginal = descricaoSegmentoNCM });
 
             _funcoesGerais.GravaLogAlteracao(1, 1, "A", "PEC_SEGMENTO_NCM", model.CodSegmentoNCM.ToString(), antigo, model);
         }

@@ -102,7 +102,7 @@ namespace MelveLin.Pecas.Modulos
             {
                 throw new BeltaroException(
                     $"Erro ao incluir registro na tabela 'PEC_TABELA_PRECO_ITEM'. Verifique se a tabela está em uso, ou se há alguma FK vinculada."
-                    + ex.ToString(), "", null, PecSubGrupoModulo.CodigoStatusWarning, helpLink: $"", response: null);
+                    + ex.ToString(), "", null, PecSubGrupoModulo.CodigoStatusWarning);
             }
         }
 
@@ -197,7 +197,7 @@ namespace MelveLin.Pecas.Modulos
 		                                OR PPZ.PRECO_ALTERNATIVO = PTP.TABELA)
 	                                AND PTP.PRECO > 0"; //Tabela de preço não pode ser vazia
 
-            return DbContext.ObterLista<PecTabelaPrecoItemEstoqueModel>(query, param: new { Empresa = empresa, Revenda = revenda, ItemEstoque = itemEstoque });
+            return DbContext.ObterLista<PecTabelaPrecoItemEstoqueModel>(query, parameters: new { Empresa = empresa, Revenda = revenda, ItemEstoque = itemEstoque });
         }
 
         public SelRegistro SelregPecasTransferencia(int empresa, int revenda)

@@ -296,7 +296,7 @@ namespace MelveLin.Pecas.Modulos
                 var sql = SqlConsultaPecasSelecionadas(configuracaoOrigem, numeroDeOrdem)
                         + "  AND ITEM > 0 ORDER BY ITEM ";
 
-                var rs = DbContext.ObterLista<SelPecaPaiSelectionModel>(sql, dbTransaction: transaction);
+                var rs = DbContext.ObterLista<SelPecaPaiSelectionModel>(sql, transaction: transaction);
 
                 return rs;
             }

@@ -89,7 +89,7 @@ namespace MelveLin.Pecas.Modulos
             // the rows stay and only the contact is returned.
             if ((itemNovoMovEst && origemOs) || itemNovoMovEst == false)
             {
-                DbContext.Execute(sqlDelete, transaction: dbTrasaction, useLog: true);
+                DbContext.Execute(sqlDelete, transaction: dbTrasaction);
             }
             
             return contato;
@@ -143,7 +143,7 @@ namespace MelveLin.Pecas.Modulos
                 if (dbTransaction == null)
                     return Conexao.GetInstance().ManipulasiData(sql);
                 else
-                    return DbContext.Execute(sql, transaction: dbTransaction, useLog: true);
+                    return DbContext.Execute(sql, transaction: dbTransaction);
             }
             return -1;
         }

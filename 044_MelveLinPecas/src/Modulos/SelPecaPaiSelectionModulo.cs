@@ -322,7 +322,7 @@ namespace MelveLin.Pecas.Modulos
                 var i = categoriaPecaSubstituicaoTributaria;
                 var categoria = DbContext.ExecuteScalar<int>(
                     $@"SELECT CATEGORIA FROM PEC_ITEM_ESTOQUE WHERE EMPRESA = :empresa AND ITEM_ESTOQUE = :itemEstoque ",
-                    parametros: new
+                    parameters: new
                     {
                         empresa,
                         itemEstoque,

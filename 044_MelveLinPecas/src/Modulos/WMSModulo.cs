@@ -32,7 +32,7 @@ namespace MelveLin.Pecas.Modulos
 
             var retorno = client.Execute(request);
             if (!retorno.IsSuccessful)
-                throw new BeltaroException(retorno.Content, statusHTTP: (int)retorno.StatusCode);
+                throw new BeltaroException(retorno.Content, (int)retorno.StatusCode);
 
             return retorno;
         }

@@ -87,7 +87,10 @@ public enum GerAlertaId
     [Description("Mensagem")]
     Mensagem = 8,
     [Description("Estoquista")]
-    Estoquista = 9
+    Estoquista = 9,
+    // codes made out: no file shows them; set to the database's values
+    [Description("Peça abaixo do mínimo")]
+    PecMinimo = 10
 }
 
 /// <summary>
