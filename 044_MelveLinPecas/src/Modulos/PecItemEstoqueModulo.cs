@@ -28,11 +28,18 @@ namespace MelveLin.Pecas.Modulos
         private readonly PecTabelaPrecoItemModulo pecTabelaPrecoItemModulo;
         private readonly PecEstoqueInicialModulo pecEstoqueInicialModulo;
         private readonly PecPrecoHistoricoModulo pecPrecoHistoricoModulo;
-        private readonly PecClassFiscalModulo pecClassFiscalModulo;
         private readonly GerAlertaProdutoModulo gerAlertaProdutoModulo;
         private readonly PecGrupoDescontoModulo _pecGrupoDescontoModulo;
-        private readonly MelveLin.Oficina.Modulo.OfiOrdemServicoModulo ofiOrdemServicoModulo;
+        private readonly PecItemRevendaModulo moduloItemRevenda;
         private readonly MelveLin.Fabrica.Ford.Modulo.ForParametroModulo _forParametroModulo;
+        private readonly MelveLin.Fabrica.Citroen.Modulo.CitParametroModulo citParametroModulo;
+        private readonly MelveLin.Fabrica.Tordavik.Modulo.PeuParametroModulo peuParametroModulo;
+        private readonly GerRevendaModulo moduloGerRevenda;
+        private readonly FuncoesGerais funcoesGerais;
+        private const string ITEM_ESTOQUE = "ITEM_ESTOQUE";
+        private const string PEC_ITEM_ESTOQUE = "PEC_ITEM_ESTOQUE";
+        private const string OP_CONF = "Operação necessita de confirmação";
+        private const string OFI_PECA_OS = "OFI_PECA_OS";
 
         public PecItemEstoqueModulo() : this(null)
         {
@@ -50,10 +57,9 @@ namespace MelveLin.Pecas.Modulos
             pecTabelaPrecoItemModulo = new PecTabelaPrecoItemModulo(dbContext);
             pecEstoqueInicialModulo = new PecEstoqueInicialModulo(dbContext);
             pecPrecoHistoricoModulo = new PecPrecoHistoricoModulo(dbContext);
-            pecClassFiscalModulo = new PecClassFiscalModulo { DbContext = dbContext };
             gerAlertaProdutoModulo = new GerAlertaProdutoModulo(dbContext);
             _pecGrupoDescontoModulo = new PecGrupoDescontoModulo(dbContext);
-            ofiOrdemServicoModulo = new MelveLin.Oficina.Modulo.OfiOrdemServicoModulo(dbContext);
+            moduloItemRevenda = new PecItemRevendaModulo(dbContext);
             _forParametroModulo = new MelveLin.Fabrica.Ford.Modulo.ForParametroModulo(dbContext);
             citParametroModulo = new MelveLin.Fabrica.Citroen.Modulo.CitParametroModulo(dbContext);
             peuParametroModulo = new MelveLin.Fabrica.Tordavik.Modulo.PeuParametroModulo(dbContext);
@@ -178,9 +184,9 @@ namespace MelveLin.Pecas.Modulos
                     Empresa = filtro.Empresa,
                     Revenda = filtro.Revenda,
                     Usuario = filtro.Usuario,
-                    Processo = EnumListaProcessos.Peca,
+                    Processo = EnumListaProcessos.Pecas,
                     Operacao = 1
-                }, EnumListaSeveridades.Informativo, descricaoDetalhada);
+                }, EnumListaSeveridades.Informacao, descricaoDetalhada);
 
             }
 
@@ -228,7 +234,7 @@ namespace MelveLin.Pecas.Modulos
             {
                 if (filtro.FiltrarItemPlanilha)
                 {
-                    where += " and " + CNPUtils.AjustaInSelect("IE.ITEM_ESTOQUE_PUB", filtro.CodigoFabricante, "in", 900, usaXin: true);
+                    where += " and " + CNPUtils.AjustaInSelect("IE.ITEM_ESTOQUE_PUB", CNPUtils.RetornaFiltroStringParaIn(filtro.CodigoFabricante), "in", 900);
                 }
                 else
                 {
