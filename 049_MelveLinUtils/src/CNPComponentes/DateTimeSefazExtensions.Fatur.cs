@@ -3,8 +3,8 @@ using System;
 namespace MelveLin.Utils.CNPComponentes
 {
     /// <summary>
-    /// Extension forms of DateTimeExtensions.ValidarDataPadraoSefaz and ComparaDatasDatime, as the
-    /// NF-e import calls them.
+    /// Extension form of DateTimeExtensions.ValidarDataPadraoSefaz, as the NF-e import calls it
+    /// (ComparaDatasDatime's extension form stands in DateTimeComparaExtensions).
     /// </summary>
     public static class DateTimeSefazExtensions
     {
@@ -14,10 +14,5 @@ namespace MelveLin.Utils.CNPComponentes
         public static bool ValidarDataPadraoSefaz(this string data)
             => DateTimeExtensions.ValidarDataPadraoSefaz(data);
 
-        /// <summary>
-        /// Retorna -1 para inicial menor, 1 para inicial maior e 0 para igualdade.
-        /// </summary>
-        public static int ComparaDatasDatime(this DateTime inicial, DateTime final)
-            => DateTimeExtensions.ComparaDatasDatime(inicial, final);
     }
 }
