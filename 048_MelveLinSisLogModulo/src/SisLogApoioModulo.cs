@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.Net;
 using MelveLin.DTO.Models.SisLog;
@@ -26,7 +27,7 @@ namespace MelveLin.SisLog.Modulo
         internal List<SisLogListaBase> ObterListaSeveridades()
         {
             List<SisLogListaBase> listaResult = new List<SisLogListaBase>();
-            foreach (EnumListaSeveridades value in Enum.GetValues(typeof(EnumListaSeveridades))) 
+            foreach (EnumListaSeveridades value in Enum.GetValues(typeof(EnumListaSeveridades)).Cast<EnumListaSeveridades>().Distinct()) 
             {
                 listaResult.Add(new SisLogListaBase 
                 {

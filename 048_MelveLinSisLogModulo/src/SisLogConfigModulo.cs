@@ -158,7 +158,7 @@ namespace MelveLin.SisLog.Modulo
         private List<SisLogConfigDiasRetencaoModel> CriaDetalhesPadrao()
         {
             var retorno = new List<SisLogConfigDiasRetencaoModel>();
-            foreach (EnumListaSeveridades severidade in System.Enum.GetValues(typeof(EnumListaSeveridades)))
+            foreach (EnumListaSeveridades severidade in System.Enum.GetValues(typeof(EnumListaSeveridades)).Cast<EnumListaSeveridades>().Distinct())
             {
                 retorno.Add(new SisLogConfigDiasRetencaoModel() { Severidade = severidade, DiasRetencaoLog = 30, DiasRetencaoDetalhes = 15 });
             }

@@ -5,6 +5,7 @@ using MelveLin.Infra.Interfaces;
 using System.Collections.Generic;
 using System.Data.Common;
 using System;
+using System.Linq;
 using MelveLin.Utils.Enums;
 using MelveLin.DTO.Results.SisLog;
 using MelveLin.ExceptionManager;
@@ -46,7 +47,7 @@ namespace MelveLin.SisLog.Modulo
             var lista = new List<SisLogListaBase>();
             // Lists every member of EnumListaProcessos, whether or not it has a row in
             // SIS_PROCESSO_LOG.
-            foreach (var item in Enum.GetValues(typeof(EnumListaProcessos)))
+            foreach (var item in Enum.GetValues(typeof(EnumListaProcessos)).Cast<EnumListaProcessos>().Distinct())
             {
                 lista.Add(new SisLogListaBase() { Valor = (int)item, Descricao = ((Enum)item).ObterDescricao() });
             }
