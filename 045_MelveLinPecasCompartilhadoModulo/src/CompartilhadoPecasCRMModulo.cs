@@ -460,7 +460,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                             AND REVENDA = :Revenda
                             AND CONTATO = :Contato
                     ";
-            DadosCancelaCommerce dadosCancelaCommerce = DbContext.Obter<DadosCancelaCommerce>(sql, param: new { entrada.Empresa, entrada.Revenda, entrada.Contato });
+            DadosCancelaCommerce dadosCancelaCommerce = DbContext.Obter<DadosCancelaCommerce>(sql, parameters: new { entrada.Empresa, entrada.Revenda, entrada.Contato });
             // Without an e-commerce id there is no e-commerce order, so nothing is written.
             if (dadosCancelaCommerce != null && !string.IsNullOrEmpty(dadosCancelaCommerce.IdCommerce))
             {
@@ -519,7 +519,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
 
                     // The model is passed whole, so its property names must match the :Empresa,
                     // :Revenda, :Contato and :ItemEstoque placeholders.
-                    List<DadosItensCancelaCommerce> dadosItensCancelaCommerces = DbContext.ObterLista<DadosItensCancelaCommerce>(sql, param: entrada);
+                    List<DadosItensCancelaCommerce> dadosItensCancelaCommerces = DbContext.ObterLista<DadosItensCancelaCommerce>(sql, parameters: entrada);
                     // Sequencia numbers the items from 1 within this exception and is stored as
                     // ID_ITEM.
                     int sequencia = 1;
@@ -559,7 +559,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                             EMPRESA = :Empresa 
                             AND ITEM_ESTOQUE = :ItemEstoque";
             
-            string idSKu = DbContext.ObterScalar<string>(sqlSku, param: new { entrada.Empresa, entrada.ItemEstoque });
+            string idSKu = DbContext.ObterScalar<string>(sqlSku, parameters: new { entrada.Empresa, entrada.ItemEstoque });
             // For example, empresa 1, revenda 2, item 345 and public code "ABC" give
             // "1:2-345-ABC". A null public code leaves the suffix empty.
             string skuId = entrada.Empresa + ":" + entrada.Revenda + "-" + entrada.ItemEstoque + "-" + idSKu;
@@ -764,7 +764,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
         {
             AgendaConsultaBalcaoModulo modulo = new AgendaConsultaBalcaoModulo();
             AgendaConsultaAtendimentoModel configAgenda = modulo.ObterConfiguracaoAgendaConsultaAtendimento(menu, contador);
-            List<PecConsultaAtendimentoBalcaoModel> lstAtendimentos = modulo.ObterAtendimentos(configAgenda.ParametrosFiltro, configAgenda.DataProcessamento);
+            List<PecConsultaAtendimentoBalcaoModel> lstAtendimentos = modulo.ObterAtendimentos(configAgenda.ParametrosFiltro, configAgenda.DataProcessamento, false);
 
             int validadeContato = PecParametroModulo.GetParametroDiaValidadeAtendimento(configAgenda.Empresa, configAgenda.Revenda) ?? 0;
             // For example, with a validity of 3 days and processing on day 10, dataLimite is day
@@ -1543,7 +1543,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
             int? codigoDepartamento = PecParametroModulo.GetParametroDepartamento(item.Empresa, item.Revenda, 'V');
             // The parts sales department parameter overrides the seller's own department. 0 from
             // either source means the user is not a seller.
-            int departamento = codigoDepartamento ?? DbContext.ExecuteScalar<int>(sql, param: new { item.Empresa, item.Revenda, item.Usuario });
+            int departamento = codigoDepartamento ?? DbContext.ExecuteScalar<int>(sql, parameters: new { item.Empresa, item.Revenda, item.Usuario });
             if (departamento == 0)
             {
                 // Não achou Usuário no Departamento de Vendas | Mostra mensagem de erro

@@ -165,7 +165,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                 filtro.RecallLANRERIA = true;
             }
 
-            FatTipoTransacaoPecModel dadosTransacao = new FatTipoTransacaoModulo().CarregaDadosTransacao(filtro.TipoTransacao);
+            FatTipoTransacaoPecModel dadosTransacao = new FatTipoTransacaoModulo().CarregaDadosTransacao(filtro.TipoTransacao, false);
 
             string valorizacao = "P";
             if (dadosTransacao.Valorizacao != null)
@@ -1328,7 +1328,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                 }
             }
 
-            FatTipoTransacaoPecModel dadosTransacao = new FatTipoTransacaoModulo().CarregaDadosTransacao(request.DadosAdicionais.TipoTransacao);
+            FatTipoTransacaoPecModel dadosTransacao = new FatTipoTransacaoModulo().CarregaDadosTransacao(request.DadosAdicionais.TipoTransacao, false);
 
             string valorizacao = "P";
             if (dadosTransacao?.Valorizacao != null)

@@ -1,3 +1,4 @@
+using MelveLin.DTO.Models.Atendimentos;
 using MelveLin.DTO.Interfaces.Pecas;
 using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Interfaces;

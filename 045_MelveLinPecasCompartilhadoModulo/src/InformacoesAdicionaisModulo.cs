@@ -312,9 +312,9 @@ public class InformacoesAdicionaisModulo : BaseModulo
     /// </summary>
     public void AlterarInformacoesAdicionais(InformacoesAdicionaisModel item)
     {
-        if (item.MotivoDesoneracao is MotivoDesoneracaoEnum.Empenho && string.IsNullOrEmpty(item.NotaEmpenho))
+        if (item.MotivoDesoneracao is MotivoDesoneracaoEnum.VendaOrgaoPublico && string.IsNullOrEmpty(item.NotaEmpenho))
         {
-            throw new BeltaroException($"Obrigatório informar o número da Nota de Empenho.", statusErro: 412);
+            throw new BeltaroException($"Obrigatório informar o número da Nota de Empenho.", httpCode: 412);
         }
 
         if (item.FretePorConta == 'S' && (item.ValorFrete > 0 || item.Transportador is not null))
@@ -323,7 +323,7 @@ public class InformacoesAdicionaisModulo : BaseModulo
                 string.Format("[Erro 2452] Campo [{0}] Inválido.", "Frete por Conta") + "Deseja Continuar ?"
                 );
 
-            throw new BeltaroException("Operação necessita de confirmação", statusErro: (int)ErrosEnum.ErrO0208, dialogConfirmation: confirmacaoDePerguntaSimNao);
+            throw new BeltaroException("Operação necessita de confirmação", httpStatusCode: (int)ErrosEnum.ErrO0208, confirmationDialogResult: confirmacaoDePerguntaSimNao);
         }
 
         InsereFatDadoAdicional(item);
@@ -350,7 +350,7 @@ public class InformacoesAdicionaisModulo : BaseModulo
 
         // NOTA_EMPENHO is only overwritten for the "Empenho" reason. For any other reason, the
         // previously stored number is kept.
-        if(item.MotivoDesoneracao == MotivoDesoneracaoEnum.Empenho)
+        if(item.MotivoDesoneracao == MotivoDesoneracaoEnum.VendaOrgaoPublico)
             sql +=", NOTA_EMPENHO = :NotaEmpenho";
         
         sql += ObterFiltroSql();

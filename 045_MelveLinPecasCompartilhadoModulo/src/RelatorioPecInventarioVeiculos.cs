@@ -5,6 +5,7 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.Infra.Modulos;
 using MelveLin.Faturamento.Modulo;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Extensions;
 using MelveLin.Pecas.Modulos;
 using System.Linq;

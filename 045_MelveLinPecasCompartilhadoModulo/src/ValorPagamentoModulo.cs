@@ -20,7 +20,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
         /// </summary>
         public ValidacaoInputsValorPagamentoModel ValidacaoBotoes(ValorPagamentoModel item, int condicao)
         {
-            var formasPagamentoModulo = new FormasPagamentoModulo(null);
+            var formasPagamentoModulo = new FormasPagamentoModulo();
             var fatCondicoesPagamentoModulo = new FatCondicoesPagamentoModulo();
             bool numeroPAC = formasPagamentoModulo.RequisitarNumeroPac(item.Empresa, condicao);
 

@@ -1,4 +1,5 @@
 using MelveLin.CRM.Modulo;
+using MelveLin.DTO.Models.Atendimentos;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Requests.Pecas;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MelveLin.CRM.Modulo;
+using MelveLin.DTO.Models.Atendimentos;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;

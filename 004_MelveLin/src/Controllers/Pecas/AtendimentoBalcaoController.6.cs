@@ -1,6 +1,7 @@
 using System.Net;
 using MelveLin.CRM.Modulo;
 using MelveLin.ExceptionManager;
+using MelveLin.DTO.Models.Atendimentos;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Pecas.Modulos;

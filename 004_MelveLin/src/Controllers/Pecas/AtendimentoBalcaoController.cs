@@ -4,6 +4,7 @@ using MelveLin.Pecas.Compartilhado.Modulos;
 using MelveLin.Utils;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.Pecas.Modulos;
+using MelveLin.DTO.Models.Atendimentos;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Geral;
 using System.Collections.Generic;

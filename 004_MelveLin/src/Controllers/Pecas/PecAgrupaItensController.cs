@@ -50,7 +50,7 @@ public class PecAgrupaItensController : ControllerBase
             // the exception into a status code and a body. When it supplies no code, the reply
             // falls back to 500. So a 412 or 503 listed above can only come through this path,
             // because success is always Ok (200).
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }
@@ -69,7 +69,7 @@ public class PecAgrupaItensController : ControllerBase
         }
         catch (Exception e)
         {
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }
@@ -90,7 +90,7 @@ public class PecAgrupaItensController : ControllerBase
         }
         catch (Exception e)
         {
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }
@@ -108,7 +108,7 @@ public class PecAgrupaItensController : ControllerBase
         }
         catch (Exception e)
         {
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }
@@ -126,7 +126,7 @@ public class PecAgrupaItensController : ControllerBase
         }
         catch (Exception e)
         {
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }
@@ -144,7 +144,7 @@ public class PecAgrupaItensController : ControllerBase
         }
         catch (Exception e)
         {
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }
@@ -162,7 +162,7 @@ public class PecAgrupaItensController : ControllerBase
         }
         catch (Exception e)
         {
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }
@@ -186,7 +186,7 @@ public class PecAgrupaItensController : ControllerBase
         }
         catch (Exception e)
         {
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }
@@ -209,7 +209,7 @@ public class PecAgrupaItensController : ControllerBase
         }
         catch (Exception e)
         {
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }
@@ -266,7 +266,7 @@ public class PecAgrupaItensController : ControllerBase
         }
         catch (Exception e)
         {
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }
@@ -285,7 +285,7 @@ public class PecAgrupaItensController : ControllerBase
         }
         catch (Exception e)
         {
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }
@@ -308,7 +308,7 @@ public class PecAgrupaItensController : ControllerBase
         }
         catch (Exception e)
         {
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }
@@ -327,7 +327,7 @@ public class PecAgrupaItensController : ControllerBase
         }
         catch (Exception e)
         {
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }
@@ -349,7 +349,7 @@ public class PecAgrupaItensController : ControllerBase
         }
         catch (Exception e)
         {
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }
@@ -368,7 +368,7 @@ public class PecAgrupaItensController : ControllerBase
         }
         catch (Exception e)
         {
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }
@@ -389,7 +389,7 @@ public class PecAgrupaItensController : ControllerBase
         }
         catch (Exception e)
         {
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }
@@ -409,7 +409,7 @@ public class PecAgrupaItensController : ControllerBase
 
         catch (Exception e)
         {
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }
@@ -431,7 +431,7 @@ public class PecAgrupaItensController : ControllerBase
 
         catch (Exception e)
         {
-            var resultado = ExceptionManager.RetornaMensagemDeErro(e);
+            var resultado = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
             return StatusCode(resultado.StatusCode ?? 500, resultado.Value);
         }
     }

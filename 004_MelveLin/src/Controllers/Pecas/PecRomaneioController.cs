@@ -37,7 +37,7 @@ namespace MelveLin.Controllers.Pecas
         readonly FatClienteModulo moduloFatCliente = new FatClienteModulo();
         readonly FatVendedorModulo moduloVendedor = new FatVendedorModulo();
 
-        [AcceptVerbs(HttpVerbs.Get)]
+        [AcceptVerbs("GET")]
         [Route("Lista")]
         [ProducesResponseType(200, Type = typeof(List<PecRomaneioModel>))]
         [ProducesResponseType(412, Type = typeof(string))]
@@ -59,7 +59,7 @@ namespace MelveLin.Controllers.Pecas
             }
         }
 
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs("POST")]
         [Route("ObtemRegistro")]
         [ProducesResponseType(200, Type = typeof(List<PecRomaneioModel>))]
         [ProducesResponseType(412, Type = typeof(string))]
@@ -78,7 +78,7 @@ namespace MelveLin.Controllers.Pecas
             }
         }
 
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs("POST")]
         [Route("ObtemRegistrosParaImpressao")]
         [ProducesResponseType(200, Type = typeof(List<PecIdentificadorRomaneioModel>))]
         [ProducesResponseType(412, Type = typeof(string))]
@@ -100,7 +100,7 @@ namespace MelveLin.Controllers.Pecas
         /// The reimpressao route segment must parse as a bool. Any other value fails model binding
         /// before the action runs.
         /// </summary>
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs("POST")]
         [Route("GeraArquivoEtiqueta/{reimpressao}")]
         [ProducesResponseType(200, Type = typeof(PecRomaneioArquivoModel))]
         [ProducesResponseType(412, Type = typeof(string))]
@@ -121,7 +121,7 @@ namespace MelveLin.Controllers.Pecas
             }
         }
 
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs("POST")]
         [Route("SelRegistroRomaneioParaImpressao")]
         [ProducesResponseType(200, Type = typeof(SelRegistro))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
@@ -139,7 +139,7 @@ namespace MelveLin.Controllers.Pecas
             }
         }
 
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs("POST")]
         [MethodGroup("Catalogo.Pecas.BalcaoPremium")]
         [MethodGroup("Catalogo.Pecas.BalcaoPremiumPlus")]
         [Route("GeraArquivoEtiquetaPDF")]
@@ -174,7 +174,7 @@ namespace MelveLin.Controllers.Pecas
             }
         }
 
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs("POST")]
         [Route("ReimprimirRomaneio")]
         [ProducesResponseType(200, Type = typeof(string))]
         [ProducesResponseType(206, Type = typeof(string))]
@@ -197,7 +197,7 @@ namespace MelveLin.Controllers.Pecas
             }
         }
 
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs("POST")]
         [Route("ConfiguracaoDriverImpressora")]
         [ProducesResponseType(200, Type = typeof(GerImpressoraModel))]
         [ProducesResponseType(412, Type = typeof(string))]
@@ -221,7 +221,7 @@ namespace MelveLin.Controllers.Pecas
         /// <summary>
         /// Efetiva o registro na base de dados 
         /// </summary>
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs("POST")]
         [Route("CriaRegistro")]
         [ProducesResponseType(200, Type = typeof(string))]
         [ProducesResponseType(412, Type = typeof(string))]
@@ -243,7 +243,7 @@ namespace MelveLin.Controllers.Pecas
         /// <summary>
         /// Efetiva a alteração do registro na base de dados
         /// </summary>
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs("POST")]
         [Route("AlteraRegistro")]
         [ProducesResponseType(200, Type = typeof(string))]
         [ProducesResponseType(412, Type = typeof(string))]
@@ -267,7 +267,7 @@ namespace MelveLin.Controllers.Pecas
 
         #region Romaneio Separacao
 
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs("POST")]
         [MethodGroup("Catalogo.Pecas.BalcaoPremium")]
         [MethodGroup("Catalogo.Pecas.BalcaoPremiumPlus")]
         [Route("GeraListaRomaneio")]
@@ -291,7 +291,7 @@ namespace MelveLin.Controllers.Pecas
         /// <summary>
         /// Método utilizado para que a tela de interface possa alterar o tipo de romaneio
         /// </summary>
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs("POST")]
         [Route("AtualizaListaRomaneio/Operacao/{tipoOperacao}/{usuario}")]
         [ProducesResponseType(200, Type = typeof(PecTipoRomaneioModel))]
         [ProducesResponseType(412, Type = typeof(string))]
@@ -314,7 +314,7 @@ namespace MelveLin.Controllers.Pecas
             }
         }
 
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs("POST")]
         [MethodGroup("Catalogo.Pecas.BalcaoPremium")]
         [MethodGroup("Catalogo.Pecas.BalcaoPremiumPlus")]
         [Route("AtualizaListaRomaneio/AtualizaQuantidades")]
@@ -338,7 +338,7 @@ namespace MelveLin.Controllers.Pecas
             }
         }
 
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs("POST")]
         [MethodGroup("Catalogo.Pecas.BalcaoPremium")]
         [MethodGroup("Catalogo.Pecas.BalcaoPremiumPlus")]
         [Route("ConfirmaRomaneio")]
@@ -363,7 +363,7 @@ namespace MelveLin.Controllers.Pecas
             }
         }
 
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs("POST")]
         [Route("GeraPDFRomaneio")]
         [ProducesResponseType(200, Type = typeof(string))]
         [ProducesResponseType(412, Type = typeof(string))]
@@ -398,7 +398,7 @@ namespace MelveLin.Controllers.Pecas
 
         #region Expedicao WMS
 
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs("POST")]
         [Route("SelecionaDoca/{empresa}/{revenda}")]
         [ProducesResponseType(200, Type = typeof(List<WMSDoca>))]
         [ProducesResponseType(412, Type = typeof(string))]
@@ -419,7 +419,7 @@ namespace MelveLin.Controllers.Pecas
             }
         }
 
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs("POST")]
         [Route("SelRegistroEstrategiaWMS")]
         [ProducesResponseType(200, Type = typeof(SelRegistro))]
         [ProducesResponseType(412, Type = typeof(string))]
@@ -443,7 +443,7 @@ namespace MelveLin.Controllers.Pecas
             }
         }
 
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs("POST")]
         [Route("SelRegistroTransportadoraWMS")]
         [ProducesResponseType(200, Type = typeof(SelRegistro))]
         [ProducesResponseType(412, Type = typeof(string))]

@@ -1080,7 +1080,7 @@ namespace MelveLin.Application.Pecas.Modulo
                 // HTTP 208 carries a yes/no dialog. The romaneio identifier lets the client ask
                 // for the PDF when printing failed.
                 throw new BeltaroException("Operação necessita de confirmação", httpStatusCode: HttpStatusCode.AlreadyReported,
-                    dialogConfirmationModel: dialog1);
+                    informacoesAdicionais: dialog1);
             }
 
             return valoresConfirmacaoRomaneio;
@@ -1249,7 +1249,7 @@ namespace MelveLin.Application.Pecas.Modulo
                 );
 
                 throw new BeltaroException("Operação necessita de confirmação", httpStatusCode: HttpStatusCode.AlreadyReported,
-                    dialogConfirmationModel: dialog1);
+                    informacoesAdicionais: dialog1);
             }
 
             return valoresConfirmacaoRomaneio;

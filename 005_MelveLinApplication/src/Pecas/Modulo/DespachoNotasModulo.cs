@@ -146,7 +146,7 @@ namespace MelveLin.Application.Pecas.Modulo
             {
                 BeltaroDialogConfirmationModel dialogConfirmationModel = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Confirma o despacho da(s) nota(s)?");
 
-                throw new BeltaroException("Operação necessita de confirmação", codigoErro: 208, listaDialogos: dialogConfirmationModel);
+                throw new BeltaroException("Operação necessita de confirmação", httpStatusCode: 208, confirmationDialogResult: dialogConfirmationModel);
             }
             if (model.AtualizaDespacho == true)
             {

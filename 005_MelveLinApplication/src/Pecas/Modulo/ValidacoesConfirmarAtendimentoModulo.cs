@@ -1,3 +1,4 @@
+using MelveLin.DTO.Models.Atendimentos;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Geral.ComcarEstoque;
@@ -747,7 +748,7 @@ namespace MelveLin.Application.Pecas.Modulo
             {
                 // The exemption reason is checked against the CST only when ICMS is taken as a
                 // discount and a reason was chosen.
-                if (valorIcmsComoDesconto > 0 && dadosAdicionais.MotivoDesoneracao != MotivoDesoneracaoEnum.SemMotivoDesoneracao)
+                if (valorIcmsComoDesconto > 0 && dadosAdicionais.MotivoDesoneracao != MotivoDesoneracaoEnum.Indefinido)
                 {
                     string cst = new AtendimentoBalcaoModulo().BuscaCSTReferenciaCruzada(item.Empresa, item.Revenda, item.Contato);
                     FuncoesGerais.VerificaMotivoDesoneracaoPorCST(cst, dadosAdicionais.MotivoDesoneracao);

@@ -133,7 +133,7 @@ namespace MelveLin.Controllers.Pecas.Cadastros
             {
                 // Null is passed both to the constructor and as the second argument, so the lookup
                 // runs without whatever context those parameters carry.
-                var pSelRegistroFormaPagamento = new FormasPagamentoModulo(null).ObterSelRegistroFormaPagamento(request, null);
+                var pSelRegistroFormaPagamento = new FormasPagamentoModulo().ObterSelRegistroFormaPagamento(request, null);
                 return Ok(pSelRegistroFormaPagamento);
             }
             catch (Exception e)

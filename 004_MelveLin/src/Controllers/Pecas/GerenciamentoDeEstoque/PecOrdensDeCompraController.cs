@@ -43,7 +43,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -83,7 +83,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -119,7 +119,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -141,7 +141,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -161,7 +161,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -177,7 +177,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -194,7 +194,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -215,7 +215,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -233,7 +233,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -249,7 +249,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -265,7 +265,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -281,7 +281,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -297,7 +297,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -317,7 +317,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -334,7 +334,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -354,7 +354,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -370,7 +370,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -393,7 +393,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
@@ -415,7 +415,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
             }
             catch (System.Exception ex)
             {
-                var msg = ExceptionManager.RetornaMensagemDeErro(ex);
+                var msg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(msg.StatusCode ?? StatusCodes.Status500InternalServerError, msg.Value);
             }
         }
