@@ -855,6 +855,22 @@ namespace MelveLin.Utils
             return lista;
         }
 
+        /// <summary>
+        /// With nolock the query reads without waiting on locks (READ UNCOMMITTED on SQL Server;
+        /// Oracle readers never wait on locks), as the context's asNoLock.
+        /// </summary>
+        public List<T> ObterLista<T>(String query, bool nolock, bool ignorarColunasAusentes = false) where T : new()
+        {
+            if (nolock && BancoDeDados != "ORACLE")
+            {
+                query = "SET TRANSACTION ISOLATION LEVEL READ UNCOMMITTED; "
+                    + query.TrimEnd().TrimEnd(';')
+                    + "; SET TRANSACTION ISOLATION LEVEL READ COMMITTED;";
+            }
+
+            return ObterLista<T>(query, ignorarColunasAusentes);
+        }
+
         public T Obter<T>(string query, bool ignorarColunasAusentes = false) where T : new()
         {
             DbConnection connection = ProviderFactory.CreateConnection();

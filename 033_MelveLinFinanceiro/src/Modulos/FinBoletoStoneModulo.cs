@@ -95,6 +95,13 @@ public class FinBoletoStoneModulo : BaseModulo
 
         return DbContext.Obter<FinBoletoStoneModel>(sql, new { IdBoleto });
     }
+    public FinBoletoStoneModel SelecionaRegistroPorCodigoDeBarras(string CodigoDeBarras)
+    {
+        var sql = _select ?? "";
+        sql += "WHERE BARCODE_STONE = :CodigoDeBarras";
+
+        return DbContext.Obter<FinBoletoStoneModel>(sql, new { CodigoDeBarras });
+    }
     public void InsereRegistro(FinBoletoStoneModel Registro)
     {
         string sql = @"INSERT INTO FIN_BOLETO_STONE 

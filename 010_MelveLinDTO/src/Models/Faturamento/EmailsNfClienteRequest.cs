@@ -3,7 +3,7 @@ namespace MelveLin.DTO.Models.Faturamento
     public class EmailsNfClienteRequest
     {
         public int Cliente { get; set; }
-        public string TipoNf { get; set; }
-        public string NfeSituacao { get; set; }
+        public char? TipoNf { get; set; }
+        public char? NfeSituacao { get; set; }
     }
 }

@@ -4,9 +4,9 @@ namespace MelveLin.DTO.Models.Faturamento
     {
         public int Empresa { get; set; }
         public int Revenda { get; set; }
-        public string TipoOs { get; set; }
-        public string CategoriaOs { get; set; }
-        public string CategoriaServico { get; set; }
-        public string Mecanico { get; set; }
+        public int TipoOs { get; set; }
+        public int CategoriaOs { get; set; }
+        public int CategoriaServico { get; set; }
+        public int Mecanico { get; set; }
     }
 }

@@ -261,6 +261,13 @@ public static class FatEfdReinfUtils
         return $"CAST('{dtFg:dd/MM/yyyy}' AS DATE)";
     }
     
+    /// <summary>
+    /// The period filter of the invoices: year and month of the generating-fact date
+    /// (FMC.DTA_ENTRADA_SAIDA, read as DTFG) against the :Ano and :Mes parameters.
+    /// </summary>
+    public static string RetornarTipoAnoMes(string banco)
+        => RetornarTipoAnoMes(banco, "FMC.DTA_ENTRADA_SAIDA", "Ano", "Mes");
+
     public static string RetornarTipoAnoMes(string banco, string campo, string atributoAno, string atributoMes)
     {
         if (banco.ToUpper().Equals("SQLSERVER"))
@@ -283,6 +290,12 @@ public static class FatEfdReinfUtils
     /// <param name="processo"></param>
     /// <param name="tipoAcao"></param>
     /// <returns></returns>
+    /// <summary>
+    /// The METODO: form of the queries: the failing method is the process, logged as a query ("C").
+    /// </summary>
+    public static BeltaroException RetornarEGravarMensagemExcecao(Exception excecao, string empresa, string revenda, string codigoErro, string METODO)
+        => RetornarEGravarMensagemExcecao(excecao, empresa, revenda, codigoErro, METODO, "C");
+
     public static BeltaroException RetornarEGravarMensagemExcecao(Exception excecao, string empresa, string revenda, string codigoErro, string processo, string tipoAcao)
     {
       
