@@ -14,6 +14,9 @@ namespace MelveLin.ExceptionManager
     /// </summary>
     public enum HttpStatusCodes
     {
-        PreconditionFailed = 412
+        PreconditionFailed = 412,
+        // The status of an answer that carries a yes/no dialog to confirm (see
+        // ConfiguracoesComunsDeDialogo.PerguntaSimNao callers).
+        ConfirmarOperacao = 208
     }
 }

@@ -892,7 +892,7 @@ namespace MelveLin.Oficina.Modulo
 				var ossDelecao = ExclusaoServicoOs(dadosCdt, Mecanico);
 				CdtPorMecanico(dadosCdt, Mecanico);
 
-				OfiCdtModulo.Deleta(new OfiCdtModel
+				ofiCdtModulo.ExcluiCdt(new OfiCdtModel
 				{
 					Empresa = dadosCdt.Empresa,
 					Revenda = dadosCdt.Revenda,

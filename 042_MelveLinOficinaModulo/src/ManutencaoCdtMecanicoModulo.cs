@@ -232,7 +232,7 @@ namespace MelveLin.Oficina.Modulo
             catch (BeltaroException ex)
             {
                 // Rethrows with the same message and status code but without the inner details.
-                throw new BeltaroException(ex.Message, "", statusCode: ex.GetStatusCode());
+                throw new BeltaroException(ex.Message, "", httpCode: ex.GetStatusCode());
             }
         }
         #endregion
@@ -492,7 +492,7 @@ namespace MelveLin.Oficina.Modulo
             }
             catch (BeltaroException ex)
             {
-                throw new BeltaroException(ex.Message, "", statusCode: ex.GetStatusCode());
+                throw new BeltaroException(ex.Message, "", httpCode: ex.GetStatusCode());
             }
         }
         public bool VerificaTipoServico(VerificaOsCdtMecanico filtro)
@@ -811,7 +811,7 @@ Autorize o desbloqueio da O.S em: [Oficina - Ordem de Serviço - Manutenção - 
             catch (BeltaroException ex)
             {
                 DbContext.FazRollback(transaction);
-                throw new BeltaroException(ex.Message, "", statusCode: ex.GetStatusCode());
+                throw new BeltaroException(ex.Message, "", httpCode: ex.GetStatusCode());
             }
         }
         /// <summary>
@@ -1061,7 +1061,7 @@ Autorize o desbloqueio da O.S em: [Oficina - Ordem de Serviço - Manutenção - 
             }
             catch (BeltaroException ex)
             {
-                throw new BeltaroException(ex.Message, "", statusCode: ex.GetStatusCode());
+                throw new BeltaroException(ex.Message, "", httpCode: ex.GetStatusCode());
             }
         }
 
@@ -1212,7 +1212,7 @@ Autorize o desbloqueio da O.S em: [Oficina - Ordem de Serviço - Manutenção - 
                 Tpr = resultado.UnidadeTempo,
                 Secao = obterMecanico.SecaoOficina,
                 HoraCobrada = tpr,
-                Valor = new FuncoesGeraisOficinaModulo().BuscaPrecoServico(pFiltro.Empresa, pFiltro.Revenda, resultado.Servico, (TipoServicoOficinaEnum) tipoDeServico.ToChar(), politicaPreco: politicaPreco)
+                Valor = new FuncoesGeraisOficinaModulo().BuscaPrecoServico(pFiltro.Empresa, pFiltro.Revenda, resultado.Servico, (TipoServicoOficinaEnum) tipoDeServico.ToChar(), pPoliticaCodigo: politicaPreco)
             };
 
             return retorno;

@@ -318,6 +318,65 @@ namespace MelveLin.Oficina.Modulo
             return script;
 
         }
+        /// <summary>
+        /// The mechanic's OFI_CDT entries of the given start time, each with the mechanic of the
+        /// work order service line it points at (MecanicoOs, null when the line has none). As in
+        /// ObterRegistroOfiCdt, the sequence is matched only when idle time is not being recorded;
+        /// a given hour type keeps only the entries of that type.
+        /// </summary>
+        private List<OfiCdtTabelaOfiServicoOs> ObtemRegistroOfiCdtOfiServicoOs(ConsultaLocAuxiliar consulta, bool gravaTempoParado, string tipoHora, IDbTransaction transaction = null)
+        {
+            var sql = @"SELECT CDT.EMPRESA Empresa,
+                               CDT.REVENDA Revenda,
+                               CDT.MECANICO Mecanico,
+                               CDT.DTA_INICIO DtaInicio,
+                               CDT.SEQUENCIA Sequencia,
+                               CDT.NRO_OS NroOs,
+                               CDT.NRO_LANCAMENTO NroLancamento,
+                               CDT.SECAO_OFICINA SecaoOficina,
+                               CDT.SERVICO Servico,
+                               CDT.TIPO_SERVICO TipoServico,
+                               CDT.EXECUTADO_SECAO ExecutadoSecao,
+                               CDT.HORA_REAL HoraReal,
+                               CDT.DTA_ENCERRAMENTO DtaEncerramento,
+                               CDT.TIPO_HORA TipoHora,
+                               CDT.HORA_PADRAO HoraPadrao,
+                               CDT.HORA_COBRADA HoraCobrada,
+                               CDT.HORA_MAQUINA HoraMaquina,
+                               CDT.SITUACAO Situacao,
+                               CDT.MOTIVO_PARADA MotivoParada,
+                               SOS.MECANICO MecanicoOs
+                          FROM OFI_CDT CDT
+                          LEFT JOIN OFI_SERVICO_OS SOS ON (SOS.EMPRESA = CDT.EMPRESA
+                                                       AND SOS.REVENDA = CDT.REVENDA
+                                                       AND SOS.NRO_OS = CDT.NRO_OS
+                                                       AND SOS.NRO_LANCAMENTO = CDT.NRO_LANCAMENTO)
+                         WHERE CDT.EMPRESA = :Empresa
+                           AND CDT.REVENDA = :Revenda
+                           AND CDT.MECANICO = :Mecanico
+                           AND CDT.DTA_INICIO = :UltimoCdt";
+
+            if (!gravaTempoParado)
+            {
+                sql += " AND CDT.SEQUENCIA = :Sequencia";
+            }
+
+            if (!string.IsNullOrEmpty(tipoHora))
+            {
+                sql += " AND CDT.TIPO_HORA = :tipoHora";
+            }
+
+            return DbContext.ObterLista<OfiCdtTabelaOfiServicoOs>(sql, new
+            {
+                consulta.Empresa,
+                consulta.Revenda,
+                consulta.Mecanico,
+                consulta.UltimoCdt,
+                consulta.Sequencia,
+                tipoHora
+            }, transaction);
+        }
+
         private void SelecionaEAtualizaCdtOS(GravaFinalCdtRequest request, bool manterAberto, IDbTransaction transaction = null)
         {
             // An order or entry number of zero or below means there is no order line to update.

@@ -300,7 +300,7 @@ namespace MelveLin.Oficina.Modulo
             this.DbContext.Execute(sql, new { status, model.Chassi, model.Usuario, model.Kilometragem, dataHora = func.DataHoraBD() }, dbTransaction, true);
 
             new CalculaPeriodicoTransacionada(this.DbContext, dbTransaction)
-                .CalculaPeriodicos(model.Empresa, model.Revenda, model.Chassi);
+                .CalculaPeriodicos(model.Empresa, model.Revenda, model.Chassi, 0, "", "", "", null, false);
 
             DbContext.CommitTransaction(dbTransaction);
 
@@ -521,7 +521,7 @@ namespace MelveLin.Oficina.Modulo
             var dbTransaction = this.DbContext.IniciaTransacao();
 
             new CalculaPeriodicoTransacionada(this.DbContext, dbTransaction)
-                .CalculaPeriodicos(model.EmpresaContato.GetValueOrDefault(), model.RevendaContato.GetValueOrDefault(), model.Chassi);
+                .CalculaPeriodicos(model.EmpresaContato.GetValueOrDefault(), model.RevendaContato.GetValueOrDefault(), model.Chassi, 0, "", "", "", null, false);
 
             this.DbContext.CommitTransaction(dbTransaction);
         }
@@ -656,7 +656,7 @@ namespace MelveLin.Oficina.Modulo
 
             // The recalculation uses the service order's company and dealer.
             new CalculaPeriodicoTransacionada(this.DbContext, dbTransaction)
-                .CalculaPeriodicos(os.Empresa, os.Revenda, model.Chassi);
+                .CalculaPeriodicos(os.Empresa, os.Revenda, model.Chassi, 0, "", "", "", null, false);
 
             this.DbContext.CommitTransaction(dbTransaction);
         }

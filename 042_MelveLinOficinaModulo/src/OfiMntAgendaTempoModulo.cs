@@ -16,6 +16,7 @@ using Microsoft.IdentityModel.Tokens;
 using MelveLin.DTO.Models.Fabrica.RTPT;
 using MelveLin.DTO.Interfaces.CRM;
 using MelveLin.Faturamento.Modulo;
+using HttpStatusCode = MelveLin.ExceptionManager.HttpStatusCodes;
 
 namespace MelveLin.Oficina.Modulo
 {

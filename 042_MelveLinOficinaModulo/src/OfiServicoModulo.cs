@@ -502,7 +502,7 @@ namespace MelveLin.Oficina.Modulo
 
             switch ((TipoAtendimentoAutoshopEnum)consultaServicosAtendimentoOficinaModel.TipoAtendimento)
             {
-                case TipoAtendimentoAutoshopEnum.Venda:
+                case TipoAtendimentoAutoshopEnum.Externo:
                     if (politicaPreco.GetValueOrDefault(0) > 0)
                     {
                         sqlReplaces[0] = @" CASE 
@@ -754,7 +754,7 @@ namespace MelveLin.Oficina.Modulo
 
             var sqlpag = new SQLPaginacao();
 
-            return sqlpag.SQLPaginationExecute(pFiltro, query, true, "OSO.SERVICO");
+            return sqlpag.SQLPaginationExecute<SelRegistroOfiServicoFiltroModel, SelRegistroOfiServico, SelRegistroOfiServicoFiltroModel>(pFiltro, query, true, "OSO.SERVICO");
         }
 
         public int ObterCodigoTributacao(int pEmpresa, int pServico)

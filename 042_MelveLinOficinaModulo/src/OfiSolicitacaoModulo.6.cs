@@ -20,6 +20,135 @@ namespace MelveLin.Oficina.Modulo
 {
     public partial class OfiSolicitacaoModulo : BaseModulo, IOfiSolicitacaoModulo
     {
+        /// <summary>
+        /// Brings the pending repair of an earlier contact into the new contact: each request of the
+        /// pending contact that still has unused rejected parts or labour is created again in the new
+        /// contact under the same request number (the part and labour flows match their rows by that
+        /// number), and its parts and labour are added through IncluirPecaVWP250 and
+        /// IncluirServicoVWP250. Returns the number of the last request brought in, or null when there
+        /// was none.
+        /// </summary>
+        public long? IncluirSolicitacaoVWP250(int empresa, int revenda, long contato, long contatoReparoPendente, string chassi = "", IAtendimentoOficinaModulo moduloAtendimento = null, IDbTransaction transaction = null, ICacProvidenciaModulo moduloProvidencia = null, ICacContatoModulo moduloCacContato = null)
+        {
+            var atendimento = ofiAtendimentoModulo.ObterAtendimento(empresa, revenda, contato, transaction);
+
+            if (atendimento == null)
+            {
+                throw new BeltaroException("Atendimento não cadastrado", null, 412);
+            }
+
+            var dadosMarcaRevenda = new GerRevendaModulo(DbContext).ObterDadosMarca(empresa, revenda, transaction);
+
+            var utilizaLeadNok = new GerProjetosModulo(DbContext).UtilizaLeadsNok(empresa, revenda, atendimento.Usuario,
+                dadosMarcaRevenda.Marca, !string.IsNullOrEmpty(dadosMarcaRevenda.TipoMarca) ? dadosMarcaRevenda.TipoMarca[0] : (char?)null);
+
+            // The same filters as the part and labour flows: chassis when given, situation 8 with
+            // the project flag on, and only requests whose rejected rows are not used yet.
+            var sql = @"SELECT OSO.EMPRESA Empresa,
+                               OSO.REVENDA Revenda,
+                               OSO.CONTATO Contato,
+                               OSO.NRO_SOLICITACAO NroSolicitacao,
+                               OSO.DES_SOLICITACAO DesSolicitacao,
+                               OSO.TIPO_SERVICO_OS TipoServicoOs,
+                               OSO.TIPO_SERVICO TipoServico,
+                               OSO.PROBLEMA Problema,
+                               OSO.BRIRAZO_PECA BrirazoPeca,
+                               OSO.PROXIMO_SERVICO ProximoServico,
+                               OSO.DES_DIAGNOSTICO DesDiagnostico,
+                               OSO.POLITICA_PRECO_PECA PoliticaPrecoPeca,
+                               OSO.CATEGORIA_SERVICO CategoriaServico,
+                               OSO.SECAO_OFICINA SecaoOficina
+                          from OFI_SOLICITACAO OSO
+                         inner join OFI_ATENDIMENTO OA on
+                               (OA.EMPRESA = OSO.EMPRESA
+                           and OA.REVENDA = OSO.REVENDA
+                           and OA.CONTATO = OSO.CONTATO)
+                         where OSO.EMPRESA = :empresa
+                           and OSO.REVENDA = :revenda
+                           and OSO.CONTATO = :contatoReparoPendente ";
+
+            if (!string.IsNullOrEmpty(chassi))
+            {
+                sql += @" and OA.CHASSI = :chassi ";
+            }
+
+            if (utilizaLeadNok)
+            {
+                sql += @" and OSO.SITUACAO = 8 ";
+            }
+
+            sql += @" and (exists (select 1 from OFI_PECA_SOLICITADA_EXCL OPS
+                                    where OPS.EMPRESA = OSO.EMPRESA
+                                      and OPS.REVENDA = OSO.REVENDA
+                                      and OPS.CONTATO = OSO.CONTATO
+                                      and OPS.NRO_SOLICITACAO = OSO.NRO_SOLICITACAO
+                                      and coalesce(OPS.UTILIZADO, 'N') = 'N')
+                        or exists (select 1 from OFI_SERVICO_SOLICITADO_EXCL OSS
+                                    where OSS.EMPRESA = OSO.EMPRESA
+                                      and OSS.REVENDA = OSO.REVENDA
+                                      and OSS.CONTATO = OSO.CONTATO
+                                      and OSS.NRO_SOLICITACAO = OSO.NRO_SOLICITACAO
+                                      and coalesce(OSS.UTILIZADO, 'N') = 'N'))
+                      order by OSO.NRO_SOLICITACAO";
+
+            var pendentes = DbContext.ObterLista<OfiSolicitacaoModel>(sql, new { empresa, revenda, contatoReparoPendente, chassi }, transaction);
+
+            long? nroSolicitacaoIncluida = null;
+
+            foreach (var pendente in pendentes)
+            {
+                var solicitacao = new OfiSolicitacaoModel
+                {
+                    Empresa = empresa,
+                    Revenda = revenda,
+                    Contato = contato,
+                    NroSolicitacao = pendente.NroSolicitacao,
+                    DesSolicitacao = pendente.DesSolicitacao,
+                    Situacao = 1,
+                    TipoServicoOs = pendente.TipoServicoOs,
+                    TipoServico = pendente.TipoServico,
+                    Problema = pendente.Problema,
+                    BrirazoPeca = pendente.BrirazoPeca,
+                    ProximoServico = pendente.ProximoServico,
+                    DesDiagnostico = pendente.DesDiagnostico,
+                    PoliticaPrecoPeca = pendente.PoliticaPrecoPeca,
+                    CategoriaServico = pendente.CategoriaServico,
+                    SecaoOficina = pendente.SecaoOficina,
+                    DtaInclusao = DateTime.Now
+                };
+
+                CriaRegistroOfiSolicitacao(solicitacao, transaction, atendimento);
+
+                // The request number was kept, so the attendance's next-request counter must pass it.
+                if (atendimento.BrirazoSolicitacao <= solicitacao.NroSolicitacao)
+                {
+                    atendimento.BrirazoSolicitacao = solicitacao.NroSolicitacao + 1;
+                    ofiAtendimentoModulo.AtualizaBrirazoSolicitacao(empresa, revenda, contato, solicitacao.NroSolicitacao + 1, transaction);
+                }
+
+                var request = new IncluirPecaServicoRequest
+                {
+                    Empresa = empresa,
+                    Revenda = revenda,
+                    Usuario = atendimento.Usuario,
+                    Contato = contato,
+                    Departamento = atendimento.Departamento,
+                    NroSolicitacao = solicitacao.NroSolicitacao,
+                    ContatoReparoPendente = contatoReparoPendente,
+                    NroSolicitacaoPendente = pendente.NroSolicitacao,
+                    Placa = atendimento.Placa,
+                    Chassi = chassi ?? ""
+                };
+
+                IncluirPecaVWP250(request, transaction, moduloAtendimento);
+                IncluirServicoVWP250(request, transaction, moduloAtendimento, moduloProvidencia, moduloCacContato);
+
+                nroSolicitacaoIncluida = solicitacao.NroSolicitacao;
+            }
+
+            return nroSolicitacaoIncluida;
+        }
+
         public void IncluirPecaVWP250(IncluirPecaServicoRequest request, IDbTransaction transaction = null, IAtendimentoOficinaModulo moduloAtendimento = null)
         {
             var pecaSolicitadaExclOficinaModulo = new OfiPecaSolicitadaExclModulo(DbContext);

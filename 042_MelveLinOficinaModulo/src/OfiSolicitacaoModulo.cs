@@ -528,5 +528,71 @@ namespace MelveLin.Oficina.Modulo
 
             return DbContext.Obter<TipoServicoSolicitacaoModel>(sql, new { empresa, revenda, contato, nroSolicitacao }, transaction);
         }
+
+        /// <summary>
+        /// "S" when the request the service line of the work order belongs to is an express review
+        /// (REVISAO_EXPRESSA = 'S'), otherwise "N".
+        /// </summary>
+        public string VerificaRevisaoExpressa(int empresa, int revenda, int nroOs, int servico, IDbTransaction transaction = null)
+        {
+            string sql = @"SELECT COUNT(1)
+                             FROM OFI_SERVICO_OS SOS
+                            INNER JOIN OFI_SOLICITACAO OSO ON (OSO.EMPRESA = SOS.EMPRESA
+                                                           AND OSO.REVENDA = SOS.REVENDA
+                                                           AND OSO.CONTATO = SOS.CONTATO
+                                                           AND OSO.NRO_SOLICITACAO = SOS.NRO_SOLICITACAO)
+                            WHERE SOS.EMPRESA = :empresa
+                              AND SOS.REVENDA = :revenda
+                              AND SOS.NRO_OS = :nroOs
+                              AND SOS.SERVICO = :servico
+                              AND OSO.REVISAO_EXPRESSA = 'S'";
+
+            return DbContext.ObterScalar<int>(sql, new { empresa, revenda, nroOs, servico }, transaction) > 0 ? "S" : "N";
+        }
+
+        /// <summary>
+        /// The requests of the contact that are no longer open (SITUACAO other than 1, Aberto), in
+        /// number order; with dtaEmissao only those included up to that moment.
+        /// </summary>
+        public List<OfiSolicitacaoResultModel> ListarSolicitacoesNaoAbertas(int empresa, int revenda, long contato, DateTime? dtaEmissao, IDbTransaction transaction = null)
+        {
+            string sql = @"SELECT os.NRO_SOLICITACAO NroSolicitacao,
+                                  os.DES_SOLICITACAO DesSolicitacao,
+                                  os.DES_DIAGNOSTICO DesDiagnostico,
+                                  os.SITUACAO Situacao
+                             FROM OFI_SOLICITACAO os
+                            WHERE os.EMPRESA = :empresa
+                              AND os.REVENDA = :revenda
+                              AND os.CONTATO = :contato
+                              AND os.SITUACAO <> 1";
+
+            if (dtaEmissao.HasValue)
+                sql += " AND os.DTA_INCLUSAO <= :dtaEmissao";
+
+            sql += " ORDER BY os.NRO_SOLICITACAO";
+
+            return DbContext.ObterLista<OfiSolicitacaoResultModel>(sql, new { empresa, revenda, contato, dtaEmissao }, transaction);
+        }
+
+        /// <summary>
+        /// True when a request of the contact already holds the LANRERIA warranty recall answer
+        /// (GAR_RECALL_LANRERIA), given back in garRecallLanreria; false, with null, otherwise.
+        /// </summary>
+        public bool VerificaSolicitacaoGarantiaLANRERIA(int empresa, int revenda, long contato, out char? garRecallLanreria, IDbTransaction transaction = null)
+        {
+            string sql = @"SELECT GAR_RECALL_LANRERIA
+                             FROM OFI_SOLICITACAO
+                            WHERE EMPRESA = :empresa
+                              AND REVENDA = :revenda
+                              AND CONTATO = :contato
+                              AND GAR_RECALL_LANRERIA IS NOT NULL
+                            ORDER BY NRO_SOLICITACAO";
+
+            var resposta = DbContext.ObterLista<string>(sql, new { empresa, revenda, contato }, transaction).FirstOrDefault();
+
+            garRecallLanreria = string.IsNullOrEmpty(resposta) ? null : resposta[0];
+
+            return garRecallLanreria != null;
+        }
     }
 }

@@ -91,4 +91,76 @@ namespace MelveLin.Oficina.Modulo
         Encerrado = 2,
         NaoAutorizado = 3
     }
+
+    /// <summary>
+    /// Permission function codes (GER_FUNCAO_USUARIO.FUNCAO) of the periodic-service screens; the
+    /// number is the one the name carries.
+    /// </summary>
+    public static class BeltaroOficinaFuncoes
+    {
+        public const int Item757_Ciclo_de_Vida_Editar_Situação_da_Revisão = 757;
+    }
+
+    /// <summary>
+    /// OFI_CICLO_TAB_PERIODICOS.REVISAO_RESETA_DATA: 'S' when a realized review restarts the count
+    /// of the next dates (CalculaPeriodicoTransacionada writes the follow-up data on 'S').
+    /// </summary>
+    public enum TipoResetaData
+    {
+        DataFimRevisao = 'S'
+    }
+
+    /// <summary>
+    /// Permission function codes the workshop modules check by name.
+    /// </summary>
+    public enum PermissaoUsuarioEnum
+    {
+        // codes made out: no file shows them; set to the database's values
+        AlterarPercentualServicoPosVenda = 910
+    }
+
+    /// <summary>
+    /// Where the time-slot agenda screen is opened from; the shop itself is origin 'O', as
+    /// OFI_ATENDIMENTO.ORIGEM marks the shop's appointments.
+    /// </summary>
+    public enum OrigemChamada
+    {
+        // codes made out: no file shows them; set to the database's values
+        Oficina = 'O'
+    }
+
+    /// <summary>
+    /// OFI_SOLICITACAO.SITUACAO a step of the appointment flow sets; deleting an appointment
+    /// cancels its requests (8, Cancelado).
+    /// </summary>
+    public enum FluxoSolicitacao
+    {
+        Excluir = 8
+    }
+
+    /// <summary>
+    /// The form OfiAtendimentoModulo.CancelarAtendimento cancels an attendance in (its index):
+    /// 1, the default, sets situation 8 and the appointment status 'E'.
+    /// </summary>
+    public enum TipoCancelamento
+    {
+        FluxoPadrao = 1
+    }
+
+    /// <summary>
+    /// The texts MovimentaItemModulo.MovimentaItem takes as its column ("campo") and origin
+    /// ("opcao") arguments.
+    /// </summary>
+    public static class MovimentaItemEnum
+    {
+        public static class Coluna
+        {
+            public const string ORCADA = "ORCADA";
+        }
+
+        public static class Origem
+        {
+            public const string OFICINA = "OFICINA";
+        }
+    }
 }

@@ -1,6 +1,9 @@
 using MelveLin.Infra.Interfaces;
+using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
+using System.Reflection;
 
 namespace MelveLin
 {
@@ -22,6 +25,56 @@ namespace MelveLin
             bool like = false, bool paginado = false, bool posNaoContado = false, bool shouldRetrieveColumnNames = false) where T : class
         {
             return dbContext.ObterLista<T>(sqlCommand, parameters, transaction, !paginado);
+        }
+
+        /// <summary>
+        /// formatarPropsFromSnakeToCamelCase: the columns come under their own snake-case names
+        /// (NRO_OS) and each is given to the property of the same name without the underscores, in
+        /// any case (NroOs); the value is converted to the property's type.
+        /// </summary>
+        public static List<T> ObterLista<T>(this IMelveLinDbContext dbContext, string sqlCommand, object parameters, bool formatarPropsFromSnakeToCamelCase, IDbTransaction transaction = null) where T : class, new()
+        {
+            if (!formatarPropsFromSnakeToCamelCase)
+                return dbContext.ObterLista<T>(sqlCommand, parameters, transaction);
+
+            var propriedades = typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                                        .Where(p => p.CanWrite)
+                                        .GroupBy(p => p.Name.ToUpperInvariant())
+                                        .ToDictionary(g => g.Key, g => g.First());
+            var lista = new List<T>();
+
+            foreach (var linha in dbContext.ToListDictionary(sqlCommand, parameters, transaction))
+            {
+                var item = new T();
+
+                foreach (var coluna in linha)
+                {
+                    if (coluna.Value == null || coluna.Value is DBNull)
+                        continue;
+
+                    if (!propriedades.TryGetValue(coluna.Key.Replace("_", "").ToUpperInvariant(), out var propriedade))
+                        continue;
+
+                    var tipo = Nullable.GetUnderlyingType(propriedade.PropertyType) ?? propriedade.PropertyType;
+                    object valor = coluna.Value;
+
+                    if (!tipo.IsInstanceOfType(valor))
+                    {
+                        if (tipo == typeof(char))
+                            valor = valor.ToString().FirstOrDefault();
+                        else if (tipo.IsEnum)
+                            valor = Enum.ToObject(tipo, Convert.ChangeType(valor, Enum.GetUnderlyingType(tipo)));
+                        else
+                            valor = Convert.ChangeType(valor, tipo);
+                    }
+
+                    propriedade.SetValue(item, valor);
+                }
+
+                lista.Add(item);
+            }
+
+            return lista;
         }
 
         /// <summary>

@@ -1121,22 +1121,22 @@ namespace MelveLin.Oficina.Modulo.FichaSeguimento
                         switch (item.TipoServicoOs)
                         {
                             case "E":
-                                tipoServico = TipoServicoOficinaEnum.SERVICO_EXTERNO;
+                                tipoServico = TipoServicoOficinaEnum.Externa;
                                 break;
                             case "R":
-                                tipoServico = TipoServicoOficinaEnum.SERVICO_REVISAO;
+                                tipoServico = TipoServicoOficinaEnum.Revisao;
                                 break;
                             case "G":
-                                tipoServico = TipoServicoOficinaEnum.SERVICO_GARANTIA;
+                                tipoServico = TipoServicoOficinaEnum.Garantia;
                                 break;
                             case "I":
-                                tipoServico = TipoServicoOficinaEnum.SERVICO_INTERNO;
+                                tipoServico = TipoServicoOficinaEnum.Interna;
                                 break;
                             case "C":
-                                tipoServico = TipoServicoOficinaEnum.SERVICO_CAMPANHA;
+                                tipoServico = TipoServicoOficinaEnum.ContratoManutencaoPMS;
                                 break;
                             default:
-                                tipoServico = TipoServicoOficinaEnum.SERVICO_EXTERNO;
+                                tipoServico = TipoServicoOficinaEnum.Externa;
                                 break;
                         }
 

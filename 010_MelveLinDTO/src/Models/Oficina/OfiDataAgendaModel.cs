@@ -2,6 +2,6 @@ namespace MelveLin.DTO.Models.Oficina
 {
     public class OfiDataAgendaModel
     {
-        public decimal? QtdTempo { get; set; }
+        public int? QtdTempo { get; set; }
     }
 }

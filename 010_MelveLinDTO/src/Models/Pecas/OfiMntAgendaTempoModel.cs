@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Pecas
 {
     public class OfiMntAgendaTempoModel
     {
-        public bool Tempo { get; set; }
+        public int Tempo { get; set; }
         public int Cliente { get; set; }
         public string Contato { get; set; }
         public DateTime Data { get; set; }

@@ -24,6 +24,7 @@ using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Models.Faturamento;
 using Newtonsoft.Json;
 using MelveLin.Utils.Extensions;
+using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Oficina
 {
@@ -331,7 +332,7 @@ namespace MelveLin.Oficina
 
                     SalvaServico(request.CodigoOrigem, servico);
 
-                    var set = funcoesGeraisOficinaModulo.AtualizaDataAlteracaoOS(request.Empresa.ToString(),
+                    funcoesGeraisOficinaModulo.AtualizaDataAlteracaoOS(request.Empresa.ToString(),
                         request.Revenda.ToString(), request.NroOs.ToString());
 
                     if (marcaAutorizada == "RENNOTIA" && tipoMarca == "C"
@@ -514,7 +515,7 @@ namespace MelveLin.Oficina
                             $" foi substituída pela Mão-de-Obra [{maodeobraNova}]. Confirma requisição" +
                             " da Mão-de-Obra antiga ?";
                         BeltaroDialogConfirmationModel configurations = ConfiguracoesComunsDeDialogo.PerguntaSimNao(mensagem);
-                        throw new BeltaroException("Operação necessita de confirmação", veiculo: configurations);
+                        throw new BeltaroException("Operação necessita de confirmação", dialog: configurations);
                     }
                     else if (request.PerguntaRequisicaoMaodeobraAntiga != "S")
                     {
@@ -736,7 +737,7 @@ namespace MelveLin.Oficina
             if (string.IsNullOrEmpty(request.PerguntaExcluirServico))
             {
                 BeltaroDialogConfirmationModel configurations = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Excluir este registro?");
-                throw new BeltaroException("Operação necessita de confirmação", veiculo: configurations);
+                throw new BeltaroException("Operação necessita de confirmação", dialog: configurations);
             }
             else
             {
