@@ -483,7 +483,17 @@ namespace MelveLin.Utils.Enums
         [Description("E")]
         Padrao,
         Servico,
-        Agregado
+        Agregado,
+        // The pricing kinds the workshop application modules name: counter and mechanic pricing of a new
+        // transaction (FechamentoOSModulo), counter service (AtendimentoOficinaModulo), normal and return
+        // visit (FuncoesGeraisOficinaApplicationModulo), table price and new part (OfiNfRemessaCampoModulo).
+        Balcao,
+        Mecanico,
+        ServicoBalcao,
+        Normal,
+        RetornoVisita,
+        Preco_Tabela,
+        Peca_Nova
     }
 
     /// <summary>

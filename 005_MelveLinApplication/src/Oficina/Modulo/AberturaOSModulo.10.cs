@@ -386,7 +386,7 @@ namespace MelveLin.Application.Oficina.Modulo
             if (transaction != null)
             {
                 var moduloOrcamento = new MelveLin.Geral.Modulos.ManipulaOrcamentoModulo(DbContext, transaction);
-                _ = moduloOrcamento.CancelaOrcamento(dadosOrcamento, System.DateTime.Now, true, true);
+                moduloOrcamento.CancelaOrcamento(dadosOrcamento, System.DateTime.Now, true, true);
             }
             else
             {

@@ -58,7 +58,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     // reported rather than partly allocated.
                     if (item.IdTransferencia != 0)
                     {
-                        disponivel = movimentaItemModulo.MovimentaItem(item.Empresa, item.Revenda, item.ItemEstoque!.Value, "DISPONIVEL", "OFICINA", (double)item.Quantidade.GetValueOrDefault(), dbTransaction: dbTransaction);
+                        disponivel = movimentaItemModulo.MovimentaItem(item.Empresa, item.Revenda, item.ItemEstoque!.Value, "DISPONIVEL", "OFICINA", (double)item.Quantidade.GetValueOrDefault(), dataProcessamento: null, transacaoEmUso: dbTransaction);
 
                         if (disponivel < (double)item.Quantidade!)
                         {

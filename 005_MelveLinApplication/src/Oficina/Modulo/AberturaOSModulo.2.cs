@@ -348,7 +348,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                     // transaction.
                                     conexao?.Rollback();
 
-                                    SQL = "Insert into GER_APROVACAO " +
+                                    String SQL = "Insert into GER_APROVACAO " +
                                                   "        (EMPRESA, " +
                                                   "         REVENDA, " +
                                                   "         APROVACAO, " +

@@ -397,6 +397,14 @@ namespace MelveLin.Application.Oficina.Modulo
         }
 
         /// <summary>
+        /// The same check with no order numbers filled in: only an open request of that type counts.
+        /// </summary>
+        public bool ExisteTipoServico(int empresa, int revenda, long contato, string tipo, DbTransaction conexao = null)
+        {
+            return ExisteTipoServico(empresa, revenda, contato, tipo, null, null, null, null, conexao);
+        }
+
+        /// <summary>
         /// A type counts as present if an open request (situation other than 8) of that type exists
         /// for the contact, or its order number is already filled in.
         /// </summary>
@@ -473,7 +481,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // Com o pacote na O.S., obriga a KM estar contida na faixa de +/- 5000 Km do Pacote
                 if (Kilometragem.ToInt() < descricaoPacote.ToInt() - 4999 || Kilometragem.ToInt() > descricaoPacote.ToInt() + 5000)
                 {
-                    throw new BeltaroException($"KM informada não corresponde ao KM [{descricaoPacote.ToInt()}] do pacote informado.", mensagemCliente: "");
+                    throw new BeltaroException($"KM informada não corresponde ao KM [{descricaoPacote.ToInt()}] do pacote informado.", detailedMessage: "");
                 }
             }
         }

@@ -71,7 +71,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // of 0 means no copy was made, and the method returns false without writing
                 // anything else. From here on, model.Contato holds the copy, not the number the
                 // caller passed in.
-                model.Contato = funcoesGeraisOficina.GravaCopiaAtendimento(model.Empresa, model.Revenda, model.CodigoAgenda.Value, Tipo, conexao, nroSolicitacaoSeparada).ToLong();
+                model.Contato = funcoesGeraisOficina.GravaCopiaAtendimento(model.Empresa, model.Revenda, model.CodigoAgenda.Value, Tipo, conexao, nroSolicitacaoSeparada);
                 if (model.Contato == 0)
                     return false;
             }

@@ -254,7 +254,7 @@ namespace MelveLin.Application.Oficina.Modulo
         {
             string diretorioPasta = this.ObterPastaContato(empresa, revenda, contato);
             // verifica o diretorio. Se não existe cria o diretorio sem se preocupar com a permissão
-            FileUtils.TestaDiretorio(diretorioPasta);
+            Utils.FENLEMEXComponentes.FileUtils.TestaDiretorio(diretorioPasta);
 
             // Verifica se o arquivo já existe
             foreach (var arquivo in arquivos)
@@ -299,7 +299,7 @@ namespace MelveLin.Application.Oficina.Modulo
         {
             string diretorio = this.ObterPastaContato(request.Empresa, request.Revenda, request.Contato);
             string arquivo = Path.Combine(diretorio, request.NomeArquivo);
-            FileUtils.TestaDiretorio(diretorio);
+            Utils.FENLEMEXComponentes.FileUtils.TestaDiretorio(diretorio);
 
             if (!File.Exists(arquivo))
             {
@@ -330,7 +330,7 @@ namespace MelveLin.Application.Oficina.Modulo
         {
             string diretorio = this.ObterPastaContato(request.Empresa, request.Revenda, request.Contato);
             string arquivo = Path.Combine(diretorio, request.NomeArquivo);
-            FileUtils.TestaDiretorio(diretorio);
+            Utils.FENLEMEXComponentes.FileUtils.TestaDiretorio(diretorio);
 
             if (!File.Exists(arquivo))
             {

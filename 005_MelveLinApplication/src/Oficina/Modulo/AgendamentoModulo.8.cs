@@ -50,7 +50,7 @@ namespace MelveLin.Application.Oficina.Modulo
             // Throws code 412 whenever a non-blank chassi comes with the PPS revision button
             // visible; the message comes from VerificaChassiPps. A null chassi throws on Trim.
             if (request.Chassi.Trim().Length > 0 && request.BotaoPpsRevisaoVisivel)
-                throw new BeltaroException(VerificaChassiPps(request.Empresa, request.Revenda, request.Chassi), codigoErro: 412);
+                throw new BeltaroException(VerificaChassiPps(request.Empresa, request.Revenda, request.Chassi), statusCode: 412);
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
 
                         BeltaroDialogConfirmationModel confirmacao = ConfiguracoesComunsDeDialogo.PerguntaSimNao($"Modelo de veículo [{modelo}] não está cadastrado nesta empresa. Cadastrar automaticamente ?");
-                        throw new BeltaroException(codigoErro: 208, mensagem: "Operação necessita de confirmação", acaoDialogo: confirmacao);
+                        throw new BeltaroException(statusCode: 208, message: "Operação necessita de confirmação", dialogo: confirmacao);
                     }
 
                     if (perguntaSimNao == "N")
@@ -277,7 +277,7 @@ namespace MelveLin.Application.Oficina.Modulo
             var solicitacao = ofiSQLSolicitacaoModulo.ObterOfiSolicitacao(request.Empresa, request.Revenda, request.Contato, request.NroSolicitacao, transaction);
 
             if (solicitacao == null)
-                throw new BeltaroException("Não há solicitações cadastradas.", codigoErro: 412);
+                throw new BeltaroException("Não há solicitações cadastradas.", statusCode: 412);
 
             // First pass with no answer throws code 208 carrying a yes/no dialog; the caller is
             // expected to repeat the call with ConfirmaExclusao filled. Any non-empty value, not
@@ -285,7 +285,7 @@ namespace MelveLin.Application.Oficina.Modulo
             if (string.IsNullOrEmpty(request.ConfirmaExclusao))
             {
                 BeltaroDialogConfirmationModel confirmacao = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Excluir este registro?");
-                throw new BeltaroException(codigoErro: 208, mensagem: "Operação necessita de confirmação", acaoDialogo: confirmacao);
+                throw new BeltaroException(statusCode: 208, message: "Operação necessita de confirmação", dialogo: confirmacao);
             }
             
             // Runs before the try block, so a failure here propagates as thrown rather than being
@@ -397,7 +397,7 @@ namespace MelveLin.Application.Oficina.Modulo
             catch (Exception ex)
             {
                 base.DbContext.FazRollback(transaction);
-                throw new BeltaroException(ex, "Erro ao excluir solicitação.", ex.Message, new System.Diagnostics.StackTrace(true), codigoErro: 500);
+                throw new BeltaroException(ex, "Erro ao excluir solicitação.", ex.Message, new System.Diagnostics.StackTrace(true), errorCode: 500);
             }
         }
 

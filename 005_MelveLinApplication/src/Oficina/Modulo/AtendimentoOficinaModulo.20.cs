@@ -21,7 +21,7 @@ namespace MelveLin.Application.Oficina.Modulo
         {
             //Confirmação
             if (string.IsNullOrEmpty(request.PerguntaConfirmaExclusao))
-                throw new BeltaroException("Operação necessita de confirmação", modalConfirmacao: ConfiguracoesComunsDeDialogo.PerguntaSimNao("Confirma cancelamento da solicitação?"));
+                throw new BeltaroException("Operação necessita de confirmação", dialog: ConfiguracoesComunsDeDialogo.PerguntaSimNao("Confirma cancelamento da solicitação?"));
             if (request.PerguntaConfirmaExclusao != "S")
                 throw new BeltaroException("Operação cancelada.");
 
@@ -246,7 +246,7 @@ namespace MelveLin.Application.Oficina.Modulo
         {
             ///Confirmação
             if (string.IsNullOrEmpty(request.PerguntaConfirmaExclusao))
-                throw new BeltaroException("Operação necessita de confirmação", modalConfirmacao: ConfiguracoesComunsDeDialogo.PerguntaSimNao("Excluir este registro?"));
+                throw new BeltaroException("Operação necessita de confirmação", dialog: ConfiguracoesComunsDeDialogo.PerguntaSimNao("Excluir este registro?"));
 
             if (request.PerguntaConfirmaExclusao != "S")
                 throw new BeltaroException("Operação cancelada.");
@@ -278,7 +278,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         Mensagem = "A exclusão do registro não gera o contato de prospecção de Leads não Aceitos da VW. Excluir ou Cancelar a solicitação?"
                     };
 
-                    throw new BeltaroException("Operação necessita de confirmação", modalConfirmacao: ConfiguracoesComunsDeDialogo.PerguntaDuasOpcoes(respostasVw));
+                    throw new BeltaroException("Operação necessita de confirmação", dialog: ConfiguracoesComunsDeDialogo.PerguntaDuasOpcoes(respostasVw));
                 }
                 else if (request.PerguntaConfirmaExclusaoVw == "2")
                 {

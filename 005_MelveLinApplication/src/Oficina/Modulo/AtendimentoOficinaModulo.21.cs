@@ -143,7 +143,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 var config = MelveLin.ExceptionManager.ConfiguracoesComunsDeDialogo
                 .PerguntaSimNao("Confirma cancelamento da solicitação?");
 
-                throw new BeltaroException("Operação necessita de confirmação", "", null, 208, data: config);
+                throw new BeltaroException("Operação necessita de confirmação", "", null, 208, dialogo: config);
             }
 
             var listaSolicitacaoPeca = this.ofiPecaSolicitadaModulo.ConPecaSolicitada(request.Empresa, request.Revenda, request.Contato, request.NroSolicitacao, transaction);
@@ -166,7 +166,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 var dialog = MelveLin.ExceptionManager.ConfiguracoesComunsDeDialogo
                 .PerguntaSimNao("Como esta é a última solicitação da OS com a situação Andamento/Parado, ao cancelar a solicitação\na OS será automaticamente encerrada. Desejas prosseguir com o cancelamento da solicitação?");
 
-                throw new BeltaroException("Operação necessita de confirmação", "", null, 208, data: dialog);
+                throw new BeltaroException("Operação necessita de confirmação", "", null, 208, dialogo: dialog);
             }
 
             if (request.Motivo==null)

@@ -173,7 +173,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     var confirmacao = ConfiguracoesComunsDeDialogo
                         .PerguntaSimNao(mensagem, empresa, revenda, campoOrigem, motivo, valorTotalCusto, recusado);
 
-                    throw new BeltaroException("Operação necessita de confirmação", statusCode: 208, dialogConfirmation: confirmacao);
+                    throw new BeltaroException("Operação necessita de confirmação", statusCode: 208, dialogo: confirmacao);
                 }
 
                 char? situacaoAgendamento = dados.SituacaoAgendamento;

@@ -463,7 +463,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     ofiSolicitacaoModelUpdate.TipoServicoOsAnterior = modelSolicitacao.TipoServicoOs;
                     ofiSolicitacaoModelUpdate.TipoServicoOs = tipoServicoOs.ToChar();
                     ofiSolicitacaoModulo.AlteraRegistroOfiSolicitacao(ofiSolicitacaoModelUpdate, transaction);
-                    AtualizarValorServicoPorSolicitacao(request.Empresa, request.Revenda, request.Contato, modelSolicitacao.NroSolicitacao, tipoServicoAutoshop, transaction, politicaPrecoAtendimento: politicaPrecoAtendimento);
+                    AtualizarValorServicoPorSolicitacao(request.Empresa, request.Revenda, request.Contato, modelSolicitacao.NroSolicitacao, tipoServicoAutoshop, transaction, codigoPoliticaPrecoServico: politicaPrecoAtendimento);
                     AtualizarValorPecaPorSolicitacao(request.Empresa, request.Revenda, request.Contato, modelSolicitacao.NroSolicitacao, tipoServicoAutoshop, transaction);
                 }
 

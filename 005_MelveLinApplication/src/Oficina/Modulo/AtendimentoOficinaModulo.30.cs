@@ -62,7 +62,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 if (string.IsNullOrEmpty(request.PerguntaExcluirServico))
                 {
                     var confirmationModel = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Excluir este registro?");
-                    throw new BeltaroException("Operação necessita de confirmação", "", confirmationDialog: confirmationModel);
+                    throw new BeltaroException("Operação necessita de confirmação", dialogo: confirmationModel);
                 }
 
                 if (request.PerguntaExcluirServico == "S")
@@ -290,7 +290,7 @@ namespace MelveLin.Application.Oficina.Modulo
             if (string.IsNullOrEmpty(request.PerguntaReabrirServico))
             {
                 var confirmationModel = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Reabrir o serviço ?");
-                throw new BeltaroException("Operação necessita de confirmação", "", confirmationDialog: confirmationModel);
+                throw new BeltaroException("Operação necessita de confirmação", dialogo: confirmationModel);
             }
 
             if (request.PerguntaReabrirServico == "S")
@@ -423,7 +423,7 @@ namespace MelveLin.Application.Oficina.Modulo
             if (string.IsNullOrEmpty(request.PerguntaExcluirServico))
             {
                 var confirmationModel = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Excluir este registro?");
-                throw new BeltaroException("Operação necessita de confirmação", "", confirmationDialog: confirmationModel);
+                throw new BeltaroException("Operação necessita de confirmação", dialogo: confirmationModel);
             }
 
             if (request.PerguntaExcluirServico == "S")

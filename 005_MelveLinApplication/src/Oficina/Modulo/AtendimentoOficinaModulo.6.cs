@@ -329,7 +329,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
                     // The final quantity is moved to ORCADA, and this happens even in situation 4,
                     // after any Autoshop stock movements.
-                    movimentaItemModulo.MovimentaItem(selPecaPaiInsereNaSelecao.dadosOrigem.configuracaoOrigem.Empresa, selPecaPaiInsereNaSelecao.dadosOrigem.configuracaoOrigem.Revenda, selPecaPaiInsereNaSelecao.dadosDoItem.ItemEstoque, "ORCADA", "OFICINA", selPecaPaiInsereNaSelecao.dadosDoItem.Quantidade, dbTransaction: dbTransaction);
+                    movimentaItemModulo.MovimentaItem(selPecaPaiInsereNaSelecao.dadosOrigem.configuracaoOrigem.Empresa, selPecaPaiInsereNaSelecao.dadosOrigem.configuracaoOrigem.Revenda, selPecaPaiInsereNaSelecao.dadosDoItem.ItemEstoque, "ORCADA", "OFICINA", selPecaPaiInsereNaSelecao.dadosDoItem.Quantidade, dataProcessamento: null, transacaoEmUso: dbTransaction);
                 }
 
                 CommitAtualizaDadosSelecionados(selPecaPaiInsereNaSelecao, transfEx);
@@ -430,7 +430,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // included.
                 var quantidadeDisponivel = movimentaItemModulo.MovimentaItem(selPecaPaiInsereNaSelecao.dadosOrigem.configuracaoOrigem.Empresa, selPecaPaiInsereNaSelecao.dadosOrigem.configuracaoOrigem.Revenda,
                                                                              selPecaPaiInsereNaSelecao.dadosDoItem.ItemEstoque, "DISPONIVEL", "OFICINA", selPecaPaiInsereNaSelecao.dadosDoItem.Quantidade,
-                                                                             dbTransaction: dbTransaction);
+                                                                             dataProcessamento: null, transacaoEmUso: dbTransaction);
 
                 parametrosAdicionais.EstoqueZero = new OfiParametroModulo(DbContext)
                     .ObterAutoshopEstoqueZero(selPecaPaiInsereNaSelecao.dadosOrigem.configuracaoOrigem.Empresa, selPecaPaiInsereNaSelecao.dadosOrigem.configuracaoOrigem.Revenda, dbTransaction);
@@ -445,7 +445,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 {
                     movimentaItemModulo.MovimentaItem(selPecaPaiInsereNaSelecao.dadosOrigem.configuracaoOrigem.Empresa, selPecaPaiInsereNaSelecao.dadosOrigem.configuracaoOrigem.Revenda,
                                                       selPecaPaiInsereNaSelecao.dadosDoItem.ItemEstoque, situacao == 2 ? "ORCADA" : "ALOCADA", "OFICINA", selPecaPaiInsereNaSelecao.dadosDoItem.Quantidade,
-                                                      dbTransaction: dbTransaction);
+                                                      dataProcessamento: null, transacaoEmUso: dbTransaction);
 
                     // Once the item has been placed, EstoqueZero is cleared so the check below
                     // does not push it into situation 4.

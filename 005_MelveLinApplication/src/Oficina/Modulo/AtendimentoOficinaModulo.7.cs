@@ -386,7 +386,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         var dialogConfigSM = ConfiguracoesComunsDeDialogo.PerguntaSimNao($"Deseja alterar a política de preços do atendimento para [{selPecaPaiInsereNaSelecao.PoliticaDePreco}-{descricaoPolitica}]. {Environment.NewLine}" +
                        $"IMPORTANTE essa ação irá alterar o preço e zerar os descontos dos itens já selecionados.");
 
-                        throw new BeltaroException("Operação necessita de confirmação", "", dialogConfigSM: dialogConfigSM);
+                        throw new BeltaroException("Operação necessita de confirmação", dialogo: dialogConfigSM);
                     }
                     else if (selPecaPaiInsereNaSelecao.ConfirmaAlteracaoPoliticaPreco != "S")
                     {
@@ -463,7 +463,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                             "ORCADA", //origem
                                             "OFICINA", // destino
                                             (double)(qtdSolicitadaArredondado - qtdAlocadaArredondado),
-                                            transaction: transaction);
+                                            dataProcessamento: null, transacaoEmUso: transaction);
             }
 
             DefineValoresPecaSolicitada(ofiPecaSolicitada, peca, ofiPecaSolicitada.Situacao ?? 0, transaction);

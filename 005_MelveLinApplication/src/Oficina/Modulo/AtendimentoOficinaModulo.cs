@@ -79,7 +79,7 @@ namespace MelveLin.Application.Oficina.Modulo {
         private GerRevendaModulo gerRevendaModuloDbContext { get; set; }
         private OfiFichaSeguimentoModulo ofiFichaSeguimentoModulo { get; set; }
         private OfiPoliticaPrecoModulo ofiPoliticaPrecoModulo { get; set; }
-        private VeiModeloModulo veiModeloModulo { get; set; }
+        private MelveLin.Veiculo.Modulo.VeiModeloModulo veiModeloModulo { get; set; }
         private OfiMecanicoModulo ofiMecanicoModulo { get; set; }
         private GerDepartamentoModulo gerDepartamentoModulo { get; set; }
         private NorvinoPromoPecaModulo norvinoPromoPecaModulo { get; set; }
@@ -190,7 +190,7 @@ namespace MelveLin.Application.Oficina.Modulo {
             ofiFichaSeguimentoModulo = new OfiFichaSeguimentoModulo(DbContext);
             ofiPoliticaPrecoModulo = new OfiPoliticaPrecoModulo(DbContext);
             // Vehicle model lookups run without the shared context.
-            veiModeloModulo = new VeiModeloModulo();
+            veiModeloModulo = new MelveLin.Veiculo.Modulo.VeiModeloModulo();
             ofiMecanicoModulo = new OfiMecanicoModulo(DbContext);
             gravaContatoPosVenda = new GravaContatoPosVenda(DbContext);
             gerDepartamentoModulo = new GerDepartamentoModulo();

@@ -340,7 +340,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         {
                             Empresa = request.Empresa,
                             Revenda = request.Revenda,
-                            Contato = dadosAgenda.CodigoAgenda.Value,
+                            Contato = dadosAgenda.CodigoAgenda,
                             NroSolicitacao = 1,
                             DesSolicitacao = $"AGENDAMENTO AUTOSHOP",
                             Situacao = 0,
@@ -360,7 +360,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                         WHERE  EMPRESA = :Empresa AND 
                                         REVENDA = :Revenda AND
                                         ID = :CicloVidaContatoId ";
-                            DbContext.Execute(query, new { contato = dadosAgenda.CodigoAgenda.Value, Empresa = request.Empresa, Revenda = request.Revenda, CicloVidaContatoId = request.CicloVidaContatoId }, transaction, true);
+                            DbContext.Execute(query, new { contato = dadosAgenda.CodigoAgenda, Empresa = request.Empresa, Revenda = request.Revenda, CicloVidaContatoId = request.CicloVidaContatoId }, transaction, true);
                         }
 
                         #region atualizar o campo providencia x contato forma de contato com o do parametro da oficina
@@ -373,7 +373,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                    and CONTATO = :contato
                                    and PROVIDENCIA = 1";
 
-                        DbContext.Execute(query, new { Empresa = request.Empresa, Revenda = request.Revenda, contato = dadosAgenda.CodigoAgenda.Value, FormaContato = ofiParametros.FormaContato }, transaction, true);
+                        DbContext.Execute(query, new { Empresa = request.Empresa, Revenda = request.Revenda, contato = dadosAgenda.CodigoAgenda, FormaContato = ofiParametros.FormaContato }, transaction, true);
 
                         #endregion
 
@@ -383,7 +383,7 @@ namespace MelveLin.Application.Oficina.Modulo
                             {
                                 Empresa = request.Empresa,
                                 Revenda = request.Revenda,
-                                Contato = dadosAgenda.CodigoAgenda.Value,
+                                Contato = dadosAgenda.CodigoAgenda,
                                 DesSolicitacao = request.Solicitacao,
                             }, transaction);
                         }
@@ -399,7 +399,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         vendedor = DbContext.Obter<DadosVendedor>("select USUARIO, DEPARTAMENTO from FAT_VENDEDOR where EMPRESA = :Empresa and VENDEDOR = :vendedor ", new { Empresa = request.Empresa, vendedor = request.DadosCheckin.Checkin.CodigoConsultor.ToLong() }, transaction);
                         queryVendedorInclusao = $" , DEPARTAMENTO = :Departamento , USUARIO_ENCAMINHADO = :Usuario " +
                                       $" , CLIENTE = :cliente ";
-                        var solicitacao = ObterSolicitacaoAgenda(request.Empresa, request.Revenda, dadosAgenda.CodigoAgenda.Value, transaction: transaction);
+                        var solicitacao = ObterSolicitacaoAgenda(request.Empresa, request.Revenda, dadosAgenda.CodigoAgenda, transaction: transaction);
 
 
                         // The text is written only when it changed. An existing request number 2
@@ -423,7 +423,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                 {
                                     Empresa = request.Empresa,
                                     Revenda = request.Revenda,
-                                    Contato = dadosAgenda.CodigoAgenda.Value,
+                                    Contato = dadosAgenda.CodigoAgenda,
                                     DesSolicitacao = request.Solicitacao,
                                 }, transaction);
                             }
@@ -432,7 +432,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         #region registrar providencia
                         // Each edit records a new providence with the workshop's contact form and
                         // the seller's user.
-                        new CacProvidenciaModulo().NovaProvidencia(request.Empresa, request.Revenda, dadosAgenda.CodigoAgenda.Value, request.Usuario, vendedor.Usuario, ofiParametros.FormaContato.Value, ofiParametros.FormaContato.Value, "ALTERAÇÂO AGENDAMENTO AUTOSHOP");
+                        new CacProvidenciaModulo().NovaProvidencia(request.Empresa, request.Revenda, dadosAgenda.CodigoAgenda, request.Usuario, vendedor.Usuario, ofiParametros.FormaContato.Value, ofiParametros.FormaContato.Value, "ALTERAÇÂO AGENDAMENTO AUTOSHOP");
                         #endregion
                     }
 
@@ -475,7 +475,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         {
                             Empresa = request.Empresa,
                             Revenda = request.Revenda,
-                            contato = dadosAgenda.CodigoAgenda.Value,
+                            contato = dadosAgenda.CodigoAgenda,
                             chassi = chassi,
                             modelo = modelo,
                             placa = placa,
@@ -505,7 +505,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         {
                             Empresa = request.Empresa,
                             Revenda = request.Revenda,
-                            contato = dadosAgenda.CodigoAgenda.Value,
+                            contato = dadosAgenda.CodigoAgenda,
                             FormaContato = ofiParametros.FormaContato,
                             OrigemTrafego = ofiParametros.OrigemTrafego,
                             Departamento = vendedor.Departamento,
@@ -600,7 +600,7 @@ namespace MelveLin.Application.Oficina.Modulo
             // request fails with 412.
             if (agendasRecepcao == null || agendasRecepcao.Count <= 0)
             {
-                throw new BeltaroException($"Consultor [{request.CodigoConsultor}] não tem horários de recepção parametrizados.", httpStatus: (int)HttpStatusCode.PreconditionFailed);
+                throw new BeltaroException($"Consultor [{request.CodigoConsultor}] não tem horários de recepção parametrizados.", statusCode: (int)HttpStatusCode.PreconditionFailed);
             }
 
             // The breaks are taken from the first reception-hours row only.

@@ -177,7 +177,7 @@ namespace MelveLin.Application.Oficina.Modulo
                             }, transacao);
                             for (int j = 0; j < Solicitacao.Itens.Count; j++)
                             {
-                                ItemSolicitacaoManterCheckinModel Item = Solicitacao.Itens[j];
+                                var Item = Solicitacao.Itens[j];
                                 
                                 var NroLancamento = "null";
 

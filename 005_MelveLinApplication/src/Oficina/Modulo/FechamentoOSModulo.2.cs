@@ -26,20 +26,21 @@ namespace MelveLin.Application.Oficina.Modulo
     {
         public FechamentoOSResponse MostrarItens(FechamentoOSRequest request)
         {
+            DadosFechamentoOS dados = new() { request = request, modulo = this };
             GerRevendaModulo gerRevenda = new(request.Empresa, request.Revenda);
             PecItemEstoqueModulo pecItemEstoqueModulo = new();
             ProcessaFechamentoOsModulo processaFechamentoOsModulo = new(null);
             MelveLin.Faturamento.Modulo.FatDadoAdicionalModulo fatDadoAdicionalModulo = new();
 
-            infoRevenda = gerRevenda.ObterGerRevenda(request.Empresa, request.Revenda);
-            char? tipoMarca = infoRevenda.TipoMarca;
-            string marca = infoRevenda.Marca;
-            string uf = infoRevenda.Uf;
-            char? ipiVenda = infoRevenda.IpiVenda;
-            ordemServico = ofiOrdemServicoModulo.ObterOrdemServico(request.Empresa, request.Revenda, request.NroOS);
+            dados.infoRevenda = gerRevenda.ObterGerRevenda(request.Empresa, request.Revenda);
+            char? tipoMarca = dados.infoRevenda.TipoMarca;
+            string marca = dados.infoRevenda.Marca;
+            string uf = dados.infoRevenda.Uf;
+            char? ipiVenda = dados.infoRevenda.IpiVenda;
+            dados.ordemServico = ofiOrdemServicoModulo.ObterOrdemServico(request.Empresa, request.Revenda, request.NroOS);
             MelveLin.Faturamento.Modulo.FatEnquadramentoIPIModulo fatEnquadramentoIPIModulo = new();
             // The order must exist. Everything below reads its contact and values.
-            if (ordemServico == null)
+            if (dados.ordemServico == null)
             {
                 throw new BeltaroException("Ordem de Serviço não encontrada.", null, 412);
             }
@@ -56,15 +57,15 @@ namespace MelveLin.Application.Oficina.Modulo
                 request.NroOS, request.TipoServicoOS, ref indTipoMarca);
 
 
-            int enderecoEmissaoNf = new MelveLin.Geral.Modulos.GerEnderecoEmissaoNfModulo(null).ObterEnderecoEmissaoNf(request.Empresa, request.Revenda, ordemServico.Contato, "PECA");
+            int enderecoEmissaoNf = new MelveLin.Geral.Modulos.GerEnderecoEmissaoNfModulo(null).ObterEnderecoEmissaoNf(request.Empresa, request.Revenda, dados.ordemServico.Contato, "PECA");
 
             bool valSeguroOrdemProducao = true;
 
-            FatDadoAdicionalModel fatDadoAdicionalModel = fatDadoAdicionalModulo.ObterRegistroFatDadoAdicional(request.Empresa, request.Revenda, ordemServico.Contato.ToString().ToInt(), request.TipoServicoOS);
+            FatDadoAdicionalModel fatDadoAdicionalModel = fatDadoAdicionalModulo.ObterRegistroFatDadoAdicional(request.Empresa, request.Revenda, dados.ordemServico.Contato.ToString().ToInt(), request.TipoServicoOS);
             int? codIndPresenca = fatDadoAdicionalModel?.IndicadorPresenca;
             char? consumidorFinal = fatDadoAdicionalModel?.ConsumidorFinal;
 
-            parametro = ofiParametroModulo.ObterRegistroOfiParametro(ofiParametroBase);
+            dados.parametro = ofiParametroModulo.ObterRegistroOfiParametro(ofiParametroBase);
 
             string transacaoOS = ordemServicoModulo.ObterTransacaoOS(request.Empresa, request.Revenda, request.NroOS, request.TipoServicoOS);
             FatTipoTransacaoModel fatTipoTransacaoModel = fatTipoTransacaoModulo.ObterRegistroFatTipoTransacao(transacaoOS);
@@ -75,13 +76,13 @@ namespace MelveLin.Application.Oficina.Modulo
             var excluiPisCofins = fatTipoTransacaoModel?.ExcluirIcmsBasePisCofins == 'S';
             var excluiFcpPisCofins = excluiPisCofins && fatTipoTransacaoModel?.ExcluirFcpBasePisCofins == 'S';
 
-            servicoFeitoForaRevenda = ofiOrdemServicoModulo.RetornaServicoFeitoForaRevenda(request.Empresa, request.Revenda, request.NroOS);
+            dados.servicoFeitoForaRevenda = ofiOrdemServicoModulo.RetornaServicoFeitoForaRevenda(request.Empresa, request.Revenda, request.NroOS);
 
-            response = new FechamentoOSResponse()
+            dados.response = new FechamentoOSResponse()
             {
                 Empresa = request.Empresa,
                 Revenda = request.Revenda,
-                Contato = ordemServico.Contato,
+                Contato = dados.ordemServico.Contato,
                 TipoTransacao = transacaoOS,
                 Clientes = new ClienteOS(),
                 EnderecoEmissaoNFPecas = new EnderecoClienteOS(),
@@ -103,35 +104,35 @@ namespace MelveLin.Application.Oficina.Modulo
                 }
             }
 
-            ClientesAtendimentoOfiModel consultaClienteAtendOfi = ofiAtendimentoModulo.ObterClientesDoAtendimento(request.Empresa, request.Revenda, ordemServico.Contato);
+            ClientesAtendimentoOfiModel consultaClienteAtendOfi = ofiAtendimentoModulo.ObterClientesDoAtendimento(request.Empresa, request.Revenda, dados.ordemServico.Contato);
 
             int nroClienteEmissaoNFPecas = consultaClienteAtendOfi.ClienteEmissaoNFPecas ?? 0;
             int nroClienteEmissaoNFServicos = consultaClienteAtendOfi.ClienteEmissaoNFServicos ?? 0;
 
             // Customer data is loaded for the parts invoice customer. It is replaced by the
             // services customer before the service loop, if one exists.
-            consultaClienteEmissaoNf = new MelveLin.Faturamento.Modulo.FatClienteModulo().ConsultaClienteFechamentoOs(request.Empresa, request.Revenda, nroClienteEmissaoNFPecas);
-            consultaPessoaJuridicaClienteEmissaoNf = new MelveLin.Faturamento.Modulo.FatPessoaJuridicaModulo().RetornaPessoaJuridica(nroClienteEmissaoNFPecas);
+            dados.consultaClienteEmissaoNf = new MelveLin.Faturamento.Modulo.FatClienteModulo().ConsultaClienteFechamentoOs(request.Empresa, request.Revenda, nroClienteEmissaoNFPecas);
+            dados.consultaPessoaJuridicaClienteEmissaoNf = new MelveLin.Faturamento.Modulo.FatPessoaJuridicaModulo().RetornaPessoaJuridica(nroClienteEmissaoNFPecas);
 
-            response.Clientes.ClienteEmissaoNFPecas = consultaClienteAtendOfi.ClienteEmissaoNFPecas.Value;
-            response.Clientes.ClienteFaturamentoPecas = consultaClienteAtendOfi.ClienteFaturamentoPecas.Value;
+            dados.response.Clientes.ClienteEmissaoNFPecas = consultaClienteAtendOfi.ClienteEmissaoNFPecas.Value;
+            dados.response.Clientes.ClienteFaturamentoPecas = consultaClienteAtendOfi.ClienteFaturamentoPecas.Value;
             // Services fall back to the parts customers when no separate services customer is set.
-            response.Clientes.ClienteEmissaoNFServicos = nroClienteEmissaoNFServicos > 0 ? consultaClienteAtendOfi.ClienteEmissaoNFServicos.Value : consultaClienteAtendOfi.ClienteEmissaoNFPecas.Value;
-            response.Clientes.ClienteFaturamentoServicos = consultaClienteAtendOfi.ClienteFaturamentoServicos > 0 ? consultaClienteAtendOfi.ClienteFaturamentoServicos.Value : consultaClienteAtendOfi.ClienteFaturamentoPecas.Value;
+            dados.response.Clientes.ClienteEmissaoNFServicos = nroClienteEmissaoNFServicos > 0 ? consultaClienteAtendOfi.ClienteEmissaoNFServicos.Value : consultaClienteAtendOfi.ClienteEmissaoNFPecas.Value;
+            dados.response.Clientes.ClienteFaturamentoServicos = consultaClienteAtendOfi.ClienteFaturamentoServicos > 0 ? consultaClienteAtendOfi.ClienteFaturamentoServicos.Value : consultaClienteAtendOfi.ClienteFaturamentoPecas.Value;
 
             // The customer precedence follows the order of these blocks, and later blocks
             // overwrite earlier ones. For a deductible order, UtilizaClienteOsNaFranquia overrides
             // the insurer chosen just above.
             if (request.TipoServicoOS == 'E'
-                && ordemServico.ServicoGarantia == 1
-                && (ordemServico.GerouNFDESCLIVRGarantia == 'S'
-                || parametro.GeraNfpecasCliBaixaest == 'S'))
+                && dados.ordemServico.ServicoGarantia == 1
+                && (dados.ordemServico.GerouNFDESCLIVRGarantia == 'S'
+                || dados.parametro.GeraNfpecasCliBaixaest == 'S'))
             {
-                response.Clientes.ClienteEmissaoNFPecas = consultaClienteAtendOfi.ClienteContato.Value;
-                response.Clientes.ClienteFaturamentoPecas = consultaClienteAtendOfi.ClienteContato.Value;
+                dados.response.Clientes.ClienteEmissaoNFPecas = consultaClienteAtendOfi.ClienteContato.Value;
+                dados.response.Clientes.ClienteFaturamentoPecas = consultaClienteAtendOfi.ClienteContato.Value;
 
-                response.Clientes.ClienteEmissaoNFServicos = consultaClienteAtendOfi.ClienteContato.Value;
-                response.Clientes.ClienteFaturamentoServicos = consultaClienteAtendOfi.ClienteContato.Value;
+                dados.response.Clientes.ClienteEmissaoNFServicos = consultaClienteAtendOfi.ClienteContato.Value;
+                dados.response.Clientes.ClienteFaturamentoServicos = consultaClienteAtendOfi.ClienteContato.Value;
             }
 
             if (request.TipoServicoOS == 'F')
@@ -140,28 +141,28 @@ namespace MelveLin.Application.Oficina.Modulo
                 {
                     // With NfSeguroCliente, the insurer only pays: the invoice is still issued to
                     // the original customer.
-                    if (parametro.NfSeguroCliente != 'S')
+                    if (dados.parametro.NfSeguroCliente != 'S')
                     {
-                        response.Clientes.ClienteEmissaoNFPecas = consultaClienteAtendOfi.ClienteSeguradora.Value;
-                        response.Clientes.ClienteFaturamentoPecas = consultaClienteAtendOfi.ClienteSeguradora.Value;
-                        response.Clientes.ClienteEmissaoNFServicos = consultaClienteAtendOfi.ClienteSeguradora.Value;
-                        response.Clientes.ClienteFaturamentoServicos = consultaClienteAtendOfi.ClienteSeguradora.Value;
+                        dados.response.Clientes.ClienteEmissaoNFPecas = consultaClienteAtendOfi.ClienteSeguradora.Value;
+                        dados.response.Clientes.ClienteFaturamentoPecas = consultaClienteAtendOfi.ClienteSeguradora.Value;
+                        dados.response.Clientes.ClienteEmissaoNFServicos = consultaClienteAtendOfi.ClienteSeguradora.Value;
+                        dados.response.Clientes.ClienteFaturamentoServicos = consultaClienteAtendOfi.ClienteSeguradora.Value;
                     }
                     else
                     {
-                        response.Clientes.ClienteFaturamentoPecas = consultaClienteAtendOfi.ClienteSeguradora.Value;
-                        response.Clientes.ClienteFaturamentoServicos = consultaClienteAtendOfi.ClienteSeguradora.Value;
+                        dados.response.Clientes.ClienteFaturamentoPecas = consultaClienteAtendOfi.ClienteSeguradora.Value;
+                        dados.response.Clientes.ClienteFaturamentoServicos = consultaClienteAtendOfi.ClienteSeguradora.Value;
                     }
                 }
             }
 
             if (request.TipoServicoOS == 'F'
-                && parametro.UtilizaClienteOsNaFranquia == 'S')
+                && dados.parametro.UtilizaClienteOsNaFranquia == 'S')
             {
-                response.Clientes.ClienteEmissaoNFPecas = consultaClienteAtendOfi.ClienteContato.Value;
-                response.Clientes.ClienteFaturamentoPecas = consultaClienteAtendOfi.ClienteContato.Value;
-                response.Clientes.ClienteEmissaoNFServicos = consultaClienteAtendOfi.ClienteContato.Value;
-                response.Clientes.ClienteFaturamentoServicos = consultaClienteAtendOfi.ClienteContato.Value;
+                dados.response.Clientes.ClienteEmissaoNFPecas = consultaClienteAtendOfi.ClienteContato.Value;
+                dados.response.Clientes.ClienteFaturamentoPecas = consultaClienteAtendOfi.ClienteContato.Value;
+                dados.response.Clientes.ClienteEmissaoNFServicos = consultaClienteAtendOfi.ClienteContato.Value;
+                dados.response.Clientes.ClienteFaturamentoServicos = consultaClienteAtendOfi.ClienteContato.Value;
             }
 
             // Warranty invoices go to the manufacturer by default. A separate parts invoice keeps
@@ -169,106 +170,106 @@ namespace MelveLin.Application.Oficina.Modulo
             // positive numbers.
             if (request.TipoServicoOS == 'G')
             {
-                if (parametro.FabGarantia != null)
+                if (dados.parametro.FabGarantia != null)
                 {
-                    response.Clientes.ClienteEmissaoNFServicos = parametro.FabGarantia.Value;
-                    response.Clientes.ClienteFaturamentoServicos = parametro.FabGarantia.Value;
+                    dados.response.Clientes.ClienteEmissaoNFServicos = dados.parametro.FabGarantia.Value;
+                    dados.response.Clientes.ClienteFaturamentoServicos = dados.parametro.FabGarantia.Value;
 
-                    if (parametro.NfGarantiaSeparada != 'S')
+                    if (dados.parametro.NfGarantiaSeparada != 'S')
                     {
-                        response.Clientes.ClienteEmissaoNFPecas = parametro.FabGarantia.Value;
-                        response.Clientes.ClienteFaturamentoPecas = parametro.FabGarantia.Value;
+                        dados.response.Clientes.ClienteEmissaoNFPecas = dados.parametro.FabGarantia.Value;
+                        dados.response.Clientes.ClienteFaturamentoPecas = dados.parametro.FabGarantia.Value;
                     }
                     else
                     {
-                        response.Clientes.ClienteEmissaoNFPecas = consultaClienteAtendOfi.ClienteContato.Value;
+                        dados.response.Clientes.ClienteEmissaoNFPecas = consultaClienteAtendOfi.ClienteContato.Value;
 
-                        if (parametro.NfGarantiaSeparada == 'S')
+                        if (dados.parametro.NfGarantiaSeparada == 'S')
                         {
-                            response.Clientes.ClienteFaturamentoPecas = parametro.FabGarantia.Value;
+                            dados.response.Clientes.ClienteFaturamentoPecas = dados.parametro.FabGarantia.Value;
                         }
                         else
                         {
-                            response.Clientes.ClienteFaturamentoPecas = consultaClienteAtendOfi.ClienteContato.Value;
+                            dados.response.Clientes.ClienteFaturamentoPecas = consultaClienteAtendOfi.ClienteContato.Value;
                         }
                     }
 
 
-                    if (parametro.NfGarSeparComServ == 'S')
+                    if (dados.parametro.NfGarSeparComServ == 'S')
                     {
-                        response.Clientes.ClienteEmissaoNFPecas = consultaClienteAtendOfi.ClienteContato.Value;
-                        response.Clientes.ClienteFaturamentoPecas = parametro.FabGarantia.Value;
+                        dados.response.Clientes.ClienteEmissaoNFPecas = consultaClienteAtendOfi.ClienteContato.Value;
+                        dados.response.Clientes.ClienteFaturamentoPecas = dados.parametro.FabGarantia.Value;
 
-                        response.Clientes.ClienteEmissaoNFServicos = consultaClienteAtendOfi.ClienteContato.Value;
-                        response.Clientes.ClienteFaturamentoServicos = parametro.FabGarantia.Value;
+                        dados.response.Clientes.ClienteEmissaoNFServicos = consultaClienteAtendOfi.ClienteContato.Value;
+                        dados.response.Clientes.ClienteFaturamentoServicos = dados.parametro.FabGarantia.Value;
                     }
                 }
 
                 if (FENLEMEXMarcas.VerificaMarca(marca, "SCA"))
                 {
-                    ClienteFaturamentoSCAModel clienteSCA = ofiSolicitacaoModulo.ObterClienteFaturamentoSCA(request.Empresa, request.Revenda, ordemServico.Contato);
+                    ClienteFaturamentoSCAModel clienteSCA = ofiSolicitacaoModulo.ObterClienteFaturamentoSCA(request.Empresa, request.Revenda, dados.ordemServico.Contato);
                     if (clienteSCA != null)
                     {
                         if (clienteSCA.ClienteEmissaoNFPecas.Value > 0)
                         {
-                            response.Clientes.ClienteEmissaoNFPecas = clienteSCA.ClienteEmissaoNFPecas.Value;
+                            dados.response.Clientes.ClienteEmissaoNFPecas = clienteSCA.ClienteEmissaoNFPecas.Value;
                         }
                         if (clienteSCA.ClienteFaturamentoPecas.Value > 0)
                         {
-                            response.Clientes.ClienteFaturamentoPecas = clienteSCA.ClienteFaturamentoPecas.Value;
+                            dados.response.Clientes.ClienteFaturamentoPecas = clienteSCA.ClienteFaturamentoPecas.Value;
                         }
                         if (clienteSCA.ClienteEmissaoNFServicos.Value > 0)
                         {
-                            response.Clientes.ClienteEmissaoNFServicos = clienteSCA.ClienteEmissaoNFServicos.Value;
+                            dados.response.Clientes.ClienteEmissaoNFServicos = clienteSCA.ClienteEmissaoNFServicos.Value;
                         }
                         if (clienteSCA.ClienteFaturamentoServicos.Value > 0)
                         {
-                            response.Clientes.ClienteFaturamentoServicos = clienteSCA.ClienteFaturamentoServicos.Value;
+                            dados.response.Clientes.ClienteFaturamentoServicos = clienteSCA.ClienteFaturamentoServicos.Value;
                         }
                     }
                 }
             }
 
             if (request.TipoServicoOS == 'I'
-                && parametro.ClienteOsInterna != null)
+                && dados.parametro.ClienteOsInterna != null)
             {
-                response.Clientes.ClienteEmissaoNFPecas = parametro.ClienteOsInterna.Value;
-                response.Clientes.ClienteFaturamentoPecas = parametro.ClienteOsInterna.Value;
-                response.Clientes.ClienteEmissaoNFServicos = parametro.ClienteOsInterna.Value;
-                response.Clientes.ClienteFaturamentoServicos = parametro.ClienteOsInterna.Value;
+                dados.response.Clientes.ClienteEmissaoNFPecas = dados.parametro.ClienteOsInterna.Value;
+                dados.response.Clientes.ClienteFaturamentoPecas = dados.parametro.ClienteOsInterna.Value;
+                dados.response.Clientes.ClienteEmissaoNFServicos = dados.parametro.ClienteOsInterna.Value;
+                dados.response.Clientes.ClienteFaturamentoServicos = dados.parametro.ClienteOsInterna.Value;
             }
 
             // Invoice addresses are returned only when the revenue allows changing them and the
             // user has function 883. Otherwise both address objects stay empty.
             if (gerRevendaModulo.PermiteAlterarEnderecoNF(request.Empresa, request.Revenda) && funcoesGerais.PermissaoFuncao(request.Usuario, 883))
             {
-                int nroEnderecoEmissaoNfPeca = gerEnderecoEmissaoNf.ObterEnderecoEmissaoNf(request.Empresa, request.Revenda, ordemServico.Contato, "PECA");
+                int nroEnderecoEmissaoNfPeca = gerEnderecoEmissaoNf.ObterEnderecoEmissaoNf(request.Empresa, request.Revenda, dados.ordemServico.Contato, "PECA");
 
-                var endereco = fatClienteEnderecoModulo.ObterClienteEndereco(response.Clientes.ClienteEmissaoNFPecas, nroEnderecoEmissaoNfPeca);
+                var endereco = fatClienteEnderecoModulo.ObterClienteEndereco(dados.response.Clientes.ClienteEmissaoNFPecas, nroEnderecoEmissaoNfPeca);
 
                 if (endereco != null)
                 {
-                    response.EnderecoEmissaoNFPecas.NroEndereco = endereco.Numero;
-                    response.EnderecoEmissaoNFPecas.TipoVia = gerTipoviaModulo.ObterDescricaoTipoVia(endereco.TipoVia);
-                    response.EnderecoEmissaoNFPecas.Logradouro = endereco.Logradouro;
-                    response.EnderecoEmissaoNFPecas.Bairro = endereco.Bairro;
-                    response.EnderecoEmissaoNFPecas.Municipio = endereco.Municipio;
-                    response.EnderecoEmissaoNFPecas.UF = endereco.Uf;
-                    response.EnderecoEmissaoNFPecas.InscricaoEstadual = endereco.InscricaoEstadual;
+                    dados.response.EnderecoEmissaoNFPecas.NroEndereco = endereco.Numero;
+                    dados.response.EnderecoEmissaoNFPecas.TipoVia = gerTipoviaModulo.ObterDescricaoTipoVia(endereco.TipoVia);
+                    dados.response.EnderecoEmissaoNFPecas.Logradouro = endereco.Logradouro;
+                    dados.response.EnderecoEmissaoNFPecas.Bairro = endereco.Bairro;
+                    dados.response.EnderecoEmissaoNFPecas.Municipio = endereco.Municipio;
+                    dados.response.EnderecoEmissaoNFPecas.UF = endereco.Uf;
+                    dados.response.EnderecoEmissaoNFPecas.InscricaoEstadual = endereco.InscricaoEstadual;
                 }
 
-                int nroEnderecoEmissaoNfServicos = gerEnderecoEmissaoNf.ObterEnderecoEmissaoNf(request.Empresa, request.Revenda, ordemServico.Contato, "SERVICO");
-                var enderecoServicos = fatClienteEnderecoModulo.ObterClienteEndereco(response.Clientes.ClienteEmissaoNFServicos, nroEnderecoEmissaoNfServicos);
+                int nroEnderecoEmissaoNfServicos = gerEnderecoEmissaoNf.ObterEnderecoEmissaoNf(request.Empresa, request.Revenda, dados.ordemServico.Contato, "SERVICO");
+                var enderecoServicos = fatClienteEnderecoModulo.ObterClienteEndereco(dados.response.Clientes.ClienteEmissaoNFServicos, nroEnderecoEmissaoNfServicos);
 
                 if (enderecoServicos != null)
                 {
-                    response.EnderecoEmissaoNFServicos.NroEndereco = enderecoServicos.Numero;
-                    response.EnderecoEmissaoNFServicos.TipoVia = gerTipoviaModulo.ObterDescricaoTipoVia(enderecoServicos.TipoVia);
-                    response.EnderecoEmissaoNFServicos.Logradouro = enderecoServicos.Logradouro;
-                    response.EnderecoEmissaoNFServicos.Bairro = enderecoServicos.Bairro;
-                    response.EnderecoEmissaoNFServicos.Municipio = enderecoServicos.Municipio;
-                    response.EnderecoEmissaoNFServicos.UF = enderecoServicos.Uf;
-                    response.EnderecoEmissaoNFServicos.InscricaoEstadual = enderecoServicos.InscricaoEstadual;
+                    dados.response.EnderecoEmissaoNFServicos.NroEndereco = enderecoServicos.Numero;
+                    dados.response.EnderecoEmissaoNFServicos.TipoVia = gerTipoviaModulo.ObterDescricaoTipoVia(enderecoServicos.TipoVia);
+                    dados.response.EnderecoEmissaoNFServicos.Logradouro = enderecoServicos.Logradouro;
+                    dados.response.EnderecoEmissaoNFServicos.Bairro = enderecoServicos.Bairro;
+                    dados.response.EnderecoEmissaoNFServicos.Municipio = enderecoServicos.Municipio;
+                    dados.response.EnderecoEmissaoNFServicos.UF = enderecoServicos.Uf;
+                    dados.response.EnderecoEmissaoNFServicos.InscricaoEstadual = enderecoServicos.InscricaoEstadual;
                 }
             }
 
@@ -288,7 +289,7 @@ namespace MelveLin.Application.Oficina.Modulo
             decimal totalIpi = 0;
             decimal valIcmsComoDescontoTotal = 0;
             decimal valRetencaoPisCofinsTotal = 0;
-            totBrutoPecas = decimal.Zero;
+            dados.totBrutoPecas = decimal.Zero;
             var indPeca = false;
             int politicaPreco = 0;
             decimal totPecasNegociaveis = 0;
@@ -302,9 +303,9 @@ namespace MelveLin.Application.Oficina.Modulo
             decimal totPecasComIpi = 0;
             bool semBasePisCofins = false;
             string bem = "";
-            totGeral = 0;
-            basePccPisCofinsStTg = 0;
-            TotAuxPecas = 0;
+            dados.totGeral = 0;
+            dados.basePccPisCofinsStTg = 0;
+            dados.TotAuxPecas = 0;
             decimal totFranquiaPecas = 0;
 
             foreach (var itemPeca in pecas)
@@ -405,11 +406,11 @@ namespace MelveLin.Application.Oficina.Modulo
                 // When the invoice customer withholds PIS/COFINS, the goods value is recalculated.
                 // Here a return keeps its negative sign, unlike the value used above, so the
                 // withholding follows the sign.
-                if (consultaClienteEmissaoNf.RetemPisCofins == 'S')
+                if (dados.consultaClienteEmissaoNf.RetemPisCofins == 'S')
                 {
                     decimal? baseCofins = itemPeca.BaseCofins;
                     decimal? baseCofinsAux = itemPeca.BaseCofins;
-                    decimal aliqPisSt = (decimal)infoRevenda.PctPis;
+                    decimal aliqPisSt = (decimal)dados.infoRevenda.PctPis;
 
                     // An imported-item rate overrides the revenue's default PIS or COFINS rate
                     // only when it is positive.
@@ -418,7 +419,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         aliqPisSt = itemPeca.PctPisImporta ?? 0;
                     }
 
-                    decimal aliqCofinsSt = (decimal)infoRevenda.PctCofins;
+                    decimal aliqCofinsSt = (decimal)dados.infoRevenda.PctCofins;
 
                     if ((itemPeca.PctCofinsImporta ?? 0) > 0)
                     {
@@ -490,19 +491,19 @@ namespace MelveLin.Application.Oficina.Modulo
                 // never negotiable.
                 if (fechamentoOsAux.AcrescimoDesconto == "S" || fechamentoOsAux.AcrescimoDesconto == "D")
                 {
-                    if (fechamentoOsAux.TipoServicoOS == "I" && parametro.PermiteNegociarInt == 'S')
+                    if (fechamentoOsAux.TipoServicoOS == "I" && dados.parametro.PermiteNegociarInt == 'S')
                     {
                         indPeca = true;
                     }
-                    else if (fechamentoOsAux.TipoServicoOS == "E" && parametro.PermiteNegociarExt == 'S')
+                    else if (fechamentoOsAux.TipoServicoOS == "E" && dados.parametro.PermiteNegociarExt == 'S')
                     {
                         indPeca = true;
                     }
-                    else if (fechamentoOsAux.TipoServicoOS == "G" && parametro.PermiteNegociarGar == 'S')
+                    else if (fechamentoOsAux.TipoServicoOS == "G" && dados.parametro.PermiteNegociarGar == 'S')
                     {
                         indPeca = true;
                     }
-                    else if (fechamentoOsAux.TipoServicoOS == "R" && parametro.PermiteNegociarRev == 'S')
+                    else if (fechamentoOsAux.TipoServicoOS == "R" && dados.parametro.PermiteNegociarRev == 'S')
                     {
                         indPeca = true;
                     }
@@ -559,7 +560,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     }
 
                     bem = "S";
-                    if (consultaPessoaJuridicaClienteEmissaoNf?.EhOrgaoPublico == 'S')
+                    if (dados.consultaPessoaJuridicaClienteEmissaoNf?.EhOrgaoPublico == 'S')
                     {
                         bem = itemPeca.CalculaPisCofinsSTNaomonof;
                     }
@@ -570,19 +571,19 @@ namespace MelveLin.Application.Oficina.Modulo
                     semBasePisCofins = (itemPeca.BasePis ?? 0) + (itemPeca.BaseCofins ?? 0) == 0;
 
                     bool somaBasePcc = (!semBasePisCofins && bem == "S")
-                        || (infoRevenda.ReterPiscofinsStMonoOp == 'S' && itemPeca.CalculaPisCofinsSTMonoFase == "S");
+                        || (dados.infoRevenda.ReterPiscofinsStMonoOp == 'S' && itemPeca.CalculaPisCofinsSTMonoFase == "S");
 
-                    if (consultaPessoaJuridicaClienteEmissaoNf?.CalculaPccPecas == 'S' && somaBasePcc)
+                    if (dados.consultaPessoaJuridicaClienteEmissaoNf?.CalculaPccPecas == 'S' && somaBasePcc)
                     {
-                        TotAuxPecas = TotAuxPecas + ValorMercadoria;
+                        dados.TotAuxPecas = dados.TotAuxPecas + ValorMercadoria;
                     }
 
                     // The running totals are rounded to cents after every item, so they can differ
                     // by cents from a sum of unrounded values.
-                    totBrutoPecas = (decimal)((double)(totBrutoPecas + ValorMercadoria + ValIPI)).RoundToFENLEMEX(-2);
+                    dados.totBrutoPecas = (decimal)((double)(dados.totBrutoPecas + ValorMercadoria + ValIPI)).RoundToFENLEMEX(-2);
 
                     totalIpi += ValIPI;
-                    totGeral = (decimal)((double)(totGeral + ValorMercadoria + ValIPI)).RoundToFENLEMEX(-2);
+                    dados.totGeral = (decimal)((double)(dados.totGeral + ValorMercadoria + ValIPI)).RoundToFENLEMEX(-2);
 
                     totGeralPecas = (decimal)((double)(totGeralPecas + ValorMercadoria)).RoundToFENLEMEX(-2);
 
@@ -595,28 +596,28 @@ namespace MelveLin.Application.Oficina.Modulo
 
                     if (!isentoPisCofinsPecas)
                     {
-                        if (consultaPessoaJuridicaClienteEmissaoNf?.CalculaPccPecas == 'S' && somaBasePcc)
+                        if (dados.consultaPessoaJuridicaClienteEmissaoNf?.CalculaPccPecas == 'S' && somaBasePcc)
                         {
-                            basePccPisCofinsStTg = basePccPisCofinsStTg + ValorMercadoria;
+                            dados.basePccPisCofinsStTg = dados.basePccPisCofinsStTg + ValorMercadoria;
                         }
                     }
                 }
-                response.Itens.Add(fechamentoOsAux);
+                dados.response.Itens.Add(fechamentoOsAux);
             }
 
             // The additional values (freight, insurance and so on) are spread over the items
             // before valorAdicional joins the parts total. The spread is based on the gross parts
             // value only.
-            FuncoesGerais.RateioDadosAdicionais(request.Empresa, request.Revenda, ordemServico.Contato, request.TipoServicoOS.ToString(), (double)totBrutoPecas, "T", response.Itens);
+            FuncoesGerais.RateioDadosAdicionais(request.Empresa, request.Revenda, dados.ordemServico.Contato, request.TipoServicoOS.ToString(), (double)dados.totBrutoPecas, "T", dados.response.Itens);
 
-            totBrutoPecas = totBrutoPecas + valorAdicional;
+            dados.totBrutoPecas = dados.totBrutoPecas + valorAdicional;
 
             int nroClienteIcmsRetido = nroClienteEmissaoNFPecas;
 
             // For separate warranty invoices, ICMS ST is computed for the customer on the order.
             // The parts invoice customer follows it too, except for brand RENNOTIA with tipoMarca 'C'.
             if (request.TipoServicoOS == 'G'
-                && parametro.NfGarantiaSeparada == 'S')
+                && dados.parametro.NfGarantiaSeparada == 'S')
             {
                 int? nroClienteOs = ofiOrdemServicoModulo.RetornaClienteOs(request.Empresa, request.Revenda, request.NroOS);
                 nroClienteIcmsRetido = nroClienteOs ?? 0;
@@ -639,7 +640,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
             decimal icmsComoDescontoBase = 0;
             decimal aliqIcmsComoDescMaximo = 0;
-            totIcmsRetido = decimal.Zero;
+            dados.totIcmsRetido = decimal.Zero;
             decimal totBaseIcmsRetido = 0;
             decimal totBaseIssRetido = 0;
             decimal totBcFcpSt = decimal.Zero;
@@ -653,11 +654,11 @@ namespace MelveLin.Application.Oficina.Modulo
             decimal totServicosNegociaveis = 0;
             decimal valIcmsComoDescontoItem = 0;
 
-            foreach (var itemTerceiro in response.Itens)
+            foreach (var itemTerceiro in dados.response.Itens)
             {
                 // Items under recall warranty ("S") are skipped when the parameter enables recall
                 // handling. They get no ICMS ST, IRRF or ICMS-as-discount in this pass.
-                if (parametro.UtilizaGarRecall != 'S' || garRecallAtivo || itemTerceiro.GarRecallLANRERIA != "S")
+                if (dados.parametro.UtilizaGarRecall != 'S' || garRecallAtivo || itemTerceiro.GarRecallLANRERIA != "S")
                 {
                     var pecaEmPromocao = pecItemEstoqueModulo.GetPecItemEstoque(request.Empresa, itemTerceiro.Codigo);
                     int tributacaoItem = 0;
@@ -694,11 +695,11 @@ namespace MelveLin.Application.Oficina.Modulo
                     // nroClienteIcmsRetido can differ from the invoice customer for separate
                     // warranty invoices, so ST uses the order customer there. The IndTot flag is
                     // passed so that bonus lines are taxed as such.
-                    var retornoVlrIcmsRetido = FuncoesGerais.CalculaIcmsRetido(request.Empresa, request.Revenda, uf, itemTerceiro.Codigo, ordemServico.Contato,
+                    var retornoVlrIcmsRetido = FuncoesGerais.CalculaIcmsRetido(request.Empresa, request.Revenda, uf, itemTerceiro.Codigo, dados.ordemServico.Contato,
                         (double)itemTerceiro.Qtde, (double)itemTerceiro.ValDesconto, (double)itemTerceiro.ValUnitario,
                         (double)(itemTerceiro.ValFrete ?? 0), (double)(itemTerceiro.ValSeguro ?? 0), (double)(itemTerceiro.ValEmbalagem ?? 0),
                         (double)(itemTerceiro.ValEncargosFinanceiros ?? 0), (double)(itemTerceiro.ValIPI ?? 0), transacaoOS, nroClienteIcmsRetido,
-                        consultaClienteEmissaoNf.SomaIpiBaseIcmsCalcSt.ToString(), codIndPresenca ?? 0, tributacaoItem, itemTerceiro.IndTot);
+                        dados.consultaClienteEmissaoNf.SomaIpiBaseIcmsCalcSt.ToString(), codIndPresenca ?? 0, tributacaoItem, itemTerceiro.IndTot);
 
                     itemTerceiro.ValICMSRetido = (decimal)retornoVlrIcmsRetido.ValorIcmsRetido;
                     itemTerceiro.BaseICMSRetido = (decimal)retornoVlrIcmsRetido.BaseIcmsRetido;
@@ -735,8 +736,8 @@ namespace MelveLin.Application.Oficina.Modulo
                     // computed but not added is summed separately and never changes the total.
                     if (retornoVlrIcmsRetido.SomaIcmsRetido == 'S')
                     {
-                        totGeral = totGeral + (decimal)(retornoVlrIcmsRetido.ValorIcmsRetido + retornoVlrIcmsRetido.VlrFcpSt);
-                        totIcmsRetido = totIcmsRetido + (decimal)retornoVlrIcmsRetido.ValorIcmsRetido;
+                        dados.totGeral = dados.totGeral + (decimal)(retornoVlrIcmsRetido.ValorIcmsRetido + retornoVlrIcmsRetido.VlrFcpSt);
+                        dados.totIcmsRetido = dados.totIcmsRetido + (decimal)retornoVlrIcmsRetido.ValorIcmsRetido;
                         totBaseIcmsRetido = totBaseIcmsRetido + (decimal)retornoVlrIcmsRetido.BaseIcmsRetido;
                         totBcFcpSt = totBcFcpSt + (decimal)retornoVlrIcmsRetido.BaseFcpSt;
                         totFcpSt = totFcpSt + (decimal)retornoVlrIcmsRetido.VlrFcpSt;
@@ -762,7 +763,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
                     itemTerceiro.ValDescontoIRRF = decimal.Zero;
 
-                    if (consultaClienteEmissaoNf.ReterIr == 'S')
+                    if (dados.consultaClienteEmissaoNf.ReterIr == 'S')
                     {
                         var codTributacao = pecItemEstoqueModulo.RetornaIdentificacaoTipoCategoria(request.Empresa, itemTerceiro.Codigo);
 
@@ -778,8 +779,8 @@ namespace MelveLin.Application.Oficina.Modulo
                         // For public-body customers with the revenue flag set, IRRF uses goods
                         // value plus item ST. Otherwise only billed lines (IndTot 1) are charged,
                         // on valorAdicional instead of the item value.
-                        if (infoRevenda.BasePccTprodIcmsst == 'S'
-                            && consultaPessoaJuridicaClienteEmissaoNf?.EhOrgaoPublico == 'S')
+                        if (dados.infoRevenda.BasePccTprodIcmsst == 'S'
+                            && dados.consultaPessoaJuridicaClienteEmissaoNf?.EhOrgaoPublico == 'S')
                         {
                             itemTerceiro.ValDescontoIRRF = (decimal)((double)((ValorMercadoriaICMSRetido + (itemTerceiro.ValICMSRetido ?? 0)) * (FuncoesGerais.BuscaAliquotaIR(request.Empresa, request.Revenda, nroClienteEmissaoNFPecas, identificacaoTipoProduto) / 100))).RoundToFENLEMEX(-2);
                         }
@@ -794,7 +795,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         }
                     }
 
-                    if (consultaClienteEmissaoNf.IcmsComoDesconto == 'S'
+                    if (dados.consultaClienteEmissaoNf.IcmsComoDesconto == 'S'
                         && itemTerceiro.IndTot == 1)
                     {
                         valIcmsComoDescontoItem = (decimal)FuncoesGerais.CalculaIcmsItem(itemTerceiro.Codigo, nroClienteIcmsRetido,
@@ -841,7 +842,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     decimal auxTotalAux = 0;
                     valIcmsComoDescontoTotal = (decimal)((double)(icmsComoDescontoBase * (aliqIcmsComoDescMaximo / 100))).RoundToFENLEMEX(-2);
 
-                    foreach (var itemTerceiro in response.Itens)
+                    foreach (var itemTerceiro in dados.response.Itens)
                     {
                         if ((itemTerceiro.ValICMSComoDesconto ?? 0) > decimal.Zero)
                         {
@@ -874,7 +875,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     // unassigned and the items keep their rounded values.
                     if (FENLEMEXUtils.CompareValue(auxDiferencaIcmsComoDesconto, decimal.Zero, 0.001) != 0)
                     {
-                        foreach (var itemTerceiro in response.Itens)
+                        foreach (var itemTerceiro in dados.response.Itens)
                         {
                             if (itemTerceiro.Codigo == auxCodigoMaiorTotal && auxDiferencaIcmsComoDesconto > decimal.Zero)
                             {
@@ -889,14 +890,14 @@ namespace MelveLin.Application.Oficina.Modulo
             decimal aliqIrServicos = FuncoesGerais.BuscaAliquotaIR(request.Empresa, request.Revenda, nroClienteEmissaoNFPecas, 'S');
             var servicos = ofiServicoOSModulo.ObterServicosFechamentoOs(request.Empresa, request.Revenda, request.NroOS, request.TipoServicoOS);
             decimal totDescontoServicos = 0;
-            totBaseInssRetido = 0;
-            totInssRetido = 0;
-            tributaPccServico = 'N';
-            reterInssServico = "";
-            pctBaseInssFm = 0;
-            baseInssAux = 0;
-            baseInss = 0;
-            baseInssfm = 0;
+            dados.totBaseInssRetido = 0;
+            dados.totInssRetido = 0;
+            dados.tributaPccServico = 'N';
+            dados.reterInssServico = "";
+            dados.pctBaseInssFm = 0;
+            dados.baseInssAux = 0;
+            dados.baseInss = 0;
+            dados.baseInssfm = 0;
             decimal valDescontoIss = 0;
             decimal totIssRetido = 0;
             decimal totBaseServicoIss = 0;
@@ -905,12 +906,12 @@ namespace MelveLin.Application.Oficina.Modulo
             decimal totServicosBruto = 0;
             decimal totServicos = 0;
             decimal totServicosPermiteDesc = 0;
-            totAuxServicos = 0;
-            char? isentarInss = consultaClienteEmissaoNf.IsentarInss;
+            dados.totAuxServicos = 0;
+            char? isentarInss = dados.consultaClienteEmissaoNf.IsentarInss;
 
             if (nroClienteEmissaoNFServicos > 0)
             {
-                consultaClienteEmissaoNf = new MelveLin.Faturamento.Modulo.FatClienteModulo().ConsultaClienteFechamentoOs(request.Empresa, request.Revenda, nroClienteEmissaoNFServicos);
+                dados.consultaClienteEmissaoNf = new MelveLin.Faturamento.Modulo.FatClienteModulo().ConsultaClienteFechamentoOs(request.Empresa, request.Revenda, nroClienteEmissaoNFServicos);
             }
 
             char reterInss = 'N';
@@ -918,14 +919,14 @@ namespace MelveLin.Application.Oficina.Modulo
             foreach (var servicoOs in servicos)
             {
                 decimal valorServico = 0;
-                string mensagemAlerta = response.MensagemAlerta;
+                string mensagemAlerta = dados.response.MensagemAlerta;
                 // TributaPccServico may append an alert message and update the insurance flag
                 // through ref. The message is read back after each service.
-                tributaPccServico = TributaPccServico(servicoOs.Empresa, servicoOs.Revenda, servicoOs.TipoServico, servicoOs.Contato, servicoOs.NroOS, nroClienteEmissaoNFPecas, ref mensagemAlerta, ref valSeguroOrdemProducao, servicoOs.Servico).ToChar();
-                response.MensagemAlerta = mensagemAlerta;
-                reterInssServico = servicoOs.ReterInss;
+                dados.tributaPccServico = TributaPccServico(servicoOs.Empresa, servicoOs.Revenda, servicoOs.TipoServico, servicoOs.Contato, servicoOs.NroOS, nroClienteEmissaoNFPecas, ref mensagemAlerta, ref valSeguroOrdemProducao, servicoOs.Servico).ToChar();
+                dados.response.MensagemAlerta = mensagemAlerta;
+                dados.reterInssServico = servicoOs.ReterInss;
 
-                if (servicoOs.ReterInss == "S" || calculaPisCofins && consultaClienteEmissaoNf.Fisjur == 'J' && servicoOs.ReterInss == "S")
+                if (servicoOs.ReterInss == "S" || calculaPisCofins && dados.consultaClienteEmissaoNf.Fisjur == 'J' && servicoOs.ReterInss == "S")
                 {
                     reterInss = 'S';
                 }
@@ -933,7 +934,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // A repeated service at the same unit price, within 0.009, is merged into the
                 // existing line. The quantity and discount are summed, and the service values are
                 // recalculated for the merged line.
-                FechamentoOSItem itemExistente = response.Itens.FirstOrDefault(x => x.Tipo == "S" && x.Codigo == servicoOs.Servico);
+                FechamentoOSItem itemExistente = dados.response.Itens.FirstOrDefault(x => x.Tipo == "S" && x.Codigo == servicoOs.Servico);
                 FechamentoOSItem itemServico = null;
 
                 if (itemExistente != null && FENLEMEXUtils.CompareValue(servicoOs.ValServico, itemExistente.ValUnitario, 0.009) == 0)
@@ -955,22 +956,22 @@ namespace MelveLin.Application.Oficina.Modulo
                         totDescontoServicos = totDescontoServicos + (servicoOs.ValDesconto ?? 0);
                     }
 
-                    baseInssAux = 0;
+                    dados.baseInssAux = 0;
 
                     if (marca == "GM" && (servicoOs.TipoServicoOS == "G" || servicoOs.TipoServicoOS == "R"))
                     {
                         valorServico = (decimal)((double)(servicoOs.Quantidade * servicoOs.ValServico)).TruncaValor(2) - (servicoOs.ValDesconto ?? 0);
-                        baseInssAux = (decimal)((double)(servicoOs.Quantidade * servicoOs.ValServico)).TruncaValor(2);
+                        dados.baseInssAux = (decimal)((double)(servicoOs.Quantidade * servicoOs.ValServico)).TruncaValor(2);
                     }
                     else
                     {
                         valorServico = (decimal)((double)(servicoOs.Quantidade * servicoOs.ValServico)).RoundToFENLEMEX(-2) - (servicoOs.ValDesconto ?? 0);
-                        baseInssAux = (decimal)((double)(servicoOs.Quantidade * servicoOs.ValServico)).RoundToFENLEMEX(-2);
+                        dados.baseInssAux = (decimal)((double)(servicoOs.Quantidade * servicoOs.ValServico)).RoundToFENLEMEX(-2);
                     }
 
                     if (!ignoraTotalizacao)
                     {
-                        totBaseInssRetido = totBaseInssRetido - (itemExistente.ValBaseISSQNRetido ?? 0);
+                        dados.totBaseInssRetido = dados.totBaseInssRetido - (itemExistente.ValBaseISSQNRetido ?? 0);
                     }
 
                     itemExistente.ValTotal = valorServico;
@@ -979,14 +980,14 @@ namespace MelveLin.Application.Oficina.Modulo
 
                     if (!ignoraTotalizacao)
                     {
-                        totInssRetido = totInssRetido + (itemExistente.ValISSRetido ?? 0);
-                        totBaseInssRetido = totBaseInssRetido + (itemExistente.ValBaseISSQNRetido ?? 0);
+                        dados.totInssRetido = dados.totInssRetido + (itemExistente.ValISSRetido ?? 0);
+                        dados.totBaseInssRetido = dados.totBaseInssRetido + (itemExistente.ValBaseISSQNRetido ?? 0);
 
-                        CalculaInssRetidoItem(ref itemExistente);
+                        CalculaInssRetidoItem(ref itemExistente, ref dados);
 
                         itemExistente.ValDescontoIRRF = 0;
 
-                        if (consultaClienteEmissaoNf.ReterIr == 'S' && itemExistente.IndTot == 1)
+                        if (dados.consultaClienteEmissaoNf.ReterIr == 'S' && itemExistente.IndTot == 1)
                         {
                             itemExistente.ValDescontoIRRF = (decimal)((double)(valorServico * (aliqIrServicos / 100))).RoundToFENLEMEX(-2);
                             valDescIrrfTotal = valDescIrrfTotal + (itemExistente.ValDescontoIRRF ?? 0);
@@ -1033,7 +1034,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         totDescontoServicos = totDescontoServicos + (servicoOs.ValDesconto ?? 0);
                     }
 
-                    baseInssAux = 0;
+                    dados.baseInssAux = 0;
 
                     if (marca == "GM" && (servicoOs.TipoServicoOS == "G" || servicoOs.TipoServicoOS == "R"))
                     {
@@ -1041,7 +1042,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
                         if (!ignoraTotalizacao)
                         {
-                            baseInssAux = (decimal)((double)(servicoOs.Quantidade * servicoOs.ValServico)).TruncaValor(2);
+                            dados.baseInssAux = (decimal)((double)(servicoOs.Quantidade * servicoOs.ValServico)).TruncaValor(2);
                         }
                     }
                     else
@@ -1050,7 +1051,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
                         if (!ignoraTotalizacao)
                         {
-                            baseInssAux = (decimal)((double)(servicoOs.Quantidade * servicoOs.ValServico)).RoundToFENLEMEX(-2);
+                            dados.baseInssAux = (decimal)((double)(servicoOs.Quantidade * servicoOs.ValServico)).RoundToFENLEMEX(-2);
                         }
                     }
 
@@ -1074,7 +1075,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         // ISS retained is computed only when the customer is exempt from INSS or
                         // the request asks for it. With a conditional discount, the discount is
                         // not passed to the ISS calculation.
-                        if (consultaClienteEmissaoNf.IsentarInss == 'S' || request.CalculaIssqnRetidoFm == 'S')
+                        if (dados.consultaClienteEmissaoNf.IsentarInss == 'S' || request.CalculaIssqnRetidoFm == 'S')
                         {
                             if ((request.DescontoCondicional ?? 0) == 0)
                             {
@@ -1129,11 +1130,11 @@ namespace MelveLin.Application.Oficina.Modulo
                         totIssRetido = totIssRetido + (itemNovo.ValISSRetido ?? 0);
                         totBaseIssRetido = totBaseIssRetido + (itemNovo.ValBaseISSQNRetido ?? 0);
 
-                        CalculaInssRetidoItem(ref itemNovo);
+                        CalculaInssRetidoItem(ref itemNovo, ref dados);
 
                         itemNovo.ValDescontoIRRF = 0;
 
-                        if (consultaClienteEmissaoNf.ReterIr == 'S'
+                        if (dados.consultaClienteEmissaoNf.ReterIr == 'S'
                             && TributaIrServico(servicoOs.Empresa, servicoOs.Revenda, servicoOs.TipoServico, servicoOs.Servico))
                         {
                             itemNovo.ValDescontoIRRF = (decimal)((double)(valorServico * (aliqIrServicos / 100))).RoundToFENLEMEX(-2);
@@ -1143,7 +1144,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     }
 
                     itemServico = itemNovo;
-                    response.Itens.Add(itemNovo);
+                    dados.response.Itens.Add(itemNovo);
                 }
 
                 itemServico.ValICMSComoDesconto = decimal.Zero;
@@ -1155,19 +1156,19 @@ namespace MelveLin.Application.Oficina.Modulo
 
                 if (itemServico.AcrescimoDesconto == "S" || itemServico.AcrescimoDesconto == "D")
                 {
-                    if (itemServico.TipoServicoOS == "I" && parametro.PermiteNegociarInt == 'S')
+                    if (itemServico.TipoServicoOS == "I" && dados.parametro.PermiteNegociarInt == 'S')
                     {
                         indPeca = true;
                     }
-                    else if (itemServico.TipoServicoOS == "E" && parametro.PermiteNegociarExt == 'S')
+                    else if (itemServico.TipoServicoOS == "E" && dados.parametro.PermiteNegociarExt == 'S')
                     {
                         indPeca = true;
                     }
-                    else if (itemServico.TipoServicoOS == "G" && parametro.PermiteNegociarGar == 'S')
+                    else if (itemServico.TipoServicoOS == "G" && dados.parametro.PermiteNegociarGar == 'S')
                     {
                         indPeca = true;
                     }
-                    else if (itemServico.TipoServicoOS == "R" && parametro.PermiteNegociarRev == 'S')
+                    else if (itemServico.TipoServicoOS == "R" && dados.parametro.PermiteNegociarRev == 'S')
                     {
                         indPeca = true;
                     }
@@ -1180,9 +1181,9 @@ namespace MelveLin.Application.Oficina.Modulo
                         totServicosNegociaveis += valorServico;
                     }
 
-                    if (tributaPccServico == 'S' && servicoOs.Corretivo != "S")
+                    if (dados.tributaPccServico == 'S' && servicoOs.Corretivo != "S")
                     {
-                        totAuxServicos = totAuxServicos + valorServico;
+                        dados.totAuxServicos = dados.totAuxServicos + valorServico;
                     }
 
                     totServicosBruto += valorServico;
@@ -1191,17 +1192,17 @@ namespace MelveLin.Application.Oficina.Modulo
                     // order prints services on the invoice.
                     if (servicoOs.TipoServicoOS == "I" && fechaOsOrdemProducaoModel.ImprimeServicoNF)
                     {
-                        totGeral = totGeral + valorServico;
+                        dados.totGeral = dados.totGeral + valorServico;
                     }
 
                     if (servicoOs.TipoServicoOS != "I")
                     {
-                        totGeral = totGeral + valorServico;
+                        dados.totGeral = dados.totGeral + valorServico;
                     }
 
-                    if (infoRevenda.PccRegimeCaixa != 'S' && calculaPisCofins && tributaPccServico == 'S' && servicoOs.Corretivo != "S")
+                    if (dados.infoRevenda.PccRegimeCaixa != 'S' && calculaPisCofins && dados.tributaPccServico == 'S' && servicoOs.Corretivo != "S")
                     {
-                        basePccPisCofinsStTg = basePccPisCofinsStTg + valorServico;
+                        dados.basePccPisCofinsStTg = dados.basePccPisCofinsStTg + valorServico;
                     }
 
                     totServicos += valorServico;
@@ -1220,7 +1221,7 @@ namespace MelveLin.Application.Oficina.Modulo
             {
                 if (isentarInss == 'S' || request.CalculaIssqnRetidoFm == 'S')
                 {
-                    int tributaFranquia = infoRevenda.TributaFranquia ?? 0;
+                    int tributaFranquia = dados.infoRevenda.TributaFranquia ?? 0;
                     baseIssRetido = 0;
 
                     if ((request.DescontoCondicional ?? 0) != 0)
@@ -1234,13 +1235,13 @@ namespace MelveLin.Application.Oficina.Modulo
 
                     CalculaIssRetidoResult retornoIssFranquia;
 
-                    if (parametro.FranquiaDescrLivre == 'S')
+                    if (dados.parametro.FranquiaDescrLivre == 'S')
                     {
                         retornoIssFranquia = processaFechamentoOsModulo.CalculaIssRetido(new CalculaIssRetidoRequest
                         {
                             Empresa = request.Empresa,
                             Revenda = request.Revenda,
-                            VlrServico = ordemServico.ValFranquiaServicos ?? 0,
+                            VlrServico = dados.ordemServico.ValFranquiaServicos ?? 0,
                             VlrDesconto = valDescontoIss,
                             CodTributacao = tributaFranquia,
                             ClienteNf = nroClienteEmissaoNFPecas,
@@ -1278,27 +1279,27 @@ namespace MelveLin.Application.Oficina.Modulo
                     totIssRetido = retornoIssFranquia.Result;
                 }
 
-                totGeral = valFranquiaAuxiliar + valorAdicional;
+                dados.totGeral = valFranquiaAuxiliar + valorAdicional;
             }
             else
             {
                 // On other orders, the deductible is subtracted from the total. It is spread over
                 // the items further down.
-                totGeral = totGeral + valorAdicional - valFranquiaAuxiliar;
+                dados.totGeral = dados.totGeral + valorAdicional - valFranquiaAuxiliar;
             }
 
             decimal valorAjuste = 0;
             // primeiroItem is null when the order has no items. The two corrections below that
             // write to it only run when a nonzero total exists, which implies at least one item.
-            FechamentoOSItem primeiroItem = response.Itens.Count > 0 ? response.Itens[0] : null;
+            FechamentoOSItem primeiroItem = dados.response.Itens.Count > 0 ? dados.response.Itens[0] : null;
 
             // INSS retained per item is rounded item by item. Comparing with the total base × rate
             // finds the cent difference, which is charged to the first item. Example: per-item sum
             // 33.01 against 3000 × 1.1 % = 33.00 moves 0.01.
-            if (FENLEMEXUtils.CompareValue(totInssRetido, decimal.Zero, 0.005) != 0)
+            if (FENLEMEXUtils.CompareValue(dados.totInssRetido, decimal.Zero, 0.005) != 0)
             {
-                valorAjuste = (decimal)((double)(totBaseInssRetido * (decimal)((infoRevenda.PctInss ?? 0) / 100))).RoundToFENLEMEX(-2);
-                valorAjuste = (decimal)((double)(totInssRetido - valorAjuste)).RoundToFENLEMEX(-2);
+                valorAjuste = (decimal)((double)(dados.totBaseInssRetido * (decimal)((dados.infoRevenda.PctInss ?? 0) / 100))).RoundToFENLEMEX(-2);
+                valorAjuste = (decimal)((double)(dados.totInssRetido - valorAjuste)).RoundToFENLEMEX(-2);
 
                 if (valorAjuste != decimal.Zero)
                 {
@@ -1316,7 +1317,7 @@ namespace MelveLin.Application.Oficina.Modulo
             {
                 if ((request.DescontoCondicional ?? 0) != 0)
                 {
-                    totIssRetido = AjustarValorIssRetido(aliqIssRetidoAux, totIssRetido, totBaseServicoIss, infoRevenda.ArredondaIssqn, percBaseIss);
+                    totIssRetido = AjustarValorIssRetido(aliqIssRetidoAux, totIssRetido, totBaseServicoIss, dados.infoRevenda.ArredondaIssqn, percBaseIss);
                 }
             }
 
@@ -1327,17 +1328,17 @@ namespace MelveLin.Application.Oficina.Modulo
                 primeiroItem.ValINSSRetido -= valorAjuste;
             }
 
-            int nroClientePcc = response.Clientes.ClienteEmissaoNFServicos;
-            incidePis = 'N';
-            clienteEmissaoNfRetemPccPecas = 'N';
+            int nroClientePcc = dados.response.Clientes.ClienteEmissaoNFServicos;
+            dados.incidePis = 'N';
+            dados.clienteEmissaoNfRetemPccPecas = 'N';
             char? fisJurClientePcc = 'N';
 
-            if (infoRevenda.PccEmnomeCliente == 'F')
+            if (dados.infoRevenda.PccEmnomeCliente == 'F')
             {
-                var clienteAtendimento = ofiAtendimentoModulo.ConsultaClienteAtendimento(request.Empresa, request.Revenda, response.Clientes.ClienteFaturamentoPecas, ordemServico.Contato);
+                var clienteAtendimento = ofiAtendimentoModulo.ConsultaClienteAtendimento(request.Empresa, request.Revenda, dados.response.Clientes.ClienteFaturamentoPecas, dados.ordemServico.Contato);
                 nroClientePcc = clienteAtendimento.ClienteFaturamento ?? 0;
-                incidePis = clienteAtendimento.IncidePisSt;
-                clienteEmissaoNfRetemPccPecas = clienteAtendimento.CalculaPccPecas;
+                dados.incidePis = clienteAtendimento.IncidePisSt;
+                dados.clienteEmissaoNfRetemPccPecas = clienteAtendimento.CalculaPccPecas;
                 fisJurClientePcc = clienteAtendimento.Fisjur;
             }
 
@@ -1348,57 +1349,57 @@ namespace MelveLin.Application.Oficina.Modulo
             decimal valCofinsPecas = 0;
             decimal valCsllPecas = 0;
             decimal diferencaPcc = 0;
-            basePccPisCofinsSt = 0;
-            basePccCsll = 0;
-            valPisSt = 0;
-            valCofinsSt = 0;
-            valCsll = 0;
+            dados.basePccPisCofinsSt = 0;
+            dados.basePccCsll = 0;
+            dados.valPisSt = 0;
+            dados.valCofinsSt = 0;
+            dados.valCsll = 0;
             decimal valPccPisCofinsTotal = decimal.Zero;
             decimal normTot = 0;
-            totPccCsll = decimal.Zero;
-            totPccPisCofinsSt = decimal.Zero;
+            dados.totPccCsll = decimal.Zero;
+            dados.totPccPisCofinsSt = decimal.Zero;
 
             // For deductible orders, PIS, COFINS and CSLL are computed separately on the services
             // and parts deductible amounts. Any rounding difference against the tax on their sum
             // goes to the larger side.
             if (request.TipoServicoOS == 'F')
             {
-                if (parametro.FranquiaTributPecaServico == 'S')
+                if (dados.parametro.FranquiaTributPecaServico == 'S')
                 {
-                    // CalculaValoresPcc reads these module fields. They must be set before each
+                    // MontaTotaisPisCofins reads these fields of dados. They must be set before each
                     // call, and its results are copied out before the next call overwrites them.
-                    totAuxServicos = ordemServico.ValFranquiaServicos ?? 0;
-                    basePccPisCofinsStTg = totAuxServicos;
-                    basePccPisCofinsSt = totAuxServicos;
-                    basePccCsll = totAuxServicos;
-                    CalculaValoresPcc();
-                    valPisServicos = valPisSt;
-                    valCofinsServicos = valCofinsSt;
-                    valCsllServicos = valCsll;
+                    dados.totAuxServicos = dados.ordemServico.ValFranquiaServicos ?? 0;
+                    dados.basePccPisCofinsStTg = dados.totAuxServicos;
+                    dados.basePccPisCofinsSt = dados.totAuxServicos;
+                    dados.basePccCsll = dados.totAuxServicos;
+                    MontaTotaisPisCofins(ref dados);
+                    valPisServicos = dados.valPisSt;
+                    valCofinsServicos = dados.valCofinsSt;
+                    valCsllServicos = dados.valCsll;
                 }
 
-                if (parametro.FranquiaTributPecaServico == 'S')
+                if (dados.parametro.FranquiaTributPecaServico == 'S')
                 {
-                    basePccPisCofinsStTg = 0;
+                    dados.basePccPisCofinsStTg = 0;
                     // totBrutoPecas is replaced by the parts deductible amount from here on. Any
                     // later use of it in this method sees the deductible, not the parts total.
-                    totAuxServicos = ordemServico.ValFranquiaPecas ?? 0;
-                    totBrutoPecas = totAuxServicos;
-                    basePccPisCofinsStTg = totBrutoPecas;
-                    basePccPisCofinsSt = totBrutoPecas;
-                    basePccCsll = totBrutoPecas;
-                    CalculaValoresPcc();
-                    valPisPecas = valPisSt;
-                    valCofinsPecas = valCofinsSt;
-                    valCsllPecas = valCsll;
-                    basePccPisCofinsStTg = totAuxServicos + totBrutoPecas;
+                    dados.totAuxServicos = dados.ordemServico.ValFranquiaPecas ?? 0;
+                    dados.totBrutoPecas = dados.totAuxServicos;
+                    dados.basePccPisCofinsStTg = dados.totBrutoPecas;
+                    dados.basePccPisCofinsSt = dados.totBrutoPecas;
+                    dados.basePccCsll = dados.totBrutoPecas;
+                    MontaTotaisPisCofins(ref dados);
+                    valPisPecas = dados.valPisSt;
+                    valCofinsPecas = dados.valCofinsSt;
+                    valCsllPecas = dados.valCsll;
+                    dados.basePccPisCofinsStTg = dados.totAuxServicos + dados.totBrutoPecas;
 
                     if (valPisServicos + valPisPecas > decimal.Zero)
                     {
                         // Example: PIS 0.65 % on services 100 and parts 101 gives 0.65 + 0.66 =
                         // 1.31 against 201 × 0.65 % = 1.31, so no difference. A one-cent gap would
                         // be added to the larger of the two values.
-                        diferencaPcc = CalculaValorPis(totAuxServicos + totBrutoPecas) - (valPisServicos + valPisPecas);
+                        diferencaPcc = CalculoPisSt(dados.totAuxServicos + dados.totBrutoPecas, ref dados) - (valPisServicos + valPisPecas);
 
                         if (FENLEMEXUtils.CompareValue(diferencaPcc, decimal.Zero, 0.005) != 0)
                         {
@@ -1415,7 +1416,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
                     if (valCofinsServicos + valCofinsPecas > decimal.Zero)
                     {
-                        diferencaPcc = CalculaValorCofins(totAuxServicos + totBrutoPecas) - (valCofinsServicos + valCofinsPecas);
+                        diferencaPcc = CalculoCofinsSt(dados.totAuxServicos + dados.totBrutoPecas, ref dados) - (valCofinsServicos + valCofinsPecas);
 
                         if (FENLEMEXUtils.CompareValue(diferencaPcc, decimal.Zero, 0.005) != 0)
                         {
@@ -1432,7 +1433,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
                     if (valCsllServicos + valCsllPecas > decimal.Zero)
                     {
-                        diferencaPcc = CalculaValorCsll(totAuxServicos + totBrutoPecas) - (valCsllServicos + valCsllPecas);
+                        diferencaPcc = CalculoCsll(dados.totAuxServicos + dados.totBrutoPecas, ref dados) - (valCsllServicos + valCsllPecas);
 
                         if (FENLEMEXUtils.CompareValue(diferencaPcc, decimal.Zero, 0.005) != 0)
                         {
@@ -1448,7 +1449,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     }
                 }
 
-                response.Totais.TotalPCC = valPccPisCofinsTotal;
+                dados.response.Totais.TotalPCC = valPccPisCofinsTotal;
                 valPccPisCofinsTotal = valPisServicos + valCofinsServicos + valCsllServicos + valPisPecas + valCofinsPecas + valCsllPecas;
             }
 
@@ -1467,35 +1468,35 @@ namespace MelveLin.Application.Oficina.Modulo
 
                 totIssRetido = 0;
                 totBaseIssRetido = 0;
-                totBaseInssRetido = 0;
-                totInssRetido = 0;
+                dados.totBaseInssRetido = 0;
+                dados.totInssRetido = 0;
 
-                if (parametro.CalcularFranquiaDesconto == 'S')
+                if (dados.parametro.CalcularFranquiaDesconto == 'S')
                 {
-                    normTot = totPecasNegociaveis + totServicosNegociaveis + totPccCsll + totPccPisCofinsSt + totIssRetido - totIcmsRetido - vlrTotalFcpPobreza;
+                    normTot = totPecasNegociaveis + totServicosNegociaveis + dados.totPccCsll + dados.totPccPisCofinsSt + totIssRetido - dados.totIcmsRetido - vlrTotalFcpPobreza;
                 }
                 else
                 {
-                    normTot = totGeral + valFranquiaAuxiliar + totPccCsll + totPccPisCofinsSt + totIssRetido - totIcmsRetido - vlrTotalFcpPobreza;
+                    normTot = dados.totGeral + valFranquiaAuxiliar + dados.totPccCsll + dados.totPccPisCofinsSt + totIssRetido - dados.totIcmsRetido - vlrTotalFcpPobreza;
                 }
 
-                if (((ordemServico.ValFranquiaServicos ?? 0) != 0 || (ordemServico.ValFranquiaPecas ?? 0) != 0)
+                if (((dados.ordemServico.ValFranquiaServicos ?? 0) != 0 || (dados.ordemServico.ValFranquiaPecas ?? 0) != 0)
                     && request.PerFranquiaPecas == null
                     && request.PerFranquiaServicos == null)
                 {
                     // When the order already stores deductible amounts and the request brings no
                     // split, the stored amounts are echoed back with TipoRateio 1. The rates below
                     // still use the proportional branch for this call.
-                    response.Totais.TipoRateio = 1;
-                    response.Totais.PerFranquiaServicos = ordemServico.ValFranquiaServicos ?? 0;
-                    response.Totais.PerFranquiaPecas = ordemServico.ValFranquiaPecas ?? 0;
+                    dados.response.Totais.TipoRateio = 1;
+                    dados.response.Totais.PerFranquiaServicos = dados.ordemServico.ValFranquiaServicos ?? 0;
+                    dados.response.Totais.PerFranquiaPecas = dados.ordemServico.ValFranquiaPecas ?? 0;
                 }
 
                 if (request.PerFranquiaPecas != null || request.PerFranquiaServicos != null)
                 {
                     if ((request.TipoRateio ?? 0) == 0)
                     {
-                        if (parametro.CalcularFranquiaDesconto == 'S')
+                        if (dados.parametro.CalcularFranquiaDesconto == 'S')
                         {
                             if (totPecasNegociaveis > decimal.Zero)
                             {
@@ -1513,9 +1514,9 @@ namespace MelveLin.Application.Oficina.Modulo
                         }
                         else
                         {
-                            if (totBrutoPecas > decimal.Zero)
+                            if (dados.totBrutoPecas > decimal.Zero)
                             {
-                                rateioProporcional = valFranquiaAuxiliar * (request.PerFranquiaPecas ?? 0) / 100 / totBrutoPecas;
+                                rateioProporcional = valFranquiaAuxiliar * (request.PerFranquiaPecas ?? 0) / 100 / dados.totBrutoPecas;
                             }
 
                             if (totServicosBruto > decimal.Zero)
@@ -1526,7 +1527,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     }
                     else
                     {
-                        if (parametro.CalcularFranquiaDesconto == 'S')
+                        if (dados.parametro.CalcularFranquiaDesconto == 'S')
                         {
                             if (totPecasNegociaveis > decimal.Zero)
                             {
@@ -1543,9 +1544,9 @@ namespace MelveLin.Application.Oficina.Modulo
                         }
                         else
                         {
-                            if (totBrutoPecas > decimal.Zero)
+                            if (dados.totBrutoPecas > decimal.Zero)
                             {
-                                rateioProporcional = (request.PerFranquiaPecas ?? 0) / totBrutoPecas;
+                                rateioProporcional = (request.PerFranquiaPecas ?? 0) / dados.totBrutoPecas;
                             }
 
                             if (totServicosBruto > decimal.Zero)
@@ -1557,7 +1558,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 }
                 else
                 {
-                    if (parametro.CalcularFranquiaDesconto == 'S')
+                    if (dados.parametro.CalcularFranquiaDesconto == 'S')
                     {
                         if (totPecasNegociaveis > decimal.Zero)
                         {
@@ -1576,9 +1577,9 @@ namespace MelveLin.Application.Oficina.Modulo
                     }
                     else
                     {
-                        if (totBrutoPecas > decimal.Zero)
+                        if (dados.totBrutoPecas > decimal.Zero)
                         {
-                            rateioProporcional = valFranquiaAuxiliar * (decimal)((double)(totBrutoPecas * 100 / normTot)).RoundToFENLEMEX(-2) / 100 / totBrutoPecas;
+                            rateioProporcional = valFranquiaAuxiliar * (decimal)((double)(dados.totBrutoPecas * 100 / normTot)).RoundToFENLEMEX(-2) / 100 / dados.totBrutoPecas;
                         }
 
                         if (totServicosBruto > decimal.Zero)
@@ -1591,10 +1592,10 @@ namespace MelveLin.Application.Oficina.Modulo
                 // The deductible is spread per item by the rate of its own type, parts or
                 // services. Each share is rounded to cents, and the largest ValTotal item is
                 // remembered to absorb the rounding difference later.
-                foreach (var itemTerceiro2 in response.Itens)
+                foreach (var itemTerceiro2 in dados.response.Itens)
                 {
                     /* Caso garRecall seja "S" não aplicar franquia !! */
-                    if (parametro.UtilizaGarRecall != 'S'
+                    if (dados.parametro.UtilizaGarRecall != 'S'
                         || garRecallAtivo || itemTerceiro2.GarRecallLANRERIA != "S")
                     {
                         bool aplicaPercFranquia = true;
@@ -1602,7 +1603,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         // With CalcularFranquiaDesconto, items that do not accept a discount ("N"
                         // or "A") receive no deductible. This matches normTot being built only
                         // from negotiable totals.
-                        if (parametro.CalcularFranquiaDesconto == 'S')
+                        if (dados.parametro.CalcularFranquiaDesconto == 'S')
                         {
                             if (itemTerceiro2.AcrescimoDesconto == "N"
                                 || itemTerceiro2.AcrescimoDesconto == "A")
@@ -1665,7 +1666,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     // Lancamento is compared as decimal because nroLancamentoFranquia is declared
                     // decimal. If no item received a share, it stays 0, nothing matches and no
                     // adjustment happens.
-                    var auxFranquiaRateioNroLanc = response.Itens.Where(x => (decimal)x.Lancamento == nroLancamentoFranquia).FirstOrDefault();
+                    var auxFranquiaRateioNroLanc = dados.response.Itens.Where(x => (decimal)x.Lancamento == nroLancamentoFranquia).FirstOrDefault();
 
                     if (auxFranquiaRateioNroLanc != null)
                     {
@@ -1687,7 +1688,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // After the deductible is spread, ICMS ST is recalculated for parts only, always
                 // with IndTot 1. totGeral and the ST totals swap the earlier per-item values for
                 // the new ones, which keeps the running totals consistent.
-                foreach (var itemTerceiro2 in response.Itens)
+                foreach (var itemTerceiro2 in dados.response.Itens)
                 {
 
                     if ("S" != itemTerceiro2.Tipo)
@@ -1716,12 +1717,12 @@ namespace MelveLin.Application.Oficina.Modulo
                         }
 
                         var valorIcmsRetido = FuncoesGerais.CalculaIcmsRetido(
-                        request.Empresa, request.Revenda, uf, itemTerceiro2.Codigo, ordemServico.Contato,
+                        request.Empresa, request.Revenda, uf, itemTerceiro2.Codigo, dados.ordemServico.Contato,
                         (double)itemTerceiro2.Qtde, (double)itemTerceiro2.ValDesconto, (double)itemTerceiro2.ValUnitario,
                         (double)(itemTerceiro2.ValFrete ?? 0), (double)(itemTerceiro2.ValSeguro ?? 0),
                         (double)(itemTerceiro2.ValEmbalagem ?? 0), (double)(itemTerceiro2.ValEncargosFinanceiros ?? 0),
                         (double)(itemTerceiro2.ValIPI ?? 0), transacaoOS, nroClienteIcmsRetido,
-                        consultaClienteEmissaoNf.SomaIpiBaseIcmsCalcSt.ToString(),
+                        dados.consultaClienteEmissaoNf.SomaIpiBaseIcmsCalcSt.ToString(),
                         codIndPresenca ?? 0, tributacaoItem, 1
                        );
 
@@ -1730,8 +1731,8 @@ namespace MelveLin.Application.Oficina.Modulo
                             // Both the earlier item ST and the earlier FCP ST are taken out before
                             // the new values are added. Dropping either subtraction would count
                             // that tax twice in the invoice total.
-                            totGeral = totGeral - (itemTerceiro2.ValICMSRetido ?? 0) - (itemTerceiro2.ValFCPST ?? 0) + (decimal)valorIcmsRetido.ValorIcmsRetido + (decimal)valorIcmsRetido.VlrFcpSt;
-                            totIcmsRetido = totIcmsRetido - (itemTerceiro2.ValICMSRetido ?? 0) + (decimal)valorIcmsRetido.ValorIcmsRetido;
+                            dados.totGeral = dados.totGeral - (itemTerceiro2.ValICMSRetido ?? 0) - (itemTerceiro2.ValFCPST ?? 0) + (decimal)valorIcmsRetido.ValorIcmsRetido + (decimal)valorIcmsRetido.VlrFcpSt;
+                            dados.totIcmsRetido = dados.totIcmsRetido - (itemTerceiro2.ValICMSRetido ?? 0) + (decimal)valorIcmsRetido.ValorIcmsRetido;
                             totBaseIcmsRetido = totBaseIcmsRetido - (itemTerceiro2.BaseICMSRetido ?? 0) + (decimal)valorIcmsRetido.BaseIcmsRetido;
                             totFcpSt = totFcpSt - (itemTerceiro2.ValFCPST ?? 0) + (decimal)valorIcmsRetido.VlrFcpSt;
                             totBcFcpSt = totBcFcpSt - (itemTerceiro2.ValBCFCP ?? 0) + (decimal)valorIcmsRetido.BaseFcpSt;
@@ -1774,7 +1775,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
                 if (isentarInss == 'S' || request.CalculaIssqnRetidoFm == 'S')
                 {
-                    foreach (var itemTerceiro in response.Itens)
+                    foreach (var itemTerceiro in dados.response.Itens)
                     {
                         if (itemTerceiro.Tipo == "S")
                         {
@@ -1845,16 +1846,16 @@ namespace MelveLin.Application.Oficina.Modulo
 
                 decimal baseInssItem = 0;
 
-                if (consultaClienteEmissaoNf.ReterInss == 'S'
+                if (dados.consultaClienteEmissaoNf.ReterInss == 'S'
                     || request.CalculaInssFm.GetValueOrDefault('N') == 'S')
                 {
                     if (reterInss == 'S')
                     {
-                        foreach (var itemTerceiro in response.Itens)
+                        foreach (var itemTerceiro in dados.response.Itens)
                         {
                             if (itemTerceiro.Tipo == "S")
                             {
-                                if (consultaClienteEmissaoNf.ReterInss == 'S')
+                                if (dados.consultaClienteEmissaoNf.ReterInss == 'S')
                                 {
                                     if (marca == "GM" && (itemTerceiro.TipoServicoOS == "G" || itemTerceiro.TipoServicoOS == "R"))
                                     {
@@ -1871,19 +1872,19 @@ namespace MelveLin.Application.Oficina.Modulo
                                     // A base percentage applies only strictly between 0 and 100.
                                     // Any value outside that range leaves the full service value
                                     // as the INSS base.
-                                    if (pctBaseInssFm > decimal.Zero
-                                        && pctBaseInssFm < 100)
+                                    if (dados.pctBaseInssFm > decimal.Zero
+                                        && dados.pctBaseInssFm < 100)
                                     {
-                                        baseInssItem = (decimal)((double)(baseInssItem * (pctBaseInssFm / 100))).RoundToFENLEMEX(-2);
+                                        baseInssItem = (decimal)((double)(baseInssItem * (dados.pctBaseInssFm / 100))).RoundToFENLEMEX(-2);
                                     }
 
-                                    baseInssfm = baseInssfm + baseInssItem;
+                                    dados.baseInssfm = dados.baseInssfm + baseInssItem;
                                     itemTerceiro.BaseINSS = baseInssItem;
-                                    itemTerceiro.ValINSSRetido = (decimal)((double)(baseInssItem * ((decimal)(infoRevenda.PctInss ?? 0) / 100))).RoundToFENLEMEX(-2);
+                                    itemTerceiro.ValINSSRetido = (decimal)((double)(baseInssItem * ((decimal)(dados.infoRevenda.PctInss ?? 0) / 100))).RoundToFENLEMEX(-2);
 
-                                    totBaseInssRetido = totBaseInssRetido + (itemTerceiro.BaseINSS ?? 0);
+                                    dados.totBaseInssRetido = dados.totBaseInssRetido + (itemTerceiro.BaseINSS ?? 0);
 
-                                    totInssRetido = totInssRetido + itemTerceiro.ValINSSRetido;
+                                    dados.totInssRetido = dados.totInssRetido + itemTerceiro.ValINSSRetido;
                                 }
                             }
                         }
@@ -1892,45 +1893,45 @@ namespace MelveLin.Application.Oficina.Modulo
             }
 
             // PCC is computed on a cash basis by order, or on accrual for the chosen PCC customer.
-            if (infoRevenda.PccRegimeCaixa == 'S')
+            if (dados.infoRevenda.PccRegimeCaixa == 'S')
             {
-                CalcPccRegimeCaixa(request.NroOS, request.TipoServicoOS);
+                ConsultaImposto(request.NroOS, request.TipoServicoOS, ref dados);
             }
             else
             {
-                CalcPcc(nroClientePcc);
+                CalcularBasePcc(nroClientePcc, ref dados);
             }
 
-            if ((infoRevenda.PctCsll ?? 0) > 0)
+            if ((dados.infoRevenda.PctCsll ?? 0) > 0)
             {
                 // PCC reduces the total only for legal-person customers, and not for internal
                 // orders unless the service was done outside the revenue.
                 if (fisJurClientePcc == 'J'
-                    && (request.TipoServicoOS != 'I' || servicoFeitoForaRevenda == 'S'))
+                    && (request.TipoServicoOS != 'I' || dados.servicoFeitoForaRevenda == 'S'))
                 {
                     if (request.TipoServicoOS == 'F')
                     {
                         valPccPisCofinsTotal = valPisServicos + valCofinsServicos + valCsllServicos + valPisPecas + valCofinsPecas + valCsllPecas;
-                        totPccCsll = valCsllServicos + valCsllPecas;
-                        totPccPisCofinsSt = valPisServicos + valPisPecas + valCofinsServicos + valCofinsPecas;
+                        dados.totPccCsll = valCsllServicos + valCsllPecas;
+                        dados.totPccPisCofinsSt = valPisServicos + valPisPecas + valCofinsServicos + valCofinsPecas;
                     }
 
-                    if (totPccCsll + totPccPisCofinsSt > decimal.Zero)
+                    if (dados.totPccCsll + dados.totPccPisCofinsSt > decimal.Zero)
                     {
-                        totGeral = totGeral - (decimal)((double)(totPccCsll + totPccPisCofinsSt)).RoundToFENLEMEX(-2);
+                        dados.totGeral = dados.totGeral - (decimal)((double)(dados.totPccCsll + dados.totPccPisCofinsSt)).RoundToFENLEMEX(-2);
                     }
                 }
             }
 
             // If the total ISS retained is below the revenue minimum, it is not retained, and
             // every service line is cleared.
-            if ((infoRevenda.IssqnMinimoRetencao ?? 0) > decimal.Zero)
+            if ((dados.infoRevenda.IssqnMinimoRetencao ?? 0) > decimal.Zero)
             {
-                if (totIssRetido < (infoRevenda.IssqnMinimoRetencao ?? 0))
+                if (totIssRetido < (dados.infoRevenda.IssqnMinimoRetencao ?? 0))
                 {
                     totIssRetido = decimal.Zero;
 
-                    foreach (var itemTerceiro in response.Itens)
+                    foreach (var itemTerceiro in dados.response.Itens)
                     {
                         if (itemTerceiro.Tipo == "S")
                         {
@@ -1944,18 +1945,18 @@ namespace MelveLin.Application.Oficina.Modulo
             // IRRF below the customer's minimum is dropped for every item.
             if (valDescIrrfTotal > decimal.Zero)
             {
-                if (valDescIrrfTotal < (consultaClienteEmissaoNf.ValMinimoReterIrrfCli ?? 0))
+                if (valDescIrrfTotal < (dados.consultaClienteEmissaoNf.ValMinimoReterIrrfCli ?? 0))
                 {
                     valDescIrrfTotal = decimal.Zero;
 
-                    foreach (var itemTerceiro in response.Itens)
+                    foreach (var itemTerceiro in dados.response.Itens)
                     {
                         itemTerceiro.ValDescontoIRRF = decimal.Zero;
                     }
                 }
             }
 
-            totGeral = totGeral - valRetencaoPisCofinsTotal;
+            dados.totGeral = dados.totGeral - valRetencaoPisCofinsTotal;
 
             // The deductible split per parts and services is written to the order during this
             // calculation.
@@ -1964,12 +1965,12 @@ namespace MelveLin.Application.Oficina.Modulo
 
             if (totIssRetido > decimal.Zero)
             {
-                totGeral = totGeral - (decimal)((double)totIssRetido).RoundToFENLEMEX(-2);
+                dados.totGeral = dados.totGeral - (decimal)((double)totIssRetido).RoundToFENLEMEX(-2);
             }
 
-            if (totInssRetido > decimal.Zero)
+            if (dados.totInssRetido > decimal.Zero)
             {
-                totGeral = totGeral - totInssRetido;
+                dados.totGeral = dados.totGeral - dados.totInssRetido;
             }
 
             if (valIcmsComoDescontoTotal > decimal.Zero)
@@ -1978,66 +1979,66 @@ namespace MelveLin.Application.Oficina.Modulo
                 // it is always reported in the totals.
                 if (request.DescontarValorIcmsDesoneradoNota == 'S')
                 {
-                    totGeral = totGeral - valIcmsComoDescontoTotal;
+                    dados.totGeral = dados.totGeral - valIcmsComoDescontoTotal;
                 }
             }
 
-            totGeral = totGeral - valDescIrrfTotal;
+            dados.totGeral = dados.totGeral - valDescIrrfTotal;
 
-            response.Totais.HintIssRetido = "Valor do ISSQN Retido";
-            response.Totais.TextIssRetido = "ISS Retido (-)";
-            valorIssRetido = decimal.Zero;
+            dados.response.Totais.HintIssRetido = "Valor do ISSQN Retido";
+            dados.response.Totais.TextIssRetido = "ISS Retido (-)";
+            dados.valorIssRetido = decimal.Zero;
 
             // With IRRF or ISS retained, the ISS total is filled by
-            // buscaIssRetidoFranquiaNotaFiscal. Otherwise zero is reported.
+            // MontaIssRetido. Otherwise zero is reported.
             if (valDescIrrfTotal > decimal.Zero || totIssRetido > decimal.Zero)
             {
-                buscaIssRetidoFranquiaNotaFiscal(valDescIrrfTotal, totIssRetido);
+                MontaIssRetido(valDescIrrfTotal, totIssRetido, ref dados);
             }
             else
             {
-                response.Totais.ISSRetido = valorIssRetido;
+                dados.response.Totais.ISSRetido = dados.valorIssRetido;
             }
 
-            valPccPisCofinsTotal = totPccCsll + totPccPisCofinsSt;
+            valPccPisCofinsTotal = dados.totPccCsll + dados.totPccPisCofinsSt;
 
-            response.Totais.TotalAdicional = valorAdicional;
-            response.Totais.TotalFranquia = valFranquiaAuxiliar;
-            response.Totais.TotalPCC = valPccPisCofinsTotal;
-            response.Totais.TotalICMSComoDesconto = valIcmsComoDescontoTotal;
-            response.Totais.TotalINSSRetido = totInssRetido;
-            response.Totais.TotalRetencaoPisCofins = valRetencaoPisCofinsTotal;
-            response.Totais.TotalIPI = totalIpi;
-            response.Totais.TotalICMSRetido = totIcmsRetido;
-            response.Totais.TotalFundoCombateProbrezaST = vlrTotalFcpPobreza;
-            response.Totais.TotalGeral = totGeral;
-            response.Totais.PermiteDescServicos = totServicosPermiteDesc;
-            response.Totais.PermiteDescPecas = totFranquiaPecas;
-            response.Totais.TotalServicos = totServicos;
-            response.Totais.TotalPecas = totGeralPecas;
+            dados.response.Totais.TotalAdicional = valorAdicional;
+            dados.response.Totais.TotalFranquia = valFranquiaAuxiliar;
+            dados.response.Totais.TotalPCC = valPccPisCofinsTotal;
+            dados.response.Totais.TotalICMSComoDesconto = valIcmsComoDescontoTotal;
+            dados.response.Totais.TotalINSSRetido = dados.totInssRetido;
+            dados.response.Totais.TotalRetencaoPisCofins = valRetencaoPisCofinsTotal;
+            dados.response.Totais.TotalIPI = totalIpi;
+            dados.response.Totais.TotalICMSRetido = dados.totIcmsRetido;
+            dados.response.Totais.TotalFundoCombateProbrezaST = vlrTotalFcpPobreza;
+            dados.response.Totais.TotalGeral = dados.totGeral;
+            dados.response.Totais.PermiteDescServicos = totServicosPermiteDesc;
+            dados.response.Totais.PermiteDescPecas = totFranquiaPecas;
+            dados.response.Totais.TotalServicos = totServicos;
+            dados.response.Totais.TotalPecas = totGeralPecas;
 
             bool permiteDesconto = false;
 
             // permiteDesconto is true when negotiation is off for the order type, and always for
             // RENNOTIA warranty. In that case no payment conditions are loaded.
             if (request.TipoServicoOS == 'I'
-                && parametro.PermiteNegociarInt == 'N')
+                && dados.parametro.PermiteNegociarInt == 'N')
             {
                 permiteDesconto = true;
             }
             else if (request.TipoServicoOS == 'E'
-                && parametro.PermiteNegociarExt == 'N')
+                && dados.parametro.PermiteNegociarExt == 'N')
             {
                 permiteDesconto = true;
             }
             else if (request.TipoServicoOS == 'R'
-                && parametro.PermiteNegociarRev == 'N')
+                && dados.parametro.PermiteNegociarRev == 'N')
             {
                 permiteDesconto = true;
             }
             else if (request.TipoServicoOS == 'G')
             {
-                if (parametro.PermiteNegociarGar == 'N'
+                if (dados.parametro.PermiteNegociarGar == 'N'
                     || FENLEMEXMarcas.VerificaMarca(marca, "RENNOTIA"))
                 {
                     permiteDesconto = true;
@@ -2046,7 +2047,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
             if (!permiteDesconto)
             {
-                if (ordemServico.CondicaoPagDiferente != 'S')
+                if (dados.ordemServico.CondicaoPagDiferente != 'S')
                 {
                     List<OfiFormaPagamentoOsComDescricaoModel> pagamentoOSForaAtendimento =
                         ofiFormaPagamentoOsModulo.ObterFormaPagamentoPorOrigem(request.Empresa, request.Revenda, request.NroOS, request.TipoServicoOS, 'G');
@@ -2059,7 +2060,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         int tipoFatura = request.TipoServicoOS == 'F' ? 2 : 1;
 
                         List<OfiFormaPagamentoComDescricaoModel> formaPagamentosAoAtendimento = ofiFormaPagamentoModulo.ObterFormaPagamentoAtendimento(
-                            request.Empresa, request.Revenda, ordemServico.Contato, tipoFatura);
+                            request.Empresa, request.Revenda, dados.ordemServico.Contato, tipoFatura);
 
                         if (!formaPagamentosAoAtendimento.IsNullOrEmpty())
                         {
@@ -2073,7 +2074,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                     Valor = itemPagamento.Valor
                                 };
 
-                                response.CondicaoPagamento.Add(auxCondicaoPagamento);
+                                dados.response.CondicaoPagamento.Add(auxCondicaoPagamento);
                             }
                         }
                     }
@@ -2089,13 +2090,13 @@ namespace MelveLin.Application.Oficina.Modulo
                                 Valor = itemPagamento.Valor
                             };
 
-                            response.CondicaoPagamento.Add(auxCondicaoPagamento);
+                            dados.response.CondicaoPagamento.Add(auxCondicaoPagamento);
                         }
                     }
                 }
             }
 
-            return response;
+            return dados.response;
         }
     }
 }

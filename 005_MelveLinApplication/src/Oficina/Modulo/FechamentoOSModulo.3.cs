@@ -244,7 +244,7 @@ namespace MelveLin.Application.Oficina.Modulo
         /// </summary>
         public double CalcularRentabilidade(ObterRetabilidadeModel request)
         {
-            OfiOrdemServicoSimplificadoModel ordemServico = ofiOrdemServicoModulo.ObterOrdemServicoSimplificado(request.Empresa, request.Revenda, request.NroOs);
+            var ordemServico = ofiOrdemServicoModulo.ObterOrdemServicoSimplificado(request.Empresa, request.Revenda, request.NroOs);
 
             if (ordemServico == null)
             {

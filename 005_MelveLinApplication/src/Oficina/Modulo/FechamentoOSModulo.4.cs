@@ -346,7 +346,7 @@ namespace MelveLin.Application.Oficina.Modulo
             }
             // The promotion check only runs when user, revenue and item are all given. The
             // existing calls here pass none of them, so for those calls this block never blocks.
-            if (usuario.HasValue && revenda.HasValue && itemEstoque.HasValue && descontoPermitido && !funcoesGerais.PermissaoFuncao(usuario.Value, (int)Funcao.NEGOCIAR_ITEM_PROMOCAO) //tem que conferir permissao pq na W o campo de promocao nao fica habilitdo para usuario sem permissao, o dmsx nao tem essa limitacao
+            if (usuario.HasValue && revenda.HasValue && itemEstoque.HasValue && descontoPermitido && !funcoesGerais.PermissaoFuncao(usuario.Value, (int)DTO.Enums.Funcao.NEGOCIAR_ITEM_PROMOCAO) //tem que conferir permissao pq na W o campo de promocao nao fica habilitdo para usuario sem permissao, o dmsx nao tem essa limitacao
                 && pecItemPromocaoModulo.ItemEmPromocao(empresa, revenda.Value, itemEstoque.Value))
             {
                 descontoPermitido = false;
@@ -368,7 +368,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 }
                 // Items on promotion are left out of the discount base unless the user has the
                 // right to negotiate promotion items.
-                if (!funcoesGerais.PermissaoFuncao(usuario, (int)Funcao.NEGOCIAR_ITEM_PROMOCAO)
+                if (!funcoesGerais.PermissaoFuncao(usuario, (int)DTO.Enums.Funcao.NEGOCIAR_ITEM_PROMOCAO)
                     && pecItemPromocaoModulo.ItemEmPromocao(empresa, revenda, grupo.ItemEstoque))
                 {
                     atualizaPecaOSItem = false;
@@ -551,15 +551,15 @@ namespace MelveLin.Application.Oficina.Modulo
             {
                 // The shared list is split by function, so each request only carries its own kind
                 // of item.
-                List<ItemParaAprovacaoModel> itensParaSolicitarAprovacaoPecas = itensParaSolicitarAprovacao.Where(x => x.Funcao == (int)Funcao.NEGOCIAR_ITEM).ToList();
-                List<ItemParaAprovacaoModel> itensParaSolicitarAprovacaoServicos = itensParaSolicitarAprovacao.Where(x => x.Funcao == (int)Funcao.NEGOCIAR_SERVICO).ToList();
+                List<ItemParaAprovacaoModel> itensParaSolicitarAprovacaoPecas = itensParaSolicitarAprovacao.Where(x => x.Funcao == (int)DTO.Enums.Funcao.NEGOCIAR_ITEM).ToList();
+                List<ItemParaAprovacaoModel> itensParaSolicitarAprovacaoServicos = itensParaSolicitarAprovacao.Where(x => x.Funcao == (int)DTO.Enums.Funcao.NEGOCIAR_SERVICO).ToList();
                 if (!liberaServicos)
                 {
-                    SolicitarAprovacao(itensParaSolicitarAprovacaoServicos, (int)Funcao.NEGOCIAR_SERVICO, request.UsuarioAprovador);
+                    SolicitarAprovacao(itensParaSolicitarAprovacaoServicos, (int)DTO.Enums.Funcao.NEGOCIAR_SERVICO, request.UsuarioAprovador);
                 }
                 if (!liberaPecas)
                 {
-                    SolicitarAprovacao(itensParaSolicitarAprovacaoPecas, (int)Funcao.NEGOCIAR_ITEM, request.UsuarioAprovador);
+                    SolicitarAprovacao(itensParaSolicitarAprovacaoPecas, (int)DTO.Enums.Funcao.NEGOCIAR_ITEM, request.UsuarioAprovador);
                 }
             }
             // The lines are only saved when both parts and services are within the user's rights.

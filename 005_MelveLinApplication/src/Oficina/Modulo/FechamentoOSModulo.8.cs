@@ -24,18 +24,18 @@ namespace MelveLin.Application.Oficina.Modulo
         {
             if (CNPMarcas.VerificaMarca(marca, "VW"))
             { 
-             throw new BeltaroException($"Não é possível realizar a emissão de NF Livre de Débito com a condição de pagamento selecionada. \nVerifique o cadastro da contição de pagamento [{devItemTerceiroCondicao}]!", status: 412);
+             throw new BeltaroException($"Não é possível realizar a emissão de NF Livre de Débito com a condição de pagamento selecionada. \nVerifique o cadastro da contição de pagamento [{devItemTerceiroCondicao}]!", statusCode: 412);
             }
 
             if (CNPMarcas.VerificaMarca(marca, "RALRETOR") || CNPMarcas.VerificaMarca(marca, "CHRY") || CNPMarcas.VerificaMarca(marca, "JEEP"))
             {
-                throw new BeltaroException("Não é possível realizar a emissão de Devolução de Itens de Terceiros com a condição de pagamento selecionada.", status: 412);
+                throw new BeltaroException("Não é possível realizar a emissão de Devolução de Itens de Terceiros com a condição de pagamento selecionada.", statusCode: 412);
             }
             if (CNPMarcas.VerificaMarca(marca, "NISS"))
             {
-                throw new BeltaroException("Não é possível realizar a emissão de Nota Fiscal de Remessa Garantia Drabetix de Itens de Terceiros com a condição de pagamento selecionada.", status: 412);
+                throw new BeltaroException("Não é possível realizar a emissão de Nota Fiscal de Remessa Garantia Drabetix de Itens de Terceiros com a condição de pagamento selecionada.", statusCode: 412);
             }
-            throw new BeltaroException("Não é possível realizar a emissão de Nota Fiscai de Garantia Recall com a condição de pagamento selecionada.", status: 412);
+            throw new BeltaroException("Não é possível realizar a emissão de Nota Fiscai de Garantia Recall com a condição de pagamento selecionada.", statusCode: 412);
         }
 
         private void ValidacaoNumeroNotaFiscalFrenteCaixa(MontaNfDescLivreDevolucaoItensTerceirosOsRequest request, long contato, IDbTransaction transaction = null)
@@ -71,7 +71,7 @@ namespace MelveLin.Application.Oficina.Modulo
             // One payment record and one operation-condition record are written per auxiliary
             // payment condition, each with the full note total and the same percentage; with no
             // conditions nothing is written.
-            foreach (var condicao in request.FormaPagtosAuxiliares.Select(item => item.Condicao))
+            foreach (var condicao in request.FormaPagtosAuxiliares.Select(item => item.Condicao.ToInt()))
             {
                 var percentual = request.PerAmort;
                 var valor = request.TotalNota;
@@ -169,7 +169,7 @@ namespace MelveLin.Application.Oficina.Modulo
             if (formaPagtoOs == null)
             {
                 // Thrown with an empty message; callers see only the 412 status.
-                throw new BeltaroException(string.Empty, status: 412);
+                throw new BeltaroException(string.Empty, statusCode: 412);
             }
             return true;
         }
@@ -202,7 +202,7 @@ namespace MelveLin.Application.Oficina.Modulo
 		/// </summary>
 		/// <param name="item"></param>
 		/// <param name="a"></param>
-		private void CalculaInssRetidoItem(ref FechamentoOSItem item, ref FechamentoOSAux a)
+		private void CalculaInssRetidoItem(ref FechamentoOSItem item, ref DadosFechamentoOS a)
 		{
             // Missing request or client flags default to 'N', which counts as "do not retain" in
             // VerificaRetencaoInss.
@@ -294,7 +294,7 @@ namespace MelveLin.Application.Oficina.Modulo
         /// Monta Totais de PIS/COFIS
         /// </summary>
         /// <param name="a"></param>
-        private void MontaTotaisPisCofins(ref FechamentoOSAux a)
+        private void MontaTotaisPisCofins(ref DadosFechamentoOS a)
         {
             // Both totals are reset here, so calling this replaces whatever ConsultaImposto
             // accumulated rather than adding to it.
@@ -322,19 +322,19 @@ namespace MelveLin.Application.Oficina.Modulo
             }
         }
 
-        private decimal CalculoPisSt(decimal vlrServico, ref FechamentoOSAux a)
+        private decimal CalculoPisSt(decimal vlrServico, ref DadosFechamentoOS a)
         {
             // A missing rate gives 0. Example: 1000.00 at 0.65% gives 6.50, rounded to two
             // decimals.
             return (decimal)CNPUtils.RoundToCNP((double)(vlrServico * (decimal)a.infoRevenda.PctPisSt.GetValueOrDefault() / 100), -2);
         }
 
-        private decimal CalculoCofinsSt(decimal vlrServico, ref FechamentoOSAux a)
+        private decimal CalculoCofinsSt(decimal vlrServico, ref DadosFechamentoOS a)
         {
             return (decimal)CNPUtils.RoundToCNP((double)(vlrServico * (decimal)a.infoRevenda.PctCofinsSt.GetValueOrDefault() / 100), -2);
         }
 
-        private decimal CalculoCsll(decimal vlrServico, ref FechamentoOSAux a)
+        private decimal CalculoCsll(decimal vlrServico, ref DadosFechamentoOS a)
         {
             return (decimal)CNPUtils.RoundToCNP((double)(vlrServico * (decimal)a.infoRevenda.PctCsll.GetValueOrDefault() / 100), -2);
         }
@@ -343,7 +343,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
         #region [ MelveLin - Alteração de Fechamento para Faturamento de OS Complementar ]
 
-        private void MontaIssRetido(decimal totalIr, decimal totIssRetido, ref FechamentoOSAux a)
+        private void MontaIssRetido(decimal totalIr, decimal totIssRetido, ref DadosFechamentoOS a)
         {
             // When both are positive, the ISS and IR amounts are added into one deduction line.
             if (totalIr > 0 && totIssRetido > 0)
@@ -379,7 +379,7 @@ namespace MelveLin.Application.Oficina.Modulo
         /// <param name="tipoServicoOs"></param>
         /// <param name="a"></param>
         /// <returns></returns>
-        private decimal ConsultaImposto(int nroOs, char tipoServicoOs, ref FechamentoOSAux a)
+        private decimal ConsultaImposto(int nroOs, char tipoServicoOs, ref DadosFechamentoOS a)
         {
             string strIntervalo = "";
 

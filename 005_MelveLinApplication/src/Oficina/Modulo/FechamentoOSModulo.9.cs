@@ -162,7 +162,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     dados.basePccPisCofinsSt = default(decimal);
                 }
 
-                cwj(ref dados);
+                MontaTotaisPisCofins(ref dados);
                 // If retention exceeds the order total (negative totals count as zero), each base
                 // is set to totGeral or the goods-and-services base divided by the combined
                 // PIS-ST, COFINS-ST and CSLL rate, rounded and reduced by one, and then
@@ -176,7 +176,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     // this division throws.
                     dados.basePccCsll = (dados.totGeral / percentualPcc).RoundToCNPDecimal(-2) - Decimal.One;
                     dados.basePccPisCofinsSt = (dados.basePccPisCofinsStTg / percentualPcc).RoundToCNPDecimal(-2) - Decimal.One;
-                    cwj(ref dados);
+                    MontaTotaisPisCofins(ref dados);
                 }
             }
         }

@@ -88,13 +88,13 @@ namespace MelveLin.Application.Oficina.Modulo
             {
                 if (request.PainelDepartamentoVisible && (!request.Departamento.HasValue || !request.Vendedor.HasValue))
                 {
-                    throw new BeltaroException("Informe o Departamento e o Vendedor para continuar a operação!", null);
+                    throw new BeltaroException("Informe o Departamento e o Vendedor para continuar a operação!");
                 }
             }
 
             if (request.RetornoTabela == null)
             {
-                throw new BeltaroException("Nenhum serviço selecionado", null);
+                throw new BeltaroException("Nenhum serviço selecionado");
             }
 
             // A contact of zero or null skips the duplicate-revision lookup.
@@ -104,14 +104,14 @@ namespace MelveLin.Application.Oficina.Modulo
 
                 if (ofiModeloVeiculoModulo.RetornaTipoRevisaoContato(request.Empresa, request.Revenda, request.Chassi, request.ContatoSelecionado.Value) > 0)
                 {
-                    throw new BeltaroException("Agendamento/Atendimento já possui uma revisão lançada.", null);
+                    throw new BeltaroException("Agendamento/Atendimento já possui uma revisão lançada.");
                 }
             }
 
             // Only a service with status 'P' may be added.
             if (request.RetornoTabela.Status != 'P')
             {
-                throw new BeltaroException("Selecione um serviço pendente para continuar!", null);
+                throw new BeltaroException("Selecione um serviço pendente para continuar!");
             }
 
             return new InclusaoPeriodicoResult
@@ -202,14 +202,14 @@ namespace MelveLin.Application.Oficina.Modulo
                 {
                     throw new BeltaroException(
                                         "Tipo de Serviço padrão para revisões não cadastrado. \n                                        " + Environment.NewLine +
-                                        " \n                                        Acesse Oficina > Cadastros > Tipos de Serviço e marque o padrão para revisões.", null);
+                                        " \n                                        Acesse Oficina > Cadastros > Tipos de Serviço e marque o padrão para revisões.");
                 }
             }
             else
             {
                 throw new BeltaroException(
                               "Serviço periódico não encontrado no cadastro de modelo de veículo. \n                                        " + Environment.NewLine +
-                              " \n                                        Inclusão do serviço não realizada!", null);
+                              " \n                                        Inclusão do serviço não realizada!");
             }
 
             var solicitacaoModel = new OfiSolicitacaoModel()

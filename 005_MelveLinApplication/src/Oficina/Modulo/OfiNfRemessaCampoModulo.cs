@@ -256,7 +256,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                 item.ItemEstoque,
                                 tipoValorizacaoFiltro,
                                 tipoValorizacao,
-                                dbTransaction: transaction)).RoundToCNP();
+                                transaction: transaction)).RoundToCNP();
                             vlrUnit = (vlrUnit * item.Quantidade).RoundToCNP() - item.ValDesconto;
                             valSubstituicao += vlrUnit;
                         }
@@ -286,7 +286,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 foreach (var pecaRomaneio in itensPeca)
                 {
                     var vlrUnit = funcoesOficina.BuscaPrecoPeca(model.Empresa, model.Revenda, pecaRomaneio.ItemEstoque, tipoValorizacaoFiltro,
-                        tipoValorizacao, dbTransaction: transaction);
+                        tipoValorizacao, transaction: transaction);
 
                     // With valuation 'M' and the new-part filter, the looked-up price replaces the
                     // stored OS price and the discount is cleared. This matches

@@ -280,7 +280,7 @@ namespace MelveLin.Application.Oficina.Modulo
             // format string, with codigoAprovacao filling {0}.
             if (!string.IsNullOrWhiteSpace(mensagemAprovacao))
             {
-                throw new BeltaroException(string.Format(mensagemAprovacao, codigoAprovacao), codeException: 412);
+                throw new BeltaroException(string.Format(mensagemAprovacao, codigoAprovacao), statusCode: 412);
             }
 
 
@@ -336,7 +336,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     // A quote with no matching row is treated as a failure with code 500, not as
                     // an empty result.
                     if (orcamentoResult == null)
-                        throw new BeltaroException("Falha ao verificar condicoes de pgto", codeException: 500);
+                        throw new BeltaroException("Falha ao verificar condicoes de pgto", statusCode: 500);
 
                     // Quotes in situation 8 are never checked for a payment condition.
                     if (orcamentoResult.Situacao != 8)
@@ -361,7 +361,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
             if (nrosOrcamentosWithoutCondPgto != "")
             {
-                throw new BeltaroException($"É obrigatório informar condição de pagamento para o(s) orcamento(s) [{nrosOrcamentosWithoutCondPgto}].", codeException: 500);
+                throw new BeltaroException($"É obrigatório informar condição de pagamento para o(s) orcamento(s) [{nrosOrcamentosWithoutCondPgto}].", statusCode: 500);
             }
         }
 
@@ -434,7 +434,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // cleared first, and the error is returned with code 412.
                 if (request.ValDesconto > 0)
                 {
-                    throw new BeltaroException(string.Format("Não é permitido rejeitar itens com desconto do orçamento.\nLogo é necessário limpar os descontos antes de rejeitar os itens para depois dar o desconto.", request.ItemEstoquePublico), codeException: 412);
+                    throw new BeltaroException(string.Format("Não é permitido rejeitar itens com desconto do orçamento.\nLogo é necessário limpar os descontos antes de rejeitar os itens para depois dar o desconto.", request.ItemEstoquePublico), statusCode: 412);
                 }
             }
 

@@ -31,7 +31,7 @@ namespace MelveLin.Application.Oficina.Modulo
 Nos parâmetros de peças, aba < Outros > o parâmetro 
 < Nro de dias para itens Recon > deve estar informado ou
 No cadastro do cliente, aba < Outras Informações > o parâmetro 
-< Nro de dias para itens Recon > deve estar informado.", errorCode: 412);
+< Nro de dias para itens Recon > deve estar informado.", statusCode: 412);
             #endregion
         }
 

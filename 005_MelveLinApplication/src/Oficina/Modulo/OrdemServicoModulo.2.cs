@@ -71,13 +71,13 @@ namespace MelveLin.Application.Oficina.Modulo
 
                         // This call supplies the currently available quantity for the item, which
                         // the movement rules below compare against the request.
-                        var disponivel = movimentaItemModulo.MovimentaItem(ofiPecaSolicitada.Empresa, ofiPecaSolicitada.Revenda, ofiPecaSolicitada.ItemEstoque.Value, AlmoxarifadoQtdEnum.DISPONIVEL.Description(), MovimentaItemOrigemEnum.MSR_OFICINA.Description(), (double)(ofiPecaSolicitada.Quantidade ?? 0), dbTransaction: dbTransaction);
+                        var disponivel = movimentaItemModulo.MovimentaItem(ofiPecaSolicitada.Empresa, ofiPecaSolicitada.Revenda, ofiPecaSolicitada.ItemEstoque.Value, AlmoxarifadoQtdEnum.DISPONIVEL.Description(), MovimentaItemOrigemEnum.MSR_OFICINA.Description(), (double)(ofiPecaSolicitada.Quantidade ?? 0), dataProcessamento: null, transacaoEmUso: dbTransaction);
                         ofiPecaSolicitada = MovimentacaoItem(ofiPecaSolicitada, dbTransaction, ref executaOs, estZero, (decimal)disponivel, origemOs, pecaProvidenciaCompra);
                     }
                 }
                 else
                 {
-                    var disponivel = movimentaItemModulo.MovimentaItem(ofiPecaSolicitada.Empresa, ofiPecaSolicitada.Revenda, ofiPecaSolicitada.ItemEstoque.Value, AlmoxarifadoQtdEnum.DISPONIVEL.Description(), MovimentaItemOrigemEnum.MSR_OFICINA.Description(), (double)(ofiPecaSolicitada.Quantidade ?? 0), dbTransaction: dbTransaction);
+                    var disponivel = movimentaItemModulo.MovimentaItem(ofiPecaSolicitada.Empresa, ofiPecaSolicitada.Revenda, ofiPecaSolicitada.ItemEstoque.Value, AlmoxarifadoQtdEnum.DISPONIVEL.Description(), MovimentaItemOrigemEnum.MSR_OFICINA.Description(), (double)(ofiPecaSolicitada.Quantidade ?? 0), dataProcessamento: null, transacaoEmUso: dbTransaction);
                     // Outside autoshop, a shortfall always throws. There is no pending split on
                     // this path.
                     MovimentacaoItemNormal(ofiPecaSolicitada, dbTransaction, disponivel);
@@ -209,7 +209,7 @@ namespace MelveLin.Application.Oficina.Modulo
             // double because MovimentaItem returns the available quantity as a double.
             if (qtdDisponivelAtual >= (double)((ofiPecaSolicitada.Quantidade ?? 0) - 0.001M))
                 movimentaItemModulo.MovimentaItem(ofiPecaSolicitada.Empresa, ofiPecaSolicitada.Revenda, ofiPecaSolicitada.ItemEstoque.Value,
-                    AlmoxarifadoQtdEnum.ALOCADA.Description(), MovimentaItemOrigemEnum.MSR_OFICINA.Description(), (double)ofiPecaSolicitada.Quantidade.Value, dbTransaction: dbTransaction);
+                    AlmoxarifadoQtdEnum.ALOCADA.Description(), MovimentaItemOrigemEnum.MSR_OFICINA.Description(), (double)ofiPecaSolicitada.Quantidade.Value, dataProcessamento: null, transacaoEmUso: dbTransaction);
             else
                 throw new BeltaroParametrosRequestInvalidos($"Item Estoque [{pecItemEstoqueModulo.ObtemItemEstoquePub(ofiPecaSolicitada.Empresa, ofiPecaSolicitada.ItemEstoque.Value)}] com quantidade solicitada [{ofiPecaSolicitada.Quantidade}] maior que quantidade disponível [{qtdDisponivelAtual}].");
 
@@ -238,7 +238,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 if (disponivel >= (ofiPecaSolicitada.Quantidade ?? 0) - 0.001M)
                 {
                     movimentaItemModulo.MovimentaItem(ofiPecaSolicitada.Empresa, ofiPecaSolicitada.Revenda, ofiPecaSolicitada.ItemEstoque.Value,
-                        AlmoxarifadoQtdEnum.ORCADA.Description(), MovimentaItemOrigemEnum.MSR_OFICINA.Description(), (double)ofiPecaSolicitada.Quantidade.Value, dbTransaction: dbTransaction);
+                        AlmoxarifadoQtdEnum.ORCADA.Description(), MovimentaItemOrigemEnum.MSR_OFICINA.Description(), (double)ofiPecaSolicitada.Quantidade.Value, dataProcessamento: null, transacaoEmUso: dbTransaction);
                     // A request that was already pending adds this quantity to what it had
                     // reserved before the status is overwritten.
                     if (ofiPecaSolicitada.Situacao.GetValueOrDefault() == (int)SituacaoSolicitacaoOficina.PENDENTE)
@@ -407,7 +407,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
 
                 movimentaItemModulo.MovimentaItem(ofiPecaSolicitada.Empresa, ofiPecaSolicitada.Revenda, ofiPecaSolicitada.ItemEstoque.Value,
-                                                  AlmoxarifadoQtdEnum.ORCADA.Description(), MovimentaItemOrigemEnum.MSR_OFICINA.Description(), (double)disponivel, dbTransaction: dbTransaction);
+                                                  AlmoxarifadoQtdEnum.ORCADA.Description(), MovimentaItemOrigemEnum.MSR_OFICINA.Description(), (double)disponivel, dataProcessamento: null, transacaoEmUso: dbTransaction);
 
 
                 // qtdPendente is the part of the original request that the current stock cannot

@@ -256,7 +256,7 @@ public partial class OrdemServicoModulo : IOrdemServicoModulo
             ordemDeServicoComSolicitacao.ServicoExterno <= 1 &&
             ordemDeServicoComSolicitacao.ServicoGarantia <= 1 &&
             ordemDeServicoComSolicitacao.ServicoRevisao <= 1) ||
-            (CNPComponentes.CNPMarcas.VerificaMarca(marcaRevenda, "SCA") &&
+            (Utils.CNPComponentes.CNPMarcas.VerificaMarca(marcaRevenda, "SCA") &&
             (ordemDeServicoComSolicitacao.ServicoPmsScania == 8 ||
              ordemDeServicoComSolicitacao.ServicoPmsScania == 9)))
         {
@@ -264,7 +264,7 @@ public partial class OrdemServicoModulo : IOrdemServicoModulo
         }
 
         // For Scania, an order with RR blocks deletion only while the PMS flag is 7.
-        if (CNPComponentes.CNPMarcas.VerificaMarca(marcaRevenda, "SCA") &&
+        if (Utils.CNPComponentes.CNPMarcas.VerificaMarca(marcaRevenda, "SCA") &&
             scaDadosGarantiaModulo.PossuiRR(request.Empresa, request.Revenda, request.NroOS) &&
             ordemDeServicoComSolicitacao.ServicoPmsScania == 7)
         {

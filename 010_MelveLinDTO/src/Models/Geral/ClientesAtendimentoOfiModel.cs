@@ -6,7 +6,7 @@ namespace MelveLin.DTO.Models.Geral
         public int? ClienteSeguradora { get; set; }
         public int? ClienteEmissaoNFPecas { get; set; }
         public int? ClienteEmissaoNFServicos { get; set; }
-        public string ClienteFaturamentoPecas { get; set; }
+        public int? ClienteFaturamentoPecas { get; set; }
         public int? ClienteFaturamentoServicos { get; set; }
     }
 }

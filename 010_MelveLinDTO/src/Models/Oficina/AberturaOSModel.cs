@@ -23,7 +23,7 @@ namespace MelveLin.DTO.Models.Oficina
         public DateTime? HoraConclusao { get; set; }
         public DateTime? DataEmissao { get; set; }
         public string CategoriaOSGar { get; set; }
-        public int? CodigoAgenda { get; set; }
+        public long? CodigoAgenda { get; set; }
         public DateTime? HoraEmissao { get; set; }
         public string Modelo { get; set; }
         public string NroPrisma { get; set; }
@@ -66,7 +66,7 @@ namespace MelveLin.DTO.Models.Oficina
         public int LevaPecaSub { get; set; }
         public string MotivoServico { get; set; }
         public string RetrabalhoTipoServico { get; set; }
-        public List<string> AcessoriosVeiculoOs { get; set; }
+        public List<AcessoriosVeiculosModel> AcessoriosVeiculoOs { get; set; }
         public string PerguntaXentry { get; set; }
         public string TipoTransacaoExterna { get; set; }
         public string TipoTransacaoInterna { get; set; }

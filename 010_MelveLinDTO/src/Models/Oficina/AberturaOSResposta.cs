@@ -3,13 +3,13 @@ namespace MelveLin.DTO.Models.Oficina
     public class AberturaOSResposta
     {
         public string MensagemCliente { get; set; }
-        public int NroOS { get; set; }
-        public int NroOSExt { get; set; }
+        public string NroOS { get; set; }
+        public string NroOSExt { get; set; }
         public bool TelaCheckListVeiculo { get; set; }
-        public string CheckListVeiculoCodContato { get; set; }
-        public int NroOSGar { get; set; }
-        public int NroOSInt { get; set; }
-        public int NroOSRev { get; set; }
-        public int NrosOSGar { get; set; }
+        public long CheckListVeiculoCodContato { get; set; }
+        public string NroOSGar { get; set; }
+        public string NroOSInt { get; set; }
+        public string NroOSRev { get; set; }
+        public List<string> NrosOSGar { get; set; }
     }
 }

@@ -19,7 +19,7 @@ namespace MelveLin.DTO.Models.Oficina
         public string campoChassiTextoLabel { get; set; }
         public bool botaoAberturaOSHabilitado { get; set; }
         public bool menuSolicitacoesPoliticaPrecoVisivel { get; set; }
-        public string botaoCheckinOficina { get; set; }
+        public bool botaoCheckinOficina { get; set; }
         public bool campoRentabilidadeVisivel { get; set; }
         public bool abaTransacoesVisivel { get; set; }
         public bool botaoAutorizacaoHabilitado { get; set; }

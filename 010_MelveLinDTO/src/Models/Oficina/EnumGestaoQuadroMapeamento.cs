@@ -93,6 +93,53 @@ public enum EnumGestaoQuadroMapeamentoItemOrdem : int
     ITENS_SOLICITADOS = SQLItensSolicitados046,
     ATENDIDOS = SQLAtendidos047,
     NAO_ATENDIDOS = SQLNaoAtendidos045,
+    /// <summary>
+    /// The names GestaoQuadroModulo reads; each stands for the row of the same title above.
+    /// </summary>
+    TotalEventos = SQLTotalEventos001,
+    TotalEventosMesAnterior = SQLTotalEventosMesAnterior044,
+    SQLEventosDescartados = SQLEventosDescartados002,
+    SQLEventosAproveitados = SQLEventosAproveitados003,
+    SQLLigacoesEfetivas = SQLLigacoesEfetivas004,
+    SQLLigacoesNaoProdutivas = SQLLigacoesNaoProdutivas005,
+    SQLContatosSemSucesso = SQLAtivoContatosSemSucesso006,
+    SQLContatosComSucesso = SQLAtivoContatosComSucesso007,
+    SQLContatosClienteNaoAgendou = SQLAtivoContatosClienteNaoAgendou008,
+    SQLContatosClienteAgendou = SQLAtivoContatosClienteAgendou009,
+    SQLContatosReceptivos = SQLReceptivoTotal010,
+    SQLContatosReceptivosOutros = SQLReceptivoOutros011,
+    SQLContatosReceptivoNaoAgendou = SQLReceptivoNaoAgendado012,
+    SQLContatosReceptivoAgendou = SQLReceptivoAgendado013,
+    SQLAgendamentosProdNoMes = SQLAgendamentosProduzMesAtivoRecep014,
+    SQLAgendamentoProgMesAtual = SQLAgendamentosProgramMesAtivoRecep015,
+    SQLReagendamentos = SQLReagendamentos036,
+    SQLExclusãoDeAgendamento = SQLExclusoesAgendamento043,
+    SQLComparecidosOrigemEvenAtivo = SQLComparecidosOrigemAtivo039,
+    SQLComparecidosOrigemEvenRecep = SQLComparecidosOrigemReceptivo040,
+    SQLComparecidosTotais = SQLComparecidosTotaisComOsSemOs016,
+    SQLPassantes = SQLPassantes017,
+    SQLPassagens = SQLPassagensComOsSemOs018,
+    SQLFaturamento = SQLFaturamento019,
+    SQLAgendadosPecas = SQLAgendadosPecas037,
+    SQLPendentes = SQLPendentes038,
+    SQLPercComparecidosNasPassagens = SQLPercComparecidosPassagens021,
+    SQLPercCompaComPasAgendProgMesAtu = SQLPercComparecidosSobreAgendProgramMes022,
+    SQLPercCliAgenProMesNoProdMes = SQLPercClienteAgendouAgendProduzMes023,
+    SQLPercReceptAgenProMesNoProMes = SQLPercReceptivoAgendadoProduzMes024,
+    SQLPercReceptAgenNoTotalRecep = SQLPercReceptivoAgendadoTotalReceptivo025,
+    SQLPercReceptNaoAgenNoTotalRecep = SQLPercReceptivoNaoAgendadoTotalReceptivo026,
+    SQLPercReceptOutrosNoTotalRecep = SQLPercReceptivoOutrosTotalReceptivo027,
+    SQLPercCliAgenSobreCont = SQLPercAtivoClienteAgendouContatosComSucesso028,
+    SQLPercCliNaoAgenSobreCont = SQLPercAtivoClienteNaoAgendouContatosComSucesso029,
+    SQLPercTentalVenSobreTodasTent = SQLPercAtivoContatosComSucessoTodasTentativas030,
+    SQLPercTentalAtendConxObSobreTodasTent = SQLPercAtivoContatosSemSucessoTodasTentativas031,
+    SQLPercAprovTentLigSobreQtdEventosAproveitados = SQLPercAprovTentLigSobreQtdEventosAproveitados032,
+    SQLPercCliAgendadosSobreEventosAproc = SQLPercClienteAgendadosAtivoClienteAgendouSobreEventosAprov033,
+    SQLPercEventosAproveitados = SQLPercEventosAproveitados034,
+    SQLPercEventosDescartados = SQLPercEventosDescartados035,
+    SQLPercCompaAtivoNasPassagens = SQLPercComparecidosAtivosPassagens041,
+    SQLPercCompaReceptivoNasPassagens = SQLPercComparecidosReceptivosPassagens042,
+    SQLPercPassantesPassagens = SQLPercPassantesPassagens020,
 }
 
 /// <summary>
@@ -107,7 +154,12 @@ public enum EnumGestaoQuadroMapeamentoTipoColuna : int
     /// has the single total column.
     /// </summary>
     MENSAL = Geral,
-    TOTAL = Campanha
+    TOTAL = Campanha,
+    /// <summary>
+    /// The names GestaoQuadroModulo reads for the two boards.
+    /// </summary>
+    QuadroMapeamentoMensal = Geral,
+    QuadroMapeamentoCampanhaEspecial = Campanha
 }
 
 /// <summary>

@@ -4,8 +4,8 @@ namespace MelveLin.DTO.Models.Oficina
     {
         public DateTime? DtaEntrega { get; set; }
         public DateTime? DtaPrevista { get; set; }
-        public DateTime DataConclusao { get; set; }
-        public DateTime HoraConclusao { get; set; }
+        public DateTime? DataConclusao { get; set; }
+        public DateTime? HoraConclusao { get; set; }
         public string Chassi { get; set; }
         public string Kilometragem { get; set; }
         public bool ContratoManutencao { get; set; }

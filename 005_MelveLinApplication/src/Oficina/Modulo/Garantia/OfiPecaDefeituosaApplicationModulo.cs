@@ -1406,7 +1406,7 @@ namespace MelveLin.Application.Oficina.Modulo.Garantia
                     if (pFiltro.PerguntaIncluir == false)
                     {
                         var mensagem = ConfiguracoesComunsDeDialogo.PerguntaSimNao("SG/Item não existem na tabela de Espelhos importados. Deseja Incluir?");
-                        throw new BeltaroException("Operação necessita de confirmação", "", customStatusCode: (int)BeltaroStatusCode.DialogConfirmation, dialogMessages: mensagem);
+                        throw new BeltaroException("Operação necessita de confirmação", dialogo: mensagem);
                     }
 
                     // A new mirror code is taken from the next-number sequence inside the same
@@ -1457,7 +1457,7 @@ namespace MelveLin.Application.Oficina.Modulo.Garantia
                     if (pFiltro.PerguntaIncluir == false)
                     {
                         var mensagem = ConfiguracoesComunsDeDialogo.PerguntaSimNao("SG/Item não existem na tabela de Espelhos importados. Deseja Incluir?");
-                        throw new BeltaroException("Operação necessita de confirmação", "", customStatusCode: (int)BeltaroStatusCode.DialogConfirmation, dialogMessages: mensagem);
+                        throw new BeltaroException("Operação necessita de confirmação", dialogo: mensagem);
                     }
 
                     pFiltro.EspelhoItem.CodEspelho = new FuncoesGerais(base.DbContext).BuscaProximoNumeroTran(1, 1, "CHR_ESPELHO_ITEM", "COD_ESPELHO", 1, "", 0, transaction);
@@ -1525,7 +1525,7 @@ namespace MelveLin.Application.Oficina.Modulo.Garantia
                     if (string.IsNullOrEmpty(pFiltro.PerguntaInformeNroSg))
                     {
                         var mensagem = ConfiguracoesComunsDeDialogo.PerguntaSimNao(strInformeNroSg);
-                        throw new BeltaroException("Operação necessita de confirmação", "", customStatusCode: (int)BeltaroStatusCode.DialogConfirmation, dialogMessages: mensagem);
+                        throw new BeltaroException("Operação necessita de confirmação", dialogo: mensagem);
                     }
                     else
                     {
@@ -2436,7 +2436,7 @@ namespace MelveLin.Application.Oficina.Modulo.Garantia
                 // rolls back the whole invoice: cover, items, part status and cashier entry.
                 if (!string.IsNullOrEmpty(errorMessage.ToString()))
                 {
-                    throw new BeltaroException(errorMessage.ToString(), customStatusCode: (int)BeltaroStatusCode.BussinesException);
+                    throw new BeltaroException(errorMessage.ToString(), statusCode: 412);
                 }
 
                 DbContext.CommitTransaction(transaction);
@@ -2446,7 +2446,7 @@ namespace MelveLin.Application.Oficina.Modulo.Garantia
                 DbContext.RollbackTransaction(transaction);
                 // Only the message text is passed on, always as a business exception, so the inner
                 // step messages reach the caller joined by " // ".
-                throw new BeltaroException(e.Message, customStatusCode: (int)BeltaroStatusCode.BussinesException);
+                throw new BeltaroException(e.Message, statusCode: 412);
             }
 
             return "Itens enviados ao Frente de Caixa.";

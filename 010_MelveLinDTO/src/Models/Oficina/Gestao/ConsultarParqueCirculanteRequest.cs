@@ -26,6 +26,10 @@ namespace MelveLin.DTO.Models.Oficina.Gestao
             Inativos = 1,
             Ativos = 2,
             Resgatados = 3,
+            // codes made out: no file shows them; set to the database's values
+            ContatosGerados = 4,
+            Atrasados = 5,
+            EmDia = 6,
         }
         public EnumOrigemCliente? OrigemCliente { get; set; }
         /// <summary>
@@ -35,6 +39,10 @@ namespace MelveLin.DTO.Models.Oficina.Gestao
         {
             Grupo = 0,
             Mercado = 1,
+            /// <summary>
+            /// The name GestaoDistribuicaoContatosModulo reads: clients of a dealership of the group (GER_REVENDA).
+            /// </summary>
+            Revenda = Grupo,
         }
     }
 }
