@@ -688,7 +688,7 @@ namespace MelveLin.CRM.Modulo
 							-1,
 							false,
 							false,
-							TransManager: (DbTransaction)transaction,
+							transaction: (DbTransaction)transaction,
 							idLeadRennotia: model.IdLeadRennotia
 						);
 

@@ -2,6 +2,7 @@ using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
+using MelveLin.Geral.Modulos.Fabricas;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;

@@ -142,6 +142,38 @@ namespace MelveLin.CRM.Modulo
             return DbContext.Obter<CacParametroBloqueioPesquisaContatoModel>(sql, new { empresa, revenda }, transaction);
         }
 
+        /// <summary>
+        /// The defaults of a new contact of origin 'C' (the *_CON columns).
+        /// </summary>
+        public CacParametroConModel GetParametrosNovoContato(int empresa, int revenda)
+        {
+            string sql = @"select TIPO_CONTATO_CON as TipoContatoCon,
+                                  SUB_TIPO_CONTATO_CON as SubTipoContatoCon,
+                                  FORMA_CONTATO_CON as FormaContatoCon,
+                                  ORIGEM_TRAFEGO_CON as OrigemTrafegoCon
+                             from CAC_PARAMETRO
+                            where EMPRESA = :empresa
+                              and REVENDA = :revenda";
+
+            return DbContext.Obter<CacParametroConModel>(sql, new { empresa, revenda });
+        }
+
+        /// <summary>
+        /// The defaults of a new contact of a segment, origin 'G' (the *_SEG columns).
+        /// </summary>
+        public CacParametroSegModel GetParametrosNovoContatoSeg(int empresa, int revenda)
+        {
+            string sql = @"select TIPO_CONTATO_SEG as TipoContatoSeg,
+                                  SUB_TIPO_CONTATO_SEG as SubTipoContatoSeg,
+                                  FORMA_CONTATO_SEG as FormaContatoSeg,
+                                  ORIGEM_TRAFEGO_SEG as OrigemTrafegoSeg
+                             from CAC_PARAMETRO
+                            where EMPRESA = :empresa
+                              and REVENDA = :revenda";
+
+            return DbContext.Obter<CacParametroSegModel>(sql, new { empresa, revenda });
+        }
+
         #endregion
 
         #region Flags

@@ -1094,7 +1094,7 @@ namespace MelveLin.CRM.Modulo
 				if (string.IsNullOrEmpty(perguntaResposta) == true)
 				{
 					var pergunta = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Já existe atendimento em andamento para este cliente. Deseja registrar atendimento?");
-					throw new BeltaroException("Operação necessita de confirmação", "", code: 208, context: pergunta);
+					throw new BeltaroException("Operação necessita de confirmação", "", 208, pergunta);
 				}
 				else if (perguntaResposta == "S")
 				{

@@ -213,7 +213,7 @@ namespace MelveLin.CRM.Modulo
                 // PerguntaIncluirNovoCliente filled to get past this point.
                 BeltaroDialogConfirmationModel modeloDeDialogo = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Nenhum cliente encontrado com os parâmetros informados.\r\nDeseja incluir um novo cliente?");
 
-                throw new BeltaroException("Operação necessita de confirmação", confirmationModel: modeloDeDialogo);
+                throw new BeltaroException("Operação necessita de confirmação", modeloDeDialogo);
             }
 
             return dados;
@@ -317,7 +317,7 @@ namespace MelveLin.CRM.Modulo
                             if (String.IsNullOrEmpty(model.Perguntas.ConfirmacaoClientePossuiContatoEmAndamento))
                             {
                                 BeltaroDialogConfirmationModel modeloDeDialogo = ConfiguracoesComunsDeDialogo.DialogoOk(mensagem);
-                                throw new BeltaroException("Operação necessita de confirmação", confirmationModel: modeloDeDialogo);
+                                throw new BeltaroException("Operação necessita de confirmação", modeloDeDialogo);
                             }
                         }
                         else
@@ -328,7 +328,7 @@ namespace MelveLin.CRM.Modulo
                             if (String.IsNullOrEmpty(model.Perguntas.NotificarVendedor))
                             {
                                 BeltaroDialogConfirmationModel modeloDeDialogo = ConfiguracoesComunsDeDialogo.PerguntaSimNao(mensagem);
-                                throw new BeltaroException("Operação necessita de confirmação", confirmationModel: modeloDeDialogo);
+                                throw new BeltaroException("Operação necessita de confirmação", modeloDeDialogo);
                             }
                             else if (model.Perguntas.NotificarVendedor.Equals("S"))
                             {
@@ -350,14 +350,14 @@ namespace MelveLin.CRM.Modulo
                                 // After the notification is sent, the flow always ends with this
                                 // dialog. Nothing below runs on that pass.
                                 BeltaroDialogConfirmationModel modeloDeDialogo = ConfiguracoesComunsDeDialogo.DialogoOk("Notificação enviada com sucesso.");
-                                throw new BeltaroException("Operação necessita de confirmação", confirmationModel: modeloDeDialogo);
+                                throw new BeltaroException("Operação necessita de confirmação", modeloDeDialogo);
                             }
                             else if (String.IsNullOrEmpty(model.Perguntas.RetornoCliente))
                             {
                                 // This question is asked only when the user declined to notify the
                                 // seller.
                                 BeltaroDialogConfirmationModel modeloDeDialogo = ConfiguracoesComunsDeDialogo.PerguntaSimNao("O registro é de um retorno de cliente?");
-                                throw new BeltaroException("Operação necessita de confirmação", confirmationModel: modeloDeDialogo);
+                                throw new BeltaroException("Operação necessita de confirmação", modeloDeDialogo);
                             }
                             else if (model.Perguntas.RetornoCliente.Equals("S"))
                             {

@@ -788,7 +788,7 @@ namespace MelveLin.CRM.Modulo
 
             CamposIdadeModel result = new CamposIdadeModel();
 
-            if (cliente != 0 && fatClienteModulo.ObterTipoPessoa(cliente) == TipoPessoaEnum.PessoaFísica)
+            if (cliente != 0 && fatClienteModulo.ObterTipoPessoa(cliente) == TipoPessoaEnum.Fisica)
             {
                 var dtaNascimento = fatPessoaFisicaModulo.ObterDataNascimento(cliente);
                 if (dtaNascimento == null)

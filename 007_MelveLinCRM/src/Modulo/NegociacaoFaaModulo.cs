@@ -914,7 +914,7 @@ namespace MelveLin.CRM.Modulo
             if (string.IsNullOrEmpty(perguntaDuplicarAtendimento))
             {
                 var perguntaDialogo = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Deseja duplicar os dados deste atendimento?");
-                throw new BeltaroException("Operação necessita de confirmação", modeloPerguntaDialogo: perguntaDialogo);
+                throw new BeltaroException("Operação necessita de confirmação", perguntaDialogo);
             }
 
             if (perguntaDuplicarAtendimento.Equals("S"))
@@ -944,7 +944,7 @@ namespace MelveLin.CRM.Modulo
                         pFiltro.Empresa,
                         pFiltro.Revenda,
                         Contato = pFiltro.Contato
-                    }), pFiltro.Empresa, pFiltro.Revenda, -1, contatoAmigavel: "0", dataVenda: "", observacaoOrigemTrafego: "", sequenciaMensagem: -1, contatoRevenda: -1);
+                    }), pFiltro.Empresa, pFiltro.Revenda, -1, "0", "", "", -1, -1);
 
                 // NovoContato returning 0 or less means the new contact was not recorded.
                 if (formCont <= 0)
@@ -1476,7 +1476,7 @@ $@" select min(CD.QUANTIDADE_DIAS)
             if (resultado.Situacao == '0')
             {
                 var perguntaDialogo = ConfiguracoesComunsDeDialogo.PerguntaSimNao($"Já existe a proposta [{resultado.Proposta}] para este contato. Situação [{aux}]. Sobrepor a proposta já existente?");
-                throw new BeltaroException("Operação necessita de confirmação", modeloPerguntaDialogo: perguntaDialogo);
+                throw new BeltaroException("Operação necessita de confirmação", perguntaDialogo);
             }
             else
             {

@@ -361,11 +361,11 @@ namespace MelveLin.CRM.Relatorios
             tabCabecalho.WriteSelectedRows(0, -1, document.Left, document.PageSize.Height - 30F, writer.DirectContent);
             // The height of tabCabecalho is 0 on pages after the first, since no rows were added,
             // so tabInfo moves up to the 30-point line.
-            tabInfo.WriteSelectedRows(0, -1, document.Left, document.PageSize.Height - 30F - tabCabecalho.CalculateHeights(), writer.DirectContent);
-            tabDados.WriteSelectedRows(0, -1, document.Left, document.PageSize.Height - 30F - (tabCabecalho.CalculateHeights() + tabInfo.CalculateHeights()), writer.DirectContent);
+            tabInfo.WriteSelectedRows(0, -1, document.Left, document.PageSize.Height - 30F - tabCabecalho.CalculateHeights(true), writer.DirectContent);
+            tabDados.WriteSelectedRows(0, -1, document.Left, document.PageSize.Height - 30F - (tabCabecalho.CalculateHeights(true) + tabInfo.CalculateHeights(true)), writer.DirectContent);
 
-            tabCabecalho.CalculateHeights();
-            tabInfo.CalculateHeights();
+            tabCabecalho.CalculateHeights(true);
+            tabInfo.CalculateHeights(true);
 
         }
     }

@@ -277,14 +277,14 @@ namespace MelveLin.CRM.Relatorios
             // the previous cumulative height. On later pages, the empty tables contribute zero
             // height, so the headings move up.
             CabecalhoTable.WriteSelectedRows(0, -1, document.Left, document.PageSize.Height - 30, writer.DirectContent);
-            ClienteTable.WriteSelectedRows(0, -1, document.Left, (document.PageSize.Height - 30) - CabecalhoTable.CalculateHeights(), writer.DirectContent);
-            SituacaoSaldoClienteTable.WriteSelectedRows(0, -1, document.Left, (document.PageSize.Height - 30) - (CabecalhoTable.CalculateHeights() + ClienteTable.CalculateHeights()), writer.DirectContent);
-            CorpoTable.WriteSelectedRows(0, -1, document.Left, (document.PageSize.Height - 30) - (CabecalhoTable.CalculateHeights() + ClienteTable.CalculateHeights() + SituacaoSaldoClienteTable.CalculateHeights()), writer.DirectContent);
+            ClienteTable.WriteSelectedRows(0, -1, document.Left, (document.PageSize.Height - 30) - CabecalhoTable.CalculateHeights(true), writer.DirectContent);
+            SituacaoSaldoClienteTable.WriteSelectedRows(0, -1, document.Left, (document.PageSize.Height - 30) - (CabecalhoTable.CalculateHeights(true) + ClienteTable.CalculateHeights(true)), writer.DirectContent);
+            CorpoTable.WriteSelectedRows(0, -1, document.Left, (document.PageSize.Height - 30) - (CabecalhoTable.CalculateHeights(true) + ClienteTable.CalculateHeights(true) + SituacaoSaldoClienteTable.CalculateHeights(true)), writer.DirectContent);
 
-            CabecalhoTable.CalculateHeights();
-            ClienteTable.CalculateHeights();
-            SituacaoSaldoClienteTable.CalculateHeights();
-            CorpoTable.CalculateHeights();
+            CabecalhoTable.CalculateHeights(true);
+            ClienteTable.CalculateHeights(true);
+            SituacaoSaldoClienteTable.CalculateHeights(true);
+            CorpoTable.CalculateHeights(true);
 
         }
 

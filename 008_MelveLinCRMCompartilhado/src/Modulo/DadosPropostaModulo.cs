@@ -17,7 +17,6 @@ using System.Data;
 using System.Diagnostics;
 using System.Net;
 using System.Text.RegularExpressions;
-using static MelveLin.VeiculoCompartilhado.Models.Compartilhado.RequisicaoShowroom;
 
 namespace MelveLin.CRM.Compartilhado.Modulo
 {

@@ -373,7 +373,7 @@ namespace MelveLin.CRM.Compartilhado.Modulo
                 marcaVeiculoCliente = InteresseAnterior.MarcaClienteAtual,
                 modeloVeiculoCliente = InteresseAnterior.ModeloVeiculoAtual,
                 formaContato = contato.FormaContato,
-                origemTrafego = contato.OrigemTrafego ?? 0,
+                origemTrafego = contato.OrigemTrafego,
                 interessePor = pFiltro.Interesse,
                 familiaVeiculoInteresse = pFiltro.Familia.ToString(),
                 modeloVeiculoInteresse = pFiltro.Modelo,

@@ -41,6 +41,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Mime;
 using System.Text;
+using DoubleExtensions = MelveLin.Utils.Extensions.DoubleExtensions;
 
 namespace MelveLin.CRM.Compartilhado.Modulo
 {
@@ -331,7 +332,7 @@ namespace MelveLin.CRM.Compartilhado.Modulo
             FuncoesGerais funcoes = new FuncoesGerais();
             VeiFormacaoSimplificadaModel negociacao = new VeiFormacaoSimplificadaModel
             {
-                Sequencia = funcoes.BuscaProximoNumero(empresa: 1, revenda: 1, tabela: "VEI_FORMACAO_SIMPLIFICADA", campo: "SEQUENCIA"),
+                Sequencia = funcoes.BuscaProximoNumero(1, 1, "VEI_FORMACAO_SIMPLIFICADA", "SEQUENCIA"),
                 DataFormacao = DateTime.Now,
                 Empresa = pFiltro.Empresa,
                 Revenda = pFiltro.Revenda,
@@ -364,21 +365,21 @@ namespace MelveLin.CRM.Compartilhado.Modulo
             }
             CacProvidenciaModulo providenciaMod = new CacProvidenciaModulo();
             int providencia = providenciaMod.IncluirProvidencia(
-                                                    empresa: pFiltro.Empresa,
-                                                    revenda: pFiltro.Revenda,
-                                                    contato: pFiltro.Contato,
-                                                    usuario: pFiltro.Usuario,
-                                                    cadUsu: -1,
-                                                    formaContato: pFiltro.FormaContato,
-                                                    formaContatoOri: pFiltro.FormaContato,
-                                                    historico: historico,
-                                                    dataProvidencia: null,
-                                                    idFicha: -1,
-                                                    envia: false,
-                                                    atividade: ATIVIDADE,
-                                                    gravarParaOutroUsuario: "S",
-                                                    tarefa: "N",
-                                                    nivel: "M");
+                                                    pFiltro.Empresa,
+                                                    pFiltro.Revenda,
+                                                    pFiltro.Contato,
+                                                    pFiltro.Usuario,
+                                                    -1,
+                                                    pFiltro.FormaContato,
+                                                    pFiltro.FormaContato,
+                                                    historico,
+                                                    null,
+                                                    -1,
+                                                    false,
+                                                    ATIVIDADE,
+                                                    "S",
+                                                    "N",
+                                                    "M");
 
             //Atualiza dados em cac_atividade
             CacAtividadeModel atividade = new CacAtividadeModel

@@ -36,7 +36,7 @@ namespace MelveLin.Controllers.CRM
         {
             // The Selrozo settings module is created here and handed in, so loading the CRM
             // settings also involves the carmaker's settings.
-            return Ok(new MelveLin.CRM.Modulo.CacParametroModulo().InicializaParametrosCrmPlus(empresa, revenda, new Fabrica.Selrozo.Modulos.ToyParametroModulo()));
+            return Ok(new MelveLin.CRM.Modulo.CacParametroModulo().InicializaParametrosCrmPlus(empresa, revenda, new MelveLin.Fabrica.Selrozo.Modulos.ToyParametroModulo()));
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace MelveLin.Controllers.CRM
         [HttpPutBeltaro("AtualizaParametrosSelrozoAps")]
         public ActionResult<string> AtualizaParametrosSelrozoAps(AlteraRegistrosApsToyParametroRequest request)
         {
-            return Ok(new Fabrica.Selrozo.Modulos.ToyParametroModulo().AlteraRegistrosApsToyParametro(request));
+            return Ok(new MelveLin.Fabrica.Selrozo.Modulos.ToyParametroModulo().AlteraRegistrosApsToyParametro(request));
         }
 
         /// <summary>

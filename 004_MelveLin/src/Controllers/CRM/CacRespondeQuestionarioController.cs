@@ -49,7 +49,7 @@ namespace MelveLin.Controllers.CRM
                 // Every action converts any exception into a status code and body here instead of
                 // letting it propagate, so the framework's own error handling never sees these
                 // failures.
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 // The error's status code is used when the exception manager supplies one, so a
                 // 412 or 208 raised downstream reaches the client unchanged; when it is null the
                 // response falls back to 500.
@@ -73,7 +73,7 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception exception)
             {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 return this.StatusCode(retornoErro.StatusCode.GetValueOrDefault(500), retornoErro.Value);
             }
         }
@@ -90,7 +90,7 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception exception)
             {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 return this.StatusCode(retornoErro.StatusCode.GetValueOrDefault(500), retornoErro.Value);
             }
         }
@@ -110,7 +110,7 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception exception)
             {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 return this.StatusCode(retornoErro.StatusCode.GetValueOrDefault(500), retornoErro.Value);
             }
         }
@@ -127,7 +127,7 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception exception)
             {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 return this.StatusCode(retornoErro.StatusCode.GetValueOrDefault(500), retornoErro.Value);
             }
         }
@@ -144,7 +144,7 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception exception)
             {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 return this.StatusCode(retornoErro.StatusCode.GetValueOrDefault(500), retornoErro.Value);
             }
         }
@@ -161,7 +161,7 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception exception)
             {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 return this.StatusCode(retornoErro.StatusCode.GetValueOrDefault(500), retornoErro.Value);
             }
         }
@@ -178,7 +178,7 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception exception)
             {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 return this.StatusCode(retornoErro.StatusCode.GetValueOrDefault(500), retornoErro.Value);
             }
         }
@@ -197,7 +197,7 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception exception)
             {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 return this.StatusCode(retornoErro.StatusCode.GetValueOrDefault(500), retornoErro.Value);
             }
         }
@@ -218,7 +218,7 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception exception)
             {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 return this.StatusCode(retornoErro.StatusCode.GetValueOrDefault(500), retornoErro.Value);
             }
         }
@@ -238,7 +238,7 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception exception)
             {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 return this.StatusCode(retornoErro.StatusCode.GetValueOrDefault(500), retornoErro.Value);
             }
         }
@@ -255,7 +255,7 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception exception)
             {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 return this.StatusCode(retornoErro.StatusCode.GetValueOrDefault(500), retornoErro.Value);
             }
         }
@@ -272,7 +272,7 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception exception)
             {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 return this.StatusCode(retornoErro.StatusCode.GetValueOrDefault(500), retornoErro.Value);
             }
         }
@@ -296,7 +296,7 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception exception)
             {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 return this.StatusCode(retornoErro.StatusCode.GetValueOrDefault(500), retornoErro.Value);
             }
         }
@@ -318,7 +318,7 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception exception)
             {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 return this.StatusCode(retornoErro.StatusCode.GetValueOrDefault(500), retornoErro.Value);
             }
         }
@@ -336,7 +336,7 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception exception)
             {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 return this.StatusCode(retornoErro.StatusCode.GetValueOrDefault(500), retornoErro.Value);
             }
         }
@@ -357,7 +357,7 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception exception)
             {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 return this.StatusCode(retornoErro.StatusCode.GetValueOrDefault(500), retornoErro.Value);
             }
         }
@@ -379,7 +379,7 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception exception)
             {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception: exception);
+                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
                 return this.StatusCode(retornoErro.StatusCode.GetValueOrDefault(500), retornoErro.Value);
             }
         }

@@ -83,7 +83,7 @@ namespace MelveLin.Controllers.CRM
         {
             // Same module call as SelRegistroVendedorCampanha below; the two routes differ only in
             // the request type they bind.
-            return Ok(new Faturamento.Modulo.FatVendedorModulo().SelRegistroVendedorSelecaoClientes(request));
+            return Ok(new MelveLin.Faturamento.Modulo.FatVendedorModulo().SelRegistroVendedorSelecaoClientes(request));
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace MelveLin.Controllers.CRM
         {
             // The true flag is passed on every call from this screen; changing it alters the
             // lookup for this route only.
-            return Ok(new Faturamento.Modulo.FatRegiaoModulo().SelRegistroFatRegiao(request, true));
+            return Ok(new MelveLin.Faturamento.Modulo.FatRegiaoModulo().SelRegistroFatRegiao(request, true));
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace MelveLin.Controllers.CRM
         {
             // The fixed arguments true and 1 are this screen's settings for the shared origin
             // lookup; other screens may pass different values.
-            return Ok(new Faturamento.Modulo.FatOrigemCadastroModulo().SelRegistroOrigem(request, true, 1));
+            return Ok(new MelveLin.Faturamento.Modulo.FatOrigemCadastroModulo().SelRegistroOrigem(request, true, 1));
         }
 
         /// <summary>
@@ -147,7 +147,7 @@ namespace MelveLin.Controllers.CRM
         {
             // Served by GET with a null filter and false, so the full profession list is returned
             // without narrowing.
-            return Ok(new Faturamento.Modulo.FatProfissaoModulo().SelRegistroProfissao(null, false));
+            return Ok(new MelveLin.Faturamento.Modulo.FatProfissaoModulo().SelRegistroProfissao(null, false));
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace MelveLin.Controllers.CRM
         {
             // Same fixed arguments (true, 1) as the origin lookup, keeping both fields' lookups
             // configured alike.
-            return Ok(new Faturamento.Modulo.FatSegmentoModulo().SelRegistroSegmento(request, true, 1));
+            return Ok(new MelveLin.Faturamento.Modulo.FatSegmentoModulo().SelRegistroSegmento(request, true, 1));
         }
 
         /// <summary>
@@ -283,7 +283,7 @@ namespace MelveLin.Controllers.CRM
         {
             // Reuses the seller lookup from SelRegistroVendedorSelecaoClientes with a
             // campaign-specific request type.
-            return Ok(new Faturamento.Modulo.FatVendedorModulo().SelRegistroVendedorSelecaoClientes(request));
+            return Ok(new MelveLin.Faturamento.Modulo.FatVendedorModulo().SelRegistroVendedorSelecaoClientes(request));
         }
     }
 }

@@ -1,4 +1,5 @@
 using MelveLin.Application.Oficina.Modulo;
+using MelveLin.CRM.Compartilhado;
 using MelveLin.CRM.Compartilhado.Modulo;
 using MelveLin.DTO.Models.CRM.Compartilhado;
 using MelveLin.ExceptionManager;

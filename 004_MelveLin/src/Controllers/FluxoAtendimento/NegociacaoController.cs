@@ -38,7 +38,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
                 // Empty e-mail filter and the flag values are fixed here, so callers can only
                 // choose the company; mandatory fields, users, contact types and contact forms are
                 // always filled in.
-                return Ok(oFormaContato.SelecionarFormaDeContato(empresa, pQuerySelecionarCamposObrigatorios: true, pPreencherUsuarios: true, pPreencherTiposContato: true, pEmailFormaContato: "", pExcluiInativoShowRoom: false, pPreencherFormaContato: true, pExcluirFormaContatoOrigem: false));
+                return Ok(oFormaContato.SelecionarFormaDeContato(empresa, true, true, true, "", false, true, false));
             }
             catch (Exception ex)
             {

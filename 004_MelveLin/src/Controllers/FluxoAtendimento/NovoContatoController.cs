@@ -48,7 +48,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
         {
             try
             {
-                return Ok(new Fabrica.Selrozo.Modulos.ToyAutomakerMarcasModulo().ObterMarcas(Empresa, Revenda, true));
+                return Ok(new MelveLin.Fabrica.Selrozo.Modulos.ToyAutomakerMarcasModulo().ObterMarcas(Empresa, Revenda, true));
             }
             catch (Exception e)
             {
@@ -61,7 +61,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
         {
             try
             {
-                return Ok(new Fabrica.Selrozo.Modulos.ToyAutomakerModelosModulo().ObterModelos(Empresa, Revenda, Marca, true));
+                return Ok(new MelveLin.Fabrica.Selrozo.Modulos.ToyAutomakerModelosModulo().ObterModelos(Empresa, Revenda, Marca, true));
             }
             catch (Exception e)
             {
@@ -166,12 +166,12 @@ namespace MelveLin.Controllers.FluxoAtendimento
                         pAtualizar.LeadId = pFiltro.codigoLead.Value;
                         pAtualizar.NumeroDaFicha = (int)Ficha.Ficha;
 
-                        new Fabrica.Selrozo.Modulos.ToyLeadsEntradaModulo().UpdateFicha(pAtualizar, null);
+                        new MelveLin.Fabrica.Selrozo.Modulos.ToyLeadsEntradaModulo().UpdateFicha(pAtualizar, null);
                     }
                 }
 
                 if(pFiltro.CampanhaClienteId.GetValueOrDefault(0)>0){
-                    var Campanha = new Fabrica.Selrozo.Modulos.ToyCampanhaClienteModulo();
+                    var Campanha = new MelveLin.Fabrica.Selrozo.Modulos.ToyCampanhaClienteModulo();
                     ToyCampanhaClienteFichaUpdateModel pUpdate = new ToyCampanhaClienteFichaUpdateModel();
                     pUpdate.CampanhaClienteId = pFiltro.CampanhaClienteId.Value;
                     pUpdate.NumeroDaFicha = (int)Ficha.Ficha;

@@ -336,7 +336,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
         {
             // There is no try/catch here, so errors are not turned into the 412/500 shapes the
             // other endpoints return.
-            return Ok(new CRM.Modulo.CacContatoFAAModulo().ObtemIdLeadRENNOTIA(empresa, revenda, contato));
+            return Ok(new MelveLin.CRM.Modulo.CacContatoFAAModulo().ObtemIdLeadRENNOTIA(empresa, revenda, contato));
         }
     }
 }

@@ -231,15 +231,15 @@ namespace MelveLin.Application.CRM.Relatorios
             cabecalhoPrincipal.WriteSelectedRows(0, -1, document.Left, document.PageSize.Height - 30, writer.DirectContent);
             // Each table is placed under the ones before it by subtracting their computed heights
             // from the 30-point top offset.
-            tabelaInfoGeralCliente.WriteSelectedRows(0, -1, document.Left, document.PageSize.Height - 30 - cabecalhoPrincipal.CalculateHeights(), writer.DirectContent);
+            tabelaInfoGeralCliente.WriteSelectedRows(0, -1, document.Left, document.PageSize.Height - 30 - cabecalhoPrincipal.CalculateHeights(true), writer.DirectContent);
             // This offset uses 25 rather than 30 and subtracts tabelaInfoGeral's own height in
             // place of tabelaInfoGeralCliente's, so its placement depends on those two tables
             // having similar heights.
-            tabelaInfoGeral.WriteSelectedRows(0, -1, document.Left, (document.PageSize.Height - 25) - (cabecalhoPrincipal.CalculateHeights() + tabelaInfoGeral.CalculateHeights()), writer.DirectContent);
+            tabelaInfoGeral.WriteSelectedRows(0, -1, document.Left, (document.PageSize.Height - 25) - (cabecalhoPrincipal.CalculateHeights(true) + tabelaInfoGeral.CalculateHeights(true)), writer.DirectContent);
 
-            cabecalhoPrincipal.CalculateHeights();
-            tabelaInfoGeralCliente.CalculateHeights();
-            tabelaInfoGeral.CalculateHeights();
+            cabecalhoPrincipal.CalculateHeights(true);
+            tabelaInfoGeralCliente.CalculateHeights(true);
+            tabelaInfoGeral.CalculateHeights(true);
         }
 
         /// <summary>

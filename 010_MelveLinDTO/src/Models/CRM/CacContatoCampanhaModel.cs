@@ -24,8 +24,8 @@ namespace MelveLin.DTO.Models.CRM
         public string Situacao { get; set; }
         public string AtivoPassivo { get; set; }
         public string FormaCadastro { get; set; }
-        public string UsuarioEncaminhadoOriginal { get; set; }
-        public string UsuarioEncaminhado { get; set; }
+        public int UsuarioEncaminhadoOriginal { get; set; }
+        public int UsuarioEncaminhado { get; set; }
         public int UsuarioAbriu { get; set; }
         public int? FormaContato { get; set; }
     }

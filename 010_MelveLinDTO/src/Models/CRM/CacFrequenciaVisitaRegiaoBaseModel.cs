@@ -2,8 +2,8 @@ namespace MelveLin.DTO.Models.CRM
 {
     public class CacFrequenciaVisitaRegiaoBaseModel
     {
-        public string Regiao { get; set; }
+        public int Regiao { get; set; }
         public string TamanhoFrota { get; set; }
-        public string PropensaoCompra { get; set; }
+        public long PropensaoCompra { get; set; }
     }
 }

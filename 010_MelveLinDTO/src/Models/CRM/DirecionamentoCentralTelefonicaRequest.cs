@@ -4,7 +4,7 @@ namespace MelveLin.DTO.Models.CRM
     {
         public ModuloSistema ModuloSolicitacao { get; set; }
         public int? Cliente { get; set; }
-        public string FuncaoSolicitacao { get; set; }
+        public FuncaoCentralTelefonica FuncaoSolicitacao { get; set; }
         public int Usuario { get; set; }
         public string PerguntaResposta { get; set; }
     }

@@ -4,6 +4,6 @@ namespace MelveLin.DTO.Models.CRM
     {
         public string Tela { get; set; }
         public string NomeFuncao { get; set; }
-        public bool ParametroTela { get; set; }
+        public object ParametroTela { get; set; }
     }
 }

@@ -9,6 +9,13 @@ namespace MelveLin.DTO.Models.CRM
         Livre,
         Bloqueado,
         Chamando,
-        IntegracaoInativa
+        IntegracaoInativa,
+        // codes made out: no file shows them; set to the database's values
+        // (extension states CentralTelefonicaModulo reads from CAC_LIGACAO_STATUS.STATUS: D, B, A, C, or none)
+        SEMSTATUS,
+        DESLIGADO,
+        BLOQUEADO,
+        LIGADO,
+        CHAMANDO
     }
 }

@@ -27,7 +27,7 @@ namespace MelveLin.DTO.Models.CRM
         public long? CodigoModelo { get; set; }
         public long? VersaoModelo { get; set; }
         public string ContatoRealizado { get; set; }
-        public string CampanhaClienteId { get; set; }
+        public long? CampanhaClienteId { get; set; }
         public int? MotivoProspecaoPerdida { get; set; }
         public int? AnoModelo { get; set; }
     }

@@ -3,10 +3,10 @@ namespace MelveLin.DTO.Models.CRM
     public class FrequenciaVisitaModel
     {
         public string TamanhoFrota { get; set; }
-        public int Frio { get; set; }
-        public int Morno { get; set; }
-        public int Quente { get; set; }
-        public int SuperQuente { get; set; }
+        public long Frio { get; set; }
+        public long Morno { get; set; }
+        public long Quente { get; set; }
+        public long SuperQuente { get; set; }
         public string Descricao { get; set; }
         public long Minimo { get; set; }
     }

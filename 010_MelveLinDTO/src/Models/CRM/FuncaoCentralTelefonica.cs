@@ -6,6 +6,9 @@ namespace MelveLin.DTO.Models.CRM
     public enum FuncaoCentralTelefonica
     {
         NovoAtendimento,
-        NovoClienteIncluido
+        NovoClienteIncluido,
+        // codes made out: no file shows them; set to the database's values
+        Atendimento,
+        Venda
     }
 }

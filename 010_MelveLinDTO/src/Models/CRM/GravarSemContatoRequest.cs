@@ -9,7 +9,7 @@ namespace MelveLin.DTO.Models.CRM
         public DateTime? DtaProxContato { get; set; }
         public int Usuario { get; set; }
         public int MotivoSemContato { get; set; }
-        public string MotivoCrmGm { get; set; }
+        public int MotivoCrmGm { get; set; }
         public string DescProvidencia { get; set; }
     }
 }

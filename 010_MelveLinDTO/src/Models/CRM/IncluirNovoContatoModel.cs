@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.CRM
 {
     public class IncluirNovoContatoModel
     {
-        public string Perguntas { get; set; }
+        public PerguntasIncluirNovoContatoModel Perguntas { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
         public int UsuarioAplicacao { get; set; }

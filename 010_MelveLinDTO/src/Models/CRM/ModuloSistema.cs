@@ -8,6 +8,9 @@ namespace MelveLin.DTO.Models.CRM
         Principal,
         FAA,
         VEP,
-        LDV
+        LDV,
+        // codes made out: no file shows them; set to the database's values
+        Faturamento_Fabrica,
+        Veiculos_EPedidos
     }
 }

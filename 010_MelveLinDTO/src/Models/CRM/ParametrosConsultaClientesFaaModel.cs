@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.CRM
 {
     public class ParametrosConsultaClientesFaaModel
     {
-        public string Contato { get; set; }
+        public long? Contato { get; set; }
         public string CpfCnpj { get; set; }
         public string DDD { get; set; }
         public string Telefone { get; set; }
@@ -11,7 +11,7 @@ namespace MelveLin.DTO.Models.CRM
         public string Email { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
-        public string PessoaFisica { get; set; }
+        public bool? PessoaFisica { get; set; }
         public string PerguntaIncluirNovoCliente { get; set; }
     }
 }

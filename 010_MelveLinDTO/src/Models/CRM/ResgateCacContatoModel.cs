@@ -3,6 +3,6 @@ namespace MelveLin.DTO.Models.CRM
     public class ResgateCacContatoModel
     {
         public char Resgate { get; set; }
-        public string UsuarioEncaminhado { get; set; }
+        public int UsuarioEncaminhado { get; set; }
     }
 }

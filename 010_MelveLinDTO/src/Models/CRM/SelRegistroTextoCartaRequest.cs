@@ -3,7 +3,7 @@ namespace MelveLin.DTO.Models.CRM
     public class SelRegistroTextoCartaRequest
     {
         public int Empresa { get; set; }
-        public string MultiplaEscolha { get; set; }
+        public bool MultiplaEscolha { get; set; }
         public string Selecionados { get; set; }
     }
 }

@@ -8,6 +8,9 @@ namespace MelveLin.DTO.Models.CRM
         Digitro,
         PlanetFone,
         ForIP,
-        Nenhuma
+        Nenhuma,
+        // codes made out: no file shows them; set to the database's values
+        NDigitro,
+        Microsip
     }
 }

@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Faturamento
 {
     public class FatClientePeriodoTrocaModel : FatClientePeriodoTrocaBaseModel
     {
-        public string KmTroca { get; set; }
-        public string DiasTroca { get; set; }
+        public int? KmTroca { get; set; }
+        public int? DiasTroca { get; set; }
     }
 }

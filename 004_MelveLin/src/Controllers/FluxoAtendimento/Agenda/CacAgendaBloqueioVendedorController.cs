@@ -83,7 +83,7 @@ namespace MelveLin.Controllers.FluxoAtendimento.Agenda
             {
                 // The motive selector receives fixed arguments: "0" and the flags true and false.
                 // Only empresa and revenda come from the request.
-                var motivos = new Geral.Modulo.GerMotivoModulo().SelecionarMotivo(empresa, revenda, "0", true, false);
+                var motivos = new MelveLin.Geral.Modulo.GerMotivoModulo().SelecionarMotivo(empresa, revenda, "0", true, false);
                 return Ok(motivos);
             }
             catch (Exception ex)

@@ -10,8 +10,8 @@ namespace MelveLin.DTO.Models.CRM.Compartilhado
         public string NomeGerUsuario { get; set; }
         public string Observacao { get; set; }
         public string Chassi { get; set; }
-        public int AnoModelo { get; set; }
-        public int AnoFabricacao { get; set; }
+        public int? AnoModelo { get; set; }
+        public int? AnoFabricacao { get; set; }
         public string DesCor { get; set; }
         public DateTime Data { get; set; }
         public string ImgLogo { get; set; }

@@ -4,7 +4,7 @@ namespace MelveLin.DTO.Models.CRM.Compartilhado
     {
         public int Empresa { get; set; }
         public int Revenda { get; set; }
-        public string Ficha { get; set; }
+        public long Ficha { get; set; }
         public int Usuario { get; set; }
         public int Motivo { get; set; }
     }

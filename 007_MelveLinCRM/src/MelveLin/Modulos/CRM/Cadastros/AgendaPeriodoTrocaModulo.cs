@@ -137,7 +137,7 @@ namespace MelveLin.Modulos.CRM.Cadastros
 			}
 			else
 			{
-				throw new BeltaroException($"Nenhum registro foi encontrado para as opções informadas.", null);
+				throw new BeltaroException($"Nenhum registro foi encontrado para as opções informadas.", (int?)null);
 			}
 
 			return listaRegistros;
@@ -492,7 +492,7 @@ namespace MelveLin.Modulos.CRM.Cadastros
 			listaRegistros.RemoveAll(item => !item.Selecionado || item.PeriodoTroca <= 0);
 			if (listaRegistros.Count == 0)
 			{
-				throw new BeltaroException("Ao menos um veículo deve estar selecionado para a realização do agendamento.", null);
+				throw new BeltaroException("Ao menos um veículo deve estar selecionado para a realização do agendamento.", (int?)null);
 			}
 
 			RetornoAgendarVendedorPeriodoTroca retorno = new RetornoAgendarVendedorPeriodoTroca();
@@ -568,7 +568,7 @@ namespace MelveLin.Modulos.CRM.Cadastros
 
 			if (parametroModel.TipoContatoPerTroca == null || parametroModel.SubTipoContatoPerTroca == null ||
 				parametroModel.FormaContatoPerTroca == null || parametroModel.OrigemTrafegoPerTroca == null)
-				throw new BeltaroException("Falta preencher um ou mais parâmetos para a geração do contatos. Verifique os parâmetros no CRM.", null);
+				throw new BeltaroException("Falta preencher um ou mais parâmetos para a geração do contatos. Verifique os parâmetros no CRM.", (int?)null);
 
 			FatVendedorModulo vendedorModulo = new FatVendedorModulo();
 			CacContatoModulo contatoModulo = new CacContatoModulo();
