@@ -124,7 +124,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                                 0.00                     ValorTaxaAdicional,
                                 FCP.VERIFICA_CREDITO_DEPS VerificaCreditoDeps ";
 
-            var politicaRetorno = pecaPai.SelecionaPoliticaPreco(model, model.Contato);
+            var politicaRetorno = pecaPai.SelecionaPoliticaPreco(model, model.Contato, null);
             var qualquerCondicaoPagamento = PodeSelecionarQualquerCondicao(model);
 
             string sqlCondicaoEspecial = @"select NRO_PROCESSO  from FAT_PROCESSO_DESPESA

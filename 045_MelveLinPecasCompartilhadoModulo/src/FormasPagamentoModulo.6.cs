@@ -161,7 +161,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                             ObservacaoVolta = "",
                             Aprovado = 'S'
                         };
-                        GerAprovacaoModulo.GravaSolicitacaoAprovacao(setGerAprovacaoModel, manterAprovado: true);
+                        GerAprovacaoModulo.GravaSolicitacaoAprovacao(setGerAprovacaoModel);
                     }
                     else
                     {

@@ -120,7 +120,7 @@ public partial class AtendimentoBalcaoController : ControllerBase
             // This endpoint builds a new module for each request instead of using the shared
             // atendimentoBalcao field. The contact used for the policy lookup is taken from the
             // same request body.
-            return Ok(new SelPecaPaiModulo().SelecionaPoliticaPreco(dadosOrigem, dadosOrigem.Contato));
+            return Ok(new SelPecaPaiModulo().SelecionaPoliticaPreco(dadosOrigem, dadosOrigem.Contato, null));
         }
         catch (Exception e)
         {

@@ -17,7 +17,6 @@ using System;
 using MelveLin.Application.Veiculos;
 using MelveLin.DTO.Models.Geral.Documentos;
 using MelveLin.Geral.Modulos;
-using MelveLin.DTO.Models.Geral.Documentos.Enums;
 using MelveLin.Geral.Compartilhado;
 using MelveLin.CRM.Compartilhado.Modulo;
 using MelveLin.Contabilidade.Modulo;

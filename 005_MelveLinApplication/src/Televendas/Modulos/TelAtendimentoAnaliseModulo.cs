@@ -7,7 +7,6 @@ using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;
 using System.Collections.Generic;
-using static MelveLin.DTO.Dominios.Genericos;
 
 namespace MelveLin.Application.Televendas.Modulos
 {

@@ -539,7 +539,7 @@ namespace MelveLin.Application.Televendas.Modulos
             };
 
             // cria seleção de peças do usuário
-            var selPreparo = selPecaPaiSelectionModulo.PreparaSelecao(configuracao, dbTransaction: dbTransaction);
+            var selPreparo = selPecaPaiSelectionModulo.PreparaSelecao(configuracao, null, false, null, null, dbTransaction: dbTransaction);
 
             var itemSelecionado = new SelPecaPaiInsereItemModel()
             {
@@ -556,7 +556,7 @@ namespace MelveLin.Application.Televendas.Modulos
 
             if ((decimal)seleciona.ParamSelPecInc.Quantidade != (decimal)novoSelItem.dadosDoItem.Quantidade)
             {
-                novoSelItem = selPecaPaiSelectionModulo.AlteraQuantidade(novoSelItem, seleciona.ParamSelPecInc.Quantidade, ordem: selPreparo.IndiceSelecao, dbTransaction: dbTransaction);
+                novoSelItem = selPecaPaiSelectionModulo.AlteraQuantidade(novoSelItem, seleciona.ParamSelPecInc.Quantidade, numeroDeOrdem: selPreparo.IndiceSelecao, dbTransaction: dbTransaction);
             }
 
             if (seleciona.ParamSelPecInc.PerDesconto > decimal.Zero)
@@ -564,7 +564,7 @@ namespace MelveLin.Application.Televendas.Modulos
                 novoSelItem = selPecaPaiSelectionModulo.AlteraPrecoPorDesconto(novoSelItem, null, (double)seleciona.ParamSelPecInc.PerDesconto.Value, true, dbTransaction: dbTransaction);
             }
 
-            var resultado = selPecaPaiSelectionModulo.AtualizaListaDeSelecionados(novoSelItem, selPreparo.IndiceSelecao, dbTransaction: dbTransaction);
+            var resultado = selPecaPaiSelectionModulo.AtualizaListaDeSelecionados(novoSelItem, selPreparo.IndiceSelecao, null, dbTransaction: dbTransaction);
 
             novoSelItem.dadosDoItem.ContadorItem = resultado.ContadorItem;
 
@@ -584,7 +584,7 @@ namespace MelveLin.Application.Televendas.Modulos
 
                 atendimentoOficinaModulo.InserirPeca(novoSelItem, true, dbTransaction, pecParametro, parametrosAdicionaisInserePeca);
             }
-            selPecaPaiSelectionModulo.EncerraSelecao(seleciona.DadosAdicionais.ConfiguracaoBase, selPreparo.IndiceSelecao, dbTransaction: dbTransaction, itemNovoMovEstoque: seleciona.ParamSelPecInc.ItemNovoMovEstoque, origemOs: seleciona.OrigemOs);
+            selPecaPaiSelectionModulo.EncerraSelecao(seleciona.DadosAdicionais.ConfiguracaoBase, selPreparo.IndiceSelecao, dbTransaction: dbTransaction, itemNovoMovEst: seleciona.ParamSelPecInc.ItemNovoMovEstoque, origemOs: seleciona.OrigemOs);
 
             return "Peça inserida/alteração com sucesso!";
         }
@@ -616,7 +616,7 @@ namespace MelveLin.Application.Televendas.Modulos
 
         public string IncluirServicoCarrinho(TelItemCarrinhoRequest filtro)
         {
-            var manipulaOrcamentoModulo = new ManipulaOrcamentoModulo();
+            var manipulaOrcamentoModulo = new MelveLin.Application.Oficina.Modulo.ManipulaOrcamentoModulo();
 
             var atendimento = CarregarTeleAtendimento(filtro.Empresa, filtro.Revenda, filtro.Contato);
             if(atendimento.TipoAtendimento != "O")
@@ -788,7 +788,7 @@ namespace MelveLin.Application.Televendas.Modulos
             }
             catch (Exception ex)
             {
-                throw new BeltaroException($"Falha ao executar o método AtendimentoOficinaModulo.InclusaoRapida. {ex.Message}", ex.Message, statusCode: 500);
+                throw new BeltaroException($"Falha ao executar o método AtendimentoOficinaModulo.InclusaoRapida. {ex.Message}", ex.Message, httpCode: 500);
             }
 
             return $"Peça incluída com sucesso!";
@@ -806,7 +806,7 @@ namespace MelveLin.Application.Televendas.Modulos
 
             switch ((InclusaoRapidaSelPecaPaiTipoEnum)model.ProcurarPor)
             {
-                case InclusaoRapidaSelPecaPaiTipoEnum.ItemEstoque:
+                case InclusaoRapidaSelPecaPaiTipoEnum.Codigo:
                     whereItemEstoqueOrigem = " and PIE.ITEM_ESTOQUE = :itemEstoque "; 
                     itemEstoqueOrigem = model.Codigo.ToInt();
 
@@ -817,8 +817,8 @@ namespace MelveLin.Application.Televendas.Modulos
 
                     break;
 
-                case InclusaoRapidaSelPecaPaiTipoEnum.CodEanGtin: whereItemEstoqueOrigem = " and PIE.COD_EAN_GTIN = :CodEanGtin "; break;
-                case InclusaoRapidaSelPecaPaiTipoEnum.ItemEstoquePub: whereItemEstoqueOrigem = " and PIE.ITEM_ESTOQUE_PUB = :ItemEstoquePub "; break;
+                case InclusaoRapidaSelPecaPaiTipoEnum.EAN: whereItemEstoqueOrigem = " and PIE.COD_EAN_GTIN = :CodEanGtin "; break;
+                case InclusaoRapidaSelPecaPaiTipoEnum.Referencia: whereItemEstoqueOrigem = " and PIE.ITEM_ESTOQUE_PUB = :ItemEstoquePub "; break;
             }
 
             if (string.IsNullOrEmpty(whereItemEstoqueOrigem))
@@ -1584,7 +1584,7 @@ namespace MelveLin.Application.Televendas.Modulos
         {
             var dadosOrigem = ObterDadosDeOrigem(request, transaction);
 
-            return selPecaPaiSelectionModulo.PreparaSelecao(dadosOrigem, dbTransaction: transaction);
+            return selPecaPaiSelectionModulo.PreparaSelecao(dadosOrigem, null, false, null, null, dbTransaction: transaction);
         }
 
         private List<SelPecaPaiSelectionModel> ListaPecasSelecionadasTeleatendimento(ExcluirItemOrcamentoRequest request, SelPecaPaiVerificaStatusSelecao selPreparo, DbTransaction transaction = null)
@@ -1784,7 +1784,7 @@ namespace MelveLin.Application.Televendas.Modulos
                 Usuario = request.Usuario,
                 Operacao = OperacaoAlteracaoOrcamento.AssociarPeca
             };
-            new ManipulaOrcamentoModulo().PermiteAlterarOrcamento(alteraOrcamentoAtivo);
+            new MelveLin.Application.Oficina.Modulo.ManipulaOrcamentoModulo().PermiteAlterarOrcamento(alteraOrcamentoAtivo);
 
             var nroOrigemOsautoshop = new IdentificadorBaseAtendimentoModel() { 
                 Empresa = request.Empresa,
@@ -1921,7 +1921,7 @@ namespace MelveLin.Application.Televendas.Modulos
             if (percentualNovo > decimal.Zero)
                 itemNovo = selPecaPaiSelectionModulo.AlteraPrecoPorDesconto(itemNovo, null, (double)percentualNovo, true, dbTransaction: transaction);
 
-            selPecaPaiSelectionModulo.AtualizaListaDeSelecionados(itemNovo, itemAlterar.Ordem, dbTransaction: transaction);
+            selPecaPaiSelectionModulo.AtualizaListaDeSelecionados(itemNovo, itemAlterar.Ordem, null, dbTransaction: transaction);
 
             return itemNovo;
         }

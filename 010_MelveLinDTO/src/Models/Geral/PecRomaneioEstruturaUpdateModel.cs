@@ -1,8 +1,14 @@
+using MelveLin.DTO.Models.Pecas;
+
 namespace MelveLin.DTO.Models.Geral
 {
+    /// <summary>
+    /// Update payload: the identifier holds the current key and NovosDadosRegistro the replacement
+    /// values.
+    /// </summary>
     public class PecRomaneioEstruturaUpdateModel
     {
-        public string NovosDadosRegistro { get; set; }
-        public string IdentificadorRegistro { get; set; }
+        public PecRomaneioModel NovosDadosRegistro { get; set; }
+        public PecRomaneioBaseModel IdentificadorRegistro { get; set; }
     }
 }

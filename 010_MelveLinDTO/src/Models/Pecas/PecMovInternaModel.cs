@@ -2,9 +2,6 @@ namespace MelveLin.DTO.Models.Pecas
 {
     public class PecMovInternaModel : PecMovInternaBaseModel
     {
-        public int Empresa { get; set; }
-        public int Revenda { get; set; }
-        public int Id { get; set; }
         public int ContadorEntrada { get; set; }
         public int ContadorMi { get; set; }
         public DateTime DtaNfEntrada { get; set; }

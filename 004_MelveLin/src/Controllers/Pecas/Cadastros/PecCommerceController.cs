@@ -50,7 +50,7 @@ public class PecCommerceController : ControllerBase
     [Route("BuscaPrecoEstoque")]
     [ProducesResponseType(typeof(SQLPaginacaoResultado<BuscaPrecoEstoqueResponse>), StatusCodes.Status200OK)]
     [ProducesResponseType(typeof(BeltaroExceptionModel), StatusCodes.Status500InternalServerError)]
-    public ActionResult<SQLPaginacaoResultado<BuscaPrecoEstoqueResponse>> BuscaPrecoEstoque([FromBody] BuscaPrecoEstoqueRequest request)
+    public ActionResult<SQLPaginacaoResultado<BuscaPrecoEstoqueResponse>> BuscaPrecoEstoque([FromBody] SQLPaginacaoRequest<BuscaPrecoEstoqueFiltro, BuscaPrecoEstoqueRequest> request)
     {
         try
         {

@@ -21,11 +21,11 @@ namespace MelveLin.Controllers.Pecas.Cadastros
 
         [HttpGet]
         [Route("PecUnidadesMedida")]
-        public ActionResult<PecUnidadeMedidaModel> Get()
+        public ActionResult<List<PecUnidadeMedidaModel>> Get()
         {
             try
             {
-                PecUnidadeMedidaModel unidadesMedida = modulo.GetUnidadesMedida();
+                List<PecUnidadeMedidaModel> unidadesMedida = modulo.GetUnidadesMedida();
 
                 return Ok(unidadesMedida);
             }

@@ -1398,7 +1398,7 @@ namespace MelveLin.Controllers.Pecas.Consulta
         {
             try
             {
-                List<GerLayoutDocumentosBalcaoModel> retorno = ofiParametro.ObterListaModelosLayout(tipoDocumento);
+                List<GerLayoutDocumentosModel> retorno = ofiParametro.ObterListaModelosLayout(tipoDocumento);
 
                 return Ok(retorno);
             }

@@ -119,7 +119,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque
                 // The module receives a fresh Selrozo suggestion module as the handler for the
                 // manufacturer's suggestion step. Any other manufacturer would need a different
                 // instance passed here.
-                pecPedidoCancelarModulo.CancelarPedido(Pedido.Empresa, Pedido.Revenda, Pedido.Pedido, new Fabrica.Selrozo.Modulos.ToySugestaoModulo());
+                pecPedidoCancelarModulo.CancelarPedido(Pedido.Empresa, Pedido.Revenda, Pedido.Pedido, new MelveLin.Fabrica.Selrozo.Modulos.ToySugestaoModulo());
                 // The success text is a fixed Portuguese string, and clients may compare it as it
                 // stands.
                 return Ok("Pedido cancelado com sucesso");

@@ -109,7 +109,8 @@ namespace MelveLin.DTO.Models.Pecas.Compartilhado
         public string NotaEmpenho { get; set; }
 
         /// <summary>
-        /// Read-only and computed: it is true only when MotivoDesoneracao is set and equals PJ.
+        /// Read-only and computed: it is true only when MotivoDesoneracao is set and equals VendaOrgaoPublico (a sale to a public body,
+        /// which carries the note of commitment).
         /// Null gives false.
         /// </summary>
         public bool NotaEmpenhoVisivel
@@ -117,7 +118,7 @@ namespace MelveLin.DTO.Models.Pecas.Compartilhado
             get
             {
                 if (MotivoDesoneracao.HasValue)
-                    return MotivoDesoneracao.Value == MotivoDesoneracaoEnum.PJ;
+                    return MotivoDesoneracao.Value == MotivoDesoneracaoEnum.VendaOrgaoPublico;
 
                 return false;
             }
