@@ -300,6 +300,9 @@ namespace MelveLin.Geral.Modulos
         #endregion
 
         #region Método para Gravar Agendamentos das novas Telas MelveLin
+        public string GravaAgendamentoMelveLin<T>(MelveLinGerAgendamentosModel<T> parametrosAgendamento, MelveLinGerAgendamentoMenuModel menu) where T : class
+            => GravaAgendamentoMelveLin(parametrosAgendamento, menu, null);
+
         public string GravaAgendamentoMelveLin<T>(MelveLinGerAgendamentosModel<T> parametrosAgendamento, MelveLinGerAgendamentoMenuModel menu, bool? forcarAlteracaoDoMetodo) where T : class
         {
             // A null argument keeps whatever flag the model already carries; true or false

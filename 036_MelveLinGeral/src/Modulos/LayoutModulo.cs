@@ -1,4 +1,5 @@
 using MelveLin.DTO.Interfaces;
+using MelveLin.DTO.Models.Geral;
 using System;
 using System.Collections.Generic;
 
@@ -14,13 +15,26 @@ namespace MelveLin.Geral.Modulos
         private readonly Dictionary<string, IRegistroLayout> registros = new();
 
         /// <summary>
+        /// Loads every record of the process, replacing any loaded before.
+        /// </summary>
+        public void FromDb(string processo)
+        {
+            Carregar(new GerRegistroCapaModulo().ObterListaGerRegistroCapa(processo));
+        }
+
+        /// <summary>
         /// Loads the named records of the process, replacing any loaded before.
         /// </summary>
-        public void FromDb(string processo, string[] nomeRegistro)
+        public void FromDb(string processo, params string[] nomeRegistro)
+        {
+            Carregar(new GerRegistroCapaModulo().ObterListaGerRegistroCapa(processo, nomeRegistro));
+        }
+
+        private void Carregar(List<GerRegistroCapaModel> capas)
         {
             registros.Clear();
 
-            foreach (var capa in new GerRegistroCapaModulo().ObterListaGerRegistroCapa(processo, nomeRegistro))
+            foreach (var capa in capas)
             {
                 registros[capa.NomeRegistro] = new RegistroLayout(capa);
             }

@@ -193,7 +193,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
                 if (item.CodigoPeca.Trim().Length > 10)
                     return $"A  {item.CodigoPeca}";
 
-                return $"A  {Utils.CNPComponentes.CNPUtils.FormataCampo(item.CodigoPeca.Trim(), 10, AlinhamentoEnum.Direia, "0")}";
+                return $"A  {Utils.CNPComponentes.CNPUtils.FormataCampo(item.CodigoPeca.Trim(), 10, AlinhamentoEnum.Direita, "0")}";
             }
         }
 

@@ -145,7 +145,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
 
         #region Gerar Linha PED_LINHA_ITEM
 
-        private void GerarPedLinhaItem(DTO.Pecas.PecPedidoNaoTransmitidosModel pecPedidoNtItem, DTO.Pecas.PecItemEstoquePedidoRennotiaTransmissaoModel itemEstoquePedido, int contador)
+        private void GerarPedLinhaItem(DTO.Models.Pecas.PecPedidoNaoTransmitidosModel pecPedidoNtItem, DTO.Models.Pecas.PecItemEstoquePedidoRennotiaTransmissaoModel itemEstoquePedido, int contador)
         {
             string registroNome = "PED_LINHA_ITEM";
 
@@ -166,7 +166,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
         #region Gerar Linha PED_LINHA_OBS
 
         private void GerarPedLinhaObs(
-            DTO.Pecas.PecPedidoNaoTransmitidosModel pecPedidoNtItem,
+            DTO.Models.Pecas.PecPedidoNaoTransmitidosModel pecPedidoNtItem,
             ParametrosExecucaoPedidoPecas parametrosExecucaoPedidoPecas, ref int contador)
         {
             string registroNome = "PED_LINHA_OBS";
@@ -267,7 +267,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
             }
         }
 
-        public static List<DTO.Pecas.PecItemEstoqueEstoquePecasModel> ExportaItemEstoqueEstoquePecas(DTO.Fabrica.RENNOTIA.RennotiaMontaTransmissaoInformacoesModel parametros)
+        public static List<DTO.Models.Pecas.PecItemEstoqueEstoquePecasModel> ExportaItemEstoqueEstoquePecas(DTO.Models.Fabrica.RENNOTIA.RennotiaMontaTransmissaoInformacoesModel parametros)
         {
             // Only the online-parts option is supported; without it the filter counts as empty.
             if (!parametros.CkbPecasOnLine)
@@ -283,7 +283,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
             return pecItemEstoque;
         }
 
-        public List<OfiOrdemServicoSolicitacaoGarantiaModel> ObterListaSolicitacaoGarantia(DTO.Fabrica.RENNOTIA.RennotiaMontaTransmissaoInformacoesModel parametros)
+        public List<OfiOrdemServicoSolicitacaoGarantiaModel> ObterListaSolicitacaoGarantia(DTO.Models.Fabrica.RENNOTIA.RennotiaMontaTransmissaoInformacoesModel parametros)
         {
             void ValidarData(DateTime? dtaInicial, DateTime? dtaFim)
             {

@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Fabrica.Drabetix;
-using MelveLin.DTO.Models.Fabrica.Drabetix.Repositorio;
 using MelveLin.DTO.Models.Parcerias.DrabetixServiceTablet;
 using MelveLin.DTO.Models.SAC;
 using MelveLin.DTO.Models.SisLog;

@@ -15,6 +15,7 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.Excel;
 using Newtonsoft.Json;
+using PlanilhaModel = MelveLin.Utils.Excel.PlanilhaModel;
 
 namespace MelveLin.Application.Fabrica.Ixrano.Services
 {

@@ -57,7 +57,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// ObterConfiguracaoAgendaArquivosCores accepts. The forcarAlteracaoDoMetodo flag is not
         /// read by any save method.
         /// </summary>
-        public string GravaConfiguracao(ScaAgendaModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracao(ScaAgendaModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             // The filter is stored as JSON in the job's settings. It is read back as
@@ -78,7 +78,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// Each of the save methods below fixes its own button, service, menu code and panel, so a
         /// job always runs the integration its type names.
         /// </summary>
-        public string GravaConfiguracaoUrgscn(ScaAgendaUrgscnModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoUrgscn(ScaAgendaUrgscnModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -89,7 +89,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoRecpen(ScaAgendaRecpenModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoRecpen(ScaAgendaRecpenModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -100,7 +100,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoRecdsm(ScaAgendaRecdsmModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoRecdsm(ScaAgendaRecdsmModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -111,7 +111,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoUrgexc(ScaAgendaUrgexcModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoUrgexc(ScaAgendaUrgexcModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -122,7 +122,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoUrgr01(ScaAgendaUrgr01Model parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoUrgr01(ScaAgendaUrgr01Model parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -133,7 +133,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoUrgr02(ScaAgendaUrgr02Model parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoUrgr02(ScaAgendaUrgr02Model parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -144,7 +144,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoRecnvs(ScaAgendaRecnvsModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoRecnvs(ScaAgendaRecnvsModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -155,7 +155,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoUrgnds(ScaAgendaUrgndsModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoUrgnds(ScaAgendaUrgndsModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -166,7 +166,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoRecrtb(ScaAgendaRecrtbModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoRecrtb(ScaAgendaRecrtbModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -177,7 +177,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoUrgdsm(ScaAgendaUrgdsmModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoUrgdsm(ScaAgendaUrgdsmModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -188,7 +188,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoUrgnot(ScaAgendaUrgnotModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoUrgnot(ScaAgendaUrgnotModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -199,7 +199,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoUrgped(ScaAgendaUrgpedModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoUrgped(ScaAgendaUrgpedModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -210,7 +210,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEnvgav(ScaAgendaEnvgavModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnvgav(ScaAgendaEnvgavModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -221,7 +221,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEnvtmo(ScaAgendaEnvtmoModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnvtmo(ScaAgendaEnvtmoModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -232,7 +232,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEnvcat(ScaAgendaEnvcatModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnvcat(ScaAgendaEnvcatModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -243,7 +243,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEnvesc(ScaAgendaEnvescModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnvesc(ScaAgendaEnvescModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -254,7 +254,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEnvarp(ScaAgendaEnvarpModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnvarp(ScaAgendaEnvarpModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -265,7 +265,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEnvped(ScaAgendaEnvpedModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnvped(ScaAgendaEnvpedModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -276,7 +276,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoCancbo(ScaAgendaCancboModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoCancbo(ScaAgendaCancboModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -287,7 +287,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEnvatu(ScaAgendaEnvatuModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnvatu(ScaAgendaEnvatuModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -298,7 +298,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEnvmod(ScaAgendaEnvmodModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnvmod(ScaAgendaEnvmodModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -309,7 +309,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEnvgac(ScaAgendaEnvgacModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnvgac(ScaAgendaEnvgacModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -320,7 +320,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEnveae(ScaAgendaEnveaeModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnveae(ScaAgendaEnveaeModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -331,7 +331,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEnvgat(ScaAgendaEnvgatModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnvgat(ScaAgendaEnvgatModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -342,7 +342,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEnveaj(ScaAgendaEnveajModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnveaj(ScaAgendaEnveajModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -353,7 +353,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEnvdcp(ScaAgendaEnvdcpModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnvdcp(ScaAgendaEnvdcpModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -364,7 +364,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEnvdsc(ScaAgendaEnvdscModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnvdsc(ScaAgendaEnvdscModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -375,7 +375,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEnvnat(ScaAgendaEnvnatModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnvnat(ScaAgendaEnvnatModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -386,7 +386,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEnvnot(ScaAgendaEnvnotModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnvnot(ScaAgendaEnvnotModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -397,7 +397,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEspped(ScaAgendaEsppedModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEspped(ScaAgendaEsppedModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -408,7 +408,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoDsm(ScaAgendaDsmModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoDsm(ScaAgendaDsmModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -421,7 +421,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoTslDsm(ScaAgendaTslDsmModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoTslDsm(ScaAgendaTslDsmModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -436,7 +436,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// All the BI report jobs share one menu code and are told apart by their button and
         /// service.
         /// </summary>
-        public string GravaConfigRelBiAgeServicos(ScaAgendaRelBiModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfigRelBiAgeServicos(ScaAgendaRelBiModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -448,7 +448,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfigRelBiRecurso(ScaRelBiRecursoModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfigRelBiRecurso(ScaRelBiRecursoModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -459,7 +459,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfigRelBiFatOficina(ScaAgendaRelBiModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfigRelBiFatOficina(ScaAgendaRelBiModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -470,7 +470,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfigRelBiRentabilidade(ScaAgendaRelBiModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfigRelBiRentabilidade(ScaAgendaRelBiModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -481,7 +481,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfigRelBiCheckList(ScaAgendaRelBiModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfigRelBiCheckList(ScaAgendaRelBiModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -492,7 +492,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfigRelBiLinhaProduto(ScaAgendaRelBiLinhaProdutoModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfigRelBiLinhaProduto(ScaAgendaRelBiLinhaProdutoModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -503,7 +503,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfigRelBiInterrupcoes(ScaAgendaRelBiModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfigRelBiInterrupcoes(ScaAgendaRelBiModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -514,7 +514,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfigRelBiVendasPerdidas(ScaAgendaRelBiModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfigRelBiVendasPerdidas(ScaAgendaRelBiModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -525,7 +525,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfigRelBiFluxoOficina(ScaAgendaRelBiFluxoOficinaModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfigRelBiFluxoOficina(ScaAgendaRelBiFluxoOficinaModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -547,7 +547,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoUrgnfv(ScaAgendaUrgnfvModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoUrgnfv(ScaAgendaUrgnfvModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -558,7 +558,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoRecgar(ScaAgendaRecgarModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoRecgar(ScaAgendaRecgarModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -569,7 +569,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return modulo.GravaAgendamento(model);
         }
 
-        public string GravaConfiguracaoEnvdse(ScaAgendaEnvdseModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnvdse(ScaAgendaEnvdseModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -690,7 +690,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             }
         }
 
-        public string GravaConfiguracaoEnvgla(ScaAgendaEnvglaModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfiguracaoEnvgla(ScaAgendaEnvglaModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);
@@ -738,7 +738,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
         }
 
-        public string GravaConfigRelBiFatClientes(ScaAgendaRelBiFatClientesModel parametrosAgendamento, bool forcarAlteracaoDoMetodo)
+        public string GravaConfigRelBiFatClientes(ScaAgendaRelBiFatClientesModel parametrosAgendamento, bool forcarAlteracaoDoMetodo = false)
         {
             GerAgendamentoModel model = new(parametrosAgendamento);
             model.SetConfiguracaoJson(parametrosAgendamento.ParametrosFiltro);

@@ -21,6 +21,7 @@ using System.Collections.Generic;
 using System.IO;
 using MelveLin.Infra.Modulos;
 using MelveLin.Geral.Modulos;
+using PlanilhaModel = MelveLin.Utils.Excel.PlanilhaModel;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {

@@ -24,6 +24,7 @@ using MelveLin.DTO.Models.Fabrica.VW;
 using MelveLin.Fabrica.VW.Modulos;
 using System.Collections.Concurrent;
 using System.Text.Json;
+using PlanilhaModel = MelveLin.Utils.Excel.PlanilhaModel;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {

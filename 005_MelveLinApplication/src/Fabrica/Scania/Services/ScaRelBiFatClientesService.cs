@@ -20,6 +20,7 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Utils;
 using MelveLin.Utils.Excel;
 using Newtonsoft.Json;
+using PlanilhaModel = MelveLin.Utils.Excel.PlanilhaModel;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {

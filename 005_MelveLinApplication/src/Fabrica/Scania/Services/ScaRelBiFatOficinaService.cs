@@ -18,6 +18,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Text;
+using PlanilhaModel = MelveLin.Utils.Excel.PlanilhaModel;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {

@@ -18,6 +18,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
     using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using PlanilhaModel = MelveLin.Utils.Excel.PlanilhaModel;
     using Newtonsoft.Json;
     using ExceptionManager;
 

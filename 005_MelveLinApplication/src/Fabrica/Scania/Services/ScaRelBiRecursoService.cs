@@ -20,6 +20,7 @@ using System.Text;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
+using PlanilhaModel = MelveLin.Utils.Excel.PlanilhaModel;
 
 
 namespace MelveLin.Application.Fabrica.Scania.Services

@@ -16,6 +16,7 @@ using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Requests.Geral;
 using MelveLin.Utils;
 using MelveLin.Utils.Excel;
+using PlanilhaModel = MelveLin.Utils.Excel.PlanilhaModel;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {
@@ -71,7 +72,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             {
                 // Any failure during generation, including the status 500 errors raised below,
                 // reaches the scheduler as status 412 with the inner message appended.
-                throw new BeltaroException("Ocorreu um erro ao executar a geração do relatório de Rentabilidade: " + ex.Message, status: 412);
+                throw new BeltaroException("Ocorreu um erro ao executar a geração do relatório de Rentabilidade: " + ex.Message, httpCode: 412);
             }
             return true;
         }
@@ -87,14 +88,14 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             // start and end days are allowed.
             if (filtro.DtaFim.Date < filtro.DtaInicio.Date)
             {
-                throw new BeltaroException("A data final não pode ser menor que a data inicial.", status: 412);
+                throw new BeltaroException("A data final não pode ser menor que a data inicial.", httpCode: 412);
             }
             var periodoPesquisado = filtro.DtaFim.Date - filtro.DtaInicio.Date;
             // The difference counts days between the two dates. A span of 365 passes and 366 is
             // rejected, so a full calendar year that crosses a leap day is refused.
             if ((periodoPesquisado).TotalDays > 365)
             {
-                throw new BeltaroException("O período pesquisado não pode ultrapassar 365 dias (1 ano).", status: 412);
+                throw new BeltaroException("O período pesquisado não pode ultrapassar 365 dias (1 ano).", httpCode: 412);
             }
             string retorno;
             ScaParametroModel parametro = scaParametroService.ObterRegistroScaParametro(new ScaParametroBaseModel { Empresa = filtro.Empresa, Revenda = filtro.Revenda });
@@ -155,7 +156,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     {
                         // This exception is caught again by the outer handler, which rethrows it
                         // with the same text and status 500.
-                        throw new BeltaroException("Erro ao enviar o arquivo via FTP: " + ex.Message, status: 500);
+                        throw new BeltaroException("Erro ao enviar o arquivo via FTP: " + ex.Message, httpCode: 500);
                     }
                 }
 
@@ -167,7 +168,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             }
             catch (Exception ex)
             {
-                throw new BeltaroException(ex.Message, status: 500);
+                throw new BeltaroException(ex.Message, httpCode: 500);
             }
         }
 

@@ -5,6 +5,9 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
         public int NumeroNotaFiscal { get; set; }
         public DateTime DtaDocumento { get; set; }
         public string CpfCgc { get; set; }
+        public string CpfCgcFormatado { get; set; }
+        public char Fisjur { get; set; }
+        public char TipoLinha { get; set; }
         public string Municipio { get; set; }
         public string ItemEdicao { get; set; }
         public string Grupo { get; set; }
@@ -17,8 +20,8 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
         public decimal ValIcm { get; set; }
         public decimal ValPis { get; set; }
         public decimal ValCofins { get; set; }
-        public string Condicao { get; set; }
-        public string Vendedor { get; set; }
+        public int? Condicao { get; set; }
+        public decimal? Vendedor { get; set; }
         public int Departamento { get; set; }
     }
 }

@@ -6,8 +6,8 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
         public string TipoServico { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
-        public string PeriodoEmissaoNotaFiscalInicial { get; set; }
-        public string PeriodoEmissaoNotaFiscalFinal { get; set; }
+        public DateTime? PeriodoEmissaoNotaFiscalInicial { get; set; }
+        public DateTime? PeriodoEmissaoNotaFiscalFinal { get; set; }
         public string Revendas { get; set; }
         public string Departamento { get; set; }
         public string GrupoPecas { get; set; }

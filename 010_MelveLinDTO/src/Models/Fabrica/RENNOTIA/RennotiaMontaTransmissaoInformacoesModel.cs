@@ -4,8 +4,8 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
     {
         public int Empresa { get; set; }
         public int Revenda { get; set; }
-        public string EdtDtaIniPlanilhaOs { get; set; }
-        public string EdtDtaFimPlanilhaOs { get; set; }
+        public DateTime? EdtDtaIniPlanilhaOs { get; set; }
+        public DateTime? EdtDtaFimPlanilhaOs { get; set; }
         public int? GbxSolicitacaoGarantia { get; set; }
         public DateTime? EdtDtaIniCsi { get; set; }
         public DateTime? EdtDtaFimCsi { get; set; }
