@@ -14,5 +14,13 @@ namespace MelveLin.ExceptionManager
         public BeltaroException(string message, string detailedMessage, StackTrace stack, int? statusCode) : this(message, detailedMessage, stack, statusCode, "", null)
         {
         }
+
+        /// <summary>
+        /// Message, detail, trace and the status the message is shown with (messageDisplayType:,
+        /// e.g. 412 for a warning to the user).
+        /// </summary>
+        public BeltaroException(string message, string detailedMessage, StackTrace stack, int messageDisplayType) : this(message, detailedMessage, stack, (int?)messageDisplayType, "", null)
+        {
+        }
     }
 }

@@ -207,7 +207,7 @@ namespace MelveLin.Pecas.Modulos
 
                             foreach (var notaContabilidade in DbContext.ObterLista<NotaReintegracaoContabilModel>(sql,
                                 new { empresa, revenda, dataInicio = DataIni, dataFim = DataFim, itemEstoque = codigoItemP1 },
-                                transaction: null, reader: true))
+                                transaction: null, buffered: true))
                             {
                                 // Each operation is first called with "C". Only a status of 0
                                 // leads to the second call for that operation.
@@ -327,7 +327,7 @@ namespace MelveLin.Pecas.Modulos
                                     ,FMC.FATOPERACAO
                                     ,FMC.USUARIO ";
 
-                            foreach (var notaContabilidade in DbContext.ObterLista<NotaReintegracaoContabilModel>(sql, new { empresa, revenda, notaFiscal, dataInicio = DataIni, dataFim = DataFim }, reader: true))
+                            foreach (var notaContabilidade in DbContext.ObterLista<NotaReintegracaoContabilModel>(sql, new { empresa, revenda, notaFiscal, dataInicio = DataIni, dataFim = DataFim }, buffered: true))
                             {
                                 if (contabilidadeModulo.IntegraContabilidade(empresa, revenda, usuario, (long)(notaContabilidade.Operacao ?? 0), "C").status == 0)
                                 {

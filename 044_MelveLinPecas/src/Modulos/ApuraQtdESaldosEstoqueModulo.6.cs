@@ -813,10 +813,10 @@ namespace MelveLin.Pecas.Modulos
                             // exit reuses the previous movement's unit cost, or the stored average
                             // cost divided by the quantity when there is none. A quantity of 0 in
                             // that division gives an infinite or NaN double.
-                            if (DoubleExtensions.IsEqual(valEstoque, 0) ||
-                                DoubleExtensions.IsEqual(qtdContabil, 0))
+                            if (MelveLin.Utils.Extensions.DoubleExtensions.IsEqual(valEstoque, 0) ||
+                                MelveLin.Utils.Extensions.DoubleExtensions.IsEqual(qtdContabil, 0))
                             {
-                                if (DoubleExtensions.IsEqual(valAnteriorRecalculado, 0))
+                                if (MelveLin.Utils.Extensions.DoubleExtensions.IsEqual(valAnteriorRecalculado, 0))
                                 {
                                     valAnteriorRecalculado = (double)itemLista.ValCustoMedio.GetValueOrDefault(0) / itemLista.Quantidade;
                                 }
@@ -876,8 +876,8 @@ namespace MelveLin.Pecas.Modulos
                         // With less than one unit left, or with no positive value, the value is
                         // dropped. This keeps fractions and negatives from carrying a cost
                         // forward.
-                        if (DoubleExtensions.IsEqual(qtdContabil, 0) || qtdContabil < 1 ||
-                            DoubleExtensions.IsEqual(valEstoque, 0) || valEstoque < 0)
+                        if (MelveLin.Utils.Extensions.DoubleExtensions.IsEqual(qtdContabil, 0) || qtdContabil < 1 ||
+                            MelveLin.Utils.Extensions.DoubleExtensions.IsEqual(valEstoque, 0) || valEstoque < 0)
                         {
                             valEstoque = 0;
                         }
@@ -1074,7 +1074,7 @@ namespace MelveLin.Pecas.Modulos
                 #region Monitora o Saldo Negativo e Atualiza
                 // Any balance under 0.1 units, including negatives, is stored as zero quantity and
                 // zero value. The next month therefore never opens negative.
-                if ((qtdContabil < 0.1) || (qtdContabil < 0) || DoubleExtensions.IsEqual(qtdContabil, 0))
+                if ((qtdContabil < 0.1) || (qtdContabil < 0) || MelveLin.Utils.Extensions.DoubleExtensions.IsEqual(qtdContabil, 0))
                 {
                     qtdContabil = 0;
                     valEstoque = 0;

@@ -63,7 +63,7 @@ namespace MelveLin.Pecas.Modulos
 
             // Function 582 is checked for every option but enforced only for options 5, 6 and 7.
             // Options 1 to 4 run without it.
-            bool temPermissao = new FuncoesGerais().PermissaoFuncao(usuarioId: request.Usuario, funcao: 582, transaction: null);
+            bool temPermissao = new FuncoesGerais().PermissaoFuncao(usuario: request.Usuario, funcao: 582, transaction: null);
             if (!temPermissao)
             {
                 if (request.OpcoesExecucao == 5 || request.OpcoesExecucao == 6 || request.OpcoesExecucao == 7)
@@ -257,7 +257,7 @@ namespace MelveLin.Pecas.Modulos
             }
 
             //Obtém a lista de itens que precisam ter o saldo recalculado
-            var listaItens = this.ObterListaItemEstoque(request, itensRevendaModulo, itemEstoque);
+            var listaItens = ObterListaItemEstoque(request, itensRevendaModulo, itemEstoque);
             foreach (var itemEstoqueId in listaItens)
             {
                 //Obtém informações do estoque inicial
@@ -307,7 +307,7 @@ namespace MelveLin.Pecas.Modulos
                         "       group by DTA_ENTRADA_SAIDA, TT.TIPO ";
 
                 var listaMovimentoItem = this.DbContext.ObterLista<MovimentacaoItemModel>(sqlCommand: sbMovimentoitem,
-                                                                                          valores: new
+                                                                                          parameters: new
                                                                                           {
                                                                                               Empresa = request.Empresa,
                                                                                               Revenda = request.Revenda,
@@ -445,7 +445,7 @@ namespace MelveLin.Pecas.Modulos
 
             // A null item means all items are summed together. The filter clause is omitted, but
             // the itemEstoque parameter is still passed.
-            int? pecItemEstoqueId = this.BuscaItemEstoque(request, pecItemEstoqueModulo);
+            int? pecItemEstoqueId = BuscaItemEstoque(request, pecItemEstoqueModulo);
 
             string sqlItemEstoque = "";
             if (pecItemEstoqueId != null)
@@ -517,7 +517,7 @@ namespace MelveLin.Pecas.Modulos
                     "       group by DTA_ENTRADA_SAIDA, TT.TIPO ";
 
             var listaMovimentoItem = this.DbContext.ObterLista<MovimentacaoItemModel>(sqlCommand: sbMovimentoitem,
-                                                                                    valores: new
+                                                                                    parameters: new
                                                                                     {
                                                                                         Empresa = request.Empresa,
                                                                                         Revenda = request.Revenda,

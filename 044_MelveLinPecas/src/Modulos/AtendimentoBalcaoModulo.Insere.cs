@@ -16,6 +16,7 @@ using MelveLin.Utils.Extensions;
 using Newtonsoft.Json;
 using RestSharp;
 using System;
+using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Pecas.Modulos
 {

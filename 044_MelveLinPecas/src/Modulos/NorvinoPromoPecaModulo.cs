@@ -13,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Pecas.Modulos;
 public class NorvinoPromoPecaModulo : BaseModulo

@@ -53,6 +53,23 @@ namespace MelveLin.Pecas.Modulos
         }
 
         /// <summary>
+        /// Valor total do estoque no início do mês do item, ou de todos os itens da revenda quando
+        /// o item é nulo; null quando não há registro.
+        /// </summary>
+        public decimal? ConsultaValorTotalEstoqueDiario(int empresa, int revenda, int ano, int mes, int? itemEstoque, IDbTransaction transaction = null)
+        {
+            if (itemEstoque.HasValue)
+                return ConsultaValorTotalEstoqueDiario(empresa, revenda, ano, mes, itemEstoque.Value, transaction);
+
+            const string sql = @"SELECT SUM(VAL_ESTOQUE) FROM PEC_ESTOQUEINICIAL
+                                  WHERE EMPRESA = :Empresa
+                                    AND REVENDA = :Revenda
+                                    AND ANO = :Ano
+                                    AND MES = :Mes";
+            return DbContext.ObterScalar<decimal?>(sql, new { Empresa = empresa, Revenda = revenda, Ano = ano, Mes = mes }, transaction);
+        }
+
+        /// <summary>
         /// Quantidade de terceiros no início do mês; 0 sem registro.
         /// </summary>
         public double QtdTerceirosEstoqueInicial(int empresa, int revenda, int ano, int mes, int itemEstoque, IDbTransaction transaction = null)

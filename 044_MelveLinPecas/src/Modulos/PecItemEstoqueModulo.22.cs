@@ -493,6 +493,146 @@ namespace MelveLin.Pecas.Modulos
         }
 
         /// <summary>
+        /// Posts one stock movement of the substitution for the branch: an adjustment document
+        /// (FAT_MOVIMENTO_CAPA with one FAT_MOVIMENTO_ITEM line) under the entry or exit
+        /// transaction, numbered as ConfigurarNotaFiscalAjuste and BuscarNumeroNotaEContato give
+        /// it, then the quantity of the kind asked for (TipoQtde "C" accounting, "T" third-party)
+        /// moved on PEC_ITEM_REVENDA, entries adding and exits subtracting, and the manufacturer
+        /// stock adjustment. Nothing is posted when there is nothing to move.
+        /// </summary>
+        private void GeraMovimento(GeraMovimentoRequest model, IDbTransaction transacao)
+        {
+            var funcoesItem = new PecItemEstoqueFuncoesModulo();
+
+            if (funcoesItem.VerificarNecessidadeMovimento(model))
+            {
+                return;
+            }
+
+            var empresa = model.Request.Empresa;
+            var revenda = model.Request.Revenda;
+            var marcaRevenda = moduloGerRevenda.ObterMarca(empresa, revenda);
+
+            var (itemEstoque, transacaoMovto, _) = funcoesItem.DeterminarItensETransacoes(model, marcaRevenda);
+
+            var contabil = model.TipoQtde == "C";
+            double quantidade = contabil ? model.QuantidadeMovto : model.QuantidadeTerc;
+
+            // Third-party stock carries no value of the branch, so only accounting movements
+            // take the stock value and the retained ICMS.
+            decimal baseIcmsRet = contabil ? model.BaseICMRetASubs : 0;
+            decimal valorIcmsRet = contabil ? model.ValorICMRetASubs ?? 0 : 0;
+            decimal custoComICMSret = 0, custoSemICMSret = 0;
+            if (contabil)
+            {
+                funcoesItem.CalcularCustosComSemICMS(model, out custoComICMSret, out custoSemICMSret, ref baseIcmsRet, ref valorIcmsRet);
+            }
+
+            var (impreNFAjuste, _, formulario, _, notaFiscal, codFormulario, serieNotaFiscal) = ConfigurarNotaFiscalAjuste(model, transacao);
+            var (opFat, opGer) = BuscarOperacoes(model, true, transacao);
+            var (numeroNota, contato) = BuscarNumeroNotaEContato(model, true, codFormulario, transacao);
+
+            double? basePis = null, baseCofins = null;
+            var codigoTributacao = PegaCodTributacaoPeca(empresa, itemEstoque, model.Opcao, ref basePis, ref baseCofins);
+
+            decimal valPis = 0, valCofins = 0, valBasePis = 0, valBaseCofins = 0;
+            double pctPis = 0, pctCofins = 0;
+            if (model.CalculaPisCofins && contabil)
+            {
+                var parametros = moduloGerRevenda.ObtemParametrosAjusteInventario(empresa, revenda);
+                pctPis = parametros?.PctPis ?? 0;
+                pctCofins = parametros?.PctCofins ?? 0;
+                valBasePis = Math.Round(custoSemICMSret * (decimal)(basePis ?? 100) / 100, 2);
+                valBaseCofins = Math.Round(custoSemICMSret * (decimal)(baseCofins ?? 100) / 100, 2);
+                valPis = Math.Round(valBasePis * (decimal)pctPis / 100, 2);
+                valCofins = Math.Round(valBaseCofins * (decimal)pctCofins / 100, 2);
+            }
+
+            var pecItemRevendaModulo = new PecItemRevendaModulo(DbContext);
+            var ordemTransacao = pecItemRevendaModulo.BuscaBrirazoOrdemTR(empresa, revenda, itemEstoque, transacao);
+
+            new FatMovimentoCapaModulo(DbContext).InsereAtuInventarioFatMovimentoCapa(new FatMovimentoCapaDadosModel
+            {
+                Empresa = empresa,
+                Revenda = revenda,
+                TipoTransacao = transacaoMovto,
+                NumeroNotaFiscal = numeroNota,
+                SerieNotaFiscal = serieNotaFiscal,
+                Contador = 0,
+                DtaEntradaSaida = DateTime.Now.Date,
+                DtaDocumento = DateTime.Now.Date,
+                Modalidade = 'V',
+                Status = 'F',
+                ViaTransporte = 1,
+                Fatoperacao = opFat,
+                Cliente = model.ClienteRevenda,
+                Departamento = model.Departamento,
+                Operacao = opGer,
+                Usuario = model.Request.Usuario,
+                Contato = contato,
+                Cancelar = impreNFAjuste == 'S' ? 'C' : 'E',
+                TotMercadoria = custoSemICMSret,
+                TotCustoMedio = custoComICMSret,
+                TotNotaFiscal = custoSemICMSret,
+                ValBaseIcmRetido = baseIcmsRet,
+                ValIcmsRetido = valorIcmsRet,
+                SomaIcmsRetido = funcoesItem.DeterminarSomaIcmsRetCusto(model, valorIcmsRet),
+                IntegracaoLivroFiscal = impreNFAjuste == 'S' ? 'S' : (char?)null,
+                IntegraSpedPisCofins = impreNFAjuste == 'S' ? 'S' : (char?)null,
+                TotQuantidades = (decimal?)quantidade,
+                TipoNf = formulario ?? 'N',
+                NfeSituacao = formulario == 'E' ? 'V' : (char?)null,
+                Formulario = notaFiscal,
+                UfCliente = model.InfoRevenda?.Uf,
+                DtaProcessamento = DateTime.Now
+            }, transacao);
+
+            new FatMovimentoItemModulo(DbContext).CriaRegistroFatMovimentoItem(new Beltaro.Automotivo.Relatorios.DTO.Requests.FatMovimentoItemModel
+            {
+                Empresa = empresa,
+                Revenda = revenda,
+                NumeroNotaFiscal = numeroNota,
+                SerieNotaFiscal = serieNotaFiscal,
+                TipoTransacao = transacaoMovto,
+                Contador = 0,
+                Ordem = 1,
+                ItemEstoque = itemEstoque,
+                Quantidade = quantidade,
+                ValTotalNotaItem = custoSemICMSret,
+                ValTotalRealItem = impreNFAjuste == 'S' ? custoSemICMSret : 0,
+                ValCustoMedio = custoComICMSret,
+                ValCustoMedioSemIcmsret = custoSemICMSret,
+                ValBaseIcmRetido = baseIcmsRet,
+                ValIcmsRetido = valorIcmsRet,
+                CodtributacaoItem = codigoTributacao,
+                BasePis = valBasePis,
+                PctPis = pctPis,
+                ValPis = valPis,
+                BaseCofins = valBaseCofins,
+                PctCofins = pctCofins,
+                ValCofins = valCofins,
+                OrdemTransacao = ordemTransacao,
+                Calculado = 'F'
+            }, transacao);
+
+            // Entries add and exits subtract, on the accounting or the third-party quantity.
+            var sinal = model.Opcao == 'E' ? 1 : -1;
+            new MovimentaItemModulo(DbContext).MovimentaItem(empresa, revenda, itemEstoque, contabil ? "CONTABIL" : "PERTENCE_TERCEIROS", "", sinal * quantidade, DateTime.Now, transacao);
+
+            if (contabil)
+            {
+                pecItemRevendaModulo.AtualizaQtdeValEstoque(empresa, revenda, itemEstoque, custoSemICMSret, custoSemICMSret, model.Opcao == 'E' ? "+" : "-", transacao);
+            }
+
+            AtualizarPecItemRevenda(model, itemEstoque, ordemTransacao, valorIcmsRet);
+
+            if (contabil)
+            {
+                AtualizarAutopartBaseadoEmOpcao(model, marcaRevenda, transacao);
+            }
+        }
+
+        /// <summary>
         /// Altera InfoRevenda de um item no AUTOPART
         /// </summary>
         public static void AtualizaAutopartSubstituicaoPecas(int empresa, int revenda, int itemEstoque, int qtdPeca, char tipoAjuste, string marcaRevenda, IDbTransaction transaction = null)

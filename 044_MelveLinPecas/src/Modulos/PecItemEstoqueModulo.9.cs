@@ -690,6 +690,79 @@ namespace MelveLin.Pecas.Modulos
         }
 
         /// <summary>
+        /// Identification of the item for the selection lists (public code, description, economic
+        /// lot and supplier); null when the item does not exist.
+        /// </summary>
+        public PecItemEstoqueDadosReferenciaNaSelecaoModel ObtemDadosIdentificacaoDoItem(int empresa, int itemEstoque, System.Data.IDbTransaction transaction = null)
+        {
+            const string sql = @"select ITEM_ESTOQUE_PUB ItemEstoquePublico,
+                                        DES_ITEM_ESTOQUE DescricaoItemEstoque,
+                                        LOTE_ECONOMICO LoteEconomico,
+                                        FORNECEDOR Fornecedor
+                                   from PEC_ITEM_ESTOQUE
+                                  where EMPRESA = :empresa
+                                    and ITEM_ESTOQUE = :itemEstoque";
+
+            return this.DbContext.Obter<PecItemEstoqueDadosReferenciaNaSelecaoModel>(sql, new { empresa, itemEstoque }, transaction);
+        }
+
+        /// <summary>
+        /// Surcharge/discount flag of the item (ACRESCIMO_DESCONTO) with the user and the valuation
+        /// of the sale, which tell what the user may do with the item's price.
+        /// </summary>
+        public static Model.PecItemEstoqueAcrescimo VerificaAcrescimoDescontoPermitido(int empresa, int itemEstoque, int usuario, string valorizacao)
+        {
+            return new PecItemEstoqueModulo().ObterAcrescimoDescontoPermitido(empresa, itemEstoque, usuario, valorizacao);
+        }
+
+        public Model.PecItemEstoqueAcrescimo ObterAcrescimoDescontoPermitido(int empresa, int itemEstoque, int usuario, string valorizacao, System.Data.IDbTransaction transaction = null)
+        {
+            const string sql = @"select ACRESCIMO_DESCONTO from PEC_ITEM_ESTOQUE
+                                  where EMPRESA = :empresa
+                                    and ITEM_ESTOQUE = :itemEstoque";
+
+            return new Model.PecItemEstoqueAcrescimo
+            {
+                AcrescimoDesconto = this.DbContext.ObterScalar<string>(sql, new { empresa, itemEstoque }, transaction),
+                Usuario = usuario,
+                Valorizacao = valorizacao
+            };
+        }
+
+        /// <summary>
+        /// Sale multiple of the item's unit of measure. With zeroComoUm a multiple stored as zero
+        /// counts as 1; an item whose unit has no row gives 0.001, so any three-decimal quantity
+        /// passes.
+        /// </summary>
+        public static double VerificaMultiploVenda(int empresa, int itemEstoque, bool zeroComoUm)
+        {
+            const string sql = @"select PUN.MULTIPLO_VENDA
+                                   from PEC_ITEM_ESTOQUE PIE
+                                  inner join PEC_UNIDADE_MEDIDA PUN on (PIE.UNIDADE_MEDIDA = PUN.UNIDADE_MEDIDA)
+                                  where PIE.EMPRESA = :empresa
+                                    and PIE.ITEM_ESTOQUE = :itemEstoque";
+
+            var multiplo = new PecItemEstoqueModulo().DbContext.ObterListaScalar<double?>(sql, new { empresa, itemEstoque });
+            if (multiplo.Count == 0)
+                return 0.001;
+
+            var valor = multiplo[0] ?? 0;
+            return zeroComoUm && Math.Abs(valor) < double.Epsilon ? 1 : valor;
+        }
+
+        /// <summary>
+        /// Discount group (GRUPO_DESCONTO) of the item; null when it has none.
+        /// </summary>
+        public string ObterGrupoDescontoItem(int empresa, int itemEstoque, System.Data.IDbTransaction transaction = null)
+        {
+            const string sql = @"select GRUPO_DESCONTO from PEC_ITEM_ESTOQUE
+                                  where EMPRESA = :empresa
+                                    and ITEM_ESTOQUE = :itemEstoque";
+
+            return this.DbContext.ObterScalar<string>(sql, new { empresa, itemEstoque }, transaction);
+        }
+
+        /// <summary>
         /// Internal code (ITEM_ESTOQUE) of the public code; null when no item has that public code.
         /// </summary>
         public int? RetornaItemEstoque(int empresa, string itemEstoque, System.Data.IDbTransaction transaction = null)

@@ -1,3 +1,4 @@
+using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Geral.Modulos;
 using System;
@@ -18,6 +19,35 @@ namespace MelveLin.Pecas.Modulos
         public static double? CustoReposicao(int empresa, int revenda, int itemEstoque, IDbTransaction transaction = null)
         {
             return new MovimentaItemModulo().CustoReposicao(empresa, revenda, itemEstoque, transaction);
+        }
+
+        /// <summary>
+        /// Quantidades e locação do item na revenda da origem para a seleção de peças: o disponível
+        /// no balcão, a quantidade de terceiros e a locação; zerados quando o item não tem registro
+        /// na revenda.
+        /// </summary>
+        public static PecItemRevendaDadosReferenciaNaSelecaoModel ObtemDadosIdentificacaoDoItem(IdentificadorBaseAtendimentoModel configuracaoOrigem, int itemEstoque, IDbTransaction transaction = null)
+        {
+            var modulo = new PecItemRevendaModulo();
+
+            const string sql = @"SELECT COALESCE(QTD_PERTENCE_TERCEIROS, 0) QuantidadePertenceTerceiros,
+                                        LOCACAO_ZONA Zona,
+                                        COALESCE(LOCACAO_RUA, 0) Rua,
+                                        COALESCE(LOCACAO_ESTANTE, 0) Estante,
+                                        LOCACAO_PRATELEIRA Prateleira,
+                                        COALESCE(LOCACAO_NUMERO, 0) Numero
+                                   FROM PEC_ITEM_REVENDA
+                                  WHERE EMPRESA = :Empresa
+                                    AND REVENDA = :Revenda
+                                    AND ITEM_ESTOQUE = :ItemEstoque";
+
+            var dados = modulo.DbContext.Obter<PecItemRevendaDadosReferenciaNaSelecaoModel>(sql,
+                            new { configuracaoOrigem.Empresa, configuracaoOrigem.Revenda, ItemEstoque = itemEstoque }, transaction)
+                        ?? new PecItemRevendaDadosReferenciaNaSelecaoModel();
+
+            dados.QuantidadeDisponivel = modulo.MovimentaItem(configuracaoOrigem.Empresa, configuracaoOrigem.Revenda, itemEstoque, "DISPONIVEL", "BALCAO", 0, null, transaction);
+
+            return dados;
         }
 
         /// <summary>

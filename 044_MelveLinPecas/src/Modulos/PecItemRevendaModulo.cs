@@ -647,6 +647,19 @@ namespace MelveLin.Pecas.Modulos
             return DbContext.ObterScalar<decimal?>(sql, new { Empresa = empresa, Revenda = revenda, ItemEstoque = itemEstoque }, transaction);
         }
 
+        /// <summary>
+        /// Valor do estoque do item na revenda, ou de todos os itens da revenda quando o item é
+        /// nulo; null sem registro.
+        /// </summary>
+        public decimal? ConsultaValorTotalItemRevenda(int empresa, int revenda, int? itemEstoque, IDbTransaction transaction = null)
+        {
+            if (itemEstoque.HasValue)
+                return ConsultaValorTotalItemRevenda(empresa, revenda, itemEstoque.Value, transaction);
+
+            const string sql = "SELECT SUM(VAL_ESTOQUE) FROM PEC_ITEM_REVENDA WHERE EMPRESA = :Empresa AND REVENDA = :Revenda";
+            return DbContext.ObterScalar<decimal?>(sql, new { Empresa = empresa, Revenda = revenda }, transaction);
+        }
+
         private int AtualizaColunas(string set, int empresa, int revenda, int itemEstoque, object valores, IDbTransaction transaction)
         {
             var parametros = new Dapper.DynamicParameters(valores);

@@ -82,8 +82,8 @@ namespace MelveLin.Pecas.Modulos
             // keep the names used after the colons.
             var retorno = DbContext.ObterLista<ObterIntegracaoEcommerceKitResponseModel>(
                 sqlCommand: query,
-                objetoParam: filtro,
-                dbTransaction: dbTransaction);
+                parameters: filtro,
+                transaction: dbTransaction);
 
             // An empty result is returned as an empty list rather than an error, so callers can
             // always iterate the result.
@@ -146,7 +146,7 @@ namespace MelveLin.Pecas.Modulos
             // to one link.
             var retorno = DbContext.Obter<GetIntegracaoEcommerceKitResponseModel>(
                 sqlCommand: query,
-                objetoParam: filtro,
+                parameters: filtro,
                 dbTransaction: dbTransaction);
 
             // No match, for example an id from another kit or an integration of another revenda,
@@ -184,7 +184,7 @@ namespace MelveLin.Pecas.Modulos
             // The next id is fetched inside the caller's transaction so the number and the insert
             // are handled under the same transaction scope; any IdKitIntegrado sent by the caller
             // is overwritten.
-            filtro.IdKitIntegrado = (int)FuncoesGerais.BuscaProximoNumeroTran(1, 1, "PEC_KITS_INTEGRADOS", "ID_KIT_INTEGRADO", paramTran: dbTransaction);
+            filtro.IdKitIntegrado = (int)FuncoesGerais.BuscaProximoNumeroTran(1, 1, "PEC_KITS_INTEGRADOS", "ID_KIT_INTEGRADO", Conexao: dbTransaction);
             // Server local time is stamped on every write, replacing whatever the caller sent.
             filtro.DtaAlteracao = DateTime.Now;
 

@@ -129,12 +129,12 @@ namespace MelveLin.Pecas.Modulos
                     if (transaction == null)
                     {
                         liCodTributacao = Conexao.GetInstance().GetScalar<int?>(sqlCab, typeof(int)) ?? 0;
-                        liCodTributacao = new FuncoesGerais().RetornaCodTributacao(empresa, revenda, tipoTransacao, liCodTributacao, codigoCliente, cpfCnpj: null, 0, null);
+                        liCodTributacao = new FuncoesGerais().RetornaCodTributacao(empresa, revenda, tipoTransacao, liCodTributacao, codigoCliente, null, 0, null);
                     }
                     else
                     {
                         liCodTributacao = DbContext.ObterScalar<int>(sqlCab, transaction: null);
-                        liCodTributacao = new FuncoesGerais().RetornaCodTributacao(empresa, revenda, tipoTransacao, liCodTributacao, codigoCliente, cpfCnpj: null, 0, transaction);
+                        liCodTributacao = new FuncoesGerais().RetornaCodTributacao(empresa, revenda, tipoTransacao, liCodTributacao, codigoCliente, null, 0, transaction);
                     }
 
                     if (lbAcrescimoCapusto)
@@ -187,7 +187,7 @@ namespace MelveLin.Pecas.Modulos
 
         public int RetornaCFO(int empresa, int revenda, int codigoCliente, string tipoTransacao, int codigoTributacao)
         {
-            return GerRetornaCodigoFiscalDeOperacao.RetornaCFO(empresa, revenda, GerRetornaCodigoFiscalDeOperacao.AchaUFCliente(codigoCliente), tipoTransacao, codigoCliente, codigoTributacao, tipoOper: "P");
+            return GerRetornaCodigoFiscalDeOperacao.RetornaCFO(empresa, revenda, GerRetornaCodigoFiscalDeOperacao.AchaUFCliente(codigoCliente), tipoTransacao, codigoCliente, codigoTributacao, "P", "", null);
         }
 
         /// <summary>

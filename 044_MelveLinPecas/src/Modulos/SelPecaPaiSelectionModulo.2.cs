@@ -22,6 +22,7 @@ using MelveLin.SisLog.Modulo;
 using MelveLin.Utils;
 using Newtonsoft.Json;
 using QRCoder;
+using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Pecas.Modulos
 {

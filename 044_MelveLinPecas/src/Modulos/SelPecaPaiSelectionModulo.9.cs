@@ -11,6 +11,7 @@ using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.Geral.Compartilhado;
+using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Pecas.Modulos
 {

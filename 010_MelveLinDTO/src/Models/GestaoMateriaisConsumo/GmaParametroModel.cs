@@ -16,8 +16,6 @@ namespace MelveLin.DTO.Models.GestaoMateriaisConsumo
         [Column("UTILIZA_EMPENHO")]
         public char UtilizaEmpenho { get; set; }
 
-        [Column("PARAMETRO")]
-        public int Parametro { get; set; }
         public string BloquearPedidoSemCondicao { get; set; }
         public string Condicao { get; set; }
         public string DiasConsNotaFiscal { get; set; }

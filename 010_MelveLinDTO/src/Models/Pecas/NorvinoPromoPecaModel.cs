@@ -24,5 +24,8 @@ namespace MelveLin.DTO.Models.Pecas
         public int NroLancamentoOrc { get; set; }
         public DateTime? DtaAplicacao { get; set; }
         public DateTime DtaAtualizacao { get; set; }
+        public DateTime? DtaEnvio { get; set; }
+        public long? IdLogEnvio { get; set; }
+        public string Transacao { get; set; }
     }
 }
