@@ -246,6 +246,13 @@ public class FatCategoriaClienteModulo : BaseModulo, IFatCategoriaClienteModulo
         return dados;
     }
 
+    /// <summary>
+    /// The picker as the fiscal-code screens open it: several categories may be chosen when
+    /// duplicating.
+    /// </summary>
+    public SelRegistro SelRegistroFatCategoriaCliente(bool isDuplicacao = false)
+        => SelRegistroFatCategoriaCliente(isDuplicacao, null);
+
     public SelRegistro SelRegistroFatCategoriaCliente(bool multipla, string campoChave = null)
     {
         var selecaoRegistro = new SelRegistro();

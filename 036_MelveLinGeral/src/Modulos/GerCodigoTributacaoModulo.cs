@@ -68,6 +68,13 @@ namespace MelveLin.Geral.Modulos
         /// Opens a pick dialog for the company's codes. With multipla true, several records may be
         /// chosen, joined by "," with fields separated by ".".
         /// </summary>
+        /// <summary>
+        /// The pick dialog as the fiscal-code screens open it: several codes may be chosen when
+        /// duplicating.
+        /// </summary>
+        public MelveLin.Utils.CNPComponentes.SelRegistro SelRegistroGerCodigoTributacao(int empresa, bool isDuplicacao = false)
+            => SelRegistroGerCodigoTributacao(isDuplicacao, empresa);
+
         public MelveLin.Utils.CNPComponentes.SelRegistro SelRegistroGerCodigoTributacao(bool multipla, int empresa)
         {
             MelveLin.Utils.CNPComponentes.SelRegistro selecao = new MelveLin.Utils.CNPComponentes.SelRegistro();

@@ -4,7 +4,10 @@ namespace MelveLin.Utils.ImportacaoArquivos
     {
         ColunasFixas,
         DelimitadoCaractere,
-        XML
+        XML,
+        // The names the import module writes: the same values as above.
+        Delimitado = DelimitadoCaractere,
+        Xml = XML
     }
 
     /// <summary>

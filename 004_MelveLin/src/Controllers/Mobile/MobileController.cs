@@ -515,7 +515,7 @@ namespace MelveLin.Controllers.Mobile
         {
             try
             {
-                var result = new Oficina.Modulo.OfiParametroModulo().RetornaTextoOSTermoResponsabilidade(empresa, revenda);
+                var result = new MelveLin.Oficina.Modulo.OfiParametroModulo().RetornaTextoOSTermoResponsabilidade(empresa, revenda);
 
                 CNPUtils.GravaLogRequest(Request.GetDisplayUrl(), (empresa + revenda).ToString(), result, "", "log");
 
@@ -537,7 +537,7 @@ namespace MelveLin.Controllers.Mobile
         {
             try
             {
-                var BLL = new CRM.Modulo.CacContatoModulo();
+                var BLL = new MelveLin.CRM.Modulo.CacContatoModulo();
 
                 int result = BLL.NovoContato(novoContato.Situacao, novoContato.DesContato, novoContato.AtivoPassivo, novoContato.Origem, novoContato.Departamento,
                                           novoContato.Tipo, novoContato.SubTipo, novoContato.Usuario, novoContato.Encaminhado, novoContato.Cliente, novoContato.Forma,

@@ -73,7 +73,7 @@ namespace MelveLin.Controllers.AutoShop.Cadastro
                 {
                     // This lookup runs inside the try block, so its failure is reported through
                     // the same error mapping as the registration itself.
-                    request.Uf = Geral.Modulos.GerRevendaModulo.GetUF(request.Empresa, request.Revenda);
+                    request.Uf = MelveLin.Geral.Modulos.GerRevendaModulo.GetUF(request.Empresa, request.Revenda);
                 }
 
                 // Besides the created code, this can also end in a 208 carrying a confirmation

@@ -22,7 +22,7 @@ namespace MelveLin.Controllers.AutoShop.Gerencial
         /// The category lookup uses the workshop module but is exposed here so the report filter
         /// can fill its select from one route prefix.
         /// </summary>
-        private readonly Oficina.Modulo.OfiCategoriaServicoModulo categoriaServico = new Oficina.Modulo.OfiCategoriaServicoModulo();
+        private readonly MelveLin.Oficina.Modulo.OfiCategoriaServicoModulo categoriaServico = new MelveLin.Oficina.Modulo.OfiCategoriaServicoModulo();
         /// <summary>
         /// Business days come from the calendar component rather than the report module, so
         /// dealership opening days are counted the same way as elsewhere in GerCalendario.

@@ -182,7 +182,7 @@ namespace MelveLin.Controllers.Geral.Cadastro
         {
             try
             {
-                new Oficina.Modulo.OfiFichaSeguimentoModulo().AlterarProprietarioVeiculo(model);
+                new MelveLin.Oficina.Modulo.OfiFichaSeguimentoModulo().AlterarProprietarioVeiculo(model);
                 return Ok("Proprietário alterado com sucesso!");
             }
             catch (Exception e)

@@ -29,7 +29,7 @@ namespace MelveLin.Controllers.Gerencial.Pecas
         [AcceptVerbs("POST"), Route("GravaFiltros")]
         public bool GravaFiltrosPecasCompras(GravaFiltrosCompras filtro)
         {
-            return Geral.GerDefault.GravaDefault(filtro.empresaRevenda, "ConsultaGerencial/Pecas/Compras", filtro.codigoUsuario, filtro.pecasCompras);
+            return MelveLin.Geral.GerDefault.GravaDefault(filtro.empresaRevenda, "ConsultaGerencial/Pecas/Compras", filtro.codigoUsuario, filtro.pecasCompras);
         }
 
         [AcceptVerbs("POST"), Route("ObterFiltros")]

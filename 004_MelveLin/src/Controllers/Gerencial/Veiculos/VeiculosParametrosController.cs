@@ -37,9 +37,9 @@ namespace MelveLin.Controllers.Gerencial.Veiculos
         }
 
         [AcceptVerbsAttribute("POST"), Route("SelecionarDepartamento")]
-        public SelRegistro SelecionarDepartamentoVeiculosParametros(Geral.GerDepartamento departamento)
+        public SelRegistro SelecionarDepartamentoVeiculosParametros(MelveLin.Geral.GerDepartamento departamento)
         {
-            var resultadoSelecao = Geral.GerDepartamento.SelRegistroGerDepartamento(departamento, 0, true);
+            var resultadoSelecao = MelveLin.Geral.GerDepartamento.SelRegistroGerDepartamento(departamento, 0, true);
             resultadoSelecao.execute();
 
             return resultadoSelecao;
