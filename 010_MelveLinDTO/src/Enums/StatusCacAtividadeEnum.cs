@@ -17,6 +17,9 @@ namespace MelveLin.DTO.Enums
         [Description("C")]
         Cancelado = 3,
         [Description("A")]
-        Reagendado = 4
+        Reagendado = 4,
+        // code made out: no file shows it; a processed activity taken as carried out ('R')
+        [Description("R")]
+        Processada = Realizado
     }
 }

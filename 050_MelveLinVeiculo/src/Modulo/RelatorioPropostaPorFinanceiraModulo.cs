@@ -54,7 +54,7 @@ namespace MelveLin.Veiculo.Modulo
                     GerenciadorDataSet.Insere(dataSet.DadosFinanceiraPropostaVendedor, listaPropostaPorFinanceira.ToArray());
                     break;
 
-                case QuebraOpcoes.NaoAplicar:
+                case QuebraOpcoes.SemQuebra:
                     GerenciadorDataSet.Insere(dataSet.DadosFinanceiraPropostaGeral, listaPropostaPorFinanceira.ToArray());
                     break;
                 default:

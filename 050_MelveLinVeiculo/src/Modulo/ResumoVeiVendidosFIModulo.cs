@@ -6,6 +6,7 @@ using MelveLin.ExceptionManager;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;
 using RestSharp;
+using RestSharp.Extensions;
 using MelveLin.Geral.Modulos;
 using Microsoft.IdentityModel.Tokens;
 using System.Linq;
@@ -685,7 +686,7 @@ public class ResumoVeiVendidosFIModulo : BaseModulo
             parans.Totalizadores.MediaU = (decimal)parans.Totalizadores.TotalGQtdParcelasU / parans.Totalizadores.TotalU;
 
 
-        var rel = new RelatorioResumoVeiVendidosFIModulo(resumoVeiculos: resumoVeiculos, dados: dados, totalizadores: parans.Totalizadores, resumos: parans.ListaResumo);
+        var rel = new RelatorioResumoVeiVendidosFIModulo(resumoVeiVendidosFI: resumoVeiculos, dadosGerais: dados, totalizadores: parans.Totalizadores, listaResumo: parans.ListaResumo);
         return rel.GeraRelatorio();
     }
 

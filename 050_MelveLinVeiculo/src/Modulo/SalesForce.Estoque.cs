@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using MelveLin.DTO.Models.Veiculo;
 
 namespace MelveLin.Veiculo.Modulo
 {
@@ -25,6 +26,34 @@ namespace MelveLin.Veiculo.Modulo
             estoque.Status = status;
 
             funcoesSales.IncluirEstoque(estoque, true, transaction);
+        }
+
+        /// <summary>
+        /// Sends a stock operation of the vehicle to the CRM: a REN_SALES_ESTOQUE row pending to be
+        /// sent, with the situation and status of the operation (as FuncoesSalesForceChryslerBD
+        /// maps them), written only when the Renault rule lets the vehicle take the operation,
+        /// unless ignorarVerificacao. With lancarErro false a failed write does not stop the caller.
+        /// </summary>
+        public void AtualizaEstoque(int empresa, int revenda, string veiculo, OperacaoEstoque operacao, bool ignorarVerificacao, bool lancarErro, IDbTransaction transaction = null)
+        {
+            var funcoesSales = new FuncoesSalesForceChryslerBD(DbContext);
+
+            if (!ignorarVerificacao && !funcoesSales.VerificaOperacaoVeiculo(empresa, veiculo, operacao, true, transaction)) return;
+
+            try
+            {
+                var estoque = funcoesSales.AlimentaEstoque(empresa, revenda, veiculo, true, transaction);
+
+                estoque.DtaInclusao = DateTime.Now;
+                estoque.StatusEnvio = 'P';
+
+                FuncoesSalesForceChryslerBD.SetaSituacaoStatusEstoque(operacao, estoque);
+
+                funcoesSales.IncluirEstoque(estoque, true, transaction);
+            }
+            catch when (!lancarErro)
+            {
+            }
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.VW.Modulo;
 using MelveLin.Faturamento.Modulo;
+using MelveLin.Infra;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
@@ -483,7 +484,7 @@ namespace MelveLin.Veiculo.Modulo
 
             // The insert also writes FCP, Credere and IRRF columns that SQL_FROM_VEI_NEGOCIACAO
             // does not read back.
-            this.DbContext.Execute(sqlInsert, registro, transaction: transaction,verificarExistenciaRegistro: true, lockTable: false);
+            this.DbContext.Execute(sqlInsert, registro, transaction: transaction, validarExecucao: true);
         }
 
         public void AlteraRegistroVeiNegociacao(VeiNegociacaoModel registro, IDbTransaction transaction = null)
@@ -587,7 +588,7 @@ namespace MelveLin.Veiculo.Modulo
 
             // Every column in the list is overwritten from registro, so unset properties are
             // written as null. PCT_IRRF and the IRRF base and category are not updated here.
-            this.DbContext.Execute(sqlUpdate, registro, transaction: transaction, verificarExistenciaRegistro: true, lockTable: false);
+            this.DbContext.Execute(sqlUpdate, registro, transaction: transaction, validarExecucao: true);
         }
 
         public NegociacaoFaa RetornaNegociacao(RetornaNegociacaoFAA filtro)

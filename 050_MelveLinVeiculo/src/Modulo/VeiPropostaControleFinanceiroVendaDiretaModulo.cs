@@ -14,6 +14,7 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.Utils.Enums;
 using Microsoft.IdentityModel.Logging;
@@ -569,7 +570,7 @@ namespace MelveLin.Veiculo.Modulo
                                                          veiParametroGeral.FormaContato,
                                                          veiParametroGeral.OrigemTrafegoCvd.Value,
                                                          veiValidacaoPropostasGravacaoNotaFiscalModel.Empresa,
-                                                         veiValidacaoPropostasGravacaoNotaFiscalModel.Revenda, transaction: transaction);
+                                                         veiValidacaoPropostasGravacaoNotaFiscalModel.Revenda, 0, transaction: transaction);
         }
 
         private int InserirFatOperacao(VeiValidacaoPropostasGravacaoNotaFiscalModel veiValidacaoPropostasGravacaoNotaFiscalModel, DbTransaction transaction = null)
@@ -635,7 +636,7 @@ namespace MelveLin.Veiculo.Modulo
                     Contato = contato,
                     Origem = 'L',
                     IndicadorPresenca = 9,
-                    ConsumidorFinal = EnumSimNao.Não.ObterDescricao().ToChar(),
+                    ConsumidorFinal = EnumSimNao.Nao.ObterDescricao().ToChar(),
                     PesoLiquido = 0.0,
                     PesoBruto = 0.0
                 }, transaction);

@@ -263,7 +263,7 @@ namespace MelveLin.Veiculo.Modulo
                 var dialogConfirmacao = ConfiguracoesComunsDeDialogo
                     .PerguntaSimNao("Total do valor pago diferente do valor a pagar.\r\n Confirma?");
 
-                throw new BeltaroException("Operação necessita de confirmação", dialogConfirmacao: dialogConfirmacao, codigoMensagem: 208);
+                throw new BeltaroException("Operação necessita de confirmação", httpStatusCode: 208, confirmationDialogResult: dialogConfirmacao);
             }
 
             // The next FIN_RECIBO number is taken before the transaction opens. A rollback later

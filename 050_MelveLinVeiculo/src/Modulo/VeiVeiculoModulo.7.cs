@@ -138,9 +138,7 @@ namespace MelveLin.Veiculo.Modulo
                     preReservaModulo.InserirReserva(
                          empresa: pFiltro.Empresa,
                          revenda: pFiltro.Revenda,
-                         veiculo: pFiltro.Veiculo,
-                         cor: null,
-                         linkVeiculo: null);
+                         veiculo: pFiltro.Veiculo);
                 }
             } else
                 pFiltro.InfoVeiculo.Reservado = 'N';
@@ -310,15 +308,15 @@ CONTATO: {model.Contato}";
                                              empresa: model.Empresa,
                                              revenda: model.Revenda,
                                              contato: model.Contato,
-                                             usuario: model.VendedorUsuario,
-                                             funcao: funcaoAprovacao,
-                                             permissaoVendas: true,
-                                             usuarioAprovador: 0,
-                                             transacao: 'V',
-                                             percentualSolicitadoYM: 0,
-                                             percentualAprovadoYM: 0,
-                                             valorSolicitadoMO: 0,
-                                             valorAprovadoMO: 0,
+                                             codigoUsuario: model.VendedorUsuario,
+                                             codigoFuncao: funcaoAprovacao,
+                                             solicitarAprovacao: true,
+                                             codigoAprovador: 0,
+                                             tipoOperacao: 'V',
+                                             percentualSolicitado: 0,
+                                             percentualAprovado: 0,
+                                             valorSolicitado: 0,
+                                             valorAprovado: 0,
                                              observacaoIda: descricao
                         );
                     
@@ -384,15 +382,15 @@ CONTATO: {model.Contato}";
                                                empresa: model.Empresa,
                                                revenda: model.Revenda,
                                                contato: model.Contato,
-                                               usuario: model.VendedorUsuario,
-                                               funcao: funcao,
-                                               permissaoVendas: true,
-                                               usuarioAprovador: 0,
-                                               transacao: 'V',
-                                               percentualSolicitadoYM: 0,
-                                               percentualAprovadoYM: 0,
-                                               valorSolicitadoMO: 0,
-                                               valorAprovadoMO: 0,
+                                               codigoUsuario: model.VendedorUsuario,
+                                               codigoFuncao: funcao,
+                                               solicitarAprovacao: true,
+                                               codigoAprovador: 0,
+                                               tipoOperacao: 'V',
+                                               percentualSolicitado: 0,
+                                               percentualAprovado: 0,
+                                               valorSolicitado: 0,
+                                               valorAprovado: 0,
                                                observacaoIda: descricao
                             );
                 }
@@ -451,7 +449,7 @@ CONTATO: {model.Contato}";
                     {
                         // The log receives the same object as before and after, keyed by
                         // company-branch rather than by vehicle.
-                        new FuncoesGerais(DbContext).GravaLogAlteracao(empresa:request.Empresa, revenda: request.Revenda, tipoOperacao: "A", tabela: "VEI_VEICULO", registroModificado: $"{request.Empresa}-{request.Revenda}", before: reserva, after: reserva);
+                        new FuncoesGerais(DbContext).GravaLogAlteracao(empresa:request.Empresa, revenda: request.Revenda, tipoAlteracao: "A", tabela: "VEI_VEICULO", chave: $"{request.Empresa}-{request.Revenda}", objAnterior: reserva, objAtual: reserva);
                     }
                 }
             }
@@ -460,6 +458,21 @@ CONTATO: {model.Contato}";
             {
                 throw new BeltaroException($"Erro ao cancelar as seguintes reservas: {erro}", null, (int)TipoRetornoReserva.NOVA_CONSULTA);
             }
+        }
+
+        /// <summary>
+        /// Writes the sales report (informe de venda) of the vehicle: the Lorneren sale modality and
+        /// the instalment count; a null count clears the column.
+        /// </summary>
+        public void AtualizarInformeVenda(int empresa, string veiculo, int? modalidadeVenda, int? qtdParcelas, IDbTransaction transaction = null)
+        {
+            string sql = @"UPDATE VEI_VEICULO
+                              SET MODALIDADE_VENDA_LORNEREN = :modalidadeVenda,
+                                  QTD_PARCELAS = :qtdParcelas
+                            WHERE EMPRESA = :empresa
+                              AND VEICULO = :veiculo";
+
+            DbContext.Execute(sql, new { empresa, veiculo, modalidadeVenda, qtdParcelas }, transaction);
         }
     }
 }

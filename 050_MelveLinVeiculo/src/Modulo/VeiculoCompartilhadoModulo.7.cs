@@ -5,6 +5,8 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
 using System;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.VeiculoCompartilhado.Service;
+using System.Data;
 
 namespace MelveLin.Veiculo.Modulo
 {
@@ -329,5 +331,73 @@ namespace MelveLin.Veiculo.Modulo
         }
 
         #endregion
+
+
+        /// <summary>
+        /// On the approval of a proposal (the exit of the sale), the gap between what the
+        /// negotiation pays for each trade-in (VEI_PAGAMENTO tied to an appraisal) and the
+        /// appraisal value is written as an expense of the trade-in vehicle (VEI_DESPESA_VEICULO)
+        /// under the expense code of the parameter DIF_AVALIACAO_SAIDA, dated data and documented
+        /// by the proposal. Trade-ins paid at their appraisal value write nothing.
+        /// </summary>
+        public void GravaDiferencaAvaliacaoSaida(DateTime data, int empresa, int revenda, int proposta, int negociacao, int despesa, IDbTransaction transaction = null)
+        {
+            string sql = @"SELECT PG.EMPRESA Empresa,
+                                  PG.REVENDA Revenda,
+                                  PG.NEGOCIACAO Negociacao,
+                                  PG.PROPOSTA Proposta,
+                                  PG.IDENTIFICACAO Identificacao,
+                                  VV.VEICULO Veiculo,
+                                  PG.VAL_PAGAMENTO ValPagamento,
+                                  PA.VAL_AVALIACAO ValAvaliacao,
+                                  PG.VAL_PAGAMENTO - PA.VAL_AVALIACAO Diferenca
+                             FROM VEI_PAGAMENTO PG
+                            INNER JOIN VEI_AVALIACAO PA ON (PA.EMPRESA = PG.EMPRESA AND
+                                                           PA.AVALIACAO = PG.AVALIACAO)
+                            INNER JOIN VEI_VEICULO VV ON (VV.EMPRESA = PA.EMPRESA AND
+                                                         VV.CHASSI = PA.CHASSI)
+                            WHERE PG.EMPRESA = :empresa
+                              AND PG.REVENDA = :revenda
+                              AND PG.PROPOSTA = :proposta
+                              AND PG.NEGOCIACAO = :negociacao
+                              AND PG.VAL_PAGAMENTO <> PA.VAL_AVALIACAO";
+
+            var diferencas = DbContext.ObterLista<DiferencaAvaliacaoModel>(sql, new { empresa, revenda, proposta, negociacao }, transaction);
+
+            string insert = @"INSERT INTO VEI_DESPESA_VEICULO
+                                     (EMPRESA, VEICULO, DOCUMENTO, CONTADOR, DESPESA, TIPO, DTA_DESPESA_VEICULO,
+                                      VAL_DESPESA_VEICULO, COMPOE_CUSTO_CONTABIL)
+                              VALUES (:Empresa, :Veiculo, :Documento, 0, :Despesa, 'PR', :Data,
+                                      :Valor, 'S')";
+
+            foreach (var diferenca in diferencas)
+            {
+                DbContext.Execute(insert, new
+                {
+                    diferenca.Empresa,
+                    diferenca.Veiculo,
+                    Documento = proposta,
+                    Despesa = despesa,
+                    Data = data,
+                    Valor = diferenca.Diferenca
+                }, transaction);
+            }
+        }
+
+        /// <summary>
+        /// Whether the F&amp;I System (F&amp;I Brasil) of the branch answers: "OK", or the error text.
+        /// </summary>
+        public string StatusFib(RequestBaseModel request)
+        {
+            return new FibBrasilService().StatusServico(request.Empresa, request.Revenda);
+        }
+
+        /// <summary>
+        /// Opens the proposal's sale in the F&amp;I System: "OK", or the error text.
+        /// </summary>
+        public string IniciaVendaFib(RequestVendaFibModel request)
+        {
+            return new FibBrasilService().IniciarVenda(request.Empresa, request.Revenda, request.Proposta, request.Veiculo, request.Valor);
+        }
     }
 }

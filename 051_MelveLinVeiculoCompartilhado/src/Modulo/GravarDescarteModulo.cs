@@ -61,7 +61,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 // before it can be discarded. Proposals are counted in every SITUACAO here,
                 // because ApenasResgate is false.
                 if (existeProposta)
-                    throw new BeltaroException("Já existe proposta de venda para este contato. \n Para descartar o contato, rejeite a proposta de venda!", code: 412);
+                    throw new BeltaroException("Já existe proposta de venda para este contato. \n Para descartar o contato, rejeite a proposta de venda!", statusCode: 412);
 
                 var formaDeContato = Convert.ToInt32(DbContext.Obter<string>(@"select FORMA_CONTATO 
                                                                   from CAC_CONTATO

@@ -191,7 +191,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                             Situacao = 'N'
                         };
 
-                        string tipoPagamento = fatCondicoesPagamentoModulo.ObterTipoPagto(ManterProposta.Empresa, condicao.Condicao, TFatCondicao: 'T');
+                        string tipoPagamento = fatCondicoesPagamentoModulo.ObterTipoPagto(ManterProposta.Empresa, condicao.Condicao, Comando: 'T');
 
                         // Types A, H and R draw on an advance. The advance is first tagged with
                         // this payment's key, then its available balance is checked, and only

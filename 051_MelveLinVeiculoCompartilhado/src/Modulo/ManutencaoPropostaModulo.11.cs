@@ -289,7 +289,7 @@ public partial class ManutencaoPropostaModulo : BaseModulo
                 return Model;
             }
             Model.Edicoes = new VeiModeloEdicaoModulo().ObterVeiModeloEdicao(Filtros.Empresa, Filtros.Modelo);
-            Model.ValModelo = new VeiModeloModulo().ObterPrecoPublico(Filtros.Empresa, Filtros.Modelo);
+            Model.ValModelo = new MelveLin.Veiculo.Modulo.VeiModeloModulo().ObterPrecoPublico(Filtros.Empresa, Filtros.Modelo);
             // When the first edition's public price is higher than the model's public price, the
             // higher one wins; a null edition price counts as zero and never wins.
             if (Model.Edicoes != null && Model.Edicoes.Count > 0 && Model.Edicoes[0].PrecoPublico.GetValueOrDefault(decimal.Zero) > Model.ValModelo)

@@ -5,6 +5,7 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.DTO.Enums;
 using MelveLin.Utils;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Geral;
 using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.DTO.Results;
@@ -149,7 +150,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
             FatClienteModulo fatClienteModulo = new FatClienteModulo();
             // When a financing company is set, its registration decides the delivery state and
             // category instead of the customer's.
-            FatClienteModel fatCliente = fatClienteModulo.GetFatCliente(request.Financeira ?? request.Cliente);
+            var fatCliente = fatClienteModulo.GetFatCliente(request.Financeira ?? request.Cliente);
             // The delivery state takes precedence; the dealership's own state is used only when
             // the delivery state is empty.
             if (!string.IsNullOrEmpty(fatCliente.UfEntrega))

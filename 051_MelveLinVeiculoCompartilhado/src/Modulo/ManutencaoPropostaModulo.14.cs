@@ -71,8 +71,8 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
             {
                 var msgPergunta = "Reservar Veículo?";
                 var dialogoReserva = ConfiguracoesComunsDeDialogo.PerguntaSimNao(msgPergunta);
-                throw new BeltaroException("Operação necessita de confirmação", "", statusHttp: 208,
-                                        informacoesComplementaresDeDialogo: dialogoReserva);
+                throw new BeltaroException("Operação necessita de confirmação", "", httpCode: 208,
+                                        dialog: dialogoReserva);
             }
 
             // If the negotiation reservation mode is anything other than "A" and the user did not
@@ -98,7 +98,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
             var reservaBloqueada = DbContext.ExecuteScalar<string>(sql, request);
             if (!string.IsNullOrWhiteSpace(reservaBloqueada))
             {
-                throw new BeltaroException($"Este veículo já está reservado.\r\nVendedor [{reservaBloqueada}]", statusHttp: (int)System.Net.HttpStatusCode.PreconditionFailed);
+                throw new BeltaroException($"Este veículo já está reservado.\r\nVendedor [{reservaBloqueada}]", statusCode: (int)System.Net.HttpStatusCode.PreconditionFailed);
             }
 
             // A null ReservaVeiculo means the reservation screen has not been filled in yet.
@@ -114,7 +114,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                     DtaFimReserva = GetDtaFimReserva(request).AddHours(paramVeiComp.TempoReservaEnvioFi ?? 0)
                 };
 
-                throw new BeltaroException("Abrir tela Reserva Veículo", "", statusHttp: 209, informacoesComplementaresDeDialogo: dialogoReserva);
+                throw new BeltaroException("Abrir tela Reserva Veículo", "", httpCode: 209, dialog: dialogoReserva);
             }
 
             // The request is round-tripped through JSON into an ExpandoObject so the reservation
@@ -179,7 +179,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
 
             if (string.IsNullOrEmpty(urlAvonale))
             {
-                throw new ExceptionManager.BeltaroException("URL não informada. Verifique os parâmetros de veículos aba <F&&I Avonale>.", statusHttp: (int)System.Net.HttpStatusCode.PreconditionFailed);
+                throw new ExceptionManager.BeltaroException("URL não informada. Verifique os parâmetros de veículos aba <F&&I Avonale>.", statusCode: (int)System.Net.HttpStatusCode.PreconditionFailed);
             }
             // A missing seller CPF comes back as zero and is rejected below.
             var cpfvendedor = DbContext.ExecuteScalar<long>(@" SELECT  FV.CPF
@@ -193,7 +193,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                                                         AND     VP.PROPOSTA = :Proposta", request);
             if (cpfvendedor <=0 || string.IsNullOrEmpty(cnpj) || request.Proposta <= 0)
             {
-                throw new ExceptionManager.BeltaroException("Proposta, Cnpj da loja ou Cpf do vendedor não informado.", statusHttp: (int)System.Net.HttpStatusCode.PreconditionFailed);
+                throw new ExceptionManager.BeltaroException("Proposta, Cnpj da loja ou Cpf do vendedor não informado.", statusCode: (int)System.Net.HttpStatusCode.PreconditionFailed);
             }
 
             // The CPF is zero-padded to 11 digits, so 1234567890 becomes "01234567890". The query
@@ -355,7 +355,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                     // treated as missing.
                     if (contato <= 0)
                     {
-                        throw new BeltaroException("A simulação não será aberta, pois não existe informação do contato.", statusHttp: (int)System.Net.HttpStatusCode.PreconditionFailed);
+                        throw new BeltaroException("A simulação não será aberta, pois não existe informação do contato.", statusCode: (int)System.Net.HttpStatusCode.PreconditionFailed);
                     }
 
                     #region Credere
@@ -379,7 +379,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
             }
 
             if (!mensagem.IsNullOrEmpty())
-                throw new ExceptionManager.BeltaroException(mensagem, statusHttp: (int)System.Net.HttpStatusCode.PreconditionFailed);
+                throw new ExceptionManager.BeltaroException(mensagem, statusCode: (int)System.Net.HttpStatusCode.PreconditionFailed);
 
             // APR_FINANCIAMENTO is reset to 'N' on every send, so any earlier approval is cleared
             // until the new analysis comes back.

@@ -309,9 +309,9 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                     if (string.IsNullOrEmpty(dados.PerguntaConfirmaNovaProposta))
                     {
                         string perguntaConfirmaNovaProp = sCaracteristicaModelo + "Confirma inclusão de nova proposta?";
-                        var confirmacaoModal = ConfiguracoesComunsDeDialogo.PerguntaSimNao(pergunta: perguntaConfirmaNovaProp);
+                        var confirmacaoModal = ConfiguracoesComunsDeDialogo.PerguntaSimNao(mensagem: perguntaConfirmaNovaProp);
                         // Insere Modal. - Confirma inclusão de nova proposta?
-                        throw new BeltaroException("Operação necessita de confirmação", "", null, 208, dialog: confirmacaoModal);
+                        throw new BeltaroException("Operação necessita de confirmação", "", null, 208, dialogo: confirmacaoModal);
                     }
                     else if (dados.PerguntaConfirmaNovaProposta != "S")
                     {
@@ -322,7 +322,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 //DADOS DO CLIENTE
 
                 // Valida município
-                FatClienteModel datasetCli = new FatClienteModulo().GetFatCliente(dados.Negociacao.Cliente);
+                var datasetCli = new FatClienteModulo().GetFatCliente(dados.Negociacao.Cliente);
                 // Contact setup and opening provisions run only when the request asks for a new
                 // proposal; otherwise the flag after the else branch is set and nothing is written
                 // to the CRM here.
@@ -1399,6 +1399,37 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
             // Returns the proposal number, new or existing, and the contact, which may have been
             // created during this save.
             return new SalvarPropostaFaaResponse() { Proposta = dados.Proposta, Contato = dados.Negociacao.Contato };
+        }
+
+        /// <summary>
+        /// Saves the negotiations of the screen (the "Gravar" of the negotiation tab): each one is
+        /// updated when VEI_NEGOCIACAO already holds its company, branch, proposal and number,
+        /// and inserted otherwise, so the insert and the change routes save alike.
+        /// </summary>
+        public void GravarClick(SalvarNegociacaoFaa model)
+        {
+            var veiNegociacaoModulo = new VeiNegociacaoModulo(DbContext);
+
+            foreach (var negociacao in model.Negociacao ?? new List<NegociacaoFaa>())
+            {
+                if (veiNegociacaoModulo.GetVeiNegociacao(negociacao.Empresa, negociacao.Revenda, negociacao.Proposta, negociacao.Negociacao) == null)
+                    veiNegociacaoModulo.CriaRegistroVeiNegociacao(negociacao);
+                else
+                    veiNegociacaoModulo.AlteraRegistroVeiNegociacao(negociacao);
+            }
+        }
+
+        /// <summary>
+        /// As above, for the negotiations of a proposal just saved: they take its number first.
+        /// </summary>
+        public void GravarClick(SalvarNegociacaoFaa model, int proposta)
+        {
+            foreach (var negociacao in model.Negociacao ?? new List<NegociacaoFaa>())
+            {
+                negociacao.Proposta = proposta;
+            }
+
+            GravarClick(model);
         }
     }
 }

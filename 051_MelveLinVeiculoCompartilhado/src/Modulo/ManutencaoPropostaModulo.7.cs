@@ -102,7 +102,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                     origemTrafego = ManterProposta.OrigemTrafego ?? 0,
                     vendedorEncaminhado = ManterProposta.Usuario ?? 0,
                     ProspecaoPerdida = "N",
-                    familiaVeiculoInteresse = new VeiModeloModulo().GetModeloFamilia(ManterProposta.Empresa, ManterProposta.Modelo).ToString(),
+                    familiaVeiculoInteresse = new MelveLin.Veiculo.Modulo.VeiModeloModulo().GetModeloFamilia(ManterProposta.Empresa, ManterProposta.Modelo).ToString(),
                     VendaGerente = true,
                     NegocioFechado = !ManterProposta.PropostaFirmOrder 
                 };

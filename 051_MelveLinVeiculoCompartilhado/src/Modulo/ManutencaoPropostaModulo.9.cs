@@ -170,7 +170,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                                              where VP.EMPRESA = :empresa
                                                and VP.PEDIDO = :pedido
                                                and VP.CHASSI_CONFIRMADO = 'S' ";
-                            int numExistePedidoVeiculo = DbContext.Obter<int>(sqlChassi,
+                            int numExistePedidoVeiculo = DbContext.ObterScalar<int>(sqlChassi,
                                 new
                                 {
                                     veiculo = accVeiPropostaModel.Veiculo,
@@ -239,7 +239,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                                                     AND FMC.STATUS = 'F'
                                                     AND FTT.TIPO = 'E'
                                                     AND FTT.SUBTIPO_TRANSACAO IN ('N','T') ";
-                                    if (DbContext.Obter<int>(sqlVeiMov,
+                                    if (DbContext.ObterScalar<int>(sqlVeiMov,
                                             new { chassi = DadosPedido.Chassi, empresa = accVeiPropostaModel.Empresa }) == 0)
                                     {
                                         firmOrderModulo.AtualizaPedidoSituacao(accVeiPropostaModel.Empresa,
@@ -295,7 +295,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
 
                 // The Credline id is only filled when empty, so a value already on the proposal is
                 // never overwritten by the formation's value.
-                if (string.IsNullOrEmpty(accVeiPropostaModel.IdCredline) && (ManterProposta.Sequencia ?? 0) > 0)
+                if (string.IsNullOrEmpty(accVeiPropostaModel.IdCredline) && ManterProposta.Sequencia > 0)
                 {
                     string sql =
                         $"select ID_CREDLINE from VEI_FORMACAO where SEQUENCIA = {ManterProposta.Sequencia}";

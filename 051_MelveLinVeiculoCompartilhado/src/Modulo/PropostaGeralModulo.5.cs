@@ -145,8 +145,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
 
                 var lstContatosFiltrados = DbContext.ObterListaScalar<string>(strQueryFiltroContato, 
                                                                               objectParamFiltroContato, 
-                                                                              null, 
-                                                                              usarParameterDbType: true);
+                                                                              null);
 
                 foreach (var contato in lstContatosFiltrados)
                 {
@@ -209,8 +208,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
 
                 var lstContatosFiltradosFinanciamento = DbContext.ObterListaScalar<string>(strQueryFiltroContatoFinanciamento, 
                                                                                            objectParamFiltroContatoFinanciamento, 
-                                                                                           null, 
-                                                                                           usarParameterDbType: true);
+                                                                                           null);
 
                 foreach (var contato in lstContatosFiltradosFinanciamento)
                 {
@@ -1035,7 +1033,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
             // PropostasSelecionadas.
             strQuery += " ORDER BY P.PROPOSTA";
 
-            var result = DbContext.ObterLista<ConsultaPropostaResult>(strQuery, objectParam, usarParameterDbType: true);
+            var result = DbContext.ObterLista<ConsultaPropostaResult>(strQuery, objectParam);
 
             var propostaresult = new ProcurarPropostasResult();
 
@@ -1091,7 +1089,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
 
                         // The row itself is the parameter object: :Empresa, :Revenda and :Proposta
                         // are bound from its properties of the same names.
-                        var lstOpcionaisProposta = DbContext.ObterListaScalar<string>(strQuery, item, null, usarParameterDbType: true);
+                        var lstOpcionaisProposta = DbContext.ObterListaScalar<string>(strQuery, item, null);
 
                         foreach (var opcional in lstOpcionaisProposta)
                         {

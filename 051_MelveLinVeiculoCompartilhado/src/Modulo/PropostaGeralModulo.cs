@@ -248,7 +248,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
 							from FAT_CLIENTE CLI 
 							where CLI.CLIENTE = 0{cliente}";
 
-            return DbContext.Obter<ClienteContatoModel>(strSql, param: new { cliente });
+            return DbContext.Obter<ClienteContatoModel>(strSql, parameters: new { cliente });
         }
 
         public SelRegistro SelRegistroModelo(SelRegistroPropostaGeral pFiltro, int empresa, bool multSelecao)
@@ -466,7 +466,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
             };
 
             //Executa a consulta no banco de dados
-            List<OpcionaisRequest> pDados = DbContext.ObterLista<OpcionaisRequest>(registros.fCommandText, new { edicao = pFiltro.Edicao ?? "", codModelo = pFiltro.CodModelo ?? "" });
+            List<OpcionaisRequest> pDados = DbContext.ObterLista<OpcionaisRequest>(registros.fCommandText, new { edicao = pFiltro.Edicao?.ToString() ?? "", codModelo = pFiltro.CodModelo ?? "" });
             //Atributo que vai mapear os campos para retornar para a fábrica
             List<string> listaCampos = new List<string>() { "OpcionalPub", "DesOpcional", "Opcional", "ValOpcional" };
             return registros.SelRegistroDadosMocados(pDados, listaCampos, registros);
@@ -485,7 +485,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
 						and EMPRESA = :Empresa 
 						and REVENDA = :Revenda";
 
-            return DbContext.Obter<RetornaVendedorUsuarioModel>(strSql, param: new { Usuario, Empresa, Revenda });
+            return DbContext.Obter<RetornaVendedorUsuarioModel>(strSql, parameters: new { Usuario, Empresa, Revenda });
         }
     }
 }

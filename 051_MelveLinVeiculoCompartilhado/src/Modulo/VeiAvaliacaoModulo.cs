@@ -616,7 +616,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
             {
                 // Every row is marked as used with origin AVALIACAO, so callers can tell these
                 // rows apart from stock vehicles.
-                v.NovoUsado = EnumNovoUsado.Usados.ObterDescricao().ToChar();
+                v.NovoUsado = EnumNovoUsado.Usado.ObterDescricao().ToChar();
                 v.Origem = "AVALIACAO";
                 v.DesSituacao = "AVALIAÇÃO";
             });

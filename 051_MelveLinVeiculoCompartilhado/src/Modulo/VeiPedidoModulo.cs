@@ -176,7 +176,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 // Descriptions are read for both the old and the new values before the CRM text is
                 // built, so the event records what changed. The old values come from pedidoSelrozo,
                 // which is read before any write.
-                var veiModeloModulo = new VeiModeloModulo();
+                var veiModeloModulo = new MelveLin.Veiculo.Modulo.VeiModeloModulo();
                 var veiCorModulo = new VeiCorModulo();
 
                 var DesModeloAntigo = veiModeloModulo.ObterDescricaoModelo(pedidoSelrozo.Empresa, pedidoSelrozo.Modelo);

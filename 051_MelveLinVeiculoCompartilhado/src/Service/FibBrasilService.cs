@@ -51,6 +51,84 @@ namespace MelveLin.VeiculoCompartilhado.Service
         }
 
         /// <summary>
+        /// Asks the F&amp;I System whether the dealer's access answers: "OK" when the call succeeds,
+        /// otherwise the error text, under the same error-as-text rule as ReabrirVenda.
+        /// </summary>
+        public string StatusServico(int empresa, int revenda)
+        {
+            try
+            {
+                var Modulo = new VeiParametroModulo();
+                var parametros = Modulo.ObterVeiParametro(empresa, revenda);
+
+                string envelope = $@"<soapenv:Envelope xmlns:soapenv=""http://schemas.xmlsoap.org/soap/envelope/""
+                                        xmlns:q0=""http://webservices.fi.fandibrasil.com.br""
+                                        xmlns:q1=""http://params.remoting.fi.fandibrasil.com.br/xsd"">
+                                        <soapenv:Body>
+                                           <q0:statusServico>
+                                              <q0:header>
+                                                 <q1:dmsKey>{_dmsKey}</q1:dmsKey>
+                                                 <q1:idLoja>{parametros.LojaFib}</q1:idLoja>
+                                                 <q1:key>{parametros.ChaveFib}</q1:key>
+                                              </q0:header>
+                                           </q0:statusServico>
+                                        </soapenv:Body>
+                                     </soapenv:Envelope>";
+
+                return Invocar(empresa, revenda, parametros.UrlFib + "Venda.VendaHttpSoap11Endpoint/", envelope);
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
+
+        /// <summary>
+        /// Opens the sale of a proposal in the F&amp;I System with its vehicle and value: "OK" when
+        /// the call succeeds, otherwise the error text.
+        /// </summary>
+        public string IniciarVenda(int empresa, int revenda, int proposta, string veiculo, double valor)
+        {
+            try
+            {
+                var Modulo = new VeiParametroModulo();
+                var parametros = Modulo.ObterVeiParametro(empresa, revenda);
+
+                string envelope = $@"<soapenv:Envelope xmlns:soapenv=""http://schemas.xmlsoap.org/soap/envelope/""
+                                        xmlns:q0=""http://webservices.fi.fandibrasil.com.br""
+                                        xmlns:q1=""http://params.remoting.fi.fandibrasil.com.br/xsd"">
+                                        <soapenv:Body>
+                                           <q0:iniciaVenda>
+                                              <q0:header>
+                                                 <q1:dmsKey>{_dmsKey}</q1:dmsKey>
+                                                 <q1:idLoja>{parametros.LojaFib}</q1:idLoja>
+                                                 <q1:key>{parametros.ChaveFib}</q1:key>
+                                              </q0:header>
+                                              <q0:numeroPedidoDMS>{proposta}</q0:numeroPedidoDMS>
+                                              <q0:veiculo>{veiculo}</q0:veiculo>
+                                              <q0:valor>{valor.ToString(System.Globalization.CultureInfo.InvariantCulture)}</q0:valor>
+                                           </q0:iniciaVenda>
+                                        </soapenv:Body>
+                                     </soapenv:Envelope>";
+
+                return Invocar(empresa, revenda, parametros.UrlFib + "Venda.VendaHttpSoap11Endpoint/", envelope);
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
+
+        private string Invocar(int empresa, int revenda, string url, string envelope)
+        {
+            var objToyW = new ToyWebServiceModulo(url);
+
+            objToyW.Invoke(envelope, "", new ToyParametroModulo(empresa, revenda).ObterKeySVT());
+
+            return objToyW.Status == "O" ? "OK" : objToyW.DescErro;
+        }
+
+        /// <summary>
         /// The envelope is built by plain string interpolation. idLoja, key and the number are
         /// inserted as they are, without XML escaping.
         /// </summary>

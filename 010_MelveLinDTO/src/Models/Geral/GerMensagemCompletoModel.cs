@@ -1,6 +1,10 @@
 namespace MelveLin.DTO.Models.Geral
 {
-    public class GerMensagemCompletoModel
+    /// <summary>
+    /// A GER_MENSAGEM row with all its columns, as GerMensagemModulo reads and writes it.
+    /// </summary>
+    public class GerMensagemCompletoModel : GerMensagemModel
     {
+        public char? SituacaoOrigem { get; set; }
     }
 }

@@ -5,18 +5,18 @@ namespace MelveLin.DTO.Models.Pecas.Compartilhado
         public int CodCliente { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
-        public int ValorICMSRetido { get; set; }
+        public decimal ValorICMSRetido { get; set; }
         public decimal ValorVeiculo { get; set; }
-        public string Opcionais { get; set; }
+        public decimal Opcionais { get; set; }
         public bool SomaICMSRetidoNota { get; set; }
         public decimal ValPisSt { get; set; }
         public decimal ValCofinsSt { get; set; }
         public decimal ValCsll { get; set; }
         public decimal ValIcmsDesonerado { get; set; }
-        public string Frete { get; set; }
-        public string Seguro { get; set; }
-        public string Encargos { get; set; }
-        public string Ipi { get; set; }
+        public decimal Frete { get; set; }
+        public decimal Seguro { get; set; }
+        public decimal Encargos { get; set; }
+        public decimal Ipi { get; set; }
         public decimal Desconto { get; set; }
         public bool DescontarValorICMSDesoneradoNota { get; set; }
         public bool SomaPISCOFINS { get; set; }

@@ -11,7 +11,7 @@ namespace MelveLin.DTO.Models.Pecas.Compartilhado
         public decimal TotalNota { get; set; }
         public int AnoFabricacao { get; set; }
         public int AnoModelo { get; set; }
-        public string ClienteReserva { get; set; }
+        public int? ClienteReserva { get; set; }
         public string Combustivel { get; set; }
         public string DesCor { get; set; }
         public string DesModelo { get; set; }
@@ -28,5 +28,11 @@ namespace MelveLin.DTO.Models.Pecas.Compartilhado
         public string TributaVeiculo { get; set; }
         public string Veiculo { get; set; }
         public string VendedorReserva { get; set; }
+        public int ViaTransporte { get; set; }
+        public int? DDDTelefoneReserva { get; set; }
+        public long? TelefoneReserva { get; set; }
+        public int? RamalReserva { get; set; }
+        public long? CelularReserva { get; set; }
+        public string NomeClienteReserva { get; set; }
     }
 }

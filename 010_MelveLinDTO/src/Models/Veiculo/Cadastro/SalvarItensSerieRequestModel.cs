@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Veiculo.Cadastro
 {
     public class SalvarItensSerieRequestModel
     {
-        public string Registro { get; set; }
+        public VeiItensSerieModel Registro { get; set; }
         public int? EmpresaOrigem { get; set; }
         public int? AnoModeloOrigem { get; set; }
         public string ModeloOrigem { get; set; }

@@ -5,6 +5,6 @@ namespace MelveLin.DTO.Models.Veiculo.Cadastro
         public int Empresa { get; set; }
         public string Modelo { get; set; }
         public int AnoModelo { get; set; }
-        public string Edicao { get; set; }
+        public char Edicao { get; set; }
     }
 }

@@ -583,7 +583,7 @@ namespace MelveLin.Veiculos.Modulos
                     {
                         CampoPergunta = "PerguntaImportaICMSRetido"
                     };
-                    throw new BeltaroException("Operação necessita de confirmação", "", tituloMensagem: (int)TiposMensagem.PergutarSimNao, informacoesComplementares: pergunta);
+                    throw new BeltaroException("Operação necessita de confirmação", "", httpCode: (int)EnumFoTagReturnErrorValidacaoDeComponentes.PerguntaSimNao, dialog: pergunta);
                 }
             }
             return AlteraValor(model, resultado, modelInterface);
@@ -656,7 +656,7 @@ namespace MelveLin.Veiculos.Modulos
                     {
                         CampoPergunta = "PerguntaCalculaICMSRet"
                     };
-                    throw new BeltaroException("Operação necessita de confirmação", "", tituloMensagem: (int)TiposMensagem.PergutarSimNao, informacoesComplementares: pergunta);
+                    throw new BeltaroException("Operação necessita de confirmação", "", httpCode: (int)EnumFoTagReturnErrorValidacaoDeComponentes.PerguntaSimNao, dialog: pergunta);
                 }
                 if (perguntaCalculaICMSRet == "S")
                 {
@@ -1281,7 +1281,7 @@ namespace MelveLin.Veiculos.Modulos
                     if (string.IsNullOrEmpty(model.PerguntaConsideraVendedorDaNotaEntrada))
                     {
                         var pergunta = ConfiguracoesComunsDeDialogo.PerguntaSimNao($"Considerar para esta nota de saída o vendedor da nota fiscal da entrada do veículo: [{Vendedor.Vendedor + "-" + Vendedor.Nome}]?");
-                        throw new BeltaroException("Operação necessita de confirmação", "", tituloMensagem: (int)TiposMensagem.PergutarSimNao, informacoesComplementares: pergunta);
+                        throw new BeltaroException("Operação necessita de confirmação", "", httpCode: (int)EnumFoTagReturnErrorValidacaoDeComponentes.PerguntaSimNao, dialog: pergunta);
                     }
                     else
                     {
@@ -1462,7 +1462,7 @@ namespace MelveLin.Veiculos.Modulos
                             {
                                 CampoPergunta = "PerguntaValidarIcmsDesonerado"
                             };
-                            throw new BeltaroException("Operação necessita de confirmação", "", tituloMensagem: (int)TiposMensagem.PergutarSimNao, informacoesComplementares: pergunta);
+                            throw new BeltaroException("Operação necessita de confirmação", "", httpCode: (int)EnumFoTagReturnErrorValidacaoDeComponentes.PerguntaSimNao, dialog: pergunta);
                         }
                         if (parametros.Perguntas.PerguntaValidarIcmsDesonerado == "N")
                         {
@@ -1555,7 +1555,7 @@ namespace MelveLin.Veiculos.Modulos
                             {
                                 CampoPergunta = "PerguntaSeDesejaEnviarParaFrenteCaixa"
                             };
-                            throw new BeltaroException("Operação necessita de confirmação", "", tituloMensagem: (int)TiposMensagem.PergutarSimNao, informacoesComplementares: pergunta);
+                            throw new BeltaroException("Operação necessita de confirmação", "", httpCode: (int)EnumFoTagReturnErrorValidacaoDeComponentes.PerguntaSimNao, dialog: pergunta);
                         }
                         if (parametros.Perguntas.PerguntaSeDesejaEnviarParaFrenteCaixa == "N")
                         {
@@ -1567,20 +1567,21 @@ namespace MelveLin.Veiculos.Modulos
                 // The contact is created before the later checks, so an error or question thrown
                 // afterwards leaves the contact already created.
                 contato = cacContatoModulo.NovoContato(
-                    Origem: "A",
-                    TipoOs: parametros.DesTipoTransacao,
-                    Motivo: "P",
-                    TipoAtendimento: "V",
+                    Situacao: "A",
+                    Des_Contato: parametros.DesTipoTransacao,
+                    Ativo_Passivo: "P",
+                    Origem: "V",
                     Departamento: veicModel.Departamento,
                     Tipo: vei_Parametro.TipoContato,
-                    SubTipo: vei_Parametro.SubTipoContato,
-                    Atendente: parametros.Usuario,
+                    Sub_Tipo: vei_Parametro.SubTipoContato,
                     Usuario: parametros.Usuario,
-                    codcli: parametros.Cliente.Value,
-                    formaContato: vei_Parametro.FormaContato,
-                    origemTrafego: vei_Parametro.OrigemTrafego,
+                    Encaminhado: parametros.Usuario,
+                    Cliente: parametros.Cliente.Value,
+                    Forma: vei_Parametro.FormaContato,
+                    Origem_Trafego: vei_Parametro.OrigemTrafego,
                     Empresa: parametros.Empresa,
-                    Revenda: parametros.Revenda);
+                    Revenda: parametros.Revenda,
+                    ContatoOrigem: 0);
 
                 retorno.Contato = contato;
                 retorno.TributaVeiculoSaidaVeic = tribVeiculo;
@@ -1655,7 +1656,7 @@ namespace MelveLin.Veiculos.Modulos
                         {
                             CampoPergunta = "PerguntaConfirmarSituacaoVeiculo"
                         };
-                        throw new BeltaroException("Operação necessita de confirmação", "", tituloMensagem: (int)TiposMensagem.PergutarSimNao, informacoesComplementares: confirmationModel);
+                        throw new BeltaroException("Operação necessita de confirmação", "", httpCode: (int)EnumFoTagReturnErrorValidacaoDeComponentes.PerguntaSimNao, dialog: confirmationModel);
                     }
                     else
                         if (parametros.Perguntas.PerguntaConfirmarSituacaoVeiculo == "N") { return retorno; }
@@ -1701,11 +1702,11 @@ namespace MelveLin.Veiculos.Modulos
                                 {
                                     CampoPergunta = "PerguntaSolicitarAutorizacaoAtendimento"
                                 };
-                                throw new BeltaroException("Operação necessita de confirmação", "", tituloMensagem: (int)TiposMensagem.PergutarSimNao, informacoesComplementares: confirmationModel);
+                                throw new BeltaroException("Operação necessita de confirmação", "", httpCode: (int)EnumFoTagReturnErrorValidacaoDeComponentes.PerguntaSimNao, dialog: confirmationModel);
                             }
                             else if (parametros.Perguntas.PerguntaSolicitarAutorizacaoAtendimento == "S") //Botão Sim da aprovação
                             {
-                                GerAprovacaoModulo.VerificaFuncaoESituacaoAprovacao(parametros.Empresa, parametros.Revenda, contato, parametros.Usuario, 295, null, true, parametros.Gerente, -1, 'V', 0.0, 0.0, 0, 0, "", true, observacao: "Aprovação Gerencial na Saída de Veículo");
+                                GerAprovacaoModulo.VerificaFuncaoESituacaoAprovacao(parametros.Empresa, parametros.Revenda, contato, parametros.Usuario, 295, null, true, parametros.Gerente, -1, 'V', 0.0, 0.0, 0, 0, "", true, observacaoIda: "Aprovação Gerencial na Saída de Veículo");
                             }
                         }
                     }

@@ -587,7 +587,7 @@ namespace MelveLin.Veiculo.Modulo.Transacoes.Saidas
 
             // pFiltro is the single parameter source for every placeholder, including :Empresa and
             // :Revenda in the base WHERE. Those two must be set on every call.
-            List<FatMovimentoCapaDadosModel> retorno = DbContext.ObterLista<FatMovimentoCapaDadosModel>(sql, pFiltro, isInterno: true);
+            List<FatMovimentoCapaDadosModel> retorno = DbContext.ObterLista<FatMovimentoCapaDadosModel>(sql, pFiltro, internalExec: true);
 
             if (retorno.Count == 0)
             {

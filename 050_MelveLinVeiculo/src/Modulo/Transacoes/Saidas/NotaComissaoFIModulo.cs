@@ -10,7 +10,6 @@ using MelveLin.Modulos.Faturamento;
 using MelveLin.Seguranca.Interfaces;
 using MelveLin.Financeiro.Compartilhado;
 using MelveLin.Financeiro.Modulo;
-using static MelveLin.Veiculo.Modulo.Constantes.VeiRecebimentoConsignadoConstantes;
 
 namespace MelveLin.Veiculo.Modulo.Transacoes.Saidas
 {
