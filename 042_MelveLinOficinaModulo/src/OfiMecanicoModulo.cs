@@ -1128,6 +1128,14 @@ namespace MelveLin.Oficina.Modulo
         }
 
         /// <summary>
+        /// The selection without the one mechanic given.
+        /// </summary>
+        public static SelRegistro SelRegistro(SelRegistroOfiMecanico model, int desconsiderar)
+        {
+            return SelRegistro(model, new[] { desconsiderar });
+        }
+
+        /// <summary>
         /// Ids in desconsiderar are left out. Null or empty leaves out nothing.
         /// </summary>
         public static SelRegistro SelRegistro(SelRegistroOfiMecanico model, int[] desconsiderar = null)

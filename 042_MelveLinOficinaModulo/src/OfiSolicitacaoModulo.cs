@@ -575,6 +575,34 @@ namespace MelveLin.Oficina.Modulo
         }
 
         /// <summary>
+        /// The complaints of the work order's contact for the service control report: each request
+        /// (not cancelled) with its description, service types, diagnosis and the standard time of
+        /// its service lines on the order.
+        /// </summary>
+        public List<ControleServicoOapReclamacao> ObterDadosControleServicoOap(ControleServicoOapRequest request, long contato, IDbTransaction transaction = null)
+        {
+            string sql = @"SELECT SOL.NRO_SOLICITACAO NroSolicitacao,
+                                  SOL.DES_SOLICITACAO DesDiagnostico,
+                                  SOL.TIPO_SERVICO CodTipoServico,
+                                  SOL.TIPO_SERVICO_OS TipoServico,
+                                  COALESCE((SELECT SUM(SOS.QUANTIDADE)
+                                              FROM OFI_SERVICO_OS SOS
+                                             WHERE SOS.EMPRESA = SOL.EMPRESA
+                                               AND SOS.REVENDA = SOL.REVENDA
+                                               AND SOS.NRO_OS = :NroOs
+                                               AND SOS.NRO_SOLICITACAO = SOL.NRO_SOLICITACAO), 0) TempoPadrao,
+                                  SOL.DES_DIAGNOSTICO DesDiagnostico2
+                             FROM OFI_SOLICITACAO SOL
+                            WHERE SOL.EMPRESA = :Empresa
+                              AND SOL.REVENDA = :Revenda
+                              AND SOL.CONTATO = :contato
+                              AND SOL.SITUACAO <> 8
+                            ORDER BY SOL.NRO_SOLICITACAO";
+
+            return DbContext.ObterLista<ControleServicoOapReclamacao>(sql, new { request.Empresa, request.Revenda, request.NroOs, contato }, transaction);
+        }
+
+        /// <summary>
         /// True when a request of the contact already holds the LANRERIA warranty recall answer
         /// (GAR_RECALL_LANRERIA), given back in garRecallLanreria; false, with null, otherwise.
         /// </summary>

@@ -91,7 +91,7 @@ namespace MelveLin.Oficina.Modulo
             // A null result becomes an error with response code 412 instead of letting the dataset
             // fill fail later on a null reference.
             return ofiAcompanhamentoOsZentemexModulo.Obter(empresa, revenda, nroOs) ??
-                throw new BeltaroException("Dados do serviço não encontrado", responseCode: 412);
+                throw new BeltaroException("Dados do serviço não encontrado", httpStatusCode: 412);
         }
 
         /// <summary>

@@ -60,7 +60,7 @@ namespace MelveLin.Oficina.Modulo
             // response code 412.
             if (ofiCheckVeiculoLista == null || ofiCheckVeiculoLista.Count == 0)
             {
-                throw new BeltaroException("Veículo não possui checklist efetuado!", responseCode: 412);
+                throw new BeltaroException("Veículo não possui checklist efetuado!", httpStatusCode: 412);
             }
 
             // The first checklist returned supplies the date and time, so its DtaRealizacao must

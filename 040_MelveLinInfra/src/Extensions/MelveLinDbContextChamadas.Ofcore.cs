@@ -32,7 +32,7 @@ namespace MelveLin
         /// (NRO_OS) and each is given to the property of the same name without the underscores, in
         /// any case (NroOs); the value is converted to the property's type.
         /// </summary>
-        public static List<T> ObterLista<T>(this IMelveLinDbContext dbContext, string sqlCommand, object parameters, bool formatarPropsFromSnakeToCamelCase, IDbTransaction transaction = null) where T : class, new()
+        public static List<T> ObterLista<T>(this IMelveLinDbContext dbContext, string sqlCommand, object parameters = null, bool formatarPropsFromSnakeToCamelCase = false, IDbTransaction transaction = null) where T : class, new()
         {
             if (!formatarPropsFromSnakeToCamelCase)
                 return dbContext.ObterLista<T>(sqlCommand, parameters, transaction);

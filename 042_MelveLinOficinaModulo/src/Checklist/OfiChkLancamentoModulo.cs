@@ -316,6 +316,14 @@ namespace MelveLin.Oficina.Modulo.Checklist
         }
 
         /// <summary>
+        /// The full entry, photos included (not simplified).
+        /// </summary>
+        public OfiChkLancamentoModel ObterRegistroOfiChkLancamento(OfiChkLancamentoBaseModel identificadorRegistro, IDbTransaction transaction = null)
+        {
+            return ObterRegistroOfiChkLancamento(identificadorRegistro, false, transaction);
+        }
+
+        /// <summary>
         /// Returns null when the entry does not exist or its checklist is inactive. In simplified
         /// mode, entry photos and item photos are both skipped.
         /// </summary>

@@ -71,7 +71,7 @@ namespace MelveLin.Controllers.Oficina
             try
             {
                 var result = ofiMecanicoModulo.ObterOfiMecanico(Empresa, Revenda, Mecanico, null);
-                return result;
+                return Ok(result);
             }
             catch (Exception ex)
             {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using MelveLin.ExceptionManager;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Oficina.Model;
+using MelveLin.DTO.Filtros;
 using Microsoft.AspNetCore.Mvc;
 
 namespace MelveLin.Controllers.Oficina

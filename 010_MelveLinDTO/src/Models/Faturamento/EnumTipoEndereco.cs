@@ -7,6 +7,9 @@ namespace MelveLin.DTO.Models.Faturamento
     public enum EnumTipoEndereco
     {
         ENTREGA = 1,
-        COBRANCA = 2
+        COBRANCA = 2,
+        // codes made out: no file shows them; set to the database's values
+        // The client's own (main) address, taken when no mailing address type is set.
+        Principal = 0
     }
 }

@@ -7,6 +7,6 @@ namespace MelveLin.DTO.Models.Oficina
         public int Revenda { get; set; }
         public int Mecanico { get; set; }
         public int Usuario { get; set; }
-        public string ImprimirTodas { get; set; }
+        public bool? ImprimirTodas { get; set; }
     }
 }

@@ -259,7 +259,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
             var modulo = new AutoShopApoioComprasConsolidadoModulo();
             var linhaTabela = new List<PdfPCell>();
 
-            var fontGrupo = new Font(Font.FontFamily.HELVETICA, 9, Font.BOLD);
+            var fontGrupo = new Font(Font.HELVETICA, 9, Font.BOLD);
 
             // Key 0 rows read QuantidadeDisponivel and key 1 rows read QtdSaida. The Total branch
             // picks its sum by the same key.
