@@ -116,7 +116,7 @@ namespace MelveLin.Controllers.Pecas
                 var empresa = configuracaoOrcamento.InfoContato.Empresa;
                 var revenda = configuracaoOrcamento.InfoContato.Revenda;
                 var contato = configuracaoOrcamento.InfoContato.Contato;
-                var parametroModelo = new OfiParametroModulo().MetodoModeloLayout(empresa, revenda, DocumentosParaEscolhaDoLayoutEnum.atendimento, false);
+                var parametroModelo = new OfiParametroModulo().MetodoModeloLayout(empresa, revenda, DocumentosParaEscolhaDoLayoutEnum.OrcamentoBalcao, false);
 
                 // Integration runs before either layout is built, so it happens even when PDF
                 // generation later fails.
@@ -181,7 +181,7 @@ namespace MelveLin.Controllers.Pecas
                 var revenda = configuracaoOrcamento.InfoContato.Revenda;
                 // Returns the layout method name, or null when no layout parameter exists for the
                 // company and dealership, so callers can pick the print route before printing.
-                var parametroModelo = new OfiParametroModulo().MetodoModeloLayout(empresa, revenda, DocumentosParaEscolhaDoLayoutEnum.atendimento, false)?.Metodo;
+                var parametroModelo = new OfiParametroModulo().MetodoModeloLayout(empresa, revenda, DocumentosParaEscolhaDoLayoutEnum.OrcamentoBalcao, false)?.Metodo;
 
                 return Ok(parametroModelo);
 

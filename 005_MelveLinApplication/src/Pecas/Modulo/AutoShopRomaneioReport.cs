@@ -42,7 +42,7 @@ namespace MelveLin.Application.Pecas.Modulo
             // The layout parameter stores the name of a method on this class for the slip. To be
             // found, it must be public, take no arguments and return byte[]. A blank name or a
             // name with no match falls back to the standard layout.
-            string cModelo = new OfiParametroModulo().MetodoModeloLayout(Empresa, Revenda, DocumentosParaEscolhaDoLayoutEnum.OsRomaneio, true).Metodo;
+            string cModelo = new OfiParametroModulo().MetodoModeloLayout(Empresa, Revenda, DocumentosParaEscolhaDoLayoutEnum.Romaneio, true).Metodo;
 
             var method = string.IsNullOrWhiteSpace(cModelo) ? null : typeof(AutoShopRomaneioReport).GetMethod(cModelo);
 
@@ -437,9 +437,9 @@ namespace MelveLin.Application.Pecas.Modulo
 
             // Cabeçalho
             PdfPCell c1 = new(new Paragraph("Item", FontH1)) { Colspan = 1, Border = 0 };
-            PdfPCell c2 = new(new Paragraph("Código", FontH1)) { Colspan = 1, Border = 0, HorizontalAlignment = PdfPTable.ALIGN_LEFT };
-            PdfPCell c3 = new(new Paragraph("Descrição", FontH1)) { Colspan = 1, Border = 0, HorizontalAlignment = PdfPTable.ALIGN_LEFT };
-            PdfPCell c4 = new(new Paragraph("UN./Kg.", FontH1)) { Colspan = 1, Border = 0, HorizontalAlignment = PdfPTable.ALIGN_RIGHT };
+            PdfPCell c2 = new(new Paragraph("Código", FontH1)) { Colspan = 1, Border = 0, HorizontalAlignment = Element.ALIGN_LEFT };
+            PdfPCell c3 = new(new Paragraph("Descrição", FontH1)) { Colspan = 1, Border = 0, HorizontalAlignment = Element.ALIGN_LEFT };
+            PdfPCell c4 = new(new Paragraph("UN./Kg.", FontH1)) { Colspan = 1, Border = 0, HorizontalAlignment = Element.ALIGN_RIGHT };
             tblLinha4.AddCell(c1);
             tblLinha4.AddCell(c2);
             tblLinha4.AddCell(c3);
@@ -451,10 +451,10 @@ namespace MelveLin.Application.Pecas.Modulo
             tblLinha5.SetWidths(new float[] { 70f, 37f, 49f, 49f });
 
             // Cabeçalho
-            PdfPCell c1_1 = new(new Paragraph("Localização", FontH1)) { Colspan = 1, Border = 0, PaddingLeft = 8f, HorizontalAlignment = PdfPTable.ALIGN_LEFT };
-            PdfPCell c1_2 = new(new Paragraph("Qtd.", FontH1)) { Colspan = 1, Border = 0, HorizontalAlignment = PdfPTable.ALIGN_RIGHT };
+            PdfPCell c1_1 = new(new Paragraph("Localização", FontH1)) { Colspan = 1, Border = 0, PaddingLeft = 8f, HorizontalAlignment = Element.ALIGN_LEFT };
+            PdfPCell c1_2 = new(new Paragraph("Qtd.", FontH1)) { Colspan = 1, Border = 0, HorizontalAlignment = Element.ALIGN_RIGHT };
             PdfPCell c1_3 = new(new Paragraph("Vlr. Unitário", FontH1)) { Colspan = 1, Border = 0 };
-            PdfPCell c1_4 = new(new Paragraph("Valor Total", FontH1)) { Colspan = 2, Border = 0, HorizontalAlignment = PdfPTable.ALIGN_RIGHT };
+            PdfPCell c1_4 = new(new Paragraph("Valor Total", FontH1)) { Colspan = 2, Border = 0, HorizontalAlignment = Element.ALIGN_RIGHT };
             tblLinha5.AddCell(c1_1);
             tblLinha5.AddCell(c1_2);
             tblLinha5.AddCell(c1_3);

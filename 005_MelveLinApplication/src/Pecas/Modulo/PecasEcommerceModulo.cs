@@ -146,9 +146,9 @@ namespace MelveLin.Application.Pecas.Modulo
                 // The list is built, updated for the user with mode "R", and then confirmed, in
                 // that order. Confirmation uses the updated list, not the first one.
                 var configRomaneio = configuraRomaneioModulo.GeraListaInterfaceConfiguracaoRomaneio(dadosParaListaRomaneio, true);
-                var configRomaneioAtualizado = configuraRomaneioModulo.AtualizaListaConfiguracaoRomaneio(configRomaneio, request.Usuario, "R");
+                var configRomaneioAtualizado = configuraRomaneioModulo.AtualizaListaConfiguracaoRomaneio(configRomaneio, request.Usuario, "R", null, null);
 
-                configuraRomaneioModulo.ConfirmaRomaneio(new DadosIdentificacaoAtendimentoModel { Empresa = request.Empresa, Revenda = request.Revenda, Contato = request.Contato, Usuario = request.Usuario, CodigoOrigem = 32 }, configRomaneioAtualizado);
+                configuraRomaneioModulo.ConfirmaRomaneio(new DadosIdentificacaoAtendimentoModel { Empresa = request.Empresa, Revenda = request.Revenda, Contato = request.Contato, Usuario = request.Usuario, CodigoOrigem = 32 }, configRomaneioAtualizado, null);
             }
 
             // The sale is placed in the counter or dispatch queue before the invoice is sent,
