@@ -383,6 +383,11 @@ namespace MelveLin.Utils.Enums
         Interno = 2,
         [Description("Garantia")]
         Garantia = 3,
+        // codes made out: no file shows them; set to the database's values
+        [Description("Consumidor")]
+        Consumidor = 4,
+        [Description("Cortesia")]
+        Cortesia = 5,
     }
 
     public enum TipoAtendimentoCliente
@@ -493,7 +498,16 @@ namespace MelveLin.Utils.Enums
         Normal,
         RetornoVisita,
         Preco_Tabela,
-        Peca_Nova
+        Peca_Nova,
+        // The kinds AtendimentoOficinaModulo (.5: intermediate and third-party requests; .16: the new request's
+        // service type) and OfiOrcamentoServico.8 (workshop contract) name.
+        Intermedaria,
+        Terceiro,
+        ContratoOficina,
+        TipoServInterno,
+        TipoServReclamSA,
+        TipoServGarantia,
+        TipoServInterGarantia
     }
 
     /// <summary>
