@@ -255,4 +255,43 @@ namespace MelveLin.Application.Oficina.Modulo
     {
         CANCELADO = 8
     }
+
+    /// <summary>
+    /// Permission function codes (GER_FUNCAO_USUARIO.FUNCAO) of the workshop DMS menus (InicializacaoDmsOfiModulo).
+    /// </summary>
+    public enum FuncionalidadeOfiPreparacaoAtendimento
+    {
+        // codes made out: no file shows them; set to the database's values
+        PreparacaoAtendimento = 935
+    }
+
+    public enum FuncionalidadeOfiRecepcaoVeiculo
+    {
+        // codes made out: no file shows them; set to the database's values
+        Agenda = 936
+    }
+
+    public enum FuncionalidadeOfiExecucao
+    {
+        // codes made out: no file shows them; set to the database's values
+        Requisicao = 937
+    }
+
+    public enum FuncionalidadeOfiControleQualidade
+    {
+        // codes made out: no file shows them; set to the database's values
+        ChecklistEntrega = 938
+    }
+
+    public enum FuncionalidadeOfiEntregaVeiculo
+    {
+        // codes made out: no file shows them; set to the database's values
+        QuadroAgendamento = 939
+    }
+
+    public enum FuncionalidadeOfiGestao
+    {
+        // codes made out: no file shows them; set to the database's values
+        ParametrosOfi = 940
+    }
 }
