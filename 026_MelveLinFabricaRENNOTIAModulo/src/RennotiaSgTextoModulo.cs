@@ -131,7 +131,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             {
                 // The full text of the inner exception is appended to the message, and status 412
                 // is always used, whatever caused the failure.
-                throw new BeltaroException("Erro ao atualizar registro na tabela 'RENNOTIA_SG_TEXTO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada."+ex.ToString(), "", statusCode: 412);
+                throw new BeltaroException("Erro ao atualizar registro na tabela 'RENNOTIA_SG_TEXTO'. Verifique se a tabela está em uso, ou se há alguma FK vinculada."+ex.ToString(), "", 412);
             }
 		}
 

@@ -147,42 +147,32 @@ namespace MelveLin.Application.Oficina.Modulo
                 var dataInicial = DateTime.Today.AddDays(paramSB?.NisSbDMais ?? 0);
                 var dataFinal = dataInicial.AddDays(days.Value);
 
-                var agendamentos = DbContext.ObterLista<DataAgendametoTotal>(@"SELECT DTA_AGENDAMENTO DataAgendamentoDB,
-                                                                                      MAX(DTA_PREVISTA) DataTerminoDB,
-                                                                                      COUNT(*) Total
+                var agendamentos = DbContext.ObterLista<AgendamentoConsultor>(@"SELECT DTA_AGENDAMENTO DataAgendamento,
+                                                                                      DTA_PREVISTA DataPrevista,
+                                                                                      VENDEDOR_AGENDADO Consultor
                                                                                  FROM OFI_ATENDIMENTO
                                                                                 WHERE EMPRESA = :Empresa
                                                                                   AND REVENDA = :Revenda
                                                                                   AND DTA_AGENDAMENTO >= :DataInicial
                                                                                   AND DTA_AGENDAMENTO < :DataFinal
-                                                                                  AND (SITUACAO_AGENDAMENTO IS NULL OR SITUACAO_AGENDAMENTO <> 'C')
-                                                                                GROUP BY DTA_AGENDAMENTO",
-                    new { concessionaria.Empresa, concessionaria.Revenda, DataInicial = dataInicial, DataFinal = dataFinal });
-
-                var consultores = DbContext.ObterLista<ConsultoresDia>(@"SELECT CAST(DTA_AGENDAMENTO AS DATE) Dia,
-                                                                               COUNT(DISTINCT VENDEDOR_AGENDADO) Total
-                                                                          FROM OFI_ATENDIMENTO
-                                                                         WHERE EMPRESA = :Empresa
-                                                                           AND REVENDA = :Revenda
-                                                                           AND DTA_AGENDAMENTO >= :DataInicial
-                                                                           AND DTA_AGENDAMENTO < :DataFinal
-                                                                           AND (SITUACAO_AGENDAMENTO IS NULL OR SITUACAO_AGENDAMENTO <> 'C')
-                                                                         GROUP BY CAST(DTA_AGENDAMENTO AS DATE)",
+                                                                                  AND (SITUACAO_AGENDAMENTO IS NULL OR SITUACAO_AGENDAMENTO <> 'C')",
                     new { concessionaria.Empresa, concessionaria.Revenda, DataInicial = dataInicial, DataFinal = dataFinal });
 
                 var agenda = agendamentos
-                    .GroupBy(a => a.DataAgendamentoDB.Date)
-                    .OrderBy(g => g.Key)
-                    .Select(g =>
+                    .GroupBy(a => a.DataAgendamento.Date)
+                    .OrderBy(dia => dia.Key)
+                    .Select(dia =>
                     {
-                        var totalConsultores = Math.Max(1, consultores.FirstOrDefault(c => c.Dia.Date == g.Key)?.Total ?? 1);
+                        var totalConsultores = Math.Max(1, dia.Select(a => a.Consultor).Where(c => c.HasValue).Distinct().Count());
                         return new NisScheduleResponse
                         {
-                            date = g.Key.ToString("yyyy-MM-dd"),
-                            slots = g.OrderBy(a => a.DataAgendamentoDB)
-                                     .Select(a => new NisScheduleSlots { start = a.DataAgendamentoDB.ToString("HH:mm"), totalAgendamentos = a.Total, totalConsultores = totalConsultores })
-                                     .Where(s => s.totalAgendamentos >= s.totalConsultores)
-                                     .ToList()
+                            date = dia.Key.ToString("yyyy-MM-dd"),
+                            slots = dia.GroupBy(a => a.DataAgendamento)
+                                       .OrderBy(h => h.Key)
+                                       .Select(h => new DataAgendametoTotal { DataAgendamentoDB = h.Key, DataTerminoDB = h.Max(a => a.DataPrevista ?? h.Key), Total = h.Count() })
+                                       .Select(h => new NisScheduleSlots { start = h.DataAgendamentoDB.ToString("HH:mm"), totalAgendamentos = h.Total, totalConsultores = totalConsultores })
+                                       .Where(slot => slot.totalAgendamentos >= slot.totalConsultores)
+                                       .ToList()
                         };
                     })
                     .Where(d => d.slots.Any())
@@ -449,10 +439,11 @@ namespace MelveLin.Application.Oficina.Modulo
             };
         }
 
-        private class ConsultoresDia
+        private class AgendamentoConsultor
         {
-            public DateTime Dia { get; set; }
-            public int Total { get; set; }
+            public DateTime DataAgendamento { get; set; }
+            public DateTime? DataPrevista { get; set; }
+            public int? Consultor { get; set; }
         }
     }
 }

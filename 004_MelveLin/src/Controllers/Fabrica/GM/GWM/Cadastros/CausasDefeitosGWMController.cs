@@ -22,7 +22,7 @@ namespace MelveLin.Controllers.Fabrica.GM.GWM.Cadastros
         {
             try
             {
-                CausasDefeitosGWMModel relE = modulo.GetCausasDefeitosGWM();
+                var relE = modulo.GetCausasDefeitosGWM();
                 return Ok(relE);
             }
             catch (Exception erro)

@@ -22,7 +22,7 @@ namespace MelveLin.Controllers.Fabrica.GM.Oficina.GSA
         {
             try
             {
-                ManutencaoPlataformaGSAModel modelo = modulo.GetManutencaoPlataformaGSA(empresa);
+                var modelo = modulo.GetManutencaoPlataformaGSA(empresa);
                 return Ok(modelo);
             }
             catch (Exception erro)

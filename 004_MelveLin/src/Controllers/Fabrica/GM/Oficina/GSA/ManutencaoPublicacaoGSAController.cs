@@ -22,7 +22,7 @@ namespace MelveLin.Controllers.Fabrica.GM.Oficina.GSA
         {
             try
             {
-                ManutencaoPublicacaoGSAModel modelo = modulo.GetManutencaoPublicacaoGSA(empresa);
+                var modelo = modulo.GetManutencaoPublicacaoGSA(empresa);
                 return Ok(modelo);
             }
             catch (Exception erro)
