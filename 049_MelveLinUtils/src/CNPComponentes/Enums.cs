@@ -714,6 +714,9 @@ namespace MelveLin.Utils.Enums
     {
         [Description("Serviços")]
         Serviços = 1,
+        // The name the schedule of the service catalog export uses.
+        [Description("Serviços")]
+        Servico = Serviços,
         [Description("Categoria")]
         Categoria = 2,
         [Description("Familia")]
@@ -742,6 +745,19 @@ namespace MelveLin.Utils.Enums
         Segmento = 7,
         [Description("Cliente")]
         Cliente = 8,
+        // The plural names the schedule of the customer catalog export uses.
+        [Description("País")]
+        Paises = Pais,
+        [Description("Estado")]
+        Estados = Estado,
+        [Description("Cidade")]
+        Cidades = Cidade,
+        [Description("Gênero")]
+        Generos = Genero,
+        [Description("Segmento")]
+        Segmentos = Segmento,
+        [Description("Cliente")]
+        Clientes = Cliente,
     }
 
 
@@ -759,6 +775,17 @@ namespace MelveLin.Utils.Enums
         Pagamento = 5,
         [Description("Tipo de Pagamento")]
         TipoPagamento = 6,
+        // The plural names the schedule of the miscellaneous catalog export uses.
+        [Description("Canal")]
+        Canais = Canal,
+        [Description("Tipo de Transação")]
+        TipoTransacoes = TipoTransacao,
+        [Description("Loja")]
+        Lojas = Loja,
+        [Description("Pagamento")]
+        Pagamentos = Pagamento,
+        [Description("Tipo de Pagamento")]
+        TipoPagamentos = TipoPagamento,
     }
 
 
@@ -776,5 +803,10 @@ namespace MelveLin.Utils.Enums
         Fornecedor = 5,
         [Description("Pecas")]
         Pecas = 6,
+        // The names the schedule of the part catalog export uses.
+        [Description("Família")]
+        Familia = Família,
+        [Description("Pecas")]
+        Peca = Pecas,
     }
 }
