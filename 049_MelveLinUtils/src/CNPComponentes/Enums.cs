@@ -738,6 +738,9 @@ namespace MelveLin.Utils.Enums
     {
         [Description("Serviços")]
         Serviços = 1,
+        // The name the schedule of the service catalog export uses.
+        [Description("Serviços")]
+        Servico = Serviços,
         [Description("Categoria")]
         Categoria = 2,
         [Description("Familia")]
@@ -766,6 +769,19 @@ namespace MelveLin.Utils.Enums
         Segmento = 7,
         [Description("Cliente")]
         Cliente = 8,
+        // The plural names the schedule of the customer catalog export uses.
+        [Description("País")]
+        Paises = Pais,
+        [Description("Estado")]
+        Estados = Estado,
+        [Description("Cidade")]
+        Cidades = Cidade,
+        [Description("Gênero")]
+        Generos = Genero,
+        [Description("Segmento")]
+        Segmentos = Segmento,
+        [Description("Cliente")]
+        Clientes = Cliente,
     }
 
 
@@ -783,6 +799,17 @@ namespace MelveLin.Utils.Enums
         Pagamento = 5,
         [Description("Tipo de Pagamento")]
         TipoPagamento = 6,
+        // The plural names the schedule of the miscellaneous catalog export uses.
+        [Description("Canal")]
+        Canais = Canal,
+        [Description("Tipo de Transação")]
+        TipoTransacoes = TipoTransacao,
+        [Description("Loja")]
+        Lojas = Loja,
+        [Description("Pagamento")]
+        Pagamentos = Pagamento,
+        [Description("Tipo de Pagamento")]
+        TipoPagamentos = TipoPagamento,
     }
 
 
@@ -800,5 +827,10 @@ namespace MelveLin.Utils.Enums
         Fornecedor = 5,
         [Description("Pecas")]
         Pecas = 6,
+        // The names the schedule of the part catalog export uses.
+        [Description("Família")]
+        Familia = Família,
+        [Description("Pecas")]
+        Peca = Pecas,
     }
 }
