@@ -269,27 +269,27 @@ namespace MelveLin.Recapagem.Modulos
                 Empresa: Empresa,
                 Revenda: Revenda,
                 Tabela: "OFI_SERVICO_SOLICITADO",
-                ChaveWhere: $"{contato}|{nroSolicitacao}",
-                IntervalorContador: 1,
-                Campo: "",
-                Inicio: 0,
+                Campo: $"{contato}|{nroSolicitacao}",
+                Incremento: 1,
+                BancoDados: "",
+                VersaoSQLServer: 0,
                 transaction);
 
             var contaOS = (int?)funcoesGerais.BuscaProximoNumeroTran(
                 Empresa: Empresa,
                 Revenda: Revenda,
                 Tabela: "OFI_SERVICO_OS",
-                ChaveWhere: nroOs.ToString(),
-                IntervalorContador: 1,
-                Campo: "",
-                Inicio: 0,
+                Campo: nroOs.ToString(),
+                Incremento: 1,
+                BancoDados: "",
+                VersaoSQLServer: 0,
                 transaction);
 
             var mecanico = ofiMecanicoModulo.MecanicoUsuario(
-                Empresa: Empresa,
-                Revenda: Revenda,
-                Usuario: Usuario,
-                transaction: transaction);
+                empresa: Empresa,
+                revenda: Revenda,
+                usuario: Usuario,
+                conexao: transaction);
 
             //grava servico solicitado
             OfiServicoSolicitadoModel ofiServicoSolicitadoModel = new()
@@ -350,33 +350,33 @@ namespace MelveLin.Recapagem.Modulos
                 Empresa: Empresa,
                 Revenda: Revenda,
                 Tabela: "OFI_PECA_SOLICITADA",
-                ChaveWhere: $"{contato}|{nroSolicitacao}",
-                IntervalorContador: 1,
-                Campo: "",
-                Inicio: 0,
+                Campo: $"{contato}|{nroSolicitacao}",
+                Incremento: 1,
+                BancoDados: "",
+                VersaoSQLServer: 0,
                 transaction);
 
             var contaOS = (int?)funcoesGerais.BuscaProximoNumeroTran(
                 Empresa: Empresa,
                 Revenda: Revenda,
                 Tabela: "OFI_PECA_OS",
-                ChaveWhere: nroOs.ToString(),
-                IntervalorContador: 1,
-                Campo: "",
-                Inicio: 0,
+                Campo: nroOs.ToString(),
+                Incremento: 1,
+                BancoDados: "",
+                VersaoSQLServer: 0,
                 transaction);
 
             var vendedor = fatVendedorModulo.ObterVendedor(
-                Empresa: Empresa,
-                Revenda: Revenda,
-                Usuario: Usuario,
+                empresa: Empresa,
+                revenda: Revenda,
+                usuario: Usuario,
                 transaction: transaction);
 
             var mecanico = ofiMecanicoModulo.MecanicoUsuario(
-                Empresa: Empresa,
-                Revenda: Revenda,
-                Usuario: Usuario,
-                transaction: transaction);
+                empresa: Empresa,
+                revenda: Revenda,
+                usuario: Usuario,
+                conexao: transaction);
 
             //Grava peça Solicitada
             OfiPecaSolicitadaModel pecaSolicitadaModel = new()
@@ -552,7 +552,7 @@ namespace MelveLin.Recapagem.Modulos
                         Empresa,
                         Revenda,
                         contato,
-                        transaction: transaction))
+                        Transaction: transaction))
                     {
                         try
                         {
@@ -605,7 +605,7 @@ namespace MelveLin.Recapagem.Modulos
                             // Moving a quantity of 0 from DISPONIVEL to OFICINA is used here only
                             // to read the current balance, so the later move to LITIGIO can be
                             // checked first.
-                            var saldo = movimentaItemModulo.MovimentaItem(Empresa, Revenda, item.ItemEstoque, "DISPONIVEL", "OFICINA", 0, transaction: transaction);
+                            var saldo = movimentaItemModulo.MovimentaItem(Empresa, Revenda, item.ItemEstoque, "DISPONIVEL", "OFICINA", 0, null, transaction);
                             // The 0.001 tolerance lets a balance that differs from the requested
                             // quantity only by floating-point rounding still count as enough; for
                             // 2 units, a balance of 1.9995 passes and 1.998 does not.

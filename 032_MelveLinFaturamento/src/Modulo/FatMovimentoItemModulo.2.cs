@@ -65,6 +65,12 @@ namespace MelveLin.Faturamento.Modulo
         /// the text of the result tells success from failure.
         /// </summary>
         public string CriaRegistroFatMovimentoItem(FatMovimentoItemModel registro, System.Data.IDbTransaction transaction = null)
+            => CriaRegistroFatMovimentoItemParametros(registro, transaction);
+
+        /// <summary>
+        /// The insert of CriaRegistroFatMovimentoItem, for any line model holding its :Name members.
+        /// </summary>
+        private string CriaRegistroFatMovimentoItemParametros(object registro, System.Data.IDbTransaction transaction)
         {
             // The column list and the VALUES list are matched by position: column n takes value n.
             // A field added or removed has to go in at the same place in both lists and as a

@@ -21,7 +21,7 @@ namespace MelveLin.Pecas.Modulos
 
         public PecFotoCapaModulo(IMelveLinDbContext dbContext) : base(dbContext) { }
 
-        public string CodigoStatusWarning { get; private set; }
+        public const int CodigoStatusWarning = 412;
 
         /// <summary>
         /// Obtém o próximo identificador de ID de imagem válido (++max) ou 1, caso não haja nenhuma imagem cadastrada.

@@ -27,13 +27,13 @@ namespace MelveLin.Controllers.Parcerias
             {
                 RetornoAPIMovisisModel retorno = new MovisisModulo(false).ObterDadosAPI(null);
 
-                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), null, JsonConvert.SerializeObject(retorno), "", tipoLog: "log", false);
+                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), null, JsonConvert.SerializeObject(retorno), "", pasta: "log", false);
                 return Ok(retorno);
             }
             catch (Exception ex)
             {
                 var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), null, ex.Message, "", tipoLog: "log", false);
+                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), null, ex.Message, "", pasta: "log", false);
                 return StatusCode(retorno.StatusCode ?? StatusCodes.Status500InternalServerError, retorno.Value);
             }
         }
@@ -49,13 +49,13 @@ namespace MelveLin.Controllers.Parcerias
             {
                 string retorno = new MovisisModulo(false).AtualizaDadosAPI(parametros, null);
 
-                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), JsonConvert.SerializeObject(parametros), retorno, "", tipoLog: "log", false);
+                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), JsonConvert.SerializeObject(parametros), retorno, "", pasta: "log", false);
                 return Ok(retorno);
             }
             catch (Exception ex)
             {
                 var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), JsonConvert.SerializeObject(parametros), ex.Message, "", tipoLog: "log", false);
+                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), JsonConvert.SerializeObject(parametros), ex.Message, "", pasta: "log", false);
                 return StatusCode(retorno.StatusCode ?? StatusCodes.Status500InternalServerError, retorno.Value);
             }
         }
@@ -71,13 +71,13 @@ namespace MelveLin.Controllers.Parcerias
             {
                 string retorno = new MovisisModulo(true).EnviaDadosNotaFiscal(parametros);
 
-                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), JsonConvert.SerializeObject(parametros), retorno, "", tipoLog: "log", false);
+                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), JsonConvert.SerializeObject(parametros), retorno, "", pasta: "log", false);
                 return Ok(retorno);
             }
             catch (Exception ex)
             {
                 var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), JsonConvert.SerializeObject(parametros), ex.Message, "", tipoLog: "log", false);
+                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), JsonConvert.SerializeObject(parametros), ex.Message, "", pasta: "log", false);
                 return StatusCode(retorno.StatusCode ?? StatusCodes.Status500InternalServerError, retorno.Value);
             }
         }

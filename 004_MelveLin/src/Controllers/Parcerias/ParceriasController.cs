@@ -107,13 +107,13 @@ namespace MelveLin.Controllers.Parcerias
             {
                 List<MovisisOrcamentoResponseModel> retorno = new MelveLin.Application.Parcerias.Modulo.MovisisModulo().ObterOrcamentosAbertosCliente(empresa, revenda, contato, idCliente);
 
-                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), $"Empresa: {empresa} / Revenda: {revenda} / Contato: {contato} / idCliente: {idCliente}", JsonConvert.SerializeObject(retorno), "", tipoLog: "log", false);
+                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), $"Empresa: {empresa} / Revenda: {revenda} / Contato: {contato} / idCliente: {idCliente}", JsonConvert.SerializeObject(retorno), "", pasta: "log", false);
                 return Ok(retorno);
             }
             catch (Exception ex)
             {
                 var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), $"Empresa: {empresa} / Revenda: {revenda} / Contato: {contato} / idCliente: {idCliente}", JsonConvert.SerializeObject(retorno), "", tipoLog: "log", false);
+                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), $"Empresa: {empresa} / Revenda: {revenda} / Contato: {contato} / idCliente: {idCliente}", JsonConvert.SerializeObject(retorno), "", pasta: "log", false);
                 return StatusCode(retorno.StatusCode ?? StatusCodes.Status500InternalServerError, retorno.Value);
             }
         }
