@@ -41,7 +41,7 @@ namespace MelveLin.Oficina.Modulo
             // In maintenance mode the requester must be given and is included in the list. Outside
             // it only a single zero entry is passed. Both lists are filtered by function 848.
             if (model.Manutencao && !model.UsuarioSolicitante.HasValue)
-                throw new BeltaroException("Usuário Solicitante deve ser informado!", null, null);
+                throw new BeltaroException("Usuário Solicitante deve ser informado!", (int?)null, null);
             else if (model.Manutencao)
                 return GerUsuarioModulo.SelRegistroUsuario(new int[] { 0, model.UsuarioSolicitante.Value }, 848);
             else

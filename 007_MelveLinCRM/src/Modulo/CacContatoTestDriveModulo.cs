@@ -196,7 +196,7 @@ namespace MelveLin.CRM.Modulo
             string novoUsado;
             // The timestamp comes from the company and branch, not from the server clock used for
             // the activities below.
-            DateTime dtaHora = new FuncoesGerais().DataHora(model.Empresa, model.Revenda);
+            DateTime dtaHora = new FuncoesGerais().DataHora(model.Empresa, model.Revenda, DateTime.Now);
 
             // PROTECAO PARA FLEXIBILIZAR A PASSAGEM DO PARAMETRO NA PROCEDURE
             model.Modelo = string.IsNullOrEmpty(model.Modelo) ? null : model.Modelo;

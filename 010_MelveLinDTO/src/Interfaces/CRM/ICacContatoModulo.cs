@@ -18,6 +18,10 @@ namespace MelveLin.DTO.Interfaces.CRM
         /// in every case where those fields matter.
         /// </summary>
         int NovoContato(string Situacao, string Des_Contato, string Ativo_Passivo, string Origem, int Departamento, long Tipo, long Sub_Tipo, int Usuario, int Encaminhado, int Cliente, int Forma, int? Origem_Trafego, int Empresa, int Revenda, long ContatoOrigem, string pDataHoraContato = "0", string TipoAtendimento = "", string TipoTrafego = "", int Ano_Agenda = 0, int Mes_Agenda = 0, bool bPbPrevenda = false, bool bOrigemIntegracao = false, string tipoTransacao = null, string idLeadRennotia = null, IDbTransaction transaction = null);
+        /// <summary>
+        /// The short named form of NovoContato; its arguments go, in order, to the parameters of the full form.
+        /// </summary>
+        int NovoContato(string cds, string cdt, string emp, string fim, int fop, long tpc, long stp, int usu, int ili, int cnp, int fcn, int? orm, int empresa, int revenda, long idVisitaPortal, string parcelas, string cmp, string pmp, int codFilial, int tentativas);
         int ObterTipoRevisaoServico(int empresa, int revenda, long contato, IDbTransaction transaction = null);
         bool GetContatoOriginadoAlertaOuCampanha(int empresa, int revenda, long contato, IDbTransaction transaction = null);
         /// <summary>

@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.CRM.SMS
 {
     public class EnviaSmsContatoModel
     {
-        public string Providencia { get; set; }
-        public string Contato { get; set; }
+        public long? Providencia { get; set; }
+        public long Contato { get; set; }
     }
 }

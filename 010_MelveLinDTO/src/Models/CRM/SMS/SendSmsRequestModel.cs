@@ -7,7 +7,7 @@ namespace MelveLin.DTO.Models.CRM.SMS
         public string msg { get; set; }
         public string mobile { get; set; }
         public string id { get; set; }
-        public string schedule { get; set; }
+        public System.DateTime schedule { get; set; }
         public string from { get; set; }
     }
 }
