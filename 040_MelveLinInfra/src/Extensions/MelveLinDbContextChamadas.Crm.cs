@@ -5,20 +5,12 @@ using System.Data;
 namespace MelveLin
 {
     /// <summary>
-    /// IMelveLinDbContext calls in the further forms the CRM modules write them (param:,
+    /// IMelveLinDbContext calls in the further forms the CRM modules write them (
     /// detectarCamposAutomaticamente:, populaCamposControlavelAlteracao:); each hands on to the
     /// context's own method. Positional calls keep going to the context's methods.
     /// </summary>
     public static class MelveLinDbContextChamadasCrm
     {
-        /// <summary>
-        /// param: the command's parameters, under Dapper's own name for them.
-        /// </summary>
-        public static List<T> ObterLista<T>(this IMelveLinDbContext dbContext, string sqlCommand, object param, IDbTransaction transaction = null) where T : class
-        {
-            return dbContext.ObterLista<T>(sqlCommand, param, transaction);
-        }
-
         /// <summary>
         /// detectarCamposAutomaticamente: the columns are matched to the properties by their names
         /// (aliases), as Dapper maps them. populaCamposControlavelAlteracao: the command names every
