@@ -281,5 +281,22 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 
             return DbContext.Obter<RennotiaParametroModel>(sql, new { Empresa = empresa, Revenda = revenda });
         }
+
+        /// <summary>
+        /// Dias entre contatos de cada classe de cliente RENNOTIA salvos para a tela do tipo informado
+        /// </summary>
+        public RennotiaParametroClassificacaoCliente ObterClassificacaoCliente(int empresa, int revenda, RennotiaParametroClassificacaoCliente.TipoClassificacaoCliente tipo)
+        {
+            string sql = @"SELECT C.EMPRESA Empresa,
+                                  C.REVENDA Revenda,
+                                  C.TIPO Tipo,
+                                  C.CLIENTE_TOP ClienteTop,
+                                  C.CLIENTE_ATIVO ClienteAtivo,
+                                  C.CLIENTE_BAIXA_ATIVIDADE ClienteBaixaAtividade
+                           FROM RENNOTIA_PARAMETRO_CLASSIF_CLIENTE C
+                           WHERE C.EMPRESA = :Empresa AND C.REVENDA = :Revenda AND C.TIPO = :Tipo";
+
+            return DbContext.Obter<RennotiaParametroClassificacaoCliente>(sql, new { Empresa = empresa, Revenda = revenda, Tipo = (int)tipo });
+        }
     }
 }
