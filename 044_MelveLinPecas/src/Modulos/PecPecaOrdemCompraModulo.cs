@@ -53,10 +53,10 @@ namespace MelveLin.Pecas.Modulos
         public List<PecPecaOrdemCompraModel> ObterPecasOrdemCompra(int empresa, int revenda, int ordemCompra, IDbTransaction transaction = null)
         {
             // The integer filters are built into the SQL text, not passed as parameters.
-            string sql = funcoesGerais.MontaSQLConsulta(sqlCampos, "PEC_PECA_ORDEM_COMPRA"
-                , $"EMPRESA = {empresa}"
+            string sql = funcoesGerais.MontaSQLConsulta(sqlCampos, "PEC_PECA_ORDEM_COMPRA", new[] {
+                  $"EMPRESA = {empresa}"
                 , $"REVENDA = {revenda}"
-                , $"ORDEM_COMPRA = {ordemCompra}");
+                , $"ORDEM_COMPRA = {ordemCompra}" });
             // An empty parameter object is passed, since the values are already in the SQL text.
             return DbContext.ObterLista<PecPecaOrdemCompraModel>(sql, new { }, transaction, true);
         }
@@ -88,11 +88,11 @@ namespace MelveLin.Pecas.Modulos
 
         public PecPecaOrdemCompraModel ObterDadosPecaOrdemCompra(int empresa, int revenda, int ordemCompra, int itemEstoque, IDbTransaction transaction = null)
         {
-            string sql = funcoesGerais.MontaSQLConsulta(sqlCampos, "PEC_PECA_ORDEM_COMPRA"            
-            , $"EMPRESA = {empresa}"
+            string sql = funcoesGerais.MontaSQLConsulta(sqlCampos, "PEC_PECA_ORDEM_COMPRA", new[] {
+              $"EMPRESA = {empresa}"
             , $"REVENDA = {revenda}"
             , $"ORDEM_COMPRA = {ordemCompra}"
-            , $"ITEM_ESTOQUE = {itemEstoque}");
+            , $"ITEM_ESTOQUE = {itemEstoque}" });
 
             // All four key fields are filtered on, so at most one row is expected per part on an
             // order.
@@ -107,7 +107,7 @@ namespace MelveLin.Pecas.Modulos
             ExecutaSql(sql, pecaOrdemCompra, transaction);
 
             // An insert has no earlier state, so the new row is logged as both before and after.
-            this.PreparaLogAlteracao(pecaOrdemCompra, pecaOrdemCompra, EnumTipoAlteracao.INSERIR.ObterDescricao(), transaction);
+            this.PreparaLogAlteracao(pecaOrdemCompra, pecaOrdemCompra, EnumTipoAlteracao.Inclusao.ObterDescricao(), transaction);
         }
 
         public void AtualizaPecPecaOrdemCompra(PecPecaOrdemCompraModel pecaOrdemCompra, IDbTransaction transaction = null)
@@ -131,7 +131,7 @@ namespace MelveLin.Pecas.Modulos
 
             this.PreparaLogAlteracao(pecaOrdemCompraAnterior,
                                      pecaOrdemCompra,
-                                     EnumTipoAlteracao.ALTERAR.ObterDescricao(),
+                                     EnumTipoAlteracao.Alteracao.ObterDescricao(),
                                      transaction);
         }
 
@@ -176,7 +176,7 @@ namespace MelveLin.Pecas.Modulos
             // it.
             this.PreparaLogAlteracao(pecaOrdemCompraAnterior, 
                                      pecaOrdemCompraAnterior, 
-                                     EnumTipoAlteracao.EXCLUIR.ObterDescricao(), 
+                                     EnumTipoAlteracao.Exclusao.ObterDescricao(), 
                                      transaction);
         }
 

@@ -7,6 +7,7 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.Geral;
+using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Pecas.Modulos
 {
@@ -232,7 +233,7 @@ namespace MelveLin.Pecas.Modulos
                     {
                         var model = new RelatorioEmiteOrdemCompraDadosResumoModel();
                         model.ClassABC = item.Class_Abcxyz1;
-                        model.Giro = ((string)modReposicaoResumo.giroIdeal).ToDouble();
+                        model.Giro = modReposicaoResumo.giroIdeal.ToDouble();
                         model.Entrega = modReposicaoResumo.prazoEntrega;
                         model.Reserva = modReposicaoResumo.prazoReserva;
                         model.QtdeItens = 1;

@@ -12,6 +12,6 @@ namespace MelveLin.DTO.Models.Pecas
         public string ContatoFinal { get; set; }
         public DateTime? DataFinal { get; set; }
         public int? Usuario { get; set; }
-        public string IncluirCotacaoComlink { get; set; }
+        public char? IncluirCotacaoComlink { get; set; }
     }
 }

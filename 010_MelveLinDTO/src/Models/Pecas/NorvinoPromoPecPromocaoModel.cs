@@ -2,7 +2,6 @@ namespace MelveLin.DTO.Models.Pecas
 {
     public class NorvinoPromoPecPromocaoModel : NorvinoPromoPecPromocaoBaseModel
     {
-        public long Id { get; set; }
         public long IdNorvinoPromoPeca { get; set; }
         public double? ValDesconto { get; set; }
         public double PerDesconto { get; set; }

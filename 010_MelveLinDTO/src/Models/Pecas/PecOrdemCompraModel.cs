@@ -13,7 +13,6 @@ namespace MelveLin.DTO.Models.Pecas
         public char Tipo { get; set; }
         public string DemandaCriada { get; set; }
         public int Empresa { get; set; }
-        public string OrdemCompra { get; set; }
         public int Revenda { get; set; }
     }
 }

@@ -2,13 +2,13 @@ namespace MelveLin.DTO.Models.Pecas
 {
     public class RelatorioEmiteOrdemCompraDadosResumoModel
     {
-        public decimal QtdeSugerida { get; set; }
+        public double QtdeSugerida { get; set; }
         public int QtdeItens { get; set; }
-        public decimal QtdeInformada { get; set; }
-        public decimal PrecoRepos { get; set; }
+        public double QtdeInformada { get; set; }
+        public double PrecoRepos { get; set; }
         public string ClassABC { get; set; }
-        public string Giro { get; set; }
-        public string Entrega { get; set; }
-        public string Reserva { get; set; }
+        public double Giro { get; set; }
+        public int Entrega { get; set; }
+        public int Reserva { get; set; }
     }
 }

@@ -2,9 +2,9 @@ namespace MelveLin.DTO.Models.Pecas
 {
     public class RelatorioEmiteOrdemCompraTotalizadorModel
     {
-        public decimal TotalQtdeItens { get; set; }
-        public decimal TotalQtdeSugerida { get; set; }
-        public decimal TotalQtdeInformada { get; set; }
-        public decimal TotalPrecoRepos { get; set; }
+        public int TotalQtdeItens { get; set; }
+        public double TotalQtdeSugerida { get; set; }
+        public double TotalQtdeInformada { get; set; }
+        public double TotalPrecoRepos { get; set; }
     }
 }

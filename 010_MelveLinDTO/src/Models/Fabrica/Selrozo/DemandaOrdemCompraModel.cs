@@ -2,9 +2,9 @@ namespace MelveLin.DTO.Models.Fabrica.Selrozo
 {
     public class DemandaOrdemCompraModel
     {
-        public string Origem { get; set; }
-        public string Contato { get; set; }
-        public string DemandaCriada { get; set; }
+        public char Origem { get; set; }
+        public long Contato { get; set; }
+        public char DemandaCriada { get; set; }
         public int ToySugestao { get; set; }
     }
 }
