@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Net;
 
 namespace MelveLin.ExceptionManager
 {
@@ -20,6 +21,28 @@ namespace MelveLin.ExceptionManager
         /// e.g. 412 for a warning to the user).
         /// </summary>
         public BeltaroException(string message, string detailedMessage, StackTrace stack, int messageDisplayType) : this(message, detailedMessage, stack, (int?)messageDisplayType, "", null)
+        {
+        }
+
+        /// <summary>
+        /// Message, detail and a question for the user, with the status of a confirmation dialog (209, as the
+        /// message-and-dialog form).
+        /// </summary>
+        public BeltaroException(string message, string detailedMessage, BeltaroDialogConfirmationModel dialogo) : this(message, detailedMessage, (int?)209, dialogo)
+        {
+        }
+
+        /// <summary>
+        /// The message alone, named mensagemRetorno: by the parts callers; the same as the message-only form.
+        /// </summary>
+        public BeltaroException(string mensagemRetorno) : this(mensagemRetorno, (int?)null)
+        {
+        }
+
+        /// <summary>
+        /// Message, trace, the HTTP status, the SQL and its parameters.
+        /// </summary>
+        public BeltaroException(string message, StackTrace stack, HttpStatusCode httpStatusCode, string sqlQuery, object parametros) : this(message, stack, (int?)httpStatusCode, sqlQuery, parametros)
         {
         }
     }

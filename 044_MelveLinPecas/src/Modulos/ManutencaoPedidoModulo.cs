@@ -264,7 +264,7 @@ namespace MelveLin.Pecas.Modulos
                 Pedido = pedido
             });
             var usarRimDrabetix = gerRevendaModulo.Marca == "NISS" && nisParametroModulo.UtilizaRimDrabetix(empresa, revenda, null) == "S";
-            var novaGarantiaRenault = gerRevendaModulo.Marca == "RENA" && renParametroModulo.UtilizaNovaGarantiaRenault(empresa, revenda);
+            var novaGarantiaRenault = gerRevendaModulo.Marca == "RENA" && renParametroModulo.UtilizaNovaGarantiaJalberex(empresa, revenda);
             var origemRimDrabetix = usarRimDrabetix ? nisParametroModulo.ObterOrigemItemPedido(empresa, revenda) : null;
             var listaPecas = pecPecaOrdemCompraModulo.ListarPecasOrdemDeCompra(empresa, revendaCompra, nroOrdemCompra);
 
@@ -1187,7 +1187,7 @@ namespace MelveLin.Pecas.Modulos
         private void ValidacoesRenault(PecPedidoModel pedido)
         {
             RenParametroModulo renParametroModulo = new RenParametroModulo(DbContext);
-            if (renParametroModulo.UtilizaNovaGarantiaRenault(pedido.Empresa, pedido.Revenda) && pedido.Tipo == 'G' && VerificaNumeroOsPendenteItensPedido(pedido.Empresa, pedido.Revenda, pedido.Pedido))
+            if (renParametroModulo.UtilizaNovaGarantiaJalberex(pedido.Empresa, pedido.Revenda) && pedido.Tipo == 'G' && VerificaNumeroOsPendenteItensPedido(pedido.Empresa, pedido.Revenda, pedido.Pedido))
             {
                 throw new BeltaroException("[Erro 2574] Falta número da ordem de serviço em algum item deste Pedido.");
             }
@@ -2424,7 +2424,7 @@ namespace MelveLin.Pecas.Modulos
             if (marca == "RENA")
             {
                 RenParametroModulo renParametroModulo = new RenParametroModulo();
-                if (renParametroModulo.UtilizaNovaGarantiaRenault(request.Empresa, request.Revenda) && pecPedidoModel.Tipo == 'G')
+                if (renParametroModulo.UtilizaNovaGarantiaJalberex(request.Empresa, request.Revenda) && pecPedidoModel.Tipo == 'G')
                 {
                     sql = @"update OFI_PECA_SOLICITADA 
                            set SITUACAO     = '3'

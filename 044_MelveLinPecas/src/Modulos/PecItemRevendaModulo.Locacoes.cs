@@ -1,3 +1,4 @@
+using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Requests.Pecas;
 using MelveLin.DTO.Results.Pecas;
@@ -371,18 +372,21 @@ namespace MelveLin.Pecas.Modulos
         }
 
         /// <summary>
-        /// Registro do item na revenda pelo código público do item; null quando o item não existe
+        /// Item e descrição pelo código público do item; null quando o item não existe
         /// ou não tem registro na revenda.
         /// </summary>
-        public PecItemRevendaModel ObtemItemEstoqueRevenda(int empresa, int revenda, string itemEstoquePub, IDbTransaction transaction = null)
+        public DesItemEstoqueModel ObtemItemEstoqueRevenda(int empresa, int revenda, string itemEstoquePub, IDbTransaction transaction = null)
         {
-            const string sql = @"SELECT ITEM_ESTOQUE
-                                   FROM PEC_ITEM_ESTOQUE
-                                  WHERE EMPRESA = :Empresa
-                                    AND ITEM_ESTOQUE_PUB = :ItemEstoquePub";
+            const string sql = @"SELECT PIR.ITEM_ESTOQUE ItemEstoque,
+                                        PIE.DES_ITEM_ESTOQUE DesItemEstoque
+                                   FROM PEC_ITEM_REVENDA PIR
+                                  INNER JOIN PEC_ITEM_ESTOQUE PIE ON (PIE.EMPRESA = PIR.EMPRESA AND
+                                                                      PIE.ITEM_ESTOQUE = PIR.ITEM_ESTOQUE)
+                                  WHERE PIR.EMPRESA = :Empresa
+                                    AND PIR.REVENDA = :Revenda
+                                    AND PIE.ITEM_ESTOQUE_PUB = :ItemEstoquePub";
 
-            int? itemEstoque = DbContext.ObterScalar<int?>(sql, new { Empresa = empresa, ItemEstoquePub = itemEstoquePub?.Trim() }, transaction);
-            return itemEstoque.HasValue ? ObterRegistroPecItemRevenda(empresa, revenda, itemEstoque.Value, transaction) : null;
+            return DbContext.Obter<DesItemEstoqueModel>(sql, new { Empresa = empresa, Revenda = revenda, ItemEstoquePub = itemEstoquePub?.Trim() }, transaction);
         }
 
         #endregion

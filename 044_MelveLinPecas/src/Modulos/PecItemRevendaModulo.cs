@@ -686,6 +686,16 @@ namespace MelveLin.Pecas.Modulos
             AtualizaColunas(set, empresa, revenda, itemEstoque, new { Quantidade = quantidade, Agora = DateTime.Now }, transaction);
         }
 
+        /// <summary>
+        /// Quantidade pedida do item informada na manutenção do pedido (substitui a atual).
+        /// </summary>
+        public string AlteraQtdePecItemRevenda(MelveLin.DTO.Requests.Pecas.EditarPecItemRevendaRequest request, IDbTransaction transaction = null)
+        {
+            int retorno = AtualizaColunas("QTD_PEDIDA = :Quantidade, DTA_ULT_ALTERACAO = :Agora", request.Empresa, request.Revenda, request.ItemEstoque,
+                new { Quantidade = request.QtdPedida, Agora = DateTime.Now }, transaction);
+            return retorno > 0 ? "Registro alterado com sucesso" : "Nenhum registro foi alterado";
+        }
+
         public void AtualizaQtdComprometida(int empresa, int revenda, int itemEstoque, double qtdComprometida, IDbTransaction transaction = null)
         {
             AtualizaColunas("QTD_COMPROMETIDA = :QtdComprometida", empresa, revenda, itemEstoque, new { QtdComprometida = qtdComprometida }, transaction);

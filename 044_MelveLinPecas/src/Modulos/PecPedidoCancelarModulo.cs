@@ -108,7 +108,7 @@ namespace MelveLin.Pecas.Modulos
                     pecItemRevendaModulo.MovimentaItem(itemPedidoPecas.Empresa, itemPedidoPecas.Revenda, itemPedidoPecas.ItemEstoque, "PEDIDO", "BALCAO", qtdeCancelar * -1);
                 }
 
-                if (marcaRevenda == "RENA" && renParametroModulo.UtilizaNovaGarantiaRenault(empresa, revenda) && pedidoPecasModel.Tipo == 'G')
+                if (marcaRevenda == "RENA" && renParametroModulo.UtilizaNovaGarantiaJalberex(empresa, revenda) && pedidoPecasModel.Tipo == 'G')
                 {
                     ofiPecaSolicitadaModulo.CancelaPecaSolicGarantiaRenault(empresa, revenda, itemPedidoPecas.Contato, itemPedidoPecas.ItemEstoque);
                 }

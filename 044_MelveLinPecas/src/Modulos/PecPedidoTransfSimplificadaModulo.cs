@@ -9,6 +9,7 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;
+using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.Utils.Model;
 using System;
 using System.Collections.Generic;

@@ -2,5 +2,7 @@ namespace MelveLin.DTO.Models.Compartilhados
 {
     public class PecParametroIceBaseModel
     {
+        public int Empresa { get; set; }
+        public int Revenda { get; set; }
     }
 }

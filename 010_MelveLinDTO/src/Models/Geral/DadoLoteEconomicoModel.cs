@@ -5,7 +5,7 @@ namespace MelveLin.DTO.Models.Geral
         public int? Quantidade2 { get; set; }
         public int? Quantidade3 { get; set; }
         public int? Quantidade4 { get; set; }
-        public string ItemEstoque { get; set; }
+        public int? ItemEstoque { get; set; }
         public string LoteEconomico { get; set; }
         public int? Quantidade1 { get; set; }
         public float Desconto1 { get; set; }

@@ -4,7 +4,7 @@ namespace MelveLin.DTO.Models.Geral
     {
         public int CodFornecedor { get; set; }
         public int ItemEstoque { get; set; }
-        public double QtdePedida { get; set; }
+        public double? QtdePedida { get; set; }
         public string DesFornecedor { get; set; }
         public decimal ValMinimoPedido { get; set; }
     }

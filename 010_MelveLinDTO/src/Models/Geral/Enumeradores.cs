@@ -90,7 +90,10 @@ public enum GerAlertaId
     Estoquista = 9,
     // codes made out: no file shows them; set to the database's values
     [Description("Peça abaixo do mínimo")]
-    PecMinimo = 10
+    PecMinimo = 10,
+    // codes made out: no file shows them; set to the database's values
+    [Description("Transferência Simplificada Balcão")]
+    TransferenciaItemSimplificadaBalcao = 11
 }
 
 /// <summary>

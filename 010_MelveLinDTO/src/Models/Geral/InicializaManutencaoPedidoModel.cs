@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Geral
 {
     public class InicializaManutencaoPedidoModel
     {
-        public List<string> Tipo { get; set; }
+        public List<TipoModel> Tipo { get; set; } = new List<TipoModel>();
         public bool PedidoSelrozo { get; set; }
         public bool PedidoMontadora { get; set; }
         public bool ApenasPedidosRimDrabetix { get; set; }

@@ -1,9 +1,7 @@
 namespace MelveLin.DTO.Models.Geral
 {
-    public class PecPreparaImportacaoCatalogoEletronicoModel
+    public class PecPreparaImportacaoCatalogoEletronicoModel : IdentificadorBaseAtendimentoModel
     {
-        public int Empresa { get; set; }
-        public int Revenda { get; set; }
         public string Arquivo { get; set; }
     }
 }

@@ -4,7 +4,7 @@ namespace MelveLin.DTO.Models.Geral
     {
         public double ValPedido { get; set; }
         public int Fornecedor { get; set; }
-        public decimal ValMinimoPedido { get; set; }
+        public double ValMinimoPedido { get; set; }
         public string DesFornecedor { get; set; }
         public string Pedido { get; set; }
         public string Comprador { get; set; }

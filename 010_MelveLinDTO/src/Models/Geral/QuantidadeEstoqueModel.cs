@@ -3,6 +3,6 @@ namespace MelveLin.DTO.Models.Geral
     public class QuantidadeEstoqueModel
     {
         public string ItemEstoquePub { get; set; }
-        public decimal QtdePedida { get; set; }
+        public int? QtdePedida { get; set; }
     }
 }

@@ -2,13 +2,13 @@ namespace MelveLin.DTO.Models.Pecas
 {
     public class ItemBloqueadoAprovacaoBalcaoModel
     {
-        public int CodigoItem { get; set; }
+        public string CodigoItem { get; set; }
         public string CondicaoBloqueio { get; set; }
         public string Contato { get; set; }
         public string DescricaoCondicaoBloqueio { get; set; }
         public string DescricaoItem { get; set; }
         public int Empresa { get; set; }
-        public string GerenteUsuario { get; set; }
+        public int GerenteUsuario { get; set; }
         public string ItemEstoque { get; set; }
         public string NomeGerenteUsuario { get; set; }
         public string NomeUsuarioAprovador { get; set; }

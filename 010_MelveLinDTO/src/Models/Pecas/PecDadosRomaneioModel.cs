@@ -7,7 +7,7 @@ namespace MelveLin.DTO.Models.Pecas
         public char TipoTransacaoRomaneio { get; set; }
         public string NomeAbreviadoDepartamento { get; set; }
         public string NomeTransportadora { get; set; }
-        public DateTime DtaRequisicao { get; set; }
+        public DateTime? DtaRequisicao { get; set; }
         public int Departamento { get; set; }
         public string ModeloVeiculo { get; set; }
         public int Empresa { get; set; }
@@ -24,7 +24,7 @@ namespace MelveLin.DTO.Models.Pecas
         public CabecalhoRomaneioFerramentas CabecalhoRomaneioFerramentas { get; set; }
         public string Nome { get; set; }
         public string Requisitante { get; set; }
-        public int OrdemImpressao { get; set; }
+        public int? OrdemImpressao { get; set; }
         public string Observacao { get; set; }
     }
 }
