@@ -2,7 +2,7 @@ using System.ComponentModel.DataAnnotations;
 
 namespace MelveLin.ExceptionManager
 {
-    public class ConfiguracoesComunsDeDialogo
+    public partial class ConfiguracoesComunsDeDialogo
     {
         /// <summary>
         /// Yes/No dialog. CondicaoPagamento and ValSolicitado are accepted but never copied into

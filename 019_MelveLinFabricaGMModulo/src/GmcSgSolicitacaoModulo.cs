@@ -170,7 +170,7 @@ namespace MelveLin.Fabrica.GM.Modulo
 			// ScLinha is text, so it is checked here for null, empty or blank, apart from the
 			// numeric fields that ValidaParametros checks.
 			if (string.IsNullOrWhiteSpace(pFiltro.ScLinha))
-				throw new BeltaroException(strScLinha, null, 412,helpLink:"");
+				throw new BeltaroException(strScLinha, 412) { HelpLink = "" };
 
 			// The key used is company, dealer, order, DN, entry and SC line. Rows with no matching
 			// stock item, order or attendance are left out by the inner joins, so the result can

@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Pecas.Modulo;
-using MelveLin.Vendas.Modulo;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.Financeiro.Modulo;
 using MelveLin.Oficina.Modulo;
@@ -12,7 +11,6 @@ using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Infra.Modulos;
 using System.Data.Common;
-using MelveLin.DTO.Models.Vendas;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Financeiro;
 

@@ -1,25 +1,14 @@
 using MelveLin.ExceptionManager;
-using MelveLin.Application.PecDev.Compartilhado;
 using MelveLin.DTO.Models.Geral.Request;
 using System;
 using System.Linq;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Infra.Modulos;
 using Dapper.Contrib.Extensions;
-using MelveLin.DTO.Utils;
 using MelveLin.Veiculo.Modulo;
-using MelveLin.DTO.Models.AltDev.Request;
 using MelveLin.Fabrica.Chrysler.Modulo;
-using MelveLin.Fabrica.Chrysler.Modulo.Importar;
-using MelveLin.Fabrica.Chrysler.Parser;
-using MelveLin.DTO.Models.Chrysler.Request;
-using MelveLin.DTO.Models.Chrysler;
 using System.ServiceModel;
-using MelveLin.Faturamento.Compartilhado.Manager;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.Contabilidade.Compartilhado.Modulos;
-using MelveLin.Fiscal.Compartilhado.Modulo;
-using MelveLin.DTO.Models.Fiscal.Request;
 
 namespace MelveLin.Application.Veiculos
 {

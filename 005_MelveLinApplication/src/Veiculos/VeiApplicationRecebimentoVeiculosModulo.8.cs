@@ -8,7 +8,6 @@ using MelveLin.DTO.Models.Pecas;
 using MelveLin.Geral.Modulo;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
-using MelveLin.Gerencial.Modulo;
 using MelveLin.Financeiro.Modulo;
 using MelveLin.Pecas.Compartilhado;
 using MelveLin.Faturamento.Modulo;
@@ -22,7 +21,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Faturamento;
 using static iTextSharp.text.pdf.AcroFields;
 using System.Data.Common;
-using MelveLin.Pecas.Compartilhado.Models;
 using System.Security.Principal;
 
 namespace MelveLin.Application.Veiculos

@@ -1,6 +1,5 @@
 using MelveLin.Application.Pecas;
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.DTO.Models.Faturamento.DANFE;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Veiculo;

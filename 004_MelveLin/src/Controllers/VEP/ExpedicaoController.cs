@@ -13,7 +13,6 @@ using MelveLin.Faturamento.Modulo;
 using MelveLin.Pecas.Compartilhado.Modulos;
 using MelveLin.Pecas.Modulos;
 using System.Net.Mime;
-using MelveLin.Pecas.Compartilhado.Modulos.EtiquetaModulos;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Results.Fabrica.RENNOTIA;
 

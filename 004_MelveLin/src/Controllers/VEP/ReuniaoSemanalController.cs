@@ -1,4 +1,3 @@
-using MelveLin.Application.VEP.Contrato;
 using MelveLin.Application.VEP.Modulo;
 using MelveLin.DTO.Models.VEP;
 using MelveLin.ExceptionManager;

@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.WebTools;
 using MelveLin.Veiculo.Modulo;
 using Microsoft.AspNetCore.Mvc;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils;
 using MelveLin.Veiculo;
-using MelveLin.Veiculo.ModulosFuncionalidades.Modulos;
 using Microsoft.AspNetCore.Http.Extensions;
 using Microsoft.AspNetCore.Mvc;
 using System;

@@ -2,7 +2,6 @@ using System;
 using MelveLin.DTO;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
-using MelveLin.Modulos.Veiculo.Precificacao;
 using Microsoft.AspNetCore.Mvc;
 
 namespace MelveLin.Controllers.Veiculos

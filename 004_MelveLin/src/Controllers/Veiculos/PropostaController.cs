@@ -6,8 +6,6 @@ using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
 using MelveLin.DTO.Requests.VeiculoCompartilhado;
 using MelveLin.ExceptionManager;
-using MelveLin.Infra.CustomActionResults;
-using MelveLin.Modulos.Veiculo.Precificacao;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.VeiculoCompartilhado.Modulo;

@@ -4,7 +4,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.Enums;
-using MelveLin.Utils.ResponseApi;
 using MelveLin.Veiculo.Modulo;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

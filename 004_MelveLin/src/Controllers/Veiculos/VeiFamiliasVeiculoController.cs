@@ -1,5 +1,4 @@
 using MelveLin.ExceptionManager;
-using MelveLin.Seguranca.TokenConfig;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Extensions;
 using Microsoft.AspNetCore.Mvc;
@@ -13,8 +12,6 @@ using MelveLin.DTO.Models.Veiculo.Cadastro;
 using MelveLin.Utils.Geral;
 using MelveLin.Modulos.Veiculo.Cadastro;
 using MelveLin.Veiculo.Modulo;
-using MelveLin.ExceptionManager.CNPException;
-using MelveLin.Veiculo.ModulosFuncionalidades.Modulos;
 using MelveLin.Geral.Modulos;
 
 namespace MelveLin.Controllers.Veiculos

@@ -8,7 +8,6 @@ using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Geral;
 using MelveLin.Veiculo.Modulo;
-using MelveLin.Veiculo.ModulosFuncionalidades.Modulos;
 using Microsoft.AspNetCore.Mvc;
 using System.Data;
 

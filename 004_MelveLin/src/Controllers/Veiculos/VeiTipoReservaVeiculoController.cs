@@ -1,7 +1,6 @@
 using MelveLin.Data;
 using MelveLin.DTO.Models.Seguranca;
 using MelveLin.DTO.Models.Veiculo.Cadastro;
-using MelveLin.Modulos.CNP.SelRegistro;
 using MelveLin.Modulos.Veiculo.Cadastro;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

@@ -1,7 +1,6 @@
 using MelveLin.DTO.Models.VEP;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Proxies;
 using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Data;

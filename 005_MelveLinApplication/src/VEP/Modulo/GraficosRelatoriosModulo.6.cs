@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MelveLin.Application.VEP.Consulta;
-using MelveLin.Application.VEP.Query;
 using MelveLin.DTO.Models.VEP;
 using MelveLin.DTO.Results.Fabrica.RENNOTIA;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.Query;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.Constantes;
 using MelveLin.Utils.Extensions;
 using MelveLin.Utils.Geral;
 using MelveLin.Utils.Model;

@@ -1,4 +1,3 @@
-using MelveLin.DTO.Filters.VEP;
 using MelveLin.DTO.Models.Tordavo;
 using MelveLin.DTO.Models.GestaoMateriaisConsumo;
 using MelveLin.DTO.Models.VEP;
@@ -15,14 +14,8 @@ using System.Data;
 using MelveLin.DTO.Models;
 using MelveLin.Utils.Extensions;
 using MelveLin.DTO.Models.Mobile;
-using MelveLin.Seguranca.Model;
-using MelveLin.Utils.Seguranca;
-using MelveLin.Infra.Settings;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Gerencial;
-using MelveLin.Infra.Db;
-using MelveLin.DTO.Filters.Gerencial;
-using MelveLin.DTO.Filters.Mobile;
 using MelveLin.DTO.Results.Mobile;
 using MelveLin.DTO.Results.Fabrica.RENNOTIA;
 

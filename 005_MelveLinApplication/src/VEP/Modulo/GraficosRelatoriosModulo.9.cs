@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MelveLin.Application.VEP.Program;
 using MelveLin.DTO.Models.VEP;
 using MelveLin.DTO.Results.Fabrica.RENNOTIA;
 using MelveLin.ExceptionManager;

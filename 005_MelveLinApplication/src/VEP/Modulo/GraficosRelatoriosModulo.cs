@@ -1,26 +1,16 @@
 using MelveLin.DTO.Models.VEP;
-using MelveLin.ExceptionManager.Seguranca;
 using MelveLin.Geral;
 using MelveLin.Infra;
-using MelveLin.Infra.ORM.Classes;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;
-using MelveLin.Utils.CntrlVersao;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MelveLin.Utils.CesInfoVei;
 using System.Data.Common;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Caching.Memory;
 using MelveLin.Seguranca;
-using MelveLin.DTO.Models.Financeiro.Relatorios;
 using MelveLin.Utils.FENLEMEXComponentes;
-using MelveLin.CRM.Core.DTO.Negociacao;
-using MelveLin.CRM.Core.DTO.Negociacao.Tarefa;
-using MelveLin.GestaoMateriaisConsumo.DTO.Pedido;
-using MelveLin.GestaoMateriaisConsumo.DTO.AmbienteConsumo.Enumeradores;
-using MelveLin.GestaoMateriaisConsumo.CrossCutting.Classes;
 
 namespace MelveLin.Application.VEP.Modulo
 {

@@ -34,7 +34,7 @@ namespace MelveLin.Application.VEP.Modulo
 
         private FiltrosBasePecasVendedor ObtemConfiguracaoBaseRentabilidade(string empresaRevenda)
         {
-            FiltrosBasePecasVendedor filtrosBase = new GerDefault().ObterDefault<FiltrosBasePecasVendedor>(empresaRevenda, "ConfiguracaoVep", defaultPadrao: 0);
+            FiltrosBasePecasVendedor filtrosBase = new GerDefault().ObterDefault<FiltrosBasePecasVendedor>(empresaRevenda, "ConfiguracaoVep", usuario: 0);
             if (filtrosBase == null)
             {
                 filtrosBase = new FiltrosBasePecasVendedor

@@ -1,10 +1,8 @@
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.DTO.Models.Financeiro.FinTituloPagamento;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
-using MelveLin.DTO.Validators;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Financeiro.Compartilhado.Modulo;
@@ -20,9 +18,9 @@ using System.Collections.Generic;
 using System.Data;
 using MelveLin.VeiculoCompartilhado.Modulo;
 using VeiModeloModulo = MelveLin.Veiculo.Modulo.VeiModeloModulo;
+using FinTituloModulo = MelveLin.Financeiro.Compartilhado.Modulo.FinTituloModulo;
+using MelveLin.Oficina.Modulo;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.DTO.Models.GerPortaria;
-using MelveLin.DTO.Models.Financeiro.FinTitulo;
 
 namespace MelveLin.Application.Veiculo.Modulo
 {
@@ -335,7 +333,7 @@ namespace MelveLin.Application.Veiculo.Modulo
                 // Existing options are deleted before the new ones are written, so running this
                 // again replaces the list instead of adding duplicates. An empty Opcionais leaves
                 // the vehicle with no options.
-                ofiFichaOpcionalModulo.ExcluiRegistroOfiFichaOpcional(model.header.Empresa, model.Veiculo.Chassi, model.Veiculo.Modelo, transacao: transacao);
+                ofiFichaOpcionalModulo.ExcluiRegistroOfiFichaOpcional(model.header.Empresa, model.Veiculo.Chassi, model.Veiculo.Modelo, transaction: transacao);
 
                 #endregion
 
@@ -407,7 +405,7 @@ namespace MelveLin.Application.Veiculo.Modulo
                 #region Proprietario Atual
                 // The order matters. First every owner of this chassi is cleared to 'N', then this
                 // client is set to 'S'. Reversing the two calls would leave no current owner.
-                ofiFichaProprietarioModulo.AtualizaProprietarioAtual('N', model.Veiculo.Chassi, transacao: transacao);
+                ofiFichaProprietarioModulo.AtualizaProprietarioAtual('N', model.Veiculo.Chassi, transaction: transacao);
                 ofiFichaProprietarioModulo.AtualizaProprietarioAtual('S', model.Veiculo.Chassi, model.header.CodCliente, transacao);
 
                 #endregion

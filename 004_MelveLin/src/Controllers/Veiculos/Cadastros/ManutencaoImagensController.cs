@@ -2,7 +2,6 @@ using MelveLin.DTO.Models.Mobile;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Requests.Mobile;
 using MelveLin.ExceptionManager;
-using MelveLin.Mobile.Estoque;
 using MelveLin.Mobile.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Veiculo.Modulo;

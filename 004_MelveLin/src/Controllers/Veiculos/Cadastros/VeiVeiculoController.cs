@@ -5,7 +5,6 @@ namespace MelveLin.Controllers.Veiculos.Cadastros
 
     #region Controller
 
-    using MelveLin.Data.Repository.Core.NovoRepositorioData;
     using MelveLin.DTO.Interfaces;
 
     #endregion
@@ -31,7 +30,6 @@ namespace MelveLin.Controllers.Veiculos.Cadastros
 
     using MelveLin.Veiculo.Modulo;
     using MelveLin.DTO.Models.Veiculo;
-    using MelveLin.Data.Repository.Core;
 
     #endregion
 
@@ -49,8 +47,6 @@ namespace MelveLin.Controllers.Veiculos.Cadastros
     using MelveLin.Pecas.Modulos;
     using MelveLin.Geral.Compartilhado.Modulo;
     using MelveLin.DTO.Models.Veiculo.Cadastro;
-    using MelveLin.DTO.Models.Portal.Conexao;
-    using MelveLin.DTO.Models.Ressarcimento.Financeiro;
     using MelveLin.Financeiro.Modulo;
     using MelveLin.Fabrica.Obvavex.Modulo;
     using MelveLin.DTO.Models.Fabrica.Obvavex;
@@ -58,7 +54,6 @@ namespace MelveLin.Controllers.Veiculos.Cadastros
     using MimeKit;
     using System.IO;
     using FileIO = System.IO.File;
-    using MelveLin.Parcerias.Modulos;
 
     /// <summary>
     /// Servições referentes a Veiculo

@@ -5,7 +5,6 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.VEP;
 using MelveLin.DTO.Models.VEP.Contatos;
-using MelveLin.DTO.Models.VEP.Contatos.Relatorios;
 using MelveLin.Fabrica.RENNOTIA.Modulo;
 using MelveLin.Geral.Compartilhado.Modulo;
 using MelveLin.Infra.Modulos;

@@ -2,8 +2,6 @@ using MelveLin.Application.VEP.Modulo.Contatos;
 using MelveLin.DTO.Models.VEP.Contatos;
 using MelveLin.Geral.Compartilhado.Modulo;
 using MelveLin.Infra.Modulos;
-using MelveLin.Infra.SQL;
-using MelveLin.Infra.SQL.DbParameter;
 
 namespace MelveLin.Application.VEP.Modulo.Contatos;
 

@@ -1,10 +1,8 @@
 using MelveLin.DTO.Models.VEP.Request;
 using MelveLin.DTO.Models.VEP.Response;
 using MelveLin.DTO.Results.Fabrica.RENNOTIA;
-using MelveLin.DTO.Response.Contabilidade;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
-using MelveLin.Utils.ExtentionMethods.Texto;
 using MelveLin.Utils.Geral;
 using MelveLin.Utils.Model;
 using NPOI.Util;

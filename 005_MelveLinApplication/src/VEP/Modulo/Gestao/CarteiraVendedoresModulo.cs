@@ -1,17 +1,9 @@
 using MelveLin.Application.VEP.Modulo.Contatos;
-using MelveLin.Contabilidade.Compartilhados;
-using MelveLin.DBContext.Compartilhados;
 using MelveLin.DTO.Models.VEP.Contatos;
 using MelveLin.DTO.Models.VEP.Gestao;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.RENNOTIA.Modulo;
-using MelveLin.Faturamento.Compartilhados.Modulo;
-using MelveLin.Infra.Exporter.Interfaces;
-using MelveLin.Infra.Exporter.Models;
 using MelveLin.Infra.Modulos;
-using MelveLin.Oficina.Compartilhados.Modulo;
-using MelveLin.Seguranca.Compartilhados.Modulo;
-using MelveLin.Seguranca.Compartilhados.ViewModels;
 using MelveLin.Veiculo.Modulo;
 using Microsoft.AspNetCore.Http;
 using System;
@@ -19,7 +11,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Geral.Compartilhado.Modulo;
-using MelveLin.Geral.Compartilhado.RENNOTIA;
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
 
 namespace MelveLin.Application.VEP.Modulo.Gestao

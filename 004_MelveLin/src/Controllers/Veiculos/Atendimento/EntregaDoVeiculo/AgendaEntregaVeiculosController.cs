@@ -13,11 +13,7 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using BeltaroExceptionManager = MelveLin.ExceptionManager;
-using MelveLin.Fabrica.Obvavex.Modulos;
-using MelveLin.Fabrica.Lorneren.Modulos;
 using MelveLin.Fabrica.VW.Modulos;
-using MelveLin.Fabrica.GM.Modulos;
-using MelveLin.Fabrica.PRIRALOR.Modulos;
 
 namespace MelveLin.Controllers.Veiculos.Atendimento.EntregaDoVeiculo
 {

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System;
 using MelveLin.DTO.Models.Veiculos;
 using MelveLin.Veiculos.Modulos;
-using MelveLin.Seguranca.Modulos;
 
 namespace MelveLin.Controllers.Veiculos.Cadastros.Financeiro
 {

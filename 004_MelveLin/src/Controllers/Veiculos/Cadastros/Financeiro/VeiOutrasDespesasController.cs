@@ -1,11 +1,9 @@
-using MelveLin.Data.BD_DMS;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Models.Veiculo.Cadastro.Financeiro;
 using MelveLin.Geral.Compartilhado;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Attributes;
 using MelveLin.Utils;
 using MelveLin.Veiculo.Modulo;
 using Microsoft.AspNetCore.Mvc;

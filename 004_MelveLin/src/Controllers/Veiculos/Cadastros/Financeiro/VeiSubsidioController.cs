@@ -1,7 +1,5 @@
-using MelveLin.Data.BD_DMS;
 using MelveLin.DTO;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.Infra.Attributes;
 using MelveLin.Utils;
 using MelveLin.Veiculo.Modulo;
 using Microsoft.AspNetCore.Mvc;
