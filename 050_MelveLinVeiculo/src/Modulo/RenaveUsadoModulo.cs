@@ -332,7 +332,7 @@ namespace MelveLin.Veiculo.Modulo
                 informacoesComprador = this._renaveModulo.ObterInformacoesClientePorCodigo(cliente.Value);
                 if (informacoesComprador == null)
                 {
-                    throw new BeltaroException($"Nenhuma informação de cliente para o código {cliente} foi encontrada", null, null);
+                    throw new BeltaroException($"Nenhuma informação de cliente para o código {cliente} foi encontrada");
                 }
             }
             else
@@ -340,7 +340,7 @@ namespace MelveLin.Veiculo.Modulo
                 informacoesComprador = this._renaveModulo.ObterInformacoesClientePorDocumento(documento);
                 if (informacoesComprador == null)
                 {
-                    throw new BeltaroException("Nenhuma informação de cliente para o documento " + documento + " foi encontrada", null, null);
+                    throw new BeltaroException("Nenhuma informação de cliente para o documento " + documento + " foi encontrada");
                 }
             }
 
@@ -2093,7 +2093,7 @@ namespace MelveLin.Veiculo.Modulo
 
             if (clienteSaida == null)
             {
-                throw new BeltaroException($"Nenhuma informação de cliente para o código {veiculoUsado.Cliente} foi encontrada", null, null);
+                throw new BeltaroException($"Nenhuma informação de cliente para o código {veiculoUsado.Cliente} foi encontrada");
             }
 
             switch (tipo)

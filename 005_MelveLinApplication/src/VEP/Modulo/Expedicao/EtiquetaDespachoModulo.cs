@@ -337,7 +337,7 @@ namespace MelveLin.Application.VEP.Modulo.Expedicao
 
                             PdfPTable observationTable = new(2)
                             {
-                                PaddingTop = 10f,
+                                SpacingBefore = 10f,
                                 HorizontalAlignment = 0,
                                 LockedWidth = true,
                                 TotalWidth = 570f
