@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 
 namespace MelveLin.Utils.CNPComponentes
 {
-    public static class DateTimeExtensions
+    public static partial class DateTimeExtensions
     {
         /// <summary>
         /// Revisa se duas datas sao no mesmo dia

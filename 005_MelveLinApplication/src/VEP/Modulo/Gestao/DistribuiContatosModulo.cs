@@ -21,6 +21,7 @@ using System;
 using MelveLin.Pecas.Compartilhado.Modulos;
 using MelveLin.ExceptionManager;
 using System.Threading;
+using TipoEndereco = MelveLin.DTO.Models.Veiculo.TipoEndereco;
 
 namespace MelveLin.Application.VEP.Modulo.Gestao
 {
@@ -755,17 +756,17 @@ namespace MelveLin.Application.VEP.Modulo.Gestao
 
                 if (!string.IsNullOrEmpty(filtro.GrupoDePecas))
                 {
-                    sql += " AND " + new Geral.FuncoesGerais().SQLChaveCompostaCNPUtilsV2(filtro.GrupoDePecas, "PIE.EMPRESA;PIE.CATEGORIA", ".", ",", "S") + " ";
+                    sql += " AND " + new MelveLin.Geral.FuncoesGerais().SQLChaveCompostaCNPUtilsV2(filtro.GrupoDePecas, "PIE.EMPRESA;PIE.CATEGORIA", ".", ",", "S") + " ";
                 }
 
                 if (!string.IsNullOrEmpty(filtro.CategoriasDePecas))
                 {
-                    sql += " AND " + new Geral.FuncoesGerais().SQLChaveCompostaCNPUtilsV2(filtro.CategoriasDePecas, "PIE.EMPRESA;PIE.CATEGORIA", ".", ",", "") + " ";
+                    sql += " AND " + new MelveLin.Geral.FuncoesGerais().SQLChaveCompostaCNPUtilsV2(filtro.CategoriasDePecas, "PIE.EMPRESA;PIE.CATEGORIA", ".", ",", "") + " ";
                 }
 
                 if (!string.IsNullOrEmpty(filtro.Itens))
                 {
-                    sql += " AND " + new Geral.FuncoesGerais().SQLChaveCompostaCNPUtilsV2(filtro.Itens, "PIE.EMPRESA;PIE.ITEM_ESTOQUE_PUB", ".", ",", "N;S") + " ";
+                    sql += " AND " + new MelveLin.Geral.FuncoesGerais().SQLChaveCompostaCNPUtilsV2(filtro.Itens, "PIE.EMPRESA;PIE.ITEM_ESTOQUE_PUB", ".", ",", "N;S") + " ";
                 }
 
                 sql += " GROUP BY FMC.CLIENTE ";
@@ -807,7 +808,7 @@ namespace MelveLin.Application.VEP.Modulo.Gestao
                           on (OAT.EMPRESA = FMC.EMPRESA and OAT.REVENDA = FMC.REVENDA and OAT.CONTATO = FMC.CONTATO) inner join FAT_VENDEDOR FV
                           on (FV.EMPRESA = OAT.EMPRESA and FV.REVENDA = OAT.REVENDA and FV.VENDEDOR = OAT.VENDEDOR) where FMC.EMPRESA = :Empresa
                           and FMC.REVENDA = :Revenda and FTT.TIPO = 'S' and FTT.SUBTIPO_TRANSACAO = 'N' and GD.IDENTIFICACAO in ('B','T')and FV.VENDEDOR IN ({vendedores})
-                          {ObterCondicaoTipoVendedor(filtro)} group by FMC.CLIENTE) ULTIMA_VENDA ON (ULTIMA_VENDA.CLIENTE = FC.CLIENTE and ULTIMA_VENDA.FATOPERACAO = ( {new VendaExternaPecasModulo().ObterSQLUltimaNotaCliente(-1, $"AND FMC.CLIENTE = FC.CLIENTE AND  FV.VENDEDOR IN ({vendedores})", "", "MAX(FMC.FATOPERACAO) FATOPERACAO", FLAG_UTILIZAR_DATA_ENTRADA: 5)} ))";
+                          {ObterCondicaoTipoVendedor(filtro)} group by FMC.CLIENTE) ULTIMA_VENDA ON (ULTIMA_VENDA.CLIENTE = FC.CLIENTE and ULTIMA_VENDA.FATOPERACAO = ( {new VendaExternaPecasModulo().ObterSQLUltimaNotaCliente(-1, $"AND FMC.CLIENTE = FC.CLIENTE AND  FV.VENDEDOR IN ({vendedores})", "", "MAX(FMC.FATOPERACAO) FATOPERACAO", statusCliente: 5)} ))";
         }
 
         /// <summary>
@@ -876,7 +877,7 @@ namespace MelveLin.Application.VEP.Modulo.Gestao
         /// </summary>
         public long IncluiContato(DistribuicaoParaAgendaModel dados, FatClienteModel dadosVendedor, int cliente, char ativoPassivo = 'A', char origem = 'P')
         {
-            var contatoAtivo = new Geral.FuncoesGerais().BuscaProximoNumero(dados.Empresa, dados.Revenda, "CAC_CONTATO", "CONTATO");
+            var contatoAtivo = new MelveLin.Geral.FuncoesGerais().BuscaProximoNumero(dados.Empresa, dados.Revenda, "CAC_CONTATO", "CONTATO");
 
             var query = $@"insert into CAC_CONTATO (EMPRESA, REVENDA, CONTATO, CAMPANHA, DTA_CONTATO, SITUACAO, DES_CONTATO, ATIVO_PASSIVO, DEPARTAMENTO, TIPO_CONTATO, SUB_TIPO_CONTATO,
                          USUARIO_ABRIU, USUARIO_ENCAMINHADO, USUARIO_ENCAMINHADO_ORIGINAL, FORMA_CONTATO, ORIGEM, ORIGEM_TRAFEGO, CLIENTE, FORMA_CADASTRO,  LEMBRAR) values
