@@ -465,6 +465,233 @@ namespace MelveLin.CRM.Modulo
         }
 
         /// <summary>
+        /// Saves the proposal of a checked negotiation (the last step of GerarProposta), all in one
+        /// transaction: the proposal itself in VEI_PROPOSTA (a new number, or the open proposal
+        /// nroProposta of the contact, reused), a new negotiation in VEI_NEGOCIACAO with the
+        /// simulation's values, the simulation's payment conditions as the negotiation's payments in
+        /// VEI_PAGAMENTO, the vehicle data typed in for a proposal without a vehicle in
+        /// VEI_PROPOSTA_VEICULO, and the simulation tied to the proposal (VEI_FORMACAO.PROPOSTA).
+        /// With a chassis the option values of the vehicle are frozen on the proposal. Returns the
+        /// data of the saved proposal for the screen.
+        /// </summary>
+        /// <param name="negFaa">Negotiation data gathered and validated by GerarProposta</param>
+        /// <param name="chassi">Chassis of the vehicle, null for a proposal without one</param>
+        /// <param name="nroProposta">The contact's open proposal, or 0 to open a new one</param>
+        /// <param name="veic">Vehicle of the reused open proposal ("" for a new one)</param>
+        private ReturnInicializaProposta GravaProposta(GerarNegociacaoModel negFaa, string chassi, int nroProposta, string veic)
+        {
+            // A proposal without a vehicle keeps no vehicle columns; otherwise the negotiation's
+            // vehicle is used, and a reused proposal keeps its own when the negotiation has none.
+            string veiculo = negFaa.PropostaSemVeiculo ? null : (string.IsNullOrEmpty(negFaa.Veiculo) ? veic : negFaa.Veiculo);
+            if (string.IsNullOrEmpty(veiculo))
+            {
+                veiculo = null;
+            }
+
+            DateTime dataEmissao = DateTime.Now;
+            bool propostaNova = nroProposta == 0;
+            int negociacao;
+
+            var transaction = DbContext.BeginTrasaction();
+            try
+            {
+                if (propostaNova)
+                {
+                    nroProposta = new FuncoesGerais().BuscaProximoNumero(negFaa.Empresa, negFaa.Revenda, "VEI_PROPOSTA", "PROPOSTA", 1, "", 0);
+
+                    DbContext.Execute(@"INSERT INTO VEI_PROPOSTA (EMPRESA, REVENDA, PROPOSTA, DTA_EMISSAO, SITUACAO, CONTATO,
+                                                                  EMPRESA_VEICULO, VEICULO, VENDEDOR, OBSERVACAO, OBSERVACAO_INTERNA,
+                                                                  CLIENTE_PROPRIETARIO, CLIENTE_RESPONSAVEL)
+                                        VALUES (:Empresa, :Revenda, :Proposta, :DtaEmissao, 0, :Contato,
+                                                :EmpresaVeiculo, :Veiculo, :Vendedor, :Observacao, :ObservacaoInterna,
+                                                :ClienteProprietario, :ClienteResponsavel)",
+                        new
+                        {
+                            negFaa.Empresa,
+                            negFaa.Revenda,
+                            Proposta = nroProposta,
+                            DtaEmissao = dataEmissao,
+                            negFaa.Contato,
+                            EmpresaVeiculo = veiculo == null ? (int?)null : negFaa.Empresa,
+                            Veiculo = veiculo,
+                            Vendedor = negFaa.VendedorUsuario,
+                            Observacao = negFaa.memoObservacao,
+                            ObservacaoInterna = negFaa.memoObservacaoInterna,
+                            negFaa.ClienteProprietario,
+                            negFaa.ClienteResponsavel
+                        }, transaction);
+                }
+                else
+                {
+                    // The open proposal keeps its number, issue date and situation; the rest is
+                    // taken from the negotiation now being turned into it.
+                    dataEmissao = DbContext.ObterScalar<DateTime?>(@"select DTA_EMISSAO from VEI_PROPOSTA
+                                                                      where EMPRESA = :Empresa
+                                                                        and REVENDA = :Revenda
+                                                                        and PROPOSTA = :Proposta",
+                        new { negFaa.Empresa, negFaa.Revenda, Proposta = nroProposta }, transaction) ?? dataEmissao;
+
+                    DbContext.Execute(@"UPDATE VEI_PROPOSTA SET EMPRESA_VEICULO = :EmpresaVeiculo,
+                                                                VEICULO = :Veiculo,
+                                                                VENDEDOR = :Vendedor,
+                                                                OBSERVACAO = :Observacao,
+                                                                OBSERVACAO_INTERNA = :ObservacaoInterna,
+                                                                CLIENTE_PROPRIETARIO = :ClienteProprietario,
+                                                                CLIENTE_RESPONSAVEL = :ClienteResponsavel
+                                         WHERE EMPRESA = :Empresa
+                                           AND REVENDA = :Revenda
+                                           AND PROPOSTA = :Proposta",
+                        new
+                        {
+                            negFaa.Empresa,
+                            negFaa.Revenda,
+                            Proposta = nroProposta,
+                            EmpresaVeiculo = veiculo == null ? (int?)null : negFaa.Empresa,
+                            Veiculo = veiculo,
+                            Vendedor = negFaa.VendedorUsuario,
+                            Observacao = negFaa.memoObservacao,
+                            ObservacaoInterna = negFaa.memoObservacaoInterna,
+                            negFaa.ClienteProprietario,
+                            negFaa.ClienteResponsavel
+                        }, transaction);
+                }
+
+                // Each generation adds the next negotiation of the proposal, so the earlier ones of
+                // a reused proposal stay as its history.
+                negociacao = DbContext.ObterScalar<int?>(@"select max(NEGOCIACAO) from VEI_NEGOCIACAO
+                                                            where EMPRESA = :Empresa
+                                                              and REVENDA = :Revenda
+                                                              and PROPOSTA = :Proposta",
+                    new { negFaa.Empresa, negFaa.Revenda, Proposta = nroProposta }, transaction).GetValueOrDefault() + 1;
+
+                DbContext.Execute(@"INSERT INTO VEI_NEGOCIACAO (EMPRESA, REVENDA, PROPOSTA, NEGOCIACAO, FINANCEIRA, VAL_VEICULO,
+                                                                DTA_NEGOCIACAO, VAL_FRETE, VAL_SEGURO, QTD_PARCELAS, VAL_FINANCIADO,
+                                                                VAL_PARCELAS, VAL_DESCONTO, VAL_BONUS, VAL_RETORNO_FINANC,
+                                                                VAL_OUTROS_RET_FIN, VAL_COMISSAO_FIN, VAL_RET_TAC_FIN, VAL_PLUS_FIN,
+                                                                VAL_SEGURO_FIN, TABELA_RETORNO, TAXA_FINANC, FATOR_PARCELA, CODIGO,
+                                                                COD_TABELA_FIN, TAXA_RETORNO, GRUPO_CONSORCIO_NEGOC,
+                                                                COTA_CONSORCIO_NEGOC, ADMINISTRADORA_CONSORCIO_NEGOC)
+                                    VALUES (:Empresa, :Revenda, :Proposta, :Negociacao, :Financeira, :ValVeiculo,
+                                            :DtaNegociacao, :ValFrete, :ValSeguro, :QtdParcelas, :ValFinanciado,
+                                            :ValParcelas, :ValDesconto, :ValBonus, :ValRetornoFinanc,
+                                            :ValOutrosRetFin, :ValComissaoFin, :ValRetTacFin, :ValPlusFin,
+                                            :ValSeguroFin, :TabelaRetorno, :TaxaFinanc, :FatorParcela, :Codigo,
+                                            :CodTabelaFin, :TaxaRetorno, :GrupoConsorcio,
+                                            :CotaConsorcio, :AdministradoraConsorcio)",
+                    new
+                    {
+                        negFaa.Empresa,
+                        negFaa.Revenda,
+                        Proposta = nroProposta,
+                        Negociacao = negociacao,
+                        Financeira = string.IsNullOrEmpty(negFaa.Financeira) ? (int?)null : Convert.ToInt32(negFaa.Financeira),
+                        ValVeiculo = negFaa.ValTotal,
+                        DtaNegociacao = DateTime.Now,
+                        negFaa.ValFrete,
+                        negFaa.ValSeguro,
+                        QtdParcelas = negFaa.Prazo,
+                        ValFinanciado = negFaa.SaldoFinanciar,
+                        negFaa.ValParcelas,
+                        ValDesconto = negFaa.ValDescontos,
+                        negFaa.ValBonus,
+                        ValRetornoFinanc = negFaa.Retorno,
+                        negFaa.ValOutrosRetFin,
+                        negFaa.ValComissaoFin,
+                        negFaa.ValRetTacFin,
+                        negFaa.ValPlusFin,
+                        negFaa.ValSeguroFin,
+                        negFaa.TabelaRetorno,
+                        negFaa.TaxaFinanc,
+                        FatorParcela = negFaa.Fator,
+                        negFaa.Codigo,
+                        negFaa.CodTabelaFin,
+                        negFaa.TaxaRetorno,
+                        negFaa.GrupoConsorcio,
+                        negFaa.CotaConsorcio,
+                        negFaa.AdministradoraConsorcio
+                    }, transaction);
+
+                // The payments are the simulation's conditions in their order; an evaluation
+                // (used vehicle taken as payment) keeps its company and number.
+                DbContext.Execute(@"INSERT INTO VEI_PAGAMENTO (EMPRESA, REVENDA, PROPOSTA, NEGOCIACAO, NUMERO_PAGAMENTO,
+                                                               CONDICAO, VAL_PAGAMENTO, EMPRESA_AVALIACAO, AVALIACAO)
+                                    SELECT :Empresa, :Revenda, :Proposta, :Negociacao, F.PAGAMENTO,
+                                           F.CONDICAO, F.VAL_PAGAMENTO,
+                                           CASE WHEN F.AVALIACAO IS NULL THEN NULL ELSE F.EMPRESA END, F.AVALIACAO
+                                      FROM VEI_FORMACAO_CONDICAO F
+                                     WHERE F.SEQUENCIA = :Sequencia",
+                    new { negFaa.Empresa, negFaa.Revenda, Proposta = nroProposta, Negociacao = negociacao, negFaa.Sequencia }, transaction);
+
+                // Without a vehicle, the typed-in vehicle data describe what is being sold.
+                if (negFaa.PropostaSemVeiculo)
+                {
+                    DbContext.Execute(@"DELETE FROM VEI_PROPOSTA_VEICULO
+                                         WHERE EMPRESA = :Empresa
+                                           AND REVENDA = :Revenda
+                                           AND PROPOSTA = :Proposta",
+                        new { negFaa.Empresa, negFaa.Revenda, Proposta = nroProposta }, transaction);
+
+                    DbContext.Execute(@"INSERT INTO VEI_PROPOSTA_VEICULO (EMPRESA, REVENDA, PROPOSTA, COR, MODELO, CATEGORIA_VEICULO,
+                                                                          ANO_FABRICA, ANO_MODELO, COMBUSTIVEL, EDICAO)
+                                        VALUES (:Empresa, :Revenda, :Proposta, :Cor, :Modelo, :CategoriaVeiculo,
+                                                :AnoFabrica, :AnoModelo, :Combustivel, :Edicao)",
+                        new
+                        {
+                            negFaa.Empresa,
+                            negFaa.Revenda,
+                            Proposta = nroProposta,
+                            negFaa.Cor,
+                            negFaa.Modelo,
+                            CategoriaVeiculo = negFaa.Categoria,
+                            AnoFabrica = negFaa.AnoFab,
+                            AnoModelo = negFaa.AnoMod,
+                            Combustivel = negFaa.Combustivel?.ToString(),
+                            Edicao = negFaa.Edicao?.ToString()
+                        }, transaction);
+                }
+
+                DbContext.Execute(@"UPDATE VEI_FORMACAO SET PROPOSTA = :Proposta
+                                     WHERE SEQUENCIA = :Sequencia",
+                    new { Proposta = nroProposta, negFaa.Sequencia }, transaction);
+
+                if (!string.IsNullOrEmpty(chassi))
+                {
+                    this.CongelaValoresDaProposta(chassi, negFaa.Empresa, negFaa.Revenda, nroProposta, transaction);
+                }
+
+                DbContext.CommitTransaction(transaction);
+            }
+            catch (Exception)
+            {
+                DbContext.RollbackTransaction(transaction);
+                throw;
+            }
+
+            return new ReturnInicializaProposta
+            {
+                Proposta = nroProposta,
+                Vendedor = negFaa.VendedorUsuario.GetValueOrDefault(),
+                Departamento = negFaa.Departamento,
+                Situacao = "Aberta",
+                CodigoSituacao = 0,
+                DataEmissao = dataEmissao,
+                Cliente = negFaa.Cliente,
+                CodVeiculo = veiculo,
+                Modelo = negFaa.Modelo,
+                ED = negFaa.Edicao,
+                Cor = negFaa.Cor,
+                AnoFab = negFaa.AnoFab.GetValueOrDefault(),
+                AnoMod = negFaa.AnoMod.GetValueOrDefault(),
+                Chassi = chassi,
+                Categoria = negFaa.Categoria,
+                Combustivel = negFaa.Combustivel,
+                Observacoes = negFaa.memoObservacao,
+                ObservacoesInterna = negFaa.memoObservacaoInterna,
+                AbreModalAdiantamentos = false
+            };
+        }
+
+        /// <summary>
         /// Only payment types A, H and R produce an advance entry. Any other type returns null, and
         /// the caller skips it.
         /// </summary>

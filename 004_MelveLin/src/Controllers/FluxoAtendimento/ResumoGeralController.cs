@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.Faturamento;
+using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
 using Microsoft.AspNetCore.Mvc;

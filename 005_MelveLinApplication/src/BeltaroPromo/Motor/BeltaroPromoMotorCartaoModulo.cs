@@ -150,7 +150,7 @@ namespace MelveLin.Application.BeltaroPromo.Motor
                             ClienteNfSer = request.Cliente,
                             ClienteFaturamento = request.Cliente,
                             ClienteFaturamentoServico = request.Cliente,
-                            DescontarValorICMSDesoneradoNota = Geral.Modulos.GerRevendaModulo.BuscaGerRevenda(request.Identificador.Empresa, request.Identificador.Revenda, "NAODESCONTAR_ICMSDESONERADO") == "S" ? 'N' : 'S'
+                            DescontarValorICMSDesoneradoNota = MelveLin.Geral.Modulos.GerRevendaModulo.BuscaGerRevenda(request.Identificador.Empresa, request.Identificador.Revenda, "NAODESCONTAR_ICMSDESONERADO") == "S" ? 'N' : 'S'
                         });
 
                         // Taxes are calculated from the state set up by the initialisation call

@@ -114,7 +114,7 @@ namespace MelveLin.Application.BeltaroPromo.Motor
                                     ClienteNfSer = request.Cliente,
                                     ClienteFaturamento = request.Cliente,
                                     ClienteFaturamentoServico = request.Cliente,
-                                    DescontarValorICMSDesoneradoNota = Geral.Modulos.GerRevendaModulo.BuscaGerRevenda(request.Identificador.Empresa, request.Identificador.Revenda, "NAODESCONTAR_ICMSDESONERADO") == "S" ? 'N' : 'S',
+                                    DescontarValorICMSDesoneradoNota = MelveLin.Geral.Modulos.GerRevendaModulo.BuscaGerRevenda(request.Identificador.Empresa, request.Identificador.Revenda, "NAODESCONTAR_ICMSDESONERADO") == "S" ? 'N' : 'S',
                                 }, null);
                             // This must follow InicializaProcessosFechamentoOs, which loads the
                             // order state that the tax step uses.
@@ -196,7 +196,7 @@ namespace MelveLin.Application.BeltaroPromo.Motor
                                     ClienteNfSer = request.Cliente,
                                     ClienteFaturamento = request.Cliente,
                                     ClienteFaturamentoServico = request.Cliente,
-                                    DescontarValorICMSDesoneradoNota = Geral.Modulos.GerRevendaModulo.BuscaGerRevenda(request.Identificador.Empresa, request.Identificador.Revenda, "NAODESCONTAR_ICMSDESONERADO") == "S" ? 'N' : 'S',
+                                    DescontarValorICMSDesoneradoNota = MelveLin.Geral.Modulos.GerRevendaModulo.BuscaGerRevenda(request.Identificador.Empresa, request.Identificador.Revenda, "NAODESCONTAR_ICMSDESONERADO") == "S" ? 'N' : 'S',
                                 }, null);
                             // This must follow InicializaProcessosFechamentoOs, which loads the
                             // order state that the tax step uses.

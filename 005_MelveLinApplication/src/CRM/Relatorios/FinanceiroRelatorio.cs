@@ -128,7 +128,7 @@ namespace MelveLin.Application.CRM.Relatorios
                 LockedWidth = true
             };
 
-            tabelaFinanceiro.TableEvent = new FinanceiroRelatorioTopBottomTableBorderMaker(BaseColor.BLACK, 0.5f);
+            tabelaFinanceiro.TableEvent = new MelveLin.CRM.Relatorios.FatMovimentacaoFiscalRelatorioTopBottomTableBorderMaker(BaseColor.BLACK, 0.5f);
             // Widths total 565: a blank 56.5 indent column, the type name, three value columns of
             // 103 and the L&P column.
             tabelaFinanceiro.SetWidths(new[] { 56.50f, 113f, 103, 103, 103, 86.50f });

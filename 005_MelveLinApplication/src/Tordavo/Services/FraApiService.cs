@@ -1,6 +1,7 @@
 using MelveLin.DTO.Responses.Tordavo;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Tordavo;
+using MelveLin.DTO.Requests.Tordavo;
 using MelveLin.Tordavo.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
@@ -131,7 +132,7 @@ namespace MelveLin.Application.Tordavo.Services
                 Descricao = "Comunicação Catálogo: " + ObterOperacao(body),
                 Processo = EnumListaProcessos.JOB,
                 Operacao = (char)EnumOperacao.INSERIR
-            }, RestSharp.Method.Post, null, (int)response.StatusCode, url, body, response, erro ? EnumListaSeveridades.Erro : EnumListaSeveridades.Informacao);
+            }, RestSharp.Method.POST, null, (int)response.StatusCode, url, body, response, erro ? EnumListaSeveridades.Erro : EnumListaSeveridades.Informacao);
         }
     }
 }

@@ -47,7 +47,6 @@ public class FraVeiculoService:BaseModulo
     {
         var paramsCom = fraApiService.ObterParametrosComunicacaoTordavo(empresa, revenda);
         var request = new FraVeiculoPlacaRequest(paramsCom, placa, consultaVeiculoApenasBD);
-        var fraApiService = new FraApiService();
         var retorno = fraApiService.ObterDadosTordavo<FraVeiculoPlacaRequest>(paramsCom, request);
         return JsonConvert.DeserializeObject<FraVeiculoPlacaResponse>(retorno);
     }
@@ -218,7 +217,7 @@ public class FraVeiculoService:BaseModulo
 
     public AutoShopOfiFichaSeguimentoModel ObterVeiculoModeloDadosTordavo(AutoShopOfiFichaSeguimentoModel fichaSeguimento)
     {
-        ofiFichaSeguimentoModulo.ValidaFichaSeguimentoSimplificada(fichaSeguimento);
+        ofiFichaSeguimentoModulo.ValidaFichaSeguimentoSimplificada(fichaSeguimento, "I");
         return IncluirDadosVeiculoTordavo(fichaSeguimento);
     }
 

@@ -16,7 +16,7 @@ namespace MelveLin.DTO.Models.CRM
         public string Resposta { get; set; }
         public int RevendaOrigem { get; set; }
         public int RevendaVendedor { get; set; }
-        public string TipoRevisaoServico { get; set; }
+        public int? TipoRevisaoServico { get; set; }
         public int Usuario { get; set; }
         public string Vendedor { get; set; }
     }

@@ -52,6 +52,7 @@ namespace MelveLin.DTO.Models.Parcerias
             this.Sucesso = sucesso;
             this.Mensagem = mensagem;
         }
+        public RetornoRegistroSimovaBeltaroModel(bool sucesso) : this(sucesso, null) { }
         public RetornoRegistroSimovaBeltaroModel(bool sucesso, string mensagem, string id, string integrou)
         {
             this.Sucesso = sucesso;

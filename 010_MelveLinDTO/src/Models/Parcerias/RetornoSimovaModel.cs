@@ -15,6 +15,7 @@ namespace MelveLin.DTO.Models.Parcerias
     }
 
     public class RetornoSimovaBeltaroModel {
+        public RetornoSimovaBeltaroModel(bool sucesso) : this(sucesso, null) { }
         public RetornoSimovaBeltaroModel(bool sucesso, string mensagem)
         {
             this.Sucesso = sucesso;

@@ -19,7 +19,7 @@ public enum EnumSemaforoTordavo : int
 }
 
 /// <summary>
-/// Shares numbers with EnumSemaforoTordavo (Verde 1, Amarelo 3), so a vehicle value casts to the same
+/// Shares numbers with EnumSemaforoTordavo (Verde 1, Amarelo 3, Vermelho 4), so a vehicle value casts to the same
 /// colour there.
 /// </summary>
 public enum EnumSemaforoVeiculoTordavo : int
@@ -28,4 +28,6 @@ public enum EnumSemaforoVeiculoTordavo : int
     Verde = 1,
     [Description("Amarelo")]
     Amarelo = 3,
+    [Description("Vermelho")]
+    Vermelho = 4,
 }

@@ -3,7 +3,7 @@ namespace MelveLin.DTO.Models.Tordavo
     public class FraProdutoModel : FraProdutoBaseModel
     {
         public int IdFraMarca { get; set; }
-        public int Id { get; set; }
+        public string Id { get; set; }
         public string ProdutoId { get; set; }
         public string Partnumber { get; set; }
         public string Descricao { get; set; }

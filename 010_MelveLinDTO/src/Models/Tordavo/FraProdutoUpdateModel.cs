@@ -22,7 +22,7 @@ namespace MelveLin.DTO.Models.Tordavo
         }
 
         public long IdFraProduto { get; set; }
-        public int Id { get; set; }
+        public string Id { get; set; }
         public string ProdutoId { get; set; }
         public string Partnumber { get; set; }
         public int IdFraMarca { get; set; }

@@ -58,7 +58,7 @@ namespace MelveLin.Controllers.CRM.Cadastros
         [Route("SelRegistroGrupoFamilia")]
         public ActionResult<SelRegistro> SelRegistroGrupoFamilia(SelRegistroFamiliaGrupoModel filtro)
         {
-            return Ok(new MelveLin.Veiculo.Modulo.VeiGrupoFamiliaModulo().SelRegistroFamiliaGrupo(filtro))
+            return Ok(new MelveLin.Veiculo.Modulo.VeiGrupoFamiliaModulo().SelRegistroFamiliaGrupo(filtro, true))
         ;
         }
 
@@ -66,7 +66,7 @@ namespace MelveLin.Controllers.CRM.Cadastros
         [Route("SelRegistroRegiao")]
         public ActionResult<SelRegistro> SelRegistroRegiao(SelRegistroFatRegiaoVendedorModel filtro)
         {
-            return Ok(new FatRegiaoVendedorModulo().SelRegistroRegiao(filtro));
+            return Ok(new FatRegiaoVendedorModulo().SelRegistroRegiao(filtro, true));
         }
         
         [HttpPost]
@@ -87,7 +87,7 @@ namespace MelveLin.Controllers.CRM.Cadastros
         [Route("SelRegistroPeriodoTroca")]
         public ActionResult<SelRegistro> SelRegistroPeriodoTroca(BuscaSelRegistro filtro)
         {
-            return Ok(new MelveLin.CRM.Modulos.CacPeriodoTrocaModulo().SelRegistroPeriodoTroca(filtro));
+            return Ok(new MelveLin.CRM.Modulos.CacPeriodoTrocaModulo().SelRegistroPeriodoTroca(filtro, true));
         }
 
         [HttpPost]

@@ -65,7 +65,7 @@ namespace MelveLin.Application.BeltaroPromo.Integracao.Agendamento
                 if (!string.IsNullOrEmpty(botao) && botao != "AgendaExportacaoPeca")
                 {
                     var perguntaConfirmacao = "Essa agenda originalmente executava outro processo. Você tem certeza que deseja atualizar o método a ser executado?";
-                    var perguntaConfirmacaoModel = ConfiguracoesComunsDeDialogo.PerguntaSimNao(perguntaConfirmacao, null, null, bodyMessage: null, fadeTimeInSeconds: null);
+                    var perguntaConfirmacaoModel = ConfiguracoesComunsDeDialogo.PerguntaSimNao(perguntaConfirmacao, null, null);
                     // Nothing is saved here. The exception carries a yes/no question for the
                     // caller, who must repeat the call with forcarAlteracaoDoMetodo set to true to
                     // go ahead.

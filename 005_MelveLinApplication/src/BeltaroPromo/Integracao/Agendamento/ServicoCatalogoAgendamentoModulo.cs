@@ -64,7 +64,7 @@ namespace MelveLin.Application.BeltaroPromo.Integracao.Agendamento
                 if (!string.IsNullOrEmpty(botao) && botao != "AgendaExportacaoServico")
                 {
                     var perguntaConfirmacao = "Essa agenda originalmente executava outro processo. Você tem certeza que deseja atualizar o método a ser executado?";
-                    var perguntaConfirmacaoModel = ConfiguracoesComunsDeDialogo.PerguntaSimNao(perguntaConfirmacao, null, null, bodyMessage: null, fadeTimeInSeconds: null);
+                    var perguntaConfirmacaoModel = ConfiguracoesComunsDeDialogo.PerguntaSimNao(perguntaConfirmacao, null, null);
                     // Nothing is saved. The exception carries a yes/no question, and the caller
                     // must repeat the call with forcarAlteracaoDoMetodo true to proceed.
                     throw new BeltaroException($"Operação necessita de confirmação", "", null, 208, "", perguntaConfirmacaoModel);

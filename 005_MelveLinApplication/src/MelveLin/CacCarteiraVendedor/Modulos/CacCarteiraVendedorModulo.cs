@@ -3,20 +3,11 @@ using System.Collections.Generic;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.DTO.Models;
-using MelveLin.DTO.Dtos;
-using MelveLin.DTO.Querys;
-using MelveLin.DataAccess.Querys;
-using MelveLin.DataAccess.Querys.Geral;
-using MelveLin.Utils.Helpers;
-using MelveLin.Contabilidade.Configuracoes;
 using System.Data;
 using MelveLin.ExceptionManager;
 using MelveLin.DTO.Models.Geral;
 using Microsoft.Extensions.Configuration;
-using MelveLin.DataAccess.Querys.Veiculo;
 using MelveLin.DTO.Models.VEP;
-using MelveLin.DTO.Dtos.FORBeltaro;
-using MelveLin.DTO.Models.FORBeltaro;
 
 namespace MelveLin.CacCarteiraVendedor.Modulos
 {

@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Tordavo
+{
+    public class FraMontadora
+    {
+        public string Montadora { get; set; }
+    }
+}

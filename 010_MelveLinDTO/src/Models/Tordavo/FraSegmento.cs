@@ -1,0 +1,7 @@
+namespace MelveLin.DTO.Models.Tordavo
+{
+    public class FraSegmento
+    {
+        public string Segmento { get; set; }
+    }
+}
