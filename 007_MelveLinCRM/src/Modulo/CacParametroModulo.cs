@@ -209,6 +209,14 @@ namespace MelveLin.CRM.Modulo
             return Marcado("ENVIAR_MENSAGEM_SMS", empresa, revenda);
         }
 
+        /// <summary>
+        /// Whether the pair sends SMS messages (ENVIAR_MENSAGEM_SMS = 'S').
+        /// </summary>
+        public bool BuscaEnviaMensagemSMS(int empresa, int revenda)
+        {
+            return Marcado("ENVIAR_MENSAGEM_SMS", empresa, revenda);
+        }
+
         public bool ObrigaCPFCliSimplificado()
         {
             return Marcado("OBRIGA_CPF_CLI_SIMPLIFICADO", empresa, revenda);

@@ -2,6 +2,7 @@ using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.VW.Modulo;
+using MelveLin.Fabrica.Zalvirio.Modulo;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Veiculo.Modulo;
 using Microsoft.AspNetCore.Mvc;

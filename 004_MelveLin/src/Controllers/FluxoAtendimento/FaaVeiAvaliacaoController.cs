@@ -189,7 +189,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
                     (int)Funcao.VEI_AVALIACAO_COMPLETO_EXIBIR_JANELAS,
                 };
 
-                return Ok(new Geral.Modulos.GerFuncaoModulo().MostraGrigFuncoes(IdFuncoesPermitidas));
+                return Ok(new MelveLin.Geral.Modulos.GerFuncaoModulo().MostraGrigFuncoes(IdFuncoesPermitidas));
             }
             catch (Exception ex)
             {
@@ -254,11 +254,11 @@ namespace MelveLin.Controllers.FluxoAtendimento
         [Route("SelRegistroDepartamento")]
         [ProducesResponseType(200, Type = typeof(SelRegistro))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroDepartamento(Geral.Modulos.GerDepartamentoModuloSelRegistro pFiltro)
+        public ActionResult<SelRegistro> SelRegistroDepartamento(MelveLin.Geral.Modulos.GerDepartamentoModuloSelRegistro pFiltro)
         {
             try
             {
-                return Ok(Geral.Modulos.GerDepartamentoModulo.SelRegistroGerDepartamentoModulo(pFiltro, 2, false));
+                return Ok(MelveLin.Geral.Modulos.GerDepartamentoModulo.SelRegistroGerDepartamentoModulo(pFiltro, 2, false));
             }
             catch (Exception ex)
             {
@@ -363,7 +363,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
         {
             try
             {
-                return Ok(Modulo.ValidaPlaca(model, new CacContatoModulo(), new Oficina.Modulo.OfiFichaSeguimentoModulo(), new Oficina.Modulo.OfiFichaProprietarioModulo()));
+                return Ok(Modulo.ValidaPlaca(model, new CacContatoModulo(), new MelveLin.Oficina.Modulo.OfiFichaSeguimentoModulo(), new MelveLin.Oficina.Modulo.OfiFichaProprietarioModulo()));
             }
             catch (Exception ex)
             {
@@ -565,11 +565,11 @@ namespace MelveLin.Controllers.FluxoAtendimento
         [Route("SelRegistroDepartamentoClick")]
         [ProducesResponseType(200, Type = typeof(SelRegistro))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroDepartamentoClick(Geral.Modulos.GerDepartamentoModuloSelRegistro pFiltro)
+        public ActionResult<SelRegistro> SelRegistroDepartamentoClick(MelveLin.Geral.Modulos.GerDepartamentoModuloSelRegistro pFiltro)
         {
             try
             {
-                return Ok(Geral.Modulos.GerDepartamentoModulo.SelRegistroGerDepartamentoModulo(pFiltro, 5));
+                return Ok(MelveLin.Geral.Modulos.GerDepartamentoModulo.SelRegistroGerDepartamentoModulo(pFiltro, 5));
             }
             catch (Exception ex)
             {
@@ -1071,7 +1071,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
         {
             try
             {
-                return Ok(new Fabrica.Selrozo.Modulos.ToyAutomakerVersoesModulo().SelRegistroCodigoFipe(pFiltro));
+                return Ok(new MelveLin.Fabrica.Selrozo.Modulos.ToyAutomakerVersoesModulo().SelRegistroCodigoFipe(pFiltro));
             }
             catch (Exception ex)
             {
@@ -1088,9 +1088,9 @@ namespace MelveLin.Controllers.FluxoAtendimento
         {
             try
             {
-                return Ok(Modulo.RetornaDadosSelrozoAvaliacao(empresa, revenda, codigoFipe, new Fabrica.Selrozo.Modulos.ToyAutomakerVersoesModulo() ,
-                                                                                           new Fabrica.Selrozo.Modulos.ToyAutomakerMarcasModulo() ,
-                                                                                           new Fabrica.Selrozo.Modulos.ToyAutomakerModelosModulo() ));
+                return Ok(Modulo.RetornaDadosSelrozoAvaliacao(empresa, revenda, codigoFipe, new MelveLin.Fabrica.Selrozo.Modulos.ToyAutomakerVersoesModulo() ,
+                                                                                           new MelveLin.Fabrica.Selrozo.Modulos.ToyAutomakerMarcasModulo() ,
+                                                                                           new MelveLin.Fabrica.Selrozo.Modulos.ToyAutomakerModelosModulo() ));
             }
             catch (Exception ex)
             {
@@ -1124,7 +1124,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
         {
             try
             {
-                return Ok(new Oficina.Modulo.OfiFichaSeguimentoModulo().ConsultaInfoRenaveVeiculo(chassi));
+                return Ok(new MelveLin.Oficina.Modulo.OfiFichaSeguimentoModulo().ConsultaInfoRenaveVeiculo(chassi));
             }
             catch (Exception ex)
             {
@@ -1141,7 +1141,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
         {
             try
             {
-                new Oficina.Modulo.OfiFichaSeguimentoModulo().AlteraInfoRenaveVeiculo(model);
+                new MelveLin.Oficina.Modulo.OfiFichaSeguimentoModulo().AlteraInfoRenaveVeiculo(model);
                 return Ok($"{"Renave"} alterado com sucesso!");
             }
             catch (Exception ex)
@@ -1295,7 +1295,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
         {
             try
             {
-                new Oficina.Modulo.OfiFichaSeguimentoModulo().AtualizarFichaSeguimentoDrabetix(request);
+                new MelveLin.Oficina.Modulo.OfiFichaSeguimentoModulo().AtualizarFichaSeguimentoDrabetix(request);
                 return Ok($"{"Ficha Seguimento"} alterado com sucesso!");
             }
             catch (Exception ex)

@@ -98,10 +98,10 @@ namespace MelveLin.Application.Tordavo.Services
         /// </summary>
         private string ObterOperacao(string body)
         {
-            FraMelveLinRequest request = null;
+            FraDadosRequest request = null;
             try
             {
-                request = JsonConvert.DeserializeObject<FraMelveLinRequest>(body);
+                request = JsonConvert.DeserializeObject<FraDadosRequest>(body);
                 return request.Operacao;
             }
             catch { }
