@@ -9,6 +9,7 @@ using static MelveLin.Oficina.Modulo.OfiSolicitacaoModulo;
 using MelveLin.Utils;
 using System.Collections.Generic;
 using System;
+using System.Data;
 using MelveLin.Seguranca;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Utils.Enums;
@@ -246,6 +247,281 @@ namespace MelveLin.Oficina.Modulo
                                                             revenda,
                                                             contato
                                                         });
+        }
+
+        /// <summary>
+        /// Whether the contact already holds a request with this description (the recall
+        /// requests are written in upper case, so the comparison ignores case).
+        /// </summary>
+        public bool ExisteSolicitacao(int empresa, int revenda, long contato, string desSolicitacao, IDbTransaction transaction = null)
+        {
+            return base.ExisteRegistro("OFI_SOLICITACAO", @"EMPRESA = :empresa
+                                                            and REVENDA = :revenda
+                                                            and CONTATO = :contato
+                                                            and UPPER(DES_SOLICITACAO) = UPPER(:desSolicitacao)",
+                                       new { empresa, revenda, contato, desSolicitacao }, transaction);
+        }
+
+        /// <summary>
+        /// The cancelled requests (SITUACAO 8) of every contact of the client, newest first; the
+        /// cancellation text is returned as DesMotivo.
+        /// </summary>
+        public List<ConsultaSolicitacaoCancelada> RetornaDadosConsultaSolCanceladas(int empresa, int revenda, int cliente, IDbTransaction transaction = null)
+        {
+            string sql = @"SELECT OS.EMPRESA Empresa,
+                                  OS.REVENDA Revenda,
+                                  OS.CONTATO Contato,
+                                  OS.NRO_SOLICITACAO NroSolicitacao,
+                                  OS.DES_SOLICITACAO DesSolicitacao,
+                                  OS.TIPO_SERVICO TipoServico,
+                                  OS.TIPO_SERVICO_OS TipoServicoOs,
+                                  OS.BRIRAZO_PECA BrirazoPeca,
+                                  OS.PROXIMO_SERVICO ProximoServico,
+                                  OS.DES_CANCELAMENTO DesMotivo
+                             FROM OFI_SOLICITACAO OS
+                            INNER JOIN CAC_CONTATO CONTATO ON (CONTATO.EMPRESA = OS.EMPRESA
+                                                           AND CONTATO.REVENDA = OS.REVENDA
+                                                           AND CONTATO.CONTATO = OS.CONTATO)
+                            WHERE OS.EMPRESA = :empresa
+                              AND OS.REVENDA = :revenda
+                              AND CONTATO.CLIENTE = :cliente
+                              AND OS.SITUACAO = 8
+                            ORDER BY OS.CONTATO DESC, OS.NRO_SOLICITACAO DESC";
+
+            return DbContext.ObterLista<ConsultaSolicitacaoCancelada>(sql, new { empresa, revenda, cliente }, transaction);
+        }
+
+        /// <summary>
+        /// Writes a cancelled request back as a new pending request (SITUACAO 1) under the number
+        /// the caller reserved; the cancellation text stays with it in DES_CANCELAMENTO.
+        /// </summary>
+        public void InsereDadosSolicitacaoCancelada(ConsultaSolicitacaoCancelada model, IDbTransaction transaction = null)
+        {
+            string sql = @"INSERT INTO OFI_SOLICITACAO
+                                  (EMPRESA, REVENDA, CONTATO, NRO_SOLICITACAO, DES_SOLICITACAO, SITUACAO,
+                                   TIPO_SERVICO, TIPO_SERVICO_OS, BRIRAZO_PECA, PROXIMO_SERVICO, DES_CANCELAMENTO, DTA_INCLUSAO)
+                           VALUES
+                                  (:Empresa, :Revenda, :Contato, :NroSolicitacao, :DesSolicitacao, 1,
+                                   :TipoServico, :TipoServicoOs, :BrirazoPeca, :ProximoServico, :DesMotivo, :DtaInclusao)";
+
+            DbContext.Execute(sql, new
+            {
+                model.Empresa,
+                model.Revenda,
+                model.Contato,
+                model.NroSolicitacao,
+                model.DesSolicitacao,
+                model.TipoServico,
+                TipoServicoOs = model.TipoServicoOs?.ToString(),
+                model.BrirazoPeca,
+                model.ProximoServico,
+                model.DesMotivo,
+                DtaInclusao = DateTime.Now
+            }, transaction);
+        }
+
+        /// <summary>
+        /// Rewrites the technical details of the request: the five technical-assistance codes,
+        /// the five causing parts, the failure code and who caused the problem.
+        /// </summary>
+        public void AlteraDadosOfiSolicitacaoDetalhesOficina(RetornaDetalhesOficinaTecnica request, IDbTransaction transaction = null)
+        {
+            string sql = @"UPDATE OFI_SOLICITACAO
+                              SET ASSIST_TECNICA_1 = :AssistenciaTecnica1,
+                                  ASSIST_TECNICA_2 = :AssistenciaTecnica2,
+                                  ASSIST_TECNICA_3 = :AssistenciaTecnica3,
+                                  ASSIST_TECNICA_4 = :AssistenciaTecnica4,
+                                  ASSIST_TECNICA_5 = :AssistenciaTecnica5,
+                                  ITEM_ESTOQUE_CAUSADOR_1 = :SelPecaCausadora1,
+                                  ITEM_ESTOQUE_CAUSADOR_2 = :SelPecaCausadora2,
+                                  ITEM_ESTOQUE_CAUSADOR_3 = :SelPecaCausadora3,
+                                  ITEM_ESTOQUE_CAUSADOR_4 = :SelPecaCausadora4,
+                                  ITEM_ESTOQUE_CAUSADOR_5 = :SelPecaCausadora5,
+                                  COD_FALHA = :CodFalha,
+                                  CAUSADOR_PROBLEMA = :CausadorProblema
+                            WHERE EMPRESA = :Empresa
+                              AND REVENDA = :Revenda
+                              AND CONTATO = :Contato
+                              AND NRO_SOLICITACAO = :NroSolicitacao";
+
+            DbContext.Execute(sql, ParametrosDetalhesOficina(request), transaction);
+        }
+
+        /// <summary>
+        /// Writes a new request with its technical details (the request type as TIPO_SERVICO_OS).
+        /// </summary>
+        public void InsereDadosOfiSolicitacaoDetalhesOficina(RetornaDetalhesOficinaTecnica request, IDbTransaction transaction = null)
+        {
+            string sql = @"INSERT INTO OFI_SOLICITACAO
+                                  (EMPRESA, REVENDA, CONTATO, NRO_SOLICITACAO, NRO_ORCAMENTO, TIPO_SERVICO, TIPO_SERVICO_OS, SITUACAO,
+                                   ASSIST_TECNICA_1, ASSIST_TECNICA_2, ASSIST_TECNICA_3, ASSIST_TECNICA_4, ASSIST_TECNICA_5,
+                                   ITEM_ESTOQUE_CAUSADOR_1, ITEM_ESTOQUE_CAUSADOR_2, ITEM_ESTOQUE_CAUSADOR_3, ITEM_ESTOQUE_CAUSADOR_4, ITEM_ESTOQUE_CAUSADOR_5,
+                                   COD_FALHA, CAUSADOR_PROBLEMA, DTA_INCLUSAO)
+                           VALUES
+                                  (:Empresa, :Revenda, :Contato, :NroSolicitacao, :NroOrcamento, :TipoServico, :TipoSolicitacao, :Situacao,
+                                   :AssistenciaTecnica1, :AssistenciaTecnica2, :AssistenciaTecnica3, :AssistenciaTecnica4, :AssistenciaTecnica5,
+                                   :SelPecaCausadora1, :SelPecaCausadora2, :SelPecaCausadora3, :SelPecaCausadora4, :SelPecaCausadora5,
+                                   :CodFalha, :CausadorProblema, :DtaInclusao)";
+
+            DbContext.Execute(sql, ParametrosDetalhesOficina(request), transaction);
+        }
+
+        private static object ParametrosDetalhesOficina(RetornaDetalhesOficinaTecnica request)
+        {
+            return new
+            {
+                request.Empresa,
+                request.Revenda,
+                request.Contato,
+                request.NroSolicitacao,
+                request.NroOrcamento,
+                request.TipoServico,
+                TipoSolicitacao = request.TipoSolicitacao?.ToString(),
+                request.Situacao,
+                request.AssistenciaTecnica1,
+                request.AssistenciaTecnica2,
+                request.AssistenciaTecnica3,
+                request.AssistenciaTecnica4,
+                request.AssistenciaTecnica5,
+                request.SelPecaCausadora1,
+                request.SelPecaCausadora2,
+                request.SelPecaCausadora3,
+                request.SelPecaCausadora4,
+                request.SelPecaCausadora5,
+                request.CodFalha,
+                CausadorProblema = request.CausadorProblema?.ToString(),
+                DtaInclusao = DateTime.Now
+            };
+        }
+
+        /// <summary>
+        /// Whether the request carries a Renault service package: one of its parts belongs to a
+        /// kit with a register type (PEC_KIT.TIPO_REGISTRO), as VerificaKmPacoteRenault reads it.
+        /// </summary>
+        public bool PossuiPacoteServicoRenault(int empresa, int revenda, long contato, int nroSolicitacao, IDbTransaction transaction = null)
+        {
+            string sql = @"SELECT COUNT(1)
+                             FROM OFI_PECA_SOLICITADA OPS
+                            INNER JOIN PEC_KIT PK ON (PK.EMPRESA = OPS.EMPRESA
+                                                  AND PK.KIT = OPS.KIT
+                                                  AND PK.TIPO_REGISTRO IS NOT NULL)
+                            WHERE OPS.EMPRESA = :empresa
+                              AND OPS.REVENDA = :revenda
+                              AND OPS.CONTATO = :contato
+                              AND OPS.NRO_SOLICITACAO = :nroSolicitacao";
+
+            return DbContext.ObterScalar<int?>(sql, new { empresa, revenda, contato, nroSolicitacao }, transaction).GetValueOrDefault() > 0;
+        }
+
+        /// <summary>
+        /// The first request of the contact with the given service type (TIPO_SERVICO); null when
+        /// there is none.
+        /// </summary>
+        public OfiSolicitacaoResultModel ObterOfiSolicitacaoPorTipoServico(int empresa, int revenda, long contato, string tipoServico, IDbTransaction transaction = null)
+        {
+            string sql = $"{SELECT_FROM_OFI_SOLICITACAO} WHERE os.EMPRESA = :empresa AND os.REVENDA = :revenda AND os.CONTATO = :contato AND os.TIPO_SERVICO = :tipoServico ORDER BY os.NRO_SOLICITACAO";
+
+            return DbContext.ObterLista<OfiSolicitacaoResultModel>(sql, new { empresa, revenda, contato, tipoServico }, transaction)?.FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The other requests of the contact (every one but nroSolicitacao), whose service types
+        /// the caller goes through.
+        /// </summary>
+        public List<OfiSolicitacaoResultModel> RetornaTipoServicoDiferenteSolicitacao(int empresa, int revenda, long contato, int nroSolicitacao, IDbTransaction transaction = null)
+        {
+            string sql = $"{SELECT_FROM_OFI_SOLICITACAO} WHERE os.EMPRESA = :empresa AND os.REVENDA = :revenda AND os.CONTATO = :contato AND os.NRO_SOLICITACAO <> :nroSolicitacao ORDER BY os.NRO_SOLICITACAO";
+
+            return DbContext.ObterLista<OfiSolicitacaoResultModel>(sql, new { empresa, revenda, contato, nroSolicitacao }, transaction) ?? new List<OfiSolicitacaoResultModel>();
+        }
+
+        /// <summary>
+        /// The VW rule for changing a request's service type: GR and CR may be swapped for each
+        /// other, but no other type may be changed into GR or CR; every other change is allowed.
+        /// </summary>
+        public bool VerificarTipoServicoVW(string tipoServicoAtual, string tipoServicoNovo, string desSolicitacao)
+        {
+            bool atualGrCr = tipoServicoAtual?.Trim() == "GR" || tipoServicoAtual?.Trim() == "CR";
+            bool novoGrCr = tipoServicoNovo?.Trim() == "GR" || tipoServicoNovo?.Trim() == "CR";
+
+            return !novoGrCr || atualGrCr;
+        }
+
+        /// <summary>
+        /// Moves every request of the contact that is not cancelled (SITUACAO 8) to the given
+        /// situation, as OfiOrcamentoModulo does for the quotes.
+        /// </summary>
+        public void AlteraSituacaoSolicitacaoNaoCancelada(int empresa, int revenda, long contato, int situacao, IDbTransaction transaction = null)
+        {
+            string sql = @"UPDATE OFI_SOLICITACAO
+                              SET SITUACAO = :situacao
+                            WHERE EMPRESA = :empresa
+                              AND REVENDA = :revenda
+                              AND CONTATO = :contato
+                              AND SITUACAO <> 8";
+
+            DbContext.Execute(sql, new { empresa, revenda, contato, situacao }, transaction);
+        }
+
+        /// <summary>
+        /// The Scania check of FuncoesGeraisOficinaModulo.ExisteSolicitacaoOsPmsPendenteFC inside the
+        /// caller's transaction: a request not cancelled, of a maintenance-contract service type,
+        /// still pending at the front desk.
+        /// </summary>
+        public bool ExisteSolicitacaoOsPmsPendenteFc(int empresa, int revenda, long contato, IDbTransaction transaction = null)
+        {
+            string sql = @"select COUNT(1) QTDE_SOL_MS
+                             from OFI_SOLICITACAO OS
+                            inner join OFI_TIPO_SERVICO OTS on (OS.EMPRESA = OTS.EMPRESA
+                                                                and OS.REVENDA = OTS.REVENDA
+                                                                and OS.TIPO_SERVICO = OTS.TIPO_SERVICO)
+                            where OS.EMPRESA = :empresa
+                              and OS.REVENDA = :revenda
+                              and OS.CONTATO = :contato
+                              and OS.SITUACAO <> 8
+                              and COALESCE(OTS.SCA_CONTRATO_MANUTENCAO, 'N') = 'S'
+                              and COALESCE(OS.PEND_FRENTE_CAIXA, 'N') = 'S'";
+
+            return DbContext.ObterScalar<int?>(sql, new { empresa, revenda, contato }, transaction) > 0;
+        }
+
+        /// <summary>
+        /// The requests of the contact with the given service type of the order (TIPO_SERVICO_OS).
+        /// </summary>
+        public List<OfiSolicitacaoResultModel> ObterListaSolicitacaoPorTipoServico(int empresa, int revenda, long contato, char tipoServicoOs, IDbTransaction transaction = null)
+        {
+            string sql = $"{SELECT_FROM_OFI_SOLICITACAO} WHERE os.EMPRESA = :empresa AND os.REVENDA = :revenda AND os.CONTATO = :contato AND os.TIPO_SERVICO_OS = :tipoServicoOs ORDER BY os.NRO_SOLICITACAO";
+
+            return DbContext.ObterLista<OfiSolicitacaoResultModel>(sql, new { empresa, revenda, contato, tipoServicoOs = tipoServicoOs.ToString() }, transaction);
+        }
+
+        /// <summary>
+        /// How many requests of the order's contact have the given service type of the order
+        /// (TIPO_SERVICO_OS).
+        /// </summary>
+        public int RetornaNumeroSolicitacoesOS(int empresa, int revenda, int nroOs, string tipoServicoOs, IDbTransaction transaction = null)
+        {
+            string sql = @"SELECT COUNT(1)
+                             FROM OFI_SOLICITACAO OSO
+                            INNER JOIN OFI_ORDEM_SERVICO OOS ON (OOS.EMPRESA = OSO.EMPRESA
+                                                             AND OOS.REVENDA = OSO.REVENDA
+                                                             AND OOS.CONTATO = OSO.CONTATO)
+                            WHERE OOS.EMPRESA = :empresa
+                              AND OOS.REVENDA = :revenda
+                              AND OOS.NRO_OS = :nroOs
+                              AND OSO.TIPO_SERVICO_OS = :tipoServicoOs";
+
+            return DbContext.ObterScalar<int?>(sql, new { empresa, revenda, nroOs, tipoServicoOs }, transaction).GetValueOrDefault();
+        }
+
+        /// <summary>
+        /// The requests linked to the quote that are not cancelled (SITUACAO 8).
+        /// </summary>
+        public List<OfiSolicitacaoResultModel> ObterSolicitacoesAbertasOrcamento(int empresa, int revenda, long contato, long nroOrcamento, IDbTransaction transaction = null)
+        {
+            string sql = $"{SELECT_FROM_OFI_SOLICITACAO} WHERE os.EMPRESA = :empresa AND os.REVENDA = :revenda AND os.CONTATO = :contato AND os.NRO_ORCAMENTO = :nroOrcamento AND os.SITUACAO <> 8 ORDER BY os.NRO_SOLICITACAO";
+
+            return DbContext.ObterLista<OfiSolicitacaoResultModel>(sql, new { empresa, revenda, contato, nroOrcamento }, transaction) ?? new List<OfiSolicitacaoResultModel>();
         }
 
         public enum TipoVinculoSolicitacao

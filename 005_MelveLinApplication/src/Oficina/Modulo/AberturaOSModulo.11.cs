@@ -413,7 +413,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     o campo [Imprimir N.F de Veículo na O.S para Pessoa Física].");
             }
 
-            if (valorVeiculo.ToDecimal() == 0 && dadosCli.Fisjur == 'J' && (paramNFVeiculo?.ImpNfVeiculosOs ?? 'N') == Convert.ToChar('S'))
+            if (valorVeiculo.ToDecimal() == 0 && dadosCli.Fisjur == 'J' && (paramNFVeiculo?.ImpNfVeiculosOsPj ?? 'N') == Convert.ToChar('S'))
             {
                 throw new BeltaroException(@"É obrigatório preencher o campo [Valor do Veículo]. \r\n
                                        Conforme marcação do parâmetro em: [Oficina - Parâmetros - Módulos - Aba O.S - SubAba Gera NF Veículos]

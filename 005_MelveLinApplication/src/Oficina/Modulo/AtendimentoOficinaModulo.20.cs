@@ -105,7 +105,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // unlinked only if no other request of that contact carries a revision type;
                 // otherwise the user must unlink it by hand on the life-cycle screen, and if the
                 // contact has no revision the value falls back to 0 so no unlinking happens.
-                if (nroRevAtrasada > 0 && ofiSolicitacaoModulo.PossuiSolicitacaoComTipoRevisaoServico(request.Empresa, request.Revenda, request.Contato))
+                if (nroRevAtrasada > 0 && ofiSolicitacaoModulo.ExisteRegistroTipoRevisaoServico(request.Empresa, request.Revenda, request.Contato))
                     throw new BeltaroException("Esse Atendimento/O.S. possui um revisão lançada,\r\nnão é possível desvincular o contato no ciclo de\r\nvida automaticamente. Se for necessário acesse a\r\ntela de Ciclo de Vida e realize o procedimento\r\npela opção de desvincular contato.");
                 else
                     nroRevAtrasada = 0;
@@ -301,7 +301,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // Same rule as in the cancel: a revision from the contact is unlinked
                 // automatically only when no request of the contact has a revision type of its
                 // own; otherwise the delete is refused.
-                if (idSgPadrao > 0 && ofiSolicitacaoModulo.PossuiSolicitacaoComTipoRevisaoServico(request.Empresa, request.Revenda, request.Contato))
+                if (idSgPadrao > 0 && ofiSolicitacaoModulo.ExisteRegistroTipoRevisaoServico(request.Empresa, request.Revenda, request.Contato))
                     throw new BeltaroException("Esse Atendimento/O.S. possui um revisão lançada,\r\nnão é possível desvincular o contato no ciclo de\r\nvida automaticamente. Se for necessário acesse a\r\ntela de Ciclo de Vida e realize o procedimento\r\npela opção de desvincular contato.");
                 else
                     idSgPadrao = 0;

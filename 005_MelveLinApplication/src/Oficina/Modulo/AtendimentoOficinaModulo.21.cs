@@ -112,7 +112,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
             if (encerrarOsSolicitacao)
             {
-                this.ofiParametroModulo.PermiteAlterarSolSerPecScania(request.Empresa, request.Revenda, solicitacao.SituacaoNf.ToString(), solicitacao.SituacaoNf.ToString(), "Solicitação", transaction);
+                this.PermiteAlterarSolSerPecScania(request.Empresa, request.Revenda, solicitacao.SituacaoNf, solicitacao.SituacaoNf.ToString(), "Solicitação");
             }
 
             // For GM and FORD, a request of type ORDEM_SERVICO that was informed when the service
@@ -247,7 +247,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // reset to 0 so nothing is unlinked.
                 tipoRevisaoServico = cacContato.ObterTipoRevisaoServico(request.Empresa, request.Revenda, request.Contato, transaction);
 
-                if (tipoRevisaoServico > 0 && this.ofiSolicitacaoModulo.PossuiSolicitacaoComTipoRevisaoServico(request.Empresa, request.Revenda, request.Contato, transaction))
+                if (tipoRevisaoServico > 0 && this.ofiSolicitacaoModulo.ExisteRegistroTipoRevisaoServico(request.Empresa, request.Revenda, request.Contato, transaction))
                 {
                     throw new BeltaroException("Esse Atendimento/O.S. possui um revisão lançada,\r\nnão é possível desvincular o contato no ciclo de\r\nvida automaticamente. Se for necessário acesse a\r\ntela de Ciclo de Vida e realize o procedimento\r\npela opção de desvincular contato.", null, 412);
                 }

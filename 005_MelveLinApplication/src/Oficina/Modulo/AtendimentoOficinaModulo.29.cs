@@ -209,7 +209,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 retorno.LabelEntregaTitulo = "Data/Hora Prevista Entrega";
                 // The estimate is the latest finish plus the configured minutes for testing and
                 // washing. For example, 16:40 plus 30 gives 16:40 + 0:30 = 17:10.
-                dtaEncerramentoUltimoServico = dtaEncerramentoUltimoServico.Value.AddMinutes(ofiParametroModulo.RetornaAgendaTempoTesteELavagem(empresa, revenda));
+                dtaEncerramentoUltimoServico = dtaEncerramentoUltimoServico.Value.AddMinutes(ofiParametroModulo.ObterTempoTesteLavagem(empresa, revenda));
                 retorno.LabelHoraEntrega = dtaEncerramentoUltimoServico.ToString();
             }
 

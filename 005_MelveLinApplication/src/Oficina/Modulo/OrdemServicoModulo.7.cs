@@ -166,7 +166,7 @@ namespace MelveLin.Application.Oficina.Modulo
             {
                 string MensagemAlerta = "";
                 var BotoesAtivosTela = new ListaBotõesTelaManutencaoOrdemServico();
-                var PodeAlterar = ofiOrdemServicoModulo.VerificaSePodeAlterarOS(out BotoesAtivosTela, out MensagemAlerta, request.Empresa, request.Revenda, request.NroOs, Convert.ToInt64(request.Contato));
+                var PodeAlterar = ofiOrdemServicoModulo.VerificaSePodeAlterarOS(ref BotoesAtivosTela, ref MensagemAlerta, request.Empresa, request.Revenda, request.NroOs, Convert.ToInt64(request.Contato));
                 if (!PodeAlterar)
                 {
                     result.MensagemAlerta = MensagemAlerta;

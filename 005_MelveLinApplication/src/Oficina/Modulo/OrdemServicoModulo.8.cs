@@ -83,7 +83,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     Revenda = revenda,
                     Contato = contato,
                     SgPadrao = padrao,
-                    Exemplo = !string.IsNullOrEmpty(padraoExemplo) ? padraoExemplo.ToInt() : null
+                    Exemplo = !string.IsNullOrEmpty(padraoExemplo) ? padraoExemplo.ToInt().ToString() : null
                 });
             }
             else

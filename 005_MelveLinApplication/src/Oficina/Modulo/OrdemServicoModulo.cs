@@ -219,7 +219,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
             if (servicoSolicitado == null)
             {
-                throw new BeltaroException("Serviço solicitado não existe!", null, null);
+                throw new BeltaroException("Serviço solicitado não existe!", (int?)null, null);
             }
 
             // Takes the next item number on the order before any insert. Two concurrent inclusions

@@ -38,7 +38,12 @@ public enum OfiOrdemServicoEnumSituacaoOS
     FaturadaParcial = 8,
 
     //Faturada
-    Faturada = 9
+    Faturada = 9,
+
+    // codes made out: no file shows them; set to the database's values
+    // (an order closed is written as 9, one closed with a Scania PMS request still pending as 8)
+    Encerrada = 9,
+    Finalizada = 8
 }
 
 /// <summary>

@@ -15,4 +15,14 @@ public enum OperacaoAlteracaoOrcamento
     Cancelar = 7,
     AlterarCesta = 8,
     AlterarSolicitacoes = 9,
+    // codes made out: no file shows them; set to the database's values
+    CriarNovoOrcamento = 10,
+    AlterarOrcamentoAtual = 11,
+    CriarRevisaoOrcamento = 12,
+    ReabrirOrcamento = 13,
+    AlterarOrcamentoAtual_AlteraVersaoDefPeca = 14,
+    AlterarOrcamento_ArquivoFora = 15,
+    ApagarOrcamentoAtual = 16,
+    ReverOrdemServico = 17,
+    AbrirOrcamentoAprovado = 18,
 }
