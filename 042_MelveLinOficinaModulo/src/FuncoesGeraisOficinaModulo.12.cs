@@ -31,9 +31,10 @@ namespace MelveLin.Oficina.Modulo
         /// <param name="Tipo">'P' -> Peça, 'S' -> Serviço</param>
         /// <param name="TipoServicoOS">Tipo de Serviço da OS</param>
         /// <param name="ValidaVlrCategoriaOS">Valida o valor da categoria do serviço</param>
+        /// <param name="vlrSemDesconto">Soma os itens solicitados sem o desconto (o valor comparado vem sem desconto)</param>
         public int BloqueioTipoServico(int Empresa, int Revenda, long Contato,
             int UsuarioLogado, int CategoriaOS, int NroOS = 0, decimal VlrAnterior = 0, decimal VlrAtual = 0,
-            string Tipo = "", string TipoServicoOS = "", bool ValidaVlrCategoriaOS = true, DbTransaction conexao = null)
+            string Tipo = "", string TipoServicoOS = "", bool ValidaVlrCategoriaOS = true, DbTransaction conexao = null, bool vlrSemDesconto = false)
         {
             // Every flag starts false and every total starts at zero, so a missing settings row,
             // vehicle row or request row leaves the method on the least restrictive path. An empty
@@ -758,9 +759,9 @@ namespace MelveLin.Oficina.Modulo
                 {
                     decimal TotServ = 0;
                     decimal TotPecas = 0;
-                    // Each line contributes unit value times quantity, minus its discount. For
-                    // example, 2 × 150.00 − 20.00 gives 280.00.
-                    sql = @"Select sum((VAL_UNITARIO * QUANTIDADE) - VAL_DESCONTO) TOTAL
+                    // Each line contributes unit value times quantity, minus its discount (left out
+                    // when vlrSemDesconto). For example, 2 × 150.00 − 20.00 gives 280.00.
+                    sql = @"Select sum((VAL_UNITARIO * QUANTIDADE)" + (vlrSemDesconto ? "" : " - VAL_DESCONTO") + @") TOTAL
                               from OFI_SERVICO_SOLICITADO
                            where EMPRESA = :Empresa
                              and REVENDA = :Revenda
@@ -773,7 +774,7 @@ namespace MelveLin.Oficina.Modulo
                         TotServ = dadosFabrica["TOTAL"].ToString().ToDecimal();
                     }
 
-                    sql = @"Select sum((VAL_UNITARIO * QUANTIDADE) - VAL_DESCONTO) TOTAL
+                    sql = @"Select sum((VAL_UNITARIO * QUANTIDADE)" + (vlrSemDesconto ? "" : " - VAL_DESCONTO") + @") TOTAL
                               from OFI_PECA_SOLICITADA
                            where EMPRESA = :Empresa
                              and REVENDA = :Revenda

@@ -214,11 +214,11 @@ namespace MelveLin.Oficina.Modulo
         /// Brings the single mechanic field and the split list into agreement. This does nothing
         /// unless isAutoshop is true.
         /// </summary>
-        public void PreparaDados(ManutencaoAtendimentoServicosItem servico, bool isAutoshop, bool alteracao = false)
+        public void PreparaDados(ManutencaoAtendimentoServicosItem servico, bool isAutoshop, bool alterando = false)
         {
             if (!isAutoshop) return;
             int? mecanicoInformadoNaTela = servico.Mecanico;
-            if (alteracao)
+            if (alterando)
             {
                 servico.Mecanico = null; //Caso for alteração deve excluir os mecânicos jás gravados, entao envia como null para funcionar a lógica abaixo;
             }
@@ -245,7 +245,7 @@ namespace MelveLin.Oficina.Modulo
             }
             // During an update with an empty split list, the clearing above would leave the
             // service with no mechanic. The value typed on screen is put back so it is not lost.
-            if (alteracao && mecanicoInformadoNaTela.HasValue && !servico.Mecanico.HasValue)
+            if (alterando && mecanicoInformadoNaTela.HasValue && !servico.Mecanico.HasValue)
             {
                 servico.Mecanico = mecanicoInformadoNaTela;
             }

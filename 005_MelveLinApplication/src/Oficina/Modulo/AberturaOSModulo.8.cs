@@ -1453,9 +1453,9 @@ namespace MelveLin.Application.Oficina.Modulo
                         // rebuilt.
                         if (conexao != null)
                             conexao.Rollback();
-                        var dialog = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Solicitar autorização para o atendimento? ", uid: "PerguntaMecanicoUsuario");
+                        var dialog = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Solicitar autorização para o atendimento? ", campoPergunta: "PerguntaMecanicoUsuario");
                         // Code 208 together with the dialog tells the caller that this exception
-                        // is a question for the user, not a failure. The dialog uid
+                        // is a question for the user, not a failure. The dialog field
                         // "PerguntaMecanicoUsuario" must match the parameter name the answer comes
                         // back in.
                         throw new BeltaroException("Operação necessita de confirmação", "", null, 208, "", dialog);
@@ -1481,7 +1481,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         {
                             // servicoItem is passed by ref, so each GravaServico call can advance
                             // the item number for the next one.
-                            funcoesGeraisOficina.GravaServico(model.Empresa, model.Revenda, NroOS, mecanico, item["SERVICO"].ToString().ToInt(), secao, 0, c, item["DES_RESUMIDA"].ToString(), "", 1, 0, ref servicoItem);
+                            funcoesGeraisOficina.GravaServico(model.Empresa, model.Revenda, NroOS, mecanico, item["SERVICO"].ToString().ToInt(), secao, 0, c, item["DES_RESUMIDA"].ToString(), "", 1, 0, ref servicoItem, true, conexao);
                         }
                     }
                     else

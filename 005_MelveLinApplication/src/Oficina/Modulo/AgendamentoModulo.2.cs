@@ -525,7 +525,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
                 if (CNPMarcas.VerificaMarca(marca, "RENA"))
                 {
-                    List<DTO.Models.Oficina.DadosCancelAgendamentoResponse> DadosCancelAgendamento = ofiOrdemServicoModulo.ObterDadosCancelAgendamento(request.Empresa, request.Revenda, request.Contato, dbTransaction);
+                    IList<DTO.Models.Oficina.DadosCancelAgendamentoResponse> DadosCancelAgendamento = ofiOrdemServicoModulo.ObterDadosCancelAgendamento(request.Empresa, request.Revenda, request.Contato, dbTransaction);
 
                     // For Renault, only items with a stock code and a quoted quantity above zero
                     // have that quantity updated by the item's amount.
@@ -664,7 +664,7 @@ namespace MelveLin.Application.Oficina.Modulo
             }
             else
             {
-                DTO.Models.Faturamento.FatVendedor fatVendedor = fatVendedorModulo.ObterDepartamentoVendedor(request.EmpresaVendedor, request.RevendaVendedor, request.Vendedor,null);
+                int fatVendedor = fatVendedorModulo.ObterDepartamentoVendedor(request.EmpresaVendedor, request.RevendaVendedor, request.Vendedor,null);
 
                 response.Departamento = fatVendedor;
                 response.FormaContato = ofiParametroModulo.FormaContato;

@@ -39,7 +39,7 @@ namespace MelveLin.Application.Oficina.Modulo
                             // price policy of the attendance's chassis.
                             foreach (var item in ofiServicoSolicitacoAtendimentoModel)
                             {
-                                var valor = funcoesGeraisOficinaApplicationModulo.BuscaPrecoServico(request.Empresa, request.Revenda, (int?)item.Servico, (Utils.Enums.TipoServicoOficinaEnum?)tipoServicoOficinaEnum, null, false, null, atendimentoChassiPoliticaPrecoResult.PoliticaPreco, transaction);
+                                var valor = funcoesGeraisOficinaApplicationModulo.BuscaPrecoServico(request.Empresa, request.Revenda, (int)item.Servico, (Utils.Enums.TipoServicoOficinaEnum)tipoServicoOficinaEnum, null, false, null, atendimentoChassiPoliticaPrecoResult.PoliticaPreco, transaction);
                                 ofiServicoSolicitadoModulo.AtualizarValorOfiServicoSolicitadoSemLancamento(request.Empresa, request.Revenda, request.Contato, request.NroSolicitacao, valor, transaction);
                             }
 

@@ -40,7 +40,7 @@ namespace MelveLin.Application.Oficina.Modulo
             if (string.IsNullOrEmpty(request.ConfirmaAlteracao))
             {
                 var retornoConfirmarAlteracao = ConfiguracoesComunsDeDialogo.PerguntaSimNao(
-                     retorno: "As peças foram valorizadas por uma política de preço.\nEsta valorização será zerada ao altera o Tipo de Serviço. Confirma alteração?"
+                     mensagem: "As peças foram valorizadas por uma política de preço.\nEsta valorização será zerada ao altera o Tipo de Serviço. Confirma alteração?"
                 );
                 throw new BeltaroException("Operação necessita de confirmação", "", null, StatusCodes.Status208AlreadyReported, "", retornoConfirmarAlteracao);
             }
@@ -383,7 +383,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 if (string.IsNullOrEmpty(confirmaAlteracao))
                 {
                     var retornoConfirmarAlteracao = ConfiguracoesComunsDeDialogo.PerguntaSimNao(
-                         retorno: "A solicitação selecionada é do tipo Interna ou Garantia. Confirma alteração da política de preço ?"
+                         mensagem: "A solicitação selecionada é do tipo Interna ou Garantia. Confirma alteração da política de preço ?"
                     );
                     throw new BeltaroException("Operação necessita de confirmação", "", null, StatusCodes.Status208AlreadyReported, "", retornoConfirmarAlteracao);
                 }

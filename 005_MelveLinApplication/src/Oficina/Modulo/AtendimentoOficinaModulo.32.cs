@@ -165,7 +165,7 @@ namespace MelveLin.Application.Oficina.Modulo
         public void NotaRemessaServicoTerceiro(NotaRemessaServicoTerceiroRequest request)
         {
             var ordemServicoModulo = new OfiOrdemServicoModulo();
-            var reg = ordemServicoModulo.RetornaDadosServicoOficina(request.Empresa, request.Revenda, request.NroOs, novoRegistro: false).Find(x => x.NroLancamento == request.NroLancamento);
+            var reg = ordemServicoModulo.RetornaDadosServicoOficina(request.Empresa, request.Revenda, request.NroOs, false).Find(x => x.NroLancamento == request.NroLancamento);
             if (reg == null)
             {
                 throw new MelveLin.ExceptionManager.BeltaroException("Serviço não encontrado!", null, 412, "", null);

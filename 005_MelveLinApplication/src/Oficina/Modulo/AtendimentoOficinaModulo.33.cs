@@ -75,7 +75,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // quantity, not the price in the request. For example, a unit price of 150 with a
                 // new time of 2 is checked as 300.
                 if (parametroOficina.BloqueioItens == 'S' && 
-                    !funcoesGerais.PermissaoFuncao(request.Usuario, subfuncao: 345) &&
+                    !funcoesGerais.PermissaoFuncao(request.Usuario, 345) &&
                     !new OfiOrcamentoModulo().ValServicoDentroAprov(request.Empresa, request.Revenda, servicoAlterar.Contato, servicoAlterar.NroSolicitacao, servicoAlterar.NroLancamentoSol, servicoAlterar.NroOs, servicoAlterar.ValorServico * (decimal)request.Servico.UnidadeTempo)
                 )
                 {
@@ -94,16 +94,16 @@ namespace MelveLin.Application.Oficina.Modulo
                 // requested labour text goes in the observation field, keyed by the repair order
                 // number with operation type "U".
                 string Historico = new MelveLin.Oficina.Modulo.FuncoesGeraisOficinaModulo(DbContext).SQLLogLancamento(request.Empresa, request.Revenda, request.Usuario,
-                    nomeTabela: "S",
-                    operacao: servicoAlterar.Contato.ToString(),
-                    campo: servicoAlterar.NroLancamento.ToString(),
-                    valorAntigo: servicoAlterar.MaoDeObra,
-                    justificativa: servicoAlterar.NroSolicitacao.ToString(),
-                    informacaoAdicional: "",
-                    valorNovo: servicoAlterar.MaoDeObra,
-                    observacao: request.Servico.Maodeobra,
-                    chaveTabela: request.NroOs.ToString(),
-                    tipoAlteracao: "U");
+                    "S",
+                    servicoAlterar.Contato.ToString(),
+                    servicoAlterar.NroLancamento.ToString(),
+                    servicoAlterar.MaoDeObra,
+                    servicoAlterar.NroSolicitacao.ToString(),
+                    "",
+                    servicoAlterar.MaoDeObra,
+                    request.Servico.Maodeobra,
+                    request.NroOs.ToString(),
+                    "U");
                     DbContext.Execute(Historico, new { });
             }
             #region TempoPadraoOs
@@ -233,9 +233,9 @@ namespace MelveLin.Application.Oficina.Modulo
 
             // Deleting a part also requires subfunction 439, but only while the order is editable.
             if (enabled)
-                results.ExcluirPecaEnabled = funcoesGerais.PermissaoFuncao(request.Usuario, subfuncao: 439);
+                results.ExcluirPecaEnabled = funcoesGerais.PermissaoFuncao(request.Usuario, 439);
             // Changing the mechanic depends only on subfunction 324, whatever the order state.
-            results.AlterarMecanicoEnabled = funcoesGerais.PermissaoFuncao(request.Usuario, subfuncao: 324);
+            results.AlterarMecanicoEnabled = funcoesGerais.PermissaoFuncao(request.Usuario, 324);
 
             // The claim column is shown only for warranty or review orders when an Elsapro URL is
             // set and the brand is VW of type "A" or Valvivia.

@@ -131,7 +131,7 @@ namespace MelveLin.Application.Oficina.Modulo
             // Function 97 is checked with a null transaction, so the permission lookup runs
             // outside the caller's transaction.
             if (ofiSolicitacao.NroOrcamento.HasValue &&
-                !funcoesGerais.PermissaoFuncao(peca.Usuario, 97, dbTransaction: null))
+                !funcoesGerais.PermissaoFuncao(peca.Usuario, 97, transaction: null))
                 throw new BeltaroException("Usuário não possui permissão para incluir itens em uma solicitação já orçada. Função (97).", null, (int)HttpStatusCode.PreconditionFailed);
             
            

@@ -740,7 +740,7 @@ namespace MelveLin.Application.Oficina.Modulo
             // and service type.
             codFiscalOperacao = GerRetornaCodigoFiscalDeOperacao.RetornaCFO(empresa, revenda, uf, tipoTransacao, Convert.ToInt64(cliente), nroTrib, "P", "", nroIcms, indicadorPresenca.Value);
             
-            double? ali = new FatCodfiscalOperacaoModulo().RetornaALiquotaICMS(empresa, revenda, codFiscalOperacao);
+            decimal? ali = new FatCodfiscalOperacaoModulo().RetornaALiquotaICMS(empresa, revenda, codFiscalOperacao);
             // The ICMS rate is that of the fiscal operation code chosen for this part, revenda
             // state, transaction type and client.
             return (decimal)ali;

@@ -2,13 +2,13 @@ namespace MelveLin.DTO.Models.Pecas
 {
     public class PecItensRomaneioModel
     {
-        public int Quantidade { get; set; }
-        public int ValorUnitario { get; set; }
+        public decimal Quantidade { get; set; }
+        public decimal ValorUnitario { get; set; }
         public string ItemEstoquePub { get; set; }
         public int NroSolicitacao { get; set; }
         public string DescricaoItemEstoque { get; set; }
         public string ItemEdicao { get; set; }
-        public int PesoUnitario { get; set; }
+        public decimal PesoUnitario { get; set; }
         public string Locacao { get; set; }
         public int CodigoEstoque { get; set; }
         public int Contato { get; set; }
@@ -18,7 +18,7 @@ namespace MelveLin.DTO.Models.Pecas
         public int Estante { get; set; }
         public string Prateleira { get; set; }
         public int Numero { get; set; }
-        public int ValorDesconto { get; set; }
+        public decimal ValorDesconto { get; set; }
         public List<ItemRomaneioFerramentas> ItemRomaneioFerramentas { get; set; }
         public string LocacaoAlternativa { get; set; }
         public string EstanteAlternativa { get; set; }

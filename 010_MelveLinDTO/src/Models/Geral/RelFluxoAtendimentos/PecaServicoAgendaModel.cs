@@ -3,7 +3,7 @@ namespace MelveLin.DTO.Models.Geral.RelFluxoAtendimentos
     public class PecaServicoAgendaModel
     {
         public string Tipo { get; set; }
-        public string Disponivel { get; set; }
+        public decimal? Disponivel { get; set; }
         public decimal? ValTotal { get; set; }
         public int Codigo { get; set; }
         public string Descricao { get; set; }
