@@ -16,6 +16,7 @@ using MelveLin.Application.Televendas.Modulos;
 using MelveLin.Pecas.Modulos;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Geral;
+using MelveLin.DTO.Models.Atendimentos;
 using MelveLin.CRM.Modulo;
 using MelveLin.Fabrica.RENNOTIA;
 using MelveLin.Geral;

@@ -218,7 +218,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 string msgRetorno = null;
                 // When generation fails, msgRetorno carries the reason and is returned to the
                 // caller instead of an exception.
-                var retorno = ofiOrdemServicoModulo.GeraNFEntradaVeiculo(parametros, cliente.Value, contato, out msgRetorno);
+                var retorno = ofiOrdemServicoModulo.GeraNFEntradaVeiculo(parametros, cliente.Value, contato, ref msgRetorno);
 
                 if (retorno)
                 {

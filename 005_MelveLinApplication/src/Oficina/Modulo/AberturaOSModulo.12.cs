@@ -1,5 +1,6 @@
 using MelveLin.DTO.Models.Ecommerce;
 using MelveLin.DTO.Models.Faturamento;
+using MelveLin.DTO.Models.Atendimentos;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Results.Oficina;

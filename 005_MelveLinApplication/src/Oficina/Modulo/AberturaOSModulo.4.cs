@@ -280,7 +280,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                         ObsIDA = "Cliente sem cadastro aprovado ",
                                         ObsVolta = "",
                                         DtaInclusao = funcoesGerais.DataHoraBD()
-                                    }, transaction, manterConexaoAberta: true);
+                                    }, transaction);
                                 }
                                 else
                                 {
@@ -346,7 +346,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                             ObsIDA = "Cliente sem cadastro aprovado ",
                                             ObsVolta = "",
                                             DtaInclusao = funcoesGerais.DataHoraBD()
-                                        }, transaction, manterConexaoAberta: true);
+                                        }, transaction);
                                     }
                                     else
                                     {
@@ -415,7 +415,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                         revenda = model.Revenda,
                                         contato = model.Contato,
                                         nroSolicitacao = rstsql["NRO_SOLICITACAO"]?.ToString()
-                                    }, transaction, manterConexaoAberta: true);
+                                    }, transaction);
                         }
                     }
                 }

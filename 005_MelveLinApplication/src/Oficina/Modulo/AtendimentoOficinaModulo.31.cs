@@ -47,7 +47,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
             // When the dealership uses lost-lead tracking, the excluded service is recorded first,
             // while its data still exists. DeletaServico runs last for the same reason.
-            if (gerProjetosModulo.UtilizaLeadsNok(empresa, revenda, usuario, infoRevenda.Marca, infoRevenda.TipoMarca?[0], leadMotorCompra: false))
+            if (gerProjetosModulo.UtilizaLeadsNok(empresa, revenda, usuario, infoRevenda.Marca, infoRevenda.TipoMarca?[0]))
             {
                 InsereServicoExcluido(servico, false);
             }
@@ -460,12 +460,10 @@ namespace MelveLin.Application.Oficina.Modulo
                     Quantidade = qtde
                 };
 
-                var pecVendaPdidaDAO = base.DataProviderFactory.CreateDataProvider<MelveLin.DAO.Entities.Pecas.PecVendaPerda>();
-
                 // The sequence is the table's highest NroSequencial plus 1. For example, a highest
                 // value of 41 gives 42. This read-then-insert is not reserved, and it relies on
                 // the table already holding at least one row.
-                int numSequencial = pecVendaPdidaDAO.Using(x => x.Max(p => p.NroSequencial).Value) + 1;
+                int numSequencial = DbContext.ObterScalar<int?>("SELECT MAX(NRO_SEQUENCIAL) FROM PEC_VENDA_PERDIDA", null).Value + 1;
                 vendaPerdidaAtual.NroSequencial = numSequencial;
 
                 // The Selrozo loss frequency starts at 1 and goes up by 1 on each later loss

@@ -131,3 +131,43 @@ namespace MelveLin.Application.Oficina.Modulo
         public const string IntegracaoSegnoOS = "IOS";
     }
 }
+
+namespace MelveLin.Application.Oficina.Modulo
+{
+    /// <summary>
+    /// TOY_PARAMETRO.INTEGRA_DCHECK as its char: 'S' the Selrozo D-Check integration is on.
+    /// </summary>
+    public enum IntegraDcheck
+    {
+        Sim = 'S'
+    }
+
+    /// <summary>
+    /// HYU_PARAMETRO.INTEGRA_SAP_OS as its char: 'S' the SAP integration of the orders is on.
+    /// </summary>
+    public enum IntegraSapOs
+    {
+        Sim = 'S'
+    }
+}
+
+namespace MelveLin.Application.Oficina.Modulo
+{
+    /// <summary>
+    /// The stock field MovimentaItemModulo.MovimentaItem moves from, by the member's name in
+    /// upper case ("DISPONIVEL").
+    /// </summary>
+    public enum EstoqueSaldo
+    {
+        Disponivel
+    }
+
+    /// <summary>
+    /// The reserve MovimentaItemModulo.MovimentaItem moves to, by the member's name in upper case
+    /// ("OFICINA").
+    /// </summary>
+    public enum D4SomaReserva
+    {
+        Oficina
+    }
+}

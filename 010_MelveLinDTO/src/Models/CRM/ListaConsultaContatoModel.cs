@@ -2,6 +2,6 @@ namespace MelveLin.DTO.Models.CRM
 {
     public class ListaConsultaContatoModel
     {
-        public string Contato { get; set; }
+        public long Contato { get; set; }
     }
 }

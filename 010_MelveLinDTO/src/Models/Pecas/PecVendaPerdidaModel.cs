@@ -51,5 +51,10 @@ namespace MelveLin.DTO.Models.Pecas
         /// Denominado como 'OBSERVAÇÃO'
         /// </summary>
         public string Descricao { get; set; }
+
+        /// <summary>
+        /// NRO_SEQUENCIAL: the table's running number of the row (its highest plus one on insert).
+        /// </summary>
+        public int NroSequencial { get; set; }
     }
 }
