@@ -7,7 +7,7 @@ using MelveLin.DTO.Models.SisLog;
 using MelveLin.DTO.Models.Utils;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Models.NotaFiscalConsumidor;
-using MelveLin.Faturamento.Models.SchemaNFe_v4_00.procNFe;
+using MelveLin.Faturamento.Models.Belrorix.procNFe;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Utils;
 using MelveLin.Utils.Enums;

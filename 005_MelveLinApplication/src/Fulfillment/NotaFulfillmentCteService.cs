@@ -1,7 +1,7 @@
 using MelveLin.Application.ModuleFulfillment;
 using MelveLin.DTO.Models.Fulfillment;
 using MelveLin.DTO.Models.SisLog;
-using MelveLin.Faturamento.Models.SchemaNFe_v4_00.procNFe;
+using MelveLin.Faturamento.Models.Belrorix.procNFe;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Utils;
 using MelveLin.Utils.Enums;

@@ -1,5 +1,5 @@
 using MelveLin.ExceptionManager;
-using MelveLin.Faturamento.Models.SchemaNFe_v4_00.procNFe;
+using MelveLin.Faturamento.Models.Belrorix.procNFe;
 using MelveLin.Infra.Interfaces;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Fulfillment;

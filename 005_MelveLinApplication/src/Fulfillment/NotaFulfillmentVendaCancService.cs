@@ -1,6 +1,6 @@
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Models;
-using MelveLin.Faturamento.Models.SchemaNFe_v4_00.procNFe;
+using MelveLin.Faturamento.Models.Belrorix.procNFe;
 using MelveLin.Infra.Interfaces;
 using MelveLin.DTO.Models.Fulfillment;
 using MelveLin.DTO.Models.Pecas;

@@ -2,7 +2,7 @@ using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Faturamento.Models;
-using MelveLin.Faturamento.Models.SchemaNFe_v4_00.procNFe;
+using MelveLin.Faturamento.Models.Belrorix.procNFe;
 using MelveLin.Faturamento.Modulo.NFe;
 using MelveLin.Utils.CNPComponentes;
 using System;

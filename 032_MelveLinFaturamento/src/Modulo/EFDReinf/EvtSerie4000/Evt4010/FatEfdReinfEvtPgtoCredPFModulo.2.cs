@@ -4,7 +4,6 @@ using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using MelveLin.Utils;
 using FluentValidation;
-using AppGeral = MelveLin.Infra.ConversorTemp.EFDReinfTemp;
 using MelveLin.Utils.Extensions;
 using MelveLin.DTO.Models.Faturamento.EFDReinf;
 using MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt4010;
@@ -14,6 +13,10 @@ using Dapper;
 using Newtonsoft.Json;
 using MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4010;
 using System.Data;
+using IdePgto = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.IdePgto;
+using IdeDep = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.IdeDep;
+using IdeOPSaude = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.IdeOPSaude;
+using IdeBenef = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.IdeBenef;
 
 namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
 {

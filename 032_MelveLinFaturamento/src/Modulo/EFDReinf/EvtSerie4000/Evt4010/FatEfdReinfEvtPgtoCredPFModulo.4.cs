@@ -18,6 +18,12 @@ using Microsoft.IdentityModel.Tokens;
 using System.ServiceModel.Security;
 using IdePgto = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.IdePgto;
 using InfoPgto = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.InfoPgto;
+using IdeAdv = MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4010.IdeAdv;
+using InfoProcRet = MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4010.InfoProcRet;
+using DedSusp = MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4010.DedSusp;
+using BenefPen = MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4010.BenefPen;
+using RendIsento = MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4010.RendIsento;
+using DetDed = MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4010.DetDed;
 
 namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
 {
@@ -52,7 +58,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
                 var vlrAdv = itemIdeAdv.VlrAdv.ToDecimal();
 
                 DbContext.Execute(sqlInsert,
-                    param: new
+                    parameters: new
                     {
                         id_IdeAdv = max_id_ideadv,
                         TpInscAdv = itemIdeAdv.TpInscAdv,
@@ -106,7 +112,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
                 var vlrRendSusp = itemInfoProcRet.VlrRendSusp.ToDecimal();
 
                 DbContext.Execute(INS_EFD_INFOPROCRET,
-                    param: new
+                    parameters: new
                     {
                         id_InfoProcRet = max_id_infoprocret,
                         TpProcRet = itemInfoProcRet.TpProcRet,
@@ -144,7 +150,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
                 var vlrDedSusp = itemDedSusp.VlrDedSusp.ToDecimal();
 
                 DbContext.Execute(INS_EFD_DEDSUSP,
-                    param: new
+                    parameters: new
                     {
                         id_DedSusp = max_id_dedsusp,
                         IndTpDeducao = itemDedSusp.IndTpDeducao,
@@ -179,7 +185,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
                 string id_DetDed = null;
 
                 DbContext.Execute(INS_EFD_BENEFPEN,
-                    param: new
+                    parameters: new
                     {
                         id_BenefPen = max_id_benefpen,
                         CPFDep = itemBenefPen.CPFDep,
@@ -213,7 +219,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
                 string id_DedSusp = null;
 
                 DbContext.Execute(INS_EFD_BENEFPEN,
-                    param: new
+                    parameters: new
                     {
                         id_BenefPen = max_id_benefpen,
                         CPFDep = itemBenefPen.CPFDep,
@@ -247,7 +253,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
                 var dtLaudo = Convert.ToDateTime(itemRendIsento.DtLaudo).ToString("yyyy-MM-dd");
 
                 DbContext.Execute(INS_EFD_RENDISENTO,
-                    param: new
+                    parameters: new
                     {
                         id_RendIsento = max_id_rendisento,
                         TpIsencao = itemRendIsento.TpIsencao,
@@ -278,7 +284,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
                 var vlrPatrocFUNP = itemDed.VlrPatrocFUNP.ToDecimal();
 
                 DbContext.Execute(INS_EFD_DETDED,
-                    param: new
+                    parameters: new
                     {
                         id_DetDed = max_id_detded,
                         IndTpDeducao = itemDed.IndTpDeducao,

@@ -7,6 +7,17 @@ using MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010;
 using MelveLin.Infra.Modulos;
 using System;
 using MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4010;
+using InfoPgto = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.InfoPgto;
+using InfoProcJud = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.InfoProcJud;
+using DespProcJud = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.DespProcJud;
+using IdeAdv = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.IdeAdv;
+using InfoPgtoExt = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.InfoPgtoExt;
+using EndExt = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.EndExt;
+using InfoRRA = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.InfoRRA;
+using InfoProcRet = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.InfoProcRet;
+using DedSusp = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.DedSusp;
+using DetDed = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.DetDed;
+using RendIsento = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.RendIsento;
 
 namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
 {

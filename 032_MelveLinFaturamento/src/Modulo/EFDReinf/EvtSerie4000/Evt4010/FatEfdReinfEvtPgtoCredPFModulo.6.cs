@@ -2,7 +2,6 @@ using MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010;
 using MelveLin.Utils.CNPComponentes;
 using Microsoft.IdentityModel.Tokens;
 using System.Collections.Generic;
-using static MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt4010.CombosEvt4010;
 
 namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
 {

@@ -9,6 +9,13 @@ using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;
+using DetDed = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.DetDed;
+using InfoPgto = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.InfoPgto;
+using InfoPgtoExt = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.InfoPgtoExt;
+using InfoProcJud = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.InfoProcJud;
+using InfoProcRet = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.InfoProcRet;
+using InfoRRA = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.InfoRRA;
+using RendIsento = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4010.RendIsento;
 
 namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
 {

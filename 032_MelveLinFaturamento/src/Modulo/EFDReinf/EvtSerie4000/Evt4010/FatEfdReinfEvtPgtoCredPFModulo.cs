@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Xml.Serialization;
+using InfoPgto = MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4010.InfoPgto;
 
 namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
 {

@@ -8,8 +8,6 @@ using MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010;
 using MelveLin.Geral.Modulo;
 using MelveLin.Infra.Modulos;
 using Newtonsoft.Json;
-using static MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.EvtInfoContribuinteModulo;
-using static MelveLin.Faturamento.Modulo.EFDReinfConsts;
 
 namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
 {

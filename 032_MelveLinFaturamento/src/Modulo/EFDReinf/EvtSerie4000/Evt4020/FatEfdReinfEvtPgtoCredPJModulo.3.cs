@@ -10,6 +10,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using static MelveLin.DTO.Models.Faturamento.EFDReinf.EFDReinf;
+using IdePgto = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4020.IdePgto;
+using IdeBenef = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4020.IdeBenef;
+using InfoPgto = MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4020.InfoPgto;
+using InfoPgtoExt = MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4020.InfoPgtoExt;
+using InfoProcRet = MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4020.InfoProcRet;
+using InfoProcJud = MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4020.InfoProcJud;
+using IdeAdv = MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt4020.IdeAdv;
 namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
 {
     /// <summary>

@@ -7,6 +7,14 @@ using System.Data;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt4040;
 using MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4040;
+using InfoPgto = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4020.InfoPgto;
+using InfoPgtoExt = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4020.InfoPgtoExt;
+using EndExt = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4020.EndExt;
+using InfoProcJud = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4020.InfoProcJud;
+using DespProcJud = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4020.DespProcJud;
+using IdeAdv = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4020.IdeAdv;
+using InfoProcRet = MelveLin.DTO.Responses.EFDReinf.EvtSerie4000.Evt4020.InfoProcRet;
+using SelectInfoPgto = MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt4020.SelectInfoPgto;
 
 namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
 {
