@@ -1,7 +1,7 @@
 namespace MelveLin.ExceptionManager
 {
     /// <summary>
-    /// The identificador: form of the Yes/No dialog the callers write.
+    /// The identificacaoParametroComunicacao: form of the Yes/No dialog the callers write.
     /// </summary>
     public partial class ConfiguracoesComunsDeDialogo
     {
@@ -9,9 +9,9 @@ namespace MelveLin.ExceptionManager
         /// Yes/No dialog that carries the identifier the answer refers back to (e.g. the slip
         /// number), kept as the dialog's complementary information.
         /// </summary>
-        public static BeltaroDialogConfirmationModel PerguntaSimNao(string mensagem, object identificador)
+        public static BeltaroDialogConfirmationModel PerguntaSimNao(string mensagem, object identificacaoParametroComunicacao)
         {
-            return PerguntaSimNao(mensagem, informacoesComplementares: identificador);
+            return PerguntaSimNao(mensagem, informacoesComplementares: identificacaoParametroComunicacao);
         }
     }
 }

@@ -40,15 +40,6 @@ namespace MelveLin.ExceptionManager
         }
 
         /// <summary>
-        /// Yes/No dialog that carries back the item it asks about (itemFiltro, e.g. the packing list number) in
-        /// InformacoesComplementares.
-        /// </summary>
-        public static BeltaroDialogConfirmationModel PerguntaSimNao(string mensagem, object itemFiltro)
-        {
-            return PerguntaSimNao(mensagem, informacoesComplementares: itemFiltro);
-        }
-
-        /// <summary>
         /// Three-button dialog: select (V), add (+) and delete (X). These buttons carry no Valor,
         /// and Funcao and approver stay null.
         /// </summary>

@@ -1233,7 +1233,7 @@ namespace MelveLin.Pecas.Modulos
                     "Ocorreu um problema na Impressão do romaneio pela a impressora, deseja obter o PDF? "
                };
 
-                throw new BeltaroException("Operação necessita de confirmação", httpStatusCode: HttpStatusCode.AlreadyReported, informacoesAdicionais: ConfiguracoesComunsDeDialogo.PerguntaSimNao(string.Join("\r\n", mensagem), itemFiltro: (object)identificacaoAtendimento.Romaneio));
+                throw new BeltaroException("Operação necessita de confirmação", httpStatusCode: HttpStatusCode.AlreadyReported, informacoesAdicionais: ConfiguracoesComunsDeDialogo.PerguntaSimNao(string.Join("\r\n", mensagem), identificacaoParametroComunicacao: (object)identificacaoAtendimento.Romaneio));
             }
 
             return $"Reimpressão do romaneio {identificacaoAtendimento.Romaneio} enviada para o gerenciador de impressão e impressora {retornoQuery.Impressora}.\r\n";

@@ -749,7 +749,7 @@ namespace MelveLin.Application.VEP.Modulo.Expedicao
                 BeltaroDialogConfirmationModel BeltaroDialogConfirmationModelQst =
                     ConfiguracoesComunsDeDialogo.PerguntaSimNao(
                         "Ocorreu um problema na Impressão do romaneio pela a impressora, deseja obter o PDF? ",
-                        identificador: request.Romaneio
+                        identificacaoParametroComunicacao: request.Romaneio
                     );
                 throw new BeltaroException(
                     "Operação necessita de confirmação",
