@@ -29,6 +29,10 @@ namespace MelveLin.ExceptionManager
         /// Title/value lines shown above the question, in list order.
         /// </summary>
         public List<BeltaroDialogConfirmationPerguntaModel>? Pergunta { get; set; }
+        /// <summary>
+        /// The identifier the client sends back with its answer (e.g. the romaneio to fetch as PDF).
+        /// </summary>
+        public object? IdentificacaoParametroComunicacao { get; set; }
 
         public BeltaroDialogConfirmationModel() { }
 

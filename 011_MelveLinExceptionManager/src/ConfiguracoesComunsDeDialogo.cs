@@ -40,6 +40,16 @@ namespace MelveLin.ExceptionManager
         }
 
         /// <summary>
+        /// Yes/No dialog that carries the identifier the client sends back with its answer.
+        /// </summary>
+        public static BeltaroDialogConfirmationModel PerguntaSimNao(string mensagem, object? identificacaoParametroComunicacao)
+        {
+            var dialogo = PerguntaSimNao(mensagem);
+            dialogo.IdentificacaoParametroComunicacao = identificacaoParametroComunicacao;
+            return dialogo;
+        }
+
+        /// <summary>
         /// Three-button dialog: select (V), add (+) and delete (X). These buttons carry no Valor,
         /// and Funcao and approver stay null.
         /// </summary>

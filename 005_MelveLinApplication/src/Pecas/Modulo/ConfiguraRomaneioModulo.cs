@@ -15,6 +15,7 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;
+using IntegracaoWMSModel = MelveLin.DTO.Models.Pecas.IntegracaoWMSModel;
 using MelveLin.DTO.Models.VeiculoCompartilhado;
 using MelveLin.DTO.Requests.VEP;
 using MelveLin.ExceptionManager;
