@@ -249,11 +249,11 @@ namespace MelveLin.Application.Pecas.Modulo
                 // Verifica se o CFOP pode ser encontrado e gerado
                 //*******************************************************************//
                 string uf = null;
-                // RetornaCFO returns -1 when no mapping exists. The uf argument is passed by ref
+                // RetornaCFO returns -1 when no mapping exists. The uf argument is passed out
                 // and is filled so it can be shown in the error message.
                 CodFiscalOperacao = GerRetornaCodigoFiscalDeOperacao.RetornaCFO(
                     item.Empresa, item.Revenda, GerRetornaCodigoFiscalDeOperacao.AchaUFCliente(item.Cliente), item.TipoTransacao, item.Cliente,
-                    dadosPecaEstoque.CodigoTributacaoS, "P", "", dadosPecaEstoque.PosicaoFiscal, ref uf, codIndPresenca, null, null);
+                    dadosPecaEstoque.CodigoTributacaoS, "P", "", dadosPecaEstoque.PosicaoFiscal, out uf, codIndPresenca, null, null);
                 bool nenhumCFOPEncontrado = false;
                 if (CodFiscalOperacao == -1)
                 {
@@ -750,7 +750,7 @@ namespace MelveLin.Application.Pecas.Modulo
                 // discount and a reason was chosen.
                 if (valorIcmsComoDesconto > 0 && dadosAdicionais.MotivoDesoneracao != MotivoDesoneracaoEnum.Indefinido)
                 {
-                    string cst = new AtendimentoBalcaoModulo().BuscaCSTReferenciaCruzada(item.Empresa, item.Revenda, item.Contato);
+                    List<int> cst = new AtendimentoBalcaoModulo().BuscaCSTReferenciaCruzada(item.Empresa, item.Revenda, item.Contato);
                     FuncoesGerais.VerificaMotivoDesoneracaoPorCST(cst, dadosAdicionais.MotivoDesoneracao);
                 }
             }
