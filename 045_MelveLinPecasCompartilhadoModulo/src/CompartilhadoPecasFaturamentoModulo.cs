@@ -46,6 +46,56 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
             this.beltaroPromoMotorAlteraOpcaoModulo = beltaroPromoMotorAlteraOpcaoModulo;
         }
 
+        /// <summary>
+        /// Cria os registros do PecAdjudicacaoImpostos e confere se tem divergencias de adjudicacao:
+        /// each item of the return gets a row with the entry note it goes back against, the ICMS
+        /// withheld on it and the transactions of the two adjudication notes; an item with no entry
+        /// note or no ICMS withheld is a divergence and is named in the message returned.
+        /// </summary>
+        public string CriaAdjudicacaoImpostos(CriaAdjudicacaoImpostosRequest request)
+        {
+            var parametros = new
+            {
+                request.Empresa,
+                request.Revenda,
+                request.Contato,
+                request.Cliente,
+                request.Usuario,
+                request.TipoTransacaoNota1,
+                request.TipoTransacaoNota2,
+                // A processing date the caller leaves out is today's.
+                DataProcessamento = request.DataProcessamento ?? DateTime.Now.Date
+            };
+
+            DbContext.Execute(@"INSERT INTO PEC_ADJUDICACAO_IMPOSTOS
+                                    (EMPRESA, REVENDA, CONTATO, CLIENTE, ITEM_ESTOQUE, ORDEM, QUANTIDADE, VALOR_ICMS_RETIDO, VAL_FCP_ST,
+                                     EMPRESA_NOTA_FISCAL_E, REVENDA_NOTA_FISCAL_E, NUMERO_NOTA_FISCAL_E, SERIE_NOTA_FISCAL_E, TIPO_TRANSACAO_E,
+                                     CONTADOR_E, ORDEM_ITEM_NF_E, TIPO_TRANSACAO_NOTA1, TIPO_TRANSACAO_NOTA2, DTA_PROCESSAMENTO, USUARIO)
+                                SELECT PPB.EMPRESA, PPB.REVENDA, PPB.ATENDE_BALCAO, :Cliente, PPB.ITEM_ESTOQUE, PPB.ORDEM, PPB.QUANTIDADE,
+                                       PPB.VALOR_ICMS_RETIDO, PPB.VAL_FCP_ST, PPB.EMPRESA_NOTA_FISCAL_E, PPB.REVENDA_NOTA_FISCAL_E,
+                                       PPB.NUMERO_NOTA_FISCAL_E, PPB.SERIE_NOTA_FISCAL_E, PPB.TIPO_TRANSACAO_E, PPB.CONTADOR_E, PPB.ORDEM_ITEM_NF_E,
+                                       :TipoTransacaoNota1, :TipoTransacaoNota2, :DataProcessamento, :Usuario
+                                  FROM PEC_PECA_BALCAO PPB
+                                 WHERE PPB.EMPRESA = :Empresa
+                                   AND PPB.REVENDA = :Revenda
+                                   AND PPB.ATENDE_BALCAO = :Contato", parametros);
+
+            var itensDivergentes = DbContext.ObterLista<string>(@"SELECT PIE.ITEM_ESTOQUE_PUB
+                                  FROM PEC_PECA_BALCAO PPB
+                                 INNER JOIN PEC_ITEM_ESTOQUE PIE ON (PIE.EMPRESA = PPB.EMPRESA AND PIE.ITEM_ESTOQUE = PPB.ITEM_ESTOQUE)
+                                 WHERE PPB.EMPRESA = :Empresa
+                                   AND PPB.REVENDA = :Revenda
+                                   AND PPB.ATENDE_BALCAO = :Contato
+                                   AND (PPB.NUMERO_NOTA_FISCAL_E IS NULL OR COALESCE(PPB.VALOR_ICMS_RETIDO, 0) = 0)", parametros);
+
+            if (itensDivergentes != null && itensDivergentes.Count > 0)
+            {
+                return $"\r\nDivergência na adjudicação de impostos: itens sem nota de entrada ou sem ICMS retido [{string.Join(", ", itensDivergentes)}].";
+            }
+
+            return "\r\nAdjudicação de impostos registrada.";
+        }
+
         public static List<LegendaConsultaItensModel> LegendaConsultaItens(int empresa, int revenda)
         {
             List<LegendaConsultaItensModel> listaCoresGrade = new List<LegendaConsultaItensModel>();

@@ -4,7 +4,6 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Veiculos;
 using MelveLin.DTO.Requests.Pecas;
-using MelveLin.DTO.Responses.Veiculos;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
