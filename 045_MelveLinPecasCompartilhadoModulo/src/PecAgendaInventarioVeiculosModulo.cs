@@ -7,6 +7,7 @@ using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.Utils.FENLEMEXComponentes;
 
 
 

@@ -1,12 +1,10 @@
 using MelveLin.Application.BeltaroPromo.Motor;
 using MelveLin.Application.Oficina.Modulo;
 using MelveLin.Application.Televendas.Modulos;
-using MelveLin.DTO.Models.Freelas.Pecas;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Pecas.Compartilhado;
-using MelveLin.DTO.Models.Pecas.Request;
 using MelveLin.DTO.Models.Pecas.TransfSimplificada;
 using MelveLin.DTO.Models.Televendas;
 using MelveLin.Geral.Modulos;
@@ -16,6 +14,7 @@ using MelveLin.Pecas.Modulos;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using OfiFormaPagamentoModel = MelveLin.DTO.Models.Pecas.Compartilhado.OfiFormaPagamentoModel;
 
 namespace MelveLin.Application.Pecas.TransfSimplificada
 {
@@ -46,7 +45,7 @@ namespace MelveLin.Application.Pecas.TransfSimplificada
 
             // A dealership with no registered customer yields 0, and the contact and payment are
             // then opened with customer 0.
-            int cliente = new GerRevendaModulo().ClienteRevenda(request.Empresa, request.RevendaPedido).GetValueOrDefault();
+            int cliente = (int)new GerRevendaModulo().ClienteRevenda(request.Empresa, request.RevendaPedido).GetValueOrDefault();
 
             // The steps below depend on this order: the transaction type is changed on the open
             // contact before items go into the cart, and payment terms are registered last, over
