@@ -1,6 +1,7 @@
 using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
 using MelveLin.DTO.Models.Faturamento;
+using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
@@ -11,6 +12,8 @@ using MelveLin.Infra;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.Geral;
+using MelveLin.Veiculo.Modulo;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -230,6 +233,166 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             retorno.DataCertificado = DateTime.Now;
 
             return retorno;
+        }
+
+        /// <summary>
+        /// Generates the remittance invoice ("DL" series) of the defective parts sent back to the maker, in one
+        /// transaction: a new contact and attendance for the remittance, the operations, the invoice header, one
+        /// free-description item per part (and its IPI line), the totals, payment and cashier entry; the parts
+        /// are then marked as sent with the invoice contact. It returns the number of the invoice contact.
+        /// </summary>
+        public string GeraNotaFiscalRemessaPecaDefeituosa(GeraNotaFiscalRemessaPecaDefeituosaModel model, IOfiParametroModulo iOfiParametroModulo, IOfiAtendimentoModulo iOfiAtendimentoModulo, IOfiFormaPagamentoModulo iOfiFormaPagamentoModulo)
+        {
+            if (model.InfoPecas?.PecasDefeituosas == null || !model.InfoPecas.PecasDefeituosas.Any())
+            {
+                throw new BeltaroException("Não existe SGs disponíveis para realizar a Remessa de peças.", null, 412);
+            }
+
+            IDbTransaction transaction = DbContext.BeginTrasaction();
+
+            try
+            {
+                var funcoesGerais = new FuncoesGerais(DbContext);
+                var ofiParametro = iOfiParametroModulo.ObterRegistroOfiParametro(new OfiParametroBaseModel { Empresa = model.Empresa, Revenda = model.Revenda }, transaction);
+
+                // The remittance goes out under the workshop's warranty-sending transaction type.
+                var infoFiscal = new InformacoesFiscaisModel
+                {
+                    TipoTransacao = ofiParametro.TipoTransacaoEnvGar,
+                    FatOperacao = funcoesGerais.BuscaProximoNumeroTran(model.Empresa, model.Revenda, "FAT_OPERACAO", "OPERACAO", 1, "", 0, transaction),
+                    CondicaoPagamento = model.CondicaoPagamento
+                };
+                long operacao = funcoesGerais.BuscaProximoNumeroTran(model.Empresa, model.Revenda, "GER_OPERACAO", "OPERACAO", 1, "", 0, transaction);
+
+                // The new contact number doubles as the invoice number of the "DL" series with Contador 0.
+                long contato = new FuncoesGeraisVeiculoModulo(DbContext).NovoContatoTran(model.Empresa, model.Revenda, "F", "REMESSA DE PEÇAS DEFEITUOSAS", "P", "O",
+                    model.DepartamentoSelecionado, ofiParametro.TipoContato, ofiParametro.SubTipoContato, model.Usuario, model.Usuario, model.Cliente,
+                    ofiParametro.FormaContato, ofiParametro.OrigemTrafego, conexao: transaction);
+
+                iOfiAtendimentoModulo.InserirOfiAtendimento(new OfiAtendimento
+                {
+                    Empresa = model.Empresa,
+                    Revenda = model.Revenda,
+                    Contato = contato,
+                    Origem = 'O',
+                    Situacao = 9,
+                    Usuario = model.Usuario,
+                    BrirazoSolicitacao = 1,
+                    ClienteEmissaoNf = model.Cliente,
+                    ClienteFaturamento = model.Cliente,
+                    DtaAgendamento = DateTime.Now
+                }, transaction);
+
+                new GerOperacaoModulo(DbContext).CriaRegistroGerOperacao(new GerOperacaoModel
+                {
+                    Empresa = model.Empresa,
+                    Revenda = model.Revenda,
+                    Operacao = operacao,
+                    DtaOperacao = DateTime.Now,
+                    DesOperacao = "REMESSA PECAS DEFEITUOSAS",
+                    Usuario = model.Usuario
+                }, transaction);
+
+                new FatOperacaoModulo(DbContext).CriaRegistroFatOperacao(new FatOperacaoModel
+                {
+                    Empresa = model.Empresa,
+                    Revenda = model.Revenda,
+                    Operacao = infoFiscal.FatOperacao,
+                    DtaOperacao = DateTime.Now
+                }, transaction);
+
+                // The additional data typed in the modal sit under the parts' contact; they are copied to the
+                // invoice contact and bring freight, insurance and charges into the invoice.
+                decimal? valFrete = 0;
+                decimal? valSeguro = 0;
+                decimal? valEncargos = 0;
+                if (model.AbriuModalInfoAdicional)
+                {
+                    RealizaOperacoesFatDadoAdicionalConsultaPecasRennotia(model, model.InfoPecas.PecasDefeituosas[0].Contato, contato, ref valFrete, ref valSeguro, ref valEncargos, transaction);
+                }
+
+                new FatMovimentoCapaModulo(DbContext).CriaRegistroFatMovimentoCapa(new FatMovimentoCapaDadosModel
+                {
+                    Empresa = model.Empresa,
+                    Revenda = model.Revenda,
+                    TipoTransacao = infoFiscal.TipoTransacao,
+                    NumeroNotaFiscal = contato,
+                    SerieNotaFiscal = "DL",
+                    Contador = 0,
+                    DtaEntradaSaida = DateTime.Now,
+                    DtaDocumento = DateTime.Now,
+                    Modalidade = 'L',
+                    Status = 'A',
+                    ViaTransporte = 1,
+                    Fatoperacao = infoFiscal.FatOperacao,
+                    Cliente = model.Cliente,
+                    Departamento = model.DepartamentoSelecionado,
+                    Operacao = operacao,
+                    Usuario = model.Usuario,
+                    Contato = contato,
+                    ValFrete = valFrete,
+                    ValSeguro = valSeguro,
+                    ValEncargosFinanceiros = valEncargos,
+                    Cancelar = 'C',
+                    IntegracaoLivroFiscal = 'S',
+                    IntegraSpedPisCofins = 'S'
+                }, transaction);
+
+                var uf = new GerRevendaModulo(DbContext).ObterUF(model.Empresa, model.Revenda, transaction);
+                decimal? totalMercadoria = 0;
+                decimal? vlrTotal = valFrete.GetValueOrDefault() + valSeguro.GetValueOrDefault() + valEncargos.GetValueOrDefault();
+                int ordem = 1;
+
+                foreach (var item in model.InfoPecas.PecasDefeituosas)
+                {
+                    string codBenefFiscal = "";
+                    infoFiscal.CodTributacao = funcoesGerais.RetornaCodTributacao(model.Empresa, model.Revenda, infoFiscal.TipoTransacao, item.CodigoTributacao.GetValueOrDefault(), ref codBenefFiscal, model.Cliente, default, 0, transaction);
+                    infoFiscal.CodOperacaoFiscal = GerRetornaCodigoFiscalDeOperacao.RetornaCFO(model.Empresa, model.Revenda, uf, infoFiscal.TipoTransacao, model.Cliente, infoFiscal.CodTributacao, "P", "", item.PosicaoFiscal);
+                    if (infoFiscal.CodOperacaoFiscal <= 0)
+                    {
+                        throw new BeltaroException($"CFO não cadastrado para o item [{item.ItemEstoquePub}].", null, 412);
+                    }
+
+                    RealizaOperacoesFatMovDescLivreConsultaPecasRennotia(model, item, contato, infoFiscal, ref ordem, transaction);
+                    ordem++;
+
+                    totalMercadoria += (decimal)(item.Quantidade * item.PrcUnitario);
+                    vlrTotal += (decimal)(item.Quantidade * item.PrcUnitario) + (decimal)item.ValIpi.GetValueOrDefault();
+
+                    // codes made out: no file shows them; set to the database's values (SITUACAO_ENVIO '2' = sent)
+                    DbContext.Execute(@"UPDATE OFI_PECA_DEFEITUOSA
+                                           SET SITUACAO_ENVIO = :SituacaoEnvio,
+                                               CONTATO_NOTA_REM = :ContatoNotaRem,
+                                               DTA_CERTIFICADO_GAR = :DtaCertificadoGar
+                                         WHERE EMPRESA = :Empresa
+                                           AND REVENDA = :Revenda
+                                           AND CONTATO = :Contato
+                                           AND NRO_SG = :NroSg
+                                           AND ITEM_ESTOQUE = :ItemEstoque",
+                        new
+                        {
+                            SituacaoEnvio = '2',
+                            ContatoNotaRem = contato,
+                            DtaCertificadoGar = model.DataCertificado,
+                            Empresa = model.Empresa,
+                            Revenda = model.Revenda,
+                            item.Contato,
+                            item.NroSg,
+                            item.ItemEstoque
+                        }, transaction);
+                }
+
+                AtualizaTabelasParaRemessaPecasRennotia(iOfiFormaPagamentoModulo, model, infoFiscal, contato, vlrTotal, totalMercadoria, transaction);
+
+                DbContext.CommitTransaction(transaction);
+
+                return contato.ToString();
+            }
+            catch
+            {
+                DbContext.RollbackTransaction(transaction);
+                throw;
+            }
         }
 
         public static bool ExistePecaDefeituosa(List<RetornaPecasDefeituosasSGModel> InfoPecas)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using MelveLin.DTO.Models.Fabrica.Hyundai;
 using MelveLin.DTO.Models.Fabrica.Zalvirio;
 using MelveLin.Infra.Modulos;
 

@@ -1,3 +1,4 @@
+using MelveLin.DTO.Interfaces.Fabrica.Hyundai;
 using MelveLin.Infra.Modulos;
 
 namespace MelveLin.Fabrica.Zalvirio.Modulo

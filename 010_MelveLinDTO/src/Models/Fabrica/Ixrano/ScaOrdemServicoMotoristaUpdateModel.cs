@@ -10,7 +10,7 @@ namespace MelveLin.DTO.Models.Fabrica.Ixrano
     {
         public int OriginalEmpresa { get; set; }
         public int OriginalRevenda { get; set; }
-        public int OriginalContato { get; set; }
+        public long OriginalContato { get; set; }
 
         public ScaOrdemServicoMotoristaUpdateModel(ScaOrdemServicoMotoristaModel registroBase, ScaOrdemServicoMotoristaBaseModel registroOriginal)
         {

@@ -4,6 +4,6 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
     {
         public int Empresa { get; set; }
         public int Revenda { get; set; }
-        public int Contato { get; set; }
+        public long Contato { get; set; }
     }
 }

@@ -5,9 +5,6 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
         public int? Motorista { get; set; }
         public char MotoristaAusente { get; set; }
         public int? MotivoAusencia { get; set; }
-        public string Contato { get; set; }
-        public int Empresa { get; set; }
         public int NroOs { get; set; }
-        public int Revenda { get; set; }
     }
 }

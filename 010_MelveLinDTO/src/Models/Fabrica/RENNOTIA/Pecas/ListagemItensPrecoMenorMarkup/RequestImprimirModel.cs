@@ -4,9 +4,9 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA.Pecas.ListagemItensPrecoMenorMark
     {
         public int Empresa { get; set; }
         public int Revenda { get; set; }
-        public string Categorias { get; set; }
-        public string Markup { get; set; }
-        public string OpcaoPrecoBase { get; set; }
-        public string OpcaoEstoque { get; set; }
+        public int[] Categorias { get; set; }
+        public double Markup { get; set; }
+        public int OpcaoPrecoBase { get; set; }
+        public int OpcaoEstoque { get; set; }
     }
 }

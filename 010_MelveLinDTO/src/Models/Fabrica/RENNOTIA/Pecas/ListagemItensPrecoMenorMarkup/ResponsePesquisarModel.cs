@@ -8,14 +8,14 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA.Pecas.ListagemItensPrecoMenorMark
         public string DesItemEstoque { get; set; }
         public string Categoria { get; set; }
         public string DivcodRennotia { get; set; }
-        public DateTime DtaUltimaCompra { get; set; }
-        public DateTime DtaUltimaVenda { get; set; }
-        public decimal CustoMedio { get; set; }
-        public decimal CustoContabil { get; set; }
-        public decimal PrecoReposicao { get; set; }
-        public decimal PrecoPublicoAtual { get; set; }
-        public decimal SaldoEstoque { get; set; }
-        public DateTime DtaProcessamento { get; set; }
+        public DateTime? DtaUltimaCompra { get; set; }
+        public DateTime? DtaUltimaVenda { get; set; }
+        public decimal? CustoMedio { get; set; }
+        public decimal? CustoContabil { get; set; }
+        public decimal? PrecoReposicao { get; set; }
+        public double? PrecoPublicoAtual { get; set; }
+        public double? SaldoEstoque { get; set; }
+        public DateTime? DtaProcessamento { get; set; }
         public string NomeUsuario { get; set; }
         public double? AliquotaIcms { get; set; }
         public double? PrecoMarkup { get; set; }

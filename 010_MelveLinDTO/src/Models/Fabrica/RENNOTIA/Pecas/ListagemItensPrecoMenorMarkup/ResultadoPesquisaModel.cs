@@ -2,20 +2,20 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA.Pecas.ListagemItensPrecoMenorMark
 {
     public class ResultadoPesquisaModel
     {
-        public DateTime DtaUltimaVenda { get; set; }
-        public int CustoMedio { get; set; }
-        public int CustoContabil { get; set; }
-        public int PrecoReposicao { get; set; }
-        public double PrecoPublicoAtual { get; set; }
-        public decimal QtdContabil { get; set; }
+        public DateTime? DtaUltimaVenda { get; set; }
+        public decimal? CustoMedio { get; set; }
+        public decimal? CustoContabil { get; set; }
+        public decimal? PrecoReposicao { get; set; }
+        public double? PrecoPublicoAtual { get; set; }
+        public double? QtdContabil { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
         public string ItemEstoquePub { get; set; }
         public string DesItemEstoque { get; set; }
         public string Categoria { get; set; }
         public string DivcodRennotia { get; set; }
-        public DateTime DtaUltimaCompra { get; set; }
-        public DateTime DtaProcessamento { get; set; }
+        public DateTime? DtaUltimaCompra { get; set; }
+        public DateTime? DtaProcessamento { get; set; }
         public string NomeUsuario { get; set; }
         public int ItemEstoque { get; set; }
     }
