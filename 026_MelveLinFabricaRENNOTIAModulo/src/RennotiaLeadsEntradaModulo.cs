@@ -9,6 +9,7 @@ using MelveLin.ExceptionManager;
 using MelveLin.Infra.Enum;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
+using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Geral;
 using MelveLin.Utils.Model;
@@ -227,10 +228,10 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 			if (filtroPesquisa.EmpresaRevenda != null)
 			{
 				SqlEmpresaRevendaResult sqlEmpRev = CNPUtils.GetSqlInClauseEmpresaRevenda(
-					eparEmpresaRevendaSelRegistro: filtroPesquisa.EmpresaRevenda,
-					empresaParameterName: "L.EMPRESA",
-					revendaParameterName: "L.REVENDA",
-					lParameters: lParameter
+					lista: filtroPesquisa.EmpresaRevenda,
+					campoEmpresa: "L.EMPRESA",
+					campoRevenda: "L.REVENDA",
+					parametros: lParameter
 				);
 				// The helper returns the parameter object with its own IN-clause parameters added.
 				// Keeping the old object would leave those names unbound.
@@ -241,7 +242,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 			if (filtroPesquisa.Vendedor != null)
 			{
 				// The limit stays under Oracle's 1000-item cap on an IN list.
-				var vendedores = CNPUtils.AjustaInSelect(ePropriedade: "L.VENDEDOR", eValorPropriedade: filtroPesquisa.Vendedor, eInOutNotIn: "IN", iLimite: 995, ComTermo: true);
+				var vendedores = CNPUtils.AjustaInSelect(campo: "L.VENDEDOR", valores: filtroPesquisa.Vendedor, strCondic: "IN", limiteIn: 995);
 				vendedor = $" AND {vendedores}";
 			}
 

@@ -19,7 +19,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
         /// Obtém a lista de propostas a serem enviadas
         /// </summary>
         /// <returns></returns>
-        public List<QuoteDto> ObterQuote(int empresa, int revenda, long? proposta, DateTime? dataInicial, DateTime? dataFinal, IDbTransaction transaction = null)
+        public List<QuoteDto> ObterQuote(int empresa, int revenda, long? proposta, DateTime? dataInicial = null, DateTime? dataFinal = null, IDbTransaction transaction = null)
         {
             // The dialect name is derived from the live connection here, while the detail queries
             // below take it from ConexaoDat.BancoDados; both must name the same database for the
@@ -83,7 +83,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
         /// Obtém os veículos das propostas a serem enviadas
         /// </summary>
         /// <returns></returns>
-        public List<QuoteDetailDto> ObterDetailQuote(int empresa, int revenda, long? proposta, DateTime? dataInicial, DateTime? dataFinal, IDbTransaction transaction = null)
+        public List<QuoteDetailDto> ObterDetailQuote(int empresa, int revenda, long? proposta, DateTime? dataInicial = null, DateTime? dataFinal = null, IDbTransaction transaction = null)
         {
             // Only vehicles whose category has ESPECIFICACAO 1 are listed. Each row has a Quantity
             // of 1, and the chassis fills both the sequential code and the description.
@@ -128,7 +128,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
         /// vehicle. It returns only order number, price and quantity, and applies no unsent-only
         /// rule, so a call with no filters lists every proposal of the branch.
         /// </summary>
-        public List<QuoteDetailDto> ObterDetailQuoteVendaDireta(int empresa, int revenda, long? proposta, DateTime? dataInicial, DateTime? dataFinal, IDbTransaction transaction = null)
+        public List<QuoteDetailDto> ObterDetailQuoteVendaDireta(int empresa, int revenda, long? proposta, DateTime? dataInicial = null, DateTime? dataFinal = null, IDbTransaction transaction = null)
         {
             var sql = @"SELECT VP.PROPOSTA SmOrderNumber
 	                            , VN.VAL_VEICULO PricePerUnitDouble

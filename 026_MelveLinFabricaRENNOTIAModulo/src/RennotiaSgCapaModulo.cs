@@ -439,7 +439,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                         ConfiguracoesComunsDeDialogo.PerguntaSimNao(
                             $"Registro já transmitido em [{dtaTranmissao}].\r\nDesmarcar para retransmitir ?");
                     throw new BeltaroException($"Operação necessita de confirmação",
-                        messageCode: CodigosDeMensagemDeErro.Dialogo, onExtraData: msgConfirmationDialog);
+                        statusCode: (int)ErroEnum.DialogoDeConfirmacao, dadosDialogConfirmation: msgConfirmationDialog);
                 }
                 else if (request.PerguntaSgJaTransmitida == "S")
                 {

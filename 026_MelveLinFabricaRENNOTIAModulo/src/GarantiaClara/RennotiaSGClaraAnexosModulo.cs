@@ -326,6 +326,19 @@ public class RennotiaSGClaraAnexosModulo : RennotiaSGClaraBaseModulo
 
     }
 
+    /// <summary>
+    /// Deletes the file from the maker's Clara file store (the same call DeletarArquivo makes) and returns the answer.
+    /// </summary>
+    private IRestResponse ExcluirArquivo(string nomeArquivo)
+    {
+        return ConsumirApiClaraRennotia(
+               string.Empty,
+               $"afs_oa2/v1.0/files?filename={nomeArquivo}",
+               metodoHttp: Method.DELETE,
+               origemRequisicao: 5
+           );
+    }
+
     public string ExcluirArquivo(int nroOs, int nroSg, string nomeArquivo)
     {
         // The database row is removed only after the warranty service confirms the remote

@@ -73,8 +73,9 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
         /// <summary>
         /// This reads the stored weekly row for one item, family and week and derives the
         /// installation rate, revised rate, forecast and MIP from it. It writes nothing back.
+        /// Without a family (-1) the row is looked up by item and week only.
         /// </summary>
-        public GestaoAcessoriosMipResult CalculaMipAcessorios(int empresa, int revenda, int itemEstoque, int anoSemana, decimal percDesafio, decimal indice, int familia)
+        public GestaoAcessoriosMipResult CalculaMipAcessorios(int empresa, int revenda, int itemEstoque, int anoSemana, decimal percDesafio, decimal indice, int familia = -1)
         {
             GestaoAcessoriosMipResult retorno = new GestaoAcessoriosMipResult();
             ToyDemandaAcessoriosModel registro = ObterRegistroToyDemandaAcessorios(new ToyDemandaAcessoriosBaseModel() { Empresa = empresa, Revenda = revenda, ItemEstoque = itemEstoque, Familia = familia, AnoSemana = anoSemana });

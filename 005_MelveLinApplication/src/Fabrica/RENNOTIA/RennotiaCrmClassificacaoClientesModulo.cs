@@ -291,7 +291,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
 			var contactDto = fatCliModulo.ObterContact(cliente);
 			var businessGroupDto = fatCliModulo.ObterBusinessGroup(cliente);
 
-			if (accountDto.SmtOpTipo == SmtOpTipo.PessoaJuridica)
+			if (accountDto.SmtOpTipo == SmtOpTipo.Jurdica)
 			{
 				var receitaWsResponse = this.ObterReceitaWs(accountDto);
 				if (receitaWsResponse == null)

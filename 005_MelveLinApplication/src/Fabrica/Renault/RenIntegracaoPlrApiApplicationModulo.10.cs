@@ -4,7 +4,6 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Financeiro;
 using System.Linq;
-using static MelveLin.Utils.WSConfigUtils;
 using System.IO.Compression;
 using System.Net.Http;
 using System.Text.Json;

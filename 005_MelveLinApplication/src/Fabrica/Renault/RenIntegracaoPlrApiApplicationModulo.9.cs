@@ -9,6 +9,11 @@ using System.Linq;
 
 namespace MelveLin.Application.Fabrica.Renault
 {
+    // The maker's load models, not the MelveLin.Application.Veiculo / NotaFiscal namespaces nor the financial Vendedor.
+    using NotaFiscal = MelveLin.DTO.Models.Fabrica.Renault.NotaFiscal;
+    using Veiculo = MelveLin.DTO.Models.Fabrica.Renault.Veiculo;
+    using Vendedor = MelveLin.DTO.Models.Fabrica.Renault.Vendedor;
+
     public partial class RenIntegracaoPlrApiApplicationModulo : BaseModulo
     {
         private IEnumerable<PlrApiCargaOrdemServicoEnvio> MapPlrApiCargaOrdemServicoEnvio(List<PlrApiCargaOrdemServicoModel> toMap)

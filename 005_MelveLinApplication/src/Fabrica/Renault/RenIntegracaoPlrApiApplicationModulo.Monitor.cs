@@ -7,6 +7,10 @@ using MelveLin.Geral;
 using MelveLin.Infra.Modulos;
 using MelveLin.Pecas.Modulos;
 using MelveLin.SisLog.Modulo;
+using MelveLin.CRM.Modulo;
+using MelveLin.Geral.Modulos;
+using MelveLin.Oficina.Modulo;
+using Newtonsoft.Json;
 using RestSharp;
 using System;
 using System.Collections.Generic;
@@ -37,6 +41,98 @@ namespace MelveLin.Application.Fabrica.Renault
         {
             renParametroModulo = new RenParametroModulo(DbContext);
             pecItemEstoqueModulo = new PecItemEstoqueModulo(DbContext);
+            renLimiteCreditoModulo = new RenLimiteCreditoModulo(DbContext);
+            pecPedidoModulo = new PecPedidoModulo(DbContext);
+            pecPrecoCustoModulo = new PecPrecoCustoModulo(DbContext);
+            movimentaItemModulo = new MovimentaItemModulo(DbContext);
+            moduloFuncoesGeraisOficina = new FuncoesGeraisOficinaModulo(DbContext);
+            cacContatoModulo = new CacContatoModulo(DbContext);
+            ofiAtendimentoModulo = new OfiAtendimentoModulo(DbContext);
+        }
+
+        // codes made out: no file shows them; set to the Muvstok API's paths
+        /// <summary>
+        /// Path of each operation on the PLR API (after UrlBaseComunicacaoPlrApi).
+        /// </summary>
+        private static readonly Dictionary<EnumListaOperacoesRenaultPlrApi, string> RotasPlrApi = new Dictionary<EnumListaOperacoesRenaultPlrApi, string>
+        {
+            { EnumListaOperacoesRenaultPlrApi.Token, "api/token" },
+            { EnumListaOperacoesRenaultPlrApi.CargaInicial, "api/carga-inicial" },
+            { EnumListaOperacoesRenaultPlrApi.CargaAnalise, "api/carga-analise" },
+            { EnumListaOperacoesRenaultPlrApi.CargaNotas, "api/carga-notas" },
+            { EnumListaOperacoesRenaultPlrApi.CargaVeiculo, "api/carga-veiculos" },
+            { EnumListaOperacoesRenaultPlrApi.CargaOrdemServico, "api/carga-ordens-servico" },
+            { EnumListaOperacoesRenaultPlrApi.CargaLimiteCredito, "api/carga-limite-credito" },
+            { EnumListaOperacoesRenaultPlrApi.PedidoExportar, "api/pedidos-exportar" },
+            { EnumListaOperacoesRenaultPlrApi.PedidoExportarRealocacao, "api/transferencias-exportar" }
+        };
+
+        /// <summary>
+        /// Dealership payment type (FAT_CONDICAO_PAGAMENTO.TIPO_PAGTO) to the Muvstok payment condition and billing
+        /// type. No file shows the Muvstok codes, so the map is empty and every type is sent as it is (see
+        /// MapCondicaoPagamento).
+        /// </summary>
+        private static readonly Dictionary<string, (string condicaoPagamento, string derivativoFaturamento)> DicCondicaoPagamento = new Dictionary<string, (string condicaoPagamento, string derivativoFaturamento)>();
+
+        /// <summary>
+        /// Calls the PLR API for the operation: a token is taken with the user and password of the settings, then the
+        /// body (as JSON, POST) or, without a body, the url parameters (GET) go to the operation's path. With
+        /// GravaLogPlrApi 'S' each call is written to the monitor. An answer that is not a success throws with the
+        /// content the API returned; a success is read into T.
+        /// </summary>
+        private async Task<T> EnvioPlrApi<T>(object corpo, RenParametroModel parametros, int operacao, Dictionary<string, string> urlParameters = null)
+        {
+            var client = new RestClient(parametros.UrlBaseComunicacaoPlrApi);
+
+            var requestToken = new RestRequest(RotasPlrApi[EnumListaOperacoesRenaultPlrApi.Token], Method.POST);
+            requestToken.AddParameter("application/json", JsonConvert.SerializeObject(new PlrApiAutenticacaoModel { User = parametros.UsuarioPlrApi, Password = parametros.SenhaPlrApi }), ParameterType.RequestBody);
+            IRestResponse responseToken = await client.ExecuteAsync(requestToken);
+            var token = responseToken.IsSuccessful ? JsonConvert.DeserializeObject<PlrApiTokenModel>(responseToken.Content)?.Token : null;
+            if (string.IsNullOrEmpty(token))
+            {
+                throw new BeltaroException($"Não foi possível obter o token do PLR API: {responseToken.StatusCode} {responseToken.Content}");
+            }
+
+            var request = new RestRequest(RotasPlrApi[(EnumListaOperacoesRenaultPlrApi)operacao], corpo == null ? Method.GET : Method.POST);
+            request.AddHeader("Authorization", "Bearer " + token);
+            string jsonBody = null;
+            if (corpo != null)
+            {
+                jsonBody = JsonConvert.SerializeObject(corpo);
+                request.AddParameter("application/json", jsonBody, ParameterType.RequestBody);
+            }
+            if (urlParameters != null)
+            {
+                foreach (var parametro in urlParameters)
+                {
+                    request.AddQueryParameter(parametro.Key, parametro.Value);
+                }
+            }
+
+            IRestResponse response = await client.ExecuteAsync(request);
+
+            if (parametros.GravaLogPlrApi == 'S')
+            {
+                GravarMonitorLogs(new PlrApiMonitorLogModel
+                {
+                    TipoLog = EnumAcaoExecutada.R.ToString(),
+                    Operacao = operacao,
+                    Empresa = parametros.Empresa,
+                    Revenda = parametros.Revenda,
+                    Descricao = "Requisição PLR API",
+                    UrlApiExecutada = client.BuildUri(request).ToString(),
+                    JsonBody = jsonBody,
+                    Content = response.Content,
+                    StatusCode = (int)response.StatusCode
+                }, true, token);
+            }
+
+            if (!response.IsSuccessful)
+            {
+                throw new BeltaroException($"Erro no envio ao PLR API: {(int)response.StatusCode} {response.Content}");
+            }
+
+            return JsonConvert.DeserializeObject<T>(response.Content);
         }
 
         /// <summary>

@@ -9,6 +9,9 @@ using System.Dynamic;
 using System.Linq;
 using System.Threading.Tasks;
 using MelveLin.Fabrica.Renault.Modulo;
+using MelveLin.CRM.Modulo;
+using MelveLin.Geral.Modulos;
+using MelveLin.Oficina.Modulo;
 using SisLogModel = MelveLin.DTO.Models.SisLog;
 
 namespace MelveLin.Application.Fabrica.Renault
@@ -20,10 +23,49 @@ namespace MelveLin.Application.Fabrica.Renault
 
         private readonly PecItemEstoqueModulo pecItemEstoqueModulo;
         private readonly RenParametroModulo renParametroModulo;
+        private readonly RenLimiteCreditoModulo renLimiteCreditoModulo;
+        private readonly PecPedidoModulo pecPedidoModulo;
+        private readonly PecPrecoCustoModulo pecPrecoCustoModulo;
+        private readonly MovimentaItemModulo movimentaItemModulo;
+        private readonly FuncoesGeraisOficinaModulo moduloFuncoesGeraisOficina;
+        private readonly CacContatoModulo cacContatoModulo;
+        private readonly OfiAtendimentoModulo ofiAtendimentoModulo;
 
         /// <summary>
-        /// Unlike the analysis and notes loads, this has no trigger method that checks
-        /// UtilizaPlrApi. The caller decides whether it runs inline or in the background.
+        /// Dispara o processo resposável pela transmissão da Carga Inicial
+        /// </summary>
+        public string DispararProcessoCargaInicial(PlrApiCargaInicialRequest pFiltro)
+        {
+            try
+            {
+                if (!renParametroModulo.UtilizaPlrApi(pFiltro.Empresa, pFiltro.Revenda))
+                {
+                    throw new BeltaroException(string.Format(PARAMETRO_PLR_API, pFiltro.Empresa, pFiltro.Revenda), null, 412);
+                }
+
+                // The initial load runs in the background; errors after this point are written to the monitor log
+                // by RodarCargaInicialAsync itself.
+                Task.Run(() => this.RodarCargaInicialAsync(pFiltro));
+
+                return MENSAGEM_RETORNO_PROCESSO_ASSINCRONO;
+            }
+            catch (Exception e)
+            {
+                SisLogSingleton.GravarLogExcecaoAsync(new SisLogModel.SisLogBaseModel
+                {
+                    Empresa = pFiltro.Empresa,
+                    Revenda = pFiltro.Revenda,
+                    Processo = SisLogModel.EnumListaProcessos.RenaultPlrApi,
+                    Operacao = 2,
+                    Descricao = "Erro no processo de transmissão da Carga Inicial do PLR Api Renault.",
+                }, e);
+
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Runs the initial load; DispararProcessoCargaInicial checks UtilizaPlrApi and starts it in the background.
         /// </summary>
         public async Task RodarCargaInicialAsync(PlrApiCargaInicialRequest pFiltro)
         {

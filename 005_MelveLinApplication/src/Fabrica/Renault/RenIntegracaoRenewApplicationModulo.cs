@@ -435,7 +435,7 @@ namespace MelveLin.Application.Fabrica.Renault
         {
             // Success is read from HouveErrosNaExecucaoAtual after the send. The local integration
             // record and date are written only when that flag is clear.
-            renewVehicles.EnviarVeiculosRenew(EnumListaOperacoesIntegracaoRenew.Vehicles, veiculo, opcionais);
+            renewVehicles.EnviarVeiculosRenew(EnumListaOperacoesIntegracaoRenew.Veihicles, veiculo, opcionais);
 
             if (!renewVehicles.HouveErrosNaExecucaoAtual)
             {
@@ -490,8 +490,8 @@ namespace MelveLin.Application.Fabrica.Renault
             {
                 // The delete is attempted only if the search finds the vehicle on the portal. The
                 // local record is cleared only when both the search and the delete succeed.
-                if (renewVehicles.BuscarVeiculosRenew(EnumListaOperacoesIntegracaoRenew.Vehicles, identificadorVeiculoApi) &&
-                    renewVehicles.ExcluirVeiculoRenew(EnumListaOperacoesIntegracaoRenew.Vehicles, identificadorVeiculoApi))
+                if (renewVehicles.BuscarVeiculosRenew(EnumListaOperacoesIntegracaoRenew.Veihicles, identificadorVeiculoApi) &&
+                    renewVehicles.ExcluirVeiculoRenew(EnumListaOperacoesIntegracaoRenew.Veihicles, identificadorVeiculoApi))
                 {
                     integracaoRealizada = true;
                     veiculoModulo.LimparIntegracaoWeb(new ProcuraVeiculoResult { Empresa = lista.Empresa, Veiculo = veiculo.Veiculo });

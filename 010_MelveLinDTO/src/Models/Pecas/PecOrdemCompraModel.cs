@@ -12,8 +12,5 @@ namespace MelveLin.DTO.Models.Pecas
         public char Origem { get; set; }
         public char Tipo { get; set; }
         public string DemandaCriada { get; set; }
-        public int Empresa { get; set; }
-        public string OrdemCompra { get; set; }
-        public int Revenda { get; set; }
     }
 }

@@ -6,6 +6,7 @@ using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.DTO.Models.Custom;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Geral.RelatoriosApollo;

@@ -1,11 +1,10 @@
 using MelveLin.Application.Geral;
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
 using MelveLin.DTO.Models.Geral;
+using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Veiculo.Modulo;
 using System;
 using MelveLin.Fabrica.RENNOTIA.Modulo;
-using static MelveLin.DTO.Models.Fabrica.RENNOTIA.RENNOTIAEnum;
-using static MelveLin.Veiculo.VeiEnum;
 using System.Collections.Generic;
 using System.Linq;
 using MelveLin.Infra.Interfaces;

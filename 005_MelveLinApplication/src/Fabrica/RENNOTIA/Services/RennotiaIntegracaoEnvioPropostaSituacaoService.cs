@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
+using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.RENNOTIA.Modulo;
 using MelveLin.Infra.Modulos;

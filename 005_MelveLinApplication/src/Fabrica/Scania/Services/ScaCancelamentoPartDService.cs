@@ -1,6 +1,7 @@
 using System.Data;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.Fabrica.Scania.Modulos;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;

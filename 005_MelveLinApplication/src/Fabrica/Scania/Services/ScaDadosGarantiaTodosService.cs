@@ -106,7 +106,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             ScaDadosGarantiaReclamacao2CodModel dadosReclamacao2Cod = dados.dadosReclamacao2Cod;
 
             // Throws if no type result comes back, because the flag is read without a null check.
-            ScaCadTipoGarantiaContratoServicoResult tipoGarantia = modTipoGarantia.VerificaTipoContratoServicoGarantia(dadosGarantiaCod.CodTipoGarantia, null);
+            ScaTipoContratoServicoGarantiaResult tipoGarantia = modTipoGarantia.VerificaTipoContratoServicoGarantia(dadosGarantiaCod.CodTipoGarantia, null);
             // "N" means the warranty is not a maintenance contract; only then are stored complaint
             // fields blanked.
             if (tipoGarantia.ScaContratoManutencao == "N")

@@ -5,15 +5,15 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
         public string Cr093AtividadePrincipal { get; set; }
         public DateTime Cr093Atualizacao { get; set; }
         public string Cr093Bairro { get; set; }
-        public string Cr093CapitalSocial { get; set; }
+        public long? Cr093CapitalSocial { get; set; }
         public string Cr093Cep { get; set; }
         public string Cr093CNAEPrincipal { get; set; }
         public string Cr093Cnpj { get; set; }
         public string Cr093Complemento { get; set; }
         public bool? Cr093Database { get; set; }
-        public string Cr093DataSituacao { get; set; }
+        public DateTime? Cr093DataSituacao { get; set; }
         public string Cr093DataSituacaoEspecial { get; set; }
-        public string Cr093DtAbertura { get; set; }
+        public DateTime? Cr093DtAbertura { get; set; }
         public string Cr093Efr { get; set; }
         public string Cr093Email { get; set; }
         public bool? Cr093Free { get; set; }

@@ -12,7 +12,7 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
         public bool? IncluirImagemSerie { get; set; }
         public bool? IncluirServicos { get; set; }
         public int? Cliente { get; set; }
-        public string Contato { get; set; }
+        public long? Contato { get; set; }
         public string Status { get; set; }
         public string Cr093VendedorConcessionariaEmail { get; set; }
         public string Cr093VendedorConcessionariaNome { get; set; }

@@ -58,6 +58,10 @@ namespace MelveLin.DTO.Models.Fabrica.Renault
         /// </summary>
         public int? NfeDevolucaoNumeroNotaFiscal { get; set; }
         public int? CodFiscalOperacao { get; set; }
+        /// <summary>
+        /// On a return (DEV) row, the number of the invoice it refers to; null when the query gives none.
+        /// </summary>
+        public int? CodRefNotaFiscal { get; set; }
     }
 
     /// <summary>

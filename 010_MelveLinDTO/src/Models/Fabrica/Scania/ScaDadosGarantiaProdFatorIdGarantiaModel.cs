@@ -2,6 +2,6 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
 {
     public class ScaDadosGarantiaProdFatorIdGarantiaModel
     {
-        public int IdGarantia { get; set; }
+        public long IdGarantia { get; set; }
     }
 }

@@ -8,7 +8,7 @@ namespace MelveLin.DTO.Requests.Fabrica.Scania
         public int? Empresa { get; set; }
         public int? Revenda { get; set; }
         public int? NumeroOs { get; set; }
-        public string Movimento { get; set; }
+        public char? Movimento { get; set; }
         public int? NumeroLote { get; set; }
     }
 }

@@ -1,10 +1,11 @@
+using Microsoft.AspNetCore.Http;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace MelveLin.DTO.Models.Fabrica.RENNOTIA.GarantiasClara
 {
     public class SgArquivoClaraModel
     {
-        public string Arquivo { get; set; }
+        public IFormFile Arquivo { get; set; }
         public string NomeArquivo { get; set; }
 
         [Column("SEQUENCIA")]

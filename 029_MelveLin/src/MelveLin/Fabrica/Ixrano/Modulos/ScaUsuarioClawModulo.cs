@@ -29,7 +29,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 		{
 			const string sql = $@"SELECT USUARIO {nameof(ScaUsuarioClawObtemUsuarioModel.Usuario)},
 					USUARIO_CLAW {nameof(ScaUsuarioClawObtemUsuarioModel.UsuarioClaw)},
-					SENHA_CLAW {nameof(ScaUsuarioClawObtemUsuarioModel.SenhaClaw)},
+					SENHA_CLAW {nameof(ScaUsuarioClawModel.SenhaClaw)},
 					DTA_CRIACAO {nameof(ScaUsuarioClawObtemUsuarioModel.DtaCriacao)},
 					DTA_ALTERACAO {nameof(ScaUsuarioClawObtemUsuarioModel.DtaAlteracao)} FROM SCA_USUARIO_CLAW";
 			return DbContext.ObterLista<ScaUsuarioClawObtemUsuarioModel>(sql, new { }, transaction);
@@ -41,7 +41,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 		{
 			const string sql = $@"SELECT USUARIO {nameof(ScaUsuarioClawObtemUsuarioModel.Usuario)},
 					USUARIO_CLAW {nameof(ScaUsuarioClawObtemUsuarioModel.UsuarioClaw)},
-					SENHA_CLAW {nameof(ScaUsuarioClawObtemUsuarioModel.SenhaClaw)},
+					SENHA_CLAW {nameof(ScaUsuarioClawModel.SenhaClaw)},
 					DTA_CRIACAO {nameof(ScaUsuarioClawObtemUsuarioModel.DtaCriacao)},
 					DTA_ALTERACAO {nameof(ScaUsuarioClawObtemUsuarioModel.DtaAlteracao)} FROM SCA_USUARIO_CLAW WHERE USUARIO = :{nameof(ScaUsuarioClawObtemUsuarioModel.Usuario)}";
 			return DbContext.Obter<ScaUsuarioClawObtemUsuarioModel>(sql, identificadorRegistro, transaction);
@@ -96,7 +96,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 		/// </summary>
 		public string VerificaSenhaScaUsuarioClaw(ScaUsuarioClawVerificaSenhaModel identificadorRegistro, IDbTransaction transaction = null)
 		{
-			const string sql = $@"SELECT SENHA_CLAW {nameof(ScaUsuarioClawVerificaSenhaModel.SenhaClaw)} FROM SCA_USUARIO_CLAW WHERE USUARIO = :{nameof(ScaUsuarioClawVerificaSenhaModel.Usuario)}";
+			const string sql = $@"SELECT SENHA_CLAW {nameof(ScaUsuarioClawModel.SenhaClaw)} FROM SCA_USUARIO_CLAW WHERE USUARIO = :{nameof(ScaUsuarioClawVerificaSenhaModel.Usuario)}";
 			return DbContext.Obter<string>(sql, identificadorRegistro, transaction);
 		}
 
@@ -107,7 +107,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 		{
 			const string sql = $@"SELECT USUARIO {nameof(ScaUsuarioClawObtemUsuarioModel.Usuario)},
 					USUARIO_CLAW {nameof(ScaUsuarioClawObtemUsuarioModel.UsuarioClaw)},
-					SENHA_CLAW {nameof(ScaUsuarioClawObtemUsuarioModel.SenhaClaw)} FROM SCA_USUARIO_CLAW WHERE USUARIO = :{nameof(ScaUsuarioClawObtemUsuarioModel.Usuario)}";
+					SENHA_CLAW {nameof(ScaUsuarioClawModel.SenhaClaw)} FROM SCA_USUARIO_CLAW WHERE USUARIO = :{nameof(ScaUsuarioClawObtemUsuarioModel.Usuario)}";
 			return DbContext.Obter<ScaUsuarioClawUpdateUsuarioModel>(sql, identificadorRegistro, transaction);
 		}
 	}
