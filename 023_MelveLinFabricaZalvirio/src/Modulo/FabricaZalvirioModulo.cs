@@ -23,6 +23,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using MelveLin.CRM;
+using MelveLin.DTO.Models.Fabrica.Hyundai;
 using MelveLin.DTO.Models.Fabrica.Zalvirio;
 using MelveLin.DTO.Models.Mobile;
 using iText.IO.Image;

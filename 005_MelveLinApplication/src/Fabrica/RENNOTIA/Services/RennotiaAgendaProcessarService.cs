@@ -161,7 +161,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
 
             // The starting point for sending is passed separately from the request parameters.
             var listaIntegrados = new RennotiaCrmClassificacaoClientesModulo()
-                .EnviarVisitasClientesRennotia(urlVisita.InicioEnvioVisitas, parametros, out string fullPathArquivoGerado);
+                .EnviarVisitasClientesRennotia(urlVisita.InicioEnvioVisitas.GetValueOrDefault(), parametros, out string fullPathArquivoGerado);
             if (listaIntegrados != null
                 && listaIntegrados.Count > 0)
             {

@@ -119,22 +119,22 @@ public class RennotiaCentralLeadsService : BaseModulo
     {
         FuncoesGeraisVeiculoModulo funcoesGerais = new();
         return funcoesGerais.NovoContatoTran(
-            empresa             : request.Empresa,
-            revenda             : request.Revenda,
-            tipo                : "A",
-            origem              : "LEAD RENNOTIA",
-            codigoOrigem        : "A",
-            analitico           : "P",
-            departamento        : (int)parametrosRennotia.DepartamentoLead!,
-            tipoContato         : parametrosRennotia.TipoContatoLead!.Value,
-            subtipoContato      : parametrosRennotia.SubTipoContatoLead!.Value,
-            usrResponsavel      : request.Usuario,
-            usrAtendimento      : request.Usuario,
-            codigoCliente       : request.CodigoCliente,
-            codigoReferencia    : (int)parametrosRennotia.FormaContatoLead!,
-            modoEntrada         : parametrosRennotia.OrigemTrafegoLead!.Value,
-            numeroDocto         : "",
-            historico           : ""
+            Empresa             : request.Empresa,
+            Revenda             : request.Revenda,
+            Situacao            : "A",
+            DesContato          : "LEAD RENNOTIA",
+            AtivoPassivo        : "A",
+            Origem              : "P",
+            Departamento        : (int)parametrosRennotia.DepartamentoLead!,
+            Tipo                : parametrosRennotia.TipoContatoLead!.Value,
+            SubTipo             : parametrosRennotia.SubTipoContatoLead!.Value,
+            Usuario             : request.Usuario,
+            Encaminhado         : request.Usuario,
+            Cliente             : request.CodigoCliente,
+            Forma               : (int)parametrosRennotia.FormaContatoLead!,
+            OrigemTrafego       : parametrosRennotia.OrigemTrafegoLead!.Value,
+            TipoAtendimento     : "",
+            TipoTrafego         : ""
         );
     }
 

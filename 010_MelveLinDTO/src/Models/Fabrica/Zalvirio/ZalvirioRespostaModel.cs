@@ -10,7 +10,7 @@ namespace MelveLin.DTO.Models.Fabrica.Zalvirio
         public string Questionario { get; set; }
         public int Nota { get; set; }
         public bool Respondeu { get; set; }
-        public List<string> ItemRespostas { get; set; }
+        public List<ZalvirioRespostaItemModel> ItemRespostas { get; set; }
         public string Dispositivo { get; set; }
     }
 }
