@@ -29,7 +29,7 @@ namespace MelveLin.ExceptionManager
         /// <summary>
         /// Message with its own error code, which is the status code of the reply.
         /// </summary>
-        public BeltaroException(string message, ExceptionType exceptionType, int idCodeErrorMessage) : this(message, message, new StackTrace(true), (int?)idCodeErrorMessage, "", null)
+        public BeltaroException(string message, ExceptionType exceptionType, int? idCodeErrorMessage) : this(message, message, new StackTrace(true), (int?)idCodeErrorMessage, "", null)
         {
         }
     }

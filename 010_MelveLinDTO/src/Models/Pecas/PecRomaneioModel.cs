@@ -3,7 +3,7 @@ namespace MelveLin.DTO.Models.Pecas
     public class PecRomaneioModel
     {
         public long Romaneio { get; set; }
-        public int? NroLancamento { get; set; }
+        public int NroLancamento { get; set; }
         public long Contato { get; set; }
         public int? NroOs { get; set; }
         public int Empresa { get; set; }
