@@ -1,3 +1,4 @@
+using MelveLin.DTO.Models.Atendimentos;
 using MelveLin.DTO.Models.Geral;
 using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;

@@ -152,6 +152,14 @@ namespace MelveLin.Pecas.Modulos
 		}
 
 		/// <summary>
+		/// DepartamentoOrigem sem contato (as origens de oficina exigem o contato; as demais usam o departamento do vendedor do usuário).
+		/// </summary>
+		public int DepartamentoOrigem()
+		{
+			return DepartamentoOrigem(null);
+		}
+
+		/// <summary>
 		/// Este método prepara a SQL que monta a busca dos Bancos que podem ser utilizados por cada
 		/// funcionalidade que tem a condição de PayHub
 		/// </summary>
@@ -421,7 +429,7 @@ namespace MelveLin.Pecas.Modulos
 			{
 				throw new BeltaroException("Esse método não deve ser utilizado",
 					$"Utilize [POST] Pecas/AtendimentoBalcao/Atendimento/ExcluiItemSelecionado/{{numeroDeOrdem}}/{{indiceItem}}",
-					statusCode: CodigoErroDoFront);
+					httpCode: CodigoErroDoFront);
 			}
 		}
 
@@ -1047,7 +1055,7 @@ namespace MelveLin.Pecas.Modulos
 						if (SimulacaoEmAndamento())
 						{
 							throw new BeltaroException("Operação necessita de confirmação",
-								statusCode: 208, dialogConfig: ConfiguracoesComunsDeDialogo.PerguntaSelecionarIncluirExcluir(
+								statusCode: 208, dadosDialogConfirmation: ConfiguracoesComunsDeDialogo.PerguntaSelecionarIncluirExcluir(
 									"Você já possui simulações de atendimento abertas. Deseja continuar uma simulação ou criar uma simulação nova?",
 									"Selecionar simulação",
 									"Inserir nova (mantendo antigas)",
@@ -1805,6 +1813,14 @@ namespace MelveLin.Pecas.Modulos
 			}
 
 			return false;
+		}
+
+		/// <summary>
+		/// Itens de um romaneio de saída (não de devolução).
+		/// </summary>
+		public List<PecItensQuantidadeRomaneioModel> ObtemListaItensRomaneio(PecDadosIdentificacaoRomaneioSolicitadoModel dadosIdentificacao, List<BuscaQuantidadesRomaneioRequest> itensRomaneio)
+		{
+			return ObtemListaItensRomaneio(dadosIdentificacao, itensRomaneio, false);
 		}
 
 		public List<PecItensQuantidadeRomaneioModel> ObtemListaItensRomaneio(PecDadosIdentificacaoRomaneioSolicitadoModel dadosIdentificacao, List<BuscaQuantidadesRomaneioRequest> itensRomaneio, bool romaneioDevolucao)

@@ -5,6 +5,7 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Faturamento.Modulos;
+using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils;

@@ -1,3 +1,4 @@
+using MelveLin.DTO.Models.Atendimentos;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Infra.Modulos;

@@ -597,7 +597,7 @@ namespace MelveLin.Pecas.Modulos
                     {
                         dadosItem.dadosDoItem.Desconto = CalculaDesconto(valorSemDescontoBeltaroPromo, ((dadosItem.dadosDoItem.ValorUnitario - dadosItem.dadosDoItem.DescontoUnitarioBeltaroPromo).Trunca(4)), itemEstoqueAcrescimoSelecionado);
                     }
-                    dadosItem.detalhesDesconto = CalculaDetalhesDesconto(dadosItem, dbTransaction, calculaDescontoValor: true);
+                    dadosItem.detalhesDesconto = CalculaDetalhesDesconto(dadosItem, dbTransaction, calculaValorDesconto: true);
                 }
                 else
                 {

@@ -459,7 +459,7 @@ namespace MelveLin.Pecas.Modulos
             {
                 const string msg = "Atenção! Esse Item é Recon! Confirma a inclusão do item no atendimento? ";
                 var dialog = ConfiguracoesComunsDeDialogo.PerguntaSimNao(msg);
-                throw new BeltaroException("Operação necessita de confirmação", data: dialog, statusCode: CodigoStatusConfirmationRequired);
+                throw new BeltaroException("Operação necessita de confirmação", dialogo: dialog, statusCode: CodigoStatusConfirmationRequired);
             }
         }
 
@@ -472,7 +472,7 @@ namespace MelveLin.Pecas.Modulos
             {
                 var mensagem = new StringBuilder($"Este item já está selecionado na posição {indiceSelecao} da lista. Você deseja fazer uma nova seleção do mesmo item? ");
                 var dialog = ConfiguracoesComunsDeDialogo.PerguntaSimNao(mensagem.ToString());
-                throw new BeltaroException($"Operação necessita de confirmação", data: dialog, statusCode: CodigoStatusConfirmationRequired);
+                throw new BeltaroException($"Operação necessita de confirmação", dialogo: dialog, statusCode: CodigoStatusConfirmationRequired);
             }
             throw new BeltaroException($"Este item já foi selecionado na posição {indiceSelecao} da lista e esta operação não aceita seleção múltipla.", statusCode: CodigoStatusWarning);
         }

@@ -218,7 +218,7 @@ namespace MelveLin.Pecas.Modulos
 
                     // The dialog travels in the exception with a confirmation-required status, so
                     // the caller shows it instead of a plain warning.
-                    throw new BeltaroException("Aviso de operação", "", null, statusCode:CodigoStatusConfirmationRequired, modelForResponse: confirmationDialogModel);
+                    throw new BeltaroException("Aviso de operação", "", null, statusCode:CodigoStatusConfirmationRequired, dialogo: confirmationDialogModel);
                 }
 
                 return true;

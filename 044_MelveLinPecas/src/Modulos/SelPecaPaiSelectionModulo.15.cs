@@ -389,13 +389,13 @@ namespace MelveLin.Pecas.Modulos
                     {
                         // The promotional unit discount is removed from the price, truncated to 4
                         // decimals, before the discount is worked out against it.
-                        dadosItem.dadosDoItem.Desconto = CalculaDesconto((double)novoPreco, (dadosItem.dadosDoItem.ValorUnitario - dadosItem.dadosDoItem.DescontoUnitarioBeltaroPromo).Trunca(decimals: 4), criteriosDesconto);
+                        dadosItem.dadosDoItem.Desconto = CalculaDesconto((double)novoPreco, (dadosItem.dadosDoItem.ValorUnitario - dadosItem.dadosDoItem.DescontoUnitarioBeltaroPromo).Trunca(4), criteriosDesconto);
                     }
                     dadosItem.detalhesDesconto = CalculaDetalhesDesconto(dadosItem, dbTransaction, null, null, null, false, true);
                 }
                 else
                 {
-                    dadosItem.dadosDoItem.Desconto = CalculaDesconto((double)novoPreco, (dadosItem.dadosDoItem.ValorUnitario - dadosItem.dadosDoItem.DescontoUnitarioBeltaroPromo).Trunca(decimals: 4), criteriosDesconto);
+                    dadosItem.dadosDoItem.Desconto = CalculaDesconto((double)novoPreco, (dadosItem.dadosDoItem.ValorUnitario - dadosItem.dadosDoItem.DescontoUnitarioBeltaroPromo).Trunca(4), criteriosDesconto);
 
                     dadosItem.detalhesDesconto = CalculaDetalhesDesconto(dadosItem, dbTransaction, null, null, null, false, false, false, false, parametroDescontoMaximoItem.PercentualDescontoDesejado != null, parametroDescontoMaximoItem.AjusteArredondamento);
                 }
@@ -455,11 +455,11 @@ namespace MelveLin.Pecas.Modulos
                 {
                     dadosItem.dadosDoItem.Desconto = CalculaDesconto((double)novoPreco, dadosItem.dadosDoItem.ValorUnitario,
                         PecItemEstoqueModulo.VerificaAcrescimoDescontoPermitido(dadosItem.dadosOrigem.configuracaoOrigem.Empresa, dadosItem.dadosDoItem.ItemEstoque,
-                        dadosItem.dadosOrigem.configuracaoOrigem.Usuario, dadosItem.valorizacao)).Trunca(decimals: 2);
+                        dadosItem.dadosOrigem.configuracaoOrigem.Usuario, dadosItem.valorizacao)).Trunca(2);
 
                     // The per-unit discount is truncated to 2 decimals, then multiplied by the
                     // quantity and truncated again.
-                    dadosItem.dadosDoItem.Desconto = (dadosItem.dadosDoItem.Desconto * dadosItem.dadosDoItem.Quantidade).Trunca(decimals: 2);
+                    dadosItem.dadosDoItem.Desconto = (dadosItem.dadosDoItem.Desconto * dadosItem.dadosDoItem.Quantidade).Trunca(2);
 
                     dadosItem.detalhesDesconto = CalculaDetalhesDesconto(dadosItem, null, null, null, parametroDescontoMaximoItem.RentabilidadeDesejada, false, false, true);
                 }

@@ -7,6 +7,7 @@ using MelveLin.DTO.Models.Contabilidade;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Pecas;
+using MelveLin.DTO.Models.SisLog;
 using MelveLin.DTO.Models.Veiculos;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.Drabetix;
@@ -188,10 +189,10 @@ namespace MelveLin.Pecas.Modulos
                         dbTransaction);
 
                     bool campoICMSRetido = false;
-                    // Quotes (eOrigem.Cotacao) skip the retained-ICMS check, so campoICMSRetido
+                    // Quotes (CodigoOperacoesPecas.BalcaoPecasCotacao) skip the retained-ICMS check, so campoICMSRetido
                     // stays false and only the other two conditions can trigger the fiscal-code
                     // check in ValidaTributacao.
-                    if (dadosOperacao.dadosOrigem.configuracaoOrigem.CodigoOrigem != (int)eOrigem.Cotacao)
+                    if (dadosOperacao.dadosOrigem.configuracaoOrigem.CodigoOrigem != (int)CodigoOperacoesPecas.BalcaoPecasCotacao)
                         campoICMSRetido = CampoICMSRetido(parametrosImposto.BaseCalculoIcmsRetido, parametrosImposto.CodigoCliente, dbTransaction);
 
                     var calculaSTOPPeca = ObterCalculaSTOPPeca(

@@ -47,7 +47,7 @@ namespace MelveLin.Pecas.Modulos
                 UsaMaisDeUmaTributacao = usaMaisDeUmaTributacao,
             };
             
-            this.VerificaDescontoMaximoPermitidoItem((SelPecaPaiInsereNaSelecaoModel) dadosOperacao, new double?(0.0), (DbTransaction) null,
+            this.VerificaDescontoMaximoPermitidoItem((SelPecaPaiInsereNaSelecaoModel) dadosOperacao, new double?(0.0), null,
                 parametrosDesconto, true);
 
             var pecInsereItemConfereAssociadosModel = new PecInsereItemConfereAssociadosModel()
@@ -58,7 +58,7 @@ namespace MelveLin.Pecas.Modulos
             
             SelPecaPaiOrigemModulo.TestaOrigem(dadosOperacao.dadosOrigem.configuracaoOrigem).VerificaSePermiteSimulacaoDeItens();
             
-            string parametroCalculoImposto = this.PecParametroModulo.GetPecParametroParaCalculoImposto(dadosOperacao.dadosOrigem.configuracaoOrigem.Empresa, dadosOperacao.dadosOrigem.configuracaoOrigem.Revenda).ParametroCalculoRentabilidade.ToString();
+            string parametroCalculoImposto = PecParametroModulo.GetPecParametroParaCalculoImposto(dadosOperacao.dadosOrigem.configuracaoOrigem.Empresa, dadosOperacao.dadosOrigem.configuracaoOrigem.Revenda).ParametroCalculoRentabilidade.ToString();
             
             // Imported parts are only considered when the origin is the parts management query and
             // the profitability parameter is "T".
@@ -111,7 +111,7 @@ namespace MelveLin.Pecas.Modulos
                 var consideraImportada = flag;
                 var dadosConsolidados = new bool?(false);
                 DbTransaction transaction = null;
-                var selPecaPaiSelectionModel = this.PreencheDadosDoRegistro(dadosDoItem, configuracaoOrigem, ordem, indiceItemParaInsert, parametrosParaCalculoDeImpostosModel1, parametrosRevendaParaCalculoCodigoTributacaoModel1, cliCodigoTribDescOp1, dadosConsolidados, consideraImportada, (IDbTransaction) transaction);
+                var selPecaPaiSelectionModel = this.PreencheDadosDoRegistro(dadosDoItem, configuracaoOrigem, ordem, indiceItemParaInsert, parametrosParaCalculoDeImpostosModel1, parametrosRevendaParaCalculoCodigoTributacaoModel1, cliCodigoTribDescOp1, dadosConsolidados, consideraImportada, transaction);
                 this.GravaRegistroPecaSelecionada(selPecaPaiSelectionModel, dataProcessamento, new long?());
                 // The counter comes from the record built by PreencheDadosDoRegistro, so the
                 // caller gets the index the row was stored under.
@@ -143,7 +143,7 @@ namespace MelveLin.Pecas.Modulos
                 var dadosConsolidados = new bool?(true);
                 var consideraImportada = flag;
                 DbTransaction transaction = null;
-                var parametrosDesconto1 = this.PreencheDadosDoRegistro(dadosDoItem, configuracaoOrigem, ordem, contadorItem, parametrosParaCalculoDeImpostosModel1, parametrosRevendaParaCalculoCodigoTributacaoModel1, cliCodigoTribDescOp1, dadosConsolidados, consideraImportada, (IDbTransaction) transaction);
+                var parametrosDesconto1 = this.PreencheDadosDoRegistro(dadosDoItem, configuracaoOrigem, ordem, contadorItem, parametrosParaCalculoDeImpostosModel1, parametrosRevendaParaCalculoCodigoTributacaoModel1, cliCodigoTribDescOp1, dadosConsolidados, consideraImportada, transaction);
                 this.AtualizaRegistroPecaSelecionada(parametrosDesconto1, dataProcessamento);
                 dadosOperacao.detalhesDesconto.impostos = parametrosDesconto1.Impostos;
                 // Origins 87, 7 and 32 are excluded from the counter-service write below, in the
@@ -326,7 +326,7 @@ namespace MelveLin.Pecas.Modulos
             ParametrosSelecaoPecasModel parametrosSelecao = null)
         {
             ParametrosParaCalculoDeImpostosModel calculoDeImpostosModel = new ParametrosParaCalculoDeImpostosModel();
-            PecParametroParaCalculoImpostoModel calculoImpostoModel = this.PecParametroModulo.GetPecParametroParaCalculoImposto(configuracaoOrigem.Empresa, configuracaoOrigem.Revenda);
+            PecParametroParaCalculoImpostoModel calculoImpostoModel = PecParametroModulo.GetPecParametroParaCalculoImposto(configuracaoOrigem.Empresa, configuracaoOrigem.Revenda);
 
             var parametroCalculoRentabilidade = calculoImpostoModel.ParametroCalculoRentabilidade.ToString();
 
@@ -371,7 +371,7 @@ namespace MelveLin.Pecas.Modulos
         {
             int operacao = SelPecaPaiOrigemModulo.TestaOrigem(configuracaoOrigem).DepartamentoOrigem(contato);
             ParametrosParaCalculoDeImpostosModel calculoDeImpostosModel = new ParametrosParaCalculoDeImpostosModel();
-            PecParametroParaCalculoImpostoModel calculoImpostoModel = this.PecParametroModulo.GetPecParametroParaCalculoImposto(configuracaoOrigem.Empresa, configuracaoOrigem.Revenda);
+            PecParametroParaCalculoImpostoModel calculoImpostoModel = PecParametroModulo.GetPecParametroParaCalculoImposto(configuracaoOrigem.Empresa, configuracaoOrigem.Revenda);
             string calculoRentabilidade = calculoImpostoModel.ParametroCalculoRentabilidade.ToString();
             calculoDeImpostosModel.ConsiderarIcmsRent = calculoRentabilidade == "T" ? calculoImpostoModel.ConsiderarIcmsRent : new char?('N');
             calculoDeImpostosModel.CategoriaPecaSubstituicaoTributaria = calculoImpostoModel.CategoriaPecasST;

@@ -5,6 +5,7 @@ using Dapper;
 using System.Globalization;
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Models;
+using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
@@ -200,10 +201,10 @@ namespace MelveLin.Pecas.Modulos
                                     dadosOrigem.parametrosSelecao.Contato,
                                     peca.ItemEstoque,
                                     peca.ContadorItem,
-                                    peca.Impostos.Icms.Valor,
-                                    peca.Impostos.IcmsRetido.Valor,
-                                    peca.Impostos.PisCofins.Valor,
-                                    peca.Impostos.Ipi.Valor,
+                                    impostos_Icms_Valor = peca.Impostos.Icms.Valor,
+                                    impostos_IcmsRetido_Valor = peca.Impostos.IcmsRetido.Valor,
+                                    impostos_PisCofins_Valor = peca.Impostos.PisCofins.Valor,
+                                    impostos_Ipi_Valor = peca.Impostos.Ipi.Valor,
                                     precoPublico,
                                     peca.Rentabilidade,
                                     peca.RentabilidadePercentual
@@ -478,6 +479,14 @@ namespace MelveLin.Pecas.Modulos
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Item marcado como incorporado na demanda semanal mais recente da Selrozo (TOY_DEMANDA_SEMANA.INCORPORADO).
+        /// </summary>
+        private bool ItemEstoqueIncorporadaSelrozo(int empresa, int revenda, int codigoEstoque)
+        {
+            return new MelveLin.Fabrica.Selrozo.Modulos.ToyDemandaSemanaModulo(empresa, revenda).ItemIncorporado(codigoEstoque);
         }
 
         private void ObterMostrarItensAlternativosRalretor(int empresa, int revenda, string marca, double? quantidadeDisponivel, string substituidoRalretor, string substituidoCitroenTordavik)

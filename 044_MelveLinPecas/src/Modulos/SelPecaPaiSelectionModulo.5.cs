@@ -324,7 +324,7 @@ namespace MelveLin.Pecas.Modulos
             int? codigoCliente = modulo.AchaCodigoCliente(configuracaoOrigem.Empresa, configuracaoOrigem.Revenda, contato ?? 0L);
             string codigoTransacao = PesquisaTipoTransacao(configuracaoOrigem, contato, codigoCliente, parametrosSelecao);
 
-            PecTipoTransacaoModel tipoTransacaoModel = modulo.CarregaDadosTransacao(codigoTransacao);
+            PecTipoTransacaoModel tipoTransacaoModel = modulo.CarregaDadosTransacao(codigoTransacao, true);
             SelPecaPaiOrigemModulo origemModulo = SelPecaPaiOrigemModulo.TestaOrigem(configuracaoOrigem);
             int codigoDepartamento = origemModulo.DepartamentoOrigem(contato);
 

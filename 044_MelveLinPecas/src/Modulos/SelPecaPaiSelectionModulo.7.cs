@@ -99,7 +99,7 @@ namespace MelveLin.Pecas.Modulos
 
             // The string is tested as a sequence of chars, so null and "" are both treated as
             // empty.
-            if (Microsoft.IdentityModel.Tokens.CollectionUtilities.IsNullOrEmpty<char>(transacaoReal))
+            if (string.IsNullOrEmpty(transacaoReal))
             {
                 var sql = @"SELECT TIPO_TRANSACAO
                                             from PEC_PARAMETRO
@@ -145,9 +145,9 @@ namespace MelveLin.Pecas.Modulos
                         if (codCliente > 0)
                         {
                             CalculaRentabilidadeReal(empresa, revenda, codItem, codDepto, codCliente, nroContato, valorDaVendaUnitario, ufCliente,
-                                        transacaoReal, origem, 0, out rentabilidadeRetLiquida,
-                                        out valorDeCustoLiquido, out despesas, out margemLucroRetLiquida,
-                                        out valorCustoSemImposto, out novoCalcRent, codCliAnterior, indicadorPresenca, valorICMSST, valFrete, rentabilidadeDesejada, alteraQuantidadeButton, dbTransaction);
+                                        transacaoReal, origem, 0, ref rentabilidadeRetLiquida,
+                                        ref valorDeCustoLiquido, ref despesas, ref margemLucroRetLiquida,
+                                        ref valorCustoSemImposto, ref novoCalcRent, codCliAnterior, indicadorPresenca, valorICMSST, valFrete, rentabilidadeDesejada, alteraQuantidadeButton, dbTransaction);
                         }
                         else
                         {
@@ -159,14 +159,14 @@ namespace MelveLin.Pecas.Modulos
                                 string codCliEmp = DbContext.ObterScalar<string>(sql, new { empresa, revenda }, dbTransaction);
 
                                 CalculaRentabilidadeReal(empresa, revenda, codItem, codDepto, codCliEmp.ToInt(), nroContato, valorDaVendaUnitario, ufCliente,
-                                             transacaoReal, origem, 0, out rentabilidadeRetLiquida,
-                                             out valorDeCustoLiquido, out despesas, out margemLucroRetLiquida,
-                                             out valorCustoSemImposto, out novoCalcRent, codCliAnterior, indicadorPresenca, valorICMSST, valFrete, rentabilidadeDesejada, alteraQuantidadeButton, dbTransaction);
+                                             transacaoReal, origem, 0, ref rentabilidadeRetLiquida,
+                                             ref valorDeCustoLiquido, ref despesas, ref margemLucroRetLiquida,
+                                             ref valorCustoSemImposto, ref novoCalcRent, codCliAnterior, indicadorPresenca, valorICMSST, valFrete, rentabilidadeDesejada, alteraQuantidadeButton, dbTransaction);
                             }
                             else
                             {
                                 // Any other parameter uses the calculation that needs no customer.
-                                CalculaRentabilidades(codItem, codDepto, valorDaVendaUnitario, ufCliente, out rentabilidadeRetLiquida, out margemLucroRetLiquida, out despesas, empresa, revenda, dbTransaction);
+                                CalculaRentabilidades(codItem, codDepto, valorDaVendaUnitario, ufCliente, ref rentabilidadeRetLiquida, ref margemLucroRetLiquida, ref despesas, empresa, revenda, dbTransaction);
                             }
                         }
                         retornaDadosRentabilidade.Rentabilidade = rentabilidadeRetLiquida;
@@ -205,9 +205,9 @@ namespace MelveLin.Pecas.Modulos
 
             PecItemRevendaDadosGrupoDesconto grupoDesconto = new PecItemRevendaModulo().ObtemDadosGrupoDesconto(item.Empresa, item.Revenda, item.ItemEstoque, departamentoOrigem);
             SelPecaPaiPrecoMinimoPctModel percentuais = ObtemPercentuaisPrecoMinimo(configuracaoOrigem: configuracaoOrigem,
-                                                                                    pecItemRevendaDadosGrupoRentDto: grupoDesconto,
+                                                                                    dadosGrupoDesconto: grupoDesconto,
                                                                                     codigoCliente: codCliente,
-                                                                                    departamentoOrigem: departamentoOrigem);
+                                                                                    departamento: departamentoOrigem);
 
             // Managerial figures apply when there is a customer, or when the origin is the
             // managerial query and the parameter is "T".
@@ -230,7 +230,9 @@ namespace MelveLin.Pecas.Modulos
             // negative. Otherwise the regular outgoing code is read.
             int codTributaoSaida = item.Gratuidade == 0 && codTributacaoSaidaGratuidade >= 0
                                                     ? codTributacaoSaidaGratuidade : ObtemCodigoTributacaoSaida(item.Empresa, item.ItemEstoque);
-            int codTributacao = GerRetornaCodigoFiscalDeOperacao.AchaCodigoTributacao(item.Empresa, item.Revenda, codCliente, codTributaoSaida, tipoTransacao, indicadorPresenca);
+            long? posicaoFiscal = ObtemPosicaoFiscal(item.Empresa, item.ItemEstoque);
+            int codTributacao = GerRetornaCodigoFiscalDeOperacao.AchaCodigoTributacao(item.Empresa, item.Revenda, codCliente, codTributaoSaida, tipoTransacao, indicadorPresenca,
+                                            posicaoFiscal != null ? posicaoFiscal.Value.ToString() : "");
 
             int codigoReduzidoEntrada = ObtemCodigoTributacaoReduzida(item.Empresa, item.Revenda, codCliente);
             // The customer's reduced code replaces the computed one only when that code does not
@@ -247,9 +249,9 @@ namespace MelveLin.Pecas.Modulos
 
             bool ehTransacaoExcluiPisCofins = TransacaoIncluiPisCofins(tipoTransacao);
             bool excluirICMS = TransacaoExcluiICMSBasePisCofins(tipoTransacao);
-            impostos.Icms = CalculaIcmsReal(configuracaoOrigem: configuracaoOrigem, baseICMS: valorDesconto,
-                                            codTributacao: codTributacao, operacaoFiscal: operFiscalOrigem,
-                                            consideraIcmsRentabilidadeReal: PecParametroModulo.GetParametroConsiderarIcmsRent(item.Empresa, item.Revenda) == "S");
+            impostos.Icms = CalculaIcmsReal(configuracaoOrigem: configuracaoOrigem, valorDeVenda: valorDesconto,
+                                            codigoTributacao: codTributacao, mcfop: operFiscalOrigem,
+                                            lcConsiderarIcmsRent: PecParametroModulo.GetParametroConsiderarIcmsRent(item.Empresa, item.Revenda) == "S");
 
             var impostosFixosBasePis = CalculaImposto(ehTransacaoExcluiPisCofins, valorDesconto, basePis, aliquotaPis, item.Gratuidade);
             var impostosFixosBaseCofins = CalculaImposto(ehTransacaoExcluiPisCofins, valorDesconto, baseCofins, aliquotaCofins, item.Gratuidade);

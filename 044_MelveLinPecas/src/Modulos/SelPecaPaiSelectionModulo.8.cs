@@ -1,3 +1,4 @@
+using MelveLin.DTO.Models.Atendimentos;
 using System;
 using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using System.Collections.Generic;
@@ -364,7 +365,7 @@ namespace MelveLin.Pecas.Modulos
                 var percentualMargem = Math.Abs(margemLucro - 0d) < 0.001;
                 var consumidorFinal = parametros.IndicadorDePresenca != 1;
                 var isConsumidorFinal = ValidaConsumidorFinal(configuracaoOrigem.Empresa, configuracaoOrigem.Revenda, contato.GetValueOrDefault(),
-                                            dbTransaction: dbTransaction) == 'S';
+                                            transaction: dbTransaction) == 'S';
                 var st = tipoIcmsTributacao == 'S';
                 var isDestino = new FuncoesGerais().ClienteAptoParaDifal(parametros.CodigoCliente);
                 string enderecoEntrega = "";

@@ -92,14 +92,14 @@ namespace MelveLin.Pecas.Modulos
                 contato: dadosItem.dadosOrigem.parametrosSelecao.Contato ?? dadosItem.contato ?? 0,
                 funcao: 2,
                 usuario: dadosItem.dadosOrigem.configuracaoOrigem.Usuario,
-                solicitaAprovacao: ref solicitar,
-                valorTotal: (decimal)(dadosItem.dadosDoItem.Desconto * dadosItem.dadosDoItem.Quantidade),
-                valorTroca: 0,
-                descPerc: (decimal)dadosItem.detalhesDesconto.descontoPercentual,
-                acrescPerc: 0,
-                mensagem: true,
-                msg: ref msg,
-                itemEstoque: dadosItem.dadosDoItem.ItemEstoque);
+                aguardandoAprovacao: ref solicitar,
+                vlrSolicitado: (decimal)(dadosItem.dadosDoItem.Desconto * dadosItem.dadosDoItem.Quantidade),
+                vlrSolicitadoMO: 0,
+                perSolicitado: (decimal)dadosItem.detalhesDesconto.descontoPercentual,
+                perSolicitadoMO: 0,
+                verificaTipoTela: true,
+                mensagem: ref msg,
+                codItem: dadosItem.dadosDoItem.ItemEstoque);
             if (!result)
             {
                 if (solicitar)

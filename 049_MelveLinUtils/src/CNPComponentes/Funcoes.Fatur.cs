@@ -13,6 +13,16 @@ namespace MelveLin.Utils.CNPComponentes
         /// <summary>
         /// Sees the customer history of every salesperson's department, not only the user's own.
         /// </summary>
-        OFI_REL_HCT_VEN_CONS_TODOS = 9102
+        OFI_REL_HCT_VEN_CONS_TODOS = 9102,
+        /// <summary>
+        /// Gives a discount on a parts item (function 2, the one PecConsultaAtendimentoBalcaoModulo asks for a
+        /// discount request of type 2).
+        /// </summary>
+        DESCONTO_ITEM = 2,
+        // code made out: no file shows it; set to the database's value
+        /// <summary>
+        /// Overrides the unit value of a new item in the parts selection.
+        /// </summary>
+        OVERRIDE_VALOR_NOVO_ITEM = 9215
     }
 }

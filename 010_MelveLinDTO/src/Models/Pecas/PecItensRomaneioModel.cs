@@ -2,8 +2,8 @@ namespace MelveLin.DTO.Models.Pecas
 {
     public class PecItensRomaneioModel
     {
-        public int Quantidade { get; set; }
-        public int ValorUnitario { get; set; }
+        public double Quantidade { get; set; }
+        public decimal ValorUnitario { get; set; }
         public string ItemEstoquePub { get; set; }
         public int NroSolicitacao { get; set; }
         public string DescricaoItemEstoque { get; set; }

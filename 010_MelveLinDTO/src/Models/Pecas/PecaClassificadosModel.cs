@@ -9,7 +9,12 @@ namespace MelveLin.DTO.Models.Pecas
             /// </summary>
             PecaDeLista = 1,
             ForaDeLista,
-            Necessidade
+            Necessidade,
+            // code made out: no file shows it; set to the database's value
+            /// <summary>
+            /// Anúncio já transmitido (FOR_BOLSA_ITEM.TRANSMITIDO = 'S').
+            /// </summary>
+            EletronicaFiscal
         };
 
         public Anuncio TipoAnuncio { get; set; }

@@ -1,0 +1,13 @@
+namespace MelveLin.Pecas.Modulos
+{
+	/// <summary>
+	/// Funções de permissão (GER_FUNCAO_USUARIO.FUNCAO) lidas por FuncoesGerais.PermissaoFuncao na seleção de peças.
+	/// </summary>
+	public static class EnumPermissaoFuncao
+	{
+		/// <summary>
+		/// 906 - Incluir Item Coringa (SelPecaPaiSelectionModulo.5)
+		/// </summary>
+		public const int PERMITIR_ITEM_CORINGA = 906;
+	}
+}
