@@ -79,7 +79,7 @@ namespace MelveLin.Application.Pecas.Modulo
                 // This overwrites the caller's filter text, so the later steps and the caller see
                 // the substitute code and no longer the code that was first searched.
                 dadosPesquisaItem.Filtro.TextoPesquisa = itemSubstituto;
-                List<SelPecaPaiModel> lista = CompartilhadoPecasModulo.ConsultaItens(new SelPecaPaiModulo(), dadosPesquisaItem.Filtro, departamento: dadosPesquisaItem.Departamento);
+                List<SelPecaPaiModel> lista = CompartilhadoPecasModulo.ConsultaItens(new SelPecaPaiModulo(), dadosPesquisaItem.Filtro, dataProcessamento: null, codigoDepartamento: dadosPesquisaItem.Departamento);
                 // Only the first row of the search is used. If the substitute search returns no
                 // rows, insertion stops and the user must search again for the substitute code.
                 if (lista != null && lista.Count > 0)
