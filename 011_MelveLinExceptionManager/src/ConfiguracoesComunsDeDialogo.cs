@@ -40,16 +40,6 @@ namespace MelveLin.ExceptionManager
         }
 
         /// <summary>
-        /// Yes/No dialog that carries the identifier the client sends back with its answer.
-        /// </summary>
-        public static BeltaroDialogConfirmationModel PerguntaSimNao(string mensagem, object? identificacaoParametroComunicacao)
-        {
-            var dialogo = PerguntaSimNao(mensagem);
-            dialogo.IdentificacaoParametroComunicacao = identificacaoParametroComunicacao;
-            return dialogo;
-        }
-
-        /// <summary>
         /// Three-button dialog: select (V), add (+) and delete (X). These buttons carry no Valor,
         /// and Funcao and approver stay null.
         /// </summary>
@@ -137,6 +127,17 @@ namespace MelveLin.ExceptionManager
                 TextoDeConfirmacao = mensagem,
                 ListaDeBotoes = buttonList
             };
+        }
+
+        /// <summary>
+        /// Yes/No dialog that carries the romaneio the client sends back with its answer (e.g. to
+        /// fetch it as PDF).
+        /// </summary>
+        public static BeltaroDialogConfirmationModel PerguntaSimNao(string mensagem, MelveLin.DTO.Models.Pecas.RomaneioIdentificador identificacaoParametroComunicacao)
+        {
+            var dialogo = PerguntaSimNao(mensagem);
+            dialogo.IdentificacaoParametroComunicacao = identificacaoParametroComunicacao;
+            return dialogo;
         }
     }
     }

@@ -45,6 +45,15 @@ namespace MelveLin.Infra.Modulos
 
             return memoryStream;
         }
+
+        /// <summary>
+        /// The same render in the form callers write with the file type named renderType and no
+        /// external images.
+        /// </summary>
+        public static byte[] GeraRelatorio(string pNomeRelatorio, DataSet pDataSets, RenderType renderType)
+        {
+            return GeraRelatorio(pNomeRelatorio, pDataSets, false, renderType);
+        }
         public static byte[] GeraRelatorio(string pNomeRelatorio, DataSet pDataSets, Dictionary<string, string> parametros, bool pHabilitaImagensExternas = false, RenderType tipoArquivo = RenderType.Pdf)
         {
             var localReport = new LocalReport(ObtemCaminhoRelatorio(pNomeRelatorio));

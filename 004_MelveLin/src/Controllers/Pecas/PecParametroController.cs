@@ -329,7 +329,7 @@ namespace MelveLin.Controllers.Pecas
     [Route("SelRegistroDepartamento")]
     [ProducesResponseType(200, Type = typeof(SelRegistro))]
     [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-    public ActionResult<SelRegistro> SelRegistroGerDepartamentoModulo(Geral.Modulos.GerDepartamentoModuloSelRegistro pFiltro)
+    public ActionResult<SelRegistro> SelRegistroGerDepartamentoModulo(MelveLin.Geral.Modulos.GerDepartamentoModuloSelRegistro pFiltro)
     {
       try
       {

@@ -1,7 +1,6 @@
 using System.Linq;
 using Dapper;
 using MelveLin.Application.Relatorios.DataSets;
-using MelveLin.DTO.Models.Filter;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;

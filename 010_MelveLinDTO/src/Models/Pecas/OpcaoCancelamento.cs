@@ -7,5 +7,10 @@ namespace MelveLin.DTO.Models.Pecas;
 public enum OpcaoCancelamento
 {
     CapaDoPedido = 0,
-    ItemDoPedido = 1
+    ItemDoPedido = 1,
+    // The same two options under the date each one compares with the cutoff, as the order
+    // reorganization (PecItemPedidoAplicationModulo) names them: the order header's issue date,
+    // or the item's.
+    DataRecebimentoSugestao = CapaDoPedido,
+    DataEmissaoPedido = ItemDoPedido
 }
