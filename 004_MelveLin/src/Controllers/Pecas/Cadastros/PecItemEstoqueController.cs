@@ -15,7 +15,6 @@ using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Mvc;
 using static MelveLin.DTO.Models.Pecas.ConsultaLiberacaoItensEmConferenciaModel;
 using MelveLin.Infra.Atributos;
-using MelveLin.Infra.SignalR;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Pecas.Model;
 using Microsoft.AspNetCore.Http;
