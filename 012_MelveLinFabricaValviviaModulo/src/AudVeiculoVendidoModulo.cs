@@ -21,7 +21,7 @@ namespace MelveLin.Fabrica.Valvivia.Modulo
                                   AND VEICULO = :veiculo";
 
             // Runs inside the caller's transaction, so commit or rollback stays with the caller.
-            DbContext.Execute(query, new { empresa, veiculo }, transaction, isProcedure: false);
+            DbContext.Execute(query, new { empresa, veiculo }, transaction);
         }
 
         public void IncluirVeiculoVendido(AudVeiculoVendidoModel model, IDbTransaction transaction)
@@ -35,7 +35,7 @@ namespace MelveLin.Fabrica.Valvivia.Modulo
                                    :Empresa, :Veiculo, 
                                    :TipoPagamento, :AgenteFinanceiro, :DtaGeracao, :ClienteCondutor)";
 
-            DbContext.Execute(query, model, transaction, isProcedure: false);
+            DbContext.Execute(query, model, transaction);
         }
     }
 }

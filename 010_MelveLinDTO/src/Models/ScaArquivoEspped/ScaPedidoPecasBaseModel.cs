@@ -4,9 +4,9 @@ namespace MelveLin.DTO.Models.ScaArquivoEspped
     {
         public int Empresa { get; set; }
         public int Revenda { get; set; }
-        public int CodSegmento { get; set; }
-        public int CodSegmentoPeca { get; set; }
-        public string Pedido { get; set; }
+        public string CodSegmento { get; set; }
+        public string CodSegmentoPeca { get; set; }
+        public int Pedido { get; set; }
         public string ItemEstoque { get; set; }
     }
 }

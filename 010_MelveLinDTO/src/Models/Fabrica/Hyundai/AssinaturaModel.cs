@@ -9,6 +9,6 @@ namespace MelveLin.DTO.Models.Fabrica.Hyundai
         /// Assinatura is a public field, not a property, so tools that only read properties will
         /// skip it. It holds an iText layout Image, not raw bytes.
         /// </summary>
-        public Image? Assinatura;
+        public iText.Layout.Element.Image? Assinatura;
     }
 }

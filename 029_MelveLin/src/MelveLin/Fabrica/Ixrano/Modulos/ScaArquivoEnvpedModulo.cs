@@ -38,20 +38,20 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
                 VALUES (
                         
                         :{nameof(itemClassificacao.Segmento)},
-                        :{nameof(itemClassificacao.NumeroDn)},
-                        :{nameof(itemClassificacao.CodErro01)},
-                        :{nameof(itemClassificacao.Pedido)},
-                        :{nameof(itemClassificacao.CodErro02)},
+                        :{nameof(itemClassificacao.CodConc)},
+                        :{nameof(itemClassificacao.CodigoErro1)},
+                        :{nameof(itemClassificacao.ScaPedido)},
+                        :{nameof(itemClassificacao.CodigoErro2)},
                         :{nameof(itemClassificacao.CaracteristicaPedido)},
-                        :{nameof(itemClassificacao.CodErro03)},
+                        :{nameof(itemClassificacao.CodigoErro3)},
                         :{nameof(itemClassificacao.ViaTransporte)},
-                        :{nameof(itemClassificacao.CodErro04)},
-                        :{nameof(itemClassificacao.CodTransportadora)},
-                        :{nameof(itemClassificacao.CodErro05)},
-                        :{nameof(itemClassificacao.OrdemServico)},
-                        :{nameof(itemClassificacao.CodErro06)},
+                        :{nameof(itemClassificacao.CodigoErro4)},
+                        :{nameof(itemClassificacao.Transportadora)},
+                        :{nameof(itemClassificacao.CodigoErro5)},
+                        :{nameof(itemClassificacao.NroOs)},
+                        :{nameof(itemClassificacao.CodigoErro6)},
                         :{nameof(itemClassificacao.ChassiMotor)},
-                        :{nameof(itemClassificacao.CodErro07)}
+                        :{nameof(itemClassificacao.CodigoErro7)}
                 )";
             // The whole model is the parameter object, so every property named above must exist on
             // it.

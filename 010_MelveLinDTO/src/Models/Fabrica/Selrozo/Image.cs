@@ -1,6 +1,0 @@
-namespace MelveLin.DTO.Models.Fabrica.Selrozo
-{
-    public class Image
-    {
-    }
-}
