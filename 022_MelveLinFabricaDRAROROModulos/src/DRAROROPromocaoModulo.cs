@@ -299,7 +299,7 @@ namespace MelveLin.Fabrica.DRARORO.Modulos
                                 and MARCA = :Marca
                                 and LOCAL_DMS = :LocalDMS";
 
-            return base.DbContext.ObterScalar<string>(sql, parametros: new { pEmpresa, pCodPromocao, pSequenciaDiv, pMarca, pLocalDMS });
+            return base.DbContext.ObterScalar<string>(sql, parameters: new { pEmpresa, pCodPromocao, pSequenciaDiv, pMarca, pLocalDMS });
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Geral
 {
     public class AssinaturaDRAROROIvvModel
     {
-        public int IdAssinaturaCliente { get; set; }
-        public int IdAssinaturaRevenda { get; set; }
+        public long? IdAssinaturaCliente { get; set; }
+        public long? IdAssinaturaRevenda { get; set; }
     }
 }

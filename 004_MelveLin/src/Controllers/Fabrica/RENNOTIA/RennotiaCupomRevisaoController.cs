@@ -1,11 +1,8 @@
-using MelveLin.DTO.File.Fabrica.RENNOTIA;
 using MelveLin.DTO.Models.Base;
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
-using MelveLin.DTO.Models.Fabrica.RENNOTIA.FluxoMO;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.RENNOTIA.Modulo;
-using MelveLin.Helper;
 using MelveLin.Oficina.Modulo;
 using Microsoft.AspNetCore.Mvc;
 using System;

@@ -1,11 +1,8 @@
 using MelveLin.Application.Fabrica.RENNOTIA.Services;
-using MelveLin.DTO.File.Fabrica.RENNOTIA;
 using MelveLin.DTO.Models.Base;
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Atributos;
-using MelveLin.Infra.Ioc;
-using MelveLin.Infra.WebApi;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 

@@ -18,38 +18,13 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils.CNPComponentes;
 
-using MelveLin.Data.Balcao;
-using MelveLin.Data.Contabil;
-using MelveLin.Data.Financeiro;
-using MelveLin.Data.Faturamento;
-using MelveLin.Data.Faturamento.Nota;
-using MelveLin.Data.Faturamento.Cfop;
-using MelveLin.Data.Funcionario;
-using MelveLin.Data.Oficina;
-using MelveLin.Data.Fabrica;
-using MelveLin.Data.Parcerias;
-using MelveLin.Data.Pecas;
-using MelveLin.Data.Geral;
 
 using MelveLin.Geral.Modulos;
-using MelveLin.Veiculo.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Fabrica;
 using MelveLin.Geral;
-using MelveLin.Peca.Modulos;
-using MelveLin.CRM.Clientes.Modulo;
 
-using MelveLin.Application.Veiculo.Services;
-using MelveLin.Application.Financeiro.Services;
-using MelveLin.Application.CRM.Clientes;
-using MelveLin.Application.RecursosHumanos.Services;
-using MelveLin.Application.Pecas.Services;
-using MelveLin.Application.Faturamento.Services;
-using MelveLin.Application.Faturamento.Nota.Services;
-using MelveLin.Application.Geral.Integracao.Services;
-using MelveLin.Application.Geral.Services;
 using MelveLin.Application.Oficina.Services;
-using MelveLin.Application.Pecas.Services.Web;
 using MelveLin.Application.Fabrica.Scania.Services;
 
 namespace MelveLin.Controllers.Fabrica.Scania
