@@ -128,16 +128,5 @@ namespace MelveLin.ExceptionManager
                 ListaDeBotoes = buttonList
             };
         }
-
-        /// <summary>
-        /// Yes/No dialog that carries the romaneio the client sends back with its answer (e.g. to
-        /// fetch it as PDF).
-        /// </summary>
-        public static BeltaroDialogConfirmationModel PerguntaSimNao(string mensagem, MelveLin.DTO.Models.Pecas.RomaneioIdentificador identificacaoParametroComunicacao)
-        {
-            var dialogo = PerguntaSimNao(mensagem);
-            dialogo.IdentificacaoParametroComunicacao = identificacaoParametroComunicacao;
-            return dialogo;
-        }
     }
     }
