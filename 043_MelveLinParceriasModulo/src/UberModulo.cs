@@ -7,6 +7,7 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Modulos;
 using MelveLin.Infra.Utils;
 using MelveLin.Seguranca.Modulo;
+using BusBaseResponse = MelveLin.DTO.Models.Geral.BusBaseResponse;
 using MelveLin.SisLog.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;

@@ -513,6 +513,26 @@ namespace MelveLin.CRM.Modulo
         }
 
         /// <summary>
+        /// Moves the contact to another client (CAC_CONTATO.CLIENTE), as when the customer of a
+        /// visit or counter sale is replaced.
+        /// </summary>
+        public void AtualizaClienteContato(int empresa, int revenda, long contato, int cliente, IDbTransaction transaction = null)
+        {
+            string sqlUpdate = @"UPDATE CAC_CONTATO set CLIENTE = :cliente
+                                  where EMPRESA = :empresa
+                                    and REVENDA = :revenda
+                                    and CONTATO = :contato";
+
+            DbContext.Execute(sqlUpdate, new
+            {
+                empresa = empresa,
+                revenda = revenda,
+                contato = contato,
+                cliente = cliente
+            }, transaction);
+        }
+
+        /// <summary>
         /// Counts the contacts of one client, origin and SMS type that were generated from the
         /// given contact through CONTATO_ORIGEM_SMS. Returns 0 rather than null when none match,
         /// because count(*) always yields one row.

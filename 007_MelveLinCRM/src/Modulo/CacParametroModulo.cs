@@ -312,6 +312,62 @@ namespace MelveLin.CRM.Modulo
             return ObterValor<string>("DESCRICAO_NOVO_CONTATO_FAA", empresa, revenda);
         }
 
+        /// <summary>
+        /// CATEGORIA_PADRAO of the pair: the category a client registered without one gets.
+        /// </summary>
+        public int? RetornaCategoriaPadrao(int empresa, int revenda, IDbTransaction transaction = null)
+        {
+            return ObterValor<int?>("CATEGORIA_PADRAO", empresa, revenda, transaction);
+        }
+
+        /// <summary>
+        /// AVISA_VENDEDOR_CLI_OFI as the character code of its flag ('S' or 'N'), null when unset.
+        /// </summary>
+        public int? RetornaAvisaVendedorCliOfi(int empresa, int revenda)
+        {
+            string avisa = ObterValor<string>("AVISA_VENDEDOR_CLI_OFI", empresa, revenda)?.Trim();
+            return string.IsNullOrEmpty(avisa) ? null : avisa[0];
+        }
+
+        /// <summary>
+        /// USUARIOS_ALERTA_OS: the comma-separated users alerted when a client's work order opens.
+        /// </summary>
+        public string RetornaUsuariosAlertaOS(int empresa, int revenda)
+        {
+            return ObterValor<string>("USUARIOS_ALERTA_OS", empresa, revenda);
+        }
+
+        /// <summary>
+        /// CLIENTE_NAO_IDENTIFICADO: the client code used for walk-ins not identified.
+        /// </summary>
+        public int? ObterClienteNaoIdentificado(int empresa, int revenda, IDbTransaction transaction = null)
+        {
+            return ObterValor<int?>("CLIENTE_NAO_IDENTIFICADO", empresa, revenda, transaction);
+        }
+
+        /// <summary>
+        /// AGENDA_CLIENTE_NAOIDENTIFICADO of the company/dealership pairs of the list (the
+        /// "empresa.revenda" list the screens send); with several pairs the highest code set.
+        /// </summary>
+        public int? ObterAgendaClienteNaoIdentificado(string empresaRevenda)
+        {
+            var filtro = MelveLin.Utils.CNPComponentes.CNPUtils.GetSqlInClauseEmpresaRevenda(empresaRevenda, "EMPRESA", "REVENDA");
+            string sql = $@"select max(AGENDA_CLIENTE_NAOIDENTIFICADO)
+                              from CAC_PARAMETRO
+                             where {filtro.Command}";
+
+            return DbContext.ObterScalar<int?>(sql, filtro.Parameter);
+        }
+
+        /// <summary>
+        /// MOSTRA_REVISOES_ABERTURA_OS: whether the due services are shown when a work order opens.
+        /// </summary>
+        public char? ObtemMostraRevisoesAberturaOS(int empresa, int revenda)
+        {
+            string mostra = ObterValor<string>("MOSTRA_REVISOES_ABERTURA_OS", empresa, revenda)?.Trim();
+            return string.IsNullOrEmpty(mostra) ? null : mostra[0];
+        }
+
         #endregion
 
         #region Auxiliares
@@ -319,14 +375,14 @@ namespace MelveLin.CRM.Modulo
         /// <summary>
         /// One column of the pair's row; the column name comes from this class, never from a caller.
         /// </summary>
-        private T ObterValor<T>(string coluna, int empresa, int revenda)
+        private T ObterValor<T>(string coluna, int empresa, int revenda, IDbTransaction transaction = null)
         {
             string sql = $@"select {coluna}
                               from CAC_PARAMETRO
                              where EMPRESA = :empresa
                                and REVENDA = :revenda";
 
-            return DbContext.ObterScalar<T>(sql, new { empresa, revenda });
+            return DbContext.ObterScalar<T>(sql, new { empresa, revenda }, transaction);
         }
 
         private bool Marcado(string coluna, int empresa, int revenda)
