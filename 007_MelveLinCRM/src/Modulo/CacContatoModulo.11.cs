@@ -450,6 +450,16 @@ namespace MelveLin.CRM.Modulo
         }
 
         /// <summary>
+        /// Ends the contact of a cancelled attendance or sale. A contact has no cancelled situation
+        /// (only 'A', 'F' and 'S'), so it is closed as FecharContato does; its NRO_OS is kept, as the
+        /// cancelled work order stays on record.
+        /// </summary>
+        public void CancelarContato(int empresa, int revenda, long contato, IDbTransaction transaction = null)
+        {
+            FecharContato(empresa, revenda, contato, false, transaction);
+        }
+
+        /// <summary>
         /// The column aliases must match the property names of ResultadoConsultaTrafegoModel for
         /// the mapping to fill them.
         /// </summary>
