@@ -57,9 +57,9 @@ namespace MelveLin.Controllers.CRM
         {
             try
             {
-                // ignoraExclusao is true, so the plate-registration forecast is read even for
-                // records marked as excluded.
-                PrevisaoEmplacamentoModel previsaoEmplacamentoModel = new PrevisaoEmplacamentoModulo(empresa: Empresa, revenda: Revenda, contato: Contato, ficha: Ficha).Obter(ignoraExclusao: true);
+                // ObsParaFicha is true, so the registration date is read whether the registration is
+                // still scheduled or already done.
+                PrevisaoEmplacamentoModel previsaoEmplacamentoModel = new PrevisaoEmplacamentoModulo(Empresa, Revenda, Contato, Ficha).Obter(ObsParaFicha: true);
                 var dataLiberacao = CacFicha.GetInfoEntrega(Empresa, Revenda, Ficha, Contato);
 				DataEntregaModel model = new() { Empresa = Empresa, Revenda = Revenda, Ficha = Ficha, ContatoPrincipal = Contato, DataLiberacao = dataLiberacao, PrevisaoEmplacamento = previsaoEmplacamentoModel.DataEmplacamentoDate };
 
@@ -88,14 +88,14 @@ namespace MelveLin.Controllers.CRM
                 // throws, the delivery change is not rolled back by this code.
                 CacFicha.AtualizaInfoEntrega(prazo);
                 new PrevisaoEmplacamentoModulo(
-                     empresa: prazo.Empresa,
-                     revenda: prazo.Revenda,
-                     contato: prazo.ContatoPrincipal,
-                     ficha: prazo.Ficha).Atualiza(
-                                    fichaID: 0,
-                                    dataEmplacamento: prazo.PrevisaoEmplacamento,
-                                    formaContato: prazo.FormaContato,
-                                    codigoUsuario: prazo.CodigoUsuario);
+                     prazo.Empresa,
+                     prazo.Revenda,
+                     prazo.ContatoPrincipal,
+                     prazo.Ficha).Atualiza(
+                                    Operacao: 0,
+                                    DataOperacao: prazo.PrevisaoEmplacamento,
+                                    FormaContato: prazo.FormaContato,
+                                    CodigoUsuario: prazo.CodigoUsuario);
 
                 return Ok(string.Format("{0} alterado com sucesso!", "Informações de Entrega"));
             }

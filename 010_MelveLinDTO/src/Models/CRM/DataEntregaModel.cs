@@ -4,11 +4,11 @@ namespace MelveLin.DTO.Models.CRM
     {
         public int Empresa { get; set; }
         public int Revenda { get; set; }
-        public string ContatoPrincipal { get; set; }
-        public string Ficha { get; set; }
-        public string PrevisaoEmplacamento { get; set; }
-        public string FormaContato { get; set; }
+        public long ContatoPrincipal { get; set; }
+        public long Ficha { get; set; }
+        public DateTime? PrevisaoEmplacamento { get; set; }
+        public int FormaContato { get; set; }
         public int CodigoUsuario { get; set; }
-        public DateTime DataLiberacao { get; set; }
+        public DateTime? DataLiberacao { get; set; }
     }
 }
