@@ -77,7 +77,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                             VF.PER_ENTRADA PerEntrada, 
                             VF.TAXA_FINANC TaxaFinanc, 
                             VF.PRAZO Prazo, 
-                            VF.VAL_PARCELAS ValParecelas, 
+                            VF.VAL_PARCELAS ValParcelas, 
                             VF.DTA_FORMACAO DtaSimulacao, 
                             VF.ID_BANCOVW IdBancovw,
                             VP.COD_FINANCEIRA_BANCOVW CodFinanceiraBancovw,

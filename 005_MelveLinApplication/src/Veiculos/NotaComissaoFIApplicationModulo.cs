@@ -23,7 +23,7 @@ namespace MelveLin.Application.Veiculos
         readonly FatTipoTransacao fatTipoTransacao = new();
         readonly FaturamentoModulo.FatMovimentoDescLivreModulo fatMovimentoDescLivreModulo = new();
         readonly FaturamentoModulo.FatCodfiscalOperacaoModulo fatCodfiscalOperacaoModulo = new();
-        readonly CRM.Modulo.CacContatoModulo cacContatoModulo = new();
+        readonly MelveLin.CRM.Modulo.CacContatoModulo cacContatoModulo = new();
 
         private const string strOperacaoConfirmacao = "Operação necessita de confirmação";
         private const string strTipoTransacao = "Nenhum tipo de transação informado!";

@@ -58,7 +58,7 @@ namespace MelveLin.Application.Veiculos
         {
             if (!nfRefNotaCancel)
             {
-                var situacaoVeiculo = new Veiculo.Modulo.VeiSituacaoModulo().ObterRegistroVeiSituacao(empresa, item.Situacao);
+                var situacaoVeiculo = new MelveLin.Veiculo.Modulo.VeiSituacaoModulo().ObterRegistroVeiSituacao(empresa, item.Situacao);
                 if (situacaoVeiculo.DispEntrada == "S")
                 {
                     string msgVerificacaoSituacao = string.Format("Veículo com situação [{0}-{1}].\r\nConfirma recebimento?", situacaoVeiculo.Situacao, situacaoVeiculo.DesSituacao);

@@ -33,19 +33,19 @@ namespace MelveLin.Application.Veiculos
             // check.
             if (request.TransacaoOperacao != null && request.CodigoCfoOperacao != null && request.TributacaoOperacao != null)
             {
-                request.InfoOperacao = new Faturamento.Modulo.FatRefCodigoFiscalModulo().RetornaOperacaoRecebimentoVeiculo(request.Empresa, request.Revenda,
+                request.InfoOperacao = new MelveLin.Faturamento.Modulo.FatRefCodigoFiscalModulo().RetornaOperacaoRecebimentoVeiculo(request.Empresa, request.Revenda,
                                                                                                                             request.TransacaoOperacao,
                                                                                                                             request.CodigoCfoOperacao.ToInt32OrDefault(),
                                                                                                                             request.TributacaoOperacao.ToInt32OrDefault());
             }
 
-            var marca = Geral.Modulos.GerMarcaModulo.ObterMarca(request.Empresa, request.Revenda);
+            var marca = MelveLin.Geral.Modulos.GerMarcaModulo.ObterMarca(request.Empresa, request.Revenda);
             // The reply from UtilizaEcommerce is reduced to 'S' or 'N'. Any value other than 'S'
             // counts as 'N'.
-            char prmEcommerceDrabetix = new Fabrica.Drabetix.Modulo.NisParametroModulo().UtilizaEcommerce(request.Empresa, request.Revenda) == 'S' ? 'S' : 'N';
+            char prmEcommerceDrabetix = new MelveLin.Fabrica.Drabetix.Modulo.NisParametroModulo().UtilizaEcommerce(request.Empresa, request.Revenda) == 'S' ? 'S' : 'N';
             // Brand, e-commerce flag and store parameters depend only on Empresa and Revenda, so
             // they are read once here rather than once per vehicle.
-            var parametrosRevenda = new Veiculo.Modulo.VeiParametroModulo().ObterVeiParametro(request.Empresa, request.Revenda);
+            var parametrosRevenda = new MelveLin.Veiculo.Modulo.VeiParametroModulo().ObterVeiParametro(request.Empresa, request.Revenda);
 
 
             foreach (FatMovimentoVeiculoModel veiculoNota in listaVeiculos)
@@ -169,13 +169,13 @@ namespace MelveLin.Application.Veiculos
 
                     // In this case the vehicle is located through its last transaction, not
                     // through the invoice row.
-                    var infoUltimaTransacao = new Faturamento.Modulo.FatMovimentoVeiculoModulo().BuscarDetalhesUltimaTransacaoVeiculo(importaVeiculoRequest);
+                    var infoUltimaTransacao = new MelveLin.Faturamento.Modulo.FatMovimentoVeiculoModulo().BuscarDetalhesUltimaTransacaoVeiculo(importaVeiculoRequest);
 
                     // A missing last transaction stops the whole import. The chassis is fetched
                     // only so the error message can name the vehicle.
                     if (infoUltimaTransacao == null)
                     {
-                        var chassi = new Veiculo.Modulo.VeiVeiculoModulo().BuscarChassi(veiculoNota.Empresa, veiculoNota.Veiculo);
+                        var chassi = new MelveLin.Veiculo.Modulo.VeiVeiculoModulo().BuscarChassi(veiculoNota.Empresa, veiculoNota.Veiculo);
                         throw new ExceptionManager.BeltaroException(string.Format("[Erro 2314] O veículo {0} não foi encontrado na empresa atual, ou sua última nota fiscal não é uma saída para terceiros", chassi));
                     }
 
@@ -199,14 +199,14 @@ namespace MelveLin.Application.Veiculos
 
                     if (request.InfoOperacao.SubtipoTransacao == 'D' && request.InfoOperacao.Tipo == 'E')
                     {
-                        result.ValOpcionaisEd = new Faturamento.Modulo.FatMovimentoVeiculoModulo().RetornaValOpcionaisNotaFiscal(veiculoNota.Empresa, veiculoNota.Revenda, veiculoNota.NumeroNotaFiscal, veiculoNota.SerieNotaFiscal,
+                        result.ValOpcionaisEd = new MelveLin.Faturamento.Modulo.FatMovimentoVeiculoModulo().RetornaValOpcionaisNotaFiscal(veiculoNota.Empresa, veiculoNota.Revenda, veiculoNota.NumeroNotaFiscal, veiculoNota.SerieNotaFiscal,
                             veiculoNota.Contador, veiculoNota.TipoTransacao, veiculoNota.Ordem);
                     }
                 }
 
                 // Only the first matching vehicle is used. The value may be null when nothing
                 // matches, and it is passed on unchanged to the helpers below.
-                var veiculoImportado = new Veiculo.Modulo.VeiRecebimentoVeiculosModulo().RetornaVeiculoParaRecebimento(requestParaRecebimento).FirstOrDefault();
+                var veiculoImportado = new MelveLin.Veiculo.Modulo.VeiRecebimentoVeiculosModulo().RetornaVeiculoParaRecebimento(requestParaRecebimento).FirstOrDefault();
                 
                 // These helpers all fill veiculosNota, and they run in this order. Later steps can
                 // rely on fields set by earlier ones, such as EmpresaVeiculo and RevendaVeiculo,
@@ -323,15 +323,15 @@ namespace MelveLin.Application.Veiculos
         {
             if (request.TransacaoOperacao != null && request.CodigoCfoOperacao != null && request.TributacaoOperacao != null)
             {
-                request.InfoOperacao = new Faturamento.Modulo.FatRefCodigoFiscalModulo().RetornaOperacaoRecebimentoVeiculo(request.Empresa, request.Revenda,
+                request.InfoOperacao = new MelveLin.Faturamento.Modulo.FatRefCodigoFiscalModulo().RetornaOperacaoRecebimentoVeiculo(request.Empresa, request.Revenda,
                                                                                                                             request.TransacaoOperacao,
                                                                                                                             request.CodigoCfoOperacao.ToInt32OrDefault(),
                                                                                                                             request.TributacaoOperacao.ToInt32OrDefault());
             }
 
-            var marca = Geral.Modulos.GerMarcaModulo.ObterMarca(request.Empresa, request.Revenda);
-            var parametrosRevenda = new Veiculo.Modulo.VeiParametroModulo().ObterVeiParametro(request.Empresa, request.Revenda);
-            char prmEcommerceDrabetix = new Fabrica.Drabetix.Modulo.NisParametroModulo().UtilizaEcommerce(request.Empresa, request.Revenda) == 'S' ? 'S' : 'N';
+            var marca = MelveLin.Geral.Modulos.GerMarcaModulo.ObterMarca(request.Empresa, request.Revenda);
+            var parametrosRevenda = new MelveLin.Veiculo.Modulo.VeiParametroModulo().ObterVeiParametro(request.Empresa, request.Revenda);
+            char prmEcommerceDrabetix = new MelveLin.Fabrica.Drabetix.Modulo.NisParametroModulo().UtilizaEcommerce(request.Empresa, request.Revenda) == 'S' ? 'S' : 'N';
             var requestParaRecebimento = new VeiculosParaRecebimentoRequest();
             var result = new ImportarNotaFiscalRecebimentoVeiculosResult();
 
@@ -340,7 +340,7 @@ namespace MelveLin.Application.Veiculos
             requestParaRecebimento.Veiculo = request.Veiculo;
             requestParaRecebimento.ConsiderarRevenda = true;
 
-            var veiculoImportado = new Veiculo.Modulo.VeiRecebimentoVeiculosModulo().RetornaVeiculoParaRecebimento(requestParaRecebimento).FirstOrDefault();
+            var veiculoImportado = new MelveLin.Veiculo.Modulo.VeiRecebimentoVeiculosModulo().RetornaVeiculoParaRecebimento(requestParaRecebimento).FirstOrDefault();
 
             var veiculosNota = new VeiculosNota();
 
@@ -379,7 +379,7 @@ namespace MelveLin.Application.Veiculos
 
             if (request.Ncm.HasValue)
             {
-                var pecClassFiscal = new Pecas.Modulos.PecClassFiscalModulo().RetornaClassificacaoFiscalUtilizandoSegmento(request.Ncm.Value, request.SegmentoNCM);
+                var pecClassFiscal = new MelveLin.Pecas.Modulos.PecClassFiscalModulo().RetornaClassificacaoFiscalUtilizandoSegmento(request.Ncm.Value, request.SegmentoNCM);
 
                 if (pecClassFiscal != null)
                 {
@@ -437,7 +437,7 @@ namespace MelveLin.Application.Veiculos
             {
                 if (request.InformacoesNotaEVeiculos.Fornecedor.HasValue)
                 {
-                    if (new Faturamento.Modulo.FatMovimentoCapaModulo().ExisteNFMesmaNumeracaoSerieFornecedor(request.InformacoesNotaEVeiculos.NotaFiscal.GetValueOrDefault(), request.InformacoesNotaEVeiculos.SerieNotafiscal, request.InformacoesNotaEVeiculos.Fornecedor.GetValueOrDefault()))
+                    if (new MelveLin.Faturamento.Modulo.FatMovimentoCapaModulo().ExisteNFMesmaNumeracaoSerieFornecedor(request.InformacoesNotaEVeiculos.NotaFiscal.GetValueOrDefault(), request.InformacoesNotaEVeiculos.SerieNotafiscal, request.InformacoesNotaEVeiculos.Fornecedor.GetValueOrDefault()))
                     {
                         throw new ExceptionManager.BeltaroException("Informações da Nota fiscal e Serie Fiscal já existentes para o Fornecedor.");
                     }
@@ -451,7 +451,7 @@ namespace MelveLin.Application.Veiculos
             // The received e-invoice key is marked as imported only when no invoice is printed and
             // a key was given.
             if (result.ImprimeNF == false && string.IsNullOrEmpty(request.InformacoesNotaEVeiculos.ChaveAcesso) == false)
-                new Faturamento.Modulo.FatXmlNfeRecebidoModulo(request.Empresa, request.Revenda).SetImportadoNotaFiscal(request.InformacoesNotaEVeiculos.ChaveAcesso);
+                new MelveLin.Faturamento.Modulo.FatXmlNfeRecebidoModulo(request.Empresa, request.Revenda).SetImportadoNotaFiscal(request.InformacoesNotaEVeiculos.ChaveAcesso);
 
             HabilitaBotaoConfirmarNfe(result, request.Usuario);
             GeraImpressaoFichaIndividualETermoDeResponsabilidade(marcaRevenda, request.InfoOperacao, request.Cancelar, request.GerarFichaIndividualVeic);
@@ -471,7 +471,7 @@ namespace MelveLin.Application.Veiculos
         private void HabilitaBotaoConfirmarNfe(AtualizaTransacaoResult infoTransacao, int usuario)
         {
             if (infoTransacao.ImprimeNF == false && infoTransacao.TransConcluida)
-                infoTransacao.HabilitaBotaoConfirmaNfe = new Geral.FuncoesGerais().PermissaoFuncao(usuario, 427);
+                infoTransacao.HabilitaBotaoConfirmaNfe = new MelveLin.Geral.FuncoesGerais().PermissaoFuncao(usuario, 427);
             else
                 infoTransacao.HabilitaBotaoConfirmaNfe = false;
         }
@@ -482,19 +482,19 @@ namespace MelveLin.Application.Veiculos
         /// </summary>
         private void ValidarParametrosIniciais(ConfirmarRecebimentoveiculosRequest request, out VeiParametroGeralModel parametrosRevenda, out GerRevendaCompleto marcaRevenda)
         {
-            parametrosRevenda = new Veiculo.Modulo.VeiParametroModulo().ObterVeiParametro(request.Empresa, request.Revenda);
+            parametrosRevenda = new MelveLin.Veiculo.Modulo.VeiParametroModulo().ObterVeiParametro(request.Empresa, request.Revenda);
 
             if (request.TransacaoOperacao != null && request.CodigoCfoOperacao != null && request.TributacaoOperacao != null)
             {
-                request.InfoOperacao = new Faturamento.Modulo.FatRefCodigoFiscalModulo().RetornaOperacaoRecebimentoVeiculo(request.Empresa, request.Revenda,
+                request.InfoOperacao = new MelveLin.Faturamento.Modulo.FatRefCodigoFiscalModulo().RetornaOperacaoRecebimentoVeiculo(request.Empresa, request.Revenda,
                                                                                                                             request.TransacaoOperacao,
                                                                                                                             request.CodigoCfoOperacao.ToInt32OrDefault(),
                                                                                                                             request.TributacaoOperacao.ToInt32OrDefault());
             }
 
-            marcaRevenda = new Geral.Modulos.GerRevendaModulo().ObterGerRevenda(request.Empresa, request.Revenda);
+            marcaRevenda = new MelveLin.Geral.Modulos.GerRevendaModulo().ObterGerRevenda(request.Empresa, request.Revenda);
 
-            var caixaUsuarioRevenda = new Geral.Modulos.Cadastro.Usuarios.UsuariosModulo().BuscaCaixaUsuarioRevenda(request.Empresa, request.Revenda, request.Usuario);
+            var caixaUsuarioRevenda = new MelveLin.Geral.Modulos.Cadastro.Usuarios.UsuariosModulo().BuscaCaixaUsuarioRevenda(request.Empresa, request.Revenda, request.Usuario);
 
             if (caixaUsuarioRevenda == null)
             {

@@ -167,10 +167,10 @@ namespace MelveLin.Controllers.VEP
             {
                 // selecionados comes from the query string and is optional. It is passed to the
                 // filter unchanged, even when it is null.
-                var filtro = new Geral.GerDepartamento(empresa, revenda) { Selecionados = selecionados };
+                var filtro = new MelveLin.Geral.GerDepartamento(empresa, revenda) { Selecionados = selecionados };
                 // The numeric and boolean arguments are passed as they stand. Changing them
                 // changes the list that every caller of this route receives.
-                var retorno = Geral.GerDepartamento.SelRegistroGerDepartamento(filtro, 2, true);
+                var retorno = MelveLin.Geral.GerDepartamento.SelRegistroGerDepartamento(filtro, 2, true);
 
                 return Ok(retorno);
             }

@@ -483,7 +483,7 @@ namespace MelveLin.Controllers.Veiculos
         [Route("SelRegistroCondicoesPagamentos")]
         [ProducesResponseType(200, Type = typeof(SelRegistro))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroCondicoesPagamentos(Faturamento.Modulo.FatCondicoesPagamentoModulo pFiltro)
+        public ActionResult<SelRegistro> SelRegistroCondicoesPagamentos(MelveLin.Faturamento.Modulo.FatCondicoesPagamentoModulo pFiltro)
         {
             try
             {
@@ -1082,7 +1082,7 @@ namespace MelveLin.Controllers.Veiculos
         [Route("SelRegistroGerDepartamentoIdentificacaoV")]
         [ProducesResponseType(200, Type = typeof(SelRegistro))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroGerDepartamentoIdentificacaoV(Geral.Modulos.GerDepartamentoModuloSelRegistro pFiltro)
+        public ActionResult<SelRegistro> SelRegistroGerDepartamentoIdentificacaoV(MelveLin.Geral.Modulos.GerDepartamentoModuloSelRegistro pFiltro)
         {
             try
             {
@@ -1262,7 +1262,7 @@ namespace MelveLin.Controllers.Veiculos
             {
                 // This static call on the FatCondicaoPagamento type fixes the search kind to
                 // NovosSeminovosIntermediacao, whatever the filter holds.
-                return Ok(Modulos.Faturamento.FatCondicaoPagamento.SelRegistroFatCondicaoPagamento(pFiltro, (int)Geral.Modulos.FatCondicaoPagamentoTipoSelRegistro.NovosSeminovosIntermediacao));
+                return Ok(Modulos.Faturamento.FatCondicaoPagamento.SelRegistroFatCondicaoPagamento(pFiltro, (int)MelveLin.Geral.Modulos.FatCondicaoPagamentoTipoSelRegistro.NovosSeminovosIntermediacao));
             }
             catch (Exception ex)
             {
@@ -1361,7 +1361,7 @@ namespace MelveLin.Controllers.Veiculos
             try
             {
                 // This static call on the type does not go through the gerMotivoModulo field.
-                return Ok(Geral.Modulo.GerMotivoModulo.SelRegistroMotivoRennotia(pFiltro));
+                return Ok(MelveLin.Geral.Modulo.GerMotivoModulo.SelRegistroMotivoRennotia(pFiltro));
             }
             catch (Exception ex)
             {

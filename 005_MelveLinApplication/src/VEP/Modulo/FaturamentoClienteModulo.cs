@@ -153,7 +153,7 @@ namespace MelveLin.Application.VEP.Modulo
         {
             // Function 631 gates access to the XML. Anything other than "S" ends in a 412 error
             // that quotes the function description.
-            var buscaFuncao = Geral.Modulos.Cadastro.Usuarios.UsuariosModulo.VerificaFuncao(request.Usuario, 631);
+            var buscaFuncao = MelveLin.Geral.Modulos.Cadastro.Usuarios.UsuariosModulo.VerificaFuncao(request.Usuario, 631);
 
             if (buscaFuncao.UsuarioPossuiFuncao == "S")
             {

@@ -216,7 +216,7 @@ namespace MelveLin.Controllers.Veiculos.ConsultasRelatorios
         }
 
         [HttpPostBeltaro("SelRegistroCondicaoPagamento")]
-        public ActionResult<SelRegistro> SelRegistroFatCondicaoPagamentoPropostaFinanceira(Faturamento.Modulo.SelRegistroFatCondicaoPagamentoPropostaFinanceiraModel pFiltro)
+        public ActionResult<SelRegistro> SelRegistroFatCondicaoPagamentoPropostaFinanceira(MelveLin.Faturamento.Modulo.SelRegistroFatCondicaoPagamentoPropostaFinanceiraModel pFiltro)
         {
             // The filter type comes from the Faturamento module namespace, not from this
             // controller's DTOs.

@@ -34,11 +34,11 @@ namespace MelveLin.Controllers.Veiculos.ConsultasRelatorios
 
         [AcceptVerbs("POST")]
         [Route("SelRegistroVendedor")]        
-        public ActionResult SelRegistroVendedor(Faturamento.Modulo.FatVendedorModulo pFiltro)
+        public ActionResult SelRegistroVendedor(MelveLin.Faturamento.Modulo.FatVendedorModulo pFiltro)
         {
             // The request body binds straight to FatVendedorModulo, and that object is passed to
             // the module's static lookup.
-            try { return Ok(Faturamento.Modulo.FatVendedorModulo.SelRegistroVendedor(pFiltro)); }
+            try { return Ok(MelveLin.Faturamento.Modulo.FatVendedorModulo.SelRegistroVendedor(pFiltro)); }
             catch (Exception e) { return BadRequest(Conexao.GetInstance().RetornaMensagemUsuario(e)); }
         }
 

@@ -5,9 +5,9 @@ namespace MelveLin.DTO.Models.Fabrica.VW
         public int Prazo { get; set; }
         public int ValorParcela { get; set; }
         public double ValorFinanciamento { get; set; }
-        public string Filial { get; set; }
+        public BancoVWFilial Filial { get; set; }
         public int TaxaFinanciamento { get; set; }
-        public string Resposta { get; set; }
+        public BancoVWResposta Resposta { get; set; }
         public double ValorEntrada { get; set; }
         public decimal PesoTabela { get; set; }
         public int AnoModelo { get; set; }

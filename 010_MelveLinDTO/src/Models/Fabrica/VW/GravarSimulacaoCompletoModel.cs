@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Fabrica.VW
 {
     public class GravarSimulacaoCompletoModel
     {
-        public string Filial { get; set; }
+        public BancoVWFilial Filial { get; set; }
         public int Sequencia { get; set; }
         public int Proposta { get; set; }
         public int Negociacao { get; set; }
@@ -18,13 +18,13 @@ namespace MelveLin.DTO.Models.Fabrica.VW
         public string TipoPessoa { get; set; }
         public string Modelo { get; set; }
         public string DescricaoModelo { get; set; }
-        public string TaxaFinanciamento { get; set; }
-        public string Prazo { get; set; }
-        public DateTime DataInclusao { get; set; }
+        public double TaxaFinanciamento { get; set; }
+        public int Prazo { get; set; }
+        public string DataInclusao { get; set; }
         public bool HabilitaOutrosPlanos { get; set; }
         public decimal ValorParcela { get; set; }
         public string TipoBem { get; set; }
-        public int CodigoRegional { get; set; }
+        public string CodigoRegional { get; set; }
         public int PesoTabela { get; set; }
         public decimal ValorEntrada { get; set; }
     }

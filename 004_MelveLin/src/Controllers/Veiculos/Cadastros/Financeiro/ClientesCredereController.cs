@@ -52,7 +52,7 @@ namespace MelveLin.Controllers.Veiculos.Cadastros.Financeiro
                 // The log goes out before the error response is built. A failure is recorded even
                 // if building the response throws. The route and method text in the message is
                 // free text, so keep it matching the route attribute when renaming.
-                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/ConsultaLead] Método [ConsultaLeads].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/ConsultaLead] Método [ConsultaLeads].", ex, (int)MelveLin.Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
                 var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 // When the error carries no status code, 500 is the fallback. The response body is
                 // whatever value the exception manager built from the exception.
@@ -77,7 +77,7 @@ namespace MelveLin.Controllers.Veiculos.Cadastros.Financeiro
             }
             catch (Exception ex)
             {
-                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/GravarLead] Método [CriarLead].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/GravarLead] Método [CriarLead].", ex, (int)MelveLin.Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
                 var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode((m.StatusCode ?? 500), m.Value);
             }
@@ -101,7 +101,7 @@ namespace MelveLin.Controllers.Veiculos.Cadastros.Financeiro
             }
             catch (Exception ex)
             {
-                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/AtualizarLead] Método [AtualizarLead].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/AtualizarLead] Método [AtualizarLead].", ex, (int)MelveLin.Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
                 var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode((m.StatusCode ?? 500), m.Value);
             }
@@ -123,7 +123,7 @@ namespace MelveLin.Controllers.Veiculos.Cadastros.Financeiro
             }
             catch (Exception ex)
             {
-                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/ConsultaCliente] Método [ConsultaCliente].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/ConsultaCliente] Método [ConsultaCliente].", ex, (int)MelveLin.Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
                 var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode((m.StatusCode ?? 500), m.Value);
             }
@@ -146,7 +146,7 @@ namespace MelveLin.Controllers.Veiculos.Cadastros.Financeiro
             }
             catch (Exception ex)
             {
-                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/GravarCliente] Método [CriarCliente].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/GravarCliente] Método [CriarCliente].", ex, (int)MelveLin.Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
                 var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode((m.StatusCode ?? 500), m.Value);
             }
@@ -174,7 +174,7 @@ namespace MelveLin.Controllers.Veiculos.Cadastros.Financeiro
             }
             catch (Exception ex)
             {
-                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/PostNomeIdCredere] Método [PostNomeIdCredere].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/PostNomeIdCredere] Método [PostNomeIdCredere].", ex, (int)MelveLin.Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
                 var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode((m.StatusCode ?? 500), m.Value);
             }
@@ -196,7 +196,7 @@ namespace MelveLin.Controllers.Veiculos.Cadastros.Financeiro
             }
             catch (Exception ex)
             {
-                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/GetNomeIdCredere] Método [GetNomeIdCredere].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/GetNomeIdCredere] Método [GetNomeIdCredere].", ex, (int)MelveLin.Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
                 var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode((m.StatusCode ?? 500), m.Value);
             }
@@ -217,7 +217,7 @@ namespace MelveLin.Controllers.Veiculos.Cadastros.Financeiro
             }
             catch (Exception ex)
             {
-                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/PutNomeIdCredere] Método [PostNomeIdCredere].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/PutNomeIdCredere] Método [PostNomeIdCredere].", ex, (int)MelveLin.Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
                 var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode((m.StatusCode ?? 500), m.Value);
             }
@@ -238,7 +238,7 @@ namespace MelveLin.Controllers.Veiculos.Cadastros.Financeiro
             }
             catch (Exception ex)
             {
-                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/DeletNomeIdCredere] Método [PostNomeIdCredere].", ex, (int)Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/DeletNomeIdCredere] Método [PostNomeIdCredere].", ex, (int)MelveLin.Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
                 var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode((m.StatusCode ?? 500), m.Value);
             }
