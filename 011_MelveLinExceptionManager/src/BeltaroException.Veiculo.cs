@@ -31,6 +31,13 @@ namespace MelveLin.ExceptionManager
         }
 
         /// <summary>
+        /// A question for the user with its detailed message (status 209, as the dialogo: form).
+        /// </summary>
+        public BeltaroException(string message, string detailedMessage, BeltaroDialogConfirmationModel beltaroConfirmation) : this(message, detailedMessage, 209, beltaroConfirmation)
+        {
+        }
+
+        /// <summary>
         /// A failed processing step: descricaoProcessamento is the detailed message, body the
         /// content it was processing (kept as the exception's parameters).
         /// </summary>

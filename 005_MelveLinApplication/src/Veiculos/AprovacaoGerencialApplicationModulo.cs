@@ -58,6 +58,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
+using VeiModeloModulo = MelveLin.Veiculo.Modulo.VeiModeloModulo;
 
 namespace MelveLin.Application.Veiculos;
 

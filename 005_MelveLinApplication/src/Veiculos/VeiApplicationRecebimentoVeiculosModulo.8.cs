@@ -168,12 +168,9 @@ namespace MelveLin.Application.Veiculos
                     {
                         var mensagem = string.Format("Já existe veículo em estoque com chassi {0}. {1} (Função 128)", chassiSituacao, "Continuar?");
                         throw new BeltaroException("Operação necessita de confirmação", string.Empty, null, 208,
-                            input: string.Empty,
-                            debugInfo: ConfiguracoesComunsDeDialogo.PerguntaSimNao(
-                                mensagem,
-                                displayTime: null,
-                                width: null,
-                                keyDataContext: null));
+                            sqlQuery: string.Empty,
+                            parametros: ConfiguracoesComunsDeDialogo.PerguntaSimNao(
+                                mensagem));
                     }
                     else if (request.PerguntaContinuarChassiExistenteEstoque == "N")
                     {
@@ -199,12 +196,9 @@ namespace MelveLin.Application.Veiculos
                         {
                             var mensagem = string.Format("Já existe veículo em estoque com chassi {0}. {1} (Função 128)", chassiSituacao, "Continuar?");
                             throw new BeltaroException("Operação necessita de confirmação", string.Empty, null, 208,
-                                input: string.Empty,
-                                debugInfo: ConfiguracoesComunsDeDialogo.PerguntaSimNao(
-                                    mensagem,
-                                    displayTime: null,
-                                    width: null,
-                                    keyDataContext: null));
+                                sqlQuery: string.Empty,
+                                parametros: ConfiguracoesComunsDeDialogo.PerguntaSimNao(
+                                    mensagem));
                         }
                         else if (request.PerguntaContinuarChassiExistenteEstoque == "N")
                         {
@@ -229,12 +223,9 @@ namespace MelveLin.Application.Veiculos
                     {
                         var mensagem = string.Format("Chassi {0} já cadastrado.\r\nContinuar?", veiculo.ChassiVeiculo);
                         throw new BeltaroException("Operação necessita de confirmação", string.Empty, null, 208,
-                            input: string.Empty,
-                            debugInfo: ConfiguracoesComunsDeDialogo.PerguntaSimNao(
-                                mensagem,
-                                displayTime: null,
-                                width: null,
-                                keyDataContext: null));
+                            sqlQuery: string.Empty,
+                            parametros: ConfiguracoesComunsDeDialogo.PerguntaSimNao(
+                                mensagem));
                     }
                     else if (request.PerguntaContinuarChassiCadastrado == "N")
                     {
@@ -274,12 +265,9 @@ namespace MelveLin.Application.Veiculos
                 {
                     var mensagem = "Deseja imprimir a nota fiscal?";
                     throw new BeltaroException("Operação necessita de confirmação", string.Empty, null, 208,
-                        input: string.Empty,
-                        debugInfo: ConfiguracoesComunsDeDialogo.PerguntaSimNao(
-                            mensagem,
-                            displayTime: null,
-                            width: null,
-                            keyDataContext: null));
+                        sqlQuery: string.Empty,
+                        parametros: ConfiguracoesComunsDeDialogo.PerguntaSimNao(
+                            mensagem));
                 }
                 else if (request.PerguntaDesejaImprimirNotaFiscal == "N")
                 {
@@ -338,12 +326,9 @@ namespace MelveLin.Application.Veiculos
                     {
                         var mensagem = $"Dados da Nota Fiscal informados {dados}, não conferem com a chave da NF-e. Confirma a Entrada?";
                         throw new BeltaroException("Operação necessita de confirmação", string.Empty, null, 208,
-                            input: string.Empty,
-                            debugInfo: ConfiguracoesComunsDeDialogo.PerguntaSimNao(
-                                mensagem,
-                                displayTime: null,
-                                width: null,
-                                keyDataContext: null));
+                            sqlQuery: string.Empty,
+                            parametros: ConfiguracoesComunsDeDialogo.PerguntaSimNao(
+                                mensagem));
                     }
                     else if (request.PerguntaConfirmaChaveNfeNaoConfere != "S")
                     {

@@ -27,5 +27,14 @@ namespace MelveLin.Infra.Modulos
                 throw;
             }
         }
+
+        /// <summary>
+        /// ignoreLog (or queryLog false): the command is kept out of the context's statement log, as
+        /// the context's internal executions are; errors are still logged.
+        /// </summary>
+        public static int Execute(this IMelveLinDbContext dbContext, string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool ignoreLog = false, bool queryLog = true)
+        {
+            return dbContext.Execute(sqlCommand, parameters, transaction, internalExec: ignoreLog || !queryLog);
+        }
     }
 }

@@ -20,6 +20,7 @@ using GerEmpresaModulo = MelveLin.Geral.Modulos.GerEmpresaModulo;
 using Utils = MelveLin.Utils;
 using Requests = MelveLin.DTO.Requests;
 using Results = MelveLin.DTO.Results;
+using VeiModeloModulo = MelveLin.Veiculo.Modulo.VeiModeloModulo;
 
 namespace MelveLin.Controllers.Veiculos
 {
@@ -758,7 +759,7 @@ namespace MelveLin.Controllers.Veiculos
 
         [HttpPost]
         [Route("EnviarParaAprovacao")]
-        public ActionResult<string> EnviarParaAprovacao(EnviarParaAprovacaoModel Filtros)
+        public ActionResult<string> EnviarParaAprovacao(AprovacaoPropostaModel.EnviarParaAprovacaoModel Filtros)
         {
             try
             {

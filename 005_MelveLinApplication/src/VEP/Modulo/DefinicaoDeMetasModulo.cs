@@ -110,7 +110,7 @@ namespace MelveLin.Application.VEP.Modulo
             }
             else
             {
-                throw new BeltaroException("O usuário não tem permissão para exibir as configurações", httpStatus: 412);
+                throw new BeltaroException("O usuário não tem permissão para exibir as configurações", httpCode: 412);
             }
 
         }
@@ -243,13 +243,13 @@ namespace MelveLin.Application.VEP.Modulo
                 catch (Exception)
                 {
                     DbContext.RollbackTransaction();
-                    throw new BeltaroException("Não foi possível criar o calendário do vendedor", httpStatus: 412);
+                    throw new BeltaroException("Não foi possível criar o calendário do vendedor", httpCode: 412);
                 }
                 return ObtemMetaCalendarioVendedor(request);
             }
             else
             {
-                throw new BeltaroException("O vendedor já tem um calendário iniciado", httpStatus: 412);
+                throw new BeltaroException("O vendedor já tem um calendário iniciado", httpCode: 412);
             }
         }
 
@@ -278,7 +278,7 @@ namespace MelveLin.Application.VEP.Modulo
             catch (Exception)
             {
                 DbContext.RollbackTransaction();
-                throw new BeltaroException("Não foi possível atualizar o tipo do dia", httpStatus: 412);
+                throw new BeltaroException("Não foi possível atualizar o tipo do dia", httpCode: 412);
             }
 
             return ObtemMetaCalendarioVendedor(request);
@@ -309,7 +309,7 @@ namespace MelveLin.Application.VEP.Modulo
             catch (Exception)
             {
                 DbContext.RollbackTransaction();
-                throw new BeltaroException("Não foi possível editar a observação", httpStatus: 412);
+                throw new BeltaroException("Não foi possível editar a observação", httpCode: 412);
             }
 
             return ObtemMetaCalendarioVendedor(request);
@@ -370,7 +370,7 @@ namespace MelveLin.Application.VEP.Modulo
             catch (Exception)
             {
                 DbContext.RollbackTransaction();
-                throw new BeltaroException("Não foi possível alterar as metas do vendedor", httpStatus: 412);
+                throw new BeltaroException("Não foi possível alterar as metas do vendedor", httpCode: 412);
             }
 
             return ObtemMetaCalendarioVendedor(request);

@@ -27,5 +27,21 @@ namespace MelveLin.Application.VEP.Modulo
         {
             return dbContext.ObterLista<T>(sqlCommand, parameters, transaction);
         }
+
+        /// <summary>
+        /// timeout: the seconds the command may run (the context's commandTimeout).
+        /// </summary>
+        public static List<T> ObterLista<T>(this IMelveLinDbContext dbContext, string sqlCommand, object parameters = null, IDbTransaction transaction = null, int? timeout = null) where T : class
+        {
+            return dbContext.ObterLista<T>(sqlCommand, parameters, transaction, commandTimeout: timeout);
+        }
+
+        /// <summary>
+        /// The row in the timeout: form (see ObterLista above).
+        /// </summary>
+        public static T Obter<T>(this IMelveLinDbContext dbContext, string sqlCommand, object parameters = null, IDbTransaction transaction = null, int? timeout = null) where T : class
+        {
+            return dbContext.Obter<T>(sqlCommand, parameters, transaction, commandTimeout: timeout);
+        }
     }
 }

@@ -47,6 +47,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
+using FatClienteModel = MelveLin.DTO.Models.Faturamento.FatClienteModel;
 
 namespace MelveLin.Veiculo.Modulo
 {
