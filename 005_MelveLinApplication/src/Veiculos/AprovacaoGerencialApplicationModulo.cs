@@ -59,6 +59,8 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using VeiModeloModulo = MelveLin.Veiculo.Modulo.VeiModeloModulo;
+using MelveLin.Utils.CNPComponentes;
+using static MelveLin.Utils.ContextRequest;
 
 namespace MelveLin.Application.Veiculos;
 

@@ -36,6 +36,15 @@ namespace MelveLin.DTO.Models.Veiculo
     }
 
     /// <summary>
+    /// NOVO_USADO of a vehicle ('N' new, 'U' used) in the form the sale screens compare it (as int).
+    /// </summary>
+    public enum EnumVeiculoNovoUsado
+    {
+        Novo = 'N',
+        Usado = 'U'
+    }
+
+    /// <summary>
     /// An 'S'/'N' flag column (e.g. FAT_VENDEDOR.ATIVO) compared as (int).
     /// </summary>
     public enum TipoSimNao
