@@ -58,6 +58,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
+using VeiModeloModulo = MelveLin.Veiculo.Modulo.VeiModeloModulo;
+using MelveLin.Utils.CNPComponentes;
+using static MelveLin.Utils.ContextRequest;
 
 namespace MelveLin.Application.Veiculos;
 
