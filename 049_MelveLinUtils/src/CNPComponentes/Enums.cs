@@ -137,6 +137,10 @@ namespace MelveLin.Utils.Enums
         OrdemDeServico = 3,
         [Description("Orçamento Balcão")]
         OrcamentoBalcao = 4,
+        // The AutoShop quote prints with the workshop quote's layout (OFI parameter ModeloLayoutOrcamento),
+        // so it takes Orcamento's number and MetodoModeloLayout reads it as that document.
+        [Description("Orçamento")]
+        AutoShopOrcamento = Orcamento,
     }
 
     public enum ImpressaoNFVeiculoOSEnum

@@ -28,7 +28,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // A null or zero adjusted value falls back to the unit price. For example, with no
                 // adjustment, 3 units at 12.50 give 37.50.
                 valorBrutoItem = ((item.ValAjustado ?? 0) == 0 ? (item.ValUnitario.Value * item.Quantidade.Value) : (item.ValAjustado.Value * item.Quantidade.Value));
-                item.PermiteDesconto = VerificaPermissaoDesconto(ref pecKitModulo, ref promocoesClienteModulo, empresa, revenda, item.ItemEstoque.Value, tipoServico, item.Kit, item.ACRESCIMO_DESCONTO ?? ' ', permiteFuncao55: permiteFuncao55, funcao23: perDesconto != null, tipoDesconto: item.TipoDesconto);
+                item.PermiteDesconto = VerificaPermissaoDesconto(ref pecKitModulo, ref promocoesClienteModulo, empresa, revenda, item.ItemEstoque.Value, tipoServico, item.Kit, item.ACRESCIMO_DESCONTO ?? ' ', pPermiteFuncao55: permiteFuncao55, pVerificaTipoDescontoIndividual: perDesconto != null, pTipoDesconto: item.TipoDesconto);
                 if (item.PermiteDesconto)
                 {
                     if (perDesconto != null)

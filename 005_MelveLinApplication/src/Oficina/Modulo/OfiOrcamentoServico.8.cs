@@ -60,7 +60,7 @@ namespace MelveLin.Application.Oficina.Modulo
             foreach (var itemSolicitado in request.Pecas)
             {
                 valTotalLinha = ((itemSolicitado.ValUnitario.GetValueOrDefault(0) * itemSolicitado.Quantidade.GetValueOrDefault(0)) -
-                            itemSolicitado.ValDesconto.GetValueOrDefault(0)).RoundToCNPDecimal();
+                            itemSolicitado.ValDesconto.GetValueOrDefault(0)).RoundToCNPDecimal(-2);
 
                 // The PEC_PARAMETRO setting picks the calculation. Only "F" uses the simpler
                 // routine. Any other value, including a missing row, uses the real-profitability

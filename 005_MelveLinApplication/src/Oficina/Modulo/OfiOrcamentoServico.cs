@@ -60,7 +60,7 @@ namespace MelveLin.Application.Oficina.Modulo
         public BuscaFormaPagamentoResponseModel BuscaFormaPagamento(int empresa, int revenda, int orcamento)
         {
             var retorno = new BuscaFormaPagamentoResponseModel();
-            var dadosGeraisBalcao = new FuncoesGeraisOficinaApplicationModulo().ObterContatoTipoTransacao(empresa: empresa, revenda: revenda, nroOs: null, nroOrcamento: orcamento);
+            var dadosGeraisBalcao = new FuncoesGeraisOficinaApplicationModulo().ObterContatoTipoTransacao(empresa: empresa, revenda: revenda, orcamento: orcamento);
             if (dadosGeraisBalcao == null)
             {
                 throw new Exception("Orçamento não encontrado.");
@@ -83,7 +83,7 @@ namespace MelveLin.Application.Oficina.Modulo
             {
                 condicoesJaSelecionadas += condicoesJaSelecionadas == string.Empty ? condicao.Condicao.ToString() : ", " + condicao.Condicao.ToString();
             }
-            retorno.FormasPagamentoDisponiveis = new FuncoesGeraisOficinaModulo().ObterFormasPagamentoDisponiveis(empresa: empresa, revenda: revenda, tipoTransacao: dadosGeraisBalcao.Descricao, condicoesJaSelecionadas: condicoesJaSelecionadas);
+            retorno.FormasPagamentoDisponiveis = new FuncoesGeraisOficinaModulo().ObterFormasPagamentoDisponiveis(empresa: empresa, revenda: revenda, tipoTransacao: dadosGeraisBalcao.Descricao, condicoesSelecionadas: condicoesJaSelecionadas);
             
             // Throws if the service record has no billing customer, because .Value is read on the
             // nullable.
@@ -481,9 +481,9 @@ namespace MelveLin.Application.Oficina.Modulo
             int codigoICM = 0;
             string ufCliente = "";
 
-            // ufCliente is filled by reference here, but only the returned code is used
+            // ufCliente is filled as an out value here, but only the returned code is used
             // afterwards.
-            codigoICM = GerRetornaCodigoFiscalDeOperacao.RetornaCFO(empresa, revenda, FuncoesGerais.RetornaUFCLiente(empresa, revenda, cliente), transacao, cliente, codigoTributacao, "P", "", null, ref ufCliente);
+            codigoICM = GerRetornaCodigoFiscalDeOperacao.RetornaCFO(empresa, revenda, MelveLin.Geral.FuncoesGerais.RetornaUFCLiente(empresa, revenda, cliente), transacao, cliente, codigoTributacao, "P", "", null, out ufCliente);
             // A CFO result of -1 is mapped to 0 before lookup, so the query below looks for fiscal
             // operation code 0.
             if (codigoICM == -1)

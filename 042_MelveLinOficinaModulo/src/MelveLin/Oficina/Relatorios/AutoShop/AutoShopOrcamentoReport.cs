@@ -93,7 +93,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
             var metodo = new OfiParametroModulo().MetodoModeloLayout(Empresa, Revenda, DocumentosParaEscolhaDoLayoutEnum.AutoShopOrcamento, true).Metodo;
             if (!string.IsNullOrWhiteSpace(metodo))
             {
-                var Myinfo = typeof(AutoShopOrdemServicoReport).GetMethod(metodo);
+                var Myinfo = typeof(AutoShopOrcamentoReport).GetMethod(metodo);
             }
 
 
