@@ -30,7 +30,7 @@ namespace MelveLin.Controllers.Oficina
         {
             try
             {
-                var result = _Modulo.ImprimeNFVeiculoOS(Empresa, Revenda, Cliente);
+                var result = _Modulo.ImprimeNFVeiculoOS(Empresa, Revenda, Cliente, true);
                 // The log entry records the full request URL, the route values and the bool
                 // result. The result is written as "True" or "False" by bool.ToString().
                 CNPUtils.GravaLogRequest(Request.GetDisplayUrl(),$"Empresa: {Empresa} / Revenda: {Revenda} / Cliente: {Cliente}",result.ToString(),"","log");

@@ -17,7 +17,6 @@ using Microsoft.AspNetCore.Http.Extensions;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using static MelveLin.ExceptionManager.ExceptionResult;
 
 namespace MelveLin.Controllers.Oficina.Orcamento
 {
@@ -399,7 +398,7 @@ namespace MelveLin.Controllers.Oficina.Orcamento
                 // Each of the four ObterItensSemOrcamento routes differs only in the fixed
                 // TipoServicoOficinaEnum value. Externa, Revisao, Interna and Garantia map to
                 // their matching enum members.
-                var retorno = modulo.ObterItensSemOrcamento(Empresa, Revenda, Contato, Utils.Enums.TipoServicoOficinaEnum.EXTERNA, usaMelveLinOrcamento);
+                var retorno = modulo.ObterItensSemOrcamento(Empresa, Revenda, Contato, Utils.Enums.TipoServicoOficinaEnum.Externa, usaMelveLinOrcamento);
                 CNPUtils.GravaLogRequest(Request.GetDisplayUrl(), $"Empresa: {Empresa} / Revenda: {Revenda} / Contato: {Contato}", JsonConvert.SerializeObject(retorno));
 
                 return Ok(retorno);
@@ -421,7 +420,7 @@ namespace MelveLin.Controllers.Oficina.Orcamento
             try
             {
                 // This route fixes REVISAO.
-                var retorno = modulo.ObterItensSemOrcamento(Empresa, Revenda, Contato, Utils.Enums.TipoServicoOficinaEnum.REVISAO, usaMelveLinOrcamento);
+                var retorno = modulo.ObterItensSemOrcamento(Empresa, Revenda, Contato, Utils.Enums.TipoServicoOficinaEnum.Revisao, usaMelveLinOrcamento);
                 CNPUtils.GravaLogRequest(Request.GetDisplayUrl(), $"Empresa: {Empresa} / Revenda: {Revenda} / Contato: {Contato}", JsonConvert.SerializeObject(retorno));
 
                 return Ok(retorno);
@@ -443,7 +442,7 @@ namespace MelveLin.Controllers.Oficina.Orcamento
             try
             {
                 // This route fixes INTERNA.
-                var retorno = modulo.ObterItensSemOrcamento(Empresa, Revenda, Contato, Utils.Enums.TipoServicoOficinaEnum.INTERNA, usaMelveLinOrcamento);
+                var retorno = modulo.ObterItensSemOrcamento(Empresa, Revenda, Contato, Utils.Enums.TipoServicoOficinaEnum.Interna, usaMelveLinOrcamento);
                 CNPUtils.GravaLogRequest(Request.GetDisplayUrl(), $"Empresa: {Empresa} / Revenda: {Revenda} / Contato: {Contato}", JsonConvert.SerializeObject(retorno));
 
                 return Ok(retorno);
@@ -465,7 +464,7 @@ namespace MelveLin.Controllers.Oficina.Orcamento
             try
             {
                 // This route fixes GARANTIA.
-                var retorno = modulo.ObterItensSemOrcamento(Empresa, Revenda, Contato, Utils.Enums.TipoServicoOficinaEnum.GARANTIA, usaMelveLinOrcamento);
+                var retorno = modulo.ObterItensSemOrcamento(Empresa, Revenda, Contato, Utils.Enums.TipoServicoOficinaEnum.Garantia, usaMelveLinOrcamento);
                 CNPUtils.GravaLogRequest(Request.GetDisplayUrl(), $"Empresa: {Empresa} / Revenda: {Revenda} / Contato: {Contato}", JsonConvert.SerializeObject(retorno));
 
                 return Ok(retorno);

@@ -107,7 +107,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             {
                 // The application module is created with a null context and the last argument is
                 // null, so the change runs with no transaction supplied by the caller.
-                modulo.AtualizarTransacao(request, new Application.Oficina.Modulo.FuncoesGeraisOficinaApplicationModulo(contexto: null), null);
+                modulo.AtualizarTransacao(request, new Application.Oficina.Modulo.FuncoesGeraisOficinaApplicationModulo(dbContext: null), null);
 
                 return Ok("Transação atualizada com sucesso");
             }
