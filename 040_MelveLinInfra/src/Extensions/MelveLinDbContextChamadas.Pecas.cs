@@ -17,6 +17,19 @@ namespace MelveLin.Infra.Modulos
             => dbContext.Execute(sqlCommand, param, transaction);
 
         /// <summary>
+        /// logarCommand: the command and its values also go to the SQL monitor (MonitoraSQLModulo), which records
+        /// them when monitoring is on.
+        /// </summary>
+        public static List<T> ObterLista<T>(this IMelveLinDbContext dbContext, string sqlCommand, object parameters, IDbTransaction transaction, bool logarCommand) where T : class
+        {
+            if (logarCommand)
+            {
+                new MonitoraSQLModulo().MonitorSQL(sqlCommand, parameters);
+            }
+            return dbContext.ObterLista<T>(sqlCommand, parameters, transaction);
+        }
+
+        /// <summary>
         /// useQuotedIdentifier: on SQL Server the command runs with SET QUOTED_IDENTIFIER ON; Oracle has no such setting.
         /// </summary>
         public static List<T> ObterListaScalar<T>(this IMelveLinDbContext dbContext, string sqlCommand, object parameters = null, IDbTransaction transaction = null, bool useQuotedIdentifier = false)

@@ -1078,7 +1078,7 @@ namespace MelveLin.Pecas.Modulos
                                         fat.Conferencia = null;
                                         fat.BaseIcms = (decimal?)l_pImpostos2.BaseIcms;
                                         fat.AliquotaIcms = l_pImpostos2.AliquotaIcms;
-                                        fat.ValIcms = l_pImpostos2.ValorIcms == null ? null : (decimal)l_pImpostos2.ValorIcms.Value;
+                                        fat.ValIcms = (decimal)(l_pImpostos2.ValorIcms ?? 0);
                                         fat.ValIsento = (decimal)l_pImpostos2.Isento;
                                         fat.ValOutros = (decimal)l_pImpostos2.Outros;
 
@@ -1519,7 +1519,7 @@ namespace MelveLin.Pecas.Modulos
                                         fat.Conferencia = null;
                                         fat.BaseIcms = (decimal?)l_pImpostos2.BaseIcms;
                                         fat.AliquotaIcms = l_pImpostos2.AliquotaIcms;
-                                        fat.ValIcms = l_pImpostos2.ValorIcms == null ? null : (decimal)l_pImpostos2.ValorIcms.Value;
+                                        fat.ValIcms = (decimal)(l_pImpostos2.ValorIcms ?? 0);
                                         fat.ValIsento = (decimal)l_pImpostos2.Isento;
                                         fat.ValOutros = (decimal)l_pImpostos2.Outros;
 

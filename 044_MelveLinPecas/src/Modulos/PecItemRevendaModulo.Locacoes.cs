@@ -300,6 +300,28 @@ namespace MelveLin.Pecas.Modulos
 
         #region E-commerce e transferência
 
+        /// <summary>
+        /// Itens da revenda ligados ao agrupamento de e-commerce (AGRUPO_ITEM), com código público e descrição.
+        /// </summary>
+        public List<PecItemRevendaAgrupaItemModel> ObtemDadosAgrupaItem(ListaAgrupaItemRequestModel request, IDbTransaction transaction = null)
+        {
+            const string sql = @"SELECT PIR.EMPRESA Empresa,
+                                        PIR.REVENDA Revenda,
+                                        PIR.ITEM_ESTOQUE ItemEstoque,
+                                        PIE.ITEM_ESTOQUE_PUB ItemEstoquePub,
+                                        PIE.DES_ITEM_ESTOQUE DesItemEstoque,
+                                        PIR.AGRUPO_ITEM AgrupoItem
+                                   FROM PEC_ITEM_REVENDA PIR
+                                  INNER JOIN PEC_ITEM_ESTOQUE PIE ON (PIE.EMPRESA = PIR.EMPRESA AND
+                                                                      PIE.ITEM_ESTOQUE = PIR.ITEM_ESTOQUE)
+                                  WHERE PIR.EMPRESA = :Empresa
+                                    AND PIR.REVENDA = :Revenda
+                                    AND PIR.AGRUPO_ITEM = :AgrupoItem
+                                  ORDER BY PIE.ITEM_ESTOQUE_PUB";
+
+            return DbContext.ObterLista<PecItemRevendaAgrupaItemModel>(sql, new { request.Empresa, request.Revenda, request.AgrupoItem }, transaction);
+        }
+
         public PecItemRevendaDetalhesCommerceItemRequest ObterDetalhesCommerceItem(int empresa, int revenda, int itemEstoque)
         {
             const string sql = @"SELECT EMPRESA Empresa,

@@ -1,4 +1,5 @@
 using MelveLin.DTO.Interfaces;
+using MelveLin.DTO.Models.Atendimentos;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
@@ -631,7 +632,7 @@ namespace MelveLin.Pecas.Modulos
                     }
                     // The remainder is a double, so it is compared to zero with a tolerance to
                     // stop after the last needed invoice.
-                    if (quantidade_restante.IsEqual(0, epsilon: 0.000001))
+                    if (quantidade_restante.IsEqual(0, tolerancia: 0.000001))
                     {
                         break;
                     }

@@ -1,9 +1,7 @@
 namespace MelveLin.DTO.Models.Geral
 {
-    public class DropownEmbalagemModel
+    public class DropownEmbalagemModel : IdentificadorBaseAtendimentoModel
     {
-        public int Empresa { get; set; }
-        public int Revenda { get; set; }
         public string Contato { get; set; }
     }
 }

@@ -4,6 +4,6 @@ namespace MelveLin.DTO.Models.Pecas
     {
         public int Empresa { get; set; }
         public int Revenda { get; set; }
-        public string AgrupoItem { get; set; }
+        public int AgrupoItem { get; set; }
     }
 }

@@ -2,5 +2,6 @@ namespace MelveLin.DTO.Models.Pecas
 {
     public class PecMovGestDescarteBaseModel
     {
+        public long Id { get; set; }
     }
 }

@@ -2,7 +2,6 @@ namespace MelveLin.DTO.Models.Pecas
 {
     public class PecMovGestDescarteModel : PecMovGestDescarteBaseModel
     {
-        public long Id { get; set; }
         public int Contador { get; set; }
         public int Empresa { get; set; }
         public string ItemEstoque { get; set; }

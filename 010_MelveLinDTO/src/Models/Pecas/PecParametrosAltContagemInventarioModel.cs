@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Pecas
 {
     public class PecParametrosAltContagemInventarioModel
     {
-        public string ItemEstoque { get; set; }
+        public int? ItemEstoque { get; set; }
         public string ItemEstoquePub { get; set; }
         public string DesItemEstoque { get; set; }
     }
