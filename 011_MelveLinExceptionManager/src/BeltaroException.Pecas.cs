@@ -28,7 +28,7 @@ namespace MelveLin.ExceptionManager
         /// Message, detail and a question for the user, with the status of a confirmation dialog (209, as the
         /// message-and-dialog form).
         /// </summary>
-        public BeltaroException(string message, string detailedMessage, BeltaroDialogConfirmationModel dialogo) : this(message, detailedMessage, (int?)209, dialogo)
+        public BeltaroException(string message, string detailedMessage, BeltaroDialogConfirmationModel dados) : this(message, detailedMessage, (int?)209, dados)
         {
         }
 

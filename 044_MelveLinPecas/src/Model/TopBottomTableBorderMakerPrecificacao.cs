@@ -48,6 +48,11 @@ namespace MelveLin.Pecas.Model
 
 
         /// <summary>
+        /// A cell with iText's default left alignment.
+        /// </summary>
+        public static PdfPCell RetornaColunaTabelaPrecificacao(string texto) => RetornaColunaTabelaPrecificacao(texto, Element.ALIGN_LEFT);
+
+        /// <summary>
         /// Builds a cell in 8pt Helvetica with only left and right borders, so the rows' top and
         /// bottom come from the table event.
         /// </summary>
@@ -55,7 +60,7 @@ namespace MelveLin.Pecas.Model
         {
             // Background defaults to white.
             cor = cor ?? new BaseColor(255, 255, 255);
-            PdfPCell coluna = new PdfPCell(new Phrase(texto, new Font(Font.FontFamily.HELVETICA, 8)))
+            PdfPCell coluna = new PdfPCell(new Phrase(texto, new Font(Font.HELVETICA, 8)))
             {
                 HorizontalAlignment = alinhamentoLetra,
                 VerticalAlignment = Element.ALIGN_MIDDLE,

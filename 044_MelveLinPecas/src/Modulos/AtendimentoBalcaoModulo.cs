@@ -281,14 +281,15 @@ namespace MelveLin.Pecas.Modulos
         }
 
         /// <summary>
-        /// The department chosen for the service (CAC_CONTATO.DEPARTAMENTO) with its name.
+        /// The department chosen for the service (CAC_CONTATO.DEPARTAMENTO) with its name and modality.
         /// </summary>
-        public static GerDepartamentoModel GetDepartamentoSelecionado(int empresa, int revenda, long contato)
+        public static GerDepartamentoModelOfi GetDepartamentoSelecionado(int empresa, int revenda, long contato)
         {
             const string sql = @"SELECT GD.EMPRESA Empresa,
                                         GD.REVENDA Revenda,
                                         GD.DEPARTAMENTO Departamento,
-                                        GD.NOME Nome
+                                        GD.NOME Nome,
+                                        GD.MODALIDADE Modalidade
                                    FROM CAC_CONTATO CC
                                   INNER JOIN GER_DEPARTAMENTO GD ON (GD.EMPRESA = CC.EMPRESA AND
                                                                      GD.REVENDA = CC.REVENDA AND
@@ -297,7 +298,21 @@ namespace MelveLin.Pecas.Modulos
                                     AND CC.REVENDA = :revenda
                                     AND CC.CONTATO = :contato";
 
-            return new AtendimentoBalcaoModulo().DbContext.Obter<GerDepartamentoModel>(sql, new { empresa, revenda, contato });
+            return new AtendimentoBalcaoModulo().DbContext.Obter<GerDepartamentoModelOfi>(sql, new { empresa, revenda, contato });
+        }
+
+        /// <summary>
+        /// The sale kind of the department's modality: wholesale department (A - Atacado) sells wholesale ('A'), retail
+        /// (V - Varejo) sells retail ('V'); no department or modality gives null, so the caller's retail default applies.
+        /// </summary>
+        private static char? ModalidadePadraoParaTipoVenda(GerDepartamentoModelOfi departamento)
+        {
+            return departamento?.Modalidade switch
+            {
+                "A" => 'A',
+                "V" => 'V',
+                _ => null
+            };
         }
 
         /// <summary>

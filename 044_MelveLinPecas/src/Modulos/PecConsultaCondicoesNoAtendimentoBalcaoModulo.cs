@@ -48,8 +48,8 @@ namespace MelveLin.Pecas.Modulos
         {
             // A user without a manager gets 0 as recipient.
             int usuarioGerente = UsuariosModulo.BuscaGerenteUsuario(infoContato.Usuario) ?? 0;
-            var ClienteAtendimentoModulo = new ClienteAtendimentoModulo();
-            var infoCliente = ClienteAtendimentoModulo.DadosClienteContato(infoContato);
+            var clienteAtendimentoModulo = new ClienteAtendimentoModulo();
+            var infoCliente = clienteAtendimentoModulo.DadosClienteContato(infoContato);
 
             string mensagem = $"Cancelamento automático não foi realizado. {motivo}." +
                 $"\nContato: {infoContato.Contato}" +

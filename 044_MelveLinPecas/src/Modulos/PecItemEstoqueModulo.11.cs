@@ -373,5 +373,18 @@ namespace MelveLin.Pecas.Modulos
                 throw new BeltaroException(NENHUM_REG_ATUALIZADO, statusCode: 412);
             }
         }
+
+        /// <summary>
+        /// Marks the item as replaced (or not) in the Citroën catalogue (SUBSTITUIDO_CITROEN_TORDAVIK).
+        /// </summary>
+        public static void AtualizaItemSubstituidoCitroenTordavik(int empresa, int itemEstoque, string substituido)
+        {
+            const string sql = @"UPDATE PEC_ITEM_ESTOQUE
+                                    SET SUBSTITUIDO_CITROEN_TORDAVIK = :substituido
+                                  WHERE EMPRESA = :empresa
+                                    AND ITEM_ESTOQUE = :itemEstoque";
+
+            new PecItemEstoqueModulo().DbContext.Execute(sql, new { substituido, empresa, itemEstoque });
+        }
     }
 }
