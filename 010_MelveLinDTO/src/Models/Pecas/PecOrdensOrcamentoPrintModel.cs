@@ -53,6 +53,9 @@ namespace MelveLin.DTO.Models.Pecas
             Orcado,
             [Description("Valor Público")]
             Publico,
+            // codes made out: no file shows them; set to the database's values
+            [Description("Valor Promoção")]
+            Promocao,
         }
 
         public enum RadioOrdemImpressaoItens
@@ -61,6 +64,9 @@ namespace MelveLin.DTO.Models.Pecas
             Item,
             [Description("Lançamento")]
             Lancamento,
+            // codes made out: no file shows them; set to the database's values
+            [Description("Código PAF")]
+            Paf,
         }
     }
 
