@@ -46,7 +46,7 @@ namespace MelveLin.Faturamento.Modulo
         /// <summary>
         /// Start of the reads of one header row into FatMovimentoCapaDadosModel; the callers add the WHERE.
         /// </summary>
-        public const string SelectFatMovimentoCapa = "SELECT * FROM FAT_MOVIMENTO_CAPA";
+        public string SelectFatMovimentoCapa => "SELECT * FROM FAT_MOVIMENTO_CAPA";
 
         public async Task<int> TemMovimentoNfeAsync(int empresa, int revenda)
         {

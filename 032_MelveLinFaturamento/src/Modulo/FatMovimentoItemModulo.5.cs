@@ -8,16 +8,7 @@ namespace MelveLin.Faturamento.Modulo
 {
 	public partial class FatMovimentoItemModulo : BaseModulo
 	{
-		/// <summary>
-		/// Reads one invoice line by its full key (company, dealer, invoice number, series,
-		/// transaction type, counter and line order), so at most one row is expected.
-		/// </summary>
-		public FatMovimentoItemEntradaModel ConsultaItemNota(FatMovimentoItemBaseModel request)
-		{
-			// PEC_ITEM_ESTOQUE is a LEFT JOIN, so a line is still returned when its stock item has
-			// no catalogue record; the PIE columns (public code, description, tariff position, EAN
-			// codes, COFINS surcharge rate) then come back null.
-			string query = @"SELECT 
+		private const string SelectItemNota = @"SELECT 
 						    FMI.EMPRESA Empresa,
 						    FMI.REVENDA Revenda,
 						    FMI.NUMERO_NOTA_FISCAL NumeroNotaFiscal,
@@ -256,7 +247,27 @@ namespace MelveLin.Faturamento.Modulo
                                                         and FMI.NUMERO_NOTA_FISCAL = :NumeroNotaFiscal
                                                         and FMI.SERIE_NOTA_FISCAL = :SerieNotaFiscal
                                                         and FMI.TIPO_TRANSACAO = :TipoTransacao
-                                                        and FMI.CONTADOR = :Contador
+                                                        and FMI.CONTADOR = :Contador";
+
+		/// <summary>
+		/// Reads all lines of one invoice (company, dealer, invoice number, series, transaction type
+		/// and counter), in line order, with the same columns as ConsultaItemNota.
+		/// </summary>
+		public List<FatMovimentoItemEntradaModel> ConsultaListaItemNota(FatMovimentoItemBaseModel request)
+		{
+			return DbContext.ObterLista<FatMovimentoItemEntradaModel>(SelectItemNota + " ORDER BY FMI.ORDEM", request);
+		}
+
+		/// <summary>
+		/// Reads one invoice line by its full key (company, dealer, invoice number, series,
+		/// transaction type, counter and line order), so at most one row is expected.
+		/// </summary>
+		public FatMovimentoItemEntradaModel ConsultaItemNota(FatMovimentoItemBaseModel request)
+		{
+			// PEC_ITEM_ESTOQUE is a LEFT JOIN, so a line is still returned when its stock item has
+			// no catalogue record; the PIE columns (public code, description, tariff position, EAN
+			// codes, COFINS surcharge rate) then come back null.
+			string query = SelectItemNota + @"
                                                         and FMI.ORDEM = :Ordem    ";
 
 			// Maps the single row onto the entry model. The result when no line matches depends on

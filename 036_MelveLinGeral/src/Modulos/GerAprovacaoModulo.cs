@@ -455,6 +455,37 @@ namespace MelveLin.Geral.Modulos
             return "";
         }
 
+        /// <summary>
+        /// The form the billing screens call to raise an approval: unless the contact already has
+        /// a request for the function that is pending (1) or approved (3), a request is recorded
+        /// for the approver usuarioPermitido (solAprovado -1 takes the next number) with the
+        /// operation situacaoAprovacao, the value asked and the observation. Returns the
+        /// request's number.
+        /// </summary>
+        public static long VerificaFuncaoESituacaoAprovacao(int nroempresa, int cplRevenda, long codigoContato, int usuario, int funcao, bool verificaRestricaoRevenda, int usuarioPermitido, long solAprovado, char situacaoAprovacao, double valorSolicitado, double valorMinimo, decimal valorCusto, decimal valorVenda, string observacao, bool gerarCtrlBanco, string tipoReferencia, string codigoReferencia, string tipoReferenciaTipoTransacaoExcecao)
+        {
+            var situacao = BuscaSituacaoAprovacao(nroempresa, cplRevenda, codigoContato, funcao);
+
+            if (situacao.Situacao == 1 || situacao.Situacao == 3)
+            {
+                return situacao.Aprovacao;
+            }
+
+            return GravaSolicitacaoAprovacao(new GerAprovacaoModel
+            {
+                Empresa = nroempresa,
+                Revenda = cplRevenda,
+                Contato = codigoContato,
+                NumeroSolicitacaoAprovacao = solAprovado,
+                Funcao = funcao,
+                TipoOperacao = situacaoAprovacao,
+                UsuarioSolicitante = usuario,
+                UsuarioAprovador = usuarioPermitido,
+                ValorSolicitado = (decimal)valorSolicitado,
+                ObservacaoIda = observacao
+            });
+        }
+
         public static void AdicionaFuncaoMapSingalR(int empresa, int revenda, long contato, int funcao, long aprovacao, decimal valor, int usuario)
         {
             try

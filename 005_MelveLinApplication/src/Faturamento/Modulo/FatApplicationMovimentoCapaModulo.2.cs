@@ -28,7 +28,7 @@ namespace MelveLin.Application.Faturamento.Modulo
         /// </summary>
         public void VerificaTransacaoCws(string tipoTransacao, ScaLocalOperacaoCwsBaseModel identificadorRegistro, IDbTransaction transaction = null)
         {
-            var consulta = ScaLocalOperacaoCwsModulo.ObterRegistroScaLocalOperacaoCws(identificadorRegistro, transaction);
+            var consulta = new ScaLocalOperacaoCwsModulo().ObterRegistroScaLocalOperacaoCws(identificadorRegistro, transaction);
 
             if (consulta.TipoTransacaoRetorno == tipoTransacao)
             {

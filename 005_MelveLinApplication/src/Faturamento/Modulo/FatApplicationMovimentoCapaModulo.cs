@@ -352,7 +352,7 @@ namespace MelveLin.Application.Faturamento.Modulo{
             }
 
             //Verifica NCM
-            var validaNCM = new FatMovimentoItemModulo().ValidaNCMItens(PecParametroModulo, FatMovimentoCapaModel.Empresa, FatMovimentoCapaModel.Revenda, FatMovimentoCapaModel.NumeroNotaFiscal, FatMovimentoCapaModel.SerieNotaFiscal, FatMovimentoCapaModel.TipoTransacao, FatMovimentoCapaModel.Contador);
+            var validaNCM = new FatMovimentoItemModulo().ValidaNCMItens(pecPecParametroModulo, FatMovimentoCapaModel.Empresa, FatMovimentoCapaModel.Revenda, FatMovimentoCapaModel.NumeroNotaFiscal, FatMovimentoCapaModel.SerieNotaFiscal, FatMovimentoCapaModel.TipoTransacao, FatMovimentoCapaModel.Contador);
             // An NCM mismatch is returned as an alert with a log instead of an exception. It
             // returns before the final save, so the note is not finished.
             if (!validaNCM.Result)
@@ -425,7 +425,7 @@ namespace MelveLin.Application.Faturamento.Modulo{
             //Quantidade
             VerificaQtdes(ref FatMovimentoCapaModel, movimentoItemsSimplificado);
             //Spark
-            if (notaEntradaErro == false && GerRevendaModulo.ObtemIntegracaoWMS(request.Empresa, request.Revenda) == 'S'){
+            if (notaEntradaErro == false && gerRevendaModulo.ObtemIntegracaoWMS(request.Empresa, request.Revenda) == 'S'){
                 var notaEntradaSpark = NotasDeEntradaSpark(FatMovimentoCapaModel, movimentoItemsSimplificado);
                 // The warehouse message is added to the alert even on success. On failure the
                 // combined alert becomes the exception text, after the note has already been

@@ -17,8 +17,8 @@ namespace MelveLin.DTO.Models.Faturamento
         public string TipoTransacao { get; set; }
         public int Contador { get; set; }
         public string DesItemEstoque { get; set; }
-        public int ValFrete { get; set; }
-        public int ValCreditoIcmsSimplesNac { get; set; }
+        public decimal? ValFrete { get; set; }
+        public decimal? ValCreditoIcmsSimplesNac { get; set; }
         public string Calculado { get; set; }
         public int CodigoLivrofiscal { get; set; }
         public string CodtributacaoAux { get; set; }
