@@ -36,7 +36,7 @@ public class PecDigitacaoContagemModulo : BaseModulo
         PecDigitacaoContagemConfiguracoesResult result = new()
         {
             ExibeApenasItensSemContagem = permissaoExibeApenasItensPendentes && consistirContagemEntrada,
-            FuncoesUsuario = UsuariosModulo.ObterListaFuncoes(usuario, 48)
+            FuncoesUsuario = UsuariosModulo.ObterListaFuncoes(usuario, new int[] { 48 })
         };
 
         return result;

@@ -4,9 +4,7 @@ namespace MelveLin.DTO.Models.Pecas
     /// Quantity to add to the current count round of one inventory item; the module negates it to
     /// take a reading back.
     /// </summary>
-    public class PecDigitacaoContagemLeitorAlteraQtdeContagem : PecDigitacaoContagemLeitorOrigemContagemBase
+    public class PecDigitacaoContagemLeitorAlteraQtdeContagem : PecItemInventarioAtualizaQtdeModel
     {
-        public int ItemEstoque { get; set; }
-        public double Quantidade { get; set; }
     }
 }

@@ -4,6 +4,6 @@ namespace MelveLin.DTO.Models.Pecas
     {
         public string Mensagem { get; set; }
         public bool QuestionaImprimeDivergencias { get; set; }
-        public string Contagem { get; set; }
+        public int Contagem { get; set; }
     }
 }
