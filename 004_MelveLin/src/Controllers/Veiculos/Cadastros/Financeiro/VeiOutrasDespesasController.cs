@@ -7,7 +7,6 @@ using MelveLin.Geral.Modulos;
 using MelveLin.Utils;
 using MelveLin.Veiculo.Modulo;
 using Microsoft.AspNetCore.Mvc;
-using static MelveLin.Infra.Enums;
 
 namespace MelveLin.Controllers.Veiculos.Cadastros.Financeiro
 {

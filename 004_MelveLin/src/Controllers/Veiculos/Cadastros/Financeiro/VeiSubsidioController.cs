@@ -4,7 +4,6 @@ using MelveLin.Utils;
 using MelveLin.Veiculo.Modulo;
 using Microsoft.AspNetCore.Mvc;
 using System;
-using static MelveLin.Infra.Enums;
 
 namespace MelveLin.Controllers.Veiculos.Cadastros.Financeiro
 {
