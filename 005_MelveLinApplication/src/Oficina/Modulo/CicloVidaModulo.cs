@@ -44,7 +44,7 @@ namespace MelveLin.Application.Oficina.Modulo
         private readonly AtendimentoOficinaModulo atendimentoOficinaModulo;
         private readonly MelveLin.Oficina.CheckinOficina.CheckinOficinaMetodosModulo checkinOficinaMetodosModulo;
         private readonly CheckinMelveLinModulo checkinMelveLinModulo;
-        private readonly OfiSolicitacaoModulo ofiSolicitacaoModulo;
+        private readonly MelveLin.Oficina.Modulo.OfiSolicitacaoModulo ofiSolicitacaoModulo;
         private readonly WhatsappModulo whatsappModulo;
         /// <summary>
         /// Built with a null context, so schedule reads and writes do not go through the DbContext

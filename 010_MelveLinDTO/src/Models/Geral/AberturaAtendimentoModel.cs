@@ -5,6 +5,6 @@ namespace MelveLin.DTO.Models.Geral
         public int Empresa { get; set; }
         public int Revenda { get; set; }
         public int Usuario { get; set; }
-        public string CicloVidaContatoId { get; set; }
+        public long CicloVidaContatoId { get; set; }
     }
 }

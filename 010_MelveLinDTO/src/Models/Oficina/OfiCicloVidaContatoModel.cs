@@ -4,9 +4,9 @@ namespace MelveLin.DTO.Models.Oficina
     {
         public int? Empresa { get; set; }
         public int? Revenda { get; set; }
-        public string ContatoAnterior { get; set; }
+        public long? ContatoAnterior { get; set; }
         public DateTime DtaPrevista { get; set; }
-        public string Contato { get; set; }
+        public long? Contato { get; set; }
         public string Chassi { get; set; }
         public int? KilometragemAnterior { get; set; }
         public int Kilometragem { get; set; }

@@ -6,7 +6,7 @@ namespace MelveLin.DTO.Requests.Oficina.FichaSeguimento
         public int? KmMedia { get; set; }
         public DateTime? DtaPrimeiraVenda { get; set; }
         public DateTime DtaContato { get; set; }
-        public string Contato { get; set; }
+        public long? Contato { get; set; }
         public string Chassi { get; set; }
         public int? CicVidConId { get; set; }
         public int? Empresa { get; set; }
