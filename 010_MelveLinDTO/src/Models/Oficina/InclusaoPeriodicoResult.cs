@@ -3,7 +3,7 @@ namespace MelveLin.DTO.Models.Oficina
     public class InclusaoPeriodicoResult
     {
         public string Km { get; set; }
-        public string TipoRevisaoServico { get; set; }
-        public string KmSelecionada { get; set; }
+        public long TipoRevisaoServico { get; set; }
+        public long KmSelecionada { get; set; }
     }
 }

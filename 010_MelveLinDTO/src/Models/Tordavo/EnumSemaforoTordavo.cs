@@ -28,4 +28,11 @@ public enum EnumSemaforoVeiculoTordavo : int
     Verde = 1,
     [Description("Amarelo")]
     Amarelo = 3,
+    // A vehicle linked to the catalogue shows green (Verde's number); one not linked shows grey,
+    // a colour EnumSemaforoTordavo has no number for.
+    [Description("Verde")]
+    VerdeVeiculoVinculado = Verde,
+    // codes made out: no file shows them; set to the database's values
+    [Description("Cinza")]
+    CinzaVeiculoNaoVinculado = 0,
 }
