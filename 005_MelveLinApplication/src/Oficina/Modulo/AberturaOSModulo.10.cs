@@ -479,7 +479,7 @@ namespace MelveLin.Application.Oficina.Modulo
                             ofiPecaSolicitada = ReservaPecaOrcada(ofiPecaSolicitada, moduloMovimentaItem, dbTransaction);
                         }
 
-                        estoqueEcommerceModulo.AtualizaDataEcommerceItensKit(ofiPecaSolicitada.Empresa, ofiPecaSolicitada.Revenda, ofiPecaSolicitada.ItemEstoque, ofiPecaSolicitada.Kit, dbTransaction);
+                        estoqueEcommerceModulo.AtualizaDataEcommerceItensKit(ofiPecaSolicitada.Empresa, ofiPecaSolicitada.Revenda, ofiPecaSolicitada.ItemEstoque.Value, ofiPecaSolicitada.Kit, dbTransaction);
                     }
                     catch (Exception ex)
                     {
