@@ -30,4 +30,11 @@ public enum EnumSemaforoVeiculoTordavo : int
     Amarelo = 3,
     [Description("Vermelho")]
     Vermelho = 4,
+    // A vehicle linked to the catalogue shows green (Verde's number); one not linked shows grey,
+    // a colour EnumSemaforoTordavo has no number for.
+    [Description("Verde")]
+    VerdeVeiculoVinculado = Verde,
+    // codes made out: no file shows them; set to the database's values
+    [Description("Cinza")]
+    CinzaVeiculoNaoVinculado = 0,
 }
