@@ -443,7 +443,7 @@ namespace MelveLin.Pecas.Modulos
                         var config = ConfiguracoesComunsDeDialogo.PerguntaSimNao(
                             message);
 
-                        throw new BeltaroException("Operação necessita de confirmação", "", dados: config);
+                        throw new BeltaroException("Operação necessita de confirmação", "", beltaroConfirmation: config);
                     }
                     // Only "S" proceeds; any other answer cancels the action.
                     if (request.PerguntaSolicitarFuncao == "S")
@@ -471,7 +471,7 @@ namespace MelveLin.Pecas.Modulos
                     var config = ConfiguracoesComunsDeDialogo.PerguntaSimNao(
                         message);
 
-                    throw new BeltaroException("Operação necessita de confirmação", "", dados: config);
+                    throw new BeltaroException("Operação necessita de confirmação", "", beltaroConfirmation: config);
                 }
                 // Users whose screen type is not 'A' request approval from their manager for each
                 // selected line, keyed by launch number with type 'P', the same key
