@@ -1,12 +1,9 @@
-using MelveLin.Application.ModuleFulfillment;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Fulfillment;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.SisLog;
-using MelveLin.DTO.Models.Utils;
 using MelveLin.ExceptionManager;
-using MelveLin.Faturamento.Models.NotaFiscalConsumidor;
 using MelveLin.Faturamento.Models.Belrorix.procNFe;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Utils;

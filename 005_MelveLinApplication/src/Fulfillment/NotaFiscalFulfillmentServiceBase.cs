@@ -1,5 +1,6 @@
 using MelveLin.Application.NotaFiscal;
 using MelveLin.DTO.Models.Faturamento;
+using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models.Fulfillment;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
@@ -133,7 +134,7 @@ namespace MelveLin.Application.Fulfillment
         {
             // The emitter's postal code is imported before the recipient's. Both must resolve, or
             // the import stops at the first one that fails.
-            if (!moduloImportaNotaFiscal.ImportarCep(notaFiscal, tagEnderEntrega: "emit", transaction))
+            if (!moduloImportaNotaFiscal.ImportarCep(notaFiscal, origem: "emit", transaction))
             {
                 throw new BeltaroException(
                     "[Erro FULFIL0017] O CEP do [{0}] não está cadastrado." + "emitente",
@@ -143,7 +144,7 @@ namespace MelveLin.Application.Fulfillment
                 );
             }
 
-            if (!moduloImportaNotaFiscal.ImportarCep(notaFiscal, tagEnderEntrega: "dest", transaction))
+            if (!moduloImportaNotaFiscal.ImportarCep(notaFiscal, origem: "dest", transaction))
             {
                 throw new BeltaroException(
                     "[Erro FULFIL0017] O CEP do [{0}] não está cadastrado." + "destinatario",

@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.SisLog;
-using MelveLin.DTO.Models.Utils;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Utils.Enums;
 using System;

@@ -1,4 +1,3 @@
-using MelveLin.Application.ModuleFulfillment;
 using MelveLin.DTO.Models.Fulfillment;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.Faturamento.Models.Belrorix.procNFe;

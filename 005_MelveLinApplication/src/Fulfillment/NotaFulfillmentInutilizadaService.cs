@@ -1,8 +1,6 @@
-using MelveLin.Application.ModuleFulfillment;
 using MelveLin.DTO.Models.Fulfillment;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.SisLog;
-using MelveLin.DTO.Models.Utils;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Models;
 using MelveLin.Infra.Interfaces;

@@ -1,8 +1,7 @@
 using MelveLin.DTO.Models.Fulfillment;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.SisLog;
-using MelveLin.DTO.Models.Utils;
-using MelveLin.Faturamento.Models.NotaFiscalConsumidor;
+using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Models.Belrorix.procNFe;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Utils;

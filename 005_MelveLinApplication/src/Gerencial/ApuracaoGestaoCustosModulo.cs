@@ -85,7 +85,7 @@ namespace MelveLin.Application.Gerencial
             }
             else
             {
-                throw new BeltaroException("Departamento não informado.", status: 412);
+                throw new BeltaroException("Departamento não informado.", statusCode: 412);
             }
             var departamentosBase = CNPUtils.GetSqlInClauseEmpresaRevenda(string.Join(',', departamentos), "FMC.EMPRESA", "FMC.REVENDA", filtro);
             sql += $" and {departamentosBase.Command}";
@@ -297,7 +297,7 @@ namespace MelveLin.Application.Gerencial
             }
             else
             {
-                throw new BeltaroException("Departamento não informado.", status: 412);
+                throw new BeltaroException("Departamento não informado.", statusCode: 412);
             }
             // ANO_MES is compared as a yyyyMM number, so 202312 to 202402 covers December through
             // February in order.

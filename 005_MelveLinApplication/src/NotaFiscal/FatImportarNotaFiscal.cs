@@ -28,6 +28,9 @@ using System.Data;
 using System.Data.Common;
 using System.Globalization;
 using System.Linq;
+using ContabilidadeResponse = MelveLin.DTO.Models.Financeiro.ContabilidadeResponse;
+using BuscaRefCruzadaResponse = MelveLin.DTO.Models.Financeiro.BuscaRefCruzadaResponse;
+using FinTituloModulo = MelveLin.Financeiro.Compartilhado.Modulo.FinTituloModulo;
 
 namespace MelveLin.Application.NotaFiscal
 {

@@ -188,7 +188,7 @@ namespace MelveLin.Application.Fulfillment.ManipularNotaFiscal
                     vPIS = pisVal
                 } : null,
 
-                Cofins = cofins != null ? new Faturamento.Models.Cofins
+                Cofins = cofins != null ? new Cofins
                 {
                     CST = cofinsCst,
                     vBC = cofinsVbc,

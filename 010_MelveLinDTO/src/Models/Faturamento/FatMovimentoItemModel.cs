@@ -17,8 +17,8 @@ namespace MelveLin.DTO.Models.Faturamento
         public int? CodfiscalOperacao { get; set; }
         public decimal ValBaseIcmRetido { get; set; }
         public int? CodtributacaoItem { get; set; }
-        public decimal BasePis { get; set; }
-        public decimal BaseCofins { get; set; }
+        public decimal? BasePis { get; set; }
+        public decimal? BaseCofins { get; set; }
         public int Revenda { get; set; }
         public int Contador { get; set; }
         public decimal? ValDesconto { get; set; }
@@ -58,7 +58,7 @@ namespace MelveLin.DTO.Models.Faturamento
         public int? ValBaseCofinsSt { get; set; }
         public int? ValCsll { get; set; }
         public int? ValBasePcc { get; set; }
-        public string AtualizaDemanda { get; set; }
+        public char? AtualizaDemanda { get; set; }
         public double PctMargemLucroItem { get; set; }
         public decimal ValIsento { get; set; }
         public decimal ValOutros { get; set; }

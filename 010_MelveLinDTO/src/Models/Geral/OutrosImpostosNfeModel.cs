@@ -1,4 +1,4 @@
-using MelveLin.DTO.Models.Faturamento;
+using MelveLin.Application.Fulfillment;
 
 namespace MelveLin.DTO.Models.Geral
 {

@@ -21,6 +21,18 @@ namespace MelveLin.DTO.Models.SisLog
         /// <summary>
         /// 99 is reserved for transmission errors, apart from the numbered operations.
         /// </summary>
-        [Description("Erros ocorridos durante as tentativas de transmissões")]             Erro = 99
+        [Description("Erros ocorridos durante as tentativas de transmissões")]             Erro = 99,
+        /// <summary>
+        /// The names the fulfillment import services give the same operations; each stands for
+        /// the number above with the same description.
+        /// </summary>
+        [Description("CTe - Conhecimento de Transporte")]         NOTA_FULFILLMENT_CTE = ConhecimentoTransporte,
+        [Description("NFe - Devolução Nota Fiscal")]              NOTA_FULFILLMENT_RECOM_AUT = Devolucao,
+        [Description("NFe - Inutilizada Nota Fiscal")]            NOTA_FULFILLMENT_INUTILIZADA = Inutilizada,
+        [Description("NFe - Simbólica Nota Fiscal")]              NOTA_FULFILLMENT_SIMBOLICA = Simbolica,
+        [Description("NFe - Transferência Nota Fiscal")]          NOTA_FULFILLMENT_TRANSFERENCIA = Transferencia,
+        [Description("NFe - Venda Nota Fiscal")]                  IMPORTACAO_VENDA_AUTORIZADA = VendaAutorizada,
+        [Description("NFe - Cancelamento Nota Fiscal")]           CANCELAMENTO_VENDA_AUTORIZADA = VendaCancelada,
+        [Description("Erros ocorridos durante as tentativas de transmissões")]             ERRO_IMPORTACAO_VENDA_AUTORIZADA = Erro
     }
 }

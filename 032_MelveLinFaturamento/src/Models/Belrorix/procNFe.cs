@@ -198,6 +198,34 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
         public TNFeInfNFeDetImpostoPIS PIS { get; set; }
 
         public TNFeInfNFeDetImpostoCOFINS COFINS { get; set; }
+
+        /// <summary>
+        /// ICMS shared with the destination state (interstate sale to a final consumer).
+        /// </summary>
+        public TNFeInfNFeDetImpostoICMSUFDest ICMSUFDest { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoICMSUFDest
+    {
+        public string vBCUFDest { get; set; }
+
+        public string vBCFCPUFDest { get; set; }
+
+        public string pFCPUFDest { get; set; }
+
+        public string pICMSUFDest { get; set; }
+
+        public string pICMSInter { get; set; }
+
+        public string pICMSInterPart { get; set; }
+
+        public string vFCPUFDest { get; set; }
+
+        public string vICMSUFDest { get; set; }
+
+        public string vICMSUFRemet { get; set; }
     }
 
     [System.Serializable]

@@ -958,7 +958,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf
             // 404.
             if (String.IsNullOrWhiteSpace(recArqDHBase))
             {
-                throw new BeltaroException($"Recibo não encontrado para o ID [{id}]", httpStatus: 404);
+                throw new BeltaroException($"Recibo não encontrado para o ID [{id}]", statusCode: 404);
             }
 
             return recArqDHBase;
