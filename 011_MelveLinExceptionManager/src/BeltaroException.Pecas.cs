@@ -25,14 +25,6 @@ namespace MelveLin.ExceptionManager
         }
 
         /// <summary>
-        /// Message, detail and a question for the user, with the status of a confirmation dialog (209, as the
-        /// message-and-dialog form).
-        /// </summary>
-        public BeltaroException(string message, string detailedMessage, BeltaroDialogConfirmationModel dados) : this(message, detailedMessage, (int?)209, dados)
-        {
-        }
-
-        /// <summary>
         /// The message alone, named mensagemRetorno: by the parts callers; the same as the message-only form.
         /// </summary>
         public BeltaroException(string mensagemRetorno) : this(mensagemRetorno, (int?)null)

@@ -23,7 +23,7 @@ using MelveLin.SisLog.Modulo;
 
 namespace MelveLin.Geral.Modulos
 {
-    public class GerAprovacaoModulo : BaseModulo
+    public partial class GerAprovacaoModulo : BaseModulo
     {
         private readonly FuncoesGerais gFuncoesGerais = new FuncoesGerais();
 

@@ -13,7 +13,7 @@ namespace MelveLin.Geral.Modulos
     /// Mail rows in GER_MENSAGEM, written either through the shared Conexao or through an injected
     /// context.
     /// </summary>
-    public class GerMensagemModulo : BaseModulo
+    public partial class GerMensagemModulo : BaseModulo
     {
         private bool UsaBaseModulo { get; set; }
         private IDbTransaction DbContextTransacao { get; set; }

@@ -20,7 +20,7 @@ using System.Security.Claims;
 
 namespace MelveLin.Geral.Modulos
 {
-    public class MovimentaItemModulo : BaseModulo
+    public partial class MovimentaItemModulo : BaseModulo
     {
         public const int CodigoStatusWarning = 412;
         public const int CodigoStatusErro = 500;

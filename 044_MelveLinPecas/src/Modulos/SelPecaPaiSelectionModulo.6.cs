@@ -246,7 +246,9 @@ namespace MelveLin.Pecas.Modulos
 		bool calculaRentabilidadeDesejada = false,
 		bool alteraQuantidadeButton = false,
 		bool descontoDesejado = false,
-		bool ajusteArredondamento = false)
+		bool ajusteArredondamento = false,
+		bool usuarioPodeAlterarPreco = false,
+		bool ignoraCusto = false)
 		{
 			var resultado = new SelPecaPaiDetalhesDescontoRentabilidadeModel();
 			// Starts as true so that non-autoshop origins always reach the promotion engine; for
@@ -446,7 +448,10 @@ namespace MelveLin.Pecas.Modulos
 					CalcularPercentualDesconto((itemSelecionado.dadosDoItem.Desconto
 					/ itemSelecionado.dadosDoItem.Quantidade) + itemSelecionado.dadosDoItem.DescontoUnitarioBeltaroPromo,
 						itemSelecionado.dadosDoItem.ValorUnitario);
-				var custoUnitario = SelPecaPaiOrigemModulo.CalculaValorDeCusto(
+				// With ignoraCusto the cost already worked out for the item is kept and not looked up again.
+				var custoUnitario = ignoraCusto && itemSelecionado.detalhesDesconto != null
+					? itemSelecionado.detalhesDesconto.custoUnitario
+					: SelPecaPaiOrigemModulo.CalculaValorDeCusto(
 					itemSelecionado.dadosOrigem.configuracaoOrigem, itemSelecionado.dadosDoItem.ItemEstoque,
 					SelPecaPaiOrigemModulo.TestaOrigem(itemSelecionado.dadosOrigem.configuracaoOrigem)
 						.DepartamentoOrigem(itemSelecionado.contato));
@@ -544,7 +549,8 @@ namespace MelveLin.Pecas.Modulos
 
 				// Going over the user's limit does not throw; it only fills Mensagem, so callers
 				// must check it before accepting the discount.
-				if (resultado.descontoPercentual > descontoMaximoPermitido)
+				// A user the caller found allowed to change the price (usuarioPodeAlterarPreco) is not held to it.
+				if (!usuarioPodeAlterarPreco && resultado.descontoPercentual > descontoMaximoPermitido)
 				{
 					resultado.Mensagem = $@"Usuário não tem permissão para conceder um desconto maior do que {descontoMaximoPermitido}%, 
                                             desconto solicitado {resultado.descontoPercentual}%, código interno do item [{itemSelecionado.dadosDoItem.ItemEstoque}] 

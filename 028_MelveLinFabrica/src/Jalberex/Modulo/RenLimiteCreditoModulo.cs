@@ -11,7 +11,7 @@ namespace MelveLin.Fabrica.Renault.Modulo
     /// REN_LIMITE_CREDITO: the date each client's credit limit was last sent to the PLR API (the credit-limit
     /// load sends a limit again only when it changed after that date).
     /// </summary>
-    public class RenLimiteCreditoModulo : BaseModulo
+    public partial class RenLimiteCreditoModulo : BaseModulo
     {
         public RenLimiteCreditoModulo() : this(null)
         {
