@@ -45,5 +45,40 @@ namespace MelveLin.Geral.Modulos
                                                     valorSolicitado: valorOrdem,
                                                     mensagemObservacao: mensagemContatoAprovado);
         }
+
+        /// <summary>
+        /// The quote form of the parts counter (named usuario:, funcao:, pergunta:, usuarioAprovador: ...): asks the
+        /// approval of the function for the service, with pergunta as the question and the parts and services totals
+        /// as the value asked; mensagemDefault goes as the request's observation. Returns the approval module's
+        /// message. The order data (isOrigemServico, origem, km, horas) has no column in the approval request.
+        /// </summary>
+        public static string VerificaFuncaoESituacaoAprovacao(int empresa,
+                                                              int revenda,
+                                                              long contato,
+                                                              int usuario,
+                                                              Enumeradores.Funcao funcao,
+                                                              string pergunta,
+                                                              bool isOrigemServico,
+                                                              int? usuarioAprovador,
+                                                              int origem,
+                                                              char statusOrdem,
+                                                              int km,
+                                                              int horas,
+                                                              decimal valorTotalPecas,
+                                                              decimal valorTotalServico,
+                                                              string mensagemDefault)
+        {
+            return VerificaFuncaoESituacaoAprovacao(empresa,
+                                                    revenda,
+                                                    contato,
+                                                    usuario,
+                                                    (int)funcao,
+                                                    mensagemSolicitacaoAprovacao: pergunta,
+                                                    solicitarAprovacao: true,
+                                                    codigoAprovador: usuarioAprovador,
+                                                    tipoOperacao: statusOrdem,
+                                                    valorSolicitado: valorTotalPecas + valorTotalServico,
+                                                    mensagemObservacao: mensagemDefault);
+        }
     }
 }

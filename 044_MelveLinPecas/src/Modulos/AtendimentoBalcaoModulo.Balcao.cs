@@ -318,5 +318,80 @@ namespace MelveLin.Pecas.Modulos
         {
             return FuncoesGerais.GetFatDadoAdicional(empresa, revenda, contato, origem);
         }
+
+        /// <summary>
+        /// The salesperson of the service (OFI_ATENDIMENTO.VENDEDOR) with the name FAT_VENDEDOR gives it; null when
+        /// none is chosen.
+        /// </summary>
+        public static VendedorModel GetVendedorSelecionado(int empresa, int revenda, long contato)
+        {
+            const string sql = @"SELECT FV.VENDEDOR Vendedor,
+                                        FV.NOME Nome
+                                   FROM OFI_ATENDIMENTO ATE
+                                  INNER JOIN FAT_VENDEDOR FV ON (FV.EMPRESA = ATE.EMPRESA AND
+                                                                 FV.REVENDA = ATE.REVENDA AND
+                                                                 FV.VENDEDOR = ATE.VENDEDOR)
+                                  WHERE ATE.EMPRESA = :empresa
+                                    AND ATE.REVENDA = :revenda
+                                    AND ATE.CONTATO = :contato";
+
+            return new AtendimentoBalcaoModulo().DbContext.Obter<VendedorModel>(sql, new { empresa, revenda, contato });
+        }
+
+        /// <summary>
+        /// The client of the service (CAC_CONTATO.CLIENTE) with its home and work e-mail; null when the contact has
+        /// no client.
+        /// </summary>
+        public static DadosEmailClienteBalcaoModel BuscaDadosEmailClienteBalcao(int empresa, int revenda, long contato)
+        {
+            const string sql = @"SELECT FC.CLIENTE Cliente,
+                                        FC.NOME NomeCliente,
+                                        FC.E_MAIL_CASA EmailCasa,
+                                        FC.E_MAIL_TRABALHO EmailTrabalho
+                                   FROM CAC_CONTATO CC
+                                  INNER JOIN FAT_CLIENTE FC ON (FC.CLIENTE = CC.CLIENTE)
+                                  WHERE CC.EMPRESA = :empresa
+                                    AND CC.REVENDA = :revenda
+                                    AND CC.CONTATO = :contato";
+
+            return new AtendimentoBalcaoModulo().DbContext.Obter<DadosEmailClienteBalcaoModel>(sql, new { empresa, revenda, contato });
+        }
+
+        /// <summary>
+        /// The additional values of the sale for the origin (FAT_DADO_ADICIONAL): freight, insurance, packaging and
+        /// financial charges together; 0 without a row.
+        /// </summary>
+        public decimal CalculaValorAdicional(int empresa, int revenda, long contato, char origem)
+        {
+            FatDadosAdicionaisRateioModel dados = GetFatDadoAdicional(empresa, revenda, contato, origem.ToString());
+            if (dados == null)
+            {
+                return 0;
+            }
+
+            return (dados.ValorFrete ?? 0) + (dados.ValorSeguro ?? 0) + (dados.ValorEmbalagem ?? 0) + (dados.ValorEncFinanceiros ?? 0);
+        }
+
+        /// <summary>
+        /// The delivery address and phones of the client (FAT_CLIENTE); null when the client does not exist.
+        /// </summary>
+        public static DadosEnderecoEntregaModel BuscaDadosEnderecoCliente(int cliente)
+        {
+            const string sql = @"SELECT FC.LOGRADOURO_ENTREGA Logradouro,
+                                        FC.COMPLEMENTO_ENTREGA Complemento,
+                                        FC.BAIRRO_ENTREGA Bairro,
+                                        FC.MUNICIPIO_ENTREGA Cidade,
+                                        FC.UF_ENTREGA Uf,
+                                        COALESCE(FC.CEP_ENTREGA, 0) Cep,
+                                        FC.TELEFONE Telefone,
+                                        FC.RAMAL Ramal,
+                                        FC.DDD_TELEFONE DddTelefone,
+                                        FC.CELULAR Celular,
+                                        FC.DDD_CELULAR DddCelular
+                                   FROM FAT_CLIENTE FC
+                                  WHERE FC.CLIENTE = :cliente";
+
+            return new AtendimentoBalcaoModulo().DbContext.Obter<DadosEnderecoEntregaModel>(sql, new { cliente });
+        }
     }
 }

@@ -41,9 +41,9 @@ namespace MelveLin.Pecas.Modulos
             var cfgImpressao = new GerDefault().ObterDefault<ConfiguraImpressaoOrcamentoModel>(
                 empresa: infoContato.Empresa,
                 revenda: infoContato.Revenda,
-                sistema: "PecOrcamentoModulo.cs",
+                formulario: "PecOrcamentoModulo.cs",
                 usuario: infoContato.Usuario,
-                modulo: 0
+                contador: 0
             );
             // Saved print settings for this user replace the model's own only when a default
             // exists.
@@ -431,13 +431,13 @@ namespace MelveLin.Pecas.Modulos
                 int codigoCFO = GerRetornaCodigoFiscalDeOperacao.RetornaCFO(
                     empresa: infoContato.Empresa,
                     revenda: infoContato.Revenda,
-                    UFCliente: ufcliente,
-                    TipoTrans: tipoTransacao,
+                    UF: ufcliente,
+                    tipoTransacao: tipoTransacao,
                     codigoCliente: codigoCliente.Value,
                     codigoTributacao: codigoTributacao,
-                    modelo: "P",
-                    tipoProdutor: "",
-                    codigoFornecedor: null
+                    tipoItem: "P",
+                    ufForaMunicipio: "",
+                    NCM: null
                 );
                 PecDadosIcmsParaCalculoDoOrcamentoModel dadosIcms = AchaDadosParaCalculoIcms(infoContato.Empresa, infoContato.Revenda, codigoCFO);
                 decimal percentualBaseIcmsTributacao = AchaBaseIcmsTributacao(infoContato.Empresa, codigoTributacao);

@@ -23,6 +23,15 @@ namespace MelveLin.Utils.CNPComponentes
         /// <summary>
         /// Overrides the unit value of a new item in the parts selection.
         /// </summary>
-        OVERRIDE_VALOR_NOVO_ITEM = 9215
+        OVERRIDE_VALOR_NOVO_ITEM = 9215,
+        // codes made out: no file shows them; set to the database's values
+        /// <summary>
+        /// Changes the registration data of parts items in bulk (the manufacturer's item update).
+        /// </summary>
+        ALTERAR_REGISTRO_PECAS = 9240,
+        /// <summary>
+        /// Changes the entry and exit tax codes of parts items in bulk.
+        /// </summary>
+        ALTERA_TRIBUTACAO_REGISTROS_PECAS = 9241
     }
 }
