@@ -1,3 +1,4 @@
+using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.Atendimentos;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
@@ -392,6 +393,32 @@ namespace MelveLin.Pecas.Modulos
                                   WHERE FC.CLIENTE = :cliente";
 
             return new AtendimentoBalcaoModulo().DbContext.Obter<DadosEnderecoEntregaModel>(sql, new { cliente });
+        }
+
+        /// <summary>
+        /// The transaction type of the service with its subtype, name and valuation (FAT_TIPO_TRANSACAO): the one
+        /// saved for the contact, else the one the selection finds for the origin (the counter, 32, by default) and
+        /// the contact's client.
+        /// </summary>
+        public static TipoTransacaoModel GetTipoTransacaoEValorizacao(int empresa, int revenda, long contato, int? codigoOrigem = null)
+        {
+            string tipoTransacao = CacContatoModulo.ObterTipoTransacao(empresa, revenda, contato);
+
+            if (string.IsNullOrEmpty(tipoTransacao))
+            {
+                int? codigoCliente = new PecPrecoCustoModulo().AchaCodigoCliente(empresa, revenda, contato);
+                var configuracaoOrigem = new IdentificadorBaseAtendimentoModel { Empresa = empresa, Revenda = revenda, CodigoOrigem = codigoOrigem ?? 32 };
+                tipoTransacao = new SelPecaPaiSelectionModulo().PesquisaTipoTransacao(configuracaoOrigem, contato, codigoCliente);
+            }
+
+            const string sql = @"SELECT TIPO_TRANSACAO TipoTransacao,
+                                        SUBTIPO_TRANSACAO SubtipoTransacao,
+                                        DES_TIPO_TRANSACAO DescricaoTipoTransacao,
+                                        VALORIZACAO Valorizacao
+                                   FROM FAT_TIPO_TRANSACAO
+                                  WHERE TIPO_TRANSACAO = :tipoTransacao";
+
+            return new AtendimentoBalcaoModulo().DbContext.Obter<TipoTransacaoModel>(sql, new { tipoTransacao });
         }
     }
 }
