@@ -198,7 +198,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
             return listaCoresGrade;
         }
 
-        public List<SelPecaPaiModel> ConsultaItens(SelPecaPaiModulo modulo, FiltroSelPecaPaiModel filtro, DateTime? dataProcessamento, int? codigoDepartamento)
+        public List<SelPecaPaiModel> ConsultaItens(SelPecaPaiModulo modulo, FiltroSelPecaPaiModel filtro, DateTime? dataProcessamento = null, int? codigoDepartamento = null)
         {
             if (filtro.Contato.HasValue)
             {

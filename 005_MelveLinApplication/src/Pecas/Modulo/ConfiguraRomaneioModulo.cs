@@ -1322,7 +1322,7 @@ namespace MelveLin.Application.Pecas.Modulo
                 Revenda = identificacaoAtendimento.Revenda,
                 Contato = identificacaoAtendimento.Contato,
                 Tipo = tipo,
-                NroLancamento = item.Ordem,
+                NroLancamento = item.Ordem.GetValueOrDefault(),
                 Romaneio = numeroRomaneio,
                 Solicitante = identificacaoAtendimento.Usuario,
                 ItemEstoque = item.CodigoItemEstoque,

@@ -28,7 +28,7 @@ namespace MelveLin.Application.Pecas.Modulo
         /// <param name="model">Parâmetros para a importação da nota fiscal.</param>
         public void ImportaNotaFiscal(DadosNFEntradaModel model)
         {
-            ParametrosVarejoFacilVendaDMS parametros = AtendimentoBalcaoModulo.BuscaDadosTransacao(CacContatoModulo.ObterTipoTransacao(model.Empresa, 
+            DTO.Models.Atendimentos.TipoTransacaoDetalhe parametros = AtendimentoBalcaoModulo.BuscaDadosTransacao(CacContatoModulo.ObterTipoTransacao(model.Empresa, 
                 model.Revenda, 
                 model.Contato));
 
@@ -52,7 +52,7 @@ namespace MelveLin.Application.Pecas.Modulo
                     TipoTransacaoModalNF = model.TipoTransacao
                 };
 
-                ParametrosVarejoFacilVendaDMS parametrosNfEntrada = AtendimentoBalcaoModulo.BuscaDadosTransacao(new AtendimentoBalcaoModulo().BuscaDadosNFEntrada(nfTransacao).TipoTransacao);
+                DTO.Models.Atendimentos.TipoTransacaoDetalhe parametrosNfEntrada = AtendimentoBalcaoModulo.BuscaDadosTransacao(new AtendimentoBalcaoModulo().BuscaDadosNFEntrada(nfTransacao).TipoTransacao);
 
                 if (parametrosNfEntrada.TipoTransacao != 'E')
                 {
@@ -73,7 +73,7 @@ namespace MelveLin.Application.Pecas.Modulo
                 throw new BeltaroException("Nota Fiscal cancelada.");
             }
 
-            List<DTO.Models.Faturamento.FatMovimentoItemModel> fatMovimentoItemLis = new FatMovimentoItemModulo().VerificaFatMovimentoItem(model.Empresa,
+            List<Beltaro.Automotivo.Relatorios.DTO.Requests.FatMovimentoItemModel> fatMovimentoItemLis = new FatMovimentoItemModulo().VerificaFatMovimentoItem(model.Empresa,
                                                                         model.Revenda,
                                                                         nf.NumeroNotaFiscal,
                                                                         nf.SerieNotaFiscal,
@@ -99,7 +99,7 @@ namespace MelveLin.Application.Pecas.Modulo
 
             // nf is used here without a null check, so a missing note fails before the later nf !=
             // null test is reached.
-            List<DTO.Models.Faturamento.FatMovimentoItemModel> fatMovimentoItemLis = new FatMovimentoItemModulo().VerificaFatMovimentoItem(model.Empresa,
+            List<Beltaro.Automotivo.Relatorios.DTO.Requests.FatMovimentoItemModel> fatMovimentoItemLis = new FatMovimentoItemModulo().VerificaFatMovimentoItem(model.Empresa,
                                                                         model.Revenda,
                                                                         nf.NumeroNotaFiscal,
                                                                         nf.SerieNotaFiscal,
@@ -108,7 +108,7 @@ namespace MelveLin.Application.Pecas.Modulo
 
             int UltimaOrdem = atendimentoModulo.ObterUltimaOrdemPecPecaBalcao(model.Empresa, model.Revenda, model.Contato);
 
-            foreach (DTO.Models.Faturamento.FatMovimentoItemModel item in fatMovimentoItemLis)
+            foreach (Beltaro.Automotivo.Relatorios.DTO.Requests.FatMovimentoItemModel item in fatMovimentoItemLis)
             {
                 // The order counter advances for every item, selected or not, so inserted rows can
                 // have gaps; for example, with last order 10 and only the second item selected,
@@ -141,7 +141,7 @@ namespace MelveLin.Application.Pecas.Modulo
         /// <param name="item">Dados do item da nota fiscal importada.</param>
         /// <param name="dadosNotaFiscal">Dados da nota fiscal importada</param>
         /// <param name="ultimaOrdem">Ordem a ser inserida no item da peça.</param>
-        private void InsereItemNotaFiscalEmPecPecaBalcao(ImportarDadosNFEntradaModel model, DTO.Models.Faturamento.FatMovimentoItemModel item, DTO.Models.Pecas.NotaFiscalEntradaModel dadosNotaFiscal, int ultimaOrdem)
+        private void InsereItemNotaFiscalEmPecPecaBalcao(ImportarDadosNFEntradaModel model, Beltaro.Automotivo.Relatorios.DTO.Requests.FatMovimentoItemModel item, DTO.Models.Pecas.NotaFiscalEntradaModel dadosNotaFiscal, int ultimaOrdem)
         {
             AtendimentoBalcaoModulo atendimentoModulo = new AtendimentoBalcaoModulo();
 

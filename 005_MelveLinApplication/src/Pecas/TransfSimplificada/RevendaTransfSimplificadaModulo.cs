@@ -12,7 +12,6 @@ using MelveLin.DTO.Models.Televendas;
 using System.Runtime.CompilerServices;
 using System;
 using System.Linq;
-using MelveLin.DTO.Models.Contabilidade.AbstracoesContabeis;
 using Newtonsoft.Json;
 using MelveLin.DTO.Models.SisLog;
 using MelveLin.SisLog.Modulo;

@@ -25,4 +25,7 @@ public enum OperacaoAlteracaoOrcamento
     ApagarOrcamentoAtual = 16,
     ReverOrdemServico = 17,
     AbrirOrcamentoAprovado = 18,
+    // codes made out: no file shows them; set to the database's values
+    AssociarPeca = 19,
+    ExcluirPeca = 20,
 }
