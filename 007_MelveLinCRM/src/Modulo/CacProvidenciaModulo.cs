@@ -20,7 +20,7 @@ using System.Text.RegularExpressions;
 
 namespace MelveLin.CRM.Modulo
 {
-    public class CacProvidenciaModulo : BaseModulo, ICacProvidenciaModulo
+    public partial class CacProvidenciaModulo : BaseModulo, ICacProvidenciaModulo
     {
         private readonly Conexao con;
         private IDbTransaction dbTransaction;

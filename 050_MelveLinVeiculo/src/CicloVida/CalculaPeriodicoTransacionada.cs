@@ -15,7 +15,7 @@ namespace MelveLin.Veiculo.CicloVida
     /// the brand, family, model and plan filters, always inside the transaction handed in by the
     /// caller. Nothing here commits or rolls back; that is left to the owner of the transaction.
     /// </summary>
-    public class CalculaPeriodicoTransacionada : BaseModulo
+    public partial class CalculaPeriodicoTransacionada : BaseModulo
     {
         /// <summary>
         /// Every command below runs on this transaction, so the deletes, inserts and updates of one
