@@ -454,11 +454,11 @@ namespace MelveLin.Oficina.Modulo
         /// <summary>
         /// The requests of the contact linked to the given quote, in number order.
         /// </summary>
-        public List<OfiSolicitacaoResultModel> ObterListaOfiSolicitacao(int empresa, int revenda, long contato, long? nroOrcamento)
+        public List<OfiSolicitacaoResultModel> ObterListaOfiSolicitacao(int empresa, int revenda, long contato, long? nroOrcamento, IDbTransaction transaction = null)
         {
             string sql = $"{SELECT_FROM_OFI_SOLICITACAO} WHERE os.EMPRESA = :empresa AND os.REVENDA = :revenda AND os.CONTATO = :contato AND os.NRO_ORCAMENTO = :nroOrcamento ORDER BY os.NRO_SOLICITACAO";
 
-            return DbContext.ObterLista<OfiSolicitacaoResultModel>(sql, new { empresa, revenda, contato, nroOrcamento });
+            return DbContext.ObterLista<OfiSolicitacaoResultModel>(sql, new { empresa, revenda, contato, nroOrcamento }, transaction);
         }
 
         /// <summary>

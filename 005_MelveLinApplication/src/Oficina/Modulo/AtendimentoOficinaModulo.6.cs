@@ -168,7 +168,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     {
                         try
                         {
-                            resultPecaServico.ServicosItens.Add(InserirServico(item, dbTransaction, isAutoshop, addServicoOrcado: true));
+                            resultPecaServico.ServicosItens.Add(InserirServico(item, dbTransaction, isAutoshop, isPromoBeltaro: true));
                         }
                         catch (Exception exServ)
                         {
