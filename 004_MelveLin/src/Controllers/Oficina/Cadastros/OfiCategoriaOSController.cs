@@ -181,11 +181,11 @@ namespace MelveLin.Controllers.Oficina.Cadastros
 
         [AcceptVerbs("GET")]
         [Route("MntCategoriasOS/{empresa}/{revenda}")]
-        public ActionResult<OfiMntCategoriasOSModel> GetMntCategoriasOS(int empresa, int revenda)
+        public ActionResult<List<OfiMntCategoriasOSModel>> GetMntCategoriasOS(int empresa, int revenda)
         {
             try
             {
-                OfiMntCategoriasOSModel retorno = modulo.GetOfiMntCategoriasOS(empresa, revenda);
+                List<OfiMntCategoriasOSModel> retorno = modulo.GetOfiMntCategoriasOS(empresa, revenda);
                 return Ok(retorno);
             }
             catch (Exception ex)

@@ -30,7 +30,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
         /// Built with the Scania service, so every action that uses this field runs through that
         /// service, whatever brand is in the route.
         /// </summary>
-        private readonly OfiTipoServicoModulo modulo = new OfiTipoServicoModulo(new ScaOfiTipoServicoService());
+        private readonly OfiTipoServicoModulo modulo = new OfiTipoServicoModulo(new ScaOfiTipoServicoService(), null);
 
         /// <summary>
         /// Used only by the record-selection search below.
