@@ -7,7 +7,7 @@ namespace MelveLin.ExceptionManager
     /// </summary>
     public enum BadRequestCodes
     {
-        OperacaoNecessitaConfirmacao = 208,
-        ErroGenerico = 500
+        OperacaoNecessitaConfirmacao = ExceptionManager.StatusCodeDeErro.ValidarComUsuario,
+        ErroGenerico = ExceptionManager.StatusCodeDeErro.ErroGenerico
     }
 }

@@ -6,6 +6,6 @@ namespace MelveLin.ExceptionManager
     /// </summary>
     public static class BeltaroErrorCodes
     {
-        public const int DIALOG = 208;
+        public const int DIALOG = (int)ExceptionManager.StatusCodeDeErro.ValidarComUsuario;
     }
 }
