@@ -123,30 +123,30 @@ namespace MelveLin.Recapagem.Modulos
             {
 
                 contato = cacContatoModulo.NovoContato(
-                       TipoContato: "A",
-                       Nome: "REFORMADORA DE PNEU",
-                       TipoPessoa: "P",
-                       EntradaContato: "O",
+                       Situacao: "A",
+                       Des_Contato: "REFORMADORA DE PNEU",
+                       Ativo_Passivo: "P",
+                       Origem: "O",
                        Departamento: departamento,
-                       TipoTrafego: padroesContato.TipoContato.GetValueOrDefault(),
-                       SubTipoTrafego: padroesContato.SubTipoContato.GetValueOrDefault(),
-                       UsuarioIncluiu: Usuario,
-                       UsuarioAlterou: Usuario,
-                       Passaporte: cliente,
-                       FormaContato: padroesContato.FormaContato.GetValueOrDefault(),
-                       OrigemTrafego: padroesContato.OrigemTrafego,
+                       Tipo: padroesContato.TipoContato.GetValueOrDefault(),
+                       Sub_Tipo: padroesContato.SubTipoContato.GetValueOrDefault(),
+                       Usuario: Usuario,
+                       Encaminhado: Usuario,
+                       Cliente: cliente,
+                       Forma: padroesContato.FormaContato.GetValueOrDefault(),
+                       Origem_Trafego: padroesContato.OrigemTrafego,
                        Empresa: Empresa,
                        Revenda: Revenda,
-                       CaePF: 0,
-                       Siglapais: "0",
-                       TipoEvento: "",
-                       TipoEventoFornecedor: "",
-                       Funcionario: 0,
-                       ContatoPrincipal: 0,
-                       PermiteEnvioEmailMkt: false,
-                       PermiteEnvioSmsMkt: false,
-                       InformacoesAdicionais: null,
-                       Todos: null,
+                       ContatoOrigem: 0,
+                       pDataHoraContato: "0",
+                       TipoAtendimento: "",
+                       TipoTrafego: "",
+                       Ano_Agenda: 0,
+                       Mes_Agenda: 0,
+                       bPbPrevenda: false,
+                       bOrigemIntegracao: false,
+                       tipoTransacao: null,
+                       idLeadRennotia: null,
                        transaction: transaction);
 
                 // The pricing policy is read straight from the workshop parameters for this
@@ -505,8 +505,7 @@ namespace MelveLin.Recapagem.Modulos
                         Empresa,
                         Revenda,
                         (long)contato,
-                        servicoEmAproveitamento: true,
-                        transaction: transaction))
+                        Transaction: transaction))
                     {
                         try
                         {

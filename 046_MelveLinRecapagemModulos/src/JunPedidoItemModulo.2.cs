@@ -6,7 +6,7 @@ using System.Data.Common;
 
 namespace MelveLin.Recapagem.Modulos
 {
-    public class JunPedidoItemModulo : BaseModulo
+    public partial class JunPedidoItemModulo : BaseModulo
     {
         /// <summary>
         /// The parameterless constructor passes null to the base; what context is then used is

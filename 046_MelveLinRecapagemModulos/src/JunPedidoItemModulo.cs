@@ -12,14 +12,8 @@ namespace MelveLin.Recapagem.Modulos
 	/// <summary>
 	/// Data access for JUN_PEDIDO_ITEM, whose rows are keyed by EMPRESA, REVENDA, PEDIDO and ITEM.
 	/// </summary>
-	public class JunPedidoItemModulo : BaseModulo
+	public partial class JunPedidoItemModulo : BaseModulo
 	{
-		public JunPedidoItemModulo() : this(null)
-		{ }
-
-		public JunPedidoItemModulo(IMelveLinDbContext _dbContext) : base(_dbContext)
-		{ }
-
 		/// <summary>
 		/// Returns the items of every order in the company and branch. Use
 		/// ObterListaJunPedidoItemPorPedido to get the items of a single order.
@@ -37,81 +31,6 @@ namespace MelveLin.Recapagem.Modulos
                          WHERE EMPRESA = :Empresa
                            AND REVENDA = :Revenda";
 			return DbContext.ObterLista<JunPedidoItemModel>(sqlCommand: query, parameters: new { Empresa = empresa, Revenda = revenda }, transaction: transaction);
-		}
-
-		/// <summary>
-		/// The lookup needs all four key parts, including Item.
-		/// </summary>
-		public JunPedidoItemModel ObterRegistroJunPedidoItem(JunPedidoItemBaseModel identificadorRegistro, DbTransaction transaction = null)
-		{
-			string query = @"SELECT EMPRESA Empresa,
-                               REVENDA Revenda,
-                               PEDIDO Pedido,
-                               ITEM Item,
-                               COD_PRODUTO CodProduto,
-                               QUANTIDADE Quantidade,
-                               PRC_UNITARIO PrcUnitario
-                          FROM JUN_PEDIDO_ITEM
-                         WHERE EMPRESA = :Empresa
-                           and REVENDA = :Revenda
-                           and PEDIDO  = :Pedido
-                           and ITEM    = :Item";
-			return DbContext.Obter<JunPedidoItemModel>(sqlCommand: query, parameters: identificadorRegistro, transaction: transaction);
-
-		}
-
-		/// <summary>
-		/// Inserts one item row. The model's property names must match the placeholders.
-		/// </summary>
-		[SuppressMessage("ReSharper", "IdentifierTypo")]
-		public string CriaRegistroJunPedidoItem(JunPedidoItemModel registro, DbTransaction transaction = null)
-		{
-			const string query = @"INSERT INTO JUN_PEDIDO_ITEM (EMPRESA,
-                                                     REVENDA,
-                                                     PEDIDO,
-                                                     ITEM,
-                                                     COD_PRODUTO,
-                                                     QUANTIDADE,
-                                                     PRC_UNITARIO)
-                                             VALUES (:Empresa,
-                                                     :Revenda,
-                                                     :Pedido,
-                                                     :Item,
-                                                     :CodProduto,
-                                                     :Quantidade,
-                                                     :PrcUnitario)";
-			if (DbContext.Execute(sqlCommand: query, parameters: registro, transaction: transaction) > 0)
-			{
-				return "Registro gravado com sucesso";
-			}
-
-			return "Nenhum registro foi gravado";
-		}
-
-		/// <summary>
-		/// Can change the key columns as well. The row is found by the four :Original* values from
-		/// JunPedidoItemUpdateModel.
-		/// </summary>
-		[SuppressMessage("ReSharper", "IdentifierTypo")]
-		public string AlteraRegistroJunPedidoItem(JunPedidoItemModel registro, JunPedidoItemBaseModel identificadorRegistro, DbTransaction transaction = null)
-		{
-			const string query = @"UPDATE JUN_PEDIDO_ITEM SET EMPRESA = :Empresa,
-                                                   REVENDA = :Revenda,
-                                                   PEDIDO = :Pedido,
-                                                   ITEM = :Item,
-                                                   COD_PRODUTO = :CodProduto,
-                                                   QUANTIDADE = :Quantidade,
-                                                   PRC_UNITARIO = :PrcUnitario
-                         WHERE EMPRESA = :OriginalEmpresa
-                           and REVENDA = :OriginalRevenda
-                           and PEDIDO = :OriginalPedido
-                           and ITEM = :OriginalItem";
-			if (DbContext.Execute(sqlCommand: query, parameters: new JunPedidoItemUpdateModel(registro, identificadorRegistro), transaction: transaction) > 0)
-			{
-				return "Registro atualizado com sucesso";
-			}
-
-			return "Nenhum registro foi atualizado";
 		}
 
 		/// <summary>

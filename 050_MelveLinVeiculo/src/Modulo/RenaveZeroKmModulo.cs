@@ -1097,9 +1097,9 @@ namespace MelveLin.Veiculo.Modulo
                 }
                 _renaveRelatorioModulo.GravarEntrada(empresa, revenda, autorizacaoTransferencia.Chassi, 99, null, usuario, informacoesVeiculoZero.IdRenave, null, transferencia: 'S');
 
-                // This call allows unmapped status codes and runs in automatic mode for the
-                // chassis, unlike the same-company path below.
-                response = _renaveModulo.RequestRenave(empresa, revenda, url, request, _renaveModulo.CarregarCertificado(empresa, revenda), permiteStatusNaoMapeado:true, automatico:true, chassi: autorizacaoTransferencia.Chassi);
+                // This call passes the chassis, so a failed call undoes the chassis' code 99 entry,
+                // unlike the same-company path below, which uses the defaults.
+                response = _renaveModulo.RequestRenave(empresa, revenda, url, request, _renaveModulo.CarregarCertificado(empresa, revenda), verificarErro: true, usaBilhetagem: true, chassi: autorizacaoTransferencia.Chassi);
 
                 _renaveRelatorioModulo.AtualizaSituacao(empresa, revenda,usuario,4 , autorizacaoTransferencia.Chassi, null, DateTime.Now.Date);
             }
@@ -1247,7 +1247,7 @@ namespace MelveLin.Veiculo.Modulo
 
             _renaveRelatorioModulo.GravarEntrada(empresa, revenda, informacoesSaida.Chassi, 99, null, usuario, informacoesSaida.IdRenave, null, transferencia: 'S');
 
-            _renaveModulo.RequestRenave(empresa, revenda, url, request, _renaveModulo.CarregarCertificado(empresa, revenda), permiteStatusNaoMapeado: true, automatico: true, chassi:informacoesSaida.Chassi);
+            _renaveModulo.RequestRenave(empresa, revenda, url, request, _renaveModulo.CarregarCertificado(empresa, revenda), verificarErro: true, usaBilhetagem: true, chassi: informacoesSaida.Chassi);
 
             _renaveRelatorioModulo.AtualizaSituacao(empresa, revenda, usuario, tipo, informacoesSaida.Chassi, null, DateTime.Now.Date);
             renaveProcessoAprovacao.AtualizaSaidaRenave(empresa, revenda, informacoesSaida.Chassi, null, 'S');
@@ -1865,7 +1865,7 @@ namespace MelveLin.Veiculo.Modulo
 
             _renaveRelatorioModulo.GravarEntrada(empresa, revenda, veiculosVendaDireta.chassi, 99, null, usuario, null, "VENDA DIRETA", 'N');
 
-            _renaveModulo.RequestRenave(empresa, revenda, url, request, _renaveModulo.CarregarCertificado(empresa, revenda), permiteStatusNaoMapeado: true, automatico: true, chassi: veiculosVendaDireta.chassi);
+            _renaveModulo.RequestRenave(empresa, revenda, url, request, _renaveModulo.CarregarCertificado(empresa, revenda), verificarErro: true, usaBilhetagem: true, chassi: veiculosVendaDireta.chassi);
 
             _renaveRelatorioModulo.AtualizaSituacao(empresa, revenda, usuario, 10, veiculosVendaDireta.chassi, null, DateTime.Now.Date);
 
