@@ -456,5 +456,38 @@ namespace MelveLin.Financeiro.Modulos
 
             return "Referencia de pagamento excluida";
         }
+
+        /// <summary>
+        /// Finds the card reference that a POS Connect payment falls into: same company, current
+        /// dealership, card type and brand (looked up by its description), with the instalment
+        /// count inside the reference's range. Returns null when no reference matches.
+        /// </summary>
+        public FinRefPagtoCartaoUpdateModel.FinRefConnectRetornoModel ConsultaReferenciaConnect(FinRefPagtoCartaoUpdateModel.FinRefConnectModel finRefConnect, IDbTransaction? transaction = null)
+        {
+            finRefConnect.Bandeira = ObterCodBandeira(finRefConnect.DescBandeira, transaction);
+
+            string query = @"SELECT 
+	                        frc.BANCO AS Banco,
+	                        frc.CONDICAO AS Condicao,
+	                        frc.TAXA_ADMINISTRADORA AS TaxaAdministradora,
+	                        fc.NOME AS Fornecedor,
+	                        frc.CLIENTE AS Cliente
+                        FROM
+	                        FIN_REF_PAGTO_CARTAO frc
+	                    LEFT JOIN FAT_CLIENTE fc
+						  ON (fc.CLIENTE = frc.CLIENTE)
+                        WHERE 
+	                        frc.EMPRESA = :Empresa
+                        AND
+	                        frc.REVENDA = :RevendaCorrente
+                        AND
+	                        frc.TIPO_CARTAO = :TipoCartao
+                        AND
+	                        frc.BANDEIRA = :Bandeira
+                        AND
+	                        :QtdParcelas BETWEEN frc.QTDE_PARCELAS_CARTAO_MIN AND frc.QTDE_PARCELAS_CARTAO_MAX";
+
+            return DbContext.Obter<FinRefPagtoCartaoUpdateModel.FinRefConnectRetornoModel>(query, finRefConnect, transaction);
+        }
 	}
 }

@@ -18,6 +18,7 @@ using MelveLin.CRM.Modulo;
 using MelveLin.Modulos.Faturamento;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils;
+using static MelveLin.DTO.Models.Financeiro.FinRefPagtoCartaoUpdateModel;
 
 namespace MelveLin.Application.Financeiro.PagarMeHandlers;
 
