@@ -15,7 +15,6 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Oficina.Modulos;
-using MelveLin.Pecas.Compartilhado.Modulos;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
@@ -33,7 +32,7 @@ namespace MelveLin.Application.Financeiro.Modulo
 
         /// <summary>
         /// A paid order of a counter or workshop attendance: the payment term goes into the
-        /// attendance, the workshop order gets its entry when one was prepared, the payment is
+        /// attendance (OFI_FORMA_PAGAMENTO, parts origin), the workshop order gets its entry when one was prepared, the payment is
         /// recorded in FAT_MEIOSPAGAMENTO_TITULO and the terminal item takes its new status. All in
         /// one transaction.
         /// </summary>
@@ -42,11 +41,37 @@ namespace MelveLin.Application.Financeiro.Modulo
             var transaction = (DbTransaction)DbContext.IniciaTransacao();
             try
             {
-                // The counter that GravaFormaPagamento will take for this condition and day, kept
-                // on the payment record so the refund finds the same rows.
-                meioPagamentoTitulo.ContadorFormaDePagamento = new OfiFormaPagamentoModulo(DbContext).BuscaContador(0, consultaCondicoesPagamento.Empresa, consultaCondicoesPagamento.Revenda, consultaCondicoesPagamento.Contato, consultaCondicoesPagamento.Condicao, consultaCondicoesPagamento.NumeroDeDias, transaction);
+                var ofiFormaPagamentoModulo = new OfiFormaPagamentoModulo(DbContext);
 
-                new FormasPagamentoModulo(DbContext).GravaFormaPagamento(dadosConfirmarPagamentos, new List<PecConsultaCondicoesPagamentoAtendimentoBalcaoModel> { consultaCondicoesPagamento }, false, transaction);
+                // The first free counter for this condition and day, kept on the payment record so
+                // the refund finds the same row.
+                int contador = ofiFormaPagamentoModulo.BuscaContador(0, consultaCondicoesPagamento.Empresa, consultaCondicoesPagamento.Revenda, consultaCondicoesPagamento.Contato, consultaCondicoesPagamento.Condicao, consultaCondicoesPagamento.NumeroDeDias, transaction);
+                meioPagamentoTitulo.ContadorFormaDePagamento = contador;
+
+                // The paid value as a share of what was left to pay on the attendance, rounded to
+                // two places.
+                double percentual = dadosConfirmarPagamentos.Diferenca != 0
+                    ? Math.Round(consultaCondicoesPagamento.Valor / (double)dadosConfirmarPagamentos.Diferenca * 100d, 2)
+                    : 100d;
+
+                string resultado = ofiFormaPagamentoModulo.CriaRegistroOfiFormaPagamento(new DTO.Models.Oficina.OfiFormaPagamentoModel
+                {
+                    Empresa = consultaCondicoesPagamento.Empresa,
+                    Revenda = consultaCondicoesPagamento.Revenda,
+                    Contato = consultaCondicoesPagamento.Contato,
+                    Contador = contador,
+                    Condicao = consultaCondicoesPagamento.Condicao,
+                    NroDias = consultaCondicoesPagamento.NumeroDeDias,
+                    Valor = Math.Round((decimal)consultaCondicoesPagamento.Valor, 2),
+                    Percentual = percentual,
+                    Origem = 'N'
+                }, transaction);
+
+                // The insert reports a failure as its message instead of throwing.
+                if (resultado != "Registro incluído com sucesso.")
+                {
+                    throw new BeltaroException(resultado);
+                }
 
                 if (ofiFormaPagamentoOs != null)
                 {
@@ -196,9 +221,8 @@ namespace MelveLin.Application.Financeiro.Modulo
         }
 
         /// <summary>
-        /// A refunded payment: the payment term rows it wrote in the attendance (the parts share
-        /// and the substitution-tax share, two consecutive counters) and its workshop order entry
-        /// are removed, the payment record loses those links and the terminal item is marked as
+        /// A refunded payment: the payment term row it wrote in the attendance and its workshop
+        /// order entry are removed, the payment record loses those links and the terminal item is marked as
         /// cancelled. All in one transaction.
         /// </summary>
         public void PagamentoCancelado(string identificador, FatMeiosPagamentoTituloModel meioPagamentoTitulo)
@@ -230,7 +254,7 @@ namespace MelveLin.Application.Financeiro.Modulo
                                         AND CONTATO = :contato
                                         AND CONDICAO = :condicao
                                         AND NRO_DIAS = :nroDias
-                                        AND CONTADOR IN (:contador, :contadorST)";
+                                        AND CONTADOR = :contador";
 
                     DbContext.Execute(query, new
                     {
@@ -239,8 +263,7 @@ namespace MelveLin.Application.Financeiro.Modulo
                         contato = meioPagamentoTitulo.ContatoFormaDePagamento,
                         condicao = meioPagamentoTitulo.CondicaoFormaDePagamento,
                         nroDias = meioPagamentoTitulo.NumeroDeDiasFormaDePagamento,
-                        contador = meioPagamentoTitulo.ContadorFormaDePagamento,
-                        contadorST = meioPagamentoTitulo.ContadorFormaDePagamento + 1
+                        contador = meioPagamentoTitulo.ContadorFormaDePagamento
                     }, transaction);
                 }
 
