@@ -97,7 +97,7 @@ namespace MelveLin.Geral
         /// The table, fields and filters are put into the SQL text by MontaSQLConsulta, not sent as
         /// bound parameters.
         /// </summary>
-        public DataSet BuscaParametros(string[] campos, string tabela, string[] where)
+        public DataSet BuscaParametros(string[] campos, string tabela, params string[] where)
         {
             //Monta SQL
             string strSQL = MontaSQLConsulta(campos, tabela, where);

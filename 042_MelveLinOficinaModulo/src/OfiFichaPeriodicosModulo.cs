@@ -73,7 +73,7 @@ namespace MelveLin.Oficina.Modulo
             this.DbContext.Execute(sql, new { empresa, revenda, contato, chassi, tipoRevisao }, transaction, true);
         }
 
-        public BuscaPeriodicosResult BuscaPeriodicos(string chassi, DateTime? dataProcessamento)
+        public BuscaPeriodicosResult BuscaPeriodicos(string chassi, DateTime? dataProcessamento = null)
         {
             double dias = 0;
 

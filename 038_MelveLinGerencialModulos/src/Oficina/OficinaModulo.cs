@@ -1036,7 +1036,9 @@ namespace MelveLin.Gerencial.Modulos.Oficina
 
         public enum TiposOS
         {
-            TipoOSFat, TipoOSAberta, ConTecFat, ConTecAberta
+            TipoOSFat, TipoOSAberta, ConTecFat, ConTecAberta,
+            OsFaturada = TipoOSFat, OsAberta = TipoOSAberta,
+            ProdutividadePorConsultorDeServicosTecnicos = ConTecFat, ProdutividadePorConsultorDeServicosTecnicosAbertas = ConTecAberta
         }
     }
 }

@@ -82,7 +82,7 @@ namespace MelveLin.Controllers.GestaoPosVendas
                 return StatusCode(e.StatusCode.GetValueOrDefault(500), e.Value);
             }
         }
-        private readonly Oficina.Modulo.OfiFichaPeriodicosModulo ofiFichaPeriodicosModulo = new Oficina.Modulo.OfiFichaPeriodicosModulo();
+        private readonly MelveLin.Oficina.Modulo.OfiFichaPeriodicosModulo ofiFichaPeriodicosModulo = new MelveLin.Oficina.Modulo.OfiFichaPeriodicosModulo();
         /// <summary> Retorna o registro de motivo selecionado ou em questao</summary>
         /// <response code="200"> OK </response>
         /// <response code="500"> Se ocorrer um erro no servidor </response>
@@ -97,7 +97,8 @@ namespace MelveLin.Controllers.GestaoPosVendas
                    , TipoMotivo = "L"
                    , Selecionados = request.Selecionados
                 };
-                return Ok(Geral.Modulo.GerMotivoModulo.SelRegistroMotivoGarantia(parametro));
+                return Ok(MelveLin.Geral.Modulo.GerMotivoModulo.SelRegistroMotivoGarantia(parametro));
+
             }
             catch (Exception ex)
             {

@@ -30,7 +30,7 @@ namespace MelveLin.Geral.Compartilhado.Modulo.SelKit
         /// ValUnitario is replaced through oficina, so oficina must then be non-null or the part
         /// loop throws.
         /// </summary>
-        public SelKitDadosResult ObterSelKitDados(SelKitDadosRequest Request, IFuncoesGeraisOficinaApplicationModulo oficina, bool atualizarPreco = true)
+        public SelKitDadosResult ObterSelKitDados(SelKitDadosRequest Request, IFuncoesGeraisOficinaApplicationModulo oficina, bool atualizarPreco = true, bool featureFlagSelKitInfAdicional = true)
         {
             // The three sections are queried one after another and none of them depends on
             // another's result.
@@ -61,7 +61,8 @@ namespace MelveLin.Geral.Compartilhado.Modulo.SelKit
                     Contato = Request.Contato,
                     TipoServicoOS = Request.TipoServicoOS
                 }, null),
-                InfAdicionais = selKitInfAdicionalModulo.ObterSelKitInfAdicionais(new SelKitInfAdicionalRequest
+                InfAdicionais = !featureFlagSelKitInfAdicional ? null : selKitInfAdicionalModulo.ObterSelKitInfAdicionais(new SelKitInfAdicionalRequest
+
                 {
                     Empresa = Request.Empresa,
                     Revenda = Request.Revenda,

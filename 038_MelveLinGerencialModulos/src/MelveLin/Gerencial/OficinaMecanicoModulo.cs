@@ -14,12 +14,13 @@ namespace MelveLin.Gerencial
             public enum OficinaMecanicoTipo
             {
                 Abertas,
-                Fechadas
+                Fechadas,
+                HVP = Abertas
             }
 
             public DataTable ConsultaOficinaMecanico(DateTime tLcDataIni, DateTime tLcDataFim, string sPbFiltroRevenda,
                 bool bLcNaoSubFranquiaOM, bool bLcVendasfaturadas, string sLcDepartamentosOficina,
-                bool bLcVendasInternasOM, string Marca, OficinaMecanicoTipo tipo)
+                bool bLcVendasInternasOM, string Marca, OficinaMecanicoTipo tipo = OficinaMecanicoTipo.Fechadas)
             {
                 string sLcsql;
                 string sSql;

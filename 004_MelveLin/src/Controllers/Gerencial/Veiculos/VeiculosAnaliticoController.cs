@@ -61,11 +61,12 @@ namespace MelveLin.Controllers.Gerencial.Veiculos
                 string transDevolucao = filtroVeiculoAnalitico.TransDevolucao;
                 string transVendaInterna = filtroVeiculoAnalitico.TransVendaInterna;
                 string cortesia = filtroVeiculoAnalitico.Cortesia;
-                bool considerarRevenda = filtroVeiculoAnalitico.ConsiderarRevenda;
+                int considerarRevenda = filtroVeiculoAnalitico.ConsiderarRevenda;
                 bool vendaDireta = filtroVeiculoAnalitico.VendaDireta;
                 bool considerarBonusFaturaDiretaFabrica = filtroVeiculoAnalitico.ConsiderarBonusFabricaVD;
 
-                string novoUsado = filtroVeiculoParametros.NovoUsado;
+                int novoUsado = filtroVeiculoParametros.NovoUsado;
+
                 string deptoVeiculo = filtroVeiculoParametros.DeptoVeiculo;
                 bool imprimirSomentePeriodo = filtroVeiculoParametros.ImprimirSomentePeriodo;
 

@@ -72,7 +72,7 @@ namespace MelveLin.Application.VEP.Modulo.Expedicao
 
             if (dadosCli != null)
             {
-                static string str(int? valor) => valor.HasValue ? valor.Value.ToString() : "";
+                static string str(long? valor) => valor.HasValue ? valor.Value.ToString() : "";
 
                 telefoneCliente = "FONE: " + str(dadosCli.DddTelefone) + " " + str(dadosCli.Telefone);
 
@@ -205,7 +205,7 @@ namespace MelveLin.Application.VEP.Modulo.Expedicao
 
             if (dadosCli != null)
             {
-                static string str(int? valor) => valor.HasValue ? valor.Value.ToString() : "";
+                static string str(long? valor) => valor.HasValue ? valor.Value.ToString() : "";
 
                 telefoneCliente = "Fone: " + str(dadosCli.DddTelefone) + " " + str(dadosCli.Telefone);
             }

@@ -1,4 +1,7 @@
+using MelveLin.Utils.Excel;
+
 namespace MelveLin.DTO.Models.Fabrica.Scania
+
 {
     public class PlanilhaModel
     {
