@@ -145,7 +145,7 @@ namespace MelveLin.Pecas.Modulos
             {
                 // Any database failure is rethrown as a PreconditionFailed error, with the
                 // original exception text appended.
-                throw new BeltaroException("Erro ao atualizar registro na tabela 'PEC_EQUALIZADOR'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + e.ToString(), "", null, StatusCodes.EnumStatusCodes.PreconditionFailed);
+                throw new BeltaroException("Erro ao atualizar registro na tabela 'PEC_EQUALIZADOR'. Verifique se a tabela está em uso, ou se há alguma FK vinculada." + e.ToString(), "", null, StatusCodes.Status412PreconditionFailed);
             }
         }
 
@@ -168,7 +168,7 @@ namespace MelveLin.Pecas.Modulos
             }
             catch (Exception e)
             {
-                throw new BeltaroException("Erro ao excluir registro na tabela 'PEC_EQUALIZADOR'." + e.ToString(), null, StatusCodes.EnumStatusCodes.PreconditionFailed);
+                throw new BeltaroException("Erro ao excluir registro na tabela 'PEC_EQUALIZADOR'." + e.ToString(), null, StatusCodes.Status412PreconditionFailed);
             }
         }
 
@@ -195,7 +195,7 @@ namespace MelveLin.Pecas.Modulos
             }
             catch (Exception e)
             {
-                throw new BeltaroException("Erro ao excluir registro na tabela 'PEC_EQUALIZADOR'." + e.ToString(), null, StatusCodes.EnumStatusCodes.PreconditionFailed);
+                throw new BeltaroException("Erro ao excluir registro na tabela 'PEC_EQUALIZADOR'." + e.ToString(), null, StatusCodes.Status412PreconditionFailed);
             }
         }
 
@@ -275,7 +275,7 @@ namespace MelveLin.Pecas.Modulos
             string marca = new GerRevendaModulo().ObterMarca(filtro.EmpresaAplicacao, filtro.RevendaAplicacao, transaction);
             FuncoesGerais funcoes = new FuncoesGerais();
             string strGrupo = "";
-            DynamicParametersSQLModel relSqlGrupoMarca = new DynamicParametersSQLModel();
+            MelveLin.Infra.Utils.DynamicParametersSQLModel relSqlGrupoMarca = new MelveLin.Infra.Utils.DynamicParametersSQLModel();
             string strCategoria = "";
             if (!filtro.Categoria.IsNullOrEmpty())
             {
@@ -319,7 +319,7 @@ namespace MelveLin.Pecas.Modulos
             {
                 // With a group list, the generated SQL fragment brings its own parameter set. That
                 // set replaces the filter object at the end of the method.
-                relSqlGrupoMarca = FENLEMEXUtilsInfra.MontaSQLParametrosDinamicos<PecGrupoMarcaModel>(strGrupo, filtro, new List<string>() { "ListaGrupo" }, filtro.ListaGrupo, new List<string>() { $"PIE.MARCA", $"PIE.GRUPO" });
+                relSqlGrupoMarca = CNPUtilsInfra.MontaSQLParametrosDinamicos<PecGrupoMarcaModel>(strGrupo, filtro, new List<string>() { "ListaGrupo" }, filtro.ListaGrupo, new List<string>() { $"PIE.MARCA", $"PIE.GRUPO" });
                 strGrupo = relSqlGrupoMarca.Sql;
             }
             string formula = filtro.ItemEstoqueDisponivel ? FormulasGerais.FormulaDisponivelOcQtdConfere : FormulasGerais.FormulaDisponivelOc;
@@ -386,8 +386,8 @@ namespace MelveLin.Pecas.Modulos
             // second uses invoiced sales. Items already on an order or pre-order are excluded.
             if (filtro.ItemDisponivelZero)
             {
-                DateTime primeiroDia = DateTimeExtensions.PrimeiroDia(DateTime.Now);
-                DateTime ultimoDia = DateTimeExtensions.UltimoDia(DateTime.Now);
+                DateTime primeiroDia = MelveLin.Utils.CNPComponentes.DateTimeExtensions.PrimeiroDia(DateTime.Now);
+                DateTime ultimoDia = MelveLin.Utils.CNPComponentes.DateTimeExtensions.UltimoDia(DateTime.Now);
                 SQLSemGrupo = $@" UNION SELECT PIE.EMPRESA, PIE.ITEM_ESTOQUE ItemEstoque, PIE.MARCA Marca, PIE.GRUPO Grupo, PIE.ITEM_ESTOQUE_PUB ItemEstoquePub,
                                                         {FENLEMEXUtils.MontaSubString("PIE.DES_ITEM_ESTOQUE", "1", "40", DbContext.IsOracle())} DesItemEstoque, 
                                                         {formula} Disponivel,
@@ -802,7 +802,7 @@ namespace MelveLin.Pecas.Modulos
                     }
                     return $"Ordem de Compra {OrdemCompra} cadastrada com sucesso.";
                 }
-                throw new BeltaroException("Nenhum item informado para cadastro.", null, StatusCodes.EnumStatusCodes.PreconditionFailed);
+                throw new BeltaroException("Nenhum item informado para cadastro.", null, StatusCodes.Status412PreconditionFailed);
             }
             catch (BeltaroException ex)
             {

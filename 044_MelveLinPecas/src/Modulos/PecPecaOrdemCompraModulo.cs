@@ -42,7 +42,7 @@ namespace MelveLin.Pecas.Modulos
             "STATUS"
         };
 
-        public PecPecaOrdemCompraModel[] RetornaPecPecaOrdemCompra(string[] where)
+        public PecPecaOrdemCompraModel[] RetornaPecPecaOrdemCompra(params string[] where)
         {
             // This goes through the shared connection, not the DbContext, so it never joins a
             // caller's transaction.

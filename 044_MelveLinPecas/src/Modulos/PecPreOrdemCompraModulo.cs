@@ -581,7 +581,7 @@ namespace MelveLin.Pecas.Modulos
             var marca = new GerRevendaModulo().ObterMarca(filtro.EmpresaAplicacao, filtro.RevendaAplicacao);
 
             var sql = "";
-            var sqlParams = new DynamicParametersSQLModel();
+            var sqlParams = new MelveLin.Infra.Utils.DynamicParametersSQLModel();
 
             string categoria = "";
             if (!filtro.Categoria.IsNullOrEmpty())
@@ -631,7 +631,7 @@ namespace MelveLin.Pecas.Modulos
 
             if (!filtro.ListaGrupo.IsNullOrEmpty())
             {
-                sqlParams = FENLEMEXUtilsInfra.MontaSQLParametrosDinamicos(sql, filtro, new List<string>() { "ListaGrupo" }, filtro.ListaGrupo, new List<string> { "PIE.MARCA", "PIE.GRUPO" });
+                sqlParams = CNPUtilsInfra.MontaSQLParametrosDinamicos(sql, filtro, new List<string>() { "ListaGrupo" }, filtro.ListaGrupo, new List<string> { "PIE.MARCA", "PIE.GRUPO" });
                 sql = " AND " + sqlParams.Sql;
             }
 
@@ -828,7 +828,7 @@ namespace MelveLin.Pecas.Modulos
             var marca = new GerRevendaModulo().ObterMarca(filtro.EmpresaAplicacao, filtro.RevendaAplicacao);
 
             var sql = "";
-            var sqlParams = new DynamicParametersSQLModel();
+            var sqlParams = new MelveLin.Infra.Utils.DynamicParametersSQLModel();
 
             string categoria = "";
             if (!filtro.Categoria.IsNullOrEmpty())
@@ -878,7 +878,7 @@ namespace MelveLin.Pecas.Modulos
 
             if (!filtro.ListaGrupo.IsNullOrEmpty())
             {
-                sqlParams = FENLEMEXUtilsInfra.MontaSQLParametrosDinamicos(sql, filtro, new List<string>() { "ListaGrupo" }, filtro.ListaGrupo, new List<string> { "PIE.MARCA", "PIE.GRUPO" });
+                sqlParams = CNPUtilsInfra.MontaSQLParametrosDinamicos(sql, filtro, new List<string>() { "ListaGrupo" }, filtro.ListaGrupo, new List<string> { "PIE.MARCA", "PIE.GRUPO" });
                 sql = " AND " + sqlParams.Sql;
             }
 
@@ -1005,7 +1005,7 @@ namespace MelveLin.Pecas.Modulos
             var marca = new GerRevendaModulo().ObterMarca(filtro.EmpresaAplicacao, filtro.RevendaAplicacao);
 
             var sql = "";
-            var sqlParams = new DynamicParametersSQLModel();
+            var sqlParams = new MelveLin.Infra.Utils.DynamicParametersSQLModel();
 
             string categoria = "";
             if (!filtro.Categoria.IsNullOrEmpty())
@@ -1052,7 +1052,7 @@ namespace MelveLin.Pecas.Modulos
 
             if (!filtro.ListaGrupo.IsNullOrEmpty())
             {
-                sqlParams = FENLEMEXUtilsInfra.MontaSQLParametrosDinamicos(sql, filtro, new List<string>() { "ListaGrupo" }, filtro.ListaGrupo, new List<string> { "PIE.MARCA", "PIE.GRUPO" });
+                sqlParams = CNPUtilsInfra.MontaSQLParametrosDinamicos(sql, filtro, new List<string>() { "ListaGrupo" }, filtro.ListaGrupo, new List<string> { "PIE.MARCA", "PIE.GRUPO" });
                 sql = " AND " + sqlParams.Sql;
             }
 
@@ -1086,8 +1086,8 @@ namespace MelveLin.Pecas.Modulos
                         $" AND PVP.DTA_VENDA_PERDIDA BETWEEN {FENLEMEXUtils.DataHoraPSql(filtro.DtaInicialVendaPerdida, scriptSql)} AND {FENLEMEXUtils.DataHoraPSql(filtro.DtaFinalVendaPerdida, scriptSql)} ),0) ";
             }
 
-            var diaPrimeiroMesAtual = DateTimeExtensions.PrimeiroDia(DateTime.Now);
-            var diaUltimoMesAtual = DateTimeExtensions.UltimoDia(DateTime.Now);
+            var diaPrimeiroMesAtual = MelveLin.Utils.CNPComponentes.DateTimeExtensions.PrimeiroDia(DateTime.Now);
+            var diaUltimoMesAtual = MelveLin.Utils.CNPComponentes.DateTimeExtensions.UltimoDia(DateTime.Now);
 
             var query = $@" SELECT PIE.EMPRESA Empresa,
                                              PIE.ITEM_ESTOQUE ItemEstoque,                 
@@ -1508,7 +1508,7 @@ namespace MelveLin.Pecas.Modulos
                                                 Revenda = filtro.RevendaAplicacao,
                                                 ItemEstoque = peca.ItemEstoque,
                                                 ReposicaoMarcaGrupo = parametro.ReposicaoMarcaGrupo == 'S',
-                                                Grupo = peca.Grupo,
+                                                Grupo = peca.Grupo.ToString(),
                                                 Marca = peca.Marca,
                                             };
 
@@ -1830,7 +1830,7 @@ namespace MelveLin.Pecas.Modulos
                     DbContext.FazCommit(transaction);
                     return new ResultPecPreOrdemCompraModel
                     {
-                        PermissaoAbrirPedido = funcoesGerais.PermissaoMenu(82354, ListaPecas[0].Empresa, ListaPecas[0].Revenda),
+                        PermissaoAbrirPedido = funcoesGerais.PermissaoMenu(82354, ListaPecas[0].Empresa, ListaPecas[0].Revenda, ListaPecas[0].Usuario),
                         NumeroOrdemCompra = numeroOrdemCompra
                     };
                 }
@@ -1987,9 +1987,9 @@ namespace MelveLin.Pecas.Modulos
                             gmaMatEmp.Descricao = peca.DesItemEstoque;
                             gmaMatEmp.ItemEstoque = peca.ItemEstoque;
                             gmaMatEmp.EmpresaItem = Empresa;
-                            gmaMatEmp.Grupo = (int)paramGma.Grupo;
+                            gmaMatEmp.Grupo = int.Parse(paramGma.Grupo);
                             gmaMatEmp.SubGrupo = int.Parse(paramGma.SubGrupo);
-                            gmaMatEmp.Categoria = (int)paramGma.Categoria;
+                            gmaMatEmp.Categoria = int.Parse(paramGma.Categoria);
                             gmaMatEmp.DtaCadastro = DateTime.Now;
                             gmaMatEmp.Situacao = 'A';
                             gmaMatEmp.TipoCadastro = 'M';

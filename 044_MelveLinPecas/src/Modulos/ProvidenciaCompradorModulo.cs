@@ -9,6 +9,7 @@ using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Modulos;
+using MelveLin.Infra.Utils;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.FENLEMEXComponentes;
 using System;
@@ -360,7 +361,7 @@ namespace MelveLin.Pecas.Modulos
 
             // This stops a second requisition of the same item, which would reserve its stock
             // twice.
-            if (peca.StatusProvidencia == MelveLin.Utils.Enums.StProvidenciaEnun.ITEM_REQUISITADO.ObterValor())
+            if (peca.StatusProvidencia == MelveLin.Utils.Enums.StProvidenciaEnun.ItemRequisitado.ObterValor())
             {
                 throw new BeltaroException("Item já foi requisitado. Não é possível requisitar novamente");
             }
@@ -607,19 +608,19 @@ namespace MelveLin.Pecas.Modulos
             // throws a 208 Yes/No dialog. The client repeats the call with
             // PerguntaIncluirOrdemCompraContato set.
             if(ordemCompraGerada > 0 && 
-              (Microsoft.IdentityModel.Tokens.CollectionUtilities.IsNullOrEmpty(parametros.PerguntaIncluirOrdemCompraContato)))
+              (string.IsNullOrEmpty(parametros.PerguntaIncluirOrdemCompraContato)))
             {
                 var dialogModel = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Já existe uma ordem de compra para o contato.\n\r" +
                         "\nIncluir o item na OC já existente ?");
                 
                 throw new BeltaroException("Operação necessita de confirmação",
-                                    dialogModel: dialogModel,
+                                    confirmationDialogResult: dialogModel,
                                     httpStatusCode: 208);
             }
             
             // A new order number is reserved only on "N" or no answer, and only when no order
             // exists yet. On "S", the number of the existing order is kept.
-            if (parametros.PerguntaIncluirOrdemCompraContato == "N" || Microsoft.IdentityModel.Tokens.CollectionUtilities.IsNullOrEmpty(parametros.PerguntaIncluirOrdemCompraContato))
+            if (parametros.PerguntaIncluirOrdemCompraContato == "N" || string.IsNullOrEmpty(parametros.PerguntaIncluirOrdemCompraContato))
             {
                 if(ordemCompraGerada == 0)
                 {
@@ -630,8 +631,8 @@ namespace MelveLin.Pecas.Modulos
 
             // The status check runs after the order number may already have been reserved by
             // BuscaProximoNumero. A rejected status can therefore still use up a number.
-            if (parametros.StatusProvidencia != MelveLin.Utils.Enums.StProvidenciaEnun.EM_ABERTO.ObterValor() &&
-                parametros.StatusProvidencia != MelveLin.Utils.Enums.StProvidenciaEnun.RECEBENDO_COMPRA.ObterValor())
+            if (parametros.StatusProvidencia != MelveLin.Utils.Enums.StProvidenciaEnun.EmAberto.ObterValor() &&
+                parametros.StatusProvidencia != MelveLin.Utils.Enums.StProvidenciaEnun.AguardCompra.ObterValor())
             {
                 throw new BeltaroException($@"Processo de compra não pode ser realizado pois a
                                            providência está com o status {parametros.StatusProvidencia}");
@@ -668,7 +669,7 @@ namespace MelveLin.Pecas.Modulos
                         Origem = origem,
                         Tipo = 'E',
                         Situacao = 'N',
-                        DemandaCriada = new PecPecaBalcaoModulo().VerificaDemandaCriada(parametros.Empresa, parametros.Revenda, parametros.Contato) == "S" ? 'S' : null,
+                        DemandaCriada = new PecPecaBalcaoModulo().VerificaDemandaCriada(parametros.Empresa, parametros.Revenda, parametros.Contato) == "S" ? "S" : null,
                     };
 
                     pecOrdemCompraModulo.GravarPecOrdemCompra(ordemCompra, transaction);
@@ -719,45 +720,45 @@ namespace MelveLin.Pecas.Modulos
 
             listaLegenda.CorProvidencia.Add(new CorProvidenciaModel()
             {
-                Cor = Utils.Enums.CorProvidenciaEnun.NAO_UTILIZADO.ToString(),
-                Significado = Utils.Enums.CorProvidenciaEnun.NAO_UTILIZADO.ObterDescricao()
+                Cor = Utils.Enums.CorProvidenciaEnun.Verde.ToString(),
+                Significado = Utils.Enums.CorProvidenciaEnun.Verde.ObterDescricao()
             });
             listaLegenda.CorProvidencia.Add(new CorProvidenciaModel()
             {
-                Cor = Utils.Enums.CorProvidenciaEnun.AMARELO.ToString(),
-                Significado = Utils.Enums.CorProvidenciaEnun.AMARELO.ObterDescricao()
+                Cor = Utils.Enums.CorProvidenciaEnun.Azul.ToString(),
+                Significado = Utils.Enums.CorProvidenciaEnun.Azul.ObterDescricao()
             });
             listaLegenda.CorProvidencia.Add(new CorProvidenciaModel()
             {
-                Cor = Utils.Enums.CorProvidenciaEnun.VERDE.ToString(),
-                Significado = Utils.Enums.CorProvidenciaEnun.VERDE.ObterDescricao()
+                Cor = Utils.Enums.CorProvidenciaEnun.Preto.ToString(),
+                Significado = Utils.Enums.CorProvidenciaEnun.Preto.ObterDescricao()
             });
             listaLegenda.CorProvidencia.Add(new CorProvidenciaModel()
             {
-                Cor = Utils.Enums.CorProvidenciaEnun.AZUL.ToString(),
-                Significado = Utils.Enums.CorProvidenciaEnun.AZUL.ObterDescricao()
+                Cor = Utils.Enums.CorProvidenciaEnun.Vermelho.ToString(),
+                Significado = Utils.Enums.CorProvidenciaEnun.Vermelho.ObterDescricao()
             });
             listaLegenda.CorProvidencia.Add(new CorProvidenciaModel()
             {
-                Cor = Utils.Enums.CorProvidenciaEnun.ROXO.ToString(),
-                Significado = Utils.Enums.CorProvidenciaEnun.ROXO.ObterDescricao()
+                Cor = Utils.Enums.CorProvidenciaEnun.Cinza.ToString(),
+                Significado = Utils.Enums.CorProvidenciaEnun.Cinza.ObterDescricao()
             });
 
             listaLegenda.PrvProvidencia = new List<PrvProvidenciaModel>();
             listaLegenda.PrvProvidencia.Add(new PrvProvidenciaModel()
             {
-                Prv = Utils.Enums.PrvProvidenciaEnun.A.ToString(),
-                Significado = Utils.Enums.PrvProvidenciaEnun.A.ObterDescricao()
+                Prv = Utils.Enums.PrvProvidenciaEnun.I.ToString(),
+                Significado = Utils.Enums.PrvProvidenciaEnun.I.ObterDescricao()
             });
             listaLegenda.PrvProvidencia.Add(new PrvProvidenciaModel()
             {
-                Prv = Utils.Enums.PrvProvidenciaEnun.P.ToString(),
-                Significado = Utils.Enums.PrvProvidenciaEnun.P.ObterDescricao()
+                Prv = Utils.Enums.PrvProvidenciaEnun.V.ToString(),
+                Significado = Utils.Enums.PrvProvidenciaEnun.V.ObterDescricao()
             });
             listaLegenda.PrvProvidencia.Add(new PrvProvidenciaModel()
             {
-                Prv = Utils.Enums.PrvProvidenciaEnun.M.ToString(),
-                Significado = Utils.Enums.PrvProvidenciaEnun.M.ObterDescricao()
+                Prv = Utils.Enums.PrvProvidenciaEnun.E.ToString(),
+                Significado = Utils.Enums.PrvProvidenciaEnun.E.ObterDescricao()
             });
             listaLegenda.PrvProvidencia.Add(new PrvProvidenciaModel()
             {
@@ -768,43 +769,43 @@ namespace MelveLin.Pecas.Modulos
             listaLegenda.StProvidencia = new List<StProvidenciaModel>();
             listaLegenda.StProvidencia.Add(new StProvidenciaModel()
             {
-                St = Utils.Enums.StProvidenciaEnun.EM_ABERTO.ToString(),
-                Significado = Utils.Enums.StProvidenciaEnun.EM_ABERTO.ObterDescricao()
+                St = Utils.Enums.StProvidenciaEnun.EmAberto.ToString(),
+                Significado = Utils.Enums.StProvidenciaEnun.EmAberto.ObterDescricao()
             });
             listaLegenda.StProvidencia.Add(new StProvidenciaModel()
             {
-                St = Utils.Enums.StProvidenciaEnun.CONFIRMADO_TRANSFERENCIA.ToString(),
-                Significado = Utils.Enums.StProvidenciaEnun.CONFIRMADO_TRANSFERENCIA.ObterDescricao()
+                St = Utils.Enums.StProvidenciaEnun.AguardTransf.ToString(),
+                Significado = Utils.Enums.StProvidenciaEnun.AguardTransf.ObterDescricao()
             });
             listaLegenda.StProvidencia.Add(new StProvidenciaModel()
             {
-                St = Utils.Enums.StProvidenciaEnun.RECEBENDO_TRANSFERENCIA.ToString(),
-                Significado = Utils.Enums.StProvidenciaEnun.RECEBENDO_TRANSFERENCIA.ObterDescricao()
+                St = Utils.Enums.StProvidenciaEnun.AguardReceb.ToString(),
+                Significado = Utils.Enums.StProvidenciaEnun.AguardReceb.ObterDescricao()
             });
             listaLegenda.StProvidencia.Add(new StProvidenciaModel()
             {
-                St = Utils.Enums.StProvidenciaEnun.RECEBENDO_COMPRA.ToString(),
-                Significado = Utils.Enums.StProvidenciaEnun.RECEBENDO_COMPRA.ObterDescricao()
+                St = Utils.Enums.StProvidenciaEnun.AguardCompra.ToString(),
+                Significado = Utils.Enums.StProvidenciaEnun.AguardCompra.ObterDescricao()
             });
             listaLegenda.StProvidencia.Add(new StProvidenciaModel()
             {
-                St = Utils.Enums.StProvidenciaEnun.PROVIDENCIA_CONCLUIDA.ToString(),
-                Significado = Utils.Enums.StProvidenciaEnun.PROVIDENCIA_CONCLUIDA.ObterDescricao()
+                St = Utils.Enums.StProvidenciaEnun.Concluida.ToString(),
+                Significado = Utils.Enums.StProvidenciaEnun.Concluida.ObterDescricao()
             });
             listaLegenda.StProvidencia.Add(new StProvidenciaModel()
             {
-                St = Utils.Enums.StProvidenciaEnun.ITEM_RECEBIDO.ToString(),
-                Significado = Utils.Enums.StProvidenciaEnun.ITEM_RECEBIDO.ObterDescricao()
+                St = Utils.Enums.StProvidenciaEnun.ItemRecebido.ToString(),
+                Significado = Utils.Enums.StProvidenciaEnun.ItemRecebido.ObterDescricao()
             });
             listaLegenda.StProvidencia.Add(new StProvidenciaModel()
             {
-                St = Utils.Enums.StProvidenciaEnun.DEVOLVIDO_AO_ESTOQUE.ToString(),
-                Significado = Utils.Enums.StProvidenciaEnun.DEVOLVIDO_AO_ESTOQUE.ObterDescricao()
+                St = Utils.Enums.StProvidenciaEnun.ItemDevolvido.ToString(),
+                Significado = Utils.Enums.StProvidenciaEnun.ItemDevolvido.ObterDescricao()
             });
             listaLegenda.StProvidencia.Add(new StProvidenciaModel()
             {
-                St = Utils.Enums.StProvidenciaEnun.CANCELADA.ToString(),
-                Significado = Utils.Enums.StProvidenciaEnun.CANCELADA.ObterDescricao()
+                St = Utils.Enums.StProvidenciaEnun.ItemCancelado.ToString(),
+                Significado = Utils.Enums.StProvidenciaEnun.ItemCancelado.ObterDescricao()
             });
 
             return listaLegenda;
@@ -831,7 +832,7 @@ namespace MelveLin.Pecas.Modulos
             string listaCodigoPecas = listaProvidencias
                         .Aggregate("", (current, peca) => current + ("," + peca.ItemEstoque.ToString()));
 
-            var arrayCodigoPecas = RetornaListaCodigosUnicos(listaCodigoPecas.ReplaceFirst(",", ""));
+            var arrayCodigoPecas = RetornaListaCodigosUnicos(listaCodigoPecas.ReplaceFirstInfra(",", ""));
 
             var ultimasNotas = new FatMovimentoItemModulo().ObterUltimoFornecedorPecas(filtro.Empresa, filtro.Revenda, string.Join(",", arrayCodigoPecas));
 
@@ -921,7 +922,7 @@ namespace MelveLin.Pecas.Modulos
                 // when exactly one order is selected and no dialog has been answered yet. With two
                 // or more orders selected, the request goes ahead without asking.
                 if (ordensCompraMesmaPeca.Count > 0 && ordensCompraSelecionadas.Count == 1 &&
-                    Microsoft.IdentityModel.Tokens.CollectionUtilities.IsNullOrEmpty(abriuConfirmationDialog))
+                    string.IsNullOrEmpty(abriuConfirmationDialog))
                 {
                     string listaComprasMesmoItem = string.Join(",", ordensCompraMesmaPeca);
 
@@ -937,7 +938,7 @@ namespace MelveLin.Pecas.Modulos
                     dialogModel.InformacoesComplementares = string.Join(",", ordensCompraMesmaPeca);
 
                     throw new BeltaroException("Operação necessita de confirmação",
-                                        dialogModel: dialogModel,
+                                        confirmationDialogResult: dialogModel,
                                         httpStatusCode: 208);
                 }
 

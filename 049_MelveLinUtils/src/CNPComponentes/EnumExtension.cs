@@ -27,6 +27,15 @@ namespace MelveLin.Utils.Enums
         }
 
         /// <summary>
+        /// The member's number (e.g. 7 for StProvidenciaEnun.ItemRequisitado), as stored in the
+        /// database's numeric columns.
+        /// </summary>
+        public static int ObterValor(this Enum valor)
+        {
+            return Convert.ToInt32(valor);
+        }
+
+        /// <summary>
         /// One option per member, in declaration order: Valor is the member's number and Descricao
         /// its description.
         /// </summary>

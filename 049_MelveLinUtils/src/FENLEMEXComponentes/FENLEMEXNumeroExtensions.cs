@@ -11,6 +11,14 @@ namespace MelveLin.Utils.FENLEMEXComponentes
             return FENLEMEXUtils.RoundToFENLEMEX(valor, digito);
         }
 
+        /// <summary>
+        /// Whole quantities (e.g. a month's demand) rounded as doubles.
+        /// </summary>
+        public static double RoundToFENLEMEX(this int valor, int digito)
+        {
+            return FENLEMEXUtils.RoundToFENLEMEX(valor, digito);
+        }
+
         public static decimal RoundToFENLEMEXDecimal(this decimal valor, int digito)
         {
             return FENLEMEXUtils.RoundToFENLEMEXDecimal(valor, digito);

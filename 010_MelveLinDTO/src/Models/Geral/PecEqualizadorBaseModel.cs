@@ -4,6 +4,6 @@ namespace MelveLin.DTO.Models.Geral
     {
         public int Empresa { get; set; }
         public int Revenda { get; set; }
-        public string ItemEstoque { get; set; }
+        public int ItemEstoque { get; set; }
     }
 }

@@ -2,13 +2,10 @@ namespace MelveLin.DTO.Models.Geral
 {
     public class PecEqualizadorModel : PecEqualizadorBaseModel
     {
-        public int Saldo { get; set; }
+        public int? Saldo { get; set; }
         public string ItemEstoquePub { get; set; }
         public string DesItemEstoque { get; set; }
         public int QtdSugerida { get; set; }
         public string Status { get; set; }
-        public int Empresa { get; set; }
-        public string ItemEstoque { get; set; }
-        public int Revenda { get; set; }
     }
 }

@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Geral
 {
     public class PecEqualizadorRevendaModel
     {
-        public string ItemEstoque { get; set; }
+        public int ItemEstoque { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
         public int RevendaEqualizada { get; set; }

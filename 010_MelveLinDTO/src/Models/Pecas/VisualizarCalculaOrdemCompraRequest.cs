@@ -93,5 +93,9 @@ namespace MelveLin.DTO.Models.Pecas
         /// counts as not selected.
         /// </summary>
         public char Selecionado { get; set; }
+        /// <summary>
+        /// User creating the purchase order, whose menu permission decides PermissaoAbrirPedido.
+        /// </summary>
+        public int Usuario { get; set; }
     }
 }
