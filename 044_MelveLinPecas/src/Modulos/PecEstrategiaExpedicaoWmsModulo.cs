@@ -35,6 +35,33 @@ namespace MelveLin.Pecas.Modulos
             return DbContext.ObterLista<PecEstrategiaExpedicaoWmsModel>(SqlEstrategia(), new { Empresa = empresa, Revenda = revenda });
         }
 
+        /// <summary>
+        /// Selection of the branch's strategies, keyed on the strategy number, single choice. The
+        /// caller runs it (execute()).
+        /// </summary>
+        public MelveLin.Utils.CNPComponentes.SelRegistro SelRegistroEstrategia(SelRegistroWms pFiltro)
+        {
+            return new MelveLin.Utils.CNPComponentes.SelRegistro
+            {
+                fChaveTipoString = false,
+                fCampoChave = "Estrategia",
+                fCampoDescricao = "Descricao",
+                fSeparadorCampo = ";",
+                fSeparadorRegistro = ",",
+                fCommandText = @"SELECT ESTRATEGIA Estrategia,
+                                        DES_ESTRATEGIA Descricao
+                                   FROM PEC_ESTRATEGIA_EXPEDICAO_WMS
+                                  WHERE EMPRESA = :Empresa
+                                    AND REVENDA = :Revenda
+                                  ORDER BY ESTRATEGIA",
+                Parameters = new { pFiltro.Empresa, pFiltro.Revenda },
+                Colunas = new string[] { "Estratégia", "Descrição" },
+                fIndice = 0,
+                fMultiplaEscolha = false,
+                fSelecionados = pFiltro.Selecionados
+            };
+        }
+
         public PecEstrategiaExpedicaoWmsModel SelecionaEstrategia(int empresa, int revenda, int estrategia)
         {
             var retorno = DbContext.Obter<PecEstrategiaExpedicaoWmsModel>(SqlEstrategia(" AND ESTRATEGIA = :Estrategia"),

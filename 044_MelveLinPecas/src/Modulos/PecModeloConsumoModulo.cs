@@ -190,5 +190,20 @@ namespace MelveLin.Pecas.Modulos
             // Conexao singleton.
             return DbContext.Obter<PecManutencaoModelosConsumoModel>(sql, new { empresa, itemEstoque });
         }
+    
+
+        /// <summary>
+        /// Code and description of one company's consumption models, for the model choice of the
+        /// part groups.
+        /// </summary>
+        public List<PecModeloConsumoModel> SelecionarModeloConsumo(int empresa)
+        {
+            var sql = @"select MODELO as modelo,
+                               DES_MODELO as desModelo
+                          from PEC_MODELO_CONSUMO
+                         where EMPRESA = :empresa
+                         order by MODELO ";
+            return DbContext.ObterLista<PecModeloConsumoModel>(sql, new { empresa });
+        }
     }
 }

@@ -167,5 +167,20 @@ namespace MelveLin.Pecas.Modulos
             var sql = GetSelectString() + $" where EMPRESA = {Empresa} and MODELO = '{Modelo?.Replace("'", "''")}'";
             return Conexao.GetInstance().Obter<PecModeloFrequenciaCompletaModel>(sql) != null;
         }
+    
+
+        /// <summary>
+        /// Code and description of one company's frequency models, for the model choice of the
+        /// part groups.
+        /// </summary>
+        public List<PecModeloFrequenciaModel> SelecionarModeloFrequencia(int empresa)
+        {
+            string sql = @"select MODELO as modelo,
+                                  DES_MODELO as desModelo
+                             from PEC_MODELO_FREQUENCIA
+                            where EMPRESA = :empresa
+                            order by MODELO ";
+            return DbContext.ObterLista<PecModeloFrequenciaModel>(sql, new { empresa });
+        }
     }
 }

@@ -369,10 +369,7 @@ public class PecReciboGestDescarteModulo : BaseModulo
             this.Linhas(ref Celulas, registros, ++linha);
         }
 
-        PlanilhaModel[] planilhaModel = new PlanilhaModel[]
-        {
-                new PlanilhaModel { Celulas = Celulas, NomePlanilha = "HISTORICO_GESTAO_DESCARTE" + DateTime.Now.ToString("ddMMyyyy"), ExcelMergedCells = null },
-        };
+        PlanilhaModel planilhaModel = new PlanilhaModel("HISTORICO_GESTAO_DESCARTE" + DateTime.Now.ToString("ddMMyyyy"), Celulas);
         return new PlanilhaExcel(ExcelFileExtension.xlsx, planilhaModel);
     }
 
@@ -497,8 +494,8 @@ public class PecReciboGestDescarteModulo : BaseModulo
     {
         // Both the row ID and the receipt number are drawn here, so a customer receipt always
         // covers exactly one row and gets its own receipt number.
-        registro.Id = (long)funcoesGerais.BuscaProximoNumero("PEC_RECIBO_GEST_DESCARTE", "ID", qtdDigitos: 1);
-        registro.NroRecibo = (long)funcoesGerais.BuscaProximoNumero("PEC_RECIBO_GEST_DESCARTE", "NRO_RECIBO", qtdDigitos: 1);
+        registro.Id = (long)funcoesGerais.BuscaProximoNumero("PEC_RECIBO_GEST_DESCARTE", "ID", PIncremento: 1);
+        registro.NroRecibo = (long)funcoesGerais.BuscaProximoNumero("PEC_RECIBO_GEST_DESCARTE", "NRO_RECIBO", PIncremento: 1);
 
         string sql = MontaSqlCriaRegistroPecReciboGestDescarte();
 
@@ -550,7 +547,7 @@ public class PecReciboGestDescarteModulo : BaseModulo
         {
             // One receipt number is drawn before the loop, so every row written below groups under
             // it.
-            long nroRecibo = funcoesGerais.BuscaProximoNumero("PEC_RECIBO_GEST_DESCARTE", "NRO_RECIBO", qtdDigitos: 1);
+            long nroRecibo = funcoesGerais.BuscaProximoNumero("PEC_RECIBO_GEST_DESCARTE", "NRO_RECIBO", PIncremento: 1);
 
             foreach (PecGestDescarteDespachoModel item in PendentesAtendimento)
             {
@@ -574,7 +571,7 @@ public class PecReciboGestDescarteModulo : BaseModulo
                 };
 
                 // Each row gets a fresh ID even though all of them share the receipt number.
-                recibo.Id = (long)funcoesGerais.BuscaProximoNumero("PEC_RECIBO_GEST_DESCARTE", "ID", qtdDigitos: 1);
+                recibo.Id = (long)funcoesGerais.BuscaProximoNumero("PEC_RECIBO_GEST_DESCARTE", "ID", PIncremento: 1);
                 // The last line used may be only part of a pending item. For example, with 10
                 // requested and pending items of 6 and 8, the rows get 6 and then 4.
                 if (quantidade < item.Quantidade)

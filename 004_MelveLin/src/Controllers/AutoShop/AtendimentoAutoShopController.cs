@@ -41,7 +41,7 @@ namespace MelveLin.Controllers.AutoShop
         private readonly AtendimentoOficinaModulo atendimentoOficinaModulo = new AtendimentoOficinaModulo();
         private readonly AberturaOSModulo aberturaOSModulo = new AberturaOSModulo();
         private readonly ProcessaFechamentoOsModulo processaFechamentoOsModulo = new ProcessaFechamentoOsModulo();
-        private readonly ManipulaOrcamentoModulo manipulaOrcamentoModuloApplication = new ManipulaOrcamentoModulo();
+        private readonly MelveLin.Application.Oficina.Modulo.ManipulaOrcamentoModulo manipulaOrcamentoModuloApplication = new MelveLin.Application.Oficina.Modulo.ManipulaOrcamentoModulo();
         private readonly OfiFichaProprietarioModulo ofiFichaProprietarioModulo = new OfiFichaProprietarioModulo();
         private readonly OfiServicoModulo ofiServicoModulo = new OfiServicoModulo();
         private readonly OfiOrdemServicoModulo ofiOrdemServicoModulo = new OfiOrdemServicoModulo();
@@ -374,8 +374,8 @@ namespace MelveLin.Controllers.AutoShop
                         empresa, 
                         revenda, 
                         contato, 
-                        filtrarKit: true, 
-                        filtrarCesta: true, 
+                        filtraKit: true, 
+                        FiltraCesta: true, 
                         nroSolicitacao: null)
                 };
 
@@ -398,7 +398,7 @@ namespace MelveLin.Controllers.AutoShop
         {
             try
             {
-                return Ok(ofiAtendimentoModulo.ObterManutencaoAtendimentoServicos(empresa, revenda, contato, filtrarKit: filtraKit.Value, filtrarCesta: FiltraCesta.Value, nroSolicitacao: nroSolicitacao));
+                return Ok(ofiAtendimentoModulo.ObterManutencaoAtendimentoServicos(empresa, revenda, contato, filtraKit: filtraKit.Value, FiltraCesta: FiltraCesta.Value, nroSolicitacao: nroSolicitacao));
             }
             catch (Exception ex)
             {

@@ -1,15 +1,13 @@
 using MelveLin.Application.Financeiro.Modulo;
-using MelveLin.DTO.Models.Filial;
 using MelveLin.DTO.Models.Financeiro;
+using MelveLin.DTO.Models.Financeiro.ImportacaoPagamento;
 using MelveLin.DTO.Models.Geral;
-using MelveLin.DTO.Models.Requisicao;
 using MelveLin.ExceptionManager;
 using MelveLin.Financeiro.Modulo;
 using MelveLin.Financeiro.Modulos;
 using MelveLin.Financeiro.Compartilhado.Modulos;
 using MelveLin.Geral.Modulo;
 using MelveLin.Geral.Modulos;
-using MelveLin.Infra.Exceptions;
 using MelveLin.Utils.Model;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Hosting;

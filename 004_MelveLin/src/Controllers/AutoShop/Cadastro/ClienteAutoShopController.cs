@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Geral.Compartilhado;
-using MelveLin.DTO.Models.Geral.Pessoa;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Compartilhado.Modulos.Cadastro;
 using MelveLin.Utils.Model;

@@ -14,8 +14,6 @@ using MelveLin.Utils.CNPComponentes;
 using Newtonsoft.Json;
 using Swashbuckle.AspNetCore.Annotations;
 using Swashbuckle.AspNetCore.Filters;
-using MelveLin.DTO.Models.Geral.Analytics;
-using MelveLin.DTO.Oficina.Models.PecaSolicitada;
 using System.Data.Common;
 using MelveLin.Application.Televendas.Modulos;
 using MelveLin.ExceptionManager;
@@ -24,29 +22,16 @@ using MelveLin.Pecas.Compartilhado.Modulos;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Application.Pecas.Modulo;
 using MelveLin.Pecas.Compartilhado;
-using MelveLin.DTO.Oficina.Models.Plataformas;
-using MelveLin.Tordavo.Client;
 using RestSharp;
-using MelveLin.Linq.Compartilhado;
 using MelveLin.DTO.Enums;
 using MelveLin.Pecas.Model;
 using MelveLin.Geral;
-using MelveLin.DTO.Oficina.Models.Oficina;
-using MelveLin.DTO.Oficina.Results;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.Models.Oficina.CargMotoristas;
-using MelveLin.Parcerias.Services;
-using MelveLin.Veiculo.Modulos;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
-using MelveLin.DTO.Models.General.Common;
 using MelveLin.Geral.Modulos;
-using MelveLin.DTO.Results.Geral.ApiSw;
 using MelveLin.DTO.Results.Pecas;
-using MelveLin.DTO.Models.Geral.ApiSw;
 using MelveLin.Application.Oficina.Services;
-using MelveLin.DTO.Results.Geral.Church;
 using MelveLin.Seguranca;
-using MelveLin.Application.Veiculo.Modulos;
 using MelveLin.Tordavo.Modulos;
 using MelveLin.Application.Tordavo.Services;
 using MelveLin.DTO.Models.Tordavo;
@@ -244,7 +229,7 @@ namespace MelveLin.Controllers.AutoShop.Cesta
                     return StatusCode(412, "Item disponível apenas no catálogo, não esta cadastrado no Autoshop.");
                 }
 
-                var prepara = selPecaPaiSelectionModulo.PreparaSelecao(request.DadosOrigem);
+                var prepara = selPecaPaiSelectionModulo.PreparaSelecao(request.DadosOrigem, null, false, null, null);
 
                 if (request.DadosItem.NumeroDeOrdem <= 0)
                 {
@@ -299,7 +284,7 @@ namespace MelveLin.Controllers.AutoShop.Cesta
                 bool temProvidencia = request.DadosInclusao.QuantidadeProvidencia.GetValueOrDefault(0) > 0;
 
                 request.DadosInclusao.dadosDoItem.ContadorItem = selPecaPaiSelectionModulo.AtualizaListaDeSelecionados(
-                    request.DadosInclusao, request.DadosPrepara.IndiceSelecao).ContadorItem;
+                    request.DadosInclusao, request.DadosPrepara.IndiceSelecao, null).ContadorItem;
                 atendimentoOficinaModulo.InserirPeca(request.DadosInclusao, true, null, new PecParametroModulo(), null);
 
                 if (!request.DadosInclusao.TransferenciaSimplificada.IsAny() && !temProvidencia)
@@ -333,7 +318,7 @@ namespace MelveLin.Controllers.AutoShop.Cesta
         {
             try
             {
-                var prepara = selPecaPaiSelectionModulo.PreparaSelecao(request.DadosOrigem);
+                var prepara = selPecaPaiSelectionModulo.PreparaSelecao(request.DadosOrigem, null, false, null, null);
                 return Ok(new SelPecaPaiInsereNaSelecaoResult()
                 {
                     DadosPrepara = prepara,
@@ -362,7 +347,7 @@ namespace MelveLin.Controllers.AutoShop.Cesta
             try
             {
                 request.DadosAlterados.dadosDoItem.ContadorItem = selPecaPaiSelectionModulo.AtualizaListaDeSelecionados(
-                    request.DadosAlterados, request.DadosPrepara.IndiceSelecao).ContadorItem;
+                    request.DadosAlterados, request.DadosPrepara.IndiceSelecao, null).ContadorItem;
                 atendimentoOficinaModulo.AtualizarPeca(request.DadosAlterados);
                 selPecaPaiSelectionModulo.EncerraSelecao(
                     request.DadosAlterados.dadosOrigem.configuracaoOrigem,

@@ -1,9 +1,6 @@
-using MelveLin.Application.Autoshop.Orcamentos.Modulos;
-using MelveLin.DTO.Enums.Geral;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Requests.Televendas;
-using MelveLin.DTO.Resource;
 using MelveLin.Utils;
 using MelveLin.Utils.Model;
 using Microsoft.AspNetCore.Mvc;
@@ -126,7 +123,7 @@ namespace MelveLin.Controllers.AutoShop.Televendas
         {
             try
             {
-                return Ok(new TelAtendimentoModulo().AlteraVendedorQuandoClienteInformaCupomDoTelevendas(request.Empresa, request.Revenda, request.Usuario, request.Cupom));
+                return Ok(new TelAtendimentoModulo().AlteraVendedorQuandoClienteInformaCupomDoTelevendas(request.Empresa, request.Revenda, request.Usuario, request.Cupom, 'O'));
             }
             catch (Exception exception)
             {

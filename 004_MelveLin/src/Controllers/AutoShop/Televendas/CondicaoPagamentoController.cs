@@ -3,7 +3,6 @@ using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Televendas;
-using MelveLin.DTO.Resource;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils;
 using MelveLin.Utils.Model;

@@ -1,10 +1,8 @@
-using MelveLin.Application.Autoshop.Orcamentos.Modulos;
 using MelveLin.Application.Televendas.Modulos;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Televendas;
 using MelveLin.DTO.Requests.Televendas;
-using MelveLin.DTO.Resource;
 using MelveLin.DTO.Results.Faturamento;
 using MelveLin.DTO.Results.Oficina.Atendimento;
 using MelveLin.ExceptionManager;

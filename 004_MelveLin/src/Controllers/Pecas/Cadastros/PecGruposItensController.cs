@@ -25,8 +25,8 @@ namespace MelveLin.Controllers.Pecas.Cadastros
     {
         PecGruposItensModulo  grupoItens = new PecGruposItensModulo();
         GerMarcaModulo gMarca = new GerMarcaModulo();
-        PecModeloFrequencia pecModeloFrequencia = new PecModeloFrequencia();
-        PecModeloConsumo pecModeloConsumo = new PecModeloConsumo();
+        PecModeloFrequenciaModulo pecModeloFrequencia = new PecModeloFrequenciaModulo();
+        PecModeloConsumoModulo pecModeloConsumo = new PecModeloConsumoModulo();
         MelveLin.Financeiro.Modulos.FinIndiceFinanceiroModulo finIndiceFinanceiro = new MelveLin.Financeiro.Modulos.FinIndiceFinanceiroModulo();
         readonly PecGrupoModulo pecGrupoModulo = new PecGrupoModulo();
 

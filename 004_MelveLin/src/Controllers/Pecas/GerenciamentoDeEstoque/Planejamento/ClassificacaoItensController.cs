@@ -31,7 +31,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque.Planejamento
         {
             // Passes "." and "," as two positional separators; swapping their order changes how
             // the module formats the group list, so keep them aligned with what the client parses.
-            try { return Ok(PecGrupoModulo.SelRegistroGrupoEmpresas(request, pConsultaGrupoPeca: true, ".", ",")); }
+            try { return Ok(PecGrupoModulo.SelRegistroGrupoEmpresas(request, multiplaEscolha: true, ".", ",")); }
             catch (Exception e) { var returnlinx = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e); return StatusCode(returnlinx.StatusCode ?? 500, returnlinx.Value); }
         }
 
