@@ -386,5 +386,19 @@ namespace MelveLin.Pecas.Modulos
 
             new PecItemEstoqueModulo().DbContext.Execute(sql, new { substituido, empresa, itemEstoque });
         }
+
+        /// <summary>
+        /// Whether the item was already replaced by SubstituirItemCitroenTordavik
+        /// (SUBSTITUIDO_CITROEN_TORDAVIK = 'S').
+        /// </summary>
+        public bool VerificaBancoSubstituido(int empresa, int itemEstoque)
+        {
+            const string sql = @"SELECT SUBSTITUIDO_CITROEN_TORDAVIK
+                                   FROM PEC_ITEM_ESTOQUE
+                                  WHERE EMPRESA = :empresa
+                                    AND ITEM_ESTOQUE = :itemEstoque";
+
+            return DbContext.ExecuteScalar<string>(sql, new { empresa, itemEstoque }) == "S";
+        }
     }
 }

@@ -86,6 +86,34 @@ namespace MelveLin.Pecas.Modulos
             return retorno;
         }
 
+        /// <summary>
+        /// Classes de fábrica usadas nos itens da empresa (filtro de classe de fábrica da ordem de
+        /// compra).
+        /// </summary>
+        public SelRegistro SelClasseFabrica(SelPecCategoriaModel filtro, bool multiplaEscolha = false)
+        {
+            var selRegistro = new SelRegistro
+            {
+                fChaveTipoString = true,
+                fCampoChave = "Classe Fábrica",
+                fSeparadorCampo = ".",
+                fSeparadorRegistro = ",",
+                Colunas = new string[] { "Classe Fábrica" },
+                fCommandText = @"select distinct CLASSE_FABRICA
+                                   from PEC_ITEM_ESTOQUE
+                                  where EMPRESA = :Empresa
+                                    and CLASSE_FABRICA is not null
+                                  order by CLASSE_FABRICA",
+                Parameters = new { filtro.Empresa },
+                fIndice = 0,
+                fMultiplaEscolha = multiplaEscolha,
+                fSelecionados = filtro.Selecionados
+            };
+            selRegistro.execute();
+
+            return selRegistro;
+        }
+
         public SelRegistro SelPecUnidadeMedida(SelPecUnidadeMedidaModel selUnidadeMedida)
         {
             var retorno = pecItemEstoqueFuncoes.CriaSelRegistro(new SelRegistroParam

@@ -166,5 +166,25 @@ namespace MelveLin.Pecas.Modulos
 
             return DbContext.ObterLista<PecItemRevendaModel>(sql, new { filtro.Empresa, filtro.Revenda, filtro.ItemEstoque }, transaction);
         }
+    
+
+        /// <summary>
+        /// Quantidade contábil do item em cada revenda da empresa, com o nome fantasia da revenda.
+        /// </summary>
+        public List<EstoqueFiliaisModel> EstoqueFiliais(int empresa, int itemEstoque, IDbTransaction transaction = null)
+        {
+            const string sql = @"SELECT PIR.EMPRESA Empresa,
+                                        PIR.ITEM_ESTOQUE ItemEstoque,
+                                        GR.NOME_FANTASIA NomeFantasia,
+                                        COALESCE(PIR.QTD_CONTABIL, 0) QtdContabil
+                                   FROM PEC_ITEM_REVENDA PIR
+                                  INNER JOIN GER_REVENDA GR ON (GR.EMPRESA = PIR.EMPRESA
+                                                            AND GR.REVENDA = PIR.REVENDA)
+                                  WHERE PIR.EMPRESA = :Empresa
+                                    AND PIR.ITEM_ESTOQUE = :ItemEstoque
+                                  ORDER BY PIR.REVENDA";
+
+            return DbContext.ObterLista<EstoqueFiliaisModel>(sql, new { Empresa = empresa, ItemEstoque = itemEstoque }, transaction);
+        }
     }
 }
