@@ -21,9 +21,10 @@ namespace MelveLin.Pecas.Modulos
         public readonly ForAutoBuscaPedidoStatusModel Dados;
 
         /// <summary>
-        /// A missing date takes the current time, and the sent flag defaults to 'N'.
+        /// A missing date takes the current time, and the sent flag defaults to 'N'. The order id may be left out when
+        /// ValidaDadosParaInsercaoForAutoBuscaPedidoStatus finds it for the contact.
         /// </summary>
-        public ForAutoBuscaPedidoStatusModulo(int empresa, int revenda, string status, long orderId, DateTime? dataStatus = null, char? enviadoAutoBusca = 'N')
+        public ForAutoBuscaPedidoStatusModulo(int empresa, int revenda, string status, long orderId = 0, DateTime? dataStatus = null, char? enviadoAutoBusca = 'N')
         {
             Dados = new ForAutoBuscaPedidoStatusModel() { Empresa = empresa, Revenda = revenda, OrderId = orderId, Status = status, DtaStatus = dataStatus ?? DateTime.Now, EnviadoAutoBusca = enviadoAutoBusca };
         }

@@ -22,6 +22,15 @@ namespace MelveLin.Pecas.Modulos
         public PecParametroModulo() : this(null) { }
         #endregion
 
+        /// <summary>
+        /// Where the approvals of a counter service are asked for (AtendimentoBalcaoModulo.ItensParaAprovacao):
+        /// FornecedorDSH also checks the minimum order value of the items' suppliers.
+        /// </summary>
+        public enum TipoChamadaAprovacoes
+        {
+            FornecedorDSH
+        }
+
 
         #region [ Propriedades Privadas ]
         private readonly Geral.FuncoesGerais _funcoesGerais = new Geral.FuncoesGerais();
