@@ -6,7 +6,6 @@ using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
-using MelveLin.Pecas.Compartilhado.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Extensions;
@@ -309,7 +308,7 @@ namespace MelveLin.Pecas.Modulos
 
         /// <summary>
         /// Puts the quantity of the item the stock cannot serve (required less available) in a new counter service of the
-        /// same client, made from the contact (CompartilhadoPecasCRMModulo.CriaNovoContato). With retiraDoAtendimentoOrigem
+        /// same client, opened from the contact. With retiraDoAtendimentoOrigem
         /// the origin service keeps only the available quantity (the line goes when none is available). local is the
         /// stock place the available quantity is read from. Returns the message for the user.
         /// </summary>
@@ -329,11 +328,19 @@ namespace MelveLin.Pecas.Modulos
                 return $"Item [{item.ItemEstoquePubPaf}] possui estoque disponível para o atendimento.";
             }
 
-            CacDetalheContatoModel novoContato = CompartilhadoPecasCRMModulo.CriaNovoContato(item.Empresa, item.Revenda, item.Contato, item.Usuario);
-            CriaAtendimento(item.Empresa, item.Revenda, novoContato.Contato, item.Usuario, item.CodigoCliente, item.Contato);
+            // The new contact copies the origin one (department, kind, client), with the counter's contact form and
+            // traffic origin of the parts parameters when set, and the origin contact as its source.
+            var cacContatoModulo = new CacContatoModulo();
+            CacDetalheContatoModel dadosContato = cacContatoModulo.DadosContato(item.Empresa, item.Revenda, item.Contato);
+            PecParametrosNovoContato parametrosContato = new PecParametroModulo().GetParametrosNovoContato(item.Empresa, item.Revenda);
+            int novoContato = cacContatoModulo.NovoContato("A", "ATENDIMENTO BALCAO", dadosContato.AtivoPassivo, "P", dadosContato.Departamento,
+                dadosContato.TipoContato, dadosContato.SubtipoContato, item.Usuario, item.Usuario, dadosContato.Cliente,
+                parametrosContato?.FormaContato ?? dadosContato.FormaContato, parametrosContato?.OrigemTrafego ?? dadosContato.OrigemTrafego,
+                item.Empresa, item.Revenda, item.Contato);
+            CriaAtendimento(item.Empresa, item.Revenda, novoContato, item.Usuario, item.CodigoCliente, item.Contato);
 
             PecPecaBalcaoModel pecaNova = PecaProporcional(pecaOrigem, quantidadeNova);
-            pecaNova.AtendeBalcao = novoContato.Contato;
+            pecaNova.AtendeBalcao = novoContato;
             pecaNova.Ordem = 1;
             pecaNova.Comprometido = 'N';
             pecaNova.QtdeComprometida = 0;
@@ -363,7 +370,7 @@ namespace MelveLin.Pecas.Modulos
                 }
             }
 
-            return $"Item [{item.ItemEstoquePubPaf}] incluído no novo atendimento [{novoContato.Contato}] com a quantidade [{quantidadeNova:0.###}] sem estoque.";
+            return $"Item [{item.ItemEstoquePubPaf}] incluído no novo atendimento [{novoContato}] com a quantidade [{quantidadeNova:0.###}] sem estoque.";
         }
 
         /// <summary>
