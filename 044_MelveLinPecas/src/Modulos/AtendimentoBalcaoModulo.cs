@@ -71,6 +71,8 @@ namespace MelveLin.Pecas.Modulos
             this.beltaroPromoMotorAlteraOpcaoModulo = beltaroPromoMotorAlteraOpcaoModulo;
         }
 
+        public AtendimentoBalcaoModulo(IBeltaroPromoMotorAlteraOpcaoModulo beltaroPromoMotorAlteraOpcaoModulo, IBeltaroPromoMotorModulo beltaroPromoMotorModulo) : this(beltaroPromoMotorAlteraOpcaoModulo, beltaroPromoMotorModulo, null) { }
+
         public AtendimentoBalcaoModulo(IBeltaroPromoMotorAlteraOpcaoModulo beltaroPromoMotorAlteraOpcaoModulo, IBeltaroPromoMotorModulo beltaroPromoMotorModulo, IMelveLinDbContext dbContext) : base(dbContext)
         {
             this.beltaroPromoMotorAlteraOpcaoModulo = beltaroPromoMotorAlteraOpcaoModulo;
