@@ -127,6 +127,13 @@ namespace MelveLin.ExceptionManager
         }
 
         /// <summary>
+        /// Message, detail and the request data sent back with the error (as parametros).
+        /// </summary>
+        public BeltaroException(string message, string detailedMessage, object parametrosRequest) : this(message, detailedMessage, new StackTrace(true), null, "", parametrosRequest)
+        {
+        }
+
+        /// <summary>
         /// Message and HTTP status code; the detailed message is the message itself.
         /// </summary>
         public BeltaroException(string message, int httpCode) : this(message, new StackTrace(true), errorCode: httpCode)

@@ -14,6 +14,7 @@ using System.Text;
 using MelveLin.DTO.Interfaces;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Geral.Modulos;
 using MelveLin.DTO.Models.Comunicacao;
@@ -68,7 +69,7 @@ namespace MelveLin.Application.Financeiro.Modulo
                 Ordem = "ASC",
             };
 
-            return itens.PaginarLista(request);
+            return ListaPaginacao.PaginarLista(itens, request);
         }
 
         /// <summary>
@@ -111,7 +112,7 @@ namespace MelveLin.Application.Financeiro.Modulo
             // This throws only when a Revenda array is present and empty. A null array or null
             // filters make the comparison false, and validation continues.
             if (request.Filtros?.FiltroGerais?.Revenda?.Length <= 0)
-                throw new BeltaroParametrosRequestInvalidos($"O campo {HelperCampoTela.GetNomeCampoTela(request, (m) => m.FiltroGerais.Revenda)} deve ser preenchido.");
+                throw new BeltaroParametrosRequestInvalidos($"O campo {HelperCampoTela.GetNomeCampoTela(request.Filtros, (m) => m.FiltroGerais.Revenda)} deve ser preenchido.");
 
             var revendaModulo = new GerRevendaModulo();
             var bloqueio = revendaModulo.ConsultaBloqueioRelatorio(request.Empresa, request.Revenda);

@@ -15,6 +15,7 @@ using MelveLin.Seguranca.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;
 using MelveLin.Utils.Model;
+using MelveLin.Utils.FENLEMEXComponentes;
 using MimeKit;
 using QRCoder;
 using System;

@@ -19,7 +19,7 @@ namespace MelveLin.DTO.Models.Comunicacao
         public string TipoCobranca { get; set; }
         public int ValorPagamento { get; set; }
         public DateTime DataContabil { get; set; }
-        public string MaiorPagamento { get; set; }
+        public int MaiorPagamento { get; set; }
         public int Revenda { get; set; }
         public int Departamento { get; set; }
         public int Cliente { get; set; }
@@ -31,7 +31,7 @@ namespace MelveLin.DTO.Models.Comunicacao
         public string NomeCliente { get; set; }
         public DateTime DataVencimento { get; set; }
         public string Historico { get; set; }
-        public string MaiorDevolucao { get; set; }
+        public int MaiorDevolucao { get; set; }
         public string Ordem { get; set; }
     }
 }

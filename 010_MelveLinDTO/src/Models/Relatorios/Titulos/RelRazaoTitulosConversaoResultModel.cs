@@ -6,7 +6,7 @@ namespace MelveLin.DTO.Models.Relatorios.Titulos
         public double Credito { get; set; }
         public int NroOcorrencia { get; set; }
         public string Status { get; set; }
-        public DateTime DataContabil { get; set; }
+        public DateTime? DataContabil { get; set; }
         public int NroStatus { get; set; }
         public int Revenda { get; set; }
         public int Departamento { get; set; }
@@ -21,8 +21,8 @@ namespace MelveLin.DTO.Models.Relatorios.Titulos
         public string Banco { get; set; }
         public string NomeDepartamento { get; set; }
         public string NomeCliente { get; set; }
-        public DateTime DataEmissao { get; set; }
-        public DateTime DataVencimento { get; set; }
+        public DateTime? DataEmissao { get; set; }
+        public DateTime? DataVencimento { get; set; }
         public string Historico { get; set; }
         public string PagarReceber { get; set; }
     }

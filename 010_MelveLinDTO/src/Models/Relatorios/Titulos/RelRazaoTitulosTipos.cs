@@ -3,12 +3,12 @@ using System.ComponentModel;
 namespace MelveLin.DTO.Models.Relatorios.Titulos
 {
     /// <summary>
-    /// Date basis for the ledger report. The implicit values are Contabil 0 and Emissao 1, the
+    /// Date basis for the ledger report. The implicit values are DataContabil 0 and DataEmissao 1, the
     /// reverse of RelTitulosTiposEnum.
     /// </summary>
     public enum RelRazaoTitulosTipos
     {
-        [Description("Data Contábil")]  Contabil,
-        [Description("Data Emissão")]   Emissao,
+        [Description("Data Contábil")]  DataContabil,
+        [Description("Data Emissão")]   DataEmissao,
     }
 }

@@ -1,3 +1,5 @@
+using MelveLin.DTO.Models.Relatorios.Titulos;
+
 namespace MelveLin.DTO.Requests.Financeiro.Titulo
 {
     public class FiltroOpcoesRelTitulosModel
@@ -22,6 +24,6 @@ namespace MelveLin.DTO.Requests.Financeiro.Titulo
         public bool ListarInformacoesTitulo { get; set; }
         public bool ListarParametrosGeracao { get; set; }
         public bool ListarPrevisao { get; set; }
-        public string OpcaoImprimir { get; set; }
+        public RelTitulosOpcoesImprimirEnum OpcaoImprimir { get; set; }
     }
 }

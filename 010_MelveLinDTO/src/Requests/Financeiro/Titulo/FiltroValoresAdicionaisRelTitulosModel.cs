@@ -1,9 +1,11 @@
+using MelveLin.DTO.Models.Relatorios.Titulos;
+
 namespace MelveLin.DTO.Requests.Financeiro.Titulo
 {
     public class FiltroValoresAdicionaisRelTitulosModel
     {
-        public string ConsiderarNoPagamentoTitulo { get; set; }
+        public ConsiderarNoPagamentoTituloRelTitulosModel ConsiderarNoPagamentoTitulo { get; set; }
         public bool ImprimirValoresAdicionais { get; set; }
-        public decimal ValoresAdicionaisOrigem { get; set; }
+        public RelTitulosValoresAdicionaisOrigemEnum ValoresAdicionaisOrigem { get; set; }
     }
 }
