@@ -5,8 +5,8 @@ namespace MelveLin.DTO.Models.Relatorios.Titulos
     public class RelFluxoCaixaAtualizaSaldosBancosRequestModel
     {
         public DataPeriodoInicioFimModel DatasPeriodo { get; set; }
-        public IEnumerable<string> EmpresasRevendas { get; set; }
-        public List<string> Bancos { get; set; }
+        public string[] EmpresasRevendas { get; set; }
+        public int[] Bancos { get; set; }
         public bool SubtraiValorRemessaPgto { get; set; }
         public bool ConsiderarSaldoBancoIndependente { get; set; }
         public EnumAtivoInativoTodos SelecionaBancosEnum { get; set; }

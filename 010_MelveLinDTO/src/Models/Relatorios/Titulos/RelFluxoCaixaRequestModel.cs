@@ -2,16 +2,16 @@ namespace MelveLin.DTO.Models.Relatorios.Titulos
 {
     public class RelFluxoCaixaRequestModel
     {
-        public DateTime DatasPeriodo { get; set; }
+        public DataPeriodoInicioFimModel DatasPeriodo { get; set; }
         public bool RegimeCaixa { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
         public bool MostrarReceberPorDepto { get; set; }
         public List<string> Fornecedores { get; set; }
         public bool MostrarPagarPorDepto { get; set; }
-        public List<string> Departamento { get; set; }
-        public List<string> Origem { get; set; }
-        public IEnumerable<string> EmpresasRevendas { get; set; }
+        public string[] Departamento { get; set; }
+        public string[] Origem { get; set; }
+        public string[] EmpresasRevendas { get; set; }
         public bool ConsiderarPagosPorDataPosterior { get; set; }
         public string DiasConsiderarDisponivel { get; set; }
         public string TextoLinhaAjuste { get; set; }
