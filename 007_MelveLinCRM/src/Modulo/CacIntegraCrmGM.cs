@@ -28,7 +28,7 @@ namespace MelveLin.CRM.Modulo
         /// parameter is 'S' and, when a contact is given, that contact has a lead id. A null
         /// contato skips the lead check.
         /// </summary>
-        public static bool VerificaIntegracao(int empresa, int revenda, long? contato)
+        public static bool VerificaIntegracao(int empresa, int revenda, long? contato = null)
         {
             var marca = new GerRevendaModulo().ObterMarca(empresa, revenda);
 

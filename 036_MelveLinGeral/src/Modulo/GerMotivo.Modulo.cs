@@ -225,6 +225,14 @@ namespace MelveLin.Geral.Modulo
             }
         }
 
+        /// <summary>
+        /// Motivos de paralisação (TIPO_MOTIVO '!', os mesmos de SelRegistroParalizacao), usados ao paralisar o CDT.
+        /// </summary>
+        public List<GerMotivoContatoModel> SelecionarMotivoContato(int Empresa, int Revenda)
+        {
+            return SelecionarMotivoContato(Empresa, Revenda, '!');
+        }
+
         public int BuscaMotivoECadastra(int Empresa, int Revenda, string Tipo, string DesMotivo)
         {
             string sql = $@"select MOTIVO

@@ -588,7 +588,7 @@ namespace MelveLin.Geral.Modulos
         /// The key is one computed "EMPRESA.REVENDA" column, e.g. "1.3". Selections are separated
         /// by ";", as in "1.3;2.1".
         /// </summary>
-        public SelRegistro SelRegistroGerRevenda(string filialSelecionada, bool multiplaEscolha = false)
+        public SelRegistro SelRegistroGerRevenda(string filialSelecionada = null, bool multiplaEscolha = false)
         {
             var nomeCampoUnidadeNegocio = "";
             // String concatenation differs per database, so the key expression is chosen by the

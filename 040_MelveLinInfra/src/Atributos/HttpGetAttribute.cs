@@ -124,6 +124,11 @@ namespace MelveLin.Infra.Atributos
         {
             VersoesHabilitadas.Add((int)versao);
         }
+        public HttpPutBeltaroAttribute(string template, int[] statusCode = null, int[] versoesHabilitadas = null) : base(template)
+        {
+            HttpAux.AddStatusCode(statusCode ?? new int[0], this.StatusCode);
+            VersoesHabilitadas.AddRange(versoesHabilitadas ?? new int[0]);
+        }
     }
     /// <summary>
     /// System versions a route can be restricted to (value: major * 100 + minor).

@@ -330,7 +330,7 @@ namespace MelveLin.Utils.CNPComponentes
         /// <param name="DataInicial">Mes/ano inicial</param>
         /// <param name="quantidadeMesAnterior">Quantidade de meses que deseje anterior</param>
         /// <param name="quantidadeMesPosterior">Quantidade de meses posterior</param>
-        public static List<ListaMesAnoModel> ListaMesAno(DateTime DataInicial, int quantidadeMesAnterior, int quantidadeMesPosterior)
+        public static List<ListaMesAnoModel> ListaMesAno(this DateTime DataInicial, int quantidadeMesAnterior, int quantidadeMesPosterior)
         {
             var lstMesAno = new List<ListaMesAnoModel>();
             // The list is inclusive at both ends, so it holds anterior + posterior + 1 months. For

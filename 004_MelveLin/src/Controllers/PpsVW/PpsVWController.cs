@@ -1,5 +1,4 @@
-using MelveLin.DTO.Models.Financeiro.SeuCarro;
-using MelveLin.DTO.Models.Oficina.PpsVwModel;
+using static MelveLin.DTO.Models.Oficina.PpsVwModel;
 using MelveLin.Financeiro.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils;

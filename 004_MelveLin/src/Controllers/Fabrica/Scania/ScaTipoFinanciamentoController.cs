@@ -174,7 +174,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
             {
                 // Unlike the other actions this one declares no 412, yet any status the exception
                 // manager returns is still passed through below.
-                return Ok(modulo.SelRegistroScaTipoFinanciamento(Empresa));
+                return Ok(modulo.SelRegistroTipoFinanciamento(Empresa));
             }
             catch (System.Exception exception)
             {

@@ -167,7 +167,7 @@ namespace MelveLin.Controllers.Fabrica.Scania
         {
             try
             {
-                return Ok(modulo.SelRegistroScaTipoRevisao(filtro));
+                return Ok(modulo.SelRegistroScaTipoRevisao());
             }
             catch (System.Exception exception)
             {

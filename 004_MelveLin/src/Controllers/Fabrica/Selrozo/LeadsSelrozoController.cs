@@ -278,7 +278,7 @@ namespace MelveLin.Controllers.Fabrica.Selrozo
 
                 // When Revenda is not sent, revenda 1 is used to look up the brand.
                 string mckMarca = new GerRevendaModulo(Filtros.Empresa, Filtros.Revenda ?? 1).Marca;
-                return Ok(vModulo.SelecionarModelo(Filtros.Empresa, mckMarca));
+                return Ok(vModulo.SelecionarModelo(Filtros.Empresa, mckMarca, -1));
             }
             catch (Exception e)
             {

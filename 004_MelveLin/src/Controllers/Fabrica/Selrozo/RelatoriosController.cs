@@ -22,6 +22,12 @@ namespace MelveLin.Controllers.Fabrica.Selrozo
 {
     public partial class RelatoriosController : ControllerBase
     {
+        private readonly MelveLin.Fabrica.Selrozo.Modulo.DadosRevendaModulo _dadosRevenda;
+        private readonly MelveLin.Fabrica.Selrozo.Modulo.DadosClienteModulo _dadosCliente;
+        private readonly MelveLin.Fabrica.Selrozo.Modulos.DadosClienteContatoModulo _dadosClienteContato;
+        private readonly MelveLin.Fabrica.Selrozo.Modulos.DadosCarroModulo _dadosCarro;
+        private readonly MelveLin.Fabrica.Selrozo.Modulos.DadosFormularioTestDriveModulo _dadosTestDrive;
+
         public RelatoriosController()
         {
             _dadosRevenda = new MelveLin.Fabrica.Selrozo.Modulo.DadosRevendaModulo();

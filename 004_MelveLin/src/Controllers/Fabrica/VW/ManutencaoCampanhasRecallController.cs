@@ -11,7 +11,7 @@ namespace MelveLin.Controllers.Fabrica.VW
     /// </summary>
     [Route("Fabrica/VW/ManutencaoCampanhasRecall")]
     [ApiController]
-    public class ManutencaoCampanhasRecallController : Infra.MelveLinControllerBase<ManutencaoCampanhasRecallController>
+    public class ManutencaoCampanhasRecallController : MelveLinControllerBase<ManutencaoCampanhasRecallController>
     {
         /// <summary>
         /// The module is created once per controller instance, which ASP.NET Core makes per

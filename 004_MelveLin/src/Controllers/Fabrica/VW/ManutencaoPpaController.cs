@@ -14,7 +14,7 @@ namespace MelveLin.Controllers.Fabrica.VW
     /// </summary>
     [Route("Fabrica/VW/VwbPpa")]
     [ApiController]
-    public class ManutencaoPpaController : Infra.MelveLinControllerBase<ManutencaoPpaController>
+    public class ManutencaoPpaController : MelveLinControllerBase<ManutencaoPpaController>
     {
         private readonly VwbPpaModulo modulo = new VwbPpaModulo();
         private const string rota = "Fabrica/VW/VwbPpa";

@@ -14,7 +14,7 @@ namespace MelveLin.Controllers.Fabrica.VW
     /// </summary>
     [Route("Fabrica/VW/VwbRecebimentoVeiculo")]
     [ApiController]
-    public class ManutencaoRegistroRecebimentoVeiculosController : Infra.MelveLinControllerBase<ManutencaoRegistroRecebimentoVeiculosController>
+    public class ManutencaoRegistroRecebimentoVeiculosController : MelveLinControllerBase<ManutencaoRegistroRecebimentoVeiculosController>
     {
         private readonly VwbRecebimentoVeiculoModulo modulo = new VwbRecebimentoVeiculoModulo();
         private const string rota = "Fabrica/VW/VwbRecebimentoVeiculo";

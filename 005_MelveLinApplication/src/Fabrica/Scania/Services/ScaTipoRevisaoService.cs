@@ -58,5 +58,24 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         {
             return bdModulo.SelRegistroTipoRevisao();
         }
+
+        /// <summary>
+        /// Picker of the revision types, over the SQL the module gives (SCA_TIPO, SCA_DES_TIPO); runs it at once.
+        /// </summary>
+        public SelRegistro SelRegistroScaTipoRevisao()
+        {
+            SelRegistro _SelRegistro = new SelRegistro();
+            _SelRegistro.fChaveTipoString = false;
+            _SelRegistro.fCampoChave = "Código";
+            _SelRegistro.fCampoDescricao = "Descrição";
+            _SelRegistro.fSeparadorCampo = ".";
+            _SelRegistro.fSeparadorRegistro = ", ";
+            _SelRegistro.fCommandText = bdModulo.SelRegistroTipoRevisao();
+            _SelRegistro.Colunas = new string[] { "Código", "Descrição" };
+            _SelRegistro.fIndice = 0;
+            _SelRegistro.fMultiplaEscolha = false;
+            _SelRegistro.execute();
+            return _SelRegistro;
+        }
     }
 }

@@ -5,10 +5,10 @@ namespace MelveLin.DTO.Models.Fabrica.GM
         public int Empresa { get; set; }
         public int Revenda { get; set; }
         public long Contato { get; set; }
-        public string Metodo { get; set; }
-        public string MotivoGm { get; set; }
-        public string Opcao { get; set; }
-        public string Fechar { get; set; }
-        public string VeiculoNovo { get; set; }
+        public int Metodo { get; set; }
+        public int MotivoGm { get; set; }
+        public bool Opcao { get; set; }
+        public bool Fechar { get; set; }
+        public bool VeiculoNovo { get; set; }
     }
 }

@@ -80,7 +80,7 @@ namespace MelveLin.Controllers.Fabrica.Selrozo.Relatorios
                 // nosniff keeps browsers from guessing a different content type than the declared
                 // application/pdf.
                 Response.Headers.Add("X-Content-Type-Options", "nosniff");
-                return File(result.Arquivo, "application/pdf");
+                return File((byte[])result.Arquivo, "application/pdf");
             }
             catch (Exception ex)
             {

@@ -4,7 +4,6 @@ using Microsoft.Extensions.Configuration;
 using MelveLin.Infra.Atributos;
 
 using MelveLin.DTO.Models.Fabrica.VW;
-using MelveLin.Fabrica.VW.Modulo;
 using MelveLin.Fabrica.VW.Modulo.Cadastros;
 using MelveLin.DTO.Interfaces.Faturamento;
 using MelveLin.Faturamento.Modulo;

@@ -1,5 +1,5 @@
+using System.Collections.Generic;
 using MelveLin.DTO.Models.Fabrica.GM;
-using MelveLin.DTO.Models.Fabrica.GM.GWM;
 using MelveLin.Fabrica.GM.Modulo;
 using MelveLin.Utils;
 using Microsoft.AspNetCore.Mvc;
@@ -19,11 +19,11 @@ namespace MelveLin.Controllers.Fabrica.GM.Oficina.GSA
 
         [AcceptVerbs("GET")]
         [Route("ManutencaoSecaoGSA/{empresa}")]
-        public ActionResult<ManutencaoSecaoGSAModel> GetManutencaoSecao(int empresa)
+        public ActionResult<List<ManutencaoSecaoGSAModel>> GetManutencaoSecao(int empresa)
         {
             try
             {
-                ManutencaoSecaoGSAModel modelo = modulo.GetManutencaoSecaoGSA(empresa);
+                List<ManutencaoSecaoGSAModel> modelo = modulo.GetManutencaoSecaoGSA(empresa);
                 return Ok(modelo);
             }
             catch (Exception erro)

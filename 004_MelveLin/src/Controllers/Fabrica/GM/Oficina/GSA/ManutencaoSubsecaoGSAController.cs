@@ -1,5 +1,5 @@
+using System.Collections.Generic;
 using MelveLin.DTO.Models.Fabrica.GM;
-using MelveLin.DTO.Models.Fabrica.GM.GWM;
 using MelveLin.Fabrica.GM.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
@@ -20,11 +20,11 @@ namespace MelveLin.Controllers.Fabrica.GM.Oficina.GSA
 
         [AcceptVerbs("GET")]
         [Route("ManutencaoSubsecaoGSA/{empresa}")]
-        public ActionResult<ManutencaoSubsecaoGSAModel> ManutencaoSubsecao(int empresa)
+        public ActionResult<List<ManutencaoSubsecaoGSAModel>> ManutencaoSubsecao(int empresa)
         {
             try
             {
-                ManutencaoSubsecaoGSAModel modelo = modulo.GetManutencaoSubsecaoGSA(empresa);
+                List<ManutencaoSubsecaoGSAModel> modelo = modulo.GetManutencaoSubsecaoGSA(empresa);
                 return Ok(modelo);
             }
             catch (Exception erro)
