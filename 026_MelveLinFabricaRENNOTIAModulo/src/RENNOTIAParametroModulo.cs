@@ -16,7 +16,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
     /// arquivos trocados com a fábrica, contadores dos arquivos de transmissão e do CIG e as URLs
     /// das APIs de integração.
     /// </summary>
-    public class RENNOTIAParametroModulo : BaseModulo
+    public partial class RENNOTIAParametroModulo : BaseModulo
     {
         /// <summary>
         /// Colunas da tabela, com a propriedade do modelo que recebe cada uma (atributo Column)

@@ -2,7 +2,6 @@ using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
-using MelveLin.DTO.ViewModel;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.RENNOTIA.Modulo;
 using MelveLin.Geral.Modulos;
@@ -128,7 +127,7 @@ namespace MelveLin.Controllers.Fabrica.RENNOTIA
 		{
 			try
 			{
-				return Ok(Oficina.Modulo.OfiTipoServicoModulo.SelRegistroOfiTipoServico(filtro, true, 1));
+				return Ok(MelveLin.Oficina.Modulo.OfiTipoServicoModulo.SelRegistroOfiTipoServico(filtro, true, 1));
 			}
 			catch (Exception ex)
 			{
@@ -144,7 +143,7 @@ namespace MelveLin.Controllers.Fabrica.RENNOTIA
 		{
 			try
 			{
-				return Ok(new Faturamento.Modulo.FatTipoTransacaoModulo().SelRegistroTipoTransacao(filtro, 7, true));
+				return Ok(new MelveLin.Faturamento.Modulo.FatTipoTransacaoModulo().SelRegistroTipoTransacao(filtro, 7, true));
 			}
 			catch (Exception ex)
 			{
@@ -174,11 +173,11 @@ namespace MelveLin.Controllers.Fabrica.RENNOTIA
 				switch (request.TipoRelatorio)
 				{
 					case EnumTipoRelatorio.Resumo:
-						arquivo = relRennotiaInfoCheckListStarClassModulo.GeraRelatorioResumo(request, new Oficina.Modulo.OfiOrdemServicoModulo());
+						arquivo = relRennotiaInfoCheckListStarClassModulo.GeraRelatorioResumo(request, new MelveLin.Oficina.Modulo.OfiOrdemServicoModulo());
 						fileName = "RENNOTIAInfoCheckListStarClassResumo";
 						break;
 					case EnumTipoRelatorio.Analitico:
-						arquivo = relRennotiaInfoCheckListStarClassModulo.GeraRelatorioAnalitico(request, new Oficina.Modulo.OfiOrdemServicoModulo());
+						arquivo = relRennotiaInfoCheckListStarClassModulo.GeraRelatorioAnalitico(request, new MelveLin.Oficina.Modulo.OfiOrdemServicoModulo());
 						fileName = "RENNOTIAInfoCheckListStarClassAnalitico";
 						break;
 				}

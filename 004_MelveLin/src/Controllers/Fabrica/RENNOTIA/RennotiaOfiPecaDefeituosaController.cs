@@ -134,7 +134,7 @@ namespace MelveLin.Controllers.Fabrica.RENNOTIA
         [ProducesResponseType(200, Type = typeof(string))]
         [ProducesResponseType(412, Type = typeof(string))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<string> AlteraRegistroOfiPecaDefeituosa(OfiPecaDefeituosaEstruturaUpdateModel Registro)
+        public ActionResult<string> AlteraRegistroOfiPecaDefeituosa(RennotiaOfiPecaDefeituosaEstruturaUpdateModel Registro)
         {
             try
             {

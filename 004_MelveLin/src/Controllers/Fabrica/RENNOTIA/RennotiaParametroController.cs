@@ -24,12 +24,10 @@ using System;
 using System.Collections.Generic;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Application.Fabrica.RENNOTIA.Services;
-using MelveLin.DTO.Models.Fabrica.RENNOTIA.Enums;
 using MelveLin.CRM.Modulo;
 using Microsoft.ApplicationInsights.Channel;
 using MelveLin.VeiculoCompartilhado.Modulo;
 using Newtonsoft.Json;
-using MelveLin.Geral.Compartilhado.Helpers;
 
 namespace MelveLin.Controllers.Fabrica.RENNOTIA
 {
@@ -699,13 +697,13 @@ namespace MelveLin.Controllers.Fabrica.RENNOTIA
         [HttpPost("SelRegistroOrigemTrafego")]
         [ProducesResponseType(typeof(SelRegistro), 200)]
         [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
-        public ActionResult<SelRegistro> SelRegistroOrigemTrafego(SelRegistroOrigemTrafegoRequest pFiltro)
+        public ActionResult<SelRegistro> SelRegistroOrigemTrafego(DTO.Models.CRM.SelRegistroOrigemTrafegoRequest pFiltro)
         {
             try
             {
                 // execute follows on the next line, as in the other actions that call it
                 // themselves.
-                SelRegistro Resultado = new RENNOTIAParametroModulo().SelecionarOrigemTrafego(pFiltro);
+                SelRegistro Resultado = CacOrigemTrafegoModulo.SelRegistroOrigemTrafego(pFiltro, pFiltro.MultiplaEscolha);
                 Resultado.execute();
                 return Ok(Resultado);
             }
@@ -806,7 +804,7 @@ namespace MelveLin.Controllers.Fabrica.RENNOTIA
             {
                 // The department list is read through the Scania parameter module,
                 // ScaParametroModulo, not an RENNOTIA one. The same company and dealership keys apply.
-                SelRegistro Resultado = new ScaParametroModulo().ObterRegistroDepartamento(empresa, revenda);
+                SelRegistro Resultado = new MelveLin.Fabrica.Ixrano.Modulos.ScaParametroModulo().ObterRegistroDepartamento(empresa, revenda);
                 Resultado.execute();
                 return Ok(Resultado);
             }

@@ -1,5 +1,6 @@
 using MelveLin.Application.Fabrica.Renault.IntegracaoLgpdDmsdi;
 using MelveLin.DTO.Models.Fabrica.Renault;
+using MelveLin.DTO.Models.Fabrica.Renault.RenIntegracaoLgpdDmsdiInvoiceModel;
 using MelveLin.Infra.Atributos;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
@@ -38,7 +39,7 @@ public class RenIntegracaoLgpdDmsdiController : MelveLinControllerBase<RenIntegr
 
     /// <param name="body"></param>
     [HttpPostBeltaro("EnviaInvoices", 412)]
-    public ActionResult<ResponseDto> EnviaDadosNotasFiscais(RenIntegracaoLgpdDmsdiInvoiceModel.InvoicesPostDtoRequest body)
+    public ActionResult<ResponseDto> EnviaDadosNotasFiscais(InvoicesPostDtoRequest body)
     {
         // Issued and cancelled invoices use the same request type and differ only in the module
         // method called, so the route decides which one it is.
@@ -47,7 +48,7 @@ public class RenIntegracaoLgpdDmsdiController : MelveLinControllerBase<RenIntegr
 
     /// <param name="body"></param>
     [HttpPostBeltaro("EnviaCanceledInvoices", 412)]
-    public ActionResult<ResponseDto> EnviaDadosNotasFiscaisCanceladas(RenIntegracaoLgpdDmsdiInvoiceModel.InvoicesPostDtoRequest body)
+    public ActionResult<ResponseDto> EnviaDadosNotasFiscaisCanceladas(InvoicesPostDtoRequest body)
     {
         return Ok(modulo.EnviaDadosNotasFiscaisCanceladas(body));
     }
