@@ -7,6 +7,6 @@ namespace MelveLin.DTO.Models.DealerQualification
         public string NovoUsado { get; set; }
         public DateTime DtaContatoIni { get; set; }
         public DateTime DtaContatoFim { get; set; }
-        public string FormaAteVeiculo { get; set; }
+        public int FormaAteVeiculo { get; set; }
     }
 }
