@@ -1,4 +1,5 @@
 using MelveLin.Application.Fabrica.Scania.Services;
+using MelveLin.Application.Fabrica.Ixrano.Services;
 using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;

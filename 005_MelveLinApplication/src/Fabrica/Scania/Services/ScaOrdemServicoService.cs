@@ -86,5 +86,63 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         {
             return EnviaDigitalDealer(param, Method.GET, "workorders/" + WorkOrderId(OSenviar) + "/appointment");
         }
+
+        #region Dados de garantia
+
+        public System.Collections.Generic.List<MelveLin.DTO.Results.Fabrica.Scania.ScaItensOrdemServicoResult> ObterListaItensOrdemServico(MelveLin.DTO.Requests.Fabrica.Scania.ScaDadosGarantiaFiltroOs filtro)
+        {
+            return scaOrdemServicoModulo.ObterListaItensOrdemServico(filtro);
+        }
+
+        public MelveLin.DTO.Results.Fabrica.Scania.ScaOrdemServicoSituacaoGarantiaResult ObterDadosSituacaoOrdemServicoGarantia(long IdGarantia)
+        {
+            return scaOrdemServicoModulo.ObterDadosSituacaoOrdemServicoGarantia(IdGarantia);
+        }
+
+        /// <summary>
+        /// Picker of the open warranty / goodwill service orders of the dealership, over the SQL the
+        /// module gives; keyed by the order number. Runs it at once.
+        /// </summary>
+        public MelveLin.Utils.CNPComponentes.SelRegistro SelRegistroOrdemServico(ScaParametroBaseModel filtro)
+        {
+            var selRegistro = new MelveLin.Utils.CNPComponentes.SelRegistro
+            {
+                fChaveTipoString = false,
+                fCampoChave = "O.S.",
+                fCampoDescricao = "Cliente",
+                fSeparadorCampo = ".",
+                fSeparadorRegistro = ",",
+                fCommandText = scaOrdemServicoModulo.SelRegistroOrdemServico(filtro),
+                Colunas = new string[] { "O.S.", "Código Cliente", "Cliente", "Placa" },
+                fIndice = 0,
+                fMultiplaEscolha = false
+            };
+            selRegistro.execute();
+            return selRegistro;
+        }
+
+        /// <summary>
+        /// Picker of the warranty / goodwill requests of one order not yet claimed, over the SQL the
+        /// module gives; keyed by the request number. Runs it at once.
+        /// </summary>
+        public MelveLin.Utils.CNPComponentes.SelRegistro SelRegistroSolicitacoesOrdemServico(MelveLin.DTO.Requests.Fabrica.Scania.ScaDadosGarantiaFiltroOs filtro)
+        {
+            var selRegistro = new MelveLin.Utils.CNPComponentes.SelRegistro
+            {
+                fChaveTipoString = false,
+                fCampoChave = "Solicitação",
+                fCampoDescricao = "Descrição",
+                fSeparadorCampo = ".",
+                fSeparadorRegistro = ",",
+                fCommandText = scaOrdemServicoModulo.SelRegistroSolicitacoesOrdemServico(filtro),
+                Colunas = new string[] { "Solicitação", "Descrição" },
+                fIndice = 0,
+                fMultiplaEscolha = false
+            };
+            selRegistro.execute();
+            return selRegistro;
+        }
+
+        #endregion
     }
 }
