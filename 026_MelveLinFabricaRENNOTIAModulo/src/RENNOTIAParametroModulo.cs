@@ -115,6 +115,17 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             return string.Equals(utiliza?.Trim(), "S", StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>
+        /// O usuário está na lista USUARIO_PERMISSAO_XENTRY da revenda, gravada com os códigos entre aspas
+        /// ('12','345'); lista vazia ou ausente: nenhum usuário tem a permissão.
+        /// </summary>
+        public bool UsuarioTemPermissaoXentry(int empresa, int revenda, int usuario)
+        {
+            var usuariosComPermissao = BuscaAtributoParametroRENNOTIA<string>(empresa, revenda, "USUARIO_PERMISSAO_XENTRY");
+
+            return !string.IsNullOrEmpty(usuariosComPermissao) && usuariosComPermissao.Contains($"'{usuario}'");
+        }
+
         public string ObterDiretorioEntrada(int empresa, int revenda)
         {
             return ObterDiretorio(empresa, revenda, "DIR_ARQ_ENTRADA");

@@ -85,9 +85,8 @@ namespace MelveLin.Application.Oficina.Modulo
 
             try
             {
-                // The cart is told not to apply its own discount, so only the percentage worked
-                // out above takes effect.
-                telAtendimento.IncluirPecaCarrinho(itemEntradaCarrinho, transaction: dbTransaction, geraDesconto: false);
+                // The cart applies only the percentage worked out above (PerDesconto).
+                telAtendimento.IncluirPecaCarrinho(itemEntradaCarrinho, dbTransaction: dbTransaction);
 
                 // The request is reloaded inside the same transaction so the caller gets the state
                 // the cart insertion left behind, not the object it passed in.

@@ -489,8 +489,8 @@ namespace MelveLin.Application.Oficina.Modulo
                         if (selPecaPaiInsereNaSelecao.detalhesDesconto.descontoPercentual > 0)
                         {
                             selPecaPaiInsereNaSelecao = selPecaPaiSelectionModulo
-                                .AlteraPrecoPorDesconto(selPecaPaiInsereNaSelecao, percentualDesconto: selPecaPaiInsereNaSelecao.detalhesDesconto.descontoPercentual,
-                                    politica: true, reduzirValorFatorVenda: false, atualizaLotePorFATV: false, dbTransaction: dbTransaction);
+                                .AlteraPrecoPorDesconto(selPecaPaiInsereNaSelecao, null, selPecaPaiInsereNaSelecao.detalhesDesconto.descontoPercentual,
+                                    true, dbTransaction: dbTransaction);
                         }
                         else
                         {

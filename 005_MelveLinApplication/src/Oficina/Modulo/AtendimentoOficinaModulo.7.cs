@@ -335,7 +335,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 }
 
                 if (selPecaPaiInsereNaSelecao.detalhesDesconto.descontoPercentual > 0)
-                    selPecaPaiInsereNaSelecao = selPecaPaiSelectionModulo.AlteraPrecoPorDesconto(selPecaPaiInsereNaSelecao, dbTransaction: dbTransaction, descontoPercentual: selPecaPaiInsereNaSelecao.detalhesDesconto.descontoPercentual);
+                    selPecaPaiInsereNaSelecao = selPecaPaiSelectionModulo.AlteraPrecoPorDesconto(selPecaPaiInsereNaSelecao, null, selPecaPaiInsereNaSelecao.detalhesDesconto.descontoPercentual, true, dbTransaction: dbTransaction);
                 else
                     selPecaPaiInsereNaSelecao.detalhesDesconto = selPecaPaiSelectionModulo.CalculaDetalhesDesconto(selPecaPaiInsereNaSelecao, dbTransaction: dbTransaction);
 

@@ -160,7 +160,7 @@ public partial class ProcessaFechamentoOsModulo : BaseModulo, IProcessaFechament
         decimal result = 0;
         FechaOsDadosClienteNfModel fosDadosClienteNf = ObterDadosClienteNf(request.Empresa, request.ClienteNf, request.ClienteNfSer);
 
-        int vCodTrib = this.funcoesGerais.RetornaCodTributacao(empresa: request.Empresa, revenda: request.Revenda, transacao: request.TransacaoNf, CodTrib: request.CodTributacao, cliente: request.ClienteNf, fornecedor: null, indPresenca: request.IndicadorPresenca);
+        int vCodTrib = this.funcoesGerais.RetornaCodTributacao(Empresa: request.Empresa, Revenda: request.Revenda, TipoTransacao: request.TransacaoNf, CodTributacao: request.CodTributacao, CodCliente: request.ClienteNf, Ncm: null, IndicadorPresenca: request.IndicadorPresenca);
 
         GerCodigoTributacaoModel model = GerCodigoTributacaoModulo.GetGerCodigoTributacao(request.Empresa, vCodTrib);
         GerRevendaAuxiliarModel dadosPecas = GerRevendaModulo.RetornaDadosPecas(request.Empresa, request.Revenda);
