@@ -1,19 +1,14 @@
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Mobile;
-using MelveLin.DTO.Models.Oficina.Request;
 using MelveLin.DTO.Models.Seguranca;
-using MelveLin.Infra.Helper;
 using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
-using MelveLin.Utils.Constantes;
 using MelveLin.Utils.Enums;
 using MelveLin.Application.Oficina.Modulo;
 using System;
 using System.Collections.Generic;
 using MelveLin.Mobile.Modulo;
 using MelveLin.DTO.Models.Pecas;
-using MelveLin.DTO.Models.Pecas.Request;
-using MelveLin.DTO.Models.Veiculo.Retorno;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.DTO.Models.Oficina;
 

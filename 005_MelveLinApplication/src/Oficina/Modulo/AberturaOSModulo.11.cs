@@ -340,7 +340,7 @@ namespace MelveLin.Application.Oficina.Modulo
             // mileage becomes "0".
             if (checkin != null)
             {
-                result.NroPrisma = checkin.NroPrisma;
+                result.NroPrisma = checkin.NroPrisma.GetValueOrDefault();
                 result.CorPrisma = checkin.CorPrisma;
                 result.Kilometragem = (checkin.Kilometragem ?? 0).ToString();
                 result.NivelCombustivel = checkin.NivelCombustivel == null ? null : (int?)checkin.NivelCombustivel;

@@ -6,6 +6,7 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Oficina.Modulo.Checklist;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.Mobile.Modulo;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -33,6 +33,7 @@ using MelveLin.Seguranca.Modulo;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.VeiculoCompartilhado.Modulo;
+using MelveLin.Mobile.Modulo;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Primitives;
 using NPOI.HPSF;

@@ -14,6 +14,7 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.Mobile.Modulo;
 using System;
 using System.Collections.Generic;
 

@@ -23,6 +23,7 @@ using MelveLin.Oficina.Modulo;
 using MelveLin.Pecas.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Geral;
+using MelveLin.Mobile.Modulo;
 using System;
 using System.Linq;
 

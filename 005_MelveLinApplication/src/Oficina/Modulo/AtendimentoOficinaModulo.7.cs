@@ -377,9 +377,9 @@ namespace MelveLin.Application.Oficina.Modulo
                     // the client resends the request with the answer.
                     if (string.IsNullOrWhiteSpace(selPecaPaiInsereNaSelecao.ConfirmaAlteracaoPoliticaPreco))
                     {
-                        PecSelecaoEstrategiaBaseModule pecSelecaoEstrategiaBaseModule = new PecSelecaoEstrategiaBaseModule();
-                        var descricaoPolitica = pecSelecaoEstrategiaBaseModule
-                                .ObtemPolitica(selPecaPaiInsereNaSelecao.dadosOrigem.configuracaoOrigem, ofiSolicitacao.Contato)?.PoliticasDePreco
+                        SelPecaPaiModulo selPecaPaiModulo = new SelPecaPaiModulo();
+                        var descricaoPolitica = selPecaPaiModulo
+                                .SelecionaPoliticaPreco(selPecaPaiInsereNaSelecao.dadosOrigem.configuracaoOrigem, ofiSolicitacao.Contato, null)?.PoliticasDePreco
                             ?.Find(x => x.CodigoPolitica == selPecaPaiInsereNaSelecao.PoliticaDePreco)?.DescricaoPoliticaPreco;
 
                         // throw new BeltaroException - Mensagem informando para o usuário e popula uma model de confirmação automático em cima do Exception 

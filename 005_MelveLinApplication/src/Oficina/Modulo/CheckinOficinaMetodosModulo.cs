@@ -20,6 +20,7 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Veiculo;
 using MelveLin.Veiculo.Modulo;
+using MelveLin.Mobile.Modulo;
 using System.Runtime.Versioning;
 using ManterCheckinRequestModel = MelveLin.Oficina.CheckinOficina.ManterCheckinRequestModel;
 

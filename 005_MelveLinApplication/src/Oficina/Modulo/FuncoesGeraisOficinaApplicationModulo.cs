@@ -27,6 +27,7 @@ using MelveLin.Geral.Modulos;
 using MelveLin.CRM.Compartilhado.Modulo;
 using MelveLin.DTO.Models.CRM.Compartilhado;
 using MelveLin.Faturamento.Modulos;
+using MelveLin.Mobile.Modulo;
 
 namespace MelveLin.Application.Oficina.Modulo
 {
