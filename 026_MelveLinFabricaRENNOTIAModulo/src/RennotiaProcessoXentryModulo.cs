@@ -252,7 +252,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 			DbContext.Execute(sqlCommand: sqlInserePortalXentry, parameters: new { request.Empresa, request.Revenda, opXentry = request.Operacao, request.NroOrcamento, request.Contato, request.NroOs, request.DataHora }, transaction: transaction);
 		}
 
-		public RetornoXEntry AtualizaGradeXentry(int empresa, int revenda, int tipoJob, long? contato, int? nroOrcamento, int? nroOs, IDbTransaction transaction = null)
+		public RetornoXEntry AtualizaGradeXentry(int empresa, int revenda, int tipoJob, long? contato, int? nroOrcamento = null, int? nroOs = null, IDbTransaction transaction = null)
 		{
 			var paramRennotia = new RENNOTIAParametroModulo();
 			var aux = new RetornoXEntry();
@@ -301,7 +301,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 			return aux;
 		}
 
-		public string PortalXEntry(int empresa, int revenda, int tipoJob, long? contato, int? nroOrcamento, int? nroOs)
+		public string PortalXEntry(int empresa, int revenda, int tipoJob, long? contato, int? nroOrcamento = null, int? nroOs = null)
 		{
 			var paramRennotia = new RENNOTIAParametroModulo();
 			var urlPortalXentry = paramRennotia.RetornaURLXentry(empresa, revenda);

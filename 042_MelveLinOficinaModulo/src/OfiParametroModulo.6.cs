@@ -131,6 +131,27 @@ namespace MelveLin.Oficina.Modulo
         }
 
         /// <summary>
+        /// The workshop parameters of the dealership with the visibility and enabling of the screen's components, which
+        /// depend on the brand, the state, the parameters themselves and the mobile licence.
+        /// </summary>
+        public InicializaTelaParametrosOficinaResult InicializaParametrosOficina(int empresa, int revenda, IMobLicencaModulo mobLicencaModulo)
+        {
+            var parametrosOficina = ObterRegistroOfiParametro(empresa, revenda);
+            var dadosMarca = new GerRevendaModulo(DbContext).ObterDadosMarca(empresa, revenda);
+
+            var componentesParametrosOficina = InicializaComponentesParametrosOficina(empresa, revenda, parametrosOficina, dadosMarca, mobLicencaModulo);
+            ValidaComponentesGarRecall(parametrosOficina, componentesParametrosOficina, dadosMarca);
+            ValidaComponentesCheckList(componentesParametrosOficina, dadosMarca);
+            componentesParametrosOficina.HabilitaCamposRentabilidade = HabilitaCamposRentabilidadeClassificacaoABC(parametrosOficina?.TipoRentabilidade);
+
+            return new InicializaTelaParametrosOficinaResult
+            {
+                ParametrosOficina = parametrosOficina,
+                ComponentesParametrosOficina = componentesParametrosOficina
+            };
+        }
+
+        /// <summary>
         /// This only builds visibility flags; unlisted brands, types and states keep the defaults
         /// of InicializaComponentesParametrosOficina.
         /// </summary>

@@ -32,6 +32,7 @@ using System.Net.Mime;
 using CNPUtils = MelveLin.Utils.CNPComponentes.CNPUtils;
 using Microsoft.AspNetCore.Http.Extensions;
 using MelveLin.DTO.Responses.Faturamento;
+using MelveLin.Mobile.Modulo;
 using Microsoft.Net.Http.Headers;
 using Microsoft.AspNetCore.Rewrite;
 
@@ -50,7 +51,7 @@ namespace MelveLin.Controllers.Oficina
         private OfiAtendimentoModulo ofiAtendimentoModulo { get; set; }
 
         private RelatorioAtendimentoAutorizacao relatorioAtendimentoAutorizacao { get; set; }
-        private Geral.Modulo.GerLogCadastrosModulo gerLogCadastrosModulo { get; set; }
+        private MelveLin.Geral.Modulo.GerLogCadastrosModulo gerLogCadastrosModulo { get; set; }
 
         private GerMotivoModulo gerMotivoModulo { get; set; }
 
@@ -70,7 +71,7 @@ namespace MelveLin.Controllers.Oficina
             atendimentoOficinaModulo = new AtendimentoOficinaModulo();
             ofiAtendimentoModulo = new OfiAtendimentoModulo();
             relatorioAtendimentoAutorizacao = new RelatorioAtendimentoAutorizacao();
-            gerLogCadastrosModulo = new Geral.Modulo.GerLogCadastrosModulo();
+            gerLogCadastrosModulo = new MelveLin.Geral.Modulo.GerLogCadastrosModulo();
             gerMotivoModulo = new GerMotivoModulo();
             mecanicoModulo = new MecanicoModulo();
             ofiVWOSModulo = new OfiVWOSModulo();
@@ -348,7 +349,7 @@ namespace MelveLin.Controllers.Oficina
         {
             try
             {
-                var dataTable = new Faturamento.Modulo.FatVendedorModulo().ObterConsultores(Empresa, Revenda);
+                var dataTable = new MelveLin.Faturamento.Modulo.FatVendedorModulo().ObterConsultores(Empresa, Revenda);
                 return Ok(dataTable);
             }
             catch (Exception ex)
@@ -1126,7 +1127,7 @@ namespace MelveLin.Controllers.Oficina
         {
             try
             {
-                return Ok(new Faturamento.Modulo.FatVendedorModulo().ObterDadosBaseVendedorPorUsuario(empresa, revenda, usuario));
+                return Ok(new MelveLin.Faturamento.Modulo.FatVendedorModulo().ObterDadosBaseVendedorPorUsuario(empresa, revenda, usuario));
             }
             catch (Exception ex)
             {

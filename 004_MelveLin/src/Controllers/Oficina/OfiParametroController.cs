@@ -3,6 +3,7 @@ using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.Mobile.Modulo;
 using Microsoft.AspNetCore.Http.Extensions;
 using Microsoft.AspNetCore.Mvc;
 using System;

@@ -169,7 +169,7 @@ namespace MelveLin.Controllers.Oficina
         {
             // Only the client's selected ids are kept; every other filter value sent in the
             // request is dropped.
-            List<int> selecionados = pFiltro.Selecionados;
+            string selecionados = pFiltro.Selecionados;
             // The internal table identifier is fixed, so this endpoint always lists the same table
             // whatever the caller sends.
             string identificador = "FROTAV";

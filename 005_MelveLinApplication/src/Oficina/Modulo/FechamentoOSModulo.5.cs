@@ -157,7 +157,7 @@ namespace MelveLin.Application.Oficina.Modulo
             int funcao = statusDesconto == (int)Enumeradores.AprovacaoDesconto.PrecoAbaixoCusto ? (int)Enumeradores.Funcao.PrecoPecaAbaixoCusto : (int)Enumeradores.Funcao.Descontopecasrisco;
 
             if (!gerAprovacaoModulo.SolicitacaoAprovada(request.Empresa, request.Revenda, peca.Contato, funcao, request.Usuario,
-                                                            ref aguardandoAprovacao, percentualDesconto: perDesconto, retornaMensagemErro: true, retornaMensagemAutorizacao: ref mensagemRetorno))
+                                                            ref aguardandoAprovacao, 0M, 0M, perDesconto, 0M, true, ref mensagemRetorno))
             {
                 // When no request is pending yet, an item is queued for the caller to submit. When
                 // one is pending, the message is surfaced as an error instead.
@@ -232,9 +232,9 @@ namespace MelveLin.Application.Oficina.Modulo
                                                                 (int)Enumeradores.Funcao.OfiDescontoServico,
                                                                 request.Usuario,
                                                                 ref aguardandoAprovacao,
-                                                                percentualDesconto: desconto.PerDescontoMO,
-                                                                retornaMensagemErro: true,
-                                                                retornaMensagemAutorizacao: ref mensagemRetorno))
+                                                                0M, 0M, 0M, desconto.PerDescontoMO,
+                                                                true,
+                                                                ref mensagemRetorno))
                     {
                         vendaLiberada = false;
 

@@ -56,7 +56,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
                     // A return of -1 means no mapping exists. The error names the item so the user
                     // can see which mapping to add.
-                    if (GerRetornaCodigoFiscalDeOperacao.RetornaCFO(parametros.Empresa, parametros.Revenda, uf, tipoTransacao, codigoCliente, codigoTributacao, "P") == -1)
+                    if (GerRetornaCodigoFiscalDeOperacao.RetornaCFO(parametros.Empresa, parametros.Revenda, uf, tipoTransacao, codigoCliente, codigoTributacao, "P", "", null) == -1)
                     {
                         throw new Exception(string.Format(
                             "[Erro 2658] O item [{0}] do Cód Tributação [{1}] não possui CFOP mapeado para esta Empresa [{2}] e Revenda [{3}], Transacao [{4}] e Cliente [{5}]. ",
@@ -74,7 +74,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     int codigoTributacao = ofiServicoModulo.ObterCodigoTributacao(parametros.Empresa, item.Servico);
 
                     // Labour lines are looked up with the same "P" flag used for parts.
-                    if (GerRetornaCodigoFiscalDeOperacao.RetornaCFO(parametros.Empresa, parametros.Revenda, uf, tipoTransacao, codigoCliente, codigoTributacao, "P") == -1)
+                    if (GerRetornaCodigoFiscalDeOperacao.RetornaCFO(parametros.Empresa, parametros.Revenda, uf, tipoTransacao, codigoCliente, codigoTributacao, "P", "", null) == -1)
                     {
                         throw new Exception(string.Format(
                             "[Erro 2658] O item [{0}] do Cód Tributação [{1}] não possui CFOP mapeado para esta Empresa [{2}] e Revenda [{3}], Transacao [{4}] e Cliente [{5}]. ",

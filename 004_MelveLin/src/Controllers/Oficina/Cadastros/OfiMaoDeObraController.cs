@@ -107,9 +107,9 @@ namespace MelveLin.Controllers.Oficina.Cadastros
         /// error handling instead of coming back as a 400 message.
         /// </summary>
         [HttpPost("SelRegistroSelecaoId")]
-        public SelRegistro SelRegistroSelecaoId(Fabrica.Ralretor.Modulo.LanreriaTabelasApiModulo pFiltro)
+        public SelRegistro SelRegistroSelecaoId(MelveLin.Fabrica.Ralretor.Modulo.LanreriaTabelasApiModulo pFiltro)
         {
-            var sp = new Fabrica.Ralretor.Modulo.LanreriaTabelasApiModulo();
+            var sp = new MelveLin.Fabrica.Ralretor.Modulo.LanreriaTabelasApiModulo();
             SelRegistro result = sp.SelRegistroSelecaoId(pFiltro);
             // The result is run before it is returned, so the caller gets the filled selection and
             // not just the query setup.

@@ -45,7 +45,7 @@ namespace MelveLin.Controllers.Oficina.Garantia
                 // observation message hidden and null.
                 bool DefeitoVisivel = true, MensagemObservacaoVisivel = false;
                 string MensagemObservacao = null;
-                var revendaMod = new Geral.Modulos.GerRevendaModulo(Empresa, Revenda);
+                var revendaMod = new MelveLin.Geral.Modulos.GerRevendaModulo(Empresa, Revenda);
                 if (revendaMod.Marca == "VW")
                     MensagemObservacaoVisivel = true;
 

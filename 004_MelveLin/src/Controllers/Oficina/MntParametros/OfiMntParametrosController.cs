@@ -24,6 +24,7 @@ using MelveLin.Pecas.Modulos;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Veiculo.Modulo;
+using MelveLin.Mobile.Modulo;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Extensions;
 using Microsoft.AspNetCore.Mvc;

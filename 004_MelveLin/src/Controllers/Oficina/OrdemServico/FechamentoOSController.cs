@@ -235,7 +235,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             {
                 // A fresh PecAnalisaDescontoIndividual is created per request, so no
                 // discount-analysis state is shared between calls.
-                modulo.CalcularDesconto(request, new Pecas.Modulos.PecAnalisaDescontoIndividual());
+                modulo.CalcularDesconto(request, new MelveLin.Pecas.Modulos.PecAnalisaDescontoIndividual());
                 return Ok("Itens atualizados com sucesso");
             }
             catch (Exception ex)
@@ -267,7 +267,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
         {
             // The flag is set with no caller-supplied transaction, so the module decides how the
             // write is committed.
-            return Ok(modulo.SetaConsumidorFinal(request, tran: null));
+            return Ok(modulo.SetaConsumidorFinal(request, transaction: null));
         }
     }
 }

@@ -61,11 +61,11 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
         private readonly MelveLin.Application.Oficina.Modulo.OrdemServicoModulo ordemServicoModulo = new MelveLin.Application.Oficina.Modulo.OrdemServicoModulo();
         private readonly OfiCategoriaOSModulo moduloCagetoria = new OfiCategoriaOSModulo();
         private readonly OfiImpressoesOsModulo ofiImpressoesOsModulo = new OfiImpressoesOsModulo();
-        private readonly MelveLin.Fabrica.VW.Modulo.IlsLogModulo ilsLogModulo = new Fabrica.VW.Modulo.IlsLogModulo();
+        private readonly MelveLin.Fabrica.VW.Modulo.IlsLogModulo ilsLogModulo = new MelveLin.Fabrica.VW.Modulo.IlsLogModulo();
         private readonly MelveLin.Geral.Modulos.GerLogLancamentoModulo gerLogLancamentoModulo = new MelveLin.Geral.Modulos.GerLogLancamentoModulo();
         private readonly RelatorioSubOrdemModulo relatorioSubOrdemModulo = new RelatorioSubOrdemModulo();
         private readonly RelatorioCheckListOsModulo relatorioCheckListOsModulo = new RelatorioCheckListOsModulo();
-        private readonly MelveLin.Fabrica.RENNOTIA.Modulo.RennotiaProcessoXentryModulo moduloXentry = new Fabrica.RENNOTIA.Modulo.RennotiaProcessoXentryModulo();
+        private readonly MelveLin.Fabrica.RENNOTIA.Modulo.RennotiaProcessoXentryModulo moduloXentry = new MelveLin.Fabrica.RENNOTIA.Modulo.RennotiaProcessoXentryModulo();
         private readonly MelveLin.Application.Fabrica.RENNOTIA.Modulos.IntegracaoXentryModulo rennotiaModuloXEntry = new Application.Fabrica.RENNOTIA.Modulos.IntegracaoXentryModulo();
         private readonly MelveLin.Oficina.Modulo.OfiAbaMultiplosServicosModulo ofiAbaMultiplosServicosModulo = new MelveLin.Oficina.Modulo.OfiAbaMultiplosServicosModulo();
         private readonly MelveLin.Oficina.Modulo.RelatorioControleServicoOapModulo relatorioControleServicoOapModulo = new MelveLin.Oficina.Modulo.RelatorioControleServicoOapModulo();

@@ -47,7 +47,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
         public ActionResult<SelRegistro> SelRegistroUsuarioSolicitante([FromQuery] GerUsuarioSelRegistroModel model)
         {
 
-            var ret = new GerUsuario().GerUsuarioSelRegistro(model, inativos: false, filtroExtra: 4);
+            var ret = new GerUsuario().GerUsuarioSelRegistro(model, indiceCase: 4);
             ret.execute();
             return Ok(ret);
         }

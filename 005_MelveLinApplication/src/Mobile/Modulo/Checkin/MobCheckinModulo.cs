@@ -69,6 +69,29 @@ namespace MelveLin.Mobile.Modulo
         }
 
         /// <summary>
+        /// Whether the check-in was already imported (IMPORTADO, 'N' when empty), its vehicle, and whether the
+        /// appointment contact is still open (an OFI_ATENDIMENTO row of the contact with SITUACAO 0: 'S', else 'N').
+        /// Null when the check-in does not exist.
+        /// </summary>
+        public RetornoVeiculoImportadoCheckinModel GetVeiculoImportadoCheckin(int empresa, int revenda, long nroCheckin, long contatoAgenda, IDbTransaction transaction = null)
+        {
+            const string sql = @"SELECT COALESCE(MC.IMPORTADO, 'N') Importado,
+                                        MC.VEICULO Veiculo,
+                                        COALESCE((SELECT 'S'
+                                                    FROM OFI_ATENDIMENTO
+                                                   WHERE EMPRESA = :Empresa
+                                                     AND REVENDA = :Revenda
+                                                     AND CONTATO = :Contato
+                                                     AND SITUACAO = 0), 'N') Aberto
+                                   FROM MOB_CHECKIN MC
+                                  WHERE MC.EMPRESA = :Empresa
+                                    AND MC.REVENDA = :Revenda
+                                    AND MC.NRO_CHECKIN = :NroCheckin";
+
+            return DbContext.Obter<RetornoVeiculoImportadoCheckinModel>(sql, new { Empresa = empresa, Revenda = revenda, NroCheckin = nroCheckin, Contato = contatoAgenda }, transaction);
+        }
+
+        /// <summary>
         /// The number of the check-in of the contact or already tied to the order; null when there is none.
         /// </summary>
         public long? ObterNroCheckin(int empresa, int revenda, long contato, int nroOs, IDbTransaction transaction = null)
