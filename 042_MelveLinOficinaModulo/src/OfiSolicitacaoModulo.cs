@@ -622,5 +622,43 @@ namespace MelveLin.Oficina.Modulo
 
             return garRecallLanreria != null;
         }
+
+        /// <summary>
+        /// The texts of the contact's requests, in request order, for the authorization report.
+        /// </summary>
+        public List<ObterOfiSolicitacoesRelatorio> ObterOfiSolicitacoesRelatorio(int empresa, int revenda, long contato, IDbTransaction transaction = null)
+        {
+            const string sql = @"SELECT DES_SOLICITACAO DesSolicitacao
+                                   FROM OFI_SOLICITACAO
+                                  WHERE EMPRESA = :empresa
+                                    AND REVENDA = :revenda
+                                    AND CONTATO = :contato
+                                  ORDER BY NRO_SOLICITACAO";
+
+            return DbContext.ObterLista<ObterOfiSolicitacoesRelatorio>(sql, new { empresa, revenda, contato }, transaction);
+        }
+
+        /// <summary>
+        /// The dealership integrates with the XENTRY portal (RENNOTIA_PARAMETRO.UTILIZA_XENTRY = 'S').
+        /// </summary>
+        public bool UtilizaIntegracaoXentry(int empresa, int revenda)
+        {
+            return new MelveLin.Fabrica.RENNOTIA.Modulo.RENNOTIAParametroModulo(DbContext).UtilizaXentry(empresa, revenda);
+        }
+
+        /// <summary>
+        /// Whether the dealership integrates with XENTRY and whether the model is one the portal takes (a RENNOTIA or
+        /// SMT model).
+        /// </summary>
+        public MelveLin.DTO.Models.Fabrica.RENNOTIA.RennotiaUtilizaIntegracaoXentryModeloResponse UtilizaIntegracaoXentryModelo(MelveLin.DTO.Models.Fabrica.RENNOTIA.RennotiaUtilizaIntegracaoXentryModeloRequest request)
+        {
+            var marcaModelo = new VeiFamiliaModulo().ObtemMarcaModelo(request.Empresa, request.Modelo);
+
+            return new MelveLin.DTO.Models.Fabrica.RENNOTIA.RennotiaUtilizaIntegracaoXentryModeloResponse
+            {
+                UtilizaXentry = UtilizaIntegracaoXentry(request.Empresa, request.Revenda),
+                UtilizaXentryModelo = marcaModelo == "RENNOTIA" || marcaModelo == "SMT"
+            };
+        }
     }
 }

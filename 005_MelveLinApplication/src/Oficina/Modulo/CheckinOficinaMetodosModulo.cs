@@ -523,7 +523,7 @@ namespace MelveLin.Application.Oficina.Modulo
                            and MC.REVENDA = {parametros.Revenda}
                            and MC.NRO_CHECKIN = {parametros.CodigoCheckin}
                         ";
-            retorno.Checkin = Conexao.GetInstance().Obter<CheckinVWModel>(SQL, incluirNullFields: true);
+            retorno.Checkin = Conexao.GetInstance().Obter<CheckinVWModel>(SQL, ignorarColunasAusentes: true);
             if (retorno.Checkin is not null)
             {
                 retorno.Checkin.Observacao = retorno.Checkin.Observacao ?? "";
@@ -568,7 +568,7 @@ namespace MelveLin.Application.Oficina.Modulo
                              GROUP BY MS.NRO_SOLICITACAO, MS.NRO_SOLICITACAO_ORIGEM, MS.EXCLUIDO, MS.TIPO_SERVICO, MS.ID_VWB_COR_SERVICO, MS.DESCRICAO, MS.TIPO_PROSPECT, MS.DIAS_PROSPECT, MCK.IMPORTADO 
                              ORDER BY CodigoSolicitacao
                             ";
-                retorno.Checkin.Solicitacoes = Conexao.GetInstance().ObterLista<SolicitacoesVWModel>(SQL, incluirNullFields: true);
+                retorno.Checkin.Solicitacoes = Conexao.GetInstance().ObterLista<SolicitacoesVWModel>(SQL, ignorarColunasAusentes: true);
 
                 if (retorno.Checkin.Solicitacoes is not null)
                 {
@@ -615,7 +615,7 @@ namespace MelveLin.Application.Oficina.Modulo
                            and {FuncoesGeraisUtils.MontaCondicaoMarca(parametros.Bandeira, "A")}
                          order by B.ID_CATEGORIA, A.ID_ITEMCHECK 
                         ";
-                var result = Conexao.GetInstance().ObterLista<CodigoItemChecklistApolloVWModel>(SQL, incluirNullFields: true);
+                var result = Conexao.GetInstance().ObterLista<CodigoItemChecklistApolloVWModel>(SQL, ignorarColunasAusentes: true);
 
                 if (result != null)
                 {

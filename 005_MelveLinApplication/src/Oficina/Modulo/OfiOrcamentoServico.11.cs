@@ -5,6 +5,7 @@ namespace MelveLin.Application.Oficina.Modulo
     using MelveLin.Infra.Modulos;
     using System.Data.Common;
     using MelveLin.Application.Pecas.Modulo;
+    using MelveLin.Application.VEP.Modulo;
     using MelveLin.Geral.Modulos;
     using MelveLin.Oficina.Modulo;
     using MelveLin.Pecas.Compartilhado.Modulos;
