@@ -496,7 +496,7 @@ namespace MelveLin.Controllers.Oficina
         [ProducesResponseType(200, Type = typeof(SelRegistro))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
         [HttpPost("SelRegistroSolicitacoesAtendimento")]
-        public ActionResult<SelRegistro> SelRegistroSolicitacoesAtendimento(SelRegistroSelecionadosRequest pFiltro)
+        public ActionResult<SelRegistro> SelRegistroSolicitacoesAtendimento(MelveLin.DTO.Models.SelRegistroSelecionadosRequest pFiltro)
         {
             try
             {
@@ -630,7 +630,7 @@ namespace MelveLin.Controllers.Oficina
         {
             try
             {
-                return Ok(atendimentoOficinaModulo.CarregarAgendasApolloMecanico(request, new HyuParametroModulo()));
+                return Ok(atendimentoOficinaModulo.CarregarAgendasApolloMecanico(request, new MelveLin.Fabrica.Zalvirio.Modulo.HyuParametroModulo()));
             }
             catch (Exception ex)
             {
