@@ -103,7 +103,7 @@ namespace MelveLin.Application.VEP.Modulo
                 int codigoVendedor = DbContext.ObterScalar<int>("select vendedor from fat_vendedor where empresa = :Empresa and revenda = :Revenda and usuario = :Usuario", dados);
 
                 // Iniciativa was checked above, so the null-forgiving access cannot fail here.
-                GravaContatoModulo gravaContatoModulo = new GravaContatoModulo(dados.Empresa, dados.Revenda, dados.Cliente, dados.Usuario, codigoVendedor, dados.FormaContato, categoria: 'P', iniciativa: dados.Iniciativa!.Value);
+                GravaContatoModulo gravaContatoModulo = new GravaContatoModulo(dados.Empresa, dados.Revenda, dados.Cliente, dados.Usuario, codigoVendedor, dados.FormaContato, origem: 'P', ativoPassivo: dados.Iniciativa!.Value);
                 long contato = gravaContatoModulo.GravaContato();
 
                 new CacProvidenciaModulo().NovaProvidencia(dados.Empresa, dados.Revenda, (int)contato, dados.Usuario, dados.Usuario, dados.FormaContato, dados.FormaContato, "Iniciado Atendimento Balcão.");
@@ -127,8 +127,8 @@ namespace MelveLin.Application.VEP.Modulo
         {
 
             FatClienteModulo fatClienteModulo = new FatClienteModulo();
-            // The irregular-situation result is not part of the response.
-            var clienteIrregular = fatClienteModulo.BuscaSituacaoIrregularCliente(dados.Cliente);
+            // Throws 412 for a customer in an irregular situation; nothing else goes into the response.
+            fatClienteModulo.BuscaSituacaoIrregularCliente(dados.Cliente);
             SelPecaPaiOrigemModulo origemModulo = new SelPecaPaiOrigemModulo();
             bool controleOrigemAtendimento = origemModulo.ValidaFluxoInicioAtendimento(dados.CodigoOrigem);
 

@@ -190,7 +190,7 @@ namespace MelveLin.Application.VEP.Modulo.Contatos
             else if (item.StatusDias == 'U') return "Último Dia";
             else return "Em dia";
         }
-        public string ObterStatusCliente(DateTime? dataUltimaNota, DateTime? dataFimConsulta)
+        public string ObterStatusCliente(DateTime? dataUltimaNota, DateTime? dataFimConsulta = null)
         {
             if (dataUltimaNota == null)
                 return "Inativo";
