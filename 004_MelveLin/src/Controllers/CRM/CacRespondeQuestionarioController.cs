@@ -191,9 +191,9 @@ namespace MelveLin.Controllers.CRM
         {
             try
             {
-                // The seller lookup is fixed to seller type 6 and never groups companies; callers
-                // cannot change either through the filter.
-                return this.Ok(value: FatVendedorModulo.SelRegistroVendedor(pFiltro: pFiltro, tipoVendedor: 6, agruparEmpresas: false));
+                // The seller lookup is fixed to layout 6 (active sellers of the branch) with single
+                // choice; callers cannot change either through the filter.
+                return this.Ok(value: FatVendedorModulo.SelRegistroVendedor(pFiltro, 6, false));
             }
             catch (Exception exception)
             {
