@@ -11,6 +11,7 @@ using MelveLin.DTO.Models.Relatorios.Titulos;
 using MelveLin.Financeiro.Compartilhado.Modulo;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.FENLEMEXComponentes;
 using Microsoft.IdentityModel.Tokens;
 
@@ -895,7 +896,7 @@ namespace MelveLin.Financeiro.Modulos
         private bool TemSaldoBanco(FinFluxoDeCaixaDadosSaldosBancoModel saldosBanco) {
             // Null results and zero balances are left out. A null TotalSaldo also fails the
             // pattern.
-            return saldosBanco is { TotalSaldo.Value: not 0 };
+            return saldosBanco is { TotalSaldo: not null and not 0 };
         }
         /// <summary>
         /// Balance of one bank: the latest stored balance before the period start, plus receipts
@@ -980,7 +981,7 @@ namespace MelveLin.Financeiro.Modulos
                 {
                     Banco = finBanco.Banco,
                     DataBanco = null,
-                    Nome = new FinBancoModulo().ObterFinBanco(finBanco).DesBanco,
+                    Nome = new Compartilhado.Modulo.FinBancoModulo().ObterFinBanco(finBanco).DesBanco,
                     TotalSaldo = 0,
                     ValorRemessa = 0,
                 };
@@ -1069,7 +1070,7 @@ namespace MelveLin.Financeiro.Modulos
         }
 
         private List<FinBancoIdentificadorModel> ObtemBancos(FiltroFinBancoModel filtro) {
-            return new FinBancoModulo().ObterListaFinBancos(filtro)
+            return new Compartilhado.Modulo.FinBancoModulo().ObterListaFinBancos(filtro)
                     .Select(banco => new FinBancoIdentificadorModel {
                         Banco = banco.Banco,
                         Empresa = banco.Empresa,

@@ -6,6 +6,6 @@ namespace MelveLin.DTO.Models.Relatorios.Titulos
         public RelFluxoCaixaRequestModel Request { get; set; }
         public string Tipo { get; set; }
         public FinFluxoDeCaixaLinhaNivel1Model SubCategoria { get; set; }
-        public List<string> OrigemDados { get; set; }
+        public List<FinFluxoDeCaixaDadosTabelaModel> OrigemDados { get; set; }
     }
 }

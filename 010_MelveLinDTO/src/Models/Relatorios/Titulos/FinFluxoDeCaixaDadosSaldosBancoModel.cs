@@ -2,10 +2,10 @@ namespace MelveLin.DTO.Models.Relatorios.Titulos
 {
     public class FinFluxoDeCaixaDadosSaldosBancoModel
     {
-        public int? TotalSaldo { get; set; }
+        public double? TotalSaldo { get; set; }
         public int Banco { get; set; }
-        public DateTime DataBanco { get; set; }
+        public DateTime? DataBanco { get; set; }
         public string Nome { get; set; }
-        public int ValorRemessa { get; set; }
+        public double ValorRemessa { get; set; }
     }
 }

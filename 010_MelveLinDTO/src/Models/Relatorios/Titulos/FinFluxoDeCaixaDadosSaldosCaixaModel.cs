@@ -8,6 +8,7 @@ namespace MelveLin.DTO.Models.Relatorios.Titulos
         public string DiaEncerrado { get; set; }
         public int Empresa { get; set; }
         public int Revenda { get; set; }
+        public decimal ValorSaldo { get; set; }
         public decimal ValorSaldoOutros { get; set; }
     }
 }

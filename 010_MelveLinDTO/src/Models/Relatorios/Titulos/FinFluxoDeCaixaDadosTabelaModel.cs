@@ -5,7 +5,7 @@ namespace MelveLin.DTO.Models.Relatorios.Titulos
         public int Origem { get; set; }
         public DateTime DtaVencimento { get; set; }
         public string PagarReceber { get; set; }
-        public List<string> Identificacao { get; set; }
+        public string Identificacao { get; set; }
         public int Ordem { get; set; }
         public decimal Valor { get; set; }
         public decimal ValorPagamento { get; set; }

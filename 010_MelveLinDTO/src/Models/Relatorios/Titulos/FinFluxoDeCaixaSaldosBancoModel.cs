@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Relatorios.Titulos
 {
     public class FinFluxoDeCaixaSaldosBancoModel
     {
-        public int Total { get; set; }
+        public double? Total { get; set; }
         public List<FinFluxoDeCaixaDadosSaldosBancoModel> SaldoBancos { get; set; }
     }
 }

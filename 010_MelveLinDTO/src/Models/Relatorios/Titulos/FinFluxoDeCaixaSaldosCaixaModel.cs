@@ -3,6 +3,6 @@ namespace MelveLin.DTO.Models.Relatorios.Titulos
     public class FinFluxoDeCaixaSaldosCaixaModel
     {
         public List<FinFluxoDeCaixaDadosSaldosCaixaModel> SaldoCaixas { get; set; }
-        public int Total { get; set; }
+        public decimal Total { get; set; }
     }
 }

@@ -1,8 +1,10 @@
 namespace MelveLin.DTO.Models.Relatorios.Titulos
 {
-    public class FinFluxoDeCaixaTabelaDeDadosItemModel
+    public class FinFluxoDeCaixaTabelaDeDadosItemModel : ICloneable
     {
         public string Titulo { get; set; }
         public decimal Valor { get; set; }
+
+        public object Clone() => MemberwiseClone();
     }
 }

@@ -7,7 +7,7 @@ namespace MelveLin.DTO.Models.Relatorios.Titulos
         public int Empresa { get; set; }
         public int Revenda { get; set; }
         public bool MostrarReceberPorDepto { get; set; }
-        public List<string> Fornecedores { get; set; }
+        public FinFluxoDeCaixaFornecedorModel[] Fornecedores { get; set; }
         public bool MostrarPagarPorDepto { get; set; }
         public string[] Departamento { get; set; }
         public string[] Origem { get; set; }
