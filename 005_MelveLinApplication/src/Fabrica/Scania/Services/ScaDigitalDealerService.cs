@@ -4,8 +4,12 @@ using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Scania;
+using MelveLin.Fabrica.Ixrano.Modulos;
 using RestSharp;
 using System;
+using System.Data;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {
@@ -52,6 +56,15 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             if (string.IsNullOrEmpty(param.UrlApiDd))
                 throw new BeltaroException("URL da API do Digital Dealer não informada (SCA_PARAMETRO.URL_API_DD).");
 
+            var response = ExecutaDigitalDealer(param, metodo, recurso, corpo);
+            if (!response.IsSuccessful)
+                throw new BeltaroException("Digital Dealer " + metodo + " " + recurso + ": " + (int)response.StatusCode + " " + (response.ErrorMessage ?? response.Content));
+
+            return response.Content;
+        }
+
+        private IRestResponse ExecutaDigitalDealer(ScaParametroModel param, Method metodo, string recurso, object corpo)
+        {
             var client = new RestClient(param.UrlApiDd.TrimEnd('/'));
             var request = new RestRequest("organizations/" + param.OrganizacaoIdDd + "/" + recurso, metodo);
             request.AddHeader("Authorization", "Bearer " + ObterTokenDigitalDealer(param));
@@ -59,11 +72,68 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             if (corpo != null)
                 request.AddParameter("application/json", JsonConvert.SerializeObject(corpo), ParameterType.RequestBody);
 
-            var response = client.Execute(request);
-            if (!response.IsSuccessful)
-                throw new BeltaroException("Digital Dealer " + metodo + " " + recurso + ": " + (int)response.StatusCode + " " + (response.ErrorMessage ?? response.Content));
+            return client.Execute(request);
+        }
 
-            return response.Content;
+        /// <summary>
+        /// Sends one call to the DD API for the Kafka side: an answer other than 2xx does not throw
+        /// but comes back as the result built by comErro (status code and body), which the caller
+        /// checks through its Erro. A 2xx answer is read into T (an empty body gives a new T).
+        /// </summary>
+        protected T ConsultaDigitalDealer<T>(ScaParametroModel param, Method metodo, string recurso, Func<ScaErroResult, T> comErro, object corpo = null, Action<T, IRestResponse> complementa = null) where T : new()
+        {
+            if (string.IsNullOrEmpty(param.UrlApiDd))
+                throw new BeltaroException("URL da API do Digital Dealer não informada (SCA_PARAMETRO.URL_API_DD).");
+
+            var response = ExecutaDigitalDealer(param, metodo, recurso, corpo);
+            if (!response.IsSuccessful)
+                return comErro(new ScaErroResult
+                {
+                    StatusCode = ((int)response.StatusCode).ToString(),
+                    Mensagem = response.ErrorMessage ?? response.Content
+                });
+
+            var resultado = string.IsNullOrWhiteSpace(response.Content) ? new T() : JsonConvert.DeserializeObject<T>(response.Content);
+            complementa?.Invoke(resultado, response);
+            return resultado;
+        }
+
+        /// <summary>
+        /// The Kafka event (SCA_KAFKA row) a DD call of the Kafka side comes from: ScaOrigemRequest
+        /// carries its ID_KAFKA in Sequencia. Its KEY_KAFKA is the work order id and its message
+        /// names the job of a labour or part event.
+        /// </summary>
+        protected ScaKafkaModel EventoKafka(ScaOrigemRequest origem)
+        {
+            var evento = new ScaKafkaModulo(DbContext).ObterRegistroScaKafka(new ScaKafkaBaseModel { IdKafka = origem.Sequencia });
+            if (evento == null)
+                Obrigatorio(null, "Evento Kafka", origem.Sequencia);
+            return evento;
+        }
+
+        /// <summary>
+        /// workorders/{workOrderId}/jobs/{jobId} of the event; jobId, when not given, is the job
+        /// named in the event's labour or part section.
+        /// </summary>
+        protected string RecursoJobEvento(ScaOrigemRequest origem, string jobId = null)
+        {
+            var evento = EventoKafka(origem);
+            if (string.IsNullOrEmpty(jobId))
+            {
+                var payload = System.Text.Json.JsonSerializer.Deserialize<KafkaPayload>(evento.MensagemKafka);
+                jobId = payload.partAdded?.jobId ?? payload.partUpdated?.jobId ?? payload.partRemoved?.jobId
+                        ?? payload.labourAdded?.jobId ?? payload.labourUpdated?.jobId ?? payload.labourRemoved?.jobId;
+            }
+            return "workorders/" + Obrigatorio(evento.KeyKafka, "Work order", origem.Sequencia) + "/jobs/" + Obrigatorio(jobId, "Job", origem.Sequencia);
+        }
+
+        /// <summary>
+        /// Work order id kept on the attendance (SCA_OFI_ATENDIMENTO.WORKORDER_ID).
+        /// </summary>
+        protected string WorkOrderIdAtendimento(long seqAtendimento, IDbTransaction transaction = null)
+        {
+            var atendimento = new ScaOfiAtendimentoModulo(DbContext).ObterRegistroScaOfiAtendimento(new ScaOfiAtendimentoBaseModel { SeqAtendimento = seqAtendimento }, transaction);
+            return Obrigatorio(atendimento?.WorkorderId, "Work order", seqAtendimento);
         }
 
         /// <summary>

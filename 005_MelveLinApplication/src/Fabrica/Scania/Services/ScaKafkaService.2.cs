@@ -232,7 +232,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
                 // Each open request has its services and parts removed before the request itself
                 // is cancelled with the configured cancellation reason.
-                foreach (int nroSolicitacao in OfiSolicitacaoModulo.ObterListaOfiSolicitacaoAbertos(Parametro.Empresa, Parametro.Revenda, contato, dbtran).Select(x => x.NroSolicitacao))
+                foreach (int nroSolicitacao in OfiSolicitacaoModulo.ObterListaOfiSolicitacao(Parametro.Empresa, Parametro.Revenda, contato, dbtran, somenteNaoCanceladas: true).Select(x => x.NroSolicitacao))
                 {
                     ExcluiServicosSolicitacao(contato, nroSolicitacao, 0, 0, dbtran);
 
@@ -293,7 +293,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                         Revenda = Parametro.Revenda,
                         Usuario = Usuario,
                         Processo = EnumListaProcessos.ApagarAgendamentoDD,
-                        Operacao = (int)EnumListaOperacoesCRUD.Insercao,
+                        Operacao = (int)EnumOperacaoLog.Insercao,
                         Descricao = $"Exclusão de Agendamento. Contato: {contato} - WorkorderId: {key}"
                     },
                     EnumListaSeveridades.Debug);

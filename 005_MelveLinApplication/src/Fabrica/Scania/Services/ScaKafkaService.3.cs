@@ -27,7 +27,6 @@ using System.Net.Http;
 using System.Transactions;
 using MelveLin.Geral.Modulo;
 
-using Resources = MelveLin.Application.Fabrica.Scania.Properties.Resources;
 
 
 namespace MelveLin.Application.Fabrica.Scania.Services
@@ -254,7 +253,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// already marked for cancellation is only checked when creating, and in that case returns
         /// true without opening a transaction.
         /// </summary>
-        private bool CriaAlteraSolicitacao(ScaKafkaModel itemKafka, string jobId, bool CriaSolicitacao)
+        private bool CriaAlteraSolicitacao(ScaKafkaModel itemKafka, string jobId, bool CriaSolicitacao = true)
         {
             DbTransaction trans = null;
             var itemKafkaKeyKafka = itemKafka.KeyKafka;

@@ -28,7 +28,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// and the Scania side table gets a new row or has its existing row rebound to the new
         /// entry number. All writes share the given transaction.
         /// </summary>
-        private void IncluiServicosSolicitacao(ScaKafkaServicoRequest request, ScaOfiServicoOsModel scaOfiServicoOsModel, DbTransaction transaction = null)
+        private void IncluiServicosSolicitacao(ScaKafkaServicoRequest request, ScaOfiServicoOsModel scaOfiServicoOsModel = null, DbTransaction transaction = null)
         {
             // The sequence is keyed per contact and request, so entry numbers restart for each
             // request. The same number becomes the link to the OS line (NroLancamentoSOL) and to
@@ -161,7 +161,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// placed on the OS. The Scania part row is then created or rebound to the new entry
         /// number.
         /// </summary>
-        private void IncluiPecasSolicitacao(ScaKafkaPecaRequest request, ScaOfiPecaOsModel scaOfiPecaOsModel, DbTransaction transaction = null)
+        private void IncluiPecasSolicitacao(ScaKafkaPecaRequest request, ScaOfiPecaOsModel scaOfiPecaOsModel = null, DbTransaction transaction = null)
         {
             //Gera chave para peca solicitada
             int nroLancamento = FuncoesGerais.BuscaProximoNumeroTran(Parametro.Empresa, Parametro.Revenda, "OFI_PECA_SOLICITADA", $"{ScaOfiAtendimento.Contato}|{OfiSolicitacao.NroSolicitacao}", 1, "", 0, transaction);

@@ -107,7 +107,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// action and msg2 is appended for context. When the attendance has no work order number
         /// (null or 0), nothing is checked.
         /// </summary>
-        private void ValidaOS(string msg1, string msg2)
+        private void ValidaOS(string msg1, string msg2 = "")
         {
             if (ScaOfiAtendimento.NroOs.GetValueOrDefault(0) == 0)
             {
@@ -319,7 +319,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return this.ScaKafkaBDModulo.PossuiLabourId(labourID, transaction);
         }
 
-        private bool PossuiPecaQuantidade(string partID, string itemEstoquePub, string quantidade, string labourID, IDbTransaction transaction = null)
+        private bool PossuiPecaQuantidade(string partID, string itemEstoquePub, string quantidade, string labourID = null, IDbTransaction transaction = null)
         {
             return this.ScaKafkaBDModulo.PossuiPecaQuantidade(partID, itemEstoquePub, quantidade, labourID, transaction);
         }

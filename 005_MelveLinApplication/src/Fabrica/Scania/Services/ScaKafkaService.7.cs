@@ -70,7 +70,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 Revenda = Parametro.Revenda,
                 Contato = contato,
                 NroOs = nroOs,
-                SeqAtendimento = seqAtendimento,
+                SeqAtendimento = (int)seqAtendimento,
                 WorkorderId = workOrderNew,
                 TagId = tagId
             }, new ScaOfiAtendimentoBaseModel { SeqAtendimento = seqAtendimento, }, Transacao);
@@ -174,14 +174,14 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// </summary>
         private decimal RetornaValorUnitarioServico(long contato, char tipoServicoOs, int servico)
         {
-            TipoServicoOficinaEnum tipoServico = TipoServicoOficinaEnum.Publico;
+            TipoServicoOficinaEnum tipoServico = TipoServicoOficinaEnum.OrcamentoPublico;
             switch (tipoServicoOs)
             {
-                case 'E': tipoServico = TipoServicoOficinaEnum.Publico; break; //Expressa Compra
-                case 'R': tipoServico = TipoServicoOficinaEnum.Recall; break; //Recall
+                case 'E': tipoServico = TipoServicoOficinaEnum.OrcamentoPublico; break; //Expressa Compra
+                case 'R': tipoServico = TipoServicoOficinaEnum.Revisao; break; //Recall
                 case 'G': tipoServico = TipoServicoOficinaEnum.Garantia; break; //Garantia
                 case 'I': tipoServico = TipoServicoOficinaEnum.Interno; break; //Internamente
-                case 'C': tipoServico = TipoServicoOficinaEnum.Campanha; break; //Campanha
+                case 'C': tipoServico = TipoServicoOficinaEnum.Cortesia; break; //Campanha
                 case 'D': break; //PUBLICO
                 case 'F': break;//FUNDICO
                 case 'H': break; //Expressa Pagamento
@@ -278,8 +278,15 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// Needs ScaOfiAtendimento to be loaded first. Set validaSituacao to refuse jobs already
         /// cancelled in the DMS.
         /// </summary>
-        private void CarregaPropriedadesSolicitacao(string jobId, bool validaSituacao = false, IDbTransaction Transacao = null)
+        private void CarregaPropriedadesSolicitacao(string jobId, bool validaSituacao = false, IDbTransaction Transacao = null, bool usarJobIdAntigo = false)
         {
+            // usarJobIdAntigo: an event may name the job by the id it got when it was sent again to a
+            // new work order; the request is kept under its old id, paired in the cancellation record.
+            if (usarJobIdAntigo)
+            {
+                jobId = ScaCancelamentoJobDdModulo.ObterRegistroScaCancelamentoJobDdPorJobIdNew(jobId, Transacao)?.JobidOld ?? jobId;
+            }
+
             ScaOfiSolicitacao = ScaSolicitacaoModulo.ObterRegistroScaOfiSolicitacao(
                 ScaOfiAtendimento.SeqAtendimento, jobId, Transacao);
 
@@ -296,7 +303,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 throw new BeltaroException($"Não encontrou solicitação (Ofi_Solicitacao). Contato: {ScaOfiAtendimento.Contato}");
             }
 
-            if (validaSituacao && OfiSolicitacao.Situacao == (int)OfiSolicitacaoSituacaoEnum.Cancelada)
+            if (validaSituacao && OfiSolicitacao.Situacao == (int)MelveLin.Application.Oficina.Modulo.TipoSituacaoSolicitacaoEnum.CANCELADO)
             {
                 throw new BeltaroException($"Não foi possível processar a peça. Solicitação está cancelada no DMS. Contato: {ScaOfiAtendimento.Contato}.");
             }
@@ -344,7 +351,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             else
             {
                 OfiFichaProprietarioModulo ofiFichaProprietarioModulo = new OfiFichaProprietarioModulo();
-                List<ObterClientesVeiculoResult> clientesVeiculo = ofiFichaProprietarioModulo.ProcurarClientesDoVeiculo(new ClientesVeiculoRequest()
+                List<BuscaClienteAtendimentoBalcaoModel> clientesVeiculo = ofiFichaProprietarioModulo.ProcurarClientesDoVeiculo(new ClientesVeiculoRequest()
                 {
                     Empresa = Parametro.Empresa,
                     Revenda = Parametro.Revenda,

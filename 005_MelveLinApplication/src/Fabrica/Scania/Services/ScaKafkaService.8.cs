@@ -37,7 +37,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
             // When a cancellation record exists for the job, the service is looked up by code and
             // description so that it can be rebound to the new LabourId.
-            ScaCancelamentoJobDdResult regCancelamento = this.ScaCancelamentoJobDdModulo.ObterRegistroScaCancelamentoJobDdPorJobIdNew(request.JobId);
+            ScaCancelamentoJobDdModel regCancelamento = this.ScaCancelamentoJobDdModulo.ObterRegistroScaCancelamentoJobDdPorJobIdNew(request.JobId);
             if (regCancelamento != null)
             {
                 ScaOfiServicoOsModel scaOfiServicoOs = this.ScaServicoModulo.ObterRegistroScaOfiServicoOsPorServicoDescricao(this.ScaOfiAtendimento.SeqAtendimento, this.ScaOfiSolicitacao.SeqSolicitacao, request.Servico, request.DesServico);

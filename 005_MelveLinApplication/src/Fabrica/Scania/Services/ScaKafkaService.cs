@@ -363,7 +363,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 // check above allow this workorder to come back later.
                 ScaOfiAtendimentoModulo.CriaRegistroScaOfiAtendimento(new ScaOfiAtendimentoModel()
                 {
-                    SeqAtendimento = Convert.ToInt64(FuncoesGerais.BuscaProximoNumeroTran(1, 1, "SCA_OFI_ATENDIMENTO", "SEQ_ATENDIMENTO", 1, "", 0, transaction)),
+                    SeqAtendimento = Convert.ToInt32(FuncoesGerais.BuscaProximoNumeroTran(1, 1, "SCA_OFI_ATENDIMENTO", "SEQ_ATENDIMENTO", 1, "", 0, transaction)),
                     Empresa = Parametro.Empresa,
                     Revenda = Parametro.Revenda,
                     Contato = contato,

@@ -1,7 +1,11 @@
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.Infra.Interfaces;
+using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using RestSharp;
+using System;
+using System.Globalization;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {
@@ -85,6 +89,88 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         public string SelecionaOrdemServicoApontamento(ScaOsEnviarPendente OSenviar, ScaParametroModel param)
         {
             return EnviaDigitalDealer(param, Method.GET, "workorders/" + WorkOrderId(OSenviar) + "/appointment");
+        }
+
+        private static string DataDigitalDealer(DateTime? data)
+        {
+            return data?.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Kafka side: reads the work order origem.Id; an answer other than 2xx comes back in Erro.
+        /// </summary>
+        public ScaOrdemServicoResult SelecionaOrdemServico(ScaOrigemRequest origem, ScaParametroModel param)
+        {
+            return ConsultaDigitalDealer(param, Method.GET, "workorders/" + Obrigatorio(origem.Id, "Work order", origem.Sequencia), erro => new ScaOrdemServicoResult { Erro = erro });
+        }
+
+        /// <summary>
+        /// Kafka side: reads the appointment of the work order origem.Id; an answer other than 2xx
+        /// comes back in Erro.
+        /// </summary>
+        public ScaOrdemServicoAppointmentResult SelecionaOrdemServicoApontamento(ScaOrigemRequest origem, ScaParametroModel param)
+        {
+            return ConsultaDigitalDealer(param, Method.GET, "workorders/" + Obrigatorio(origem.Id, "Work order", origem.Sequencia) + "/appointment", erro => new ScaOrdemServicoAppointmentResult { Erro = erro });
+        }
+
+        /// <summary>
+        /// Creates a new work order in the DD for the DMS order (company, branch, NroOs), with its
+        /// organization, planned date and chassis, and returns it with the new Id. Nothing is linked
+        /// here: the caller records the new id. An answer other than 2xx comes back in Erro.
+        /// </summary>
+        public ScaOrdemServicoResult SelecionaNovoIdOrdemServico(ScaOsEnviarPendente OSenviar, ScaParametroModel param)
+        {
+            var dados = scaOrdemServicoModulo.SelecionaDadosOS(OSenviar);
+            if (dados == null)
+                return null;
+
+            return ConsultaDigitalDealer(param, Method.POST, "workorders", erro => new ScaOrdemServicoResult { Erro = erro }, new ScaOrdemServicoNewRequest
+            {
+                OrganizationId = dados.OrganizationId ?? param.OrganizacaoIdDd,
+                PlannedDate = dados.PlannedDate,
+                VinProduct = new VinProduct { Vin = dados.Vin }
+            });
+        }
+
+        /// <summary>
+        /// Sends the agreed drop-off/pick-up times of the DMS order (company, branch, NroOs) as the
+        /// appointment of the given work order.
+        /// </summary>
+        public string AlteraOrdemServicoApontamento(ScaOsEnviarPendente OSenviar, ScaParametroModel param, string workOrderId)
+        {
+            var dados = scaOrdemServicoModulo.SelecionaOrdemServicoDados(OSenviar);
+            return EnviaDigitalDealer(param, Method.PUT, "workorders/" + Obrigatorio(workOrderId, "Work order", OSenviar.Sequencia) + "/appointment", new ScaAppointmentRequest
+            {
+                Appointment = new Appointment
+                {
+                    AgreedDropOffTime = DataDigitalDealer(dados?.AgreedDropOffTime),
+                    AgreedPickupTime = DataDigitalDealer(dados?.AgreedPickupTime)
+                }
+            });
+        }
+
+        /// <summary>
+        /// Checks the given work order in: sends the DMS order's actual drop-off time (its issue
+        /// date) and mileage.
+        /// </summary>
+        public string AlteraOrdemServicoCheckIn(ScaOsEnviarPendente OSenviar, ScaParametroModel param, string workOrderId)
+        {
+            var dados = scaOrdemServicoModulo.SelecionaOrdemServicoDados(OSenviar);
+            return EnviaDigitalDealer(param, Method.PUT, "workorders/" + Obrigatorio(workOrderId, "Work order", OSenviar.Sequencia), new ScaAppointmentPutRequest
+            {
+                ActualDropOffTime = DataDigitalDealer(dados?.ActualDropOffTime),
+                Mileage = dados?.Mileage
+            });
+        }
+
+        /// <summary>
+        /// Deletes the given work order; with no id (nothing was created) there is nothing to delete.
+        /// </summary>
+        public string ExcluiOrdemServico(ScaOsEnviarPendente OSenviar, ScaParametroModel param, string workOrderId)
+        {
+            if (string.IsNullOrEmpty(workOrderId))
+                return null;
+            return EnviaDigitalDealer(param, Method.DELETE, "workorders/" + workOrderId);
         }
     }
 }

@@ -3,6 +3,9 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.Infra.Interfaces;
+using MelveLin.DTO.Requests.Fabrica.Scania;
+using System.Collections.Generic;
+using System.Data;
 using RestSharp;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
@@ -94,6 +97,74 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         {
             var peca = DadosPeca(OSenviar);
             return EnviaDigitalDealer(param, Method.GET, RecursoParts(OSenviar, peca) + "/" + Obrigatorio(peca.PartId, "Part", OSenviar.Sequencia));
+        }
+        /// <summary>
+        /// Resource of the re-sent job on the attendance's new work order: the job the request got
+        /// when it was sent again (the cancellation record pairing its old job id with the new one).
+        /// </summary>
+        private string RecursoJobRegravado(long seqAtendimento, string jobIdAntigo, IDbTransaction transaction)
+        {
+            var workOrderId = WorkOrderIdAtendimento(seqAtendimento, transaction);
+            var cancelamento = new ScaCancelamentoJobDdService(DbContext).ObterRegistroScaCancelamentoJobDdPorJobId(jobIdAntigo, transaction);
+            return "workorders/" + workOrderId + "/jobs/" + Obrigatorio(cancelamento?.JobidNew, "Job", seqAtendimento);
+        }
+
+        /// <summary>
+        /// Kafka side: reads the part origem.Id of the event's job; an answer other than 2xx comes
+        /// back in Erro.
+        /// </summary>
+        public ScaPecasResult SelecionaPeca(ScaOrigemRequest origem, ScaParametroModel param)
+        {
+            return ConsultaDigitalDealer(param, Method.GET, RecursoJobEvento(origem) + "/parts/" + Obrigatorio(origem.Id, "Part", origem.Sequencia), erro => new ScaPecasResult { Erro = erro });
+        }
+
+        /// <summary>
+        /// Sends the part again on its re-sent job and returns the new part id. The local row keeps
+        /// its old id; the caller pairs old and new in the cancellation record.
+        /// </summary>
+        public string RegravaPeca(ScaPecaDados peca, ScaParametroModel param, IDbTransaction transaction = null)
+        {
+            return IdCriado(EnviaDigitalDealer(param, Method.POST, RecursoJobRegravado(peca.SeqAtendimento, peca.JobId, transaction) + "/parts", CorpoPart(peca)));
+        }
+
+        public List<ScaPecaDados> SelecionaPecaDadosPorSeq(long seqAtendimento, int seqSolicitacao, IDbTransaction transaction = null)
+        {
+            return scaPecaModulo.SelecionaPecaDadosPorSeq(seqAtendimento, seqSolicitacao, transaction);
+        }
+
+        public ScaOfiPecaOsModel ObterRegistroScaOfiPecaOs(long seqAtendimento, int seqSolicitacao, string partId, IDbTransaction transaction = null)
+        {
+            return scaPecaModulo.ObterRegistroScaOfiPecaOs(seqAtendimento, seqSolicitacao, partId, transaction);
+        }
+
+        public ScaOfiPecaOsModel ObterRegistroScaOfiPecaOsLabourId(long seqAtendimento, int seqSolicitacao, string labourId, IDbTransaction transaction = null)
+        {
+            return scaPecaModulo.ObterRegistroScaOfiPecaOsLabourId(seqAtendimento, seqSolicitacao, labourId, transaction);
+        }
+
+        public List<ScaOfiPecaOsModel> ObterRegistroScaOfiPecaOsPorSeq(long seqAtendimento, int seqSolicitacao, IDbTransaction transaction = null)
+        {
+            return scaPecaModulo.ObterRegistroScaOfiPecaOsPorSeq(seqAtendimento, seqSolicitacao, transaction);
+        }
+
+        public ScaOfiPecaOsModel ObterRegistroScaOfiPecaOsPorCodigoQuantidade(long seqAtendimento, int seqSolicitacao, string itemEstoquePub, double quantidade, IDbTransaction transaction = null)
+        {
+            return scaPecaModulo.ObterRegistroScaOfiPecaOsPorCodigoQuantidade(seqAtendimento, seqSolicitacao, itemEstoquePub, quantidade, transaction);
+        }
+
+        public string CriaRegistroScaOfiPecaOs(ScaOfiPecaOsModel registro, IDbTransaction transaction = null)
+        {
+            return scaPecaModulo.CriaRegistroScaOfiPecaOs(registro, transaction);
+        }
+
+        public string AlteraRegistroScaOfiPecaOs(ScaOfiPecaOsModel registro, ScaOfiPecaOsBaseModel identificadorRegistro, IDbTransaction transaction = null)
+        {
+            return scaPecaModulo.AlteraRegistroScaOfiPecaOs(registro, identificadorRegistro, transaction);
+        }
+
+        public string AtualizaPartId(ScaOfiPecaOsModel peca, IDbTransaction transaction = null)
+        {
+            return scaPecaModulo.AtualizaPartId(peca, transaction);
         }
     }
 }

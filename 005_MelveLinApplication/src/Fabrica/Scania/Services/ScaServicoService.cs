@@ -2,7 +2,10 @@ using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.Infra.Interfaces;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using RestSharp;
+using System.Collections.Generic;
+using System.Data;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {
@@ -94,6 +97,69 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         {
             var labourId = Obrigatorio(scaServicoModulo.SelecionaLabourId(OSenviar.Sequencia), "Labour", OSenviar.Sequencia);
             return EnviaDigitalDealer(param, Method.GET, RecursoLabours(OSenviar, null) + "/" + labourId);
+        }
+        /// <summary>
+        /// Resource of the re-sent job on the attendance's new work order: the job the request got
+        /// when it was sent again (the cancellation record pairing its old job id with the new one).
+        /// </summary>
+        private string RecursoJobRegravado(long seqAtendimento, string jobIdAntigo, IDbTransaction transaction)
+        {
+            var workOrderId = WorkOrderIdAtendimento(seqAtendimento, transaction);
+            var cancelamento = new ScaCancelamentoJobDdService(DbContext).ObterRegistroScaCancelamentoJobDdPorJobId(jobIdAntigo, transaction);
+            return "workorders/" + workOrderId + "/jobs/" + Obrigatorio(cancelamento?.JobidNew, "Job", seqAtendimento);
+        }
+
+        /// <summary>
+        /// Kafka side: reads the labour origem.Id of the event's job; an answer other than 2xx comes
+        /// back in Erro.
+        /// </summary>
+        public ScaServicoResult SelecionaServico(ScaOrigemRequest origem, ScaParametroModel param)
+        {
+            return ConsultaDigitalDealer(param, Method.GET, RecursoJobEvento(origem) + "/labours/" + Obrigatorio(origem.Id, "Labour", origem.Sequencia), erro => new ScaServicoResult { Erro = erro });
+        }
+
+        /// <summary>
+        /// Sends the labour again on its re-sent job and returns the new labour id. The local row
+        /// keeps its old id; the caller pairs old and new in the cancellation record.
+        /// </summary>
+        public string RegravaServico(ScaServicoModel servico, ScaParametroModel param, IDbTransaction transaction = null)
+        {
+            return IdCriado(EnviaDigitalDealer(param, Method.POST, RecursoJobRegravado(servico.SeqAtendimento, servico.JobId, transaction) + "/labours", CorpoLabour(servico)));
+        }
+
+        public List<ScaServicoModel> SelecionaDadosServicoPorSeq(long seqAtendimento, int seqSolicitacao, IDbTransaction transaction = null)
+        {
+            return scaServicoModulo.SelecionaDadosServicoPorSeq(seqAtendimento, seqSolicitacao, transaction);
+        }
+
+        public ScaOfiServicoOsModel ObterRegistroScaOfiServicoOs(long seqAtendimento, int seqSolicitacao, string labourId, IDbTransaction transaction = null)
+        {
+            return scaServicoModulo.ObterRegistroScaOfiServicoOs(seqAtendimento, seqSolicitacao, labourId, transaction);
+        }
+
+        public List<ScaOfiServicoOsModel> ObterRegistroScaOfiServicoOsPorSeq(long seqAtendimento, int seqSolicitacao, IDbTransaction transaction = null)
+        {
+            return scaServicoModulo.ObterRegistroScaOfiServicoOsPorSeq(seqAtendimento, seqSolicitacao, transaction);
+        }
+
+        public ScaOfiServicoOsModel ObterRegistroScaOfiServicoOsPorServicoDescricao(long seqAtendimento, int seqSolicitacao, int servico, string descricao, IDbTransaction transaction = null)
+        {
+            return scaServicoModulo.ObterRegistroScaOfiServicoOsPorServicoDescricao(seqAtendimento, seqSolicitacao, servico, descricao, transaction);
+        }
+
+        public string CriaRegistroScaOfiServicoOs(ScaOfiServicoOsModel registro, IDbTransaction transaction = null)
+        {
+            return scaServicoModulo.CriaRegistroScaOfiServicoOs(registro, transaction);
+        }
+
+        public string AlteraRegistroScaOfiServicoOs(ScaOfiServicoOsModel registro, ScaOfiServicoOsBaseModel identificadorRegistro, IDbTransaction transaction = null)
+        {
+            return scaServicoModulo.AlteraRegistroScaOfiServicoOs(registro, identificadorRegistro, transaction);
+        }
+
+        public string AtualizaLabourId(ScaOfiServicoOsModel servico, IDbTransaction transaction = null)
+        {
+            return scaServicoModulo.AtualizaLabourId(servico, transaction);
         }
     }
 }

@@ -3,7 +3,10 @@ using MelveLin.DTO.Enum;
 using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.Infra.Interfaces;
+using MelveLin.DTO.Requests.Fabrica.Scania;
 using RestSharp;
+using System.Collections.Generic;
+using System.Data;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {
@@ -102,6 +105,70 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         public string SelecionaSolicitacaoPlanning(ScaOsEnviarPendente OSenviar, ScaParametroModel param)
         {
             return EnviaDigitalDealer(param, Method.GET, RecursoJob(OSenviar) + "/planning");
+        }
+
+        /// <summary>
+        /// Kafka side: reads the job origem.Id of the event's work order; an answer other than 2xx
+        /// comes back in Erro.
+        /// </summary>
+        public ScaSolicitacoesResult SelecionaSolicitacao(ScaOrigemRequest origem, ScaParametroModel param)
+        {
+            return ConsultaDigitalDealer(param, Method.GET, RecursoJobEvento(origem, origem.Id), erro => new ScaSolicitacoesResult { Erro = erro });
+        }
+
+        /// <summary>
+        /// Kafka side: reads the maintenance detail of the job origem.Id; an answer other than 2xx
+        /// comes back in Erro.
+        /// </summary>
+        public ScaSolicitacaoMaintenanceResult SelecionaSolicitacaoMaintenance(ScaOrigemRequest origem, ScaParametroModel param)
+        {
+            return ConsultaDigitalDealer(param, Method.GET, RecursoJobEvento(origem, origem.Id) + "/maintenance", erro => new ScaSolicitacaoMaintenanceResult { Erro = erro });
+        }
+
+        /// <summary>
+        /// Sends the request again as a new job on the work order now kept for its attendance (after
+        /// the old work order was deleted in the DD) and returns the new job id. The local row keeps
+        /// its old job id; the caller pairs old and new in the cancellation record.
+        /// </summary>
+        public string RegravaSolicitacao(ScaSolicitacaoCreateModel solicitacao, ScaParametroModel param, IDbTransaction transaction = null)
+        {
+            var workOrderId = WorkOrderIdAtendimento((long)solicitacao.SeqAtendimento, transaction);
+            return IdCriado(EnviaDigitalDealer(param, Method.POST, "workorders/" + workOrderId + "/jobs", CorpoJob(solicitacao)));
+        }
+
+        public List<ScaSolicitacaoCreateModel> SelecionaSolicitacaoCreateRequest(int empresa, int revenda, long contato, IDbTransaction transaction = null)
+        {
+            return scaSolicitacaoModulo.SelecionaSolicitacaoCreateRequest(empresa, revenda, contato, transaction);
+        }
+
+        public ScaOfiSolicitacaoModel ObterRegistroScaOfiSolicitacao(long seqAtendimento, string jobId, IDbTransaction transaction = null)
+        {
+            return scaSolicitacaoModulo.ObterRegistroScaOfiSolicitacao(seqAtendimento, jobId, transaction);
+        }
+
+        public List<ScaOfiSolicitacaoModel> ObterListaScaOfiSolicitacaoPorSeq(long seqAtendimento, IDbTransaction transaction = null)
+        {
+            return scaSolicitacaoModulo.ObterListaScaOfiSolicitacaoPorSeq(seqAtendimento, transaction);
+        }
+
+        public ScaOfiSolicitacaoModel ObterScaOfiSolicitacaoPorTipoDescricao(long seqAtendimento, string tipoServico, string desSolicitacao, IDbTransaction transaction = null)
+        {
+            return scaSolicitacaoModulo.ObterScaOfiSolicitacaoPorTipoDescricao(seqAtendimento, tipoServico, desSolicitacao, transaction);
+        }
+
+        public string AtualizaJobId(ScaOfiSolicitacaoModel job, IDbTransaction transaction = null)
+        {
+            return scaSolicitacaoModulo.AtualizaJobId(job, transaction);
+        }
+
+        public string CriaRegistroScaOfiSolicitacao(ScaOfiSolicitacaoModel registro, IDbTransaction transaction = null)
+        {
+            return scaSolicitacaoModulo.CriaRegistroScaOfiSolicitacao(registro, transaction);
+        }
+
+        public string AlteraRegistroScaOfiSolicitacao(ScaOfiSolicitacaoModel registro, ScaOfiSolicitacaoBaseModel identificadorRegistro, IDbTransaction transaction = null)
+        {
+            return scaSolicitacaoModulo.AlteraRegistroScaOfiSolicitacao(registro, identificadorRegistro, transaction);
         }
     }
 }

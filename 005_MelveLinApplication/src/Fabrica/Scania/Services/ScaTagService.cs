@@ -1,7 +1,11 @@
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.Infra.Interfaces;
+using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Results.Fabrica.Scania;
 using RestSharp;
+using System;
+using System.Linq;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {
@@ -32,6 +36,32 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             });
 
             return scaOfiAtendimentoModulo.AtualizaTagIdNroOs(OSenviar.Empresa, OSenviar.Revenda, OSenviar.Contato, IdCriado(resposta), OSenviar.NroOs.GetValueOrDefault());
+        }
+
+        /// <summary>
+        /// Kafka side: creates the tag carrying the DMS order number on the work order origem.Id.
+        /// Location is the id of the created tag (the answer's "id", else the last segment of its
+        /// Location header), the value kept as TAG_ID. An answer other than 2xx comes back in Erro.
+        /// </summary>
+        public ScaTagResult CriaTag(ScaOrigemRequest origem, ScaParametroModel param, string nroOs)
+        {
+            return ConsultaDigitalDealer(param, Method.POST, "workorders/" + Obrigatorio(origem.Id, "Work order", origem.Sequencia) + "/tags",
+                erro => new ScaTagResult { Erro = erro },
+                new { name = nroOs },
+                (tag, resposta) =>
+                {
+                    var location = resposta.Headers.FirstOrDefault(h => string.Equals(h.Name, "Location", StringComparison.OrdinalIgnoreCase))?.Value?.ToString();
+                    tag.Location = IdCriado(resposta.Content) ?? location?.TrimEnd('/').Split('/').Last();
+                });
+        }
+
+        /// <summary>
+        /// Kafka side: deletes the tag origem.Id from the work order of the event (origem.Sequencia).
+        /// </summary>
+        public ScaTagResult ExcluiTag(ScaOrigemRequest origem, ScaParametroModel param)
+        {
+            var workOrderId = Obrigatorio(EventoKafka(origem).KeyKafka, "Work order", origem.Sequencia);
+            return ConsultaDigitalDealer(param, Method.DELETE, "workorders/" + workOrderId + "/tags/" + Obrigatorio(origem.Id, "Tag", origem.Sequencia), erro => new ScaTagResult { Erro = erro });
         }
     }
 }
