@@ -157,7 +157,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return scaPecaModulo.CriaRegistroScaOfiPecaOs(registro, transaction);
         }
 
-        public string AlteraRegistroScaOfiPecaOs(ScaOfiPecaOsModel registro, ScaOfiPecaOsBaseModel identificadorRegistro, IDbTransaction transaction = null)
+        public string AlteraRegistroScaOfiPecaOs(ScaOfiPecaOsModel registro, MelveLin.DTO.Results.Fabrica.Ixrano.ScaOfiPecaOsBaseModel identificadorRegistro, IDbTransaction transaction = null)
         {
             return scaPecaModulo.AlteraRegistroScaOfiPecaOs(registro, identificadorRegistro, transaction);
         }

@@ -152,7 +152,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return scaServicoModulo.CriaRegistroScaOfiServicoOs(registro, transaction);
         }
 
-        public string AlteraRegistroScaOfiServicoOs(ScaOfiServicoOsModel registro, ScaOfiServicoOsBaseModel identificadorRegistro, IDbTransaction transaction = null)
+        public string AlteraRegistroScaOfiServicoOs(ScaOfiServicoOsModel registro, MelveLin.DTO.Models.Fabrica.Ixrano.ScaOfiServicoOsBaseModel identificadorRegistro, IDbTransaction transaction = null)
         {
             return scaServicoModulo.AlteraRegistroScaOfiServicoOs(registro, identificadorRegistro, transaction);
         }
