@@ -15,12 +15,9 @@ namespace MelveLin.DTO.Models.Fabrica.Ixrano
 
         public ScaOfiServicoOsUpdateModel(ScaOfiServicoOsModel registroBase, ScaOfiServicoOsBaseModel registroOriginal)
         {
-            // The key columns live on ScaOfiServicoOsModel; a bare base model carries none, so the
-            // row's own key is used then.
-            var original = registroOriginal as ScaOfiServicoOsModel ?? registroBase;
-            OriginalSeqAtendimento = original.SeqAtendimento;
-            OriginalSeqSolicitacao = original.SeqSolicitacao;
-            OriginalSeqServico = original.SeqServico;
+            OriginalSeqAtendimento = registroOriginal.SeqAtendimento;
+            OriginalSeqSolicitacao = registroOriginal.SeqSolicitacao;
+            OriginalSeqServico = registroOriginal.SeqServico;
             SeqAtendimento = registroBase.SeqAtendimento;
             SeqSolicitacao = registroBase.SeqSolicitacao;
             SeqServico = registroBase.SeqServico;
