@@ -1,15 +1,21 @@
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.ExceptionManager;
 using MelveLin.Infra;
+using MelveLin.Utils;
+using Renci.SshNet;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {
     /// <summary>
     /// Reading of the Scania Cores interface files: each line starts with its segment code (E01,
-    /// EWH...) and the segment model takes the whole line in its constructor.
+    /// EWH...) and the segment model takes the whole line in its constructor. Also the sending of
+    /// generated files (Cores and NPS over SFTP, BI reports over FTP).
     /// </summary>
     public partial class ScaArquivoService
     {
@@ -46,6 +52,94 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return dbContext.ObterScalar<int?>(
                 "SELECT MAX(ITEM_ESTOQUE) FROM PEC_ITEM_ESTOQUE WHERE EMPRESA = :Empresa AND ITEM_ESTOQUE_PUB = :ItemEstoquePub",
                 new { Empresa = empresa, ItemEstoquePub = itemEstoquePub }) ?? 0;
+        }
+
+        /// <summary>
+        /// Whether the BI report directories of the branch's SCA_PARAMETRO row (files and sent
+        /// files) are set and exist; the BI reports are generated only then.
+        /// </summary>
+        public bool ValidaDiretorio(int empresa, int revenda)
+        {
+            var parametro = new ScaParametroService().ObterRegistroScaParametro(new ScaParametroBaseModel { Empresa = empresa, Revenda = revenda });
+            return parametro != null
+                   && !string.IsNullOrEmpty(parametro.BiFtpDiretorioArquivos) && Directory.Exists(parametro.BiFtpDiretorioArquivos)
+                   && !string.IsNullOrEmpty(parametro.BiFtpDiretorioEnvio) && Directory.Exists(parametro.BiFtpDiretorioEnvio);
+        }
+
+        /// <summary>
+        /// Uploads the BI report file, written under BiFtpDiretorioArquivos, to the BI FTP server
+        /// (BiFtpHost, BiFtpPorta, BiFtpUsuario and BiFtpSenha, the password already decrypted by
+        /// the caller). A failed upload throws.
+        /// </summary>
+        public void EnviarArquivoFTP(string nomeArquivo, ScaParametroModel parametro)
+        {
+            var uri = new UriBuilder(Uri.UriSchemeFtp, parametro.BiFtpHost, parametro.BiFtpPorta > 0 ? parametro.BiFtpPorta : 21, nomeArquivo).Uri;
+#pragma warning disable SYSLIB0014 // FtpWebRequest is the framework's FTP client
+            var request = (FtpWebRequest)WebRequest.Create(uri);
+#pragma warning restore SYSLIB0014
+            request.Method = WebRequestMethods.Ftp.UploadFile;
+            request.Credentials = new NetworkCredential(parametro.BiFtpUsuario, parametro.BiFtpSenha);
+
+            try
+            {
+                using (var arquivo = File.OpenRead(parametro.BiFtpDiretorioArquivos + "\\" + nomeArquivo))
+                using (var destino = request.GetRequestStream())
+                {
+                    arquivo.CopyTo(destino);
+                }
+                using (request.GetResponse()) { }
+            }
+            catch (Exception e)
+            {
+                throw new BeltaroException($"Falha ao enviar o arquivo {nomeArquivo} por FTP ({parametro.BiFtpHost}): {e.Message}");
+            }
+        }
+
+        /// <summary>
+        /// Uploads a Cores file written to the branch's output directory (DiretorioSaidaSftp) to the
+        /// Cores SFTP, logging the attempt, and archives it to the sent directory.
+        /// </summary>
+        public bool EnvioSFTPCores(int empresa, int revenda, string nomeArquivo, string descricaoArquivo)
+        {
+            var parametroService = new ScaParametroService();
+            var filtro = new ScaParametroBaseModel { Empresa = empresa, Revenda = revenda };
+            var parametro = parametroService.ObterRegistroScaParametro(filtro);
+            parametro.SenhaSftp = parametroService.ObterSenhaSftp(filtro);
+
+            var sftp = new ScaArquivoCoresSftpService<ScaArquivoCoresBaseRequest>(empresa, revenda, nomeArquivo, descricaoArquivo);
+            return sftp.EnviaSFTP(sftp.scaDadosArquivoCores, parametro);
+        }
+
+        /// <summary>
+        /// Uploads DiretorioArquivo/NomeArquivo to DiretorioNoSftp on the given SFTP server; the
+        /// password comes as stored (encrypted) and is decrypted here.
+        /// </summary>
+        public void EnviaSftp(ScaArquivoSftpRequest dados)
+        {
+            var senha = BeltaroUtilsComponentes.DeCript(dados.Senha);
+            using (var sftpClient = new SftpClient(new Renci.SshNet.ConnectionInfo(dados.Host, dados.Porta, dados.Usuario, new PasswordAuthenticationMethod(dados.Usuario, senha))))
+            {
+                try
+                {
+                    sftpClient.Connect();
+                    if (!string.IsNullOrEmpty(dados.DiretorioNoSftp))
+                        sftpClient.ChangeDirectory(dados.DiretorioNoSftp);
+
+                    using (var arquivo = File.OpenRead(Path.Combine(dados.DiretorioArquivo ?? string.Empty, dados.NomeArquivo)))
+                    {
+                        sftpClient.UploadFile(arquivo, dados.NomeArquivo);
+                    }
+                }
+                catch (Exception e)
+                {
+                    throw new BeltaroException($"Falha ao enviar o arquivo {dados.NomeArquivo} por SFTP ({dados.Host}): {e.Message}");
+                }
+                finally
+                {
+                    if (sftpClient.IsConnected)
+                        sftpClient.Disconnect();
+                }
+            }
         }
     }
 }
