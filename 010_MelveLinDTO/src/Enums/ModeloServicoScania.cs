@@ -3,8 +3,8 @@ using System.ComponentModel;
 namespace MelveLin.DTO.Enums
 {
     /// <summary>
-    /// No explicit values are given, so TRUCK is 0, BUS 1 and ENGINE 2. Reordering the members
-    /// shifts those numbers.
+    /// No explicit values are given, so TRUCK is 0, BUS 1, ENGINE 2 and CAMINHAO_OU_ONIBUS 3.
+    /// Reordering the members shifts those numbers.
     /// </summary>
     public enum ModeloServicoScania
     {
@@ -13,6 +13,8 @@ namespace MelveLin.DTO.Enums
         [Description("ONIBUS")]
         BUS,
         [Description("MOTOR")]
-        ENGINE
+        ENGINE,
+        [Description("CAMINHAO OU ONIBUS")]
+        CAMINHAO_OU_ONIBUS
     }
 }

@@ -17,7 +17,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
     {
         public static void ProcessaArquivoEnvdsc(ScaArquivoEnvdscRequest filtro, out string messageRetorno)
         {
-            var sftpArquivoName = new ScaArquivoCoresSftpService<ScaArquivoEnvdscRequest>(filtro, "ENVDSC", descricao: "DESCONTO CLIENTE");
+            var sftpArquivoName = new ScaArquivoCoresSftpService<ScaArquivoEnvdscRequest>(filtro, "ENVDSC", DescricaoArquivo: "DESCONTO CLIENTE");
             ScaArquivoCoresDadosService arquivoDadosService = new();
             var sislog = new ScaSislogService();
             var clienteDescService = new ScaClienteDescontoService();

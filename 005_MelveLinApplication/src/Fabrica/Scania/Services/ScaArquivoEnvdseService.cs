@@ -18,7 +18,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
     {
         public static void ProcessaArquivoEnvdse(ScaArquivoEnvdseRequest filtro, out string messageRetorno)
         {
-            var sftpArquivoName = new ScaArquivoCoresSftpService<ScaArquivoEnvdseRequest>(filtro, "ENVDSE", descricao: "CRÍTICA DE ITENS");
+            var sftpArquivoName = new ScaArquivoCoresSftpService<ScaArquivoEnvdseRequest>(filtro, "ENVDSE", DescricaoArquivo: "CRÍTICA DE ITENS");
             ScaArquivoCoresDadosService arquivoDadosService = new();
             var sislog = new ScaSislogService();
             var criticaService = new ScaCriticaItensDsmService();

@@ -19,7 +19,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         public static void ProcessaArquivoEnveae(ScaArquivoEnveaeRequest filtro, out string messageRetorno)
         {
             var parametroService = new ScaParametroService();
-            var sftpArquivoName = new ScaArquivoCoresSftpService<ScaArquivoEnveaeRequest>(filtro, filtro.NomeArquivo, descricao: "CRITICA ITENS PEDIDO");
+            var sftpArquivoName = new ScaArquivoCoresSftpService<ScaArquivoEnveaeRequest>(filtro, filtro.NomeArquivo, DescricaoArquivo: "CRITICA ITENS PEDIDO");
             ScaCriticaItensPedidoService scaCriticaItensPedidoService = new();
             ScaArquivoCoresDadosService arquivoDadosService = new();
             var sislog = new ScaSislogService();

@@ -17,7 +17,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
     {
         public static void ProcessaArquivoEnveaj(ScaArquivoEnveajRequest filtro, out string messageRetorno)
         {
-            var sftpArquivoName = new ScaArquivoCoresSftpService<ScaArquivoEnveajRequest>(filtro, "ENVEAJ", descricao: "PREVIA VALOR ATENDIMENTO");
+            var sftpArquivoName = new ScaArquivoCoresSftpService<ScaArquivoEnveajRequest>(filtro, "ENVEAJ", DescricaoArquivo: "PREVIA VALOR ATENDIMENTO");
             ScaArquivoCoresDadosService arquivoDadosService = new();
             var sislog = new ScaSislogService();
             var parametroService = new ScaParametroService();

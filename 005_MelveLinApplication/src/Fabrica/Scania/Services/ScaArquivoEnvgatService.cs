@@ -234,7 +234,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 if (atualizacaoRetornoGarantia != null)
                     idRetornoGarantia = atualizacaoRetornoGarantia.IdRetornoGarantia;
                 else
-                    idRetornoGarantia = new Geral.FuncoesGerais()
+                    idRetornoGarantia = new MelveLin.Geral.FuncoesGerais()
                         .BuscaProximoNumero(1, 1, "SCA_RETORNO_GARANTIA", "ID_RETORNO_GARANTIA", 1, "", 0);
 
                 retornoGarantia.IdRetornoGarantia = idRetornoGarantia;
@@ -439,7 +439,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     }
                     else
                     {
-                        itensMo.IdRetornoGarantiaItensMo = new Geral.FuncoesGerais()
+                        itensMo.IdRetornoGarantiaItensMo = new MelveLin.Geral.FuncoesGerais()
                             .BuscaProximoNumero(1, 1, "SCA_RETORNO_GARANTIA_ITENS_MO", "ID_RETORNO_GARANTIA_ITENS_MO", 1, "", 0);
                         _scaRetornoGarantiaItensMoService.CriaRegistroScaRetornoGarantiaItensMo(itensMo);
                     }
@@ -477,7 +477,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     }
                     else
                     {
-                        itensOc.IdRetornoGarantiaItensOc = new Geral.FuncoesGerais()
+                        itensOc.IdRetornoGarantiaItensOc = new MelveLin.Geral.FuncoesGerais()
                             .BuscaProximoNumero(1, 1, "SCA_RETORNO_GARANTIA_ITENS_OC", "ID_RETORNO_GARANTIA_ITENS_OC", 1, "", 0);
                         _scaRetornoGarantiaItensOcService.CriaRegistroScaRetornoGarantiaItensOc(itensOc);
                     }
@@ -514,7 +514,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     }
                     else
                     {
-                        itensPecas.IdRetornoGarantiaItensPec = new Geral.FuncoesGerais()
+                        itensPecas.IdRetornoGarantiaItensPec = new MelveLin.Geral.FuncoesGerais()
                             .BuscaProximoNumero(1, 1, "SCA_RETORNO_GARANTIA_ITENS_PEC", "ID_RETORNO_GARANTIA_ITENS_PEC", 1, "", 0);
                         _scaRetornoGarantiaItensPecService.CriaRegistroScaRetornoGarantiaItensPec(itensPecas);
                     }
@@ -550,7 +550,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     }
                     else
                     {
-                        totais.IdRetornoGarantiaTotais = new Geral.FuncoesGerais()
+                        totais.IdRetornoGarantiaTotais = new MelveLin.Geral.FuncoesGerais()
                             .BuscaProximoNumero(1, 1, "SCA_RETORNO_GARANTIA_TOTAIS", "ID_RETORNO_GARANTIA_TOTAIS", 1, "", 0);
                         _scaRetornoGarantiaTotaisService.CriaRegistroScaRetornoGarantiaTotais(totais);
                     }

@@ -185,7 +185,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
         /// <summary>
         /// Only Scania brands get a specific service model: a class matching ONIBUS or BUS maps to
-        /// CAMINHAO_OU_ONIBUS, any other class to CAMINHAO, and everything else to GERAL.
+        /// CAMINHAO_OU_ONIBUS, any other class to TRUCK, and everything else to GERAL.
         /// </summary>
         private string TrataModeloServico(ScaSegmentoEbaModel segEba)
         {
@@ -200,7 +200,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 }
                 else
                 {
-                    result = ModeloServicoScania.CAMINHAO.ToString();
+                    result = ModeloServicoScania.TRUCK.ToString();
                 }
             }
 

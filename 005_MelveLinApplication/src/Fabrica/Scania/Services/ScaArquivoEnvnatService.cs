@@ -18,7 +18,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         public static void ProcessaArquivoEnvnat(ScaArquivoEnvnatRequest filtro, out string messageRetorno)
         {
             /*Instanciando classes*/
-            ScaArquivoCoresSftpService<ScaArquivoEnvnatRequest> ScaArquivoCoresService = new ScaArquivoCoresSftpService<ScaArquivoEnvnatRequest>(filtro, tipoArquivo: "ENVNAT", descArquivo: "NATUREZA CAMPANHA GARANTIA");
+            ScaArquivoCoresSftpService<ScaArquivoEnvnatRequest> ScaArquivoCoresService = new ScaArquivoCoresSftpService<ScaArquivoEnvnatRequest>(filtro, NomeArquivo: "ENVNAT", DescricaoArquivo: "NATUREZA CAMPANHA GARANTIA");
             ScaArquivoCoresDadosService scaArquivoCoresDadosService = new ScaArquivoCoresDadosService();
             ScaSislogService scaSislogService = new ScaSislogService();
             ScaNaturezaCampanhaGarantiaService scaNaturezaCampanhaGarantiaService = new ScaNaturezaCampanhaGarantiaService();
@@ -43,7 +43,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             try
             {
                 /*Recuperando Arquivos*/
-                List<ScaArquivoModel> ListaArquivo = ScaArquivoCoresService.RetornaListaArquivos(scaParametro: scaparametro); /*RetornaListaArquivos*/
+                List<ScaArquivoModel> ListaArquivo = ScaArquivoCoresService.RetornaListaArquivos(parametro: scaparametro); /*RetornaListaArquivos*/
 
                 /*Processando arquivos*/
                 if ((ListaArquivo is not null) && (ListaArquivo.Count > 0))

@@ -20,7 +20,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         {
 
             /*Instanciando classes*/
-            ScaArquivoCoresSftpService<ScaArquivoEnvnotRequest> ScaArquivoCoresService = new ScaArquivoCoresSftpService<ScaArquivoEnvnotRequest>(filtro, tipoArquivo: "ENVNOT", descArquivo: "ESPELHO NOTA FISCAL DE GARANTIA");
+            ScaArquivoCoresSftpService<ScaArquivoEnvnotRequest> ScaArquivoCoresService = new ScaArquivoCoresSftpService<ScaArquivoEnvnotRequest>(filtro, NomeArquivo: "ENVNOT", DescricaoArquivo: "ESPELHO NOTA FISCAL DE GARANTIA");
             ScaArquivoCoresDadosService scaArquivoCoresDadosService = new ScaArquivoCoresDadosService();
             ScaSislogService scaSislogService = new ScaSislogService();
             ScaRecebimentoNfPecaService scaRecebimentoNfPecaService = new ScaRecebimentoNfPecaService();
@@ -48,7 +48,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             try
             {
                 /*Recuperando Arquivos*/
-                List<ScaArquivoModel> ListaArquivo = ScaArquivoCoresService.RetornaListaArquivos(scaParametro: scaparametro); /*RetornaListaArquivos*/
+                List<ScaArquivoModel> ListaArquivo = ScaArquivoCoresService.RetornaListaArquivos(parametro: scaparametro); /*RetornaListaArquivos*/
 
                 /*Processando arquivos*/
                 if ((ListaArquivo is not null) && (ListaArquivo.Count > 0))

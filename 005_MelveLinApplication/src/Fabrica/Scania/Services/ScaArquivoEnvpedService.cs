@@ -20,7 +20,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         {
 
             /*Instanciando classes*/
-            ScaArquivoCoresSftpService<ScaArquivoEnveadRequest> ScaArquivoCoresService = new ScaArquivoCoresSftpService<ScaArquivoEnveadRequest>(filtro, tipoArquivo: "ENVPED", descArquivo: "CRITICA ITENS REPOS");
+            ScaArquivoCoresSftpService<ScaArquivoEnveadRequest> ScaArquivoCoresService = new ScaArquivoCoresSftpService<ScaArquivoEnveadRequest>(filtro, NomeArquivo: "ENVPED", DescricaoArquivo: "CRITICA ITENS REPOS");
             ScaArquivoCoresDadosService scaArquivoCoresDadosService = new ScaArquivoCoresDadosService();
             ScaSislogService scaSislogService = new ScaSislogService();
             ScaCriticaItensReposService scaCriticaItensReposService = new ScaCriticaItensReposService();
@@ -46,7 +46,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             try
             {
                 /*Recuperando Arquivos*/
-                List<ScaArquivoModel> ListaArquivo = ScaArquivoCoresService.RetornaListaArquivos(scaParametro: scaparametro); /*RetornaListaArquivos*/
+                List<ScaArquivoModel> ListaArquivo = ScaArquivoCoresService.RetornaListaArquivos(parametro: scaparametro); /*RetornaListaArquivos*/
 
                 /*Processando arquivos*/
                 if ((ListaArquivo is not null) && (ListaArquivo.Count > 0))

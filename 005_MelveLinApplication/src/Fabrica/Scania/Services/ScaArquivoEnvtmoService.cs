@@ -460,7 +460,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
             // GERAL means the product description matched none of the known patterns. The service
             // is still saved under GERAL, and a log entry records the code so it can be checked.
-            if (modeloServico == nameof(ModeloServicoScania.GERAL))
+            if (modeloServico == "GERAL")
             {
                 scaSislogService.GravaLogCores(scaArquivoCoresSftp.scaDadosArquivoCores, parametro, 5, $"Não foi possível identificar a Série na importação do arquivo ENVTMO. Serviço: {segExa.CodigoServico}");
             }
@@ -509,7 +509,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// </summary>
         private string TrataModeloServico(string descricaoProduto, ServicoReflex servicoReflex = null)
         {
-            var modeloServico = nameof(ModeloServicoScania.GERAL);
+            var modeloServico = "GERAL";
 
             if (!string.IsNullOrEmpty(descricaoProduto))
             {
@@ -520,15 +520,15 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 // match; for example, "IM" matches any word that begins with IM.
                 if (Regex.IsMatch(descricaoProduto.ToUpper(), @"\b(CAMINHAO|TRUCK)", RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(100)))
                 {
-                    modeloServico = ModeloServicoScania.Caminhao.ToString();
+                    modeloServico = ModeloServicoScania.TRUCK.ToString();
                 }
                 else if (Regex.IsMatch(descricaoProduto.ToUpper(), @"\b(ONIBUS|BUS)", RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(100)))
                 {
-                    modeloServico = ModeloServicoScania.Onibus.ToString();
+                    modeloServico = ModeloServicoScania.BUS.ToString();
                 }
                 else if (Regex.IsMatch(descricaoProduto.ToUpper(), @"\b(MOTOR|ENGINE|IM)", RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(100)))
                 {
-                    modeloServico = ModeloServicoScania.Motor.ToString();
+                    modeloServico = ModeloServicoScania.ENGINE.ToString();
                 }
             }
             else if (servicoReflex != null)
@@ -538,15 +538,15 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 // null throws an exception.
                 if (servicoReflex.P3Truck.ToUpper() == "Y" || servicoReflex.P4Truck.ToUpper() == "Y" || servicoReflex.P5Truck.ToUpper() == "Y" || servicoReflex.P6Truck.ToUpper() == "Y")
                 {
-                    modeloServico = ModeloServicoScania.Caminhao.ToString();
+                    modeloServico = ModeloServicoScania.TRUCK.ToString();
                 }
                 else if (servicoReflex.P3Bus.ToUpper() == "Y" || servicoReflex.P4Bus.ToUpper() == "Y" || servicoReflex.P5Bus.ToUpper() == "Y" || servicoReflex.P6Bus.ToUpper() == "Y")
                 {
-                    modeloServico = ModeloServicoScania.Onibus.ToString();
+                    modeloServico = ModeloServicoScania.BUS.ToString();
                 }
                 else if (servicoReflex.P4Im.ToUpper() == "Y" || servicoReflex.P5Im.ToUpper() == "Y" || servicoReflex.P6Im.ToUpper() == "Y")
                 {
-                    modeloServico = ModeloServicoScania.Motor.ToString();
+                    modeloServico = ModeloServicoScania.ENGINE.ToString();
                 }
             }
 
@@ -567,7 +567,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 TrataRegistroReflexOfiModeloServico(parametro.Empresa, modeloServico);
                 TrataRegistroReflexOfiServico(parametro, servicoReflex, codigoServico, modeloServico);
 
-                if (modeloServico == nameof(ModeloServicoScania.GERAL))
+                if (modeloServico == "GERAL")
                 {
                     scaSislogService.GravaLogCores(scaArquivoCoresSftp.scaDadosArquivoCores, parametro, 5, $"Não foi possível identificar a Série na importação do arquivo REFLEX. Serviço: {codigoServico}");
                 }

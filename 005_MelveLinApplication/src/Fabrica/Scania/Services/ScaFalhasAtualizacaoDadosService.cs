@@ -73,7 +73,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             }
             else
             {
-                throw new BeltaroException("Diretório de falhas não existe!", statusHttp: 412);
+                throw new BeltaroException("Diretório de falhas não existe!", httpStatusCode: 412);
             }
         }
         
@@ -93,7 +93,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             }
             else
             {
-                throw new BeltaroException("Arquivo não encontrado!", statusHttp: 412);
+                throw new BeltaroException("Arquivo não encontrado!", httpStatusCode: 412);
             }
         }
     }
