@@ -7,18 +7,18 @@ namespace MelveLin.DTO.Generics
         public string DesStatus { get; set; }
         public int CodAnalise { get; set; }
         public int QtdEmbalagemScania { get; set; }
-        public string ProcedenciaScania { get; set; }
-        public decimal PesoScania { get; set; }
+        public int ProcedenciaScania { get; set; }
+        public string PesoScania { get; set; }
         public string ModeloAplicScania { get; set; }
         public string ObsUtilScania { get; set; }
         public string ObsItemScania { get; set; }
         public decimal QtdSubstituicao { get; set; }
         public string ItemNovoObs { get; set; }
         public string ObsItemSubst { get; set; }
-        public int CodComponenteScania { get; set; }
+        public string CodComponenteScania { get; set; }
         public decimal QtdKitScania { get; set; }
-        public int CodItemMaster { get; set; }
-        public int CodItemSlave { get; set; }
+        public string CodItemMaster { get; set; }
+        public string CodItemSlave { get; set; }
         public int QtdeItem { get; set; }
         public int ClasseItemScania { get; set; }
         public string AplicacaoItemScania { get; set; }

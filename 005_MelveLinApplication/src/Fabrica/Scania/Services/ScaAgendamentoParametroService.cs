@@ -32,7 +32,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// <returns>Retorna a lista de agendamentos encontrados</returns>
         public List<ScaAgendaParametroModel> BuscarAgendamento(int menu, string botao, int empresa, int revenda, IDbTransaction transaction = null)
         {
-            return moduloAgendamento.BuscarAgendamento<ScaAgendaParametroModel>(menu, botao, empresa, revenda, transaction);
+            return moduloAgendamento.BuscarAgendamento(menu, botao, empresa, revenda, transaction);
         }
 
         /// <summary>
