@@ -6,6 +6,7 @@ using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.Fabrica.Scania.Modulos;
+using MelveLin.Fabrica.Ixrano.Modulos;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {

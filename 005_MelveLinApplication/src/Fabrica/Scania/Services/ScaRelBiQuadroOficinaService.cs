@@ -91,7 +91,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             {
                 Empresa = filtro.Empresa,
                 Revenda = filtro.Revenda
-            }, transacao: null);
+            }, transaction: null);
 
             // The stored FTP password is decrypted into the model here, before use. The model then
             // travels with the plaintext password to EnviarArquivoFTP.
@@ -100,7 +100,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             string nomeArquivoCSV = "Quadro_Horario_Oficina.csv";
             try
             {
-                DadosAnexo = new MelveLin.Fabrica.Scania.Modulos.ScaRelBiQuadroOficinaModulo().ObterDadosRelBiQuadroOficina(filtro, transacao: null);
+                DadosAnexo = new MelveLin.Fabrica.Ixrano.Modulos.ScaRelBiQuadroOficinaModulo().ObterDadosRelBiQuadroOficina(filtro, transaction: null);
 
                 // When there are no rows, this returns a message without writing a spreadsheet or
                 // a CSV and without any FTP send. The scheduled caller still returns true in this
@@ -159,7 +159,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             {
                 Empresa = filtros.Empresa,
                 Revenda = filtros.Revenda
-            }, transacao: null);
+            }, transaction: null);
 
             // The second argument, false, truncates any existing file, so each run replaces the
             // previous CSV. The writer is closed only when the header and rows are written without
@@ -186,7 +186,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             // The data is queried again here rather than reusing DadosAnexo. The spreadsheet can
             // therefore differ from the rows that passed the Count == 0 check and from the rows
             // written to the CSV.
-            List<ScaRelBiQuadroOficinaResult> registros = new MelveLin.Fabrica.Scania.Modulos.ScaRelBiQuadroOficinaModulo().ObterDadosRelBiQuadroOficina(filtros, transacao: null);
+            List<ScaRelBiQuadroOficinaResult> registros = new MelveLin.Fabrica.Ixrano.Modulos.ScaRelBiQuadroOficinaModulo().ObterDadosRelBiQuadroOficina(filtros, transaction: null);
             List<InformacaoPlanilha> celulas = new List<InformacaoPlanilha>();
 
             CabecalhoColunas(ref celulas);

@@ -27,7 +27,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
     /// </summary>
     public class ScaRemessaCwsService : BaseModulo
     {
-        private readonly MelveLin.Fabrica.Scania.Modulos.ScaRemessaCwsModulo bdModulo;
+        private readonly MelveLin.Fabrica.Ixrano.Modulos.ScaRemessaCwsModulo bdModulo;
         /// <summary>
         /// The parameterless constructor passes a null context to the base, so bdModulo is built
         /// from whatever base.DbContext yields in that case.
