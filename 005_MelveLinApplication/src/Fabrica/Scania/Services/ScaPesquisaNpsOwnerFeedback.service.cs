@@ -387,7 +387,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         }
         private RetornaPlanilhaExcel GeraPlanilhaExcelNpsOwnerFeedbackVendas(ScaPesquisaNpsRequest filtros)
         {
-            string nome = MontaNomeArquivo(ScaPesquisaNpsTipo.OwnerFeedbackVendas, ScaPesquisaNpsExtensao.Xls, filtros);
+            string nome = MontaNomeArquivo(ScaPesquisaNpsTipo.OwnerFeedbackVendas, ScaPesquisaNpsExtensao.Xlsx, filtros);
             return new RetornaPlanilhaExcel
             {
                 nomeArquivo = nome,
@@ -396,7 +396,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         }
         private RetornaPlanilhaExcel GeraPlanilhaExcelNpsOwnerFeedbackServicos(ScaPesquisaNpsRequest filtros)
         {
-            string nome = MontaNomeArquivo(ScaPesquisaNpsTipo.OwnerFeedbackServicos, ScaPesquisaNpsExtensao.Xls, filtros);
+            string nome = MontaNomeArquivo(ScaPesquisaNpsTipo.OwnerFeedbackServicos, ScaPesquisaNpsExtensao.Xlsx, filtros);
             return new RetornaPlanilhaExcel
             {
                 nomeArquivo = nome,
@@ -405,7 +405,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         }
         private RetornaPlanilhaExcel GeraPlanilhaExcelNpsDriverFeedback(ScaPesquisaNpsRequest filtros)
         {
-            string nome = MontaNomeArquivo(ScaPesquisaNpsTipo.DriverFeedback, ScaPesquisaNpsExtensao.Xls, filtros);
+            string nome = MontaNomeArquivo(ScaPesquisaNpsTipo.DriverFeedback, ScaPesquisaNpsExtensao.Xlsx, filtros);
             return new RetornaPlanilhaExcel
             {
                 nomeArquivo = nome,

@@ -319,7 +319,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
                 try
                 {
-                    var formasPagamento = new FormasPagamentoModulo(null);
+                    var formasPagamento = new FormasPagamentoModulo((MelveLin.Infra.Interfaces.IMelveLinDbContext)null);
                     var dadosFormaPagamento = new DadosCondicoesPagamentoModel()
                     {
                         Empresa = filtro.Empresa,

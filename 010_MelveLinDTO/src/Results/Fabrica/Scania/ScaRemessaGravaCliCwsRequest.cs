@@ -4,7 +4,7 @@ namespace MelveLin.DTO.Results.Fabrica.Scania
     {
         public int Empresa { get; set; }
         public int Revenda { get; set; }
-        public string Contato { get; set; }
+        public long Contato { get; set; }
         public int IdCliente { get; set; }
         public int IdLocalOperacao { get; set; }
     }
