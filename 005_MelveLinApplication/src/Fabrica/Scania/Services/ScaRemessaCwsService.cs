@@ -27,7 +27,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
     /// </summary>
     public class ScaRemessaCwsService : BaseModulo
     {
-        private readonly MelveLin.Fabrica.Scania.Modulos.ScaRemessaCwsModulo bdModulo;
+        private readonly MelveLin.Fabrica.Ixrano.Modulos.ScaRemessaCwsModulo bdModulo;
         /// <summary>
         /// The parameterless constructor passes a null context to the base, so bdModulo is built
         /// from whatever base.DbContext yields in that case.
@@ -319,7 +319,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
                 try
                 {
-                    var formasPagamento = new FormasPagamentoModulo(null);
+                    var formasPagamento = new FormasPagamentoModulo((MelveLin.Infra.Interfaces.IMelveLinDbContext)null);
                     var dadosFormaPagamento = new DadosCondicoesPagamentoModel()
                     {
                         Empresa = filtro.Empresa,
