@@ -1,5 +1,4 @@
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.DTO.Models.Faturamento.FatBelrorixImportaNotaFiscal;
 using MelveLin.DTO.Models.Faturamento.BELRORIX;
 using MelveLin.DTO.Models.Faturamento.NFE;
 using MelveLin.DTO.Models.Faturamento.SchemaCte_v400.procCTe;
@@ -11,7 +10,6 @@ using MelveLin.Faturamento.Modulo.Belrorix;
 using MelveLin.Faturamento.Modulo.NFe;
 using MelveLin.Geral.Compartilhado.Modulos.Cadastro;
 using MelveLin.Geral.Modulos;
-using MelveLin.Geral.Modulos.Compartilhado;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Modulos.Faturamento.Belrorix;
@@ -70,7 +68,7 @@ namespace MelveLin.Modulos.Faturamento
             // Tags are read and validated before any write, so a CT-e with a missing or malformed
             // ObsCont entry stops the import before CEP, supplier or invoice rows are inserted.
             FatTagsComplementaresELModel tagsE = ObterTagsComplementaresCTe(cte);
-            BelrorixNotaFiscal.ValidarParametros(tagsElModel: tagsE, empresa: Empresa, revenda: Revenda);
+            BelrorixNotaFiscal.ValidarParametros(tagsEL: tagsE, empresa: Empresa, revenda: Revenda);
             // CEP must be resolved before the supplier, because the supplier registration copies
             // city, street type and district from the CEP model.
             FatCEPModel cep = CadastrarCEP(cte.CTe.infCte.emit);
@@ -111,6 +109,82 @@ namespace MelveLin.Modulos.Faturamento
             // Only reachable if GravarItensNF returns false; in the shown code it either returns
             // true or throws.
             return false;
+        }
+
+        /// <summary>
+        /// Writes the header (FAT_OPERACAO, GER_OPERACAO and FAT_MOVIMENTO_CAPA) of the CT-e, as a
+        /// transport document (model 57) whose other party is the carrier that issued it, and,
+        /// when the ORIGEM tag is given, its cross reference.
+        /// </summary>
+        private FatMovimentoCapaDadosModel GravarNF(cteProc cte, FatCEPModel cep, int cliente, FatTagsComplementaresELModel tagsE, FatBelrorixNotaFiscalRequestDadosLog retornoLog)
+        {
+            TCTeInfCte infCte = cte.CTe.infCte;
+            TProtCTeInfProt infProt = cte.protCTe?.infProt;
+            int usuario = new MelveLin.Geral.Compartilhado.Modulo.GerUsuario().ObterUsuarioPeloCPF(tagsE.Usuario);
+            var belrorixImportaNotaFiscalModulo = new FatBelrorixImportaNotaFiscalModulo(Empresa, Revenda, usuario, DbContext);
+            FatImpostosCTeModel imposto = FatFuncoesXMLCTeModulo.ObtemICMSCTe(cte);
+            decimal valorPrestacao = Convert.ToDecimal(infCte.vPrest.vTPrest, System.Globalization.CultureInfo.InvariantCulture);
+
+            FatBelrorixNotaFiscalRequest capaNota = new()
+            {
+                Cliente = cliente,
+                Status = 'F',
+                DesContato = infCte.emit.xNome,
+                // Transaction types that take expenses (UTILIZA_DESPESAS 'S') record the CT-e as
+                // an expense note, as for the NF-e.
+                ModalidadeNf = "S".Equals(BelrorixNotaFiscal.ValidaTipoModalidade(tagsE.TipoTransacao)) ? 'D' : 'L',
+                NfeSituacao = 'A',
+                ValorTotal = valorPrestacao,
+                ValorTotalMercadoria = 0.00M,
+                ValorTotalServicos = valorPrestacao,
+                ValorTotalBaseIcms = imposto.vBC ?? 0.00M,
+                ValorTotalIcms = imposto.vICMS ?? 0.00M,
+                ValorIsento = imposto.CST == 40 ? valorPrestacao : 0.00M,
+                TipoTransacao = tagsE.TipoTransacao,
+                NumeroNota = infCte.ide.nCT,
+                SerieNf = infCte.ide.serie,
+                Contador = 0,
+                ViaTransporte = new MelveLin.Modulo.Faturamento.FatViaTransporte(DbContext).ObterViaTransporte(),
+                CodModeloNf = infCte.ide.mod,
+                Observacao = infCte.compl?.xObs,
+                DataEntradaSaida = tagsE.DataHoraNota ?? infCte.ide.dhEmi.ToDate(),
+                DataDocumento = infCte.ide.dhEmi.ObterDataAnoMesDia(),
+                DataProcessamento = DateTime.Now,
+                Cancelar = 'C',
+                // The Id is "CTe" followed by the 44-digit access key.
+                ChaveNFe = infCte.Id.Replace("CTe", ""),
+                FormaEnvio = 'N',
+                Departamento = RetornarDepartamento(tagsE.Departamento.Value),
+                NfeDtaHoraRecibo = string.IsNullOrWhiteSpace(infProt?.dhRecbto) ? (DateTime?)null : infProt.dhRecbto.ToDateTime(),
+                Cstat = int.TryParse(infProt?.cStat, out int cStat) ? cStat : (int?)null,
+                NfeXMotivo = infProt?.xMotivo,
+                NfProtocoloEmissao = infProt?.nProt,
+                NfeReciboSefaz = infProt?.Id != null ? string.Join("", infProt.Id.Split(new[] { 'I', 'D' }, StringSplitOptions.RemoveEmptyEntries)) : string.Empty,
+                UfCliente = cep.UF,
+                EhNotaConhec = 'S',
+                OrigemPagamento = tagsE.OrigemPagamento
+            };
+
+            VerificarSeUsaDome(ref capaNota);
+
+            var resultado = belrorixImportaNotaFiscalModulo.GravaNFCapa(capaNota, tagsE.ValorCustoMedio, null, Transaction);
+            if (resultado.Item1 == null)
+                throw new BeltaroException($"Não foi possível cadastrar CT-e em FAT_MOVIMENTO_CAPA: {resultado.Item2}");
+
+            FatMovimentoCapaDadosModel capa = resultado.Item1;
+
+            retornoLog.NumeroNotaFiscal = capa.NumeroNotaFiscal;
+            retornoLog.SerieNotaFiscal = capa.SerieNotaFiscal;
+            retornoLog.TipoTransacao = capa.TipoTransacao;
+            retornoLog.Contador = capa.Contador;
+
+            if (tagsE.OrigemPagamento.HasValue)
+            {
+                long refCruzada = ObterReferenciaCruzada(tagsE.OrigemPagamento, usuario);
+                ModuloFatMovimentoCapa.AtualizarRefCruzadaMovimentoCapa(refCruzada, capa.Empresa, capa.Revenda, capa.NumeroNotaFiscal, capa.SerieNotaFiscal, capa.TipoTransacao, capa.Contador);
+            }
+
+            return capa;
         }
 
         /// <summary>
@@ -397,7 +471,7 @@ namespace MelveLin.Modulos.Faturamento
 
             // CPF maps to type 0, CNPJ to 1; an emitter with UF "EX" is registered as type 3
             // regardless.
-            int tipoPessoa = emitente.ItemElementName == ItemChoiceType1.CPF ? 0 : 1;
+            int tipoPessoa = emitente.ItemElementName == ItemChoiceTypeCNPJCPF.CPF ? 0 : 1;
             ClienteSimplificadoModulo _clienteSimplificadoModulo = new ClienteSimplificadoModulo(DbContext);
 
             ParametrosCadastrarCliente parametros = new()
@@ -474,7 +548,7 @@ namespace MelveLin.Modulos.Faturamento
                 Cidade = emitente.enderEmit.cMun,
                 Logradouro = emitente.enderEmit.xLgr,
                 Bairro = emitente.enderEmit.xBairro,
-                TipoVia = new GerTipoviaModulo().ObterTipoVia("ROD", null).Tipovia
+                TipoVia = new GerTipoviaModulo().ObterTipoVia("ROD").Tipovia
             };
 
             // Rejects a CEP of zero or negative before inserting.

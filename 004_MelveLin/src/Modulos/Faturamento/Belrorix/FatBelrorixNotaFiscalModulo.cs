@@ -1646,7 +1646,7 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
             return DbContext.ObterScalar<int>(sql, new { empresa, revenda, codOrigem }, transaction);
         }
 
-        private string ValidaTipoModalidade(string tipotransacao, DbTransaction transaction = null)
+        public string ValidaTipoModalidade(string tipotransacao, DbTransaction transaction = null)
         {
             string sql = @"SELECT FTT.UTILIZA_DESPESAS
 				        FROM FAT_TIPO_TRANSACAO FTT

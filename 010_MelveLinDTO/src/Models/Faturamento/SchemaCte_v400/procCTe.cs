@@ -18,6 +18,11 @@ namespace MelveLin.DTO.Models.Faturamento.SchemaCte_v400.procCTe
     {
         public TCTe CTe { get; set; }
 
+        /// <summary>
+        /// The tax office's authorisation of the CT-e.
+        /// </summary>
+        public TProtCTe protCTe { get; set; }
+
         [XmlAttribute]
         public string versao { get; set; }
     }
@@ -34,6 +39,21 @@ namespace MelveLin.DTO.Models.Faturamento.SchemaCte_v400.procCTe
     public class TCTeInfCte
     {
         /// <summary>
+        /// Identification of the CT-e (number, series, model, issue date).
+        /// </summary>
+        public TCTeInfCteIde ide { get; set; }
+
+        /// <summary>
+        /// Additional data: free observations and the ObsCont field/text pairs.
+        /// </summary>
+        public TCTeInfCteCompl compl { get; set; }
+
+        /// <summary>
+        /// Issuer of the CT-e (the carrier).
+        /// </summary>
+        public TCTeInfCteEmit emit { get; set; }
+
+        /// <summary>
         /// Sender of the goods.
         /// </summary>
         public TCTeInfCteRem rem { get; set; }
@@ -44,9 +64,20 @@ namespace MelveLin.DTO.Models.Faturamento.SchemaCte_v400.procCTe
         public TCTeInfCteDest dest { get; set; }
 
         /// <summary>
+        /// Values of the service.
+        /// </summary>
+        public TCTeInfCteVPrest vPrest { get; set; }
+
+        /// <summary>
         /// Taxes of the service.
         /// </summary>
         public TCTeInfCteImp imp { get; set; }
+
+        /// <summary>
+        /// The content of the CT-e: for a normal CT-e an infCTeNorm.
+        /// </summary>
+        [XmlElement("infCTeNorm", typeof(TCTeInfCteInfCTeNorm))]
+        public object[] Items { get; set; }
 
         [XmlAttribute]
         public string versao { get; set; }
@@ -94,6 +125,11 @@ namespace MelveLin.DTO.Models.Faturamento.SchemaCte_v400.procCTe
         /// </summary>
         [XmlIgnore]
         public ItemChoiceTypeCNPJCPF ItemElementName { get; set; }
+
+        /// <summary>
+        /// The receiver's address.
+        /// </summary>
+        public TEndereco enderDest { get; set; }
     }
 
     [System.Serializable]
@@ -102,6 +138,237 @@ namespace MelveLin.DTO.Models.Faturamento.SchemaCte_v400.procCTe
     {
         CNPJ,
         CPF,
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TCTeInfCteIde
+    {
+        /// <summary>
+        /// Model of the document ("57").
+        /// </summary>
+        public string mod { get; set; }
+
+        public string serie { get; set; }
+
+        /// <summary>
+        /// Number of the CT-e.
+        /// </summary>
+        public string nCT { get; set; }
+
+        /// <summary>
+        /// Issue date and time (AAAA-MM-DDThh:mm:ssTZD).
+        /// </summary>
+        public string dhEmi { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TCTeInfCteCompl
+    {
+        /// <summary>
+        /// Free observations.
+        /// </summary>
+        public string xObs { get; set; }
+
+        /// <summary>
+        /// Field/text pairs for the taxpayer's own use.
+        /// </summary>
+        [XmlElement("ObsCont")]
+        public TCTeInfCteComplObsCont[] ObsCont { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TCTeInfCteComplObsCont
+    {
+        public string xTexto { get; set; }
+
+        [XmlAttribute]
+        public string xCampo { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TCTeInfCteEmit
+    {
+        /// <summary>
+        /// The issuer's CNPJ or CPF, as text.
+        /// </summary>
+        [XmlElement("CNPJ", typeof(string))]
+        [XmlElement("CPF", typeof(string))]
+        [XmlChoiceIdentifier("ItemElementName")]
+        public string Item { get; set; }
+
+        /// <summary>
+        /// Whether Item is a CNPJ or a CPF.
+        /// </summary>
+        [XmlIgnore]
+        public ItemChoiceTypeCNPJCPF ItemElementName { get; set; }
+
+        public string IE { get; set; }
+
+        public string xNome { get; set; }
+
+        public string xFant { get; set; }
+
+        public TEndeEmi enderEmit { get; set; }
+    }
+
+    /// <summary>
+    /// Address of the issuer.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TEndeEmi
+    {
+        public string xLgr { get; set; }
+        public string xCpl { get; set; }
+        public string xBairro { get; set; }
+
+        /// <summary>
+        /// IBGE code of the city.
+        /// </summary>
+        public string cMun { get; set; }
+
+        public string CEP { get; set; }
+
+        /// <summary>
+        /// State abbreviation.
+        /// </summary>
+        public string UF { get; set; }
+    }
+
+    /// <summary>
+    /// Address of a party of the CT-e.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TEndereco
+    {
+        /// <summary>
+        /// IBGE code of the city.
+        /// </summary>
+        public string cMun { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TCTeInfCteVPrest
+    {
+        /// <summary>
+        /// Total value of the service.
+        /// </summary>
+        public string vTPrest { get; set; }
+    }
+
+    /// <summary>
+    /// Content of a normal CT-e.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    [XmlRoot(Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TCTeInfCteInfCTeNorm
+    {
+        public TCTeInfCteInfCTeNormInfCarga infCarga { get; set; }
+
+        /// <summary>
+        /// Billing: invoice and instalments.
+        /// </summary>
+        public TCTeInfCteInfCTeNormCobr cobr { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TCTeInfCteInfCTeNormInfCarga
+    {
+        /// <summary>
+        /// Main product of the cargo.
+        /// </summary>
+        public string proPred { get; set; }
+
+        /// <summary>
+        /// Other characteristics of the cargo.
+        /// </summary>
+        public string xOutCat { get; set; }
+
+        /// <summary>
+        /// Quantities of the cargo.
+        /// </summary>
+        [XmlElement("infQ")]
+        public TCTeInfCteInfCTeNormInfCargaInfQ[] infQ { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TCTeInfCteInfCTeNormInfCargaInfQ
+    {
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TCTeInfCteInfCTeNormCobr
+    {
+        public TCTeInfCteInfCTeNormCobrFat fat { get; set; }
+
+        [XmlElement("dup")]
+        public TCTeInfCteInfCTeNormCobrDup[] dup { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TCTeInfCteInfCTeNormCobrFat
+    {
+        public string nFat { get; set; }
+        public string vOrig { get; set; }
+        public string vDesc { get; set; }
+        public string vLiq { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TCTeInfCteInfCTeNormCobrDup
+    {
+        public string nDup { get; set; }
+
+        /// <summary>
+        /// Due date (AAAA-MM-DD).
+        /// </summary>
+        public string dVenc { get; set; }
+
+        public string vDup { get; set; }
+    }
+
+    /// <summary>
+    /// Authorisation of the CT-e.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TProtCTe
+    {
+        public TProtCTeInfProt infProt { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/cte")]
+    public class TProtCTeInfProt
+    {
+        /// <summary>
+        /// Date and time the tax office received the CT-e.
+        /// </summary>
+        public string dhRecbto { get; set; }
+
+        /// <summary>
+        /// Number of the authorisation protocol.
+        /// </summary>
+        public string nProt { get; set; }
+
+        public string cStat { get; set; }
+
+        public string xMotivo { get; set; }
+
+        [XmlAttribute(DataType = "ID")]
+        public string Id { get; set; }
     }
 
     [System.Serializable]
