@@ -454,30 +454,30 @@ namespace MelveLin.Application.NotaFiscal
             var departamento = moduloVendedor.ObterDepartamento(empresa, revenda, vendedor);
 
             var idContato = moduloContato.NovoContato(
-                tipoPessoaCnpj: "F",
-                nomCliente: desContato,
-                tipoCliente: "P",
-                tipoContato: "P",
-                departamento: departamento,
-                tipoContatoId: parametrosNotaFiscal.TipoContatoFulfill.GetValueOrDefault(),
-                subTipoContato: parametrosNotaFiscal.SubTipoContatoFulfill.GetValueOrDefault(),
-                usuario: usuario,
-                usuarioVendedor: usuario,
-                cliente: idCliente,
-                formaContato: parametrosNotaFiscal.FormaContatoFulfill.GetValueOrDefault(),
-                origemTrafego: parametrosNotaFiscal.OrigemTrafegoFulfill,
-                empresa: empresa,
-                revenda: revenda,
-                fone: 0L,
-                origemCac: "0",
-                indBoletim: "", //Filtrado por clientes que querem  receber boletins da montadora
-                indFaleConosco: "", //Filtrado por clientes que querem ter um contato com o concessionário sobre urgências e dúvidas
-                entrConc: 0,
-                entrMontadora: 0,
-                geraInteracao: false,
-                trocaInt: false,
-                nota: null,
-                planoReview: null,
+                Situacao: "F",
+                Des_Contato: desContato,
+                Ativo_Passivo: "P",
+                Origem: "P",
+                Departamento: departamento,
+                Tipo: parametrosNotaFiscal.TipoContatoFulfill.GetValueOrDefault(),
+                Sub_Tipo: parametrosNotaFiscal.SubTipoContatoFulfill.GetValueOrDefault(),
+                Usuario: usuario,
+                Encaminhado: usuario,
+                Cliente: idCliente,
+                Forma: parametrosNotaFiscal.FormaContatoFulfill.GetValueOrDefault(),
+                Origem_Trafego: parametrosNotaFiscal.OrigemTrafegoFulfill,
+                Empresa: empresa,
+                Revenda: revenda,
+                ContatoOrigem: 0L,
+                pDataHoraContato: "0",
+                TipoAtendimento: "",
+                TipoTrafego: "",
+                Ano_Agenda: 0,
+                Mes_Agenda: 0,
+                bPbPrevenda: false,
+                bOrigemIntegracao: false,
+                tipoTransacao: null,
+                idLeadRennotia: null,
                 transaction: transaction);
 
             if (idContato == 0)
@@ -798,7 +798,7 @@ namespace MelveLin.Application.NotaFiscal
         }
         public List<FatMovimentoItemModel> ObterProdutosNotaFiscal(FatMovimentoNfeCapaBaseModel capaNotaFiscal, IDbTransaction transacaoEmUso = null)
         {
-            return moduloMovimentoItem.ObterFatMovimentoItens(capaNotaFiscal.Empresa, capaNotaFiscal.Revenda, capaNotaFiscal.NumeroNotaFiscal, capaNotaFiscal.SerieNotaFiscal, capaNotaFiscal.TipoTransacao, capaNotaFiscal.Contador);
+            return moduloMovimentoItem.ObterFatMovimentoItens<FatMovimentoItemModel>(capaNotaFiscal.Empresa, capaNotaFiscal.Revenda, capaNotaFiscal.NumeroNotaFiscal, capaNotaFiscal.SerieNotaFiscal, capaNotaFiscal.TipoTransacao, capaNotaFiscal.Contador);
 
         }
 

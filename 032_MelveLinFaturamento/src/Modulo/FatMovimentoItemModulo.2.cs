@@ -45,6 +45,13 @@ namespace MelveLin.Faturamento.Modulo
         /// invoice. No ORDER BY is given, so lines come in whatever order the database returns.
         /// </summary>
         public List<FatMovimentoItemModel> ObterFatMovimentoItens(int empresa, int revenda, long numeroNotaFiscal, string serieNotaFiscal, string tipoTransacao, int contador)
+            => ObterFatMovimentoItens<FatMovimentoItemModel>(empresa, revenda, numeroNotaFiscal, serieNotaFiscal, tipoTransacao, contador);
+
+        /// <summary>
+        /// The lines of one invoice read into the line model T the caller works with (the
+        /// columns bind by name).
+        /// </summary>
+        public List<T> ObterFatMovimentoItens<T>(int empresa, int revenda, long numeroNotaFiscal, string serieNotaFiscal, string tipoTransacao, int contador) where T : class
         {
             // Uses the same shared select and WHERE layout as the single-line read. A change to
             // the key columns has to be made in both methods.
@@ -56,7 +63,7 @@ namespace MelveLin.Faturamento.Modulo
 					AND CONTADOR = :contador";
 
             // An invoice with no lines gives an empty list.
-            return DbContext.ObterLista<FatMovimentoItemModel>(sql, new { empresa, revenda, numeroNotaFiscal, serieNotaFiscal, tipoTransacao, contador });
+            return DbContext.ObterLista<T>(sql, new { empresa, revenda, numeroNotaFiscal, serieNotaFiscal, tipoTransacao, contador });
         }
 
 
