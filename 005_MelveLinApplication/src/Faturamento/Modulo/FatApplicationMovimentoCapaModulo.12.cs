@@ -3,12 +3,18 @@ using MelveLin.DTO.Models.Veiculo.Transacoes.Saidas;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.Veiculo.Modulo.Transacoes.Saidas;
 using System.Collections.Generic;
 
 namespace MelveLin.Application.Faturamento.Modulo
 {
     public partial class FatApplicationMovimentoCapaModulo : BaseModulo
     {
+        /// <summary>
+        /// The FI commission invoice module, sharing this module's context; made at each use.
+        /// </summary>
+        private NotaComissaoFIModulo NotaComissaoFIModulo => new NotaComissaoFIModulo(DbContext);
+
         /// <summary>
         /// Returns issued invoice headers of one company and dealership that have no rows in
         /// FAT_MOVIMENTO_ITEM and none in FAT_MOVIMENTO_VEICULO. Only transaction types whose

@@ -59,7 +59,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                         // last, after all rows keyed by the same
                         // empresa/revenda/nota/série/transação/contador are gone. A missing
                         // Contato is sent as 0.
-                        new CacContatoModulo().AlteraContatoRefereNF(regMovCapaDados.Empresa, regMovCapaDados.Revenda, regMovCapaDados.Contato.GetValueOrDefault(), 'N');
+                        new CacContatoModulo().AlteraContatoRefereNF(regMovCapaDados.Empresa, regMovCapaDados.Revenda, regMovCapaDados.Contato.GetValueOrDefault(), 'N', null);
                         // Excluir Itens da Nota
                         new FatMovimentoItemModulo().ExcluiMovimentoItens(regMovCapaDados.Empresa, regMovCapaDados.Revenda,
                                                                             regMovCapaDados.NumeroNotaFiscal, regMovCapaDados.SerieNotaFiscal, regMovCapaDados.TipoTransacao, regMovCapaDados.Contador

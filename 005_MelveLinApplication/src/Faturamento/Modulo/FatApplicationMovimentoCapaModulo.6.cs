@@ -107,8 +107,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                     request.Cliente,
                     request.NfsSelecionadas,
                     itensSelecionados = request.NfPecaSelecionadas.Split(",").ToList()
-                },
-                toUpper: true);
+                });
 
                 // RetornaBrirazoOrdem gives the next free line number; it is stepped back once
                 // here so the increment at the top of each loop pass yields that number for the
@@ -267,7 +266,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                         {
                             var question = "Importar os dados desta nota?";
                             var dialog = ConfiguracoesComunsDeDialogo.PerguntaSimNao(question);
-                            throw new BeltaroException("Operação necessita de confirmação", codEspecifico: "", statusCode: 208, dataException: dialog);
+                            throw new BeltaroException("Operação necessita de confirmação", 208, dialog);
                         }
                         else if (request.PerguntaImportarDadosNota == "S")
                         {

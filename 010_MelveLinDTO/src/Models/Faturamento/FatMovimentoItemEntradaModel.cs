@@ -44,7 +44,7 @@ namespace MelveLin.DTO.Models.Faturamento
         public decimal AliqIcmsUltCompra { get; set; }
         public decimal AliquotaDiferencaIcms { get; set; }
         public double? AliquotaIcms { get; set; }
-        public string AtualizaDemanda { get; set; }
+        public char? AtualizaDemanda { get; set; }
         public decimal BaseCofins { get; set; }
         public decimal? BaseIcms { get; set; }
         public decimal BaseIcmsAuxOutros { get; set; }
@@ -70,7 +70,7 @@ namespace MelveLin.DTO.Models.Faturamento
         public int? ValBasePisSt { get; set; }
         public decimal ValBcfcpSt { get; set; }
         public decimal ValCofins { get; set; }
-        public int? ValCofinsSubstTributaria { get; set; }
+        public decimal? ValCofinsSubstTributaria { get; set; }
         public int? ValCsll { get; set; }
         public decimal? ValCustoMedioSemIcmsret { get; set; }
         public decimal ValCustoMoeda1 { get; set; }
@@ -95,7 +95,7 @@ namespace MelveLin.DTO.Models.Faturamento
         public decimal ValMoeda2 { get; set; }
         public decimal ValMoeda3 { get; set; }
         public decimal ValPis { get; set; }
-        public int? ValPisSubtributaria { get; set; }
+        public decimal? ValPisSubtributaria { get; set; }
         public decimal ValSeguro { get; set; }
         public decimal ValTotalRealItem { get; set; }
         public decimal ValorIcmsAuxOutros { get; set; }

@@ -44,9 +44,9 @@ namespace MelveLin.DTO.Models.Faturamento
         public double PctCofins { get; set; }
         public decimal? ValCustoReposicao { get; set; }
         public double? AliqIcmsRetido { get; set; }
-        public int? ValPisSubtributaria { get; set; }
-        public int? ValDescontoIrrf { get; set; }
-        public int? ValCofinsSubstTributaria { get; set; }
+        public decimal? ValPisSubtributaria { get; set; }
+        public decimal? ValDescontoIrrf { get; set; }
+        public decimal? ValCofinsSubstTributaria { get; set; }
         public decimal ValFrete { get; set; }
         public decimal ValSeguro { get; set; }
         public double PerDesconto { get; set; }
