@@ -1,4 +1,3 @@
-using MelveLin.Data.Repositorios.Faturamento;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Faturamento;

@@ -1,4 +1,3 @@
-using Acesso.Dados;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulos;

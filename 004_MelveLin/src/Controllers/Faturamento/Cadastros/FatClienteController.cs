@@ -7,7 +7,6 @@ using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
-using MelveLin.Facade.BaseControllers;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Faturamento.Requests;
 using MelveLin.Faturamento.Response;

@@ -38,7 +38,7 @@ namespace MelveLin.Controllers.Faturamento.Cadastros
                 if (revenda.TipoMarca == "P")
                     resultado = true;
 
-                return Ok(new ab<bool>(resultado));
+                return Ok(new r<bool>(resultado));
             }
             catch (Exception e)
             {

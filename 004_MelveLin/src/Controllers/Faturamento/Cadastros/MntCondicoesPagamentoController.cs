@@ -2,7 +2,6 @@ using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Financeiro;
-using MelveLin.Financeiro.Compartilhado.DTO.Banco;
 using MelveLin.Financeiro.Compartilhado.Modulo;
 using MelveLin.Geral.Compartilhado;
 using MelveLin.Geral.Compartilhado.Modulo;

@@ -19,8 +19,6 @@ using MelveLin.Application.Faturamento.Modulo;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Oficina.Modulo;
 using MelveLin.CRM.Modulo;
-using MelveLin.CRM.Modulo.Integradores;
-using MelveLin.CRM.Modulo.Schema.Modulo;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.Modulos.Faturamento;
 
@@ -878,8 +876,8 @@ namespace MelveLin.Controllers.Faturamento.Cadastros.Vendedores
             try
             {
                 SelRegistro selRegistro = CacQuestionarioModulo.SelRegistroQuestionarioAgenda(pFiltro,
-                    pFMultiplaEscolha: false,
-                    pCampos: "Código;Descrição");
+                    multiplaEsc: false,
+                    campoChave: "Código;Descrição");
 
                 selRegistro.execute();
                 return Ok(selRegistro);
@@ -907,8 +905,8 @@ namespace MelveLin.Controllers.Faturamento.Cadastros.Vendedores
             {
                 SelRegistro selRegistro = MelveLin.Modulos.Faturamento.SelRegistroTimeVendasModulo.SelRegistroListaTimeVendas(
                     tVendas, 
-                    pCampos: "Time;Nome",
-                    pPasso: 0  
+                    campoChave: "Time;Nome",
+                    IndiceCase: 0  
                     );
 
                 selRegistro.fMultiplaEscolha = false;
