@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Faturamento
 {
     public class PerseguicaoModel
     {
-        public int Quantidade { get; set; }
+        public double Quantidade { get; set; }
         public string Perseguicao { get; set; }
         public string Percentual { get; set; }
     }

@@ -2,10 +2,10 @@ namespace MelveLin.DTO.Models.Faturamento
 {
     public class QuestionarioPSI1Model
     {
-        public string Questao { get; set; }
+        public int Questao { get; set; }
         public string DesQuestao { get; set; }
-        public string Sim { get; set; }
-        public string Nao { get; set; }
-        public string SemResposta { get; set; }
+        public int Sim { get; set; }
+        public int Nao { get; set; }
+        public int SemResposta { get; set; }
     }
 }

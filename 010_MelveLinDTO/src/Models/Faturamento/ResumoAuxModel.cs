@@ -2,28 +2,28 @@ namespace MelveLin.DTO.Models.Faturamento
 {
     public class ResumoAuxModel
     {
-        public int Total { get; set; }
-        public int ContatoWEB { get; set; }
-        public int CnpVisitaWeb { get; set; }
-        public int CnpVendasWeb { get; set; }
-        public int ContatoTelefone { get; set; }
-        public int CnpVisitasTel { get; set; }
-        public int CnpVendasTel { get; set; }
-        public int CnpCampanha { get; set; }
-        public int CnpVisitasCampanha { get; set; }
-        public int CnpVendasCampanha { get; set; }
-        public int TotalVendas { get; set; }
-        public string CliProspectAtendimento { get; set; }
-        public string CliProspectVendas { get; set; }
-        public string CliOficinaAtendimento { get; set; }
-        public string CliOficinaAtendimentoVendas { get; set; }
-        public string CliEspontaneoAtendimento { get; set; }
-        public string CliEspontaneoAtendimentoVendas { get; set; }
-        public string RetornoAtendimento { get; set; }
-        public string RetornoAtendimentoVendas { get; set; }
-        public string TesteDriveRealizado { get; set; }
-        public string TesteDriveNaoRealizado { get; set; }
-        public string TesteDriveRealizadoVenda { get; set; }
-        public string TesteDriveNaoRealizadoVenda { get; set; }
+        public double Total { get; set; }
+        public double ContatoWEB { get; set; }
+        public double CnpVisitaWeb { get; set; }
+        public double CnpVendasWeb { get; set; }
+        public double ContatoTelefone { get; set; }
+        public double CnpVisitasTel { get; set; }
+        public double CnpVendasTel { get; set; }
+        public double CnpCampanha { get; set; }
+        public double CnpVisitasCampanha { get; set; }
+        public double CnpVendasCampanha { get; set; }
+        public double TotalVendas { get; set; }
+        public double CliProspectAtendimento { get; set; }
+        public double CliProspectVendas { get; set; }
+        public double CliOficinaAtendimento { get; set; }
+        public double CliOficinaAtendimentoVendas { get; set; }
+        public double CliEspontaneoAtendimento { get; set; }
+        public double CliEspontaneoAtendimentoVendas { get; set; }
+        public double RetornoAtendimento { get; set; }
+        public double RetornoAtendimentoVendas { get; set; }
+        public double TesteDriveRealizado { get; set; }
+        public double TesteDriveNaoRealizado { get; set; }
+        public double TesteDriveRealizadoVenda { get; set; }
+        public double TesteDriveNaoRealizadoVenda { get; set; }
     }
 }

@@ -4,8 +4,8 @@ namespace MelveLin.DTO.Models.Faturamento
     {
         public string DesEscolha { get; set; }
         public string DesQuestao { get; set; }
-        public string Nota { get; set; }
-        public string Psi { get; set; }
-        public string Resposta { get; set; }
+        public int Nota { get; set; }
+        public int Psi { get; set; }
+        public int Resposta { get; set; }
     }
 }

@@ -4,10 +4,10 @@ namespace MelveLin.DTO.Models.Faturamento
     {
         public int NroEntrevista { get; set; }
         public string DesEscolha { get; set; }
-        public string Questao { get; set; }
+        public int Questao { get; set; }
         public int Nota { get; set; }
         public string DesQuestao { get; set; }
         public int Percentual { get; set; }
-        public string Resultado { get; set; }
+        public double Resultado { get; set; }
     }
 }

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using MelveLin.DTO.Models.Faturamento;
 
 namespace MelveLin.DTO.Models.Geral
 {
@@ -36,5 +38,15 @@ namespace MelveLin.DTO.Models.Geral
         public string AtivoQtd { get; set; }
         public string ReceptivoQtd { get; set; }
         public string VendasTotais { get; set; }
+    
+
+        /// <summary>
+        /// The store summary of the period (ObterFluxoLoja): one line per salesperson, then the
+        /// use of contacts, sales and visits over the answered contacts.
+        /// </summary>
+        public List<AproveitamentoVendedorModel> aproveitamentoVendedor { get; set; }
+        public AproveitamentoContatosModel AproveitamentoContatos { get; set; }
+        public AproveitamentoVendasModel AproveitamentoVendas { get; set; }
+        public AproveitamentoVistasModel AproveitamentoVistas { get; set; }
     }
 }

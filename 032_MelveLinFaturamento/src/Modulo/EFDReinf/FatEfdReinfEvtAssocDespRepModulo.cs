@@ -788,9 +788,9 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf
                         SeqLote = (seqLote += 1),
                         IDEvento = item.IdEvento,
                         CnpjAssocDesp = dadosEventoRRecRepad.CnpjAssocDesp,
-                        VlrTotalRep = dadosEventoRRecRepad.VlrTotalRep.ToDecimal(),
+                        VlrTotalRep = dadosEventoRRecRepad.VlrTotalRep.ToDecimal() ?? 0,
                         CrRecRepAD = dadosEventoRRecRepad.CrRecRepad,
-                        VlrCRRecRepAD = dadosEventoRRecRepad.VlrCrRecRepad.ToDecimal(),
+                        VlrCRRecRepAD = dadosEventoRRecRepad.VlrCrRecRepad.ToDecimal() ?? 0,
                         VlrCRRecRepADSusp = dadosEventoRRecRepad.VlrCrRecRepadSusp.ToDecimal(),
                         NmEmprExt = dadosEventoRRecRepad.NmEmprExt
                     };
