@@ -38,7 +38,6 @@ namespace MelveLin.DTO.Models.Geral
         public string AtivoQtd { get; set; }
         public string ReceptivoQtd { get; set; }
         public string VendasTotais { get; set; }
-    
 
         /// <summary>
         /// The store summary of the period (ObterFluxoLoja): one line per salesperson, then the
