@@ -85,6 +85,21 @@ namespace MelveLin.Faturamento.Modulo
 		/// key or ORDEM. If the new key collides with an existing row, the database rejects the
 		/// update.
 		/// </summary>
+		/// <summary>
+		/// The same update with the row located by a line model's own key (its Ordem included).
+		/// </summary>
+		public void AlteraRegistroFatMovimentoItem(FatMovimentoItemModel registro, Beltaro.Automotivo.Relatorios.DTO.Requests.FatMovimentoItemBaseModel identificadorRegistro, System.Data.IDbTransaction transaction = null)
+			=> AlteraRegistroFatMovimentoItem(registro, new FatMovimentoItemBaseModel
+			{
+				Empresa = identificadorRegistro.Empresa,
+				Revenda = identificadorRegistro.Revenda,
+				NumeroNotaFiscal = identificadorRegistro.NumeroNotaFiscal,
+				SerieNotaFiscal = identificadorRegistro.SerieNotaFiscal,
+				TipoTransacao = identificadorRegistro.TipoTransacao,
+				Contador = identificadorRegistro.Contador,
+				Ordem = identificadorRegistro.Ordem
+			}, transaction);
+
 		public void AlteraRegistroFatMovimentoItem(FatMovimentoItemModel registro, FatMovimentoItemBaseModel identificadorRegistro, System.Data.IDbTransaction transaction = null)
 		{
 			string sql = @"UPDATE FAT_MOVIMENTO_ITEM SET 

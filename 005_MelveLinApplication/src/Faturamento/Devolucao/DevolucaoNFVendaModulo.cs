@@ -6,6 +6,7 @@ namespace MelveLin.Application.Faturamento.Devolucao
 
     using MelveLin.Application.Faturamento.Modulo;
     using MelveLin.DTO.Model;
+    using MelveLin.DTO.Models.Atendimentos;
     using MelveLin.DTO.Models.Faturamento;
     using MelveLin.DTO.Models.Faturamento.Devolucao;
     using MelveLin.DTO.Models.Geral;

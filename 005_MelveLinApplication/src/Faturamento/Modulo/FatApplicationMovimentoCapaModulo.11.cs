@@ -11,6 +11,7 @@ using MelveLin.Utils.CNPComponentes;
 using MelveLin.Oficina.Modulos;
 using MelveLin.Gerencial;
 using MelveLin.DTO.Models.Faturamento;
+using FatMovimentoItemModel = Beltaro.Automotivo.Relatorios.DTO.Requests.FatMovimentoItemModel;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Faturamento;

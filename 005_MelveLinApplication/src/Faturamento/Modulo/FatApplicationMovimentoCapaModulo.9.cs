@@ -1,5 +1,6 @@
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.Faturamento;
+using FatMovimentoItemModel = Beltaro.Automotivo.Relatorios.DTO.Requests.FatMovimentoItemModel;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;

@@ -31,10 +31,10 @@ namespace MelveLin.Application.Faturamento.Modulo
       result.ControleTela = new VariaveisControleTelaItemNota();
       FatMovimentoCapaDadosModel moviCapa = new FatMovimentoCapaModulo().ObterRegistroFatMovimentoCapa(request);
       if (moviCapa == null)
-        throw new BeltaroException("Nenhuma nota de entrada encontrada!", null, comando: "");
+        throw new BeltaroException("Nenhuma nota de entrada encontrada!");
       FatTipoTransacaoModel transacao = new FatTipoTransacaoModulo().ObterRegistroFatTipoTransacao(moviCapa.TipoTransacao);
       if (!moviCapa.Cliente.HasValue)
-        throw new BeltaroException("Necessário informar fornecedor.", null, comando: "");
+        throw new BeltaroException("Necessário informar fornecedor.");
       this.PermiteAlterar(request.Usuario, moviCapa.Cliente.Value);
       result.VariaveisDinamicas.CodCliente = moviCapa.Cliente;
       result.VariaveisDinamicas.Transacao = moviCapa.TipoTransacao;
@@ -134,9 +134,9 @@ namespace MelveLin.Application.Faturamento.Modulo
 
       FatMovimentoCapaDadosModel moviCapa = new FatMovimentoCapaModulo().ObterRegistroFatMovimentoCapa(request);
       if (moviCapa == null)
-        throw new BeltaroException("Nenhuma nota de entrada encontrada!", null, comando: "");
+        throw new BeltaroException("Nenhuma nota de entrada encontrada!");
       if (!request.Ordem.HasValue)
-        throw new BeltaroException("Alimente o campo Ordem!", null, comando: "");
+        throw new BeltaroException("Alimente o campo Ordem!");
 
       var moviItem = new FatMovimentoItemModulo().ConsultaItemNota(new FatMovimentoItemBaseModel()
       {
@@ -149,7 +149,7 @@ namespace MelveLin.Application.Faturamento.Modulo
         Ordem = request.Ordem ?? 0
       });
       if (moviItem == null)
-        throw new BeltaroException("Item não encontrado!", null, comando: "");
+        throw new BeltaroException("Item não encontrado!");
 
       var transacao = new FatTipoTransacaoModulo().ObterRegistroFatTipoTransacao(moviCapa.TipoTransacao);
       char ckbConferencia = request.CkbConferencia ?? 'N';
@@ -335,13 +335,13 @@ namespace MelveLin.Application.Faturamento.Modulo
       InsereAlteraItemNotaEntradaResult result = this.VerificaInformacaoSalvar(ref model);
       DateTime dataBD = new FuncoesGerais().DataHoraBD();
       Decimal custoUnitario;
-      if (DoubleExtensions.IsEqual(moviItemOld.Quantidade, 0.0))
+      if (MelveLin.Utils.Extensions.DoubleExtensions.IsEqual(moviItemOld.Quantidade, 0.0))
         custoUnitario = 0M;
       else
         custoUnitario = (moviItemOld.ValCustoMedio ?? 0M) / moviItemOld.Quantidade.ToString().ToDecimal();
       Decimal custoMedio = custoUnitario * model.Item.Quantidade.ToString().ToDecimal();
       Decimal? valDescontoIrrf = moviItemOld.ValDescontoIrrf;
-      fatMoviItem.ExcluiRegistroFatMovimentoItem(model.Item.Empresa, model.Item.Revenda, model.Item.NumeroNotaFiscal, model.Item.SerieNotaFiscal, model.Item.TipoTransacao, model.Item.Contador, model.Item.Ordem ?? 0);
+      fatMoviItem.ExcluiRegistroFatMovimentoItem(model.Item.Empresa, model.Item.Revenda, model.Item.NumeroNotaFiscal, model.Item.SerieNotaFiscal, model.Item.TipoTransacao, model.Item.Contador, model.Item.Ordem);
       char chr = 'I';
       PecItemRevendaModel itemRevenda = pecItemRevendaModulo.ObterRegistroPecItemRevenda(model.Item.Empresa, model.Item.Revenda, model.Item.ItemEstoque.Value);
       if (itemRevenda == null)
@@ -491,7 +491,7 @@ namespace MelveLin.Application.Faturamento.Modulo
           itemOld.Pedido = null;
           itemOld.RevendaPedido = new int?();
           if (variaveis.ControleRecebimentoCompra == 'S')
-            throw new BeltaroException(result.MensagemToast, null, comando: "");
+            throw new BeltaroException(result.MensagemToast);
         }
         else
         {
@@ -518,14 +518,14 @@ namespace MelveLin.Application.Faturamento.Modulo
         if (model.PerguntaItemStatusExcluido == "S")
           pecItemEstoqueModulo.AlteraSituacaoItemEstoque(itemOld.Empresa, itemOld.ItemEstoque.Value, 'A');
         else
-          throw new BeltaroException("Ação não realizada!", null, comando: "");
+          throw new BeltaroException("Ação não realizada!");
       }
       if (variaveis.Devolucao && variaveis.QdeInicial > 0.0 && variaveis.QdeInicial < itemOld.Quantidade)
       {
         result.MensagemToast += "Quantidade maior que a da NF de venda.\r\nQuantidade não será atualizada.";
         itemOld.Quantidade = variaveis.QdeInicial;
       }
-      if (variaveis.Devolucao && variaveis.QdeInicial > 0.0 && !DoubleExtensions.IsEqual(variaveis.QdeInicial, itemOld.Quantidade))
+      if (variaveis.Devolucao && variaveis.QdeInicial > 0.0 && !MelveLin.Utils.Extensions.DoubleExtensions.IsEqual(variaveis.QdeInicial, itemOld.Quantidade))
       {
         if ((itemOld.ValIcmsPartilUfRem ?? 0M) > 0M || (itemOld.ValIcmsPartilUfDest ?? 0M) > 0M || (itemOld.ValBcicmsUfDest ?? 0M) > 0M || (itemOld.ValBcFcp ?? 0M) > 0M || (itemOld.ValIcmsCombPobreza ?? 0M) > 0M)
         {
@@ -572,7 +572,7 @@ namespace MelveLin.Application.Faturamento.Modulo
         pecItemEstoqueModulo.AtualizaGTINItemEstoque(itemOld.Empresa, itemOld.ItemEstoque.Value, itemOld.CodEanGtin, itemOld.CodEanribGtin);
       }
       PecItemRevendaModulo pecItemRevendaModulo = new PecItemRevendaModulo();
-      pecItemRevendaModulo.AtualizaFCIItem(itemOld.Empresa, itemOld.Revenda, itemOld.ItemEstoque.Value, itemOld.CodigoFciItemRevenda, itemOld.PrcImportacaoCi);
+      pecItemRevendaModulo.AtualizaFCIItem(itemOld.Empresa, itemOld.Revenda, itemOld.ItemEstoque.Value, itemOld.CodigoFciItemRevenda, string.IsNullOrEmpty(itemOld.PrcImportacaoCi) ? null : Convert.ToDouble(itemOld.PrcImportacaoCi));
       return result;
     }
     #endregion
@@ -584,7 +584,7 @@ namespace MelveLin.Application.Faturamento.Modulo
       {
         func = new FatClienteModulo().RetornaAceitaAlteracaoXML(cliente) == 'S';
         if (!func)
-          throw new BeltaroException("Para alterar os itens da nota é necessário marcar o parâmetro 'Aceita Alteração de Itens do XML Importado (836)' no cadastro do cliente.", null, comando: "");
+          throw new BeltaroException("Para alterar os itens da nota é necessário marcar o parâmetro 'Aceita Alteração de Itens do XML Importado (836)' no cadastro do cliente.");
       }
       return func;
     }
@@ -614,7 +614,7 @@ namespace MelveLin.Application.Faturamento.Modulo
         fatMoviItem.ExcluiRegistroFatMovimentoItem(model.Item.Empresa, model.Item.Revenda, model.Item.NumeroNotaFiscal, model.Item.SerieNotaFiscal, model.Item.TipoTransacao, model.Item.Contador, model.Item.Ordem ?? 0);
       }
       else
-        throw new BeltaroException("Ação não realizada!", null, comando: "");
+        throw new BeltaroException("Ação não realizada!");
       List<ItemEntradaSimplificadoModel> list = new FatMovimentoItemModulo().ItensEntradaSimplificado(model.Item.Empresa, model.Item.Revenda, model.Item.NumeroNotaFiscal, model.Item.SerieNotaFiscal, model.Item.TipoTransacao, model.Item.Contador);
       fatMoviCapaApplication.VerificaQtdes(ref moviCapa, list);
       Decimal somaFrete = 0M;
@@ -712,12 +712,12 @@ namespace MelveLin.Application.Faturamento.Modulo
         pBaseModel.Pedido = pedido;
         PecPedidoModel pecPedido = pecPedidoModulo.ObterRegistroPecPedido(pBaseModel);
         if (pecPedido == null)
-          throw new BeltaroException("Código do Pedido não encontrado!", null, comando: "");
+          throw new BeltaroException("Código do Pedido não encontrado!");
         if (pecPedido.Situacao == '9')
-          throw new BeltaroException("Não é possível realizar a importação de um pedido que está cancelado.", null, comando: "");
+          throw new BeltaroException("Não é possível realizar a importação de um pedido que está cancelado.");
         DateTime? dtaEmissao = pecPedido.DtaEmissao;
         if (!dtaEmissao.HasValue)
-          throw new BeltaroException("Não é possível realizar a importação de um pedido que não está fechado. \\r\\n\n          \\r\\n\n          Para realizar o fechamento do pedido, acesse o menu: \\r\\n\n          [Peças - Gerenciamento do Estoque - Compras - Pedidos de Itens - Manutenção do Pedido] e clique no botão [Fechar Pedido].", null, comando: "");
+          throw new BeltaroException("Não é possível realizar a importação de um pedido que não está fechado. \\r\\n\n          \\r\\n\n          Para realizar o fechamento do pedido, acesse o menu: \\r\\n\n          [Peças - Gerenciamento do Estoque - Compras - Pedidos de Itens - Manutenção do Pedido] e clique no botão [Fechar Pedido].");
       }
     }
 
@@ -910,7 +910,7 @@ namespace MelveLin.Application.Faturamento.Modulo
       PecItemEstoqueCompletoModel pecItemEstoque = new PecItemEstoqueModulo().GetPecItemEstoque(request.Empresa, request.ItemEstoque ?? 0);
       int num = GerRetornaCodigoFiscalDeOperacao.RetornaCFO(request.Empresa, request.Revenda, uf, request.VariaveisDinamicas.Transacao, request.VariaveisDinamicas.CodCliente ?? 0, request.CodtributacaoItem ?? 0, "P", "", pecItemEstoque.PosicaoFiscal, 0, (ParametrosRevendaParaCalculoCodigoTributacaoModel) null, (ParametrosClienteParaCodigoTributacaoModel) null, 0);
       if (num == -1)
-        throw new BeltaroException("Não foram encontradas operações fiscais para esta situação. \r\n\r\nA referência deve ser cadastrada em [Faturamento - Cadastros - Referência Código Fiscal Operação] ou [Faturamento - Cadastros - Ref. NCM x Cód. Trib x CFOP].", null, comando: "");
+        throw new BeltaroException("Não foram encontradas operações fiscais para esta situação. \r\n\r\nA referência deve ser cadastrada em [Faturamento - Cadastros - Referência Código Fiscal Operação] ou [Faturamento - Cadastros - Ref. NCM x Cód. Trib x CFOP].");
       result.CodfiscalOperacao = new int?(num);
       result.PctMargemLucroItem = new double?((double) FuncoesGerais.BuscaPercMargemLucro(request.Empresa, request.Revenda, request.VariaveisDinamicas.CodCliente ?? 0, request.CodtributacaoItem ?? 0, request.VariaveisDinamicas.Transacao, uf, pecItemEstoque.PosicaoFiscal, (pecItemEstoque.ItemDeFabrica ?? 'N').ToString()));
       double pPct = 0.0;
@@ -964,9 +964,9 @@ namespace MelveLin.Application.Faturamento.Modulo
       PecaEquivalenteModel pecaEquivalente = request.PecaEquivalente;
       PecItemEstoqueCompletoModel pecItemEstoque = new PecItemEstoqueModulo().GetPecItemEstoque(request.Empresa, request.ItemEstoque);
       if (pecItemEstoque == null)
-        throw new BeltaroException("Item não cadastrado.", null, comando: "");
+        throw new BeltaroException("Item não cadastrado.");
       if (new FatMovimentoItemModulo().ObtemDadosItemNota(pecaEquivalente.Empresa, pecaEquivalente.Revenda, request.ItemEstoque, pecaEquivalente.NumeroNotaFiscal, pecaEquivalente.SerieNotaFiscal, pecaEquivalente.TipoTransacao, pecaEquivalente.Contador) == null)
-        throw new BeltaroException("Item informado não se encontra na nota", null, comando: "");
+        throw new BeltaroException("Item informado não se encontra na nota");
       pecaEquivalente.ItemEstoqueRecebTransf = pecItemEstoque.ItemEstoque;
       pecaEquivalente.DesItemEstoqueRt = pecItemEstoque.DesItemEstoque;
       pecaEquivalente.ItemEstoquePubRt = pecItemEstoque.ItemEstoquePub;

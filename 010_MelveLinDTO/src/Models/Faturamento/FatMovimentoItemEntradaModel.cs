@@ -1,103 +1,10 @@
 namespace MelveLin.DTO.Models.Faturamento
 {
-    public class FatMovimentoItemEntradaModel
+    public class FatMovimentoItemEntradaModel : Beltaro.Automotivo.Relatorios.DTO.Requests.FatMovimentoItemModel
     {
-        public int Empresa { get; set; }
-        public int Revenda { get; set; }
-        public double Quantidade { get; set; }
-        public int? ItemEstoque { get; set; }
-        public string Pedido { get; set; }
-        public long NumeroNotaFiscal { get; set; }
-        public string SerieNotaFiscal { get; set; }
-        public string TipoTransacao { get; set; }
-        public int Contador { get; set; }
-        public decimal ValTotalNotaItem { get; set; }
         public string CodEanGtin { get; set; }
         public string CodEanribGtin { get; set; }
-        public int? RevendaPedido { get; set; }
-        public decimal? ValIcmsPartilUfRem { get; set; }
-        public decimal? ValIcmsPartilUfDest { get; set; }
-        public decimal? ValBcicmsUfDest { get; set; }
-        public decimal? ValBcFcp { get; set; }
-        public decimal? ValIcmsCombPobreza { get; set; }
-        public decimal? ValCustoMedio { get; set; }
-        public string CodigoFci { get; set; }
         public string CodigoFciItemRevenda { get; set; }
-        public string CodtributacaoItem { get; set; }
-        public int Ordem { get; set; }
-        public decimal? ValDescontoIrrf { get; set; }
         public string PrcImportacaoCiItemRevenda { get; set; }
-        public string PrcImportacaoCi { get; set; }
-        public char Calculado { get; set; }
-        public string CodfiscalOperacao { get; set; }
-        public decimal ValDesconto { get; set; }
-        public string NfeNumeroDi { get; set; }
-        public string NfeNumeroAdicao { get; set; }
-        public string NfeSeqAdicao { get; set; }
-        public int AliqFcpSt { get; set; }
-        public double? AliqIcmsAuxOutros { get; set; }
-        public int AliqIcmsCombPobre { get; set; }
-        public decimal AliqIcmsRetUltCompra { get; set; }
-        public double? AliqIcmsRetido { get; set; }
-        public int AliqIcmsUfDestino { get; set; }
-        public int AliqIcmsUfEnvolvi { get; set; }
-        public decimal AliqIcmsUltCompra { get; set; }
-        public decimal AliquotaDiferencaIcms { get; set; }
-        public double? AliquotaIcms { get; set; }
-        public char? AtualizaDemanda { get; set; }
-        public decimal BaseCofins { get; set; }
-        public decimal? BaseIcms { get; set; }
-        public decimal BaseIcmsAuxOutros { get; set; }
-        public string BaseIcmsRetUltCompra { get; set; }
-        public string BaseIcmsUltCompra { get; set; }
-        public decimal BasePis { get; set; }
-        public string ClienteArmazem { get; set; }
-        public string CodMotRestComplTab57 { get; set; }
-        public char? Conferencia { get; set; }
-        public int? NroLancamentoOs { get; set; }
-        public int OrdemTransacao { get; set; }
-        public double PctCofins { get; set; }
-        public double PctMargemLucroItem { get; set; }
-        public double PctPis { get; set; }
-        public double PerDesconto { get; set; }
-        public decimal QtdeCadaFci { get; set; }
-        public string SomaIcmsretTotalnota { get; set; }
-        public string TipoPedido { get; set; }
-        public int? ValBaseCofinsSt { get; set; }
-        public decimal ValBaseIcmRetido { get; set; }
-        public decimal ValBaseIpi { get; set; }
-        public int? ValBasePcc { get; set; }
-        public int? ValBasePisSt { get; set; }
-        public decimal ValBcfcpSt { get; set; }
-        public decimal ValCofins { get; set; }
-        public decimal? ValCofinsSubstTributaria { get; set; }
-        public int? ValCsll { get; set; }
-        public decimal? ValCustoMedioSemIcmsret { get; set; }
-        public decimal ValCustoMoeda1 { get; set; }
-        public decimal ValCustoMoeda2 { get; set; }
-        public decimal ValCustoMoeda3 { get; set; }
-        public decimal? ValCustoReposicao { get; set; }
-        public decimal ValCustoReposicaoAprazo { get; set; }
-        public decimal ValDeveria { get; set; }
-        public decimal ValEmbalagem { get; set; }
-        public decimal ValEncargosFinanceiros { get; set; }
-        public decimal ValFcpSt { get; set; }
-        public decimal ValFrete { get; set; }
-        public decimal ValFretePf { get; set; }
-        public decimal ValIcms { get; set; }
-        public decimal ValIcmsDiferido { get; set; }
-        public decimal ValIcmsFretePf { get; set; }
-        public decimal ValIcmsRetUltCompra { get; set; }
-        public decimal ValIcmsRetido { get; set; }
-        public decimal ValIcmsUltCompra { get; set; }
-        public decimal? ValIpi { get; set; }
-        public decimal ValMoeda1 { get; set; }
-        public decimal ValMoeda2 { get; set; }
-        public decimal ValMoeda3 { get; set; }
-        public decimal ValPis { get; set; }
-        public decimal? ValPisSubtributaria { get; set; }
-        public decimal ValSeguro { get; set; }
-        public decimal ValTotalRealItem { get; set; }
-        public decimal ValorIcmsAuxOutros { get; set; }
     }
 }
