@@ -4,6 +4,7 @@ using System.Dynamic;
 using System.Linq;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.Faturamento;
+using FatMovimentoItemModel = Beltaro.Automotivo.Relatorios.DTO.Requests.FatMovimentoItemModel;
 using MelveLin.DTO.Models.Faturamento.Devolucao;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;

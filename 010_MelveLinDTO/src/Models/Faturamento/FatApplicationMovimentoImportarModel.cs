@@ -42,7 +42,7 @@ using Beltaro.Automotivo.Relatorios.DTO.Requests;
         /// <summary>
         /// Itens da nota de origem
         /// </summary>
-        public List<FatMovimentoItemModel> ItensNotaFiscalEntrada { get; set; }
+        public List<Beltaro.Automotivo.Relatorios.DTO.Requests.FatMovimentoItemModel> ItensNotaFiscalEntrada { get; set; }
 
 
         /// <summary>
