@@ -236,6 +236,10 @@ public class FatMovimentoItemModel : FatMovimentoItemBaseModel
     public double? AliqIcmsretArecolher { get; set; }
     [MaxLength(13)]
     public string? CodBenefFiscal { get; set; }
+    /// <summary>
+    /// Tax-benefit code of the reduced-base (RBC) taxation (COD_BENEF_FISCAL_RBC).
+    /// </summary>
+    public string? CodBenefFiscalRbc { get; set; }
     public decimal? BaseIcmsRetUltCompra { get; set; }
     public decimal? ValIcmsRetUltCompra { get; set; }
     public double? AliqIcmsRetUltCompra { get; set; }

@@ -629,7 +629,7 @@ namespace MelveLin.Geral
             return DbContext.ExecuteScalar<string>(aux, new { empresa, revenda, itemEstoque, nroOs, nroSolicitacao, nroLancamento, contato});
         }
 
-        public int RetornaCodTributacao(int Empresa, int Revenda, string TipoTransacao, int CodTributacao, long CodCliente, long? Ncm, int IndicadorPresenca, System.Data.IDbTransaction dbTransaction = null)
+        public int RetornaCodTributacao(int Empresa, int Revenda, string TipoTransacao, int CodTributacao, long CodCliente, long? Ncm, int IndicadorPresenca = 0, System.Data.IDbTransaction dbTransaction = null)
         {
             string cst = "";
             // The CST out-value is discarded. Only the tax code is returned.

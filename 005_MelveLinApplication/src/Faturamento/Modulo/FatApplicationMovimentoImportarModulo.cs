@@ -235,7 +235,7 @@ namespace MelveLin.Application.Faturamento.Modulo
         {
             var sql = SQL_ITENS_NOTA_BITRIBUTACAO;
 
-            var parametros = CNPUtilsInfra.MontaSQLParametrosDinamicos(itens, columnsToExclude: new List<string>()
+            var parametros = CNPUtilsInfra.MontaSQLParametrosDinamicos(itens, colunas: new List<string>()
             {
                 "FMI.ITEM_ESTOQUE",
                 "FMI.ORDEM"
@@ -245,8 +245,7 @@ namespace MelveLin.Application.Faturamento.Modulo
 
             ExpandoObject dynamicParameters = CNPUtils.MergeObjects(nota, parametros.Valores);
 
-            return DbContext.ObterLista<FatApplicationMovimentoImportarItemModel>(sql, dynamicParameters,
-                inLineSql: true);
+            return DbContext.ObterLista<FatApplicationMovimentoImportarItemModel>(sql, dynamicParameters);
         }
 
         /// <summary>
@@ -391,7 +390,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                 model.NtTransf.NotaFiscalImportacao.SerieNotaFiscal,
                 model.NtTransf.NotaFiscalImportacao.Contador,
                 itensNota
-            }, inLineSql: true);
+            });
         }
 
         public FatApplicationMovimentoImportarModel ImportaNFTransferencia(
@@ -606,7 +605,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                                 $"Tipo de Transação [{notaServico.TipoTransacao}]");
                         }
 
-                        throw new BeltaroException("Operação necessita de confirmação", "",
+                        throw new BeltaroException("Operação necessita de confirmação",
                             dialogo: ConfiguracoesComunsDeDialogo.PerguntaSimNao(
                                 "Atenção!\n" +
                                 "Antes de fazer a devolução da nota de peças, você deveria fazer o cancelamento da nota dos serviços da O.S.\n" +
@@ -811,7 +810,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                 // repeat the request with an answer. 'N' continues without importing.
                 if (model.ConfirmaImportacaoNf != 'S' && model.ConfirmaImportacaoNf != 'N')
                 {
-                    throw new BeltaroException("Operação necessita de confirmação", "",
+                    throw new BeltaroException("Operação necessita de confirmação",
                         dialogo: ConfiguracoesComunsDeDialogo.PerguntaSimNao(
                             string.Format("Confirma Importar NF [{0}]-[{1}] de [{2}]?",
                                 nfImportacao.NumeroNotaFiscal, nfImportacao.SerieNotaFiscal,
@@ -1409,7 +1408,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                             itensBitributacao.Add(new FatApplicationMovimentoImportarItemBiTributacao
                             {
                                 ItemEstoque = dtsItemImporta.ItemEstoque.GetValueOrDefault(),
-                                Ordem = dtsItemImporta.Ordem.GetValueOrDefault()
+                                Ordem = dtsItemImporta.Ordem
                             });
                         }
                         else
@@ -2326,7 +2325,7 @@ namespace MelveLin.Application.Faturamento.Modulo
 
                             devol.Contador = itemEntrada.Contador;
 
-                            devol.Ordem = itemEntrada.Ordem.GetValueOrDefault();
+                            devol.Ordem = itemEntrada.Ordem;
 
                             devol.ItemEstoque = itemEntrada.ItemEstoque.GetValueOrDefault();
 
@@ -2341,7 +2340,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                             devol.NfeReferencialChaveAcesso = nfImportacao.NfeChaveAcesso;
 
                             // The return counter mirrors the order of the entry line.
-                            devol.ContaNotaDevol = itemEntrada.Ordem.GetValueOrDefault();
+                            devol.ContaNotaDevol = itemEntrada.Ordem;
 
                             mod.CriaRegistroFatMovimentoItemDevolucao(devol);
                         }
@@ -2383,7 +2382,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                     model.Empresa,
                     model.Revenda,
                     manutencao.NotaFiscalEntrada.Contato
-                }, inLineSql: true);
+                });
 
             // The header's PIS/COFINS substitution, PCC, CSLL and income-tax totals are replaced
             // by the sums of the lines actually created. The values copied from the source invoice
