@@ -95,7 +95,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                 // ImpostoDevolvido object is still created, so it is never null.
                 produto.ImpostoDevolvido = new ImpostoDevolvido
                 {
-                    vIPIDevol = det.impostoDevol != null ? Convert.ToDouble(det.impostoDevol.IPI) : 0,
+                    vIPIDevol = det.impostoDevol != null ? Convert.ToDouble(det.impostoDevol.IPI?.vIPIDevol) : 0,
                     pDevol = det.impostoDevol != null ? Convert.ToDouble(det.impostoDevol.pDevol) : 0
                 };
                 produtos.Add(produto);
@@ -106,6 +106,55 @@ namespace MelveLin.Application.Faturamento.Modulo
             nf.NotaFiscalEletronica.Produtos = produtos;
 
             return nf;
+        }
+
+        /// <summary>
+        /// Purchase (Compra), technical contact (RespTec), intermediary (InfIntermed) and the
+        /// people allowed to download the XML (autXML), each set only when present in the file.
+        /// </summary>
+        private static void SetInfNfeCRIX(MelveLin.Faturamento.Models.Belrorix.procNFe.TNfeProc xml, RequestNFEntradaImportar nf)
+        {
+            var infNFe = xml.NFe.infNFe;
+
+            if (infNFe.compra != null)
+            {
+                nf.NotaFiscalEletronica.Compra = new Compra
+                {
+                    xNEmp = infNFe.compra.xNEmp,
+                    xPed = infNFe.compra.xPed,
+                    xCont = infNFe.compra.xCont
+                };
+            }
+
+            if (infNFe.infRespTec != null)
+            {
+                nf.NotaFiscalEletronica.RespTecnico = new RespTec
+                {
+                    CNPJ = infNFe.infRespTec.CNPJ,
+                    XContato = infNFe.infRespTec.xContato,
+                    Email = infNFe.infRespTec.email,
+                    Fone = infNFe.infRespTec.fone,
+                    IdCSRT = infNFe.infRespTec.idCSRT,
+                    CSRT = infNFe.infRespTec.hashCSRT
+                };
+            }
+
+            if (infNFe.infIntermed != null)
+            {
+                nf.NotaFiscalEletronica.InfIntermed = new List<InfIntermed>
+                {
+                    new InfIntermed
+                    {
+                        CNPJ = infNFe.infIntermed.CNPJ,
+                        idCadIntTran = infNFe.infIntermed.idCadIntTran
+                    }
+                };
+            }
+
+            if (infNFe.autXML != null)
+            {
+                nf.NotaFiscalEletronica.AutXML = infNFe.autXML.Select(x => new AutXml { CNPJCPF = x.Item }).ToList();
+            }
         }
 
         /// <summary>

@@ -1,3 +1,5 @@
+using System.Xml.Serialization;
+
 namespace MelveLin.DTO.Models.Faturamento
 {
     /// <summary>
@@ -5,11 +7,11 @@ namespace MelveLin.DTO.Models.Faturamento
     /// </summary>
     public enum ModalidadeFrete
     {
-        Item0,
-        Item1,
-        Item2,
-        Item3,
-        Item4,
-        Item9
+        [XmlEnum("0")] Item0,
+        [XmlEnum("1")] Item1,
+        [XmlEnum("2")] Item2,
+        [XmlEnum("3")] Item3,
+        [XmlEnum("4")] Item4,
+        [XmlEnum("9")] Item9
     }
 }

@@ -1,3 +1,5 @@
+using System.Xml.Serialization;
+
 namespace MelveLin.DTO.Models.Faturamento
 {
     /// <summary>
@@ -5,13 +7,13 @@ namespace MelveLin.DTO.Models.Faturamento
     /// </summary>
     public enum TFormaEmissao
     {
-        Item1,
-        Item2,
-        Item3,
-        Item4,
-        Item5,
-        Item6,
-        Item7,
-        Item9
+        [XmlEnum("1")] Item1,
+        [XmlEnum("2")] Item2,
+        [XmlEnum("3")] Item3,
+        [XmlEnum("4")] Item4,
+        [XmlEnum("5")] Item5,
+        [XmlEnum("6")] Item6,
+        [XmlEnum("7")] Item7,
+        [XmlEnum("9")] Item9
     }
 }

@@ -1,3 +1,5 @@
+using System.Xml.Serialization;
+
 namespace MelveLin.DTO.Models.Faturamento
 {
     /// <summary>
@@ -5,7 +7,7 @@ namespace MelveLin.DTO.Models.Faturamento
     /// </summary>
     public enum TTipoAmbiente
     {
-        Item1,
-        Item2
+        [XmlEnum("1")] Item1,
+        [XmlEnum("2")] Item2
     }
 }

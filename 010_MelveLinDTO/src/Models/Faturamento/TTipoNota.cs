@@ -1,3 +1,5 @@
+using System.Xml.Serialization;
+
 namespace MelveLin.DTO.Models.Faturamento
 {
     /// <summary>
@@ -5,7 +7,7 @@ namespace MelveLin.DTO.Models.Faturamento
     /// </summary>
     public enum TTipoNota
     {
-        Item0,
-        Item1
+        [XmlEnum("0")] Item0,
+        [XmlEnum("1")] Item1
     }
 }

@@ -77,6 +77,47 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
         /// </summary>
         public TNFeInfNFeTotal total { get; set; }
 
+        /// <summary>
+        /// Pickup location, when other than the issuer's address.
+        /// </summary>
+        public TLocal retirada { get; set; }
+
+        /// <summary>
+        /// Delivery location, when other than the recipient's address.
+        /// </summary>
+        public TLocal entrega { get; set; }
+
+        /// <summary>
+        /// Transport of the goods: freight mode, carrier, ICMS withheld on transport, volumes.
+        /// </summary>
+        public TNFeInfNFeTransp transp { get; set; }
+
+        /// <summary>
+        /// Export: state and place of shipment.
+        /// </summary>
+        public TNFeInfNFeExporta exporta { get; set; }
+
+        /// <summary>
+        /// People allowed to download the XML (CNPJ or CPF each).
+        /// </summary>
+        [XmlElement("autXML")]
+        public TNFeInfNFeAutXML[] autXML { get; set; }
+
+        /// <summary>
+        /// Purchase data: commitment note, order and contract.
+        /// </summary>
+        public TNFeInfNFeCompra compra { get; set; }
+
+        /// <summary>
+        /// Intermediary of the transaction (marketplace).
+        /// </summary>
+        public TNFeInfNFeInfIntermed infIntermed { get; set; }
+
+        /// <summary>
+        /// Technical contact of the issuing software.
+        /// </summary>
+        public TInfRespTec infRespTec { get; set; }
+
         [XmlAttribute]
         public string versao { get; set; }
 
@@ -91,7 +132,10 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
     [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
     public class TNFeInfNFeIde
     {
-        public string cUF { get; set; }
+        /// <summary>
+        /// IBGE code of the issuer's state; the enum value is the code itself.
+        /// </summary>
+        public TCodUfIBGE cUF { get; set; }
         public string cNF { get; set; }
         public string natOp { get; set; }
 
@@ -115,22 +159,40 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
         /// <summary>
         /// 0 entry, 1 exit (names Item0, Item1).
         /// </summary>
-        public TNFeInfNFeIdeTpNF tpNF { get; set; }
-        public string idDest { get; set; }
+        public MelveLin.DTO.Models.Faturamento.TTipoNota tpNF { get; set; }
+
+        /// <summary>
+        /// Destination of the operation: 1 internal, 2 interstate, 3 abroad (the enum value is the code).
+        /// </summary>
+        public TNFeInfNFeIdeIdDest idDest { get; set; }
         public string cMunFG { get; set; }
-        public string tpImp { get; set; }
-        public string tpEmis { get; set; }
+        public MelveLin.DTO.Models.Faturamento.TTipoImpressao tpImp { get; set; }
+        public MelveLin.DTO.Models.Faturamento.TFormaEmissao tpEmis { get; set; }
         public string cDV { get; set; }
-        public string tpAmb { get; set; }
+        public MelveLin.DTO.Models.Faturamento.TTipoAmbiente tpAmb { get; set; }
 
         /// <summary>
         /// Purpose: 1 normal, 2 complementary, 3 adjustment, 4 return of goods (names Item1..Item4).
         /// </summary>
-        public TFinNFe finNFe { get; set; }
-        public string indFinal { get; set; }
-        public string indPres { get; set; }
+        public MelveLin.DTO.Models.Faturamento.TFinalidade finNFe { get; set; }
+
+        /// <summary>
+        /// 0 normal, 1 final consumer (the enum value is the code).
+        /// </summary>
+        public TNFeInfNFeIdeIndFinal indFinal { get; set; }
+
+        /// <summary>
+        /// Buyer's presence (the enum value is the code).
+        /// </summary>
+        public TNFeInfNFeIdeIndPres indPres { get; set; }
         public string indIntermed { get; set; }
-        public string procEmi { get; set; }
+
+        /// <summary>
+        /// Whether indIntermed came in the file.
+        /// </summary>
+        [XmlIgnore]
+        public bool indIntermedSpecified { get; set; }
+        public MelveLin.DTO.Models.Faturamento.TProcessoEmissao procEmi { get; set; }
         public string verProc { get; set; }
         public string dhCont { get; set; }
         public string xJust { get; set; }
@@ -180,6 +242,16 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
 
         public TNFeInfNFeDetImposto imposto { get; set; }
 
+        /// <summary>
+        /// Tax returned (devolution of goods): percentage of the goods returned and IPI returned.
+        /// </summary>
+        public TNFeInfNFeDetImpostoDevol impostoDevol { get; set; }
+
+        /// <summary>
+        /// Additional information of the item.
+        /// </summary>
+        public string infAdProd { get; set; }
+
         [XmlAttribute]
         public string nItem { get; set; }
     }
@@ -198,6 +270,15 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
         public TNFeInfNFeDetImpostoPIS PIS { get; set; }
 
         public TNFeInfNFeDetImpostoCOFINS COFINS { get; set; }
+
+        /// <summary>
+        /// Approximate total of the taxes of the item (Lei 12.741/2012).
+        /// </summary>
+        public string vTotTrib { get; set; }
+
+        public TNFeInfNFeDetImpostoPISST PISST { get; set; }
+
+        public TNFeInfNFeDetImpostoCOFINSST COFINSST { get; set; }
 
         /// <summary>
         /// ICMS shared with the destination state (interstate sale to a final consumer).
@@ -623,6 +704,11 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
     {
         [XmlElement("detPag")]
         public TNFeInfNFePagDetPag[] detPag { get; set; }
+
+        /// <summary>
+        /// Change given back to the payer.
+        /// </summary>
+        public string vTroco { get; set; }
     }
 
     [System.Serializable]
@@ -743,12 +829,17 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
 
         public string xNome { get; set; }
         public string xFant { get; set; }
-        public TEndereco enderEmit { get; set; }
+        public TEnderEmi enderEmit { get; set; }
         public string IE { get; set; }
         public string IEST { get; set; }
         public string IM { get; set; }
         public string CNAE { get; set; }
-        public string CRT { get; set; }
+
+        /// <summary>
+        /// Tax regime: 1 Simples Nacional, 2 Simples over the gross revenue limit, 3 normal, 4 MEI
+        /// (the enum value is the code).
+        /// </summary>
+        public TNFeInfNFeEmitCRT CRT { get; set; }
     }
 
     [System.Serializable]
@@ -777,7 +868,10 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
 
         public string xNome { get; set; }
         public TEndereco enderDest { get; set; }
-        public string indIEDest { get; set; }
+        /// <summary>
+        /// 1 ICMS taxpayer, 2 exempt from registration, 9 not a taxpayer (the enum value is the code).
+        /// </summary>
+        public TNFeInfNFeDestIndIEDest indIEDest { get; set; }
         public string IE { get; set; }
         public string ISUF { get; set; }
         public string IM { get; set; }
@@ -925,7 +1019,10 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
         public string vDescIncond { get; set; }
         public string vDescCond { get; set; }
         public string vISSRet { get; set; }
-        public string cRegTrib { get; set; }
+        /// <summary>
+        /// Special tax regime of the ISSQN (the enum value is the code).
+        /// </summary>
+        public TNFeInfNFeTotalISSQNtotCRegTrib cRegTrib { get; set; }
     }
 
     [System.Serializable]
@@ -1016,5 +1113,354 @@ namespace MelveLin.Faturamento.Models.Belrorix.procNFe
 
         [XmlAttribute(DataType = "ID")]
         public string Id { get; set; }
+    }
+
+    /// <summary>
+    /// A pickup or delivery location (TLocal).
+    /// </summary>
+    [System.Serializable]
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TLocal
+    {
+        /// <summary>
+        /// The CNPJ or CPF of the location, as text.
+        /// </summary>
+        [XmlElement("CNPJ", typeof(string))]
+        [XmlElement("CPF", typeof(string))]
+        [XmlChoiceIdentifier("ItemElementName")]
+        public string Item { get; set; }
+
+        [XmlIgnore]
+        public TLocalItemChoiceType ItemElementName { get; set; }
+
+        public string xNome { get; set; }
+        public string xLgr { get; set; }
+        public string nro { get; set; }
+        public string xCpl { get; set; }
+        public string xBairro { get; set; }
+        public string cMun { get; set; }
+        public string xMun { get; set; }
+        public TUf UF { get; set; }
+        public string CEP { get; set; }
+        public string cPais { get; set; }
+        public string xPais { get; set; }
+        public string fone { get; set; }
+        public string email { get; set; }
+        public string IE { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(IncludeInSchema = false, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TLocalItemChoiceType
+    {
+        CNPJ,
+        CPF,
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeTransp
+    {
+        /// <summary>
+        /// 0 issuer, 1 recipient, 2 third party, 3 own sender, 4 own recipient, 9 no freight.
+        /// </summary>
+        public MelveLin.DTO.Models.Faturamento.ModalidadeFrete modFrete { get; set; }
+
+        public TNFeInfNFeTranspTransporta transporta { get; set; }
+
+        public TNFeInfNFeTranspRetTransp retTransp { get; set; }
+
+        [XmlElement("vol")]
+        public TNFeInfNFeTranspVol[] vol { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeTranspTransporta
+    {
+        public string xEnder { get; set; }
+        public string xMun { get; set; }
+    }
+
+    /// <summary>
+    /// ICMS withheld on the transport service.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeTranspRetTransp
+    {
+        public string vServ { get; set; }
+        public string vBCRet { get; set; }
+        public string cMunFG { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeTranspVol
+    {
+        public string qVol { get; set; }
+        public string pesoL { get; set; }
+        public string pesoB { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeExporta
+    {
+        /// <summary>
+        /// State where the goods leave the country.
+        /// </summary>
+        public TUf UFSaidaPais { get; set; }
+
+        public string xLocExporta { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoPISST
+    {
+        public string vPIS { get; set; }
+
+        /// <summary>
+        /// 0 the PIS ST does not add to the invoice total, 1 it does.
+        /// </summary>
+        public string indSomaPISST { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoCOFINSST
+    {
+        public string vCOFINS { get; set; }
+
+        /// <summary>
+        /// 0 the COFINS ST does not add to the invoice total, 1 it does.
+        /// </summary>
+        public string indSomaCOFINSST { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoDevol
+    {
+        /// <summary>
+        /// Percentage of the goods returned.
+        /// </summary>
+        public string pDevol { get; set; }
+
+        public TNFeInfNFeDetImpostoDevolIPI IPI { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeDetImpostoDevolIPI
+    {
+        public string vIPIDevol { get; set; }
+    }
+
+    /// <summary>
+    /// IBGE state codes; each value is the code.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TCodUfIBGE
+    {
+        [XmlEnum("11")] Item11 = 11,
+        [XmlEnum("12")] Item12 = 12,
+        [XmlEnum("13")] Item13 = 13,
+        [XmlEnum("14")] Item14 = 14,
+        [XmlEnum("15")] Item15 = 15,
+        [XmlEnum("16")] Item16 = 16,
+        [XmlEnum("17")] Item17 = 17,
+        [XmlEnum("21")] Item21 = 21,
+        [XmlEnum("22")] Item22 = 22,
+        [XmlEnum("23")] Item23 = 23,
+        [XmlEnum("24")] Item24 = 24,
+        [XmlEnum("25")] Item25 = 25,
+        [XmlEnum("26")] Item26 = 26,
+        [XmlEnum("27")] Item27 = 27,
+        [XmlEnum("28")] Item28 = 28,
+        [XmlEnum("29")] Item29 = 29,
+        [XmlEnum("31")] Item31 = 31,
+        [XmlEnum("32")] Item32 = 32,
+        [XmlEnum("33")] Item33 = 33,
+        [XmlEnum("35")] Item35 = 35,
+        [XmlEnum("41")] Item41 = 41,
+        [XmlEnum("42")] Item42 = 42,
+        [XmlEnum("43")] Item43 = 43,
+        [XmlEnum("50")] Item50 = 50,
+        [XmlEnum("51")] Item51 = 51,
+        [XmlEnum("52")] Item52 = 52,
+        [XmlEnum("53")] Item53 = 53,
+    }
+
+    /// <summary>
+    /// Destination of the operation.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeIdeIdDest
+    {
+        [XmlEnum("1")] Item1 = 1,
+        [XmlEnum("2")] Item2 = 2,
+        [XmlEnum("3")] Item3 = 3,
+    }
+
+    /// <summary>
+    /// Final consumer flag.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeIdeIndFinal
+    {
+        [XmlEnum("0")] Item0 = 0,
+        [XmlEnum("1")] Item1 = 1,
+    }
+
+    /// <summary>
+    /// Buyer presence.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeIdeIndPres
+    {
+        [XmlEnum("0")] Item0 = 0,
+        [XmlEnum("1")] Item1 = 1,
+        [XmlEnum("2")] Item2 = 2,
+        [XmlEnum("3")] Item3 = 3,
+        [XmlEnum("4")] Item4 = 4,
+        [XmlEnum("5")] Item5 = 5,
+        [XmlEnum("9")] Item9 = 9,
+    }
+
+    /// <summary>
+    /// Tax regime of the issuer.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeEmitCRT
+    {
+        [XmlEnum("1")] Item1 = 1,
+        [XmlEnum("2")] Item2 = 2,
+        [XmlEnum("3")] Item3 = 3,
+        [XmlEnum("4")] Item4 = 4,
+    }
+
+    /// <summary>
+    /// State registration situation of the recipient.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeDestIndIEDest
+    {
+        [XmlEnum("1")] Item1 = 1,
+        [XmlEnum("2")] Item2 = 2,
+        [XmlEnum("9")] Item9 = 9,
+    }
+
+    /// <summary>
+    /// Special ISSQN tax regime.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeTotalISSQNtotCRegTrib
+    {
+        [XmlEnum("1")] Item1 = 1,
+        [XmlEnum("2")] Item2 = 2,
+        [XmlEnum("3")] Item3 = 3,
+        [XmlEnum("4")] Item4 = 4,
+        [XmlEnum("5")] Item5 = 5,
+        [XmlEnum("6")] Item6 = 6,
+    }
+
+    /// <summary>
+    /// Address of the issuer (TEnderEmi): the country is always Brazil.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TEnderEmi
+    {
+        public string xLgr { get; set; }
+        public string nro { get; set; }
+        public string xCpl { get; set; }
+        public string xBairro { get; set; }
+        public string cMun { get; set; }
+        public string xMun { get; set; }
+        public TUf UF { get; set; }
+        public string CEP { get; set; }
+        public TEnderEmiCPais cPais { get; set; }
+        public TEnderEmiXPais xPais { get; set; }
+        public string fone { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TEnderEmiCPais
+    {
+        [XmlEnum("1058")] Item1058 = 1058,
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TEnderEmiXPais
+    {
+        Brasil,
+        BRASIL,
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeAutXML
+    {
+        /// <summary>
+        /// The CNPJ or CPF allowed, as text.
+        /// </summary>
+        [XmlElement("CNPJ", typeof(string))]
+        [XmlElement("CPF", typeof(string))]
+        [XmlChoiceIdentifier("ItemElementName")]
+        public string Item { get; set; }
+
+        [XmlIgnore]
+        public TNFeInfNFeAutXMLItemChoiceType ItemElementName { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(IncludeInSchema = false, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public enum TNFeInfNFeAutXMLItemChoiceType
+    {
+        CNPJ,
+        CPF,
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeCompra
+    {
+        public string xNEmp { get; set; }
+        public string xPed { get; set; }
+        public string xCont { get; set; }
+    }
+
+    [System.Serializable]
+    [XmlType(AnonymousType = true, Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TNFeInfNFeInfIntermed
+    {
+        public string CNPJ { get; set; }
+        public string idCadIntTran { get; set; }
+    }
+
+    /// <summary>
+    /// Technical contact (TInfRespTec); the CSRT hash stays as the text of the file.
+    /// </summary>
+    [System.Serializable]
+    [XmlType(Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class TInfRespTec
+    {
+        public string CNPJ { get; set; }
+        public string xContato { get; set; }
+        public string email { get; set; }
+        public string fone { get; set; }
+        public string idCSRT { get; set; }
+        public string hashCSRT { get; set; }
     }
 }
