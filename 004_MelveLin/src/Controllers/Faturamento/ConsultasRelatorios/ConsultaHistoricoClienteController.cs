@@ -7,7 +7,6 @@ using MelveLin.DTO.Requests.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Financeiro.Modulos;
-using MelveLin.Geral.Helpers;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Atributos;
 using MelveLin.Oficina.Modulo;
@@ -18,18 +17,11 @@ using System.Collections.Generic;
 using System.Net;
 using MelveLin.CRM.Relatorios;
 using MelveLin.Application.CRM.Relatorios;
-using MelveLin.Data.Queries;
-using MelveLin.Data.Enum.Faturamento;
-using MelveLin.Data.Enum;
 using MelveLin.Pecas.Modulo;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.DTO.Models.Veiculo;
-using MelveLin.Utils.Helpers;
-using MelveLin.DTO.Requests.Veiculos;
-using MelveLin.Data.Enum.Veiculos;
-using MelveLin.Data.Enum.CRM;
 
 namespace MelveLin.Controllers.Faturamento.ConsultasRelatorios
 {
