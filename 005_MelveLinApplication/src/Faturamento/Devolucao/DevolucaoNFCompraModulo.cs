@@ -20,6 +20,7 @@ using MelveLin.Application.Pecas.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Application.Televendas.Modulos;
 using MelveLin.DTO.Model;
+using MelveLin.DTO.Models.Atendimentos;
 using MelveLin.Geral.Modulos;
 
 namespace MelveLin.Application.Faturamento.Devolucao
