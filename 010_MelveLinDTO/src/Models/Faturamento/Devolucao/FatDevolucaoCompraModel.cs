@@ -10,11 +10,11 @@ namespace MelveLin.DTO.Models.Faturamento.Devolucao
         public int Revenda { get; set; }
         public string RecalcularIcmsRetido { get; set; }
         public int Departamento { get; set; }
-        public string ImpostosForaEstado { get; set; }
-        public string CondicaoPagamentoTransf { get; set; }
-        public string CondicaoPagamento { get; set; }
-        public int NroDiasPagamentoTransf { get; set; }
-        public int NroDiasPagamento { get; set; }
+        public char? ImpostosForaEstado { get; set; }
+        public int CondicaoPagamentoTransf { get; set; }
+        public int CondicaoPagamento { get; set; }
+        public int? NroDiasPagamentoTransf { get; set; }
+        public int? NroDiasPagamento { get; set; }
         public string SomarIpiTotalNF { get; set; }
         public string TipoTransacaoAdjPri { get; set; }
         public string TipoTransacaoAdjSeg { get; set; }
