@@ -79,14 +79,14 @@ namespace MelveLin.Application.Fabrica.Renault
             CacProvidenciaModulo cacProvidenciaModulo = new CacProvidenciaModulo(DbContext, transaction);
 
             cacProvidenciaModulo.NovaProvidencia(
-                empresa: empresa,
-                revenda: revenda,
-                contato: contato,
-                usuarioGerador: usuario,
-                usuarioExecutor: usuario,
-                tipoContato: parametro.FormaContatoPlrApi.Value,
-                formaContato: parametro.FormaContatoPlrApi.Value,
-                descricao: "Providêndia Automática: Iniciado transferência entre Filiais - PLR API");
+                iPfEmpresa: empresa,
+                iPfRevenda: revenda,
+                iPfContato: contato,
+                iPfUsuario: usuario,
+                iPfUsuarioEncaminhado: usuario,
+                iPfFormaContato: parametro.FormaContatoPlrApi.Value,
+                iPfFormaNovoContato: parametro.FormaContatoPlrApi.Value,
+                sPfDescricao: "Providêndia Automática: Iniciado transferência entre Filiais - PLR API");
 
             // A missing validity-days parameter counts as 0. A value of 0 or less leaves the
             // service validity date empty instead of calculating one.

@@ -33,6 +33,7 @@ namespace MelveLin.Application.Fabrica.Renault
 
         public RenIntegracaoRenewApplicationModulo(int empresa, int revenda)
         {
+            veiculoModulo = new VeiVeiculoModulo(DbContext);
             renewVehicles = new RenIntegracaoRenewVeihiclesModulo(empresa, revenda);
         }
 
