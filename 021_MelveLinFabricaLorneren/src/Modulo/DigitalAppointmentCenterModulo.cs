@@ -10,6 +10,7 @@ using MelveLin.DTO.Requests.Mobile;
 using MelveLin.DTO.Responses.Mobile;
 using System.Linq;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.Utils;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.ExceptionManager;
@@ -247,6 +248,120 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
                 });
             }
             return convert;
+        }
+
+        /// <summary>
+        /// Envia os consultores (evento "CON") para o portal: 'I' inclui, 'U' altera e 'E' exclui o
+        /// consultor do vendedor do evento (todos os consultores da revenda quando o evento não traz
+        /// vendedor). O consultor é identificado pelo CPF do vendedor, e suas disponibilidades vêm do
+        /// horário de recepção (segunda a sexta) e do horário de recepção de sábado.
+        /// </summary>
+        public void Consultantes(LornerenRequest item)
+        {
+            var convert = new ResponsePuts();
+            IRestResponse response = null;
+            string url = $"{usaUrlDev}/dealers/{item.NumeroDealer}/consultants";
+
+            var varVendedor = VendedorRequest(item.Vendedor, item.Empresa, item.Revenda, string.IsNullOrEmpty(item.Vendedor));
+
+            foreach (var itemVendedor in varVendedor)
+            {
+                var consultor = new Consultants
+                {
+                    DealerCode = item.NumeroDealer.ToString(),
+                    ConsultantCode = itemVendedor.Cpf?.ToString(),
+                    ConsultantName = itemVendedor.Nome,
+                    ShowPortal = itemVendedor.ApareceDigitalAppointment == 'S',
+                    StatusConsultant = item.SubtipoEvento != 'E' && itemVendedor.Ativo == 'S',
+                    ConsultantAvailabilities = new List<ConsultantAvailability>()
+                };
+
+                var horarioSemana = RetornaHorarioRecepcao(item.Empresa, item.Revenda, itemVendedor.HorarioRecepcao);
+                if (horarioSemana != null)
+                {
+                    for (int diaSemana = 1; diaSemana <= 5; diaSemana++)
+                    {
+                        consultor.ConsultantAvailabilities.Add(MontaDisponibilidade(diaSemana, horarioSemana));
+                    }
+                }
+
+                var horarioSabado = RetornaHorarioRecepcao(item.Empresa, item.Revenda, itemVendedor.HorarioRecepcaoSabado);
+                if (horarioSabado != null)
+                {
+                    consultor.ConsultantAvailabilities.Add(MontaDisponibilidade(6, horarioSabado));
+                }
+
+                Method method;
+                string urlConsultor = url;
+                switch (item.SubtipoEvento)
+                {
+                    case 'I':
+                        method = Method.POST;
+                        break;
+                    case 'E':
+                        method = Method.DELETE;
+                        urlConsultor = $"{url}/{consultor.ConsultantCode}";
+                        break;
+                    default:
+                        method = Method.PUT;
+                        urlConsultor = $"{url}/{consultor.ConsultantCode}";
+                        break;
+                }
+
+                response = Requisicao(urlConsultor, method, method == Method.DELETE ? null : new List<Consultants> { consultor }, false);
+
+                ProcessoDeLogs(item.Empresa, item.Revenda, consultor, $"Envio do consultor de documento: {consultor.ConsultantCode}", method, response);
+
+                if (response.StatusCode == HttpStatusCode.OK && !string.IsNullOrEmpty(response.Content))
+                {
+                    convert = JsonConvert.DeserializeObject<ResponsePuts>(response.Content);
+                }
+                else
+                {
+                    GerMensagemCorreioInterno.GravaMensagem(itemVendedor.Usuario.ToString().ToInt(), itemVendedor.Usuario.ToString().ToInt(), @"Lorneren - Digital Appointment", response.ErrorMessage ?? response.Content);
+                }
+            }
+
+            // The event is stamped with the last consultant's answer (or none, when the event has
+            // no seller), so it leaves the pending list.
+            UpdateEvento(response?.Content, (int)(response?.StatusCode ?? 0), convert.protocolNumber, item.Empresa, item.Revenda, item.IdEvento, DateTime.Now);
+        }
+
+        /// <summary>
+        /// Disponibilidade de um dia: primeiro período do início ao primeiro intervalo, último
+        /// período do fim do intervalo ao fim (sem intervalo, um só período).
+        /// </summary>
+        private ConsultantAvailability MontaDisponibilidade(int diaSemana, MelveLin.VeiculoCompartilhado.Modulo.OfiHorarioRecepcaoResult horario)
+        {
+            var possuiIntervalo = horario.Intervalo1Ini.HasValue && horario.Intervalo1Fim.HasValue;
+
+            return new ConsultantAvailability
+            {
+                WeekDay = diaSemana,
+                StartTimeFirstPeriod = horario.HoraInicio.ToString("HH:mm"),
+                EndTimeFirstPeriod = possuiIntervalo ? horario.Intervalo1Ini.Value.ToString("HH:mm") : horario.HoraFim.ToString("HH:mm"),
+                StartTimeLastPeriod = possuiIntervalo ? horario.Intervalo1Fim.Value.ToString("HH:mm") : null,
+                EndTimeLastPeriod = possuiIntervalo ? horario.HoraFim.ToString("HH:mm") : null
+            };
+        }
+
+        private MelveLin.VeiculoCompartilhado.Modulo.OfiHorarioRecepcaoResult RetornaHorarioRecepcao(int empresa, int revenda, int? horarioRecepcao)
+        {
+            if (!horarioRecepcao.HasValue)
+            {
+                return null;
+            }
+
+            string sqlHorario = @"SELECT HORA_INICIO as HoraInicio,
+                                         HORA_FIM as HoraFim,
+                                         INTERVALO1_INI as Intervalo1Ini,
+                                         INTERVALO1_FIM as Intervalo1Fim
+                                    FROM OFI_HORARIO_RECEPCAO
+                                   WHERE EMPRESA = :empresa
+                                     and REVENDA = :revenda
+                                     and HORARIO_RECEPCAO = :horarioRecepcao";
+
+            return DbContext.Obter<MelveLin.VeiculoCompartilhado.Modulo.OfiHorarioRecepcaoResult>(sqlHorario, new { empresa, revenda, horarioRecepcao = horarioRecepcao.Value });
         }
 
         /// <summary>
@@ -932,7 +1047,7 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
 
             // Reading starts at the last stored pull time, or now when none is stored, and looks
             // 180 days ahead.
-            DateTime dataUltAgendamento = new HonParametroModulo().ObterParametro<DateTime?>(numEmpresa: empresa, numRevenda: revenda, constante: "DTA_ULT_AGENDAMENTO", null) ?? DateTime.Now;
+            DateTime dataUltAgendamento = new HonParametroModulo().ObterParametro<DateTime?>(empresa: empresa, revenda: revenda, parametro: "DTA_ULT_AGENDAMENTO", null) ?? DateTime.Now;
 
             #region Agendamentos
 
@@ -2074,7 +2189,7 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
             // The count is compared with "> 1" rather than "> 0". The booking just saved falls
             // inside its own interval, so it is counted once; any count above one means at least
             // one other booking overlaps it.
-            return DbContext.ObterScalar<int>(sourceSQL: strSql, param: new { empresa = Empresa, revenda = Revenda, vendedor = Vendedor, dataHoraIni = DataHoraIni, dataHoraFim = DataHoraFim }) > 1;
+            return DbContext.ObterScalar<int>(sqlCommand: strSql, parameters: new { empresa = Empresa, revenda = Revenda, vendedor = Vendedor, dataHoraIni = DataHoraIni, dataHoraFim = DataHoraFim }) > 1;
         }
 
         /// <summary>
@@ -2093,7 +2208,7 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
                              where UTILIZA_DIGITAL_APPOINTMENT = 'S'";
 
                 // With several branches active, the interval of the first row returned is used.
-                intervalo = DbContext.ObterScalar<int>(sourceSQL: sqlAllTime);
+                intervalo = DbContext.ObterScalar<int>(sqlCommand: sqlAllTime);
 
             }
             return intervalo;
@@ -2107,7 +2222,7 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
         {
             var sqlAtivo = @"SELECT UTILIZA_DIGITAL_APPOINTMENT from HON_PARAMETRO";
 
-            var utilizaIntegracao = DbContext.ObterLista<String>(sourceSQL: sqlAtivo);
+            var utilizaIntegracao = DbContext.ObterLista<String>(sqlCommand: sqlAtivo);
 
             foreach (var item in utilizaIntegracao)
             {
@@ -2151,7 +2266,7 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
             // Pending events are those never sent (DTA_ENVIO null) for branches with the
             // integration on. Every sending path stamps DTA_ENVIO, whatever the result, so an
             // event is not sent twice.
-            return DbContext.ObterLista<LornerenRequest>(sourceSQL: sqlSelect);
+            return DbContext.ObterLista<LornerenRequest>(sqlCommand: sqlSelect);
         }
 
         /// <summary>
@@ -2187,8 +2302,8 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
                 sqlVendedorRetorno += " and V.VENDEDOR = :vendedor";
             }
 
-            return DbContext.ObterLista<FatVendedor>(sourceSQL: sqlVendedorRetorno
-                                                     , param: new { empresa = empresa, revenda = revenda, vendedor = vendedor });
+            return DbContext.ObterLista<FatVendedor>(sqlCommand: sqlVendedorRetorno
+                                                     , parameters: new { empresa = empresa, revenda = revenda, vendedor = vendedor });
         }
 
         private DadosAgendamento SQLDadosAgendamento(int empresa, int revenda, long? contato)
@@ -2401,7 +2516,7 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
             }
             else
             {
-                SisLogSingleton.GravarLogRequisicaoAsync(new SisLogBaseModel() { Descricao = frase ?? "", Empresa = empresa, Revenda = revenda, Processo = EnumListaProcessos.AAP_DIGITAL_APPOINTMENT, Operacao = EnumListaOperacoes.OPE_INCLUSAO }, metodo, null, envioJson, response, SisLogApoioModulo.MontaMapeamentoSeveridadeUnica(EnumListaSeveridades.DEBUG));
+                SisLogSingleton.GravarLogRequisicaoAsync(new SisLogBaseModel() { Descricao = frase ?? "", Empresa = empresa, Revenda = revenda, Processo = EnumListaProcessos.AAP_DIGITAL_APPOINTMENT, Operacao = EnumListaOperacoes.OPE_INCLUSAO }, metodo, null, (string)envioJson, response, SisLogApoioModulo.MontaMapeamentoSeveridadeUnica(EnumListaSeveridades.DEBUG));
             }
         }
         #endregion

@@ -7,8 +7,8 @@ namespace MelveLin.DTO.Models.Fabrica.Lorneren
     /// </summary>
     public class TipoServico
     {
-        public string TipoServicoRevisao { get; set; }
+        public int TipoServicoRevisao { get; set; }
 
-        public string TipoServicoManutencao { get; set; }
+        public int TipoServicoManutencao { get; set; }
     }
 }
