@@ -484,7 +484,7 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
                     // accounting failure.
                     if (caixa != 0)
                     {
-                        GerarLog(titulo, request.Usuario, "Erro ao realizar integração Lançar Caixa Banco.", "ExecutarAcoes", ListaConciliacaoContaLorneren.ConciliacaoContaLorneren);
+                        GerarLog(titulo, request.Usuario, "Erro ao realizar integração Lançar Caixa Banco.", "ExecutarAcoes", ListaConciliacaoContaLorneren.LancaCaixaBancos);
                     }
                     else 
                     {
@@ -492,7 +492,7 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
 
                         if (contabilidade.status != 0)
                         {
-                            GerarLog(titulo, request.Usuario, "Erro ao realizar integração contabil: " + contabilidade.mensagem, "ExecutarAcoes", ListaConciliacaoContaLorneren.ConciliacaoPagamentoGarantia);
+                            GerarLog(titulo, request.Usuario, "Erro ao realizar integração contabil: " + contabilidade.mensagem, "ExecutarAcoes", ListaConciliacaoContaLorneren.LancaContabilidade);
                         }
                     }   
                 }
@@ -743,7 +743,7 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
                 Processo = EnumListaProcessos.LornerenConciliacaoContaLorneren,
                 Usuario = usuario,
                 Descricao = descricao
-            }, Method.Post, null, 404,
+            }, Method.POST, null, 404,
             "Fabrica/Lorneren/HonBaixaTitulosGarantia/" + endPoint,
             Newtonsoft.Json.JsonConvert.SerializeObject(titulo));
         }

@@ -167,8 +167,9 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
 
             // Campaigns are matched to existing requests by their description text, so a changed
             // description is no longer recognized as already requested.
+            // Recall campaigns are warranty work, so their requests carry the warranty service type.
             listaRecall.RemoveAll(recall => solicitacaoModulo.ExisteRegistroPelaDescricao(
-                pEmpresa, pRevenda, (long)pContato, recall.Descricao, Convert.ToChar(TipoServicoOficinaEnum.Recall.ObterDescricao()),
+                pEmpresa, pRevenda, (long)pContato, recall.Descricao, Convert.ToChar(TipoServicoOficinaEnum.Garantia.ObterDescricao()),
                 Parametro.TipoServicoOsRecall, true)
             );
 
@@ -203,7 +204,7 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
                 {
                     Chassi = pChassi,
                     ChaveAcesso = Parametro.ChaveAcesso,
-                    NumOpcao = (int)Parametro.NumOpcao,
+                    NumOpcao = Convert.ToInt32(Parametro.NumOpcao),
                     NumeroDn = (int)Parametro.NumeroDn,
                     StatusConsistencia = null,
                 };
