@@ -1,4 +1,3 @@
-using MelveLin.CTX;
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Veiculo;
