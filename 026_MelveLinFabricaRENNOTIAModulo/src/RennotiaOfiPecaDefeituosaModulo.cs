@@ -227,7 +227,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 				// The update model carries the new values together with the Original* key, so the
 				// five key columns can themselves be changed. Zero affected rows returns a message
 				// and does not throw.
-				if (DbContext.Execute(sql, new OfiPecaDefeituosaUpdateModel(registro, identificadorRegistro), transaction) > 0)
+				if (DbContext.Execute(sql, new RennotiaOfiPecaDefeituosaUpdateModel(registro, identificadorRegistro), transaction) > 0)
 					return "Registro atualizado com sucesso";
 
 				return "Nenhum registro foi atualizado";

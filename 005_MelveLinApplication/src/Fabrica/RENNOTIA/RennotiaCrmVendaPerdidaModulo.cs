@@ -284,7 +284,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
         {
             // A null status and destination are passed straight to the user lookup; what it then
             // returns depends on ObterUsuarios.
-            var usuarios = gerUsuario.ObterUsuarios(situacao: usuarioStatus, usuario: usuarioDestino);
+            var usuarios = gerUsuario.ObterUsuarios(status: usuarioStatus, usuario: usuarioDestino);
 
             foreach (var usuario in usuarios)
             {
