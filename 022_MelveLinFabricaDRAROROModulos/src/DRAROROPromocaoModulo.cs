@@ -183,10 +183,11 @@ namespace MelveLin.Fabrica.DRARORO.Modulos
             if (modelosPesquisa.Count > 0)
             {
                 composicaoOr = CNPUtilsInfra.MontaSQLParametrosDinamicos(
-                    pValor: pFiltro,
-                    pValoresAdicionais: modelosPesquisa,
-                    pIgnorarPropriedades: new List<string> { "Modelos" },
-                    pPropriedadeMapeada: new List<string> { "HP.MODELO_VEICULO" });
+                    sql: string.Empty,
+                    model: pFiltro,
+                    propriedadesIgnoradas: new List<string> { "Modelos" },
+                    valores: modelosPesquisa,
+                    colunas: new List<string> { "HP.MODELO_VEICULO" });
             }
 
             // When a chassi was given, modelosPesquisa holds at least its model, so the Sql is

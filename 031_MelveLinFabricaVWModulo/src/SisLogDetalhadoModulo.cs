@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using MelveLin.DTO.Models.Fabrica.VW;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Infra.Interfaces;
-using T = MelveLin.Geral.Traducao.Traducao;
 using MelveLin.ExceptionManager;
 
 namespace MelveLin.Fabrica.VW.Modulo

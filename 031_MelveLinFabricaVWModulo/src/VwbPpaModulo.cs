@@ -544,9 +544,9 @@ namespace MelveLin.Fabrica.VW.Modulo
             };
 
             return selRegistro.SelRegistroDadosMocados(
-                registros: registros,
-                campos: new List<string> { "codigo", "descricao" },
-                selRegistroListaFixa: selRegistro
+                dados: registros,
+                listaAtributos: new List<string> { "codigo", "descricao" },
+                config: selRegistro
             );
         }
 

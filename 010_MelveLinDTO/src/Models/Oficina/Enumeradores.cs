@@ -95,7 +95,8 @@ public enum SelecionaServicoTelaEnum
 public enum TipoChecklist
 {
     Revisao = 0,
-    Cortesia = 1
+    Cortesia = 1,
+    Checklist = 2
 }
 
 /// <summary>

@@ -31,7 +31,6 @@ namespace MelveLin.DTO.Models.Fabrica.VW
         public string Loj1PecasCv { get; set; }
         public string Loj1PecasVl { get; set; }
         public string LojaPecas { get; set; }
-        public string MesRef { get; set; }
         public string Mod1GovCv { get; set; }
         public string Mod1GovVl { get; set; }
         public string Mod2GovCv { get; set; }
