@@ -2,6 +2,7 @@ using MelveLin.DTO.Models.Fabrica.RENNOTIA.GarantiasClara;
 using MelveLin.DTO.Requests.Fabrica.RENNOTIA.Clara;
 using MelveLin.DTO.Responses.Fabrica.RENNOTIA;
 using MelveLin.ExceptionManager;
+using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using RestSharp;
 using System;
@@ -191,6 +192,27 @@ public class RennotiaSGClaraAnexosModulo : RennotiaSGClaraBaseModulo
         {
             throw new BeltaroException(ex, "Erro ao obter arquivos SG Clara", ex.Message, new StackTrace(true), 500);
         }
+    }
+
+    /// <summary>
+    /// Baixa da base Clara o arquivo anexado à SG (pelo nome devolvido na inclusão).
+    /// </summary>
+    /// <exception cref="BeltaroException"></exception>
+    public FileContentResult DownloadArquivo(SgArquivoClaraModel model)
+    {
+        string url = $"afs_oa2/v1.0/files?filename={model.NomeArquivo}";
+
+        var resultado = ConsumirApiClaraRennotia(string.Empty, url, Method.GET, 5);
+
+        if (!resultado.IsSuccessful || resultado.RawBytes == null)
+        {
+            throw new BeltaroException($"Erro ao baixar o arquivo {model.NomeArquivo} da Clara.", statusCode: 412);
+        }
+
+        return new FileContentResult(resultado.RawBytes, string.IsNullOrWhiteSpace(resultado.ContentType) ? "application/octet-stream" : resultado.ContentType)
+        {
+            FileDownloadName = model.NomeArquivo
+        };
     }
 
     public SgArquivoClaraModel IncluirArquivo(SgArquivoClaraModel model)

@@ -1,4 +1,6 @@
 using MelveLin.DTO.Models.Fabrica.RENNOTIA;
+using MelveLin.DTO.Requests.Fabrica.RENNOTIA.Clara;
+using MelveLin.SisLog.Modulo;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
 using Newtonsoft.Json;
@@ -154,6 +156,22 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo.GarantiaClara
         protected void GravarLogInformacao(int origem, string mensagem)
         {
             Console.WriteLine($"[RENNOTIA Clara] empresa {CodEmpresa} revenda {CodRevenda} origem {origem}: {mensagem}");
+        }
+
+        /// <summary>
+        /// Grava no SisLog a chamada feita à API Clara (corpo, cabeçalhos e resposta).
+        /// </summary>
+        protected void GravarLogJson(RennotiaClaraLogJsonModel log)
+        {
+            SisLogSingleton.GravarLogRequisicaoAsync(log.SisLogModel, log.Metodo, log.RequestHeaders, log.StatusCode, log.EndPoint, log.JsonBody, log.Conteudo, log.Severidade);
+        }
+
+        /// <summary>
+        /// Cabeçalhos enviados nas chamadas à API Clara, para o log; o token não é gravado.
+        /// </summary>
+        protected string GetHeaders()
+        {
+            return JsonConvert.SerializeObject(new { Authorization = "Bearer", Accept = "application/json" });
         }
 
         private string MontaUrl(string rota)

@@ -224,7 +224,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.GarantiaClara
             ClaraClaimModel retorno = new()
             {
                 UserId = "USR00001",
-                GsId = $"GS000{this._claraParametros.CodigoEmpresa}",
+                GsId = $"GS000{this.ParametroClara.CodigoEmpresa}",
                 TipoReparo = model.TipoReparo,
                 Chassi = model.Chassi,
                 NroSg = model.NroSg.ToString(),
@@ -245,7 +245,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.GarantiaClara
                 QuilometragemFinalReparo = model.Quilometragem,
                 DesPecaReposicao = model.TipoReparo == "1" ? model.DescPecaRep : null,
                 DtaPecaReposicao = model.TipoReparo == "1" ? model.DtaInstalacaoRep.Value.ToString("yyyyMMdd") : null,
-                QuilometragemRep = model.TipoReparo == "1" ? model.QuilometragemRep : 0,
+                QuilometragemRep = model.TipoReparo == "1" ? model.QuilometragemRep.ToLong() : 0,
                 PecaCausadora = (model.TipoReparo == "0") ? _pecasClaraModulo.ObterPecaCausadora(model.NroOs, model.NroSg) : null
             };
 

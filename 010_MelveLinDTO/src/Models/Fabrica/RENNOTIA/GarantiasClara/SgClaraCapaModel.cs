@@ -31,6 +31,9 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA.GarantiasClara
         [Column("QUILOMETRAGEM")]
         public long Quilometragem { get; set; }
 
+        [Column("CLIENTE")]
+        public int Cliente { get; set; }
+
         [Column("COMENTARIOS_SG")]
         public string ComentariosSg { get; set; }
 

@@ -2,6 +2,6 @@ namespace MelveLin.DTO.Requests.Fabrica.RENNOTIA.Clara
 {
     public class InicializaSGClaraModel
     {
-        public int CodigoConcessaoVega { get; set; }
+        public string CodigoConcessaoVega { get; set; }
     }
 }

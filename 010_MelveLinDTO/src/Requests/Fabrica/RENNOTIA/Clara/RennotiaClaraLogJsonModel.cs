@@ -12,6 +12,6 @@ namespace MelveLin.DTO.Requests.Fabrica.RENNOTIA.Clara
         public string EndPoint { get; set; }
         public string JsonBody { get; set; }
         public string Conteudo { get; set; }
-        public string Severidade { get; set; }
+        public EnumListaSeveridades? Severidade { get; set; }
     }
 }
