@@ -938,7 +938,7 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
                     // Each discount is converted with ToFloat and accumulated as float, so the
                     // displayed total carries float precision. For example, 10.10 + 20.20 is
                     // summed in binary float before formatting.
-                    totalValorDesconto += item.ValorDesconto.ToFloat();
+                    totalValorDesconto += (float)item.ValorDesconto.ToFloat();
                     tableAcessoriosPedidoAcessorio.AddCell(new Cell(1, 1).Add(new Paragraph(item.ValorVenda))
                                                                      .SetTextAlignment(TextAlignment.RIGHT)
                                                                      .SetFontSize(fontSizeDadosClienteCorpo)
