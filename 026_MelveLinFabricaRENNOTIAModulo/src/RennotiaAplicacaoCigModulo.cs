@@ -2,7 +2,9 @@ using MelveLin.DTO.Models.Fabrica.RENNOTIA;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
+using System;
 using System.Collections.Generic;
+using System.Data;
 
 namespace MelveLin.Fabrica.RENNOTIA.Modulo
 {
@@ -19,6 +21,96 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
         public RennotiaAplicacaoCigModulo(IMelveLinDbContext dbContext)
             : base(dbContext)
         {
+        }
+
+        /// <summary>
+        /// Reads the CIG application service address configured for the request's company and
+        /// branch.
+        /// </summary>
+        public string ObterUrl(RennotiaParametroAgendamentoAplicacaoCigModel request)
+        {
+            string query =
+                @"SELECT P.URL_APLICACAO_CIG 
+                    FROM RENNOTIA_PARAMETRO P 
+                    WHERE P.EMPRESA = :Empresa
+	                    AND P.REVENDA = :Revenda";
+
+            return this.DbContext.ExecuteScalar<string>(query, new { request.Empresa, request.Revenda });
+        }
+
+        /// <summary>
+        /// Verifica se um registro existe.
+        /// </summary>
+        /// <param name="registro">Registro a ser verificado.</param>
+        /// <returns>True se o registro existir ou se os parâmetros forem inválidos, senão retorna false.</returns>
+        public bool RemoverRegistro(RennotiaAplicacaoCigModel registro)
+        {
+            if (registro == null || String.IsNullOrWhiteSpace(registro.IdAplicacaoCig))
+            {
+                return true;
+            }
+
+            string query =
+                @"SELECT 1 
+                    FROM RENNOTIA_APLICACAO_CIG M 
+                    WHERE M.ID_APLICACAO_CIG = :IdAplicacaoCig";
+
+            int? aplicacaoExiste = this.DbContext.ExecuteScalar<int?>(query, new { registro.IdAplicacaoCig });
+
+            return (aplicacaoExiste.GetValueOrDefault() == 1);
+        }
+
+        /// <summary>
+        /// Cria um registro de aplicação CIG.
+        /// </summary>
+        /// <param name="registro">Registro contendo os dados da aplicação CIG.</param>
+        /// <param name="transaction">Transação do banco de dados.</param>
+        /// <returns>Mensagem indicando se um registro foi gravado.</returns>
+        public string CriarRegistro(RennotiaAplicacaoCigModel registro, IDbTransaction transaction)
+        {
+            if (registro == null || String.IsNullOrWhiteSpace(registro.IdAplicacaoCig))
+            {
+                return "Nenhum registro foi gravado, parâmetros inválidos.";
+            }
+
+            string sql =
+                @"INSERT INTO RENNOTIA_APLICACAO_CIG (
+							ID_APLICACAO_CIG,
+							EMPRESA,
+							REVENDA,
+							SITUACAO,
+							DESCRICAO,
+							CODIGO,
+							DATA_CRIACAO,
+							DATA_IMPORTACAO)
+						VALUES (
+							:IdAplicacaoCig,
+							:Empresa,
+							:Revenda,
+							:Situacao,
+							:Descricao,
+							:Codigo,
+							:DataCriacao,
+							:DataImportacao)";
+
+            int linhasAfetadas = this.DbContext.Execute(sql, new
+            {
+                registro.IdAplicacaoCig,
+                registro.Empresa,
+                registro.Revenda,
+                registro.Situacao,
+                registro.Descricao,
+                registro.Codigo,
+                registro.DataCriacao,
+                registro.DataImportacao
+            }, transaction);
+
+            if (linhasAfetadas > 0)
+            {
+                return "Registro gravado com sucesso.";
+            }
+
+            return "Nenhum registro foi gravado.";
         }
 
         /// <summary>

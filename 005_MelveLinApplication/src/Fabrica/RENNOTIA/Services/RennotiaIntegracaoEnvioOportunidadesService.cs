@@ -33,6 +33,22 @@ public class RennotiaIntegracaoEnvioOportunidadesService : BaseModulo
     }
 
     /// <summary>
+    /// Send asked from the parameters screen: the follow-ups not yet sent in the request's date
+    /// range (manual) or since the start set in the parameters, to the request's URL.
+    /// </summary>
+    public string ExportarOportunidades(RennotiaParametroEnvioOportunidadesModel request)
+    {
+        var inicioEnvio = parametroModulo.ObterParametrosEnvioOportunidades(request.Empresa, request.Revenda)?.InicioEnvioOportunidades;
+
+        var retorno = EnviarOportunidades(inicioEnvio, request, false, out _);
+
+        if (retorno is null || retorno.Count is 0)
+            throw new BeltaroParametrosRequestInvalidos("Nenhuma oportunidade encontrada.");
+
+        return $"Enviado {retorno.Count} oportunidade(s).";
+    }
+
+    /// <summary>
     /// With envioPeloContato the opportunity of the request's lead (IdLeadRennotia) with the
     /// request's status is sent; otherwise the follow-ups not yet sent since inicioEnvio (or in
     /// the request's date range, for a manual send).
