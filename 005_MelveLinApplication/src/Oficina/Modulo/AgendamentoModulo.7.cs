@@ -115,6 +115,56 @@ namespace MelveLin.Application.Oficina.Modulo
         }
 
         /// <summary>
+        /// Technical details of one request: the service type, the five technical-assistance codes,
+        /// the five causing parts (with descriptions), the failure code and who caused the problem.
+        /// An unknown request gives an empty model with only its key filled.
+        /// </summary>
+        public DTO.Models.Oficina.RetornaDetalhesOficinaTecnica DetalhesOficinaTecnica(int empresa, int revenda, int nroSolicitacao, long contato)
+        {
+            var modSolicitacao = new MelveLin.Oficina.Modulo.OfiSolicitacaoModulo();
+            var modTipoServico = new MelveLin.Oficina.Modulo.OfiTipoServicoModulo();
+
+            var modelo = new DTO.Models.Oficina.RetornaDetalhesOficinaTecnica
+            {
+                Empresa = empresa,
+                Revenda = revenda,
+                Contato = contato,
+                NroSolicitacao = nroSolicitacao
+            };
+
+            var oficina = modSolicitacao.ObterOfiSolicitacao(empresa, revenda, contato, nroSolicitacao);
+            if (oficina == null)
+                return modelo;
+
+            var pecasCausadoras = RetornaPecasCausadoras(oficina, empresa);
+            modelo.SelPecaCausadora1 = pecasCausadoras.SelPecaCausadora1;
+            modelo.DescPecaCausadora1 = pecasCausadoras.DescPecaCausadora1;
+            modelo.SelPecaCausadora2 = pecasCausadoras.SelPecaCausadora2;
+            modelo.DescPecaCausadora2 = pecasCausadoras.DescPecaCausadora2;
+            modelo.SelPecaCausadora3 = pecasCausadoras.SelPecaCausadora3;
+            modelo.DescPecaCausadora3 = pecasCausadoras.DescPecaCausadora3;
+            modelo.SelPecaCausadora4 = pecasCausadoras.SelPecaCausadora4;
+            modelo.DescPecaCausadora4 = pecasCausadoras.DescPecaCausadora4;
+            modelo.SelPecaCausadora5 = pecasCausadoras.SelPecaCausadora5;
+            modelo.DescPecaCausadora5 = pecasCausadoras.DescPecaCausadora5;
+
+            modelo.NroOrcamento = oficina.NroOrcamento;
+            modelo.TipoServico = oficina.TipoServico;
+            modelo.DesTipoServico = modTipoServico.RetornaDesTipoServico(empresa, revenda, oficina.TipoServico);
+            modelo.TipoSolicitacao = oficina.TipoServicoOs;
+            modelo.Situacao = oficina.Situacao;
+            modelo.AssistenciaTecnica1 = oficina.AssistTecnica1;
+            modelo.AssistenciaTecnica2 = oficina.AssistTecnica2;
+            modelo.AssistenciaTecnica3 = oficina.AssistTecnica3;
+            modelo.AssistenciaTecnica4 = oficina.AssistTecnica4;
+            modelo.AssistenciaTecnica5 = oficina.AssistTecnica5;
+            modelo.CodFalha = oficina.CodFalha;
+            modelo.CausadorProblema = oficina.CausadorProblema;
+
+            return modelo;
+        }
+
+        /// <summary>
         /// Fills up to five causing-part slots, each on its own. A slot whose code is blank, or
         /// whose lookup returns null, keeps its default values. The other slots are still filled.
         /// </summary>

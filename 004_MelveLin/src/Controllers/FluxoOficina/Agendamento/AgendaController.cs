@@ -1,3 +1,5 @@
+using MelveLin.DTO.Models.Updates;
+using MelveLin.Fabrica.Zalvirio.Modulo;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -72,7 +74,7 @@ namespace MelveLin.Controllers.FluxoOficina.Agendamento
         readonly FatClienteEnderecoModulo fatClienteEnderecoModulo = new();
         readonly OfiCicloTabPeriodicosItensModulo ofiCicloTabPeriodicosItensModulo = new();
         readonly PecKitServicoModulo pecKitServicoModulo = new();
-        readonly CheckinOficinaMetodosModulo checkinOficinaMetodosModulo = new();
+        readonly MelveLin.Oficina.CheckinOficina.CheckinOficinaMetodosModulo checkinOficinaMetodosModulo = new();
         readonly OfiAtendimentoModulo ofiAtendimentoModulo = new();
         readonly VwbMontadoraAssistTecnicaModulo vwbMontadoraAssistTecnica = new();
         readonly VwbMontadoraCausadorProbModulo vwbMontadoraCausadorProb = new();
@@ -502,7 +504,7 @@ namespace MelveLin.Controllers.FluxoOficina.Agendamento
         [HttpPostBeltaro("AlterarDescricaoSolicitacao", [Permissoes.OficinaAgendamentoVisualizar])]
         public ActionResult<string> AlterarDescricaoSolicitacao(AlterarDescricaoSolicitacaoRequest request)
         {
-            agendamentoModulo.AlterarDescricaoSolicitacao(request, new ScaOsEnviarService(), new Mobile.Modulo.MobileAssinaturaOrdemServicoModulo());
+            agendamentoModulo.AlterarDescricaoSolicitacao(request, new ScaOsEnviarService(), new MelveLin.Mobile.Modulo.MobileAssinaturaOrdemServicoModulo());
             return Ok("Descrição da Solicitação alterada com sucesso!");
         }
 

@@ -1,3 +1,4 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.Application.Oficina.Modulo.Cadastro;
 using MelveLin.Controllers;
 using MelveLin.DTO.Models.Oficina;

@@ -1,4 +1,5 @@
 using MelveLin.Application.Oficina.Modulo;
+using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Oficina.OrdemServico;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral.Modulos;

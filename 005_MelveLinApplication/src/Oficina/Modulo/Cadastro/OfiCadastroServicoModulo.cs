@@ -1,3 +1,4 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
