@@ -1560,7 +1560,7 @@ namespace MelveLin.Application.Oficina.Modulo.Garantia
                     NroOs = pFiltro.NroOs
                 }))
                 {
-                    if (itemDelete.Situacao == 1)
+                    if (itemDelete.Situacao == '1')
                     {
                         bool result;
                         // For PEUG and RALRETOR only rows whose NroSg matches the requested number are
@@ -2227,7 +2227,7 @@ namespace MelveLin.Application.Oficina.Modulo.Garantia
 
                         // A zero CFOP does not stop the loop. It is recorded as an error, and the
                         // whole emission is rolled back after all items are tried.
-                        int codFiscalOperacaoItem = GerRetornaCodigoFiscalDeOperacao.RetornaCFO(pFiltro.Empresa, pFiltro.Revenda, buscaUf, ofiParametro.TipoTransacaoRecGar, cliente == null ? 0 : Convert.ToInt32(cliente), codigoTributacaoItem, modelo: "P");
+                        int codFiscalOperacaoItem = GerRetornaCodigoFiscalDeOperacao.RetornaCFO(pFiltro.Empresa, pFiltro.Revenda, buscaUf, ofiParametro.TipoTransacaoRecGar, cliente == null ? 0 : Convert.ToInt32(cliente), codigoTributacaoItem, "P", "", null);
                         if (codFiscalOperacaoItem == 0)
                         {
                             if (!string.IsNullOrEmpty(errorMessage.ToString()))
