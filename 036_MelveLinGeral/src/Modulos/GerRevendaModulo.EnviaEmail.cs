@@ -110,5 +110,47 @@ namespace MelveLin.Geral.Modulos
                 return $"Falha ao enviar o e-mail para {para}: {ex.Message}";
             }
         }
+
+        /// <summary>
+        /// Sends the appointment confirmation of a Rennotia dealer to the customer's e-mail through
+        /// the branch's mail account (EnviaEmail), with the customer, model, plate, date and hour of
+        /// the appointment and the branch's address and phone. Returns EnviaEmail's result.
+        /// </summary>
+        public string EnviaEmailRennotia(EnviaEmailRennotiaRequest request, ContentType fileContentType = null, System.Data.IDbTransaction transaction = null)
+        {
+            var endereco = ObterDadosEndereco(request.Empresa, request.Revenda);
+
+            var html = MontaHtmlRennotia(new MontaHtmlRennotiaRequest
+            {
+                Cliente = request.NomeCliente,
+                Modelo = request.DesModelo,
+                Placa = request.Placa,
+                DataAgendamento = request.DataAgendamento.ToString("dd/MM/yyyy"),
+                HoraAgendamento = request.DataAgendamento.ToString("HH:mm"),
+                Endereco = endereco == null ? string.Empty : $"{endereco.Endereco}, {endereco.NroEndereco} - {endereco.Cidade}",
+                EnderecoRodape = endereco == null ? string.Empty : endereco.RazaoSocial,
+                Telefone = request.Telefone
+            });
+
+            return EnviaEmail(request.Empresa, request.Revenda, request.Email, "Confirmação de agendamento", html, isHtml: true, fileContentType: fileContentType);
+        }
+
+        private static string MontaHtmlRennotia(MontaHtmlRennotiaRequest dados)
+        {
+            string Codifica(string valor) => System.Net.WebUtility.HtmlEncode(valor ?? string.Empty);
+
+            return "<html><body>" +
+                   $"<p>Olá, {Codifica(dados.Cliente)}.</p>" +
+                   "<p>Seu agendamento foi confirmado:</p>" +
+                   "<ul>" +
+                   $"<li>Veículo: {Codifica(dados.Modelo)}</li>" +
+                   $"<li>Placa: {Codifica(dados.Placa)}</li>" +
+                   $"<li>Data: {Codifica(dados.DataAgendamento)} às {Codifica(dados.HoraAgendamento)}</li>" +
+                   $"<li>Endereço: {Codifica(dados.Endereco)}</li>" +
+                   $"<li>Telefone: {Codifica(dados.Telefone)}</li>" +
+                   "</ul>" +
+                   $"<p><small>{Codifica(dados.EnderecoRodape)}</small></p>" +
+                   "</body></html>";
+        }
     }
 }
