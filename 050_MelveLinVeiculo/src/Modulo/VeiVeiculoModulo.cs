@@ -424,5 +424,20 @@ namespace MelveLin.Veiculo.Modulo
                                                 V.COD_MODELO_NF_VENDA_DIRETA ModeloNFVendaDireta,
                                                 V.NFE_CHAVE_ACESSO_VENDA_DIRETA ChaveNFVendaDireta,
                                                 OFS.IDENTIFICACAO as Identificacao  FROM VEI_VEICULO V LEFT JOIN OFI_FICHA_SEGUIMENTO OFS on (OFS.CHASSI = V.CHASSI) ";
+
+        /// <summary>
+        /// Model selection of the customer search (FAA), narrowed by the brand and the family
+        /// chosen before.
+        /// </summary>
+        public MelveLin.Utils.CNPComponentes.SelRegistro SelRegistroModelo(MelveLin.DTO.Models.CRM.SelRegistroFamiliaFaaModel request)
+        {
+            return new VeiModeloModulo(DbContext).SelRegistroVeiModeloFamiliaMarca(new MelveLin.DTO.Models.Veiculo.SelRegistroModeloFamiliaMarcaModel
+            {
+                Empresa = request.Empresa,
+                Marca = request.Marca,
+                Familia = request.Familia?.ToString(),
+                Selecionados = request.Selecionados
+            });
+        }
     }
 }
