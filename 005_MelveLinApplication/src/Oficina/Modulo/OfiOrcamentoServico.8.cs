@@ -73,13 +73,13 @@ namespace MelveLin.Application.Oficina.Modulo
                     // it.
                     selPeca.CalculaRentabilidades
                     (
-                        itemEstoque: (long)itemSolicitado.ItemEstoque,
-                        departamento: (int?)AtendimentoBalcaoModulo.GetDepartamentoSelecionado(request.Empresa, request.Revenda, (long)request.Contato).Departamento,
-                        preco: (double)valTotalLinha,
-                        ufEntrega: new FatClienteModulo().ObterClienteSimplificado(request.CodigoCliente)?.UfEntrega,
-                        precoNota: ref precoNota,
-                        valorCusto: ref valorCusto,
-                        aliquotaImposto: ref baseImposto,
+                        codItem: (int)itemSolicitado.ItemEstoque,
+                        codDepto: (int?)AtendimentoBalcaoModulo.GetDepartamentoSelecionado(request.Empresa, request.Revenda, (long)request.Contato).Departamento,
+                        venda: (double)valTotalLinha,
+                        ufCliente: new FatClienteModulo().ObterClienteSimplificado(request.CodigoCliente)?.UfEntrega,
+                        renta: ref precoNota,
+                        precoC: ref valorCusto,
+                        valorD: ref baseImposto,
                         empresa: request.Empresa,
                         revenda: request.Revenda
                     );
@@ -90,27 +90,22 @@ namespace MelveLin.Application.Oficina.Modulo
                     (
                         empresa: request.Empresa,
                         revenda: request.Revenda,
-                        itemEstoque: (long)itemSolicitado.ItemEstoque,
-                        departamento: (int?)AtendimentoBalcaoModulo.GetDepartamentoSelecionado(request.Empresa, request.Revenda, (long)request.Contato).Departamento,
-                        cliente: request.CodigoCliente,
-                        contato: (long)request.Contato,
-                        preco: (double)valTotalLinha,
-                        ufEntrega: new FatClienteModulo().ObterClienteSimplificado(request.CodigoCliente)?.UfEntrega,
+                        codItem: (int)itemSolicitado.ItemEstoque,
+                        codDepartamento: (int?)AtendimentoBalcaoModulo.GetDepartamentoSelecionado(request.Empresa, request.Revenda, (long)request.Contato).Departamento,
+                        codCliente: request.CodigoCliente,
+                        nroContato: (long)request.Contato,
+                        venda: (double)valTotalLinha,
+                        ufCliente: new FatClienteModulo().ObterClienteSimplificado(request.CodigoCliente)?.UfEntrega,
                         transacao: transacao,
-                        modalidadeOrcamento: "P",
-                        ipiNota: (double)itemSolicitado.ValIpi,
-                        precoNota: ref precoNota,
-                        valorCusto: ref valorCusto,
-                        rentabilidadeValor: ref baseImposto,
-                        rentabilidadePorcentagem: ref aliquotaImposto,
-                        redeSubstTrib: ref valorST,
-                        contribuinteST: ref contribuinteST,
-                        baseIcms: default,
-                        aliquotaIcms: default,
-                        diferencaIcms: default,
-                        diferencaIpi: default,
-                        percCreditoSN: default,
-                        credicmsSN: false
+                        origem: "P",
+                        valIpi: (double)itemSolicitado.ValIpi,
+                        renta: ref precoNota,
+                        precoC: ref valorCusto,
+                        valorD: ref baseImposto,
+                        valorImpostoNC: ref aliquotaImposto,
+                        valorVendaNR: ref valorST,
+                        novoCalcRent: ref contribuinteST,
+                        codClienteAnt: request.CodigoCliente
                     );
                 }
 

@@ -294,4 +294,24 @@ namespace MelveLin.Application.Oficina.Modulo
         // codes made out: no file shows them; set to the database's values
         ParametrosOfi = 940
     }
+
+    /// <summary>
+    /// PEC_PARAMETRO.CALCULO_RENTABILIDADE value that selects the simplified profitability routine
+    /// (CalculaRentabilidades); any other value uses CalculaRentabilidadeReal.
+    /// </summary>
+    public enum TipoCalculoRentabilidadeCondigoBarra
+    {
+        CB_GERADO_GED = 'F'
+    }
+
+    public static class TipoCalculoRentabilidadeCondigoBarraExtensions
+    {
+        /// <summary>
+        /// The column character the value stands for.
+        /// </summary>
+        public static char ToChar(this TipoCalculoRentabilidadeCondigoBarra valor)
+        {
+            return (char)valor;
+        }
+    }
 }
