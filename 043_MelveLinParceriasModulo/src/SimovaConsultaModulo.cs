@@ -68,7 +68,7 @@ namespace MelveLin.Parcerias.Modulo
             var dadosChave = new
             {
                 Revenda = ((ParametroIntegracaoSimovaModel)ParametrizacaoSimova).Revenda,
-                ChaveResponseEntidadeSimova = chaveResponseEntidadeSimova
+                Chave = chaveResponseEntidadeSimova
             };
             string retornoMelveLin = new SimovaComunicacaoModulo(ParametrizacaoSimova).AtualizaConsultaRegistroBancoDados(entidade, GeraChave(dadosChave), false, false, SimovaAcaoEnum.Consulta);
 
