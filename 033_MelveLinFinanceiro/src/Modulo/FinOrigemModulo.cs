@@ -435,6 +435,33 @@ namespace MelveLin.Financeiro.Modulo
         }
 
         /// <summary>
+        /// Origens financeiras da empresa para a nota de entrada, na revenda de integração
+        /// contábil quando há uma (como SelRegistroOrigemPagamento), ordenadas pelo código.
+        /// </summary>
+        public static SelRegistro SelRegistroOrigem(SelRegistroFinOrigemRequest pFiltro, bool multiplaEscolha = false)
+        {
+            var selecionarOrigem = new SelRegistro
+            {
+                fChaveTipoString = false,
+                fSeparadorCampo = ".",
+                fSeparadorRegistro = ",",
+                fMultiplaEscolha = multiplaEscolha,
+                fCampoChave = "Código",
+                fCampoDescricao = "Descrição",
+                Colunas = new string[] { "Código", "Descrição" },
+                fCommandText = @"select ORIGEM, DES_ORIGEM from FIN_ORIGEM WHERE EMPRESA = :Empresa
+                                            AND REVENDA = :Revenda order by ORIGEM ",
+                Parameters = new { pFiltro.Empresa, Revenda = new FinOrigemModulo().RevendaOrigem(pFiltro.Empresa, pFiltro.Revenda) },
+                fIndice = 0,
+                fSelecionados = pFiltro.Selecionados,
+            };
+
+            selecionarOrigem.execute();
+
+            return selecionarOrigem;
+        }
+
+        /// <summary>
         /// Verificar a Origem no contexto de Origem de Pagamento.
         /// </summary>
         /// <returns>Retorna a Origem</returns>
