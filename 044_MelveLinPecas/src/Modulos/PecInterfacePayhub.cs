@@ -15,7 +15,7 @@ namespace MelveLin.Pecas.Modulos
     /// Interface with the Payhub payment link: connection data of the dealership (GER_REVENDA),
     /// authentication, payment query and the e-mail to the customer.
     /// </summary>
-    public class PecInterfacePayhub : BaseModulo
+    public partial class PecInterfacePayhub : BaseModulo
     {
         public PecInterfacePayhub() : this(null) { }
 

@@ -1,0 +1,155 @@
+using MelveLin.DTO.Models.Pecas;
+using MelveLin.Utils.CNPComponentes;
+using MelveLin.Utils.Model;
+
+namespace MelveLin.Pecas.Modulos
+{
+    /// <summary>
+    /// Seleções da tela do Payhub: as condições de pagamento enviadas ao Payhub
+    /// (FAT_CONDICAO_PAGAMENTO.ENVIA_PAYHUB), os bancos e as origens financeiras da revenda, e os
+    /// valores padrão de banco e origens do Payhub configurados na revenda (GER_REVENDA).
+    /// </summary>
+    public partial class PecInterfacePayhub
+    {
+        private const string SqlCondicoesPayhub = @"SELECT CONDICAO, DES_CONDICAO
+                                                      FROM FAT_CONDICAO_PAGAMENTO
+                                                     WHERE EMPRESA = :Empresa
+                                                       AND COALESCE(ENVIA_PAYHUB, 'N') = 'S'";
+
+        private const string SqlPadroesPayhub = @"SELECT GR.BANCO_ADIANTAMENTO_PAYHUB Banco,
+                                                         FB.DES_BANCO DesBanco,
+                                                         GR.ORIGEM_CARTAO_PAYHUB OrigemCartao,
+                                                         OC.DES_ORIGEM DesOrigemCartao,
+                                                         GR.ORIGEM_ADIANTAMENTO_PAYHUB OrigemAdiantamento,
+                                                         OA.DES_ORIGEM DesOrigemAdiantamento
+                                                    FROM GER_REVENDA GR
+                                                    LEFT JOIN FIN_BANCO FB ON (FB.EMPRESA = GR.EMPRESA AND FB.REVENDA = GR.REVENDA AND FB.BANCO = GR.BANCO_ADIANTAMENTO_PAYHUB)
+                                                    LEFT JOIN FIN_ORIGEM OC ON (OC.EMPRESA = GR.EMPRESA AND OC.REVENDA = GR.REVENDA AND OC.ORIGEM = GR.ORIGEM_CARTAO_PAYHUB)
+                                                    LEFT JOIN FIN_ORIGEM OA ON (OA.EMPRESA = GR.EMPRESA AND OA.REVENDA = GR.REVENDA AND OA.ORIGEM = GR.ORIGEM_ADIANTAMENTO_PAYHUB)
+                                                   WHERE GR.EMPRESA = :Empresa
+                                                     AND GR.REVENDA = :Revenda";
+
+        private class PadroesPayhub
+        {
+            public int? Banco { get; set; }
+            public string DesBanco { get; set; }
+            public int? OrigemCartao { get; set; }
+            public string DesOrigemCartao { get; set; }
+            public int? OrigemAdiantamento { get; set; }
+            public string DesOrigemAdiantamento { get; set; }
+        }
+
+        private PadroesPayhub ObtemPadroesPayhub(int empresa, int revenda)
+        {
+            return DbContext.Obter<PadroesPayhub>(SqlPadroesPayhub, new { Empresa = empresa, Revenda = revenda }) ?? new PadroesPayhub();
+        }
+
+        private static SelRegistro SelecaoSimples(string sql, object parametros, string selecionado = null)
+        {
+            var selRegistro = new SelRegistro
+            {
+                fChaveTipoString = false,
+                fSeparadorCampo = ".",
+                fSeparadorRegistro = ",",
+                fCampoChave = "Cód.",
+                fCampoDescricao = "Descrição",
+                Colunas = new string[] { "Cód.", "Descrição" },
+                fCommandText = sql,
+                Parameters = parametros,
+                fIndice = 0,
+                fMultiplaEscolha = false,
+                fSelecionados = selecionado
+            };
+            selRegistro.execute();
+            return selRegistro;
+        }
+
+        /// <summary>
+        /// Condições de pagamento da empresa que são enviadas ao Payhub.
+        /// </summary>
+        public SelRegistro SelecionaMeiosPagamento(string selecionado, int empresa, long contato, int revenda, string tipo)
+        {
+            return SelecaoSimples(SqlCondicoesPayhub + " ORDER BY CONDICAO", new { Empresa = empresa }, selecionado);
+        }
+
+        /// <summary>
+        /// Condições de pagamento enviadas ao Payhub, paginadas.
+        /// </summary>
+        public SQLPaginacaoResultado<FormaPagamentoCartaoModel> ObterFormaPagamentoCartaoPaginado(SQLPaginacaoRequest<FormaPagamentoCartaoModel, FormaPagamentoCartaoRequest> pFiltro)
+        {
+            const string sql = @"SELECT CONDICAO Condicao,
+                                        DES_CONDICAO DesCondicao
+                                   FROM FAT_CONDICAO_PAGAMENTO
+                                  WHERE EMPRESA = :Empresa
+                                    AND COALESCE(ENVIA_PAYHUB, 'N') = 'S'";
+
+            return new SQLPaginacao().SQLPaginationExecute<FormaPagamentoCartaoModel, FormaPagamentoCartaoRequest, FormaPagamentoCartaoModel>(pFiltro, sql, true, "CONDICAO", false);
+        }
+
+        /// <summary>
+        /// Banco e origens (cartão e adiantamento) padrão do Payhub na revenda, como chave e
+        /// descrição das seleções; vazios quando a revenda não os tem.
+        /// </summary>
+        public ValoresDefaultSelRegistrosModel CalculaValoresDefault(int empresa, int revenda, int condicao)
+        {
+            var padroes = ObtemPadroesPayhub(empresa, revenda);
+
+            return new ValoresDefaultSelRegistrosModel
+            {
+                ValorDefaultBanco = new ValorDefaultModel { fCampoChave = padroes.Banco?.ToString(), fCampoDescricao = padroes.DesBanco },
+                ValorDefaultOrigemCartao = new ValorDefaultModel { fCampoChave = padroes.OrigemCartao?.ToString(), fCampoDescricao = padroes.DesOrigemCartao },
+                ValorDefaultOrigemAdiantamento = new ValorDefaultModel { fCampoChave = padroes.OrigemAdiantamento?.ToString(), fCampoDescricao = padroes.DesOrigemAdiantamento }
+            };
+        }
+
+        /// <summary>
+        /// Bancos da revenda.
+        /// </summary>
+        public SelRegistro SelecionaBanco(int empresa, int revenda, int condicao)
+        {
+            return SelecaoSimples(@"SELECT BANCO, DES_BANCO FROM FIN_BANCO WHERE EMPRESA = :Empresa AND REVENDA = :Revenda ORDER BY BANCO",
+                                  new { Empresa = empresa, Revenda = revenda });
+        }
+
+        /// <summary>
+        /// Origens financeiras da revenda (para o cartão e para o adiantamento).
+        /// </summary>
+        public SelRegistro SelecionaOrigem(int empresa, int revenda, int condicao)
+        {
+            return SelecaoSimples(@"SELECT ORIGEM, DES_ORIGEM FROM FIN_ORIGEM WHERE EMPRESA = :Empresa AND REVENDA = :Revenda ORDER BY ORIGEM",
+                                  new { Empresa = empresa, Revenda = revenda });
+        }
+
+        /// <summary>
+        /// Origens financeiras da revenda, paginadas.
+        /// </summary>
+        public static SQLPaginacaoResultado<OrigemCartaoModel> ObterOrigemCartaoPaginado(SQLPaginacaoRequest<OrigemCartaoModel, OrigemCartaoRequest> pFiltro)
+        {
+            const string sql = @"SELECT ORIGEM Origem,
+                                        DES_ORIGEM DesOrigem
+                                   FROM FIN_ORIGEM
+                                  WHERE EMPRESA = :Empresa
+                                    AND REVENDA = :Revenda";
+
+            return new SQLPaginacao().SQLPaginationExecute<OrigemCartaoModel, OrigemCartaoRequest, OrigemCartaoModel>(pFiltro, sql, true, "ORIGEM", false);
+        }
+
+        /// <summary>
+        /// Banco padrão do Payhub na revenda (BANCO_ADIANTAMENTO_PAYHUB) com a descrição.
+        /// </summary>
+        public BancoCondicaoModel ObterCondicaoBancoPadrao(int empresa, int revenda, int condicao)
+        {
+            var padroes = ObtemPadroesPayhub(empresa, revenda);
+            return new BancoCondicaoModel { Banco = padroes.Banco, DesBanco = padroes.DesBanco };
+        }
+
+        /// <summary>
+        /// Origem padrão do cartão no Payhub na revenda (ORIGEM_CARTAO_PAYHUB) com a descrição.
+        /// </summary>
+        public OrigemCartaoModel ObterOrigemPadraoCartao(int empresa, int revenda, int condicao)
+        {
+            var padroes = ObtemPadroesPayhub(empresa, revenda);
+            return new OrigemCartaoModel { Origem = padroes.OrigemCartao, DesOrigem = padroes.DesOrigemCartao };
+        }
+    }
+}
