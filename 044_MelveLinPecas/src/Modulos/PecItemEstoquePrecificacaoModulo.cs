@@ -27,6 +27,16 @@ namespace MelveLin.Pecas.Modulos
         {
         }
 
+        /// <summary>
+        /// Seleção das notas de entrada de peças da revenda, a mesma da política de preços
+        /// (PecItemEstoquePoliticaModulo.SelRegistroNotaEntrada), no formato que
+        /// ObterListaPecItemEstoquePrecificacao lê em notaEntrada.
+        /// </summary>
+        public Utils.CNPComponentes.SelRegistro SelRegistroNotaEntrada(Model.NotaEntradaPecaSelRegistro request)
+        {
+            return new PecItemEstoquePoliticaModulo(DbContext).SelRegistroNotaEntrada(request);
+        }
+
         public List<Model.PecItemPrecificacaoResult> ObterListaPecItemEstoquePrecificacao(int empresa, int revenda, string marca, string grupo, string itemEstoquePublico, string descricao, string notaEntrada, IDbTransaction transaction = null)
         {
             // Marca is left out of this check, so a brand on its own is rejected and at least one
