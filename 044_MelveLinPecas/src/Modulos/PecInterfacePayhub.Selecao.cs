@@ -1,13 +1,18 @@
+using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;
+using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace MelveLin.Pecas.Modulos
 {
     /// <summary>
     /// Seleções da tela do Payhub: as condições de pagamento enviadas ao Payhub
     /// (FAT_CONDICAO_PAGAMENTO.ENVIA_PAYHUB), os bancos e as origens financeiras da revenda, e os
-    /// valores padrão de banco e origens do Payhub configurados na revenda (GER_REVENDA).
+    /// valores padrão de banco e origens do Payhub configurados na revenda (GER_REVENDA), o cliente
+    /// do contato e os parcelamentos das condições.
     /// </summary>
     public partial class PecInterfacePayhub
     {
@@ -150,6 +155,76 @@ namespace MelveLin.Pecas.Modulos
         {
             var padroes = ObtemPadroesPayhub(empresa, revenda);
             return new OrigemCartaoModel { Origem = padroes.OrigemCartao, DesOrigem = padroes.DesOrigemCartao };
+        }
+
+        /// <summary>
+        /// Cliente do contato do atendimento (código, nome e e-mail) para o envio do link ou do
+        /// retorno do pagamento. Null quando o contato não tem cliente.
+        /// </summary>
+        public PecDadosClientePayhubModel ObtemDadosClientePayhub(DadosIdentificacaoAtendimentoModel dadosOrigem, int tipoEmail)
+        {
+            const string sql = @"SELECT FC.CLIENTE CodigoCliente,
+                                        FC.NOME Nome,
+                                        FC.E_MAIL_CASA Email
+                                   FROM CAC_CONTATO CC
+                                  INNER JOIN FAT_CLIENTE FC ON (FC.CLIENTE = CC.CLIENTE)
+                                  WHERE CC.EMPRESA = :Empresa
+                                    AND CC.REVENDA = :Revenda
+                                    AND CC.CONTATO = :Contato";
+
+            return DbContext.Obter<PecDadosClientePayhubModel>(sql, new { dadosOrigem.Empresa, dadosOrigem.Revenda, dadosOrigem.Contato });
+        }
+
+        /// <summary>
+        /// Parcelamentos das condições informadas (códigos separados por vírgula) que são enviadas
+        /// ao Payhub: de QTDE_PARCELAS_CARTAO_MIN (ao menos 1) a QTDE_PARCELAS_CARTAO_MAX parcelas,
+        /// cada uma com o valor total dividido pelo número de parcelas, em centavos.
+        /// </summary>
+        public List<ListaCondicoesPagamentoPayhubModel> ListaCondicoesPagamento(FiltroCondicoesPagamentoPayhubModel filtro)
+        {
+            var lista = new List<ListaCondicoesPagamentoPayhubModel>();
+            var condicoes = (filtro.CondicaoPagamento ?? string.Empty)
+                .Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(c => int.TryParse(c.Trim(), out int condicao) ? condicao : (int?)null)
+                .Where(c => c.HasValue)
+                .Select(c => c.Value)
+                .Distinct();
+
+            const string sql = @"SELECT CONDICAO Condicao,
+                                        COALESCE(QTDE_PARCELAS_CARTAO_MIN, 1) ParcelaMinima,
+                                        COALESCE(QTDE_PARCELAS_CARTAO_MAX, 1) ParcelaMaxima
+                                   FROM FAT_CONDICAO_PAGAMENTO
+                                  WHERE EMPRESA = :Empresa
+                                    AND CONDICAO = :Condicao
+                                    AND COALESCE(ENVIA_PAYHUB, 'N') = 'S'";
+
+            foreach (int condicao in condicoes)
+            {
+                var parcelamento = DbContext.Obter<ParcelamentoCondicao>(sql, new { filtro.Empresa, Condicao = condicao });
+                if (parcelamento == null)
+                {
+                    continue;
+                }
+
+                for (int parcela = Math.Max(1, parcelamento.ParcelaMinima); parcela <= Math.Max(1, parcelamento.ParcelaMaxima); parcela++)
+                {
+                    lista.Add(new ListaCondicoesPagamentoPayhubModel
+                    {
+                        Condicao = condicao,
+                        Parcela = parcela,
+                        ValorParcela = Math.Round((decimal)filtro.ValorTotal / parcela, 2)
+                    });
+                }
+            }
+
+            return lista;
+        }
+
+        private class ParcelamentoCondicao
+        {
+            public int Condicao { get; set; }
+            public int ParcelaMinima { get; set; }
+            public int ParcelaMaxima { get; set; }
         }
     }
 }
