@@ -1,5 +1,6 @@
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
+using MelveLin.Geral;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Model;
 using System;
@@ -218,6 +219,39 @@ namespace MelveLin.Pecas.Modulos
             }
 
             return lista;
+        }
+
+        /// <summary>
+        /// Botões do Payhub no atendimento: o envio do link quando a revenda usa o Payhub e o
+        /// atendimento não tem envio finalizado (FAT_PAYHUB_CAPA), a consulta do status quando já
+        /// houve envio; com um envio em aberto, a mensagem pede confirmação para gerar outro link.
+        /// </summary>
+        public PecVisibilidadeBotoesPayhubModel PayhubVisivel(DadosIdentificacaoAtendimentoModel dadosOrigem)
+        {
+            var visibilidade = new PecVisibilidadeBotoesPayhubModel();
+            if (!new FuncoesGerais().UtilizaPayHub(dadosOrigem.Empresa, dadosOrigem.Revenda))
+            {
+                return visibilidade;
+            }
+
+            const string sql = @"SELECT ID_ENVIO IdEnvio,
+                                        SITUACAO Situacao,
+                                        REQUEST_ID TipoRequisicao
+                                   FROM FAT_PAYHUB_CAPA
+                                  WHERE EMPRESA = :Empresa
+                                    AND REVENDA = :Revenda
+                                    AND CONTATO = :Contato";
+
+            var envio = DbContext.Obter<PecStatusEnvioPayhubModel>(sql, new { dadosOrigem.Empresa, dadosOrigem.Revenda, dadosOrigem.Contato });
+
+            visibilidade.HabilitaEnvioDoLink = envio == null || envio.Situacao != 'F';
+            visibilidade.HabilitaConsultaDoStatus = envio != null;
+            if (envio != null && envio.Situacao != 'F')
+            {
+                visibilidade.MensagemConfirmacao = "Já foi gerado link de pagamento para este atendimento. Deseja gerar um novo link?";
+            }
+
+            return visibilidade;
         }
 
         private class ParcelamentoCondicao
