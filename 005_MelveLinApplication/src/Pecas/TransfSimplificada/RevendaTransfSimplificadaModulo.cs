@@ -359,7 +359,7 @@ namespace MelveLin.Application.Pecas.TransfSimplificada
             {
                 // Passes the same transaction, so the new cart line is undone with the rest on
                 // failure.
-                telAtendimentoModulo.IncluirPecaCarrinho(itemCarrinho, null, transaction, chamarProc: false);
+                telAtendimentoModulo.IncluirPecaCarrinho(itemCarrinho, null, transaction);
             }
             catch(Exception ex)
             {
