@@ -147,7 +147,7 @@ namespace MelveLin.Pecas.Modulos
         {
             VerificaAtendimentoDeOutroUsuario(dadosDoItem.Empresa, dadosDoItem.Revenda, dadosDoItem.Contato, dadosDoItem.Usuario);
             ItemPodeSerExcluido(dadosDoItem.Empresa, dadosDoItem.Revenda, dadosDoItem.Contato, dadosDoItem.Usuario, dadosDoItem.ItemEstoque,
-                                dadosDoItem.ContadorItem, origem ?? dadosDoItem.CodigoOrigem ?? 0);
+                                dadosDoItem.ContadorItem, origem ?? dadosDoItem.CodigoOrigem);
         }
 
         /// <summary>
