@@ -1,3 +1,4 @@
+using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.Atendimentos;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
@@ -63,8 +64,29 @@ namespace MelveLin.Pecas.Modulos
 
             selPecaPai.VerificaAtendimentoJaEnviadoAoCaixa(transacao.Empresa, transacao.Revenda, transacao.Contato, false);
 
+            DadosRetornoTransacaoModel retorno = RetornoTransacao(detalhe);
+
+            if (detalhe.SubTipoTransacao == 'D')
+            {
+                retorno.AlteracaoTransacaoSucesso = false;
+                retorno.Mensagem = $"Transação [{transacao.TipoTransacao}] é de devolução. Informe a nota fiscal de entrada a devolver.";
+                return retorno;
+            }
+
+            RealizaAlteracaoTransacao(transacao);
+            retorno.AlteracaoTransacaoSucesso = true;
+            retorno.Mensagem = string.Format("{0} alterado com sucesso!", "Transação");
+            return retorno;
+        }
+
+        /// <summary>
+        /// What the screen allows with the transaction: a return (subtype D) shows the return taxes tab and takes no
+        /// discount or value edition; the IPI button follows IPI_VENDA and the order button NOTA_ORDEM.
+        /// </summary>
+        private static DadosRetornoTransacaoModel RetornoTransacao(TipoTransacaoDetalhe detalhe)
+        {
             bool devolucao = detalhe.SubTipoTransacao == 'D';
-            var retorno = new DadosRetornoTransacaoModel
+            return new DadosRetornoTransacaoModel
             {
                 AbaImpostosDaDevolucaoVisible = devolucao,
                 DescontoIndividualVisible = !devolucao,
@@ -73,15 +95,84 @@ namespace MelveLin.Pecas.Modulos
                 StatusBotaoAlterarIpi = detalhe.IpiVenda == 'S',
                 StatusBotaoEnvioOuRetornoOrdem = detalhe.NotaOrdem == 'S'
             };
+        }
 
-            if (devolucao)
+        /// <summary>
+        /// Changes the transaction of the service to the return one after checking the client's entry invoice it
+        /// refers to (BuscaDadosNFEntrada) exists.
+        /// </summary>
+        public DadosRetornoTransacaoModel AlteraTransacaoComNFEntrada(NotaFiscalEntradaRequest nf)
+        {
+            return AlteraTransacao(nf, false, null);
+        }
+
+        /// <summary>
+        /// Changes the transaction of the service with the client's entry invoice it refers to; with referenciaItens
+        /// the items of the service take the reference of the invoice lines chosen ("stock item;line" separated by
+        /// commas), matched by stock item.
+        /// </summary>
+        public DadosRetornoTransacaoModel AlteraTransacao(NotaFiscalEntradaRequest nf, bool referenciaItens, string selecionadosMovimentaItem)
+        {
+            TipoTransacaoDetalhe detalhe = BuscaDadosTransacao(nf.TipoTransacao);
+            if (detalhe == null)
             {
-                retorno.AlteracaoTransacaoSucesso = false;
-                retorno.Mensagem = $"Transação [{transacao.TipoTransacao}] é de devolução. Informe a nota fiscal de entrada a devolver.";
-                return retorno;
+                throw new BeltaroException($"Tipo de transação [{nf.TipoTransacao}] não cadastrado.", "", null, CodigoStatusWarning);
             }
 
-            RealizaAlteracaoTransacao(transacao);
+            NotaFiscalEntradaModel nota = BuscaDadosNFEntrada(nf);
+            if (nota == null)
+            {
+                throw new BeltaroException($"Nota fiscal de entrada [{nf.NumeroNotaFiscal}/{nf.SerieNotaFiscal}] do cliente [{nf.Cliente}] não encontrada.", "", null, CodigoStatusWarning);
+            }
+
+            if (CacContatoModulo.ObterTipoTransacao(nf.Empresa, nf.Revenda, nf.Contato) != nf.TipoTransacao)
+            {
+                RealizaAlteracaoTransacao(nf);
+            }
+
+            if (referenciaItens && !string.IsNullOrWhiteSpace(selecionadosMovimentaItem))
+            {
+                const string sql = @"UPDATE PEC_PECA_BALCAO
+                                        SET EMPRESA_NOTA_FISCAL_E = :EmpresaNf,
+                                            REVENDA_NOTA_FISCAL_E = :RevendaNf,
+                                            NUMERO_NOTA_FISCAL_E = :NumeroNotaFiscal,
+                                            SERIE_NOTA_FISCAL_E = :SerieNotaFiscal,
+                                            TIPO_TRANSACAO_E = :TipoTransacaoNf,
+                                            CONTADOR_E = :Contador,
+                                            ORDEM_ITEM_NF_E = :ordemNf,
+                                            NFE_CHAVE_ACESSO = :ChaveAcesso
+                                      WHERE EMPRESA = :Empresa
+                                        AND REVENDA = :Revenda
+                                        AND ATENDE_BALCAO = :Contato
+                                        AND ITEM_ESTOQUE = :itemEstoque";
+
+                foreach (string registro in selecionadosMovimentaItem.Split(',', System.StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] campos = registro.Split(';');
+                    if (campos.Length < 2 || !int.TryParse(campos[0], out int itemEstoque) || !int.TryParse(campos[1], out int ordemNf))
+                    {
+                        continue;
+                    }
+
+                    DbContext.Execute(sql, new
+                    {
+                        EmpresaNf = nota.Empresa,
+                        RevendaNf = nota.Revenda,
+                        nota.NumeroNotaFiscal,
+                        nota.SerieNotaFiscal,
+                        TipoTransacaoNf = nota.TipoTransacao,
+                        nota.Contador,
+                        ordemNf,
+                        nota.ChaveAcesso,
+                        nf.Empresa,
+                        nf.Revenda,
+                        nf.Contato,
+                        itemEstoque
+                    });
+                }
+            }
+
+            DadosRetornoTransacaoModel retorno = RetornoTransacao(detalhe);
             retorno.AlteracaoTransacaoSucesso = true;
             retorno.Mensagem = string.Format("{0} alterado com sucesso!", "Transação");
             return retorno;
