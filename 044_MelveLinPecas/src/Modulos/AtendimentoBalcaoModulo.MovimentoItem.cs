@@ -1,3 +1,4 @@
+using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
 using MelveLin.Utils.CNPComponentes;
@@ -54,6 +55,46 @@ namespace MelveLin.Pecas.Modulos
                 fIndice = 0,
                 fMultiplaEscolha = true,
                 fSelecionados = ""
+            };
+        }
+
+        /// <summary>
+        /// The invoice (FAT_MOVIMENTO_CAPA) a complementary invoice of the service refers to: number and series, with the
+        /// transaction type and counter when given; the latest when several match. With validaExistencia an invoice not
+        /// found is refused (412), else Mensagem says so.
+        /// </summary>
+        public NotaFiscalComplementarModel GetNotaFiscalExistente(FatMovimentoCapaRequest model, bool validaExistencia)
+        {
+            string sql = @"SELECT FMC.EMPRESA Empresa,
+                                  FMC.REVENDA Revenda,
+                                  FMC.NUMERO_NOTA_FISCAL NumeroNotaFiscal,
+                                  FMC.SERIE_NOTA_FISCAL SerieNotaFiscal,
+                                  FMC.TIPO_TRANSACAO TipoTransacao,
+                                  FMC.CONTADOR Contador,
+                                  FMC.CLIENTE Cliente,
+                                  FMC.DEPARTAMENTO Departamento,
+                                  FMC.DTA_ENTRADA_SAIDA DataEntradaSaida
+                             FROM FAT_MOVIMENTO_CAPA FMC
+                            WHERE FMC.EMPRESA = :Empresa
+                              AND FMC.REVENDA = :Revenda
+                              AND FMC.NUMERO_NOTA_FISCAL = :NumeroNotaFiscal
+                              AND FMC.SERIE_NOTA_FISCAL = :SerieNotaFiscal" +
+                         (string.IsNullOrEmpty(model.TipoTransacao) ? "" : " AND FMC.TIPO_TRANSACAO = :TipoTransacao") +
+                         (model.Contador.HasValue ? " AND FMC.CONTADOR = :Contador" : "") +
+                         " ORDER BY FMC.CONTADOR DESC";
+
+            FatMovimentoCapaResponse nota = DbContext.Obter<FatMovimentoCapaResponse>(sql, new { model.Empresa, model.Revenda, model.NumeroNotaFiscal, model.SerieNotaFiscal, model.TipoTransacao, model.Contador });
+            string mensagem = nota == null ? $"Nota fiscal [{model.NumeroNotaFiscal}/{model.SerieNotaFiscal}] não encontrada." : null;
+
+            if (nota == null && validaExistencia)
+            {
+                throw new BeltaroException(mensagem, "", null, CodigoStatusWarning);
+            }
+
+            return new NotaFiscalComplementarModel
+            {
+                Mensagem = mensagem,
+                DadosNotaFiscal = nota
             };
         }
     }
