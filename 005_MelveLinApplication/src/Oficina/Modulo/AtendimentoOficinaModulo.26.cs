@@ -27,6 +27,7 @@ using MelveLin.Fabrica.Lorneren.Modulo;
 using MelveLin.Fabrica.DRARORO.Modulos;
 using MelveLin.Gerencial.Modulos;
 using MelveLin.Application.Fabrica.RENNOTIA.Modulo;
+using MelveLin.Application.Fabrica.DRARORO.Modulos;
 using MelveLin.Tordavo;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Pecas.Compartilhado;
