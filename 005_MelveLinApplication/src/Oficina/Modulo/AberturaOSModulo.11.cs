@@ -21,6 +21,7 @@ namespace MelveLin.Application.Oficina.Modulo
     using MelveLin.Faturamento.Modulo;
     using MelveLin.Geral;
     using MelveLin.Geral.Modulos;
+    using MelveLin.Mobile.Modulo;
     using MelveLin.Infra.Modulos;
     using MelveLin.Oficina.Modulo;
     using MelveLin.Oficina.Modulo.Checklist;
