@@ -2,6 +2,7 @@ using MelveLin.DTO.Requests.Mobile;
 using MelveLin.DTO.Responses.Mobile;
 using MelveLin.ExceptionManager;
 using MelveLin.Mobile.Modulo;
+using CheckinOficinaDLLModulo = MelveLin.Oficina.CheckinOficina.CheckinOficinaDLLModulo;
 using MelveLin.Utils;
 using Microsoft.AspNetCore.Mvc;
 using System;

@@ -1,6 +1,11 @@
+using MelveLin.DTO.Models.Mobile;
+
 namespace MelveLin.DTO.Requests.Mobile
 {
-    public class ManterCheckinRequest
+    /// <summary>
+    /// Check-in save request of the app: the same fields as ManterCheckinRequestModel.
+    /// </summary>
+    public class ManterCheckinRequest : ManterCheckinRequestModel
     {
     }
 }
