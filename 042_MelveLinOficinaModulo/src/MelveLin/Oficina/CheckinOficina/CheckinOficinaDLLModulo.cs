@@ -608,7 +608,7 @@ namespace MelveLin.Oficina.CheckinOficina
                     .Where(t => t.Marca == marca)
                     .Select(t => new TiposVeiculoResponse { CodigoTipoVeiculo = t.IdTipoVeiculo, DescricaoTipoVeiculo = t.Descricao })
                     .ToList(),
-                ItensChecklist = new List<object>(),
+                ItensChecklist = itensChecklist.Select(i => (object)new ItemCheckListResponse { CodigoItemChecklist = i.CodigoItemChecklist, DescricaoItem = i.DescricaoItem, Tipo = i.Tipo }).ToList(),
                 ItensChecklistCategorias = itensChecklist.GroupBy(i => i.CodigoCategoria).Select(g => new ItensChecklistCategoriaResponse
                 {
                     CodigoCategoria = g.Key,
