@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 
 namespace MelveLin
@@ -10,7 +11,11 @@ namespace MelveLin
             CreateHostBuilder(args).Build().Run();
         }
 
+        // The hosted services were written for the host whose default let a failed background
+        // service stop alone (before .NET 6); since then the default stops the whole host.
         public static IHostBuilder CreateHostBuilder(string[] args) =>
-            Host.CreateDefaultBuilder(args).ConfigureWebHostDefaults(w => w.UseStartup<Startup>());
+            Host.CreateDefaultBuilder(args)
+                .ConfigureServices(s => s.Configure<HostOptions>(o => o.BackgroundServiceExceptionBehavior = BackgroundServiceExceptionBehavior.Ignore))
+                .ConfigureWebHostDefaults(w => w.UseStartup<Startup>());
     }
 }
