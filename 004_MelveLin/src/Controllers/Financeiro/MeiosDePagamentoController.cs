@@ -222,7 +222,7 @@ namespace MelveLin.Controllers.Financeiro
             {
                 // The flag value 10 selects the department filter used for advance requests. It is
                 // passed as-is to the module.
-                return Ok(GerDepartamentoModulo.SelRegistroGerDepartamentoModulo(model, bitIDepartamentoAdiantamentoConnect: 10));
+                return Ok(GerDepartamentoModulo.SelRegistroGerDepartamentoModulo(model, indiceCase: 10));
             }
             catch (Exception ex)
             {

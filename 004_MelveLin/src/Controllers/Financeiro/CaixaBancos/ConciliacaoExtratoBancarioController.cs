@@ -9,6 +9,7 @@ using MelveLin.Utils.Model;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using System;
+using FinBancoModulo = MelveLin.Financeiro.Compartilhado.Modulo.FinBancoModulo;
 
 namespace MelveLin.Controllers.Financeiro.CaixaBancos
 {
