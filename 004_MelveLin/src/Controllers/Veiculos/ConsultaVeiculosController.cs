@@ -632,10 +632,10 @@ public class ConsultaVeiculosController : MelveLinControllerBase<ConsultaVeiculo
         try
         {
             // All collaborators are created per call and injected into the module.
-            // VeiculoCompartilhado is built with null, so this path must not need whatever that
+            // VeiAvaliacaoModulo is built with null, so this path must not need whatever that
             // constructor argument supplies.
             return Ok(new ConsultaVeiculosModulo().ConsultarVeiculosProposta(pFiltros,
-                new VeiculoCompartilhado(null),
+                new VeiculoCompartilhado.Modulo.VeiAvaliacaoModulo(null),
                 new VeiBolsaVeiculoModulo(),
                 new VeiculoPedido(),
                 new VeiVeiculoModulo()));

@@ -1,4 +1,5 @@
 using MelveLin.DTO.Interfaces.VeiculoCompartilhado;
+using MelveLin.DTO.Models.Veiculo.Proposta;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;

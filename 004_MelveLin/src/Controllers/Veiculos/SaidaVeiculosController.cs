@@ -1,4 +1,5 @@
 using MelveLin.Application.BeltaroPromo.Motor;
+using MelveLin.Veiculo;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Interfaces;
 using MelveLin.DTO.Models.Faturamento;

@@ -110,11 +110,8 @@ namespace MelveLin.Controllers.Veiculos
         {
             try
             {
-                // A fresh model module is built here rather than kept as a field; the flags turn
-                // off the default code field, the standalone register button and the view option,
-                // and an empty component id is passed.
-                return Ok(new VeiModeloModulo().SelRegistroVeiModelo(pFiltro,
-                    pExibeCampoCodigoDefault: false, pIDComponente: "", pTemBotaoCadastroAvulsoCB: false, pExibeVisao: false));
+                // A fresh model module is built here rather than kept as a field.
+                return Ok(new VeiModeloModulo().SelRegistroVeiModelo(pFiltro));
             }
             catch (Exception catchError)
             {

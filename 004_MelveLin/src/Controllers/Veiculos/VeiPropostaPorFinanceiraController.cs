@@ -1,4 +1,5 @@
 using System;
+using MelveLin.DTO.Models.Venda.Proposta;
 using System.Collections.Generic;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Veiculo;

@@ -1,4 +1,5 @@
 using MelveLin.CRM.Modulo;
+using MelveLin.VeiculoCompartilhado.Model;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.DTO.Models.Fabrica.Selrozo;
 using MelveLin.DTO.Models.Geral;

@@ -1,4 +1,5 @@
 using MelveLin.DTO.Interfaces.VeiculoCompartilhado;
+using Beltaro.Automotivo.Relatorios.DTO.Requests;
 using MelveLin.DTO.Models.Fabrica.VW;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;

@@ -1,5 +1,6 @@
 using MelveLin.DTO.Interfaces.Pecas;
 using MelveLin.DTO.Interfaces.Veiculos;
+using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
 using MelveLin.Filters;
@@ -46,7 +47,7 @@ namespace MelveLin.Controllers.Veiculos.ConsultasRelatorios
             }
             catch (Exception ex)
             {
-                var exception = ExceptionManager.RetornaMensagemDeErro(ex);
+                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 // RetornaMensagemDeErro decides the HTTP status. When it gives no status code, the
                 // response falls back to 500 and carries the mapped error value as the body.
                 return StatusCode(exception.StatusCode ?? 500, exception.Value);
@@ -77,7 +78,7 @@ namespace MelveLin.Controllers.Veiculos.ConsultasRelatorios
             }
             catch (Exception ex)
             {
-                var exception = ExceptionManager.RetornaMensagemDeErro(ex);
+                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exception.StatusCode ?? 500, exception.Value);
             }
         }
@@ -105,7 +106,7 @@ namespace MelveLin.Controllers.Veiculos.ConsultasRelatorios
             }
             catch (Exception ex)
             {
-                var exception = ExceptionManager.RetornaMensagemDeErro(ex);
+                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exception.StatusCode ?? 500, exception.Value);
             }
         }
@@ -126,7 +127,7 @@ namespace MelveLin.Controllers.Veiculos.ConsultasRelatorios
             }
             catch (Exception ex)
             {
-                var exception = ExceptionManager.RetornaMensagemDeErro(ex);
+                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exception.StatusCode ?? 500, exception.Value);
             }
         }
@@ -147,7 +148,7 @@ namespace MelveLin.Controllers.Veiculos.ConsultasRelatorios
             }
             catch (Exception ex)
             {
-                var exception = ExceptionManager.RetornaMensagemDeErro(ex);
+                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exception.StatusCode ?? 500, exception.Value);
             }
         }
@@ -176,7 +177,7 @@ namespace MelveLin.Controllers.Veiculos.ConsultasRelatorios
             }
             catch (Exception ex)
             {
-                var exception = ExceptionManager.RetornaMensagemDeErro(ex);
+                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(exception.StatusCode ?? 500, exception.Value);
             }
         }
@@ -216,10 +217,8 @@ namespace MelveLin.Controllers.Veiculos.ConsultasRelatorios
         }
 
         [HttpPostBeltaro("SelRegistroCondicaoPagamento")]
-        public ActionResult<SelRegistro> SelRegistroFatCondicaoPagamentoPropostaFinanceira(MelveLin.Faturamento.Modulo.SelRegistroFatCondicaoPagamentoPropostaFinanceiraModel pFiltro)
+        public ActionResult<SelRegistro> SelRegistroFatCondicaoPagamentoPropostaFinanceira(MelveLin.DTO.Models.Geral.Request.SelRegistroFatCondicaoPagamentoPropostaFinanceiraModel pFiltro)
         {
-            // The filter type comes from the Faturamento module namespace, not from this
-            // controller's DTOs.
             return Ok(modulo.SelRegistroFatCondicaoPagamentoPropostaFinanceira(pFiltro));
         }
 

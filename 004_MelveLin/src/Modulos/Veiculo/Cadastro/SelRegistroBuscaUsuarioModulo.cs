@@ -5,7 +5,6 @@ namespace MelveLin.Modulos.Veiculo.Cadastro
     using MelveLin.Utils;
     using System.Collections.Generic;
     using System.Data.Common;
-    using R = Recursos.CNPComponentes.LangResource;
 
     /// <summary>
     /// Selection dialog for the users tied to one company and reservation type, preloaded with the

@@ -1,12 +1,10 @@
 namespace MelveLin.Modulos.Veiculo.Cadastro
 {
     using MelveLin.Utils;
-    using Recursos.CNPComponentes;
     using System;
     using System.Data;
     using System.Data.Common;
     using System.Linq;
-    using R = Recursos.CNPComponentes.LangResource;
 
     /// <summary>
     /// Family lookup for one company, optionally narrowed by family group and brand; only one

@@ -1,11 +1,9 @@
 namespace MelveLin.Modulos.Veiculo.Cadastro
 {
     using MelveLin.Utils;
-    using Recursos.CNPComponentes;
     using System.Data;
     using System.Data.Common;
     using System.Linq;
-    using R = Recursos.CNPComponentes.LangResource;
 
     /// <summary>
     /// Family-group lookup for one company, single choice, preloaded with the selection the caller

@@ -1,12 +1,10 @@
 namespace MelveLin.Modulos.Veiculo.Cadastro
 {
     using MelveLin.Utils;
-    using Recursos.CNPComponentes;
     using System;
     using System.Data;
     using System.Data.Common;
     using System.Linq;
-    using R = Recursos.CNPComponentes.LangResource;
 
     /// <summary>
     /// Model lookup for one company, narrowed either by family or by the families that match a

@@ -92,13 +92,7 @@ namespace MelveLin.Controllers.Veiculos.Atendimento.EntregaDoVeiculo
         {
             try
             {
-                // The title and form name are fixed for this screen. The flag named for closing on
-                // a single match is passed as false here.
-                return Ok(new OfiMecanicoModulo().SelOfiNomeMecanico(
-                    pFiltro: pFiltro,
-                    pTitulo: "Mecânico",
-                    pFecharSeAUnicaEncontrada: false,
-                    pNomeFormulario: "MECANICO"));
+                return Ok(new OfiMecanicoModulo().SelOfiNomeMecanico(pFiltro: pFiltro));
             }
             catch (Exception ex)
             {
