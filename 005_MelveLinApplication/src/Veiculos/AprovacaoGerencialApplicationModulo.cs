@@ -491,7 +491,7 @@ public partial class AprovacaoGerencialApplicationModulo : BaseModulo
             var gerMotivoModulo = new GerMotivoModulo(DbContext);
             GerMotivoModel motivo = gerMotivoModulo.BuscaDetalhesMotivo(request.Empresa, request.Revenda, motivoCancelamentoIncomingOrder);
             // A found reason without a mapped incoming-order code also yields 0.
-            motivoCancelamentoIncomingOrder = motivo == null ? -1 : motivo.MotivoIncomingOrder ?? 0;
+            motivoCancelamentoIncomingOrder = motivo == null ? -1 : motivo.MotivoIncomingOrder;
 
             if (motivoCancelamentoIncomingOrder == 0)
             {
@@ -1049,9 +1049,9 @@ public partial class AprovacaoGerencialApplicationModulo : BaseModulo
                     Material = registroMaterial,
                     Descricao = retorno.DesTipoRetorno,
                     EmpresaItem = request.Empresa,
-                    Grupo = gmaParametro.Grupo,
+                    Grupo = Convert.ToInt32(gmaParametro.Grupo),
                     SubGrupo = Convert.ToInt32(gmaParametro.SubGrupo),
-                    Categoria = gmaParametro.Categoria,
+                    Categoria = Convert.ToInt32(gmaParametro.Categoria),
                     DtaCadastro = DateTime.Now,
                     Situacao = 'A',
                     ApresentacaoSolicitacao = "UN",
@@ -1112,7 +1112,7 @@ public partial class AprovacaoGerencialApplicationModulo : BaseModulo
                     Cotacao = gmaCotacaoModel.Cotacao,
                     Apresentacao = "UN",
                     Quantidade = quantidade,
-                    ValorUnitario = retorno.ValRetorno
+                    ValorUnitario = (decimal)(retorno.ValRetorno ?? 0)
                 };
                 gmaCotacaoMaterialModulo.CriaRegistroGmaCotacaoMaterial(registroGmaCotacaoMaterial, transaction);
             }
@@ -1195,7 +1195,7 @@ public partial class AprovacaoGerencialApplicationModulo : BaseModulo
     {
         if (string.IsNullOrEmpty(request.PerguntaExisteOutroVeiculoIgualPagoMontadora))
         {
-            IEnumerable<CaracteristicasOutrosVeiculosIguaisModel> listaVeiculoIguais = veiVeiculoModulo.ListarOutrosVeiculosIguais(request.Empresa, request.Revenda, request.Proposta, dadosProposta.Veiculo);
+            IEnumerable<CaracteristicasOutrosVeiculosIguaisModel> listaVeiculoIguais = veiVeiculoModulo.ListarOutrosVeiculosIguais(request.Empresa, request.Revenda, request.Proposta, dadosProposta.Veiculo, dadosVeiculo.DtaCompraFabrica);
             if (listaVeiculoIguais.IsAny())
             {
                 foreach (CaracteristicasOutrosVeiculosIguaisModel item in listaVeiculoIguais)

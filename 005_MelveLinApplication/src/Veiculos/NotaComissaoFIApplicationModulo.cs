@@ -873,7 +873,8 @@ namespace MelveLin.Application.Veiculos
                             wClifor,
                             wlCodfiscalTributacao,
                             "P",
-                            "");
+                            "",
+                            null);
 
                         // RetornaCFO signals failure with -1. The item's Ordem is reported so the
                         // failing line can be identified.

@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Infra.Modulos;
-using Dapper.Contrib.Extensions;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.Fabrica.Chrysler.Modulo;
 using System.ServiceModel;

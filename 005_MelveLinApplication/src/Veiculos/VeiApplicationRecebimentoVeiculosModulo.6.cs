@@ -469,11 +469,12 @@ namespace MelveLin.Application.Veiculos
 
         private void ValidaPropriedadesVeiculos(VeiculosNota veiculo, ConfirmarRecebimentoveiculosRequest request, ref string mensErro, ref bool usado, GerRevendaCompleto marcaRevenda)
         {
-            // The called method may also append to mensErro itself, before this extra line is
+            // The called method's own message is appended to mensErro, before this extra line is
             // added.
             if (!new FuncoesGeraisVeiculoModulo().VerificaTransacoesVinculadas(request.Empresa, veiculo.Veiculo,
-                request.InformacoesNotaEVeiculos.TipoTransacao, ref mensErro))
+                request.InformacoesNotaEVeiculos.TipoTransacao, out string mensTransacoesVinculadas))
             {
+                mensErro += mensTransacoesVinculadas;
                 mensErro += "Transação não vinculada a última movimentação do veículo. \r\n";
             }
 

@@ -145,8 +145,8 @@ public partial class VeiApplicationRecebimentoVeiculosModulo : BaseModulo
     }
 
     /// <summary>
-    /// Fills the in-transit defaults from the branch vehicle parameters, turning null numbers into
-    /// 0 and null tax flags into false; throws when the checkbox is not ticked.
+    /// Fills the in-transit defaults from the branch vehicle parameters, turning null numbers and
+    /// null tax flags into 0; throws when the checkbox is not ticked.
     /// </summary>
     public ClickCheckboxRecVeiTransitoResult ClickCheckboxRecVeiTransito(int empresa, int revenda, bool RecVeiTransito)
     {
@@ -160,11 +160,11 @@ public partial class VeiApplicationRecebimentoVeiculosModulo : BaseModulo
                 Departamento = ret.Departamento,
                 FonteFornecedor = ret.Fonte,
                 CategoriaVeiculo = ret.Categoria ?? 0,
-                TipoComercializacaoVeiculo = ret.TipoComercializacao ?? 0,
+                TipoComercializacaoVeiculo = ret.TipoComercializacao ?? (char)0,
                 CodTributacaoVeiculo = ret.TributaVeiculo,
-                TributaFreteVeiculo = ret.TributaFrete ?? false,
-                TributaSeguroVeiculo = ret.TributaSeguro ?? false,
-                TributaOpcionaisVeiculo = ret.TributaOpcionais ?? false
+                TributaFreteVeiculo = ret.TributaFrete ?? 0,
+                TributaSeguroVeiculo = ret.TributaSeguro ?? 0,
+                TributaOpcionaisVeiculo = ret.TributaOpcionais ?? 0
             };
         }
         else

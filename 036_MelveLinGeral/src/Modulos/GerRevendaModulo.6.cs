@@ -321,6 +321,15 @@ namespace MelveLin.Geral.Modulos
                 },
                 transaction);
         }
+
+        /// <summary>
+        /// GER_REVENDA column names for ObterValorCampo.
+        /// </summary>
+        public static class Campos
+        {
+            public const string USAR_PER_ACRESCIMO_PARTILHA = "USAR_PER_ACRESCIMO_PARTILHA";
+        }
+
         /// <summary>
         /// The inner join on MARCA gives null when the branch has no brand row in GER_MARCA.
         /// </summary>

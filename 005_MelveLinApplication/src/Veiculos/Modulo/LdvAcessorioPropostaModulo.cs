@@ -21,7 +21,6 @@ using MelveLin.Veiculo.Modulo;
 using MelveLin.Application.Oficina.Modulo;
 using MelveLin.DTO.Requests.Oficina;
 using MelveLin.ExceptionManager;
-using static MelveLin.Utils.BeltaroEnum;
 using MelveLin.Infra.Modulos;
 #endregion
 
@@ -172,7 +171,7 @@ namespace MelveLin.Application.Veiculos.Modulo
 
                             // The part is removed before its request is cancelled.
                             atendimentoOficinaModulo.ExcluirPeca(request, false, transaction as DbTransaction);
-                            ofiSolicitacaoModulo.CancelaOfiSolicitacao(item.Empresa, item.Revenda, item.Contato, item.NroSolicitacao, transaction: transaction);
+                            ofiSolicitacaoModulo.CancelaOfiSolicitacao(item.Empresa, item.Revenda, item.Contato, item.NroSolicitacao, null, transaction);
 
                         }
 
@@ -351,8 +350,8 @@ namespace MelveLin.Application.Veiculos.Modulo
                     ClienteFaturamentoS = dadosAtendimento.Cliente,
                     Vendedor = fatVendedorModulo.ObterVendedor(dadosAtendimento.Empresa, dadosAtendimento.Revenda, dadosAtendimento.Usuario, transaction: transaction),
                     ContatoProposta = veiProposta.Proposta,
-                    TipoTransacaoExt = (int?)ofiParametrosModel.TipoTransacaoExt,
-                    TipoTransacaoInt = (int?)ofiParametrosModel.TipoTransacaoInt,
+                    TipoTransacaoExt = ofiParametrosModel.TipoTransacaoExt,
+                    TipoTransacaoInt = ofiParametrosModel.TipoTransacaoInt,
                 };
 
                 // The order row must exist before its request and lines are added.
@@ -631,7 +630,7 @@ namespace MelveLin.Application.Veiculos.Modulo
                     transaction);
 
                 // The stock price is looked up for every kit part, even when the kit price wins.
-                var precoItemEstoque = pecItemEstoqueModulo.ObtemInfoPrecoItem(peca.Empresa, peca.ItemEstoque).PrecoPublicoAtual;
+                var precoItemEstoque = pecItemEstoqueModulo.ObtemInfoPrecoItem(peca.Empresa, peca.ItemEstoque, atendimento.Usuario, transaction).PrecoPublicoAtual;
                 var solicitarPecas = new OfiPecaSolicitadaModel
                 {
                     Empresa = atendimento.Empresa,

@@ -1,5 +1,5 @@
 using MelveLin.DTO.Interfaces.VeiculoCompartilhado;
-using Beltaro.Automotivo.Relatorios.DTO.Requests;
+using CalculoCustoVeiculoResponseModel = Beltaro.Automotivo.Relatorios.DTO.Requests.CalculoCustoVeiculoResponseModel;
 using MelveLin.DTO.Models.Fabrica.VW;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Oficina;
