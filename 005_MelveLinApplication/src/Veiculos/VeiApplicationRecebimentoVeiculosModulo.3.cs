@@ -19,7 +19,6 @@ using MelveLin.DTO;
 using MelveLin.Utils.Enums;
 using MelveLin.Contabilidade.Modulo;
 using MelveLin.DTO.Models.Oficina;
-using Renault.Options;
 using RestSharp.Extensions;
 
 namespace MelveLin.Application.Veiculos

@@ -16,7 +16,6 @@ using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using FatPropostaOrigemModulo = MelveLin.Faturamento.Modulo.FatPropostaOrigemModulo;
 using GerEmpresaModulo = MelveLin.Geral.Modulos.GerEmpresaModulo;
 using Utils = MelveLin.Utils;
 using Requests = MelveLin.DTO.Requests;
