@@ -10,7 +10,7 @@ namespace MelveLin
             /// <summary>
             /// {0}: what was inserted.
             /// </summary>
-            public const string ObjetoInseridoComSucesso = "{0} inserido com sucesso!";
+            public const string ObjetoInseridoComSucesso = "{0} inserido(a) com sucesso!";
 
             public const string LogAcessoMenus = "Log de acesso aos menus";
         }

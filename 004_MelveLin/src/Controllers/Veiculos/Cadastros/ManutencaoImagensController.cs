@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.Mobile;
+using System;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.DTO.Requests.Mobile;
 using MelveLin.ExceptionManager;
@@ -75,7 +76,7 @@ namespace MelveLin.Controllers.Veiculos.Cadastros
             {
                 await mobileConsultaEstoqueModulo.InsereFoto(new MobileConsultaEstoqueFotoRequest()
                 {
-                    Empresa = request.Empresa.ToString(),
+                    Empresa = request.Empresa,
                     Chassi = request.Chassi,
                     Modelo = request.Modelo,
                     Arquivo = request.Foto
@@ -131,7 +132,7 @@ namespace MelveLin.Controllers.Veiculos.Cadastros
                     Empresa = request.Empresa,
                     Chassi = request.Chassi,
                     Modelo = request.Modelo,
-                    IdFoto = request.idFoto
+                    IdFoto = Convert.ToInt32(request.idFoto)
                 });
                 return Ok($"{"Foto"} alterado com sucesso!");
             }
