@@ -145,6 +145,19 @@ public partial class VeiApplicationRecebimentoVeiculosModulo : BaseModulo
     }
 
     /// <summary>
+    /// When the supplying source changes, the supplier becomes the customer linked to that source
+    /// in FAT_FONTE; a source with no linked customer, or no source, keeps the request's supplier.
+    /// </summary>
+    public ComboBoxFonteFornecedoraAlteradaResult ComboBoxFonteFornecedoraAlterada(ComboBoxFonteFornecedoraAlteradaRequest request)
+    {
+        FatFontesFornecedorasModel fonte = null;
+        if (request.FonteFornecedor.HasValue)
+            fonte = new FatFonteModulo().GetFatFontesFornecedoras().Find(f => f.fonte == request.FonteFornecedor.Value);
+
+        return new ComboBoxFonteFornecedoraAlteradaResult { Fornecedor = fonte?.cliente ?? request.Fornecedor };
+    }
+
+    /// <summary>
     /// Fills the in-transit defaults from the branch vehicle parameters, turning null numbers and
     /// null tax flags into 0; throws when the checkbox is not ticked.
     /// </summary>
