@@ -1,4 +1,5 @@
 using MelveLin.DTO.Interfaces.VeiculoCompartilhado;
+using MelveLin.DTO.Models.Veiculo.Proposta;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;
@@ -15,7 +16,6 @@ using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using FatPropostaOrigemModulo = MelveLin.Faturamento.Modulo.FatPropostaOrigemModulo;
 using GerEmpresaModulo = MelveLin.Geral.Modulos.GerEmpresaModulo;
 using Utils = MelveLin.Utils;
 using Requests = MelveLin.DTO.Requests;
