@@ -47,4 +47,74 @@ namespace EduClawServiceReference {
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IService5_0/SaveClaimData", ReplyAction="http://tempuri.org/IService5_0/SaveClaimDataResponse")]
         System.Threading.Tasks.Task<EduClawServiceReference.SaveClaimDataResponse> SaveClaimDataAsync(EduClawServiceReference.SaveClaimDataRequest request);
     }
+
+    // Client written from its callers (the Scania CLAW services), as the generated one is not in the repository;
+    // the message contracts it carries are in ClawMessageContracts.cs. The service is a host that isn't here:
+    // the address comes from the constructor, or for the parameterless constructor from the environment
+    // variable EDUCLAW_ENDPOINT (or Service5_0Client.DefaultEndpointAddress when set).
+    public class Service5_0Client : System.ServiceModel.ClientBase<IService5_0>, IService5_0
+    {
+        /// <summary>Set by the host to give the parameterless constructor its address.</summary>
+        public static string DefaultEndpointAddress { get; set; }
+
+        public Service5_0Client()
+            : base(CreateBinding(DefaultAddress()), new System.ServiceModel.EndpointAddress(DefaultAddress())) { }
+
+        public Service5_0Client(string remoteAddress)
+            : base(CreateBinding(remoteAddress), new System.ServiceModel.EndpointAddress(remoteAddress)) { }
+
+        public Service5_0Client(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress)
+            : base(binding, remoteAddress) { }
+
+        public ChangePasswordResponse ChangePassword(ChangePasswordRequest request) => Channel.ChangePassword(request);
+
+        public System.Threading.Tasks.Task<ChangePasswordResponse> ChangePasswordAsync(ChangePasswordRequest request) => Channel.ChangePasswordAsync(request);
+
+        public GetCampaignDetailsResponse GetCampaignDetails(GetCampaignDetailsRequest request) => Channel.GetCampaignDetails(request);
+
+        public System.Threading.Tasks.Task<GetCampaignDetailsResponse> GetCampaignDetailsAsync(GetCampaignDetailsRequest request) => Channel.GetCampaignDetailsAsync(request);
+
+        public GetClaimDataResponse GetClaimData(GetClaimDataRequest request) => Channel.GetClaimData(request);
+
+        public System.Threading.Tasks.Task<GetClaimDataResponse> GetClaimDataAsync(GetClaimDataRequest request) => Channel.GetClaimDataAsync(request);
+
+        public GetSSOTokenResponse GetSSOToken(GetSSOTokenRequest request) => Channel.GetSSOToken(request);
+
+        public System.Threading.Tasks.Task<GetSSOTokenResponse> GetSSOTokenAsync(GetSSOTokenRequest request) => Channel.GetSSOTokenAsync(request);
+
+        public IsAliveResponse IsAlive(IsAliveRequest request) => Channel.IsAlive(request);
+
+        public System.Threading.Tasks.Task<IsAliveResponse> IsAliveAsync(IsAliveRequest request) => Channel.IsAliveAsync(request);
+
+        public SaveClaimDataResponse SaveClaimData(SaveClaimDataRequest request) => Channel.SaveClaimData(request);
+
+        public System.Threading.Tasks.Task<SaveClaimDataResponse> SaveClaimDataAsync(SaveClaimDataRequest request) => Channel.SaveClaimDataAsync(request);
+
+        private static string DefaultAddress()
+        {
+            string address = DefaultEndpointAddress;
+            if (string.IsNullOrWhiteSpace(address)) address = System.Environment.GetEnvironmentVariable("EDUCLAW_ENDPOINT");
+            if (string.IsNullOrWhiteSpace(address))
+                throw new System.InvalidOperationException("No endpoint for the CLAW service: set EDUCLAW_ENDPOINT or pass the address to the client.");
+            return address;
+        }
+
+        /// <summary>
+        /// SOAP 1.1 over HTTP. The callers set ClientCredentials.UserName: over HTTPS it goes as a WS-Security
+        /// username token (PasswordText), as the CLAW requests written by hand in ScaClawCampanhasService do.
+        /// </summary>
+        private static System.ServiceModel.Channels.Binding CreateBinding(string address)
+        {
+            bool https = address.StartsWith("https:", System.StringComparison.OrdinalIgnoreCase);
+            var binding = new System.ServiceModel.BasicHttpBinding(https ? System.ServiceModel.BasicHttpSecurityMode.TransportWithMessageCredential : System.ServiceModel.BasicHttpSecurityMode.None)
+            {
+                MaxReceivedMessageSize = int.MaxValue,
+                MaxBufferSize = int.MaxValue,
+                SendTimeout = System.TimeSpan.FromMinutes(5),
+                ReceiveTimeout = System.TimeSpan.FromMinutes(5),
+            };
+            if (https) binding.Security.Message.ClientCredentialType = System.ServiceModel.BasicHttpMessageCredentialType.UserName;
+            return binding;
+        }
+    }
 }

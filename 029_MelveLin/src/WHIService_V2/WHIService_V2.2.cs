@@ -53,6 +53,15 @@ namespace WHIService_V2 {
         }
     }
     
+    // Fault details of IWHIService that were missing from this generated file; no caller reads their members.
+    [System.Runtime.Serialization.DataContractAttribute(Name="AddMaintenanceOrderFault", Namespace="http://xmlns.ixrano.com/WHIService/fault/v2")]
+    public class AddMaintenanceOrderFault {
+    }
+    
+    [System.Runtime.Serialization.DataContractAttribute(Name="ValidationFault", Namespace="http://xmlns.ixrano.com/WHIService/fault/v2")]
+    public class ValidationFault {
+    }
+    
     [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.3")]
     [System.ServiceModel.MessageContractAttribute(WrapperName="AddMaintenanceOrderRequest", WrapperNamespace="http://xmlns.ixrano.com/WHIService/v2", IsWrapped=true)]
     [System.Diagnostics.DebuggerStepThroughAttribute()]

@@ -596,4 +596,57 @@ namespace WHIService_V2 {
             }
         }
     }
+    
+    // The data contracts below were missing from this generated file; they are written from the caller
+    // (ScaWhiWebServiceService) with only the members it reads.
+    [System.Runtime.Serialization.DataContractAttribute(Name="FailureContainer", Namespace="http://xmlns.ixrano.com/WHIService/v2")]
+    public class FailureContainer : object {
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public FaultCausingPart FaultCausingPart { get; set; }
+    }
+    
+    [System.Runtime.Serialization.DataContractAttribute(Name="FaultCausingPart", Namespace="http://xmlns.ixrano.com/WHIService/v2")]
+    public class FaultCausingPart : object {
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string FaultCausingPartNo { get; set; }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public PartTypes FaultCausingPartType { get; set; }
+    }
+    
+    /// <summary>No caller reads the lines of a job, so no member of the line is kept.</summary>
+    [System.Runtime.Serialization.DataContractAttribute(Name="MaintenanceOrderLine", Namespace="http://xmlns.ixrano.com/WHIService/v2")]
+    public class MaintenanceOrderLine : object {
+    }
+    
+    [System.Runtime.Serialization.DataContractAttribute(Name="ItemMasterHeader", Namespace="http://xmlns.ixrano.com/WHIService/v2")]
+    public class ItemMasterHeader : object {
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public GovernmentalRegistration GovernmentalRegistration { get; set; }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string VINNo { get; set; }
+    }
+    
+    [System.Runtime.Serialization.DataContractAttribute(Name="GovernmentalRegistration", Namespace="http://xmlns.ixrano.com/WHIService/v2")]
+    public class GovernmentalRegistration : object {
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string LicenceNo { get; set; }
+    }
+    
+    [System.Runtime.Serialization.DataContractAttribute(Name="Location", Namespace="http://xmlns.ixrano.com/WHIService/v2")]
+    public class Location : object {
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string CountryCode { get; set; }
+    }
+    
+    /// <summary>No caller reads the party IDs, so no member is kept.</summary>
+    [System.Runtime.Serialization.DataContractAttribute(Name="PartyIDs", Namespace="http://xmlns.ixrano.com/WHIService/v2")]
+    public class PartyIDs : object {
+    }
 }

@@ -67,6 +67,15 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         }
 
         /// <summary>
+        /// Moves a file to a full destination path (folder and name), replacing a file already
+        /// there under that name.
+        /// </summary>
+        public void MoverArquivo(string arquivoOrigem, string arquivoDestino)
+        {
+            File.Move(arquivoOrigem, arquivoDestino, true);
+        }
+
+        /// <summary>
         /// Uploads the BI report file, written under BiFtpDiretorioArquivos, to the BI FTP server
         /// (BiFtpHost, BiFtpPorta, BiFtpUsuario and BiFtpSenha, the password already decrypted by
         /// the caller). A failed upload throws.

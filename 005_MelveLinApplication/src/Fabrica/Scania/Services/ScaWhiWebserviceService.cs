@@ -41,12 +41,12 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             {
                 ScaGeralService scaGeralService = new ScaGeralService();
                 var scaOrigem = new ScaOrigemRequest();
-                scaOrigem.Origem = ScaOrigem.Atualizacao_Tela;
+                scaOrigem.Origem = ScaOrigem.Atualizacao;
                 scaOrigem.Descricao = "Consulta Chassi:" + NumeroChassis + " - Placa:" + NumeroLicenca + " - Usuario:" + Usuario;
                 SisLogSingleton.GravarLogAsync(scaGeralService.GeraSisLogBaseModel(scaOrigem, scaParametro),EnumListaSeveridades.INFO);
 
                 //instancia de classe do compoente do WHI
-                var whiResult = ws.GetMaintenanceOrdersByChassisNumberAsync(NumeroChassis, NumeroLicenca, Usuario, WHIService_V2.TargetLanguages.en_GB);
+                var whiResult = ws.GetMaintenanceOrdersByChassisNumberAsync(NumeroChassis, NumeroLicenca, Usuario, WHIService_V2.TargetLanguages.English);
                 whiResult.Wait();
                 foreach (var ord in whiResult.Result)
                 {
