@@ -23,7 +23,7 @@ namespace MelveLin.Mobile.Modulo
         /// Carries the signature given on the appointment (codigoAgenda) over to the contact of the request, in the
         /// check-in or check-out column as the request says. False when the appointment has no signature.
         /// </summary>
-        public bool Atualizar(MobileAssinaturaOrdemServicoRequest pParametros, long? codigoAgenda, IDbTransaction transaction = null)
+        public bool Atualizar(MobileAssinaturaOrdemServicoRequest pParametros, long? codigoAgenda = null, IDbTransaction transaction = null)
         {
             if (codigoAgenda.GetValueOrDefault(0) == 0)
                 return false;

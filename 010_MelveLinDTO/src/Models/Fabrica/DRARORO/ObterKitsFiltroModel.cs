@@ -3,7 +3,7 @@ namespace MelveLin.DTO.Models.Fabrica.DRARORO
     public class ObterKitsFiltroModel
     {
         public int? Cliente { get; set; }
-        public string Contato { get; set; }
+        public long? Contato { get; set; }
         public int Revenda { get; set; }
         public int Empresa { get; set; }
         public string Descricao { get; set; }

@@ -7,6 +7,6 @@ namespace MelveLin.DTO.Models.Fabrica.DRARORO
         public decimal Quantidade { get; set; }
         public decimal ValorUnitario { get; set; }
         public string Descricao { get; set; }
-        public decimal ValorTotal { get; set; }
+        public decimal ValorTotal => Quantidade * ValorUnitario;
     }
 }
