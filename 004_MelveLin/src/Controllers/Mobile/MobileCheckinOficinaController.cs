@@ -1,7 +1,6 @@
 using MelveLin.Application.Mobile.Modulo;
 using MelveLin.DTO.Models.Fabrica.DRARORO;
 using MelveLin.DTO.Models.Mobile;
-using MelveLin.DTO.Models.Vendas;
 using MelveLin.DTO.Requests.Mobile;
 using MelveLin.DTO.Results.Pecas;
 using MelveLin.Infra.Atributos;

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using MelveLin.DTO.Models.Fabrica.DRARORO;
 using MelveLin.DTO.Requests.Mobile;
 using MelveLin.DTO.Requests.Pecas;
 using MelveLin.DTO.Responses.Mobile;
+using MelveLin.DTO.Results.Pecas;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Pecas.Modulos;
@@ -119,7 +121,7 @@ namespace MelveLin.Mobile.Modulo
             if (codigos.Count == 0)
                 codigos.Add(request?.CodigoPeca);
 
-            var itens = new List<MelveLin.DTO.Results.Pecas.PecItemEstoqueSimplesModel>();
+            var itens = new List<PecItemEstoqueSimplesModel>();
             foreach (var codigo in codigos)
             {
                 itens.AddRange(pecItemEstoqueModulo.ObterListaEstoqueSimples(new PecItemEstoqueFiltroSimplesModel
@@ -133,7 +135,7 @@ namespace MelveLin.Mobile.Modulo
                 }));
             }
 
-            IEnumerable<MelveLin.DTO.Results.Pecas.PecItemEstoqueSimplesModel> pecas = itens;
+            IEnumerable<PecItemEstoqueSimplesModel> pecas = itens;
             if (request?.PesquisaDescricaoExata == true && !string.IsNullOrEmpty(request.Descricao))
                 pecas = pecas.Where(p => string.Equals(p.Descricao?.Trim(), request.Descricao.Trim(), System.StringComparison.OrdinalIgnoreCase));
             if (request?.SomenteQuantidadeDisponivel == true)
@@ -153,6 +155,41 @@ namespace MelveLin.Mobile.Modulo
                     QtdDisponivel = (double)p.QuantidadeDisponivel
                 }).ToList()
             };
+        }
+
+        /// <summary>
+        /// Peças pela descrição ou pelo código público, com o preço do contato e a quantidade
+        /// disponível na revenda.
+        /// </summary>
+        public List<PecItemEstoqueSimplesModel> ObterListaPecas(MobileCheckinOficinaPecasFiltroModel filtro)
+        {
+            return new PecItemEstoqueModulo(DbContext).ObterListaEstoqueSimples(new PecItemEstoqueFiltroSimplesModel
+            {
+                Empresa = filtro.Empresa,
+                Revenda = filtro.Revenda,
+                Contato = filtro.Contato,
+                Descricao = filtro.Descricao,
+                ItemEstoquePub = filtro.ItemEstoquePub,
+                PrecoSiteVW = filtro.PrecoSiteVW
+            });
+        }
+
+        /// <summary>
+        /// Ordens de serviço do contato do checkin (MOB_CHECKIN) na mesma empresa e revenda.
+        /// </summary>
+        public List<int> ObterOrdensServico(int pEmpresa, int pRevenda, long pNroCheckin)
+        {
+            const string sql = @"select OOS.NRO_OS
+                                   from MOB_CHECKIN MC
+                                  inner join OFI_ORDEM_SERVICO OOS on (MC.EMPRESA = OOS.EMPRESA and
+                                                                      MC.REVENDA = OOS.REVENDA and
+                                                                      MC.CONTATO = OOS.CONTATO)
+                                  where MC.EMPRESA = :Empresa
+                                    and MC.REVENDA = :Revenda
+                                    and MC.NRO_CHECKIN = :NroCheckin
+                                  order by OOS.NRO_OS";
+
+            return DbContext.ObterListaScalar<int>(sql, new { Empresa = pEmpresa, Revenda = pRevenda, NroCheckin = pNroCheckin });
         }
 
         private static string FormataValor(decimal valor)
