@@ -487,5 +487,29 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
 
             return DbContext.Obter<RetornaVendedorUsuarioModel>(strSql, parameters: new { Usuario, Empresa, Revenda });
         }
+
+        /// <summary>
+        /// Opções do filtro NovoUsado da consulta de propostas (0 novo, 1 usado).
+        /// </summary>
+        public List<ConsultaPropostaDropDown> ConsultaNovoUsado()
+        {
+            return new List<ConsultaPropostaDropDown>
+            {
+                new ConsultaPropostaDropDown { Codigo = "0", Descricao = "NOVO" },
+                new ConsultaPropostaDropDown { Codigo = "1", Descricao = "USADO" }
+            };
+        }
+
+        /// <summary>
+        /// Opções do filtro TipoProposta da consulta de propostas (0 com veículo, 1 sem veículo).
+        /// </summary>
+        public List<ConsultaPropostaDropDown> ConsultaTipoProposta()
+        {
+            return new List<ConsultaPropostaDropDown>
+            {
+                new ConsultaPropostaDropDown { Codigo = "0", Descricao = "COM VEICULO" },
+                new ConsultaPropostaDropDown { Codigo = "1", Descricao = "SEM VEICULO" }
+            };
+        }
     }
 }
