@@ -1,9 +1,19 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
+using MelveLin.DTO.Models.Seguranca;
+using MelveLin.Seguranca;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Controllers;
+using Microsoft.AspNetCore.Mvc.Infrastructure;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
+using Oracle.ManagedDataAccess.Client;
 using Xunit;
 
 namespace MelveLin.Tests.Start
@@ -14,10 +24,12 @@ namespace MelveLin.Tests.Start
     /// </summary>
     public class ProgramStartTests : IClassFixture<WebApplicationFactory<Program>>
     {
+        private readonly WebApplicationFactory<Program> factory;
         private readonly HttpClient client;
 
         public ProgramStartTests(WebApplicationFactory<Program> factory)
         {
+            this.factory = factory;
             client = factory.CreateClient();
         }
 
@@ -51,6 +63,53 @@ namespace MelveLin.Tests.Start
             var resposta = await client.PostAsync("/RefreshToken?token=x", null);
 
             Assert.Equal(HttpStatusCode.Unauthorized, resposta.StatusCode);
+        }
+    
+        [Fact]
+        public async Task With_a_token_the_route_answers_what_its_module_gives()
+        {
+            var token = TokenProvider.GenerateToken(new DadosGeraTokenModel
+            {
+                UserName = "usuario", CodigoUsuario = 42, Grupo = "ADM", NomeUsuario = "Usuário", Empresa = 1, Revenda = 1,
+                IdSessaoAtiva = 9, ModulosContratados = new List<string> { "OFICINA" }
+            }).access_token;
+            var pedido = new HttpRequestMessage(HttpMethod.Post, "/RefreshToken?token=" + token);
+            pedido.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
+
+            var resposta = await client.SendAsync(pedido);
+
+            Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+            Assert.True(TokenProvider.ValidaToken((string)JObject.Parse(await resposta.Content.ReadAsStringAsync())["access_token"]));
+        }
+
+        [Fact]
+        public void Every_controller_is_routed_and_created_by_the_programs_own_services()
+        {
+            var roteados = factory.Services.GetRequiredService<IActionDescriptorCollectionProvider>().ActionDescriptors.Items
+                .OfType<ControllerActionDescriptor>().Select(a => a.ControllerTypeInfo.AsType()).ToHashSet();
+            var controladores = typeof(Startup).Assembly.GetTypes()
+                .Where(t => typeof(ControllerBase).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters && t.IsVisible).ToList();
+            var falhas = new List<string>();
+
+            using var escopo = factory.Services.CreateScope();
+            foreach (var tipo in controladores)
+            {
+                // Two controllers of the first commit declare a route and no action.
+                bool temAcoes = tipo.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Any(m => !m.IsSpecialName);
+                if (temAcoes && !roteados.Contains(tipo)) { falhas.Add(tipo.FullName + ": no routed action"); continue; }
+                try { ActivatorUtilities.CreateInstance(escopo.ServiceProvider, tipo); }
+                catch (Exception e) when (Cadeia(e).Any(x => x is OracleException)) { } // created; its constructor reads the missing database
+                catch (Exception e) { falhas.Add(tipo.FullName + ": " + (e.InnerException ?? e).Message); }
+            }
+
+            Assert.True(controladores.Count > 800);
+            // Startup registers the Open Banking web socket proxy only in a Release build, which also starts the hosted services.
+            Assert.Equal(new[] { typeof(MelveLin.Controllers.Financeiro.Cadastros.FinContaStoneController).FullName }, falhas.Select(f => f.Split(':')[0]));
+        }
+
+        private static IEnumerable<Exception> Cadeia(Exception e)
+        {
+            for (; e != null; e = e.InnerException) yield return e;
         }
     }
 }
