@@ -68,6 +68,9 @@ namespace MelveLin.Tests.DTO
             Assert.True(new FabricaDRARORORegistroIVVModel { DRARORO_IVV_ENVIADO = 'S' }.Enviado);
             Assert.False(new FabricaDRARORORegistroIVVModel { DRARORO_IVV_ENVIADO = 'N' }.Enviado);
             Assert.False(new FabricaDRARORORegistroIVVModel().Enviado);
+
+            Assert.Equal(7.5m, new MelveLin.DTO.Models.Fabrica.DRARORO.PecaMobileModel { Quantidade = 3, ValorUnitario = 2.5m }.ValorTotal);
+            Assert.Equal(90m, new MelveLin.DTO.Models.Fabrica.DRARORO.ServicoMobileModel { UnidadeTempo = 1.5m, ValorUnitario = 60m }.ValorTotal);
         }
 
         [Fact]
