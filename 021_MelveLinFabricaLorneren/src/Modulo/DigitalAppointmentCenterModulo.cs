@@ -255,10 +255,12 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
         /// consultor do vendedor do evento (todos os consultores da revenda quando o evento não traz
         /// vendedor). O consultor é identificado pelo CPF do vendedor, e suas disponibilidades vêm do
         /// horário de recepção (segunda a sexta) e do horário de recepção de sábado.
+        /// Retorna as respostas aceitas pelo portal (status OK).
         /// </summary>
-        public void Consultantes(LornerenRequest item)
+        public List<ResponsePuts> Consultantes(LornerenRequest item)
         {
             var convert = new ResponsePuts();
+            var respostas = new List<ResponsePuts>();
             IRestResponse response = null;
             string url = $"{usaUrlDev}/dealers/{item.NumeroDealer}/consultants";
 
@@ -315,6 +317,7 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
                 if (response.StatusCode == HttpStatusCode.OK && !string.IsNullOrEmpty(response.Content))
                 {
                     convert = JsonConvert.DeserializeObject<ResponsePuts>(response.Content);
+                    respostas.Add(convert);
                 }
                 else
                 {
@@ -325,6 +328,8 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
             // The event is stamped with the last consultant's answer (or none, when the event has
             // no seller), so it leaves the pending list.
             UpdateEvento(response?.Content, (int)(response?.StatusCode ?? 0), convert.protocolNumber, item.Empresa, item.Revenda, item.IdEvento, DateTime.Now);
+
+            return respostas;
         }
 
         /// <summary>
