@@ -33,6 +33,14 @@ namespace MelveLin.Geral.Modulos
         }
 
         /// <summary>
+        /// Whether the contact already has an invoice-address row in the company and branch.
+        /// </summary>
+        public bool ExisteRegistro(int empresa, int revenda, long contato, IDbTransaction transaction = null)
+        {
+            return ExisteRegistro("GER_ENDERECO_EMISSAO_NF", "EMPRESA = :empresa AND REVENDA = :revenda AND CONTATO = :contato", new { empresa, revenda, contato }, transaction);
+        }
+
+        /// <summary>
         /// tipo must be exactly "PECA", "SERVICO" or "VEICULO", upper case, because it selects
         /// which column is read.
         /// </summary>

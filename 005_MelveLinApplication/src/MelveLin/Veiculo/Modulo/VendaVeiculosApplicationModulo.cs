@@ -65,9 +65,9 @@ namespace MelveLin.Veiculo.Modulo
         private readonly FatClienteModulo _fatClienteModulo;
         private readonly AfxBaixaModulo _afxBaixaModulo;
         private readonly AfxIntegracaoModulo _afxIntegracaoModulo;
-        private readonly ZentemexAvisoVendaModulo _zentemexAvisoVendaModulo;
+        private readonly MelveLin.Fabrica.Zentemex.Modulo.ZentemexAvisoVendaModulo _zentemexAvisoVendaModulo;
         private readonly AudVeiculoVendidoModulo _audVeiculoVendidoModulo;
-        private readonly FinCoafDetalhamentoModulo _finCoafDetalhamentoModulo;
+        private readonly MelveLin.Financeiro.Modulos.FinCoafDetalhamentoModulo _finCoafDetalhamentoModulo;
         private readonly CacContatoModulo _cacContatoModulo;
         private readonly HonParametroModulo _honParametroModulo;
         private readonly SelPecaPaiSelectionModulo _selPecaPaiSelectionModulo;
@@ -91,8 +91,8 @@ namespace MelveLin.Veiculo.Modulo
             _veiVeiculoModulo = new VeiVeiculoModulo(DbContext);
             _afxBaixaModulo = new AfxBaixaModulo(DbContext);
             _afxIntegracaoModulo = new AfxIntegracaoModulo(DbContext);
-            _finCoafDetalhamentoModulo = new FinCoafDetalhamentoModulo(DbContext);
-            _zentemexAvisoVendaModulo = new ZentemexAvisoVendaModulo(DbContext);
+            _finCoafDetalhamentoModulo = new MelveLin.Financeiro.Modulos.FinCoafDetalhamentoModulo(DbContext);
+            _zentemexAvisoVendaModulo = new MelveLin.Fabrica.Zentemex.Modulo.ZentemexAvisoVendaModulo(DbContext);
             _audVeiculoVendidoModulo = new AudVeiculoVendidoModulo(DbContext);
             _cacContatoModulo = new CacContatoModulo(DbContext);
             _honParametroModulo = new HonParametroModulo(DbContext);
@@ -2116,7 +2116,7 @@ Acerte a situação do cartão ou utilize outro lançamento como condição de p
 
         private void SalvarDetalhamentoCoaf(RequestConfimarVendaModel model, long contato, IDbTransaction transaction = null)
         {
-            FinCoafDetalhamentoModulo modulo = _finCoafDetalhamentoModulo;
+            MelveLin.Financeiro.Modulos.FinCoafDetalhamentoModulo modulo = _finCoafDetalhamentoModulo;
             modulo.SalvarCoafDetalhamento(new FinCoafDetalhamentoModel()
             {
                 Empresa = model.Empresa,

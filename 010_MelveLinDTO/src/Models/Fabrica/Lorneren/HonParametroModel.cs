@@ -4,5 +4,6 @@ namespace MelveLin.DTO.Models.Fabrica.Lorneren
     {
         public int Empresa { get; set; }
         public int Revenda { get; set; }
+        public char? UtilizaInfovendas { get; set; }
     }
 }
