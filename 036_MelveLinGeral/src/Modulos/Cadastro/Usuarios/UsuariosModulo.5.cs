@@ -672,6 +672,32 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
             }
         }
 
+        /// <summary>
+        /// Contadores de pendências do usuário para a barra superior: correio não lido, aprovações
+        /// pendentes e notificações (Notifica+) do sistema informado.
+        /// </summary>
+        public NovasNotificacoesModel CalculaNotificacoes(int empresa, int revenda, int usuario, string codigoSistema)
+        {
+            var retorno = new NovasNotificacoesModel
+            {
+                TotalCorreio = ExisteNovasMensagens(usuario),
+                TotalAprovacao = new MelveLin.Geral.Modulos.GerAprovacaoModulo(DbContext).AprovacaoPendentes(usuario),
+                TotalNotifica = new MelveLin.Geral.Modulos.GerNotificaMaisUsuarioModulo(DbContext).NotificacoesPendentes(usuario, codigoSistema)
+            };
+            retorno.Total = retorno.TotalCorreio + retorno.TotalAprovacao + retorno.TotalNotifica;
+
+            return retorno;
+        }
+
+        /// <summary>
+        /// Marca como lida ('L') a mensagem do correio interno enviada por origem ao usuário na data informada.
+        /// </summary>
+        public string AtualizaMensCorreiosParaLida(int origem, int usuario, DateTime dtaMensagem)
+        {
+            DefinirMensagemLida(dtaMensagem, origem, usuario);
+            return "Mensagem marcada como lida";
+        }
+
         public List<UsuarioModel> BuscaCadastroDeUsuarios()
         {
             try
