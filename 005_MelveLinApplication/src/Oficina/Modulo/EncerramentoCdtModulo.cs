@@ -711,7 +711,7 @@ namespace MelveLin.Application.Oficina.Modulo
         {
             PecConfiguracaoRelatorioItensModel model = new PecConfiguracaoRelatorioItensModel();
 
-            model.FuncoesUsuario = UsuariosModulo.ObterListaFuncoes(usuario, 678, 49);
+            model.FuncoesUsuario = UsuariosModulo.ObterListaFuncoes(usuario, new int[] { 678, 49 });
 
             return model;
         }

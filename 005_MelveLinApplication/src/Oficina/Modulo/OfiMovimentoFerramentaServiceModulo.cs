@@ -88,7 +88,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     Ferramenta = parametro.Ferramenta,
                     DtaMovimento = DateTime.Now,
                     TipoTransacao = 'R',
-                    Mecanico = parametro.Mecanico,
+                    Mecanico = parametro.Mecanico.ToString(),
                     NroOs = parametro.NroOs,
                     Quantidade = parametro.Quantidade,
                     QtdRealAnt = (int?)ofiFerramentaDisModel.QtdReal,
@@ -186,7 +186,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         Ferramenta = parametro.Ferramenta,
                         DtaMovimento = DateTime.Now,
                         TipoTransacao = 'D',
-                        Mecanico = parametro.Mecanico,
+                        Mecanico = parametro.Mecanico.ToString(),
                         NroOs = parametro.NroOs,
                         Quantidade = (int)qtdDevolvidaPerfContInser,
                         QtdRealAnt = (int?)ofiFerramentaDisModel.QtdReal,
@@ -217,7 +217,7 @@ namespace MelveLin.Application.Oficina.Modulo
                             Ferramenta = parametro.Ferramenta,
                             DtaMovimento = DateTime.Now,
                             TipoTransacao = 'D',
-                            Mecanico = parametro.Mecanico,
+                            Mecanico = parametro.Mecanico.ToString(),
                             NroOs = parametro.NroOs,
                             Quantidade = (int)parametro.QuantidadeDanificada,
                             QtdRealAnt = (int?)ofiFerramentaDisModel.QtdReal,
@@ -354,7 +354,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 {
                     Data                    = DateTime.Now.ToString("dd/MM/yyyy"),          // Data atual. Passar formatado o campo.
                     Hora                    = DateTime.Now.ToString("HH:mm:ss"),            // Hora atual. Passar formatado o campo.
-                    Mecanico                = request.Mecanico,                             // Codigo do mecanico
+                    Mecanico                = request.Mecanico.ToString(),                             // Codigo do mecanico
                     NomeMecanico            = nomeMecanico,                                 // Nome do mecanico
                     Secao                   = seccaoMecanico,                                // Seccao do mecanico
                     TipoRomaneio            = tipoRomaneioTexto
@@ -393,7 +393,7 @@ namespace MelveLin.Application.Oficina.Modulo
                             Codigo              = movimentosFerramentas.Ferramenta,
                             Descricao           = movimentosFerramentas.DesFerramenta,
                             Locacao             = movimentosFerramentas.Locacao,
-                            NroOs               = movimentosFerramentas.NroOs == null ? 0 : movimentosFerramentas.NroOs,
+                            NroOs               = movimentosFerramentas.NroOs ?? 0,
                             Quantidade          = movimentosFerramentas.Quantidade,
                             Observacao          = movimentosFerramentas.Observacao
                         }
