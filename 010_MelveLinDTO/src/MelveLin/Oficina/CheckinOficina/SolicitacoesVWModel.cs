@@ -11,6 +11,10 @@ public class SolicitacoesVWModel : SolicitacoesModel
 {
     [JsonIgnore]
     public string EXCLUIDO { get; set; }
+    /// <summary>
+    /// True when EXCLUIDO is "S".
+    /// </summary>
+    public bool Excluida { get; set; }
     [JsonIgnore]
     public string TIPO_PROSPECT { get; set; }
     [JsonIgnore]
