@@ -94,5 +94,14 @@ namespace MelveLin.Tests.DTO
         {
             Assert.Equal(codigo, (int)situacao);
         }
+
+        [Theory]
+        [InlineData(typeof(MelveLin.DTO.Models.Faturamento.TTipoNota), "1", "Item1")]
+        [InlineData(typeof(MelveLin.DTO.Models.Faturamento.ModalidadeFrete), "9", "Item9")]
+        public void NFe_code_enums_read_their_codes_from_the_xml(System.Type tipo, string codigo, string membro)
+        {
+            using var leitor = new System.IO.StringReader($"<{tipo.Name}>{codigo}</{tipo.Name}>");
+            Assert.Equal(membro, new System.Xml.Serialization.XmlSerializer(tipo).Deserialize(leitor).ToString());
+        }
     }
 }
