@@ -39,6 +39,12 @@ namespace MelveLin.Tests.Start
                 ["grant_type"] = grantType, ["username"] = usuario, ["password"] = senha
             }));
 
+        private static string Token() => TokenProvider.GenerateToken(new DadosGeraTokenModel
+        {
+            UserName = "usuario", CodigoUsuario = 42, Grupo = "ADM", NomeUsuario = "Usuário", Empresa = 1, Revenda = 1,
+            IdSessaoAtiva = 9, ModulosContratados = new List<string> { "OFICINA" }
+        }).access_token;
+
         [Fact]
         public async Task Login_reaches_the_user_check_and_ends_in_the_missing_database_error()
         {
@@ -68,11 +74,7 @@ namespace MelveLin.Tests.Start
         [Fact]
         public async Task With_a_token_the_route_answers_what_its_module_gives()
         {
-            var token = TokenProvider.GenerateToken(new DadosGeraTokenModel
-            {
-                UserName = "usuario", CodigoUsuario = 42, Grupo = "ADM", NomeUsuario = "Usuário", Empresa = 1, Revenda = 1,
-                IdSessaoAtiva = 9, ModulosContratados = new List<string> { "OFICINA" }
-            }).access_token;
+            var token = Token();
             var pedido = new HttpRequestMessage(HttpMethod.Post, "/RefreshToken?token=" + token);
             pedido.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
 
@@ -80,6 +82,23 @@ namespace MelveLin.Tests.Start
 
             Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
             Assert.True(TokenProvider.ValidaToken((string)JObject.Parse(await resposta.Content.ReadAsStringAsync())["access_token"]));
+        }
+
+        [Fact]
+        public async Task A_body_that_breaks_its_models_rules_is_answered_400_before_the_module()
+        {
+            var token = Token();
+            var pedido = new HttpRequestMessage(HttpMethod.Post, "/Oficina/Cadastro/Diagnosticos/InserirKitDescricao")
+            {
+                Content = new StringContent("{\"Empresa\":1,\"Revenda\":1,\"DesKit\":\"KIT\",\"Tipo\":\"X\",\"DesNfMo\":\"MO\",\"CalculaPreco\":\"A\",\"AcrescimoDesconto\":\"N\"}",
+                    System.Text.Encoding.UTF8, "application/json")
+            };
+            pedido.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
+
+            var resposta = await client.SendAsync(pedido);
+
+            Assert.Equal(HttpStatusCode.BadRequest, resposta.StatusCode);
+            Assert.Contains("K -> Kit", await resposta.Content.ReadAsStringAsync());
         }
 
         [Fact]

@@ -387,7 +387,6 @@ namespace MelveLin.DTO.Models.Pecas
 
         [Required]
         [Column("TIPO")]
-        [MaxLength(1)]
         [RegularExpression("[ACKROM]", ErrorMessage = "A -> Acessórios C - > Conjunto K -> Kit / Kit Fechado R -> Revisão O -> Outros/Diversos M -> Manutenção")]
         public char Tipo { get; set; }
 
