@@ -26,6 +26,7 @@ using MelveLin.DTO.Interfaces.Oficina;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Peca;
+using Newtonsoft.Json;
 
 namespace MelveLin.Oficina.Modulo
 {
@@ -110,6 +111,68 @@ namespace MelveLin.Oficina.Modulo
         }
 
         #region Oficina Configurado
+
+        /// <summary>
+        /// Saves the Autoshop settings screen: the OFI_PARAMETRO columns that ObterParametrosConfiguracaoAutoshop
+        /// reads (texts, defaults of the simplified vehicle sheet, service types, flags and print layouts), the
+        /// placeholder customer (CAC_PARAMETRO), the GER_REVENDA settings (Topmotive address and login, approvals)
+        /// and, when sent, the parts-catalogue settings. Returns the settings as saved, with the user's permissions.
+        /// </summary>
+        public OfiRetornoConfiguracaoParametrosAutoshopModel AlterarParametrosConfiguracaoAutoshop(OfiParametroConfiguradoAutoshopModel parametros, int usuario)
+        {
+            string comando = @"UPDATE OFI_PARAMETRO SET
+                                      TEXTO_RODAPE_OS = :TextoRodapeOs,
+                                      OBS_ORCAMENTO = :ObsOrcamento,
+                                      OBS_ATENDIMENTO = :ObsAtendimento,
+                                      AUTOSHOP_MECANICO_PADRAO = :MecanicoPadraoAutoshop,
+                                      TIPO_SERVICO_AUTOSHOP = :CodigoServicoAutoshop,
+                                      TIPO_SERVICO_AUTOSHOP_INT = :TipoServicoOsInterna,
+                                      TIPO_SERVICO_AUTOSHOP_GAR = :TipoServicoOsGarantia,
+                                      FICHA_SIMPLIFICADA_CAT_VEI = :CategoriaVeiculo,
+                                      FICHA_SIMPLIFICADA_COMB = :TipoCombustivel,
+                                      FICHA_SIMPLIFICADA_MODELO = :ModeloSimplificado,
+                                      FICHA_SIMPLIFICADA_COR = :CorSimplificada,
+                                      VERIFICA_CLIENTE_FAT_ALTERADO = :VerificaClienteFatAlterado,
+                                      AUTOSHOP_MECANICO_REQUERIDO = :AutoShopMecanicoRequerido,
+                                      AUTOSHOP_ESTOQUE_ZERO = :AutoshopEstoqueZero,
+                                      AUTOSHOP_TITULO_DOC = :AutoShopTituloDocumento,
+                                      AUTOSHOP_ORIG_TRAF_OBRIG = :AutoShopOrigemTrafegoObrigatorio,
+                                      AUTOSHOP_SAUDACAO_WHATSAPP = :AutoShopSaudacaoWhatsApp,
+                                      AUTOSHOP_CICLO_VIDA_WHATSAPP = :AutoShopCicloVidaWhatsApp,
+                                      PERMITE_DATA_RETROATIVA_AGENDA = :PermiteDataRetroativaAgenda,
+                                      AUTOSHOP_APROVACAO_PECA = :AutoshopAprovacaoPeca,
+                                      UTILIZA_NOME_FANTASIA = :UtilizaNomeFantasia,
+                                      TERMO_PADRAO_DEFAULT = :TermoPadraoDefault,
+                                      MODELO_LAYOUT_ORCAMENTO = :ModeloLayoutOrcamento,
+                                      MODELO_LAYOUT_ROMANEIO = :ModeloLayoutRomaneio,
+                                      MODELO_LAYOUT_OS = :ModeloLayoutOS
+                                WHERE EMPRESA = :Empresa
+                                  AND REVENDA = :Revenda";
+
+            DbContext.Execute(comando, parametros);
+
+            DbContext.Execute("UPDATE CAC_PARAMETRO SET CLIENTE_NAO_IDENTIFICADO = :CodigoClienteNaoIdentificado WHERE EMPRESA = :Empresa AND REVENDA = :Revenda", parametros);
+
+            AlterarConfiguracaoGerRevenda(parametros);
+            if (parametros.LoginTopmotive != null)
+            {
+                AlterarConfiguracaoGerRevendaLoginTopmotive(parametros.Empresa, parametros.Revenda, JsonConvert.SerializeObject(parametros.LoginTopmotive));
+            }
+            AlterarConfiguracaoGerRevendaServicoAlerta(parametros);
+            AlterarConfiguracaoGerRevendaProdutoAlerta(parametros);
+            AlterarConfigracaoGerRevendaSubirAprovacoes(parametros);
+
+            if (parametros.Catalogo != null)
+            {
+                ManterConfiguracaoCatalogo(parametros.Catalogo, parametros.Empresa, parametros.Revenda);
+            }
+
+            return new OfiRetornoConfiguracaoParametrosAutoshopModel
+            {
+                Parametros = ObterParametrosConfiguracaoAutoshop(parametros.Empresa, parametros.Revenda, usuario),
+                MensagemSucesso = "Parâmetros alterados com sucesso!"
+            };
+        }
 
         private void AlterarConfiguracaoGerRevenda(OfiParametroConfiguradoAutoshopModel parametros)
         {

@@ -3,6 +3,7 @@
 using MelveLin.DTO.Models.Mobile;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
+using MelveLin.Oficina.Modulo;
 using System.Data;
 
 namespace MelveLin.Mobile.Modulo
@@ -143,6 +144,14 @@ namespace MelveLin.Mobile.Modulo
                                     AND NRO_CHECKIN = :NroCheckin";
 
             DbContext.Execute(sql, new { Empresa = empresa, Revenda = revenda, NroCheckin = nroCheckin, Periodico = periodico });
+        }
+
+        /// <summary>
+        /// Records who collected the vehicle at check-out (name and document) on the order.
+        /// </summary>
+        public void GravaClienteRetirada(GravaClienteRetiradaModel parametros, IDbTransaction transaction = null)
+        {
+            new OfiOrdemServicoModulo(DbContext).AtualizaAssinaturaRetirada(parametros, transaction);
         }
     }
 }
