@@ -6,6 +6,7 @@ using iText.Layout.Properties;
 using MelveLin.DTO.Models.Fabrica.Selrozo;
 
 using CNPMarcas = MelveLin.Utils.CNPComponentes.CNPMarcas;
+using MelveLin.Fabrica.Selrozo.Relatorios.Resources;
 
 namespace MelveLin.Fabrica.Selrozo.Relatorios
 {
@@ -32,7 +33,7 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
             // get the default.
             Image img = new Image(ImageDataFactory
 
-                    .Create(CNPMarcas.VerificaMarca(_model.Marca,"LX") ? LogoSelrozo.logoLexus : LogoSelrozo.logo));
+                    .Create(CNPMarcas.VerificaMarca(_model.Marca,"LX") ? LogoSelrozo.logoIxlaria : LogoSelrozo.logo));
             img.SetWidth(185);
             img.SetHeight(150);
             // Relative offsets move the logo visually without changing the space it takes in the

@@ -5,6 +5,7 @@ using MelveLin.DTO.Models.Fabrica.Selrozo;
 using MelveLin.Utils.CNPComponentes;
 using iText.Kernel.Geom;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.Fabrica.Selrozo.Relatorios.Resources;
 
 namespace MelveLin.Fabrica.Selrozo.Relatorios
 {

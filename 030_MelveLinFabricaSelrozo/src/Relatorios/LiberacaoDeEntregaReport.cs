@@ -7,6 +7,7 @@ using iText.Layout.Borders;
 using iText.Layout.Element;
 using iText.Layout.Properties;
 using MelveLin.DTO.Models.Fabrica.Selrozo;
+using MelveLin.Fabrica.Selrozo.Relatorios.Resources;
 
 namespace MelveLin.Fabrica.Selrozo.Relatorios
 {

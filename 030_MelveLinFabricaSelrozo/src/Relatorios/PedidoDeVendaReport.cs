@@ -8,6 +8,7 @@ using iText.Layout.Properties;
 using MelveLin.DTO.Models.Fabrica.Selrozo;
 using MelveLin.Utils.CNPComponentes;
 using System;
+using MelveLin.Fabrica.Selrozo.Relatorios.Resources;
 
 namespace MelveLin.Fabrica.Selrozo.Relatorios
 {
@@ -47,7 +48,7 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
             Table tableRevenda = new Table(6, true).SetWidth(UnitValue.CreatePercentValue(100));
             // VerificaMarca("LX") selects the alternate logo. Every other brand gets the default
             // one.
-            var imgMarca = new Image(ImageDataFactory.Create(!_model.Revenda.Marca.VerificaMarca("LX") ? LogoSelrozo.logo : LogoSelrozo.logoLexus));
+            var imgMarca = new Image(ImageDataFactory.Create(!_model.Revenda.Marca.VerificaMarca("LX") ? LogoSelrozo.logo : LogoSelrozo.logoIxlaria));
             imgMarca.ScaleAbsolute(84, 84);
             tableRevenda.AddCell(new Cell(1, 1).Add(imgMarca)
                                         .SetTextAlignment(TextAlignment.LEFT)
@@ -664,7 +665,7 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
                 Table tableRevendaPedidoAcessorio = new Table(6, true).SetWidth(UnitValue.CreatePercentValue(100));
                 // A new Image is built here instead of reusing imgMarca. The same "LX" brand check
                 // chooses the logo, and this header has no second dealer logo.
-                var imgMarcaPedidoAcessorio = new Image(ImageDataFactory.Create(!_model.Revenda.Marca.VerificaMarca("LX") ? LogoSelrozo.logo : LogoSelrozo.logoLexus));
+                var imgMarcaPedidoAcessorio = new Image(ImageDataFactory.Create(!_model.Revenda.Marca.VerificaMarca("LX") ? LogoSelrozo.logo : LogoSelrozo.logoIxlaria));
                 imgMarcaPedidoAcessorio.ScaleAbsolute(84, 84);
                 tableRevendaPedidoAcessorio.AddCell(new Cell(1, 1).Add(imgMarcaPedidoAcessorio)
                                                             .SetTextAlignment(TextAlignment.LEFT)

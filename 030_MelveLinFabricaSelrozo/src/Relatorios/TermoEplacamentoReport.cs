@@ -11,6 +11,7 @@ using MelveLin.DTO.Models.Faturamento;
 using Image = iText.Layout.Element.Image;
 using MelveLin.DTO.Models.Fabrica.Selrozo;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.Fabrica.Selrozo.Relatorios.Resources;
 
 namespace MelveLin.Fabrica.Selrozo.Relatorios
 {
