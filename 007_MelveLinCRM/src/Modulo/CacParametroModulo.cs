@@ -61,6 +61,26 @@ namespace MelveLin.CRM.Modulo
         }
 
         /// <summary>
+        /// Saves the whole settings row of the model's pair: every column of the model except the
+        /// key is written (a null clears the column).
+        /// </summary>
+        public string AtualizaParametrosCrmModulo(CacParametroCompletoModel registro, IDbTransaction transaction = null)
+        {
+            string sql = "update CAC_PARAMETRO set " + string.Join(", ", colunasCompleto
+                             .Where(c => c.Key != "EMPRESA" && c.Key != "REVENDA")
+                             .Select(c => c.Key + " = :" + c.Value)) + @"
+                           where EMPRESA = :Empresa
+                             and REVENDA = :Revenda";
+
+            if (DbContext.Execute(sql, registro, transaction) > 0)
+            {
+                return "Registro atualizado com sucesso";
+            }
+
+            return "Nenhum registro foi atualizado";
+        }
+
+        /// <summary>
         /// The value of one column of the row, typed; default(T) when the row or the value is
         /// missing. Only the columns of CacParametroCompletoModel are accepted.
         /// </summary>
