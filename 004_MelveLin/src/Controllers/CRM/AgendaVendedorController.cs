@@ -399,7 +399,7 @@ namespace MelveLin.Controllers.CRM
         [HttpPostBeltaro("SelRegistroVeiFamiliaGrupo/{empresa}")]
         public ActionResult<SelRegistroListaFixa<RevendaBaseModel>> SelRegistroVeiFamiliaGrupo(BuscaSelRegistro pFiltro, int empresa)
         {
-            return Ok(new VeiFamiliaGrupoModulo().SelRegistroVeiFamiliaGrupo(pFiltro, empresa));
+            return Ok(new VeiGrupoFamiliaModulo().SelRegistroFamiliaGrupo(new MelveLin.DTO.Requests.Veiculo.SelRegistroFamiliaGrupoModel { Empresa = empresa, Selecionados = pFiltro.Selecionados }, true));
         }
 
         /// <summary>
