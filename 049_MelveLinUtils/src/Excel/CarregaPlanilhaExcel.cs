@@ -16,16 +16,20 @@ namespace MelveLin.Utils.Excel
         }
 
         /// <summary>
-        /// Builds the sheet from its cells. ajustarColunas fits the columns to their contents.
+        /// Builds the sheet from its cells. ajustarColunas fits the columns to their contents;
+        /// carregaFormulasManuais loads the text cells written as formulas ("=...") as formulas.
         /// XLS and XLSX are both written as Office Open XML (ClosedXML writes no binary .xls); SVC
         /// gives a ';'-separated text file.
         /// </summary>
-        public byte[] GerarArquivo(PlanilhaExcel planilha, bool ajustarColunas)
+        public byte[] GerarArquivo(PlanilhaExcel planilha, bool ajustarColunas = false, bool carregaFormulasManuais = false)
         {
             using var workbook = new XLWorkbook();
             var nome = string.IsNullOrWhiteSpace(planilha.Model.NomePlanilha) ? "Plan1" : planilha.Model.NomePlanilha;
             var sheet = workbook.Worksheets.Add(nome.Length > 31 ? nome.Substring(0, 31) : nome);
             Escreve(sheet, planilha.Model.Celulas);
+            if (carregaFormulasManuais)
+                foreach (var cell in sheet.CellsUsed(c => c.DataType == XLDataType.Text && c.GetString().StartsWith("=")))
+                    cell.FormulaA1 = cell.GetString().Substring(1);
             if (ajustarColunas)
                 sheet.Columns().AdjustToContents();
 

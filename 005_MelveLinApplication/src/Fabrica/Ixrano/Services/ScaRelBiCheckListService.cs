@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.DTO.Models.Fabrica.Ixrano;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Requests.Fabrica.Ixrano;

@@ -1,14 +1,19 @@
 using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Scania.Cores;
 using MelveLin.DTO.Requests.Fabrica.Scania;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra;
 using MelveLin.Utils;
 using Renci.SshNet;
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {
@@ -41,6 +46,80 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 .Where(linha => linha.StartsWith(segmento))
                 .Select(ProcessaLinhaArquivo<T>)
                 .ToList();
+        }
+
+        /// <summary>
+        /// Writes an outgoing Cores file: one line per segment, in the order the file model declares
+        /// them (a list gives one line per item; a group of segments, its segments in turn). A line
+        /// holds the segment's fields in declared order, its code (Fixo) first: a field with
+        /// MaxLength is cut or filled to that width, with zeros on the left when its DisplayFormat
+        /// is "n", with spaces on the right otherwise; [NotMapped] fields are not written. The UNH
+        /// header is laid out as its reader takes it: UNH, dealer, document type, 1, 005, SC.
+        /// </summary>
+        public void GravaArquivo<T>(T arquivo, string nomeArquivo) where T : class
+        {
+            var linhas = new List<string>();
+            MontaLinhas(arquivo, linhas);
+            File.WriteAllLines(nomeArquivo, linhas);
+        }
+
+        private static void MontaLinhas(object segmento, List<string> linhas)
+        {
+            if (segmento == null)
+                return;
+
+            if (segmento is IEnumerable lista && segmento is not string)
+            {
+                foreach (var item in lista)
+                    MontaLinhas(item, linhas);
+                return;
+            }
+
+            var propriedades = segmento.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && p.GetCustomAttribute<NotMappedAttribute>() == null)
+                .ToList();
+
+            // A group of segments (or the file itself) holds other segments, not fields.
+            if (propriedades.Any(p => !CampoSimples(p.PropertyType)))
+            {
+                foreach (var propriedade in propriedades.Where(p => !CampoSimples(p.PropertyType)))
+                    MontaLinhas(propriedade.GetValue(segmento), linhas);
+                return;
+            }
+
+            if (segmento is ScaSegmentoUnhModel unh)
+            {
+                propriedades = new[] { nameof(unh.Fixo), nameof(unh.Concessionaria), nameof(unh.TipoDocumento), nameof(unh.Fixo4), nameof(unh.Fixo5), nameof(unh.Fixo6) }
+                    .Select(nome => propriedades.First(p => p.Name == nome))
+                    .ToList();
+            }
+            else
+            {
+                propriedades = propriedades.OrderBy(p => p.Name == "Fixo" ? 0 : 1).ToList();
+            }
+
+            linhas.Add(string.Concat(propriedades.Select(p => FormataCampo(p, p.GetValue(segmento)))));
+        }
+
+        private static bool CampoSimples(Type tipo)
+        {
+            tipo = Nullable.GetUnderlyingType(tipo) ?? tipo;
+            return tipo.IsPrimitive || tipo.IsEnum || tipo == typeof(string) || tipo == typeof(decimal) || tipo == typeof(DateTime);
+        }
+
+        private static string FormataCampo(PropertyInfo propriedade, object valor)
+        {
+            var texto = Convert.ToString(valor) ?? string.Empty;
+            var tamanho = propriedade.GetCustomAttribute<MaxLengthAttribute>()?.Length;
+            if (tamanho == null)
+                return texto;
+
+            if (texto.Length > tamanho.Value)
+                texto = texto.Substring(0, tamanho.Value);
+
+            return propriedade.GetCustomAttribute<DisplayFormatAttribute>()?.DataFormatString == "n"
+                ? texto.PadLeft(tamanho.Value, '0')
+                : texto.PadRight(tamanho.Value, ' ');
         }
 
         /// <summary>

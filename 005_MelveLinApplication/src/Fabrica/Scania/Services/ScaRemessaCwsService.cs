@@ -124,7 +124,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
                     // Discount details are computed before the item enters the selection list, so
                     // the list update sees the item with its discount already filled.
-                    pecaBalcao.dadosDoItem.detalhesDesconto = selPecaPai.CalculaDetalhesDesconto(pecaBalcao, null, null, null, null, false, false, false, false, false, false);
+                    pecaBalcao.detalhesDesconto = selPecaPai.CalculaDetalhesDesconto(pecaBalcao, null, null, null, null, false, false, false, false, false, false);
                     var atualizaLista = objSelecionarPeca.AtualizaListaDeSelecionados(pecaBalcao, numeroDeOrdem, null, true, null);
                     // The counter assigned by the selection list is copied back so that GravarItem
                     // later saves the item under that same counter.

@@ -3,7 +3,7 @@ using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.ExceptionManager;
-using MelveLin.Fabrica.Scania.Relatorios;
+using MelveLin.Fabrica.Ixrano.Relatorios;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Infrastructure;
 using Microsoft.AspNetCore.Routing;

@@ -1,0 +1,74 @@
+using MelveLin.Fabrica.Ixrano.Modulos;
+using System;
+using System.IO;
+using MelveLin.DTO.Models.Fabrica.Scania;
+using MelveLin.DTO.Models.Fabrica.Ixrano;
+using MelveLin.DTO.Models.Fabrica.Scania.Cores;
+using MelveLin.DTO.Requests.Fabrica.Scania;
+using MelveLin.DTO.Requests.Fabrica.Ixrano;
+using MelveLin.Fabrica.Scania.Modulos;
+
+namespace MelveLin.Application.Fabrica.Scania.Services
+{
+    /// <summary>
+    /// Gera o arquivo URGEXC do Cores a partir dos dados do módulo ScaArquivoUrgexcModulo e, quando
+    /// pedido, envia-o por SFTP.
+    /// </summary>
+    public class ScaArquivoUrgexcService
+    {
+        /// <summary>
+        /// Document type written into the UNH header segment. The SFTP call below passes the same
+        /// literal, so both must change together.
+        /// </summary>
+        readonly string tipoDocumento = "URGEXC";
+        public string GeraArquivo(ScaArquivoUrgexcRequest filtro)
+        {
+            ScaParametroModel modelo = new ScaParametroModel();
+            ScaArquivoService servico = new ScaArquivoService();
+            ScaArquivoUrgexcModulo modulo = new ScaArquivoUrgexcModulo();
+            ScaArquivoUrgexcRequest request = new ScaArquivoUrgexcRequest();
+            ScaGeralService geralService = new ScaGeralService();
+            try
+            {
+                ScaArquivoUrgexcModel beltaroModelo = new ScaArquivoUrgexcModel();
+                request = filtro;
+                beltaroModelo.SegmentoUnh.TipoDocumento = this.tipoDocumento;
+                beltaroModelo.ListaSegmentoRea = modulo.ObterListaSegmentoRna(request);
+                // Line count for the UNT trailer: the REA segments plus three fixed lines.
+                beltaroModelo.SegmentoUnt.TotalLinhas = (beltaroModelo.ListaSegmentoRea.Count + 3).ToString();
+
+                #region Consulta configuração disponivel para envio
+                ScaParametroService parametroService = new ScaParametroService();
+                modelo = parametroService.ObterRegistroScaParametro(new DTO.Models.Fabrica.Scania.ScaParametroBaseModel()
+                {
+                    Empresa = filtro.Empresa,
+                    Revenda = filtro.Revenda
+                });
+                #endregion
+
+                #region Geração do arquivo
+
+                // The file name is built from the SFTP output folder in the parameter record for
+                // this company and dealer. The file is written there whether or not it is
+                // uploaded.
+                string nomeArquivo = geralService.MontaNomeArquivoCoresSaida(modelo.DiretorioSaidaSftp, tipoDocumento);
+                servico.GravaArquivo(beltaroModelo, nomeArquivo);
+
+                #endregion
+
+                #region FTP Server
+                // The upload runs only after the file has been written, and only the file name is
+                // passed, not the full path.
+                if (request.Ftp)
+                    servico.EnvioSFTPCores(filtro.Empresa, filtro.Revenda, Path.GetFileName(nomeArquivo), "URGEXC");
+                #endregion
+
+                return "Arquivo gerado com sucesso: " + nomeArquivo;
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+    }
+}
