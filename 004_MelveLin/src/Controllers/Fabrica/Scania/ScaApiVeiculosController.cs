@@ -15,7 +15,6 @@ using MelveLin.DTO.Results.Fabrica.Scania.IntegracaoSiconNet;
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.ExceptionManager;
 using Microsoft.Extensions.Configuration;
-using MelveLin.Application.Pecas.Services;
 
 namespace MelveLin.Controllers.Fabrica.Scania
 {

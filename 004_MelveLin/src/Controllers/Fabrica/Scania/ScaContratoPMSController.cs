@@ -1,12 +1,8 @@
 using System;
-using MelveLin.Application.Financeiro.Services;
 using MelveLin.Application.Fabrica.Scania.Services;
 using MelveLin.ExceptionManager;
-using MelveLin.Seguranca.Filtros;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
-using MelveLin.DTO.Results.DadosIniciais;
-using MelveLin.DTO.Results.Fabrica.Lorneren;
 using MelveLin.DTO.Results.Financeiro;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Fabrica.Ixrano;

@@ -65,7 +65,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
         private static void MontaLinhas(object segmento, List<string> linhas)
         {
-            if (segmento == null)
+            if (segmento == null || CampoSimples(segmento.GetType()))
                 return;
 
             if (segmento is IEnumerable lista && segmento is not string)
