@@ -520,6 +520,47 @@ namespace MelveLin.Geral.Modulos
                     ?? throw new BeltaroException("Não foram encontradas condições de pagamento POS Connect cadastradas."));
         }
 
+        /// <summary>
+        /// Branches the user reaches through any menu (no menu filter), as "Empresa;Revenda" keys;
+        /// user 0 or a user of group 0 reaches every branch.
+        /// </summary>
+        public SelRegistro SelRegistroBuscaEmpresaRevendaUsuario(SelRegistroEmpresaRevendaUsuarioRequest pFiltro)
+        {
+            string sql;
+            if (pFiltro.Usuario == 0 || new FuncoesGerais().BuscaGrupo(pFiltro.Usuario) == 0)
+            {
+                sql = @"select GR.EMPRESA as Empresa, GR.REVENDA as Revenda, GR.NOME_FANTASIA as NomeFantasia
+                          from GER_REVENDA GR
+                         order by GR.EMPRESA, GR.REVENDA";
+            }
+            else
+            {
+                sql = @"select distinct GR.EMPRESA as Empresa, GR.REVENDA as Revenda, GR.NOME_FANTASIA as NomeFantasia
+                          from GER_USUARIO_MENU GMU
+                         inner join GER_REVENDA GR on (GR.EMPRESA = GMU.EMPRESA
+                                                  and GR.REVENDA = GMU.REVENDA)
+                         where GMU.USUARIO = :usuario
+                         order by GR.EMPRESA, GR.REVENDA";
+            }
+
+            SelRegistro registro = new SelRegistro
+            {
+                fChaveTipoString = false,
+                fSeparadorCampo = ".",
+                fSeparadorRegistro = ",",
+                fIndice = 0,
+                fMultiplaEscolha = true,
+                fSelecionados = pFiltro.Selecionados,
+                fCampoChave = "Empresa;Revenda",
+                fCommandText = sql,
+                Parameters = new { usuario = pFiltro.Usuario },
+                Colunas = new string[] { "Empresa", "Revenda", "Razão social" },
+                fCampoDescricao = "Razão social"
+            };
+            registro.execute();
+            return registro;
+        }
+
         public SelRegistro SelRegistroBuscaEmpresaRevendaUsuario(SelRegistroEmpresaRevendaUsuarioRequest pFiltro, int codMenu, bool multiplaEscolha = true, int indice = 1)
         {
             Cadastro.Usuarios.UsuariosModulo usuario = new Cadastro.Usuarios.UsuariosModulo();

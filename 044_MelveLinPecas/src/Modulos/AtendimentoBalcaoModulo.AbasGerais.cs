@@ -182,6 +182,28 @@ namespace MelveLin.Pecas.Modulos
         }
 
         /// <summary>
+        /// Changes of the client's credit limit (FAT_CLIENTE.LIMITE_CREDITO) recorded in the change log
+        /// (GER_LOG_CADASTROS, keyed by the client code), newest first, with the name of the user who made them.
+        /// The requesting user is not a filter: every change of the client is listed.
+        /// </summary>
+        public List<AlteracaoCreditoResponse> GetAlteracoesCredito(int codigoCliente, int codigoUsuario)
+        {
+            const string sql = @"SELECT GLC.DTA_ALTERACAO DtaAlteracao,
+                                        GU.NOME Nome,
+                                        GLCI.VALOR_ANTERIOR ValorAnterior,
+                                        GLCI.VALOR_ATUAL ValorAtual
+                                   FROM GER_LOG_CADASTROS GLC
+                                  INNER JOIN GER_LOG_CADASTROS_ITENS GLCI ON (GLCI.LOG_CADASTROS = GLC.LOG_CADASTROS)
+                                   LEFT JOIN GER_USUARIO GU ON (GU.USUARIO = GLC.USUARIO)
+                                  WHERE GLC.TABELA = 'FAT_CLIENTE'
+                                    AND GLCI.CAMPO = 'LIMITE_CREDITO'
+                                    AND GLCI.CONTEUDO_CHAVE = :chave
+                                  ORDER BY GLC.DTA_ALTERACAO DESC";
+
+            return DbContext.ObterLista<AlteracaoCreditoResponse>(sql, new { chave = codigoCliente.ToString() });
+        }
+
+        /// <summary>
         /// Who is working on the service (OFI_ATENDIMENTO.ATENDIMENTO 'S' and USUARIO_ATENDIMENTO). A service free or
         /// held by the user himself is taken for him when liberaAtendimento; one held by another user is reported in
         /// MensagemBloqueio.

@@ -3,7 +3,6 @@ using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.Geral.Modulos;
 using MelveLin.Infra.Interfaces;
-using MelveLin.Infra.UnitOfWork;
 using MelveLin.Pecas.Modulos;
 using System.Collections.Generic;
 
