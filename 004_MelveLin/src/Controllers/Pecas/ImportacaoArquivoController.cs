@@ -245,7 +245,7 @@ namespace MelveLin.Controllers.Pecas
                         {
                             return Ok(importacaoArquivoModulo.ObterListaCamposProcesso<ListaDePreco>());
                         }
-                    case ProcessoImportacao.ListaDePrecoMaquinas:
+                    case ProcessoImportacao.ListaPrecoMaquinas:
                         {
                             return Ok(importacaoArquivoModulo.ObterListaCamposProcesso<ListaDePrecoMaquinas>());
                         }

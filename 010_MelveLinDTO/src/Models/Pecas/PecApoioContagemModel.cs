@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.Pecas
 {
     public class PecApoioContagemModel
     {
-        public List<string> DesItemEstoque { get; set; }
+        public string DesItemEstoque { get; set; }
         public string GroupExpression { get; set; }
         public int IdClienteItensCws { get; set; }
         public string GroupExpressionLineBreak { get; set; }
