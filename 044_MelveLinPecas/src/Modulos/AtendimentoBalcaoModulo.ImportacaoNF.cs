@@ -188,5 +188,20 @@ namespace MelveLin.Pecas.Modulos
 
             DbContext.Execute(sql, new { empresa, revenda, contato, observacao });
         }
+
+        /// <summary>
+        /// Marks (S) or unmarks (N) that the service refers to another, cancelled invoice (CAC_CONTATO.REFERE_OUTRA_NF, as
+        /// the counter invoicing writes it); the contact of the improper cancellation is left as it is.
+        /// </summary>
+        public void AtualizaCheckBoxRefereNotaFiscalCancelada(AtualizaCheckBoxRefereNFCanceladaModel dados)
+        {
+            const string sql = @"UPDATE CAC_CONTATO
+                                    SET REFERE_OUTRA_NF = :RefereOutraNotaFiscal
+                                  WHERE EMPRESA = :Empresa
+                                    AND REVENDA = :Revenda
+                                    AND CONTATO = :Contato";
+
+            DbContext.Execute(sql, new { dados.RefereOutraNotaFiscal, dados.Empresa, dados.Revenda, dados.Contato });
+        }
     }
 }
