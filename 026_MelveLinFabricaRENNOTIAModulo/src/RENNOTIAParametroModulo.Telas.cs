@@ -14,6 +14,27 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
     public partial class RENNOTIAParametroModulo
     {
         /// <summary>
+        /// Dados iniciais da tela de parâmetros: o registro da empresa / revenda (vazio quando não
+        /// cadastrado). O botão de mão de obra não considerada grava no registro existente, por isso
+        /// só é habilitado quando ele existe.
+        /// </summary>
+        public InicializaTelaRennotiaParametrosResult InicializaTelaParametrosRENNOTIA(InicializaTelaRennotiaParametrosRequest request)
+        {
+            var result = new InicializaTelaRennotiaParametrosResult();
+
+            var registro = ObterRegistroRennotiaParametro(new RennotiaParametroBaseModel { Empresa = request.Empresa, Revenda = request.Revenda });
+
+            if (registro != null)
+            {
+                result.ParametrosRennotia = registro;
+            }
+
+            result.HabilitaFuncoesTela.BtnNaoConsideraMO = registro != null;
+
+            return result;
+        }
+
+        /// <summary>
         /// Altera o registro de parâmetros: todas as colunas do modelo, inclusive a chave, que é
         /// procurada pelos valores originais. Senhas vazias mantêm a senha gravada.
         /// </summary>

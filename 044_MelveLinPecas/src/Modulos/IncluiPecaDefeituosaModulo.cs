@@ -166,6 +166,69 @@ namespace MelveLin.Pecas.Modulos
         }
 
         /// <summary>
+        /// Validates like the inclusion, reads the stored part by its original key (so the columns
+        /// the screen does not show are kept), applies the screen's values, resolving the public
+        /// item code to the stock item and its tax code, and rewrites the row.
+        /// </summary>
+        public string RealizaAlteracaoPecaDefeituosa(RealizaAlteracaoPecaDefeituosaModel model)
+        {
+            ValidaDadosPecaDefeituosa(new ValidaDadosPecaDefeituosa
+            {
+                Empresa         = model.Empresa,
+                Revenda         = model.Revenda,
+                NroSg           = model.NroSg,
+                Quantidade      = model.Quantidade,
+                ValorUnitario   = model.ValorUnitario,
+                CodItem         = model.CodItem,
+                SituacaoPeca    = model.SituacaoPeca,
+                SituacaoEnvio   = model.SituacaoEnvio,
+            });
+
+            OfiPecaDefeituosaBaseModel original = model.RegistroOriginal;
+
+            OfiPecaDefeituosaModulo ofiPecaDefeituosaModulo = new OfiPecaDefeituosaModulo();
+            OfiPecaDefeituosaModel registro = original == null ? null : ofiPecaDefeituosaModulo.ObterRegistroOfiPecaDefeituosa(new ObterRegistroOfiPecaDefeituosaRequestModel
+            {
+                Empresa     = original.Empresa,
+                Revenda     = original.Revenda,
+                Contato     = original.Contato,
+                NroSg       = original.NroSg,
+                ItemEstoque = original.ItemEstoque,
+            });
+
+            if (registro == null)
+            {
+                throw new BeltaroException("Peça defeituosa não encontrada para alteração.");
+            }
+
+            PecItemEstoqueModel itemEstoque = DbContext.Obter<PecItemEstoqueModel>
+                (
+                    @"Select ITEM_ESTOQUE ItemEstoque, CODIGO_TRIBUTACAO_S CodigoTributacaoS
+                     from PEC_ITEM_ESTOQUE
+                    where EMPRESA = :Empresa
+                      and ITEM_ESTOQUE_PUB = :CodItem",
+                    new { model.Empresa, model.CodItem }
+                );
+
+            registro.Empresa          = model.Empresa;
+            registro.Revenda          = model.Revenda;
+            registro.NroSg            = model.NroSg;
+            registro.ItemEstoque      = itemEstoque.ItemEstoque;
+            registro.CodigoTributacao = itemEstoque.CodigoTributacaoS;
+            registro.Quantidade       = model.Quantidade;
+            registro.PrcUnitario      = model.ValorUnitario;
+            registro.Situacao         = model.SituacaoPeca;
+            registro.SituacaoEnvio    = model.SituacaoEnvio;
+            registro.Defeito          = model.Defeito;
+            registro.TipoGarantia     = model.TipoGarantia;
+            registro.Fornecedor       = model.Fornecedor;
+            registro.DtaVenda         = model.DataVenda;
+            registro.NroOs            = model.NroOs;
+
+            return ofiPecaDefeituosaModulo.AlteraRegistroOfiPecaDefeituosa(registro, original);
+        }
+
+        /// <summary>
         /// Strips commas and periods before parsing, so "1.234,5" passes as 12345; the result must
         /// fit in an int and a null input throws.
         /// </summary>

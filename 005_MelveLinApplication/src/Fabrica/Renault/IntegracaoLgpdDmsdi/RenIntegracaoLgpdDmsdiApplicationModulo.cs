@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Xml.Serialization;
-using static MelveLin.DTO.Models.Fabrica.Renault.RenIntegracaoLgpdDmsdiInvoiceModel;
+using MelveLin.DTO.Models.Fabrica.Renault.RenIntegracaoLgpdDmsdiInvoiceModel;
 
 namespace MelveLin.Application.Fabrica.Renault.IntegracaoLgpdDmsdi
 {
@@ -33,7 +33,7 @@ namespace MelveLin.Application.Fabrica.Renault.IntegracaoLgpdDmsdi
 
                 var descricao = $"Envio de dados do customer {stringPayloadDto.NomCliente}";
 
-                var retorno = ExecutarRequest(request: Request, operacao: EnumListaOperacoesRenaultLgpdDmsdi.EnvioDadosClientes, method: Method.Post, parametros: parametros, descricaoEnvioApi: descricao);
+                var retorno = ExecutarRequest(request: Request, operacao: EnumListaOperacoesRenaultLgpdDmsdi.EnviaDadosCliente, method: Method.POST, parametros: parametros, descricaoEnvioApi: descricao);
 
                 // Only the first mapped reply is used.
                 var response = this.MapResponseSuccess<PostResponse>(retorno)[0];
@@ -44,7 +44,7 @@ namespace MelveLin.Application.Fabrica.Renault.IntegracaoLgpdDmsdi
             {
                 // The raw received DTO is logged under the dealer's company and branch before the
                 // exception is rethrown unchanged.
-                GravarLogEntradaDados(parametros.Empresa, parametros.Revenda, EnumListaOperacoesRenaultLgpdDmsdi.EnvioDadosClientes, "Payload recebido do integrador", customerDTO);
+                GravarLogEntradaDados(parametros.Empresa, parametros.Revenda, EnumListaOperacoesRenaultLgpdDmsdi.EnviaDadosCliente, "Payload recebido do integrador", customerDTO);
 
                 throw;
             }
@@ -78,7 +78,7 @@ namespace MelveLin.Application.Fabrica.Renault.IntegracaoLgpdDmsdi
             // page 3.
             var descricao = $"Consulta de dados do customer. Página {((skip / limit) + 1)}";
 
-            var retorno = ExecutarRequest(null, EnumListaOperacoesRenaultLgpdDmsdi.ConsultaDadosClientes, Method.Get, parametros, descricao, queryParams);
+            var retorno = ExecutarRequest(null, EnumListaOperacoesRenaultLgpdDmsdi.ConsultaDadosCliente, Method.GET, parametros, descricao, queryParams);
 
             var response = this.MapResponseSuccess<CustomerGetResponseMessage>(retorno)[0];
 
@@ -131,7 +131,7 @@ namespace MelveLin.Application.Fabrica.Renault.IntegracaoLgpdDmsdi
                 var retorno = string.Empty;
                 try
                 {
-                    retorno = ExecutarRequest(request: request, operacao: EnumListaOperacoesRenaultLgpdDmsdi.EnvioDadosNotasFiscais, method: Method.Post, parametros: parametros, descricaoEnvioApi: descricao);
+                    retorno = ExecutarRequest(request: request, operacao: EnumListaOperacoesRenaultLgpdDmsdi.EnviaDadosInvoices, method: Method.POST, parametros: parametros, descricaoEnvioApi: descricao);
                 }
                 catch (BeltaroException ex)
                 {
@@ -146,7 +146,7 @@ namespace MelveLin.Application.Fabrica.Renault.IntegracaoLgpdDmsdi
                         // resends the same request once. Any other error from the second call goes
                         // to the outer catch.
                         request.Invoice[0].InfInv.Dest.Email = "vazio@renault.com.br";
-                        retorno = ExecutarRequest(request: request, operacao: EnumListaOperacoesRenaultLgpdDmsdi.EnvioDadosNotasFiscais, method: Method.Post, parametros: parametros, descricaoEnvioApi: descricao);
+                        retorno = ExecutarRequest(request: request, operacao: EnumListaOperacoesRenaultLgpdDmsdi.EnviaDadosInvoices, method: Method.POST, parametros: parametros, descricaoEnvioApi: descricao);
                     }
                 }
 
@@ -159,7 +159,7 @@ namespace MelveLin.Application.Fabrica.Renault.IntegracaoLgpdDmsdi
                 // Parameters may still be null if validation or lookup failed, so an empty model
                 // supplies Empresa and Revenda for the log entry.
                 parametros = parametros ?? new RenParametroModel();
-                GravarLogEntradaDados(parametros.Empresa, parametros.Revenda, EnumListaOperacoesRenaultLgpdDmsdi.EnvioDadosNotasFiscais, "Payload recebido do integrador", invoiceDTO);
+                GravarLogEntradaDados(parametros.Empresa, parametros.Revenda, EnumListaOperacoesRenaultLgpdDmsdi.EnviaDadosInvoices, "Payload recebido do integrador", invoiceDTO);
 
                 throw;
             }
@@ -196,7 +196,7 @@ namespace MelveLin.Application.Fabrica.Renault.IntegracaoLgpdDmsdi
 
                 var request = MapDadosNotaFiscalCanceladaRequest(invoiceDTO, procEventoNFe, nfeProc);
 
-                var retorno = ExecutarRequest(request: request, operacao: EnumListaOperacoesRenaultLgpdDmsdi.EnvioNotasFiscaisCanceladas, method: Method.Post, parametros: parametros);
+                var retorno = ExecutarRequest(request: request, operacao: EnumListaOperacoesRenaultLgpdDmsdi.EnviaDadosCancelledInvoices, method: Method.POST, parametros: parametros);
 
                 var response = this.MapResponseSuccess<PostResponse>(retorno)[0];
 
@@ -204,7 +204,7 @@ namespace MelveLin.Application.Fabrica.Renault.IntegracaoLgpdDmsdi
             }
             catch (Exception)
             {
-                GravarLogEntradaDados(parametros.Empresa, parametros.Revenda, EnumListaOperacoesRenaultLgpdDmsdi.EnvioNotasFiscaisCanceladas, "Payload recebido do integrador", invoiceDTO);
+                GravarLogEntradaDados(parametros.Empresa, parametros.Revenda, EnumListaOperacoesRenaultLgpdDmsdi.EnviaDadosCancelledInvoices, "Payload recebido do integrador", invoiceDTO);
 
                 throw;
             }
@@ -224,7 +224,7 @@ namespace MelveLin.Application.Fabrica.Renault.IntegracaoLgpdDmsdi
                 var retorno = string.Empty;
                 try
                 {
-                    retorno = ExecutarRequest(request: request, operacao: EnumListaOperacoesRenaultLgpdDmsdi.EnvioDadosOrdemServico, method: Method.Post, parametros: parametros, descricaoEnvioApi: descricao);
+                    retorno = ExecutarRequest(request: request, operacao: EnumListaOperacoesRenaultLgpdDmsdi.OrdemServico, method: Method.POST, parametros: parametros, descricaoEnvioApi: descricao);
                 }
                 catch (BeltaroException ex)
                 {
@@ -237,7 +237,7 @@ namespace MelveLin.Application.Fabrica.Renault.IntegracaoLgpdDmsdi
                         // This replaces the client e-mail on the same request object, so the retry
                         // resends every other field unchanged.
                         request.ServiceOrder.Client.Email = "vazio@renault.com.br";
-                        retorno = ExecutarRequest(request: request, operacao: EnumListaOperacoesRenaultLgpdDmsdi.EnvioDadosOrdemServico, method: Method.Post, parametros: parametros, descricaoEnvioApi: descricao);
+                        retorno = ExecutarRequest(request: request, operacao: EnumListaOperacoesRenaultLgpdDmsdi.OrdemServico, method: Method.POST, parametros: parametros, descricaoEnvioApi: descricao);
                     }
                 }
 
@@ -248,7 +248,7 @@ namespace MelveLin.Application.Fabrica.Renault.IntegracaoLgpdDmsdi
             catch (Exception)
             {
                 parametros = parametros ?? new RenParametroModel();
-                GravarLogEntradaDados(parametros.Empresa, parametros.Revenda, EnumListaOperacoesRenaultLgpdDmsdi.EnvioDadosOrdemServico, "Payload recebido do integrador", osDto);
+                GravarLogEntradaDados(parametros.Empresa, parametros.Revenda, EnumListaOperacoesRenaultLgpdDmsdi.OrdemServico, "Payload recebido do integrador", osDto);
 
                 throw;
             }
