@@ -2,6 +2,7 @@ using MelveLin.DTO.Models.Oficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
+using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -307,6 +308,39 @@ namespace MelveLin.Oficina.Modulo
                            AND NRO_SG = :NroSg";
 
             DbContext.Execute(sql, pFiltro, transaction);
+        }
+
+        /// <summary>
+        /// SGs of the company / branch whose parts were received (situation 3) and are not yet sent
+        /// back (SITUACAO_ENVIO 1), the ones the RENNOTIA remittance takes; Selecionados holds the SG
+        /// numbers already chosen, separated by ",".
+        /// </summary>
+        public SelRegistro SelRegistroRetornaPecasDefeituosasRENNOTIA(SelRegistroRetornaPecasDefeituosasRennotiaModel pFiltro)
+        {
+            var sql = @"SELECT DISTINCT OPD.NRO_SG, OPD.NRO_OS
+                          FROM OFI_PECA_DEFEITUOSA OPD
+                         WHERE OPD.EMPRESA = :Empresa
+                           AND OPD.REVENDA = :Revenda
+                           AND OPD.SITUACAO = 3
+                           AND OPD.SITUACAO_ENVIO = 1
+                         ORDER BY OPD.NRO_OS, OPD.NRO_SG";
+
+            SelRegistro selRegistro = new SelRegistro
+            {
+                fChaveTipoString = true,
+                fCampoChave = "Nro. SG",
+                fSeparadorCampo = ".",
+                fSeparadorRegistro = ",",
+                fCommandText = sql,
+                fCampoDescricao = "Nro. SG",
+                Colunas = new string[] { "Nro. SG", "Nro. OS" },
+                fIndice = 0,
+                fMultiplaEscolha = true,
+                fSelecionados = pFiltro.Selecionados,
+                Parameters = new { pFiltro.Empresa, pFiltro.Revenda }
+            };
+            selRegistro.execute();
+            return selRegistro;
         }
     }
 }

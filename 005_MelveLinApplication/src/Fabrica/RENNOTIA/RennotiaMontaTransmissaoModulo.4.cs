@@ -18,7 +18,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Configuration.Memory;
 using System.Text.Json;
 using MelveLin.DTO.Models.Veiculo;
-using static MelveLin.DTO.Models.Geral.VerificaSeExisteRecursoRevendaResult;
 
 namespace MelveLin.Application.Fabrica.RENNOTIA
 {
