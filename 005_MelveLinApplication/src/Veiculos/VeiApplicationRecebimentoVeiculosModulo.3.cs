@@ -108,6 +108,38 @@ namespace MelveLin.Application.Veiculos
             }
         }
 
+        /// <summary>
+        /// Copies the expenses of the same chassis recorded under other companies, as the vehicle
+        /// receipt of 050 does: only when the settings allow copying and the operation subtype is
+        /// 'S'. The list is created if missing and then appended to.
+        /// </summary>
+        private void AdicionarDespesasVeiculo(VeiculosNota item, VeiParametroGeralModel parametros, OperacaoRecebimentoVeiculoModel infoOperacao, int empresa)
+        {
+            var despesas = new VeiRecebimentoVeiculosModulo().BuscaDespesasOutrasEmpresas(parametros?.CopiarDespesas == 'S', empresa, item.ChassiVeiculo, infoOperacao?.SubtipoTransacao);
+            if (item.DespesasVeiculo == null)
+            {
+                item.DespesasVeiculo = new List<DespesasRecebimentoVeiculos>();
+            }
+
+            if (despesas != null)
+            {
+                foreach (var despesa in despesas)
+                {
+                    item.DespesasVeiculo.Add(new DespesasRecebimentoVeiculos
+                    {
+                        Empresa = despesa.Empresa,
+                        Veiculo = despesa.Veiculo,
+                        Documento = despesa.Documento,
+                        Contador = despesa.Contador,
+                        Despesa = despesa.Despesa,
+                        Tipo = despesa.Tipo,
+                        DtaDespesaVeiculo = despesa.DtaDespesaVeiculo,
+                        ValDespesaVeiculo = despesa.ValDespesaVeiculo
+                    });
+                }
+            }
+        }
+
         private void AdicionarOpcionaisVeiculo(VeiculosNota item, int empresa)
         {
             // This check runs before anything is added. One option of the model that is not

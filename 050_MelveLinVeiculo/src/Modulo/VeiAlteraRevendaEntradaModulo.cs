@@ -84,6 +84,43 @@ namespace MelveLin.Veiculo.Modulo
             return DbContext.ObterLista<ResultadoNotaVei>(sql, filtro);
         }
 
+        /// <summary>
+        /// Moves an entry invoice of a vehicle to another dealership: the invoice header and its
+        /// vehicle lines are copied under NovaRevenda and removed from the old one, and the
+        /// vehicle and its follow-up record (OFI_FICHA_SEGUIMENTO) get the new dealership. All of
+        /// it runs in one transaction.
+        /// </summary>
+        public void AtualizaRevendaNotaVei(VeiAlteraRevendaEntradaModel pItem, int NovaRevenda, int usuario, MelveLin.DTO.Interfaces.IOfiFichaSeguimentoModulo fichaSeguimentoModulo)
+        {
+            var transaction = DbContext.BeginTrasaction();
+
+            try
+            {
+                var capaModulo = new FatMovimentoCapaModulo(DbContext);
+                var veiculoNotaModulo = new FatMovimentoVeiculoModulo(DbContext);
+
+                capaModulo.ClonarNotaCapa(NovaRevenda, pItem.Operacao, pItem.FatOperacao.GetValueOrDefault(), pItem.Empresa, pItem.Revenda,
+                    pItem.NumeroNotaFiscal, pItem.SerieNotaFiscal, pItem.Transacao, pItem.Contador, transaction);
+                veiculoNotaModulo.ClonarNotaVeiculo(NovaRevenda, pItem.Empresa, pItem.Revenda, pItem.NumeroNotaFiscal, pItem.SerieNotaFiscal,
+                    pItem.Transacao, pItem.Contador, transaction);
+
+                veiculoNotaModulo.ExcluirNotaVeiculo(pItem.Empresa, pItem.Revenda, pItem.NumeroNotaFiscal, pItem.SerieNotaFiscal, pItem.Transacao,
+                    pItem.Contador, transaction);
+                capaModulo.ExcluiRegistroFatMovimentoCapa(pItem.Empresa, pItem.Revenda, pItem.NumeroNotaFiscal, pItem.SerieNotaFiscal, pItem.Transacao,
+                    pItem.Contador, transaction);
+
+                new VeiVeiculoModulo(DbContext).AlterarRevendaVeiculo(NovaRevenda, pItem.Empresa, pItem.Revenda, pItem.Chassi, transaction);
+                fichaSeguimentoModulo.AlterarRevendaFichaSeguimento(NovaRevenda, pItem.Empresa, pItem.Revenda, pItem.Chassi, DbContext, transaction);
+
+                transaction.Commit();
+            }
+            catch (Exception)
+            {
+                transaction.Rollback();
+                throw;
+            }
+        }
+
         public Boolean IsFiltroValido(AlteraRevendaFiltro filtro)
         {
             // The invoice number only has to be non-null, so a value that later parses to 0 still

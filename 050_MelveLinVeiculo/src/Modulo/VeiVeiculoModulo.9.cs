@@ -301,6 +301,17 @@ namespace MelveLin.Veiculo.Modulo
 
             return statusMontado;
         }
+        /// <summary>
+        /// Sends the vehicle of the reservation screen to SalesForce, as the vehicle screen does,
+        /// with the vehicle as now stored.
+        /// </summary>
+        public string IntegraSalesforce(IntegraSalesforceRequest request)
+        {
+            var registro = ObterVeiculo(request.Empresa, request.Veiculo);
+
+            return IntegraSalesForce(registro, request.Empresa, request.Revenda, request.Usuario);
+        }
+
         public string IntegraSalesForce(VeiVeiculoModel registro, int empresa, int revenda, int usuario)
         {
             string marca = new GerRevendaModulo(empresa, revenda).Marca;
