@@ -1605,6 +1605,31 @@ public partial class AprovacaoGerencialApplicationModulo : BaseModulo
         aprovacaoGerencialPropostaModulo.GravarMensagem(model, transaction);
     }
 
+    /// <summary>
+    /// The proposal PDF of the approval screen: the same "ImprimirProposta" report the proposal
+    /// screen prints (ImprimirPropostaModulo), for the proposal's vehicle and its contact's customer,
+    /// waiting for the file.
+    /// </summary>
+    public byte[] ImprimirProposta(AprovacaoGerencialPropostaBaseRequest request)
+    {
+        var dadosProposta = new VeiPropostaModulo(DbContext).GetVeiProposta(request.Empresa, request.Revenda, request.Proposta)
+            ?? throw new BeltaroException("Proposta não encontrada", statusCode: 412);
+
+        int cliente = DbContext.ObterScalar<int>(@"SELECT CLIENTE FROM CAC_CONTATO
+                                                   WHERE EMPRESA = :Empresa AND REVENDA = :Revenda AND CONTATO = :Contato",
+            new { request.Empresa, request.Revenda, dadosProposta.Contato });
+
+        return new ImprimirPropostaModulo().GeraArqProposta(new MelveLin.DTO.Models.Veiculo.Proposta.ImprimirPropostaRequestModel
+        {
+            Empresa = request.Empresa,
+            Revenda = request.Revenda,
+            Proposta = request.Proposta,
+            Cliente = cliente,
+            Veiculo = dadosProposta.Veiculo,
+            AguardaImpressao = true
+        }).Arquivo;
+    }
+
     public IEnumerable<ListarUltimasPropostasResponse> ListarUltimasPropostas(ListarUltimasPropostasRequest request)
     {
         // Lists proposals in situation 2, 7 or 9 for the same company, matching the current
