@@ -92,6 +92,10 @@ namespace MelveLin.Veiculo.Modulo
         /// </summary>
         public void AtualizaRevendaNotaVei(VeiAlteraRevendaEntradaModel pItem, int NovaRevenda, int usuario, MelveLin.DTO.Interfaces.IOfiFichaSeguimentoModulo fichaSeguimentoModulo)
         {
+            // The header takes a new operation number of the new dealership (GER_OPERACAO); its
+            // FATOPERACAO is renumbered there by ClonarNotaCapa when the invoice has one.
+            int novaOperacao = _funcoesGerais.BuscaProximoNumero(pItem.Empresa, NovaRevenda, "GER_OPERACAO", "OPERACAO", 1, "", 0);
+
             var transaction = DbContext.BeginTrasaction();
 
             try
@@ -99,7 +103,7 @@ namespace MelveLin.Veiculo.Modulo
                 var capaModulo = new FatMovimentoCapaModulo(DbContext);
                 var veiculoNotaModulo = new FatMovimentoVeiculoModulo(DbContext);
 
-                capaModulo.ClonarNotaCapa(NovaRevenda, pItem.Operacao, pItem.FatOperacao.GetValueOrDefault(), pItem.Empresa, pItem.Revenda,
+                capaModulo.ClonarNotaCapa(NovaRevenda, novaOperacao, pItem.FatOperacao.GetValueOrDefault(), pItem.Empresa, pItem.Revenda,
                     pItem.NumeroNotaFiscal, pItem.SerieNotaFiscal, pItem.Transacao, pItem.Contador, transaction);
                 veiculoNotaModulo.ClonarNotaVeiculo(NovaRevenda, pItem.Empresa, pItem.Revenda, pItem.NumeroNotaFiscal, pItem.SerieNotaFiscal,
                     pItem.Transacao, pItem.Contador, transaction);
