@@ -23,6 +23,7 @@ using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using ManterCheckinRequestModel = MelveLin.Oficina.CheckinOficina.ManterCheckinRequestModel;
 
 namespace MelveLin.Controllers.Oficina
 {

@@ -388,7 +388,7 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             try
             {
                 var Veic = new MelveLin.Veiculo.Modulo.VeiModeloModulo();
-                return Ok(Veic.SelRegistroVeiModelo(pFiltro, isModeloGenerico: false, marcaId: "", exibirRevenda: false, selecionarCombobox: true, consultaTotal: false));
+                return Ok(Veic.SelRegistroVeiModelo(pFiltro));
             }
             catch (Exception ex)
             {
