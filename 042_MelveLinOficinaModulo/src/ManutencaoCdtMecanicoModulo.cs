@@ -1172,7 +1172,7 @@ Autorize o desbloqueio da O.S em: [Oficina - Ordem de Serviço - Manutenção - 
                 var filtroFicha = new ObterFichaSeguimentoRequest { Chassi = pFiltro.Chassi };
                 var fichaSeguimento = new OfiFichaSeguimentoModulo().ObterFichaSeguimento(filtroFicha);
                 var existeMarcaDoModelo = new VeiModeloModulo().ObtemMarcaDoModelo(pFiltro.Empresa, pFiltro.ModeloServico) == "GM";
-                var utilizaParametroSvcDetEng = new GmcParamUsuarioAutorizacaoModulo().ObterGmcParamUsuarioAutorizacao(pFiltro.Empresa, pFiltro.Revenda, "SERVICO_COM_DETALHAMENTO_ENG") == "S";
+                var utilizaParametroSvcDetEng = new GmcParametroModulo().VerificaServicoDetalhamentoEngenharia(pFiltro.Empresa, pFiltro.Revenda) == "S";
 
                 // For GM, the engineering detail from the chassis record replaces the service
                 // model only when the model is GM and the parameter is "S".

@@ -511,5 +511,18 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 new ConsultaPropostaDropDown { Codigo = "1", Descricao = "SEM VEICULO" }
             };
         }
+
+        /// <summary>
+        /// Opções do filtro TipoVenda da consulta de propostas (0 direta, 1 frotista, 2 normal: TIPO_VENDA D, F, N).
+        /// </summary>
+        public List<ConsultaPropostaDropDown> ConsultaTipoVenda()
+        {
+            return new List<ConsultaPropostaDropDown>
+            {
+                new ConsultaPropostaDropDown { Codigo = "0", Descricao = "DIRETA" },
+                new ConsultaPropostaDropDown { Codigo = "1", Descricao = "FROTISTA" },
+                new ConsultaPropostaDropDown { Codigo = "2", Descricao = "NORMAL" }
+            };
+        }
     }
 }

@@ -1,4 +1,5 @@
 using MelveLin.DTO.Models.CRM;
+using MelveLin.DTO.Models.Oficina.Gestao;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models.Geral;
@@ -120,11 +121,11 @@ namespace MelveLin.Controllers.GestaoPosVendas
         /// other actions.
         /// </summary>
         [AcceptVerbs("POST"), Route("ObterComparecimentos")]
-        [ProducesResponseType(200, Type = typeof(ObterComparecimento))]
+        [ProducesResponseType(200, Type = typeof(ObterComparecimentoResult))]
         [ProducesResponseType(412, Type = typeof(string))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
         [ProducesResponseType(503, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<ObterComparecimento> ObterComparecimentos(ObterComparecimentoRequest request)
+        public ActionResult<ObterComparecimentoResult> ObterComparecimentos(ObterComparecimentoRequest request)
         {
             try
             {
