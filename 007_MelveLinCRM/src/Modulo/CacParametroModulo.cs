@@ -2,8 +2,10 @@ using MelveLin.DTO.Interfaces.CRM;
 using MelveLin.DTO.Models.CRM;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Data;
+using System.Linq;
 using System.Reflection;
 
 namespace MelveLin.CRM.Modulo
@@ -366,6 +368,98 @@ namespace MelveLin.CRM.Modulo
         {
             string mostra = ObterValor<string>("MOSTRA_REVISOES_ABERTURA_OS", empresa, revenda)?.Trim();
             return string.IsNullOrEmpty(mostra) ? null : mostra[0];
+        }
+
+        #endregion
+
+        #region Configurações gerais do FAA
+
+        /// <summary>
+        /// The CAC_PARAMETRO columns of the FAA general settings screen ("COLUNA as Propriedade" of
+        /// CacParametroModel); InteresseObrigatorio lives in VEI_PARAMETRO.
+        /// </summary>
+        private static readonly Dictionary<string, string> colunasConfigGeralFAA = new Dictionary<string, string>
+        {
+            { "OBRIGA_TESTDRIVE_ATENDIMENTO", nameof(CacParametroModel.ObrigaTestdriveAtendimento) },
+            { "RSE_FORMATEL", nameof(CacParametroModel.RseFormaTel) },
+            { "RSE_FORMAWEB", nameof(CacParametroModel.RseFormaWeb) },
+            { "RSE_FORMAPRE", nameof(CacParametroModel.RseFormaPre) },
+            { "FAA_QUESTIONARIO_RESGATE", nameof(CacParametroModel.FaaQuestionarioResgate) },
+            { "FAA_QUESTAO_RESG_AVAL_VEND", nameof(CacParametroModel.FaaQuestaoResgAvalVend) },
+            { "FAA_QUESTAO_RESG_BESTDRIVE", nameof(CacParametroModel.FaaQuestaoResgBestdrive) },
+            { "OBRIGA_QUESTIONARIO_ATEND", nameof(CacParametroModel.ObrigaQuestionarioAtend) },
+            { "RSE_QUESTIONARIO_PADRAO", nameof(CacParametroModel.RseQuestionarioPadrao) },
+            { "OBRIGA_MOTIVO_NAOVENDA", nameof(CacParametroModel.ObrigaMotivoNaoVenda) },
+            { "UTILIZA_DTA_BASE_VENDEDOR", nameof(CacParametroModel.UtilizaDtaBaseVendedor) },
+            { "CONTABILIZA_CONTATOS_TEL", nameof(CacParametroModel.ContabilizaContatosTel) },
+            { "DESCRICAO_NOVO_CONTATO_FAA", nameof(CacParametroModel.DescricaoNovoContatoFaa) },
+            { "DIAS_LIMITE_PROXIMO_CONTATO", nameof(CacParametroModel.DiasLimiteProximoContato) },
+            { "ABERTURA_PROPOSTA", nameof(CacParametroModel.AberturaProposta) },
+            { "RSE_ORIGEMLEAD", nameof(CacParametroModel.RseOrigemLead) },
+            { "RSE_ORIGEMOFICINA", nameof(CacParametroModel.RseOrigemOficina) },
+            { "RSE_QUESTIONARIO", nameof(CacParametroModel.RseQuestionario) },
+            { "USUARIO_RESGATE", nameof(CacParametroModel.UsuarioResgate) }
+        };
+
+        /// <summary>
+        /// The FAA general settings of the pair; null when CAC_PARAMETRO has no row for it.
+        /// </summary>
+        public CacParametroModel ObterConfigGeralFAA(int empresa, int revenda)
+        {
+            string sql = "select CP.EMPRESA as Empresa, CP.REVENDA as Revenda, " +
+                         string.Join(", ", colunasConfigGeralFAA.Select(c => "CP." + c.Key + " as " + c.Value)) + @",
+                                 VP.INTERESSE_OBRIGATORIO as InteresseObrigatorio
+                            from CAC_PARAMETRO CP
+                            left join VEI_PARAMETRO VP on (VP.EMPRESA = CP.EMPRESA and VP.REVENDA = CP.REVENDA)
+                           where CP.EMPRESA = :empresa
+                             and CP.REVENDA = :revenda";
+
+            return DbContext.Obter<CacParametroModel>(sql, new { empresa, revenda });
+        }
+
+        /// <summary>
+        /// Inserts the pair's CAC_PARAMETRO row with the FAA settings and sets INTERESSE_OBRIGATORIO
+        /// of its VEI_PARAMETRO row, in one transaction.
+        /// </summary>
+        public void GravarConfigGeralFAA(CacParametroModel model)
+        {
+            string sql = "insert into CAC_PARAMETRO (EMPRESA, REVENDA, " + string.Join(", ", colunasConfigGeralFAA.Keys) + @")
+                          values (:Empresa, :Revenda, " + string.Join(", ", colunasConfigGeralFAA.Values.Select(v => ":" + v)) + ")";
+
+            ExecutaConfigGeralFAA(sql, model);
+        }
+
+        /// <summary>
+        /// Updates the FAA settings of the pair's CAC_PARAMETRO row and INTERESSE_OBRIGATORIO of its
+        /// VEI_PARAMETRO row, in one transaction.
+        /// </summary>
+        public void AlterarConfigGeralFAA(CacParametroModel model)
+        {
+            string sql = "update CAC_PARAMETRO set " + string.Join(", ", colunasConfigGeralFAA.Select(c => c.Key + " = :" + c.Value)) + @"
+                           where EMPRESA = :Empresa
+                             and REVENDA = :Revenda";
+
+            ExecutaConfigGeralFAA(sql, model);
+        }
+
+        private void ExecutaConfigGeralFAA(string sqlCacParametro, CacParametroModel model)
+        {
+            var transacao = DbContext.IniciaTransacao();
+            try
+            {
+                DbContext.Execute(sqlCacParametro, model, transacao);
+                DbContext.Execute(@"update VEI_PARAMETRO set INTERESSE_OBRIGATORIO = :InteresseObrigatorio
+                                     where EMPRESA = :Empresa
+                                       and REVENDA = :Revenda",
+                                  model, transacao);
+
+                DbContext.CommitTransaction(transacao);
+            }
+            catch
+            {
+                DbContext.RollbackTransaction(transacao);
+                throw;
+            }
         }
 
         #endregion
