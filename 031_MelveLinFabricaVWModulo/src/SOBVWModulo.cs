@@ -14,7 +14,7 @@ namespace MelveLin.Fabrica.VW.Modulo
         /// </summary>
         public IRestResponse IncluirAgendamento(string registro, string dadosAcesso)
         {
-            var client = new RestClient("http://203.0.113.10:8081/BeltaroSobVW/BeltaroISAPISOBVW.dll/soap/IBeltaroSOBVW");
+            var client = new RestClient(MelveLin.Infra.ConexaoDatModelFactory.TagConexaoDatParam("URL_SOBVW") ?? "http://203.0.113.10:8081/BeltaroSobVW/BeltaroISAPISOBVW.dll/soap/IBeltaroSOBVW");
             // In RestSharp, a timeout of -1 means the call waits with no time limit.
             client.Timeout = -1;
             var request = new RestRequest(Method.POST);
@@ -37,7 +37,7 @@ namespace MelveLin.Fabrica.VW.Modulo
 
         public IRestResponse AlterarAgendamento(string registro, string dadosAcesso)
         {
-            var client = new RestClient("http://203.0.113.10:8081/BeltaroSobVW/BeltaroISAPISOBVW.dll/soap/IBeltaroSOBVW");
+            var client = new RestClient(MelveLin.Infra.ConexaoDatModelFactory.TagConexaoDatParam("URL_SOBVW") ?? "http://203.0.113.10:8081/BeltaroSobVW/BeltaroISAPISOBVW.dll/soap/IBeltaroSOBVW");
             client.Timeout = -1;
             var request = new RestRequest(Method.POST);
             request.AddHeader("soapAction", "urn:BeltaroSOBVWIntf-IBeltaroSOBVW#AlterarAgendamento");

@@ -127,7 +127,7 @@ namespace MelveLin.Oficina.Modulo
         /// </summary>
         public object ValidaChassiPps(MelveLin.DTO.Models.Oficina.PpsVwModel.Chassi dados)
         {
-            var url = "http://203.0.113.10/pps/api/pps/";
+            var url = MelveLin.Infra.ConexaoDatModelFactory.TagConexaoDatParam("URL_PPS_HOMOLOGACAO") ?? "http://203.0.113.10/pps/api/pps/";
             var action = "/pps/api/pps/validachassi";
 
             var dataSet = LoginVW(dados);

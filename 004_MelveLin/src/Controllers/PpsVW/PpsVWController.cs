@@ -68,7 +68,7 @@ namespace MelveLin.Controllers.PpsVW
                 }
                 else
                 {
-                    urlIntegracao = "http://203.0.113.10/pps/api/pps/";
+                    urlIntegracao = MelveLin.Infra.ConexaoDatModelFactory.TagConexaoDatParam("URL_PPS_HOMOLOGACAO") ?? "http://203.0.113.10/pps/api/pps/";
                     rotaIntegracao = "/pps/api/pps/register";
                 }
 
