@@ -7,6 +7,7 @@ using MelveLin.DTO.Requests.Faturamento;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.Utils.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -223,6 +224,32 @@ namespace MelveLin.Pecas.Modulos
 
             GerMensagemCorreioInterno.GravaMensagem(item.Usuario, gerente.Value, "Avaliação de atendimento",
                 $"Solicitada avaliação do atendimento de balcão [{item.Contato}] da empresa [{item.Empresa}] revenda [{item.Revenda}].");
+        }
+
+        /// <summary>
+        /// Asks the user's manager (GER_USUARIO.GERENTE) for the approval of function 709 (releasing items with a
+        /// purchase providence, ObservacaoIdaFuncoesEnum) on the service, as the approvals of the counter are asked.
+        /// </summary>
+        public void SolicitaAutorizacaoParaDescomprometerItens(int empresa, int revenda, long contato, int usuario)
+        {
+            int? gerente = UsuariosModulo.BuscaGerenteUsuario(usuario);
+            if (!gerente.HasValue)
+            {
+                throw new BeltaroException($"Usuário [{usuario}] não possui gerente cadastrado.", "", null, CodigoStatusWarning);
+            }
+
+            GerAprovacaoModulo.VerificaFuncaoESituacaoAprovacao(
+                empresa: empresa,
+                revenda: revenda,
+                contato: contato,
+                codigoUsuario: usuario,
+                codigoFuncao: (int)ObservacaoIdaFuncoesEnum.DescomprometerItemComProvidenciaDeCompra,
+                mensagemSolicitacaoAprovacao: null,
+                solicitarAprovacao: true,
+                codigoAprovador: gerente,
+                codigoAprovacao: -1,
+                tipoOperacao: 'P',
+                mensagemObservacao: ObservacaoIdaFuncoesEnum.DescomprometerItemComProvidenciaDeCompra.ObterDescricao());
         }
 
         /// <summary>
