@@ -227,8 +227,8 @@ namespace MelveLin.Pecas.Modulos
         }
 
         /// <summary>
-        /// Asks the user's manager (GER_USUARIO.GERENTE) for the approval of function 709 (releasing items with a
-        /// purchase providence, ObservacaoIdaFuncoesEnum) on the service, as the approvals of the counter are asked.
+        /// Records, for the user's manager (GER_USUARIO.GERENTE), the request of approval of function 709 (releasing items
+        /// with a purchase providence, ObservacaoIdaFuncoesEnum) on the service, unless one is already pending or approved.
         /// </summary>
         public void SolicitaAutorizacaoParaDescomprometerItens(int empresa, int revenda, long contato, int usuario)
         {
@@ -238,18 +238,9 @@ namespace MelveLin.Pecas.Modulos
                 throw new BeltaroException($"Usuário [{usuario}] não possui gerente cadastrado.", "", null, CodigoStatusWarning);
             }
 
-            GerAprovacaoModulo.VerificaFuncaoESituacaoAprovacao(
-                empresa: empresa,
-                revenda: revenda,
-                contato: contato,
-                codigoUsuario: usuario,
-                codigoFuncao: (int)ObservacaoIdaFuncoesEnum.DescomprometerItemComProvidenciaDeCompra,
-                mensagemSolicitacaoAprovacao: null,
-                solicitarAprovacao: true,
-                codigoAprovador: gerente,
-                codigoAprovacao: -1,
-                tipoOperacao: 'P',
-                mensagemObservacao: ObservacaoIdaFuncoesEnum.DescomprometerItemComProvidenciaDeCompra.ObterDescricao());
+            const ObservacaoIdaFuncoesEnum funcao = ObservacaoIdaFuncoesEnum.DescomprometerItemComProvidenciaDeCompra;
+            GerAprovacaoModulo.VerificaFuncaoESituacaoAprovacao(empresa, revenda, contato, usuario, (int)funcao, false, gerente.Value,
+                -1, 'P', 0, 0, 0, 0, funcao.ObterDescricao(), false, null, null, null);
         }
 
         /// <summary>
