@@ -7,6 +7,7 @@ using MelveLin.DTO.Requests.Faturamento;
 using MelveLin.Geral.Modulos;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.Utils.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -223,6 +224,23 @@ namespace MelveLin.Pecas.Modulos
 
             GerMensagemCorreioInterno.GravaMensagem(item.Usuario, gerente.Value, "Avaliação de atendimento",
                 $"Solicitada avaliação do atendimento de balcão [{item.Contato}] da empresa [{item.Empresa}] revenda [{item.Revenda}].");
+        }
+
+        /// <summary>
+        /// Records, for the user's manager (GER_USUARIO.GERENTE), the request of approval of function 709 (releasing items
+        /// with a purchase providence, ObservacaoIdaFuncoesEnum) on the service, unless one is already pending or approved.
+        /// </summary>
+        public void SolicitaAutorizacaoParaDescomprometerItens(int empresa, int revenda, long contato, int usuario)
+        {
+            int? gerente = UsuariosModulo.BuscaGerenteUsuario(usuario);
+            if (!gerente.HasValue)
+            {
+                throw new BeltaroException($"Usuário [{usuario}] não possui gerente cadastrado.", "", null, CodigoStatusWarning);
+            }
+
+            const ObservacaoIdaFuncoesEnum funcao = ObservacaoIdaFuncoesEnum.DescomprometerItemComProvidenciaDeCompra;
+            GerAprovacaoModulo.VerificaFuncaoESituacaoAprovacao(empresa, revenda, contato, usuario, (int)funcao, false, gerente.Value,
+                -1, 'P', 0, 0, 0, 0, funcao.ObterDescricao(), false, null, null, null);
         }
 
         /// <summary>
