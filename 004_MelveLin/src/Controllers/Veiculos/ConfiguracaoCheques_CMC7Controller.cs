@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.DTO.Models.Configuracao.Cadastro;
 using MelveLin.DTO.Requests.Configuracao.Cadastro;
+using MelveLin.Modulos.Configuracao.Cadastro;
 
 namespace MelveLin.Controllers.Veiculos
 {
