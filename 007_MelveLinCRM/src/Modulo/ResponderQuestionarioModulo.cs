@@ -105,15 +105,6 @@ namespace MelveLin.CRM.Modulo
                 PostRespostaQuestionario(model);
         }
 
-        /// <summary>
-        /// Saves the answer from the CRM screen in the same way as the checklist: inserted when it
-        /// has no number yet, changed otherwise.
-        /// </summary>
-        public void GravarQuestionario(CacRespostaQuestModel model)
-        {
-            GravarCheckListVeiculo(model);
-        }
-
         #endregion
 
         /// <summary>
