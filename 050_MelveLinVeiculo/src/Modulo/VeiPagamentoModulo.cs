@@ -1072,6 +1072,29 @@ namespace MelveLin.Veiculo.Modulo
             DbContext.Execute(sqlUpdate, new { empresa, revenda, proposta }, transaction);
         }
 
+        /// <summary>
+        /// The dealership's financing condition (VEI_PARAMETRO.CONDICAO_FINANCIAMENTO) with its
+        /// description and payment type from FAT_CONDICAO_PAGAMENTO, dated today; only the date
+        /// when the parameter has no condition.
+        /// </summary>
+        public ObterCondicaoFinanciamentoModel ObterCondicaoFinanciamento(int empresa, int revenda)
+        {
+            int? condicao = new VeiParametroModulo(DbContext).ObterVeiParametro(empresa, revenda)?.CondicaoFinanciamento;
+
+            var resultado = condicao.HasValue
+                ? DbContext.Obter<ObterCondicaoFinanciamentoModel>(@"select C.CONDICAO Condicao,
+                                                                            C.DES_CONDICAO DesCondicao,
+                                                                            C.TIPO_PAGTO TipoPagto
+                                                                       from FAT_CONDICAO_PAGAMENTO C
+                                                                      where C.EMPRESA = :empresa
+                                                                        and C.CONDICAO = :condicao", new { empresa, condicao })
+                : null;
+
+            resultado ??= new ObterCondicaoFinanciamentoModel();
+            resultado.DataProcessamento = DateTime.Now.Date;
+            return resultado;
+        }
+
         public List<int> ObterCondicaoPagamentos(int empresa, int revenda, int proposta, int negociacao, IDbTransaction transaction = null)
         {
             string sqlSelect = @"select VP.CONDICAO

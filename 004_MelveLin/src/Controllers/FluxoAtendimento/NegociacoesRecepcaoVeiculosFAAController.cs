@@ -477,11 +477,11 @@ namespace MelveLin.Controllers.FluxoAtendimento
         [Route("SelRegistroVeiKitAcessorio")]
         [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(SelRegistro))]
         [ProducesResponseType(StatusCodes.Status500InternalServerError, Type = typeof(ExceptionManager.BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroVeiKitAcessorio(Veiculos.Modulos.VeiKitAcessorioModulo.SelRegistroVeiKitAcessorio pFiltro)
+        public ActionResult<SelRegistro> SelRegistroVeiKitAcessorio(MelveLin.Veiculos.Modulos.VeiKitAcessorioModulo.SelRegistroVeiKitAcessorio pFiltro)
         {
             try
             {
-                var u = new Veiculos.Modulos.VeiKitAcessorioModulo.SelRegistroVeiKitAcessorio().SelRegistroKitDeAcessorios(pFiltro);
+                var u = new MelveLin.Veiculos.Modulos.VeiKitAcessorioModulo.SelRegistroVeiKitAcessorio().SelRegistroKitDeAcessorios(pFiltro);
                 return Ok(u);
             }
             catch (Exception exception)
