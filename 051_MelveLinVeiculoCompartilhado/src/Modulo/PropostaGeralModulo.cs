@@ -63,6 +63,32 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
         {
         }
 
+        /// <summary>
+        /// Parameters of the proposal screen: the transaction button follows
+        /// ManutencaoPropostaModulo.HabilitaBotaoTransacao for the client and vehicle type.
+        /// </summary>
+        public RetornaParametrosPropostaResult RetornaParametrosProposta(RetornaParametrosPropostaRequest dados)
+        {
+            return new RetornaParametrosPropostaResult
+            {
+                BtnTransacaoEnabled = new ManutencaoPropostaModulo(DbContext).HabilitaBotaoTransacao(dados.Empresa, dados.Revenda, dados.Cliente, dados.NovoUsado.GetValueOrDefault())
+            };
+        }
+
+        /// <summary>
+        /// Sale types of a proposal (VEI_PROPOSTA.TIPO_VENDA D, F, N), described as in the FAA
+        /// proposal without vehicle.
+        /// </summary>
+        public List<TipoVendaProposta> GetTipoVenda()
+        {
+            return new List<TipoVendaProposta>
+            {
+                new TipoVendaProposta { TipoVenda = "D", DesTipoVenda = "Direta (WEB)" },
+                new TipoVendaProposta { TipoVenda = "F", DesTipoVenda = "Frotista" },
+                new TipoVendaProposta { TipoVenda = "N", DesTipoVenda = "Normal" }
+            };
+        }
+
         public SelRegistro SelRegistroVendedor(SelRegistroPropostaGeral pFiltro, int empresa, int revenda, bool multSelecao)
         {
             string strSql = $@"select V.VENDEDOR, V.NOME from FAT_VENDEDOR V 
