@@ -2,6 +2,7 @@ using System;
 using MelveLin.DTO;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.ExceptionManager;
+using MelveLin.VeiculoCompartilhado.Modulo;
 using Microsoft.AspNetCore.Mvc;
 
 namespace MelveLin.Controllers.Veiculos
