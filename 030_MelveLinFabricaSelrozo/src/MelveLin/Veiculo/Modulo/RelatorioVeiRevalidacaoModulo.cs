@@ -21,7 +21,7 @@ namespace MelveLin.Veiculo.Modulo
         public byte[] GeraRelatorio(ConsultaToyParametroRevalidacaoModel request)
         {
             PopulaDataSet(request);
-            return RelatoriosModulo.GeraRelatorio(NOME_RELATORIO, dataSet, false, renderType: RenderType.Pdf);
+            return RelatoriosModulo.GeraRelatorio(NOME_RELATORIO, dataSet, false, tipoArquivo: RenderType.Pdf);
         }
 
         private void PopulaDataSet(ConsultaToyParametroRevalidacaoModel request)
