@@ -314,6 +314,38 @@ namespace MelveLin.Application.Fabrica.RENNOTIA {
 
         }
 
+        /// <summary>
+        /// Vehicle sale movements (RENNOTIA_CIG) still waiting to be sent; the screen has no filter
+        /// of its own for them, so the company and dealership alone select the rows.
+        /// </summary>
+        public static List<FatMovimentoVeiculoCigModel> ObterListaCig(RennotiaMontaTransmissaoInformacoesModel parametros)
+        {
+            var listaCig = new FatMovimentoVeiculoModulo().ObterListaFatMovimentoVeiculoCig(parametros.Empresa, parametros.Revenda);
+
+            if (!listaCig.Any())
+            {
+                throw new BeltaroParametrosRequestInvalidos("Nenhum registro encontrado com os parâmetros informados.");
+            }
+
+            return listaCig;
+        }
+
+        /// <summary>
+        /// Parts orders issued and not yet transmitted, which ObterExecucaoPedidoPecas then takes in
+        /// ParametrosExecucaoPedidoPecas.ListaPecPedidoNaoTransmitidos.
+        /// </summary>
+        public static List<DTO.Models.Pecas.PecPedidoNaoTransmitidosModel> ObterListaPecPedidoPecas(RennotiaMontaTransmissaoInformacoesModel parametros)
+        {
+            var listaPedidos = new MelveLin.Pecas.Modulos.PecPedidoModulo().ObterListaPecPedidoNaoTransmitidas(parametros.Empresa, parametros.Revenda);
+
+            if (!listaPedidos.Any())
+            {
+                throw new BeltaroParametrosRequestInvalidos("Nenhum registro encontrado com os parâmetros informados.");
+            }
+
+            return listaPedidos;
+        }
+
         public LogExecucaoMontagemArquivoTransmissaoResult ObterExecucaoCupomRevisao(int empresa, int revenda, List<RennotiaCupomRevisaoTransmissaoModel> listaCupomRevisao)
         {
 
