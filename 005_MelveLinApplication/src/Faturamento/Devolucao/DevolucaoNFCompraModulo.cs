@@ -422,7 +422,7 @@ namespace MelveLin.Application.Faturamento.Devolucao
                 // then rewraps it with the contact number.
                 if (result.status == (int)EmiteNotaRetornoStatus.EMITIDA_INUTILIZADA_REJEITADA_VALIDACAO_NAO_CONCLUIDA)
                 {
-                    throw new BeltaroException(result.mensagem, processamento: result.processamento, statusCode: 412);
+                    throw new BeltaroException(result.mensagem, result.processamento, 412);
                 }
 
                 // Only the first emitted invoice is reported. If none is returned, the message
