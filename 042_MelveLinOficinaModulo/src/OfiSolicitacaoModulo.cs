@@ -16,6 +16,7 @@ using MelveLin.Infra.Modulos;
 using MelveLin.IntegracaoContabil.Modulo;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.Seguranca.Modulo;
+using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;
 using Microsoft.IdentityModel.Tokens;
 using System;
@@ -459,6 +460,50 @@ namespace MelveLin.Oficina.Modulo
             string sql = $"{SELECT_FROM_OFI_SOLICITACAO} WHERE os.EMPRESA = :empresa AND os.REVENDA = :revenda AND os.CONTATO = :contato AND os.NRO_ORCAMENTO = :nroOrcamento ORDER BY os.NRO_SOLICITACAO";
 
             return DbContext.ObterLista<OfiSolicitacaoResultModel>(sql, new { empresa, revenda, contato, nroOrcamento }, transaction);
+        }
+
+        /// <summary>
+        /// The requests of the order's contact as the order screens list them
+        /// (FuncoesGeraisOficinaModulo.MontaSQLSolicitacoes): with orcamento the quoted ones
+        /// (SITUACAO 1 and 2), otherwise those of the order's service types (SITUACAO 6, 7 and 9).
+        /// Empty when the order does not exist.
+        /// </summary>
+        public List<OfiSolicitacaoResultModel> ObterListaOfiSolicitacao(int empresa, int revenda, int nroOs, bool orcamento, IDbTransaction transaction = null)
+        {
+            string sql = new FuncoesGeraisOficinaModulo(DbContext).MontaSQLSolicitacoes(empresa, revenda, nroOs, orcamento, " SELECT OS.* FROM OFI_SOLICITACAO OS ");
+
+            if (string.IsNullOrEmpty(sql))
+                return new List<OfiSolicitacaoResultModel>();
+
+            return DbContext.ObterLista<OfiSolicitacaoResultModel>(sql, null, transaction);
+        }
+
+        /// <summary>
+        /// Fixed pick list of the Xentry sending kinds of a request (OFI_SOLICITACAO.RENNOTIA_SERVICE_MEASURE),
+        /// with the labels ObterOfiSolicitacao decodes them to.
+        /// </summary>
+        public SelRegistroListaFixa<SelRegistroListaFixaModel> SelRegistroXentryRENNOTIA()
+        {
+            SelRegistroListaFixa<SelRegistroListaFixaModel> ret = new SelRegistroListaFixa<SelRegistroListaFixaModel>
+            {
+                fChaveTipoString = false,
+                fCampoChave = "Código",
+                fCampoDescricao = "Descrição",
+                fSeparadorCampo = ".",
+                fSeparadorRegistro = ",",
+                Colunas = new string[] { "Código", "Descrição" },
+                fIndice = 1,
+                fMultiplaEscolha = false
+            };
+
+            List<SelRegistroListaFixaModel> registros = new List<SelRegistroListaFixaModel>
+            {
+                new SelRegistroListaFixaModel(1, "Manutenção"),
+                new SelRegistroListaFixaModel(2, "Reclamação"),
+                new SelRegistroListaFixaModel(3, "Desejo do Cliente"),
+            };
+
+            return ret.SelRegistroDadosMocados(registros, new List<string> { "codigo", "descricao" }, ret);
         }
 
         /// <summary>
