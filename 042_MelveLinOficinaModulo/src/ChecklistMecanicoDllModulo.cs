@@ -78,8 +78,9 @@ namespace MelveLin.Oficina.Modulo
                 foreach (var item in passo.ItensCheckList)
                 {
                     item.Evidencias = DbContext.ObterLista<EvidenciaChecklistMecanicoResponse>(
+                        // As the check-in evidences (CheckinOficinaMetodosModulo), only the photo id
+                        // is read; the photo itself is fetched by it.
                         @"SELECT ID_FOTO IdFoto,
-                                 ARQUIVO CaminhoFoto,
                                  OBSERVACAO Observacao
                             FROM MOB_CHECKLIST_MEC_EVIDENCIA
                            WHERE EMPRESA = :empresa
