@@ -466,7 +466,7 @@ namespace MelveLin.Controllers.Oficina
             {
                 // The flag passed is always true, and the request takes no parameters, so every
                 // call returns the same selection.
-                return Ok(usuariosModulo.SelecionaUsuariosAtivos(true));
+                return Ok(usuariosModulo.SelecionaUsuariosAtivos(true, false));
             }
             catch (Exception erro)
             {
