@@ -175,11 +175,11 @@ namespace MelveLin.Oficina.Modulo
                         decimal diferenca = (model.ValorPeca + model.ValorServico) - model.ValFranquia;
                         if (model.ValorServico > model.ValorPeca)
                         {
-                            model.ValorServico += diferenca;
+                            model.ValorServico -= diferenca;
                         }
                         else
                         {
-                            model.ValorPeca += diferenca;
+                            model.ValorPeca -= diferenca;
                         }
                     }
                 }

@@ -82,11 +82,11 @@ namespace MelveLin.Pecas.Modulos
             // field data.
             switch (dados.TipoBarras)
             {
-                case TipoCodigoBarras.Code128: stringBuilder.Append("^BE");
+                case TipoCodigoBarras.Code128: stringBuilder.Append("^BC");
                     break;
                 case TipoCodigoBarras.Code39: stringBuilder.Append("^B3");
                     break;
-                case TipoCodigoBarras.Ean13: stringBuilder.Append("^BC");
+                case TipoCodigoBarras.Ean13: stringBuilder.Append("^BE");
                     break;
             }
 

@@ -88,5 +88,18 @@ namespace MelveLin.Tests.Oficina
             var valores = Assert.Throws<BeltaroException>(() => modulo.SalvarPerFranquia(Franquia(1, 100, 300)));
             Assert.StartsWith("Valor da franquia [500] diferente da soma dos valores informados para peças [100] e serviços [300]", valores.Message);
         }
+
+        [Fact]
+        public void A_cent_left_by_rounding_the_percentages_comes_off_the_larger_share_and_the_split_is_accepted()
+        {
+            var franquia = Franquia(0, 50, 50);
+            franquia.ValFranquia = 100.01m;
+
+            // Past the checks the module writes to the database, which is not here.
+            var erro = Record.Exception(() => new OfiOrdemServicoModulo().SalvarPerFranquia(franquia));
+
+            Assert.DoesNotContain("Valor da franquia", erro?.Message ?? "");
+            Assert.Equal((50.00m, 50.01m), (franquia.ValorPeca, franquia.ValorServico));
+        }
     }
 }

@@ -32,6 +32,10 @@ namespace MelveLin.Tests.Pecas
                         {
                             new DadosConsolidadosDadosEtiquetas { TipoDado = TipoCamposEtiqueta.CodigoBarras, TipoBarras = TipoCodigoBarras.Code39,
                                 Texto = "7891234", PosicaoX = 10, PosicaoY = 150, LinhaAltura = 60 },
+                            new DadosConsolidadosDadosEtiquetas { TipoDado = TipoCamposEtiqueta.CodigoBarras, TipoBarras = TipoCodigoBarras.Code128,
+                                Texto = "A1", PosicaoX = 10, PosicaoY = 250, LinhaAltura = 40 },
+                            new DadosConsolidadosDadosEtiquetas { TipoDado = TipoCamposEtiqueta.CodigoBarras, TipoBarras = TipoCodigoBarras.Ean13,
+                                Texto = "789123456789", PosicaoX = 10, PosicaoY = 350, LinhaAltura = 40 },
                         }
                     },
                 }
@@ -40,7 +44,7 @@ namespace MelveLin.Tests.Pecas
             Assert.Equal(
                 "^XA ^CFA,30 ^FO20,50^FDABCDEFGHIJ^FS ^FO20,70^FDKLMNOPQRST^FS ^FO20,90^FDUVWXY^FS " +
                 "^CFA,30 ^FO5,10^FDFILTRO^FS ^XZ " +                       // text past LinhaQtd lines is dropped
-                "^XA ^BY5,2,60^FO10,150^B3^FD7891234^FS ^XZ ",
+                "^XA ^BY5,2,60^FO10,150^B3^FD7891234^FS ^BY5,2,40^FO10,250^BC^FDA1^FS ^BY5,2,40^FO10,350^BE^FD789123456789^FS ^XZ ",  // ZPL: ^BC Code 128, ^BE EAN-13
                 impressao.GerarImpressao());
         }
     }
