@@ -10,7 +10,10 @@ namespace MelveLin.Utils.CNPComponentes
     /// </summary>
     public static class StringExtensionMethods
     {
-        private static readonly CultureInfo[] Culturas = { CultureInfo.CurrentCulture, new CultureInfo("pt-BR"), CultureInfo.InvariantCulture };
+        private static readonly CultureInfo PtBr = new CultureInfo("pt-BR");
+
+        // The calling thread's culture when the text is read (Startup sets pt-BR), then pt-BR, then the invariant one.
+        private static CultureInfo[] Culturas => new[] { CultureInfo.CurrentCulture, PtBr, CultureInfo.InvariantCulture };
 
         private static bool Vazio(string valor)
         {
