@@ -8,13 +8,16 @@ namespace MelveLin.Fabrica.VW.Modulo
     /// </summary>
     public class SOBVWModulo
     {
+        // The service's address: [URL_SOBVW] of conexao.dat, else the one the code names.
+        private static string Endereco => MelveLin.Infra.ConexaoDatModelFactory.TagConexaoDatParam("URL_SOBVW") ?? "http://203.0.113.10:8081/BeltaroSobVW/BeltaroISAPISOBVW.dll/soap/IBeltaroSOBVW";
+
         /// <summary>
         /// registro and dadosAcesso are inserted into the envelope as given, so they must already
         /// be valid XML content.
         /// </summary>
         public IRestResponse IncluirAgendamento(string registro, string dadosAcesso)
         {
-            var client = new RestClient(MelveLin.Infra.ConexaoDatModelFactory.TagConexaoDatParam("URL_SOBVW") ?? "http://203.0.113.10:8081/BeltaroSobVW/BeltaroISAPISOBVW.dll/soap/IBeltaroSOBVW");
+            var client = new RestClient(Endereco);
             // In RestSharp, a timeout of -1 means the call waits with no time limit.
             client.Timeout = -1;
             var request = new RestRequest(Method.POST);
@@ -37,7 +40,7 @@ namespace MelveLin.Fabrica.VW.Modulo
 
         public IRestResponse AlterarAgendamento(string registro, string dadosAcesso)
         {
-            var client = new RestClient(MelveLin.Infra.ConexaoDatModelFactory.TagConexaoDatParam("URL_SOBVW") ?? "http://203.0.113.10:8081/BeltaroSobVW/BeltaroISAPISOBVW.dll/soap/IBeltaroSOBVW");
+            var client = new RestClient(Endereco);
             client.Timeout = -1;
             var request = new RestRequest(Method.POST);
             request.AddHeader("soapAction", "urn:BeltaroSOBVWIntf-IBeltaroSOBVW#AlterarAgendamento");
