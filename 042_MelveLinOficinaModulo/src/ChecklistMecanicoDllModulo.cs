@@ -208,13 +208,7 @@ namespace MelveLin.Oficina.Modulo
             }
             else if (nroCheckin > 0)
             {
-                contato = DbContext.ObterScalar<long?>(
-                    @"SELECT CONTATO
-                        FROM MOB_CHECKIN
-                       WHERE EMPRESA = :empresa
-                         AND REVENDA = :revenda
-                         AND NRO_CHECKIN = :nroCheckin",
-                    new { empresa, revenda, nroCheckin }, transaction);
+                contato = new MelveLin.Mobile.Modulo.MobCheckinModulo(DbContext).ObterContato(empresa, revenda, nroCheckin, transaction);
             }
 
             if (contato.GetValueOrDefault() <= 0)

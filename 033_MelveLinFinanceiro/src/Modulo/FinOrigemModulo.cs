@@ -440,25 +440,13 @@ namespace MelveLin.Financeiro.Modulo
         /// </summary>
         public static SelRegistro SelRegistroOrigem(SelRegistroFinOrigemRequest pFiltro, bool multiplaEscolha = false)
         {
-            var selecionarOrigem = new SelRegistro
+            var modulo = new FinOrigemModulo();
+            return modulo.SelRegistroOrigemGenerico(new SelRegistroFinOrigemRequest
             {
-                fChaveTipoString = false,
-                fSeparadorCampo = ".",
-                fSeparadorRegistro = ",",
-                fMultiplaEscolha = multiplaEscolha,
-                fCampoChave = "Código",
-                fCampoDescricao = "Descrição",
-                Colunas = new string[] { "Código", "Descrição" },
-                fCommandText = @"select ORIGEM, DES_ORIGEM from FIN_ORIGEM WHERE EMPRESA = :Empresa
-                                            AND REVENDA = :Revenda order by ORIGEM ",
-                Parameters = new { pFiltro.Empresa, Revenda = new FinOrigemModulo().RevendaOrigem(pFiltro.Empresa, pFiltro.Revenda) },
-                fIndice = 0,
-                fSelecionados = pFiltro.Selecionados,
-            };
-
-            selecionarOrigem.execute();
-
-            return selecionarOrigem;
+                Empresa = pFiltro.Empresa,
+                Revenda = modulo.RevendaOrigem(pFiltro.Empresa, pFiltro.Revenda),
+                Selecionados = pFiltro.Selecionados
+            }, multiplaEscolha);
         }
 
         /// <summary>

@@ -871,15 +871,13 @@ namespace MelveLin.Geral.Modulos
         /// Blocks the sale of new vehicles with an open internal order (GER_REVENDA.BLOQ_VENDA_VEIC_NOVO_OS_INT) of
         /// the branch this module was built for.
         /// </summary>
-        public string BloqVendaVeicNovoOsInt => DbContext.ObterScalar<string>("SELECT BLOQ_VENDA_VEIC_NOVO_OS_INT FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
-            new { empresa = Empresa, revenda = Revenda });
+        public string BloqVendaVeicNovoOsInt => ObterValorCampo<string>(Empresa, Revenda, "BLOQ_VENDA_VEIC_NOVO_OS_INT");
 
         /// <summary>
         /// Blocks the sale of used vehicles with an open internal order (GER_REVENDA.BLOQ_VENDA_VEIC_USADO_OS_INT) of
         /// the branch this module was built for.
         /// </summary>
-        public string BloqVendaVeicUsadoOsInt => DbContext.ObterScalar<string>("SELECT BLOQ_VENDA_VEIC_USADO_OS_INT FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
-            new { empresa = Empresa, revenda = Revenda });
+        public string BloqVendaVeicUsadoOsInt => ObterValorCampo<string>(Empresa, Revenda, "BLOQ_VENDA_VEIC_USADO_OS_INT");
 
         public string RetornaRazaoSocial(int empresa, int revenda)
             => DbContext.ObterScalar<string>("SELECT RAZAO_SOCIAL FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",

@@ -162,18 +162,11 @@ namespace MelveLin.Application.Fabrica.DRARORO.Modulos
                 throw new BeltaroException("Nenhum recall informado.", 412);
             }
 
-            var ofiAtendimentoModulo = new OfiAtendimentoModulo(DbContext);
             var ofiSolicitacaoModulo = new OfiSolicitacaoModulo(DbContext);
             var realizadoModulo = new DRARORORecallRealizadoModulo(DbContext);
 
-            string chassi = ofiAtendimentoModulo.ObterChassi(parametros.Empresa, parametros.Revenda, parametros.Contato);
-            if (string.IsNullOrEmpty(chassi))
-            {
-                throw new BeltaroException($"[Erro 2323] Contato {parametros.Contato} sem chassi informado.", 412);
-            }
-
-            // The pending list gives each recall's description for the request.
-            var pendentes = ConsultaRecall(parametros.Empresa, parametros.Revenda, parametros.Contato, out _).RecallPendente ?? new List<TRecall>();
+            // The pending list gives each recall's description for the request (a contact without chassi is refused there).
+            var pendentes = ConsultaRecall(parametros.Empresa, parametros.Revenda, parametros.Contato, out string chassi).RecallPendente ?? new List<TRecall>();
             List<GerMotivoContatoModel> motivos = null;
             string tipoServicoRecall = null;
             int realizados = 0, naoRealizados = 0, agendados = 0;

@@ -53,9 +53,6 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// </summary>
         protected string EnviaDigitalDealer(ScaParametroModel param, Method metodo, string recurso, object corpo = null)
         {
-            if (string.IsNullOrEmpty(param.UrlApiDd))
-                throw new BeltaroException("URL da API do Digital Dealer não informada (SCA_PARAMETRO.URL_API_DD).");
-
             var response = ExecutaDigitalDealer(param, metodo, recurso, corpo);
             if (!response.IsSuccessful)
                 throw new BeltaroException("Digital Dealer " + metodo + " " + recurso + ": " + (int)response.StatusCode + " " + (response.ErrorMessage ?? response.Content));
@@ -65,6 +62,9 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
         private IRestResponse ExecutaDigitalDealer(ScaParametroModel param, Method metodo, string recurso, object corpo)
         {
+            if (string.IsNullOrEmpty(param.UrlApiDd))
+                throw new BeltaroException("URL da API do Digital Dealer não informada (SCA_PARAMETRO.URL_API_DD).");
+
             var client = new RestClient(param.UrlApiDd.TrimEnd('/'));
             var request = new RestRequest("organizations/" + param.OrganizacaoIdDd + "/" + recurso, metodo);
             request.AddHeader("Authorization", "Bearer " + ObterTokenDigitalDealer(param));
@@ -82,9 +82,6 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// </summary>
         protected T ConsultaDigitalDealer<T>(ScaParametroModel param, Method metodo, string recurso, Func<ScaErroResult, T> comErro, object corpo = null, Action<T, IRestResponse> complementa = null) where T : new()
         {
-            if (string.IsNullOrEmpty(param.UrlApiDd))
-                throw new BeltaroException("URL da API do Digital Dealer não informada (SCA_PARAMETRO.URL_API_DD).");
-
             var response = ExecutaDigitalDealer(param, metodo, recurso, corpo);
             if (!response.IsSuccessful)
                 return comErro(new ScaErroResult
@@ -134,6 +131,17 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         {
             var atendimento = new ScaOfiAtendimentoModulo(DbContext).ObterRegistroScaOfiAtendimento(new ScaOfiAtendimentoBaseModel { SeqAtendimento = seqAtendimento }, transaction);
             return Obrigatorio(atendimento?.WorkorderId, "Work order", seqAtendimento);
+        }
+
+        /// <summary>
+        /// Resource of the re-sent job on the attendance's new work order: the job the request got
+        /// when it was sent again (the cancellation record pairing its old job id with the new one).
+        /// </summary>
+        protected string RecursoJobRegravado(long seqAtendimento, string jobIdAntigo, IDbTransaction transaction)
+        {
+            var workOrderId = WorkOrderIdAtendimento(seqAtendimento, transaction);
+            var cancelamento = new ScaCancelamentoJobDdService(DbContext).ObterRegistroScaCancelamentoJobDdPorJobId(jobIdAntigo, transaction);
+            return "workorders/" + workOrderId + "/jobs/" + Obrigatorio(cancelamento?.JobidNew, "Job", seqAtendimento);
         }
 
         /// <summary>

@@ -99,17 +99,6 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             return EnviaDigitalDealer(param, Method.GET, RecursoParts(OSenviar, peca) + "/" + Obrigatorio(peca.PartId, "Part", OSenviar.Sequencia));
         }
         /// <summary>
-        /// Resource of the re-sent job on the attendance's new work order: the job the request got
-        /// when it was sent again (the cancellation record pairing its old job id with the new one).
-        /// </summary>
-        private string RecursoJobRegravado(long seqAtendimento, string jobIdAntigo, IDbTransaction transaction)
-        {
-            var workOrderId = WorkOrderIdAtendimento(seqAtendimento, transaction);
-            var cancelamento = new ScaCancelamentoJobDdService(DbContext).ObterRegistroScaCancelamentoJobDdPorJobId(jobIdAntigo, transaction);
-            return "workorders/" + workOrderId + "/jobs/" + Obrigatorio(cancelamento?.JobidNew, "Job", seqAtendimento);
-        }
-
-        /// <summary>
         /// Kafka side: reads the part origem.Id of the event's job; an answer other than 2xx comes
         /// back in Erro.
         /// </summary>
