@@ -45,18 +45,5 @@ namespace MelveLin.Pecas.Modulos
 
             return DbContext.ObterLista<PecSelecaoPecas>(sql, filiais.Parameter, transaction);
         }
-
-        /// <summary>
-        /// Descrição do item da empresa pelo código interno; null quando não existe.
-        /// </summary>
-        public string GetPecItemEstoqueDes(int empresa, int itemEstoque, IDbTransaction transaction = null)
-        {
-            string sql = @"SELECT DES_ITEM_ESTOQUE
-                             FROM PEC_ITEM_ESTOQUE
-                            WHERE EMPRESA = :empresa
-                              AND ITEM_ESTOQUE = :itemEstoque";
-
-            return DbContext.Obter<string>(sql, new { empresa, itemEstoque }, transaction);
-        }
     }
 }

@@ -84,12 +84,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                                                                         AND CODFISCAL_OPERACAO = :CodigoFiscal",
                 new { request.Empresa, request.Revenda, request.CodigoFiscal }) ?? 0;
 
-            var pisCofins = DbContext.Obter<AliquotasPisCofins>(@"SELECT COALESCE(PCT_PIS, 0) PctPis,
-                                                                         COALESCE(PCT_COFINS, 0) PctCofins
-                                                                    FROM GER_REVENDA
-                                                                   WHERE EMPRESA = :Empresa
-                                                                     AND REVENDA = :Revenda", new { request.Empresa, request.Revenda })
-                            ?? new AliquotasPisCofins();
+            var revenda = GerRevendaModulo.BuscaAliquotasPisCofins(request.Empresa, request.Revenda);
 
             string substituicao = DbContext.ObterScalar<string>(@"SELECT COALESCE(SUBSTITUICAO, 'N')
                                                                     FROM GER_CODIGO_TRIBUTACAO
@@ -97,14 +92,14 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                                                                      AND CODIGO_TRIBUTACAO = :CodigoTributacao",
                 new { request.Empresa, request.CodigoTributacao });
 
-            string ufRevenda = new GerRevendaModulo(DbContext).ObterUf(request.Empresa, request.Revenda);
+            string ufRevenda = revenda.Uf;
             string ufCliente = new FatClienteModulo(DbContext).ObterClienteSimplificado(request.Cliente)?.UfEntrega;
             if (string.IsNullOrEmpty(ufCliente))
                 ufCliente = ufRevenda;
 
             // Share of the sale value left after ICMS, PIS and COFINS, e.g. 12% + 1,65% + 7,6%
             // leaves 0,7875.
-            decimal baseSemImpostos = (100 - aliquotaIcms - pisCofins.PctPis - pisCofins.PctCofins) / 100;
+            decimal baseSemImpostos = (100 - aliquotaIcms - (decimal)revenda.PctPis - (decimal)revenda.PctCofins) / 100;
 
             decimal valorVenda = (substituicao == "S" && ufCliente == ufRevenda)
                 ? custo.CustoContabil / baseSemImpostos
@@ -162,12 +157,6 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
             var custo = notaEntrada ?? new CustoVeiculoModel();
             custo.CustoContabil = veiculo?.ValCustoContabil ?? 0;
             return custo;
-        }
-
-        private class AliquotasPisCofins
-        {
-            public decimal PctPis { get; set; }
-            public decimal PctCofins { get; set; }
         }
     }
 }

@@ -124,7 +124,7 @@ namespace MelveLin.Controllers.Oficina.Cadastro
         {
             try
             {
-                return Ok(moduloItemEstoque.GetPecItemEstoqueDes(empresa, itemEstoque));
+                return Ok(moduloItemEstoque.ObterDescricaoItem(empresa, itemEstoque));
             }
             catch (Exception e)
             {
