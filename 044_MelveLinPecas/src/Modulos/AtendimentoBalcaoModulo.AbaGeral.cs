@@ -220,11 +220,7 @@ namespace MelveLin.Pecas.Modulos
         /// </summary>
         public void DescomprometerUmItem(PecPecaBalcaoModel item, long contato, int usuarioLogado)
         {
-            PecPecaBalcaoModel itemGravado = GetPecaSelecionada(item.Empresa, item.Revenda, contato, item.ItemEstoque, item.Ordem);
-            if (itemGravado == null)
-            {
-                throw new BeltaroException($"Item [{item.ItemEstoque}] não encontrado no atendimento [{contato}].", "", null, CodigoStatusWarning);
-            }
+            PecPecaBalcaoModel itemGravado = VerificaItemDoAtendimento(item.Empresa, item.Revenda, contato, item.ItemEstoque, item.Ordem);
 
             DescomprometeItem(itemGravado, null);
 

@@ -254,11 +254,7 @@ namespace MelveLin.Pecas.Modulos
             selPecaPai.VerificaSeAtendimentoFoiCancelado(empresa, revenda, contato, true);
             selPecaPai.VerificaAtendimentoJaEnviadoAoCaixa(empresa, revenda, contato, false);
 
-            PecPecaBalcaoModel item = GetPecaSelecionada(empresa, revenda, contato, itemEstoque, ordem);
-            if (item == null)
-            {
-                throw new BeltaroException($"Item [{itemEstoque}] não encontrado no atendimento [{contato}].", "", null, CodigoStatusWarning);
-            }
+            PecPecaBalcaoModel item = VerificaItemDoAtendimento(empresa, revenda, contato, itemEstoque, ordem);
 
             if ((item.QtdeRomaneio ?? 0) > 0)
             {

@@ -43,10 +43,7 @@ namespace MelveLin.Pecas.Modulos
                 selPecaPai.VerificaAtendimentoJaEnviadoAoCaixa(itemParaEdicao.Empresa, itemParaEdicao.Revenda, itemParaEdicao.Contato, false);
             }
 
-            if (GetPecaSelecionada(itemParaEdicao.Empresa, itemParaEdicao.Revenda, itemParaEdicao.Contato, itemParaEdicao.ItemEstoque, itemParaEdicao.ContadorItem) == null)
-            {
-                throw new BeltaroException($"Item [{itemParaEdicao.ItemEstoque}] não encontrado no atendimento [{itemParaEdicao.Contato}].", "", null, CodigoStatusWarning);
-            }
+            VerificaItemDoAtendimento(itemParaEdicao.Empresa, itemParaEdicao.Revenda, itemParaEdicao.Contato, itemParaEdicao.ItemEstoque, itemParaEdicao.ContadorItem);
 
             return selPecaPai.SelecionaItemFromAtendimentoBalcao(itemParaEdicao);
         }
@@ -59,11 +56,7 @@ namespace MelveLin.Pecas.Modulos
         {
             selPecaPai.VerificaAtendimentoJaEnviadoAoCaixa(itemParaEdicao.Empresa, itemParaEdicao.Revenda, itemParaEdicao.Contato, false);
 
-            PecPecaBalcaoModel item = GetPecaSelecionada(itemParaEdicao.Empresa, itemParaEdicao.Revenda, itemParaEdicao.Contato, itemParaEdicao.ItemEstoque, itemParaEdicao.ContadorItem);
-            if (item == null)
-            {
-                throw new BeltaroException($"Item [{itemParaEdicao.ItemEstoque}] não encontrado no atendimento [{itemParaEdicao.Contato}].", "", null, CodigoStatusWarning);
-            }
+            PecPecaBalcaoModel item = VerificaItemDoAtendimento(itemParaEdicao.Empresa, itemParaEdicao.Revenda, itemParaEdicao.Contato, itemParaEdicao.ItemEstoque, itemParaEdicao.ContadorItem);
 
             GravaDescontoItem(item, 0);
             Totaliza(item.Empresa, item.Revenda, item.AtendeBalcao);

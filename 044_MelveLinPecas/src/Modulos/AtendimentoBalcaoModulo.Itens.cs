@@ -65,12 +65,14 @@ namespace MelveLin.Pecas.Modulos
         /// <summary>
         /// Refuses (412) an item (stock item and line) that is not in the service.
         /// </summary>
-        private void VerificaItemDoAtendimento(int empresa, int revenda, long contato, int itemEstoque, int? ordem)
+        private PecPecaBalcaoModel VerificaItemDoAtendimento(int empresa, int revenda, long contato, int itemEstoque, int? ordem)
         {
-            if (GetPecaSelecionada(empresa, revenda, contato, itemEstoque, ordem) == null)
+            PecPecaBalcaoModel item = GetPecaSelecionada(empresa, revenda, contato, itemEstoque, ordem);
+            if (item == null)
             {
                 throw new BeltaroException($"Item [{itemEstoque}] não encontrado no atendimento [{contato}].", "", null, CodigoStatusWarning);
             }
+            return item;
         }
     }
 }
