@@ -1070,7 +1070,7 @@ namespace MelveLin.Geral.Modulos
         }
         public string AnoSemanaAlterada(int ano, int semanaSelecionada)
         {
-            var semanasDoAno = new DateTime(ano, 12, 31).SemanaDoAnoISO8601();
+            var semanasDoAno = new DateTime(ano, 12, 28).SemanaDoAnoISO8601();
 
             if (semanaSelecionada > semanasDoAno)
             {

@@ -92,11 +92,8 @@ namespace MelveLin.Utils.Geral
         [PesquisaFiltroDias(PesquisaFiltroDiasEnum.InicioQuinzenaAtual)]
         public DateTime RetornarInicioQuinzenaAtual()
         {
-            // diasMes / Day uses integer division. For example, in a 30-day month, day 15 gives 2
-            // and day 16 gives 1.
-            int diasMes = DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month);
-
-            if (diasMes / DateTime.Now.Day < 2)
+            // Days 1 to 15 are the first fortnight of the month, the rest the second.
+            if (DateTime.Now.Day <= 15)
             {
                 // The text is read as day/month/year, so parsing depends on the current culture
                 // putting the day first.
@@ -111,7 +108,7 @@ namespace MelveLin.Utils.Geral
         {
             int diasMes = DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month);
 
-            if (diasMes / DateTime.Now.Day < 2)
+            if (DateTime.Now.Day <= 15)
             {
                 return Convert.ToDateTime($"15/{DateTime.Now.Month}/{DateTime.Now.Year}");
             }
@@ -122,9 +119,7 @@ namespace MelveLin.Utils.Geral
         [PesquisaFiltroDias(PesquisaFiltroDiasEnum.InicioQuinzenaAnterior)]
         public DateTime RetornarInicioQuinzenaAnterior()
         {
-            int diasMes = DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month);
-
-            if (diasMes / DateTime.Now.Day < 2)
+            if (DateTime.Now.Day <= 15)
             {
                 return Convert.ToDateTime($"16/{DateTime.Now.AddMonths(-1).Month}/{DateTime.Now.AddMonths(-1).Year}");
             }
@@ -135,16 +130,14 @@ namespace MelveLin.Utils.Geral
         [PesquisaFiltroDias(PesquisaFiltroDiasEnum.FimQuinzenaAnterior)]
         public DateTime RetornarFimQuinzenaAnterior()
         {
-            int diasMes = DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month);
-
-            if (diasMes / DateTime.Now.Day < 2)
+            if (DateTime.Now.Day <= 15)
             {
                 int ano = DateTime.Now.Month != 1 ? DateTime.Now.Year : DateTime.Now.AddYears(-1).Year;
 
-                return Convert.ToDateTime($"15/{DateTime.Now.AddMonths(-1).Month}/{ano}");
+                return Convert.ToDateTime($"{DateTime.DaysInMonth(ano, DateTime.Now.AddMonths(-1).Month)}/{DateTime.Now.AddMonths(-1).Month}/{ano}");
             }
 
-            return Convert.ToDateTime($"{diasMes}/{DateTime.Now.Month}/{DateTime.Now.Year}");
+            return Convert.ToDateTime($"15/{DateTime.Now.Month}/{DateTime.Now.Year}");
         }
 
         [PesquisaFiltroDias(PesquisaFiltroDiasEnum.InicioMesAtual)]

@@ -19,7 +19,6 @@ using MelveLin.Geral;
 using MelveLin.Pecas.Modulo;
 using MelveLin.DTO.Models.Pecas;
 using MelveLin.DTO.Models.Faturamento;
-using MelveLin.DTO.Models.Faturamento.NotaFiscalSaida;
 using System.Data.Common;
 
 namespace MelveLin.Application.Oficina.Modulo

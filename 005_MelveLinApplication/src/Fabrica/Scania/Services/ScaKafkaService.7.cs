@@ -12,7 +12,6 @@ using MelveLin.DTO.Requests.Fabrica.Ixrano;
 using MelveLin.DTO.Requests.Oficina.Atendimento;
 using MelveLin.DTO.Requests.Oficina.FichaSeguimento;
 using MelveLin.DTO.Requests.Pecas;
-using MelveLin.DTO.Requests.Pecas.PecItem;
 using MelveLin.DTO.Results.Fabrica.Scania;
 using MelveLin.DTO.Results.Fabrica.Ixrano;
 using MelveLin.DTO.Results.Oficina;

@@ -1,6 +1,0 @@
-namespace MelveLin.DTO.Enum
-{
-    public class ScaCancelamentoJobDdResult
-    {
-    }
-}

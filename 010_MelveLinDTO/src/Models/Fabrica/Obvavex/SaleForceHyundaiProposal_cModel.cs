@@ -1,6 +1,0 @@
-namespace MelveLin.DTO.Models.Fabrica.Obvavex
-{
-    public class SaleForceHyundaiProposal_cModel
-    {
-    }
-}

@@ -1,6 +1,0 @@
-namespace MelveLin.DTO.Models.Faturamento.NotaFiscalSaida
-{
-    public class OfiOrdemServicoSimplificadoModel
-    {
-    }
-}
