@@ -11,7 +11,7 @@ namespace MelveLin.Controllers.AutoShop
 {
     [Route("Autoshop/Parametros")]
     [ApiController]
-    public class ParametrosAutoShopController : ControllerBase
+    public partial class ParametrosAutoShopController : ControllerBase
     {
 
         readonly OfiParametroModulo ofiParametro = new OfiParametroModulo();
@@ -201,22 +201,6 @@ namespace MelveLin.Controllers.AutoShop
             try
             {
                 return Ok(ofiParametro.SelregistroTipoServicoOS(pFiltro));
-            }
-            catch (Exception ex)
-            {
-                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
-            }
-        }
-
-        [HttpGet("ObterParametrosCatalogo")]
-        [ProducesResponseType(200, Type = typeof(DTO.Models.Tordavo.FraParametroCatalogoModel))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<DTO.Models.Tordavo.FraParametroCatalogoModel> ObterParametrosCatalogo()
-        {
-            try
-            {
-                return Ok(OfiParametroModulo.ObterParametrosCatalogo());
             }
             catch (Exception ex)
             {

@@ -23,7 +23,7 @@ namespace MelveLin.Application.Mobile.Modulo
     /// Gathers the mobile check-in operations for the workshop; every inner module is built on the
     /// same database context, so they share one unit of work.
     /// </summary>
-    public class MobileCheckinOficinaApplicationModulo : BaseModulo
+    public partial class MobileCheckinOficinaApplicationModulo : BaseModulo
     {
         private MobileCheckinOficinaModulo mobileCheckinOficinaModulo;
         private OfiFichaPeriodicosModulo ofiFichaPeriodicosModulo;
@@ -265,34 +265,10 @@ namespace MelveLin.Application.Mobile.Modulo
 
             return result;
         }
-        public void TrocaProprietario(MobileTrocarProprietarioModel dados)
-        {
-            mobileCheckinOficinaModulo.TrocaProprietario(dados);
-        }
-
-        public List<DraroroPromocaoModel> ObterPromocoesDRARORO(int pEmpresa, int pRevenda, long pContato, int pItemEstoque)
-        {
-            return mobileCheckinOficinaModulo.ObterPromocoesDRARORO(pEmpresa, pRevenda, pContato, pItemEstoque);
-        }
 
         public List<PecItemEstoqueSimplesModel> ObterListaPecas(MobileCheckinOficinaPecasFiltroModel filtro)
         {
             return mobileCheckinOficinaModulo.ObterListaPecas(filtro);
-        }
-
-        public string GeraPdfCheckin(int pEmpresa, int pRevenda, int pNroCheckin)
-        {
-            return mobileCheckinOficinaModulo.GeraPdfCheckin(pEmpresa, pRevenda, pNroCheckin);
-        }
-
-        public string GeraPdfAtendimentoExpresso(int pEmpresa, int pRevenda, int pNroOs, bool bChamadoMelveLin = false)
-        {
-            return mobileCheckinOficinaModulo.GeraPdfAtendimentoExpresso(pEmpresa, pRevenda, pNroOs, bChamadoMelveLin);
-        }
-
-        public void PopulaChecklist(int pEmpresa, int pRevenda)
-        {
-            mobileCheckinOficinaModulo.PopulaChecklist(pEmpresa, pRevenda);
         }
 
         public List<int> ObterOrdensServico(int pEmpresa, int pRevenda, long pNroCheckin)

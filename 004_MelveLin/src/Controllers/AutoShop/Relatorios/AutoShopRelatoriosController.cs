@@ -11,34 +11,8 @@ namespace MelveLin.Controllers.AutoShop.Relatorios
     [Route("Autoshop/Relatorios")]
     [ApiController]
    
-    public class AutoShopRelatoriosController : ControllerBase
+    public partial class AutoShopRelatoriosController : ControllerBase
     {
-        [HttpGet]
-        [Route("OrdemServico/{Empresa}/{Revenda}/{NroOs}/{Usuario}")]
-        public ActionResult OrdemServico(int Empresa, int Revenda, long NroOs, int Usuario)
-        {
-            try
-            {
-                AutoShopOrdemServicoReport Report = new AutoShopOrdemServicoReport(Empresa, Revenda, NroOs);
-                byte[] ByteArray = Report.CreatePDF();
-                ContentDisposition cd = new ContentDisposition
-                {
-                    FileName = "AutoShopOrdemServico_" + DateTime.Today.ToString("ddMMyyyyHHmmss") + ".pdf",
-                    Inline = true  // false = prompt the user for downloading;  true = browser to try to show the file inline
-                };
-                Response.Headers.Add("Content-Disposition", cd.ToString());
-                Response.Headers.Add("X-Content-Type-Options", "nosniff");
-
-                return File(ByteArray, "application/pdf");
-            }
-            catch (Exception ex)
-            {
-
-                ObjectResult erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(erro.StatusCode ?? 500, erro.Value);
-            }
-        }
-
         [HttpGet]
         [Route("Orcamento/{Empresa}/{Revenda}/{Contato}/{Usuario}")]
         public ActionResult Orcamento(int Empresa, int Revenda, long Contato, int Usuario)
@@ -81,25 +55,6 @@ namespace MelveLin.Controllers.AutoShop.Relatorios
             {
                 var report = new AutoShopOrcamentoReport(infoOrcamento.InfoContato.Empresa, infoOrcamento.InfoContato.Revenda, infoOrcamento.InfoContato.Contato);
                 return Ok(report.EnvioOrcamentoPorWhatsApp());
-            }
-            catch (Exception exception)
-            {
-                ObjectResult erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(exception);
-                return StatusCode(erro.StatusCode ?? 500, erro.Value);
-            }
-        }
-
-        [HttpPost]
-        [Route("WhatsApp/OrdemServico")]
-        [ProducesResponseType(200, Type = typeof(MelveLin.DTO.Models.Geral.RetornoWhatsAppModel))]
-        [ProducesResponseType(412, Type = typeof(string))]
-        [ProducesResponseType(500, Type = typeof(MelveLin.ExceptionManager.BeltaroExceptionModel))]
-        public ActionResult<RetornoWhatsAppModel> EnviarOrdemServicoPorWhatsApp([FromBody] DTO.Models.Pecas.ImpressaoOrcamentoModel infoOrcamento)
-        {
-            try
-            {
-                var report = new AutoShopOrdemServicoReport(infoOrcamento.InfoContato.Empresa, infoOrcamento.InfoContato.Revenda, infoOrcamento.NumeroOrdemServico);
-                return Ok(report.EnvioOrdemServicoPorWhatsApp());
             }
             catch (Exception exception)
             {

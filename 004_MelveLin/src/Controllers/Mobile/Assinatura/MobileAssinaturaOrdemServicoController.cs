@@ -9,23 +9,12 @@ namespace MelveLin.Controllers.Mobile.Assinatura
 {
     [Route("Mobile/Oficina/OrdemServico/Assinatura")]
     [ApiController]
-    public class MobileAssinaturaOrdemServicoController : MelveLinControllerBase<MobileAssinaturaOrdemServicoController>
+    public partial class MobileAssinaturaOrdemServicoController : MelveLinControllerBase<MobileAssinaturaOrdemServicoController>
     {
         /// <summary>
         /// A new module instance per request, since the controller is created per request.
         /// </summary>
         private readonly MobileAssinaturaOrdemServicoModulo modulo = new MobileAssinaturaOrdemServicoModulo();
-
-        /// <summary>
-        /// Efetua a obtenção da assintura de uma OS determinada 
-        /// </summary>
-        [HttpGetBeltaro("{Empresa}/{Revenda}/{NroOs}/{Checkout?}")]
-        public ActionResult<MobFotoCapaResponse> Obter(int Empresa, int Revenda, int NroOs, bool? Checkout = false)
-        {
-            // The trailing segment is optional and nullable, so an absent or null value is treated
-            // as false. The fourth argument is always null from this endpoint.
-            return Ok(this.modulo.Obter(Empresa, Revenda, NroOs, null, Checkout.GetValueOrDefault(false)));
-        }
 
         /// <summary>
         /// Efetua a atualização de uma assinatura de uma ordem de serviço

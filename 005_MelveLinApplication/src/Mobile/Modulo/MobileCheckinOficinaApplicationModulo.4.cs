@@ -1,0 +1,34 @@
+using MelveLin.ExceptionManager;
+using MelveLin.Infra.Modulos;
+using MelveLin.Utils;
+using System;
+using System.Collections.Generic;
+using MelveLin.DTO.Models.Oficina;
+using MelveLin.DTO.Models.Pecas;
+using MelveLin.Utils.Enums;
+using MelveLin.DTO.Models.Mobile;
+using MelveLin.Mobile.Modulo;
+using MelveLin.Oficina.Modulo;
+using MelveLin.Application.Pecas.Modulo;
+using MelveLin.Application.Oficina.Modulo;
+using MelveLin.Veiculo.Modulo;
+using MelveLin.DTO.Requests.Mobile;
+using MelveLin.DTO.Results.Pecas;
+using MelveLin.DTO.Models.Fabrica.DRARORO;
+using MelveLin.Infra.Interfaces;
+
+namespace MelveLin.Application.Mobile.Modulo
+{
+    public partial class MobileCheckinOficinaApplicationModulo
+    {
+        public string GeraPdfCheckin(int pEmpresa, int pRevenda, int pNroCheckin)
+        {
+            return mobileCheckinOficinaModulo.GeraPdfCheckin(pEmpresa, pRevenda, pNroCheckin);
+        }
+
+        public string GeraPdfAtendimentoExpresso(int pEmpresa, int pRevenda, int pNroOs, bool bChamadoMelveLin = false)
+        {
+            return mobileCheckinOficinaModulo.GeraPdfAtendimentoExpresso(pEmpresa, pRevenda, pNroOs, bChamadoMelveLin);
+        }
+    }
+}
