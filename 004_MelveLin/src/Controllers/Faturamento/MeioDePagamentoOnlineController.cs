@@ -15,13 +15,12 @@ namespace MelveLin.Controllers.Faturamento;
 /// </summary>
 [Route("Faturamento/PagamentoQRBeltaro")]
 [ApiController]
-public class MeioDePagamentoOnlineController : ControllerBase
+public partial class MeioDePagamentoOnlineController : ControllerBase
 {
     /// <summary>
     /// Both modules are created per controller instance rather than injected.
     /// </summary>
     private readonly MeioPagamentoQRBeltaroApplicationModulo _modulo = new MeioPagamentoQRBeltaroApplicationModulo();
-    private readonly ConnectApplicationModulo _connectModulo = new ConnectApplicationModulo();
 
     [HttpGet("BuscaCapas/{Empresa}/{Revenda}")]
     [ProducesResponseType(200, Type = typeof(List<PagamentoQRBeltaroCapa>))]
@@ -51,37 +50,6 @@ public class MeioDePagamentoOnlineController : ControllerBase
             // list reflects the latest status; reversing the order would return stale items.
             _modulo.AtualizaPendentes(Capa.Empresa, Capa.Revenda, Capa.Contato);
             return Ok(_modulo.BuscaPagamentoQRBeltaroItens(Capa, tipoDePagamento, tipoServicoOS, solicitacoesOs));
-        }
-        catch (Exception e)
-        {
-            var ex = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
-            return StatusCode(ex.StatusCode ?? 500, ex.Value);
-        }
-    }
-
-    [HttpPut("AtualizaPagamentosPendentes")]
-    [ProducesResponseType(200, Type = typeof(PagamentoQRBeltaroResult))]
-    [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-    public async Task<ActionResult> FinalizaItensPagos(ConsultaSolicitacoesAdiantamentoConnectModel consulta)
-    {
-        try
-        {
-            // The incoming status is always overwritten, so the query only ever asks for settled
-            // requests whatever the caller sent.
-            consulta.Status = SituacaoPagamentoQRBeltaro.Liquidado;
-            var resultList = _connectModulo.ConsultarSolicitacoesAdiantamentosConnect(consulta);
-            // Each status check is awaited before the next starts, so the checks run one at a
-            // time; an exception partway through stops the loop and leaves the remaining items
-            // unchecked.
-            foreach (var item in resultList)
-            {
-                await Task.Run(() =>
-                    _modulo.ConsultaPagamentoOnline(item.Empresa, item.Revenda, item.Contato, item.Identificador));
-            }
-
-            // The 200 body is a fixed message, not the PagamentoQRBeltaroResult the attribute
-            // declares.
-            return Ok("Lista de pagamentos pendentes atualizada com sucesso");
         }
         catch (Exception e)
         {

@@ -16,7 +16,7 @@ namespace MelveLin.Controllers.Geral
     /// </summary>
     [Route("Geral/[controller]")]
     [ApiController]
-    public class GerRevendaController : ControllerBase
+    public partial class GerRevendaController : ControllerBase
     {
         [HttpPost]
         [Route(nameof(SelRegistroEmpresa))]
@@ -112,25 +112,6 @@ namespace MelveLin.Controllers.Geral
                 // A second module instance is created for the query; the index is the only value
                 // carried over from the first.
                 return Ok(new GerRevendaModulo().SelRegistroGerRevenda(filtro, ind, false));
-            }
-            catch (Exception ex)
-            {
-                var res = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(res.StatusCode ?? 500, res.Value);
-            }
-        }
-
-        [AcceptVerbs("POST")]
-        [Route(nameof(EnviaValidadeCertificadoBarramento))]
-        [ProducesResponseType(200, Type = typeof(string))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<string> EnviaValidadeCertificadoBarramento(DadosVencimentoCertificado model)
-        {
-            try
-            {
-                // The method name ends in Async, but its return value goes straight into Ok
-                // without an await, so the response holds whatever object that call returns.
-                return Ok(new GerRevendaModulo(model.Cnpj, false).EnviaValidadeCertificadoBarramentoAsync(model));
             }
             catch (Exception ex)
             {

@@ -18,7 +18,7 @@ namespace MelveLin.Controllers.Geral
     /// </summary>
     [ApiController]
     [Route("Geral/InfoAplicacao")] 
-    public class InfoAplicacaoController : MelveLinControllerBase<InfoAplicacaoController> 
+    public partial class InfoAplicacaoController : MelveLinControllerBase<InfoAplicacaoController> 
     {
         /// <summary>
         /// One module instance per controller instance, so per request under default MVC
@@ -94,38 +94,6 @@ namespace MelveLin.Controllers.Geral
                 ObjectResult retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(retorno.StatusCode.GetValueOrDefault((int)HttpStatusCode.InternalServerError), retorno.Value);
             }
-        }
-
-        /// <summary>
-        /// Anonymous: the token is the only input and is checked through the shared Instancia, not
-        /// the per-request module.
-        /// </summary>
-        [AllowAnonymous]
-        [HttpPost("Teste/ValidaPropriedade/{token}")]
-        public ActionResult ValidaPropriedade(string token)
-        {
-            try
-            {
-                InfoAplicacaoModulo.Instancia.VerificaPropriedade(token);
-
-                return Ok();
-            }
-            catch (Exception ex)
-            {
-                ObjectResult retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(retorno.StatusCode.GetValueOrDefault((int)HttpStatusCode.InternalServerError), retorno.Value);
-            }
-        }
-        
-        /// <summary>
-        /// No try/catch, so exceptions from the integrator test go to the framework's default
-        /// handling.
-        /// </summary>
-        [AllowAnonymous]
-        [HttpGetBeltaro("TestaIntegrador")]
-        public ActionResult<string> TestaIntegrador()
-        {
-            return Ok(infoAplicacaoModulo.TestaIntegrador());
         }
     }
 }

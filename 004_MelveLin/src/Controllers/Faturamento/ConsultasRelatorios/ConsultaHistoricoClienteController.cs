@@ -31,7 +31,7 @@ namespace MelveLin.Controllers.Faturamento.ConsultasRelatorios
     /// </summary>
     [Route("Faturamento/ConsultasRelatorios/ConsultaHistoricoCliente")]
     [ApiController]
-    public class ConsultaHistoricoClienteController : ControllerBase
+    public partial class ConsultaHistoricoClienteController : ControllerBase
     {
         /// <summary>
         /// ASP.NET Core builds a new controller for each request, so each request gets its own set
@@ -197,53 +197,6 @@ namespace MelveLin.Controllers.Faturamento.ConsultasRelatorios
             }
         }
 
-        [Route(nameof(ProcurarContatos))]
-        [AcceptVerbs("POST")]
-        [ProducesResponseType(typeof(ReturnMostraContatos), 200)]
-        [ProducesResponseType(typeof(string), 412)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), 503)]
-        public ActionResult<ReturnMostraContatos> ProcurarContatos(ConsultaHistoricoClienteRequest model)
-        {
-            try
-            {
-                // The content tabs (contacts, finance, tax, services, complaints, campaigns,
-                // titles) all pass true as the second argument to their module call. The same
-                // request type, ConsultaHistoricoClienteRequest, feeds both the query and the
-                // matching PDF action.
-                return Ok(moduloCacContato.MostraContatos(model, true));
-            }
-            catch (Exception ex)
-            {
-                var result = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(result.StatusCode ?? (int)HttpStatusCode.InternalServerError, result.Value);
-            }
-        }
-
-        [Route(nameof(ImprimirContatos))]
-        [AcceptVerbs("POST")]
-        [ProducesResponseType(typeof(string), 412)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
-        public ActionResult ImprimirContatos(ConsultaHistoricoClienteRequest model, DateTime? dataProcessamento = default)
-        {
-            try
-            {
-                // The report object is created for each call. Any exception from building it or
-                // making the PDF becomes the error response below.
-                CacContatoRelatorio modulo = new CacContatoRelatorio();
-                var result = modulo.GeraRelatorioContato(model, dataProcessamento);
-                // The PDF bytes are sent with a download file name. The 200 response is not in the
-                // ProducesResponseType list, so Swagger shows only the error codes for this
-                // action.
-                return File(result, "application/pdf", "RelatorioContatos.pdf");
-            }
-            catch (Exception ex)
-            {
-                var result = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(result.StatusCode ?? (int)HttpStatusCode.InternalServerError, result.Value);
-            }
-        }
-
         [Route(nameof(ProcurarMovimentacaoFinanceira))]
         [AcceptVerbs("POST")]
         [ProducesResponseType(typeof(ReturnMostraMovFinanceira), 200)]
@@ -394,25 +347,6 @@ namespace MelveLin.Controllers.Faturamento.ConsultasRelatorios
             try
             {
                 return Ok(moduloCacContato.MostraReclamacoes(model, true));
-            }
-            catch (Exception ex)
-            {
-                var result = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(result.StatusCode ?? (int)HttpStatusCode.InternalServerError, result.Value);
-            }
-        }
-
-        [Route(nameof(ProcurarCampanhas))]
-        [AcceptVerbs("POST")]
-        [ProducesResponseType(typeof(List<ReturnMostraCampanhas>), 200)]
-        [ProducesResponseType(typeof(string), 412)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), 503)]
-        public ActionResult<List<ReturnMostraCampanhas>> ProcurarCampanhas(ConsultaHistoricoClienteRequest model)
-        {
-            try
-            {
-                return Ok(moduloCacContato.MostraCampanhas(model, true));
             }
             catch (Exception ex)
             {

@@ -18,9 +18,8 @@ namespace MelveLin.Controllers.Faturamento.Devolucao
     /// </summary>
     [Route("Faturamento/Devolucao")]
     [ApiController]
-    public class DevolucaoNFController : MelveLinControllerBase<DevolucaoNFController>
+    public partial class DevolucaoNFController : MelveLinControllerBase<DevolucaoNFController>
     {
-        private readonly DevolucaoNFModulo devolucaoNFModulo = new DevolucaoNFModulo();
         private readonly FatTipoTransacaoModulo fatTipoTransacaoModulo = new FatTipoTransacaoModulo();
 
         /// <summary>
@@ -55,22 +54,6 @@ namespace MelveLin.Controllers.Faturamento.Devolucao
             // This call goes through the type, as a static member, while the neighbouring
             // endpoints use the instance field.
             return Ok(FatTipoTransacaoModulo.SelRegistroFatTipoTransacao(request));
-        }
-
-        [HttpPostBeltaro("ConsultaNotasFiscais")]
-        [ProducesResponseType(typeof(string), (int)HttpStatusCode.PreconditionFailed)]
-        public ActionResult<List<DevolucaoDadosNFModel>> ConsultaNotasFiscais(DevolucaoNFModel request)
-        {
-            return Ok(devolucaoNFModulo.ConsultaNotasFiscais(request));
-        }
-
-        [HttpPostBeltaro("GerarNotaFiscalDevolucao")]
-        [ProducesResponseType(typeof(string), (int)HttpStatusCode.PreconditionFailed)]
-        public ActionResult<string> GerarNotaFiscalDevolucao(GeraDevolucaoDadosNFModel request)
-        {
-            // The returned string is sent back with status 200 as it is, so the caller has to read
-            // its content to tell what happened.
-            return Ok(devolucaoNFModulo.GerarNotaFiscalDevolucao(request));
         }
 
         [HttpPostBeltaro("SelRegistroFatTipoTransacaoOrigem")]

@@ -15,7 +15,7 @@ namespace MelveLin.Controllers.Faturamento.NotasFiscais
     /// </summary>
     [Route("Faturamento/NotasFiscais/ConsultaSituacaoNfe")]
     [ApiController]
-    public class ConsultaSituacaoNfeController : ControllerBase
+    public partial class ConsultaSituacaoNfeController : ControllerBase
     {
         /// <summary>
         /// One module instance per controller instance; ASP.NET Core builds a new controller for
@@ -75,24 +75,6 @@ namespace MelveLin.Controllers.Faturamento.NotasFiscais
             {
                 // Event code 2 selects the "operação não realizada" response.
                 return Ok(modulo.CienciaNFe(request, 2));
-            }
-            catch (Exception ex)
-            {
-                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(exception.StatusCode ?? 500, exception.Value);
-            }
-        }
-
-        [AcceptVerbs(WebRequestMethods.Http.Post)]
-        [Route("ConsultaNfe")]
-        [ProducesResponseType(200, Type = typeof(ConsultaNfeResult))]
-        [ProducesResponseType(412, Type = typeof(string))]
-        [ProducesResponseType(500, Type = typeof(MelveLin.ExceptionManager.BeltaroExceptionModel))]
-        public ActionResult<ConsultaNfeResult> ConsultaNfe(ConsultaNfeRequest request)
-        {
-            try
-            {
-                return Ok(modulo.ConsultaNfe(request));
             }
             catch (Exception ex)
             {

@@ -20,10 +20,9 @@ namespace MelveLin.Controllers.Financeiro.Cadastros
     /// </summary>
     [Route("Financeiro/Cadastros/OrigensPagamentos")]
     [ApiController]
-    public class FinOrigemController : ControllerBase
+    public partial class FinOrigemController : ControllerBase
     {
         FinOrigemModulo modulo = new FinOrigemModulo();
-        MelveLin.Contabilidade.Modulo.CTBHistoricoPadraolModulo moduloHistoricoPadrao = new MelveLin.Contabilidade.Modulo.CTBHistoricoPadraolModulo();
         FinRefCruzadaModulo moduloRefCruzada = new FinRefCruzadaModulo();
         MelveLin.Contabilidade.Modulo.CTBHistoricoComplementarModulo moduloHistoricoCompl = new MelveLin.Contabilidade.Modulo.CTBHistoricoComplementarModulo();
         MelveLin.Contabilidade.Modulo.CTBContaModulo moduloConta = new MelveLin.Contabilidade.Modulo.CTBContaModulo();
@@ -139,21 +138,6 @@ namespace MelveLin.Controllers.Financeiro.Cadastros
         #endregion       
         #region "Históricos"
 
-        [HttpGet]
-        [Route("GetHistoricoPadrao/{empresa}")]
-        public ActionResult<CTBHistoricoPadraolModel> GetHistoricoPadrao(int empresa)
-        {
-            try
-            {
-                // Standard histories are filtered by company only, not by dealership.
-                return Ok(moduloHistoricoPadrao.GetHistoricoPadrao(empresa));
-            }
-            catch (Exception e)
-            {
-                List<string> lista = Conexao.GetInstance().RetornaMensagemUsuario(e);
-                return StatusCode(400, lista);
-            }
-        }
         [HttpGet]
         [Route("GetHistoricoComplementar")]
         public ActionResult<CTBHistoricoComplementarModel> GetHistoricoComplementar()

@@ -14,7 +14,7 @@ namespace MelveLin.Controllers.Financeiro.Cadastros
     /// </summary>
     [Route("[controller]")]
     [ApiController]
-    public class IntegracaoRaioXController : ControllerBase
+    public partial class IntegracaoRaioXController : ControllerBase
     {
         private readonly RaioXModulo _modulo = new RaioXModulo();
         /// <summary>
@@ -125,32 +125,6 @@ namespace MelveLin.Controllers.Financeiro.Cadastros
             try
             {
                 return Ok(_modulo.ObterRecebimentoAgendaDetalhada(dataInicio, dataFim, agrupamento, empresa, revenda));
-            }
-            catch (Exception ex)
-            {
-                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(erro.StatusCode ?? StatusCodes.Status500InternalServerError, erro.Value);
-            }
-        }
-        /// <summary>
-        /// Only the company is needed to build the portal link; the branch is not part of this
-        /// route.
-        /// </summary>
-        [AcceptVerbs("GET")]
-        [Route("ObterUrlPortalRaioX/{empresa}")]
-        [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(string))]
-        [ProducesResponseType(StatusCodes.Status412PreconditionFailed, Type = typeof(BeltaroExceptionModel))]
-        [ProducesResponseType(StatusCodes.Status500InternalServerError, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult ObterUrlPortalRaioX(
-            int empresa
-            )
-        {
-            try
-            {
-                // A new RaioXPortalModulo is created on each call, unlike the controller-wide
-                // _modulo, so it keeps no state between calls.
-                RaioXPortalModulo portal = new RaioXPortalModulo();
-                return Ok(portal.ObterLinkRaioX(empresa));
             }
             catch (Exception ex)
             {

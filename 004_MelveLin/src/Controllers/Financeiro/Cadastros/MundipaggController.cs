@@ -14,7 +14,7 @@ namespace MelveLin.Controllers.Financeiro.Cadastros
     /// </summary>
     [Route("[controller]")]
     [ApiController]
-    public class MundipaggController : ControllerBase
+    public partial class MundipaggController : ControllerBase
     {
         private readonly MundiPaggModulo _modulo = new MundiPaggModulo();
 
@@ -59,29 +59,5 @@ namespace MelveLin.Controllers.Financeiro.Cadastros
         }
 
 
-
-        /// <summary>
-        /// Declares 412 with a plain string body, unlike the other actions, so clients of this
-        /// endpoint must accept both error shapes.
-        /// </summary>
-        [AcceptVerbs("POST")]
-        [Route("ObterRetornoPagamentoLinkPagamento")]
-        [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(ResponsePedidoMundipagg))]
-        [ProducesResponseType(StatusCodes.Status412PreconditionFailed, Type = typeof(string))]
-        [ProducesResponseType(StatusCodes.Status500InternalServerError, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult obterRetornoLinkPagamento(DadosRetornoPagamentoModel parametrosPagamento)
-        {
-            try
-            {
-                // Receives the payment-link return data posted to this action and passes it
-                // unchanged to RetornoPagtoLinKPagamento.
-                return Ok(_modulo.RetornoPagtoLinKPagamento(parametrosPagamento));
-            }
-            catch (Exception ex)
-            {
-                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(erro.StatusCode ?? StatusCodes.Status500InternalServerError, erro.Value);
-            }
-        }
     }
 }

@@ -19,7 +19,7 @@ namespace MelveLin.Controllers.Financeiro.CaixaBancos
     /// </summary>
     [Route(rota)]
     [ApiController]
-    public class ConciliacaoExtratoBancarioController : Controller
+    public partial class ConciliacaoExtratoBancarioController : Controller
     {
         private const string rota = "Financeiro/CaixaBancos/ConciliacaoExtratoBancario";
         private readonly ConciliacaoExtratoBancarioModulo modulo = new();
@@ -41,47 +41,6 @@ namespace MelveLin.Controllers.Financeiro.CaixaBancos
             {
                 var result = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
-        [AcceptVerbs("POST")]
-        [Route("ObterTitulosParaConciliar")]
-        [ProducesResponseType(200, Type = typeof(ConsultaTituloParaConciliarResponse))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult ObterTitulosParaConciliar(ConsultaTituloParaConciliarRequest request)
-        {
-            try
-            {
-                // A new title module is built on each call rather than held in a field. No state
-                // from one request carries into the next.
-                var resultado = new FinTituloModulo().ObterTitulosParaConciliar(request);
-                return Ok(resultado);
-            }
-            catch (Exception ex)
-            {
-                var result = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
-        [AcceptVerbs("POST")]
-        [Route("RealizarConciliacaoDeTitulos")]
-        [ProducesResponseType(200, Type = typeof(ConciliarTitulosResponse))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult RealizarConciliacaoDeTitulos(ConciliarTitulosRequest request)
-        {
-            try
-            {
-                // Reconciliation writes data, while the call above only queries titles to offer.
-                // Both run on a fresh module per request.
-                var resultado = new FinTituloModulo().RealizarConciliacaoDeTitulos(request);
-                return Ok(resultado);
-            }
-            catch (Exception ex)
-            {
-                var result = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-
             }
         }
 

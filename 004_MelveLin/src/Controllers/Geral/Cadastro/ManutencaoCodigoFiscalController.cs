@@ -22,7 +22,7 @@ namespace MelveLin.Controllers.Geral.Cadastro
     /// </summary>
     [Route("Cadastro")]
     [ApiController]
-    public class ManutencaoCodigoFiscalController : ControllerBase
+    public partial class ManutencaoCodigoFiscalController : ControllerBase
     {
         /// <summary>
         /// One module instance per request, since ASP.NET Core builds a new controller for each
@@ -35,67 +35,6 @@ namespace MelveLin.Controllers.Geral.Cadastro
         /// that request.
         /// </summary>
         public DataSet dataSet { get; private set; }
-
-        /// <summary>
-        /// Reports which shipment options the screen should show for a brand, plus the surcharge
-        /// flag of the dealership.
-        /// </summary>
-        [HttpGet]
-        [Route("ObterInputsVisiveis/{Empresa}/{Revenda}/{Marca}")]
-        public ActionResult<ListInputs> GetAcrescimoPartilha(int Empresa, int Revenda, string Marca)
-        {
-
-            MelveLin.DTO.Models.Geral.Cadastro.ListInputs dados = new MelveLin.DTO.Models.Geral.Cadastro.ListInputs();
-
-            try
-            {
-                bool perAcrescimoPartilha = GerRevendaModulo.GetAcrescimoPartilha(Empresa, Revenda);
-                dados.perAcrescimoPartilha = perAcrescimoPartilha;
-                // All brand flags start false so only the brand matched below turns one on.
-                dados.simplesRemessaLANRERIA = false;
-                dados.simplesRemessaRENNOTIA = false;
-                dados.simplesRemessaVW = false;
-                dados.simplesRemessaDrabetix = false;
-
-                // The recall option depends on a dealership parameter, not on the brand.
-                bool exibirSimplesRemRecall = new OfiParametroModulo().GetSimplesRemessaRecall(Empresa, Revenda);
-
-                dados.simplesRemessaRecall = exibirSimplesRemRecall;
-
-                // Matching is a case-insensitive substring test, so "Ralretor Chrysler" or "JEEP
-                // COMPASS" both set the LANRERIA flag. A null Marca throws here and ends in a 400.
-                if (Marca.ToUpper().Contains("RALRETOR") || Marca.ToUpper().Contains("CHRY") || Marca.ToUpper().Contains("JEEP"))
-                    dados.simplesRemessaLANRERIA = true;
-
-                // A brand text containing both "VW" and "NISS" would set both flags; nothing makes
-                // them exclusive.
-                if (Marca.ToUpper().Contains("VW"))
-                    dados.simplesRemessaVW = true;
-
-
-                if (Marca.ToUpper().Contains("NISS"))
-                    dados.simplesRemessaDrabetix = true;
-
-                // A brand with its own shipment option hides the generic recall option, even when
-                // the dealership parameter enables it.
-                if (dados.simplesRemessaLANRERIA || dados.simplesRemessaVW || dados.simplesRemessaDrabetix)
-                {
-                    dados.simplesRemessaRecall = false;
-                }
-
-                return Ok(dados);
-
-
-            }
-            catch (Exception e)
-            {
-
-                // Errors go back as 400 with only the exception message, unlike Post and Put,
-                // which map status through the exception manager.
-                return StatusCode(400, e.Message);
-
-            }
-        }
 
 
 

@@ -26,7 +26,7 @@ namespace MelveLin.Controllers.Geral.Cadastro.Usuarios
 {
   [Route("Geral/Cadastros/Usuarios")]
   [ApiController]
-  public class UsuarioController : ControllerBase
+  public partial class UsuarioController : ControllerBase
   {
     private readonly UsuariosModulo usuariosModulo;
     private readonly MelveLin.Geral.Modulos.GerRevendaModulo revendaModulo;
@@ -728,26 +728,6 @@ namespace MelveLin.Controllers.Geral.Cadastro.Usuarios
       }
     }
 
-    /// <summary>
-    /// Retorna a url salva no parametro de BuscaUrlMelveLin caso não exista deve retornar a url-default 
-    /// </summary>
-    [HttpGet("BuscaUrlMelveLin")]
-    [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(string))]
-    [ProducesResponseType(StatusCodes.Status500InternalServerError, Type = typeof(MelveLin.ExceptionManager.BeltaroExceptionModel))]
-    [ProducesResponseType(StatusCodes.Status400BadRequest, Type = typeof(IList<string>))]
-    public ActionResult<string> BuscaUrlMelveLin(int empresa, int revenda, bool urlCompleta = false)
-    {
-      try
-      {
-        return usuariosModulo.BuscaUrlMelveLin(empresa, revenda, urlCompleta);
-      }
-      catch (Exception ex)
-      {
-        var er = MelveLin.ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-        return StatusCode(er.StatusCode ?? 500, er.Value);
-      }
-    }
-
     [HttpPost("ValidarToken")]
     [AllowAnonymous]
     [MethodGroup("MelveLin")]
@@ -831,22 +811,6 @@ namespace MelveLin.Controllers.Geral.Cadastro.Usuarios
         return usuariosModulo.ObterPortaListener(usuario);
       }
       catch (Exception ex)
-      {
-        var er = MelveLin.ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-        return StatusCode(er.StatusCode ?? 500, er.Value);
-      }
-    }
-    
-    [HttpGet("ObterMenusExternos")]
-    [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(object))]
-    [ProducesResponseType(StatusCodes.Status500InternalServerError, Type = typeof(MelveLin.ExceptionManager.BeltaroExceptionModel))]
-    public ActionResult<List<LinksExternos>> ObterMenusExternos(int usuario)
-    {
-      try
-      {
-        return usuariosModulo.ObterMenusExternos();
-      }
-      catch(Exception ex)
       {
         var er = MelveLin.ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
         return StatusCode(er.StatusCode ?? 500, er.Value);
