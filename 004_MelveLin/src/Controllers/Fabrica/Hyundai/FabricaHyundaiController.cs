@@ -3,11 +3,12 @@ using Microsoft.AspNetCore.Mvc;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models;
 using MelveLin.DTO.Models.Fabrica.Hyundai;
+using MelveLin.DTO.Models.Fabrica.Zalvirio;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.Geral.Modulo;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Fabrica.Hyundai.Models;
-using MelveLin.Fabrica.Hyundai.Modulo;
+using MelveLin.Fabrica.Zalvirio.Modulo;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -24,19 +25,19 @@ namespace MelveLin.Controllers.Fabrica.Hyundai
     /// </summary>
     [Route("Fabrica/Hyundai")]
     [ApiController]
-    public class FabricaHyundaiController : ControllerBase
+    public partial class FabricaHyundaiController : ControllerBase
     {
         private const string rota = "Fabrica/Hyundai";
         /// <summary>
         /// One module instance per controller instance; ASP.NET Core creates a controller per
         /// request, so this is not shared between requests.
         /// </summary>
-        FabricaHyundaiModulo fabricaHyundai = new FabricaHyundaiModulo();
+        FabricaZalvirioModulo fabricaHyundai = new FabricaZalvirioModulo();
 
         [HttpPost("ManterFichaGerenciamento")]
         [ProducesResponseType(200, Type = typeof(bool))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<bool> ManterFichaGerenciamento([FromBody] List<HyundaiFichaGerenciamentoDadosModel> fichaGerenciamento)
+        public ActionResult<bool> ManterFichaGerenciamento([FromBody] List<ZalvirioFichaGerenciamentoDadosModel> fichaGerenciamento)
         {
             try
             {
@@ -65,7 +66,7 @@ namespace MelveLin.Controllers.Fabrica.Hyundai
         /// </summary>
         [AcceptVerbs("GET")]
         [Route("ObterFichaGerenciamento/{Empresa}/{Revenda}/{NroOrdemServico}")]
-        public ActionResult<List<HyundaiFichaGerenciamentoDadosModel>> ObterFichaGerenciamento(int Empresa, int Revenda, int NroOrdemServico)
+        public ActionResult<List<ZalvirioFichaGerenciamentoDadosModel>> ObterFichaGerenciamento(int Empresa, int Revenda, int NroOrdemServico)
         {
             try
             {
@@ -127,7 +128,7 @@ namespace MelveLin.Controllers.Fabrica.Hyundai
 
         [AcceptVerbs("POST")]
         [Route("ManterQuestionario")]
-        public ActionResult<bool> ManterQuestionario(HyundaiRespostaModel Resposta)
+        public ActionResult<bool> ManterQuestionario(ZalvirioRespostaModel Resposta)
         {
             try
             {
@@ -163,50 +164,6 @@ namespace MelveLin.Controllers.Fabrica.Hyundai
             }
         }
 
-        /// <summary>
-        /// A POST is used although it reads data, because the customer email travels in the body.
-        /// </summary>
-        [HttpPost]
-        [Route("ObterCheckList/{Empresa}/{Revenda}/{NroOrdemServico}")]
-        public ActionResult<string> ObterCheckList(int Empresa, int Revenda, int NroOrdemServico, ObterCheckListModel obj)
-        {
-            try
-            {
-                // If the body is missing, obj is null and reading emailCliente throws, which the
-                // catch turns into a 400.
-                string ret = fabricaHyundai.ObterCheckList(Empresa, Revenda, NroOrdemServico, obj.emailCliente);
-
-                CNPUtils.GravaLogRequest(Request.GetDisplayUrl(), JsonConvert.SerializeObject(obj), ret);
-
-                return Ok(ret);
-            }
-            catch (Exception e)
-            {
-                CNPUtils.GravaLogRequest(Request.GetDisplayUrl(), JsonConvert.SerializeObject(obj), e.Message);
-                return StatusCode(400, e.Message);
-            }
-        }
-
-        [AcceptVerbs("Post")]
-        [Route("ObterCheckListCondultor/{Empresa}/{Revenda}/{NroCheckin}")]
-        public ActionResult<string> ObterCheckListCondultor(int Empresa, int Revenda, int NroCheckin, ObterCheckListModel obj)
-        {
-            try
-            {
-                // Unlike the action above, neither the request body nor the email is written to
-                // the log here.
-                var ret = fabricaHyundai.ObterCheckListConsultor(Empresa, Revenda, NroCheckin, obj.emailCliente);
-
-                CNPUtils.GravaLogRequest(Request.GetDisplayUrl(), null, ret);
-
-                return Ok(ret);
-            }
-            catch (Exception e)
-            {
-                CNPUtils.GravaLogRequest(Request.GetDisplayUrl(), null, e.Message);
-                return StatusCode(400, e.Message);
-            }
-        }
 
         [AcceptVerbs("Get")]
         [Route("ObterMotivoParalizarCDT/{Empresa}/{Revenda}")]

@@ -10,13 +10,12 @@ namespace MelveLin.Controllers.Fabrica.Lorneren
 {
     [Route("Fabrica/Lorneren")]
     [ApiController]
-    public class FabricaLornerenController : ControllerBase
+    public partial class FabricaLornerenController : ControllerBase
     {
         /// <summary>
         /// Both helper objects are created per controller instance, and ASP.NET Core builds a new
         /// controller for each request, so no state in them is shared between requests.
         /// </summary>
-        FabricaLornerenModulo fabricaLorneren = new FabricaLornerenModulo();
         DigitalAppointmentCenterModulo modulo = new DigitalAppointmentCenterModulo();
 
         /// <summary>
@@ -24,25 +23,6 @@ namespace MelveLin.Controllers.Fabrica.Lorneren
         /// them out of step.
         /// </summary>
         private const string rota = "Fabrica/Lorneren";
-
-        [AcceptVerbs("GET")]
-        [Route("ObterCheckList/{Empresa}/{Revenda}/{NroOrdemServico}")]
-        [ProducesResponseType(200, Type = typeof(string))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<string> ObterCheckList(int Empresa, int Revenda, int NroOrdemServico)
-        {
-            try
-            {
-                return Ok(fabricaLorneren.ObterCheckList(Empresa, Revenda, NroOrdemServico));
-            }
-            catch (Exception e)
-            {
-                // Every failure is returned as 400 with only the exception message as a plain
-                // string, even though the declared error response is 500 with
-                // BeltaroExceptionModel; clients must not rely on the documented shape.
-                return StatusCode(400, e.Message);
-            }
-        }
 
         [AcceptVerbs("POST")]
         [Route("CadastroRevenda")]

@@ -11,7 +11,7 @@ namespace MelveLin.Controllers.Fabrica.Lorneren;
 
 [Route("Fabrica/Lorneren/Recall")]
 [ApiController]
-public class RecallLornerenController : ControllerBase
+public partial class RecallLornerenController : ControllerBase
 {
     /// <summary>
     /// A single module instance is created per controller instance, and ASP.NET Core creates a new
@@ -42,35 +42,6 @@ public class RecallLornerenController : ControllerBase
             CNPUtils.GravaLogRequest(Request.GetDisplayUrl(), null, ex.Message);
             // The status comes from the exception manager; when it supplies none the response
             // falls back to 500.
-            return StatusCode(erro.StatusCode ?? 500, erro.Value);
-        }
-    }
-
-    [ProducesResponseType(200, Type = typeof(bool))]
-    [ProducesResponseType(412, Type = typeof(string))]
-    [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-    [AcceptVerbs("POST")]
-    [Route("")]
-    public ActionResult<List<IntRecallVeiculoModel>> Realiza(RealizaRecallLornerenModel parametros)
-    {
-        try
-        {
-            // Realiza returns nothing, so success is reported as true only because no exception
-            // was thrown.
-            modulo.Realiza(parametros);
-            // The request body is serialized into the log as it was received, including every
-            // field of the model.
-            CNPUtils.GravaLogRequest(
-                Request.GetDisplayUrl(),
-                JsonConvert.SerializeObject(parametros),
-                true.ToString());
-
-            return Ok(true);
-        }
-        catch (Exception e)
-        {
-            var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
-            CNPUtils.GravaLogRequest(Request.GetDisplayUrl(), null, e.Message);
             return StatusCode(erro.StatusCode ?? 500, erro.Value);
         }
     }

@@ -16,7 +16,7 @@ namespace MelveLin.Controllers.Fabrica.RENNOTIA
     [Route("Fabrica/RENNOTIA/Pecas/ImportacaoItensAlternativos")]
     [ApiController]
     [TypeFilter(typeof(DefaultExceptionHandler))]
-    public class ImportacaoItensAlternativosController : ControllerBase
+    public partial class ImportacaoItensAlternativosController : ControllerBase
     {
         /// <summary>
         /// Brand list is built for single choice, so MultiplaEscolha is false.
@@ -67,25 +67,6 @@ namespace MelveLin.Controllers.Fabrica.RENNOTIA
             // run.
             selRegistro.execute();
             return Ok(selRegistro);
-        }
-
-        /// <summary>
-        /// Besides 200, the declared responses include 208 with a confirmation model and 412 with a
-        /// message; any such result has to come out of the module or the exception filter, since
-        /// this action only ever returns Ok.
-        /// </summary>
-        [HttpPost("ImportarArquivo")]
-        [ProducesResponseType(200, Type = typeof(string))]
-        [ProducesResponseType(208, Type = typeof(BeltaroDialogConfirmationModel))]
-        [ProducesResponseType(412, Type = typeof(string))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public IActionResult ImportarArquivo([FromForm] RequestImportaArquivoModel model)
-        {
-            // The file is only scheduled here, not processed, so a 200 confirms queuing, not a
-            // successful import.
-            new RennotiaImportacaoItensAlternativosModulo().AgendarImportacaoArquivo(model);
-            
-            return Ok("Arquivo adicionado a fila de processamento!");
         }
     }
 }

@@ -4,13 +4,13 @@ namespace MelveLin.DTO.Models.Fabrica.Zalvirio
     {
         public int Empresa { get; set; }
         public int Revenda { get; set; }
-        public string Contato { get; set; }
+        public int Contato { get; set; }
         public int Cliente { get; set; }
         public int NroOS { get; set; }
-        public string Questionario { get; set; }
+        public int Questionario { get; set; }
         public int Nota { get; set; }
         public bool Respondeu { get; set; }
         public List<ZalvirioRespostaItemModel> ItemRespostas { get; set; }
-        public string Dispositivo { get; set; }
+        public int Dispositivo { get; set; }
     }
 }

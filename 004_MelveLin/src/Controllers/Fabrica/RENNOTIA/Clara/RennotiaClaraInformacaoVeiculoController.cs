@@ -18,7 +18,7 @@ namespace MelveLin.Controllers.Fabrica.RENNOTIA.Clara
     /// </summary>
     [Route("Fabrica/RENNOTIA/RennotiaClaraInformacaoVeiculo")]
     [ApiController]
-    public class RennotiaClaraInformacaoVeiculoController : MelveLinControllerBase<RennotiaClaraInformacaoVeiculoController>
+    public partial class RennotiaClaraInformacaoVeiculoController : MelveLinControllerBase<RennotiaClaraInformacaoVeiculoController>
     {
         private readonly VeiVeiculoModulo _veiVeiculoModulo;
         private readonly VeiModeloModulo _veiModeloModulo;
@@ -31,28 +31,6 @@ namespace MelveLin.Controllers.Fabrica.RENNOTIA.Clara
         {
             _veiVeiculoModulo = new VeiVeiculoModulo();
             _veiModeloModulo = new VeiModeloModulo();
-        }
-
-        [HttpPost("ListarVeiculos")]
-        [ProducesResponseType(typeof(List<RennotiaVeiculoProprietarioModel>), 200)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
-        public ActionResult<List<RennotiaVeiculoProprietarioModel>> ListarVeiculos(RennotiaVeiculoProprietarioFiltroModel filtro)
-        {
-            // Catches every exception type so the error mapper alone decides the status code and
-            // body sent back.
-            try
-            {
-                return Ok(_veiVeiculoModulo.ListarVeiculosProprietario(filtro));
-            }
-            catch (System.Exception ex)
-            {
-                // The mapper turns the exception into an ObjectResult. Only its StatusCode and
-                // Value are reused; the rest of the result is dropped.
-                ObjectResult result = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                // StatusCode on ObjectResult is nullable. When the mapper sets none, 500 is sent,
-                // which matches the 500 declared above.
-                return StatusCode(result.StatusCode.GetValueOrDefault(500), result.Value);
-            }
         }
 
         /// <summary>
