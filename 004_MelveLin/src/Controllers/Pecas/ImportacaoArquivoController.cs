@@ -17,7 +17,7 @@ namespace MelveLin.Controllers.Pecas
     /// </summary>
     [Route("ImportacaoArquivos")]
     [ApiController]
-    public class ImportacaoArquivoController : ControllerBase
+    public partial class ImportacaoArquivoController : ControllerBase
     {
         /// <summary>
         /// One module instance is created per controller instance. ASP.NET Core builds a new
@@ -223,51 +223,6 @@ namespace MelveLin.Controllers.Pecas
 
 
         
-
-        /// <summary>
-        /// ASP.NET Core binds the enum segment from its numeric value or its member name.
-        /// </summary>
-        [AcceptVerbs("GET")]
-        [Route("Cadastro/ObterListaCamposProcesso/{processo}")]
-        [ProducesResponseType(200, Type = typeof(List<CamposProcessoResult>))]
-        [ProducesResponseType(412, Type = typeof(string))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<List<CamposProcessoResult>> ObterListaCamposProcesso(ProcessoImportacao processo)
-        {
-            try
-            {
-                // The route value binds to the ProcessoImportacao enum. The generic type argument
-                // picks the model whose fields are listed, so a new process needs its own case
-                // here.
-                switch (processo)
-                {
-                    case ProcessoImportacao.ListaDePreco:
-                        {
-                            return Ok(importacaoArquivoModulo.ObterListaCamposProcesso<ListaDePreco>());
-                        }
-                    case ProcessoImportacao.ListaPrecoMaquinas:
-                        {
-                            return Ok(importacaoArquivoModulo.ObterListaCamposProcesso<ListaDePrecoMaquinas>());
-                        }
-                    // Any process without a case, including a numeric value outside the enum, gets
-                    // an empty 400 response and never reaches the module.
-                    default:
-                        {
-                            return BadRequest();
-                        }
-
-
-                }
-            }
-            catch (Exception e)
-            {
-                // Unlike the other actions, this handler answers every failure with 400 and the
-                // text from Conexao.RetornaMensagemUsuario, not the status chosen by
-                // ExceptionManager. So the declared 412 and 500 responses never come from this
-                // action.
-                return BadRequest(Conexao.GetInstance().RetornaMensagemUsuario(e));
-            }
-        }
 
 
         #endregion

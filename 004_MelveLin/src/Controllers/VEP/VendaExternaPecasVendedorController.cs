@@ -11,7 +11,7 @@ namespace MelveLin.Controllers.VEP
 {
     [Route("VendaExternaPecas/VisaoVendedor")]
     [ApiController]
-    public class VendaExternaPecasVendedorController : ControllerBase
+    public partial class VendaExternaPecasVendedorController : ControllerBase
     {
         #region Instâncias
 
@@ -22,26 +22,6 @@ namespace MelveLin.Controllers.VEP
         readonly ParametrosConfiguracaoVepModulo ModuloParametros = new();
 
         #endregion
-
-        [HttpPost, Route("Carteira")]
-        [ProducesResponseType(typeof(VisaoGeralVendedorModel), StatusCodes.Status200OK)]
-        [ProducesResponseType(typeof(string), StatusCodes.Status412PreconditionFailed)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), StatusCodes.Status500InternalServerError)]
-        public ActionResult<VisaoGeralVendedorModel> GetCarteiraDoVendedor(CarteiraVendedoresFiltroModel dados)
-        {
-            try
-            {
-                var resultado = ModuloVendedor.ObterCarteiraVendedor(dados);
-
-                return Ok(resultado);
-            }
-            catch (Exception ex)
-            {
-                var resultadoExcecao = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(resultadoExcecao.StatusCode!.GetValueOrDefault(StatusCodes.Status500InternalServerError), resultadoExcecao.Value);
-            }
-        }
 
         [HttpGet, Route("Carteira/{empresa}/{revenda}/{usuario}")]
         [Obsolete("Substituir pelo end-point VendaExternaPecas/VisaoVendedor/Carteira")]
@@ -72,25 +52,6 @@ namespace MelveLin.Controllers.VEP
             try
             {
                 var resultado = ModuloVendedor.ObtemDetalhamentoVendedorUsuario(empresa, revenda, usuario, dataProcessamento);
-
-                return Ok(resultado);
-            }
-            catch (Exception ex)
-            {
-                var resultadoExcecao = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(resultadoExcecao.StatusCode!.GetValueOrDefault(StatusCodes.Status500InternalServerError), resultadoExcecao.Value);
-            }
-        }
-
-        [HttpPost, Route("DetalhesCarteira")]
-        [ProducesResponseType(typeof(DetalhamentoVisaoGeralVendedorModel), StatusCodes.Status200OK)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), StatusCodes.Status500InternalServerError)]
-        public ActionResult<DetalhamentoVisaoGeralVendedorModel> ObterDetalhesCarteiraDoVendedor(CarteiraVendedoresFiltroModel dados)
-        {
-            try
-            {
-                var resultado = ModuloVendedor.ObtemDetalhamentoVendedorUsuario(dados);
 
                 return Ok(resultado);
             }

@@ -11,21 +11,8 @@ namespace MelveLin.Application.Pecas.Modulo
     /// <summary>
     /// Roda a classificação dos itens.
     /// </summary>
-    public class ClassificacaoItensApplicationModulo : IMelveLinGerAgendamentoModulo
+    public partial class ClassificacaoItensApplicationModulo
     {
-        /// <summary>
-        /// Runs one stored schedule: loads its saved ClassificaItensRequest filter for the given
-        /// menu and counter and passes it to the classification. The return value is always an
-        /// empty string.
-        /// </summary>
-        public string ExecutarAgendamento(int menu, int contador)
-        {
-            MelveLin.Geral.Modulos.GerAgendamentoBaseModulo gerAgendamentoBaseModulo = new GerAgendamentoBaseModulo((IMelveLinDbContext)null);
-
-            ClassificacaoItensModulo.ExecutaClassificacaoItens(gerAgendamentoBaseModulo.ObterAgendamentosMelveLin<ClassificaItensRequest>(menu, contador).ParametrosFiltro);
-            return "";
-        }
-
         public string GravaConfiguracaoAgendamento<T>(MelveLinGerAgendamentosModel<T> parametrosAgendamento, bool? forcarAlteracaoDoMetodo) where T : class
         {
             MelveLin.Geral.Modulos.GerAgendamentoBaseModulo gerAgendamentoBaseModulo = new GerAgendamentoBaseModulo((IMelveLinDbContext)null);

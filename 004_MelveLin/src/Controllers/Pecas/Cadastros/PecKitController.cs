@@ -21,7 +21,7 @@ namespace MelveLin.Controllers.Pecas.Cadastros;
 /// </summary>
 [Route("Pecas/Cadastro/PecKit")]
 [ApiController]
-public class PecKitController : ControllerBase
+public partial class PecKitController : ControllerBase
 {
     /// <summary>
     /// ASP.NET Core creates a new controller for each request by default, so each of these modules
@@ -41,35 +41,6 @@ public class PecKitController : ControllerBase
     private GerRevendaModulo gerRevendaModulo = new GerRevendaModulo();
     private PecIntegracoesModulo pecIntegracoesModulo = new PecIntegracoesModulo();
     private PecCheckListModulo pecCheckListModulo = new PecCheckListModulo();
-
-    /// <summary>
-    /// Obtem os parametros referente a pagina inputs visiveis
-    /// </summary>
-    /// <param name="Empresa">Opção do filtro generico</param>
-    /// <param name="Revenda">Opção do filtro generico</param>
-    /// <returns></returns>
-    [HttpGet("ObterInputVisiveis/{Empresa}/{Revenda}")]
-    [ProducesResponseType(typeof(ObterInputVisiveisKitResult), 200)]
-    [ProducesResponseType(typeof(string), 412)]
-    public ActionResult<ObterInputVisiveisKitResult> ObterInputVisiveis(int Empresa, int Revenda)
-    {
-        // Every action follows the same error pattern. Any exception is handed to
-        // ExceptionManager, which supplies the HTTP status and body. When it gives no status, the
-        // response is a 500.
-        try
-        {
-            // This is a static call on the module type, not a call through the modulo field, so it
-            // does not depend on the field's state.
-            return Ok(PecKitModulo.ObterInputVisiveis(Empresa, Revenda));
-        }
-        catch (Exception ex)
-        {
-            var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-            // GetValueOrDefault(500) covers a null StatusCode. Without it the fallback would not
-            // be a server error.
-            return StatusCode(retorno.StatusCode.GetValueOrDefault(500), retorno.Value);
-        }
-    }
 
     /// <summary>
     /// Obtem os dados da grid kit
@@ -1051,31 +1022,6 @@ public class PecKitController : ControllerBase
     }
 
     /// <summary>
-    /// Obter permissões Geral e Kit Item
-    /// </summary>
-    /// <param name="filtro"></param>
-    /// <returns></returns>
-    [HttpPost("ObterPermissoesGeralKitItem")]
-    [ProducesResponseType(typeof(ObterPermissoesGeralKitItemResponseModel), 200)]
-    [ProducesResponseType(typeof(string), 412)]
-    [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
-    [ProducesResponseType(typeof(BeltaroExceptionModel), 503)]
-    public ActionResult<ObterPermissoesGeralKitItemResponseModel> ObterPermissoesGeralKitItem(ObterPermissoesGeralKitItemRequestModel filtro)
-    {
-        try
-        {
-            // Permissions are resolved entirely in the module. The null argument follows the same
-            // pattern as the other module calls in this controller.
-            return Ok(modulo.ObterPermissoesGeralKitItem(filtro, null));
-        }
-        catch (Exception ex)
-        {
-            var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-            return StatusCode(retorno.StatusCode.GetValueOrDefault(500), retorno.Value);
-        }
-    }
-
-    /// <summary>
     /// Retornar a Formação do Preço do Kit
     /// </summary>
     /// <param name="pFiltro"></param>
@@ -1249,33 +1195,6 @@ public class PecKitController : ControllerBase
             moduloKitServico.AtualizaServicoKit(pFiltro);
 
             return Ok(string.Format("{0} alterado com sucesso!", "Serviço do kit"));
-        }
-        catch (Exception ex)
-        {
-            var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-            return StatusCode(retorno.StatusCode.GetValueOrDefault(500), retorno.Value);
-        }
-    }
-
-    /// <summary>
-    /// Relatorio que imprime o kit das peças e serviços
-    /// </summary>
-    /// <param name="request"></param>
-    /// <returns></returns>
-    [HttpPost("ImprimirKit")]
-    [ProducesResponseType(typeof(byte[]), 200)]
-    [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
-    public ActionResult<byte[]> ImprimirKit(ImprimirRelatorioKitRequest request)
-    {
-        try
-        {
-            // A separate PecKitModulo is created here instead of using the field. Either way the
-            // result is the raw PDF bytes.
-            var result = new PecKitModulo().ImprimirRelatorioKit(request);
-
-            // File sends the bytes with the PDF content type and a download name. The byte[]
-            // response type only describes the payload for documentation.
-            return File(result, "application/pdf", "ImprimirKit.pdf");
         }
         catch (Exception ex)
         {

@@ -13,7 +13,7 @@ namespace MelveLin.Controllers.Pecas.Cadastros
 {
     [Route("Pecas/Cadastro/PecManutencaoModelosConsumo")]
     [ApiController]
-    public class PecModeloConsumoController : ControllerBase
+    public partial class PecModeloConsumoController : ControllerBase
     {
         /// <summary>
         /// All actions share this module through the request-scoped controller instance.
@@ -30,28 +30,6 @@ namespace MelveLin.Controllers.Pecas.Cadastros
             {
                 return Ok(modulo.GetPecManutencaoModelosConsumo(empresa));
             }
-            catch (Exception ex)
-            {
-                List<string> mensagem = Conexao.GetInstance().RetornaMensagemUsuario(ex);
-
-                return StatusCode(400, mensagem);
-            }
-        }
-
-    /// <summary>
-    /// The same route name also exists under the frequency controller; the class prefixes keep them
-    /// apart, and this one passes "mes" in lower case.
-    /// </summary>
-    [AcceptVerbs("GET")]
-    [Route("ObterMes")]
-    public ActionResult<ListaMesModel> ObterMes()
-    {
-        try
-            {
-              // The argument is passed through to CNPUtils as written; whether its case matters is
-              // decided there.
-              return Ok(new CNPUtils().GetObterMes("mes"));
-             }
             catch (Exception ex)
             {
                 List<string> mensagem = Conexao.GetInstance().RetornaMensagemUsuario(ex);

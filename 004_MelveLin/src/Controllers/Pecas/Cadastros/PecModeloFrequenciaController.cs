@@ -16,26 +16,9 @@ namespace MelveLin.Controllers.Pecas.Cadastros
     /// </summary>
     [Route("Pecas/Cadastro/MntModeloFrequencia")]
     [ApiController]
-    public class PecModeloFrequenciaController : ControllerBase
+    public partial class PecModeloFrequenciaController : ControllerBase
     {
         PecModeloFrequenciaModulo modulo = new PecModeloFrequenciaModulo();
-
-        [AcceptVerbs("GET")]
-        [Route("ObterMes")]
-        public ActionResult<ListaMesModel> ObterMes()
-        {
-            try
-            {
-                // Passes "Mes" capitalised, whereas the consumption controller passes "mes".
-                return Ok(new CNPUtils().GetObterMes("Mes"));
-            }
-            catch (Exception ex)
-            {
-                List<string> mensagem = Conexao.GetInstance().RetornaMensagemUsuario(ex);
-
-                return StatusCode(400, mensagem);
-            }
-        }
 
         [AcceptVerbs("GET")]
         [Route("GetModeloFrequencia/{Empresa}")]

@@ -28,7 +28,7 @@ namespace MelveLin.Controllers.Pecas.Consulta
 {
     [Route("ConsultaPecaGerencial")]
     [ApiController]
-    public class SelPecaPaiController : ControllerBase
+    public partial class SelPecaPaiController : ControllerBase
     {
         private readonly OfiParametroModulo ofiParametro = new OfiParametroModulo();
         private SelPecaPaiModulo modulo = new SelPecaPaiModulo();
@@ -1328,32 +1328,6 @@ namespace MelveLin.Controllers.Pecas.Consulta
             {
                 var result = modulo.ObtemAbaIxvivan(empresa, itemEstoque);
                 return Ok(result);
-            }
-            catch (Exception ex)
-            {
-                ObjectResult exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(exception.StatusCode ?? 500, exception.Value);
-            }
-        }
-
-        // ############################################################################################# 
-        // ############################################################################################# 
-        // ###############                    SELEÇÃO DE PEÇAS - ESTOQUE SEFAZ           ############### 
-        // ############################################################################################# 
-        // ############################################################################################# 
-
-        [Route("ObtemRegistroEstoqueSefaz")]
-        [ProducesResponseType(200, Type = typeof(PecEstoqueSefazModel))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        [AcceptVerbs("POST")]
-        public ActionResult<PecEstoqueSefazModel> ListaRegistrosEstoqueSefaz(PecEstoqueSefazFiltroModel filtroModel)
-        {
-            try
-            {
-                var ret = new PecEstoqueSefazModulo().ObterRegistroEstoqueSefaz(filtroModel);
-
-                return Ok(ret);
             }
             catch (Exception ex)
             {

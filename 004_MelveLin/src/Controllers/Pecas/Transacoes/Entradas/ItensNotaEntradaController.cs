@@ -16,7 +16,7 @@ namespace MelveLin.Controllers.Pecas.Transacoes.Entradas
     /// </summary>
     [Route("Pecas/Transacoes/Entradas/NotasEntrada/Item")]
     [ApiController]
-    public class ItensNotaEntradaController : ControllerBase
+    public partial class ItensNotaEntradaController : ControllerBase
     {
         [HttpPost("ObterInputVisiveisItemNota")]
         [ProducesResponseType(200, Type = typeof(ObterInputVisiveisItemNotaResult))]
@@ -282,23 +282,6 @@ namespace MelveLin.Controllers.Pecas.Transacoes.Entradas
             try
             {
                 return Ok(new FatApplicationMovimentoItemModulo().ValPesoLiquidoExit(request));
-            }
-            catch (Exception ex)
-            {
-                var elx = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(elx.StatusCode ?? 500, elx.Value);
-            }
-        }
-        [HttpPost("ItemEstoquePubExit")]
-        [ProducesResponseType(200, Type = typeof(ItemEstoquePubExitResult))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<ItemEstoquePubExitResult> ItemEstoquePubExit(ItemEstoquePubExitRequest request)
-        {
-            try
-            {
-                // The same stateless pattern applies here. Any inventory lookup happens inside the
-                // module for this request only.
-                return Ok(new FatApplicationMovimentoItemModulo().ItemEstoquePubExit(request));
             }
             catch (Exception ex)
             {

@@ -28,7 +28,7 @@ namespace MelveLin.Controllers.Pecas.Transacoes.Entradas
     /// </summary>
     [Route("Pecas/Transacoes/Entradas/NotasEntrada")]
     [ApiController]
-    public class NotasEntradaController : ControllerBase
+    public partial class NotasEntradaController : ControllerBase
     {
         /// <summary>
         /// A new instance of this module is built with each controller, and ASP.NET Core normally
@@ -360,26 +360,6 @@ namespace MelveLin.Controllers.Pecas.Transacoes.Entradas
             try
             {
                 return Ok(new FatApplicationMovimentoCapaModulo().SelRegistroImportarItensNota(request));
-            }
-            catch (Exception e)
-            {
-                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
-
-                return StatusCode(exception.StatusCode ?? 500, exception.Value);
-            }
-        }
-
-        [HttpPost("ImportarItensNotaTransferenciaFinal")]
-        [ProducesResponseType((int)200, Type = typeof(ImportarItensNotaTransferenciaFinalResult))]
-        [ProducesResponseType((int)412, Type = typeof(string))]
-        [ProducesResponseType((int)500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<ImportarItensNotaTransferenciaFinalResult> ImportarItensNotaTransferenciaFinal(SelRegistroImportarItensNotaRequest request)
-        {
-            try
-            {
-                // The final import uses the same request that drove the selection list, so the
-                // selection sent here should match what SelRegistroImportarItensNota returned.
-                return Ok(new FatApplicationMovimentoCapaModulo().ImportarItensNotaTransferenciaFinal(request));
             }
             catch (Exception e)
             {
@@ -992,23 +972,6 @@ namespace MelveLin.Controllers.Pecas.Transacoes.Entradas
             }
         }
 
-        [HttpPost("InputVisiveisNotasEntrada")]
-        [ProducesResponseType((int)200, Type = typeof(InputVisiveisNotasEntradaModel))]
-        [ProducesResponseType((int)500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<InputVisiveisNotasEntradaModel> InputVisiveisNotasEntrada(InputVisiveisNotasEntradaRequest request)
-        {
-            try
-            {
-                return Ok(new FatApplicationMovimentoCapaModulo().InputVisiveisNotasEntrada(request));                
-            }
-            catch (Exception e)
-            {
-                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
-
-                return StatusCode(exception.StatusCode ?? 500, exception.Value);
-            }
-        }
-
         [HttpPost("CriaNotaFiscalEntrada")]
         [ProducesResponseType((int)200, Type = typeof(ManipulaNotaEntradaResult))]
         [ProducesResponseType((int)412, Type = typeof(string))]
@@ -1117,48 +1080,6 @@ namespace MelveLin.Controllers.Pecas.Transacoes.Entradas
             }
         }
 
-        [HttpPost("TotalizaCgi")]
-        [ProducesResponseType((int)200, Type = typeof(NfEntradaCgiModel))]
-        [ProducesResponseType((int)208, Type = typeof(BeltaroDialogConfirmationModel))]
-        [ProducesResponseType((int)412, Type = typeof(string))]
-        [ProducesResponseType((int)500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<NfEntradaCgiModel> TotalizaCgi(TotalizaRequest request)
-        {
-            try
-            {
-                // This uses the same request type as Totaliza but goes through the Cgi path, which
-                // returns NfEntradaCgiModel instead of TotalizaResult.
-                return Ok(new FatApplicationMovimentoCapaModulo().ExecuteTotalizaCgi(request));
-            }
-            catch (Exception e)
-            {
-                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
-
-                return StatusCode(exception.StatusCode ?? 500, exception.Value);
-            }
-        }
-
-        [HttpPost("ConsolidaCgi")]
-        [ProducesResponseType((int)200, Type = typeof(NfEntradaCgiModel))]
-        [ProducesResponseType((int)208, Type = typeof(BeltaroDialogConfirmationModel))]
-        [ProducesResponseType((int)412, Type = typeof(string))]
-        [ProducesResponseType((int)500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<NfEntradaCgiModel> ConsolidaCgi(ConsolidaRequest request)
-        {
-            try
-            {
-                // The consolidation result has the same shape as TotalizaCgi, so the client can
-                // handle both responses the same way.
-                return Ok(new FatApplicationMovimentoCapaModulo().ExecuteConsolidaCgi(request));
-            }
-            catch (Exception e)
-            {
-                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
-
-                return StatusCode(exception.StatusCode ?? 500, exception.Value);
-            }
-        }
-
         [HttpPost("ConsultaFechamentoNota")]
         [ProducesResponseType((int)200, Type = typeof(ConsulaFechamentoResult))]
         [ProducesResponseType((int)412, Type = typeof(string))]
@@ -1170,69 +1091,6 @@ namespace MelveLin.Controllers.Pecas.Transacoes.Entradas
                 // This is read only. It returns the closing summary for the entry without changing
                 // it.
                 return Ok(new FatMovimentoItemModulo().ConsultaFechamentoNota(request));
-            }
-            catch (Exception e)
-            {
-                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
-
-                return StatusCode(exception.StatusCode ?? 500, exception.Value);
-            }
-        }
-
-        [HttpPost("AbreCondPagamento")]
-        [ProducesResponseType((int)200, Type = typeof(CondPagtoNotaEntradaResult))]
-        [ProducesResponseType((int)412, Type = typeof(string))]
-        [ProducesResponseType((int)500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<CondPagtoNotaEntradaResult> AbreCondPagamento(CondPagtoNotaEntradaRequest request)
-        {
-            try
-            {
-                // A 412 here carries a validation message that blocks opening the payment terms.
-                return Ok(new FatApplicationMovimentoCapaModulo().CondPagtoNotaEntrada(request));
-            }
-            catch (Exception e)
-            {
-                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
-
-                return StatusCode(exception.StatusCode ?? 500, exception.Value);
-            }
-        }
-
-        [HttpPost("ExecuteNFEntradaImportar2")]
-        [ProducesResponseType((int)200, Type = typeof(NfEntradaCgiModel))]
-        [ProducesResponseType((int)412, Type = typeof(string))]
-        [ProducesResponseType((int)500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<NfEntradaCgiModel> ExecuteNFEntradaImportar2([FromForm] LerXmlModel2 request)
-        {
-            try
-            {
-                // The form sends EntradasImportacao as a JSON string, and it is deserialized here
-                // into the typed model with System.Text.Json. Property names are case-sensitive by
-                // default. A null string makes Deserialize throw ArgumentNullException, and
-                // malformed JSON makes it throw JsonException. Both are caught below and returned
-                // through the common error path. Only the listed fields are copied into
-                // LerXmlModel, so a new field on LerXmlModel2 must also be added here.
-                return Ok(new FatApplicationMovimentoCapaModulo().ExecuteNFEntradaImportar(new LerXmlModel() { Empresa = request.Empresa, Revenda = request.Revenda, Usuario = request.Usuario, ArquivoXML = request.ArquivoXML, EntradasImportacao = System.Text.Json.JsonSerializer.Deserialize<EntradasImportaNfe>(request.EntradasImportacao) }));
-            }
-            catch (Exception e)
-            {
-                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
-
-                return StatusCode(exception.StatusCode ?? 500, exception.Value);
-            }
-        }
-
-        [HttpPost("IncluirItem")]
-        [ProducesResponseType((int)200, Type = typeof(string))]
-        [ProducesResponseType((int)412, Type = typeof(string))]
-        [ProducesResponseType((int)500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult IncluirItem(IncluirItemRequest request)
-        {
-            try
-            {
-                // The action is declared as a plain ActionResult, so whatever IncluirItem returns
-                // is serialized as is.
-                return Ok(new FatApplicationMovimentoCapaModulo().IncluirItem(request));
             }
             catch (Exception e)
             {

@@ -15,64 +15,11 @@ namespace MelveLin.Controllers.Pecas.Transacoes.Entradas
     /// </summary>
     [Route("Pecas/Transacoes/Entradas")]
     [ApiController]
-    public class PecEtiquetasPrateleirasController : ControllerBase
+    public partial class PecEtiquetasPrateleirasController : ControllerBase
     {
-        /// <summary>
-        /// The module instances are created once per controller instance and shared by the actions
-        /// of a single request, because ASP.NET Core builds a new controller for each request.
-        /// </summary>
-        readonly PecEtiquetasPrateleiraModulo moduloPrateleira = new PecEtiquetasPrateleiraModulo();
         readonly FatMovimentoItemModulo moduloItemModulo = new FatMovimentoItemModulo();
         readonly FatMovimentoCapaModulo moduloCapaModulo = new FatMovimentoCapaModulo();
         readonly PecasGrupoModulo moduloGrupoModulo = new PecasGrupoModulo();
-
-        /// <summary>
-        /// Visualiza grupo de locação para impressão de etiquetas
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns>Retorna uma lista de visualizar retorno etiqueta</returns>
-        [HttpPost("VisualizarGrupoLocacao/{etiquetaPorItem}")]
-        [ProducesResponseType(typeof(VisualizarRetornoEtiqueta), 200)]
-        [ProducesResponseType(typeof(string), 412)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
-        public ActionResult<VisualizarRetornoEtiqueta> VisualizarGrupoLocacao(VisualizarRequest request, bool etiquetaPorItem)
-        {
-            try
-            {
-                // The etiquetaPorItem route segment is bound as a bool, so a value other than true
-                // or false fails model binding before this action runs.
-                return Ok(moduloPrateleira.VisualizarGrupoLocacao(request, etiquetaPorItem));
-            }
-            catch (Exception ex)
-            {
-                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(exception.StatusCode ?? 500, exception.Value);
-            }
-        }
-
-        /// <summary>
-        /// Visualiza grupo de locação para impressão de etiquetas
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns>Retorna as etiquetas em um arquivo PDF</returns>
-        [HttpPost("VisualizarGrupoLocacaoPDF/{etiquetaPorItem}")]
-        [ProducesResponseType(typeof(FileContentResult), 200)]
-        [ProducesResponseType(typeof(string), 412)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
-        public ActionResult VisualizarGrupoLocacaoPDF(VisualizarRequest request, bool etiquetaPorItem)
-        {
-            try
-            {
-                // The file name is always Relatorio.pdf whatever the request holds, so clients
-                // that save several downloads must rename them themselves.
-                return File(moduloPrateleira.VisualizarGrupoLocacaoPDF(request, etiquetaPorItem), "application/pdf", "Relatorio.pdf");
-            }
-            catch (Exception ex)
-            {
-                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(exception.StatusCode ?? 500, exception.Value);
-            }
-        }
 
         /// <summary>
         /// Retorna itens de uma nota fiscal para impressão de etiqueta
