@@ -11,9 +11,10 @@ using Microsoft.AspNetCore.Cors;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.Application.Pecas.Modulo;
-using ExceptionManager = MelveLin.ExceptionManager.ExceptionManager;
 
 namespace MelveLin.Controllers.Pecas;
+
+using ExceptionManager = MelveLin.ExceptionManager.ExceptionManager;
 
 public partial class AtendimentoBalcaoController
 {
