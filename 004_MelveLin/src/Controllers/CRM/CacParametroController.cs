@@ -25,20 +25,8 @@ namespace MelveLin.Controllers.CRM
     /// </summary>
     [Route("CRM/CacParametro")]
     [ApiController]
-    public class CacParametroController : MelveLinControllerBase<CacParametroController>
+    public partial class CacParametroController : MelveLinControllerBase<CacParametroController>
     {
-        /// <summary>
-        /// Both route segments must parse as int or the route does not match. They pick the company
-        /// and dealer whose settings are loaded.
-        /// </summary>
-        [HttpGetBeltaro("InicializaParametrosCrmPlus/{empresa}/{revenda}")]
-        public ActionResult<InicializaParametrosCrmPlusResult> InicializaParametrosCrmPlus(int empresa, int revenda)
-        {
-            // The Selrozo settings module is created here and handed in, so loading the CRM
-            // settings also involves the carmaker's settings.
-            return Ok(new MelveLin.CRM.Modulo.CacParametroModulo().InicializaParametrosCrmPlus(empresa, revenda, new MelveLin.Fabrica.Selrozo.Modulos.ToyParametroModulo()));
-        }
-
         /// <summary>
         /// The whole settings model arrives in the body. The module's string result goes back
         /// unchanged inside a 200.
@@ -57,16 +45,6 @@ namespace MelveLin.Controllers.CRM
         public ActionResult<string> AtualizaParametrosSelrozoAps(AlteraRegistrosApsToyParametroRequest request)
         {
             return Ok(new MelveLin.Fabrica.Selrozo.Modulos.ToyParametroModulo().AlteraRegistrosApsToyParametro(request));
-        }
-
-        /// <summary>
-        /// The int array given to the attribute is passed as it stands. The route index selects
-        /// which option list comes back.
-        /// </summary>
-        [HttpGetBeltaro("RetornaListasParametrosCrmPlus/{index}", new int[]{412})]
-        public ActionResult<List<RadioButtonsParametrosCrmPlusModel>> RetornaListasParametrosCrmPlus(int index)
-        {
-            return Ok(new MelveLin.CRM.Modulo.CacParametroModulo().RetornaRadioButtonsCrmPlus(index));
         }
 
         #region Métodos de seleção de registros - componente
@@ -264,23 +242,5 @@ namespace MelveLin.Controllers.CRM
 
         #endregion
 
-        /// <summary>
-        /// This only builds and returns the reply link from the model, for preview.
-        /// </summary>
-        [HttpPostBeltaro("VisualizaUrlInteratividadeMensagemSms")]
-        public ActionResult<string> VisualizaUrlInteratividadeMensagemSms(TestaUrlServicoModel model)
-        {
-            return Ok(new MelveLin.CRM.Modulo.CacParametroModulo().VisualizaUrlInteratividadeMensagemSms(model));
-        }
-
-        /// <summary>
-        /// url is a simple type, so [ApiController] binds it from the query string, not the body. A
-        /// request without it reaches the module with null.
-        /// </summary>
-        [HttpPostBeltaro("TestarUrlInteratividadeMensagemSms")]
-        public ActionResult<string> TestarUrlInteratividadeMensagemSms(string url)
-        {
-            return Ok(new MelveLin.CRM.Modulo.CacParametroModulo().TestarUrlInteratividadeMensagemSms(url));
-        }
     }
 }

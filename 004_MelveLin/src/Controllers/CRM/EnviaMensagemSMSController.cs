@@ -16,7 +16,7 @@ namespace MelveLin.Controllers.CRM
     /// </summary>
     [Route("CRMPlus/EnviaMensagensSMS")]
     [ApiController]
-    public class EnviaMensagemSMSController : ControllerBase
+    public partial class EnviaMensagemSMSController : ControllerBase
     {
         /// <summary>
         /// Not readonly and created once per controller instance, so each request gets its own
@@ -41,29 +41,6 @@ namespace MelveLin.Controllers.CRM
                 var obj = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 // GetValueOrDefault(500) keeps a null status code from the exception manager from
                 // producing an invalid response.
-                return StatusCode(obj.StatusCode.GetValueOrDefault(500), obj.Value);
-            }
-        }
-
-        /// <summary>
-        /// Returns a list of strings from the module, one per message result, rather than failing
-        /// the whole batch on the first problem.
-        /// </summary>
-        [AcceptVerbs("POST")]
-        [Route("EnviarSMS")]
-        [ProducesResponseType(typeof(List<string>), StatusCodes.Status200OK)]
-        [ProducesResponseType(typeof(string), StatusCodes.Status412PreconditionFailed)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), StatusCodes.Status500InternalServerError)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), StatusCodes.Status503ServiceUnavailable)]
-        public ActionResult<List<string>> EnviarSMS(EnviaSmsSelecionadosModel model)
-        {
-            try
-            {
-                return Ok(modulo.EnviarSMS(model));
-            }
-            catch (Exception ex)
-            {
-                var obj = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(obj.StatusCode.GetValueOrDefault(500), obj.Value);
             }
         }

@@ -24,7 +24,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
     /// </summary>
     [Route("Faa/Proposta")]
     [ApiController]
-    public class PropostaGeralController : MelveLinControllerBase<PropostaGeralController>
+    public partial class PropostaGeralController : MelveLinControllerBase<PropostaGeralController>
     {
         /// <summary>
         /// Built once per controller instance. Only UsuarioPossuiMenuFichaAvaliacao uses it;
@@ -54,28 +54,6 @@ namespace MelveLin.Controllers.FluxoAtendimento
                 var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 // A null StatusCode falls back to 500. A 412 or 503 reaches the client only when
                 // RetornaMensagemDeErro sets it.
-                return StatusCode(retornoErro.StatusCode ?? 500, retornoErro.Value);
-            }
-        }
-
-        [AcceptVerbs("POST")]
-        [Route("InicializaPropostaGeral/{vendedor}")]
-        [ProducesResponseType(200, Type = typeof(SalvarPropostaFaa))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SalvarPropostaFaa> InicializaPropostaGeral(PropostaModel dados, int vendedor = 0)
-        {
-            try
-            {
-                // Built with the company and dealership from the body. The seller comes from the
-                // route segment and is passed alongside the body, not read from it.
-                var retorno = new PropostaGeralModulo(dados.Empresa, dados.Revenda)
-                    .InicializaProposta(dados, vendedor);
-
-                return Ok(retorno);
-            }
-            catch (Exception ex)
-            {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(retornoErro.StatusCode ?? 500, retornoErro.Value);
             }
         }
@@ -604,24 +582,6 @@ namespace MelveLin.Controllers.FluxoAtendimento
             }
         }
 
-        [AcceptVerbsAttribute("POST")]
-        [Route("RetornoValidacaoItensCredere")]
-        [ProducesResponseType(200, Type = typeof(MelveLin.DTO.Models.Parcerias.GravaSimulacaoModel))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<MelveLin.DTO.Models.Parcerias.GravaSimulacaoModel> RetornaValidaCredere(MelveLin.DTO.Models.Parcerias.RequestValidacaoCredere request)
-        {
-            try
-            {
-                var modulo = new PropostaGeralModulo();
-                return Ok(modulo.RetornaValidaCredere(request));
-            }
-            catch (Exception ex)
-            {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(retornoErro.StatusCode ?? 500, retornoErro.Value);
-            }
-        }
-
         /// <summary>
         /// Takes no input. The list returned depends only on the module.
         /// </summary>
@@ -720,26 +680,6 @@ namespace MelveLin.Controllers.FluxoAtendimento
             {
                 var modulo = new ManutencaoPropostaModulo();
                 var retorno = modulo.HabilitaBotaoTransacao(empresa, revenda, cliente, novoUsado);
-
-                return Ok(retorno);
-            }
-            catch (Exception ex)
-            {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(retornoErro.StatusCode ?? 500, retornoErro.Value);
-            }
-        }
-
-        [AcceptVerbsAttribute("POST")]
-        [Route("SimularBancoVW")]
-        [ProducesResponseType(200, Type = typeof(string))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<string> SimularBancoVW(SimularBancoVWRequest request)
-        {
-            try
-            {
-                var modulo = new ManutencaoPropostaModulo();
-                var retorno = modulo.SimularBancoVW(request);
 
                 return Ok(retorno);
             }
@@ -963,15 +903,6 @@ namespace MelveLin.Controllers.FluxoAtendimento
         {
             var retorno = new VeiPropostaModulo().BuscaDadosPropostaVeiculo(empresa, revenda, proposta);
 
-            return Ok(retorno);
-        }
-
-        [HttpPostBeltaro("ReintegrarSalesforce")]
-        public ActionResult<string> ReintegrarSalesforce(MelveLin.DTO.Models.VeiculoCompartilhado.ReintegrarSalesforceModel request)
-        {
-            // The module's text result is returned unchanged. Errors are not caught in this
-            // method.
-            var retorno = new AprovacaoPropostaModulo().ReintegrarSalesforce(request);
             return Ok(retorno);
         }
     }

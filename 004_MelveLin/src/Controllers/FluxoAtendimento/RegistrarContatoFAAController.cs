@@ -25,7 +25,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
     /// </summary>
     [Route("FluxoAtendimento/Qualificacao")]
     [ApiController]
-    public class RegistrarContatoFAAController : MelveLinControllerBase<RegistrarContatoFAAController>
+    public partial class RegistrarContatoFAAController : MelveLinControllerBase<RegistrarContatoFAAController>
     {
         private const string rota = "FluxoAtendimento/Qualificacao";
         private readonly IMelveLinDbContext dbContext;
@@ -245,28 +245,6 @@ namespace MelveLin.Controllers.FluxoAtendimento
             // There is no try/catch here, unlike the documented endpoints. Any exception goes to
             // the ASP.NET Core pipeline instead of being mapped by ExceptionManager.
             return Ok(new MelveLin.CRM.Modulo.CacContatoFAAModulo().BuscaDataProximoContatoRENNOTIA(empresa, revenda, contato));
-        }
-
-        [AcceptVerbs("POST")]
-        [Route("RegistrarVendaPerdida")]
-        [ProducesResponseType(200, Type = typeof(string))]
-        [ProducesResponseType(412, Type = typeof(string))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<string> RegistrarVendaPerdida(GravaVendaPerdidaRequest pFiltro)
-        {
-            try
-            {
-                // The lost sale is recorded through RejeitarPropostaModulo, not
-                // CacContatoFAAModulo, and no CRM push follows.
-                new RejeitarPropostaModulo().RegistrarVendaPerdida(pFiltro);
-
-                return Ok(string.Format("{0} inserido(a) com sucesso!", "O registro de venda perdida foi"));
-            }
-            catch (Exception ex)
-            {
-                var error = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(error.StatusCode ?? 500, error.Value);
-            }
         }
 
         [AcceptVerbs("GET")]

@@ -13,7 +13,7 @@ namespace MelveLin.Controllers.Parcerias
 {
     [Route("Parceiros/Manutencao")]
     [ApiController]
-    public class ManutencaoParceirosController : ControllerBase
+    public partial class ManutencaoParceirosController : ControllerBase
     {
 
         [HttpPost]
@@ -45,80 +45,6 @@ namespace MelveLin.Controllers.Parcerias
             try
             {
                 return Ok(new GerRevendaModulo(empresa, revenda).UrlApiMelveLinPublica);
-            }
-            catch (Exception ex)
-            {
-
-                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(retorno.StatusCode ?? StatusCodes.Status500InternalServerError, retorno.Value);
-            }
-        }
-
-        [HttpGet]
-        [Route("Disponiveis/{empresa}/{revenda}")]
-        [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(List<ParceiroResponse>))]
-        [ProducesResponseType(StatusCodes.Status412PreconditionFailed, Type = typeof(BeltaroExceptionModel))]
-        [ProducesResponseType(StatusCodes.Status500InternalServerError, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<List<ParceiroResponse>> ObterParceiros(int empresa, int revenda)
-        {
-            try
-            {
-                return new BarramentoBeltaroModulo().ObterParceiros(empresa, revenda);
-            }
-            catch (Exception ex)
-            {
-                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(retorno.StatusCode ?? StatusCodes.Status500InternalServerError, retorno.Value);
-            }
-        }
-
-        [HttpGet]
-        [Route("Cadastrados/{empresa}/{revenda}")]
-        [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(List<VinculoParceiroModel>))]
-        [ProducesResponseType(StatusCodes.Status412PreconditionFailed, Type = typeof(BeltaroExceptionModel))]
-        [ProducesResponseType(StatusCodes.Status500InternalServerError, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<List<VinculoParceiroModel>> ObterVinculos(int empresa, int revenda)
-        {
-            try
-            {
-                return new BarramentoBeltaroModulo().ObterVinculos(empresa, revenda);
-            }
-            catch (Exception ex)
-            {
-                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(retorno.StatusCode ?? StatusCodes.Status500InternalServerError, retorno.Value);
-            }
-        }
-
-        [HttpPost]
-        [Route("Vincular")]
-        [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(string))]
-        [ProducesResponseType(StatusCodes.Status500InternalServerError, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult InserirVinculo(VinculoParceiroModel vinculoParceiro)
-        {
-            try
-            {
-                new BarramentoBeltaroModulo().InserirVinculo(vinculoParceiro);
-                return Ok("Vínculo inserido com sucesso.");
-            }
-            catch (Exception ex)
-            {
-
-                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(retorno.StatusCode ?? StatusCodes.Status500InternalServerError, retorno.Value);
-            }
-        }
-
-        [HttpDelete]
-        [Route("Remover/{empresa}/{revenda}/{parceiro}")]
-        [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(string))]
-        [ProducesResponseType(StatusCodes.Status500InternalServerError, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult RemoverVinculo(int empresa, int revenda, int parceiro)
-        {
-            try
-            {
-                new BarramentoBeltaroModulo().RemoverVinculo(empresa, revenda, parceiro);
-                return Ok("Vínculo removido com sucesso.");
             }
             catch (Exception ex)
             {

@@ -16,69 +16,8 @@ namespace MelveLin.Controllers.Parcerias
 {
     [Route("Parcerias")]
     [ApiController]
-    public class ParceriasController : ControllerBase
+    public partial class ParceriasController : ControllerBase
     {
-        [ProducesResponseType(typeof(NovoContatoModel), StatusCodes.Status200OK)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), StatusCodes.Status500InternalServerError)]
-        [HttpPost]
-        [Route("NovoContato")]
-        public ActionResult<NovoContatoModel> NovoContatoParcerias(NovoContatoEntradaModel Entrada)
-        {
-            var RetornoModel = new NovoContatoModel();
-            try
-            {
-
-                NovoContatoModulo NovoContato = new NovoContatoModulo();
-                RetornoModel.Empresa = Entrada.Empresa;
-                RetornoModel.Revenda = Entrada.Revenda;
-                RetornoModel.Contato = NovoContato.GravarContato(Entrada, false);
-
-                return Ok(RetornoModel);
-            }
-            catch (Exception ex)
-            {
-                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(retorno.StatusCode ?? StatusCodes.Status500InternalServerError, retorno.Value);
-            }
-        }
-
-        [ProducesResponseType(typeof(NovoContatoModel), StatusCodes.Status200OK)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), StatusCodes.Status500InternalServerError)]
-        [HttpPost]
-        [Route("ConsultaContato")]
-        public ActionResult<List<ListaConsultaContatoModel>> ListarContatos(ConsultaContatoEntradaModel Entrada)
-        {
-            try
-            {
-                ConsultaContatoModulo consultaContatoModulo = new ConsultaContatoModulo();
-                return Ok(consultaContatoModulo.ConsultaContatoParcerias(Entrada));
-            }
-            catch (Exception ex)
-            {
-                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(retorno.StatusCode ?? StatusCodes.Status500InternalServerError, retorno.Value);
-            }
-        }
-
-        [MethodGroup("Catalogo.Veiculos.LeadsVeiculos")]
-        [ProducesResponseType(typeof(NovoContatoModel), StatusCodes.Status200OK)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), StatusCodes.Status500InternalServerError)]
-        [HttpPost]
-        [Route("NovoLeadContato")]
-        public ActionResult<List<ListaConsultaContatoModel>> GravarNovoLeadContato(ParametrosNovoLeadContatoModel parametros)
-        {
-            try
-            {
-                NovoContatoModulo NovoContato = new NovoContatoModulo();
-                return Ok(NovoContato.GravarNovoLeadContato(parametros));
-            }
-            catch (Exception ex)
-            {
-                var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(retorno.StatusCode ?? StatusCodes.Status500InternalServerError, retorno.Value);
-            }
-        }
-
         [HttpGet]
         [Route("ObterStatusIntegracaoEcommerce")]
         [ProducesResponseType(typeof(ActionResult), StatusCodes.Status200OK)]

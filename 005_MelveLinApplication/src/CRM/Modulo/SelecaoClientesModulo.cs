@@ -2657,15 +2657,6 @@ namespace MelveLin.Application.CRM.Modulo
             new CacFiltroSelModulo().ExcluiFiltrosCacFiltroSel(empresa, revenda, request.PastaSelecao, request.Selecao);
         }
 
-        public void PercorreComponentes(GravaFiltrosPesquisa dadosFiltro, CoonsultaSelecaoClientesRequest filtros)
-        {
-            foreach (var propriedade in typeof(CoonsultaSelecaoClientesRequest).GetProperties())
-            {
-                dadosFiltro.Nome = propriedade.ToString();
-                GravaFiltrosDaPesquisa(dadosFiltro, filtros);
-            }
-        }
-
         public InicializaDadosTelaEncaminhar InicializaTelaEncaminhar(InicializaEncaminharClientesRequest request)
         {
             var retorno = new InicializaDadosTelaEncaminhar();
