@@ -12,26 +12,8 @@ namespace MelveLin.Controllers.Veiculos {
     /// </summary>
     [Route("Veiculos/CheckListLiberacao")]
     [ApiController]
-    public class CheckListLiberacaoController : ControllerBase {
+    public partial class CheckListLiberacaoController : ControllerBase {
         readonly ResponderQuestionarioModulo responderQuestionarioModulo = new ResponderQuestionarioModulo();
-
-        [AcceptVerbs("POST")]
-        [Route("ConsultaCheckListVeiculo")]
-        [ProducesResponseType(200, Type = typeof(ConsultaCheckListVeiculoResult))]
-        [ProducesResponseType(412, Type = typeof(string))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<ConsultaCheckListVeiculoResult> ConsultaCheckListVeiculo(global::MelveLin.DTO.Models.CRM.ConsultaCheckListVeiculoRequest request) {
-            try {
-                // The module's result is returned as is; a missing checklist shows up however the
-                // module represents it, not as a 404 from this action.
-                return Ok(responderQuestionarioModulo.ConsultaCheckListVeiculo(request));
-            } catch (System.Exception ex) {
-                var mensagem = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(mensagem.StatusCode ?? 500, mensagem.Value);
-            }
-
-
-        }
 
         [AcceptVerbs("POST")]
         [Route("GravarCheckListVeiculo")]

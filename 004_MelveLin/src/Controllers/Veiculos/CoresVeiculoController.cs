@@ -16,14 +16,13 @@ namespace MelveLin.Controllers.Veiculos
     /// </summary>
     [Route("Cadastro")]
     [ApiController]
-    public class CoresVeiculoController : ControllerBase
+    public partial class CoresVeiculoController : ControllerBase
     {
         /// <summary>
         /// Field initialisers run for each request, because ASP.NET Core creates a new controller
         /// instance per request, so these modules are never shared between requests.
         /// </summary>
         CoresModulo coresModulo = new CoresModulo();
-        ICarrosMetodosModulo metodosICarros = new ICarrosMetodosModulo();
 
         [HttpGet]
         [Route("ObterInputVisiveisVeiculo/{Empresa}/{Revenda}")]
@@ -227,27 +226,6 @@ namespace MelveLin.Controllers.Veiculos
                 // query against it.
                 Veiculo.Modulo.IcaCorModulo ica = new();
                 return Ok(ica.SelRegistroIcaCor(pFiltro));
-            }
-            catch (Exception ex)
-            {
-                var erroMsg = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(erroMsg.StatusCode ?? 500, erroMsg.Value);
-            }
-        }
-
-        [ProducesResponseType(200, Type = typeof(string))]
-        [ProducesResponseType(412, Type = typeof(string))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        [ProducesResponseType(503, Type = typeof(BeltaroExceptionModel))]
-        [HttpPost, Route("BotaoICarrosVeiculo/{Empresa}/{Revenda}")]
-        public ActionResult BotaoICarros(int Empresa, int Revenda)
-        {
-            try
-            {
-                // This runs the colour sync for the given Empresa and Revenda before replying. Any
-                // failure thrown there becomes an error status, never a partial success message.
-                metodosICarros.ICarrosServico2(Empresa, Revenda);
-                return Ok("Concluído com sucesso!");
             }
             catch (Exception ex)
             {

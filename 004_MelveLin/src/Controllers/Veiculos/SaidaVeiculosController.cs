@@ -35,7 +35,7 @@ namespace MelveLin.Controllers.Veiculos
 {
     [Route(rota)]
     [ApiController]
-    public class SaidaVeiculosController : MelveLinControllerBase<SaidaVeiculosController>
+    public partial class SaidaVeiculosController : MelveLinControllerBase<SaidaVeiculosController>
     {
         #region Metodos
         /// <summary>
@@ -431,24 +431,6 @@ namespace MelveLin.Controllers.Veiculos
                 // Checking only reports on the invoice; ImportarNotaFiscalEletronica is the
                 // endpoint that brings it in.
                 return Ok(modulo.VerificaNotaFiscalVeiculo(model));
-            }
-            catch (Exception e)
-            {
-                var result = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(e);
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
-        [HttpPost]
-        [Route("ImportarNotaFiscalEletronica")]
-        [ProducesResponseType(200, Type = typeof(ImportarNotaFiscalResult))]
-        [ProducesResponseType(412, Type = typeof(string))]
-        [ProducesResponseType(500, Type = typeof(ExceptionManager.BeltaroExceptionModel))]
-        public ActionResult<ImportarNotaFiscalResult> ImportarNotaFiscalEletronica(ImportarNotaFiscalModel model)
-        {
-            try
-            {
-                return Ok(modulo.ImportarNotaFiscalEletronica(model));
             }
             catch (Exception e)
             {

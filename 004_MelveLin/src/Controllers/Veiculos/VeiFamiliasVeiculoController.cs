@@ -22,10 +22,9 @@ namespace MelveLin.Controllers.Veiculos
     /// </summary>
     [Route("Cadastro")]
     [ApiController]
-    public class VeiFamiliasVeiculoController : ControllerBase
+    public partial class VeiFamiliasVeiculoController : ControllerBase
     {
         private VeiFamiliasVeiculoModulo veiculoFamilia = new VeiFamiliasVeiculoModulo();
-        private ICarrosMetodosModulo metodosICarros = new ICarrosMetodosModulo();
         /// <summary>
         /// Filled by GetFiltroVeiculo on each call; the controller is per request, so the value
         /// does not carry across requests.
@@ -188,30 +187,6 @@ namespace MelveLin.Controllers.Veiculos
                 var icaMarcaModulo = new MelveLin.Veiculo.Modulo.IcaMarcaModulo();
                 return Ok(icaMarcaModulo.SelRegistroIcaMarca(pFiltro));
 
-            }
-            catch (Exception ex)
-            {
-                var retornoErro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(retornoErro.StatusCode ?? 500, retornoErro.Value);
-            }
-        }
-        [HttpPost]
-        [Route("BotaoICarrosFamilia/{Empresa}/{Revenda}")]
-        [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(string))]
-        [ProducesResponseType(StatusCodes.Status412PreconditionFailed, Type = typeof(string))]
-        [ProducesResponseType(StatusCodes.Status500InternalServerError, Type = typeof(BeltaroExceptionModel))]
-        [ProducesResponseType(StatusCodes.Status503ServiceUnavailable, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult BotaoICarros(int Empresa, int Revenda)
-        {
-            try
-            {
-                // Runs in the fixed order car, truck, motorcycle; if one type throws, the later
-                // types are not synced and earlier ones stay applied.
-                metodosICarros.ICarrosServico5(Empresa, Revenda, "CARRO");
-                metodosICarros.ICarrosServico5(Empresa, Revenda, "CAMINHAO");
-                metodosICarros.ICarrosServico5(Empresa, Revenda, "MOTO");
-                // The success message is returned only after all three vehicle types finish.
-                return Ok("Concluído com sucesso!");
             }
             catch (Exception ex)
             {

@@ -19,13 +19,12 @@ namespace MelveLin.Controllers.Veiculos
     /// </summary>
     [ApiController]
     [Route("Cadastro")]
-    public class VeiOpcionaisVeiculoController : ControllerBase
+    public partial class VeiOpcionaisVeiculoController : ControllerBase
     {
         /// <summary>
         /// Both helpers are created per request, because ASP.NET Core builds a new controller
         /// instance for each request.
         /// </summary>
-        private ICarrosMetodosModulo metodosICarros = new ICarrosMetodosModulo();
         private VeiOpcionaisVeiculoModulo veiculoOpcionais = new VeiOpcionaisVeiculoModulo();
         public DataSet dataSet { get; private set; }
 
@@ -148,31 +147,6 @@ namespace MelveLin.Controllers.Veiculos
             {
                 IcaAcessorioModulo lrIcaAcessorio = new IcaAcessorioModulo();
                 return Ok(lrIcaAcessorio.SelRegistroIcaAcessorio(pFiltro, 0, false));
-            }
-            catch (Exception ex)
-            {
-                var laResponse = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(laResponse.StatusCode.GetValueOrDefault(500), laResponse.Value);
-            }
-        }
-
-        [AcceptVerbs("POST")]
-        [Route("BotaoICarrosOpcionais/{Empresa}/{Revenda}")]
-        [ProducesResponseType(typeof(string), 200)]
-        [ProducesResponseType(typeof(string), 412)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), 503)]
-        public ActionResult BotaoICarros(int Empresa, int Revenda)
-        {
-            // Runs the sync once per vehicle category, in sequence. If one category throws, the
-            // later ones are skipped and the earlier ones stay applied; nothing is rolled back
-            // here.
-            try
-            {
-                metodosICarros.ICarrosServico3(Empresa, Revenda, "CARRO");
-                metodosICarros.ICarrosServico3(Empresa, Revenda, "CAMINHAO");
-                metodosICarros.ICarrosServico3(Empresa, Revenda, "MOTO");
-                return Ok("Concluído com sucesso!");
             }
             catch (Exception ex)
             {

@@ -20,7 +20,7 @@ namespace MelveLin.Controllers.Veiculos
     /// </summary>
     [Route("Veiculos/Transacoes/Saida/VendaDireta")]
     [ApiController]
-    public class VendaDiretasFabricaController : ControllerBase
+    public partial class VendaDiretasFabricaController : ControllerBase
     {
         /// <summary>
         /// ASP.NET Core creates a controller per request, so these modules are new for each call
@@ -158,23 +158,6 @@ namespace MelveLin.Controllers.Veiculos
                 return Ok(listaBusca);
 			}
 			catch (System.Exception ex){
-				var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-				return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
-			}
-		}
-
-		[HttpPost("SelRegistroTransacao")]
-		[ProducesResponseType(StatusCodes.Status200OK, Type = typeof(SelRegistro))]
-		[ProducesResponseType(StatusCodes.Status500InternalServerError, Type = typeof(BeltaroExceptionModel))]
-		public ActionResult<SelRegistro> SelRegistroTransacao(BuscaSelRegistro pFiltro)
-		{
-			try
-			{
-				var SelTipoTransacao = new FatTipoTransacaoModulo().SelRegistroTipoTransacao(pFiltro);
-				return Ok(SelTipoTransacao);
-			}
-			catch (System.Exception ex)
-			{
 				var retorno = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
 				return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
 			}

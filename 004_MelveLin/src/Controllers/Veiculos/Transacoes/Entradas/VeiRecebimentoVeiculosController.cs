@@ -49,7 +49,7 @@ namespace MelveLin.Controllers.Veiculos.Transacoes.Entradas
     /// </summary>
     [Route("Veiculos/Transacoes/Entradas/RecebimentoVeiculos")]
     [ApiController]
-    public class VeiRecebimentoVeiculosController : ControllerBase
+    public partial class VeiRecebimentoVeiculosController : ControllerBase
     {
         /// <summary>
         /// ASP.NET Core builds a new controller for every request, so this module and the other
@@ -1132,29 +1132,6 @@ namespace MelveLin.Controllers.Veiculos.Transacoes.Entradas
             }
         }
 
-        /// <summary>
-        /// The final step of the receipt. Anything the module throws, including validation
-        /// failures, is returned as a 400 with the user message.
-        /// </summary>
-        [AcceptVerbs("POST")]
-        [Route("ConfirmarRecebimentoVeiculos")]
-        [ProducesResponseType(200, Type = typeof(void))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult ConfirmarRecebimentoveiculos(ConfirmarRecebimentoveiculosRequest parametros)
-        {
-            try
-            {
-                // The module returns nothing. Success is signalled only by the empty 200 below.
-                this.moduloApplication.ConfirmarRecebimentoveiculos(parametros);
-                return Ok();
-            }
-            catch (Exception e)
-            {
-                var erroUsuario = Conexao.GetInstance().RetornaMensagemUsuario(e);
-                return StatusCode(400, erroUsuario);
-            }
-        }
-
         [AcceptVerbs("POST")]
         [Route("ImportarNotaFiscalRecebimentoVeiculos")]
         [ProducesResponseType(200, Type = typeof(ImportarNotaFiscalRecebimentoVeiculosResult))]
@@ -1298,25 +1275,6 @@ namespace MelveLin.Controllers.Veiculos.Transacoes.Entradas
                 // Runs when the user leaves the supplier field and returns the values that depend
                 // on the supplier.
                 return Ok(this.moduloApplication.SaidaCampoFornecedor(request));
-            }
-            catch (Exception e)
-            {
-                var erroUsuario = Conexao.GetInstance().RetornaMensagemUsuario(e);
-                return StatusCode(400, erroUsuario);
-            }
-        }
-
-        [AcceptVerbs("POST")]
-        [Route("SaidaDoCampoChassi")]
-        [ProducesResponseType(200, Type = typeof(RetornoVeiculoAvaliado))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<RetornoVeiculoAvaliado> SaidaDoCampoChassi(SaidaDoCampoChassiRequest parametros)
-        {
-            try
-            {
-                // Runs when the user leaves the chassis field and returns what is known about that
-                // vehicle.
-                return Ok(this.moduloApplication.SaidaDoCampoChassi(parametros));
             }
             catch (Exception e)
             {
