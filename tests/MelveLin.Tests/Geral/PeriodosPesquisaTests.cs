@@ -15,7 +15,8 @@ namespace MelveLin.Tests.Geral
     /// <summary>
     /// The week filter of the store flow and the dashboard's fortnight presets, through the program's routes.
     /// </summary>
-    public class PeriodosPesquisaTests : IClassFixture<WebApplicationFactory<Program>>
+    [Collection(nameof(MelveLin.Tests.Start.Programa))]
+    public class PeriodosPesquisaTests
     {
         private readonly HttpClient client;
 

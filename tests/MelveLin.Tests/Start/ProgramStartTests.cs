@@ -22,7 +22,8 @@ namespace MelveLin.Tests.Start
     /// The program as Program.Main starts it (Startup, its MVC, authentication and hosted services), with the
     /// shipped conexao.dat: no database server runs here.
     /// </summary>
-    public class ProgramStartTests : IClassFixture<WebApplicationFactory<Program>>
+    [Collection(nameof(Programa))]
+    public class ProgramStartTests
     {
         private readonly WebApplicationFactory<Program> factory;
         private readonly HttpClient client;
@@ -131,4 +132,11 @@ namespace MelveLin.Tests.Start
             for (; e != null; e = e.InnerException) yield return e;
         }
     }
+
+    /// <summary>
+    /// The tests that start the program share one start: two hosts starting side by side race on the static module list
+    /// that Startup's authorization setup enumerates (ModulosSistemaModulo.ModulosSistema, filled on first use).
+    /// </summary>
+    [CollectionDefinition(nameof(Programa))]
+    public class Programa : ICollectionFixture<WebApplicationFactory<Program>> { }
 }
