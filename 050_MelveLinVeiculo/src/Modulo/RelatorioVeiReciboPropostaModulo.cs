@@ -11,12 +11,6 @@ namespace MelveLin.Veiculo.Modulo
 {
     public partial class RelatorioVeiReciboPropostaModulo : BaseModulo
     {
-        /// <summary>
-        /// Builds the proposal payment receipt PDF, combining header data with the receipt,
-        /// customer and payment data.
-        /// </summary>
-        private const string NOME_RELATORIO = "VeiReciboProposta";
-
         private readonly VeiReciboPropostaDS DataSet;
         private readonly VeiIdentificadorRelatorioReciboPropostaModel parametros;
         private readonly int usuario;
@@ -26,31 +20,6 @@ namespace MelveLin.Veiculo.Modulo
             this.parametros = parametros;
             this.usuario = usuario;
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-        }
-        public byte[] GeraRelatorio()
-        {
-
-            PopulaDataSet();
-
-            return RelatoriosModulo.GeraRelatorio(NOME_RELATORIO, DataSet, false, RenderType.PDF);
-        }
-
-        private void PopulaDataSet()
-        {
-            VeiRelatorioReciboPropostaDadosGeralModel dadosGeral = new VeiRelatorioReciboPropostaDadosGeralModel();
-            GerRevendaModulo revenda = new GerRevendaModulo();
-            dadosGeral.NomeEmpresa = revenda.RetornaNomeFantasia(parametros.Empresa, parametros.Revenda);
-            dadosGeral.RazaoSocial = revenda.RetornaRazaoSocial(parametros.Empresa, parametros.Revenda);
-            // ObterRelatorioReciboProposta takes the company's registered name, so RazaoSocial
-            // must be filled before this call.
-            dadosGeral.NomeUsuario = UsuariosModulo.BuscaNomeDoUsuario(usuario);
-            VeiRelatorioReciboPropostaResultModel dados = ObterRelatorioReciboProposta(dadosGeral.RazaoSocial);
-            GerenciadorDataSet.Insere(DataSet.DadosGeral, dadosGeral);
-            GerenciadorDataSet.Insere(DataSet.ReciboProposta, dados.ReciboProposta);
-            GerenciadorDataSet.Insere(DataSet.Cliente, dados.Cliente);
-            // Receipt and customer data are inserted as single rows, while payments are inserted
-            // as a list that may hold several rows. A null Pagamento list throws here.
-            GerenciadorDataSet.Insere(DataSet.Pagamento, dados.Pagamento.ToArray());
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace MelveLin.Controllers.Veiculos
 {
     [ApiController]
     [Route(rota)]
-    public class PropostaController : MelveLinControllerBase<PropostaController>
+    public partial class PropostaController : MelveLinControllerBase<PropostaController>
     {
         const string rota = "Proposta";
 
@@ -898,35 +898,6 @@ namespace MelveLin.Controllers.Veiculos
         #endregion
 
         #region Modal Buscar Veículo na Proposta
-        /// <summary>
-        /// Serviço responsável por adicionar veículo(s) em uma proposta
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns></returns>
-        /// <response code="200" type="SelecionaVeiculoPropostaResult">Post executado com sucesso. Retorna propriedades de info de erro e chassis que falharam no lote</response>
-        /// <response code="412">Erro de validação</response>
-        /// <response code="500">Houve uma exception</response>
-        [HttpPost]
-        [Route("SelecionaVeiculoProposta")]
-        [ProducesResponseType(200, Type = typeof(SelecionaVeiculoPropostaResult))]
-        [ProducesResponseType(412, Type = typeof(string))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelecionaVeiculoPropostaResult> SelecionaVeiculoProposta(SelecionaVeiculoPropostaRequest request)
-        {
-            try
-            {
-                ManutencaoPropostaModulo ManutencaoProposta = new ManutencaoPropostaModulo();
-                var precificacaoModulo = new PrecificacaoVeiculoModulo();
-
-                return Ok(ManutencaoProposta.SelecionaVeiculoProposta(request, precificacaoModulo));
-            }
-            catch (Exception ex)
-            {
-                var exception = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(exception.StatusCode.GetValueOrDefault(StatusCodes.Status500InternalServerError), exception.Value);
-            }
-        }
-
         /// <summary>
         /// Serviço responsável por realizar troca de chassi em uma incoming order veículo
         /// </summary>

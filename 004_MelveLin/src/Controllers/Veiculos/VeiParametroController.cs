@@ -40,7 +40,7 @@ namespace MelveLin.Controllers.Veiculos
     /// </summary>
     [Route("Veiculos/VeiParametro")]
     [ApiController]
-    public class VeiParametroController : MelveLinControllerBase<VeiParametroController>
+    public partial class VeiParametroController : MelveLinControllerBase<VeiParametroController>
     {
         #region Variáveis
 
@@ -323,46 +323,6 @@ namespace MelveLin.Controllers.Veiculos
             }
         }
 
-        [HttpPost]
-        [Route("SelRegistroTipoTransacaoNovos")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroTipoTransacaoNovos(BuscaSelRegistro filtro)
-        {
-            try
-            {
-                // The TipoEntradaSaida value is the only difference between these transaction-type
-                // searches. The final flag is true only for Aprovacao and CobrancaTransferencia.
-                return Ok(tipoTransacaoModulo.SelRegistroTipoTransacao(filtro, (int)TipoEntradaSaida.Novos, false));
-            }
-            catch (Exception ex)
-            {
-
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
-        [HttpPost]
-        [Route("SelRegistroTipoTransacaoUsados")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroTipoTransacaoUsados(BuscaSelRegistro filtro)
-        {
-            try
-            {
-                return Ok(tipoTransacaoModulo.SelRegistroTipoTransacao(filtro, (int)TipoEntradaSaida.Seminovos, false));
-            }
-            catch (Exception ex)
-            {
-
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
         [HttpGet]
         [Route("RetornaDespesas/{Empresa}")]
         [ProducesResponseType(200, Type = typeof(List<VeiDespesaModel>))]
@@ -417,25 +377,6 @@ namespace MelveLin.Controllers.Veiculos
             }
             catch (Exception ex)
             {
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
-        [HttpPost]
-        [Route("SelRegistroDocumentos")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroDocumentos(GerDocumentoSelRegistro pFiltro)
-        {
-            try
-            {
-                return Ok(gerDocumentosModulo.SelRegistroDocumentos(pFiltro,(int)GerDocumentoModuloSelRegistroTipo.Todos));
-            }
-            catch (Exception ex)
-            {
-
                 var result = ExceptionManager.RetornaMensagemDeErro(ex);
 
                 return StatusCode(result.StatusCode ?? 500, result.Value);
@@ -548,45 +489,6 @@ namespace MelveLin.Controllers.Veiculos
             try
             {
                 return Ok(situacaoModulo.ComboVeiSituacao(Empresa));
-            }
-            catch (Exception ex)
-            {
-
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-        [HttpPost]
-        [Route("SelRegistroTipoTransacaoParaAprovacao")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroTipoTransacaoParaAprovacao(BuscaSelRegistro filtro)
-        {
-            try
-            {
-                // This is one of the two searches that pass true as the last argument to
-                // SelRegistroTipoTransacao.
-                return Ok(tipoTransacaoModulo.SelRegistroTipoTransacao(filtro, (int)TipoEntradaSaida.Aprovacao, true));
-            }
-            catch (Exception ex)
-            {
-
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
-        [HttpPost]
-        [Route("SelRegistroTipoTransacaoDevolucaoDemonstracao")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroTipoTransacaoDevolucaoDemonstracao(BuscaSelRegistro filtro)
-        {
-            try
-            {
-                return Ok(tipoTransacaoModulo.SelRegistroTipoTransacao(filtro, (int)TipoEntradaSaida.Devolucao, false));
             }
             catch (Exception ex)
             {
@@ -1016,110 +918,6 @@ namespace MelveLin.Controllers.Veiculos
             }
         }
 
-        [HttpPost]
-        [Route("SelRegistroDocumentosTipoA")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroDocumentosTipoA(GerDocumentoSelRegistro pFiltro)
-        {
-            try
-            {
-                // This is the same document search as SelRegistroDocumentos, restricted to TipoA.
-                return Ok(gerDocumentosModulo.SelRegistroDocumentos(pFiltro, (int)GerDocumentoModuloSelRegistroTipo.TipoA));
-            }
-            catch (Exception ex)
-            {
-
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
-        [HttpPost]
-        [Route("SelRegistroTipoTransacaoTipoE")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroTipoTransacaoTipoE(GerDocumentoSelRegistro pFiltro)
-        {
-            try
-            {
-                // Unlike the other transaction-type searches, this one takes a
-                // GerDocumentoSelRegistro filter and not BuscaSelRegistro.
-                return Ok(tipoTransacaoModulo.SelRegistroTipoTransacao(pFiltro, (int)TipoEntradaSaida.Emprestimo, false));
-            }
-            catch (Exception ex)
-            {
-
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
-        [HttpPost]
-        [Route("SelRegistroTipoTransacaoTipoEUsados")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroTipoTransacaoTipoEUsados(GerDocumentoSelRegistro pFiltro)
-        {
-            try
-            {
-                // This takes the GerDocumentoSelRegistro filter, like the TipoE search above, with
-                // EmprestimoSeminovo as the entry/exit type.
-                return Ok(tipoTransacaoModulo.SelRegistroTipoTransacao(pFiltro, (int)TipoEntradaSaida.EmprestimoSeminovo, false));
-            }
-            catch (Exception ex)
-            {
-
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
-        [HttpPost]
-        [Route("SelRegistroGerDepartamentoIdentificacaoV")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroGerDepartamentoIdentificacaoV(MelveLin.Geral.Modulos.GerDepartamentoModuloSelRegistro pFiltro)
-        {
-            try
-            {
-                // This is called on the type GerDepartamentoModulo, not on the
-                // gerDepartamentoModulo field, so the field's state plays no part in this search.
-                return Ok(GerDepartamentoModulo.SelRegistroGerDepartamentoModulo(pFiltro, (int)GerDepartamentoModuloSelRegistroTipo.Todos));
-            }
-            catch (Exception ex)
-            {
-
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
-        [HttpPost]
-        [Route("SelRegistroTipoTransacaoTransferenciaAutomatica")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroTipoTransacaoTransferenciaAutomatica(GerDocumentoSelRegistro pFiltro)
-        {
-            try
-            {
-                // This is the other search that passes true as the last argument, here with
-                // CobrancaTransferencia.
-                return Ok(tipoTransacaoModulo.SelRegistroTipoTransacao(pFiltro, (int)TipoEntradaSaida.CobrancaTransferencia, true));
-            }
-            catch (Exception ex)
-            {
-
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
         /// <summary>
         /// Unlike RetornaTipoContato, this returns the full CacTipoContatoModel list rather than
         /// the base model.
@@ -1209,25 +1007,6 @@ namespace MelveLin.Controllers.Veiculos
             }
         }
 
-        [HttpPost]
-        [Route("SelRegistroTipoTransacaoVendaDireta")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroTipoTransacaoVendaDireta(BuscaSelRegistro filtro)
-        {
-            try
-            {
-                return Ok(tipoTransacaoModulo.SelRegistroTipoTransacao(filtro, (int)TipoEntradaSaida.VendaDireta, false));
-            }
-            catch (Exception ex)
-            {
-
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
         /// <summary>
         /// Empresa and Revenda are simple types with no route segment, so under [ApiController]
         /// they bind from the query string, not from the POST body.
@@ -1252,103 +1031,6 @@ namespace MelveLin.Controllers.Veiculos
             }
         }
 
-        [HttpPost]
-        [Route("SelRegistroFatCondicaoPagamento")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroFatCondicaoPagamento(Modulos.Faturamento.FatCondicaoPagamento pFiltro)
-        {
-            try
-            {
-                // This static call on the FatCondicaoPagamento type fixes the search kind to
-                // NovosSeminovosIntermediacao, whatever the filter holds.
-                return Ok(Modulos.Faturamento.FatCondicaoPagamento.SelRegistroFatCondicaoPagamento(pFiltro, (int)MelveLin.Geral.Modulos.FatCondicaoPagamentoTipoSelRegistro.NovosSeminovosIntermediacao));
-            }
-            catch (Exception ex)
-            {
-
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
-        [HttpPost]
-        [Route("SelRegistroDocumentosTipoF")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroDocumentosTipoF(GerDocumentoSelRegistro pFiltro)
-        {
-            try
-            {
-                // This is the same document search as SelRegistroDocumentos, restricted to TipoF.
-                return Ok(gerDocumentosModulo.SelRegistroDocumentos(pFiltro, (int)GerDocumentoModuloSelRegistroTipo.TipoF));
-            }
-            catch (Exception ex)
-            {
-
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
-        [HttpPost]
-        [Route("SelRegistroTipoTransacaoVeiculosNovos")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroTipoTransacaoVeiculosNovos(BuscaSelRegistro filtro)
-        {
-            try
-            {
-                return Ok(tipoTransacaoModulo.SelRegistroTipoTransacao(filtro, (int)TipoEntradaSaida.VenderNovos, false));
-            }
-            catch (Exception ex)
-            {
-
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
-        [HttpPost]
-        [Route("SelRegistroTipoTransacaoVeiculosUsados")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroTipoTransacaoVeiculosUsados(BuscaSelRegistro filtro)
-        {
-            try
-            {
-                return Ok(tipoTransacaoModulo.SelRegistroTipoTransacao(filtro, (int)TipoEntradaSaida.VenderUsados, false));
-            }
-            catch (Exception ex)
-            {
-
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
-        [HttpPost]
-        [Route("SelRegistroTipoTransacaoSaidasInternas")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroTipoTransacaoSaidasInternas(BuscaSelRegistro filtro)
-        {
-            try
-            {
-                return Ok(tipoTransacaoModulo.SelRegistroTipoTransacao(filtro, (int)TipoEntradaSaida.SaidaOutrasInternas, false));
-            }
-            catch (Exception ex)
-            {
-
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
         /// <summary>
         /// Here the route template sits in HttpPost itself rather than in a separate Route
         /// attribute. The resulting path under the controller prefix is the same.

@@ -29,7 +29,7 @@ namespace MelveLin.Controllers.Veiculos.Atendimento
     [Route("Veiculos/Atendimento/AprovacaoGerencialProposta")]
     [ApiController]
     [TypeFilter(typeof(DefaultExceptionHandler))]
-    public class VeiAprovacaoGerencialController : MelveLinControllerBase<VeiAprovacaoGerencialController>
+    public partial class VeiAprovacaoGerencialController : MelveLinControllerBase<VeiAprovacaoGerencialController>
     {
         /// <summary>
         /// One module instance is created per controller instance, so it lives only for a single
@@ -381,23 +381,6 @@ namespace MelveLin.Controllers.Veiculos.Atendimento
         }
 
         /// <summary>
-        ///     Método usado para rejeitar uma proposta (Aba Avaliação)
-        /// </summary>
-        /// <param name="request">Objeto que representa os filtros</param> 
-        /// <returns>Retorna o objeto RejeitarPropostaResponse</returns>
-        [HttpPost("RejeitarProposta")]
-        [ProducesResponseType(200, Type = typeof(RejeitarPropostaResponse))]
-        [ProducesResponseType(412, Type = typeof(string))]
-        [ProducesResponseType(500, Type = typeof(ExceptionManager.BeltaroExceptionModel))]
-        public ActionResult<RejeitarPropostaResponse> RejeitarProposta([FromBody] RejeitarPropostaRequest request)
-        {
-            // Rejection rules live in the application module, and any failure surfaces through the
-            // exception filter.
-            var response = new AprovacaoGerencialApplicationModulo().RejeitarProposta(request);
-            return Ok(response);
-        }
-
-        /// <summary>
         ///     Método usado para listar os/as últimas propostas do cliente pesquisado, onde o filtro de data pode ser informado ou não
         /// </summary>
         /// <param name="request">Objeto que representa os filtros</param> 
@@ -447,23 +430,6 @@ namespace MelveLin.Controllers.Veiculos.Atendimento
             return Ok(response);
         }
 
-
-        /// <summary>
-        ///     Método usado para aprovar uma proposta
-        /// </summary>
-        /// <param name="request">Objeto que representa os filtros</param> 
-        /// <returns>Retorna o objeto AprovarPropostaResponse</returns>
-        [HttpPost("AprovarProposta")]
-        [ProducesResponseType(200, Type = typeof(AprovarPropostaResponse))]
-        [ProducesResponseType(412, Type = typeof(string))]
-        [ProducesResponseType(500, Type = typeof(ExceptionManager.BeltaroExceptionModel))]
-        public ActionResult<AprovarPropostaResponse> AprovarPropostaGerencial([FromBody] AprovarPropostaRequest request)
-        {
-            // Approval is delegated whole to the application module, and its response is sent back
-            // as is.
-            var response = new AprovacaoGerencialApplicationModulo().AprovarProposta(request);
-            return Ok(response);
-        }
 
         /// <summary>
         ///     Método usado para imprimir a proposta

@@ -12,7 +12,7 @@ namespace MelveLin.Controllers.Veiculos.Atendimento
 
     [Route("Veiculos/Atendimento/ReciboProposta")]
     [ApiController]
-    public class VeiReciboPropostaController : ControllerBase
+    public partial class VeiReciboPropostaController : ControllerBase
     {
         private const string rota = "Veiculos/Atendimento/ReciboProposta";
 
@@ -71,26 +71,6 @@ namespace MelveLin.Controllers.Veiculos.Atendimento
             }
         }
         
-        [HttpPost("ImprimirRelatorio/{usuario}")]
-        [ProducesResponseType(200, Type = typeof(byte[]))]
-        [ProducesResponseType(412, Type = typeof(string))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<byte[]> ImprimirRelatorioReciboProposta(VeiIdentificadorRelatorioReciboPropostaModel parametros, int usuario)
-        {
-            try
-            {
-                RelatorioVeiReciboPropostaModulo relatorio = new RelatorioVeiReciboPropostaModulo(parametros, usuario);
-                var arquivo = relatorio.GeraRelatorio();
-
-                return File(arquivo, "application/pdf", $"RelatorioReciboProposta-{usuario}{DateTime.Now:-yyyyMMdd-HHmmss}.pdf");
-            }
-            catch (Exception ex)
-            {
-                var messageBeltaro = ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(messageBeltaro.StatusCode ?? 500, messageBeltaro.Value);
-            }
-        }
-
         [HttpGet("Situacao")]
         [ProducesResponseType(200, Type = typeof(List<ListaSelectAux>))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]

@@ -1,4 +1,5 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace MelveLin.DTO.Models.Fabrica.Renault
 {
@@ -7,20 +8,27 @@ namespace MelveLin.DTO.Models.Fabrica.Renault
     /// </summary>
     public class RenDadoAdicionalModel
     {
+        [Column("EMPRESA")]
         public int Empresa { get; set; }
+        [Column("VEICULO")]
         public string Veiculo { get; set; }
         [MaxLength(50)]
+        [Column("ARRENDATARIO")]
         public string Arrendatario { get; set; }
         [MaxLength(1)]
+        [Column("VEIC_TROCA")]
         public string VeicTroca { get; set; }
         [MaxLength(10)]
+        [Column("COD_VEICULO_TROCA")]
         public string CodVeiculoTroca { get; set; }
 
         /// <summary>
         /// Nullable, so a missing value is told apart from zero.
         /// </summary>
+        [Column("ANO_VEICULO_TROCA")]
         public int? AnoVeiculoTroca { get; set; }
 
+        [Column("PRAZO_FINANC")]
         public int? PrazoFinanc { get; set; }
     }
 }

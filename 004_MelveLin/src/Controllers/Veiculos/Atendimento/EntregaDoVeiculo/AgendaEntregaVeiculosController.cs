@@ -19,7 +19,7 @@ namespace MelveLin.Controllers.Veiculos.Atendimento.EntregaDoVeiculo
 {
     [Route("Veiculos/Atendimento/EntregaDoVeiculo/AgendarEntrega")]
     [ApiController]
-    public class AgendaEntregaVeiculosController : ControllerBase
+    public partial class AgendaEntregaVeiculosController : ControllerBase
     {
         /// <summary>
         /// ASP.NET Core creates a new controller for each request, so this module instance is also
@@ -124,45 +124,6 @@ namespace MelveLin.Controllers.Veiculos.Atendimento.EntregaDoVeiculo
             {
                 var retorno = BeltaroExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
-            }
-        }
-        /// <summary>
-        /// Checklist PDF for one proposal. The company, dealership and proposal numbers all come
-        /// from the route, so the URL can be opened directly in a browser.
-        /// </summary>
-        [HttpGet, Route("GeraRelatorioChecklistEntrega/{Empresa}/{Revenda}/{Proposta}")]
-        [ProducesResponseType(200, Type = typeof(string))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionManager.BeltaroExceptionModel))]
-        public ActionResult GeraRelatorioChecklistEntrega(int Empresa, int Revenda, int Proposta)
-        {
-            try
-            {
-                RelatorioChecklistEntregaModulo rel = new RelatorioChecklistEntregaModulo(Empresa, Revenda, Proposta);
-                var pdfBytes = rel.GeraRelatorio();
-                // Inline disposition asks the browser to show the PDF rather than save it. The
-                // suggested name joins the three keys with underscores, for example 1, 2 and 345
-                // give "1_2_345.pdf".
-                var cd = new System.Net.Mime.ContentDisposition
-                {
-                    FileName = $"{Empresa}_{Revenda}_{Proposta}.pdf",
-                    Inline = true,
-                };
-
-                Response.Headers.Add("Content-Disposition", cd.ToString());
-                // nosniff stops the browser from guessing a content type other than
-                // application/pdf.
-                Response.Headers.Add("X-Content-Type-Options", "nosniff");
-                
-                // The name given here uses hyphens ("1-2-345.pdf"), not the underscores used in
-                // the header above.
-                return File(pdfBytes, "application/pdf", $"{Empresa}-{Revenda}-{Proposta}.pdf");
-
-            }
-            catch (Exception ex)
-            {
-                var retorno = BeltaroExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(retorno.StatusCode ?? 500, retorno.Value);
-
             }
         }
         /// <summary>
