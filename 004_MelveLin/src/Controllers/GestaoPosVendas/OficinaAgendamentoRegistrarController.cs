@@ -12,7 +12,7 @@ namespace MelveLin.Controllers.GestaoPosVendas
 {
     [ApiController]
     [Route("GestaoPosVendas/Agendamento/Registrar")]
-    public class OficinaAgendamentoRegistrarController : ControllerBase
+    public partial class OficinaAgendamentoRegistrarController : ControllerBase
     {
         /// <summary>Busca os motivos de não venda respectivos ao contato FAA</summary> 
         /// <response code="200"> OK </response>
@@ -33,26 +33,6 @@ namespace MelveLin.Controllers.GestaoPosVendas
             {
                 var r = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode(r.StatusCode.GetValueOrDefault(500), r.Value);
-            }
-        }
-
-        [HttpPost]
-        [Route("RegistrarContatoOficina")]
-        [ProducesResponseType(200, Type = typeof(string))]
-        [ProducesResponseType(412, Type = typeof(string))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<string> RegistrarContatoOficina(RegistrarContatoOficinaRequest model)
-        {
-            try
-            {
-                var cacContatFaaModulo = new CacContatoFAAModulo();
-                cacContatFaaModulo.RegistrarContatoOficina(model);
-                return Ok("Registro realizado com sucesso!");
-            }
-            catch (Exception ex)
-            {
-                var r = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(r.StatusCode.GetValueOrDefault(500), r.Value) ;
             }
         }
     }

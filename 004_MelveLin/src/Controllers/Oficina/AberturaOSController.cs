@@ -31,7 +31,7 @@ namespace MelveLin.Controllers.Oficina
     /// </summary>
     [Route("Oficina/CheckinOficinaMetodos")]
     [ApiController]
-    public class AberturaOSController : MelveLinControllerBase<AberturaOSController>
+    public partial class AberturaOSController : MelveLinControllerBase<AberturaOSController>
     {
         private readonly AberturaOSModulo modulo;
         private readonly OfiAtendimentoModulo ofiAtendimentoModulo;
@@ -240,44 +240,6 @@ namespace MelveLin.Controllers.Oficina
             try
             {
                 var selRegistro = ofiServicoModulo.SelRegistroServicoOrigem(pFiltro);
-                return Ok(selRegistro);
-            }
-            catch (Exception ex)
-            {
-                ObjectResult retornoException = MelveLin.ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(retornoException.StatusCode ?? (int)HttpStatusE.Sys_InternalProcessingError, retornoException.Value);
-            }
-        }
-
-        [HttpPost("SelRegistroMotivoRetrabalho")]
-        [ProducesResponseType(typeof(SelRegistro), 200)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), (int)HttpStatusE.Sys_InternalProcessingError)]
-        public ActionResult<SelRegistro> SelRegistroMotivoRetrabalho([FromBody] GerMotivoSelRegistro request)
-        {
-            try
-            {
-                // The search is scoped to rework reasons by passing the OficinaRetrabalho
-                // search-user code.
-                var selRegistro = GerMotivoModulo.SelRegistroMotivo(request, false, (int)UsuarioBuscaE.OficinaRetrabalho);
-                return Ok(selRegistro);
-            }
-            catch (Exception ex)
-            {
-                ObjectResult retornoException = MelveLin.ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(retornoException.StatusCode ?? (int)HttpStatusE.Sys_InternalProcessingError, retornoException.Value);
-            }
-        }
-
-        [HttpPost("SelRegistroMecanicoCotech")]
-        [ProducesResponseType(typeof(SelRegistro), 200)]
-        [ProducesResponseType(typeof(BeltaroExceptionModel), (int)HttpStatusE.Sys_InternalProcessingError)]
-        public ActionResult<SelRegistro> SelRegistroMecanicoCotech([FromBody] OfiMecanicoSelRegistro request)
-        {
-            try
-            {
-                // A fresh mechanic module is created per call rather than kept as a field; the
-                // OficinaMecanicoCotech code scopes which mechanics are returned.
-                var selRegistro = new OfiMecanicoModulo().SelRegistroOfiMecanico(request, (int)UsuarioBuscaE.OficinaMecanicoCotech);
                 return Ok(selRegistro);
             }
             catch (Exception ex)

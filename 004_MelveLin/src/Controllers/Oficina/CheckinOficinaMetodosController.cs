@@ -36,7 +36,7 @@ namespace MelveLin.Controllers.Oficina
     /// </summary>
     [Route("Oficina/CheckinOficinaMetodos")]
     [ApiController]
-    public class CheckinOficinaMetodosController : MelveLinControllerBase<CheckinOficinaMetodosController>
+    public partial class CheckinOficinaMetodosController : MelveLinControllerBase<CheckinOficinaMetodosController>
     {
         #region CheckinApollo
 
@@ -250,32 +250,6 @@ namespace MelveLin.Controllers.Oficina
             }
         }
 
-        [HttpPost("CarregarCamposCheckinApollo")]
-        [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(CarregarCamposCheckinApolloResponse))]
-        [ProducesResponseType(StatusCodes.Status400BadRequest, Type = typeof(string))]
-        [ProducesResponseType(StatusCodes.Status500InternalServerError, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<CarregarCamposCheckinApolloResponse> CarregarCamposCheckinApollo(CarregarCamposCheckinApolloModel parametros)
-        {
-            try
-            {
-                // This uses CheckinOficinaMetodosModulo from the
-                // MelveLin.Application.Oficina.Modulo namespace, a different class from the field
-                // named modulo. Swapping one for the other changes which implementation runs.
-                CarregarCamposCheckinApolloResponse carregarCompos = new MelveLin.Application.Oficina.Modulo.CheckinOficinaMetodosModulo().CarregarCamposCheckinApollo(parametros);
-                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), JsonConvert.SerializeObject(parametros), JsonConvert.SerializeObject(carregarCompos), "");
-
-                return Ok(carregarCompos);
-            }
-            catch (Exception ex)
-            {
-                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), JsonConvert.SerializeObject(parametros), erro.ToString(), "");
-
-                return StatusCode(erro.StatusCode ?? 500, erro.Value);
-            }
-        }
-
-
         [HttpPost("ManterDadosCliente")]
         [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(ManterDadosClienteRespostaModel))]
         [ProducesResponseType(StatusCodes.Status400BadRequest, Type = typeof(string))]
@@ -320,30 +294,6 @@ namespace MelveLin.Controllers.Oficina
                 CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), JsonConvert.SerializeObject(request), listaErros.ToString(), "");
 
                 return BadRequest(listaErros);
-            }
-        }
-        [HttpPost("ManterCheckinApollo")]
-        [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(ManterCheckinResponseModel))]
-        [ProducesResponseType(StatusCodes.Status400BadRequest, Type = typeof(string))]        
-        [ProducesResponseType(StatusCodes.Status500InternalServerError, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<ManterCheckinResponseModel> ManterCheckinApollo(ManterCheckinRequestModel request)
-        {
-            try
-            {
-                // The check-in save goes through the Application-namespace module. It is logged
-                // after saving, so a logging failure yields an error for data that was already
-                // saved.
-                var manterCheckinResponse = new MelveLin.Application.Oficina.Modulo.CheckinOficinaMetodosModulo().ManterCheckinApollo(request);
-                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), JsonConvert.SerializeObject(request), JsonConvert.SerializeObject(manterCheckinResponse), "");
-
-                return Ok(manterCheckinResponse);
-            }
-            catch (Exception ex)
-            {
-                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), JsonConvert.SerializeObject(request), erro.ToString(), "");
-
-                return StatusCode(erro.StatusCode ?? 500, erro.Value);
             }
         }
         #endregion
@@ -515,28 +465,6 @@ namespace MelveLin.Controllers.Oficina
             }
         }
 
-        [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(IList<ResultadoListaEvidenciasModel>))]
-        [ProducesResponseType(StatusCodes.Status500InternalServerError, Type = typeof(BeltaroExceptionModel))]
-        [HttpPost("ListaEvidencias")]
-        public ActionResult<ResultadoListaEvidenciasModel> ListaEvidencias(ListaEvidenciasRequestModel parametros)
-        {
-            try
-            {
-                // A new MobCheckinEvidenciaModulo is created per call. The result is logged and
-                // returned as given.
-                var retorno = new MobCheckinEvidenciaModulo().GetListaEvidencias(parametros);
-                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), JsonConvert.SerializeObject(parametros), JsonConvert.SerializeObject(retorno), "");
-
-                return Ok(retorno);
-            }
-            catch (Exception ex)
-            {
-                List<string> listaErros = Conexao.GetInstance().RetornaMensagemUsuario(ex, "");
-                CNPUtils.GravaLogRequest(UriHelper.GetDisplayUrl(Request), JsonConvert.SerializeObject(parametros), listaErros.ToString(), "");
-
-                return BadRequest(listaErros);
-            }
-        }
         [HttpPost("CarregarCheckinVW")]
         [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(ResultadoCarregaChekinModel))]
         [ProducesResponseType(StatusCodes.Status500InternalServerError, Type = typeof(BeltaroExceptionModel))]

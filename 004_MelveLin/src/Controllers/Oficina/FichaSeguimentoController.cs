@@ -20,7 +20,7 @@ namespace MelveLin.Controllers.Oficina
 {
     [Route("Oficina/FichaSeguimento")]
     [ApiController]
-    public class FichaSeguimentoController : ControllerBase
+    public partial class FichaSeguimentoController : ControllerBase
     {
         readonly OfiFichaSeguimentoModulo ofiFichaSeguimentoModulo = new OfiFichaSeguimentoModulo();
         readonly OfiFichaProprietarioUsuarioModulo ofiFichaProprietarioUsuarioModulo = new OfiFichaProprietarioUsuarioModulo();
@@ -782,38 +782,6 @@ namespace MelveLin.Controllers.Oficina
             try
             {
                 return Ok(new OfiTipoFrotaModulo().SelRegistroTipoFrota(pFiltro));
-            }
-            catch (Exception ex)
-            {
-                var msgerro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(msgerro.StatusCode ?? 500, msgerro.Value);
-            }
-        }
-
-        [HttpPost("/Oficina/FichaSeguimento/Manutencao/SelRegistroEmpresa")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroEmpresa(GerRevendaModulo pFiltro)
-        {
-            try
-            {
-                return Ok(new GerRevendaModulo().SelRegistroGerRevenda(pFiltro, Geral.Enumerador.enuGerRevendaTipoRevenda.Empresa, false));
-            }
-            catch (Exception ex)
-            {
-                var msgerro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(msgerro.StatusCode ?? 500, msgerro.Value);
-            }
-        }
-
-        [HttpPost("/Oficina/FichaSeguimento/Manutencao/SelRegistroRevenda")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroRevenda(GerRevendaModulo pFiltro)
-        {
-            try
-            {
-                return Ok(new GerRevendaModulo().SelRegistroGerRevenda(pFiltro, Geral.Enumerador.enuGerRevendaTipoRevenda.Franquia, false));
             }
             catch (Exception ex)
             {

@@ -50,7 +50,7 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
 {
     [Route("Oficina/OrdemServico/MntOrdemServico")]
     [ApiController]
-    public class OfiOrdemServicoController : MelveLinControllerBase<OfiOrdemServicoController>
+    public partial class OfiOrdemServicoController : MelveLinControllerBase<OfiOrdemServicoController>
     {
         
         #region Instâncias
@@ -63,11 +63,9 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
         private readonly OfiImpressoesOsModulo ofiImpressoesOsModulo = new OfiImpressoesOsModulo();
         private readonly MelveLin.Fabrica.VW.Modulo.IlsLogModulo ilsLogModulo = new MelveLin.Fabrica.VW.Modulo.IlsLogModulo();
         private readonly MelveLin.Geral.Modulos.GerLogLancamentoModulo gerLogLancamentoModulo = new MelveLin.Geral.Modulos.GerLogLancamentoModulo();
-        private readonly RelatorioSubOrdemModulo relatorioSubOrdemModulo = new RelatorioSubOrdemModulo();
         private readonly RelatorioCheckListOsModulo relatorioCheckListOsModulo = new RelatorioCheckListOsModulo();
         private readonly MelveLin.Fabrica.RENNOTIA.Modulo.RennotiaProcessoXentryModulo moduloXentry = new MelveLin.Fabrica.RENNOTIA.Modulo.RennotiaProcessoXentryModulo();
         private readonly MelveLin.Application.Fabrica.RENNOTIA.Modulos.IntegracaoXentryModulo rennotiaModuloXEntry = new Application.Fabrica.RENNOTIA.Modulos.IntegracaoXentryModulo();
-        private readonly MelveLin.Oficina.Modulo.OfiAbaMultiplosServicosModulo ofiAbaMultiplosServicosModulo = new MelveLin.Oficina.Modulo.OfiAbaMultiplosServicosModulo();
         private readonly MelveLin.Oficina.Modulo.RelatorioControleServicoOapModulo relatorioControleServicoOapModulo = new MelveLin.Oficina.Modulo.RelatorioControleServicoOapModulo();
         private readonly MelveLin.Oficina.Modulo.OfiPecaSolicitadaModulo ofiPecaSolicitadaModulo = new MelveLin.Oficina.Modulo.OfiPecaSolicitadaModulo();
         private readonly MelveLin.Oficina.Modulo.OfiMecanicoModulo ofiMecanicoModulo = new MelveLin.Oficina.Modulo.OfiMecanicoModulo();
@@ -425,10 +423,6 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
         public ActionResult<SelRegistro> SelRegistroDepartamentoEstaRevenda(int empresa, int revenda)
             => Ok(MelveLin.Geral.Modulos.GerDepartamentoModulo.SelRegistroGerDepartamentoModulo(new GerDepartamentoModuloSelRegistro() { Empresa = empresa, Revenda = revenda }, 15, null));
 
-        [HttpPostBeltaro("/Oficina/OrdemServico/RelSubOrdem")]
-        public ActionResult<byte[]> RelOrdemServicoSubOrdem(RelOrdemServicoSubOrdemRequest model)
-            => new FileResponse(relatorioSubOrdemModulo.GerarRelatorio(model), "ordemServicoSubOrdem.pdf", "application/pdf");
-
         #region Imprimir OS
         
         #region Imprimir OS Beltaro AutoIntegrador
@@ -456,16 +450,6 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             return Ok(Convert.ToBase64String(retorno.Arquivo));
         }
 
-        /// <summary>
-        /// Gera impressão da OS Lorneren Motos
-        /// </summary>        
-        [HttpPostBeltaro("/Oficina/OrdemServico/GeraImpressaoOSLornerenMotos", new int[] { 200, 500 })]
-        public ActionResult<List<object>> GeraImpressaoOSLornerenMotos(ImprimirOrdemServicoParametrosModel parametros)
-        {
-            return ofiOrdemServicoModulo.GeraImpressaoOSLornerenMotos(parametros, new MelveLin.Mobile.Modulo.MobileCheckinOficinaModulo());
-        }
-
-
         #endregion
         #endregion
 
@@ -477,15 +461,6 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
             OfiOrdemServicoRequest parametros)
         {
             return new FileResponse(ofiOrdemServicoModulo.GeraRelatorio(parametros), $"RelacaoOrdemServicos{DateTime.Now:-yyyyMMdd-HHmmss}.pdf", "application/pdf");
-        }
-
-        /// <summary>
-        /// AbreDataSet OS Manutenção
-        /// </summary>
-        [HttpPostBeltaro("AbreDataSetManutencao", HttpStatusCode412)]
-        public ActionResult<RetornaDataSet> AbreDataSet(TelaManutencaoRequest request,bool perguntaSimNao = false)
-        {
-            return Ok(ofiOrdemServicoModulo.AbreDataSet(request, new MelveLin.Pecas.Modulos.SelPecaPaiSelectionModulo(), perguntaSimNao));
         }
 
         /// <summary>
@@ -903,22 +878,6 @@ namespace MelveLin.Controllers.Oficina.OrdemServico
         {
             ofiPecaSolicitadaModulo.AlocarDevolverPecasPorOsRemover(request);
         }
-
-        /// <summary>
-        /// Calcula o apontamento de múltiplos serviços
-        /// </summary>
-        [HttpPostBeltaro("/Oficina/OrdemServico/ApontamentoMultiplosServicos/Calcular", new int[] { 201, 412 })]
-        public ActionResult<RetornaAtualizaRennotiaFinal> CalcularApontamentoMultServicos(CalcApontamentoMultServRequest request)
-            => Ok(ofiAbaMultiplosServicosModulo.CalcularApontamentoMultServicos(request));
-
-
-        /// <summary>
-        /// Recebe grid e confirma no RENNOTIA
-        /// </summary>
-        [HttpPostBeltaro("/Oficina/OrdemServico/ApontamentoMultiplosServicos/Confirmar", new int[] { 201, 412 })]
-        public ActionResult<RetornaAtualizaRennotiaFinal> ConfirmarRennotia(BotaoConfirmarRequest request)
-            => Ok(ofiAbaMultiplosServicosModulo.ConfirmarRennotia(request, new MelveLin.Application.Oficina.Modulo.TorreControleModulo()));
-
 
         /// <summary>
         /// Atualiza numerp da Checkin na OS
