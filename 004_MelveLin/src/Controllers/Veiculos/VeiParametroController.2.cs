@@ -137,26 +137,6 @@ namespace MelveLin.Controllers.Veiculos
         }
 
         [HttpPost]
-        [Route("SelRegistroDocumentosTipoA")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroDocumentosTipoA(GerDocumentoSelRegistro pFiltro)
-        {
-            try
-            {
-                // This is the same document search as SelRegistroDocumentos, restricted to TipoA.
-                return Ok(gerDocumentosModulo.SelRegistroDocumentos(pFiltro, (int)GerDocumentoModuloSelRegistroTipo.TipoA));
-            }
-            catch (Exception ex)
-            {
-
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
-        [HttpPost]
         [Route("SelRegistroTipoTransacaoTipoE")]
         [ProducesResponseType(200, Type = typeof(SelRegistro))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
@@ -270,26 +250,6 @@ namespace MelveLin.Controllers.Veiculos
                 // This static call on the FatCondicaoPagamento type fixes the search kind to
                 // NovosSeminovosIntermediacao, whatever the filter holds.
                 return Ok(Modulos.Faturamento.FatCondicaoPagamento.SelRegistroFatCondicaoPagamento(pFiltro, (int)MelveLin.Geral.Modulos.FatCondicaoPagamentoTipoSelRegistro.NovosSeminovosIntermediacao));
-            }
-            catch (Exception ex)
-            {
-
-                var result = ExceptionManager.RetornaMensagemDeErro(ex);
-
-                return StatusCode(result.StatusCode ?? 500, result.Value);
-            }
-        }
-
-        [HttpPost]
-        [Route("SelRegistroDocumentosTipoF")]
-        [ProducesResponseType(200, Type = typeof(SelRegistro))]
-        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
-        public ActionResult<SelRegistro> SelRegistroDocumentosTipoF(GerDocumentoSelRegistro pFiltro)
-        {
-            try
-            {
-                // This is the same document search as SelRegistroDocumentos, restricted to TipoF.
-                return Ok(gerDocumentosModulo.SelRegistroDocumentos(pFiltro, (int)GerDocumentoModuloSelRegistroTipo.TipoF));
             }
             catch (Exception ex)
             {

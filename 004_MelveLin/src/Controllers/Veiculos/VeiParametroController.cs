@@ -918,6 +918,26 @@ namespace MelveLin.Controllers.Veiculos
             }
         }
 
+        [HttpPost]
+        [Route("SelRegistroDocumentosTipoA")]
+        [ProducesResponseType(200, Type = typeof(SelRegistro))]
+        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
+        public ActionResult<SelRegistro> SelRegistroDocumentosTipoA(GerDocumentoSelRegistro pFiltro)
+        {
+            try
+            {
+                // This is the same document search as SelRegistroDocumentos, restricted to TipoA.
+                return Ok(gerDocumentosModulo.SelRegistroDocumentos(pFiltro, (int)GerDocumentoModuloSelRegistroTipo.TipoA));
+            }
+            catch (Exception ex)
+            {
+
+                var result = ExceptionManager.RetornaMensagemDeErro(ex);
+
+                return StatusCode(result.StatusCode ?? 500, result.Value);
+            }
+        }
+
         /// <summary>
         /// Unlike RetornaTipoContato, this returns the full CacTipoContatoModel list rather than
         /// the base model.
@@ -1025,6 +1045,26 @@ namespace MelveLin.Controllers.Veiculos
             }
             catch (Exception ex)
             {
+                var result = ExceptionManager.RetornaMensagemDeErro(ex);
+
+                return StatusCode(result.StatusCode ?? 500, result.Value);
+            }
+        }
+
+        [HttpPost]
+        [Route("SelRegistroDocumentosTipoF")]
+        [ProducesResponseType(200, Type = typeof(SelRegistro))]
+        [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
+        public ActionResult<SelRegistro> SelRegistroDocumentosTipoF(GerDocumentoSelRegistro pFiltro)
+        {
+            try
+            {
+                // This is the same document search as SelRegistroDocumentos, restricted to TipoF.
+                return Ok(gerDocumentosModulo.SelRegistroDocumentos(pFiltro, (int)GerDocumentoModuloSelRegistroTipo.TipoF));
+            }
+            catch (Exception ex)
+            {
+
                 var result = ExceptionManager.RetornaMensagemDeErro(ex);
 
                 return StatusCode(result.StatusCode ?? 500, result.Value);
