@@ -4,8 +4,6 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using MelveLin.DTO.Models.Seguranca;
-using MelveLin.Seguranca;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -23,11 +21,7 @@ namespace MelveLin.Tests.Geral
         public PeriodosPesquisaTests(WebApplicationFactory<Program> factory)
         {
             client = factory.CreateClient();
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", TokenProvider.GenerateToken(new DadosGeraTokenModel
-            {
-                UserName = "usuario", CodigoUsuario = 42, Grupo = "ADM", NomeUsuario = "Usuário", Empresa = 1, Revenda = 1, IdSessaoAtiva = 9,
-                ModulosContratados = new System.Collections.Generic.List<string> { "OFICINA" }
-            }).access_token);
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", MelveLin.Tests.Start.ProgramStartTests.Token());
         }
 
         private async Task<(HttpStatusCode, string)> Semana(int ano, int semana)

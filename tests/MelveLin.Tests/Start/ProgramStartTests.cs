@@ -40,7 +40,7 @@ namespace MelveLin.Tests.Start
                 ["grant_type"] = grantType, ["username"] = usuario, ["password"] = senha
             }));
 
-        private static string Token() => TokenProvider.GenerateToken(new DadosGeraTokenModel
+        internal static string Token() => TokenProvider.GenerateToken(new DadosGeraTokenModel
         {
             UserName = "usuario", CodigoUsuario = 42, Grupo = "ADM", NomeUsuario = "Usuário", Empresa = 1, Revenda = 1,
             IdSessaoAtiva = 9, ModulosContratados = new List<string> { "OFICINA" }
