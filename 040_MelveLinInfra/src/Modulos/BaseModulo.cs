@@ -24,7 +24,7 @@ namespace MelveLin.Infra.Modulos
         /// The context is made when first read, not in the constructor: MelveLinDbContext itself
         /// holds modules (the SQL monitor), which would otherwise build contexts without end.
         /// </summary>
-        public IMelveLinDbContext DbContext
+        internal IMelveLinDbContext DbContext
         {
             get
             {
@@ -43,7 +43,7 @@ namespace MelveLin.Infra.Modulos
         /// <summary>
         /// The settings read from conexao.dat (database kind in BancoDados).
         /// </summary>
-        public ConexaoDatModel ConexaoDat
+        internal ConexaoDatModel ConexaoDat
         {
             get { return MelveLinDbContextBuilder.ObterConexaoDat(); }
         }

@@ -68,7 +68,7 @@ namespace MelveLin.Controllers.Financeiro
         /// FIN_INDICE_FINANCEIRO, USUARIOS, GER_IMPRESSORA, GER_FERRAMENTAS_RELATORIO, V_MOV_FINANCEIRO_PESQUISA, EMPRESA
         /// </summary>
         [HttpPostBeltaro("RelatorioMovimentacaoFinanceira")]
-        public ActionResult<FileResponse> RelatorioMovimentacaoFinanceira(MovimentacaoFinanceiraImpRequestModel request)
+        public ActionResult RelatorioMovimentacaoFinanceira(MovimentacaoFinanceiraImpRequestModel request)
         {
             MovimentacaoFinanceiraRelatorioModel retorno = modulo.RelatorioMovimentacaoFinanceira(request);
             // The response is always labelled application/pdf, whatever bytes the module put in

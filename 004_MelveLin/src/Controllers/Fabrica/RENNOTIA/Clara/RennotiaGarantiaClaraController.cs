@@ -464,7 +464,7 @@ namespace MelveLin.Controllers.Fabrica.RENNOTIA.Clara
         [ProducesResponseType(typeof(FileContentResult), StatusCodes.Status200OK)]
         [ProducesResponseType(typeof(BeltaroExceptionModel), StatusCodes.Status400BadRequest)]
         [ProducesResponseType(typeof(BeltaroExceptionModel), StatusCodes.Status500InternalServerError)]
-        public ActionResult<FileContentResult> DownloadArquivo(SgArquivoClaraModel model)
+        public ActionResult DownloadArquivo(SgArquivoClaraModel model)
         {
             try
             {

@@ -69,7 +69,7 @@ namespace MelveLin.Controllers.Faturamento.Cadastros.OutrasInformacoesCliente
         /// the stored format is.
         /// </summary>
         [HttpGetBeltaro("RetornaFoto/{cliente}/{dtaRegistro}/{tipo}/{sequencia}", new int[] { (int)EnumProgramas.FatClienteCadastro })]
-        public ActionResult<FileContentResult> RetornaFoto(int cliente, DateTime dtaRegistro, char tipo, int sequencia)
+        public ActionResult RetornaFoto(int cliente, DateTime dtaRegistro, char tipo, int sequencia)
         {
             byte[] foto = modulo.RetornaFoto(cliente, dtaRegistro, tipo, sequencia);
             return File(foto, "application/octet-stream", "Foto.jpg");

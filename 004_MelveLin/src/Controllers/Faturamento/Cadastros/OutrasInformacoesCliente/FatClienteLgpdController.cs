@@ -140,7 +140,7 @@ namespace MelveLin.Controllers.Faturamento.Cadastros.OutrasInformacoesCliente
         /// <returns>Retorna um objeto do tipo imagem da foto</returns>
         /// <response code="200">Retorna o objeto do tipo imagem da foto</response>
         [HttpGetBeltaro("RetornaFoto/{empresa}/{revenda}/{cliente}/{ocorrencia}", 412)]
-        public ActionResult<FileContentResult> RetornaFoto(int empresa, int revenda, int cliente, int ocorrencia)
+        public ActionResult RetornaFoto(int empresa, int revenda, int cliente, int ocorrencia)
         {
             // The photo is always sent as an octet-stream with the fixed name Foto.jpg, whatever
             // format was stored.
