@@ -22,12 +22,14 @@ namespace MelveLin.CRM.Modulo
 
         /// <summary>
         /// "COLUNA as Propriedade" for every [Column] property of CacParametroCompletoModel, so
-        /// Dapper fills the model by property name.
+        /// Dapper fills the model by property name. A column may have more than one property
+        /// (SUB_TIPO_CONTATO_INTEG_TER): the read fills them all, the update writes the last declared
+        /// (SubTipoContatoIntegTer, the one CacParametroUpdateModel copies).
         /// </summary>
-        private static readonly Dictionary<string, string> colunasCompleto = typeof(CacParametroCompletoModel)
+        private static readonly ILookup<string, string> colunasCompleto = typeof(CacParametroCompletoModel)
             .GetProperties(BindingFlags.Public | BindingFlags.Instance)
             .Where(p => p.CanWrite && p.GetCustomAttribute<ColumnAttribute>() != null)
-            .ToDictionary(p => p.GetCustomAttribute<ColumnAttribute>().Name.ToUpperInvariant(), p => p.Name);
+            .ToLookup(p => p.GetCustomAttribute<ColumnAttribute>().Name.ToUpperInvariant(), p => p.Name);
 
         public CacParametroModulo() : this(null)
         { }
@@ -54,7 +56,7 @@ namespace MelveLin.CRM.Modulo
         /// </summary>
         public CacParametroCompletoModel ObterRegistroCacParametro(int empresa, int revenda, IDbTransaction transaction = null)
         {
-            string sql = "select " + string.Join(", ", colunasCompleto.Select(c => c.Key + " as " + c.Value)) + @"
+            string sql = "select " + string.Join(", ", colunasCompleto.SelectMany(c => c.Select(p => c.Key + " as " + p))) + @"
                             from CAC_PARAMETRO
                            where EMPRESA = :empresa
                              and REVENDA = :revenda";
@@ -70,7 +72,7 @@ namespace MelveLin.CRM.Modulo
         {
             string sql = "update CAC_PARAMETRO set " + string.Join(", ", colunasCompleto
                              .Where(c => c.Key != "EMPRESA" && c.Key != "REVENDA")
-                             .Select(c => c.Key + " = :" + c.Value)) + @"
+                             .Select(c => c.Key + " = :" + c.Last())) + @"
                            where EMPRESA = :Empresa
                              and REVENDA = :Revenda";
 
@@ -89,7 +91,7 @@ namespace MelveLin.CRM.Modulo
         public T ObterCampo<T>(int empresa, int revenda, string coluna)
         {
             string nome = (coluna ?? string.Empty).Trim().ToUpperInvariant();
-            if (!colunasCompleto.ContainsKey(nome))
+            if (!colunasCompleto.Contains(nome))
                 throw new ArgumentException($"Coluna [{coluna}] não pertence a CAC_PARAMETRO.", nameof(coluna));
 
             return ObterValor<T>(nome, empresa, revenda);
@@ -102,7 +104,7 @@ namespace MelveLin.CRM.Modulo
         public string ObterColunaEspecificoCacParametro(int empresa, int revenda, string coluna)
         {
             string nome = (coluna ?? string.Empty).Trim().ToUpperInvariant();
-            if (!colunasCompleto.ContainsKey(nome))
+            if (!colunasCompleto.Contains(nome))
                 throw new ArgumentException($"Coluna [{coluna}] não pertence a CAC_PARAMETRO.", nameof(coluna));
 
             return ObterValor<object>(nome, empresa, revenda)?.ToString();
