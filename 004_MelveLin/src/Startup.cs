@@ -10,6 +10,7 @@ using MelveLin.Fabrica.Obvavex.Modulo;
 using MelveLin.Fabrica.RENNOTIA.Modulo;
 using MelveLin.Fabrica.VW.Modulo;
 using MelveLin.Faturamento.Modulo;
+using MelveLin.Filters;
 using MelveLin.Financeiro.Modulos;
 using MelveLin.Geral;
 using MelveLin.Geral.Modulos;
@@ -38,13 +39,16 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Authorization;
+using Microsoft.AspNetCore.Mvc.ModelBinding;
 using Microsoft.AspNetCore.Rewrite;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.IdentityModel.Tokens;
+using Microsoft.OpenApi.Models;
 using Newtonsoft.Json.Serialization;
+using Swashbuckle.AspNetCore.Filters;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -108,6 +112,20 @@ namespace MelveLin
                 options.JsonSerializerOptions.PropertyNameCaseInsensitive = true;
                 options.JsonSerializerOptions.PropertyNamingPolicy = null;
             });
+
+            services.AddSwaggerGen(c =>
+            {
+                modulosDocumentacao.ForEach(modulo => c.SwaggerDoc(modulo, new OpenApiInfo { Title = modulo }));
+                AdicionaDocumentacao(c);
+                c.CustomSchemaIds(tipo => tipo.FullName);
+                // The generator refuses a route with no HTTP verb (one of FatEfdEvtinfocontriController's) and, from 6.6 on, an IFormFile
+                // marked [FromForm] (six upload actions; 6.5 takes them, but reads the XML comments far too slowly): those stay out.
+                c.DocInclusionPredicate((documento, acao) => acao.GroupName == documento && acao.HttpMethod != null
+                    && !acao.ActionDescriptor.Parameters.Any(p => p.ParameterType == typeof(IFormFile) && p.BindingInfo?.BindingSource == BindingSource.Form));
+                c.OperationFilter<ProducesResponseTypeHandler>();
+                c.ExampleFilters();
+            });
+            services.AddSwaggerExamplesFromAssemblyOf<Startup>();
 
             services.AddInfraDependencies(this.Configuration);
 
@@ -646,6 +664,7 @@ namespace MelveLin
                 route.MapHub<BrokerHubSignalR>("/brokerhub");
             });
             app.UseMiddleware<TokenMiddleware>();
+            app.UseSwagger();
             app.UseMvc();
             app.UseAuthentication();
 
