@@ -5,7 +5,7 @@ namespace MelveLin.Geral.Modulos
         /// <summary>
         /// Files folder (GER_REVENDA.DIR_ARQUIVOS) of the branch this module was built for (Empresa, Revenda).
         /// </summary>
-        public string DirArquivos => DbContext.ObterScalar<string>("SELECT DIR_ARQUIVOS FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
+        internal string DirArquivos => DbContext.ObterScalar<string>("SELECT DIR_ARQUIVOS FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
             new { empresa = Empresa, revenda = Revenda });
     }
 }

@@ -5,7 +5,7 @@ namespace MelveLin.Geral.Modulos
         /// <summary>
         /// Turfview integration flag (GER_REVENDA.INTEGRACAO_TURFVIEW, 'S' or 'N') of the branch this module was built for.
         /// </summary>
-        public string IntegracaoTurfview => DbContext.ObterScalar<string>("SELECT INTEGRACAO_TURFVIEW FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
+        internal string IntegracaoTurfview => DbContext.ObterScalar<string>("SELECT INTEGRACAO_TURFVIEW FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
                 new { empresa = Empresa, revenda = Revenda }) ?? "N";
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace MelveLin.Geral.Modulos
         /// <summary>
         /// Parts images folder (GER_REVENDA.DIR_IMAGEM_ITEM) of the branch this module was built for (Empresa, Revenda).
         /// </summary>
-        public string DirImagemItem => DbContext.ObterScalar<string>("SELECT DIR_IMAGEM_ITEM FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
+        internal string DirImagemItem => DbContext.ObterScalar<string>("SELECT DIR_IMAGEM_ITEM FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
             new { empresa = Empresa, revenda = Revenda });
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace MelveLin.Geral.Modulos
         /// <summary>
         /// Public URL of the MelveLin API (GER_REVENDA.URL_API_MELVELIN_PUBLICA) of the branch this module was built for.
         /// </summary>
-        public string UrlApiMelveLinPublica => DbContext.ObterScalar<string>("SELECT URL_API_MELVELIN_PUBLICA FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
+        internal string UrlApiMelveLinPublica => DbContext.ObterScalar<string>("SELECT URL_API_MELVELIN_PUBLICA FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
             new { empresa = Empresa, revenda = Revenda });
 
         /// <summary>

@@ -855,29 +855,29 @@ namespace MelveLin.Geral.Modulos
         /// <summary>
         /// Brand (GER_REVENDA.MARCA) of the branch this module was built for (Empresa, Revenda).
         /// </summary>
-        public string Marca => ObterMarca(Empresa, Revenda);
+        internal string Marca => ObterMarca(Empresa, Revenda);
 
         /// <summary>
         /// CNPJ (GER_REVENDA.CNPJ) of the branch this module was built for (Empresa, Revenda).
         /// </summary>
-        public string CNPJ => ObterCnpj(Empresa, Revenda);
+        internal string CNPJ => ObterCnpj(Empresa, Revenda);
 
         /// <summary>
         /// Brand type (GER_REVENDA.TIPO_MARCA) of the branch this module was built for.
         /// </summary>
-        public string TipoMarca => ObterDadosMarca(Empresa, Revenda)?.TipoMarca;
+        internal string TipoMarca => ObterDadosMarca(Empresa, Revenda)?.TipoMarca;
 
         /// <summary>
         /// Blocks the sale of new vehicles with an open internal order (GER_REVENDA.BLOQ_VENDA_VEIC_NOVO_OS_INT) of
         /// the branch this module was built for.
         /// </summary>
-        public string BloqVendaVeicNovoOsInt => ObterValorCampo<string>(Empresa, Revenda, "BLOQ_VENDA_VEIC_NOVO_OS_INT");
+        internal string BloqVendaVeicNovoOsInt => ObterValorCampo<string>(Empresa, Revenda, "BLOQ_VENDA_VEIC_NOVO_OS_INT");
 
         /// <summary>
         /// Blocks the sale of used vehicles with an open internal order (GER_REVENDA.BLOQ_VENDA_VEIC_USADO_OS_INT) of
         /// the branch this module was built for.
         /// </summary>
-        public string BloqVendaVeicUsadoOsInt => ObterValorCampo<string>(Empresa, Revenda, "BLOQ_VENDA_VEIC_USADO_OS_INT");
+        internal string BloqVendaVeicUsadoOsInt => ObterValorCampo<string>(Empresa, Revenda, "BLOQ_VENDA_VEIC_USADO_OS_INT");
 
         public string RetornaRazaoSocial(int empresa, int revenda)
             => DbContext.ObterScalar<string>("SELECT RAZAO_SOCIAL FROM GER_REVENDA WHERE EMPRESA = :empresa AND REVENDA = :revenda",
@@ -897,7 +897,7 @@ namespace MelveLin.Geral.Modulos
         /// <summary>
         /// Assembler flag (GER_REVENDA.REVENDA_MONTADORA, 'S' or 'N') of the branch this module was built for.
         /// </summary>
-        public string RevendaMontadora => ObterGerRevenda(Empresa, Revenda)?.RevendaMontadora?.ToString();
+        internal string RevendaMontadora => ObterGerRevenda(Empresa, Revenda)?.RevendaMontadora?.ToString();
 
         public string RetornaNomeFantasia(int empresa, int revenda)
             => ObterNomeFantasia(empresa, revenda);
