@@ -27,24 +27,19 @@ namespace MelveLin.Tests.Framework
         {
             this.factory = factory;
             client = factory.CreateClient();
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ProgramStartTests.Token());
         }
 
-        private async Task<(HttpStatusCode, string)> Chama(HttpMethod metodo, string rota, string corpo = null)
-        {
-            var pedido = new HttpRequestMessage(metodo, rota);
-            if (corpo != null) pedido.Content = new StringContent(corpo, System.Text.Encoding.UTF8, "application/json");
-            pedido.Headers.Authorization = new AuthenticationHeaderValue("Bearer", ProgramStartTests.Token());
-            var resposta = await client.SendAsync(pedido);
-            return (resposta.StatusCode, await resposta.Content.ReadAsStringAsync());
-        }
+        private static StringContent Vazio() => new StringContent("{}", System.Text.Encoding.UTF8, "application/json");
 
         [Fact]
         public async Task A_module_as_answer_or_as_sql_parameters_leaves_out_its_context_and_settings()
         {
-            var (status, corpo) = await Chama(HttpMethod.Get, "/VendaExternaPecasGraficos/Graficos/SelRegistro");
-            var (_, vendedor) = await Chama(HttpMethod.Post, "/CRMPlus/RegistroVisita/ConsultaRegistroVisita/SelRegistroVendedor", "{}");
+            var graficos = await client.GetAsync("/VendaExternaPecasGraficos/Graficos/SelRegistro");
+            var corpo = await graficos.Content.ReadAsStringAsync();
+            var vendedor = await (await client.PostAsync("/CRMPlus/RegistroVisita/ConsultaRegistroVisita/SelRegistroVendedor", Vazio())).Content.ReadAsStringAsync();
 
-            Assert.Equal(HttpStatusCode.OK, status);
+            Assert.Equal(HttpStatusCode.OK, graficos.StatusCode);
             Assert.Contains("Volume de Vendas - Balcão x Oficina", corpo);
             Assert.DoesNotContain("DbContext", corpo);
             Assert.DoesNotContain("ConexaoDat", corpo);
@@ -56,7 +51,7 @@ namespace MelveLin.Tests.Framework
         {
             // Without a database only DownloadArquivo's own error path reaches its return; the others throw on return
             // once the module answers, so the program's action list is checked as well.
-            var (_, resposta) = await Chama(HttpMethod.Post, "/Fabrica/RENNOTIA/RennotiaGarantiaClara/DownloadArquivo", "{}");
+            var resposta = await (await client.PostAsync("/Fabrica/RENNOTIA/RennotiaGarantiaClara/DownloadArquivo", Vazio())).Content.ReadAsStringAsync();
             var recusadas = factory.Services.GetRequiredService<IActionDescriptorCollectionProvider>().ActionDescriptors.Items
                 .OfType<ControllerActionDescriptor>().Select(a => a.MethodInfo)
                 .Where(m => m.ReturnType.IsGenericType && m.ReturnType.GetGenericTypeDefinition() == typeof(ActionResult<>)

@@ -20,21 +20,15 @@ namespace MelveLin.Tests.Geral
         public RespostasGeralTests(WebApplicationFactory<Program> factory)
         {
             client = factory.CreateClient();
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ProgramStartTests.Token());
         }
 
-        private async Task<(HttpStatusCode, string)> Chama(HttpMethod metodo, string rota, string corpo = null)
-        {
-            var pedido = new HttpRequestMessage(metodo, rota);
-            if (corpo != null) pedido.Content = new StringContent(corpo, System.Text.Encoding.UTF8, "application/json");
-            pedido.Headers.Authorization = new AuthenticationHeaderValue("Bearer", ProgramStartTests.Token());
-            var resposta = await client.SendAsync(pedido);
-            return (resposta.StatusCode, await resposta.Content.ReadAsStringAsync());
-        }
+        private static StringContent Vazio() => new StringContent("{}", System.Text.Encoding.UTF8, "application/json");
 
         [Fact]
         public async Task A_GerRevendaModulo_argument_is_logged_without_querying_the_database_so_the_action_error_answers()
         {
-            var (_, corpo) = await Chama(HttpMethod.Post, "/CRM/SelecaoClientes/SelRegistroGerRevenda", "{}");
+            var corpo = await (await client.PostAsync("/CRM/SelecaoClientes/SelRegistroGerRevenda", Vazio())).Content.ReadAsStringAsync();
 
             Assert.DoesNotContain("JsonSerializationException", corpo);
             Assert.Contains("OracleException", corpo); // the connection error, which ExceptionManager names by its class
@@ -43,10 +37,10 @@ namespace MelveLin.Tests.Geral
         [Fact]
         public async Task The_test_drive_form_without_filters_prints_its_blank_pictures()
         {
-            var (status, corpo) = await Chama(HttpMethod.Get, "/Fabrica/Selrozo/Relatorio/TestDriveReport");
+            var resposta = await client.GetAsync("/Fabrica/Selrozo/Relatorio/TestDriveReport");
 
-            Assert.Equal(HttpStatusCode.OK, status);
-            Assert.StartsWith("%PDF", corpo);
+            Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+            Assert.StartsWith("%PDF", await resposta.Content.ReadAsStringAsync());
         }
     }
 }
