@@ -120,7 +120,9 @@ namespace MelveLin
                 c.CustomSchemaIds(tipo => tipo.FullName);
                 // The generator refuses a route with no HTTP verb (one of FatEfdEvtinfocontriController's) and, from 6.6 on, an IFormFile
                 // marked [FromForm] (six upload actions; 6.5 takes them, but reads the XML comments far too slowly): those stay out.
-                c.DocInclusionPredicate((documento, acao) => acao.GroupName == documento && acao.HttpMethod != null
+                // A document takes its module's actions and those tagged [MethodGroup] with its name (the catalogue documents).
+                c.DocInclusionPredicate((documento, acao) => (acao.GroupName == documento || acao.ActionDescriptor.EndpointMetadata.OfType<MethodGroupAttribute>().Any(g => g.GroupName == documento))
+                    && acao.HttpMethod != null
                     && !acao.ActionDescriptor.Parameters.Any(p => p.ParameterType == typeof(IFormFile) && p.BindingInfo?.BindingSource == BindingSource.Form));
                 c.OperationFilter<ProducesResponseTypeHandler>();
                 c.ExampleFilters();

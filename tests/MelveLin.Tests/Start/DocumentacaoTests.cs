@@ -1,11 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http.Headers;
+using System.Reflection;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.ApiExplorer;
+using Microsoft.AspNetCore.Mvc.Controllers;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
 using Microsoft.AspNetCore.Mvc.Testing;
+using MelveLin.Utils;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -43,14 +46,18 @@ namespace MelveLin.Tests.Start
                 var modulo = endereco.Split('/')[2];
                 var documento = documentos[modulo] = JObject.Parse(texto);
                 var operacoes = ((JObject)documento["paths"]).Properties().Sum(p => ((JObject)p.Value).Count);
-                // Startup leaves out what the generator refuses: a route with no verb, an IFormFile marked [FromForm].
-                var acoes = grupos.Where(g => g.GroupName == modulo).SelectMany(g => g.Items).Count(a => a.HttpMethod != null
+                // The module's actions and those tagged [MethodGroup] with its name, less what the generator refuses: a route with no verb, an IFormFile marked [FromForm].
+                var acoes = grupos.SelectMany(g => g.Items).Count(a => (a.GroupName == modulo || a.ActionDescriptor is ControllerActionDescriptor d
+                    && d.MethodInfo.GetCustomAttributes<MethodGroupAttribute>().Concat(d.ControllerTypeInfo.GetCustomAttributes<MethodGroupAttribute>()).Any(m => m.GroupName == modulo)) && a.HttpMethod != null
                     && !a.ActionDescriptor.Parameters.Any(p => p.ParameterType == typeof(IFormFile) && p.BindingInfo?.BindingSource == BindingSource.Form));
                 if (operacoes != acoes) falhas.Add(endereco + ": " + operacoes + " operations for the module's " + acoes + " routed actions");
             }
 
             Assert.Empty(falhas);
             Assert.True(documentos.Count > 100);
+            var seguranca = (JObject)documentos["Catalogo.Seguranca"]["paths"]; // documents named in AssemblyUtils.ObterDocumentosExtras
+            Assert.Equal(new[] { "/token", "/RefreshToken", "/Geral/Cadastros/Usuarios/EfetuarLogin" }, seguranca.Properties().Select(p => p.Name).OrderBy(p => p.Length));
+            Assert.NotNull(documentos["CentralTelefonica"]["paths"]["/FluxoAtendimento/CentralTelefonica/HistoricoDeLigacoes/GetHistoricoLigacoes"]);
             Assert.NotNull(documentos["Financeiro"]["paths"]["/Financeiro/Cadastro/Banco/Lista/{Empresa}/{Revenda}"]["get"]);
             // Its summary comes from the program's XML documentation, the 412 from the codes its HttpPostBeltaro lists.
             var cargaInicial = documentos["Fabrica.Renault"]["paths"]["/Fabrica/Renault/PLRApi/CargaInicial"]["post"];
