@@ -91,6 +91,7 @@ namespace MelveLin
             services.AddMvc(c =>
             {
                 c.Conventions.Add(new AgruparSwaggerPorNamespaceConvention());
+                c.Conventions.Add(new ObtemAPISwagger());
 
                 var tokenNaoValidaSql = ConexaoDatModelFactory.TagConexaoDatParam("DESABILITA_TOKEN");
                 var desabilitaTokenValidacao = !string.IsNullOrEmpty(tokenNaoValidaSql) && tokenNaoValidaSql.ToLower() == "true";

@@ -10,7 +10,7 @@ using System.Xml.Linq;
 namespace MelveLin.Utils
 {
     /// <summary>
-    /// Reads an action's XML documentation (the *.xml files beside the application, the same ones
+    /// Reads an action's XML documentation (the *.XML files beside the application, the same ones
     /// Startup gives Swagger): GetSummaryMethod the &lt;summary&gt;, GetDescriptionMethod the
     /// &lt;remarks&gt;. Null when the method has no documentation.
     /// </summary>
@@ -50,7 +50,7 @@ namespace MelveLin.Utils
             var resultado = new Dictionary<string, XElement>();
             var diretorio = AppDomain.CurrentDomain.BaseDirectory;
 
-            foreach (var arquivo in Directory.GetFiles(diretorio, "*.xml", SearchOption.TopDirectoryOnly))
+            foreach (var arquivo in Directory.GetFiles(diretorio, "*.XML", SearchOption.TopDirectoryOnly))
             {
                 try
                 {

@@ -25,5 +25,12 @@ namespace MelveLin.Controllers.Documentacao
 
             return enderecosModulos;
         }
+
+        [HttpGet]
+        [Route("ObterPlanilhaApi")]
+        public ActionResult ObterPlanilhaApi(bool todasApi = false)
+        {
+            return File(new GerarApiExcelModulo().CriarExcel(todasApi), "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", "PlanilhaApi.xlsx");
+        }
     }
 }
