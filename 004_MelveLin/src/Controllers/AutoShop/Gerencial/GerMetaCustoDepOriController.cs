@@ -49,7 +49,7 @@ namespace MelveLin.Controllers.AutoShop.Gerencial
         [ProducesResponseType(typeof(string), 412)]
         [ProducesResponseType(typeof(BeltaroExceptionModel), 500)]
 
-        public ActionResult<List<GerMetaCustoDepOriModel>> ListaRegistrosGerMetaCustoDepOri(GerMetaCustoDepOriRequest request)
+        public ActionResult<List<GerMetaCustoDepOriModel>> ListaRegistrosGerMetaCustoDepOri([FromQuery] GerMetaCustoDepOriRequest request)
         {
             try
             {
