@@ -29,10 +29,9 @@ namespace MelveLin.Controllers.CRM.Cadastros
             }
             catch (Exception e)
             {
-                // Unlike the other actions, this returns the full exception text, stack trace
-                // included, and not the user message.
+                // Like the other actions, this returns the user message.
                 return StatusCode(400,
-                    $"Bad request: {e}");
+                    Conexao.GetInstance().RetornaMensagemUsuario(e, string.Empty));
             }
         }
 
