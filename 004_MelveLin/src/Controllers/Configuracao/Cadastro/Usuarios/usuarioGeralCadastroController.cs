@@ -371,7 +371,8 @@ namespace MelveLin.Controllers.Configuracao.Cadastro.Usuarios
 
                 usuarioDados[i].CPF = long.TryParse(dataSet.Tables[0].Rows[i]["CPF"].ToString(), out long value) ? (Nullable<long>)value : (Nullable<long>)null;
                 usuarioDados[i].codigoFuncional = int.TryParse(dataSet.Tables[0].Rows[i]["CODIGO_FUNCIONAL"].ToString(), out int cod) ? (Nullable<int>)cod : (Nullable<int>)null;
-                usuarioDados[i].dataAdmissao = DateTime.Parse(dataSet.Tables[0].Rows[i]["DTA_ADMISSAO"].ToString());
+                if (dataSet.Tables[0].Rows[i]["DTA_ADMISSAO"] != DBNull.Value)
+                    usuarioDados[i].dataAdmissao = DateTime.Parse(dataSet.Tables[0].Rows[i]["DTA_ADMISSAO"].ToString());
             }
 
             return usuarioDados;
@@ -560,7 +561,8 @@ namespace MelveLin.Controllers.Configuracao.Cadastro.Usuarios
                 data[i] = new dataInativo();
 
                 data[i].usuario = Int32.Parse(dataSet.Tables[0].Rows[i]["USUARIO"].ToString());
-                data[i].dataInativacao = DateTime.Parse(dataSet.Tables[0].Rows[i]["DTA_INATIVACAO"].ToString());
+                if (dataSet.Tables[0].Rows[i]["DTA_INATIVACAO"] != DBNull.Value)
+                    data[i].dataInativacao = DateTime.Parse(dataSet.Tables[0].Rows[i]["DTA_INATIVACAO"].ToString());
             }
 
             return data;
