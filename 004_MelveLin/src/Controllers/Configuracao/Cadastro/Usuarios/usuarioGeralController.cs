@@ -159,8 +159,8 @@ namespace MelveLin.Controllers.Configuracao.Cadastro.Usuarios
         public void Put(descontoPermitido desconto)
         {
             //Integer to string na query
-            string query = "update ger_usuario set PCTDESC_PERMITIDO =" + desconto.percentualDescontoPermitido + ",PCTDESC_PERMITIDO_MO=" + desconto.percentualDescontoPermitidoMO
-            + ",PCTDESC_PERMITIDO_FRANQUIA=" + desconto.percentualDescontoPermitidoFranquia + "where usuario = " + desconto.usuario;
+            string query = "update ger_usuario set PCTDESC_PERMITIDO =" + desconto.percentualDescontoPermitido + ",PCTDESC_PERMITIDO_MO=" + (desconto.percentualDescontoPermitidoMO?.ToString() ?? "null")
+            + ",PCTDESC_PERMITIDO_FRANQUIA=" + (desconto.percentualDescontoPermitidoFranquia?.ToString(System.Globalization.CultureInfo.InvariantCulture) ?? "null") + " where usuario = " + desconto.usuario;
             Conexao.GetInstance().ManipulasiData(query);
         }
 
@@ -192,7 +192,7 @@ namespace MelveLin.Controllers.Configuracao.Cadastro.Usuarios
         [HttpPut]
         public void Put(limiteCreditoUsuario limiteCreditos)
         {
-            string query = "update ger_usuario set LIMITE_CREDITO=" + limiteCreditos.limiteCredito + "where USUARIO =" + limiteCreditos.usuario;
+            string query = "update ger_usuario set LIMITE_CREDITO=" + (limiteCreditos.limiteCredito?.ToString() ?? "null") + " where USUARIO =" + limiteCreditos.usuario;
             Conexao.GetInstance().ManipulasiData(query);
         }
 
@@ -379,7 +379,7 @@ namespace MelveLin.Controllers.Configuracao.Cadastro.Usuarios
         public void Put(processoAquisicaoDespesas aquisicao)
         {
             string query = "update ger_usuario set APROVAR_DESPESA_OUTRA_REVENDA ='" + aquisicao.aprovarDespesaOutraRevenda.ToString().Replace("'", "''")
-            + "',VAL_DESPESA_PERMITIDO =" + aquisicao.valorMaximoDespesaPermitido + " where USUARIO =" + aquisicao.usuario;
+            + "',VAL_DESPESA_PERMITIDO =" + (aquisicao.valorMaximoDespesaPermitido?.ToString(System.Globalization.CultureInfo.InvariantCulture) ?? "null") + " where USUARIO =" + aquisicao.usuario;
             Conexao.GetInstance().ManipulasiData(query);
         }
 
