@@ -101,9 +101,9 @@ public class RennotiaSolicitacaoGarantiaController : ControllerBase
             // nosniff stops the browser from guessing a type other than application/pdf for the
             // returned bytes.
             Response.Headers.Add("X-Content-Type-Options", "nosniff");
-            // The file name here must stay equal to the one in the Content-Disposition above so
-            // both name the same download.
-            return File(file, "application/pdf", "RENNOTIASolicitacaoGarantia.pdf");
+            // No download name is passed here, so the inline Content-Disposition above names the
+            // file and is kept as set.
+            return File(file, "application/pdf");
         }
         catch (Exception ex)
         {
