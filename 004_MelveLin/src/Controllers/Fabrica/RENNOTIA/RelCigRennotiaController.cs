@@ -43,8 +43,8 @@ public class RelCigRennotiaController : ControllerBase
             };
             Response.Headers.Add("Content-Disposition", cd.ToString());
             Response.Headers.Add("X-Content-Type-Options", "nosniff");
-            // The file name must match the Content-Disposition value set above.
-            return File(file, "application/pdf", "RelCIGMBB.pdf");
+            // The file name is carried by the Content-Disposition value set above.
+            return File(file, "application/pdf");
         }
         catch (Exception ex)
         {
