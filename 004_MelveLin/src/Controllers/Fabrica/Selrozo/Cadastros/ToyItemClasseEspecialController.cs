@@ -93,6 +93,18 @@ namespace MelveLin.Controllers.Fabrica.Selrozo.Cadastros
                 return BadRequest(Conexao.GetInstance().RetornaMensagemWarning("Classe Especial invalida."));
             }
 
+            // The class stored for the item is read here and used by the rules below.
+            string classeArmazenada = null;
+            foreach (ToyItemClasseEspecialDetalhesModel registro in ItemClasseEspecial.GetToyItemClasseEspecial(itemClasseEspecial.empresa, itemClasseEspecial.revenda))
+            {
+                if (registro.itemEstoque == ItemEstoqueAntigo)
+                {
+                    classeArmazenada = registro.classeEspecial;
+                    break;
+                }
+            }
+            ClasseEspecialAntiga = classeArmazenada;
+
             // An item whose stored class is N1, N2 or N3 may be saved again only with that same
             // class; changing it is refused.
             if (ClasseEspecialAntiga == "N1" || ClasseEspecialAntiga == "N2" || ClasseEspecialAntiga == "N3")
