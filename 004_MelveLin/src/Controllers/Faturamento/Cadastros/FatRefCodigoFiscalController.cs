@@ -149,9 +149,10 @@ namespace MelveLin.Controllers.Faturamento.Cadastros
             }
             catch (Exception ex)
             {
-                // This action is the only one in this file that sends the raw exception object as
-                // the 400 body instead of the message list from RetornaMensagemUsuario.
-                return StatusCode(400, ex);
+                // Like the other actions in this file, this one sends the message list from
+                // RetornaMensagemUsuario as the 400 body.
+                List<string> msgs = Conexao.GetInstance().RetornaMensagemUsuario(ex, "");
+                return StatusCode(400, msgs);
             }
         }
 
