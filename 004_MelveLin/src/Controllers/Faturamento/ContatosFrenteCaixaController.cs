@@ -71,9 +71,10 @@ namespace MelveLin.Controllers.Faturamento
             }
             catch (Exception ex)
             {
-                // Any failure here, including parse errors, returns 400 with the exception object
-                // itself as the body rather than a user message list.
-                return StatusCode(400, ex);
+                // Any failure here, including parse errors, returns 400 with a user message list
+                // as the body.
+                List<string> lstErro = Conexao.GetInstance().RetornaMensagemUsuario(ex);
+                return StatusCode(400, lstErro);
             }
         }
 
