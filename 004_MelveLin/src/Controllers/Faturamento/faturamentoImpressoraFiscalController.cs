@@ -72,6 +72,11 @@ namespace MelveLin.Controllers.Faturamento
             return valor?.Replace("'", "''");
         }
 
+        private static string DateToSql(DateTime? valor)
+        {
+            return MelveLin.Utils.CNPComponentes.CNPUtils.DataHoraPSql(valor, Conexao.BancoDados());
+        }
+
         [HttpPost]
         [Route("faturamentoImpressora")]
         public ActionResult Post([FromBody] faturamentoImpressoraFiscalModels faturamentoImpressora)
@@ -95,7 +100,7 @@ namespace MelveLin.Controllers.Faturamento
                     $"'{EscapeSql(faturamentoImpressora.codNacionalIdentificacaoECF)}'," +
                     $"'{EscapeSql(faturamentoImpressora.tipoECF)}'," +
                     $"'{EscapeSql(faturamentoImpressora.versaoSoftwareBasicoECF)}'," +
-                    $"{NumberToString(faturamentoImpressora.dataHoraSBECF)}," +
+                    $"{DateToSql(faturamentoImpressora.dataHoraSBECF)}," +
                     $"'{EscapeSql(faturamentoImpressora.letraMFAdicional.ToString())}'," +
                     $"{NumberToString(faturamentoImpressora.valGrandeTotalECF)}," +
                     $"{NumberToString(faturamentoImpressora.numeroCRO)}," +
@@ -134,7 +139,7 @@ namespace MelveLin.Controllers.Faturamento
                     $"COD_NACIONAL_IDENTIF_ECF ='{EscapeSql(faturamentoImpressora.codNacionalIdentificacaoECF)}'," +
                     $"TIPO_ECF ='{EscapeSql(faturamentoImpressora.tipoECF)}'," +
                     $"VERSAO_SOFTWARE_BASICO_ECF ='{EscapeSql(faturamentoImpressora.versaoSoftwareBasicoECF)}'," +
-                    $"DATA_HORA_SBECF = {NumberToString(faturamentoImpressora.dataHoraSBECF)}," +
+                    $"DATA_HORA_SBECF = {DateToSql(faturamentoImpressora.dataHoraSBECF)}," +
                     $"LETRA_MF_ADICIONAL ='{EscapeSql(faturamentoImpressora.letraMFAdicional.ToString())}'," +
                     $"VAL_GRANDE_TOTAL_ECF ={NumberToString(faturamentoImpressora.valGrandeTotalECF)}," +
                     $"NUM_CRO ={NumberToString(faturamentoImpressora.numeroCRO)}," +
@@ -142,7 +147,8 @@ namespace MelveLin.Controllers.Faturamento
                     $"VENDA_BRUTA ={NumberToString(faturamentoImpressora.vendaBruta)}" +
 
                      " where empresa = " + faturamentoImpressora.empresa +
-                     " and revenda = " + faturamentoImpressora.revenda;
+                     " and revenda = " + faturamentoImpressora.revenda +
+                     " and impressora = " + faturamentoImpressora.impressora;
 
                 Conexao.GetInstance().ManipulasiData(SQL);
 
