@@ -178,7 +178,7 @@ namespace MelveLin.Controllers.FluxoAtendimento
                     Campanha.UpdateFicha(pUpdate);
                 }
 
-                if (pFiltro.ProspecaoPerdida == "S")
+                if (pFiltro.ProspecaoPerdida.ToUpper() == "S")
                 {
                     DesistenciaModel desistencia = new DesistenciaModel();
                     desistencia.Empresa = pFiltro.empresa;
