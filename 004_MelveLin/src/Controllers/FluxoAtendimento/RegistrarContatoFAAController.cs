@@ -140,7 +140,6 @@ namespace MelveLin.Controllers.FluxoAtendimento
                 // recorded, the client still gets an error status even though the contact is
                 // already stored.
                 integracaoCRM.RealizaIntegracaoCrmGm(pFiltro, 4);
-                integracaoCRM.RealizaIntegracaoCrmGm(pFiltro, 4);
 
                 return Ok(string.Format("{0} inserido(a) com sucesso!", "O contato agendado foi"));
             }
