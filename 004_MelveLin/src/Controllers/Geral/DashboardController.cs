@@ -86,7 +86,8 @@ namespace MelveLin.Controllers.Geral
                 {
                     if (novaRequest.LabelsChave[j] == request.LabelsChave[i])
                     {
-                        novaRequest.Dataset[j][0] += request.Dataset[i][0];
+                        for (int k = 0; k < Math.Min(novaRequest.Dataset[j].Count, request.Dataset[i].Count); k++)
+                            novaRequest.Dataset[j][k] += request.Dataset[i][k];
                         achouNaLista = true;
                         break;
                     }
