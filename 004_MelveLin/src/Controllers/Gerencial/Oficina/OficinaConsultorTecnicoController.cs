@@ -72,11 +72,12 @@ namespace MelveLin.Controllers.Gerencial.Oficina
                 var modulo = new OficinaTipoOSModulo();
                 var faturadas = new DataTable();
                 var max = 0;
+                var tentativas = 0;
                 var dataInicio = consultaGerencialConsulta.dataInicio;
                 var dataFim = consultaGerencialConsulta.dataFim;
 
                 // Realiza a consulta; em modo mock retrocede um mês por vez até obter resultado
-                while (max <= 0) // Sem limite
+                while (max <= 0 && tentativas++ < 12) // Limite de 12 meses
                 {
                     faturadas = modulo.ConsultaOficinaPorTipoOS(dataInicio, dataFim, consultaGerencialConsulta.empresaRevenda, filtrospadraoParametros.departamentos,
                                                                     filtrospadraoOficinaConsultorTecnico.considerarVendasInternas, filtrosPadrao.considerarRevenda, filtrosPadrao.selecaoOsPor, filtrosPadrao.subValorFranquia, empresa, revenda, marca,
