@@ -186,9 +186,9 @@ namespace MelveLin.Controllers.Oficina.ControleFerramentas
                 };
                 Response.Headers.Add("Content-Disposition", cd.ToString());
 
-                // Passing cd.FileName to File also makes the result write its own
-                // Content-Disposition, on top of the header added just above.
-                return File(report, System.Net.Mime.MediaTypeNames.Application.Pdf, cd.FileName);
+                // File is given no download name, so the header added just above is the only
+                // Content-Disposition.
+                return File(report, System.Net.Mime.MediaTypeNames.Application.Pdf);
             }
             catch (Exception ex)
             {
@@ -220,7 +220,7 @@ namespace MelveLin.Controllers.Oficina.ControleFerramentas
                 };
                 Response.Headers.Add("Content-Disposition", cd.ToString());
 
-                return File(report, System.Net.Mime.MediaTypeNames.Application.Pdf, cd.FileName);
+                return File(report, System.Net.Mime.MediaTypeNames.Application.Pdf);
             }
             catch (Exception ex)
             {
