@@ -14,7 +14,6 @@ namespace MelveLin.Controllers.Oficina
     /// Classe controller de OfiAtendimento.
     /// </summary>
     [Route("Oficina/NisServiceBook")]
-    [AllowAnonymous]
     [ApiController]
     public class NisServiceBookController : ControllerBase
     {
@@ -30,6 +29,7 @@ namespace MelveLin.Controllers.Oficina
         /// <param name="serviceBookRequest">Objeto com os dados para insert de Agendamento Externo pela NIS.</param>
         [HttpPost]
         [Route("p_ws_sb002_post_scheduling")]
+        [AllowAnonymous]
         [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(NisAgendamentoBodyResponse))]
         [ProducesResponseType(StatusCodes.Status400BadRequest, Type = typeof(NisAgendamentoBodyResponse))]
         [ProducesResponseType(StatusCodes.Status412PreconditionFailed, Type = typeof(NisAgendamentoBodyResponse))]
@@ -52,6 +52,7 @@ namespace MelveLin.Controllers.Oficina
         /// <param name="days">Obrigatório. Quantidade de dias a partir da data que a concessionária envia.</param>
         [HttpGetAttribute]
         [Route("p_ws_sb001_get_schedule")]
+        [AllowAnonymous]
         [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(IList<NisScheduleResponse>))]
         [ProducesResponseType(StatusCodes.Status400BadRequest, Type = typeof(string))]
         [ProducesResponseType(StatusCodes.Status412PreconditionFailed, Type = typeof(BeltaroExceptionModel))]
