@@ -780,7 +780,7 @@ namespace MelveLin.Controllers.Oficina
             }
         }
 
-        [HttpGet("PortalXEntry/{empresa}/{revenda}/{nroOrcamento}")]
+        [HttpGet("PortalXEntry/{empresa}/{revenda}/{contato}")]
         [ProducesResponseType(200, Type = typeof(string))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
         public ActionResult<string> PortalXEntry(int empresa, int revenda, long contato)
