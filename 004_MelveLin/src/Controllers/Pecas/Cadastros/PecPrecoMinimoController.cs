@@ -38,9 +38,8 @@ namespace MelveLin.Controllers.Pecas.Cadastros
             }
             catch (Exception err)
             {
-                // The whole exception object goes to the serializer here, unlike the sibling
-                // lookups, which send only err.Message.
-                return StatusCode(400, err);
+                // Only err.Message goes to the serializer here, as in the sibling lookups.
+                return StatusCode(400, err.Message);
             }
         }
 
@@ -97,9 +96,9 @@ namespace MelveLin.Controllers.Pecas.Cadastros
             }
             catch (Exception err)
             {
-                // Like the department lookup, this failure path returns the exception object
-                // rather than a user message.
-                return StatusCode(400, err);
+                // Like the department lookup, this failure path returns only the exception
+                // message.
+                return StatusCode(400, err.Message);
             }
         }
 
