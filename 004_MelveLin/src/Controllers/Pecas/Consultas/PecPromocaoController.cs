@@ -415,7 +415,7 @@ namespace MelveLin.Controllers.Pecas.Consultas
         #endregion
 
         #region ACTION HTTPPUT
-        [HttpPut("AlterarItemPromocao/{numeroDeOrdem}/{usuario}")]
+        [HttpPut("AlterarItemPromocao/{promocao}/{usuario}")]
         [ProducesResponseType(200, Type = typeof(string))]
         [ProducesResponseType(500, Type = typeof(string))]
         public ActionResult AlterarItemPromocao(SelPecaPaiInsereNaSelecaoModel dadosDoItem, int promocao, int usuario)
