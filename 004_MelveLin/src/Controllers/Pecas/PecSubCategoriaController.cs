@@ -23,12 +23,12 @@ namespace MelveLin.Controllers.Pecas
         private readonly PecSubCategoriaModulo modulo = new();
 
         /// <summary>
-        /// The declared 200 type is a single model while the action returns a list; clients
-        /// generated from these attributes will expect the single shape.
+        /// The declared 200 type is a list of models, matching what the action returns; clients
+        /// generated from these attributes will expect the list shape.
         /// </summary>
         [HttpGet]
         [Route("GetPecSubCategoria/{empresa}")]
-        [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(PecSubCategoriaModel))]
+        [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(List<PecSubCategoriaModel>))]
         [ProducesResponseType(StatusCodes.Status500InternalServerError, Type = typeof(BeltaroExceptionModel))]
         public ActionResult<List<PecSubCategoriaModel>> GetPecSubCategoria(int empresa)
         {
