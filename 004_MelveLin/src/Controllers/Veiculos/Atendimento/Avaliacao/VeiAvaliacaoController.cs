@@ -35,7 +35,7 @@ namespace MelveLin.Controllers.Veiculos.Atendimento.Avaliacao
                 // Stops browsers from guessing a type other than application/pdf.
                 Response.Headers.Add("X-Content-Type-Options", "nosniff");
 
-                return File(fileContent, "application/pdf", "RelatorioFichaAvaliacao.pdf");
+                return File(fileContent, "application/pdf");
             }
             catch (Exception ex)
             {
