@@ -452,9 +452,8 @@ namespace MelveLin.Controllers.Veiculos.Atendimento
             };
 
             // Content-Disposition is written by hand so the PDF gets an inline disposition and the
-            // client can show it in place instead of saving it. File() with a download name would
-            // otherwise set its own attachment disposition, so this header and the file name given
-            // to File() must stay in step.
+            // client can show it in place instead of saving it. File() is given no download name,
+            // since one would make it set its own attachment disposition in place of this header.
             Response.Headers.Add(HeaderNames.ContentDisposition, cd.ToString());
             // nosniff tells the browser to trust the declared PDF content type and not guess a
             // different one from the bytes.
@@ -462,7 +461,7 @@ namespace MelveLin.Controllers.Veiculos.Atendimento
 
             // The file name is built from request.Proposta, so a request without a proposal number
             // still succeeds and yields a name like "Proposta_0.pdf" when the number is zero.
-            return File(bytes, MediaTypeNames.Application.Pdf, $"Proposta_{request.Proposta}.pdf");
+            return File(bytes, MediaTypeNames.Application.Pdf);
         }
 
         /// <summary>
@@ -534,13 +533,12 @@ namespace MelveLin.Controllers.Veiculos.Atendimento
                 Inline = true
             };
 
-            // Same inline disposition and nosniff headers as ImprimirProposta. The name passed to
-            // File() is taken from the ContentDisposition object, so it cannot drift from the
-            // header.
+            // Same inline disposition and nosniff headers as ImprimirProposta. No name is passed to
+            // File(), so the header is not replaced by an attachment disposition.
             Response.Headers.Add(HeaderNames.ContentDisposition, cd.ToString());
             Response.Headers.Add(HeaderNames.XContentTypeOptions, "nosniff");
 
-            return File(response.Arquivo, MediaTypeNames.Application.Pdf, cd.FileName);
+            return File(response.Arquivo, MediaTypeNames.Application.Pdf);
         }
 
         /// <summary>
