@@ -553,11 +553,10 @@ namespace MelveLin.Controllers.Veiculos
         }
 
         /// <summary>
-        /// The route template begins with a space, so the path this action answers on differs from
-        /// the other routes that start directly with the name; clients must match the template
-        /// exactly as written.
+        /// The route template starts directly with the name, like the other routes; clients must
+        /// match the template exactly as written.
         /// </summary>
-        [HttpPost, Route(" ObterListaGridBonusEdicao")]
+        [HttpPost, Route("ObterListaGridBonusEdicao")]
         [ProducesResponseType(200, Type = typeof(List<VeiBonusEdicaoModel>))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
         public ActionResult<List<VeiBonusEdicaoModel>> ObterListaGridBonusEdicao(VeiBonusEdicaoRequestModel Identificador)
