@@ -32,9 +32,9 @@ namespace MelveLin.Controllers.Veiculos
             }
             catch (Exception ex)
             {
-                // Any failure is 404, and the full exception text, stack trace included, goes into
-                // the body.
-                return StatusCode(404, $"Not found: {ex}");
+                // Any failure is 500, with only the user-facing message in the body.
+                var Message = Conexao.GetInstance().RetornaMensagemUsuario(ex, "");
+                return StatusCode(500, Message);
             }
         }
 
