@@ -113,9 +113,8 @@ namespace MelveLin.Filters
                 Content = new Dictionary<string, OpenApiMediaType>()
             };
 
-            // Only a synchronous void return reaches here without a schema; a non-generic Task
-            // still gets one, for the Task type.
-            if (returnType != typeof(void))
+            // A void or non-generic Task return carries no result value and gets no schema.
+            if (returnType != typeof(void) && returnType != typeof(Task))
             {
                 respStatus200.Content = new Dictionary<string, OpenApiMediaType> { { "application/json", new OpenApiMediaType { Schema = context.SchemaGenerator.GenerateSchema(returnType, context.SchemaRepository) } } };
             }
