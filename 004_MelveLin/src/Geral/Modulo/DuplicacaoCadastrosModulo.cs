@@ -96,7 +96,7 @@ namespace MelveLin.Geral.Modulo
             // here means only the latest selection is kept.
             EmpresaDestino.Clear();
             RevendaDestino.Clear();
-            var listaStatus = CheckBox.SelecionadosRevendaDestino.Split(",");
+            var listaStatus = CheckBox.SelecionadosRevendaDestino.Split(",", StringSplitOptions.RemoveEmptyEntries);
             if (listaStatus.Length >= 1)
             {
                 for (int i = 0; i < listaStatus.Length; i++)
@@ -196,7 +196,7 @@ namespace MelveLin.Geral.Modulo
 
             }
 
-            if (CheckBox.OrigemPagamento == true && new MelveLin.Geral.Modulos.GerRevendaModulo().NaoUsaContabilidade(iEmpresa, iRevenda) == false)
+            if (CheckBox.OrigemPagamento == true && new MelveLin.Geral.Modulos.GerRevendaModulo().NaoUsaContabilidade(EmpresaOrigem, RevendaOrigem) == false)
             {
 
                 // Runs before ParametrosOficina. When both are chosen, Origem inserts the full
@@ -283,7 +283,7 @@ namespace MelveLin.Geral.Modulo
 
             }
 
-            if (CheckBox.ParametrosOficina == true && new MelveLin.Geral.Modulos.GerRevendaModulo().NaoUsaContabilidade(iEmpresa, iRevenda) == false)
+            if (CheckBox.ParametrosOficina == true && new MelveLin.Geral.Modulos.GerRevendaModulo().NaoUsaContabilidade(EmpresaOrigem, RevendaOrigem) == false)
             {
                 bPvSucessoParOficina = ParOficina();
                 Mensagem.MensagemParametrosOficina = bPvSucessoParOficina
@@ -675,7 +675,7 @@ namespace MelveLin.Geral.Modulo
             retorno.Duplicacao = retorno.Log == "";
             // A non-empty log gets a header line. An empty log stays empty, so VerificaCheckBox
             // can keep testing it against "".
-            retorno.Log = retorno.Log == "" ? "" : $"{Environment.NewLine}{Environment.NewLine}Inconsistências na Empresa e Revenda Destino {iEmpresa}.{iRevenda}:{retorno.Log}";
+            retorno.Log = retorno.Log == "" ? "" : $"{Environment.NewLine}{Environment.NewLine}Inconsistências na Empresa e Revenda Destino {EmpresaDestino}.{RevendaDestino}:{retorno.Log}";
             return retorno;
         }
 
