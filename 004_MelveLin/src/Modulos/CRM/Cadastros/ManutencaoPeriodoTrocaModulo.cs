@@ -34,7 +34,7 @@ namespace MelveLin.Modulos.CRM.Cadastros
 
             // The returned period types are fixed pairs of code and label and do not depend on the
             // query result above.
-            var TipoPeriodo = new string[,] { { "V", "Horímetro" }, { "F", "Data de Fabricação" }, { "V", "Data de Venda" } };
+            var TipoPeriodo = new string[,] { { "K", "Horímetro" }, { "F", "Data de Fabricação" }, { "V", "Data de Venda" } };
 
             return TipoPeriodo;
         }
