@@ -7,6 +7,7 @@ using MelveLin.Utils.FENLEMEXComponentes;
 using MelveLin.Utils.CNPComponentes;
 using System.Collections.Generic;
 using System;
+using System.Linq;
 using MelveLin.ExceptionManager;
 
 namespace MelveLin.Modulos.DealerQualification
@@ -125,10 +126,10 @@ namespace MelveLin.Modulos.DealerQualification
       {
         request.Empresa,
         request.Revenda,
-        Data_Inicio = request.DataInicio.Date,
-        Data_Fim = request.DataFim.Date,
-        TIPO_RETORNO_SEGURO = request.Seguro,
-        TIPO_RETORNO_DESPACHANTE = request.Despachante
+        dtaIni = request.DataInicio.Date,
+        dtaFim = request.DataFim.Date,
+        tipoRetornoSeguro = request.Seguro,
+        tipoRetornoDespachante = request.Despachante
       });
     }
 
@@ -169,10 +170,10 @@ namespace MelveLin.Modulos.DealerQualification
       {
         request.Empresa,
         request.Revenda,
-        Data_Inicio = request.DataInicio.Date,
-        Data_Fim = request.DataFim.Date,
-        TIPO_RETORNO_SEGURO = request.Seguro,
-        TIPO_RETORNO_DESPACHANTE = request.Despachante
+        dtaIni = request.DataInicio.Date,
+        dtaFim = request.DataFim.Date,
+        tipoRetornoSeguro = request.Seguro,
+        tipoRetornoDespachante = request.Despachante
       });
     }
 
@@ -213,16 +214,16 @@ namespace MelveLin.Modulos.DealerQualification
       {
         request.Empresa,
         request.Revenda,
-        Data_Inicio = request.DataInicio.Date,
-        Data_Fim = request.DataFim.Date,
-        TIPO_RETORNO_SEGURO = request.Seguro,
-        TIPO_RETORNO_DESPACHANTE = request.Despachante
+        dtaIni = request.DataInicio.Date,
+        dtaFim = request.DataFim.Date,
+        tipoRetornoSeguro = request.Seguro,
+        tipoRetornoDespachante = request.Despachante
       });
     }
 
     /// <summary>
-    /// Drill-down for indicator 1.3 only. Its SQL binds :dtaIni/:dtaFim, but the object below
-    /// supplies Data_Inicio/Data_Fim.
+    /// Drill-down for indicator 1.3 only. Its SQL binds :dtaIni/:dtaFim, which the object below
+    /// supplies.
     /// </summary>
     public List<RetornoDetalhamentoComNegociacao> ExecutaDetalhamentoNegociacao(ExecutaProcessoRequest request, bool novoVarejo, bool usados, bool vendasCorp)
     {
@@ -244,10 +245,10 @@ namespace MelveLin.Modulos.DealerQualification
       {
         request.Empresa,
         request.Revenda,
-        Data_Inicio = request.DataInicio.Date,
-        Data_Fim = request.DataFim.Date,
-        TIPO_RETORNO_SEGURO = request.Seguro,
-        TIPO_RETORNO_DESPACHANTE = request.Despachante
+        dtaIni = request.DataInicio.Date,
+        dtaFim = request.DataFim.Date,
+        tipoRetornoSeguro = request.Seguro,
+        tipoRetornoDespachante = request.Despachante
       });
     }
 
@@ -275,10 +276,10 @@ namespace MelveLin.Modulos.DealerQualification
       {
         request.Empresa,
         request.Revenda,
-        Data_Inicio = request.DataInicio.Date,
-        Data_Fim = request.DataFim.Date,
-        TIPO_RETORNO_SEGURO = request.Seguro,
-        TIPO_RETORNO_DESPACHANTE = request.Despachante
+        dtaIni = request.DataInicio.Date,
+        dtaFim = request.DataFim.Date,
+        tipoRetornoSeguro = request.Seguro,
+        tipoRetornoDespachante = request.Despachante
       });
     }
 
@@ -303,7 +304,11 @@ namespace MelveLin.Modulos.DealerQualification
         request.Empresa,
         request.Revenda,
         Data_Inicio = request.DataInicio.Date,
-        Data_Fim = request.DataFim.Date
+        Data_Fim = request.DataFim.Date,
+        anoF = request.DataFim.Year,
+        mesF = request.DataFim.Month,
+        anoU = request.DataFim.Date.UltimoDia().AddDays(1).Year,
+        mesU = request.DataFim.Date.UltimoDia().AddDays(1).Month
       });
     }
 
@@ -327,8 +332,8 @@ namespace MelveLin.Modulos.DealerQualification
       {
         request.Empresa,
         request.Revenda,
-        Data_Inicio = request.DataInicio.Date,
-        Data_Fim = request.DataFim.Date
+        dtaIni = request.DataInicio.Date,
+        dtaFim = request.DataFim.Date
       });
     }
 
@@ -354,11 +359,12 @@ namespace MelveLin.Modulos.DealerQualification
       {
         request.Empresa,
         request.Revenda,
-        Ano = request.DataInicio.Year,
-        Mes = request.DataFim.Month,
+        Ano = dtPar.Year,
+        Mes = dtPar.Month,
         DtaNovoMesAno = dtPar.Year,
         DtaNovoMes = dtPar.Month,
-        DtaIni = indRequest.DtaContatoIni.Date,
+        DtaIni = request.DataInicio.Year,
+        DtaFim = request.DataFim.Month,
       });
     }
 
@@ -1681,8 +1687,7 @@ namespace MelveLin.Modulos.DealerQualification
                                and PP.FORMA_CONTATO in ({pckCAC.RseFormaWeb}, {pckCAC.RseFormaTel}))";
 
 
-      // Counts how many of the three union branches returned a non-zero count, so the value is at
-      // most 3. The branch counts are not added together.
+      // Adds together the counts returned by the three union branches.
       if (!detalhamento)
       {
         int iConta = 0;
@@ -1694,7 +1699,7 @@ namespace MelveLin.Modulos.DealerQualification
           dtaFim = request.DtaContatoFim
         }))
           if (p.ToInt() != 0)
-            iConta++;
+            iConta += p.ToInt();
 
         strSQL = iConta.ToString();
       }
@@ -1796,8 +1801,8 @@ namespace MelveLin.Modulos.DealerQualification
     }
 
     /// <summary>
-    /// tipoRetorno is the selected list of insurance return types. It is bound as a single
-    /// :tipoRetornoSeguro value inside IN (...), not expanded into separate values.
+    /// tipoRetorno is the selected list of insurance return types. Each selected value is placed
+    /// as a number inside IN (...).
     /// </summary>
     public string Indicador18A(IndicadorRequest request, bool detalhamento = false, string tipoRetorno = "")
     {
@@ -2246,7 +2251,7 @@ namespace MelveLin.Modulos.DealerQualification
                                            and RET.REVENDA = NEG.REVENDA
                                            and RET.PROPOSTA = NEG.PROPOSTA
                                            and RET.NEGOCIACAO = NEG.NEGOCIACAO
-                                           and RET.TIPO_RETORNO in (:tipoRetornoDespachante))";
+                                           and RET.TIPO_RETORNO in (" + ListaTipoRetorno(TipoRetornoDespachante) + "))";
 
       if (!detalhamento)
         return DbContext.Obter<string>(strSQL, new
@@ -2298,12 +2303,17 @@ namespace MelveLin.Modulos.DealerQualification
           "                                           and RET.REVENDA = NEG.REVENDA\n" +
           "                                           and RET.PROPOSTA = NEG.PROPOSTA\n" +
           "                                           and RET.NEGOCIACAO = NEG.NEGOCIACAO\n" +
-          "                                           and RET.TIPO_RETORNO in (:tipoRetornoSeguro))";
+          "                                           and RET.TIPO_RETORNO in (" + ListaTipoRetorno(tipoRetorno) + "))";
 
       if (!detalhamento)
         return DbContext.Obter<string>(strSQL, new { request.Empresa, request.Revenda, dtaIni = request.DtaContatoIni, dtaFim = request.DtaContatoFim, tipoRetornoSeguro = tipoRetorno });
       else
         return strSQL;
+    }
+
+    private static string ListaTipoRetorno(string tipos)
+    {
+      return string.Join(",", (tipos ?? "").Split(',').Select(t => t.ToInt()));
     }
 
     /// <summary>
@@ -3626,30 +3636,30 @@ namespace MelveLin.Modulos.DealerQualification
       // block is not entered from there.
       if (revendaRel.Contains(',') || revendaRel.Contains("."))
       {
-        for (i = 0; i <= revendaRel.Length; i++)
+        for (i = 0; i < revendaRel.Length; i++)
         {
-          if (revendaRel[i].Equals("."))
+          if (revendaRel[i].Equals('.'))
             fAux = false;
-
-          if (fAux)
-          {
-            for (i = 1; i <= revendaRel.Length; i++)
-            {
-              if (revendaRel[i].Equals(","))
-              {
-                revendaRelAux = revendaRelAux + umaRevRelaReplace + empresa + "." + umaRevRela;
-                umaRevRela = "";
-                umaRevRelaReplace = "";
-              }
-              else
-                umaRevRela = umaRevRela + revendaRel[i];
-            }
-
-            revendaRelAux = revendaRelAux + umaRevRelaReplace + empresa + "." + umaRevRela;
-          }
-          else
-            revendaRelAux = revendaRel;
         }
+
+        if (fAux)
+        {
+          for (int j = 0; j < revendaRel.Length; j++)
+          {
+            if (revendaRel[j].Equals(','))
+            {
+              revendaRelAux = revendaRelAux + umaRevRelaReplace + empresa + "." + umaRevRela;
+              umaRevRela = "";
+              umaRevRelaReplace = ",";
+            }
+            else
+              umaRevRela = umaRevRela + revendaRel[j];
+          }
+
+          revendaRelAux = revendaRelAux + umaRevRelaReplace + empresa + "." + umaRevRela;
+        }
+        else
+          revendaRelAux = revendaRel;
       }
 
       if (tipoRel == "A")
