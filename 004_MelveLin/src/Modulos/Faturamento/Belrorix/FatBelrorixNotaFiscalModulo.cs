@@ -432,6 +432,8 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
 
             // Atualizar as faturas e duplicatas e cancelar o registro da fatura
             moduloImporta.CancelarRegistroNfeTerceiro(xml.NumeroNota, xml.SerieNota, notaFiscalMovimentoCapa.FatOperacao.Value, notaFiscalMovimentoCapa.Condicao.Value, notaFiscalMovimentoCapa.TipoTransacao, Transaction);
+            DbContext.CommitTransaction();
+            resultado = true;
 
             var paramsFinContab = new ParametrosGerarFinanceiroContabilizacao
             {
@@ -593,6 +595,7 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
             string logResultado = $"INUTILIZACAO GRAVADA COM SUCESSO: Nro Inicial {nroInicial} Nro Final: {nroFinal}";
 
             moduloLog.SetRegistroDeErroDeImportacaoDoXML(empresa, revenda, "A", logResultado, doc, Transaction);
+            DbContext.CommitTransaction();
 
             return true;
         }
@@ -954,7 +957,7 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
                     var model2 = new FatPagamentoNFEModel
                     {
                         TipoPagamento = detPag.tPag,
-                        ValorPagamento = decimal.Parse(detPag.vPag),
+                        ValorPagamento = decimal.Parse(detPag.vPag, CultureInfo.InvariantCulture),
                         IndentificadorPagamento = (detPag.indPag.ToString().Equals("Item0")) ? '0' : '1',
                         DescricaoPagamento = detPag.xPag,
                         GrupoCartao = ObterDadosDoGrupoDeCartao(detPag.card)
@@ -1086,11 +1089,11 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
                     SenarValor = tagsEL.SenarValor,
                     ValorTotalServico = (ISSQN != null && !String.IsNullOrWhiteSpace(ISSQN.cServico)) ? decimal.Parse(doc.NFe.infNFe.total.ISSQNtot.vServ, CultureInfo.InvariantCulture) : 0.00M,
                     cServico = (ISSQN != null && !String.IsNullOrWhiteSpace(ISSQN.cServico)) ? ISSQN.cServico : null,
-                    vBcISSQN = (ISSQN != null && !String.IsNullOrWhiteSpace(ISSQN.cServico)) ? Convert.ToDecimal(ISSQN.vBC) : 0.00M,
-                    vAliqISSQN = (ISSQN != null && !String.IsNullOrWhiteSpace(ISSQN.cServico)) ? Convert.ToDouble(ISSQN.vAliq) : 0.00,
-                    vISSQN = (ISSQN != null && !String.IsNullOrWhiteSpace(ISSQN.cServico)) ? Convert.ToDecimal(ISSQN.vISSQN) : 0.00M,
+                    vBcISSQN = (ISSQN != null && !String.IsNullOrWhiteSpace(ISSQN.cServico)) ? Convert.ToDecimal(ISSQN.vBC, CultureInfo.InvariantCulture) : 0.00M,
+                    vAliqISSQN = (ISSQN != null && !String.IsNullOrWhiteSpace(ISSQN.cServico)) ? Convert.ToDouble(ISSQN.vAliq, CultureInfo.InvariantCulture) : 0.00,
+                    vISSQN = (ISSQN != null && !String.IsNullOrWhiteSpace(ISSQN.cServico)) ? Convert.ToDecimal(ISSQN.vISSQN, CultureInfo.InvariantCulture) : 0.00M,
                     cMunFG = (ISSQN != null && !String.IsNullOrWhiteSpace(ISSQN.cServico)) ? long.Parse(ISSQN.cMunFG) : 0,
-                    Desconto = !String.IsNullOrWhiteSpace(doc.NFe.infNFe.det[contItens].prod.vDesc) ? decimal.Parse(doc.NFe.infNFe.det[contItens].prod.vDesc) : 0.00M,
+                    Desconto = !String.IsNullOrWhiteSpace(doc.NFe.infNFe.det[contItens].prod.vDesc) ? decimal.Parse(doc.NFe.infNFe.det[contItens].prod.vDesc, CultureInfo.InvariantCulture) : 0.00M,
                     BasePis = pisAliq.VBc,
                     AliquotaPis = pisAliq.PPis,
                     ValorPis = pisAliq.VPis,
