@@ -80,11 +80,11 @@ namespace MelveLin.Modulos.Financeiro
 
                 if (socket != null)
                 {
-                    // The connection is stopped before it is removed and disposed. Each step
+                    // The connection is removed before it is stopped and disposed. Each step
                     // blocks the caller until it finishes.
-                    socket.StopAsync(token).Wait();
-
                     Sockets.Remove(AccountId);
+
+                    socket.StopAsync(token).Wait();
 
                     socket.DisposeAsync().AsTask().Wait();
                 }
@@ -213,13 +213,13 @@ namespace MelveLin.Modulos.Financeiro
         }
 
         /// <summary>
-        /// Retries StartAsync every 5 seconds until it succeeds. It gives up only if the token is
-        /// cancelled, which a default token never is.
+        /// Retries StartAsync every 5 seconds until it succeeds. It gives up if the token is
+        /// cancelled, which a default token never is, or once the account has been removed.
         /// </summary>
         private async Task<bool> ConnectToHubAsync(HubConnection Hub)
         {
 
-            while (true)
+            while (Sockets.ContainsValue(Hub))
             {
                 try
                 {
@@ -238,6 +238,7 @@ namespace MelveLin.Modulos.Financeiro
                 }
             }
 
+            return false;
         }
 
         private HubConnection CreateConnection(string AccountId)
@@ -255,12 +256,13 @@ namespace MelveLin.Modulos.Financeiro
         private void ConfigureHandler(HubConnection conn)
         {
             // On close, the handler blocks inside the event and keeps retrying the connection
-            // until it succeeds.
+            // until it succeeds, unless the account has been removed.
             conn.Closed += async (error) =>
             {
-                Console.WriteLine("Connection is closed: {0}", error.Message);
+                Console.WriteLine("Connection is closed: {0}", error?.Message);
 
-                await ConnectToHubAsync(conn);
+                if (Sockets.ContainsValue(conn))
+                    await ConnectToHubAsync(conn);
             };
 
             conn.On<string>("Handle", async (message) =>
@@ -296,9 +298,9 @@ namespace MelveLin.Modulos.Financeiro
                 await Task.CompletedTask;
             });
 
-            // Blocks until this connection is up. With several accounts they connect one after
-            // another, and an unreachable hub stalls the caller indefinitely.
-            ConnectToHubAsync(conn).Wait();
+            // Connects in the background, so an unreachable hub keeps retrying without stalling
+            // the caller or the other accounts.
+            _ = ConnectToHubAsync(conn);
         }
 
         private void IniciaSockets()
