@@ -31,7 +31,7 @@ namespace MelveLin.Modulos.Financeiro.PagarMe
         #region "Construtor"
         public PagarMeProxyWebSocket()
         {
-            // Any failure during setup is swallowed. A field left unset before the failure can
+            // Any failure during setup is logged and not rethrown. A field left unset before the failure can
             // make later calls throw.
             try
             {
@@ -49,9 +49,9 @@ namespace MelveLin.Modulos.Financeiro.PagarMe
                     ConnectSockets();
                 }
             }
-            catch
+            catch (Exception e)
             {
-
+                GravaLogErroAsync("Erro ao iniciar conexões via WebSocket.", e);
             }
 
         }
@@ -73,11 +73,11 @@ namespace MelveLin.Modulos.Financeiro.PagarMe
 
             if (socket != null)
             {
-                // The connection is stopped, then removed, then disposed, and each step blocks the
+                // The connection is removed, then stopped, then disposed, and each step blocks the
                 // caller.
-                socket.StopAsync(_token).Wait();
-
                 _sockets.Remove(AccountId);
+
+                socket.StopAsync(_token).Wait();
 
                 socket.DisposeAsync().AsTask().Wait();
             }
@@ -100,8 +100,9 @@ namespace MelveLin.Modulos.Financeiro.PagarMe
             {
                 _guids.AddRange(new GerRevendaModulo().ObterListaAccountIdPosConnect());
             }
-            catch
+            catch (Exception e)
             {
+                GravaLogErroAsync("Erro ao buscar contas para conexão via WebSocket.", e);
                 _guids.Clear();
             }
         }
@@ -127,13 +128,13 @@ namespace MelveLin.Modulos.Financeiro.PagarMe
         }
 
         /// <summary>
-        /// Retries StartAsync every 5 seconds with no upper limit. It returns false only on
-        /// cancellation, which a default token never signals.
+        /// Retries StartAsync every 5 seconds with no upper limit. It returns false on
+        /// cancellation, which a default token never signals, or once the account has been removed.
         /// </summary>
         private async Task<bool> ConnectToHubAsync(HubConnection Hub)
         {
 
-            while (true)
+            while (_sockets.ContainsValue(Hub))
             {
                 try
                 {
@@ -152,6 +153,7 @@ namespace MelveLin.Modulos.Financeiro.PagarMe
                 }
             }
 
+            return false;
         }
 
         #endregion
@@ -249,7 +251,7 @@ namespace MelveLin.Modulos.Financeiro.PagarMe
         {
             conn.Closed += async (error) =>
             {
-                Console.WriteLine("Connection is closed: {0}", error.Message);
+                Console.WriteLine("Connection is closed: {0}", error?.Message);
 
                 await ConnectToHubAsync(conn);
             };
@@ -283,7 +285,7 @@ namespace MelveLin.Modulos.Financeiro.PagarMe
 
         /// <summary>
         /// Builds every connection before any is configured. A duplicate account id makes
-        /// Dictionary.Add throw, which the constructor swallows.
+        /// Dictionary.Add throw, which the constructor logs.
         /// </summary>
         private void IniciaSockets()
         {
