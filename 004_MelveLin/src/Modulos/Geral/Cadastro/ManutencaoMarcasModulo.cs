@@ -55,10 +55,15 @@ namespace MelveLin.Modulos.Geral.Cadastro
         {
             string sql = "insert into GER_MARCA" +
                 "(MARCA, NOME_MARCA, MARCA_SIGA, MARCA_WEBMOTORS, SISTEMATICA," +
-                "CODIGO_ESTOQUEVEIC_MMC,ID_MARCA_H3S, INATIVA, CODIGO_ABRAC, COD_MARCA_RALRETOR) values (" + marca + "," +
-                nomeMarca + "," + marcaSiga + "," + marcaWebmotors + "," + sistematica + "," + codigoEstoqueveicMMC + "," + idMarcaH3S + "," + inativa + "," +
-                codigoAbrac + "," + codMarcaRalretor + ")";
-            MelveLin.Utils.Conexao.GetInstance().ManipulasiData(sql);
+                "CODIGO_ESTOQUEVEIC_MMC,ID_MARCA_H3S, INATIVA, CODIGO_ABRAC, COD_MARCA_RALRETOR) values (:marca," +
+                ":nomeMarca,:marcaSiga,:marcaWebmotors,:sistematica,:codigoEstoqueveicMMC,:idMarcaH3S,:inativa," +
+                ":codigoAbrac,:codMarcaRalretor)";
+            DbContext.Execute(sql, new
+            {
+                marca = ValorLiteral(marca), nomeMarca = ValorLiteral(nomeMarca), marcaSiga = ValorLiteral(marcaSiga), marcaWebmotors = ValorLiteral(marcaWebmotors),
+                sistematica = ValorLiteral(sistematica), codigoEstoqueveicMMC = ValorLiteral(codigoEstoqueveicMMC), idMarcaH3S = ValorLiteral(idMarcaH3S),
+                inativa = ValorLiteral(inativa), codigoAbrac = ValorLiteral(codigoAbrac), codMarcaRalretor = ValorLiteral(codMarcaRalretor)
+            });
         }
 
         /// <summary>
@@ -78,9 +83,26 @@ namespace MelveLin.Modulos.Geral.Cadastro
             object sistematica, object codigoEstoqueveicMMC, object idMarcaH3S, object inativa,
             object codigoAbrac, object codMarcaRalretor)
         {
-            string sql = "update GER_MARCA set NOME_MARCA =" + nomeMarca + ",MARCA_SIGA =" + marcaSiga + ",MARCA_WEBMOTORS =" + marcaWebmotors + ",SISTEMATICA =" + sistematica + ",CODIGO_ESTOQUEVEIC_MMC =" + codigoEstoqueveicMMC + ",ID_MARCA_H3S =" + idMarcaH3S + ",INATIVA =" + inativa
-                + ",CODIGO_ABRAC =" + codigoAbrac + ",COD_MARCA_RALRETOR =" + codMarcaRalretor + " where MARCA =" + marca;
-            MelveLin.Utils.Conexao.GetInstance().ManipulasiData(sql);
+            string sql = "update GER_MARCA set NOME_MARCA =:nomeMarca,MARCA_SIGA =:marcaSiga,MARCA_WEBMOTORS =:marcaWebmotors,SISTEMATICA =:sistematica,CODIGO_ESTOQUEVEIC_MMC =:codigoEstoqueveicMMC,ID_MARCA_H3S =:idMarcaH3S,INATIVA =:inativa"
+                + ",CODIGO_ABRAC =:codigoAbrac,COD_MARCA_RALRETOR =:codMarcaRalretor where MARCA =:marca";
+            DbContext.Execute(sql, new
+            {
+                marca = ValorLiteral(marca), nomeMarca = ValorLiteral(nomeMarca), marcaSiga = ValorLiteral(marcaSiga), marcaWebmotors = ValorLiteral(marcaWebmotors),
+                sistematica = ValorLiteral(sistematica), codigoEstoqueveicMMC = ValorLiteral(codigoEstoqueveicMMC), idMarcaH3S = ValorLiteral(idMarcaH3S),
+                inativa = ValorLiteral(inativa), codigoAbrac = ValorLiteral(codigoAbrac), codMarcaRalretor = ValorLiteral(codMarcaRalretor)
+            });
+        }
+
+        /// <summary>
+        /// The controller passes each value as an SQL literal (GeralUtils.CharToString and
+        /// NumberToString): text in quotes, a number, or null. The value it stands for is bound.
+        /// </summary>
+        private static object ValorLiteral(object literal)
+        {
+            string texto = literal?.ToString();
+            if (texto == null || texto.Equals("null", System.StringComparison.OrdinalIgnoreCase))
+                return null;
+            return texto.Length >= 2 && texto.StartsWith("'") && texto.EndsWith("'") ? texto.Substring(1, texto.Length - 2) : texto;
         }
 
         /// <summary>
