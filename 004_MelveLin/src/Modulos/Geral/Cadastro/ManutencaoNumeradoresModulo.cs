@@ -126,7 +126,7 @@ namespace MelveLin.Modulos.Geral.Cadastro
                                     and FMC.TIPO_TRANSACAO = FTT.TIPO_TRANSACAO
                                     and FTT.TIPO = 'S' ";
                     dataSet = MelveLin.Utils.Conexao.GetInstance().GetData(strSelect);
-                    resultadoMax = Convert.ToInt32(dataSet.Tables[0].Rows[0][0]);
+                    resultadoMax = Convert.IsDBNull(dataSet.Tables[0].Rows[0][0]) ? 0 : Convert.ToInt32(dataSet.Tables[0].Rows[0][0]);
                 }
                 else
                 {
@@ -144,7 +144,7 @@ namespace MelveLin.Modulos.Geral.Cadastro
                         strSelect = strSelect + " where EMPRESA =" + model.empresa;
                     }
                     dataSet = MelveLin.Utils.Conexao.GetInstance().GetData(strSelect);
-                    resultadoMax = Convert.ToInt32(dataSet.Tables[0].Rows[0][0]);
+                    resultadoMax = Convert.IsDBNull(dataSet.Tables[0].Rows[0][0]) ? 0 : Convert.ToInt32(dataSet.Tables[0].Rows[0][0]);
                 }
 
                 if (resultadoMax.ToString().ToInt() >= model.proximoNumero)
