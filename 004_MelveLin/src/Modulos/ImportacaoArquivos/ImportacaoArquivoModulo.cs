@@ -631,9 +631,9 @@ namespace MelveLin.Modulos.ImportacaoArquivos
 
             foreach (var linha in linhas)
             {
-                // Only lines that start with IdentificadorRegistro become records. An empty
-                // identifier matches every line, including blank ones.
-                if (linha.StartsWith(layout.IdentificadorRegistro))
+                // Only non-blank lines that start with IdentificadorRegistro become records. An
+                // empty (or null) identifier matches every non-blank line.
+                if (!string.IsNullOrEmpty(linha) && linha.StartsWith(layout.IdentificadorRegistro ?? string.Empty))
                 {
                     var registro = (T)Activator.CreateInstance(typeof(T));
                     foreach (var coluna in layout.Colunas)
@@ -684,12 +684,11 @@ namespace MelveLin.Modulos.ImportacaoArquivos
                         }
                         else
                         {
-                            // Without atualizaIdentificadorRegistro, the first character is always
-                            // dropped before splitting, on the assumption that it is a
-                            // one-character record identifier. The character is dropped even when
-                            // IdentificadorRegistro is empty, which lets every line through the
-                            // filter above.
-                            campos = linha.Substring(1).Split(layout.Delimitador);
+                            // Without atualizaIdentificadorRegistro, the record identifier is
+                            // removed from the start of the line before splitting. Nothing is
+                            // removed when IdentificadorRegistro is empty, which lets every line
+                            // through the filter above.
+                            campos = linha.Substring(layout.IdentificadorRegistro?.Length ?? 0).Split(layout.Delimitador);
                         }
 
 
