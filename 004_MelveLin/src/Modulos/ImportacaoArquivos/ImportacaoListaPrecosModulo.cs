@@ -58,10 +58,17 @@ namespace MelveLin.Modulos.ImportacaoArquivos
                 // The code is upper-cased before the lookup because ITEM_ESTOQUE_PUB is matched in
                 // upper case. The caller's object is changed in place.
                 precoAtual.ItemEstoquePub = precoAtual.ItemEstoquePub.ToUpper();
-                // If the item is not in PEC_ITEM_ESTOQUE, pecItemEstoque is null and the next
-                // block throws. The caller then gets a 412 error instead of an invalid row, and
-                // its own transaction rolls back everything done so far.
+                // If the item is not in PEC_ITEM_ESTOQUE, pecItemEstoque is null and the method
+                // returns zero, so the caller reports the row as invalid.
                 var pecItemEstoque = DbContext.Obter<ListaDePrecoModel>(sqlSelectPecItemEstoque, precoAtual, transaction);
+                if (pecItemEstoque == null)
+                {
+                    if (abriuTransacao)
+                    {
+                        this.DbContext.RollbackTransaction();
+                    }
+                    return 0;
+                }
 
                 // Atualiza preço do item na pec_tabela_preco_item
                 var pecTabelaPrecoItemEnvo = new PecTabelaPrecoItemBaseModel
@@ -318,15 +325,14 @@ namespace MelveLin.Modulos.ImportacaoArquivos
                         // value writes to that branch's public price table instead.
                         if (item.Split(".")[1] == "1")
                         {
-                            // registrosInvalidos is overwritten on each pass, so only the rejects
-                            // from the last pair in the list are returned. Each pass also runs in
-                            // its own transaction, so earlier pairs stay committed if a later one
-                            // fails.
-                            registrosInvalidos = AtualizaSemFiltroRegistros(registros, Convert.ToInt32(empresa));
+                            // The rejects of every pair in the list are collected and returned.
+                            // Each pass also runs in its own transaction, so earlier pairs stay
+                            // committed if a later one fails.
+                            registrosInvalidos.AddRange(AtualizaSemFiltroRegistros(registros, Convert.ToInt32(empresa)));
                         }
                         else
                         {
-                            registrosInvalidos = AtualizaFiltroRegistros(registros, item);
+                            registrosInvalidos.AddRange(AtualizaFiltroRegistros(registros, item));
                         }
                     }
                 }
@@ -405,9 +411,8 @@ namespace MelveLin.Modulos.ImportacaoArquivos
                     {
                         // The price date is stamped only after the main update has changed at
                         // least one row. It uses today's date with no time part. The statement
-                        // binds :Empresa as a single value, so for a comma list the stamp reaches
-                        // only the rows its bound Empresa string matches.
-                        string totalUpdate = "UPDATE PEC_ITEM_ESTOQUE SET DTA_PRECO_ATUAL = :DtaPrecoAtual where ITEM_ESTOQUE_PUB = :ItemEstoquePub and EMPRESA in (:Empresa)";
+                        // reuses the row's WHERE clause, so every listed company is stamped.
+                        string totalUpdate = "UPDATE PEC_ITEM_ESTOQUE SET DTA_PRECO_ATUAL = :DtaPrecoAtual " + where;
                         DbContext.Execute(totalUpdate, new { DtaPrecoAtual = DateTime.Now.Date, ItemEstoquePub = item.ItemEstoquePub.ToUpper(), Empresa = item.Empresa }, transaction);
 
                         // A multi-company row is logged once, under the first company in the list.
