@@ -32,12 +32,11 @@ public class VeiConteudoOpcionaisVeiculoModulo
 
         Conexao.GetInstance().ManipulasiData(insertQuery);
         
-        // A null description is written as '' by the insert, but ToString here then throws after
-        // the row has been saved, and no log entry is written.
+        // A null description is written as '' by the insert, and it is logged the same way.
         var veiConteudoModel = new VeiConteudoModel()
         {
             Conteudo = Convert.ToInt32(conteudo),
-            DesConteudo = desConteudo.ToString()
+            DesConteudo = desConteudo?.ToString() ?? string.Empty
         };
         
         _funcoesGerais.GravaLogAlteracao(1, 1, "I", "VEI_CONTEUDO", $"{conteudo}", veiConteudoModel,
@@ -63,7 +62,7 @@ public class VeiConteudoOpcionaisVeiculoModulo
         var veiConteudoModelAlteracao = new VeiConteudoModel()
         {
             Conteudo = Convert.ToInt32(conteudo),
-            DesConteudo = desConteudo.ToString()
+            DesConteudo = desConteudo?.ToString() ?? string.Empty
         };
         
         _funcoesGerais.GravaLogAlteracao(1, 1, "A", "VEI_CONTEUDO", $"{conteudo}", veiConteudoModelOriginal, veiConteudoModelAlteracao);
