@@ -62,8 +62,8 @@ namespace MelveLin.Modulos.Veiculo.Cadastro
                 percLucro = ValorParametro(percLucro)
             });
 
-            sql = $"{GetSelectString()} WHERE EMPRESA = {empresa} and FAMILIA = {familia}";
-            var familiaCadastrado = Conexao.GetInstance().Obter<VeiFamiliasVeiculoModels>(sql);
+            sql = $"{GetSelectString()} WHERE EMPRESA = :empresa and FAMILIA = :familia";
+            var familiaCadastrado = DbContext.Obter<VeiFamiliasVeiculoModels>(sql, new { empresa = ValorParametro(empresa), familia = ValorParametro(familia) });
             _funcoesGerais.GravaLogAlteracao(Convert.ToInt32(empresa), 1, "I", "VEI_FAMILIA", $"{empresa}-{familia}", familiaCadastrado, familiaCadastrado);
         }
 
@@ -135,10 +135,11 @@ namespace MelveLin.Modulos.Veiculo.Cadastro
 
         public void Delete(object empresa, object familia)
         {
-            var sql = $"{GetSelectString()} WHERE EMPRESA = {empresa} and FAMILIA = {familia}";
-            var familiaCadastrado = Conexao.GetInstance().Obter<VeiFamiliasVeiculoModels>(sql);
-            sql = $"delete from VEI_FAMILIA where EMPRESA ={empresa} and FAMILIA ={familia}";
-            Conexao.GetInstance().ManipulasiData(sql);
+            var parametros = new { empresa = ValorParametro(empresa), familia = ValorParametro(familia) };
+            var sql = $"{GetSelectString()} WHERE EMPRESA = :empresa and FAMILIA = :familia";
+            var familiaCadastrado = DbContext.Obter<VeiFamiliasVeiculoModels>(sql, parametros);
+            sql = "delete from VEI_FAMILIA where EMPRESA = :empresa and FAMILIA = :familia";
+            Conexao.GetInstance().Execute(sql, parametros);
             _funcoesGerais.GravaLogAlteracao(Convert.ToInt32(empresa), 1, "E", "VEI_FAMILIA", $"{empresa}-{familia}", familiaCadastrado, familiaCadastrado);
         }
 
