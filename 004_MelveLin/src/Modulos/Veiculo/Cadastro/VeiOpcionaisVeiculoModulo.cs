@@ -19,7 +19,7 @@ namespace MelveLin.Modulos.Veiculo.Cadastro
         {
             string sql;
             sql = "insert into VEI_OPCIONAL (OPCIONAL, DES_OPCIONAL, OPCIONAL_WEB_USADOS,TORRE, ID_ICARROS ) values (" +
-                  opcional.ToString() + ",'" + ((desOpcional) == null ? null : desOpcional.ToString()) + "'," +
+                  opcional.ToString() + ",'" + ((desOpcional) == null ? null : desOpcional.ToString().Replace("'", "''")) + "'," +
                   opcionalWebUsados.ToString() + "," +
                   torre.ToString() + "," +
                   idICarros.ToString() + ")";
@@ -49,7 +49,7 @@ namespace MelveLin.Modulos.Veiculo.Cadastro
         {
             var sql = $"{GetSelectString()} WHERE OPCIONAL = {opcionalOriginal}";
             var opcionalCadastrado = Conexao.GetInstance().Obter<VeiOpcionaisVeiculoModels>(sql);
-            string Sql = "update VEI_OPCIONAL set OPCIONAL =" + opcional.ToString() + ",DES_OPCIONAL ='" + (desOpcional == null ? null : desOpcional.ToString()) +
+            string Sql = "update VEI_OPCIONAL set OPCIONAL =" + opcional.ToString() + ",DES_OPCIONAL ='" + (desOpcional == null ? null : desOpcional.ToString().Replace("'", "''")) +
                                                   "',OPCIONAL_WEB_USADOS =" + opcionalWebUsados.ToString() +
                                                   ",TORRE =" + torre.ToString() +
                                                   ",ID_ICARROS =" + idICarros.ToString() +
