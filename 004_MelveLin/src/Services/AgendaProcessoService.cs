@@ -107,6 +107,13 @@ namespace MelveLin.Services
             .ContinueWith(t1 =>
             {
                 agendaProcessoModulo.MarcaAgendaFinalDaExecucao(agenda);
+                if (t1.IsFaulted)
+                {
+                    var ex = t1.Exception.GetBaseException();
+                    string msg = ex is ExceptionManager.BeltaroException be ? be.GetErrorMessage().ConcatToString() : ex.Message;
+                    _logger.LogError(ex, $"Erro ao executar agenda {agenda.Menu}.{agenda.Contador}: " + msg);
+                    MonitoramentoModulo.GravaLog("AgendaProcessoService", "E", msg);
+                }
             });
         }
 
