@@ -26,6 +26,8 @@ namespace MelveLin.Services
 
         private GerMonitoramentoServicoModulo MonitoramentoModulo = new GerMonitoramentoServicoModulo();
 
+        private DateTime proximaExecucao = DateTime.UtcNow;
+
         public DDAImportaService(ILogger<DDAImportaService> logger)
         {
             _logger = logger;
@@ -103,7 +105,12 @@ namespace MelveLin.Services
             }
             // With an hourly delay and inclusive bounds such as 07:00 to 08:00, each window is hit
             // about once, depending on when the service started.
-            await Task.Delay(TimeSpan.FromHours(1));
+            proximaExecucao = proximaExecucao.AddHours(1);
+            TimeSpan espera = proximaExecucao - DateTime.UtcNow;
+            if (espera > TimeSpan.Zero)
+                await Task.Delay(espera);
+            else
+                proximaExecucao = DateTime.UtcNow;
         }
     }
 }
