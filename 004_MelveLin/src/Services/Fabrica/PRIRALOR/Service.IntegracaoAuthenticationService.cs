@@ -35,10 +35,11 @@ namespace MelveLin.Services.Fabrica.PRIRALOR
 
         private async Task DoIntegracaoGetTokenPRIRALOR()
         {
+            var intervalo = TimeSpan.FromHours(24);
             try
             {
-                // A failure here is only logged, and the next attempt comes after the full 24-hour
-                // wait.
+                // A failure here is logged, and the next attempt comes after a short wait instead
+                // of the full 24-hour wait.
                 await _modulo.GetAuthenticationTokenAccess();
 
                 _logger.LogDebug("Atualização gerar Token PRIRALOR realizada");
@@ -48,11 +49,12 @@ namespace MelveLin.Services.Fabrica.PRIRALOR
             {
                 _logger.LogDebug("Erro ao gerar Token PRIRALOR");
                 MonitoramentoModulo.GravaLog("IntegracaoPriralorAuthenticationService", "E", ex.Message);
+                intervalo = TimeSpan.FromMinutes(1);
             }
 
             // This wait is not tied to the stopping token, so stopping the host does not cut it
             // short.
-            await Task.Delay(TimeSpan.FromHours(24));
+            await Task.Delay(intervalo);
         }
     }
 }
