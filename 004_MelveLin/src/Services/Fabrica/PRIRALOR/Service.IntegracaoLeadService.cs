@@ -13,6 +13,7 @@ namespace MelveLin.Services.Fabrica.PRIRALOR
         private readonly ILogger<IntegracaoLeadsService> _logger;
         private readonly LeadsModulo _modulo = new LeadsModulo();
         private readonly GerMonitoramentoServicoModulo MonitoramentoModulo = new GerMonitoramentoServicoModulo();
+        private DateTime? _fimUltimaJanela;
 
         public IntegracaoLeadsService(ILogger<IntegracaoLeadsService> demoservicelogger)
         {
@@ -39,16 +40,18 @@ namespace MelveLin.Services.Fabrica.PRIRALOR
         {
             try
             {
-                // The window is five minutes, the same as the delay, but the run time is added on
-                // top, so leads at the edges of consecutive windows can fall in a gap.
-                string endDateTime = DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss");
-                // Both ends use local time in the format the request model carries; with end
-                // 10:05:00 the start is 10:00:00.
-                string startDateTime = DateTime.Now.AddMinutes(-5).ToString("dd-MM-yyyy HH:mm:ss");
+                // Each window starts where the last fetched window ended, so consecutive windows
+                // leave no gap whatever the run time.
+                DateTime agora = DateTime.Now;
+                string endDateTime = agora.ToString("dd-MM-yyyy HH:mm:ss");
+                // Both ends use local time in the format the request model carries; on the first
+                // run, with end 10:05:00 the start is 10:00:00.
+                string startDateTime = (_fimUltimaJanela ?? agora.AddMinutes(-5)).ToString("dd-MM-yyyy HH:mm:ss");
 
                 var timeInterval = new DTO.Models.Fabrica.PRIRALOR.Leads.TimeIntervalModel() { StartTime = startDateTime, EndTime = endDateTime };
 
                 await _modulo.GetLeadsInformationFromPRIRALOR(timeInterval);
+                _fimUltimaJanela = agora;
                 // Reports are sent after fetching, so a fetch failure also skips sending for that
                 // cycle.
                 await _modulo.SendLeadReportData();
