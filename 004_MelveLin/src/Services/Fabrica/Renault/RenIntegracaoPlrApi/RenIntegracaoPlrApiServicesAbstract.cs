@@ -61,7 +61,16 @@ namespace MelveLin.Services.Fabrica.Renault.RenIntegracaoPlrApi
                 {
                     // This runs in finally, so the wait also happens after an error, and a failing
                     // pass never spins.
-                    int intervalo = CalcularMinutosAteBrirazoExecucao(HorarioExecucao);
+                    int intervalo;
+                    try
+                    {
+                        intervalo = CalcularMinutosAteBrirazoExecucao(HorarioExecucao);
+                    }
+                    catch (Exception exIntervalo)
+                    {
+                        _logger.LogError(exIntervalo, "Erro ao calcular próxima execução serviço de integração Renalt PLR API. {Processo}", NomeProcesso);
+                        intervalo = 0;
+                    }
                     // A zero or negative result, such as the very minute of the scheduled time,
                     // becomes a 5 minute wait so the loop never runs without pausing.
                     intervalo = intervalo > 0 ? intervalo : 5;
