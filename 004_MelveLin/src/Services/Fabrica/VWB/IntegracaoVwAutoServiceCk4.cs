@@ -44,8 +44,8 @@ namespace MelveLin.Services.Fabrica.VWB
 		{
 			try
 			{
-				// An exception from any branch ends this pass, so the remaining branches wait for
-				// the next pass.
+				// An exception from any branch is logged, and the remaining branches still run in
+				// this pass.
 				List<ParametrosAutoServiceModel> retorno = _autoserviceModulo.ObterListaParametros();
 
 				if (retorno.Any())
@@ -72,9 +72,17 @@ namespace MelveLin.Services.Fabrica.VWB
 							if (diferencaMinutos < intervalo && parametros.UltEnvioCk4 != null)
 								continue;
 
-							_autoserviceModulo.TransmitirCk4(dadosModel);
-							_logger.LogDebug("Integração Autoservice VW - Transmissão CK4 realizada");
-							_monitoramentoModulo.GravaLog("Integração Autoservice VW - Transmissão CK4 realizada", "S", string.Empty);
+							try
+							{
+								_autoserviceModulo.TransmitirCk4(dadosModel);
+								_logger.LogDebug("Integração Autoservice VW - Transmissão CK4 realizada");
+								_monitoramentoModulo.GravaLog("Integração Autoservice VW - Transmissão CK4 realizada", "S", string.Empty);
+							}
+							catch (Exception ex)
+							{
+								_logger.LogDebug("Erro ao integrar Autoservice VW CK4: " + ex.Message);
+								_monitoramentoModulo.GravaLog("IntegracaoVWAutoService", "E", ex.Message);
+							}
 						}
 					}
 				}
