@@ -55,14 +55,15 @@ namespace MelveLin.Services
             {
                 _logger.LogDebug("Erro ao efetuar integração com a BELRORIX: " + e.Message);
 
-                // Empresa and Revenda are read with .Value, so if the import failed before setting
-                // them this line throws from inside the catch and the run ends without the
-                // monitoring entry.
-                fatBelrorixLogModulo.SetRegistroDeErroDeImportacaoDoXML(dadosRetorno.Empresa.Value, dadosRetorno.Revenda.Value, "ERRO SERVIÇO/ESTRUTURA Arquivo " 
+                // The import error is recorded only when Empresa and Revenda were filled in before
+                // the failure.
+                if (dadosRetorno.Empresa.HasValue && dadosRetorno.Revenda.HasValue)
+                    fatBelrorixLogModulo.SetRegistroDeErroDeImportacaoDoXML(dadosRetorno.Empresa.Value, dadosRetorno.Revenda.Value, "ERRO SERVIÇO/ESTRUTURA Arquivo " 
                                                                             + dadosRetorno.Arquivo + " , " + e.Message);                
-                // The file is moved to the error directory so the next run does not pick it up
-                // again.
-                fatBelrorixNotaFiscalModulo.MoverArquivo(dadosRetorno.Arquivo, dadosRetorno.DiretorioErro);
+                // The file, when one was being imported, is moved to the error directory so the
+                // next run does not pick it up again.
+                if (dadosRetorno.Arquivo != null)
+                    fatBelrorixNotaFiscalModulo.MoverArquivo(dadosRetorno.Arquivo, dadosRetorno.DiretorioErro);
                 MonitoramentoModulo.GravaLog("IntegracaoELService", "E",e.Message); 
             }
             await Task.Delay(TimeSpan.FromMinutes(1));
