@@ -20,6 +20,7 @@ namespace MelveLin.Services
         private readonly ILogger<NisDealerAtualizaDadosService> _logger;
         private readonly NisParametroModulo nisParModulo = new NisParametroModulo();
         private readonly GerMonitoramentoServicoModulo MonitoramentoModulo = new GerMonitoramentoServicoModulo();
+        private DateTime? ultimaDataConsulta;
 
         public NisDealerAtualizaDadosService(ILogger<NisDealerAtualizaDadosService> demoservicelogger)
         {
@@ -54,15 +55,18 @@ namespace MelveLin.Services
 
                 if (listaParametros != null && listaParametros.Count > 0)
                 {
+                    DateTime agora = DateTime.Now;
+                    DateTime inicioJanela = ultimaDataConsulta ?? agora.AddMinutes(-15);
+
                     foreach (var item in listaParametros)
                     {
                         NisDealerModulo nisDealerModulo = new NisDealerModulo(item.Empresa, item.Revenda);
 
-                        // The query window is the last 15 minutes ending now, matching the
-                        // 15-minute delay below, so runs cover back-to-back windows only when a
-                        // pass takes no time. E.g. at 10:30 the window is 10:15–10:30.
-                        DateTime dataInicio = DateTime.Now;
-                        DateTime dataFim = dataInicio.AddMinutes(-15);
+                        // The query window runs from the end of the previous pass's window to the
+                        // start of this pass; the first pass covers the last 15 minutes. E.g. at
+                        // 10:30 the first window is 10:15–10:30.
+                        DateTime dataInicio = agora;
+                        DateTime dataFim = inicioJanela;
 
                         // Each of the three queries has its own try so a failure in one still lets
                         // the others run for the same dealer.
@@ -115,11 +119,11 @@ namespace MelveLin.Services
                         }
                     }
 
+                    ultimaDataConsulta = agora;
                     MonitoramentoModulo.GravaLog("NisAtualizaDealerService", "S", string.Empty);
                     _logger.LogDebug(message: "Atualização do Drabetix Dealer finalizada.");
 
-                    // The wait only happens on the normal paths; if an exception reaches the outer
-                    // catch the loop restarts at once with no delay.
+                    // The outer catch also waits 15 minutes before the loop restarts.
                     await Task.Delay(TimeSpan.FromMinutes(15));
                 }
                 else
@@ -136,6 +140,7 @@ namespace MelveLin.Services
             {
                 _logger.LogDebug(message: "Erro ao atualizar Dados Drabetix Dealer: " + ex.Message);
                 MonitoramentoModulo.GravaLog("NisAtualizaDealerService", "E", ex.Message);
+                await Task.Delay(TimeSpan.FromMinutes(15));
             }
         }
     }
