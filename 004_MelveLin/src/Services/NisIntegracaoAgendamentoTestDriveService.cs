@@ -65,13 +65,11 @@ namespace MelveLin.Services
                         {
                             if (param.IntervaloTestDrive != null && param.IntervaloTestDrive.HasValue)
                             {
-                                // Dealers that have never sent (UltEnvioTestDrive null) are
-                                // skipped here, so the null test inside the inner condition is
-                                // never true at that point.
-                                if (param.UltEnvioTestDrive != null)
+                                // Dealers that have never sent (UltEnvioTestDrive null) send on
+                                // this pass through the null test inside the inner condition.
                                 {
                                     int conversao = param.IntervaloTestDrive.Value;
-                                    dataUltTransmissao = param.UltEnvioTestDrive.Value;
+                                    dataUltTransmissao = param.UltEnvioTestDrive ?? dataAtual;
 
                                     // Sends when the minutes since the last send reach the
                                     // configured interval. E.g. interval 30, last send 10:00, now
