@@ -93,9 +93,11 @@ namespace MelveLin.Services
             }
             catch (Exception ex)
             {
-                // An exception skips the delay, so the loop retries immediately.
+                // An exception waits one hour before the loop retries.
                 _logger.LogDebug(message: "Erro ao atualizar dados de recall Drabetix: " + ex.Message);
                 MonitoramentoModulo.GravaLog("AtualizaDadosRecallDrabetixService", "E", ex.Message);
+
+                await Task.Delay(TimeSpan.FromHours(1));
             }
         }
     }
