@@ -92,8 +92,17 @@ namespace MelveLin.Services
             }
 
             // The interval is read in seconds on every pass, so a change in the database applies
-            // from the next wait; this line is outside the try, so a failure here ends the worker.
-            await Task.Delay(TimeSpan.FromSeconds(moduloParametroBD.RetornaIntervaloIntegracaoKafka(null)));
+            // from the next wait; a failure reading it is logged and the wait is the 60-second
+            // default.
+            try
+            {
+                await Task.Delay(TimeSpan.FromSeconds(moduloParametroBD.RetornaIntervaloIntegracaoKafka(null)));
+            }
+            catch (Exception ex)
+            {
+                _logger.LogDebug(message: "Erro ao obter intervalo da Fila Kafka Scania: " + ex.Message);
+                await Task.Delay(TimeSpan.FromSeconds(60));
+            }
         }
     }
 }
