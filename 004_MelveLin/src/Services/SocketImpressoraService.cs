@@ -178,13 +178,13 @@ namespace MelveLin.Services
         {
             try
             {
-                listenSocket.BeginAccept(new AsyncCallback(ConfirmAcceptCallback), listenSocket);
+                var resultadoAceite = listenSocket.BeginAccept(new AsyncCallback(ConfirmAcceptCallback), listenSocket);
+                await Task.Factory.FromAsync(resultadoAceite, _ => { });
             }
             catch (Exception ex)
             {
+                await Task.Delay(TimeSpan.FromMinutes(1));
             }
-
-            await Task.Delay(TimeSpan.FromMinutes(1));
 
         }
 
