@@ -83,7 +83,7 @@ namespace MelveLin.Services
                             Contato = nisSbAtendimentoPosicao.Contato,
                             Id_Agendamento = nisSbAtendimentoPosicao.IdAgendamento,
                             Status = "4", // status 4 indica agendamento concluído 
-                            Data = nisSbAtendimentoPosicao.DtAgendamento.Value.ToString("yyyy-dd-MM"),
+                            Data = nisSbAtendimentoPosicao.DtAgendamento.Value.ToString("yyyy-MM-dd"),
                             Hora = nisSbAtendimentoPosicao.DtAgendamento.Value.ToString("HH:mm:ss")
                         };
 
