@@ -106,7 +106,7 @@ namespace MelveLin.ServicesSignalR
                         {
                             if (x.NomeFuncao == "ConectarSolicitacao" && x.Usuario == group.Usuario)
                             {
-                                (x.Object as List<PermissaoAprovadaModel>).RemoveAll(y => y.Aprovacao == info.Aprovacao);
+                                (x.Object as List<PermissaoAprovadaModel>)?.RemoveAll(y => y.Aprovacao == info.Aprovacao);
                             }
                         });
                     }
