@@ -99,7 +99,7 @@ namespace MelveLin.VeiAvaliacaoOpcionais.Modulos
         {
             // The prior state is read before the update so the log can hold the old values next to
             // the new ones.
-            var original = DbContext.Obter<VeiOpcionalAvalModel>(GetSelectString() + " where OPCIONAL_AVAL = :OpcionalAval ", new { identificadorRegistro.OpcionalAval });
+            var original = DbContext.Obter<VeiOpcionalAvalModel>(GetSelectString() + " where OPCIONAL_AVAL = :OpcionalAval AND EMPRESA = :Empresa ", new { identificadorRegistro.OpcionalAval, identificadorRegistro.Empresa });
             var sql =
             @"UPDATE VEI_OPCIONAL_AVAL SET 
 						EMPRESA = :Empresa,
