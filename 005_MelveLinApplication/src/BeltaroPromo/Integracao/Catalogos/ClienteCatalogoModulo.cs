@@ -472,9 +472,12 @@ namespace MelveLin.Application.BeltaroPromo.Integracao.Catalogos
                 });
             });
 
-            // The individual batch responses are awaited but never inspected; the fixed success
-            // message below does not depend on them.
-            await Task.WhenAll(tasks);
+            // The individual batch responses are awaited and the first one whose Status is not 200
+            // is returned; otherwise the fixed success message below is reported.
+            var resultados = await Task.WhenAll(tasks);
+            var falha = resultados.FirstOrDefault(r => r.Status != 200);
+            if (falha != null)
+                return falha;
 
             return new BeltaroPromoResponseModel()
             {
@@ -587,7 +590,10 @@ namespace MelveLin.Application.BeltaroPromo.Integracao.Catalogos
                     });
                 });
 
-                await Task.WhenAll(tasks);
+                var resultados = await Task.WhenAll(tasks);
+                var falha = resultados.FirstOrDefault(r => r.Status != 200);
+                if (falha != null)
+                    return falha;
             }
 
             return new BeltaroPromoResponseModel()
@@ -608,7 +614,7 @@ namespace MelveLin.Application.BeltaroPromo.Integracao.Catalogos
             var lista = _retornarListaClientes();
 
             // Same batching as cities: 1000 customers per request, all sent at once, and the
-            // result is reported as success whatever the individual batches return.
+            // first batch response whose Status is not 200 is returned instead of success.
             int pages = (int)Math.Ceiling(lista.Count() / 1000.0);
 
             var tasks = Enumerable.Range(0, pages).Select(async i =>
@@ -627,7 +633,10 @@ namespace MelveLin.Application.BeltaroPromo.Integracao.Catalogos
                 });
             });
 
-            await Task.WhenAll(tasks);
+            var resultados = await Task.WhenAll(tasks);
+            var falha = resultados.FirstOrDefault(r => r.Status != 200);
+            if (falha != null)
+                return falha;
 
             return new BeltaroPromoResponseModel()
             {
@@ -655,11 +664,10 @@ namespace MelveLin.Application.BeltaroPromo.Integracao.Catalogos
             if (resultado.Status != 200)
                 return resultado;
 
-            // ExportarCidade, ExportarSegmentos and ExportarClientes return Status 200 once every
-            // batch task has finished, whatever each batch call returned, so this check only stops
-            // the run if one of them throws, and .Result then surfaces that as an
-            // AggregateException. Blocking on .Result here ties up the calling thread until every
-            // batch has completed.
+            // ExportarCidade, ExportarSegmentos and ExportarClientes return the first batch
+            // response whose Status is not 200; an exception in a batch surfaces through .Result
+            // as an AggregateException. Blocking on .Result here ties up the calling thread until
+            // every batch has completed.
             resultado = ExportarCidade(request).Result;
             if (resultado.Status != 200)
                 return resultado;
