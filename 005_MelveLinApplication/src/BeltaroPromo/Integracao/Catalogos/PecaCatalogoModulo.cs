@@ -257,7 +257,7 @@ namespace MelveLin.Application.BeltaroPromo.Integracao.Catalogos
                     break;
                 // The accounting-category branch also covers a missing parameter row.
                 default:
-                    listaRetorno = _retornaListaFamniliaPecaContabil().ToList();
+                    listaRetorno = _retornaListaFamniliaPecaContabil(empresa).ToList();
                     break;
             }
 
@@ -407,25 +407,21 @@ namespace MelveLin.Application.BeltaroPromo.Integracao.Catalogos
         }
 
         /// <summary>
-        /// Takes no company filter. It returns accounting categories for every company that has a
-        /// parameter row, each with that company's prefixes.
+        /// Returns the accounting categories of the given company only, with its prefixes.
         /// </summary>
-        private IList<CatalogFamilyModel> _retornaListaFamniliaPecaContabil()
+        private IList<CatalogFamilyModel> _retornaListaFamniliaPecaContabil(int empresa)
         {
             var pSql = "select DISTINCT 'IU' operation, \n" +
-                      "case when GPLP.UTILIZA_PREFIXO_EMPRESA = 'S' and coalesce(GPLP.PREFIXO_EMPRESA, ' ') <> ' ' \n" +
-        	          "then GPLP.PREFIXO_EMPRESA || cast(GPLP.EMPRESA as VARCHAR(6)) || '-' \n" +
-        	          "else ' ' \n" +
-                      "end || \n" +
                       "case when COALESCE(GPLP.PREFIXO_PECA,' ') <> ' ' \n" +
         	          "then GPLP.PREFIXO_PECA || '-' || cast(CCC.CATEGORIA as VARCHAR(3)) \n" +
         	          "else cast(CCC.CATEGORIA as VARCHAR(3)) \n" +
                       "end as code, \n" +
                       "CCC.DES_CATEGORIA name\n" +
                       "from CTB_CATEGORIA_CONTABIL CCC\n" +
-                      "inner join GER_PARAMETRO_BELTARO_PROMO GPLP on(GPLP.EMPRESA = CCC.EMPRESA)";
+                      "inner join GER_PARAMETRO_BELTARO_PROMO GPLP on(GPLP.EMPRESA = CCC.EMPRESA)\n" +
+                      "where CCC.EMPRESA = :empresa";
 
-            return DbContext.ObterLista<CatalogFamilyModel>(pSql);
+            return DbContext.ObterLista<CatalogFamilyModel>(pSql, new { empresa = empresa });
         }
 
         /// <summary>
@@ -671,7 +667,7 @@ namespace MelveLin.Application.BeltaroPromo.Integracao.Catalogos
             c = (int)Math.Ceiling((double)lista.Count() / 1000);
             // Each task takes its own i from Range, so batches never overlap. An exception in any
             // batch surfaces through WhenAll.
-            await Task.WhenAll(Enumerable.Range(0, c).Select(i =>
+            var respostas = await Task.WhenAll(Enumerable.Range(0, c).Select(i =>
             Task.Run(() =>
             {
                 // No DeleteAllCollectionFirst flag is sent here. No batch asks the service to
@@ -685,7 +681,12 @@ namespace MelveLin.Application.BeltaroPromo.Integracao.Catalogos
                 };
                 return integracao.ExportarCatalogosBeltaroPromo<CatalogItemModel>(requestBase, request, url);
             })));
-            // This status is fixed at 200. It is not taken from the batch responses.
+            // A batch response whose status is not 200 is returned as is. Otherwise success is reported.
+            var falha = respostas.FirstOrDefault(r => r.Status != 200);
+            if (falha != null)
+            {
+                return falha;
+            }
             return new BeltaroPromoResponseModel()
             {
                 Status = 200,
