@@ -208,7 +208,7 @@ namespace MelveLin.Application.BeltaroPromo.Integracao.Catalogos
             // gets its own i, so the Skip/Take windows never overlap. The batches send no
             // DeleteAllCollectionFirst parameter, so one batch does not wipe what another just
             // sent.
-            await Task.WhenAll(Enumerable.Range(0, count)
+            var resultadosServicos = await Task.WhenAll(Enumerable.Range(0, count)
                 .Select(i => Task.Run(() =>
                 {
                     var requestBody = new RequestBaseModel<CatalogItemModel>()
@@ -220,8 +220,10 @@ namespace MelveLin.Application.BeltaroPromo.Integracao.Catalogos
                     };
                     return integracao.ExportarCatalogosBeltaroPromo(requestBody, request, url);
                 })));
-            // The status is fixed at 200 once all batches finish. The per-batch results are not
-            // read.
+            var falhaServicos = resultadosServicos.FirstOrDefault(r => r.Status != 200);
+            if (falhaServicos != null)
+                return falhaServicos;
+            // The status is 200 once all batches finish and every batch returned 200.
             var response =  new BeltaroPromoResponseModel()
             {
                 Status = 200,
@@ -301,7 +303,7 @@ namespace MelveLin.Application.BeltaroPromo.Integracao.Catalogos
             // Batching follows the same rule as services: the count is rounded up, and an empty
             // list sends nothing.
             var count = (int)Math.Ceiling(listaModelos.Count() / 1000.00);
-            await Task.WhenAll(Enumerable.Range(0, count)
+            var resultadosModelos = await Task.WhenAll(Enumerable.Range(0, count)
                 .Select(i => Task.Run(() =>
                 {
                     // Batches carry no parameters, so concurrent batches do not clear each other's
@@ -315,7 +317,10 @@ namespace MelveLin.Application.BeltaroPromo.Integracao.Catalogos
                     };
                     return integracao.ExportarCatalogosBeltaroPromo(requestBody, request, url);
                 })));
-            // Returns 200 after all batches finish, whatever each batch returned.
+            var falhaModelos = resultadosModelos.FirstOrDefault(r => r.Status != 200);
+            if (falhaModelos != null)
+                return falhaModelos;
+            // Returns 200 after all batches finish and every batch returned 200.
             var response =  new BeltaroPromoResponseModel()
             {
                 Status = 200,
