@@ -156,8 +156,8 @@ namespace MelveLin.Application.BeltaroPromo.Motor
                     // 35.0000 percent in total and 15 of benefit gives 15.0000 percent promo. The
                     // total percent goes to the order tables, and the promo-only percent goes to
                     // the promotion record.
-                    double perTotalDesconto = (valorTotalCalculo / valorDeTabelaItem * 100).Trunca(4);
-                    double perDescontoPromo = (valorTabelaBeneficio / valorDeTabelaItem * 100).Trunca(4);
+                    double perTotalDesconto = valorDeTabelaItem == 0 ? 0 : (valorTotalCalculo / valorDeTabelaItem * 100).Trunca(4);
+                    double perDescontoPromo = valorDeTabelaItem == 0 ? 0 : (valorTabelaBeneficio / valorDeTabelaItem * 100).Trunca(4);
 
                     retorno.ValDescontoPecaBeltaroPromo += valorTabelaBeneficio;
                     retorno.ValLiquidoPecas += valorDeTabelaItem - valorTotalCalculo;
@@ -207,8 +207,8 @@ namespace MelveLin.Application.BeltaroPromo.Motor
                     double valorTabelaBeneficio = beneficios.Sum(x => x.Valor).Trunca(4);
                     double valorTotalCalculo = item.Desconto + valorTabelaBeneficio;
                     double valorTotaServico = (item.Quantidade * item.ValorUnitario).Trunca(4);
-                    double perTotalDesconto = (valorTotalCalculo / valorTotaServico * 100).Trunca(4);
-                    double perDescontoPromo = (valorTabelaBeneficio / valorTotaServico * 100).Trunca(4);
+                    double perTotalDesconto = valorTotaServico == 0 ? 0 : (valorTotalCalculo / valorTotaServico * 100).Trunca(4);
+                    double perDescontoPromo = valorTotaServico == 0 ? 0 : (valorTabelaBeneficio / valorTotaServico * 100).Trunca(4);
 
                     retorno.ValDescontoMoBeltaroPromo += valorTabelaBeneficio;
                     retorno.ValLiquidoMo += valorTotaServico - valorTotalCalculo;
@@ -471,6 +471,7 @@ namespace MelveLin.Application.BeltaroPromo.Motor
                             COALESCE(LPS.VAL_DESCONTO,0) DescontoBeltaroPromo,
                             OSS.NRO_SOLICITACAO nroSolicitacao,
                             OSS.NRO_LANCAMENTO nroLancamento,
+                            LPS.ID,
                             LPS.SEQUENCIA
                          FROM OFI_SERVICO_SOLICITADO OSS
                         INNER JOIN OFI_SOLICITACAO OST ON (OST.EMPRESA = OSS.EMPRESA AND OST.REVENDA = OSS.REVENDA AND OST.CONTATO = OSS.CONTATO AND OST.NRO_SOLICITACAO = OSS.NRO_SOLICITACAO)
