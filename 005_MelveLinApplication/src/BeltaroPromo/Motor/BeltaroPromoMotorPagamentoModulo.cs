@@ -108,9 +108,9 @@ namespace MelveLin.Application.BeltaroPromo.Motor
 
             if (beltaroPromoAtivo)
             {
-                // Only the first character is compared. Unlike AlteraValoresBeltaroPromo, an empty
-                // or null type is not defaulted to "E" here.
-                if (model.TipoServicoOS[0] == 'E'|| (model.TipoServicoOS[0] == 'B'))
+                // Only the first character is compared. As in AlteraValoresBeltaroPromo, an empty
+                // or null type is treated as "E" here.
+                if (string.IsNullOrEmpty(model.TipoServicoOS) || model.TipoServicoOS[0] == 'E'|| (model.TipoServicoOS[0] == 'B'))
                 {
                     // The removal is reported with a total of 0 and the removed condition's own
                     // value.
@@ -136,7 +136,7 @@ namespace MelveLin.Application.BeltaroPromo.Motor
                             }
                         },
                         InitTck = false,
-                        TipoServicoOS = model.TipoServicoOS.ToString()
+                        TipoServicoOS = model.TipoServicoOS?.ToString()
                     }, false);
 
                     // The updated record is discarded and no payment values are recalculated in
@@ -148,7 +148,7 @@ namespace MelveLin.Application.BeltaroPromo.Motor
                             Contato = model.Contato.GetValueOrDefault(),
                             CodigoOrigem = model.CodigoOrigem,
                             Usuario = model.Usuario,
-                            TipoServicoOS = model.TipoServicoOS.ToString()
+                            TipoServicoOS = model.TipoServicoOS?.ToString()
                         });
                 }
             }
