@@ -124,6 +124,8 @@ namespace MelveLin.Application.BeltaroPromo
             {
                 // The existing row's Id is passed as the key, so any Id already set on the
                 // incoming record is not used to pick the row.
+                // The stored sequence is kept, so the per-contact numbering is not replaced.
+                registro.Sequencia = registroExistente.Sequencia;
                 AlteraRegistroNorvinoPromoCartao(registro, new NorvinoPromoCartaoBaseModel() { Id = registroExistente.Id }, transaction);
                 return;
             }
