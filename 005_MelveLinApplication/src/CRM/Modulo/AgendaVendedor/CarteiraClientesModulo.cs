@@ -79,8 +79,8 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
             // query then uses.
             string SqlCarteiraClientes()
             {
-                // Each subquery is already counted per contact, and MAX keeps the largest of those
-                // counts per group. Plain COUNT covers contacts and interest 1. Only contacts with
+                // Each subquery is already counted per contact, and SUM adds those counts per
+                // group. Plain COUNT covers contacts and interest 1. Only contacts with
                 // origin 'V' inside the date range are included.
                 var sqlMontada =
                     @$"    SELECT 
@@ -91,7 +91,7 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
                                 MAX(FOV.META_MENSAL_CONTATOS) MetaMensal,
                                 COUNT(CCO.CONTATO) ContatosRealizados,
                                 COUNT(CIN.INTERESSE) ClientesClassificados,
-                                MAX(CPD.COUNT_CONTATOS) Gerado,
+                                SUM(CPD.COUNT_CONTATOS) Gerado,
                                 SUM((
                                         CASE 
                                             WHEN FCL.DTA_ENTREVISTA_CONS_RENNOTIA IS NOT NULL
@@ -99,9 +99,9 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
                                             ELSE 0
                                         END
                                         )) Entrevista,
-                                MAX(CIT.INTERESSE) TestDrive,
-                                MAX(VPT.PROPOSTA) Negociacao,
-                                MAX(FMC2.FATURADO) Faturado
+                                SUM(CIT.INTERESSE) TestDrive,
+                                SUM(VPT.PROPOSTA) Negociacao,
+                                SUM(FMC2.FATURADO) Faturado
                             FROM 
                                 CAC_CONTATO CCO
                             LEFT JOIN CAC_INTERESSE CIN ON CIN.EMPRESA = CCO.EMPRESA
@@ -131,7 +131,7 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
 	                                    CPD.CONTATO,
 	                                    COUNT(CPD.CONTATO) COUNT_CONTATOS
                                     FROM CAC_PROVIDENCIA CPD
-                                    WHERE CPD.ATIVO_PASSIVO = 'A'
+                                    WHERE CPD.ATIVO_PASSIVO = 'P'
                                     GROUP BY CPD.EMPRESA,
 	                                    CPD.REVENDA,
 	                                    CPD.CONTATO
