@@ -644,7 +644,7 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
                 // Realized sales, margin and profitability are computed only for customers whose
                 // FISJUR is 'J'; for others they are 0. All four values are cast to DECIMAL(18,3).
                 return $"   CAST(COALESCE({CondicionalVendaRealizada}, 0) AS DECIMAL(18, 3)) ValVendaRealizada, \n" +
-                       $"                        CAST(COALESCE(({ColunaValObjetivoVenda} - {CondicionalVendaRealizada}), 0)AS DECIMAL(18, 3)) ValVendaRealizar, \n" +
+                       $"                        CAST(COALESCE(({ColunaValObjetivoVenda} - COALESCE({CondicionalVendaRealizada}, 0)), 0)AS DECIMAL(18, 3)) ValVendaRealizar, \n" +
                        $"                        CAST(COALESCE({ObterSqlPerRentabilidade(sLcSqlValorVenda, sLcSqlRentabilidade)}, 0)AS DECIMAL(18, 3)) PctLucroBruto, \n" +
                        $"                        CAST(COALESCE({ObterSqlRentabilidade(sLcSqlRentabilidade)}, 0)AS DECIMAL(18, 3)) ValRentabilidade, ";
             }
@@ -1789,7 +1789,8 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
                 if (parametros.PeriodoContatoInicial.HasValue)
                     valores.Add("CC." + coluna + " >= :PeriodoContatoInicial ");
 
-                valores.Add("CC." + coluna + " < " + ObterSqlPeriodoContatoFinal());
+                if (parametros.PeriodoContatoFinal.HasValue)
+                    valores.Add("CC." + coluna + " < " + ObterSqlPeriodoContatoFinal());
 
                 return string.Join(" AND ", valores);
             }
