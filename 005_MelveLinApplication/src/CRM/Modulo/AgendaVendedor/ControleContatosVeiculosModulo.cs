@@ -105,7 +105,7 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
                             {ColunaQtdPeriodoAnterior(parametros)} QtdPeriodoAnterior,
                             MAX(QTAA.CONTATO) QtdAbertoAgenda,
                             {ColunaQtdAbertoManual(parametros, sqlJoinCacInteresse2, sqlContato2)} QtdAbertoManual,
-                            MAX(CC2J.CONTATO) + MAX(CC3J.CONTATO) QtdTotalAberto,
+                            COALESCE(MAX(CC2J.CONTATO), 0) + COALESCE(MAX(CC3J.CONTATO), 0) QtdTotalAberto,
                             {ColunaQtdFechadoPeriodo(parametros, sqlJoinCacInteresse2, sqlContato2)} QtdFechadoPeriodo,
                             {ColunaQtdVendaPerdida(parametros, sqlJoinCacInteresse2, sqlContato2)} QtdVendaPerdida,
                             MAX(CC2QJ.CONTATO) QtdVendaRealizada,
@@ -998,7 +998,10 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
                                                            AND REVENDA = CP.REVENDA
                                                            AND CONTATO = CP.CONTATO)) VlrNegociado, 
                              (SELECT DTA_FECHAMENTO FROM CAC_INTERESSE
-                              WHERE INTERESSE = (SELECT MAX(INTERESSE) FROM CAC_INTERESSE
+                              WHERE EMPRESA = CC.EMPRESA
+                                AND REVENDA = CC.REVENDA
+                                AND CONTATO = CC.CONTATO
+                                AND INTERESSE = (SELECT MAX(INTERESSE) FROM CAC_INTERESSE
                                                 WHERE EMPRESA = CC.EMPRESA
                                                   AND REVENDA = CC.REVENDA
                                                   AND CONTATO = CC.CONTATO)) DtaPrevisao,
@@ -1007,12 +1010,18 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
                                 AND REVENDA = CC.REVENDA
                                 AND CONTATO = CC.CONTATO) PossibilidadeFechar,
                              (SELECT QTD_PRETENDIDA FROM CAC_INTERESSE
-                              WHERE INTERESSE = (SELECT MAX(INTERESSE) FROM CAC_INTERESSE
+                              WHERE EMPRESA = CC.EMPRESA
+                                AND REVENDA = CC.REVENDA
+                                AND CONTATO = CC.CONTATO
+                                AND INTERESSE = (SELECT MAX(INTERESSE) FROM CAC_INTERESSE
                                                 WHERE EMPRESA = CC.EMPRESA
                                                   AND REVENDA = CC.REVENDA
                                                   AND CONTATO = CC.CONTATO)) QtdPretendida,
                              (SELECT VM.DES_MODELO FROM CAC_INTERESSE CI, VEI_MODELO VM
-                              WHERE VM.EMPRESA   = CI.EMPRESA
+                              WHERE CI.EMPRESA = CC.EMPRESA
+                                 AND CI.REVENDA = CC.REVENDA
+                                 AND CI.CONTATO = CC.CONTATO
+                                 AND VM.EMPRESA   = CI.EMPRESA
                                  AND VM.MODELO    = CI.MODELO
                                  AND CI.INTERESSE = (SELECT MAX(INTERESSE) FROM CAC_INTERESSE
                                                      WHERE EMPRESA = CC.EMPRESA
