@@ -211,7 +211,7 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
                 1 =>
                     x.UltimoContato <= (double?)parametros.UltimoContatoDias,
                 2 =>
-                    Convert.ToInt32(x.UltimoContato) == parametros.UltimoContatoDias,
+                    x.UltimoContato.HasValue && Math.Floor(x.UltimoContato.Value) == parametros.UltimoContatoDias,
                 _ => true
             }).ToList();
         }
