@@ -89,9 +89,9 @@ namespace MelveLin.Application.CRM.Modulo
         {
             var retornoString = ProcessaDadosEmString(filtros);
 
-            // ASCII encoding turns every non-ASCII character, such as accented names or "Código",
-            // into '?', so the file loses accents.
-            return System.Text.Encoding.ASCII.GetBytes(retornoString);
+            // UTF-8 encoding keeps non-ASCII characters, such as accented names or "Código",
+            // so the file keeps its accents.
+            return System.Text.Encoding.UTF8.GetBytes(retornoString);
         }
 
         public string ProcessaDadosEmString(ExtracaoDeDadosRequest filtros)
@@ -463,7 +463,7 @@ namespace MelveLin.Application.CRM.Modulo
                 // With CorpoNoAssunto 'S' the message text is also used as the subject.
                 var assunto = agenda.CorpoNoAssunto == 'S' ? agenda.TextoParaCorpoDaMensagem : "Extração de Dados";
 
-                var corpo = gerRevendaModulo.EnviaEmail(agenda.Empresa, agenda.Revenda, agenda.EmailDestino, assunto, agenda.TextoParaCorpoDaMensagem, "ExtracaoDeDados.csv", false, Encoding.ASCII.GetBytes(dados), new ContentType("application", "csv"));
+                var corpo = gerRevendaModulo.EnviaEmail(agenda.Empresa, agenda.Revenda, agenda.EmailDestino, assunto, agenda.TextoParaCorpoDaMensagem, "ExtracaoDeDados.csv", false, Encoding.UTF8.GetBytes(dados), new ContentType("application", "csv"));
 
                 // Success is read from the returned text: it must contain both the recipient and
                 // "Email enviado", otherwise a 503 is raised.
