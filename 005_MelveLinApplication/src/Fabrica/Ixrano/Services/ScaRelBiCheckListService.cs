@@ -371,9 +371,9 @@ namespace MelveLin.Application.Fabrica.Ixrano.Services
                 criacao.Write((linha.MecanicoChecklist));
                 criacao.Write(separador);
                 // Only the last 7 characters are kept. A 17-character value keeps characters 11 to
-                // 17. A value shorter than 7 characters makes AsSpan throw, which aborts the whole
-                // report.
-                criacao.Write((linha.IdentificacaoVeiculo.AsSpan(linha.IdentificacaoVeiculo.Length - 7)));
+                // 17. A value shorter than 7 characters is written whole, and a missing value is
+                // written empty.
+                criacao.Write(((linha.IdentificacaoVeiculo ?? "").AsSpan(Math.Max(0, (linha.IdentificacaoVeiculo?.Length ?? 0) - 7))));
                 criacao.Write(separador);
                 criacao.Write((linha.Marca));
                 criacao.Write(separador);
@@ -449,7 +449,7 @@ namespace MelveLin.Application.Fabrica.Ixrano.Services
                 celulas.Add(new InformacaoPlanilha(linha, 26, ExcelStyle.ROW_CENTER, (item.MecanicoChecklist), true));
                 // Same 7-character tail as the CSV. ToString is needed here because the cell takes
                 // a string, not a span.
-                celulas.Add(new InformacaoPlanilha(linha, 27, ExcelStyle.ROW_CENTER, (item.IdentificacaoVeiculo.AsSpan(item.IdentificacaoVeiculo.Length - 7)).ToString(), true));
+                celulas.Add(new InformacaoPlanilha(linha, 27, ExcelStyle.ROW_CENTER, ((item.IdentificacaoVeiculo ?? "").AsSpan(Math.Max(0, (item.IdentificacaoVeiculo?.Length ?? 0) - 7))).ToString(), true));
                 celulas.Add(new InformacaoPlanilha(linha, 28, ExcelStyle.ROW_CENTER, (item.Marca), true));
                 celulas.Add(new InformacaoPlanilha(linha, 29, ExcelStyle.ROW_CENTER, (item.TipoDoCliente), true));
                 linha++;
