@@ -180,7 +180,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.GarantiaClara
         {
             StringBuilder erros = new StringBuilder();
             RennotiaClaraClaimErrorResponse rennotiaError = JsonConvert.DeserializeObject<RennotiaClaraClaimErrorResponse>(result.Content);
-            if (rennotiaError.ListaDetalhesErros != null && rennotiaError.ListaDetalhesErros.Count > 0)
+            if (rennotiaError?.ListaDetalhesErros != null && rennotiaError.ListaDetalhesErros.Count > 0)
             {
                 foreach (var err in rennotiaError.ListaDetalhesErros)
                 {
@@ -244,7 +244,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.GarantiaClara
                 QuilometragemInicioReparo = model.Quilometragem,
                 QuilometragemFinalReparo = model.Quilometragem,
                 DesPecaReposicao = model.TipoReparo == "1" ? model.DescPecaRep : null,
-                DtaPecaReposicao = model.TipoReparo == "1" ? model.DtaInstalacaoRep.Value.ToString("yyyyMMdd") : null,
+                DtaPecaReposicao = model.TipoReparo == "1" ? model.DtaInstalacaoRep?.ToString("yyyyMMdd") : null,
                 QuilometragemRep = model.TipoReparo == "1" ? model.QuilometragemRep.ToLong() : 0,
                 PecaCausadora = (model.TipoReparo == "0") ? _pecasClaraModulo.ObterPecaCausadora(model.NroOs, model.NroSg) : null
             };
