@@ -76,6 +76,10 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Modulos
                     // The full exception text, including the stack trace, goes into the result
                     // CSV.
                     processamento.Descricao = ex.ToString();
+                    if (providencias.Count < item.Value.Count)
+                    {
+                        providencias = item.Value.Select(x => x.ObterProcessamento(usuario.Value)).ToList();
+                    }
                     providencias.ForEach(x =>
                     {
                         x.Sucesso = false;
@@ -171,10 +175,17 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Modulos
         }
         private int? ObterCliente(DealerPrimeRennotiaXlsx item, ref ImpDealerPrimeRennotiaResponse processamento)
         {
-            string sql = "SELECT CLIENTE FROM FAT_CLIENTE WHERE UPPER ( NOME ) LIKE :Cliente";
-            // Percent signs are stripped from the name and one is appended, so the match is a
-            // case-insensitive prefix. "ACME" also matches "ACME TRANSPORTES".
-            processamento.ClienteId = DbContext.ObterScalar<int?>(sql, new { Cliente = $"{item.Cliente.Replace("%", "").ToUpper()}%" });
+            string sql = "SELECT CASE WHEN COUNT(*) = 1 THEN MAX(CLIENTE) END FROM FAT_CLIENTE WHERE UPPER ( NOME ) = :Cliente";
+            // Percent signs are stripped from the name. A single exact case-insensitive match is
+            // preferred; otherwise a case-insensitive prefix is used only when exactly one customer
+            // matches. "ACME" also matches "ACME TRANSPORTES" when no other customer matches.
+            var nome = item.Cliente.Replace("%", "").ToUpper();
+            processamento.ClienteId = DbContext.ObterScalar<int?>(sql, new { Cliente = nome });
+            if (processamento.ClienteId == null)
+            {
+                sql = "SELECT CASE WHEN COUNT(*) = 1 THEN MAX(CLIENTE) END FROM FAT_CLIENTE WHERE UPPER ( NOME ) LIKE :Cliente";
+                processamento.ClienteId = DbContext.ObterScalar<int?>(sql, new { Cliente = $"{nome}%" });
+            }
 
             return processamento.ClienteId;
         }
