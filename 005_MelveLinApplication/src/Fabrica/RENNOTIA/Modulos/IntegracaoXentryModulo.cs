@@ -358,9 +358,9 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Modulos
                     Revenda = request.Revenda,
                     TipoJob = request.TipoJob,
                     Operacao = request.OperacaoXEntry,
-                    NroOrcamento = request.NroOrcamento,
+                    NroOrcamento = null,
                     Contato = request.Contato,
-                    NroOs = null,
+                    NroOs = request.NroOs,
                     DataHora = DateTime.Now
                 };
                 this.rennotiaModuloXEntry.InsereRennotiaProcessoXentryAlternativo(xData, transaction);
