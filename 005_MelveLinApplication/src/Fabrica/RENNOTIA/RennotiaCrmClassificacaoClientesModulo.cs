@@ -23,6 +23,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
 		public const string NOME_ARQUIVO_CADASTRO_CLIENTE = "CadastrosClientesExportados.csv";
 
 		private readonly RennotiaIntegracaoCrmService integracaoCrmService;
+		private bool falhaEnvioCadastro;
 
 		public RennotiaCrmClassificacaoClientesModulo()
 		{
@@ -186,7 +187,10 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
 					IRestResponse restresponse = new RestClient(param.UrlVisitas) { Timeout = -1 }.Execute(restRequest);
 					
 					entregaDados.Status = restresponse.Content;
-					providenciaModulo.AtualizarEnvioRennotia(item.Empresa, item.Revenda, item.Contato, item.Providencia, null);
+					if (restresponse.IsSuccessful)
+					{
+						providenciaModulo.AtualizarEnvioRennotia(item.Empresa, item.Revenda, item.Contato, item.Providencia, null);
+					}
 					listEntregaDadosRequest.Add(entregaDados);
 				}
 				string diretorioSaida = new RENNOTIAParametroModulo(this.DbContext).ObterDiretorioSaida(param.Empresa, param.Revenda);
@@ -258,7 +262,10 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
 					if (clienteIntegrado is not null)
 					{
 						listaIntegracaoCliente.Add(clienteIntegrado);
-						fatCliModulo.UpdateEnvioRennotia(item);
+						if (!this.falhaEnvioCadastro)
+						{
+							fatCliModulo.UpdateEnvioRennotia(item);
+						}
 					}
 				}
 				catch (Exception ex)
@@ -286,6 +293,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
 
 		private ObjetosCadastrosModel IntegrarCliente(EnviaCadastroClienteRequest credenciais, long cliente, FatClienteRennotiaModulo fatCliModulo, System.Data.IDbTransaction transaction = null)
 		{
+			this.falhaEnvioCadastro = false;
 			var objCadModel = new ObjetosCadastrosModel();
 			var accountDto = fatCliModulo.ObterAccount(cliente);
 			var contactDto = fatCliModulo.ObterContact(cliente);
@@ -340,6 +348,10 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
 			restRequest.AddJsonBody(JsonConvert.SerializeObject(account, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }));
 			IRestResponse restresponse = new RestClient(credenciais.UrlCadastroCliente) { Timeout = -1 }.Execute(restRequest);
 			account.Status = restresponse.Content;
+			if (!restresponse.IsSuccessful)
+			{
+				this.falhaEnvioCadastro = true;
+			}
 			idc = JsonConvert.DeserializeObject<ServiceResponse>(restresponse.Content)?.Response?.Idc;
 			if (!string.IsNullOrWhiteSpace(idc))
 			{
@@ -372,6 +384,10 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
 				restRequest.AddJsonBody(JsonConvert.SerializeObject(item, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }));
 				IRestResponse restresponse = new RestClient(credenciais.UrlContatosClientes) { Timeout = -1 }.Execute(restRequest);
 				item.Status = restresponse.Content;
+				if (!restresponse.IsSuccessful)
+				{
+					this.falhaEnvioCadastro = true;
+				}
 			}
 			return contacts;
 		}
