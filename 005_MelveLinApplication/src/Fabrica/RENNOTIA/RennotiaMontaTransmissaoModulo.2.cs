@@ -363,11 +363,15 @@ namespace MelveLin.Application.Fabrica.RENNOTIA {
                 layout.RegistroByName(CUPOM_REVISAO).FieldByName("DTA_REVISAO").Value = cupomRevisaoItem.DtaRevisao;
                 layout.RegistroByName(CUPOM_REVISAO).FieldByName("KM").Value = cupomRevisaoItem.Km;
 
-                // A unit other than 1 leaves UNIDADE_REVISAO untouched. The record is reused, so
-                // an earlier "KM" stays in place.
+                // A unit other than 1 clears UNIDADE_REVISAO. The record is reused, so an earlier
+                // "KM" must not stay in place.
                 if (cupomRevisaoItem.UnidadeRevisao == 1)
                 {
                     layout.RegistroByName(CUPOM_REVISAO).FieldByName("UNIDADE_REVISAO").Value = "KM";
+                }
+                else
+                {
+                    layout.RegistroByName(CUPOM_REVISAO).FieldByName("UNIDADE_REVISAO").Value = string.Empty;
                 }
 
                 rows.AppendLine(layout.RegistroByName(CUPOM_REVISAO).Linha);
