@@ -34,12 +34,13 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
             bool existeOpComCodigoDeItem = false;
             Double qtdItem = 0;
             Double vlrItem = 0;
-            foreach (var item in itensNota)
+            // MOO items are taken last (OrderBy keeps the order of the others), so the closing MOO
+            // line carries the fields of the last MOO item and not those of a part.
+            foreach (var item in itensNota.OrderBy(x => ObterCodigoPeca(rennotiaParametro.ConsiderarPrefixoItem, x) == "MOO"))
             {
-                // Reset on every item, so after the loop this flag reflects only the last item:
-                // MOO items that come before a non-MOO item are summed but the closing MOO line is
-                // not written.
-                existeOpComCodigoDeItem = false;
+                // Tracks whether the current item is a MOO item; the invoice-wide flag stays set
+                // once any MOO item has been seen, so the closing MOO line is always written.
+                bool itemComCodigoMoo = false;
                 var tipoServico = new OfiPecaOSModulo().ObterTipoServicoFatMovimentoCapaOperacao(itemStarClass.Empresa, itemStarClass.Revenda, item.Codigo, itemStarClass.FatoperacaoOriginal);
                 // Commas are stripped from text fields throughout the record.
                 layout.RegistroByName(registro).FieldByName("CONTA_CONCESSAO").Value = rennotiaParametro.ContaConcessao.Replace(",", "");
@@ -79,12 +80,13 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
                 if (layout.RegistroByName(registro).FieldByName("CODIGO_PECA").Value == "MOO")
                 {
                     existeOpComCodigoDeItem = true;
+                    itemComCodigoMoo = true;
                     qtdItem                 += layout.RegistroByName(registro).FieldByName("QUANTIDADE").Value;
                     vlrItem                 += layout.RegistroByName(registro).FieldByName("VAL_LIQUIDO").Value;
                 }
 
                 // Adicionar as linhas escrita no cabeçalho (Rows), exceto os registro que contém código MOO
-                if (!existeOpComCodigoDeItem)
+                if (!itemComCodigoMoo)
                 {
                     string linha = layout.RegistroByName(registro).Linha;
                     // The last character of the assembled record is dropped before the line is
@@ -96,10 +98,11 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
             // Caso exista código = MOO, montar o registro código MOO como último do grupo.
             if (existeOpComCodigoDeItem)
             {
-                // The closing MOO line reuses whatever the other fields hold from the last item
-                // processed and overrides only quantity and net value with the totals; for
-                // example, MOO items of 1.5 and 2 hours worth 100 and 80 give one line with
-                // quantity 3.5 and value 180.
+                // The closing MOO line reuses whatever the other fields hold from the last MOO
+                // item processed, sets the part code to MOO and overrides quantity and net value
+                // with the totals; for example, MOO items of 1.5 and 2 hours worth 100 and 80 give
+                // one line with quantity 3.5 and value 180.
+                layout.RegistroByName(registro).FieldByName("CODIGO_PECA").Value  = "MOO";
                 layout.RegistroByName(registro).FieldByName("QUANTIDADE").Value   = qtdItem;
                 layout.RegistroByName(registro).FieldByName("VAL_LIQUIDO").Value  = vlrItem;
                 string linha = layout.RegistroByName(registro).Linha;
