@@ -152,9 +152,9 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
                     MontarRecordType15(empresa, revenda, itemSg);
                 }
 
-                // Stays empty in per-claim mode, so defect records receive an empty NRO_SG there.
-                // Only type 10 and type 15 fall back to the claim's own number.
-                var nroSg = string.Empty;
+                // Starts as the claim's own number, which per-claim mode keeps for every defect
+                // record. Per-defect mode replaces it for each defect below.
+                var nroSg = itemSg.NroSg.ToString();
                 foreach (var defeito in listaDefeitos)
                 {
                     if (gerarSgPorDefeito)
@@ -189,9 +189,9 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
         private string ObterNroSg(string nroSg, int linha)
         {
             // Appends the defect line to the claim number so each defect gets its own claim
-            // number. Line 1 becomes "01", but other lines are not padded: claim 123 gives "12301"
-            // for line 1, "1232" for line 2 and "12310" for line 10.
-            return nroSg + (linha == 1 ? "0" + linha : linha.ToString());
+            // number. Lines below 10 are padded to two digits: claim 123 gives "12301" for line 1,
+            // "12302" for line 2 and "12310" for line 10.
+            return nroSg + linha.ToString("00");
         }
 
         private void MontarRecordType10(RennotiaSgCapaModel itemSg, string nroSg = "")
