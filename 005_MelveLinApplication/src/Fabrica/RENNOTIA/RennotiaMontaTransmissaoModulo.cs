@@ -93,7 +93,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
 
                             // Alterar o número de transmissão para o pedido		
                             pecPedidoModulo
-                                .AtualizaNumTransmissao(empresa, revenda, pecPedidoNtItem.NumTransmissao++, pecPedidoNtItem.Pedido, transacao);
+                                .AtualizaNumTransmissao(empresa, revenda, ++pecPedidoNtItem.NumTransmissao, pecPedidoNtItem.Pedido, transacao);
 
                             // The total counts the item and note lines in nroContador plus 2 for
                             // the start and final lines; e.g. 3 items and 2 note lines give 7.
