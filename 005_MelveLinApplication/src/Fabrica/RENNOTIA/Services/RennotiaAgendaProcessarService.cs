@@ -67,9 +67,9 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    // Encoding.ASCII turns every character outside the 7-bit range into '?' in the
+                    // Encoding.UTF8 keeps characters outside the 7-bit range intact in the
                     // attachment.
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 // This is reached only when at least one record was integrated. The integration
@@ -181,7 +181,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailVisita(agenda, arquivoEmByteArray);
@@ -282,7 +282,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailCadastroCliente(agenda, arquivoEmByteArray);
@@ -364,7 +364,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailStatusOportunidade(agenda, arquivoEmByteArray);
@@ -446,7 +446,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailMotVendaPerdida(agenda, arquivoEmByteArray);
@@ -528,7 +528,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailSituacaoProposta(agenda, arquivoEmByteArray);
@@ -609,7 +609,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailSegMercado(agenda, arquivoEmByteArray);
@@ -690,7 +690,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailSeveridade(agenda, arquivoEmByteArray);
@@ -771,7 +771,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailTipoUso(agenda, arquivoEmByteArray);
@@ -852,7 +852,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailImplemento(agenda, arquivoEmByteArray);
@@ -933,7 +933,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailProdServicos(agenda, arquivoEmByteArray);
@@ -1014,7 +1014,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailVeiculoCliente(agenda, arquivoEmByteArray);
@@ -1096,7 +1096,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailOperOnibus(agenda, arquivoEmByteArray);
@@ -1177,7 +1177,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailAltVeicular(agenda, arquivoEmByteArray);
@@ -1258,7 +1258,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailAplicacao(agenda, arquivoEmByteArray);
@@ -1368,7 +1368,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailItensVeiculo(agenda, nomeArquivo, arquivoEmByteArray);
@@ -1452,7 +1452,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 // The sender is static because it uses no instance state, so it is called through
@@ -1537,7 +1537,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailVendaPerdida(agenda, arquivoEmByteArray);
@@ -1637,7 +1637,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = EnviarEmailEnvioOportunidades(agenda, arquivoEmByteArray);
@@ -1717,7 +1717,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = EnviarEmailAplicacaoCig(agenda, arquivoEmByteArray);
@@ -1798,7 +1798,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = EnviarEmailAplicacaoCigPost(agenda, arquivoEmByteArray);
@@ -1879,7 +1879,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailProposta(agenda, arquivoEmByteArray);
@@ -1960,7 +1960,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                         {
                             csv.AppendLine(line);
                         });
-                    arquivoEmByteArray = Encoding.ASCII.GetBytes(csv.ToString());
+                    arquivoEmByteArray = Encoding.UTF8.GetBytes(csv.ToString());
                 }
 
                 var retornoEmail = this.EnviarEmailPropostaVeiculo(agenda, arquivoEmByteArray);
