@@ -319,7 +319,7 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Services
                 DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
             });
 
-            if (jsonHomologacaoPost != null)
+            if (jsonHomologacaoPost?.Proposta != null)
             {
                 quote.QuoteId = jsonHomologacaoPost.Proposta.QuoteId;
                 quote.PdfFile = jsonHomologacaoPost.Proposta.PdfFile;
