@@ -111,7 +111,7 @@ namespace MelveLin.Application.Fabrica.Renault
                                                                                                                               AND OS.NRO_SOLICITACAO = SERVICO.NRO_SOLICITACAO)
                                                                                WHERE {0} 
                                                                                  AND OA.ORIGEM = 'O'
-                                                                                 AND OS.TIPO_SERVICO_OS IN ('E', 'R')";
+                                                                                 AND OS.TIPO_SERVICO_OS IN ('E', 'R'))";
 
                 // FC is the FAT_CLIENTE alias of the outer query in MontaSqlCargaLimiteCredito, so
                 // these fragments only work inside that query. Only 'N' limits the sums to the
