@@ -242,13 +242,15 @@ namespace MelveLin.Application.Fabrica.Renault
                                                                                                                                 AND CLI.ITEM_ESTOQUE = PIR.ITEM_ESTOQUE)   
                             LEFT JOIN 
 							(
-								SELECT DISTINCT PIP.ITEM_ESTOQUE FROM PEC_ITEM_PEDIDO PIP
-								INNER JOIN PEC_PEDIDO PED ON PED.PEDIDO  = PIP.PEDIDO
+								SELECT DISTINCT PIP.EMPRESA, PIP.REVENDA, PIP.ITEM_ESTOQUE FROM PEC_ITEM_PEDIDO PIP
+								INNER JOIN PEC_PEDIDO PED ON PED.EMPRESA = PIP.EMPRESA AND PED.REVENDA = PIP.REVENDA AND PED.PEDIDO  = PIP.PEDIDO
 								WHERE {sqlFiltroPedidoPendente.Command}
 								AND PIP.SITUACAO <> '9'
 								AND PED.SITUACAO <> '9'
 								AND PIP.QTDE_PEDIDA > PIP.QTDE_BAIXADA								
 							) PedidoPendente ON PedidoPendente.ITEM_ESTOQUE = PIE.ITEM_ESTOQUE
+							                    AND PedidoPendente.EMPRESA = PIR.EMPRESA
+							                    AND PedidoPendente.REVENDA = PIR.REVENDA
                              WHERE {sqlEmpresaRevenda.Command}
                                AND PIE.SITUACAO = 'A'
                                AND COALESCE (RP.UTILIZA_PLR_API, 'N' ) = 'S' 
