@@ -45,6 +45,8 @@ namespace MelveLin.Application.Fabrica.Renault
             // For example, O'Neil becomes O''Neil. A null name stays null and is interpolated as
             // empty text.
             var nomeFornecedor = pFiltro.NomeFornecedor?.Replace("'", "''");
+            // String concatenation operator for the location text: "||" on Oracle, "+" on SQL Server.
+            var operadorConcat = base.DbContext.IsOracle() ? "||" : "+";
 
             // Disponivel is the accounting quantity minus every reserved or committed bucket. It
             // can come out negative, which the mapping clamps. CustoMedio is stock value over
@@ -86,10 +88,10 @@ namespace MelveLin.Application.Fabrica.Renault
             sql += $@"       PIR.DTA_PRIM_ENTRADA DtaPrimEntrada,                                             
                                coalesce(ENTRADA.DTA_DOCUMENTO, PIR.DTA_ULT_COMPRA) DtaUltCompra,
                                SAIDA.DTA_ENTRADA_SAIDA DtaSaida,                                 
-                               PIR.LOCACAO_ZONA ||                                                
-                               cast(PIR.LOCACAO_RUA as varchar(2)) ||                             
-                               cast(PIR.LOCACAO_ESTANTE as varchar(3)) ||                         
-                               PIR.LOCACAO_PRATELEIRA ||                                          
+                               PIR.LOCACAO_ZONA {operadorConcat}                                                
+                               cast(PIR.LOCACAO_RUA as varchar(2)) {operadorConcat}                             
+                               cast(PIR.LOCACAO_ESTANTE as varchar(3)) {operadorConcat}                         
+                               PIR.LOCACAO_PRATELEIRA {operadorConcat}                                          
                                cast(PIR.LOCACAO_NUMERO as varchar(3)) Locacao,                                                   
                                PIR.QTD_CONTABIL Contabil,                                         
                                PIR.QTD_PEDIDA QtdPedida,                                                    
@@ -283,7 +285,6 @@ namespace MelveLin.Application.Fabrica.Renault
                           left outer join (select distinct sum(FMI.QUANTIDADE) QUANTIDADE, 
                                                            FMI.EMPRESA, 
                                                            FMI.REVENDA, 
-                                                           FTT.TIPO_TRANSACAO, 
                                                            PIR.ITEM_ESTOQUE 
                                               from PEC_ITEM_REVENDA PIR 
                                            inner join FAT_MOVIMENTO_ITEM FMI on (PIR.EMPRESA = FMI.EMPRESA and 
@@ -302,7 +303,6 @@ namespace MelveLin.Application.Fabrica.Renault
                                                                          and  {Utils.CNPComponentes.CNPUtils.DataHoraPSql(dataUltimoDiaDoMes.UltimaHora(), base.DbContext.IsOracle())}
                                              group by FMI.EMPRESA, 
                                                       FMI.REVENDA, 
-                                                      FTT.TIPO_TRANSACAO, 
                                                       PIR.ITEM_ESTOQUE) TAB_DEMANDA_MES on (TAB_DEMANDA_MES.EMPRESA = PIR.EMPRESA and 
                                                                                             TAB_DEMANDA_MES.REVENDA = PIR.REVENDA and 
                                                                                             TAB_DEMANDA_MES.ITEM_ESTOQUE = PIR.ITEM_ESTOQUE) 
@@ -340,13 +340,13 @@ namespace MelveLin.Application.Fabrica.Renault
                                                                                                        and SAIDA.OPERACAO = SMA.OPERACAO)
                         LEFT JOIN 
 						(
-							SELECT DISTINCT PIP.ITEM_ESTOQUE FROM PEC_ITEM_PEDIDO PIP
-							INNER JOIN PEC_PEDIDO PED ON PED.PEDIDO  = PIP.PEDIDO
+							SELECT DISTINCT PIP.EMPRESA, PIP.REVENDA, PIP.ITEM_ESTOQUE FROM PEC_ITEM_PEDIDO PIP
+							INNER JOIN PEC_PEDIDO PED ON PED.EMPRESA = PIP.EMPRESA AND PED.REVENDA = PIP.REVENDA AND PED.PEDIDO  = PIP.PEDIDO
 							WHERE {retornoPedEmpRevAux.Command}							
 							AND PIP.SITUACAO <> '9'
 							AND PED.SITUACAO <> '9'
 							AND PIP.QTDE_PEDIDA > PIP.QTDE_BAIXADA								
-						) PedidoPendente ON PedidoPendente.ITEM_ESTOQUE = PIE.ITEM_ESTOQUE
+						) PedidoPendente ON PedidoPendente.EMPRESA = PIR.EMPRESA AND PedidoPendente.REVENDA = PIR.REVENDA AND PedidoPendente.ITEM_ESTOQUE = PIE.ITEM_ESTOQUE
                          where PIE.SITUACAO = 'A'                  
                             
                          and COALESCE (RP.UTILIZA_PLR_API, 'N' ) = 'S' 
@@ -390,9 +390,12 @@ namespace MelveLin.Application.Fabrica.Renault
             // pending order, or a last exit or last entry within the past 18 months by the
             // database clock. A missing date is replaced by 1900-01-01, so it never wins the
             // GREATEST comparison. An item with neither date passes this clause only through the
-            // first two tests. This block uses NVL, TO_DATE, ADD_MONTHS and SYSDATE whatever the
-            // provider.
-            sql += @"AND (
+            // first two tests. On Oracle this block uses NVL, TO_DATE, ADD_MONTHS and SYSDATE; on
+            // SQL Server each date is compared against DATEADD over GETDATE.
+            var filtroMovimento = base.DbContext.IsOracle()
+                ? "GREATEST(NVL(PIR.DTA_SAIDA, TO_DATE('1900-01-01', 'YYYY-MM-DD')), NVL(PIR.DTA_ULT_ENTRADA, TO_DATE('1900-01-01', 'YYYY-MM-DD'))) > ADD_MONTHS(SYSDATE, -18)"
+                : "(PIR.DTA_SAIDA > DATEADD(MONTH, -18, GETDATE()) OR PIR.DTA_ULT_ENTRADA > DATEADD(MONTH, -18, GETDATE()))";
+            sql += $@"AND (
                                -- Possuir pelo menos uma quantidade em estoque contábil  OU
                            		PIR.QTD_CONTABIL > 0	
                            		
@@ -400,7 +403,7 @@ namespace MelveLin.Application.Fabrica.Renault
                            		OR PedidoPendente.ITEM_ESTOQUE IS NOT NULL
                            		
                            	   -- Possuir a última emissão ou registro de Notas fiscais (saída ou entrada), com operações que influenciam na quantidade contábil do estoque, nos últimos 18 meses
-                           		OR GREATEST(NVL(PIR.DTA_SAIDA, TO_DATE('1900-01-01', 'YYYY-MM-DD')), NVL(PIR.DTA_ULT_ENTRADA, TO_DATE('1900-01-01', 'YYYY-MM-DD'))) > ADD_MONTHS(SYSDATE, -18)                           		
+                           		OR {filtroMovimento}
                            )";
 
             // The returned bag holds the company/dealer parameters plus any GRUPO_PECA_n entries
