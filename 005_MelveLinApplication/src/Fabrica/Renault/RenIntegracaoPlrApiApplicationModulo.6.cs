@@ -50,9 +50,10 @@ namespace MelveLin.Application.Fabrica.Renault
                 // key came from at least one row.
                 var notaReferencia = itensNota.First();
                 // Looks for a return (DEV) whose referenced invoice number matches this invoice.
-                // The first match wins, and only the number is compared, not series or company.
+                // The first match wins, and the number, company and dealer are compared, not series.
                 // With no match, the return number and cancellation date stay null.
-                var notaDevCancelada = toMap.Find(n => n.TipoTransacao == "DEV" && n.CodRefNotaFiscal == NotaFiscal.NumeroNotaFiscal);
+                var notaDevCancelada = toMap.Find(n => n.TipoTransacao == "DEV" && n.CodRefNotaFiscal == NotaFiscal.NumeroNotaFiscal
+                    && n.Empresa == NotaFiscal.Empresa && n.Revenda == NotaFiscal.Revenda);
 
                 return new PlrApiCargaNotasEnvio
                 {
