@@ -456,6 +456,7 @@ namespace MelveLin.Application.Fabrica.Renault
 						$"  \t\t\t\t                           REVENDA,\n" +
 						$"                    \t\t\t\t       MECANICO,\n" +
 						$"  \t\t\t\t                           NRO_OS,\n" +
+						$"  \t\t\t\t                           NRO_LANCAMENTO,\n" +
 						$"  \t\t\t\t                           SERVICO\n" +
 						$"  \t\t\t\t                      FROM OFI_CDT\n" +
 						$"  \t\t\t\t                  GROUP BY EMPRESA,\n" +
@@ -467,7 +468,8 @@ namespace MelveLin.Application.Fabrica.Renault
 						$"  \t\t\t\t                                           AND OC.REVENDA = OSOS.REVENDA\n" +
 						$"  \t\t\t\t                                           AND OC.MECANICO = OSOS.MECANICO \n" +
 						$"  \t\t\t\t                                           AND OC.NRO_OS = OSOS.NRO_OS\n" +
-						$"  \t\t\t\t                                           AND OC.SERVICO = OSOS.SERVICO)\n" +
+						$"  \t\t\t\t                                           AND OC.SERVICO = OSOS.SERVICO\n" +
+						$"  \t\t\t\t                                           AND OC.NRO_LANCAMENTO = OSOS.NroLancamentoServico)\n" +
 						$"  \t\t\t\t                \n" +
                         $"                         LEFT JOIN (SELECT EMPRESA,\n" +
                         $"                                           REVENDA,\n" +
