@@ -27,7 +27,8 @@ namespace MelveLin.Application.Fabrica.Renault
             // date falls in the range, or if a return entry that points back to it
             // (FATOPERACAO_ORIGINAL = FATOPERACAO) is dated in the range. So a sale made before
             // the period still appears when it was returned within it. The LEFT JOIN to
-            // FMCDEVOLUCAO yields one row per matching return, each with its own
+            // FMCDEVOLUCAO groups the returns per sale within the same EMPRESA and REVENDA, so it
+            // yields at most one row, with the highest return number as
             // NfeDevolucaoNumeroNotaFiscal. Because the parts are joined with UNION rather than
             // UNION ALL, only rows identical in every column collapse into one.
             var sqlNotas = $@"
@@ -258,14 +259,20 @@ namespace MelveLin.Application.Fabrica.Renault
                                     LEFT JOIN 
 									(
 										SELECT 
-											FAT_MOVIMENTO_CAPA.NUMERO_NOTA_FISCAL,
+											FAT_MOVIMENTO_CAPA.EMPRESA,
+											FAT_MOVIMENTO_CAPA.REVENDA,
+											MAX(FAT_MOVIMENTO_CAPA.NUMERO_NOTA_FISCAL) NUMERO_NOTA_FISCAL,
 											FAT_MOVIMENTO_CAPA.FATOPERACAO_ORIGINAL,
-                                            FAT_MOVIMENTO_CAPA.DTA_ENTRADA_SAIDA
+                                            MAX(CASE WHEN FAT_MOVIMENTO_CAPA.DTA_ENTRADA_SAIDA between {CNPUtils.DataPSql(pFiltro.DataInicioCalculoDemanda, DbContext.IsOracle())}
+                                                   and {CNPUtils.DataHoraPSql(pFiltro.DataFimCalculoDemanda.UltimaHora(), DbContext.IsOracle())}
+                                                THEN FAT_MOVIMENTO_CAPA.DTA_ENTRADA_SAIDA END) DTA_ENTRADA_SAIDA
 										FROM FAT_MOVIMENTO_CAPA 
 										INNER JOIN FAT_TIPO_TRANSACAO ON FAT_TIPO_TRANSACAO.TIPO_TRANSACAO = FAT_MOVIMENTO_CAPA.TIPO_TRANSACAO 
 										WHERE FAT_TIPO_TRANSACAO.tipo = 'E'
 										AND FAT_TIPO_TRANSACAO.SUBTIPO_TRANSACAO = 'D'
+										GROUP BY FAT_MOVIMENTO_CAPA.EMPRESA, FAT_MOVIMENTO_CAPA.REVENDA, FAT_MOVIMENTO_CAPA.FATOPERACAO_ORIGINAL
 									) FMCDEVOLUCAO ON FMCDEVOLUCAO.FATOPERACAO_ORIGINAL = FMC.FATOPERACAO
+									AND FMCDEVOLUCAO.EMPRESA = FMC.EMPRESA AND FMCDEVOLUCAO.REVENDA = FMC.REVENDA
 
                    where TR.TIPO = 'S'        
                      and {sqlClauseEmpresaRevenda.Command}
