@@ -656,6 +656,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         private bool PreparaProcessamento(int menu, int contador)
         {
             ScaDadosArquivoCoresModel dadosArquivoCores = new();
+            parametro = null;
 
             try
             {
@@ -674,11 +675,14 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             catch (System.Exception ex)
             {
                 // A failure can happen before the validation fills the data record, so company and
-                // dealer are taken from the parameter record loaded during validation, and menu
+                // dealer are taken from the parameter record when validation has loaded it, and menu
                 // and counter from the arguments. This way the error log always names the job that
                 // failed.
-                dadosArquivoCores.Empresa = parametro.Empresa;
-                dadosArquivoCores.Revenda = parametro.Revenda;
+                if (parametro != null)
+                {
+                    dadosArquivoCores.Empresa = parametro.Empresa;
+                    dadosArquivoCores.Revenda = parametro.Revenda;
+                }
                 dadosArquivoCores.Menu = menu;
                 dadosArquivoCores.Contador = contador;
 
