@@ -239,13 +239,12 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                             continue;
                         }
 
-                        // The remote path is joined with a backslash, unlike the forward slashes
-                        // used elsewhere.
-                        string remoteFileName = parametro.DiretorioCoresEntrada + "\\" + file.Name;
+                        // The remote path is joined with a forward slash, like the paths used
+                        // elsewhere.
+                        string remoteFileName = parametro.DiretorioCoresEntrada + "/" + file.Name;
 
-                        // OpenOrCreate does not truncate, so a shorter download over an existing
-                        // longer local file leaves old trailing bytes.
-                        using (var fileStream = new FileStream(arquivoLocal.CaminhoSeguro, FileMode.OpenOrCreate))
+                        // Create truncates an existing local file before the download is written.
+                        using (var fileStream = new FileStream(arquivoLocal.CaminhoSeguro, FileMode.Create))
                         {
                             sftpClient.DownloadFile(remoteFileName, fileStream);
                             // The remote file is deleted right after a successful download, which
