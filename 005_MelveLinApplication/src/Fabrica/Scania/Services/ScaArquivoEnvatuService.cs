@@ -34,8 +34,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             scaParametroService.VerificaParametrosCores(validaParametroSis, filtro.Ftp);
 
             List<ScaParametroModel> listaParametros = new ScaParametroService().ObterListaScaParametro();
-            // The service-area list is read once. An IBGE code repeated within the same run is
-            // created again, because new rows are not added to this list.
+            // The service-area list is read once. New rows are added to this list, so an IBGE code
+            // repeated within the same run is updated rather than created again.
             List<ScaAreaAtuacaoModel> listaAreaAtuacao = new ScaAreaAtuacaoService().ObterListaScaAreaAtuacao();
 
             try
@@ -91,6 +91,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                                         MUNICIPIO = segEsi.Municipio
                                     };
                                     moduloScaAreaAtuacao.CriaRegistroScaAreaAtuacao(scaAreaAtuacaoModel);
+                                    listaAreaAtuacao.Add(scaAreaAtuacaoModel);
                                 }
                             }
                         }
