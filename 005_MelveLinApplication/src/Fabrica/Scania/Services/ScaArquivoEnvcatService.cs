@@ -45,8 +45,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                         {
                             var ScaCampanhaGarantiaModel = new ScaCampanhaGarantiaModel { Empresa = filtro.Empresa, Revenda = filtro.Revenda, CodCampanha = segEwh.CodCampanha, CodProduto = segEwh.CodProduto };
                             // The lookup runs against the list loaded once before any file is
-                            // read, so a campaign created from an earlier segment or file in this
-                            // same run is not in it and will be created again rather than updated.
+                            // read; campaigns created earlier in this same run are added to it
+                            // so they are updated rather than created again.
                             var oScaCampanhaGarantiaModel = lstScaCampanhaGarantiaModel.Find(x => x.Empresa == filtro.Empresa && x.CodCampanha == segEwh.CodCampanha && x.CodProduto == segEwh.CodProduto);
                             if (oScaCampanhaGarantiaModel != null)
                             {
@@ -56,6 +56,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                             else
                             {
                                 scaCampanhaGarantiaSrv.CriaRegistroScaCampanhaGarantia(ScaCampanhaGarantiaModel);
+                                lstScaCampanhaGarantiaModel.Add(ScaCampanhaGarantiaModel);
                             }
                         }
                         // Archiving and logging happen per file after all its segments are saved,
