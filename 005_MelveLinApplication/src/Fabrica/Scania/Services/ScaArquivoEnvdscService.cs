@@ -38,8 +38,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             parametroService.VerificaParametrosCores(param, filtro.Ftp);
 
             // Parameters and existing margins are loaded once per run; rows inserted during this
-            // run are not added to this list, so a margin repeated later in the same file or in a
-            // later file is inserted again instead of updated.
+            // run are added to this list, so a margin repeated later in the same file or in a
+            // later file is updated.
             var listaScaParametros = new ScaParametroService().ObterListaScaParametro();
 
             var listaScaClienteDesconto = new ScaClienteDescontoService().ObterListaScaClienteDesconto();
@@ -113,6 +113,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                                         TaxaJuros = segEya.TaxaJuros
                                     };
                                     clienteDescService.CriaRegistroScaClienteDesconto(newObj);
+                                    listaScaClienteDesconto.Add(newObj);
                                 }
                             }
                         }
