@@ -28,8 +28,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             param.SenhaSftp = parametroService.ObterSenhaSftp(new ScaParametroBaseModel { Empresa = filtro.Empresa, Revenda = filtro.Revenda });
             parametroService.VerificaParametrosCores(param, filtro.Ftp);
             var listaScaParametros = parametroService.ObterListaScaParametro();
-            // Existing critiques are loaded once per run for all dealerships and are not refreshed
-            // after inserts, so duplicate keys within a run are inserted again.
+            // Existing critiques are loaded once per run for all dealerships; records inserted
+            // during the run are added to this list.
             var listaScaCriticaDsm = criticaService.ObterListaScaCriticaItensDsm();
 
             try
@@ -44,8 +44,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                         var listaSegEtb = ScaArquivoService.ProcessaLinhasArquivo<ScaSegmentoEtbModel>(arquivo, "ETB");
                         var listaSegEtc = ScaArquivoService.ProcessaLinhasArquivo<ScaSegmentoEtcModel>(arquivo, "ETC");
                         // Only the first ETA segment picks the dealership for the whole file; a
-                        // file with no ETA segment throws here and the run stops.
-                        var validaParametro = listaScaParametros.Find(x => x.NumeroDn == listaSegEta[0].CodConc.ToString());
+                        // file with no ETA segment finds no dealership.
+                        var validaParametro = listaScaParametros.Find(x => listaSegEta.Count > 0 && x.NumeroDn == listaSegEta[0].CodConc.ToString());
                         // If the dealer code is not configured, the file's items are skipped yet
                         // the file is still archived and logged as processed.
                         if (validaParametro != null)
@@ -89,6 +89,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                                 else
                                 {
                                     criticaService.CriaRegistroScaCriticaItensDsm(newObj);
+                                    listaScaCriticaDsm.Add(newObj);
                                 }
                             }
                         }
