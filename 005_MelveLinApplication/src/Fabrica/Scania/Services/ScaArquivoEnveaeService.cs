@@ -33,9 +33,10 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             param.SenhaSftp = new ScaParametroService().ObterSenhaSftp(new ScaParametroBaseModel { Empresa = filtro.Empresa, Revenda = filtro.Revenda });
             parametroService.VerificaParametrosCores(param, filtro.Ftp);
             List<ScaParametroModel> listaScaParametros = new ScaParametroService().ObterListaScaParametro();
-            // Only the requesting dealership's critiques are preloaded, but segments can match
-            // other dealerships, whose existing rows are then never found and get inserted again.
+            // The requesting dealership's critiques are preloaded; other dealerships matched by
+            // segments are loaded on first use.
             List<ScaCriticaItensPedidoModel> listaScaCriticaItensPedido = new ScaCriticaItensPedidoService().ObterListaScaCriticaItensPedido(filtro.Empresa, filtro.Revenda);
+            var revendasCarregadas = new HashSet<string> { $"{filtro.Empresa}|{filtro.Revenda}" };
 
             try
             {
@@ -75,6 +76,11 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                                         CodErro5 = segEae.CodigoErro5,
                                     };
 
+                                    if (revendasCarregadas.Add($"{validaParametro.Empresa}|{validaParametro.Revenda}"))
+                                    {
+                                        listaScaCriticaItensPedido.AddRange(scaCriticaItensPedidoService.ObterListaScaCriticaItensPedido(validaParametro.Empresa, validaParametro.Revenda));
+                                    }
+
                                     // A critique is identified by dealership, order and stock
                                     // item.
                                     var itemPedidoExiste = listaScaCriticaItensPedido.Find(x => x.Empresa == validaParametro.Empresa &&
@@ -95,6 +101,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                                     else
                                     {
                                         scaCriticaItensPedidoService.CriaRegistroScaCriticaItensPedido(objScaItemPedido);
+                                        listaScaCriticaItensPedido.Add(objScaItemPedido);
                                     }
                                 }
                                 else
