@@ -30,9 +30,13 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             param.SenhaSftp = parametroService.ObterSenhaSftp(new ScaParametroBaseModel { Empresa = filtro.Empresa, Revenda = filtro.Revenda });
             parametroService.VerificaParametrosCores(param, filtro.Ftp);
             List<ScaParametroModel> listaScaParametros = parametroService.ObterListaScaParametro();
-            // Only the requesting dealership's previews are preloaded and not refreshed after
+            // Every configured dealership's previews are preloaded and not refreshed after
             // inserts, so a repeated order in the same run is inserted twice.
-            List<ScaPreviaValAtendimentoModel> listaScaPreviaValAtend = scaPreviaValAtend.ObterListaScaPreviaValAtendimento(filtro.Empresa, filtro.Revenda);
+            List<ScaPreviaValAtendimentoModel> listaScaPreviaValAtend = new();
+            foreach (var parametro in listaScaParametros)
+            {
+                listaScaPreviaValAtend.AddRange(scaPreviaValAtend.ObterListaScaPreviaValAtendimento(parametro.Empresa, parametro.Revenda));
+            }
 
             try
             {
