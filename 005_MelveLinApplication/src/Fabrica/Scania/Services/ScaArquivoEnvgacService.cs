@@ -39,8 +39,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             //Controi movimentos SFTP e LOCAL.
             scaParametroService.VerificaParametrosCores(scaParametroModel, filtro.Ftp);
 
-            // Both lists are loaded once, before any file is read, so claims inserted during this
-            // run are not seen; a repeated claim number in the same run is inserted again.
+            // Both lists are loaded once, before any file is read; claims inserted during this
+            // run are added to the claim list as they are created.
             List<ScaParametroModel> lstscaParametroModel = new ScaParametroService().ObterListaScaParametro();
             List<ScaCriticaGarantiaModel> lstScaCriticaGarantiaModel = new ScaCriticaGarantiaService().ObterListaScaCriticaGarantia();
 
@@ -99,6 +99,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                                     else
                                     {
                                         scaCriticaGarantiaService.CriaRegistroScaCriticaGarantia(entity);
+                                        lstScaCriticaGarantiaModel.Add(entity);
                                     }
                                 }
                                 else
