@@ -8,6 +8,7 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;
 using System;
+using System.Collections.Generic;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {
@@ -33,10 +34,10 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 var ListaArquivos = scaArquivoCoresSftp.RetornaListaArquivos(parametro);
                 if (ListaArquivos != null && ListaArquivos.Count > 0)
                 {
-                    // The existing assortment list is loaded once per run and is not refreshed
-                    // while the loop creates records, so a pair repeated within the run is created
-                    // again rather than updated.
+                    // The existing assortment list is loaded once per run; pairs created during
+                    // the run are tracked separately so a repeated pair is updated.
                     var listaPecItensSortimento = scaPecItemSortimentoModulo.ObterListaScaPecItemSortimento();
+                    var paresCriados = new HashSet<string>();
                     foreach (var arquivo in ListaArquivos)
                     {
                         // ERA, ERB, ERC, ERF and ERG are read as single segments by taking the
@@ -58,9 +59,9 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                             // segment of the file; the lookup still repeats on each pass.
                             var itemEstoque = ScaArquivoService.buscaItemEstoque(filtro.Empresa, ERA.Item.ToString()).ToString();
                             var itemEstoqueNovo = ScaArquivoService.buscaItemEstoque(filtro.Empresa, segErb.Item.ToString()).ToString();
-                            // A record counts as existing when both the old stock item and the new
-                            // item match; anything else is created.
-                            if (listaPecItensSortimento != null && listaPecItensSortimento.Count > 0 && listaPecItensSortimento.Find(x => x.ItemEstoque == itemEstoque && x.ItemNovoScania == itemEstoqueNovo) != null)
+                            // A record counts as existing when company, branch, the old stock item
+                            // and the new item match; anything else is created.
+                            if ((listaPecItensSortimento != null && listaPecItensSortimento.Count > 0 && listaPecItensSortimento.Find(x => x.Empresa == filtro.Empresa && x.Revenda == filtro.Revenda && x.ItemEstoque == itemEstoque && x.ItemNovoScania == itemEstoqueNovo) != null) || paresCriados.Contains(itemEstoque + "|" + itemEstoqueNovo))
                             {
                                 // For an update, company, branch and both items act as the filter
                                 // and are not copied into the model.
@@ -130,6 +131,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                                     AplicacaoItemScania = ERG.Aplicacao
                                 };
                                 scaPecItemSortimentoModulo.CriaRegistroScaPecItemSortimento(scaPecItemSortimento);
+                                paresCriados.Add(itemEstoque + "|" + itemEstoqueNovo);
 
                             }
                         }
