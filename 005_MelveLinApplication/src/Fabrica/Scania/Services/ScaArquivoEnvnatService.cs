@@ -57,8 +57,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                         List<ScaSegmentoEfqModel> LituraArquivo = ScaArquivoService.ProcessaLinhasArquivo<ScaSegmentoEfqModel>(ObjScaArquivoModel, "EFQ");
 
                         // Lookups run against the list loaded before the loop. A nature inserted
-                        // earlier in this run is not in that list, so a repeated nature in a later
-                        // row or file goes down the insert path again.
+                        // earlier in this run is added to that list, so a repeated nature in a later
+                        // row or file goes down the update path.
                         foreach (ScaSegmentoEfqModel ScaSegmentoEfqModel in LituraArquivo)
                         {
                             ScaNaturezaCampanhaGarantiaModel natureza = new ScaNaturezaCampanhaGarantiaModel();
@@ -83,6 +83,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                             {
                                 /*Inserir*/
                                 scaNaturezaCampanhaGarantiaService.CriaRegistroScaNaturezaCampanhaGarantia(natureza);
+                                ListagarantiaAtu.Add(natureza);
                             }
                         }
 
