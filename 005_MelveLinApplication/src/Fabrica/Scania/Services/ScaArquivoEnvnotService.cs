@@ -123,7 +123,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                                             recebimentoNfPecaModel.Packing = segEce.Packing;
 
                                             /*Verificar se já possui registro*/
-                                            var exist = recebimentoAtu.Find(x => x.Empresa == validaParametro.Empresa && x.Revenda == validaParametro.Revenda && x.SerieNotaFiscal == segEcd.SerieNotaFiscal && x.NumeroNotaFiscal == segEcd.NumeroNotaFiscal);
+                                            var exist = recebimentoAtu.Find(x => x.Empresa == validaParametro.Empresa && x.Revenda == validaParametro.Revenda && x.SerieNotaFiscal == segEcd.SerieNotaFiscal && x.NumeroNotaFiscal == segEcd.NumeroNotaFiscal && x.ItemEstoque == itemEstoque);
                                             if (exist != null)
                                             { /*Alterar*/
                                                 ScaRecebimentoNfPecaBaseModel rec = new ScaRecebimentoNfPecaBaseModel();
@@ -131,6 +131,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                                                 rec.Revenda = validaParametro.Revenda;
                                                 rec.SerieNotaFiscal = segEcd.SerieNotaFiscal;
                                                 rec.NumeroNotaFiscal = segEcd.NumeroNotaFiscal;
+                                                rec.ItemEstoque = itemEstoque;
 
                                                 scaRecebimentoNfPecaService.AlteraRegistroScaRecebimentoNfPeca(recebimentoNfPecaModel, rec);
                                             }
