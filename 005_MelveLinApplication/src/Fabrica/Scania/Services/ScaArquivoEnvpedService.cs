@@ -65,11 +65,11 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
                             if (validaParametro != null)
                             {
-                                // int.Parse throws on a service order number that is empty or not
-                                // numeric, and that aborts the run. A row is saved only when
+                                // A service order number that is empty or not numeric is treated
+                                // as not found. A row is saved only when
                                 // looking up the service order for the row's company and dealer
                                 // returns a value greater than zero.
-                                if ((new MelveLin.Oficina.Modulo.OfiOrdemServicoModulo()).ObterContato(validaParametro.Empresa, validaParametro.Revenda, int.Parse(segEad.NroOs)) > 0)
+                                if (int.TryParse(segEad.NroOs, out int nroOsValido) && (new MelveLin.Oficina.Modulo.OfiOrdemServicoModulo()).ObterContato(validaParametro.Empresa, validaParametro.Revenda, nroOsValido) > 0)
                                 {/*Validar se OS existe*/
 
                                     /*Preencher Crítica Item x Repos*/
@@ -109,6 +109,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                                     else
                                     {/*Inserir*/
                                         scaCriticaItensReposService.CriaRegistroScaCriticaItensRepos(criticaItens);
+                                        criticaItensAtu.Add(criticaItens);
                                     }
                                 }
                                 else
