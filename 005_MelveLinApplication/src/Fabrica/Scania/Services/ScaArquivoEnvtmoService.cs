@@ -240,7 +240,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             catch (Exception ex)
             {
                 string mensagemRetorno = "Erro processamento: " + ex.Message;
-                scaSislogService.GravaLogCoresErro(scaArquivoCoresSftp.scaDadosArquivoCores, parametro, new Exception(mensagemRetorno), 5);
+                if (scaArquivoCoresSftp != null)
+                    scaSislogService.GravaLogCoresErro(scaArquivoCoresSftp.scaDadosArquivoCores, parametro, new Exception(mensagemRetorno), 5);
 
                 EnviaCorreio(processo.Usuario.Value, mensagemRetorno);
 
