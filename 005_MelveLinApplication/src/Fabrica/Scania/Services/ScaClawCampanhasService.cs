@@ -152,10 +152,10 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             request.campagin.campRec = new EduClawServiceReference.campCampRec[1];
             request.campagin.campRec[0] = campcamprec;
 
-            ObterUrl();
+            string url = ObterUrl();
             try
             {
-                EduClawServiceReference.Service5_0Client client = new EduClawServiceReference.Service5_0Client();
+                EduClawServiceReference.Service5_0Client client = new EduClawServiceReference.Service5_0Client(url);
                 client.ClientCredentials.UserName.UserName = clawUsuario;
                 client.ClientCredentials.UserName.Password = clawSenha;
 
@@ -432,8 +432,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
         /// <summary>
         /// Reloads the parameters to choose the endpoint: 'P' for production, 'H' for homologation,
-        /// anything else throws 412. AtualizaEnvia ignores the returned URL, so the client uses its
-        /// own configured endpoint.
+        /// anything else throws 412. AtualizaEnvia points the client at the returned URL.
         /// </summary>
         public string ObterUrl()
         {
