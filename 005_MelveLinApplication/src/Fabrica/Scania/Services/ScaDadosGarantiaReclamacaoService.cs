@@ -65,8 +65,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
         public string AlteraRegistroScaDadosGarantiaReclamacao(ScaDadosGarantiaReclamacaoCodModel registro, ScaDadosGarantiaReclamacaoBaseModel identificadorRegistro, IDbTransaction transaction = null)
         {
-            // The caller's transaction is not passed, so the stored record is read outside it.
-            VerificaCadastrosExistentes(registro);
+            // The caller's transaction is passed, so the stored record is read inside it.
+            VerificaCadastrosExistentes(registro, transaction);
 
             return moduloBD.AlteraRegistroScaDadosGarantiaReclamacao(registro, identificadorRegistro, transaction);
         }
