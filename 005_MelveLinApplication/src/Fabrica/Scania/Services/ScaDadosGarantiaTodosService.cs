@@ -59,9 +59,13 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 }
                 else
                 {
-                    // The result of the create is not checked, so a failed insert still ends in
-                    // the success message.
-                    modReclamacao.CriaRegistroScaDadosGarantiaReclamacao(dados.dadosReclamacaoCod, transaction);
+                    // The result of the create is checked, so a failed insert returns its error
+                    // text.
+                    retorno = modReclamacao.CriaRegistroScaDadosGarantiaReclamacao(dados.dadosReclamacaoCod, transaction);
+                    if (!retorno.ToLower().Contains("sucesso"))
+                    {
+                        return "Dados Garantia Reclamação: " + retorno;
+                    }
                 }
             }
 
@@ -81,8 +85,12 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 }
                 else
                 {
-                    // As with the complaint record, a failed insert here is not reported.
-                    modReclamacao2.CriaRegistroScaDadosGarantiaReclamacao2(dados.dadosReclamacao2Cod, transaction);
+                    // As with the complaint record, a failed insert here is reported.
+                    retorno = modReclamacao2.CriaRegistroScaDadosGarantiaReclamacao2(dados.dadosReclamacao2Cod, transaction);
+                    if (!retorno.ToLower().Contains("sucesso"))
+                    {
+                        return "Dados Garantia Reclamação Complementar(2): " + retorno;
+                    }
                 }
             }
 
