@@ -43,6 +43,9 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 idTransacion = 0;
                 existeDados = false;
 
+                PartOrderH = null;
+                PartDeliveryH = null;
+
                 DsmGlobalHomoServiceReference.Transaction transaction = new DsmGlobalHomoServiceReference.Transaction();
 
                 GeraPartForSaleIntroductionHomo(filtro, ref transaction);
@@ -109,7 +112,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     dsmService.ClientCredentials.UserName.Password = scaParametroModel.DsmSenha;
                     DsmGlobalHomoServiceReference.UpdateResponse updateResponse = dsmService.Update(updateRequest);
                     int status = System.Convert.ToInt32(updateResponse.Response.ErrorCode);
-                    if (status.ToString() != "00")
+                    if (status != 0)
                     {
                         throw new BeltaroException($@"Ocorreu um erro ao enviar os dados ao serviço DSM Global:
                                               Código: {updateResponse.Response.ErrorCode}
@@ -131,11 +134,14 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         }
 
         /// <summary>
-        /// Advances the counter and sets existeDados, so this step alone makes ExecutaUpdateHomo
-        /// send.
+        /// When an order or delivery was built, advances the counter and sets existeDados.
         /// </summary>
         private void GeraPartOrderAndDeliveryHomo(ref DsmGlobalHomoServiceReference.Transaction transaction)
         {
+            if (PartOrderH == null && PartDeliveryH == null)
+            {
+                return;
+            }
             idTransacion++;
             existeDados = true;
             DsmGlobalHomoServiceReference.PartOrderAndDelivery orderAndDelivery = new DsmGlobalHomoServiceReference.PartOrderAndDelivery
@@ -555,6 +561,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             {
                 idTransacion = 0;
                 existeDados = false;
+                PartOrderP = null;
+                PartDeliveryP = null;
                 DsmGlobalProdServiceReference.Transaction transaction = new DsmGlobalProdServiceReference.Transaction();
 
                 GeraPartForSaleIntroductionProd(filtro, ref transaction);
@@ -632,6 +640,10 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// </summary>
         private void GeraPartOrderAndDeliveryProd(ref DsmGlobalProdServiceReference.Transaction transaction)
         {
+            if (PartOrderP == null && PartDeliveryP == null)
+            {
+                return;
+            }
             idTransacion++;
             existeDados = true;
             DsmGlobalProdServiceReference.PartOrderAndDelivery orderAndDelivery = new DsmGlobalProdServiceReference.PartOrderAndDelivery
