@@ -233,7 +233,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     // This writer emits two Transaction elements, gross and net, and advances
                     // idTransacion itself for the first one.
                     EscreveTagPartPriceUpdate(writer, item);
-                    if (idTransacion == maximoNodes)
+                    if (idTransacion >= maximoNodes)
                     {
                         FechaIniciaXML(writer);
                     }
@@ -477,16 +477,16 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 }
             }
 
-            // A positive counter means a file is still open. Closing the root element and the
+            // inicio set to 1 means a file is still open. Closing the root element and the
             // writer flushes it to disk.
-            if (idTransacion > 0)
+            if (writer != null && inicio == 1)
             {
                 writer.WriteEndElement();
                 writer.Close();
             }
-            else
+            else if (writer == null)
             {
-                // Raised when no section produced anything in the file still being written.
+                // Raised when no section produced anything.
                 throw new BeltaroException("Nenhum registro encontrado");
             }
 
@@ -886,7 +886,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             writer.WriteAttributeString("stockBalance", pecas.QtdeContabil.ToString());
             string setStockBalanceTime = String.Format("{0:yyyyMMddTHHmm}", dataHoje);
             writer.WriteAttributeString("availableStock", pecas.QtdeAvaliacao.ToString());
-            writer.WriteAttributeString("setStockBalanceTime ", setStockBalanceTime);
+            writer.WriteAttributeString("setStockBalanceTime", setStockBalanceTime);
             writer.WriteStartElement("AssortmentOperatorId");
             writer.WriteAttributeString("identifier", pecas.DsmAop);
             writer.WriteEndElement();
@@ -1193,8 +1193,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     AlteraNivelTslDsmRequest parametroNiveisTslDsm = new AlteraNivelTslDsmRequest
                     {
                         PartNumber = item.PartNumber,
-                        NivelMaximo = System.Convert.ToDouble(item.ReplenishmentLevel),
-                        NivelMinimo = System.Convert.ToDouble(item.ProductionTSL)
+                        NivelMaximo = string.IsNullOrEmpty(item.ReplenishmentLevel) ? 0 : System.Convert.ToDouble(item.ReplenishmentLevel),
+                        NivelMinimo = string.IsNullOrEmpty(item.ProductionTSL) ? 0 : System.Convert.ToDouble(item.ProductionTSL)
                     };
                     listaniveis.Add(parametroNiveisTslDsm);
                 }
