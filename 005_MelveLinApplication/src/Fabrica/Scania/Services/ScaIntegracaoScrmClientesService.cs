@@ -182,9 +182,8 @@ public class ScaIntegracaoScrmClientesService : BaseModulo
             xmlSoap.WriteEndElement();
             xmlSoap.Close();
         }
-        // The counter is zero here when no row was read, and also when the last batch held exactly
-        // 16 accounts, because line 152 resets it after that file is closed.
-        if (quantidadeRegistros == 0)
+        // The list is empty here only when no row was read.
+        if (lista.Count == 0)
         {
             var logExecucao = new ScaScrmClientesLogResult();
             GeraLogScrmClientes(crmDirArquivosEnviar, DateTime.Now, " ", " ", "Nenhum Registro Encontrado");
@@ -341,10 +340,10 @@ public class ScaIntegracaoScrmClientesService : BaseModulo
                 xmlDoc.Load(diretorioPath); //* Load the XML document from the specified file
                 string body = xmlDoc.InnerXml;
                 retorno = EnviarXmlSoap(body, logScrm.HorarioInicio, logScrm.ArquivosEnviados);
-                // A batch counts as accepted only when the string returned by EnviarXmlSoap equals
-                // "201". Any other result adds the file to ArquivosNaoEnviados and keeps that
+                // A batch counts as accepted only when EnviarXmlSoap returns the response XML
+                // text. Any other result adds the file to ArquivosNaoEnviados and keeps that
                 // result as the error.
-                if (retorno == "201")
+                if (retorno != null && retorno.StartsWith("<"))
                 {
                     // The file is copied with overwrite into the sent directory, and the original
                     // stays in the send directory.
