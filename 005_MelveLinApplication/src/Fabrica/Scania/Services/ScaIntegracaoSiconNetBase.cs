@@ -133,6 +133,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             var mediaType = new MediaTypeWithQualityHeaderValue("application/x-www-form-urlencoded");
             HttpClient httpClient = HttpClientInstance(
                 new Uri(httpDadosTokenApiVeiculos.obterUrlAutenticacao()), mediaType);
+            httpClient.DefaultRequestHeaders.Accept.Clear();
+            httpClient.DefaultRequestHeaders.Accept.Add(mediaType);
 
             // informar token e obter o retorno
             string key = httpDadosTokenApiVeiculos.UsuarioApivec;
@@ -163,9 +165,11 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             var mediaType = new MediaTypeWithQualityHeaderValue("application/json");
             var url = new Uri(httpDadosTokenApiVeiculos.obterUrlBase());
             HttpClient httpClient = HttpClientInstance(url, mediaType);
+            httpClient.DefaultRequestHeaders.Accept.Clear();
+            httpClient.DefaultRequestHeaders.Accept.Add(mediaType);
 
             // Obtém a URL base e prefixo a ser utilizado nas requisições
-            defaultPrefix = url.AbsolutePath;
+            defaultPrefix = url.GetLeftPart(UriPartial.Path);
 
             // Adiciona token de acesso às configurações do cliente HTTP
             httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(scaIntegracaoSiconNetTokenRespostaSucesso.TokenType, scaIntegracaoSiconNetTokenRespostaSucesso.AccessToken);
