@@ -37,8 +37,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         }
 
         /// <summary>
-        /// Nothing is written when the output directory is unset or missing, and the caller still
-        /// marks the record as processed.
+        /// Nothing is written when the output directory is unset or missing, and the caller then
+        /// leaves the record unprocessed.
         /// </summary>
         private void GeraXmlApuracaoWhiPorOS(int NumeroOS, int Empresa, int Revenda, string NomeArquivo)
         {
@@ -107,7 +107,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     // HasValue check, so a null Empresa or Revenda throws here.
                     var NomeArquivo = $"{item.Sequencia}{item.Movimento}-WHI_{NomeRevenda.Replace(" ", "")}_{item.NumeroOs}.xml";
 
-                    if (item.NumeroOs.HasValue && item.Empresa.HasValue && item.Revenda.HasValue)
+                    if (item.NumeroOs.HasValue && item.Empresa.HasValue && item.Revenda.HasValue && ValidaDiretorioScaParametroWhi())
                     {
                         // The XML is written before the status update. If writing fails, the
                         // record stays at 0 and is picked up on the next run.
