@@ -398,7 +398,10 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                             servico.JobId = request.JobId;
                             ScaSolicitacaoModulo.AtualizaJobId(servico);
 
-                            ScaCancelamentoJobDdModulo.AtualizaJobIdNew(cancelamentoJob.IdCancelaJobDd, request.JobId);
+                            if (cancelamentoJob != null)
+                            {
+                                ScaCancelamentoJobDdModulo.AtualizaJobIdNew(cancelamentoJob.IdCancelaJobDd, request.JobId);
+                            }
 
                             AlteraRegistroScaKafkaSucesso(request.IdKafka, $"Solicitação atualizada com sucesso. Contato: {ScaOfiAtendimento.Contato}");
                         }
@@ -479,7 +482,10 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     peca.LabourId = request.LabourId;
                     ScaPecaModulo.AtualizaPartId(peca);
 
-                    ScaCancelamentoPartDModulo.AtualizaPartIdNew(cancelaPartDd.IdCancelaPartDd, consideraPartId ? request.PartId : request.LabourId);
+                    if (cancelaPartDd != null)
+                    {
+                        ScaCancelamentoPartDModulo.AtualizaPartIdNew(cancelaPartDd.IdCancelaPartDd, consideraPartId ? request.PartId : request.LabourId);
+                    }
 
                     AlteraRegistroScaKafkaSucesso(request.IdKafka, $"Peça atualizado com sucesso. Contato: {ScaOfiAtendimento.Contato}. {msgPeca}");
                 }
