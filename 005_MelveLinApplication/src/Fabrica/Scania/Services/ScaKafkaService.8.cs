@@ -52,7 +52,10 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                         ScaCancelamentoLabourDdModel regScaCancelamentoLabourDd = this.ScaCancelamentoLabourDdModulo.ObterRegistroScaCancelamentoLabourDdPorLabourId(scaOfiServicoOs.LabourId);
                         scaOfiServicoOs.LabourId = request.LabourId;
                         this.ScaServicoModulo.AtualizaLabourId(scaOfiServicoOs);
-                        this.ScaCancelamentoLabourDdModulo.AtualizaLabourIdNew(regScaCancelamentoLabourDd.IdCancelaLabourDd, request.LabourId);
+                        if (regScaCancelamentoLabourDd != null)
+                        {
+                            this.ScaCancelamentoLabourDdModulo.AtualizaLabourIdNew(regScaCancelamentoLabourDd.IdCancelaLabourDd, request.LabourId);
+                        }
 
                         AlteraRegistroScaKafkaSucesso((long)request.IdKafka, $"Serviço atualizado com sucesso. Contato: {this.ScaOfiAtendimento.Contato.Value}. {msgServicoPeca}.", 1);
                     }
