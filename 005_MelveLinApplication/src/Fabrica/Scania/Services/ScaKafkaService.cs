@@ -78,8 +78,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// Builds every dependent module on the one context so that calls given a transaction share
         /// the same database connection. FatClienteModulo, GerDepartamentoModulo,
         /// OfiFichaSeguimentoModulo, OfiParametroModulo, OfiTipoServicoModulo and the parameter,
-        /// order and tag services get no context. ScaReservaCreditoService and ScaParametroService
-        /// are not assigned here.
+        /// order and tag services get no context. ScaParametroService also gets no context.
         /// </summary>
         protected override void Inicializa(IMelveLinDbContext? dbContext = null)
         {
@@ -125,6 +124,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             ScaOsTransitoBDWhiModulo = new ScaOsTransitoWhiModulo(dbContext);
             ScaOrdemServicoDetalheModulo = new ScaOrdemServicoDetalheService(dbContext);
             ScaCadManutencaoFlexibleService = new ScaCadManutencaoFlexibleService(dbContext);
+            ScaReservaCreditoService = new ScaReservaCreditoService(dbContext);
+            ScaParametroService = new ScaParametroService();
         }
 
         /// <summary>
@@ -178,9 +179,11 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     //Processa a lista de manutenções DD
                     foreach (var itemKafka in lstScaKafkaPesquisa)
                     {
+                        try
+                        {
                         // The payload is deserialised once here and handed to the job, labour and
-                        // part handlers. A malformed message throws, and the catch below abandons
-                        // the rest of this dealership's batch.
+                        // part handlers. A malformed message is logged and skipped, and the rest
+                        // of this dealership's batch continues.
                         KafkaPayload kafkaPayload = JsonSerializer.Deserialize<KafkaPayload>(itemKafka.MensagemKafka);
 
                         // Events for a workorder that still has records waiting to be sent are
@@ -191,6 +194,11 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                         {
                             // se não existir registros pendentes geral para o mesmo JOB (workorderId)
                             ProcessaEventosKafka(itemKafka, kafkaPayload);
+                        }
+                        }
+                        catch (Exception exItem)
+                        {
+                            LogExcecaoAsync(itemKafka, $"Erro ao processar mensagem do Kafka. Erro: {exItem.Message}", exItem);
                         }
                     }
                 }
@@ -241,8 +249,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     break;
                 case 7://criar um novo job
                     // Ids 7, 8 and 9 read jobAdded, jobRemoved and jobUpdated respectively. If the
-                    // payload lacks the expected section, the access throws and the dealership's
-                    // batch stops.
+                    // payload lacks the expected section, the access throws and the message is
+                    // logged and skipped.
                     CriaAlteraSolicitacao(itemKafka, kafkaPayload.jobAdded.jobId);
                     break;
                 case 8://remover um job existente
