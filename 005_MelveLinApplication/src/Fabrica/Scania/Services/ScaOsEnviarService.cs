@@ -166,8 +166,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     scaOsEnviarSolicitacaoModulo.CriaRegistroScaOsEnviarSolicitacao(OsEnviarSolicitacaoModel, transaction);
                 }
 
-                // The part detail also reads NroSolicitacao.Value, which validation does not
-                // require for this event, so a null number throws here.
+                // The part detail also reads NroSolicitacao.Value, which validation requires
+                // for this event.
                 if (request.Evento.ToString() == ScaOsEnviarEvento.PEPECA.ToString())
                 {
                     var OsEnviarPecaModel = new ScaOsEnviarPecaModel()
@@ -258,7 +258,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 if (request.NroOs.GetValueOrDefault() == 0)
                     exceptions.AddMessage("Nro OS deve ser informado");
             }
-            if (request.Evento.ToString() == ScaOsEnviarEvento.SOLICITACAO.ToString())
+            if (request.Evento.ToString() == ScaOsEnviarEvento.SOLICITACAO.ToString() || request.Evento.ToString() == ScaOsEnviarEvento.SERVICO.ToString() || request.Evento.ToString() == ScaOsEnviarEvento.PEPECA.ToString())
             {
                 if (request.NroSolicitacao.GetValueOrDefault() == 0)
                     exceptions.AddMessage("Nro Solicitação deve ser informado");
