@@ -202,12 +202,13 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         }
 
         /// <summary>
-        /// The code-to-id mapping and the order-type check run on the update model. The record
-        /// saved is the prepared registro together with its identifier.
+        /// The code-to-id mapping runs on registro before the update model is built, so the record
+        /// saved carries the resolved order-type id.
         /// </summary>
         public string AlteraRegistroScaParametro(ScaParametroModel registro, ScaParametroBaseModel identificadorRegistro, IDbTransaction transaction = null)
         {
             registro = PreparaRegistro(registro);
+            registro = TrocarCodPorId(registro);
             ScaParametroUpdateModel updateRequest = new ScaParametroUpdateModel(registro, identificadorRegistro);
             updateRequest = TrocarCodPorId(updateRequest) as ScaParametroUpdateModel;
 
@@ -235,6 +236,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 moduloBDKafka.AlteraRegistroScaParametroKafka(registroTodos.KafkaRegistro, registroTodos.KafkaRegistro, transaction);
             }
 
+            registroTodos.NovosDadosRegistro = TrocarCodPorId(registroTodos.NovosDadosRegistro);
             ScaParametroUpdateModel updateRequest = new ScaParametroUpdateModel(registroTodos.NovosDadosRegistro, registroTodos.IdentificadorRegistro);
             updateRequest = TrocarCodPorId(updateRequest) as ScaParametroUpdateModel;
 
@@ -523,8 +525,9 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 atualizacaoListaBrancaGOP.GOPValue = itemAtualizaListaBranca.GOPValue;
                 atualizacaoListaBrancaGOP.GOPValidityDate = itemAtualizaListaBranca.GOPValidityDate;
                 atualizacaoListaBrancaGOP.Remarks = itemAtualizaListaBranca.Remarks;
+                atualizacaoListaBrancaGOP.IdAssistance = itemAtualizaListaBranca.IdAssistance;
 
-                if (String.IsNullOrEmpty(AtualizaSetGOPDealerListaBranca(atualizacaoListaBrancaGOP).SetGOPDealerSmessage))
+                if (String.IsNullOrEmpty(AtualizaSetGOPDealerListaBranca(atualizacaoListaBrancaGOP)?.SetGOPDealerSmessage))
                 {
                     this.AlteraDtaAtualizaScaniaScaCadAssistance(DateTime.Now, atualizacaoListaBrancaGOP.IdAssistance.Value);
                 }
