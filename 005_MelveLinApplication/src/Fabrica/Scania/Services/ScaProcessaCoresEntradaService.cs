@@ -16,7 +16,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         {
 
             // Starts as a failure result; it is returned unchanged when the security check fails
-            // or when the last file ends with an error.
+            // or when any file ends with an error.
             ScaErroResult scaResult = new ScaErroResult()
             {
                 StatusCode = "500"
@@ -28,13 +28,13 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             if (arquivoSeguranca.IsValid.GetValueOrDefault(false))
             {
                 bool hasError = false;
+                bool algumErro = false;
                 foreach (ScaArquivoModel arquivo in listaArquivos)
                 {
                     // Set before processing so log entries written for this file carry its name.
                     dadosArquivoCores.DadosArquivo.NomeArquivo = arquivo.ArquivoNome;
 
-                    // Reset per file; after the loop it reflects only the last file, so an earlier
-                    // failure followed by a success yields status 200.
+                    // Reset per file; the batch result is kept in algumErro.
                     hasError = false;
 
                     try
@@ -85,6 +85,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     }
 
 
+                    algumErro |= hasError;
+
                     try
                     {
                         if (hasError)
@@ -109,7 +111,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     }
                 }
 
-                if (hasError)
+                if (algumErro)
                 {
                     return scaResult;
                 }
