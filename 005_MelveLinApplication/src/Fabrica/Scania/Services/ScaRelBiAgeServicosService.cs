@@ -188,7 +188,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             }
         }
 
-        private ScaArquivoService arquivoService { get; set; }
+        private ScaArquivoService arquivoService { get; set; } = new ScaArquivoService();
 
         /// <summary>
         /// Overwrites any existing file at the path.
@@ -403,7 +403,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 var DtaAgendemantoValor = item.DtaAgendamento != DateTime.MinValue ? item.DtaAgendamento?.ToString("d") : "";
                 criacao.Write(DtaAgendemantoValor);
                 criacao.Write(separador);
-                var HorarioValor = item.Horario != DateTime.MinValue ? item.Horario.ToString("hh\\:mm") : "";
+                var HorarioValor = item.Horario != DateTime.MinValue ? item.Horario.ToString("HH\\:mm") : "";
                 criacao.Write(HorarioValor);
                 criacao.Write(separador);
                 var DataCriacaoAgendamento = item.DataCriacaoAgendamento != DateTime.MinValue ? item.DataCriacaoAgendamento.ToString("dd/MM/yyyy - HH:mm") : "";
@@ -423,12 +423,12 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 var DtaChegadaMotoristValor = item.DtaChegadaMotorista != DateTime.MinValue ? item.DtaChegadaMotorista.ToString("d") : "";
                 criacao.Write(DtaChegadaMotoristValor);
                 criacao.Write(separador);
-                var HoraChegadaMotoristValor = item.HoraChegadaMotorista != DateTime.MinValue ? item.HoraChegadaMotorista.ToString("hh\\:mm") : "";
+                var HoraChegadaMotoristValor = item.HoraChegadaMotorista != DateTime.MinValue ? item.HoraChegadaMotorista.ToString("HH\\:mm") : "";
                 criacao.Write(HoraChegadaMotoristValor);
                 criacao.Write(separador);
                 // Unlike the neighbouring columns, a missing OS opening time is written as a
                 // single space rather than an empty field.
-                var HoraAberturaOs = item.HoraAberturaOS != DateTime.MinValue ? item.HoraAberturaOS.ToString("hh\\:mm") : " ";
+                var HoraAberturaOs = item.HoraAberturaOS != DateTime.MinValue ? item.HoraAberturaOS.ToString("HH\\:mm") : " ";
                 criacao.Write(HoraAberturaOs);
                 criacao.Write(separador);
                 criacao.Write(item.Box);
@@ -675,7 +675,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 celulas.Add(new InformacaoPlanilha(indexLinha, 3, ExcelStyle.Cursor, DtaAgendemantoValor, true));
                 // Whether the time is shown depends on the appointment date, not on Horario
                 // itself.
-                var HorarioVaor = dados.DtaAgendamento != DateTime.MinValue ? dados.Horario.ToString("hh\\:mm") : " ";
+                var HorarioVaor = dados.DtaAgendamento != DateTime.MinValue ? dados.Horario.ToString("HH\\:mm") : " ";
                 celulas.Add(new InformacaoPlanilha(indexLinha, 4, ExcelStyle.Cursor, HorarioVaor, true));
                 var DataCriacaoAgendamento = dados.DataCriacaoAgendamento != DateTime.MinValue ? dados.DataCriacaoAgendamento.ToString("dd/MM/yyyy - HH:mm") : "";
                 celulas.Add(new InformacaoPlanilha(indexLinha, 5, ExcelStyle.Cursor, DataCriacaoAgendamento, true));
@@ -690,9 +690,9 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 }
                 var DtaChegadaMotoristValor = dados.DtaChegadaMotorista != DateTime.MinValue ? dados.DtaChegadaMotorista.ToString("d") : " ";
                 celulas.Add(new InformacaoPlanilha(indexLinha, 7, ExcelStyle.Cursor, DtaChegadaMotoristValor, true));
-                var HoraChegadaMotoristValor = dados.HoraChegadaMotorista != DateTime.MinValue ? dados.HoraChegadaMotorista.ToString("hh\\:mm") : " ";
+                var HoraChegadaMotoristValor = dados.HoraChegadaMotorista != DateTime.MinValue ? dados.HoraChegadaMotorista.ToString("HH\\:mm") : " ";
                 celulas.Add(new InformacaoPlanilha(indexLinha, 8, ExcelStyle.Cursor, HoraChegadaMotoristValor, true));
-                var HoraAberturaOsValor = dados.HoraAberturaOS != DateTime.MinValue ? dados.HoraAberturaOS.ToString("hh\\:mm") : " ";
+                var HoraAberturaOsValor = dados.HoraAberturaOS != DateTime.MinValue ? dados.HoraAberturaOS.ToString("HH\\:mm") : " ";
                 celulas.Add(new InformacaoPlanilha(indexLinha, 9, ExcelStyle.Cursor, HoraAberturaOsValor, true));
                 celulas.Add(new InformacaoPlanilha(indexLinha, 10, ExcelStyle.Cursor, dados.Box, true));
                 celulas.Add(new InformacaoPlanilha(indexLinha, 11, ExcelStyle.Cursor, dados.Mecanico, true));
