@@ -63,7 +63,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             // FormatException, so both dates are required. This runs outside the try block, so
             // that error is not wrapped. Scheduled runs always set EnviarFtp, so they always
             // produce and send the CSV.
-            ScaRelBiRequest filtros = new ScaRelBiRequest { Empresa = (int)configuracao["Empresa"], Revenda = (int)configuracao["Revenda"], DtaInicio = Convert.ToDateTime(configuracao["DtaInicio"] ?? ""), DtaFim = Convert.ToDateTime(configuracao["DtaFim"] ?? ""), EnviarFtp = true };
+            ScaRelBiRequest filtros = new ScaRelBiRequest { Empresa = Convert.ToInt32(configuracao["Empresa"]), Revenda = Convert.ToInt32(configuracao["Revenda"]), DtaInicio = Convert.ToDateTime(configuracao["DtaInicio"] ?? ""), DtaFim = Convert.ToDateTime(configuracao["DtaFim"] ?? ""), EnviarFtp = true };
             try
             {
                 GeraRelBiRentabilidade(filtros);
