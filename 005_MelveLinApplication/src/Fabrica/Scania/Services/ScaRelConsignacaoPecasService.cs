@@ -143,11 +143,9 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     Linha++;
 
                     LinhasDadosItens(ref informacoes, grupo, Linha);
-                    // LinhasDadosItens advances its own copy of Linha, so the caller only skips
-                    // two rows past the item header. A group with more than one item therefore has
-                    // its later items overwritten by the next invoice header, unless the row count
-                    // of the group is added here.
-                    Linha += 2;
+                    // LinhasDadosItens advances its own copy of Linha, so the caller skips the
+                    // item rows of the group plus one blank row before the next invoice.
+                    Linha += grupo.Count + 1;
                 }
             }
 
