@@ -291,10 +291,10 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                         // is used, and an item with no match throws here.
                         var retornaItens = atualizaPecasAtendimento.ConsultaItens(new SelPecaPaiModulo(), consultaItens, null, null);
                         retornaItens[0].QtdCws = itens.Quantidade;
-                        // The invoice item's total value goes into Preco, which
-                        // AtualizaPecasBalcaoCws uses as the unit value, with the invoice quantity
-                        // as the quantity.
-                        retornaItens[0].Preco = (double)itens.ValTotalNotaItem;
+                        // The invoice item's total value divided by its quantity goes into Preco,
+                        // which AtualizaPecasBalcaoCws uses as the unit value, with the invoice
+                        // quantity as the quantity.
+                        retornaItens[0].Preco = (double)itens.ValTotalNotaItem / (double)retornaItens[0].QtdCws;
                         atendimentoPecas.Add(retornaItens[0]);
                     }
 
