@@ -16,13 +16,14 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         public ScaReservaCreditoService() : this(null) { }
 
         /// <summary>
-        /// The module is created without the context given to the constructor, so database access
-        /// runs only through the transaction supplied with each call.
+        /// The module is created with the context given to the constructor, so database access
+        /// uses that context when no transaction is supplied with a call.
         /// </summary>
-        private readonly ScaReservaCreditoModulo modulo = new();
+        private readonly ScaReservaCreditoModulo modulo;
 
         public ScaReservaCreditoService(IMelveLinDbContext dbContext) : base(dbContext)
         {
+            modulo = new ScaReservaCreditoModulo(dbContext);
         }
 
         public List<ScaReservaCreditoModel> ObterListaScaReservaCredito(int empresa, int revenda, System.Data.IDbTransaction transaction = null)
