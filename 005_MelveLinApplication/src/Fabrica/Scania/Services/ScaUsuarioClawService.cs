@@ -123,7 +123,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             var chageRequest = new EduClawServiceReference.ChangePasswordRequest();
             var reqPass = new EduClawServiceReference.passwordRequest();
             reqPass.username = registro.NovosDadosRegistro.UsuarioClaw;
-            reqPass.previousPassword = registro.VerificacaoSenha.ConfirmarSenha;
+            reqPass.previousPassword = senhaClaw;
             reqPass.newPassword = registro.NovosDadosRegistro.SenhaClaw;
             chageRequest.request = reqPass;
 
