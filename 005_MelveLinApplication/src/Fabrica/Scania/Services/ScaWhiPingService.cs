@@ -31,7 +31,9 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 string ws =
                 "\n                <?xml version=\"1.0\" encoding=\"utf-8\"?>\n                <soap:Envelope \n                        xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\" \n                        xmlns:v2=\"http://xmlns.scania.com/WHIService/v2\">\n                    <soap:Header/>\n                    <soap:Body>\n                        <v2:exporterProgramName>\n                            MelveLin\n                        </v2:exporterProgramName>\n                    </soap:Body>\n                </soap:Envelope>\n                ";
                 request.AddParameter("application/xml", ws, ParameterType.RequestBody);
-                client.Execute(request);
+                var response = client.Execute(request);
+                if (!response.IsSuccessful)
+                    throw response.ErrorException ?? new Exception("HTTP " + (int)response.StatusCode + " " + response.StatusDescription);
                 var logProcesso = new SisLogBaseModel() { Processo = EnumListaProcessos.ServicoWHI, Operacao = (int)EnumOperacao.Conexao, Descricao = "Ping bem sucedido."};
                 SisLogSingleton.GravarLogAsync(logProcesso, EnumListaSeveridades.INFO);
                 return true;
