@@ -99,12 +99,12 @@ namespace MelveLin.Application.Fabrica.VW
                 }
 
                 var enviarCodigoAT = new List<string>();
-                // A null or empty list means every linked code is removed. Entries are not
-                // trimmed, so " 123" differs from "123" and Convert.ToInt32 below may fail on
+                // A null or empty list means every linked code is removed. Entries are
+                // trimmed, so " 123" matches "123"; Convert.ToInt32 below may fail on
                 // blank entries.
                 if (!string.IsNullOrEmpty(filtro.ListaCodigoATVW))
                 {
-                    enviarCodigoAT = filtro.ListaCodigoATVW.Split(",").ToList();
+                    enviarCodigoAT = filtro.ListaCodigoATVW.Split(",").Select(c => c.Trim()).ToList();
                 }
 
                 var itemEstoqueModulo = new PecItemEstoqueModulo();
