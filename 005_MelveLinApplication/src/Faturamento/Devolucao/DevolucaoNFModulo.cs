@@ -84,12 +84,12 @@ namespace MelveLin.Application.Faturamento.Devolucao
 
             foreach (var item in request.Itens)
             {
-                // An item passes when some open balance row for the same stock item covers the
-                // requested quantity. Each item is checked on its own, so two request lines for
-                // the same item are not summed against one balance.
-                var saldo = saldos.FirstOrDefault(x => x.ItemEstoque == item.ItemEstoque && x.Quantidade >= item.QuantidadeDevolucao);
+                // An item passes when the open balance rows for the same stock item cover the
+                // quantity requested across all request lines for that item.
+                var saldosItem = saldos.Where(x => x.ItemEstoque == item.ItemEstoque).ToList();
+                var quantidadeSolicitada = request.Itens.Where(x => x.ItemEstoque == item.ItemEstoque).Sum(x => x.QuantidadeDevolucao);
 
-                if (saldo == null)
+                if (!saldosItem.IsAny() || saldosItem.Sum(x => x.Quantidade) < quantidadeSolicitada)
                     throw new BeltaroParametrosRequestInvalidos($"Quantidade de devolução informada [{item.QuantidadeDevolucao}] do item [{item.ItemEstoquePub}] não possui saldo suficiente na Nota fiscal.");
             }
         }
