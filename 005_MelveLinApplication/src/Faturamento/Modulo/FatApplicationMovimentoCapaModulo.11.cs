@@ -109,6 +109,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                     NumeroNotaFiscal = request.NumeroNotaFiscalNotaTransferencia,
                     SerieNotaFiscal = request.SerieNotaFiscalNotaTransferencia,
                     TipoTransacao = request.TipoTransacaoNotaTransferencia,
+                    Contador = request.ContadorNotaTransferencia,
                     DtaEntradaSaidaNotaTransferencia = request.DtaEntradaSaidaNotaTransferencia
                 });
 
@@ -117,7 +118,7 @@ namespace MelveLin.Application.Faturamento.Modulo
             bool nfRetornoCanTransf = fatTipoTransacaoModel.Tipo == 'E' && fatTipoTransacaoModel.SubtipoTransacao == 'D';
 
             var tipoIndustrializacao = fatMovimentoCapaDadosModel.TipoIndustrializacao;
-            if (tipoIndustrializacao.HasValue)
+            if ((tipoIndustrializacao ?? '0') != '0')
                 nfRetornoCanTransf = false;
 
             var fatTipoTransacao = fatTipoTransacaoModulo.ObterRegistroFatTipoTransacao(fatMovimentoCapaDadosModel.TipoTransacao);
@@ -255,7 +256,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                     NumeroNotaFiscal = request.NumeroNotaFiscalNotaTransferencia ?? default,
                     SerieNotaFiscal = request.SerieNotaFiscalNotaTransferencia,
                     TipoTransacao = request.TipoTransacaoNotaTransferencia,
-                    Contador = request.Contador
+                    Contador = fatMovimentoCapaDadosModel.Contador
                 });
 
                 foreach (var itemImporta in listaItensNota)
