@@ -70,8 +70,16 @@ namespace MelveLin.Services
                 MonitoramentoModulo.GravaLog("IntegracaoScaniaService", "E", ex.Message);
             }
             // The interval parameter is read as seconds, unlike the other workers, which read
-            // minutes.
-            await Task.Delay(TimeSpan.FromSeconds(moduloParametroBD.RetornaIntervaloIntegracaoDigitalDealer()));
+            // minutes; a failure reading it is logged and the wait is the 60-second default.
+            try
+            {
+                await Task.Delay(TimeSpan.FromSeconds(moduloParametroBD.RetornaIntervaloIntegracaoDigitalDealer()));
+            }
+            catch (Exception ex)
+            {
+                _logger.LogDebug("Erro ao obter intervalo da integração Scania (DMS para DD): " + ex.Message);
+                await Task.Delay(TimeSpan.FromSeconds(60));
+            }
         }
 
         /// <summary>
