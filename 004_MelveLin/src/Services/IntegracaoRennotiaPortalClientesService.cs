@@ -83,8 +83,17 @@ namespace MelveLin.Services
                 MonitoramentoModulo.GravaLog("IntegracaoRennotiaPortalClientesService", "E", ex.Message);
             }
             // The delay runs after both success and failure, so an error never causes a tight
-            // retry loop.
-            await Task.Delay(TimeSpan.FromMinutes(ModuloParametros.RetornaIntervaloEnvioPortalClientes()));
+            // retry loop; a failure reading the interval is logged and the wait is the 5-minute
+            // default.
+            try
+            {
+                await Task.Delay(TimeSpan.FromMinutes(ModuloParametros.RetornaIntervaloEnvioPortalClientes()));
+            }
+            catch (Exception ex)
+            {
+                _logger.LogDebug("Erro ao obter intervalo da integração Rennotia Portal de Clientes: " + ex.Message);
+                await Task.Delay(TimeSpan.FromMinutes(5));
+            }
         }
     }
 }
