@@ -44,8 +44,8 @@ namespace MelveLin.Services.Fabrica.VWB
 		{
 			try
 			{
-				// An exception from any branch ends this pass, so the remaining branches wait for
-				// the next pass.
+				// An exception from one branch's transmission is logged and the remaining branches
+				// are still processed in this pass.
 				List<ParametrosAutoServiceModel> retorno = _autoserviceModulo.ObterListaParametros();
 
 				if (retorno.Any())
@@ -72,9 +72,17 @@ namespace MelveLin.Services.Fabrica.VWB
 							if (diferencaMinutos < intervalo && parametros.UltEnvioCk7 != null)
 								continue;
 
-							_autoserviceModulo.TransmitirCk7(dadosModel);
-							_logger.LogDebug("Integração Autoservice VW - Transmissão CK7 realizada");
-							_monitoramentoModulo.GravaLog("Integração Autoservice VW - Transmissão CK7 realizada", "S", string.Empty);
+							try
+							{
+								_autoserviceModulo.TransmitirCk7(dadosModel);
+								_logger.LogDebug("Integração Autoservice VW - Transmissão CK7 realizada");
+								_monitoramentoModulo.GravaLog("Integração Autoservice VW - Transmissão CK7 realizada", "S", string.Empty);
+							}
+							catch (Exception ex)
+							{
+								_logger.LogDebug("Erro ao integrar Autoservice VW CK7: " + ex.Message);
+								_monitoramentoModulo.GravaLog("IntegracaoVWAutoService", "E", ex.Message);
+							}
 						}
 					}
 				}
