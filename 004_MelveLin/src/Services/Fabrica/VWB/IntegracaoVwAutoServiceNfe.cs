@@ -44,8 +44,8 @@ namespace MelveLin.Services.Fabrica.VWB
 		{
 			try
 			{
-				// An exception from any branch ends this pass, so the remaining branches wait for
-				// the next pass.
+				// An exception from one branch's transmission is logged and the remaining branches
+				// are still processed in this pass.
 				List<ParametrosAutoServiceModel> retorno = _autoserviceModulo.ObterListaParametros();
 
 				if (retorno.Any())
@@ -72,9 +72,17 @@ namespace MelveLin.Services.Fabrica.VWB
 							if (diferencaMinutos < intervalo && parametros.UltEnvioNfe != null)
 								continue;
 
-							_autoserviceModulo.TransmitirNfe(dadosModel);
-							_logger.LogDebug("Integração Autoservice VW - Transmissão Notas fiscais OS realizada");
-							_monitoramentoModulo.GravaLog("Integração Autoservice VW - Transmissão de Notas Fiscais realizada", "S", string.Empty);
+							try
+							{
+								_autoserviceModulo.TransmitirNfe(dadosModel);
+								_logger.LogDebug("Integração Autoservice VW - Transmissão Notas fiscais OS realizada");
+								_monitoramentoModulo.GravaLog("Integração Autoservice VW - Transmissão de Notas Fiscais realizada", "S", string.Empty);
+							}
+							catch (Exception ex)
+							{
+								_logger.LogDebug("Erro ao integrar Autoservice VW: " + ex.Message);
+								_monitoramentoModulo.GravaLog("IntegracaoVWAutoService", "E", ex.Message);
+							}
 						}
 					}
 				}
