@@ -34,7 +34,7 @@ namespace MelveLin.Tests.Geral
                 porta = JObject.Parse(await client.GetStringAsync("/ImpressaoRomaneio/PortaComunicacao"));
             Assert.True((bool)porta["ConfiguracaoSalva"], porta.ToString());
 
-            // The service accepts one connection at its start, then one more a minute: this app is the first.
+            // The service accepts each connection as it comes.
             using var app = new TcpClient();
             await app.ConnectAsync(IPAddress.Loopback, (int)porta["Porta"]);
             await app.GetStream().WriteAsync(Encoding.UTF8.GetBytes("{\"Empresa\":1,\"Revenda\":2,\"Impressora\":3}"));
@@ -48,6 +48,36 @@ namespace MelveLin.Tests.Geral
             int lidos = await app.GetStream().ReadAsync(bytes, new CancellationTokenSource(10000).Token);
             Assert.Equal("{\"Empresa\":1,\"Revenda\":2,\"Impressora\":3,\"Contato\":100,\"Romaneio\":5001,\"Usuario\":7,\"Reimpressao\":false}",
                 Encoding.UTF8.GetString(bytes, 0, lidos));
+        }
+
+        [Fact]
+        public async Task Two_apps_registered_one_after_the_other_both_receive_their_romaneio()
+        {
+            JObject porta = null;
+            for (int i = 0; i < 50 && (porta == null || !(bool)porta["ConfiguracaoSalva"]); i++, await Task.Delay(100))
+                porta = JObject.Parse(await client.GetStringAsync("/ImpressaoRomaneio/PortaComunicacao"));
+            Assert.True((bool)porta["ConfiguracaoSalva"], porta.ToString());
+
+            // Printers 4 and 5 connect within a second: the second is not kept waiting for a minute.
+            using var app4 = new TcpClient();
+            using var app5 = new TcpClient();
+            foreach (var (app, impressora) in new[] { (app4, 4), (app5, 5) })
+            {
+                await app.ConnectAsync(IPAddress.Loopback, (int)porta["Porta"]);
+                await app.GetStream().WriteAsync(Encoding.UTF8.GetBytes("{\"Empresa\":1,\"Revenda\":2,\"Impressora\":" + impressora + "}"));
+            }
+
+            foreach (var (app, impressora) in new[] { (app4, 4), (app5, 5) })
+            {
+                HttpResponseMessage resposta = null;
+                for (int i = 0; i < 50 && (resposta == null || resposta.StatusCode == HttpStatusCode.PreconditionFailed); i++, await Task.Delay(100))
+                    resposta = await client.GetAsync($"/ImpressaoRomaneio/1/2/{impressora}/100/5002/7/false");
+
+                Assert.Equal($"\"Romaneio 5002 enviado para a impressora {impressora}.\"", await resposta.Content.ReadAsStringAsync());
+                var bytes = new byte[256];
+                int lidos = await app.GetStream().ReadAsync(bytes, new CancellationTokenSource(10000).Token);
+                Assert.Contains("\"Impressora\":" + impressora + ",", Encoding.UTF8.GetString(bytes, 0, lidos));
+            }
         }
     }
 }
