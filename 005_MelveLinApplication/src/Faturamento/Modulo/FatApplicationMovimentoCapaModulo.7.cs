@@ -84,10 +84,11 @@ namespace MelveLin.Application.Faturamento.Modulo
                 command,
                 new {
                     request.Empresa,
-                    request.CodRevendaNotaTransferencia,
-                    request.NumeroNotaFiscalNotaTransferencia,
-                    request.SerieNotaFiscalNotaTransferencia,
-                    request.TipoTransacaoNotaTransferencia,
+                    Revenda = request.CodRevendaNotaTransferencia,
+                    NumeroNotaFiscal = request.NumeroNotaFiscalNotaTransferencia,
+                    SerieNotaFiscal = request.SerieNotaFiscalNotaTransferencia,
+                    TipoTransacao = request.TipoTransacaoNotaTransferencia,
+                    Contador = request.ContadorNotaTransferencia,
                     request.DtaEntradaSaidaNotaTransferencia
                 });
 
