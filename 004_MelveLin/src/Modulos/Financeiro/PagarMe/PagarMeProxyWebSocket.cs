@@ -279,8 +279,9 @@ namespace MelveLin.Modulos.Financeiro.PagarMe
                 await Task.CompletedTask;
             });
 
-            // Blocks until connected, so accounts are started one after another.
-            ConnectToHubAsync(conn).Wait();
+            // Connects in the background, so an unreachable hub keeps retrying without stalling
+            // the caller or the other accounts.
+            _ = ConnectToHubAsync(conn);
         }
 
         /// <summary>
