@@ -199,8 +199,9 @@ namespace MelveLin.Modulos.Financeiro
             {
                 Guids.AddRange(_modulo.ObtemListaContas());
             }
-            catch
+            catch (Exception e)
             {
+                GravaLogErroAsync("Erro ao buscar contas para conexão via WebSocket.", e);
                 Guids.Clear();
             }
 
