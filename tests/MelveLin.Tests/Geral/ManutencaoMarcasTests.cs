@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using MelveLin.Infra.Interfaces;
+using MelveLin.Infra.Modulos;
+using MelveLin.Modulos.Geral.Cadastro;
+using MelveLin.Utils.Geral;
+using Xunit;
+
+namespace MelveLin.Tests.Geral
+{
+    /// <summary>
+    /// The brand insert gets its values from the controller as SQL literals
+    /// (GeralUtils.CharToString/NumberToString) and binds the values they stand for.
+    /// </summary>
+    public class ManutencaoMarcasTests
+    {
+        [Fact]
+        public void The_brand_insert_binds_the_plain_values_of_the_controller_literals()
+        {
+            var contexto = DispatchProxy.Create<IMelveLinDbContext, ComandosSql>();
+            var modulo = new ManutencaoMarcasModulo();
+            typeof(BaseModulo).GetField("_dbContext", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(modulo, contexto);
+
+            // As ManutencaoMarcasController.Post passes them.
+            int? semCodigo = null;
+            char? semSistematica = null;
+            modulo.PostMarcas(GeralUtils.CharToString("FOR"), GeralUtils.CharToString("D'ANGELO"),
+                GeralUtils.NumberToString(12), GeralUtils.NumberToString(semCodigo),
+                GeralUtils.CharToString(semSistematica).ToUpper(), GeralUtils.NumberToString(semCodigo),
+                GeralUtils.CharToString("H3"), GeralUtils.CharToString('N').ToUpper(),
+                GeralUtils.CharToString(null), GeralUtils.CharToString("R1"));
+
+            var parametros = ((ComandosSql)(object)contexto).Parametros;
+            Assert.Single(parametros);
+            object Valor(string nome) => parametros[0].GetType().GetProperty(nome).GetValue(parametros[0]);
+            Assert.Equal("FOR", Valor("marca"));
+            Assert.Equal("D'ANGELO", Valor("nomeMarca"));
+            Assert.Equal("12", Valor("marcaSiga"));
+            Assert.Null(Valor("marcaWebmotors"));
+            Assert.Null(Valor("sistematica"));
+            Assert.Equal("N", Valor("inativa"));
+            Assert.Null(Valor("codigoAbrac"));
+        }
+
+        /// <summary>
+        /// Keeps the parameters of each statement the module sends and answers nothing.
+        /// </summary>
+        public class ComandosSql : DispatchProxy
+        {
+            public List<object> Parametros = new List<object>();
+
+            protected override object Invoke(MethodInfo metodo, object[] args)
+            {
+                Parametros.Add(args.Length > 1 ? args[1] : null);
+                return metodo.ReturnType.IsValueType ? Activator.CreateInstance(metodo.ReturnType) : null;
+            }
+        }
+    }
+}
