@@ -128,7 +128,8 @@ namespace MelveLin.Controllers.Oficina.Cadastro
             }
             catch (Exception e)
             {
-                return StatusCode(400, e);
+                var mensagem = Utils.Conexao.GetInstance().RetornaMensagemUsuario(e);
+                return StatusCode(400, mensagem);
             }
         }
     }
