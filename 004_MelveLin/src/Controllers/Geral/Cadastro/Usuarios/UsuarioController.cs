@@ -402,7 +402,7 @@ namespace MelveLin.Controllers.Geral.Cadastro.Usuarios
       }
       catch (Exception e)
       {
-        return BadRequest(e);
+        return BadRequest(Conexao.GetInstance().RetornaMensagemUsuario(e));
       }
     }
 
@@ -421,7 +421,7 @@ namespace MelveLin.Controllers.Geral.Cadastro.Usuarios
       }
       catch (Exception e)
       {
-        return BadRequest(e);
+        return BadRequest(Conexao.GetInstance().RetornaMensagemUsuario(e));
       }
     }
 
