@@ -268,9 +268,9 @@ public partial class MeioDePagamentoOnlineController : ControllerBase
             // Stops browsers from guessing a content type other than application/pdf.
             Response.Headers.Add("X-Content-Type-Options", "nosniff");
             
-            // Passing a file name makes File set its own Content-Disposition, on top of the one
-            // added above.
-            return File(arquivo, "application/pdf", "QrBeltaroCupom" + ".pdf");
+            // File is given no download name, so the header added above is the only
+            // Content-Disposition.
+            return File(arquivo, "application/pdf");
         }
         catch (Exception e)
         {
