@@ -102,7 +102,7 @@ namespace MelveLin.Controllers.Oficina.ProgramacaoOficina
                 // nosniff stops the browser from guessing a content type other than the declared
                 // application/pdf.
                 Response.Headers.Add("X-Content-Type-Options", "nosniff");
-                return File(response, "application/pdf", "AgendaDaOficina.pdf");
+                return File(response, "application/pdf");
             }
             catch (Exception ex)
             {
