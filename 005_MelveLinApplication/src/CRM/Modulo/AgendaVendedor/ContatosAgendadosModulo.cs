@@ -87,7 +87,8 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
         private const string ColunaPacote =
             @"  (SELECT CIN.PACOTE
              FROM CAC_INTERESSE CIN
-             WHERE CIN.INTERESSE = (SELECT MAX(INTERESSE)
+             WHERE CIN.EMPRESA = CC.EMPRESA AND CIN.REVENDA = CC.REVENDA AND CIN.CONTATO = CC.CONTATO
+               AND CIN.INTERESSE = (SELECT MAX(INTERESSE)
                                     FROM CAC_INTERESSE
                                     WHERE EMPRESA = CC.EMPRESA
                                       AND REVENDA = CC.REVENDA
@@ -99,6 +100,7 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
                   VEI_MODELO VMO
              WHERE VMO.EMPRESA = CIN.EMPRESA
                AND VMO.MODELO = CIN.MODELO
+               AND CIN.EMPRESA = CC.EMPRESA AND CIN.REVENDA = CC.REVENDA AND CIN.CONTATO = CC.CONTATO
                AND CIN.INTERESSE = (SELECT MAX(INTERESSE)
                                     FROM CAC_INTERESSE
                                     WHERE EMPRESA = CC.EMPRESA
@@ -108,7 +110,8 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
         private const string ColunaModeloInteresse =
             @"(  SELECT CIN.MODELO
              FROM CAC_INTERESSE CIN
-             WHERE CIN.INTERESSE = (SELECT MAX(INTERESSE)
+             WHERE CIN.EMPRESA = CC.EMPRESA AND CIN.REVENDA = CC.REVENDA AND CIN.CONTATO = CC.CONTATO
+               AND CIN.INTERESSE = (SELECT MAX(INTERESSE)
                                     FROM CAC_INTERESSE
                                     WHERE EMPRESA = CC.EMPRESA
                                       AND REVENDA = CC.REVENDA
@@ -117,7 +120,8 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
         private const string ColunaAnoModeloInteresse =
             @"( SELECT CIN.ANO
              FROM CAC_INTERESSE CIN
-             WHERE CIN.INTERESSE = (SELECT MAX(INTERESSE)
+             WHERE CIN.EMPRESA = CC.EMPRESA AND CIN.REVENDA = CC.REVENDA AND CIN.CONTATO = CC.CONTATO
+               AND CIN.INTERESSE = (SELECT MAX(INTERESSE)
                                     FROM CAC_INTERESSE
                                     WHERE EMPRESA = CC.EMPRESA
                                       AND REVENDA = CC.REVENDA
@@ -126,7 +130,8 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
         private const string ColunaVeiculoInteresse =
             @"(  SELECT CIN.CHASSI
              FROM CAC_INTERESSE CIN
-             WHERE CIN.INTERESSE = (SELECT MAX(INTERESSE)
+             WHERE CIN.EMPRESA = CC.EMPRESA AND CIN.REVENDA = CC.REVENDA AND CIN.CONTATO = CC.CONTATO
+               AND CIN.INTERESSE = (SELECT MAX(INTERESSE)
                                     FROM CAC_INTERESSE
                                     WHERE EMPRESA = CC.EMPRESA
                                       AND REVENDA = CC.REVENDA
@@ -1598,6 +1603,7 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
                 sqlQuery.Append(@"  AND EXISTS (SELECT INTERESSE
                                         FROM CAC_INTERESSE
                                         WHERE POSSIBILIDADE_FECHAR IN :InPossibilidadeFechar
+                                          AND EMPRESA = CC.EMPRESA AND REVENDA = CC.REVENDA AND CONTATO = CC.CONTATO
                                           AND INTERESSE = (SELECT MAX(INTERESSE)
                                                            FROM CAC_INTERESSE
                                                            WHERE EMPRESA = CC.EMPRESA
