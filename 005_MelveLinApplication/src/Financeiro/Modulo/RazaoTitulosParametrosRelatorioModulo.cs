@@ -1705,9 +1705,9 @@ namespace MelveLin.Application.Financeiro.Modulo
                 // Otherwise a fixed subject is used.
                 var assunto = (agenda.CorpoNoAssunto.HasValue && agenda.CorpoNoAssunto == 'S' ? agenda.TextoParaCorpoDaMensagem : "Relatório Razão de Títulos");
 
-                // The attachment is encoded as ASCII, so every non-ASCII character in names or
-                // history text arrives as '?'.
-                var retorno = revendaModulo.EnviaEmail(agenda.Empresa, agenda.Revenda, agenda.EmailDestino, assunto, agenda.TextoParaCorpoDaMensagem, "RelatorioRazaoTitulos.csv", false, System.Text.Encoding.ASCII.GetBytes(dados), new MimeKit.ContentType("application", "csv"));
+                // The attachment is encoded as UTF-8, so accented characters in names or history
+                // text arrive as they are.
+                var retorno = revendaModulo.EnviaEmail(agenda.Empresa, agenda.Revenda, agenda.EmailDestino, assunto, agenda.TextoParaCorpoDaMensagem, "RelatorioRazaoTitulos.csv", false, System.Text.Encoding.UTF8.GetBytes(dados), new MimeKit.ContentType("application", "csv"));
 
                 // The send counts as successful only when the reply mentions the destination
                 // address and the text "Email enviado". Anything else throws with status 503 and
