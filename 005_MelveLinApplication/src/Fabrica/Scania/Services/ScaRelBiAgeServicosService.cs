@@ -440,8 +440,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 criacao.Write(item.Placa);
                 criacao.Write(separador);
                 // Only the last 7 characters of the chassis are kept. A chassis shorter than 7
-                // characters makes Substring throw, and that aborts the whole report.
-                criacao.Write(item.Chassi.Substring(item.Chassi.Length - 7));
+                // characters is written whole.
+                criacao.Write(item.Chassi.Substring(Math.Max(0, item.Chassi.Length - 7)));
                 criacao.Write(separador);
                 criacao.Write(item.Modelo);
                 criacao.Write(separador);
@@ -698,8 +698,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 celulas.Add(new InformacaoPlanilha(indexLinha, 11, ExcelStyle.Cursor, dados.Mecanico, true));
                 celulas.Add(new InformacaoPlanilha(indexLinha, 12, ExcelStyle.Cursor, dados.Consultor, true));
                 celulas.Add(new InformacaoPlanilha(indexLinha, 13, ExcelStyle.Cursor, dados.Placa, true));
-                // Here too, a chassis shorter than 7 characters throws and stops the report.
-                celulas.Add(new InformacaoPlanilha(indexLinha, 14, ExcelStyle.Cursor, dados.Chassi.Substring(dados.Chassi.Length - 7), true));
+                // Here too, a chassis shorter than 7 characters is written whole.
+                celulas.Add(new InformacaoPlanilha(indexLinha, 14, ExcelStyle.Cursor, dados.Chassi.Substring(Math.Max(0, dados.Chassi.Length - 7)), true));
                 celulas.Add(new InformacaoPlanilha(indexLinha, 15, ExcelStyle.Cursor, dados.Modelo, true));
                 celulas.Add(new InformacaoPlanilha(indexLinha, 16, ExcelStyle.Cursor, dados.Cliente, true));
                 celulas.Add(new InformacaoPlanilha(indexLinha, 17, ExcelStyle.Cursor, dados.TipoDoCliente, true));
