@@ -30,8 +30,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             param.SenhaSftp = parametroService.ObterSenhaSftp(new ScaParametroBaseModel { Empresa = filtro.Empresa, Revenda = filtro.Revenda });
             parametroService.VerificaParametrosCores(param, filtro.Ftp);
             List<ScaParametroModel> listaScaParametros = parametroService.ObterListaScaParametro();
-            // Every configured dealership's previews are preloaded and not refreshed after
-            // inserts, so a repeated order in the same run is inserted twice.
+            // Every configured dealership's previews are preloaded; previews inserted during the
+            // run are added to this list, so a repeated order in the same run is updated.
             List<ScaPreviaValAtendimentoModel> listaScaPreviaValAtend = new();
             foreach (var parametro in listaScaParametros)
             {
@@ -85,6 +85,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                                 else
                                 {
                                     scaPreviaValAtend.CriaRegistroScaPreviaValAtendimento(newObj);
+                                    listaScaPreviaValAtend.Add(newObj);
                                 }
                             }
                             else
