@@ -138,6 +138,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                                             else
                                             {/*Inserir*/
                                                 scaRecebimentoNfPecaService.CriaRegistroScaRecebimentoNfPeca(recebimentoNfPecaModel);
+                                                recebimentoAtu.Add(recebimentoNfPecaModel);
                                             }
                                         }
                                         else
