@@ -35,8 +35,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             new ScaParametroService().VerificaParametrosCores(validaParametroSis, filtro.Ftp);
 
             // Parameters and existing repurchase rows are loaded once before the loop. Rows
-            // created during this run are not in the list, so repeated order and sequence pairs
-            // inside one run are created again rather than updated.
+            // created during this run are added to the list, so repeated order and sequence pairs
+            // inside one run are updated.
             List<ScaParametroModel> listaParametros = new ScaParametroService().ObterListaScaParametro();
             List<ScaRecompraPecaModel> listaRecompraPeca = new ScaRecompraPecaService().ObterListaScaRecompraPeca();
 
@@ -114,6 +114,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                                     else
                                     {
                                         moduloScaRecompraPeca.CriaRegistroScaRecompraPeca(recompraPeca);
+                                        listaRecompraPeca.Add(recompraPeca);
                                     }
                                 }
                                 else
