@@ -28,8 +28,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             //Cria um novo servico de cores que será utilizado por outros processos
             ScaArquivoCoresSftpService<ScaArquivoCoresBaseRequest> scaService = new ScaArquivoCoresSftpService<ScaArquivoCoresBaseRequest>(filtro, "ENVESC", "AUTORIZAÇÃO RECOMPRA", 'E');
 
-            // Both lists are loaded once, before any file is read, so records created while this
-            // run goes on are not in them and are not found by the lookups below.
+            // Both lists are loaded once, before any file is read; records created while this run
+            // goes on are added to the classification list, so the lookups below find them.
             List<ScaClassificacaoIdealPecaModel> lstScaClassificacaoIdealPecaModel = scaClassificacaoIdealPecaService.ObterListaScaClassificacaoIdealPeca();
             List<ScaParametroModel> lstscaParametroModel = new ScaParametroService().ObterListaScaParametro();
 
@@ -83,11 +83,10 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                                     entity.TipoClassificacao = segmentoEsc.TipoClassificacao;
                                     entity.QtdEstoqueIdeal = segmentoEsc.QtdEstoqueIdeal;
 
-                                    // The list is a snapshot, so two segments with the same key in
-                                    // one run both take the insert branch.
                                     if (scaClassificacaoIdealPecaEntity == null)
                                     {
                                         scaClassificacaoIdealPecaService.CriaRegistroScaClassificacaoIdealPeca(entity);
+                                        lstScaClassificacaoIdealPecaModel.Add(entity);
                                     }
                                     else
                                     {
