@@ -1108,7 +1108,7 @@ namespace MelveLin.Controllers.Pecas.Cadastros
 
                 // File writes the bytes with the PDF content type. The declared 200 type of string
                 // is documentation only.
-                return File(responseReport, "application/pdf", "LiberacaoItensEmConferencia.pdf");
+                return File(responseReport, "application/pdf");
             }
             catch (System.Exception e)
             {
