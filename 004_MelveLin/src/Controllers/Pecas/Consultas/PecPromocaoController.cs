@@ -403,7 +403,7 @@ namespace MelveLin.Controllers.Pecas.Consultas
                 };
 
                 Response.Headers.Add("Content-Disposition", cd.ToString());
-                return File(bytes, "application/pdf", $"Promoção {promocao}.pdf");
+                return File(bytes, "application/pdf");
             }
             catch (Exception ex)
             {
