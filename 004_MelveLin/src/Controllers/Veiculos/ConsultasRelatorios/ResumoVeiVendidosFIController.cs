@@ -220,14 +220,11 @@ namespace MelveLin.Controllers.Veiculos.ConsultasRelatorios
                     Inline = true
                 };
 
-                // This header is written before File, which with a download name also sets
-                // Content-Disposition; Headers.Add throws if the key already exists, so keep this
-                // order in mind when changing it.
+                // File is given no download name, since one would make it replace this header
+                // with an attachment disposition.
                 Response.Headers.Add("Content-Disposition", contentDisposition.ToString());
 
-                // The third argument is the download name, with the .pdf extension the header name
-                // lacks.
-                return File(arquivo, "application/pdf", "Resumo Veículos Vendidos FI.pdf");
+                return File(arquivo, "application/pdf");
             }
             catch (Exception e)
             {
