@@ -151,7 +151,7 @@ namespace MelveLin.Controllers.Veiculos.ConsultasRelatorios
             };
 
             Response.Headers.Add("Content-Disposition", contentDisposition.ToString());
-            return File(fileBytes, "application/pdf", "ScoreVendedores.pdf");
+            return File(fileBytes, "application/pdf");
         }
     }
 }
