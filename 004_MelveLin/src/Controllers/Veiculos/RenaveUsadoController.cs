@@ -972,7 +972,7 @@ namespace MelveLin.Controllers.Veiculos
 
                 Response.Headers.Add("Content-Disposition", cd.ToString());
                 Response.Headers.Add("X-Content-Type-Options", "nosniff");
-                return File(bytes, "application/pdf", $"EspelhoDemostrativoDadosVeiculo.pdf");
+                return File(bytes, "application/pdf");
             }
             catch (Exception ex)
             {
