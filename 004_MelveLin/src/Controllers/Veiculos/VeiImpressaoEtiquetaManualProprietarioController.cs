@@ -51,9 +51,8 @@ namespace MelveLin.Controllers.Veiculos
                 // nosniff keeps browsers from guessing a type other than application/pdf.
                 Response.Headers.Add("X-Content-Type-Options", "nosniff");
 
-                // File() also sets a download file name; the Content-Disposition header added
-                // above is already on the response.
-                return File(arquivo, "application/pdf", "EtiquetaManualProprietario.pdf");
+                // File() is given no download name, so the inline header above is kept.
+                return File(arquivo, "application/pdf");
             }
             catch (System.Exception ex)
             {
