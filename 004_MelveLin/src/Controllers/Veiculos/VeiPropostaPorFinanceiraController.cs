@@ -289,7 +289,7 @@ namespace MelveLin.Controllers.Veiculos
                 Response.Headers.Add("Content-Disposition", contentDisposition.ToString());
                 Response.Headers.Add("X-Content-Type-Options", "nosniff");
 
-                return File(relatorio, "application/pdf", "PropostaPorFinanceira.pdf");
+                return File(relatorio, "application/pdf");
             }
             catch (Exception exception)
             {
