@@ -37,9 +37,9 @@ namespace MelveLin.Controllers.Veiculos
             }
             catch (Exception e)
             {
-                // Any exception while reading, not just a missing record, is reported as 404 with
-                // its message.
-                return StatusCode(404, $"Not found: {e.Message}");
+                // Any failure is 500, with only the user-facing message in the body.
+                List<string> msgUsuario = Conexao.GetInstance().RetornaMensagemUsuario(e);
+                return StatusCode(500, msgUsuario);
             }
         }
 
