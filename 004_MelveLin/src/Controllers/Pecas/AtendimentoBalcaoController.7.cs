@@ -162,7 +162,7 @@ namespace MelveLin.Controllers.Pecas
         #endregion
 
         #region Transferencia Drabetix
-        [ProducesResponseType(200, Type = typeof(NisRimTransferenciaResponse))]
+        [ProducesResponseType(200, Type = typeof(List<NisRimTransferenciaResponse>))]
         [ProducesResponseType(412, Type = typeof(string))]
         [ProducesResponseType(500, Type = typeof(ExceptionManager.BeltaroExceptionModel))]
         [HttpPost()]
@@ -172,8 +172,7 @@ namespace MelveLin.Controllers.Pecas
             try
             {   
                 // The transfer module is also created for each call. Its result is returned as it
-                // comes, even though the 200 documentation names a single
-                // NisRimTransferenciaResponse while the action declares a list.
+                // comes.
                 var response = new NisRimTransferenciaModulo().ObterTransferenciaDrabetix(model);
                 return Ok(response);
             }
@@ -345,7 +344,7 @@ namespace MelveLin.Controllers.Pecas
         [MethodGroupAttribute("Catalogo.Pecas.BalcaoPremiumPlus")]
         [MethodGroupAttribute("Catalogo.E-Commerce.E-Commerce")]
         [MethodGroupAttribute("Catalogo.E-Commerce.E-CommercePremium")]
-        [ProducesResponseType(200, Type = typeof(int))]
+        [ProducesResponseType(200, Type = typeof(List<TipoTransacaoAtendimentoModel>))]
         [ProducesResponseType(412, Type = typeof(string))] //Usado para retornar erro de negócio
         [ProducesResponseType(500, Type = typeof(ExceptionManager.BeltaroExceptionModel))] //Usado para retornar erro de exceção
         [HttpPost]
