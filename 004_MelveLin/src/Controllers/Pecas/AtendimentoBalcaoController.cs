@@ -407,7 +407,7 @@ namespace MelveLin.Controllers.Pecas
 
         [HttpPost]
         [Route("VendaPerdida/Motivo/{emSelecao}")]
-        [ProducesResponseType(200, Type = typeof(string))]
+        [ProducesResponseType(200, Type = typeof(List<MotivoVendaPerdidaModel>))]
         [ProducesResponseType(412, Type = typeof(string))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
         public ActionResult<List<MotivoVendaPerdidaModel>> ConsultaMotivosVendaPerdida(DadosIdentificacaoPecaModel referenciaExclusao, bool emSelecao)
