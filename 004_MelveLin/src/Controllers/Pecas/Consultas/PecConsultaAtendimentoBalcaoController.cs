@@ -142,7 +142,7 @@ public class PecConsultaAtendimentoBalcaoController : ControllerBase
     }
 
     [HttpPost("ConsultaAtendimentoBalcaoMultiRevenda")]
-    [ProducesResponseType(200, Type = typeof(PecDetalhesAtendimentoBalcaoModel))]
+    [ProducesResponseType(200, Type = typeof(List<PecConsultaAtendimentoBalcaoModel>))]
     [ProducesResponseType(412, Type = typeof(string))]
     [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
     public ActionResult<List<PecConsultaAtendimentoBalcaoModel>> ConsultaAtendimentoBalcaoMultiRevenda([FromBody] FiltroConsultaAtendimentoBalcaoMultiRevendaModel filtro, [FromQuery] DateTime? dataProcessamento)
