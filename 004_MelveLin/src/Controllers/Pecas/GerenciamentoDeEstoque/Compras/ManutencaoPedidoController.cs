@@ -98,7 +98,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque.Compras
         /// <response code="500">Erro inesperado.</response>
         [AcceptVerbs("POST")]
         [Route("ObterManutencaoPedido")]
-        [ProducesResponseType(200, Type = typeof(MntPedidoModel))]
+        [ProducesResponseType(200, Type = typeof(List<MntPedidoModel>))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
         public ActionResult<List<MntPedidoModel>> ObterManutencaoPedido(ConsultaPedidoRequest consultaRequest)
         {
@@ -126,7 +126,7 @@ namespace MelveLin.Controllers.Pecas.GerenciamentoDeEstoque.Compras
         /// <response code="500">Erro inesperado.</response>.
         [AcceptVerbs("GET")]
         [Route("ListarTransportes")]
-        [ProducesResponseType(200, Type = typeof(SelecaoTransportadora))]
+        [ProducesResponseType(200, Type = typeof(List<SelecaoTransportadora>))]
         [ProducesResponseType(412, Type = typeof(string))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
         public ActionResult<List<SelecaoTransportadora>> ListarTransportes()
