@@ -22,6 +22,9 @@ namespace MelveLin.Application.Fabrica.Renault
             // parameter names.
             var sqlClauseEmpresaRevenda = pFiltro.EmpresaRevendaSelecionados
                 .GetSqlInClauseEmpresaRevenda("FMC.EMPRESA", "FMC.REVENDA");
+            // Phone text "DDD-number": "||" on Oracle; CONCAT on SQL Server, where "+" would add the
+            // numeric columns instead of joining them.
+            string Fone(string ddd, string numero) => DbContext.IsOracle() ? $"{ddd} || '-' || {numero}" : $"CONCAT({ddd}, '-', {numero})";
 
             // The first branch returns sale items (TR.TIPO = 'S'). A sale is included if its own
             // date falls in the range, or if a return entry that points back to it
@@ -80,14 +83,13 @@ namespace MelveLin.Application.Fabrica.Renault
                          (select FCC.DES_CATEGORIA_CLIENTE                        
                             from FAT_CATEGORIA_CLIENTE FCC                        
                            where FCC.CATEGORIA = CLI.CATEGORIA) Categoria,        
-                         CLI.DDD_TELEFONE || '-' || CLI.TELEFONE Residencial,   
-                         CLI.DDD_CELULAR || '-' || CLI.CELULAR  Celular,        
+                         {Fone("CLI.DDD_TELEFONE", "CLI.TELEFONE")} Residencial,   
+                         {Fone("CLI.DDD_CELULAR", "CLI.CELULAR")}  Celular,        
                          case CLI.FISJUR                                          
                            when 'J' then                                        
-                             CLI.DDD_TELEFONE || '-' || CLI.TELEFONE            
+                             {Fone("CLI.DDD_TELEFONE", "CLI.TELEFONE")}            
                            else                                                   
-                            (select MIN(FPF.DDD_COMERCIAL || '-' ||             
-                                    FPF.TELEFONE_COMERCIAL)                       
+                            (select MIN({Fone("FPF.DDD_COMERCIAL", "FPF.TELEFONE_COMERCIAL")})                       
                                from FAT_PESSOA_FISICA FPF                         
                               where CLI.CLIENTE = FPF.CLIENTE)                    
                          end COMERCIAL,                                           
@@ -356,14 +358,13 @@ namespace MelveLin.Application.Fabrica.Renault
                          (select FCC.DES_CATEGORIA_CLIENTE                        
                             from FAT_CATEGORIA_CLIENTE FCC                        
                            where FCC.CATEGORIA = CLI.CATEGORIA) CATEGORIA,        
-                         CLI.DDD_TELEFONE || '-' || CLI.TELEFONE RESIDENCIAL,   
-                         CLI.DDD_CELULAR || '-' || CLI.CELULAR  CELULAR,        
+                         {Fone("CLI.DDD_TELEFONE", "CLI.TELEFONE")} RESIDENCIAL,   
+                         {Fone("CLI.DDD_CELULAR", "CLI.CELULAR")}  CELULAR,        
                          case CLI.FISJUR                                          
                            when 'J' then                                        
-                             CLI.DDD_TELEFONE || '-' || CLI.TELEFONE            
+                             {Fone("CLI.DDD_TELEFONE", "CLI.TELEFONE")}            
                            else                                                   
-                            (select MIN(FPF.DDD_COMERCIAL || '-' ||             
-                                    FPF.TELEFONE_COMERCIAL)                       
+                            (select MIN({Fone("FPF.DDD_COMERCIAL", "FPF.TELEFONE_COMERCIAL")})                       
                                from FAT_PESSOA_FISICA FPF                         
                               where CLI.CLIENTE = FPF.CLIENTE)                    
                          end COMERCIAL,                                           
