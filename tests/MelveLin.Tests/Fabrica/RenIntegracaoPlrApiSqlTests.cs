@@ -1,0 +1,83 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using MelveLin.Application.Fabrica.Renault;
+using MelveLin.DTO.Models.Fabrica.Renault;
+using MelveLin.Geral;
+using MelveLin.Infra.Interfaces;
+using MelveLin.Infra.Modulos;
+using Xunit;
+
+namespace MelveLin.Tests.Fabrica
+{
+    /// <summary>The SQL text the Renault PLR API module builds for its loads, read without a database.</summary>
+    public class RenIntegracaoPlrApiSqlTests
+    {
+        private const BindingFlags Privado = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        /// <summary>
+        /// The module on a context that answers nothing; it is made without its constructor, whose
+        /// modules would open the configured database.
+        /// </summary>
+        private static RenIntegracaoPlrApiApplicationModulo Modulo(bool oracle)
+        {
+            var contexto = DispatchProxy.Create<IMelveLinDbContext, Contexto>();
+            ((Contexto)(object)contexto).Oracle = oracle;
+            var modulo = (RenIntegracaoPlrApiApplicationModulo)RuntimeHelpers.GetUninitializedObject(typeof(RenIntegracaoPlrApiApplicationModulo));
+            typeof(BaseModulo).GetField("_dbContext", Privado).SetValue(modulo, contexto);
+            typeof(RenIntegracaoPlrApiApplicationModulo).GetField("funcoesGerais", Privado).SetValue(modulo, new FuncoesGerais(contexto));
+            return modulo;
+        }
+
+        private static object Montar(bool oracle, string metodo, object argumento) =>
+            typeof(RenIntegracaoPlrApiApplicationModulo).GetMethod(metodo, Privado).Invoke(Modulo(oracle), new[] { argumento });
+
+        [Fact]
+        public void The_unbilled_sales_of_the_credit_limit_close_every_parenthesis()
+        {
+            var parametro = new MelveLin.DTO.Models.Financeiro.FinParametroModel
+            {
+                SomarVendasNaorealizadas = 'S', SomarVendasBalcao = 'S', SomarVendasOficina = 'S', SomarTodoAtendimento = 'S', UtilizarLimiteGrupo = 'N'
+            };
+
+            var sql = (string)Montar(true, "MontaSqlValoresNaoFaturados", parametro);
+
+            Assert.Equal(sql.Count(c => c == '('), sql.Count(c => c == ')'));
+        }
+
+        [Theory]
+        [InlineData("MontaSqlCargaInicial")]
+        [InlineData("MontaSqlCargaAnalise")]
+        [InlineData("MontaSqlCargaNotas")]
+        public void On_SQL_Server_the_loads_use_no_Oracle_only_syntax(string metodo)
+        {
+            object filtro = metodo switch
+            {
+                "MontaSqlCargaInicial" => new PlrApiCargaInicialRequest { EmpresaRevendaSelecionados = "1.1", AnoReferenciaDemanda = 2024 },
+                "MontaSqlCargaAnalise" => new PlrApiCargaAnaliseRequest { EmpresaRevendaSelecionados = "1.1", DataBaseCalculoDemanda = new DateTime(2024, 5, 10) },
+                _ => new PlrApiCargaNotasRequest { EmpresaRevendaSelecionados = "1.1", DataInicioCalculoDemanda = new DateTime(2024, 5, 1), DataFimCalculoDemanda = new DateTime(2024, 5, 31) },
+            };
+
+            var sql = (string)((ITuple)Montar(false, metodo, filtro))[0];
+
+            foreach (var oracle in new[] { "||", "NVL(", "GREATEST(", "ADD_MONTHS(", "SYSDATE" })
+                Assert.DoesNotContain(oracle, sql);
+        }
+
+        /// <summary>
+        /// Answers every call with the default of its type; IsOracle with the chosen provider.
+        /// </summary>
+        public class Contexto : DispatchProxy
+        {
+            public bool Oracle;
+
+            protected override object Invoke(MethodInfo metodo, object[] args)
+            {
+                if (metodo.Name == nameof(IMelveLinDbContext.IsOracle))
+                    return Oracle;
+                return metodo.ReturnType.IsValueType && metodo.ReturnType != typeof(void) ? Activator.CreateInstance(metodo.ReturnType) : null;
+            }
+        }
+    }
+}
