@@ -207,12 +207,12 @@ namespace MelveLin.Controllers.Oficina
                     FileName = $"frmMntRelOS{RelParams.NroRelatorio}" + DateTime.Now.ToString("ddMMyyyyHHmmss") + ".pdf",
                     Inline = true, // Caso true exibe o arquivo no browser
                 };
-                // Setting the header here makes the inline disposition explicit; File with a
-                // download name also writes a Content-Disposition header of its own.
+                // The header set here is the only Content-Disposition: File is given no download
+                // name, which would replace it with an attachment one.
                 Response.Headers.Add("Content-Disposition", cd.ToString());
 
                 // A PDF is returned even though the response attribute declares string for 200.
-                return File(relatorio, "application/pdf", cd.FileName);
+                return File(relatorio, "application/pdf");
             }
             catch (Exception ex)
             {
