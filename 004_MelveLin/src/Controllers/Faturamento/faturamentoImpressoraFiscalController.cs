@@ -1,5 +1,6 @@
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.Utils;
+using MelveLin.Utils.CNPComponentes;
 using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Collections.Generic;
@@ -72,11 +73,6 @@ namespace MelveLin.Controllers.Faturamento
             return valor?.Replace("'", "''");
         }
 
-        private static string DateToSql(DateTime? valor)
-        {
-            return MelveLin.Utils.CNPComponentes.CNPUtils.DataHoraPSql(valor, Conexao.BancoDados());
-        }
-
         [HttpPost]
         [Route("faturamentoImpressora")]
         public ActionResult Post([FromBody] faturamentoImpressoraFiscalModels faturamentoImpressora)
@@ -100,7 +96,7 @@ namespace MelveLin.Controllers.Faturamento
                     $"'{EscapeSql(faturamentoImpressora.codNacionalIdentificacaoECF)}'," +
                     $"'{EscapeSql(faturamentoImpressora.tipoECF)}'," +
                     $"'{EscapeSql(faturamentoImpressora.versaoSoftwareBasicoECF)}'," +
-                    $"{DateToSql(faturamentoImpressora.dataHoraSBECF)}," +
+                    $"{faturamentoImpressora.dataHoraSBECF.DataHoraPSql(Conexao.BancoDados())}," +
                     $"'{EscapeSql(faturamentoImpressora.letraMFAdicional.ToString())}'," +
                     $"{NumberToString(faturamentoImpressora.valGrandeTotalECF)}," +
                     $"{NumberToString(faturamentoImpressora.numeroCRO)}," +
@@ -139,7 +135,7 @@ namespace MelveLin.Controllers.Faturamento
                     $"COD_NACIONAL_IDENTIF_ECF ='{EscapeSql(faturamentoImpressora.codNacionalIdentificacaoECF)}'," +
                     $"TIPO_ECF ='{EscapeSql(faturamentoImpressora.tipoECF)}'," +
                     $"VERSAO_SOFTWARE_BASICO_ECF ='{EscapeSql(faturamentoImpressora.versaoSoftwareBasicoECF)}'," +
-                    $"DATA_HORA_SBECF = {DateToSql(faturamentoImpressora.dataHoraSBECF)}," +
+                    $"DATA_HORA_SBECF = {faturamentoImpressora.dataHoraSBECF.DataHoraPSql(Conexao.BancoDados())}," +
                     $"LETRA_MF_ADICIONAL ='{EscapeSql(faturamentoImpressora.letraMFAdicional.ToString())}'," +
                     $"VAL_GRANDE_TOTAL_ECF ={NumberToString(faturamentoImpressora.valGrandeTotalECF)}," +
                     $"NUM_CRO ={NumberToString(faturamentoImpressora.numeroCRO)}," +

@@ -1,6 +1,7 @@
 using System;
 using Microsoft.AspNetCore.Mvc;
 using MelveLin.Utils;
+using MelveLin.Utils.CNPComponentes;
 using System.Data;
 using MelveLin.DTO.Models.Geral.Cadastro.Usuarios;
 
@@ -159,8 +160,8 @@ namespace MelveLin.Controllers.Configuracao.Cadastro.Usuarios
         public void Put(descontoPermitido desconto)
         {
             //Integer to string na query
-            string query = "update ger_usuario set PCTDESC_PERMITIDO =" + desconto.percentualDescontoPermitido + ",PCTDESC_PERMITIDO_MO=" + (desconto.percentualDescontoPermitidoMO?.ToString() ?? "null")
-            + ",PCTDESC_PERMITIDO_FRANQUIA=" + (desconto.percentualDescontoPermitidoFranquia?.ToString(System.Globalization.CultureInfo.InvariantCulture) ?? "null") + " where usuario = " + desconto.usuario;
+            string query = "update ger_usuario set PCTDESC_PERMITIDO =" + desconto.percentualDescontoPermitido + ",PCTDESC_PERMITIDO_MO=" + CNPUtils.ValorSQL(desconto.percentualDescontoPermitidoMO, Conexao.BancoDados())
+            + ",PCTDESC_PERMITIDO_FRANQUIA=" + CNPUtils.ValorSQL(desconto.percentualDescontoPermitidoFranquia, Conexao.BancoDados()) + " where usuario = " + desconto.usuario;
             Conexao.GetInstance().ManipulasiData(query);
         }
 
@@ -192,7 +193,7 @@ namespace MelveLin.Controllers.Configuracao.Cadastro.Usuarios
         [HttpPut]
         public void Put(limiteCreditoUsuario limiteCreditos)
         {
-            string query = "update ger_usuario set LIMITE_CREDITO=" + (limiteCreditos.limiteCredito?.ToString() ?? "null") + " where USUARIO =" + limiteCreditos.usuario;
+            string query = "update ger_usuario set LIMITE_CREDITO=" + CNPUtils.ValorSQL(limiteCreditos.limiteCredito, Conexao.BancoDados()) + " where USUARIO =" + limiteCreditos.usuario;
             Conexao.GetInstance().ManipulasiData(query);
         }
 
@@ -379,7 +380,7 @@ namespace MelveLin.Controllers.Configuracao.Cadastro.Usuarios
         public void Put(processoAquisicaoDespesas aquisicao)
         {
             string query = "update ger_usuario set APROVAR_DESPESA_OUTRA_REVENDA ='" + aquisicao.aprovarDespesaOutraRevenda.ToString().Replace("'", "''")
-            + "',VAL_DESPESA_PERMITIDO =" + (aquisicao.valorMaximoDespesaPermitido?.ToString(System.Globalization.CultureInfo.InvariantCulture) ?? "null") + " where USUARIO =" + aquisicao.usuario;
+            + "',VAL_DESPESA_PERMITIDO =" + CNPUtils.ValorSQL(aquisicao.valorMaximoDespesaPermitido, Conexao.BancoDados()) + " where USUARIO =" + aquisicao.usuario;
             Conexao.GetInstance().ManipulasiData(query);
         }
 

@@ -94,16 +94,8 @@ namespace MelveLin.Controllers.Fabrica.Selrozo.Cadastros
             }
 
             // The class stored for the item is read here and used by the rules below.
-            string classeArmazenada = null;
-            foreach (ToyItemClasseEspecialDetalhesModel registro in ItemClasseEspecial.GetToyItemClasseEspecial(itemClasseEspecial.empresa, itemClasseEspecial.revenda))
-            {
-                if (registro.itemEstoque == ItemEstoqueAntigo)
-                {
-                    classeArmazenada = registro.classeEspecial;
-                    break;
-                }
-            }
-            ClasseEspecialAntiga = classeArmazenada;
+            ClasseEspecialAntiga = ItemClasseEspecial.GetToyItemClasseEspecial(itemClasseEspecial.empresa, itemClasseEspecial.revenda)
+                .Find(registro => registro.itemEstoque == ItemEstoqueAntigo)?.classeEspecial;
 
             // An item whose stored class is N1, N2 or N3 may be saved again only with that same
             // class; changing it is refused.
