@@ -128,8 +128,8 @@ namespace MelveLin.Modulos.DealerQualification
         request.Revenda,
         dtaIni = request.DataInicio.Date,
         dtaFim = request.DataFim.Date,
-        tipoRetornoSeguro = request.Seguro,
-        tipoRetornoDespachante = request.Despachante
+        TIPO_RETORNO_SEGURO = request.Seguro,
+        TIPO_RETORNO_DESPACHANTE = request.Despachante
       });
     }
 
@@ -172,8 +172,8 @@ namespace MelveLin.Modulos.DealerQualification
         request.Revenda,
         dtaIni = request.DataInicio.Date,
         dtaFim = request.DataFim.Date,
-        tipoRetornoSeguro = request.Seguro,
-        tipoRetornoDespachante = request.Despachante
+        TIPO_RETORNO_SEGURO = request.Seguro,
+        TIPO_RETORNO_DESPACHANTE = request.Despachante
       });
     }
 
@@ -216,8 +216,8 @@ namespace MelveLin.Modulos.DealerQualification
         request.Revenda,
         dtaIni = request.DataInicio.Date,
         dtaFim = request.DataFim.Date,
-        tipoRetornoSeguro = request.Seguro,
-        tipoRetornoDespachante = request.Despachante
+        TIPO_RETORNO_SEGURO = request.Seguro,
+        TIPO_RETORNO_DESPACHANTE = request.Despachante
       });
     }
 
@@ -247,8 +247,8 @@ namespace MelveLin.Modulos.DealerQualification
         request.Revenda,
         dtaIni = request.DataInicio.Date,
         dtaFim = request.DataFim.Date,
-        tipoRetornoSeguro = request.Seguro,
-        tipoRetornoDespachante = request.Despachante
+        TIPO_RETORNO_SEGURO = request.Seguro,
+        TIPO_RETORNO_DESPACHANTE = request.Despachante
       });
     }
 
@@ -278,8 +278,8 @@ namespace MelveLin.Modulos.DealerQualification
         request.Revenda,
         dtaIni = request.DataInicio.Date,
         dtaFim = request.DataFim.Date,
-        tipoRetornoSeguro = request.Seguro,
-        tipoRetornoDespachante = request.Despachante
+        TIPO_RETORNO_SEGURO = request.Seguro,
+        TIPO_RETORNO_DESPACHANTE = request.Despachante
       });
     }
 

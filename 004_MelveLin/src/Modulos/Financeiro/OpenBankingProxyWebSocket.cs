@@ -262,8 +262,7 @@ namespace MelveLin.Modulos.Financeiro
             {
                 Console.WriteLine("Connection is closed: {0}", error?.Message);
 
-                if (Sockets.ContainsValue(conn))
-                    await ConnectToHubAsync(conn);
+                await ConnectToHubAsync(conn);
             };
 
             conn.On<string>("Handle", async (message) =>

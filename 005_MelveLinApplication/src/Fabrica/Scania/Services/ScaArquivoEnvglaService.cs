@@ -8,7 +8,6 @@ using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Enums;
 using System;
-using System.Collections.Generic;
 
 namespace MelveLin.Application.Fabrica.Scania.Services
 {
@@ -35,9 +34,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 if (ListaArquivos != null && ListaArquivos.Count > 0)
                 {
                     // The existing assortment list is loaded once per run; pairs created during
-                    // the run are tracked separately so a repeated pair is updated.
+                    // the run are added to it so a repeated pair is updated.
                     var listaPecItensSortimento = scaPecItemSortimentoModulo.ObterListaScaPecItemSortimento();
-                    var paresCriados = new HashSet<string>();
                     foreach (var arquivo in ListaArquivos)
                     {
                         // ERA, ERB, ERC, ERF and ERG are read as single segments by taking the
@@ -61,7 +59,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                             var itemEstoqueNovo = ScaArquivoService.buscaItemEstoque(filtro.Empresa, segErb.Item.ToString()).ToString();
                             // A record counts as existing when company, branch, the old stock item
                             // and the new item match; anything else is created.
-                            if ((listaPecItensSortimento != null && listaPecItensSortimento.Count > 0 && listaPecItensSortimento.Find(x => x.Empresa == filtro.Empresa && x.Revenda == filtro.Revenda && x.ItemEstoque == itemEstoque && x.ItemNovoScania == itemEstoqueNovo) != null) || paresCriados.Contains(itemEstoque + "|" + itemEstoqueNovo))
+                            if (listaPecItensSortimento != null && listaPecItensSortimento.Count > 0 && listaPecItensSortimento.Find(x => x.Empresa == filtro.Empresa && x.Revenda == filtro.Revenda && x.ItemEstoque == itemEstoque && x.ItemNovoScania == itemEstoqueNovo) != null)
                             {
                                 // For an update, company, branch and both items act as the filter
                                 // and are not copied into the model.
@@ -131,7 +129,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                                     AplicacaoItemScania = ERG.Aplicacao
                                 };
                                 scaPecItemSortimentoModulo.CriaRegistroScaPecItemSortimento(scaPecItemSortimento);
-                                paresCriados.Add(itemEstoque + "|" + itemEstoqueNovo);
+                                listaPecItensSortimento.Add(scaPecItemSortimento);
 
                             }
                         }

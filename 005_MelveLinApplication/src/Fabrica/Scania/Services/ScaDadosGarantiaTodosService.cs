@@ -52,20 +52,16 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 {
                     dados.dadosReclamacaoCod.IdGarantiaReclama = verificaRegistro.IdGarantiaReclama;
                     retorno = modReclamacao.AlteraRegistroScaDadosGarantiaReclamacao(dados.dadosReclamacaoCod, new ScaDadosGarantiaReclamacaoBaseModel { IdGarantiaReclama = verificaRegistro.IdGarantiaReclama }, transaction);
-                    if (!retorno.ToLower().Contains("sucesso"))
-                    {
-                        return "Dados Garantia Reclamação: " + retorno;
-                    }
                 }
                 else
                 {
                     // The result of the create is checked, so a failed insert returns its error
                     // text.
                     retorno = modReclamacao.CriaRegistroScaDadosGarantiaReclamacao(dados.dadosReclamacaoCod, transaction);
-                    if (!retorno.ToLower().Contains("sucesso"))
-                    {
-                        return "Dados Garantia Reclamação: " + retorno;
-                    }
+                }
+                if (!retorno.ToLower().Contains("sucesso"))
+                {
+                    return "Dados Garantia Reclamação: " + retorno;
                 }
             }
 
@@ -78,19 +74,15 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 {
                     dados.dadosReclamacao2Cod.IdGarantiaReclama2 = verificaRegistro.IdGarantiaReclama2;
                     retorno = modReclamacao2.AlteraRegistroScaDadosGarantiaReclamacao2(dados.dadosReclamacao2Cod, new ScaDadosGarantiaReclamacao2BaseModel { IdGarantiaReclama2 = verificaRegistro.IdGarantiaReclama2 }, transaction);
-                    if (!retorno.ToLower().Contains("sucesso"))
-                    {
-                        return "Dados Garantia Reclamação Complementar(2): " + retorno;
-                    }
                 }
                 else
                 {
                     // As with the complaint record, a failed insert here is reported.
                     retorno = modReclamacao2.CriaRegistroScaDadosGarantiaReclamacao2(dados.dadosReclamacao2Cod, transaction);
-                    if (!retorno.ToLower().Contains("sucesso"))
-                    {
-                        return "Dados Garantia Reclamação Complementar(2): " + retorno;
-                    }
+                }
+                if (!retorno.ToLower().Contains("sucesso"))
+                {
+                    return "Dados Garantia Reclamação Complementar(2): " + retorno;
                 }
             }
 

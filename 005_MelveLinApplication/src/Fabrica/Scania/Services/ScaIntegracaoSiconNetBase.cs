@@ -106,19 +106,19 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             }
         }
         /// <summary>
-        /// The client is created only on the first call. Later calls return it unchanged and ignore
-        /// the base address and media type passed in.
+        /// The client is created only on the first call; later calls ignore the base address passed
+        /// in. Each call makes the media type passed in the only Accept header.
         /// </summary>
         private HttpClient HttpClientInstance(Uri baseAdress, MediaTypeWithQualityHeaderValue mediaType)
         {
             if (httpClient == null)
             {
                 httpClient = new HttpClient();
-                httpClient.DefaultRequestHeaders.Accept.Add(mediaType);
                 httpClient.BaseAddress = baseAdress;
-                return httpClient;
             }
 
+            httpClient.DefaultRequestHeaders.Accept.Clear();
+            httpClient.DefaultRequestHeaders.Accept.Add(mediaType);
             return httpClient;
         }
         /// <summary>
@@ -133,8 +133,6 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             var mediaType = new MediaTypeWithQualityHeaderValue("application/x-www-form-urlencoded");
             HttpClient httpClient = HttpClientInstance(
                 new Uri(httpDadosTokenApiVeiculos.obterUrlAutenticacao()), mediaType);
-            httpClient.DefaultRequestHeaders.Accept.Clear();
-            httpClient.DefaultRequestHeaders.Accept.Add(mediaType);
 
             // informar token e obter o retorno
             string key = httpDadosTokenApiVeiculos.UsuarioApivec;
@@ -165,8 +163,6 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             var mediaType = new MediaTypeWithQualityHeaderValue("application/json");
             var url = new Uri(httpDadosTokenApiVeiculos.obterUrlBase());
             HttpClient httpClient = HttpClientInstance(url, mediaType);
-            httpClient.DefaultRequestHeaders.Accept.Clear();
-            httpClient.DefaultRequestHeaders.Accept.Add(mediaType);
 
             // Obtém a URL base e prefixo a ser utilizado nas requisições
             defaultPrefix = url.GetLeftPart(UriPartial.Path);

@@ -209,10 +209,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         {
             registro = PreparaRegistro(registro);
             registro = TrocarCodPorId(registro);
-            ScaParametroUpdateModel updateRequest = new ScaParametroUpdateModel(registro, identificadorRegistro);
-            updateRequest = TrocarCodPorId(updateRequest) as ScaParametroUpdateModel;
 
-            if (string.IsNullOrEmpty(updateRequest.CodTipoOrdemServico))
+            if (string.IsNullOrEmpty(registro.CodTipoOrdemServico))
             {
                 moduloTipoOs.VerificarTipoOrdemServico(registro.IdTipoOrdemServico.Value);
             }
@@ -237,16 +235,14 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             }
 
             registroTodos.NovosDadosRegistro = TrocarCodPorId(registroTodos.NovosDadosRegistro);
-            ScaParametroUpdateModel updateRequest = new ScaParametroUpdateModel(registroTodos.NovosDadosRegistro, registroTodos.IdentificadorRegistro);
-            updateRequest = TrocarCodPorId(updateRequest) as ScaParametroUpdateModel;
 
-            if (string.IsNullOrEmpty(updateRequest.CodTipoOrdemServico))
+            if (string.IsNullOrEmpty(registroTodos.NovosDadosRegistro.CodTipoOrdemServico))
             {
-                moduloTipoOs.VerificarTipoOrdemServico(updateRequest.IdTipoOrdemServico.Value);
+                moduloTipoOs.VerificarTipoOrdemServico(registroTodos.NovosDadosRegistro.IdTipoOrdemServico.Value);
             }
             else
             {
-                moduloTipoOs.VerificarTipoOrdemServico(updateRequest.CodTipoOrdemServico);
+                moduloTipoOs.VerificarTipoOrdemServico(registroTodos.NovosDadosRegistro.CodTipoOrdemServico);
             }
 
             return moduloBDParametro.AlteraRegistroScaParametro(registroTodos.NovosDadosRegistro, registroTodos.IdentificadorRegistro, transaction);
