@@ -50,7 +50,7 @@ namespace MelveLin.Application.Faturamento.Modulo
 			{
 				if (model.RegistroAtual.Status != 'A')
 				{
-					dataEntrada = DateTime.Now;
+					dataEntrada = model.RegistroAtual.DtaEntradaSaida;
 					dataEntrada.Date.DecodeDate(out int ano, out int mes, out int dia);
 					dataEntrada = DateTime.Now;
 					dataEntrada.Date.DecodeDate(out int ano2, out int mes2, out int dia2);
