@@ -411,8 +411,8 @@ namespace MelveLin.Application.Faturamento.Modulo
         {
             string x = "";
             string CmdSql = "";
-            // The list x of stock items is built only when invoices were selected. Otherwise x
-            // stays empty when it goes into the final query.
+            // The list x of stock items is built only when invoices were selected. Otherwise the
+            // final query gets an IN list that matches nothing.
             if (!string.IsNullOrEmpty(request.NfsSelecionadas))
             {
                 CmdSql = "select PIE.ITEM_ESTOQUE                                \n" +
@@ -512,6 +512,10 @@ namespace MelveLin.Application.Faturamento.Modulo
             // The final query puts the invoice numbers into the SQL text, so only entries that
             // parse as numbers are kept.
             string nfsSelecionadas = FiltrarNumerosNotas(request.NfsSelecionadas);
+            if (string.IsNullOrEmpty(nfsSelecionadas))
+                nfsSelecionadas = "NULL";
+            if (string.IsNullOrEmpty(x))
+                x = "NULL";
             // "Qtde Restante" is the quantity billed in the group minus the quantity received for
             // the same item, client and contact on future-delivery invoices. For example, 10
             // billed and 4 received gives 6. When nothing has been received, the subquery gives
