@@ -260,8 +260,8 @@ namespace MelveLin.Application.Faturamento.Modulo
 
                                     var perguntaDevolucao = new PerguntaImportarItensNotaTransferencia()
                                     {
-                                        RespostaSim = request.Perguntas,
-                                        RespostaNao = request.Perguntas
+                                        RespostaSim = CopiarPerguntas(request.Perguntas),
+                                        RespostaNao = CopiarPerguntas(request.Perguntas)
                                     };
                                     perguntaDevolucao.RespostaSim.PerguntaContinuarDevolucacao = "S";
                                     perguntaDevolucao.RespostaNao.PerguntaContinuarDevolucacao = "N";
@@ -293,7 +293,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                             result.TipoDesconto = 0;
                         }
 
-                        var movimentoItens = fatMovimentoItemModulo.ConsultaListaItemNota(new FatMovimentoItemBaseModel { Empresa = request.Empresa, Revenda = request.CodRevendaNotaTransferencia ?? 0, NumeroNotaFiscal = request.NumeroNotaFiscalNotaTransferencia ?? 0, SerieNotaFiscal = registroNotaSelecionada.TipoTransacao, Contador = registroNotaSelecionada.Contador});
+                        var movimentoItens = fatMovimentoItemModulo.ConsultaListaItemNota(new FatMovimentoItemBaseModel { Empresa = request.Empresa, Revenda = request.CodRevendaNotaTransferencia ?? 0, NumeroNotaFiscal = request.NumeroNotaFiscalNotaTransferencia ?? 0, SerieNotaFiscal = registroNotaSelecionada.SerieNotaFiscal, TipoTransacao = registroNotaSelecionada.TipoTransacao, Contador = registroNotaSelecionada.Contador});
                         var x = 0;
                         var itemNfRef = movimentoItens[0]??new FatMovimentoItemEntradaModel();
                         // Walks the source items until one still has quantity left to return. The
@@ -363,8 +363,8 @@ namespace MelveLin.Application.Faturamento.Modulo
 
                             x++;
 
-                            itemNfRef = movimentoItens[x];
-                            if (itemNfRef != null)
+                            if (x < movimentoItens.Count) itemNfRef = movimentoItens[x];
+                            else
                             {
                                 throw new BeltaroException(
                                     "A devolução de peças ref. a nota informada já foi realizada.");
@@ -400,7 +400,7 @@ namespace MelveLin.Application.Faturamento.Modulo
 
                     var revenda_original_trans =
                         DbContext.ObterScalar<int?>(command,
-                            new { request.Empresa, registroNotaSelecionada.Revenda, registroNotaSelecionada.Fatoperacao, registroNotaSelecionada.NumeroNotaFiscal });
+                            new { request.Empresa, registroNotaSelecionada.Revenda, Fatoperacao = operacao, NfOrigem = registroNotaSelecionada.NumeroNotaFiscal });
 
                     // The duplicate is reported only for outgoing transfers, where operacao was
                     // set above.
@@ -422,8 +422,8 @@ namespace MelveLin.Application.Faturamento.Modulo
 
                         var perguntaImportar = new PerguntaImportarItensNotaTransferencia()
                         {
-                            RespostaSim = request.Perguntas,
-                            RespostaNao = request.Perguntas
+                            RespostaSim = CopiarPerguntas(request.Perguntas),
+                            RespostaNao = CopiarPerguntas(request.Perguntas)
                         };
                         perguntaImportar.RespostaSim.PerguntaImportarNf = "S";
                         perguntaImportar.RespostaNao.PerguntaImportarNf = "N";
@@ -653,7 +653,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                         fatRegistroNotaAlterado.AliqIcmsEncFinanceiro = 0;
                         fatRegistroNotaAlterado.ValIcmsOutrosEncFinanceiro = 0;
                         fatRegistroNotaAlterado.ValIcmsIsentoEncFinanceiro = 0;
-                        fatRegistroNotaAlterado.ValIcmsRetido = 0;
+                        if (request.ImportaIcmsRetidoNotaTransferencia != 83) fatRegistroNotaAlterado.ValIcmsRetido = 0;
 
                         fatRegistroNotaAlterado.SomaIcmsRetido = registroNotaSelecionada.SomaIcmsRetido;
                         fatRegistroNotaAlterado.ValBasePisSubtributa = registroNotaSelecionada.ValBasePisSubtributa;
@@ -741,6 +741,17 @@ namespace MelveLin.Application.Faturamento.Modulo
                 }
             }
             return result;
+        }
+
+        private static T CopiarPerguntas<T>(T origem)
+        {
+            var copia = (T)Activator.CreateInstance(origem.GetType());
+            foreach (var propriedade in origem.GetType().GetProperties())
+            {
+                if (propriedade.CanRead && propriedade.CanWrite && propriedade.GetIndexParameters().Length == 0)
+                    propriedade.SetValue(copia, propriedade.GetValue(origem));
+            }
+            return copia;
         }
     }
 }
