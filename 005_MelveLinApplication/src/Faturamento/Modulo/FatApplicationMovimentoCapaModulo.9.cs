@@ -68,7 +68,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                                                                NumeroNota = request.NfReferencialNota,
                                                                NumeroSerie = request.NfReferencialSerie,
                                                                Transacao = request.NfReferencialTransacao,
-                                                               request.Contador
+                                                               Contador = request.NfReferencialContador
                                                            });
 
             // A matching reversal blocks the import only when this request is itself an
@@ -511,9 +511,9 @@ namespace MelveLin.Application.Faturamento.Modulo
                     ValCustoMedio = itemEntradaSimplificadoModel.ValCustoMedio / (decimal)nQtde * (decimal)nqtdEmFalta,
                     ValDesconto = itemEntradaSimplificadoModel.ValDesconto / (decimal)nQtde * (decimal)nqtdEmFalta,
                     PerDesconto = itemEntradaSimplificadoModel.PerDesconto,
-                    ValFrete = itemEntradaSimplificadoModel.ValTotalNotaItem / (decimal)nQtde * (decimal)nqtdEmFalta,
-                    ValSeguro = itemEntradaSimplificadoModel.ValTotalNotaItem / (decimal)nQtde * (decimal)nqtdEmFalta,
-                    ValFretePf = itemEntradaSimplificadoModel.ValTotalNotaItem / (decimal)nQtde * (decimal)nqtdEmFalta,
+                    ValFrete = itemEntradaSimplificadoModel.ValFrete / (decimal)nQtde * (decimal)nqtdEmFalta,
+                    ValSeguro = itemEntradaSimplificadoModel.ValSeguro / (decimal)nQtde * (decimal)nqtdEmFalta,
+                    ValFretePf = itemEntradaSimplificadoModel.ValFretePf / (decimal)nQtde * (decimal)nqtdEmFalta,
                     ValIcmsFretePf = itemEntradaSimplificadoModel.ValIcmsFretePf / (decimal)nQtde * (decimal)nqtdEmFalta,
                     ValIcms = itemEntradaSimplificadoModel.ValIcms / (decimal)nQtde * (decimal)nqtdEmFalta,
                     ValIcmsRetido = itemEntradaSimplificadoModel.ValIcmsRetido / (decimal)nQtde * (decimal)nqtdEmFalta,
