@@ -121,8 +121,8 @@ namespace MelveLin.Application.Faturamento.Modulo{
                     }
 
                     // Length must be exactly 44 characters. If the lookup leaves the key null,
-                    // this line throws NullReferenceException, not the message.
-                    if (FatMovimentoCapaModel.NfeChaveAcesso.Length != 44){
+                    // it counts as length 0 and gets the message.
+                    if ((FatMovimentoCapaModel.NfeChaveAcesso?.Length ?? 0) != 44){
                         throw new BeltaroException("Para Modelo NF igual a 55, 57, 65 ou 67 é obrigatório informar a Chave de Acesso Nota Fiscal Eletrônica com 44 caracteres. Esta informação é obrigatória no SPED.");
                     }
                 }
@@ -409,10 +409,10 @@ namespace MelveLin.Application.Faturamento.Modulo{
             if (request.CkbVerMovimento is 'S'){
                 string mensagens = null;
                 mensagens = FatMovimentoCapaModulo.VerificaMovimentoPecas(movimentoItemsSimplificado);
-                // Only sets MensagemAlerta to empty text when it is null. The text from the
-                // movement check is not copied into the result.
+                // The text from the movement check is appended to MensagemAlerta, with a null
+                // MensagemAlerta treated as empty text.
                 if (string.IsNullOrEmpty(mensagens) == false){
-                    retorno.MensagemAlerta = retorno.MensagemAlerta ?? "";
+                    retorno.MensagemAlerta = (retorno.MensagemAlerta ?? "") + mensagens;
                 }
             }
             if (notaEntradaErro == true){
