@@ -203,7 +203,7 @@ namespace MelveLin.Application.Faturamento.Modulo
         result.VariaveisDinamicas.CodTributacao = item.CodigoTributacaoE;
       }
       else
-        result.VariaveisDinamicas.CodTributacao = moviItem.CodtributacaoItem.Value;
+        result.VariaveisDinamicas.CodTributacao = moviItem.CodtributacaoItem ?? -1;
 
       if (moviCapa.Cancelar == 'E' || !request.ImprimirNota)
       {
@@ -853,7 +853,7 @@ namespace MelveLin.Application.Faturamento.Modulo
       result.ValIpi = request.ValIpi;
       if (request.VariaveisDinamicas.CalcIpi)
       {
-        result.ValIpi = new Decimal?(request.ValTotalNotaItem + request.ImpostoImportacao.GetValueOrDefault(0M) * (request.ValIpi.GetValueOrDefault(0M) / new Decimal(100)));
+        result.ValIpi = new Decimal?((request.ValTotalNotaItem + request.ImpostoImportacao.GetValueOrDefault(0M)) * (request.ValIpi.GetValueOrDefault(0M) / new Decimal(100)));
       }
       return result;
     }
@@ -895,7 +895,7 @@ namespace MelveLin.Application.Faturamento.Modulo
       if (request.CkbImportacao == 'S')
       {
         string sql = "select NFE_NUMERO_DI NfeNumeroDi,\n                                    NFE_COD_EXPORTADOR NfeCodExportador,\n                                    NFE_UF_DESEMBARACO NfeUfDesembaraco,\n                                    IMPOSTO_IMPORTACAO,\n                                    NFE_DATA_DI NfeDataDi,\n                                    NFE_LOCAL_DESEMBARACO NfeLocalDesembaraco, \n                                    NFE_DATA_DESEMBARACO NfeDataDesembaraco, \n                                    NFE_CODITEM_FABRICANTE  NfeCoditemFabricante\n                        from FAT_MOVIMENTO_ITEM \n                        where EMPRESA = :Empresa\n                          and REVENDA = :Revenda\n                          and NUMERO_NOTA_FISCAL = :NumeroNotaFiscal\n                          and SERIE_NOTA_FISCAL = :SerieNotaFiscal\n                          and TIPO_TRANSACAO = :TipoTransacao\n                          and CONTADOR = :Contador ";
-        result = base.DbContext.ObterLista<ImportacaoNotaItemClickResult>(sql, (object) request).Last<ImportacaoNotaItemClickResult>();
+        result = base.DbContext.ObterLista<ImportacaoNotaItemClickResult>(sql, (object) request).LastOrDefault<ImportacaoNotaItemClickResult>() ?? result;
       }
       return result;
     }
