@@ -93,7 +93,7 @@ namespace MelveLin.Application.Financeiro.Modulo
                         QtdAceit = Convert.ToInt32((registro.Substring(124, 6)).Trim()),
                         UsoCielo1 = (registro.Substring(130, 2)).Trim(),
                         QtdRejeit = Convert.ToInt32((registro.Substring(132, 6)).Trim()),
-                        IdRevenda = (registro.Substring(139, 1)).Trim(),
+                        IdRevenda = (registro.Substring(138, 1)).Trim(),
                         DtaCapt = new DateTime(Convert.ToInt32(20 + registro.Substring(139, 2)), Convert.ToInt32(registro.Substring(141, 2)), Convert.ToInt32(registro.Substring(143, 2)), 1, 1, 1, DateTimeKind.Utc),
                         Origem = (registro.Substring(145, 2)).Trim(), //Campo inserido somente quando o movimento for AVV ou ARV
                         ValComp = Convert.ToDecimal(registro.Substring(147, 11) + "," + registro.Substring(158, 2)),
@@ -104,7 +104,7 @@ namespace MelveLin.Application.Financeiro.Modulo
                         Bandeira = Convert.ToInt32((registro.Substring(184, 3)).Trim()),
                         NumUniRo = (registro.Substring(187, 22).Trim()),
                         TaxaComis = Convert.ToDecimal(registro.Substring(209, 2) + "," + registro.Substring(211, 2)),
-                        Tarifa = Convert.ToDecimal(registro.Substring(213, 3) + "," + registro.Substring(217, 2)),
+                        Tarifa = Convert.ToDecimal(registro.Substring(213, 3) + "," + registro.Substring(216, 2)),
                         TaxaGarant = Convert.ToDecimal(registro.Substring(218, 2) + "," + registro.Substring(220, 2)),
                         MeioCapt = (registro.Substring(222, 2)).Trim(), //Campo Adicional branco para todos os códigos de movimento, exceto para 112/212/306 e 596.
                         Numterm = (registro.Substring(224, 8)).Trim(),
@@ -135,7 +135,7 @@ namespace MelveLin.Application.Financeiro.Modulo
                             Parcela = Convert.ToInt32(registro.Substring(35, 2)),
                             TotParc = Convert.ToInt32(registro.Substring(37, 2)),
                             SinValBruto = registro.Substring(39, 1),
-                            ValBruto = Convert.ToDecimal(registro.Substring(40, 11) + "," + registro.Substring(52, 2)),
+                            ValBruto = Convert.ToDecimal(registro.Substring(40, 11) + "," + registro.Substring(51, 2)),
                             SinValLiquido = registro.Substring(53, 1),
                             ValLiquido = Convert.ToDecimal(registro.Substring(54, 11) + "," + registro.Substring(65, 2)),
                             SinValBrutoAnt = registro.Substring(67, 1),
@@ -294,8 +294,9 @@ namespace MelveLin.Application.Financeiro.Modulo
 
         private bool TipoPagReg2Capa1(RegCieloDetalheResumoModel reg1, InicialImportacaoRequest request)
         {
-            // Returns true to skip the sale. A summary number starting with 5 is treated as
-            // payment type 1, any other as type 2; a TipoPagamento of 0 keeps all.
+            // Returns true to skip the sale. Summaries whose number starts with 5 are dropped
+            // when payment type 1 is asked for, all others when type 2 is, as TipoPagReg2Capa6
+            // does for advances; a TipoPagamento of 0 keeps all.
             if ((request.TipoPagamento > 0)
                 && (((reg1.NumRo.ToString()[..1] == "5") && (request.TipoPagamento == 1))
                  || ((reg1.NumRo.ToString()[..1] != "5") && (request.TipoPagamento == 2))))
