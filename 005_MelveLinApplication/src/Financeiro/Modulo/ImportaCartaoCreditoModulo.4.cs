@@ -142,7 +142,7 @@ namespace MelveLin.Application.Financeiro.Modulo
             dLcValLiquido = ObterValLiqReg2Capa6(reg1, reg2, request, ref dLcValDesconto, ref dLcValTaxaAdm, obterTitulos);
 
             // Must follow ObterValLiqReg2Capa6, since it adds the advance charge onto the fee
-            // discount and then subtracts the combined discount from the net.
+            // discount and then subtracts the advance charge from the net.
             ConsiderarAntecipacaoReg2Capa6(reg6, request, ref dLcValDesconto, ref dLcValLiquido);
 
             // A single sequence number is shared by a sale with no titles or exactly one title;
@@ -273,11 +273,12 @@ namespace MelveLin.Application.Financeiro.Modulo
         {
             if (request.ConsiderarAntecipacao == true)
             {
-                dLcValDesconto += Convert.ToDecimal(CNPUtils.RoundToCNP(Convert.ToDouble(reg6.ValBrutoAnt - reg6.ValLiquidoAnt), -2));
-                // The whole discount, fee plus advance charge, is taken off the net. Example: par
-                // 100.00, fee 2.00, advance gross 100.00 and net 98.50 gives discount 3.50 and net
-                // 94.50.
-                dLcValLiquido -= dLcValDesconto;
+                var dLcValAntecipacao = Convert.ToDecimal(CNPUtils.RoundToCNP(Convert.ToDouble(reg6.ValBrutoAnt - reg6.ValLiquidoAnt), -2));
+                dLcValDesconto += dLcValAntecipacao;
+                // The advance charge is taken off the net, which already excludes the fee. Example:
+                // par 100.00, fee 2.00, advance gross 100.00 and net 98.50 gives discount 3.50 and
+                // net 96.50.
+                dLcValLiquido -= dLcValAntecipacao;
             }
         }
 
@@ -568,10 +569,10 @@ namespace MelveLin.Application.Financeiro.Modulo
         {
             if (request.SomenteCredito.GetValueOrDefault())
             {
-                // In credit-only mode the running difference subtracts credit plus the title's net
+                // In credit-only mode the running difference subtracts credit minus the title's net
                 // after surcharge, deduction, discount and advance discount; otherwise only credit
                 // minus title plus surcharge less deduction.
-                dlcVlrDiferenca -= (item.ValCredito + (item.ValTitulo + item.ValAcrescimo - item.ValDeducao - item.ValDesconto) - item.ValDescAnt);
+                dlcVlrDiferenca -= (item.ValCredito - (item.ValTitulo + item.ValAcrescimo - item.ValDeducao - item.ValDesconto - item.ValDescAnt));
                 dlcVlrLiquido += item.ValCredito;
             }
             else
