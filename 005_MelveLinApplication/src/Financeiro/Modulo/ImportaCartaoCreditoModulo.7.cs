@@ -218,7 +218,7 @@ namespace MelveLin.Application.Financeiro.Modulo
         {
             // Takes the origin of the first billing title only. The caller's value is kept when
             // the list is null.
-            if (titulosFat != null && titulosFat[0] != null)
+            if (titulosFat != null && titulosFat.Count > 0 && titulosFat[0] != null)
             {
                 vOrigem = titulosFat[0].Origem;
             }
@@ -322,7 +322,6 @@ namespace MelveLin.Application.Financeiro.Modulo
             try
             {
                 iOrigem = Convert.ToInt32(sOrigem);
-                iOrigem = 0;
             }
             catch
             {
