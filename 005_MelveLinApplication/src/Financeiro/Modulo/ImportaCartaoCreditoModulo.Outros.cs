@@ -720,11 +720,13 @@ namespace MelveLin.Application.Financeiro.Modulo
         {
             if (iLcIDAtual == param.DetalheValCredito)
             {
+                model.ValValor = layout.ValCredito;
+
                 if (request.ConsiderarTaxa.GetValueOrDefault(false))
                 {
                     // Here the credit becomes net of the fee. Example: 100 at 2.5 gives a discount
-                    // of 2.5 and a value of 97.5. Without ConsiderarTaxa, ValValor is never set on
-                    // this path.
+                    // of 2.5 and a value of 97.5. Without ConsiderarTaxa, ValValor keeps the gross
+                    // credit on this path.
                     model.ValDesconto = layout.ValCredito * taxaAdministradora / 100;
                     model.ValValor = layout.ValCredito - model.ValDesconto;
                 }
@@ -733,6 +735,8 @@ namespace MelveLin.Application.Financeiro.Modulo
             {
                 if (iLcIDAtual == param.DetalheValcredResumoVenda)
                 {
+                    model.ValValor = layout.ValCreditoResumoVenda;
+
                     if (request.ConsiderarTaxa.GetValueOrDefault(false))
                     {
                         model.ValDesconto = layout.ValCreditoResumoVenda * taxaAdministradora / 100;
