@@ -222,7 +222,7 @@ namespace MelveLin.Application.Financeiro.Modulo
             {
                 LayoutOutrosModel layout = new()
                 {
-                    Operadora = registro.Substring(46, 7).Trim()
+                    Operadora = registro.Length > 46 ? registro.Substring(46, Math.Min(7, registro.Length - 46)).Trim() : string.Empty
                 };
                 // Fields whose start or end position is not configured are left unset on the line
                 // model.
