@@ -1058,7 +1058,7 @@ namespace MelveLin.Application.Financeiro.Modulo
 												  p.CONTATO = :contato AND
 												  p.TIPO = :tipoServicoOS ";
 
-            if (string.IsNullOrEmpty(DbContext.ObterScalar<string>(sqlObtemRegistroCapa, new { empresa, revenda, sLcRetornoDadosOrdemServico.Contato, tipoServicoOS = tipo })))
+            if (!string.IsNullOrEmpty(DbContext.ObterScalar<string>(sqlObtemRegistroCapa, new { empresa, revenda, sLcRetornoDadosOrdemServico.Contato, tipoServicoOS = tipo })))
                 throw new BeltaroParametrosRequestInvalidos("Atendimento já foi gerado link de pagamento.");
 
 
@@ -1417,8 +1417,8 @@ namespace MelveLin.Application.Financeiro.Modulo
             {
                 RotinaPayHubAnaliseFraude(dados, buscaPgtoPayHubCtrl, exception, tiposServicoOS, oEnvio);
             }
-            else if (!sLcRetorno.Transacoes.Exists(x => x.TipoTransacao.Contains("risk-analysys"))
-                && !sLcRetorno.Transacoes.Exists(x => x.StatusDaTransacao.Contains("REJECT")))
+            else if (sLcRetorno.Transacoes.Exists(x => x.TipoTransacao.Contains("risk-analysys"))
+                && sLcRetorno.Transacoes.Exists(x => x.StatusDaTransacao.Contains("REJECT")))
             {
                 RotinaPayHubRiscoFraude(dados, buscaPgtoPayHubCtrl, exception, tiposServicoOS, oEnvio);
             }
