@@ -1045,10 +1045,10 @@ namespace MelveLin.Application.Financeiro.Modulo
                 // is no payment.
                 tituloItem[tituloItem.Count - 1].DataContabil = (razaoTitulo.DataPagamento != null) ? razaoTitulo.DataPagamento : razaoTitulo.DataContabil;
                 // An issue entry is added only when the emission date is in range and no 'EM'
-                // entry exists yet for this title. Title number 1 with status still 'DT' is
-                // excluded.
+                // entry exists yet for this title. A forecast row (TituloOriginal 1) with status
+                // still 'DT' is excluded.
                 if ((dadosConversao.DataEmissao >= request.Filtros.FiltroGerais.Data.DataIncio) &&
-                    (dadosConversao.DataEmissao <= request.Filtros.FiltroGerais.Data.DataFim) && !(status == "DT" && razaoTitulo.Titulo == 1) &&
+                    (dadosConversao.DataEmissao <= request.Filtros.FiltroGerais.Data.DataFim) && !(status == "DT" && razaoTitulo.TituloOriginal == 1) &&
                     !ChecaTituloJaExisteConversao(titulosConversao, razaoTitulo, "EM"))
                 {
                     status = "EM";
@@ -1576,8 +1576,8 @@ namespace MelveLin.Application.Financeiro.Modulo
         public static void IncluirDemaisStatus(RelRazaoTitulosResultModel razaoTitulo, RelRazaoTitulosRequestModel request,
         ConversaoRazaoTitulosModel dadosConversao, List<RelRazaoTitulosConversaoResultModel> titulosConversao)
         {
-            if (razaoTitulo.Status != "PT" || razaoTitulo.Status != "DT" || razaoTitulo.Status != "DE" || razaoTitulo.Status != "CD" ||
-                 razaoTitulo.Status != "LP" || razaoTitulo.Status != "PP")
+            if (razaoTitulo.Status != "PT" && razaoTitulo.Status != "DT" && razaoTitulo.Status != "DE" && razaoTitulo.Status != "CD" &&
+                 razaoTitulo.Status != "LP" && razaoTitulo.Status != "PP")
             {
                 if ((request.Filtros.FiltroGerais.TipoData == RelRazaoTitulosTipos.DataEmissao &&
                     (razaoTitulo.DataEmissao >= request.Filtros.FiltroGerais.Data.DataIncio &&
