@@ -79,11 +79,11 @@ public sealed class PagarMeChargePaidHandlerApplication : PagarMeHandlerBaseAppl
         string tipoDePagamento = "";
 
         // Card reference lookup by brand, instalments and credit or debit. It runs for pix too, so
-        // InstallmentQuantity must be present or the forced Value throws.
+        // a missing InstallmentQuantity defaults to a single instalment.
         FinRefConnectRetornoModel refPagtoCartaoConnect = new FinRefPagtoCartaoModulo().ConsultaReferenciaConnect(new FinRefConnectModel
         {
             DescBandeira = responseData.Metadata.SchemeName,
-            QtdParcelas = responseData.Metadata.InstallmentQuantity!.Value,
+            QtdParcelas = responseData.Metadata.InstallmentQuantity ?? 1,
             TipoCartao = responseData.Metadata.AccountFundingSource == "credit" ? "C" : "D",
             Empresa = pagamentoQRBeltaroItem.Empresa,
             RevendaCorrente = pagamentoQRBeltaroItem.Revenda,
