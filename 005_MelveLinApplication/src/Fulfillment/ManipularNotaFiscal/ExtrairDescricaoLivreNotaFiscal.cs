@@ -33,7 +33,7 @@ namespace MelveLin.Application.Fulfillment.ManipularNotaFiscal
         {
             // Reads IPI, PIS and COFINS from the raw XML rather than the typed model; when a group
             // is absent its property comes back null and the PIS and COFINS lines below
-            // dereference it.
+            // take its values as zero.
             OutrosImpostosNfeModel impostos = ExtrairImpostosIpiPisCofins(xmlNotaFiscal, ordemProdutoNotaFiscal);
             FatMovimentoDescLivreModel descricaoLivreNotaFiscal = new FatMovimentoDescLivreModel
             {
@@ -86,12 +86,12 @@ namespace MelveLin.Application.Fulfillment.ManipularNotaFiscal
             descricaoLivreNotaFiscal.BaseIssqn = issqn != null && !string.IsNullOrWhiteSpace(issqn.cServico) ? ParseDecimal(issqn.vBC) : 0.00m;
             descricaoLivreNotaFiscal.AliquotaIssqn = issqn != null && !string.IsNullOrWhiteSpace(issqn.cServico) ? Convert.ToDouble(issqn.vAliq, CultureInfo.InvariantCulture) : 0;
             descricaoLivreNotaFiscal.ValIssqn = issqn != null && !string.IsNullOrWhiteSpace(issqn.cServico) ? ParseDecimal(issqn.vISSQN) : 0;
-            descricaoLivreNotaFiscal.BasePis = impostos.Pis.vBC;
-            descricaoLivreNotaFiscal.PctPis = impostos.Pis.pPIS;
-            descricaoLivreNotaFiscal.ValPis = impostos.Pis.vPIS;
-            descricaoLivreNotaFiscal.BaseCofins = impostos.Cofins.vBC;
-            descricaoLivreNotaFiscal.PctCofins = impostos.Cofins.pCOFINS;
-            descricaoLivreNotaFiscal.ValCofins = impostos.Cofins.vCOFINS;
+            descricaoLivreNotaFiscal.BasePis = impostos.Pis?.vBC ?? 0;
+            descricaoLivreNotaFiscal.PctPis = impostos.Pis?.pPIS ?? 0;
+            descricaoLivreNotaFiscal.ValPis = impostos.Pis?.vPIS ?? 0;
+            descricaoLivreNotaFiscal.BaseCofins = impostos.Cofins?.vBC ?? 0;
+            descricaoLivreNotaFiscal.PctCofins = impostos.Cofins?.pCOFINS ?? 0;
+            descricaoLivreNotaFiscal.ValCofins = impostos.Cofins?.vCOFINS ?? 0;
             descricaoLivreNotaFiscal.ValBcicmsUfDest = ValBCICMSUFDest;
             descricaoLivreNotaFiscal.ValIcmsPartilUfDest = ValICMSPartilhaUFDest;
             descricaoLivreNotaFiscal.OrigemItem = produtoCompleto.OrigemPeca;
