@@ -30,6 +30,7 @@ namespace MelveLin.Application.Fulfillment
         {
             TNfeProc notaFiscal = CarregarNotaFiscal(xmlContent);
             IDbTransaction transaction = DbContext.BeginTrasaction();
+            int statusErro = 500;
             try
             {
                 PecParametroModel parametrosNotaFiscal = CarregarParametrosNotaFiscal(notaFiscal);
@@ -56,7 +57,10 @@ namespace MelveLin.Application.Fulfillment
                 // Without a reference the key stays empty and the lookup must fail, so a return
                 // with no linked sale is rejected with 412.
                 if (!VerificarExistenciaNFe(notaDevolvida))
+                {
+                    statusErro = 412;
                     throw new BeltaroException("Para transação do tipo \"Devolução\" deve ser realizada a importação da nota fiscal de venda.", "", null, 412);
+                }
 
                 // Busca os dados da nota fiscal de venda realizada anteriormente
                 FatMovimentoNfeCapaBaseModel capaNotaFiscalDevolvida = BuscarNFeAutorizadaPorChave(notaDevolvida);
@@ -68,7 +72,10 @@ namespace MelveLin.Application.Fulfillment
 
                 // A sale with status 'C' is cancelled and cannot be returned.
                 if (notaFiscalEntradaModel.Status == 'C')
+                {
+                    statusErro = 412;
                     throw new BeltaroException("Nota Fiscal cancelada.", "", null, 412);
+                }
 
                 // Campos adicionais na nota fiscal de entrada da montadora
                 ProcessarCEPNotaFiscal(notaFiscal, transaction);
@@ -115,7 +122,7 @@ namespace MelveLin.Application.Fulfillment
                 // insert made in this transaction.
                 DbContext.RollbackTransaction(transaction);
                 logFulfillmentModulo.GravarLogErro($"[Erro FULFIL0002] Ocorreu um erro na importação {DescricaoContato}", ex.Message, EnumListaOperacoesFulfillment.NOTA_FULFILLMENT_RECOM_AUT, notaFiscal.NFe.infNFe.Id.ToString().Replace("NFe", ""));
-                throw new BeltaroException(ex.Message, "", null, 500);
+                throw new BeltaroException(ex.Message, "", null, statusErro);
             }
         }
 
