@@ -39,8 +39,8 @@ namespace MelveLin.Application.Fulfillment
 
                 this.VerificarNotaCancelada(notaFiscal.Evento.InfEvento.ChNFe);
 
-                // An unknown key returns 404 without throwing, so the open transaction is neither
-                // committed nor rolled back.
+                // An unknown key returns 404 without throwing, so the open transaction is rolled
+                // back before returning.
                 FatMovimentoNfeCapaBaseModel capaNotaFiscal = this.BuscarNFeAutorizadaPorChave(notaFiscal.Evento.InfEvento.ChNFe);
                 if (capaNotaFiscal != null)
                 {
@@ -48,6 +48,7 @@ namespace MelveLin.Application.Fulfillment
                 }
                 else
                 {
+                    this.DbContext.RollbackTransaction(transaction);
                     return new FulfillmentRespostaApi(404, "Nota com chave " + notaFiscal.Evento.InfEvento.ChNFe + " não encontrada para cancelamento");
                 }
 
