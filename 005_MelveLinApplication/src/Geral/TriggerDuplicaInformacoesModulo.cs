@@ -236,7 +236,7 @@ public class TriggerDuplicaInformacoesModulo : BaseModulo
 								v_source_action VARCHAR2 (1);
 								v_source_empresa NUMBER(6,0);
 								v_source_item_estoque_pub VARCHAR2 (20);
-								v_source_Id NUMBER(6,0);
+								v_source_Id NUMBER;
 							 BEGIN
 							IF INSERTING THEN
 							   v_source_action := 'I';
