@@ -108,7 +108,15 @@ namespace MelveLin.Application.Gerencial
                 );
             foreach (var apuracaoGestaoCustos in result.Registros)
             {
-                apuracaoGestaoCustos.ValorUtilizado = this.OberTtotalGastoMetaPorDepartamento(request.DadosAdicionais, apuracaoGestaoCustos.Departamento, apuracaoGestaoCustos.CalculoSobre, request.DadosAdicionais.AnoMesIni, request.DadosAdicionais.AnoMesFim);
+                var filtroLinha = new ApuracaoGestaoCustosModuloRequest()
+                {
+                    Empresa = apuracaoGestaoCustos.Empresa,
+                    Revenda = apuracaoGestaoCustos.Revenda,
+                    AnoMesFim = request.DadosAdicionais.AnoMesFim,
+                    AnoMesIni = request.DadosAdicionais.AnoMesIni,
+                    DataBase = request.DadosAdicionais.DataBase
+                };
+                apuracaoGestaoCustos.ValorUtilizado = this.OberTtotalGastoMetaPorDepartamento(filtroLinha, apuracaoGestaoCustos.Departamento, apuracaoGestaoCustos.CalculoSobre, request.DadosAdicionais.AnoMesIni, request.DadosAdicionais.AnoMesFim);
                 apuracaoGestaoCustos.PercentualTotal = this.OberTtotalMetaPorDepartamento(apuracaoGestaoCustos.Empresa, apuracaoGestaoCustos.Revenda, apuracaoGestaoCustos.Departamento, apuracaoGestaoCustos.CalculoSobre, request.DadosAdicionais.AnoMesIni, request.DadosAdicionais.AnoMesFim);
             }
             return result;
