@@ -21,13 +21,11 @@ namespace MelveLin.Application.Gerencial
         private readonly GerMetaCustoDepOriModulo gerMetaCustoDepOriModulo;
         private readonly FuncoesGerais funcoesGerais;
         /// <summary>
-        /// The parameterless constructor chains to the context constructor with null and then
-        /// replaces both helpers with ones built without a context.
+        /// The parameterless constructor chains to the context constructor with null, which builds
+        /// both helpers on this module's own context.
         /// </summary>
         public GerMetaCustoDepModulo() : this(null)
         {
-	        gerMetaCustoDepOriModulo = new GerMetaCustoDepOriModulo();
-            funcoesGerais = new FuncoesGerais();
         }
 
         /// <summary>
