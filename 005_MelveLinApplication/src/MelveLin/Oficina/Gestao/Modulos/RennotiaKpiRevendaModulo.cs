@@ -568,7 +568,7 @@ namespace MelveLin.Oficina.Gestao.Modulos
                         qtdAtraso++;
                     informacoesPlanilha.Add(new InformacaoPlanilha(inc, 12, reg.DtaInicio, "dd/MM/yyyy"));
                     informacoesPlanilha.Add(new InformacaoPlanilha(inc, 13, reg.DtaFim, "dd/MM/yyyy"));
-                    informacoesPlanilha.Add(new InformacaoPlanilha(inc, 14, reg.DiasResolucao, "dd/MM/yyyy"));
+                    informacoesPlanilha.Add(new InformacaoPlanilha(inc, 14, (reg.DtaFim - reg.DtaInicio)?.Days));
 
                     inc++;
                 });
