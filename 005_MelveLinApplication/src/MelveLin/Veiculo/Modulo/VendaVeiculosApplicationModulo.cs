@@ -751,7 +751,7 @@ namespace MelveLin.Veiculo.Modulo
                     }
                 }
 
-                if (model.DadosAdicionais.Crm.AnoVeiculoTroca.HasValue && !string.IsNullOrEmpty(model.DadosAdicionais.Crm.CodigoMolicarVeiculoTroca))
+                if (model.DadosAdicionais.Crm.AnoVeiculoTroca.HasValue && string.IsNullOrEmpty(model.DadosAdicionais.Crm.CodigoMolicarVeiculoTroca))
                 {
                     validacoes.Add("Cód Molicar");
                 }
@@ -776,7 +776,7 @@ namespace MelveLin.Veiculo.Modulo
             // Only domestic customers must have a CPF or CNPJ. A zero CPF counts as none.
             if (cliente.ClienteEstrangeiro != 'S')
             {
-                if (dadosClientePessoaFisica.Cpf == 0 && string.IsNullOrEmpty(cnpj))
+                if ((dadosClientePessoaFisica == null || dadosClientePessoaFisica.Cpf == 0) && string.IsNullOrEmpty(cnpj))
                 {
                     validacoes.Add("Cliente não possui CNPJ/CPF cadastrado.");
                 }
@@ -1777,8 +1777,8 @@ Acerte a situação do cartão ou utilize outro lançamento como condição de p
                 ObservacaoPadrao = model.DadosAdicionais.ObservacaoPadraoAlterada?.Codigo,
                 ObservacaoAlterada = model.DadosAdicionais.ObservacaoPadraoAlterada?.Observacao,
                 ObservacaoCapaNota = model.DadosAdicionais.ObservacaoCorpoNota?.Observacao + numeroPac + finame,
-                Transportador = model.DadosAdicionais.RetiradaEntregaTransportador.CodigoTransportador,
-                PlacaTransportador = model.DadosAdicionais.RetiradaEntregaTransportador.PlacaVeiculo,
+                Transportador = model.DadosAdicionais.RetiradaEntregaTransportador?.CodigoTransportador,
+                PlacaTransportador = model.DadosAdicionais.RetiradaEntregaTransportador?.PlacaVeiculo,
                 FretePorConta = fretePorConta,
                 ValFrete = negociacao.ValFrete,
                 ValSeguro = negociacao.ValSeguro,
@@ -1795,7 +1795,7 @@ Acerte a situação do cartão ou utilize outro lançamento como condição de p
                 Marca = model.DadosAdicionais.RetiradaEntregaTransportador?.Marca,
                 CodLocalRetirada = model.DadosAdicionais.RetiradaEntregaTransportador?.CodigoLocalRetirada,
                 CodLocalEntrega = model.DadosAdicionais.RetiradaEntregaTransportador?.CodigoLocalEntrega,
-                UfEntrega = model.DadosAdicionais.RetiradaEntregaTransportador.UfEntrega,
+                UfEntrega = model.DadosAdicionais.RetiradaEntregaTransportador?.UfEntrega,
                 Localizacao = veiculo.Localizacao,
                 LocalEmbarque = model.DadosAdicionais.ComercioExterior?.LocalEmbarque,
                 UfEmbarque = model.DadosAdicionais.ComercioExterior?.UFEmbarque,
@@ -1824,7 +1824,7 @@ Acerte a situação do cartão ou utilize outro lançamento como condição de p
                                AND REVENDA = :revenda
                                AND PROPOSTA = :proposta");
 
-            DbContext.Execute(script.ToString(), new { model.Empresa, model.Revenda, model.Proposta, model.Veiculo.CodigoTributacaoVeiculo, model.DadosAdicionais.OutrasInformacoes.DataSaidaNfe }, transaction);
+            DbContext.Execute(script.ToString(), new { model.Empresa, model.Revenda, model.Proposta, codTributaVeiculo = model.Veiculo.CodigoTributacaoVeiculo, model.DadosAdicionais.OutrasInformacoes.DataSaidaNfe }, transaction);
         }
 
         private void SalvarDadosFrenteCaixa(RequestConfimarVendaModel model, long contato, int cliente, int caixaUsuarioRevenda, int? clienteEmissaoNf, IDbTransaction transaction = null)
@@ -1930,11 +1930,11 @@ Acerte a situação do cartão ou utilize outro lançamento como condição de p
                             model.Revenda,
                             model.Proposta,
                             negociacao,
-                            formaPagamento.NumeroPagamento,
-                            formaPagamento.UsadoCpTitulo,
-                            formaPagamento.UsadoCpDuplicata,
-                            formaPagamento.UsadoCpCliente,
-                            formaPagamento.UsadoCpTipo,
+                            nroPagamento = formaPagamento.NumeroPagamento,
+                            titulo = formaPagamento.UsadoCpTitulo,
+                            duplicata = formaPagamento.UsadoCpDuplicata,
+                            cliente = formaPagamento.UsadoCpCliente,
+                            tipo = formaPagamento.UsadoCpTipo,
                             formaPagamento.Avaliacao
                         }, transaction);
                     }
