@@ -264,7 +264,7 @@ namespace MelveLin.Application.NotaFiscal
                 IntegraSpedPisCofins = modeloNFLivroFiscal.integraSpedPisCofins,
                 CodModeloNfUsofiscal = modeloNFLivroFiscal.codModeloNfUsofiscal,
                 Contato = registroCapaNotaFiscal.IdContato,
-                NfeDataHoraRecibo = notaFiscal.NFe.infNFe.ide.dhSaiEnt.ToDateTime(),
+                NfeDataHoraRecibo = notaFiscal.protNFe.infProt.dhRecbto.ToDateTime(),
             };
             ExtrairReferenciaNota(notaFiscal, ref fatmovimentocapa);
 
