@@ -64,10 +64,10 @@ namespace MelveLin.Application.Oficina.Modulo
                 var valorDescontoPromoAjustado = (ofiPecaSolicitada.ValDesconto ?? 0) - valorDescontoPromoCalculado;
                 if (valorDescontoPromoAjustado > 0)
                 {
-                    // Gross value is the unit price times the pending quantity, divided by the
-                    // leftover discount times 100, rounded to 2 places. With unit 50, pending 2
-                    // and leftover discount 10 this gives 100 / 1000 = 0.10.
-                    percDesconto = (((ofiPecaSolicitada.ValUnitario * qtdPendente).Value / (valorDescontoPromoAjustado * 100)).Arredonda(2));
+                    // The leftover discount times 100 is divided by the gross value (unit price
+                    // times the pending quantity), rounded to 2 places. With unit 50, pending 2
+                    // and leftover discount 10 this gives 1000 / 100 = 10.00.
+                    percDesconto = (((valorDescontoPromoAjustado * 100) / (ofiPecaSolicitada.ValUnitario * qtdPendente).Value).Arredonda(2));
                 }
             }
 
