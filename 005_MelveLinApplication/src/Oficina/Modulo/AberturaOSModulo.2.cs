@@ -162,7 +162,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 this.PerguntaGerarNotaFiscalEntradaVeiculo(model);
 
             //Verifica se tem numeração de NF para Gerar NF Vei
-            if (GeraNFVeiculoOS != "" || GeraNFVeiculoOS != "N")
+            if (GeraNFVeiculoOS != "" && GeraNFVeiculoOS != "N")
                 this.VerificaGeraNFVei(model.Cliente, ref conexao, PerguntaVerificaGeralNFVei);
 
             // An empty or non-numeric value becomes 0. For example, "1500" gives 1500.0.
@@ -396,8 +396,8 @@ namespace MelveLin.Application.Oficina.Modulo
                                         valAprovado = 0d,
                                         ObsIDA = "Cliente sem cadastro aprovado ",
                                         ObsVolta = "",
-                                        DtaInclusao = this.funcoesGerais.DataHoraBD(conexao)
-                                    }, conexao);
+                                        DtaInclusao = this.funcoesGerais.DataHoraBD(null)
+                                    }, null);
 
                                     // This re-runs the approval check only to fill Mensagem for
                                     // the dialog. Its return value is ignored because the flow
