@@ -19,14 +19,14 @@ namespace MelveLin.Application.Oficina.Modulo
         #region Metodos Publicos
         public AberturaOSResposta GerarOSPorTipo(AberturaOSModel model)
         {
-            var respostaPerguntaAutorizacaoAtendimento = "N";
+            var respostaPerguntaAutorizacaoAtendimento = "";
             var respostaPerguntaMecanicoUsuario = "N";
             var respostaPerguntaGeraNFVeiculo = "N";
             var respostaPerguntaGeraContato = "N";
 
             if (model.Perguntas != null)
             {
-                respostaPerguntaAutorizacaoAtendimento = string.IsNullOrEmpty(model.Perguntas.PerguntaAutorizacaoAtendimento) ? "N" : model.Perguntas.PerguntaAutorizacaoAtendimento;
+                respostaPerguntaAutorizacaoAtendimento = string.IsNullOrEmpty(model.Perguntas.PerguntaAutorizacaoAtendimento) ? "" : model.Perguntas.PerguntaAutorizacaoAtendimento;
                 respostaPerguntaMecanicoUsuario = string.IsNullOrEmpty(model.Perguntas.PerguntaMecanicoUsuario) ? "N" : model.Perguntas.PerguntaMecanicoUsuario;
                 respostaPerguntaGeraNFVeiculo = string.IsNullOrEmpty(model.Perguntas.PerguntaVerificaGeralNFVei) ? "N" : model.Perguntas.PerguntaVerificaGeralNFVei;
                 respostaPerguntaGeraContato = string.IsNullOrEmpty(model.Perguntas.PerguntaGeraContato) ? "N" : model.Perguntas.PerguntaGeraContato;
@@ -130,7 +130,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         if (drAux["TOT_SERVICO"]?.ToString().ToInt() > 0)
                         {
 
-                            sSQL = "Select LISTA_PADRAO_RECEBIMENTO from OFI_PARAMETR where EMPRESA = :Empresa and REVENDA = :Revenda";
+                            sSQL = "Select LISTA_PADRAO_RECEBIMENTO from OFI_PARAMETRO where EMPRESA = :Empresa and REVENDA = :Revenda";
                             var valListaPadrao = DbContext.ExecuteScalar<string>(sSQL, model);
                             if (string.IsNullOrEmpty(valListaPadrao))
                             {
@@ -397,7 +397,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
             if (revenda.Marca == "GM" && funcoesGeraisOficina.LiberadoGWM(model.Empresa, model.Revenda))
             {
-                if (string.IsNullOrEmpty(model.CategoriaOS?.Trim()) && model.CategoriaOS?.ToInt() == sqlCatInternaGM)
+                if (!string.IsNullOrEmpty(model.CategoriaOS?.Trim()) && model.CategoriaOS?.ToInt() == sqlCatInternaGM)
                 {
                     sSQL = "Select * from OFI_SOLICITACAO where EMPRESA = :empresa and REVENDA = :revenda and CONTATO = :contato and SITUACAO <> 8 order by NRO_SOLICITACAO";
                     foreach (var rstsql in DbContext.ToListDictionary(sSQL, model))
