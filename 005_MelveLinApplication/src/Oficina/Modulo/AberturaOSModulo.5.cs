@@ -386,7 +386,7 @@ namespace MelveLin.Application.Oficina.Modulo
             if (Kilometragem == 0)
             {
                 IDictionary<string, object> FichaSeguimento = moduloOfiFichaSeguimento.DictionaryOfiFichaSeguimento(chassi, conexao);
-                Datavenda = string.IsNullOrEmpty(FichaSeguimento[""].ToString()) ? Datavenda : Convert.ToDateTime(FichaSeguimento["DTA_VENDA"]?.ToString());
+                Datavenda = string.IsNullOrEmpty(FichaSeguimento?["DTA_VENDA"]?.ToString()) ? Datavenda : Convert.ToDateTime(FichaSeguimento["DTA_VENDA"]?.ToString());
             }
             // Estimate = last known mileage plus days since that date times the daily figure.
             // Example: 20000 km, 10 days, 50 per day gives "20500". With no known date the result
@@ -462,6 +462,8 @@ namespace MelveLin.Application.Oficina.Modulo
         public void VerificaKmPacoteRenault(int empresa, int revenda, int cliente, long contato, string Kilometragem, DbTransaction conexao = null)
         {
             IDictionary<string, object> dsAtendimento = this.DictionaryConAtendimentoOrc(empresa, revenda, cliente, contato, conexao);
+            if (dsAtendimento == null)
+                return;
             string sqlPacote = @"select distinct PKDO.DESCRICAO_OS 
                           from OFI_PECA_SOLICITADA OPS                                 
                                   inner join PEC_KIT PK on (PK.EMPRESA = OPS.EMPRESA            
