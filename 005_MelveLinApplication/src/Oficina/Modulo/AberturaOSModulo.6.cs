@@ -298,25 +298,25 @@ namespace MelveLin.Application.Oficina.Modulo
 
             if (Opcao == 2)
             {
-                if (!string.IsNullOrEmpty(model.CategoriaOSExt) && Opcao == 1 && !BloqueioPorTipoServico(model.Empresa,
+                if (!string.IsNullOrEmpty(model.CategoriaOSExt) && Opcao == 2 && !BloqueioPorTipoServico(model.Empresa,
                     model.Revenda, model.UsuarioLogado, model.Contato, model.CategoriaOSExt.ToInt(), ref comandoExecSP, "E", conexao))
                 {
                     return;
                 }
 
-                if (!string.IsNullOrEmpty(model.CategoriaOSInt) && Opcao == 1 && !BloqueioPorTipoServico(model.Empresa,
+                if (!string.IsNullOrEmpty(model.CategoriaOSInt) && Opcao == 2 && !BloqueioPorTipoServico(model.Empresa,
                     model.Revenda, model.UsuarioLogado, model.Contato, model.CategoriaOSInt.ToInt(), ref comandoExecSP, "I", conexao))
                 {
                     return;
                 }
 
-                if (!string.IsNullOrEmpty(model.CategoriaOSGar) && Opcao == 1 && !BloqueioPorTipoServico(model.Empresa,
+                if (!string.IsNullOrEmpty(model.CategoriaOSGar) && Opcao == 2 && !BloqueioPorTipoServico(model.Empresa,
                     model.Revenda, model.UsuarioLogado, model.Contato, model.CategoriaOSGar.ToInt(), ref comandoExecSP, "G", conexao))
                 {
                     return;
                 }
 
-                if (!string.IsNullOrEmpty(model.CategoriaOSRev) && Opcao == 1 && !BloqueioPorTipoServico(model.Empresa,
+                if (!string.IsNullOrEmpty(model.CategoriaOSRev) && Opcao == 2 && !BloqueioPorTipoServico(model.Empresa,
                     model.Revenda, model.UsuarioLogado, model.Contato, model.CategoriaOSRev.ToInt(), ref comandoExecSP, "R", conexao))
                 {
                     return;
@@ -412,7 +412,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     model.HoraConclusao = DateTime.Now;
                 }
 
-                // Only the date/time parts of DataConclusao are compared, rebuilt as local time.
+                // The date of DataConclusao and the time of HoraConclusao are compared, rebuilt as local time.
                 // For example, 10:00 today when it is 10:05 is rejected with status 412.
                 if (
                     new DateTime
@@ -420,9 +420,9 @@ namespace MelveLin.Application.Oficina.Modulo
                         model.DataConclusao.Value.Year,
                         model.DataConclusao.Value.Month,
                         model.DataConclusao.Value.Day,
-                        model.DataConclusao.Value.Hour,
-                        model.DataConclusao.Value.Minute,
-                        model.DataConclusao.Value.Second,
+                        model.HoraConclusao.Value.Hour,
+                        model.HoraConclusao.Value.Minute,
+                        model.HoraConclusao.Value.Second,
                         DateTimeKind.Local
                     ) <= DateTime.Now
                     )
