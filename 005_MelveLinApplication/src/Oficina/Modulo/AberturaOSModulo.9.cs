@@ -154,8 +154,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 {
                     if (transacaoLocal)
                         DbContext.FazRollback(transaction);
-                    else
-                        throw;
+                    throw;
                 }
             }
         }
@@ -327,8 +326,8 @@ namespace MelveLin.Application.Oficina.Modulo
                                             :CodDtc5,
                                             :CodDtc6)";
 
-                        // The six codes are read with ToString on the value itself, so each DTC
-                        // column must be present in the pattern row.
+                        // The six codes are read with a null-safe ToString, so an empty DTC
+                        // column in the pattern row is stored as null.
                         DbContext.Execute(SQLConsultaPadraoTMA,
                                             new
                                             {
@@ -336,12 +335,12 @@ namespace MelveLin.Application.Oficina.Modulo
                                                 Revenda = Revenda,
                                                 NroOS = NroOS,
                                                 tipoDTC = DTC,
-                                                CodDtc1 = DTCPadrao["DTC_1"].ToString(),
-                                                CodDtc2 = DTCPadrao["DTC_2"].ToString(),
-                                                CodDtc3 = DTCPadrao["DTC_3"].ToString(),
-                                                CodDtc4 = DTCPadrao["DTC_4"].ToString(),
-                                                CodDtc5 = DTCPadrao["DTC_5"].ToString(),
-                                                CodDtc6 = DTCPadrao["DTC_6"].ToString()
+                                                CodDtc1 = DTCPadrao["DTC_1"]?.ToString(),
+                                                CodDtc2 = DTCPadrao["DTC_2"]?.ToString(),
+                                                CodDtc3 = DTCPadrao["DTC_3"]?.ToString(),
+                                                CodDtc4 = DTCPadrao["DTC_4"]?.ToString(),
+                                                CodDtc5 = DTCPadrao["DTC_5"]?.ToString(),
+                                                CodDtc6 = DTCPadrao["DTC_6"]?.ToString()
                                             },
                                             conexao);
 
