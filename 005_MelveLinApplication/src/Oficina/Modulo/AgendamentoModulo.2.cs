@@ -82,7 +82,7 @@ namespace MelveLin.Application.Oficina.Modulo
             // must return the same width so keys from either database compare the same way.
             if (banco == "ORACLE")
             {
-                sql += " lpad(OAT.EMPRESA,2,''0'') || lpad(OAT.REVENDA,2,''0'') || lpad(OAT.VENDEDOR_AGENDADO,7,''0'') as empresaRevendaVendedor, ";
+                sql += " lpad(OAT.EMPRESA,2,'0') || lpad(OAT.REVENDA,2,'0') || lpad(OAT.VENDEDOR_AGENDADO,7,'0') as empresaRevendaVendedor, ";
             }
             else
             {
@@ -483,7 +483,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     throw new BeltaroException("O agendamento não pode ser cancelado, pois há solicitação de providência para itens do contato", null, 412);
                 }
 
-                if (CNPMarcas.VerificaMarca(marca, "RENA") && !ofiOrdemServicoModulo.VerificaTemOrdemServico(request.Empresa, request.Revenda, request.Contato, dbTransaction))
+                if (CNPMarcas.VerificaMarca(marca, "RENA") && ofiOrdemServicoModulo.VerificaTemOrdemServico(request.Empresa, request.Revenda, request.Contato, dbTransaction))
                 {
                     throw new BeltaroException("O agendamento não pode ser cancelado, pois há ordens de serviço vinculadas ao contato", null, 412);
                 }
@@ -541,7 +541,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     }
                 }
 
-                if (CNPMarcas.VerificaMarca(marca, "'NISS'"))
+                if (CNPMarcas.VerificaMarca(marca, "NISS"))
                 {
                     DTO.Models.Oficina.ObterDadosAgendamentoResponse dadosAgendamento = ofiAtendimentoModulo.ObterDadosAgendamento(request.Empresa, request.Revenda, request.Contato, dbTransaction);
                     if (!string.IsNullOrEmpty(dadosAgendamento.IdAgendamentoSB))
