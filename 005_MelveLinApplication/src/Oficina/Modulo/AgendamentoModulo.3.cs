@@ -374,11 +374,11 @@ namespace MelveLin.Application.Oficina.Modulo
 							  ATE.SITUACAO_AGENDAMENTO SituacaoAgendamento, 
 							  ATE.STATUS Status
                          from OFI_ATENDIMENTO ATE, FAT_VENDEDOR VEND ";
-                // The where clause always filters on plate. With only a chassis and an empty
-                // plate, the query runs with that empty plate value.
-                var comandoWhere = " where ATE.PLACA = :placa ";
+                // The where clause filters on plate when one is given. With only a chassis, it
+                // filters on chassis alone.
+                var comandoWhere = string.IsNullOrEmpty(placa) ? " where ATE.CHASSI = :chassi " : " where ATE.PLACA = :placa ";
 
-                if (!string.IsNullOrEmpty(chassi))
+                if (!string.IsNullOrEmpty(chassi) && !string.IsNullOrEmpty(placa))
                 {
                     comandoWhere += " and ATE.CHASSI = :chassi ";
                 }
@@ -392,12 +392,12 @@ namespace MelveLin.Application.Oficina.Modulo
                         order by ATE.EMPRESA, ATE.REVENDA, ATE.DTA_AGENDAMENTO ";
 
                 // First tries a match on plate plus chassis when a chassis is known. If nothing
-                // matches, it retries on plate alone, so a record stored under the same plate with
+                // matches and a plate is given, it retries on plate alone, so a record stored under the same plate with
                 // a different or missing chassis is still caught. With no chassis both queries are
                 // the same plate-only query.
                 var consulta = DbContext.Obter<AtendimentoAbertoModel>(comandoSql + comandoWhere + comandoWhereLink, new { chassi, placa });
 
-                if (consulta == null)
+                if (consulta == null && !string.IsNullOrEmpty(placa))
                 {
                     consulta =
                         DbContext.Obter<AtendimentoAbertoModel>(comandoSql + " where ATE.PLACA = :placa " + comandoWhereLink, new { chassi, placa });
