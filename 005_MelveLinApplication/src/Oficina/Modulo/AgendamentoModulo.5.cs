@@ -397,8 +397,10 @@ namespace MelveLin.Application.Oficina.Modulo
                     }
                 }
 
+            }
+
                 // contatoGerado is only set to true in the new-contact branch, so this block
-                // cannot run inside this else branch as the code stands.
+                // runs only after a new contact and service record have been created.
                 if (contatoGerado)
                 {
                     sql = "select FVE.NOME,\n                                   OAT.CHASSI\n                              from OFI_ATENDIMENTO OAT left outer join FAT_VENDEDOR FVE on (     FVE.EMPRESA = OAT.EMPRESA\n                                                                                             and FVE.REVENDA = OAT.REVENDA\n                                                                                             and FVE.VENDEDOR = OAT.VENDEDOR_AGENDADO\n                                                                                           )\n                             where OAT.EMPRESA = :Empresa\n                               and OAT.REVENDA = :Revenda\n                               and OAT.CONTATO = :Contato ";
@@ -445,7 +447,6 @@ namespace MelveLin.Application.Oficina.Modulo
                         throw new MelveLin.ExceptionManager.BeltaroException(ex, "Erro ao Atualizar Atendimento | Inclusão de Nova Providência para Agendamento de Veículo | AtualizaLembrarAgendamento", ex.Message, new System.Diagnostics.StackTrace(true), 500, "", null);
                     }
                 }
-            }
 
             // Only the VW brand with tipoMarca "A", and only when SOB is enabled, sends the
             // appointment. It sends "I" for a new contact and "A" for an existing one.
@@ -504,9 +505,9 @@ namespace MelveLin.Application.Oficina.Modulo
             }
 
             // Takes the highest mileage on the most recent work order for this chassis, or 0 when
-            // there is none. The subquery filters only on the date, so any work order issued at
-            // that same moment is included.
-            sql = "select coalesce(max(KILOMETRAGEM),0) KM_ULTIMA_OS\n                      from OFI_ORDEM_SERVICO\n                     where DTA_EMISSAO = (select max(OS.DTA_EMISSAO)\n                                            from OFI_ATENDIMENTO ATE, OFI_ORDEM_SERVICO OS\n                                           where ATE.CHASSI = :Chassi\n                                             and OS.EMPRESA = ATE.EMPRESA\n                                             and OS.REVENDA = ATE.REVENDA\n                                             and OS.CONTATO = ATE.CONTATO) ";
+            // there is none. Both the outer query and the subquery are limited to work orders of
+            // this chassis.
+            sql = "select coalesce(max(O.KILOMETRAGEM),0) KM_ULTIMA_OS\n                      from OFI_ORDEM_SERVICO O, OFI_ATENDIMENTO A\n                     where A.CHASSI = :Chassi\n                       and O.EMPRESA = A.EMPRESA\n                       and O.REVENDA = A.REVENDA\n                       and O.CONTATO = A.CONTATO\n                       and O.DTA_EMISSAO = (select max(OS.DTA_EMISSAO)\n                                            from OFI_ATENDIMENTO ATE, OFI_ORDEM_SERVICO OS\n                                           where ATE.CHASSI = :Chassi\n                                             and OS.EMPRESA = ATE.EMPRESA\n                                             and OS.REVENDA = ATE.REVENDA\n                                             and OS.CONTATO = ATE.CONTATO) ";
             try
             {
                 if (!string.IsNullOrEmpty(request.DadosAtendimento.Chassi))
