@@ -18,10 +18,9 @@ namespace MelveLin.Application.Oficina.Modulo
             {
                 if (!string.IsNullOrEmpty(request.DadosAlterados.TipoServicoOs.ToString()))
                 {
-                    // Everything below runs only when the service type for the work order actually
-                    // changed. With the same type, nothing is repriced and none of the changed
-                    // details are saved, including the description and observation.
-                    if (request.DadosAlterados.TipoServicoOs != request.DadosOriginais.TipoServicoOs)
+                    // Repricing below runs only when the service type for the work order actually
+                    // changed. The changed details are saved either way.
+                    var tipoServicoAlterado = request.DadosAlterados.TipoServicoOs != request.DadosOriginais.TipoServicoOs;
                     {
                         // One transaction covers repricing, the manufacturer queue entry and the
                         // detail update. Either all of them are committed or none are.
@@ -37,6 +36,7 @@ namespace MelveLin.Application.Oficina.Modulo
                             var tipoServicoOficinaEnum = funcoesGeraisOficinaApplicationModulo.RetornaNumTipoServicoOficina(request.DadosAlterados.TipoServicoOs);
                             // Each requested service is repriced under the new type and under the
                             // price policy of the attendance's chassis.
+                            if (tipoServicoAlterado)
                             foreach (var item in ofiServicoSolicitacoAtendimentoModel)
                             {
                                 var valor = funcoesGeraisOficinaApplicationModulo.BuscaPrecoServico(request.Empresa, request.Revenda, (int)item.Servico, (Utils.Enums.TipoServicoOficinaEnum)tipoServicoOficinaEnum, null, false, null, atendimentoChassiPoliticaPrecoResult.PoliticaPreco, transaction);
@@ -46,6 +46,7 @@ namespace MelveLin.Application.Oficina.Modulo
                             // Requested parts are repriced under the new type with the same
                             // transaction. Passing it lets these reads see the writes made earlier
                             // in this method.
+                            if (tipoServicoAlterado)
                             foreach (var item in conPecaSolicitadaModels)
                             {
                                 var valor = funcoesGeraisOficinaApplicationModulo.BuscaPrecoPeca(request.Empresa, request.Revenda, (int)item.ItemEstoque, tipoServicoOficinaEnum, null, null, null, null, null, null, 0, null, null, false, null, null, null, null, 0, null, transaction);
