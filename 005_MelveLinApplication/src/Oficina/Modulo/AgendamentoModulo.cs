@@ -112,7 +112,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 {
                     // The Hyundai legend replaces the default legend only when workshop automation
                     // is 'S'. A null result keeps the default.
-                    char? workShopAutomation = hyuParametroModulo.ObterWorkshopAutomation(request.CodigoRevenda, request.CodigoRevenda);
+                    char? workShopAutomation = hyuParametroModulo.ObterWorkshopAutomation(request.CodigoEmpresa, request.CodigoRevenda);
                     if(workShopAutomation == 'S')
                     {
                         DefinicaoCoresHyundai(item);
@@ -471,7 +471,7 @@ namespace MelveLin.Application.Oficina.Modulo
             {
                 TextoAgenda = placa + " ";
                 if (menuOcultarHora != 'S')
-                    TextoAgenda += $"{item.DataAgendamento.GetValueOrDefault().ToString("hh:mm")}-{item.DataEncerramento.GetValueOrDefault().ToString("hh:mm")}";
+                    TextoAgenda += $"{item.DataAgendamento.GetValueOrDefault().ToString("HH:mm")}-{item.DataEncerramento.GetValueOrDefault().ToString("HH:mm")}";
 
                 if (!string.IsNullOrEmpty(nomeCliente))
                 {
@@ -495,7 +495,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 }
                 else
                 {
-                    TextoAgenda = item.DataAgendamento.GetValueOrDefault().ToString("hh:mm") + "-" + item.DataEncerramento.GetValueOrDefault().ToString("hh:mm") + " | " + item.DescricaoMotivo;
+                    TextoAgenda = item.DataAgendamento.GetValueOrDefault().ToString("HH:mm") + "-" + item.DataEncerramento.GetValueOrDefault().ToString("HH:mm") + " | " + item.DescricaoMotivo;
                 }
             }
 
