@@ -340,11 +340,14 @@ namespace MelveLin.Application.Oficina.Modulo
                 commit = true;
             }
             // The duplicate check runs after the transaction is opened but outside the try, so
-            // when this method opened the transaction, the throw leaves it neither committed nor
-            // rolled back.
+            // when this method opened the transaction, it is rolled back before the throw.
             var listaKit = ofiAtendimentoModulo.ObterManutencaoAtendimentoKit(Kit.Empresa, Kit.Revenda, Kit.Contato, Kit.NroSolicitacao, Kit.CodigoOrigem, Kit.Kit, dbTransaction);
             if (listaKit != null && listaKit.Count > 0)
             {
+                if (commit)
+                {
+                    DbContext.RollbackTransaction();
+                }
                 throw new BeltaroParametrosRequestInvalidos($"Kit [{Kit.Kit}] já gravado no Atendimento/Ordem de Serviço. Para ajustar a quantidade do kit é necessário remover o kit e seleciona-lo novamente com a quantidade correta.");
             }
             try
@@ -367,7 +370,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         NroSolicitacao = Kit.NroSolicitacao,
                         NroLancamento = 0,
                         ItemEstoque = peca.ItemEstoque,
-                        Quantidade = peca.Quantidade,
+                        Quantidade = peca.Quantidade * (Kit.Quantidade ?? 1),
                         ValUnitario = (decimal)peca.ValUnitario,
                         ValDesconto = 0,
                         PerDesconto = 0,
