@@ -343,7 +343,7 @@ namespace MelveLin.Application.Oficina.Modulo
                            or (DTA_AGENDAMENTO >= :Data and DTA_AGENDAMENTO < :Data) 
                            or (DTA_AGENDAMENTO < :Data and DTA_TERMINO > :Data))";
 
-            return base.DbContext.Obter<ObterDtaAgendamento>(query, new { empresa, revenda, consultor, dataAgenda });
+            return base.DbContext.Obter<ObterDtaAgendamento>(query, new { empresa, revenda, consultor, Data = dataAgenda });
         }
 
         /// <summary>
