@@ -214,12 +214,12 @@ namespace MelveLin.Application.Oficina.Modulo
             {
                 if (!string.IsNullOrEmpty(contatoOrigem.EmpresaOrigemTrans.ToString()))
                 {
-                    contatoOrigem = cacContatoModulo.ObterContatoOrigem(
+                    var contatoRetencao = cacContatoModulo.ObterContatoOrigem(
                         contatoOrigem.EmpresaOrigemTrans, contatoOrigem.RevendaOrigemTrans,
                         contatoOrigem.ContatoOrigemTrans, transaction);
-                    if (contatoOrigem != null)
+                    if (contatoRetencao != null)
                     {
-                        if (contatoOrigem.Origem == "N")
+                        if (contatoRetencao.Origem == "N")
                         {
                             var ret = cacContatoModulo.UpdateCacContatoSituacao(contatoOrigem.EmpresaOrigemTrans, contatoOrigem.RevendaOrigemTrans,
                                 contatoOrigem.ContatoOrigemTrans, "A", transaction: transaction);
@@ -230,7 +230,7 @@ namespace MelveLin.Application.Oficina.Modulo
                             {
                                 moduloProvidencia.NovaProvidencia(contatoOrigem.EmpresaOrigemTrans,
                                     contatoOrigem.RevendaOrigemTrans, contatoOrigem.ContatoOrigemTrans, providencia: 0, servicoRealizado: -1,
-                                    detencao: contatoOrigem.FormaContato, dtoformaContato: contatoOrigem.FormaContato,
+                                    detencao: contatoRetencao.FormaContato, dtoformaContato: contatoRetencao.FormaContato,
                                     ere: "Contato Retenção reaberto. Cliente excluiu/cancelou o Agendamento.",
                                     fim: -1, aco: "S", abe: "S", per: "N", cl: "M", res: "N");
                             }
@@ -392,6 +392,12 @@ namespace MelveLin.Application.Oficina.Modulo
                                                  && item.DataEncerramento == request.DataEncerramento);
 
 
+                    if (filtrado.Count == 0)
+                    {
+                        DbContext.RollbackTransaction();
+                        return;
+                    }
+
                     OfiProgramacaoOficinaSolicitacoesAgendaMecanico priPreSol = filtrado[0];
 
                     int nroSolicitacao = priPreSol.NroSolicitacao;
@@ -516,9 +522,17 @@ namespace MelveLin.Application.Oficina.Modulo
 
                         // The appointment itself is then cancelled inside the same transaction,
                         // with user 0, an empty observation and the default action "E". Its
-                        // exceptions propagate without committing.
-                        ExcluirAgendamento(request.Empresa, request.Revenda, request.Contato, request.Motivo,
-                            "", aplicacao, 0, transaction: transaction);
+                        // exceptions roll back the transaction and propagate without committing.
+                        try
+                        {
+                            ExcluirAgendamento(request.Empresa, request.Revenda, request.Contato, request.Motivo,
+                                "", aplicacao, 0, transaction: transaction);
+                        }
+                        catch
+                        {
+                            DbContext.RollbackTransaction();
+                            throw;
+                        }
                     }
                 }
                 else
