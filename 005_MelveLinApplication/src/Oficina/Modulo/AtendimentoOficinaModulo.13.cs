@@ -428,10 +428,10 @@ namespace MelveLin.Application.Oficina.Modulo
                 if (programacao != null)
                 {
                     // The first part ends at half the length when half is a whole multiple of the
-                    // interval. Otherwise it ends at half plus one interval, since the division is
-                    // done in double and is not rounded down. For example, 120 minutes gives half
-                    // 60, which ends at 60. 70 minutes gives half 35, ending at 35 + 15 = 50. 75
-                    // minutes ends at 37.5 + 15 = 52.5.
+                    // interval. Otherwise it ends at the next multiple of the interval above half,
+                    // since the division is rounded down. For example, 120 minutes gives half
+                    // 60, which ends at 60. 70 minutes gives half 35, ending at 45. 75
+                    // minutes also ends at 45.
                     DateTime dataEncerramentoNovaProgramacao;
                     //se o tempo atual divide por 2
                     if (((programacao.DataEncerramento.Value - programacao.DataAgendamento).TotalMinutes % 2).IsEqual(0, 0.000001f))
@@ -445,12 +445,12 @@ namespace MelveLin.Application.Oficina.Modulo
                         }
                         else
                         {
-                            dataEncerramentoNovaProgramacao = request.DataAgendamento.AddMinutes((((programacao.DataEncerramento.Value - programacao.DataAgendamento).TotalMinutes / 2) / request.IntervaloAgendamento.Value + 1) * request.IntervaloAgendamento.Value);
+                            dataEncerramentoNovaProgramacao = request.DataAgendamento.AddMinutes((Math.Floor(((programacao.DataEncerramento.Value - programacao.DataAgendamento).TotalMinutes / 2) / request.IntervaloAgendamento.Value) + 1) * request.IntervaloAgendamento.Value);
                         };
                     }
                     else
                     {
-                        dataEncerramentoNovaProgramacao = request.DataAgendamento.AddMinutes((((programacao.DataEncerramento.Value - programacao.DataAgendamento).TotalMinutes / 2) / request.IntervaloAgendamento.Value + 1) * request.IntervaloAgendamento.Value);
+                        dataEncerramentoNovaProgramacao = request.DataAgendamento.AddMinutes((Math.Floor(((programacao.DataEncerramento.Value - programacao.DataAgendamento).TotalMinutes / 2) / request.IntervaloAgendamento.Value) + 1) * request.IntervaloAgendamento.Value);
                     }
 
 
@@ -459,7 +459,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
                     // The second part starts where the first ends and takes the remaining minutes,
                     // so the total length is kept. For example, 08:00 to 09:10 becomes 08:00 to
-                    // 08:50 and 08:50 to 09:10.
+                    // 08:45 and 08:45 to 09:10.
                     double programacaoTempo = (programacao.DataEncerramento.Value - programacao.DataAgendamento).TotalMinutes;
 
                     DateTime segundaDataAgendamento = primeiraDataEncerramento;
@@ -552,8 +552,8 @@ namespace MelveLin.Application.Oficina.Modulo
             }
             else
             {
-                // Across days, the original row is left as it is, and only a second booking is
-                // added.
+                // Across days, the original row is cut at the end of the first day's shift, and a
+                // second booking is added.
                 if (programacao != null)
                 {
                     var horarioMecanicoPrimeiraAgenda = ofiMecanicoModulo.ObterHorariosMecanico(request.Empresa, request.Revenda, request.Mecanico, request.DataAgendamento, transaction);
@@ -581,8 +581,21 @@ namespace MelveLin.Application.Oficina.Modulo
                     DateTime segundaDataAgendamento = programacao.DataEncerramento.Value.AddMinutes(horarioMecanicoSegundaAgenda.InicioTurno1.TimeOfDay.TotalMinutes - segundaDataEncerramento.TimeOfDay.TotalMinutes);
 
                     // Time is counted over the first part, from the booking's start to the end of
-                    // that day's shift. It is then stored in hours on the new row.
+                    // that day's shift. It is stored in hours on the original row.
                     double tempo = ofiMecanicoModulo.ContabilizaMinutosServicoMecanico(request.Empresa, request.Revenda, request.Mecanico, primeiraDataAgendamento, primeiraDataEncerramento, transaction);
+
+                    sql = @"update  OFI_PROGRAMACAO_OFICINA
+                                set  DTA_ENCERRAMENTO = :PrimeiraDataEncerramento
+                                    ,AGENDAMENTO_DIVIDIDO = 'S'
+                                    ,TEMPO = :Tempo
+                              where  EMPRESA  = :Empresa
+                                and  REVENDA  = :Revenda
+                                and  MECANICO = :Mecanico
+                                and  DTA_AGENDAMENTO = :PrimeiraDataAgendamento";
+
+                    this.DbContext.Execute(sql, new { request.Empresa, request.Revenda, request.Mecanico, Tempo = tempo / 60, PrimeiraDataEncerramento = primeiraDataEncerramento, PrimeiraDataAgendamento = primeiraDataAgendamento }, transaction);
+
+                    tempo = ofiMecanicoModulo.ContabilizaMinutosServicoMecanico(request.Empresa, request.Revenda, request.Mecanico, segundaDataAgendamento, segundaDataEncerramento, transaction);
 
                     sql = $@"insert into OFI_PROGRAMACAO_OFICINA ( EMPRESA
                                                                   ,REVENDA
