@@ -83,12 +83,11 @@ namespace MelveLin.Application.Oficina.Modulo
                         // policy alone.
                         if (CNPMarcas.VerificaMarca(marca, "RENNOTIA") && tipoMarca == "C")
                         {
-                            // An explicit codigoPoliticaPrecoServico above zero takes priority,
-                            // yet the policy written to the request is the contact's policy
-                            // (politicaPrecoModel), not that code.
+                            // An explicit codigoPoliticaPrecoServico above zero takes priority
+                            // and is the policy written to the request.
                             if (codigoPoliticaPrecoServico > 0)
                             {
-                                ofiSolicitacaoModulo.AtualizarPoliticaPrecoServico(s.Empresa, s.Revenda, s.Contato, s.NroSolicitacao, politicaPrecoModel.PoliticaPreco, dbTransaction);
+                                ofiSolicitacaoModulo.AtualizarPoliticaPrecoServico(s.Empresa, s.Revenda, s.Contato, s.NroSolicitacao, codigoPoliticaPrecoServico.Value, dbTransaction);
                             }
                             else if (ofiTipoServicoOs.ObterDescricao() == "G" || ofiTipoServicoOs.ObterDescricao() == "R")
                             {
