@@ -220,7 +220,7 @@ namespace MelveLin.Application.Oficina.Modulo
             // Read after the commit, so the returned row reflects the move. With a caller-supplied
             // transaction nothing is committed yet, and the read runs inside that same
             // transaction.
-            return ofiPecaSolicitadaModulo.ObterOfiPecaSolicitada(registro.Empresa, registro.Revenda, (int)registro.Contato, registro.NroNovaSolicitacao.GetValueOrDefault(), prxLan, dbTransaction);
+            return ofiPecaSolicitadaModulo.ObterOfiPecaSolicitada(registro.Empresa, registro.Revenda, (int)registro.Contato, registro.NroNovaSolicitacao.GetValueOrDefault(), prxLan, transacional ? null : dbTransaction);
         }
 
         public List<OfiPecaSolicitadaModel> TrocarTodasPecasSolicitacao(OfiPecaSolicitadaAltModel registro, DbTransaction dbTransaction = null, IPecItemEstoqueModulo pecItemEstoqueModulo = null)
@@ -292,7 +292,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
             // This returns every part now in the target request, including parts that were there
             // before the move.
-            return ofiPecaSolicitadaModulo.ObterOfiPecaSolicitada(registro.Empresa, registro.Revenda, registro.Contato, registro.NroNovaSolicitacao, null, dbTransaction);
+            return ofiPecaSolicitadaModulo.ObterOfiPecaSolicitada(registro.Empresa, registro.Revenda, registro.Contato, registro.NroNovaSolicitacao, null, transacional ? null : dbTransaction);
         }
 
         public void AtualizarValorPecaPorSolicitacao(int empresa, int revenda, long contato, int nroSolicitacao, string novoTipoServico, DbTransaction dbTransaction = null)
