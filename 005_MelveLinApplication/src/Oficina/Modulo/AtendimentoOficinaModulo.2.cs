@@ -176,17 +176,16 @@ public partial class AtendimentoOficinaModulo : BaseModulo, IAtendimentoOficinaM
             throw new BeltaroParametrosRequestInvalidos("Departamento não pertence a oficina.");
         }
 
-        // Workshop defaults are loaded for both branches below; q may be null, and only the
-        // else-if path guards against that.
+        // Workshop defaults are loaded for both branches below; q may be null, and both
+        // branches guard against that.
         var q = ofiParametroModulo.ObterPadroesNovoContatoOficina(empresa, revenda, null);
 
-        // This branch is entered only when all four contact fields are already present, so the
-        // inner fill-in and checks never change or reject anything here.
-        if (request.DadosContato != null && request.DadosContato.FormaContato.HasValue && request.DadosContato.TipoContato.HasValue && request.DadosContato.SubTipoContato.HasValue && request.DadosContato.OrigemTrafego.HasValue) {
-            // TeleVendas is read with .Value, so a request with contact data but no TeleVendas
-            // flag throws instead of reaching validation.
-            if (request.TeleVendas.Value) {
-                if (!request.DadosContato.OrigemTrafego.HasValue && q.OrigemTrafego > 0) {
+        // This branch is entered when any contact field is present; the inner fill-in and checks
+        // complete or reject the caller's contact data.
+        if (request.DadosContato != null && (request.DadosContato.FormaContato.HasValue || request.DadosContato.TipoContato.HasValue || request.DadosContato.SubTipoContato.HasValue || request.DadosContato.OrigemTrafego.HasValue)) {
+            // An unset TeleVendas flag is treated as false and gets the full validation.
+            if (request.TeleVendas == true) {
+                if (!request.DadosContato.OrigemTrafego.HasValue && q?.OrigemTrafego > 0) {
                     request.DadosContato.OrigemTrafego = q.OrigemTrafego;
                 }
                 if (!request.DadosContato.FormaContato.HasValue || !request.DadosContato.TipoContato.HasValue || !request.DadosContato.SubTipoContato.HasValue) {
