@@ -107,7 +107,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // contact has no revision the value falls back to 0 so no unlinking happens.
                 if (nroRevAtrasada > 0 && ofiSolicitacaoModulo.ExisteRegistroTipoRevisaoServico(request.Empresa, request.Revenda, request.Contato))
                     throw new BeltaroException("Esse Atendimento/O.S. possui um revisão lançada,\r\nnão é possível desvincular o contato no ciclo de\r\nvida automaticamente. Se for necessário acesse a\r\ntela de Ciclo de Vida e realize o procedimento\r\npela opção de desvincular contato.");
-                else
+                else if (nroRevAtrasada <= 0)
                     nroRevAtrasada = 0;
             }
 
@@ -303,7 +303,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // own; otherwise the delete is refused.
                 if (idSgPadrao > 0 && ofiSolicitacaoModulo.ExisteRegistroTipoRevisaoServico(request.Empresa, request.Revenda, request.Contato))
                     throw new BeltaroException("Esse Atendimento/O.S. possui um revisão lançada,\r\nnão é possível desvincular o contato no ciclo de\r\nvida automaticamente. Se for necessário acesse a\r\ntela de Ciclo de Vida e realize o procedimento\r\npela opção de desvincular contato.");
-                else
+                else if (idSgPadrao <= 0)
                     idSgPadrao = 0;
             }
 
