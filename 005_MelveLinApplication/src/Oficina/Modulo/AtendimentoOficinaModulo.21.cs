@@ -40,7 +40,12 @@ namespace MelveLin.Application.Oficina.Modulo
             
             // A transaction is opened only when the caller gave none, yet this method commits or
             // rolls back either way, so a caller's transaction ends here too.
+            var transacaoPropria = transaction == null;
             transaction ??= base.DbContext.IniciaTransacao();
+            var transacaoEncerrada = false;
+
+            try
+            {
 
             var ordemServicoData = this.ofiOrdemServicoModulo.ObterDadosOrdemServico(request.Empresa, request.Revenda, request.Contato, request.NroOs, transaction);
             var marcaRevenda = MelveLin.Geral.Modulos.GerMarcaModulo.ObterMarca(request.Empresa, request.Revenda);
@@ -68,10 +73,11 @@ namespace MelveLin.Application.Oficina.Modulo
             }
 
             // Validations and the revision lookup run before the try block, so their exceptions
-            // propagate without the rollback below.
+            // propagate unwrapped; a transaction opened here is then rolled back in the finally block.
             var validacoesVw = this.ValidacoesTresCancelaRequisicao(request, marcaRevenda, cacContato, transaction);
 
             var tipoRevisaoServico = this.RetornaTipoRevisaoServico(request, solicitacao, cacContato, transaction);
+            transacaoEncerrada = true;
 
             // Every write happens inside this block; any failure rolls back the whole transaction
             // and is rethrown wrapped with status 500, so validation codes like 412 raised inside
@@ -97,6 +103,14 @@ namespace MelveLin.Application.Oficina.Modulo
             }
 
             return retornoCancelamentoRequisicao;
+            }
+            finally
+            {
+                if (transacaoPropria && !transacaoEncerrada)
+                {
+                    base.DbContext.FazRollback(transaction);
+                }
+            }
         }
 
         private void ValidacoesIniciaisCancelaRequisicao(OfiSolicitacaoCancelamentoRequisicao request, OrdemServicoDataResult ordemServicoData, OfiSolicitacaoResultModel solicitacao, string marcaRevenda, bool encerrarOsSolicitacao, IDbTransaction transaction = null)
