@@ -176,8 +176,8 @@ namespace MelveLin.Application.Oficina.Modulo
                             // request as sent, and nothing further is queued.
                             if (!gerAprovacaoModulo.SolicitacaoAprovada(request.Empresa, request.Revenda, request.Contato, 93, request.Usuario, ref bloqueadoPermanente, 0, 0, 0, 0, true, ref mensagemErroAprovacao))
                             {
-                                // A permanent block records its message and queues nothing, so the
-                                // later approval calls receive an empty list.
+                                // A permanent block records its message and stops the change with
+                                // it.
                                 if (!bloqueadoPermanente)
                                 {
                                     var itemDesconto = new ItemParaAprovacaoModel()
@@ -204,6 +204,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                 {
                                     mensagensBloqueados.Add(mensagemErroAprovacao);
                                     solicitacaoEnviada = false;
+                                    throw new BeltaroException(string.Join("\r\n", mensagensBloqueados), null, StatusCodes.Status412PreconditionFailed);
                                 }
                             }
                             else
