@@ -244,7 +244,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // The request at nroSolicitacao + 1 is removed only when its ReclamacaoGwm holds
                 // this request's number as text, e.g. "15" for request 15, so an unrelated request
                 // at that number is left alone.
-                if (solicitacao.ReclamacaoGwm == nroSolicitacao.ToString())
+                if (solicitacao?.ReclamacaoGwm == nroSolicitacao.ToString())
                 {
                     var solicitacaoKexcluir = new OfiSolicitacaoModel
                     {
@@ -261,7 +261,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
                 // The request at nroSolicitacao + 2 is removed only when its description carries
                 // this marker text.
-                if (solicitacao.DesSolicitacao.Contains("SG PADRÃO/EXEMPLO:"))
+                if (solicitacao?.DesSolicitacao?.Contains("SG PADRÃO/EXEMPLO:") == true)
                 {
                     var solicitacaoKexcluir = new OfiSolicitacaoModel
                     {
