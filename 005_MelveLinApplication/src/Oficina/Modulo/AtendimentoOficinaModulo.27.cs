@@ -247,43 +247,43 @@ namespace MelveLin.Application.Oficina.Modulo
                 weekOfYear = data.WeekOfTheYear() - 1;
 
                 // An item is listed only if its month is selected and its day is on or after
-                // DiaInicial, and its day is below the day returned by UltimoDia. The month flags
+                // DiaInicial, and its day is not past the day returned by UltimoDia. The month flags
                 // are independent, and a date matches at most one month.
                 if (request.Meses.Janeiro && data.Month == 1 && data.Day >= request.DiaInicial)
-                   if (data.Day < data.UltimoDia().Day) { response.Janeiro.Add(item); contar_val = true; }
+                   if (data.Day <= data.UltimoDia().Day) { response.Janeiro.Add(item); contar_val = true; }
                 
                 if (request.Meses.Fevereiro && data.Month == 2 && data.Day >= request.DiaInicial)
-                    if (data.Day < data.UltimoDia().Day) { response.Fevereiro.Add(item); contar_val = true; }
+                    if (data.Day <= data.UltimoDia().Day) { response.Fevereiro.Add(item); contar_val = true; }
                 
                 if (request.Meses.Marco && data.Month == 3 && data.Day >= request.DiaInicial)
-                    if (data.Day < data.UltimoDia().Day) { response.Marco.Add(item); contar_val = true; }
+                    if (data.Day <= data.UltimoDia().Day) { response.Marco.Add(item); contar_val = true; }
                 
                 if (request.Meses.Abril && data.Month == 4 && data.Day >= request.DiaInicial)
-                    if (data.Day < data.UltimoDia().Day) { response.Abril.Add(item); contar_val = true; }
+                    if (data.Day <= data.UltimoDia().Day) { response.Abril.Add(item); contar_val = true; }
 
                 if (request.Meses.Maio && data.Month == 5 && data.Day >= request.DiaInicial)
-                    if (data.Day < data.UltimoDia().Day) { response.Maio.Add(item); contar_val = true; }
+                    if (data.Day <= data.UltimoDia().Day) { response.Maio.Add(item); contar_val = true; }
                 
                 if (request.Meses.Junho && data.Month == 6 && data.Day >= request.DiaInicial)
-                    if (data.Day < data.UltimoDia().Day) { response.Junho.Add(item); contar_val = true; }
+                    if (data.Day <= data.UltimoDia().Day) { response.Junho.Add(item); contar_val = true; }
                 
                 if (request.Meses.Julho && data.Month == 7 && data.Day >= request.DiaInicial)
-                    if (data.Day < data.UltimoDia().Day) { response.Julho.Add(item); contar_val = true; }
+                    if (data.Day <= data.UltimoDia().Day) { response.Julho.Add(item); contar_val = true; }
                 
                 if (request.Meses.Agosto && data.Month == 8 && data.Day >= request.DiaInicial)
-                    if (data.Day < data.UltimoDia().Day) { response.Agosto.Add(item); contar_val = true; }
+                    if (data.Day <= data.UltimoDia().Day) { response.Agosto.Add(item); contar_val = true; }
                 
                 if (request.Meses.Setembro && data.Month == 9 && data.Day >= request.DiaInicial)
-                    if (data.Day < data.UltimoDia().Day) { response.Setembro.Add(item); contar_val = true; }
+                    if (data.Day <= data.UltimoDia().Day) { response.Setembro.Add(item); contar_val = true; }
                 
                 if (request.Meses.Outubro && data.Month == 10 && data.Day >= request.DiaInicial)
-                    if (data.Day < data.UltimoDia().Day) { response.Outubro.Add(item); contar_val = true; }
+                    if (data.Day <= data.UltimoDia().Day) { response.Outubro.Add(item); contar_val = true; }
                 
                 if (request.Meses.Novembro && data.Month == 11 && data.Day >= request.DiaInicial)
-                    if (data.Day < data.UltimoDia().Day) { response.Novembro.Add(item); contar_val = true; }
+                    if (data.Day <= data.UltimoDia().Day) { response.Novembro.Add(item); contar_val = true; }
                 
                 if (request.Meses.Dezembro && data.Month == 12 && data.Day >= request.DiaInicial)
-                    if (data.Day < data.UltimoDia().Day) { response.Dezembro.Add(item); contar_val = true; }
+                    if (data.Day <= data.UltimoDia().Day) { response.Dezembro.Add(item); contar_val = true; }
           
                 // Only listed items feed the totals, so deselected months and days outside the
                 // range add nothing to either the month summary or the week summary.
