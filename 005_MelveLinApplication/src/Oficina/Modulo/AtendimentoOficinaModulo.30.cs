@@ -89,9 +89,9 @@ namespace MelveLin.Application.Oficina.Modulo
             {
                 nroSolicitacaoEFAT = model.NroLancamentoSol;
             }
-            // A rejected-service row is written only when the existence check returns true for
+            // A rejected-service row is written only when no record exists yet for
             // this contact, request and launch. Nothing is inserted otherwise.
-            if (ofiServicoSolicitadoExclModulo.ExisteServicoSolicitadoExcl(model.Empresa, model.Revenda, model.Contato, nroSolicitacaoEFAT, model.NroLancamento))
+            if (!ofiServicoSolicitadoExclModulo.ExisteServicoSolicitadoExcl(model.Empresa, model.Revenda, model.Contato, nroSolicitacaoEFAT, model.NroLancamento))
             {
                 ofiServicoSolicitadoExclModulo.InsereServicoExcluido(new GravarItensRejeitadosRequest
                 {
