@@ -106,6 +106,8 @@ namespace MelveLin.Application.Oficina.Modulo
                     // printer is the starting printer, so rows sent to that printer keep their
                     // original romaneio number.
                     var impressora = romaneioNovo[0].Impressora;
+                    var romaneioAtual = romaneioNovo[0].Romaneio;
+                    var trocouImpressora = false;
                     foreach (var item in romaneioNovo)
                     {
                         // The number is captured before any renumbering, because the update must
@@ -116,7 +118,12 @@ namespace MelveLin.Application.Oficina.Modulo
                             //se mudar de impressora, atribuir um novo numero de romaneio
                             if (item.Impressora != impressora) {
                                 impressora = item.Impressora;
-                                item.Romaneio = funcoesGerais.BuscaProximoNumero(empresa, revenda, "PEC_ROMANEIO", "ROMANEIO");
+                                romaneioAtual = funcoesGerais.BuscaProximoNumero(empresa, revenda, "PEC_ROMANEIO", "ROMANEIO");
+                                trocouImpressora = true;
+                            }
+                            if (trocouImpressora)
+                            {
+                                item.Romaneio = romaneioAtual;
                             }
                             item.Situacao = 'I';
                             // The row is found by its original number and gets situation 'I' plus
