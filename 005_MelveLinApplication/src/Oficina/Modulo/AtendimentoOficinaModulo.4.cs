@@ -400,9 +400,9 @@ namespace MelveLin.Application.Oficina.Modulo
                         var contato = compartilhadoPecasCRMModulo.CriaContato(request_contato);
                         var atendimento = ofiAtendimentoModulo.ObterAtendimento(request.Empresa, request.Revenda, contato);
 
-                        // request.Chassi is not checked for null on this path, so a null chassis
-                        // throws here and ends up wrapped by the catch below.
-                        if (request.Chassi.Length > 0)
+                        // The chassis is optional on this path; the plate lookup runs only when
+                        // one is given.
+                        if (!string.IsNullOrEmpty(request.Chassi))
                         {
                             var fichaSeguimento = ofiFichaSeguimentoModulo.ObterFichaSeguimento(new DTO.Requests.Oficina.FichaSeguimento.ObterFichaSeguimentoRequest() { Chassi = request.Chassi });
 
