@@ -77,10 +77,10 @@ namespace MelveLin.Application.Oficina.Modulo.Cadastro {
             return model;
         }       
         public ValidaTipoRequisicaoOfiCadastroServicoModel ValidaTipoRequisicao(int empresa, int revenda, int usuario, int tipoRequisicao) {
-            object parametroOficina = new OfiParametroModulo().ObterRegistroOfiParametro(new OfiParametroBaseModel { Empresa = empresa, Revenda = revenda });
-            // The registry object is compared with the string "S" through Equals, so the flag is
-            // true only when the object itself equals that string.
-            bool utilizaIndustrializacao = parametroOficina.Equals("S");
+            string parametroOficina = new OfiParametroModulo().ObterParametroOficina(empresa, revenda, "UTILIZA_INDUSTRIALIZACAO");
+            // The UTILIZA_INDUSTRIALIZACAO value is compared with the string "S", so the flag is
+            // true only when that parameter equals that string.
+            bool utilizaIndustrializacao = parametroOficina == "S";
 
             // Cost by supplier needs all three conditions: permission 867, requisition type 2 and
             // industrialization enabled.
@@ -206,14 +206,16 @@ namespace MelveLin.Application.Oficina.Modulo.Cadastro {
                 if (CNPMarcas.VerificaMarca(new GerRevendaModulo().ObterMarca(modelSave.Empresa, model.Revenda, transaction), "SCA") && model.ServicoEspecificacaoModel != null) {
                     ScaServicoEspecificacaoModulo scaServicoEspecificacaoModulo = new ScaServicoEspecificacaoModulo();
 
+                    model.ServicoEspecificacaoModel.Servico = modelSave.Servico;
+
                     var filtro = new ScaServicoEspecificacaoBaseModel() {
                         Empresa = model.ServicoEspecificacaoModel.Empresa,
                         Servico = model.ServicoEspecificacaoModel.Servico
                     };
 
                     // The specification is looked up by the Empresa and Servico carried in the
-                    // specification model itself. A newly numbered service is not copied into it
-                    // here.
+                    // specification model itself, after the saved service number is copied into
+                    // it above.
                     if (scaServicoEspecificacaoModulo.ObterRegistroScaServicoEspecificacao(filtro, transaction) == null) {
                         scaServicoEspecificacaoModulo.CriaRegistroScaServicoEspecificacao(model.ServicoEspecificacaoModel, transaction);
                     } else {
@@ -369,11 +371,10 @@ namespace MelveLin.Application.Oficina.Modulo.Cadastro {
                     ofiServicoModulo.CriaRegistroOfiServico(ofiServicoCompletoModelSave);
 
                     // Each copy gets a Scania specification row built from the same request
-                    // object. Its Servico is set to the source service number, not to the number
-                    // just taken for the copy.
-                    if (CNPMarcas.VerificaMarca(marca, "SCA")) {
+                    // object. Its Servico is set to the number just taken for the copy.
+                    if (CNPMarcas.VerificaMarca(marca, "SCA") && !(model.ServicoEspecificacaoModel is null)) {
                         model.ServicoEspecificacaoModel.Empresa = model.ServicoModel.Empresa;
-                        model.ServicoEspecificacaoModel.Servico = model.ServicoModel.Servico.Value;
+                        model.ServicoEspecificacaoModel.Servico = ofiServicoCompletoModelSave.Servico;
 
                         scaServicoEspecificacaoModulo.CriaRegistroScaServicoEspecificacao(model.ServicoEspecificacaoModel);
                     }
@@ -454,8 +455,8 @@ namespace MelveLin.Application.Oficina.Modulo.Cadastro {
             ScaServicoEspecificacaoCodModel servicoEspecificacaoCodModel = new ScaServicoEspecificacaoModulo().ObterRegistroScaServicoEspecificacao(filtro);
 
             // The check applies only when a group is given and it differs from the stored one. The
-            // stored record must exist, because it is dereferenced without a null test.
-            if (!grupoAplicacao.IsNullOrEmpty() && servicoEspecificacaoCodModel.CodGrupoAplicacao != grupoAplicacao) {
+            // stored record may be missing, in which case the given group counts as different.
+            if (!grupoAplicacao.IsNullOrEmpty() && servicoEspecificacaoCodModel?.CodGrupoAplicacao != grupoAplicacao) {
                 ScaCadGrupoAplicacaoModel scaCadGrupoAplicacao = new ScaCadGrupoAplicacaoModulo().ObterRegistroScaCadGrupoAplicacao(grupoAplicacao);
 
                 // A group code that is not found is accepted. Only a found group whose Situacao is
