@@ -215,9 +215,9 @@ namespace MelveLin.Application.Oficina.Modulo
             // item row or a zero balance leaves the item untouched.
             if ((pecItemRevendaModel != null) && (pecItemRevendaModel.QtdComprometida > 0))
             {
-                // New value is the stored balance plus the part quantity, e.g. 10 committed and a
-                // quantity of 3 gives 13.
-                pecItemRevendaModulo.AtualizaQtdComprometida(peca.Empresa, peca.Revenda, peca.ItemEstoque, pecItemRevendaModel.QtdComprometida + peca.Quantidade, dbTransaction);
+                // New value is the stored balance minus the part quantity, e.g. 10 committed and a
+                // quantity of 3 gives 7.
+                pecItemRevendaModulo.AtualizaQtdComprometida(peca.Empresa, peca.Revenda, peca.ItemEstoque, pecItemRevendaModel.QtdComprometida - peca.Quantidade, dbTransaction);
             }
         }
 
