@@ -60,14 +60,16 @@ public class CheckinOficinaSincronizaDadosModulo : BaseModulo
         string marca = new GerRevendaModulo().ObterMarca(empresa, revenda);
         string novoNroSolicitacao = "";
         // For these brand codes the contact's existing service lines, parts lines and requests are
-        // all deleted before the check-in is replayed. Any exception from that deletion is caught
-        // and the sync carries on.
+        // all deleted before the check-in is replayed. Any exception from that deletion is passed
+        // on to the caller.
         if(marca == "HYD" || marca == "HYU" || marca == "HYUN" || marca == "HMB") {
             try{
                 ApagaServicos(servicos, transaction);
                 ApagaPecas(pecas, transaction);
                 ApagaSolicitacoes(solicitacoes, transaction);
+                solicitacoes.Clear();
             }catch(Exception ex){
+                throw;
             }
         }
 
@@ -97,7 +99,7 @@ public class CheckinOficinaSincronizaDadosModulo : BaseModulo
                                                                        .ToList();
 
                     //Servico
-                    if( servicosFiltradosMaoDeObra != null && servicosFiltradosMaoDeObra.Count > 0)
+                    if( (servicosFiltradosMaoDeObra != null && servicosFiltradosMaoDeObra.Count > 0) || pecasFiltradasEstoque.Count > 0)
                     {
                         foreach( MobServicoMaoDeObraModel itemFiltrado in servicosFiltradosMaoDeObra )
                         {
@@ -159,9 +161,10 @@ public class CheckinOficinaSincronizaDadosModulo : BaseModulo
 
         foreach(SolicitacoesTipoServicoModel item in solicitacoesTipoServico.Where(s => s.Excluido == Convert.ToInt32('S')).ToList())
         {
-            // Only a positive origin number counts as an existing request to cancel. Anything else
-            // becomes a new request created already cancelled (situation 8) by IncluiSolicitacao.
-            if( item.NroSolicitacaoOrigem != null && item.NroSolicitacaoOrigem > 0 ){
+            // Only a positive origin number of a request still on the contact counts as an existing
+            // request to cancel. Anything else becomes a new request created already cancelled
+            // (situation 8) by IncluiSolicitacao.
+            if( item.NroSolicitacaoOrigem != null && item.NroSolicitacaoOrigem > 0 && solicitacoes.Any(s => s.NroSolicitacao == (int) item.NroSolicitacaoOrigem) ){
                 // The exclusion reason is passed as text, or as null when the check-in has none.
                 ofiSolicitacaoModulo.CancelaOfiSolicitacao(empresa, revenda, contato, (int) item.NroSolicitacaoOrigem, item.IdMotivoExclusao == null ? null : item.IdMotivoExclusao.ToString(),transaction);
                 DateTime? dtaAgendada = null;
@@ -363,13 +366,13 @@ public class CheckinOficinaSincronizaDadosModulo : BaseModulo
                              {nroSolicitacao}, 
                              {novoNroServico}, 
                              {item.Servico}, 
-                             {item.Quantidade}, 
-                             {item.ValUnitario}, 
+                             :Quantidade, 
+                             :ValUnitario, 
                              0, 
                              0, 
                              '{item.DesResumida?.Replace("'", "''")}')
                             ";
-            DbContext.Execute(sql, null, transaction);
+            DbContext.Execute(sql, new { item.Quantidade, item.ValUnitario }, transaction);
         }
     }
 
@@ -433,12 +436,12 @@ public class CheckinOficinaSincronizaDadosModulo : BaseModulo
                              {nroSolicitacao}, 
                              {novoNroPeca}, 
                              {item.ItemEstoque}, 
-                             {item.Quantidade}, 
-                             {item.ValUnitario}, 
+                             :Quantidade, 
+                             :ValUnitario, 
                              0, 
                              0)
                             ";
-            DbContext.Execute(sql, null, transaction);
+            DbContext.Execute(sql, new { item.Quantidade, item.ValUnitario }, transaction);
         }
     }
 
