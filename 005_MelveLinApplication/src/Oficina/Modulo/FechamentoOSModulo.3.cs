@@ -317,6 +317,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 if (item != null)
                 {
                     vPrecoVenda = Convert.ToDouble(item.ValUnitario * item.Quantidade - item.ValDesconto);// > 0
+                    vPrecoVenda = vPrecoVenda / Convert.ToDouble(item.Quantidade);
 
                     int itemEstoque = (int)request.ItemEstoque;
 
