@@ -184,7 +184,7 @@ namespace MelveLin.Application.Oficina.Modulo
             var perDescontoMO = parametro.PerDescontoMO;
             // A value-only discount is turned into a percentage of the eligible services total.
             // For example, 50.00 over 400.00 gives 12.5%.
-            if (parametro.VlrDescontoMO > 0 && parametro.PerDescontoMO == 0)
+            if (parametro.VlrDescontoMO > 0 && parametro.PerDescontoMO == 0 && totalServicos > 0)
             {
                 perDescontoMO = (parametro.VlrDescontoMO * 100) / totalServicos;
             }
