@@ -73,15 +73,14 @@ namespace MelveLin.Application.Oficina.Modulo
                     switch (statusDesconto)
                     {
                         case (int)Enumeradores.AprovacaoDesconto.LiberaVenda:
-                            vendaPermitida = true;
                             break;
                         case (int)Enumeradores.AprovacaoDesconto.DescontoGrupo:
                         case (int)Enumeradores.AprovacaoDesconto.DescontoUsuario:
                         case (int)Enumeradores.AprovacaoDesconto.PrecoAbaixoCusto:
-                            // One part that is left pending sets vendaPermitida to false, but a
-                            // later part with LiberaVenda sets it back to true. The result
-                            // therefore reflects the last part examined.
-                            vendaPermitida = GerarSolicitacaoAprovacaoPeca(request, peca, statusDesconto, perDesconto, ref aguardandoAprovacaoPeca, ref itensParaAprovacao, ref mensagensAprovacao);
+                            // One part that is left pending sets vendaPermitida to false, and a
+                            // later part does not set it back to true. The result therefore
+                            // stays blocked while any part is pending.
+                            vendaPermitida = GerarSolicitacaoAprovacaoPeca(request, peca, statusDesconto, perDesconto, ref aguardandoAprovacaoPeca, ref itensParaAprovacao, ref mensagensAprovacao) && vendaPermitida;
                             break;
                         case 4:
                             throw new BeltaroParametrosRequestInvalidos($"[Erro 2034] Item do Estoque não encontrado ou removido. Item: [{peca.ItemEstoquePub}].");
@@ -106,7 +105,7 @@ namespace MelveLin.Application.Oficina.Modulo
             // The final decision can still be granted when the user holds the discount function
             // and their personal limit covers the requested percentage. All collected approval
             // messages are sent with it.
-            vendaPermitida = LiberarVendaParaUsuarioComPermissao(request, vendaPermitida, (int)Enumeradores.AprovacaoDesconto.DescontoUsuario, "P", perUsuario, string.Join(Environment.NewLine, mensagensAprovacao));
+            vendaPermitida = LiberarVendaParaUsuarioComPermissao(request, vendaPermitida, (int)Enumeradores.Funcao.Descontopecasrisco, "P", perUsuario, string.Join(Environment.NewLine, mensagensAprovacao));
 
 
             return vendaPermitida;
@@ -265,8 +264,6 @@ namespace MelveLin.Application.Oficina.Modulo
                         else
                             throw new BeltaroException(mensagemRetorno);
                     }
-                    else
-                        vendaLiberada = true;
                 }
             }
             vendaLiberada = LiberarVendaParaUsuarioComPermissao(request, vendaLiberada, (int)Enumeradores.Funcao.OfiDescontoServico, "S", perUsuario, string.Join(Environment.NewLine, mensagensAprovacao));
@@ -297,7 +294,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // -1 is passed as the request number together with Aprovado 'S', so the record is
                 // written as already decided.
                 aprovacao.NumeroSolicitacaoAprovacao = -1;
-                aprovacao.Funcao = (int)Enumeradores.Funcao.OfiDescontoMercadoria;
+                aprovacao.Funcao = funcao;
                 aprovacao.TipoOperacao = 'O';
                 aprovacao.UsuarioSolicitante = request.Usuario;
                 aprovacao.UsuarioAprovador = request.Usuario;
@@ -451,10 +448,9 @@ namespace MelveLin.Application.Oficina.Modulo
                         tributaOsServ = "N";
                     }
                 }
-                // This block runs only when the service type was restricted to public bodies and
-                // the customer did not qualify. Otherwise tributaOsServ stays empty or "S" at this
-                // point.
-                if (tributaOsServ == "N")
+                // This block runs only when the service type is not restricted to public bodies.
+                // Otherwise tributaOsServ stays "S" or "N" as decided above.
+                if (tributaOsServ == "")
                 {
                     var pessoaJuridica = new FatPessoaJuridicaModulo().ObterPessoaJuridica(clienteEmissaoNfServ);
                     if (pessoaJuridica != null)
