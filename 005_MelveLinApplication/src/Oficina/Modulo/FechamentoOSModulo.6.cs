@@ -60,7 +60,7 @@ namespace MelveLin.Application.Oficina.Modulo
         public string ConfirmarFontePagadora(ConfirmarFontePagadoraRequest request)
         {
             int? fontePagadora = null;
-            if ((int?)gerRevendaModulo.ObterGerRevenda(request.Empresa, request.Revenda).RevendaMontadora != 83)
+            if ((int?)gerRevendaModulo.ObterGerRevenda(request.Empresa, request.Revenda).RevendaMontadora == 83)
             {
                 // In this branch, exit mileage, paying source and delivered/collected are all
                 // required.
@@ -133,8 +133,8 @@ namespace MelveLin.Application.Oficina.Modulo
             try
             {
                 // The first pass, with abriuFontePagadora false, may return early so the
-                // paying-source modal can be shown. The transaction is neither committed nor
-                // rolled back on that path, nor on the Drabetix modal return below.
+                // paying-source modal can be shown. The transaction is rolled back on that path,
+                // and on the Drabetix modal return below.
                 if (!abriuFontePagadora && AtualizaFontePagadora(request.Empresa, request.Revenda, request.NroOs, request.TipoOs)) {
                     result.AbreModalFontePagadora = true;
                     result.ControleTelaModalFontePagadora = ControleTelaFontePagadora(new ConfirmarFontePagadoraRequest
@@ -144,6 +144,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         NroOs = request.NroOs,
                         TipoOs = request.TipoOs
                     });
+                    DbContext.FazRollback(transaction);
                     return result;
                 }
 
@@ -158,6 +159,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 if (ValidaModalDrabetix(request, revenda.Marca) && !abriuModalDrabetix)
                 {
                     result.AbreModalRevisaoDrabetix = true;
+                    DbContext.FazRollback(transaction);
                     return result;
                 }
 
@@ -182,7 +184,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 }, transaction).ResultadoOs)
                 {
                     // VERIFICA SE AINDA POSSUI ALGUM TIPO DE OS SEM SER 'FECHADA' OU 'ENTREGUE' PARA TERMINAR TODA OS OFICINA
-                    TodasOSTiposDiferentesFechadas(request.Empresa, request.Revenda, request.NroOs, revenda.Marca);
+                    TodasOSTiposDiferentesFechadas(request.Empresa, request.Revenda, request.NroOs, revenda.Marca, transaction);
                 }
 
 
