@@ -245,7 +245,7 @@ namespace MelveLin.Application.Oficina.Modulo {
             fatMovimentoCapaModulo.AtualizaTotaisFatMovimentoCapa(new DTO.Models.Faturamento.AtualizaTotaisFatMovimentoCapaRequest {
                 Empresa = request.Empresa, Revenda = request.Revenda, TipoTransacao = request.DevItemTerceiroTransacao, NumeroNotaFiscal = novoContato, SerieNotaFiscal = "DL",
                 Contador = contador, TotalNota = totalNota, TotalMercadoria = totalMercadoria, TotalDesconto = totalDesconto
-            });
+            }, transaction);
 
             // Checked last, once the cashier entry exists for the new contact.
             ValidacaoNumeroNotaFiscalFrenteCaixa(request, novoContato, transaction);
