@@ -387,8 +387,7 @@ namespace MelveLin.Application.Oficina.Modulo
             if (a.request.EncerrarOsPorSolicitacao == 'S' && !string.IsNullOrEmpty(a.request.ListSolicitacoesFechamento))
             {
                 // The list is bound as the string array split from the request, so IN compares
-                // each solicitation number cast to text against those entries; entries with a
-                // leading space after the comma will not match.
+                // each solicitation number cast to text against those entries, trimmed of spaces.
                 strIntervalo = " AND CONCAT('',CAST(NRO_SOLICITACAO AS VARCHAR(5)),'') IN :ListSolicitacoesFechamento ";
             }
 
@@ -411,10 +410,9 @@ namespace MelveLin.Application.Oficina.Modulo
             var sqlPcc = sql;
             if (a.clienteEmissaoNfRetemPccPecas == 'S')
             {
-                // With the union, two rows can come back and the loop sums them; a plain UNION
-                // drops duplicate rows, so when service and parts totals are identical only one is
-                // counted.
-                sqlPcc += " union \n" +
+                // With the union, two rows can come back and the loop sums them; UNION ALL keeps
+                // both rows even when service and parts totals are identical.
+                sqlPcc += " union all \n" +
                           "                      Select (sum(coalesce(VAL_BASE_PCC , 0))) BasePccCsll, \n" +
                           "                           (sum(coalesce(VAL_PIS_ST, 0))) +  \n" +
                           "                             (sum(coalesce(VAL_COFINS_ST, 0))) + \n" +
@@ -448,7 +446,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     a.request.Revenda,
                     a.request.NroOS,
                     a.request.TipoServicoOS,
-                    ListSolicitacoesFechamento = a.request.ListSolicitacoesFechamento?.Split(",")//Já que a string esta vindo separada por virgula ex: 2391, 2398, 2400            
+                    ListSolicitacoesFechamento = a.request.ListSolicitacoesFechamento?.Split(",").Select(s => s.Trim()).ToArray()//Já que a string esta vindo separada por virgula ex: 2391, 2398, 2400            
                 }, null, true, null, null, false))
             {
                 // Totals are reset before the loop and accumulated per row, so with no matching
