@@ -40,7 +40,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // The query start date depends on TributaPccValorVenda. 'M' uses the first day of
                 // the month. 'D' keeps the decoded date. Any other value uses tomorrow, so earlier
                 // invoices are left out of the sum.
-                DateTime dataInicio = DateTime.Now.PrimeiroDia();
+                DateTime dataInicio = DateTime.Now;
                 dataInicio.DecodeDate(out var Year, out var Month, out var Day);
                 switch (dados.infoRevenda.TributaPccValorVenda)
                 {
