@@ -166,7 +166,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         lPreco = pPrecoPeca.PrecoPublicoAtual;
                     }
 
-                    if (!ignoraValorizacao)
+                    if (!ignoraValorizacao && lValorizacao != "P" && !string.IsNullOrEmpty(lValorizacao))
                     {
                         lPreco = BuscaPrecoPeca(pEmpresa, pRevenda, pItemEstoque, lValorizacao, pPrecoPeca.PrecoGarantia, pTipoTransacao, pCliente, false, transaction);
                     }
