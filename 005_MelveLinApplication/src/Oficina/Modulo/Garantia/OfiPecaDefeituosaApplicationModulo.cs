@@ -485,7 +485,7 @@ namespace MelveLin.Application.Oficina.Modulo.Garantia
                     SituacaoEnvio = pFiltro.PecaDefeituosa.SituacaoEnvio,
                     SomaIcmsRetido = pFiltro.PecaDefeituosa.SomaIcmsRetido,
                     TipoGarantia = pFiltro.PecaDefeituosa.TipoGarantia,
-                    ValBaseIcmsRetido = pFiltro.PecaDefeituosa.ValIcmsRetido,
+                    ValBaseIcmsRetido = pFiltro.PecaDefeituosa.ValBaseIcmsRetido,
                     ValIcmsRetido = pFiltro.PecaDefeituosa.ValIcmsRetido,
                     ValIpi = pFiltro.PecaDefeituosa.ValIpi
                 });
@@ -520,7 +520,7 @@ namespace MelveLin.Application.Oficina.Modulo.Garantia
                         SituacaoEnvio = pFiltro.PecaDefeituosa.SituacaoEnvio,
                         SomaIcmsRetido = pFiltro.PecaDefeituosa.SomaIcmsRetido,
                         TipoGarantia = pFiltro.PecaDefeituosa.TipoGarantia,
-                        ValBaseIcmsRetido = pFiltro.PecaDefeituosa.ValIcmsRetido,
+                        ValBaseIcmsRetido = pFiltro.PecaDefeituosa.ValBaseIcmsRetido,
                         ValIcmsRetido = pFiltro.PecaDefeituosa.ValIcmsRetido,
                         ValIpi = pFiltro.PecaDefeituosa.ValIpi
                     }, new OfiPecaDefeituosaBaseModel
@@ -741,7 +741,7 @@ namespace MelveLin.Application.Oficina.Modulo.Garantia
                         PrcUnitario = valorUnitario,
                         Situacao = '1',
                         Contato = pFiltro.Contato,
-                        NroSg = pFiltro.Marca == "GM" ? pFiltro.Transacao : pFiltro.ScLinha.ToString(),
+                        NroSg = pFiltro.Marca == "GM" && pFiltro.ScLinha == 0 ? pFiltro.Transacao : pFiltro.ScLinha.ToString(),
                         SituacaoEnvio = '1',
                         DtaCertificadoGar = pFiltro.DtaVenda
                     });
@@ -1296,6 +1296,17 @@ namespace MelveLin.Application.Oficina.Modulo.Garantia
             if (transaction == null)
             {
                 transaction = this.DbContext.IniciaTransacao();
+                try
+                {
+                    SalvarPecaDefeituosaEspelhoItem(pFiltro, transaction);
+                    DbContext.CommitTransaction(transaction);
+                }
+                catch
+                {
+                    DbContext.RollbackTransaction(transaction);
+                    throw;
+                }
+                return;
             }
 
 
@@ -1323,7 +1334,7 @@ namespace MelveLin.Application.Oficina.Modulo.Garantia
                         throw new BeltaroException(string.Format("O campo {0} deve ser preenchido.", "Nro. Solicitação"));
                     }
                 }
-                if (pecDef.Quantidade > 0)
+                if (pecDef.Quantidade <= 0)
                 {
                     throw new BeltaroException(string.Format("O campo {0} deve ser preenchido.", "Qtde."));
                 }
@@ -2253,7 +2264,7 @@ namespace MelveLin.Application.Oficina.Modulo.Garantia
                             else
                             {
                                 codImprimir = item.ItemEstoquePub.Length > 20 ? 20 : item.ItemEstoquePub.Length;
-                                codImprimir = codImprimir == 0 ? codImprimir : 0;
+                                codImprimir = codImprimir == 0 ? 0 : codImprimir;
                             }
 
                             // Ordem numbers items from 1 in query order.
