@@ -258,7 +258,7 @@ namespace MelveLin.Application.Oficina.Modulo
             }
             if (request.GrupoManutencao != null)
             {
-                if (Marca == "RENNOTIA" && TipoMarca == "C")
+                if ((Marca == "MB" || Marca == "RENNOTIA") && TipoMarca == "C")
                 {
                     switch (request.GrupoManutencao ?? default)
                     {
@@ -497,14 +497,15 @@ namespace MelveLin.Application.Oficina.Modulo
                     if (BancoDados == "ORACLE")
                     {
                         Sql = @$"
+                                SELECT * FROM (
                                 SELECT 
                                 coalesce(EMPRESA_CONTATO, {request.CodigoEmpresa}) EmpresaContato,
                                 coalesce(REVENDA_CONTATO, {request.CodigoRevenda}) RevendaContato
                                 FROM OFI_FICHA_PERIODICOS
                                 WHERE CHASSI = :Chassi
                                 AND STATUS = 'R'
-                                AND ROWNUM = 1
                                 ORDER BY DTA_REALIZACAO DESC
+                                ) WHERE ROWNUM = 1
                                 ";
                     }
                     if (BancoDados == "SQLSERVER")
@@ -700,16 +701,15 @@ namespace MelveLin.Application.Oficina.Modulo
                     _cacContatoModulo.IncluiContato(empresa, revenda, cdsVendedoresSelecionadosData,
                         cdsVendedoresSelecionadosUsuario, "A", origem, descricao, item, request);
                 }
-                // The counter goes up for every entry in the list in use, not only for the
-                // recipient: the selected list when the rotation was used, the full list
-                // otherwise.
+                // The counter goes up only for the recipient, in the list in use: the selected
+                // list when the rotation was used, the full list otherwise.
                 if (vUsuarioVendedor == 0)
                 {
-                    cdsVendedoresSelecionados.ForEach(x => x.Enviados++);
+                    cdsVendedoresSelecionados[nroPos].Enviados++;
                 }
                 else
                 {
-                    cdsTodosVendedores.ForEach(x => x.Enviados++);
+                    item1.Enviados++;
                 }
                 // Both values are kept for the next item, where the rotation step above compares
                 // against them.
@@ -1356,9 +1356,12 @@ namespace MelveLin.Application.Oficina.Modulo
                 {
                     vListaSituacoes += "'F',";
                 }
-                vListaSituacoes = vListaSituacoes.Substring(0, vListaSituacoes.Length - 1);
-                Sql_aux += " and CCO.SITUACAO in :situacao ";
-                expandoVariable.TryAdd("situacao", vListaSituacoes);
+                if (vListaSituacoes.Length > 0)
+                {
+                    vListaSituacoes = vListaSituacoes.Substring(0, vListaSituacoes.Length - 1);
+                    Sql_aux += " and CCO.SITUACAO in :situacao ";
+                    expandoVariable.TryAdd("situacao", vListaSituacoes);
+                }
             }
             if (!String.IsNullOrEmpty(request.MotivosEvasao))
             {
