@@ -167,9 +167,12 @@ namespace MelveLin.Application.Oficina.Modulo
 
                 if (cacParametroMostraRevisoesOS != null && cacParametroMostraRevisoesOS == 'S')
                 {
-                    // The cast throws if ContatoPesquisado is null. That can happen when NroOs is
-                    // missing and no contact was searched.
-                    response.Contato = (long)request.ContatoPesquisado;
+                    // ContatoPesquisado can be null when NroOs is missing and no contact was
+                    // searched. Then no contact is preset.
+                    if (request.ContatoPesquisado.HasValue)
+                    {
+                        response.Contato = (long)request.ContatoPesquisado;
+                    }
                     response.Chassi = request.Chassi;
                     response.PainelDepartamentoVisible = true;
                 }
@@ -214,7 +217,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
             var solicitacaoModel = new OfiSolicitacaoModel()
             {
-                TipoServico = infoTipoRevisao.TipoServico,
+                TipoServico = tipoServico,
                 Empresa = request.Empresa,
                 Revenda = request.Revenda,
                 Contato = request.ContatoSelecionado,
