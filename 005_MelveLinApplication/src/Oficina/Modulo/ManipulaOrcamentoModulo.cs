@@ -39,9 +39,9 @@ namespace MelveLin.Application.Oficina.Modulo
                                             OFR.DTA_VALIDADE DtaValidade,";
 
 
-            // Oracle computes today minus validity and SQL Server computes validity minus today,
-            // so the sign of DiasVencimento differs between the databases.
-            SQL += base.DbContext.IsOracle() ? "TRUNC(SYSDATE)-OFR.DTA_VALIDADE DiasVencimento," : "DATEDIFF(DAY, GETDATE(), OFR.DTA_VALIDADE) DiasVencimento,";
+            // Both databases compute validity minus today,
+            // so the sign of DiasVencimento is the same on either database.
+            SQL += base.DbContext.IsOracle() ? "OFR.DTA_VALIDADE-TRUNC(SYSDATE) DiasVencimento," : "DATEDIFF(DAY, GETDATE(), OFR.DTA_VALIDADE) DiasVencimento,";
             SQL +=@" CASE WHEN OFR.APROVADO IS NULL THEN 'N' ELSE OFR.APROVADO END Aprovado,
 	                                    OA.USUARIO_APROV UsuarioAprov,
 	                                    OOS.NRO_OS NroOs
