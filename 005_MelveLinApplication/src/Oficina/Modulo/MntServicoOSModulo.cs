@@ -129,11 +129,11 @@ namespace MelveLin.Application.Oficina.Modulo
             }
             else
             {
-                // With no fixed discount, one percent of the gross is always taken off, whatever
-                // PerDesconto holds. Example: quantity 2 at 50.00 gives 100.00 gross and 99.00
-                // net.
+                // With no fixed discount, the stored PerDesconto percentage of the gross is taken
+                // off (nothing when it is null). Example: quantity 2 at 50.00 with 1% gives 100.00
+                // gross and 99.00 net.
                 vlrServico = (infoServicoOS.Quantidade * infoServicoOS.ValServico) -
-                             ((infoServicoOS.Quantidade * infoServicoOS.ValServico) / 100);
+                             ((infoServicoOS.Quantidade * infoServicoOS.ValServico) * (infoServicoOS.PerDesconto ?? 0) / 100);
             }
 
             if (marcaRevenda == "GM")
@@ -231,10 +231,10 @@ namespace MelveLin.Application.Oficina.Modulo
         private void AlteraTipoServico(RealizaAlteracaoServicoOSRequest request,
             OfiServicoSolicitadoModel infoServicoSolicitado, int nroSolicitacao)
         {
-            // The next request-line number is scoped to the contact and the original request
+            // The next request-line number is scoped to the contact and the target request
             // number, joined with "|".
             var nroLancamentoSol = new FuncoesGerais().BuscaProximoNumero("OFI_SERVICO_SOLICITADO",
-                infoServicoSolicitado.Contato + "|" + infoServicoSolicitado.NroSolicitacao, 1, "", 0);
+                infoServicoSolicitado.Contato + "|" + nroSolicitacao, 1, "", 0);
 
             var servicoSolicitado = new OfiServicoSolicitadoModel
             {
