@@ -41,7 +41,7 @@ namespace MelveLin.Application.Oficina.Modulo
             var sql = @"delete from OFI_FICHA_NECESSIDADE
                                  where CHASSI = :chassi";
 
-            DbContext.Execute(sql, new { chassi });
+            DbContext.Execute(sql, new { chassi }, transaction);
         }
 
         public void InserirNecessidadeEspecial(OfiFichaNecessidadeInserir registro, IDbTransaction transaction = null)
@@ -49,7 +49,7 @@ namespace MelveLin.Application.Oficina.Modulo
             var sql = @"insert into OFI_FICHA_NECESSIDADE (CHASSI, NECESSIDADE_ESPECIAL)
                                                       values (:Chassi, :Codigo)";
 
-            DbContext.Execute(sql, registro);
+            DbContext.Execute(sql, registro, transaction);
         }
 
 
