@@ -255,8 +255,11 @@ namespace MelveLin.Application.Oficina.Modulo
                 throw new BeltaroException("[Erro 2020] Movimento de Requisição não foi encontrado. Impossível efetuar Devolução.");
 
             // Regra 3 - Quantidade maior que a requisitada?
-            if ((parametro.Quantidade > ofiMovimentoFerramentaModel.Quantidade) || parametro.Quantidade < 1)
+            if ((parametro.Quantidade > ofiMovimentoFerramentaModel.Quantidade - (ofiMovimentoFerramentaModel.QtdDevolvida ?? 0)) || parametro.Quantidade < 1)
                 throw new BeltaroException("Quantidade informada maior que a requisitada ou menor que 1.");
+
+            if (parametro.QuantidadeDanificada != null && parametro.QuantidadeDanificada > parametro.Quantidade)
+                throw new BeltaroException("Quantidade danificada maior que a quantidade devolvida.");
 
             // The mechanic must be registered, just as when the tool was requested.
             if (ofiMecanicoModulo.ObtemNome(parametro.Empresa, parametro.Revenda, parametro.Mecanico) == null)
