@@ -247,7 +247,8 @@ namespace MelveLin.Application.Oficina.Modulo
                     {
                         // Only parts whose tax code is not under substitution add to this sum.
                         // Their price is looked up again rather than read from the OS row, and
-                        // their discount is subtracted after rounding.
+                        // their discount is subtracted after rounding, except for valuation 'M'
+                        // with the new-part filter, as in VerificarValorTotalItens.
                         if (item.Substituicao == 'N')
                         {
                             var vlrUnit = ((double)funcoesOficina.BuscaPrecoPeca(
@@ -257,7 +258,8 @@ namespace MelveLin.Application.Oficina.Modulo
                                 tipoValorizacaoFiltro,
                                 tipoValorizacao,
                                 transaction: transaction)).RoundToCNP();
-                            vlrUnit = (vlrUnit * item.Quantidade).RoundToCNP() - item.ValDesconto;
+                            vlrUnit = (vlrUnit * item.Quantidade).RoundToCNP() -
+                                (tipoValorizacao == "M" && tipoValorizacaoFiltro == TipoServicoOficinaEnum.Peca_Nova ? 0 : item.ValDesconto);
                             valSubstituicao += vlrUnit;
                         }
                     }
@@ -307,7 +309,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         QtdeDisponivel = pecaRomaneio.Quantidade,
                         Quantidade = pecaRomaneio.Quantidade,
                         ValDesconto = pecaRomaneio.ValDesconto,
-                        ValUnitario = (double)vlrUnit,
+                        ValUnitario = (double)pecaRomaneio.ValUnitario,
                         ValTotal = (pecaRomaneio.Quantidade * (double)pecaRomaneio.ValUnitario),
                         Situacao = 'F',
                         TipoVenda = 'V',
