@@ -346,6 +346,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     // When only services are sent, parametros.Pecas can be null here, because the
                     // outer test only checks that one of the two lists has items. The same applies
                     // to parametros.Servicos in the loop below.
+                    if (parametros.Pecas != null)
                     foreach (var item in parametros.Pecas)
                     {
                         // An item matches only when the stock item, launch number and request
@@ -357,6 +358,7 @@ namespace MelveLin.Application.Oficina.Modulo
                             qtdPecasCorrespondem++;
                     }
 
+                    if (parametros.Servicos != null)
                     foreach (var item in parametros.Servicos)
                     {
                         if (orcamento.Servicos.Where(s => s.Servico == item.Referencia && s.NroLancamento == item.NroLancamento && s.NroSolicitacao == item.NroSolicitacao).Count() == 0)
@@ -399,6 +401,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
                 if (aprovacao == 'P')
                 {
+                    if (parametros.Pecas != null)
                     foreach (var peca in parametros.Pecas)
                     {
                         // First() cannot fail at this point, because every listed item was matched
@@ -408,6 +411,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         item.APROVADO = 'S';
                     }
 
+                    if (parametros.Servicos != null)
                     foreach (var servico in parametros.Servicos)
                     {
                         var item = orcamento.Servicos.First(p => p.Servico == servico.Referencia && p.NroSolicitacao == servico.NroSolicitacao && p.NroLancamento == servico.NroLancamento);
