@@ -81,7 +81,7 @@ namespace MelveLin.Application.Oficina.Modulo
                             {
                                 servico.ValDesconto = (totalServico * servico.PerDesconto) / 100;
                             }
-                            else if (servico.ValDesconto > 0)
+                            else if (servico.ValDesconto > 0 && totalServico != 0)
                             {
                                 //Convertendo desconto de reais pra %
                                 servico.PerDesconto = (servico.ValDesconto * 100) / totalServico;
@@ -180,9 +180,9 @@ namespace MelveLin.Application.Oficina.Modulo
                 retorno.TotalISS = Decimal.Round(totalIssRetido + valorIrrfRetido, 2, MidpointRounding.AwayFromZero);
                 retorno.TotalISSRetido = Decimal.Round(totalIssRetido, 2, MidpointRounding.AwayFromZero);
                 servico.Total = Decimal.ToDouble(Decimal.Round((decimal)servico.Total, 2, MidpointRounding.AwayFromZero)); //necessário porque o SQL do Ofi Ordem de Serviço registra valores arredondados para duas casas decimais
-                // ValUnitario receives the net total after discount, not a per-unit price, so
-                // calling this again on the same list starts from that value.
-                servico.ValUnitario = Decimal.ToDouble(Decimal.Round((decimal)totalServico, 2, MidpointRounding.AwayFromZero));
+                // ValUnitario keeps the per-unit price before discount, rounded to cents, so
+                // calling this again on the same list starts from the same unit price.
+                servico.ValUnitario = Decimal.ToDouble(Decimal.Round((decimal)(servico.ValUnitario ?? 0d), 2, MidpointRounding.AwayFromZero));
                 servico.ValDesconto = Decimal.ToDouble(Decimal.Round((decimal)(servico.ValDesconto ?? 0d), 2, MidpointRounding.AwayFromZero));
                 servico.PerDesconto = Decimal.ToDouble(Decimal.Round((decimal)(servico.PerDesconto ?? 0d), 2, MidpointRounding.AwayFromZero));
                 servico.ValAjustado = Decimal.ToDouble(Decimal.Round((decimal)(servico.ValAjustado ?? 0d), 2, MidpointRounding.AwayFromZero));
