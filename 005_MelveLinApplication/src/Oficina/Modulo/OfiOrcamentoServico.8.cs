@@ -118,9 +118,8 @@ namespace MelveLin.Application.Oficina.Modulo
                     * (itemSolicitado.Quantidade.GetValueOrDefault(0));
 
                 // valTotalLinha already holds unit price times quantity minus discount, and it is
-                // multiplied by quantity again here and in the profit steps below.
-                totalVenda += (valTotalLinha
-                    * (itemSolicitado.Quantidade.GetValueOrDefault(0)));
+                // multiplied by quantity again in the profit steps below.
+                totalVenda += valTotalLinha;
 
                 totalSTSomado += ((decimal)baseImposto
                     * (itemSolicitado.Quantidade.GetValueOrDefault(0)));
