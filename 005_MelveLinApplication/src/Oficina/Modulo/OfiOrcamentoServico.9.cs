@@ -80,6 +80,7 @@ namespace MelveLin.Application.Oficina.Modulo
             // away, leaving later requests untouched.
             foreach (OfiSolicitacaoResultModel solic in lstSolicitacao)
             {
+                servicoCriado = false;
                 // A request is handled only when the order's counter for its own service type is
                 // below 2. Requests of any other type are skipped.
                 if (!(
