@@ -595,7 +595,9 @@ namespace MelveLin.Application.Oficina.Modulo
             //(1.1) RENTABILIDADE REVISÃO - SE EXTERNA
             if (tipoOs == "E")
             {
-                this.ObterRentabilidadebyPecas(empresa, revenda, nroOS, departamentoUsuario, codCliente, "R");
+                var rentabilidadeRevisaoModel = this.ObterRentabilidadebyPecas(empresa, revenda, nroOS, departamentoUsuario, codCliente, "R");
+                totalPecasRevisao = rentabilidadeRevisaoModel.TotalPecasRevisao;
+                rentabilidadeRevisao = rentabilidadeRevisaoModel.RentabilidadePecasRevisao;
             }
 
             r.TotalPecasExternas = totalPecasExternas;
