@@ -531,7 +531,7 @@ namespace MelveLin.Application.Oficina.Modulo
             {
 
                 DateTime? DatFinalCq = RetornaDtaFinalCq(request.Empresa, request.Revenda, request.DadosOfiOrdemServico.NroOS);
-                if (DatFinalCq.HasValue && DatFinalCq.Value > DateTime.MinValue)
+                if (!DatFinalCq.HasValue || DatFinalCq.Value <= DateTime.MinValue)
                 {
                     throw new BeltaroException("Controle de Qualidade do veículo não realizado. Encerramento da O.S. não permitido", null, 412);
                 }
