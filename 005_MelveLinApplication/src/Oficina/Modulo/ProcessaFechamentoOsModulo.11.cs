@@ -275,10 +275,10 @@ public partial class ProcessaFechamentoOsModulo : BaseModulo, IProcessaFechament
                 if (row.ValISSRetido != 0)
                     row.ValBaseISSQNRetido = basISS;
 
-                // A line whose base and retained value both come out as zero gets a symbolic 0.01
-                // of retained ISS, so it still counts in the sum and can take part in the cent
+                // A line with a recorded base whose retained value comes out as zero gets a symbolic
+                // 0.01 of retained ISS, so it still counts in the sum and can take part in the cent
                 // distribution.
-                if (row.ValBaseISSQNRetido.GetValueOrDefault().CompareValue(0, 0.01) == 0 && row.ValISSRetido.GetValueOrDefault().CompareValue(0, 0) == 0)
+                if (row.ValBaseISSQNRetido.GetValueOrDefault().CompareValue(0, 0.01) != 0 && row.ValISSRetido.GetValueOrDefault().CompareValue(0, 0) == 0)
                     row.ValISSRetido = 0.01m;
 
                 RBaseIss += row.ValBaseISSQNRetido.GetValueOrDefault();
