@@ -136,6 +136,10 @@ namespace MelveLin.Application.Oficina.Modulo
         /// </summary>
         private void EnviaParaFrenteCaixa()
         {
+            // Must run first: the revision flag of the record, the origin and the separate parts
+            // transaction below all read ImprimeNFSeparada or ImprimeNFSeparadaGar.
+            ObterNFSeparada();
+
             FatFrenteCaixaModel fatFrenteCaixa = new FatFrenteCaixaModel
             {
                 Empresa = Empresa,
@@ -180,10 +184,6 @@ namespace MelveLin.Application.Oficina.Modulo
                 TipoIndustrializacao = TipoIndustrializacao,
                 CalcularIcmsStBruto = CalcularICMSSTBruto,
             };
-
-            // Must run before the origin and the separate parts transaction below, because both
-            // read ImprimeNFSeparada.
-            ObterNFSeparada();
 
             // Direct billing ('F') takes precedence over the separate-invoice decision.
             if (TipoServicoOs == 'F')
@@ -392,6 +392,8 @@ namespace MelveLin.Application.Oficina.Modulo
 
                                     if (pecasOsUpd.Quantidade > 0)
                                         dlcDescNovo = (dlcDescAtual * fixPercFranquia).Arredonda(2);
+                                    else
+                                        dlcDescNovo = 0;
 
                                     fixMaiorTot = pecasOsUpd.ValUnitario * pecasOsUpd.Quantidade;
 
