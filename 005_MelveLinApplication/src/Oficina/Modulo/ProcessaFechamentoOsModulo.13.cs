@@ -373,12 +373,12 @@ public partial class ProcessaFechamentoOsModulo : BaseModulo, IProcessaFechament
                 if (pecaOsUpdate.ValIcmsComoDesconto > 0)
                 {
                     // Removes the ICMS-as-discount portion and keeps only the percentage discount,
-                    // calculated on the unit value. The same amount is written to the request,
+                    // calculated on the line value. The same amount is written to the request,
                     // order and quote tables so they stay consistent.
                     pecaOsUpdate.ValDesconto = 0;
                     if (pecaOsUpdate.PerDesconto > 0)
                     {
-                        pecaOsUpdate.ValDesconto = Math.Round(pecaOsUpdate.ValUnitario * (pecaOsUpdate.PerDesconto/100),2);
+                        pecaOsUpdate.ValDesconto = Math.Round(pecaOsUpdate.Quantidade * pecaOsUpdate.ValUnitario * (pecaOsUpdate.PerDesconto/100),2);
                     }
 
                     const string sqlUpdatePecaSol =
