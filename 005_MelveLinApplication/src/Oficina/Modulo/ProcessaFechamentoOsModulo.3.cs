@@ -164,10 +164,11 @@ namespace MelveLin.Application.Oficina.Modulo
                                  USU_FECHAMENTO_FRANQUIA = :Usuario,
                                  DTA_FECHAMENTO_FRANQUIA = :DataFechamento ";
                     break;
-                // For 'H', and for any unlisted type, no SET clause is added, so the statement
-                // runs as "set where".
+                // For 'H', and for any unlisted type, there is no column to set, so no update
+                // is run.
                 case 'H':
-                    break;
+                default:
+                    return;
             }
 
             Update += @"where EMPRESA = :Empresa
