@@ -562,7 +562,7 @@ namespace MelveLin.Application.Oficina.Modulo
 											// rate. Example: 100.00 with 10% promo gives 10.00,
 											// then 5% of 90.00 gives 4.50, so the entry stores
 											// 14.50%.
-											decimal PerDesconto = (new decimal(100) * (ValorDesconto + ValorDescontoPecaBeltaroPromo) / ValorTotal).Arredonda(2);
+											decimal PerDesconto = ValorTotal == 0 ? 0 : (new decimal(100) * (ValorDesconto + ValorDescontoPecaBeltaroPromo) / ValorTotal).Arredonda(2);
 
 											lancamentoPecaOs.ValDesconto = ValorDesconto + ValorDescontoPecaBeltaroPromo;
 											lancamentoPecaOs.PerDesconto = ValorDesconto + ValorDescontoPecaBeltaroPromo == 0 ? 0 : PerDesconto;
@@ -694,7 +694,7 @@ namespace MelveLin.Application.Oficina.Modulo
 						// Each entry then gets its share in proportion to its base. Example: a
 						// base of 300.00 at 12% gives 36.00, so an entry with a base of 100.00
 						// gets 12.00.
-						foreach (FechaOsPecasOsModel PecaOs in PecasOs)
+						foreach (FechaOsPecasOsModel PecaOs in PecasOs.GroupBy(p => p.ItemEstoque).Select(g => g.First()))
 						{
 							ValorDescontoQualidadePecaVenda = Math.Round(ValorTotalDescIcmsComoDescVenda * (ValorAliquotaIcmsComoDesconto / 100), 2);
 							ValorMaiorPecaBase = 0;
