@@ -28,8 +28,7 @@ public partial class ProcessaFechamentoOsModulo : BaseModulo, IProcessaFechament
         decimal vDecAliqIcms = 0;
         decimal vDecValICMSComoDescNotaMenorItem = 0;
 
-        // The running total restarts on each call. It also marks whether the rate has already been
-        // looked up.
+        // The running total restarts on each call. The rate is looked up again for each part.
         PvValICMSComoDesconto = 0;
 
         informacoesAdicionais.GravaDescontarIcmsDesonerado(Empresa, Revenda, Contato, TipoServicoOsString, Request.DescontarValorICMSDesoneradoNota.GetValueOrDefault('N'));
@@ -53,6 +52,11 @@ public partial class ProcessaFechamentoOsModulo : BaseModulo, IProcessaFechament
 
                 decimal ValDesconto = 0;
 
+                vDecValICMSComoDescPrevASerRateado = 0m;
+                vDecValICMSComoDescNotaMenorItem = 0;
+                vDecAliqIcms = 0;
+                decimal vDecValICMSComoDescOutrasPecas = PvValICMSComoDesconto;
+
                 // The part's total discount is rebuilt from its update rows, so it is reset before
                 // they are added up.
                 PecaOS.ValDesconto = 0;
@@ -67,7 +71,7 @@ public partial class ProcessaFechamentoOsModulo : BaseModulo, IProcessaFechament
                     {
                         if (PecaOsUpdt.PerDesconto > 0)
                         {
-                            ValDesconto = Math.Round(PecaOsUpdt.ValUnitario * (PecaOsUpdt.PerDesconto / 100), 2);
+                            ValDesconto = Math.Round(PecaOsUpdt.Quantidade * PecaOsUpdt.ValUnitario * (PecaOsUpdt.PerDesconto / 100), 2);
                         }
                     }
                     else
@@ -96,11 +100,11 @@ public partial class ProcessaFechamentoOsModulo : BaseModulo, IProcessaFechament
                         // the second pass below.
                         vDecValICMSComoDescPrevASerRateado += vDecBaseICMSMenorDesc;
 
-                        if (PvValICMSComoDesconto == 0)
+                        if (vDecAliqIcms == 0)
                         {
                             // The rate is taken only from the first item whose amount is positive,
-                            // while the running total is still zero, and is then reused for every
-                            // item the same part spreads over.
+                            // while no rate has been found for this part yet, and is then reused
+                            // for every item the same part spreads over.
                             vDecAliqIcms = this.RetornaAliqIcms(PecaOS.ItemEstoque);
                         }
                     }
@@ -148,11 +152,11 @@ public partial class ProcessaFechamentoOsModulo : BaseModulo, IProcessaFechament
                 {
                     if (Parametros.Revenda.ComoCalcularIcmsComoDesc == 'T' && Parametros.Revenda.IcmsdesoneradoNovaformula != 'S')
                     {
-                        // In the 'T' mode the amount is recomputed once on the summed base with
-                        // one rate instead of adding the per-item values, so the total matches a
-                        // single calculation on the note. Example: a base of 300.00 at a rate of
-                        // 12 gives 36.00.
-                        PvValICMSComoDesconto = MelveLin.Utils.CNPComponentes.CNPUtils.RoundToCNPDecimal(vDecValICMSComoDescPrevASerRateado * (vDecAliqIcms / 100), -2);
+                        // In the 'T' mode the part's amount is recomputed once on its summed base
+                        // with its rate instead of adding the per-item values, and replaces them in
+                        // the running total. Example: a base of 300.00 at a rate of 12 gives 36.00.
+                        decimal vDecValICMSComoDescPeca = MelveLin.Utils.CNPComponentes.CNPUtils.RoundToCNPDecimal(vDecValICMSComoDescPrevASerRateado * (vDecAliqIcms / 100), -2);
+                        PvValICMSComoDesconto = vDecValICMSComoDescOutrasPecas + vDecValICMSComoDescPeca;
 
                         decimal vDecValICMSComoDescItemMaiorVlr = 0;
                         int vIntLctoItemMaiorVlr = 0;
@@ -176,12 +180,12 @@ public partial class ProcessaFechamentoOsModulo : BaseModulo, IProcessaFechament
                                     vIntLctoItemMaiorVlrSol = PecaOsUpdt.NroLancamentoSol.GetValueOrDefault();
                                 }
 
-                                // Each item's share is its base over the total base, times the
-                                // note-level amount, rounded to cents. Example: bases 100.00 and
+                                // Each item's share is its base over the part's total base, times
+                                // the part's amount, rounded to cents. Example: bases 100.00 and
                                 // 200.00 with a total of 15.00 give 5.00 and 10.00; bases 100.00,
                                 // 100.00 and 100.00 with a total of 10.00 give 3.33 each, leaving
                                 // 0.01 for the largest item below.
-                                vDecValICMSComoDesc = MelveLin.Utils.CNPComponentes.CNPUtils.RoundToCNPDecimal(vDecBaseICMSMenorDesc / vDecValICMSComoDescPrevASerRateado * PvValICMSComoDesconto, -2);
+                                vDecValICMSComoDesc = MelveLin.Utils.CNPComponentes.CNPUtils.RoundToCNPDecimal(vDecBaseICMSMenorDesc / vDecValICMSComoDescPrevASerRateado * vDecValICMSComoDescPeca, -2);
 
                                 PecaOsUpdt.ValIcmsComoDesconto = vDecValICMSComoDesc;
 
@@ -224,7 +228,7 @@ public partial class ProcessaFechamentoOsModulo : BaseModulo, IProcessaFechament
                         }
 
                         // Se tiver diferenca, ajusta no item de maior valor.
-                        vDecValICMSComoDescGrDif = (PvValICMSComoDesconto - vDecValICMSComoDescNotaMenorItem);
+                        vDecValICMSComoDescGrDif = (vDecValICMSComoDescPeca - vDecValICMSComoDescNotaMenorItem);
 
                         // A leftover under 0.001 counts as zero, so rounding noise below a tenth
                         // of a cent triggers no extra updates.
