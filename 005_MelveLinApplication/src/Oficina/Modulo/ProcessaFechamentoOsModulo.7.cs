@@ -202,7 +202,9 @@ namespace MelveLin.Application.Oficina.Modulo
         private string ObterCodigoTransacao()
         {
             string tipoTransacao = "";
-            string departamentoTransacao = GerDepartamentoModulo.RetornaTipoTransacaoDepartamento(Empresa, Revenda, Parametros.Departamento.Departamento);
+            string departamentoTransacao = Parametros.Departamento == null
+                ? null
+                : GerDepartamentoModulo.RetornaTipoTransacaoDepartamento(Empresa, Revenda, Parametros.Departamento.Departamento);
 
             switch (TipoServicoOs)
             {
