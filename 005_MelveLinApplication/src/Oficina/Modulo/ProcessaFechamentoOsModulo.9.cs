@@ -41,7 +41,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 (this.PvTot_Aux_Servicos > 0 || (this.PvTot_Aux_Pecas > 0 && Parametros.PessoaJuridicaNf.CalculaPccPecas == 'S')) &&
                 (Parametros.PessoaJuridicaNf.IncidePisSt == 'S' || Parametros.PessoaJuridicaNf.IncideCofinsSt == 'S' || Parametros.PessoaJuridicaNf.IncideCsll == 'S'))
             {
-                DateTimeExtensions.DecodeDate(DateTimeExtensions.PrimeiroDia(DateTime.Now), out int ano, out int mes, out int dia);
+                DateTimeExtensions.DecodeDate(DateTime.Now, out int ano, out int mes, out int dia);
                 DateTime dataInicio;
                 // The setting decides where the window of earlier invoices starts. "D" uses the
                 // decoded date as is. "M" forces day one of that month.
