@@ -130,8 +130,8 @@ namespace MelveLin.Application.Oficina.Modulo
             foreach (var OPeca in listaParaUpdate)
             {
 
-                // This branch's discount is always replaced by the next statement, so the discount
-                // passed to the calculation always comes from the PerDesconto argument.
+                // This branch uses the part's own discount percentage; otherwise the discount
+                // passed to the calculation comes from the PerDesconto argument.
                 if (OPeca.ValIcmsComoDesconto > 0)
                 {
                     OPeca.ValDesconto = decimal.Zero;
@@ -141,10 +141,12 @@ namespace MelveLin.Application.Oficina.Modulo
                         OPeca.ValDesconto = Math.Round(OPeca.ValUnitario * (OPeca.PerDesconto / 100), 2);
                     }
                 }
-
-                // Unit discount from the method argument, e.g. unit 50.00 at 10 percent gives
-                // 5.00; with the default 0 no discount is applied.
-                OPeca.ValDesconto = Math.Round(OPeca.ValUnitario * (PerDesconto / 100), 2);
+                else
+                {
+                    // Unit discount from the method argument, e.g. unit 50.00 at 10 percent gives
+                    // 5.00; with the default 0 no discount is applied.
+                    OPeca.ValDesconto = Math.Round(OPeca.ValUnitario * (PerDesconto / 100), 2);
+                }
 
                 ValoresIcmsRetidoOficinaModel ValorIcmsRetido = MelveLin.Geral.FuncoesGerais.CalculaIcmsRetido(
                                                             this.Empresa, this.Revenda, this.Parametros.Revenda.Uf,
