@@ -242,7 +242,7 @@ namespace MelveLin.Application.Oficina.Modulo
                             // match so a stock item shared across service types is not charged
                             // twice.
                             if ((pepoRow.IpiVenda ?? 'N') == 'S' && pvVendFatIpiVenda == 'S' && !pvClienteIpi &&
-                                pepoRow.Quantidade > 0 && pepoRow.AliquotaIpi > 0 && pepoRow.TipoServico == pvPecaOs.TipoServico)
+                                pvPecaOs.Quantidade > 0 && pepoRow.AliquotaIpi > 0 && pepoRow.TipoServico == pvPecaOs.TipoServico)
                             {
                                 // Rounded to 2 decimals. Example: subtotal 150.00 at 5% gives
                                 // 7.50.
