@@ -257,7 +257,7 @@ namespace MelveLin.Application.Oficina.Services
                     }
                 }
                 //' L?onaoNegociaveis para condi??o que foi dita na revis?o
-                else if (request.TipoServicoOS == "R" && request.Parametros.CondicaoNaoNegociavel != 0)
+                else if (request.TipoServicoOS == "R" && request.Parametros.CondicaoNaoNegociavelRev.HasValue)
                 {
                     formaPagamentoOs.Condicao = request.Parametros.CondicaoNaoNegociavelRev.GetValueOrDefault();
                 }
@@ -773,7 +773,7 @@ namespace MelveLin.Application.Oficina.Services
                 decimal dLcValRealServicos = ((dados.PagamentoOs.Valor) * (dados.Percentuais.PerServicos / 100)).Arredonda(2);
                 // Withheld ISS is prorated by the installment's weight in the order. For example,
                 // ISS 20.00 on a 300.00 installment of 1000.00 gives 6.00.
-                decimal dLcValIssRetido = (dados.Request.ValIssRetido * dados.PagamentoOs.Valor / dados.Request.ValorTotal).Arredonda(2);
+                decimal dLcValIssRetido = dados.Request.ValorTotal == 0 ? 0 : (dados.Request.ValIssRetido * dados.PagamentoOs.Valor / dados.Request.ValorTotal).Arredonda(2);
                 // Negative prorated ISS is clamped to zero before it is accumulated.
                 if (dLcValIssRetido < 0)
                     dLcValIssRetido = 0;
