@@ -84,9 +84,9 @@ namespace MelveLin.Application.Pecas.Modulo
                     throw new BeltaroException("Não existem itens pendentes de romaneio.", "", null, 412, "", null);
 
                 var nroOs = new OrdemServicoModulo().ObterNroOs(this.Empresa, this.Revenda, Model.IdentificacaoAtendimento.Contato);
-                // For origin code 28 a work order must already exist. The same "no pending items"
+                // A work order must already exist. The same "no pending items"
                 // and "open the order" messages are used for each case.
-                if (!nroOs.HasValue && Model.IdentificacaoAtendimento.CodigoOrigem == 28)
+                if (!nroOs.HasValue)
                     throw new BeltaroException("É necessário abrir a Ordem de Serviço para gerar o Romaneio.", "", null, 412, "", null);
 
                 // The user's chosen printer, if any, is passed along with the computed default to
