@@ -67,6 +67,7 @@ namespace MelveLin.Application.Pecas.Modulo
             ofiPecaOSModulo = new OfiPecaOSModulo(dbContext);
             funcoesGeraisOficinaModulo = new FuncoesGeraisOficinaModulo(dbContext);
             estoqueEcommerceModulo = new EstoqueEcommerceModulo(dbContext);
+            gerUsuarioRevendaModulo = new GerUsuarioRevendaModulo();
         }
 
         public PecTipoRomaneioModel? GeraListaInterfaceConfiguracaoRomaneio(PecDadosIdentificacaoRomaneioSolicitadoModel dadosIdentificacao, bool romaneioEmprestimo)
@@ -605,6 +606,13 @@ namespace MelveLin.Application.Pecas.Modulo
                 throw new BeltaroException("Não existem itens pendentes de romaneio.", httpStatusCode: HttpStatusCode.PreconditionFailed);
             }
 
+            // The ownership check for returns runs before any row is inserted.
+            if (devolucao)
+            {
+                var atendimentoModulo = new AtendimentoBalcaoModulo();
+                atendimentoModulo.VerificaAtendimentoDeOutroUsuario(empresa, revenda, contato, usuario);
+            }
+
             // Insere PEC_ROMANEIO e outras movimentações de quantidades necessárias
             foreach (var item in itensRomaneio)
             {
@@ -646,13 +654,6 @@ namespace MelveLin.Application.Pecas.Modulo
                 }
             }
 
-            // The ownership check for returns runs after the rows have been inserted, so it
-            // depends on the caller's transaction to undo them.
-            if (devolucao)
-            {
-                var atendimentoModulo = new AtendimentoBalcaoModulo();
-                atendimentoModulo.VerificaAtendimentoDeOutroUsuario(empresa, revenda, contato, usuario);
-            }
             return nroRomaneio;
         }
 
@@ -985,14 +986,10 @@ namespace MelveLin.Application.Pecas.Modulo
                 var retornoWMS = "";
                 foreach (var item in itensParaImprimir)
                 {
-                    // This runs the same stock query used in the earlier check, so quantidade is
-                    // the accounting quantity, or the third-party quantity for LANRERIA
-                    // simple-remittance operations. It is not the quantity being issued, and the
-                    // cast to int drops any fraction.
-                    var revendaProdutoEstoque = DbContext.ObterScalar<double>(queryData, new { identificacaoAtendimento.Empresa, identificacaoAtendimento.Revenda, item.CodigoItemEstoque });
                     // One WMS order is created for each item, all under the same romaneio number,
-                    // and each reply message is returned to the caller.
-                    retornoWMS = GeraPedidoWMS(dadosRomaneio, identificacaoAtendimento.Empresa, identificacaoAtendimento.Revenda, dadosRomaneio.Observacao, nroRomaneio, item.ItemEstoquePub, (int)revendaProdutoEstoque, dadosRomaneio.ValidaDoca,dadosRomaneio.Estrategia, identificacaoAtendimento.Usuario, identificacaoAtendimento.Contato, dadosRomaneio.DtaEntregaPedidoWms?.Date ?? DateTime.Now.Date, dataProcessamento);
+                    // and each reply message is returned to the caller. The quantity sent is the
+                    // quantity being issued, and the cast to int drops any fraction.
+                    retornoWMS = GeraPedidoWMS(dadosRomaneio, identificacaoAtendimento.Empresa, identificacaoAtendimento.Revenda, dadosRomaneio.Observacao, nroRomaneio, item.ItemEstoquePub, (int)item.QuantidadeParaImprimir, dadosRomaneio.ValidaDoca,dadosRomaneio.Estrategia, identificacaoAtendimento.Usuario, identificacaoAtendimento.Contato, dadosRomaneio.DtaEntregaPedidoWms?.Date ?? DateTime.Now.Date, dataProcessamento);
                     valoresConfirmacaoRomaneio.Add(retornoWMS);
                 }
             }
@@ -1105,9 +1102,8 @@ namespace MelveLin.Application.Pecas.Modulo
 
             int? nroOs = new OrdemServicoModulo().ObterNroOs(identificacaoAtendimento.Empresa, identificacaoAtendimento.Revenda, identificacaoAtendimento.Contato);
 
-            // Only origin 28 requires an open service order, but nroOs.Value below throws for
-            // origin 27 too when no order exists.
-            if (nroOs == null && identificacaoAtendimento.CodigoOrigem == 28)
+            // Both origins 27 and 28 require an open service order.
+            if (nroOs == null)
             {
                 throw new BeltaroException("É necessário abrir a Ordem de Serviço para gerar o Romaneio.", httpStatusCode: HttpStatusCode.PreconditionFailed);
             }
@@ -1530,10 +1526,12 @@ namespace MelveLin.Application.Pecas.Modulo
                             itensPedido.ComentarioAdicional = "";
                             itensPedido.QtdColetada = quantidade;
                             itensPedido.NroOs = "";
-                            // itensPedido is created once, outside the loop, so every Add puts in
-                            // the same object. Writing its fields again on a later pass changes
-                            // every entry already in the list.
-                            listItensPedido.Add(itensPedido);
+                            // itensPedido is created once, outside the loop, so it is added to the
+                            // list only on the first matching row.
+                            if (!listItensPedido.Contains(itensPedido))
+                            {
+                                listItensPedido.Add(itensPedido);
+                            }
 
                             tipoVenda = item.TipoVenda;
                         }
@@ -1581,16 +1579,16 @@ namespace MelveLin.Application.Pecas.Modulo
                             dataEntregaPedidoWms = DateTime.Now;
                         }
 
-                        // The month is padded to two digits but the day is not. For example, 5
-                        // March 2024 becomes "2024-03-5".
+                        // The month and day are padded to two digits. For example, 5 March 2024
+                        // becomes "2024-03-05".
                         string dataCabecalho = $"{dataEntregaPedidoWms.Value.Year}-";
                         if (dataEntregaPedidoWms.Value.Month < 10)
                         {
-                            dataCabecalho += $"0{dataEntregaPedidoWms.Value.Month}" + "-" + dataEntregaPedidoWms.Value.Day;
+                            dataCabecalho += $"0{dataEntregaPedidoWms.Value.Month}" + "-" + dataEntregaPedidoWms.Value.Day.ToString("00");
                         }
                         else
                         {
-                            dataCabecalho += dataEntregaPedidoWms.Value.Month + "-" + dataEntregaPedidoWms.Value.Day;
+                            dataCabecalho += dataEntregaPedidoWms.Value.Month + "-" + dataEntregaPedidoWms.Value.Day.ToString("00");
                         }
 
                         pedido.ReferenciaCliente = $"{empresa}.{revenda}";
@@ -1696,13 +1694,13 @@ namespace MelveLin.Application.Pecas.Modulo
                                     PCF.PCT_RETENCAO_COFINS,
                                     coalesce(PIE.BASE_PIS, 0) BASE_PIS_ITEM,
                                     coalesce(PIE.BASE_COFINS, 0) BASE_COFINS_ITEM,
-                                    (SELECT sum(coalesce*(PCA.QUANTIDADE, 0))
+                                    (SELECT sum(coalesce(PCA.QUANTIDADE, 0))
                                        from PEC_ITEM_ARMAZEM PCA 
                                       where PCA.EMPRESA = PIR.EMPRESA
                                         and PCA.REVENDA = PIR.REVENDA 
                                         and PCA.ITEM_ESTOQUE = PIR.ITEM_ESTOQUE 
-                                        and PCA.ANO = {dataProcessamento.Value.Date.Year}
-                                        and PCA.MES = {dataProcessamento.Value.Date.Month}
+                                        and PCA.ANO = {dataProcessamento.GetValueOrDefault(DateTime.Now).Date.Year}
+                                        and PCA.MES = {dataProcessamento.GetValueOrDefault(DateTime.Now).Date.Month}
                                             ) QUANT_ARMAZEM, 
                                     (PP.VAL_TOTAL + coalesce(PP.VALOR_ICMS_RETIDO, 0)) VAL_TOTAL_ICMS_RETIDO,
                                     (select(sum(PPB.QUANTIDADE)) from PEC_PECA_BALCAO PPB
@@ -1742,9 +1740,8 @@ namespace MelveLin.Application.Pecas.Modulo
                           and TBR.ITEM_PUBLICO = PP.ITEM_ESTOQUE 
                           and TBR.ITEM_ESTOQUE = PIE.ITEM_ESTOQUE";
 
-            // The result is read as a single string value, even though the query selects many
-            // columns.
-            return DbContext.Obter<string>(sql);
+            // The SQL text is returned without being run.
+            return sql;
         }
 
         private bool TestaSeRomaneioTotalJaRegistrado(PecItensQuantidadeRomaneioModel item, DadosIdentificacaoAtendimentoModel identificacaoAtendimento, bool romaneioDevolucao)
