@@ -244,12 +244,11 @@ namespace MelveLin.Application.Pecas.Modulo
                                                                                  retorno.PosicaoFiscal.GetValueOrDefault(0).ToString(),
                                                                                  null, null);
 
-            double ValBaseIcmRetido = 0;
+            double ValBaseIcmRetido = Convert.ToDouble(item.ValBaseIcmRetido);
             char? somaIcmsRetido = null;
 
             // -1 means no fiscal operation was found; retained-ICMS values are then taken from the
-            // item. Otherwise the local ValBaseIcmRetido is still 0 here, so this path always
-            // writes zeros.
+            // item. Otherwise zeros are written when the item has no retained-ICMS base.
             if (fatOperacao != -1)
             {
                 AuxiliarFatCodFiscalOperacaoModel infos = atendimentoModulo.FatCodFiscalOperacao(model.Empresa, model.Revenda, fatOperacao);
