@@ -201,10 +201,10 @@ namespace MelveLin.Application.Pecas.Modulo
             var revendaDestinoOrigem = new GerRevendaModulo().ObterRevendaCliente(item.Empresa, item.Revenda) ?? 0;
 
 
-            // The destination revenda is passed in both parameter positions. When the customer is
-            // not a branch this is 0, and dadosTransferencia may then be unusable for the checks
+            // The destination empresa and revenda are passed. When the customer is
+            // not a branch these are 0, and dadosTransferencia may then be unusable for the checks
             // at the end.
-            PecParametroTransferenciaModel dadosTransferencia = PecParametroModulo.BuscaDadosTransferencia(revendaDestino, revendaDestino);
+            PecParametroTransferenciaModel dadosTransferencia = PecParametroModulo.BuscaDadosTransferencia(empresaDestino, revendaDestino);
             GerRevendaAuxiliarModel dadosRevenda = GerRevendaModulo.RetornaDadosPecas(item.Empresa, item.Revenda);
             TipoTransacaoDetalhe dados = atendimentoBalcao.BuscaItensACalcular(item.TipoTransacao);
             int CodFiscalOperacao;
@@ -564,13 +564,13 @@ namespace MelveLin.Application.Pecas.Modulo
             if (TGFBD == "SQLSERVER")
             {
                 // The SQL Server branch left-pads the document to 11 (CPF) or 14 (CNPJ) digits,
-                // e.g. 123 becomes "00000000123". The columns are not aliased to the model names
+                // e.g. 123 becomes "00000000123". The columns are aliased to the model names
                 // as the Oracle branch does.
-                SQL1 = " SELECT FC.CLIENTE, FC.NOME, FC.UF_ENTREGA, \r\n" +
-                                   "  FC.LOGRADOURO_ENTREGA, FC.TIPOCLI, FC.FISJUR, FC.MUNICIPIO_ENTREGA,\r\n" +
+                SQL1 = " SELECT FC.CLIENTE as Cliente, FC.NOME as Nome, FC.UF_ENTREGA as UF, \r\n" +
+                                   "  FC.LOGRADOURO_ENTREGA as Endereco, FC.TIPOCLI as TipoCli, FC.FISJUR as FisJur, FC.MUNICIPIO_ENTREGA as Cidade,\r\n" +
                                    "                            case when FC.FISJUR in ('F', 'O') then right(replicate('0', 11) + CAST(FPF.CPF AS VARCHAR), 11)\r\n" +
                                    "                                 when FC.FISJUR = 'J' then right(replicate('0', 14) + CAST(FPJ.CGC AS VARCHAR), 14) \r\n" +
-                                   "                            end CGCCPF \r\n" +
+                                   "                            end CnpjCpf \r\n" +
                              " from FAT_CLIENTE FC\r\n" +
                              " left outer join FAT_PESSOA_FISICA FPF on (FC.CLIENTE = FPF.CLIENTE)\r\n" +
                              " left outer join FAT_PESSOA_JURIDICA FPJ on (FC.CLIENTE = FPJ.CLIENTE)";
@@ -898,7 +898,7 @@ namespace MelveLin.Application.Pecas.Modulo
                     int codTribut = FuncoesGerais.RetornaCodTributacao(empresa, revenda, tipoTransacao, codigoTributacaoS, cliente);
                     // The lookup runs on the destination branch's mapping, using the origin
                     // customer's UF and the destination customer.
-                    CodFiscalOperacao = GerRetornaCodigoFiscalDeOperacao.RetornaCFO(empresaDestino, revendaDestino, GerRetornaCodigoFiscalDeOperacao.AchaUFCliente(cliente), tipoTransacao, clienteDestino, codTribut, "P", "", null, indicadorPresenca, null, null);
+                    CodFiscalOperacao = GerRetornaCodigoFiscalDeOperacao.RetornaCFO(empresaDestino, revendaDestino, GerRetornaCodigoFiscalDeOperacao.AchaUFCliente(cliente), tipoTransacaoAux, clienteDestino, codTribut, "P", "", null, indicadorPresenca, null, null);
                     if (CodFiscalOperacao == -1)
                     {
                         if ((dadosTransferencia.BloquearNFEntradaTransferencia ?? 'N') == 'S')
