@@ -116,10 +116,10 @@ namespace MelveLin.Application.SuportePreditivo
         {
             // The start is the first day of the month at 00:00, marked as UTC.
             DateTime inicio = new DateTime(ano, mes, 1, 0, 0, 0, DateTimeKind.Utc);
-            // The end is the last day of the month at 00:00. For month 9 that gives day 1 to day
-            // 30. For month 12, AddMonths moves to January 1 of the next year and AddDays(-1)
-            // brings it back to December 31.
-            DateTime fim = inicio.AddMonths(1).AddDays(-1);
+            // The end is the last second of the month's last day (23:59:59, as a DATE column holds
+            // whole seconds). For month 9 that gives day 1 to day 30. For month 12, AddMonths moves
+            // to January 1 of the next year and AddSeconds(-1) brings it back to December 31.
+            DateTime fim = inicio.AddMonths(1).AddSeconds(-1);
             return (inicio, fim);
         }
         
