@@ -348,7 +348,7 @@ namespace MelveLin.Application.Televendas.Modulos
                     UnidadeMedida = item.UnidadeMedida
                 };
 
-                switch (parametro.OpcaoCusto)
+                switch (parametro?.OpcaoCusto)
                 {
                     case 'R': novo.Lucro = CalculaLucroPorRecompra(selItem, pecaUltimaCompra, novo); break;
                     case 'U': novo.Lucro = CalculaLucroPorUltimaCompra(selItem, pecaUltimaCompra, novo); break;
@@ -1626,7 +1626,7 @@ namespace MelveLin.Application.Televendas.Modulos
                 MelveLin.Pecas.Compartilhado.Modulos.CompartilhadoPecasCRMModulo.ExcluiItemSelecionadoDoAtendimentoBalcao(registroVendaPerdidaRequisicaoModel, pecaParaExcluir.Ordem, (int)pecaParaExcluir.ContadorItem);
             }
             else
-                new BeltaroParametrosRequestInvalidos("Peça não localizada.");
+                throw new BeltaroParametrosRequestInvalidos("Peça não localizada.");
 
             return $"Peça excluída com sucesso!";
         }
@@ -1681,10 +1681,10 @@ namespace MelveLin.Application.Televendas.Modulos
                     new AtendimentoOficinaModulo(DbContext).ExcluirPeca(pecaExclusao, true, transaction);
                 }
                 else
-                    new BeltaroParametrosRequestInvalidos("Peça não localizada.");
+                    throw new BeltaroParametrosRequestInvalidos("Peça não localizada.");
             }
             else
-                new BeltaroParametrosRequestInvalidos("Origem não pertence ao AutoShop.");
+                throw new BeltaroParametrosRequestInvalidos("Origem não pertence ao AutoShop.");
 
             return $"Peça excluída com sucesso!";
         }
@@ -1740,7 +1740,7 @@ namespace MelveLin.Application.Televendas.Modulos
                 ProcessaItemAlteracao(pecaParaAlterar, request, transaction);
             }
             else
-                new BeltaroParametrosRequestInvalidos("Peça não localizada.");
+                throw new BeltaroParametrosRequestInvalidos("Peça não localizada.");
 
             return $"Quantidade de peças modificada com sucesso.";
         }
@@ -1804,9 +1804,11 @@ namespace MelveLin.Application.Televendas.Modulos
                     new AtendimentoOficinaModulo(DbContext).AtualizarPeca(pecaAlterada, transaction, request.NovaTransferencia.GetValueOrDefault());
                 }
                 else
-                    new BeltaroParametrosRequestInvalidos("Peça não localizada.");
+                    throw new BeltaroParametrosRequestInvalidos("Peça não localizada.");
             }
             else
+                // Not thrown: AberturaOSModulo (origin 45) and OrdemServicoModulo (origin 212) call
+                // this for their stock-zero parts and go on with their work.
                 new BeltaroParametrosRequestInvalidos("Origem não pertence ao AutoShop.");
 
             return $"Quantidade de peças modificada com sucesso.";
@@ -1900,7 +1902,7 @@ namespace MelveLin.Application.Televendas.Modulos
             decimal percentualNovo = decimal.Zero;
             if (itemAlterar.Desconto > 0 && (int)itemAlterar.Quantidade != request.Quantidade && itemAlterar.ValorUnitario > 0 && itemAlterar.Quantidade > 0)
             {
-                percentualNovo = (((decimal)(itemAlterar.ValorUnitario * itemAlterar.Quantidade) - (decimal)itemAlterar.DescontoBeltaroPromo.GetValueOrDefault(0.0)) / (decimal)(itemAlterar.Desconto * 100)).Arredonda(2);
+                percentualNovo = ((decimal)itemAlterar.Desconto / ((decimal)(itemAlterar.ValorUnitario * itemAlterar.Quantidade) - (decimal)itemAlterar.DescontoBeltaroPromo.GetValueOrDefault(0.0)) * 100).Arredonda(2);
                 itemAlterar.Desconto = 0;
             }
 
