@@ -309,6 +309,7 @@ namespace MelveLin.Application.Televendas.Modulos
                         OPCAO_CUSTO = :OpcaoCusto
 					WHERE EMPRESA = :OriginalEmpresa AND REVENDA = :OriginalRevenda";
 
+            bool transacaoLocal = transaction == null;
             if (transaction == null)
                 transaction = DbContext.BeginTrasaction();
 
@@ -325,7 +326,11 @@ namespace MelveLin.Application.Televendas.Modulos
                     return "Registro atualizado com sucesso";
                 }
                 else
+                {
+                    if (transacaoLocal)
+                        DbContext.RollbackTransaction();
                     return "Nenhum registro foi atualizado";
+                }
             }
             catch
             {
@@ -361,6 +366,7 @@ namespace MelveLin.Application.Televendas.Modulos
 
             string sql = @"DELETE FROM TEL_PARAMETRO WHERE EMPRESA = :Empresa AND REVENDA = :Revenda";
 
+            bool transacaoLocal = transaction == null;
             if (transaction == null)
                 transaction = DbContext.BeginTrasaction();
 
@@ -383,7 +389,11 @@ namespace MelveLin.Application.Televendas.Modulos
                     return registrosAlterados.ToString() + " registro(s) excluído(s) com sucesso";
                 }
                 else
+                {
+                    if (transacaoLocal)
+                        DbContext.RollbackTransaction();
                     return "Nenhum registro foi excluído.";
+                }
             }
             catch
             {
