@@ -219,9 +219,8 @@ namespace MelveLin.Application.Tordavo.Services
                     }
                 }
             }
-            // When all ten suffixed ids are already taken, the id returned is the last one tried
-            // ("...9"), which already exists.
-            return idMarca;
+            // When all ten suffixed ids are already taken, no id is returned.
+            return null;
         }
 
         private List<PecGrupoModel> ObterGruposEmpresa(int empresa, IDbTransaction transaction = null)
