@@ -93,7 +93,7 @@ namespace MelveLin.Application.Tordavo.Services
                 PaginaAtual = pageIndex,
                 PrimeiraPagina = 1,
                 BrirazoPagina = pageIndex + 1,
-                TotalPaginas = (int)produtosTordavo.Count / pageSize,
+                TotalPaginas = (int)((produtosTordavo.Count + pageSize - 1) / pageSize),
                 TotalRegistros = (int)produtosTordavo.Count,
                 TotalRegistrosPaginaAtual = produtosTordavo.Produtos.Count,
                 Registros = retorno,
@@ -761,9 +761,11 @@ namespace MelveLin.Application.Tordavo.Services
             // Dots are stripped, and only the text before the first space is parsed. For example,
             // "1.250 g" becomes 1250. The parse uses the current culture, and unparsable text
             // gives 0.
-            var valor = especificacoes.Find(x => x.EspecificacaoId == especificacaoId)
-                        .Valor
-                        .Replace(".", "");
+            var valor = especificacoes?.Find(x => x.EspecificacaoId == especificacaoId)
+                        ?.Valor
+                        ?.Replace(".", "");
+            if (valor is null)
+                return 0;
             string[] valorNumero = valor.Split(" ");
 
             if (valorNumero.Length > 0)
@@ -776,12 +778,13 @@ namespace MelveLin.Application.Tordavo.Services
         }
 
         /// <summary>
-        /// This returns the raw specification value with dots removed. The value is not parsed.
+        /// This returns the raw specification value with dots removed, or null when the product
+        /// lacks it. The value is not parsed.
         /// </summary>
         private string BuscaEspecificacaoNumeros(List<FraProdutoEspecificacao> especificacoes, string especificacaoId) => especificacoes
-                                                                                                                            .Find(x => x.EspecificacaoId == especificacaoId)
-                                                                                                                            .Valor
-                                                                                                                            .Replace(".", "");
+                                                                                                                            ?.Find(x => x.EspecificacaoId == especificacaoId)
+                                                                                                                            ?.Valor
+                                                                                                                            ?.Replace(".", "");
 
         /// <summary>
         /// Busca um produto pelo PartNumber e marca do Catálogo de peças com a conversão para o padrão de API do BeltaRo
@@ -799,6 +802,8 @@ namespace MelveLin.Application.Tordavo.Services
                 if (requestPecaPartNumberMarca is object)
                 {
                     FraProdutoResponse produtoTordavoResponse = JsonConvert.DeserializeObject<FraProdutoResponse>(tordavoApiModulo.ObterDadosTordavo(comunicacao, requestPecaPartNumberMarca));
+                    if ((produtoTordavoResponse?.Produtos?.Count ?? 0) == 0)
+                        return new FraProdutoDados();
                     // Every field comes from the first product in the response. Measurements go
                     // through the mm-to-cm conversion, while gross weight is kept as read.
                     return new FraProdutoDados()
@@ -811,12 +816,12 @@ namespace MelveLin.Application.Tordavo.Services
                         MarcaNome = produtoTordavoResponse.Produtos[0]?.MarcaNome,
                         NCM = BuscaEspecificacaoNumeros(produtoTordavoResponse.Produtos[0]?.Especificacoes, "ec5ba745-def1-45c9-a7be-a7289414cd6b"),
                         EanCod = produtoTordavoResponse.Produtos[0]?.Especificacoes?.Find(x => x.EspecificacaoId == "436107d5-479b-4cc3-9936-ca40983a6122")
-                        .Valor,
+                        ?.Valor,
                         EmbalagemAltura = BuscaEspecificacaoDoubleMmCm(produtoTordavoResponse.Produtos[0]?.Especificacoes, "66e304ea-e5c7-468e-9256-cee87d61cb83"),
                         EmbalagemComprimento = BuscaEspecificacaoDoubleMmCm(produtoTordavoResponse.Produtos[0]?.Especificacoes, "f35311f0-d5dd-44d5-bcf1-26eeed691249"),
                         EmbalagemLargura = BuscaEspecificacaoDoubleMmCm(produtoTordavoResponse.Produtos[0]?.Especificacoes, "c9e0494b-46a5-4e85-b940-cf8161e4ede5"),
                         PesoBruto = BuscaEspecificacaoDouble(produtoTordavoResponse.Produtos[0]?.Especificacoes, "91a8a7c0-d49a-4d36-9a5d-0a4081322211"),
-                        QuantidadePecasEmbalagem = BuscaEspecificacaoDoubleMmCm(produtoTordavoResponse.Produtos[0]?.Especificacoes, "8454e74c-706d-4b5f-b7e8-f3148f558a6b"),
+                        QuantidadePecasEmbalagem = BuscaEspecificacaoDouble(produtoTordavoResponse.Produtos[0]?.Especificacoes, "8454e74c-706d-4b5f-b7e8-f3148f558a6b"),
                     };
                 }
             }
