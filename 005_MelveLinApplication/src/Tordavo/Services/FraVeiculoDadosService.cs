@@ -512,13 +512,19 @@ namespace MelveLin.Application.Tordavo.Services
         {
             FraParametroComunicacao parametrosTordavo = fraApiService.ObterParametrosComunicacaoTordavo(request.DadosAdicionais.Empresa, request.DadosAdicionais.Revenda);
 
-            // The call always asks for a fixed window of 0 and 100, whatever page the caller
-            // wants. Paging and filtering below work only on the rows that window returns.
+            // The call first asks for a window of 0 and 100; when the service reports more rows
+            // than that, the whole list is requested again so paging and filtering see every row.
             FraSistemaRequest fraSistemaRequest = new FraSistemaRequest(parametrosTordavo, 0, 100);
 
             FraApiService apiService = new FraApiService();
             string resultado = apiService.ObterDadosTordavo(parametrosTordavo, fraSistemaRequest);
             FraSistemaResponse fraSistemaResponse = JsonConvert.DeserializeObject<FraSistemaResponse>(resultado);
+            if (fraSistemaResponse.Count > fraSistemaResponse.Sistemas.Count())
+            {
+                fraSistemaRequest = new FraSistemaRequest(parametrosTordavo, 0, fraSistemaResponse.Count);
+                resultado = apiService.ObterDadosTordavo(parametrosTordavo, fraSistemaRequest);
+                fraSistemaResponse = JsonConvert.DeserializeObject<FraSistemaResponse>(resultado);
+            }
 
             List<FraSistema> registros = new List<FraSistema>();
             int count = fraSistemaResponse.Count;
