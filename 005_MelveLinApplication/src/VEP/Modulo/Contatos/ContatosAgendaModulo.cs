@@ -29,11 +29,11 @@ namespace MelveLin.Application.VEP.Modulo.Contatos
 						CAC.EMPRESA Empresa,
 						CAC.DES_CONTATO DescricaoContato,
 						CAC.DTA_VISITA_AGENDADA_PERSEG DataVisitaAgendada,
-						(select	MIN('S') PreAnalise from FAT_CLIENTE_ANALISE_CREDITO LANRERIA
+						(select	MIN('S') from FAT_CLIENTE_ANALISE_CREDITO LANRERIA
 						where
 							LANRERIA.CLIENTE = CAC.CLIENTE
 							and LANRERIA.PRE_APROVADO = 'S'
-							and LANRERIA.DTA_ANALISE >= {CNPUtils.DataPSql(DateTime.Now.AddDays(-5), bancoDados)}),
+							and LANRERIA.DTA_ANALISE >= {CNPUtils.DataPSql(DateTime.Now.AddDays(-5), bancoDados)}) PreAnalise,
 						CAC.NOVO_USADO NovoUsado,
 						coalesce(
 						(case CAC.RESGATE when 'S' then 'R'
