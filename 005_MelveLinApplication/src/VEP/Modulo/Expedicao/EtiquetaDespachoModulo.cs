@@ -193,8 +193,8 @@ namespace MelveLin.Application.VEP.Modulo.Expedicao
 
         /// <summary>
         /// Relies on dadosCliente and fatDadoAdicional already having been set by ImprimeEtiqueta.
-        /// Volume, package type and weight cells dereference fatDadoAdicional, so a null record
-        /// fails inside the loop.
+        /// Package type and weight cells read fatDadoAdicional; a null record leaves the package
+        /// type blank and prints the default weight.
         /// </summary>
         private byte[] GeraPDFEtiquetaDespacho(int empresa, int revenda, int quantidadeVolume)
         {
@@ -418,14 +418,14 @@ namespace MelveLin.Application.VEP.Modulo.Expedicao
                                 Colspan = 1,
                                 FixedHeight = 20f
                             };
-                            PdfPCell col8279c = new(new Paragraph("Especie: " + fatDadoAdicional.EspecieVolume, normalFont))
+                            PdfPCell col8279c = new(new Paragraph("Especie: " + fatDadoAdicional?.EspecieVolume, normalFont))
                             {
                                 Border = 0,
                                 Colspan = 1,
                                 FixedHeight = 20f
                             };
                             // With no gross weight, a literal "0,00" is printed.
-                            PdfPCell col9879c = new(new Paragraph("Peso: " + (fatDadoAdicional.PesoBruto.HasValue ? fatDadoAdicional.PesoBruto.Value.ToString() : "0,00"), normalFont))
+                            PdfPCell col9879c = new(new Paragraph("Peso: " + (fatDadoAdicional != null && fatDadoAdicional.PesoBruto.HasValue ? fatDadoAdicional.PesoBruto.Value.ToString() : "0,00"), normalFont))
                             {
                                 Border = 0,
                                 Colspan = 1,
