@@ -245,11 +245,11 @@ namespace MelveLin.Application.VEP.Modulo.Expedicao
             switch (request.LiberadoParaExpedicao)
             {
                 case 'N':
-                    SQL += "AND pr.dta_entrega_expedicao IS NULL";
+                    SQL += " AND pr.dta_entrega_expedicao IS NULL";
                     break;
 
                 case 'S':
-                    SQL += "AND pr.dta_entrega_expedicao IS NOT NULL";
+                    SQL += " AND pr.dta_entrega_expedicao IS NOT NULL";
                     break;
             }
             // A single search value is matched against either the contact number or the slip
