@@ -629,7 +629,7 @@ namespace MelveLin.Application.VEP.Modulo.Expedicao
         {
             if (item.Motivo == null || tipo != 'E')
             {
-                expedicaoResult.BotaoRomaneioVisivel = false;
+                expedicaoResult.BotaoRomaneioVisivel = tipo == 'E' && expedicaoResult.ExpedicaoItem.Any(i => i.Motivo != null);
                 item.RetirarProblemaItem = false;
             }
             else
@@ -691,7 +691,7 @@ namespace MelveLin.Application.VEP.Modulo.Expedicao
 
                 // Header totals are advanced in memory only, so that QuantidadeExpedicao can be
                 // derived. The header row itself is not updated.
-                if (expedicao.Tipo == 'V')
+                if (expedicao.Tipo == 'R')
                     dados.QuantidadeItensConferido = dados.QuantidadeItensConferido + request.Quantidade;
                 else
                     dados.QuantidadeItensConferidoDev = request.Quantidade + (dados.QuantidadeItensConferidoDev);
