@@ -368,6 +368,12 @@ namespace MelveLin.Application.VEP.Modulo.Gestao
             {
                 sql = sql + " and FCV.VENDEDOR = :Vendedor";
             }
+            else
+            {
+                sql = sql + @" and FCV.VENDEDOR = (select MIN(FCV2.VENDEDOR) from FAT_CLIENTE_VENDEDOR FCV2
+                        where FCV2.EMPRESA = FCV.EMPRESA and FCV2.REVENDA = FCV.REVENDA
+                        and FCV2.CLIENTE = FCV.CLIENTE and FCV2.CARTEIRA_VEP = 'S')";
+            }
             sql = sql +
             $@" and FMC.STATUS = 'F'
 				and FTT.TIPO = 'S'
