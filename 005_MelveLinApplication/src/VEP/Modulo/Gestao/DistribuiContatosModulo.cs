@@ -21,6 +21,7 @@ using System;
 using MelveLin.Pecas.Compartilhado.Modulos;
 using MelveLin.ExceptionManager;
 using System.Threading;
+using System.Runtime.ExceptionServices;
 using TipoEndereco = MelveLin.DTO.Models.Veiculo.TipoEndereco;
 
 namespace MelveLin.Application.VEP.Modulo.Gestao
@@ -57,7 +58,7 @@ namespace MelveLin.Application.VEP.Modulo.Gestao
             var ultimoDiaMesAtual = agora.UltimoDia();
             var ultimoDiaMesAnterior = agora.AddMonths(-1).UltimoDia();
             var ultimoDiaMesRetroativo = ultimoDiaMesAtual;
-            var primeiroDiaAnoAtual = primeiroDiaMesAtual.PrimeiroDiaMesAno();
+            var primeiroDiaAnoAtual = ultimoDiaMesAnterior.PrimeiroDiaMesAno();
 
             // The branch's annual revenue covers the 12 full months ending last month, matching
             // the span of the customer's MediaCompraMensal total.
@@ -112,7 +113,7 @@ namespace MelveLin.Application.VEP.Modulo.Gestao
             }
 
             // ConsiderarMedia 1 sums the 13-month retroactive window. Any other non-null value
-            // sums from the start of the year to the end of last month. The inner join drops
+            // sums from the start of last month's year to the end of last month. The inner join drops
             // customers with no sales in that window.
             if (filtro.ConsiderarMedia != null)
             {
@@ -286,9 +287,9 @@ namespace MelveLin.Application.VEP.Modulo.Gestao
                     }
                     else    // Esse ano
                     {
-                        query += $" AND (MEDIA_ANO.VALOR / {ultimoDiaMesAnterior.DifMeses(primeiroDiaAnoAtual)} >= :MediaComprasInicial";
+                        query += $" AND (MEDIA_ANO.VALOR / {ultimoDiaMesAnterior.DifMeses(primeiroDiaAnoAtual) + 1} >= :MediaComprasInicial";
                         if (filtro.MediaComprasFinal != null)
-                            query += $" AND MEDIA_ANO.VALOR / {ultimoDiaMesAnterior.DifMeses(primeiroDiaAnoAtual)} <= :MediaComprasFinal";
+                            query += $" AND MEDIA_ANO.VALOR / {ultimoDiaMesAnterior.DifMeses(primeiroDiaAnoAtual) + 1} <= :MediaComprasFinal";
                     }
 
                     query += ") ";
@@ -333,9 +334,17 @@ namespace MelveLin.Application.VEP.Modulo.Gestao
             // Read once and shared by both halves.
             string encerrarPropostaRennotia = new VeiParametroModulo().ObterParametro<string>(filtro.Empresa, filtro.Revenda, "ENCERRAR_PROPOSTA_RENNOTIA");
 
+            Exception erroThread = null;
             Thread th = new Thread(() =>
             {
-                ExecutaFormulaValores(queueMetadeDaColecao1, filtro, faturamentoAnual, faturamentoMensal, encerrarPropostaRennotia);
+                try
+                {
+                    ExecutaFormulaValores(queueMetadeDaColecao1, filtro, faturamentoAnual, faturamentoMensal, encerrarPropostaRennotia);
+                }
+                catch (Exception ex)
+                {
+                    erroThread = ex;
+                }
             });
             th.Start();
 
@@ -344,6 +353,9 @@ namespace MelveLin.Application.VEP.Modulo.Gestao
             // This join must stay before the return; otherwise rows in the even half could be
             // returned before their figures are filled.
             th.Join();
+
+            if (erroThread != null)
+                ExceptionDispatchInfo.Capture(erroThread).Throw();
 
             return retorno;
         }
@@ -450,8 +462,9 @@ namespace MelveLin.Application.VEP.Modulo.Gestao
             sql += $@" from FAT_MOVIMENTO_CAPA FMC inner join FAT_MOVIMENTO_ITEM FMI on (FMI.EMPRESA = FMC.EMPRESA and FMI.REVENDA = FMC.REVENDA
                        and FMI.NUMERO_NOTA_FISCAL = FMC.NUMERO_NOTA_FISCAL and FMI.TIPO_TRANSACAO = FMC.TIPO_TRANSACAO
                        and FMI.SERIE_NOTA_FISCAL = FMC.SERIE_NOTA_FISCAL and FMI.CONTADOR = FMC.CONTADOR)
+                       inner join FAT_TIPO_TRANSACAO FTT on (FTT.TIPO_TRANSACAO = FMC.TIPO_TRANSACAO)
                        inner join GER_DEPARTAMENTO GD on (GD.EMPRESA = FMC.EMPRESA and GD.REVENDA = FMC.REVENDA
-                       and GD.DEPARTAMENTO = FMC.DEPARTAMENTO ) where FMI.EMPRESA = :Empresa and FMI.REVENDA = :Revenda ";
+                       and GD.DEPARTAMENTO = FMC.DEPARTAMENTO ) where FMI.EMPRESA = :Empresa and FMI.REVENDA = :Revenda and FTT.TIPO = 'S' and FTT.SUBTIPO_TRANSACAO = 'N' ";
             if (tipo == 1)
             {
                 sql += " and FMC.CLIENTE = FC.CLIENTE ";
@@ -744,14 +757,17 @@ namespace MelveLin.Application.VEP.Modulo.Gestao
                         sql += " AND FMC.DTA_ENTRADA_SAIDA between " + filtro.DataVendaInicial.Value.PrimeiraHora().DataHoraPSql(BancoDeDados) + " and " + (filtro.DataVendaInicial.Value.UltimaHoraAjustada().DataHoraPSql(BancoDeDados));
                 }
 
-                // This drops individual invoices dated in the range; a customer with other
-                // qualifying invoices still matches.
+                // This drops customers with any qualifying invoice dated in the range.
                 if (filtro.DataSemVendaInicial != null)
                 {
+                    var sqlSemVenda = @" AND NOT EXISTS (select 1 from FAT_MOVIMENTO_CAPA FMC2 inner join FAT_TIPO_TRANSACAO FTT2 on (FTT2.TIPO_TRANSACAO = FMC2.TIPO_TRANSACAO)
+                           inner join GER_DEPARTAMENTO GD2 on (GD2.EMPRESA = FMC2.EMPRESA and GD2.REVENDA = FMC2.REVENDA and GD2.DEPARTAMENTO = FMC2.DEPARTAMENTO)
+                           where FMC2.EMPRESA = FMC.EMPRESA and FMC2.REVENDA = FMC.REVENDA and FMC2.CLIENTE = FMC.CLIENTE and FMC2.STATUS = 'F'
+                           and FTT2.TIPO = 'S' and FTT2.SUBTIPO_TRANSACAO = 'N' and GD2.IDENTIFICACAO in ('B','T') and FMC2.DTA_ENTRADA_SAIDA between ";
                     if (filtro.DataSemVendaFinal != null)
-                        sql += " AND NOT FMC.DTA_ENTRADA_SAIDA between " + filtro.DataSemVendaInicial.Value.PrimeiraHora().DataHoraPSql(BancoDeDados) + " and " + (filtro.DataSemVendaFinal.Value.UltimaHoraAjustada(0,0).DataHoraPSql(BancoDeDados));
+                        sql += sqlSemVenda + filtro.DataSemVendaInicial.Value.PrimeiraHora().DataHoraPSql(BancoDeDados) + " and " + (filtro.DataSemVendaFinal.Value.UltimaHoraAjustada(0,0).DataHoraPSql(BancoDeDados)) + ") ";
                     else
-                        sql += " AND NOT FMC.DTA_ENTRADA_SAIDA between " + filtro.DataSemVendaInicial.Value.PrimeiraHora().DataHoraPSql(BancoDeDados) + " and " + (filtro.DataSemVendaInicial.Value.UltimaHoraAjustada(0,0).DataHoraPSql(BancoDeDados));
+                        sql += sqlSemVenda + filtro.DataSemVendaInicial.Value.PrimeiraHora().DataHoraPSql(BancoDeDados) + " and " + (filtro.DataSemVendaInicial.Value.UltimaHoraAjustada(0,0).DataHoraPSql(BancoDeDados)) + ") ";
                 }
 
                 if (!string.IsNullOrEmpty(filtro.GrupoDePecas))
@@ -813,8 +829,8 @@ namespace MelveLin.Application.VEP.Modulo.Gestao
 
         /// <summary>
         /// This relies on aliases GD and FV in the enclosing query and returns an empty string when
-        /// no flag is set. For example, TelePecas alone gives " AND ( GD.IDENTIFICACAO = 'T' and
-        /// FV.EXTERNO &lt;&gt; 'S')".
+        /// no flag is set. For example, TelePecas alone gives " AND ( ( GD.IDENTIFICACAO = 'T' and
+        /// FV.EXTERNO &lt;&gt; 'S'))".
         /// </summary>
         private string ObterCondicaoTipoVendedor(FiltroDistribuiContatosModel filtro)
         {
@@ -824,12 +840,12 @@ namespace MelveLin.Application.VEP.Modulo.Gestao
             if (filtro.ClienteCarteiraTipoBalcao)
             {
                 primeiroTipo = true;
-                sql += " and ( GD.IDENTIFICACAO = 'B' and FV.EXTERNO <> 'S')";
+                sql += " and (( GD.IDENTIFICACAO = 'B' and FV.EXTERNO <> 'S')";
             }
 
             if (filtro.ClienteCarteiraTipoTelePecas)
             {
-                sql += primeiroTipo ? " OR " : " AND ";
+                sql += primeiroTipo ? " OR " : " AND (";
 
                 sql += " ( GD.IDENTIFICACAO = 'T' and FV.EXTERNO <> 'S')";
                 primeiroTipo = true;
@@ -837,10 +853,13 @@ namespace MelveLin.Application.VEP.Modulo.Gestao
 
             if (filtro.ClienteCarteiraTipoExterno)
             {
-                sql += primeiroTipo ? " OR " : " AND ";
+                sql += primeiroTipo ? " OR " : " AND (";
 
                 sql += " (FV.EXTERNO = 'S')";
             }
+
+            if (!string.IsNullOrEmpty(sql))
+                sql += ")";
 
             return sql;
         }
@@ -881,7 +900,7 @@ namespace MelveLin.Application.VEP.Modulo.Gestao
 
             var query = $@"insert into CAC_CONTATO (EMPRESA, REVENDA, CONTATO, CAMPANHA, DTA_CONTATO, SITUACAO, DES_CONTATO, ATIVO_PASSIVO, DEPARTAMENTO, TIPO_CONTATO, SUB_TIPO_CONTATO,
                          USUARIO_ABRIU, USUARIO_ENCAMINHADO, USUARIO_ENCAMINHADO_ORIGINAL, FORMA_CONTATO, ORIGEM, ORIGEM_TRAFEGO, CLIENTE, FORMA_CADASTRO,  LEMBRAR) values
-                         (:Empresa, :Revenda, {contatoAtivo}, null, :DataPrimeiroContato, 'A', :Descricao, '{ativoPassivo}', :Departamento, :TipoContato, :SubTipoContato,
+                         (:Empresa, :Revenda, {contatoAtivo}, :Campanha, :DataPrimeiroContato, 'A', :Descricao, '{ativoPassivo}', :Departamento, :TipoContato, :SubTipoContato,
                           :Usuario, {dadosVendedor.Usuario}, {dadosVendedor.Usuario}, :FormaContato, '{origem}', :OrigemTrafego, {cliente}, 'A', 0)";
             DbContext.Execute(query, dados);
             return contatoAtivo;
