@@ -35,9 +35,10 @@ namespace MelveLin.Application.VEP.Modulo
                 {
                     throw new BeltaroException("A Revenda deve ser informada.", string.Empty, null, CodigoStatusWarning);
                 }
-                // Group 0 lists every branch of the company. Any other group lists only the
+            }
+                // Group 0 lists every branch of the company. Any other group, or none, lists only the
                 // branches tied to the user in GER_USUARIO_MENU for that company.
-                if (grupo.ToInt() == 0)
+                if (!string.IsNullOrEmpty(grupo) && grupo.ToInt() == 0)
                 {
                     sql = $@"select EMPRESA, REVENDA, NOME_FANTASIA 
 										  from GER_REVENDA
@@ -56,7 +57,6 @@ namespace MelveLin.Application.VEP.Modulo
 															  and GUM.REVENDA = GR.REVENDA) 
 									 order by GR.REVENDA";
                 }
-            }
             // The composite key is Empresa and Revenda. Fields within a record are joined by "."
             // and records by ",", so picking branches 2 and 3 of company 1 gives "1.2,1.3".
             registro.fCampoChave = "Empresa;Revenda";
