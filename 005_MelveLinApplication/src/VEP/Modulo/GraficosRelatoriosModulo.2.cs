@@ -103,15 +103,16 @@ namespace MelveLin.Application.VEP.Modulo
                 {
                     selectSQL = $@"SELECT PEI.VAL_ESTOQUE as CustoEstoque,
 									(CASE WHEN (PEI.MES < 10) 
-										  THEN PEI.ANO || '0' || PEI.MES 
-										  ELSE PEI.ANO || PEI.MES END) as AnoMes,
+										  " + (configSQLServer ? @"THEN CONCAT(PEI.ANO, '0', PEI.MES) 
+										  ELSE CONCAT(PEI.ANO, PEI.MES) END) as AnoMes," : @"THEN PEI.ANO || '0' || PEI.MES 
+										  ELSE PEI.ANO || PEI.MES END) as AnoMes,") + $@"
 								    PIE.ITEM_ESTOQUE as ItemEstoque, 
 									PIE.ITEM_ESTOQUE_PUB as ItemEstoquePub,
 									PIE.DES_ITEM_ESTOQUE as DesItemEstoque,
 									PIE.ITEM_EDICAO as ItemEdicao,
 									T1.VALOR as DtaSaida,
-									({CNPUtils.DataPSql(dadosPesquisa.DataFinal.Date, paramSQLServerORACLE)} - T1.VALOR) as Dias,
-									{CNPUtils.DataPSql(dadosPesquisa.DataFinal.Date, paramSQLServerORACLE)} as DataBase "; 
+									" + (configSQLServer ? $"DATEDIFF(DAY, T1.VALOR, {CNPUtils.DataPSql(dadosPesquisa.DataFinal.Date, paramSQLServerORACLE)}) as Dias," : $"({CNPUtils.DataPSql(dadosPesquisa.DataFinal.Date, paramSQLServerORACLE)} - T1.VALOR) as Dias,") + $@"
+									{CNPUtils.DataPSql(dadosPesquisa.DataFinal.Date, paramSQLServerORACLE)} as " + (configSQLServer ? "[DataBase] " : "DataBase ");
                 }
 
                 selectSQL += $@" FROM PEC_ESTOQUEINICIAL PEI
