@@ -229,9 +229,9 @@ namespace MelveLin.Application.VEP.Modulo
                 // For example, 1 234 567.0 becomes 1 235.
                 faturado = Math.Round(resultado.RelatorioFaturado.Sum(x => x.ValorTotal) / 1000);
                 vendaPerdida = Math.Round(resultado.Relatorio.Sum(x => x.ValorPerda) / 1000);
-                // The ratio is computed whenever either value is non-zero. Only when both are zero
-                // is the month's figure forced to 0.
-                if (!vendaPerdida.IsEqual(0) || !faturado.IsEqual(0))
+                // The ratio is computed only when the invoiced value is non-zero. Otherwise the
+                // month's figure is forced to 0.
+                if (!faturado.IsEqual(0))
                 {
                     faturadoMensal = Math.Round((vendaPerdida * 100 / faturado) / 1000);
                 }
