@@ -114,15 +114,15 @@ namespace MelveLin.Application.VEP.Modulo
                 parametros = new { vendedor = request.Vendedor };
             }
 
-            // Appended clauses carry no leading space, so the query text is joined directly to the
-            // end of the base query.
+            // The salesperson clause carries no leading space, so the query text is joined directly
+            // to the end of the base query.
             sql = SqlVendedores(request.Empresa, request.Revenda, request.MostrarSomenteAtivos) + vendedor;
 
             // SqlVendedores already appends the active filter for this flag, so the condition
             // appears in the query twice.
             if (request.MostrarSomenteAtivos)
             {
-                string andAtivo = "AND FV.ATIVO = 'S'";
+                string andAtivo = " AND FV.ATIVO = 'S'";
 
                 sql += andAtivo;
             }
