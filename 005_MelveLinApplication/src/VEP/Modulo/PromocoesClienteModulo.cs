@@ -137,6 +137,7 @@ namespace MelveLin.Application.VEP.Modulo
                          WHERE
                            PP.EMPRESA = :empresa
                            AND PP.REVENDA = :revenda
+                           AND PP.DTA_INICIO <= {CNPUtils.DataPSql(DateTime.Now, IsSqlServer)}
                            AND PP.DTA_FIM >= {CNPUtils.DataPSql(DateTime.Now, IsSqlServer)}
                            AND (
                              PP.DEPARTAMENTOS_VALIDADE LIKE cast('%,' AS varchar(1000)) || cast(VEND.DEPARTAMENTO AS varchar(3)) || ',%'
