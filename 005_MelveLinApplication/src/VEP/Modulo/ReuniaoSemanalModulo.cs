@@ -72,7 +72,7 @@ namespace MelveLin.Application.VEP.Modulo
             var diasNaoUteis = new System.Collections.Generic.List<string>();
             // One calendar query per day. A day counts as non-working when it sums to zero, which
             // includes days with no calendar row and days whose type is neither 'N', '1' nor '2'.
-            for (var dia = diaInicial; System.DateTime.Compare(dia, SextaFeiraDaSemana) <= 0; dia = dia.AddDays(1))
+            for (var dia = diaInicial; System.DateTime.Compare(dia, SextaFeiraDaSemana) <= 0 && dia.Month == diaInicial.Month; dia = dia.AddDays(1))
             {
                 if (DiasUteis(Empresa, Revenda, Vendedor, dia, dia).IsEqual(0d, 0.000001f))
                     diasNaoUteis.Add(dia.Date.Day.ToString());
@@ -88,7 +88,7 @@ namespace MelveLin.Application.VEP.Modulo
             returnDiasUteis.DiasUteis = diasUteis;
             // Percentage of the month's working time already used, rounded to a whole number.
             // Example: 10.5 elapsed of 21 working days gives 1050 / 21 = 50.
-            returnDiasUteis.TempoUtilMes = Math.Round((diasUteisPassados * 100) / diasUteis);
+            returnDiasUteis.TempoUtilMes = diasUteis > 0 ? Math.Round((diasUteisPassados * 100) / diasUteis) : 0;
             returnDiasUteis.DiasNaoUteis = diasNaoUteis.Count;
             // Callers get the end-of-week date, not the requested date, as the calculation date.
             returnDiasUteis.DataCalculo = SextaFeiraDaSemana;
@@ -165,7 +165,7 @@ namespace MelveLin.Application.VEP.Modulo
                 model.RealizadosMes = Math.Round(valorDia, 2);
                 // The average divides by working days elapsed, not calendar days. Example: 42,000
                 // over 10.5 elapsed days gives 4,000.
-                model.MediaDiaria = Math.Round(valorDia / datasDias.DiasUteisPassados, 2);
+                model.MediaDiaria = datasDias.DiasUteisPassados > 0 ? Math.Round(valorDia / datasDias.DiasUteisPassados, 2) : 0;
             }
             else
             {
@@ -395,16 +395,16 @@ namespace MelveLin.Application.VEP.Modulo
             if (metas != null)
             {
                 model.ObjetivoMensalFaturamento = Math.Round(metas.ValorObjetivo, 2);
-                model.ObjetivoDiarioFaturamento = Math.Round(model.ObjetivoMensalFaturamento / datasDias.DiasUteis, 2);
+                model.ObjetivoDiarioFaturamento = datasDias.DiasUteis > 0 ? Math.Round(model.ObjetivoMensalFaturamento / datasDias.DiasUteis, 2) : 0;
 
                 model.ObjetivoMensalLucro = Math.Round(metas.LucroObjetivoValor, 2);
-                model.ObjetivoDiarioLucro = Math.Round(model.ObjetivoMensalLucro / datasDias.DiasUteis, 2);
+                model.ObjetivoDiarioLucro = datasDias.DiasUteis > 0 ? Math.Round(model.ObjetivoMensalLucro / datasDias.DiasUteis, 2) : 0;
 
                 model.MargemDesejadaLucro = Math.Round(metas.LucroObjetivo, 2);
 
                 // Contacts per day are rounded to a whole number. Example: 100 contacts over 21
                 // days gives 4.76, shown as 5.
-                model.ObjetivoDiarioContato = Math.Round(metas.MetaMensalContatos / datasDias.DiasUteis);
+                model.ObjetivoDiarioContato = datasDias.DiasUteis > 0 ? Math.Round(metas.MetaMensalContatos / datasDias.DiasUteis) : 0;
 
                 // The ticket goal is stored per month and used as it is, with no division.
                 model.ObjetivoDiarioTicket = Math.Round(metas.ValorTicketMedio, 2);
@@ -455,7 +455,7 @@ namespace MelveLin.Application.VEP.Modulo
             decimal rentabilidade = 0;
 
             if (vendaAtualMes.ValorRealizadoFaturamento > 0)
-                mediaEPerformance.MediaDiariaFaturamento = vendaAtualMes.ValorRealizadoFaturamento / datasDias.DiasUteisPassados;
+                mediaEPerformance.MediaDiariaFaturamento = datasDias.DiasUteisPassados > 0 ? vendaAtualMes.ValorRealizadoFaturamento / datasDias.DiasUteisPassados : 0;
             else
                 mediaEPerformance.MediaDiariaFaturamento = 0;
 
@@ -465,7 +465,7 @@ namespace MelveLin.Application.VEP.Modulo
             if (objetivo.ObjetivoMensalFaturamento > 0)
             {
                 mediaEPerformance.PerformanceMesFaturamento = Math.Round((vendaAtualMes.ValorRealizadoFaturamento * 100) / objetivo.ObjetivoMensalFaturamento, 2);
-                mediaEPerformance.PerformanceDiariaFaturamento = Math.Round((mediaEPerformance.MediaDiariaFaturamento * 100) / objetivo.ObjetivoDiarioFaturamento, 2);
+                mediaEPerformance.PerformanceDiariaFaturamento = objetivo.ObjetivoDiarioFaturamento > 0 ? Math.Round((mediaEPerformance.MediaDiariaFaturamento * 100) / objetivo.ObjetivoDiarioFaturamento, 2) : 0;
 
             }
             else
@@ -485,14 +485,14 @@ namespace MelveLin.Application.VEP.Modulo
                 }
 
                 if (rentabilidade > 0)
-                    mediaEPerformance.MediaDiariaLucro = Math.Round((double)rentabilidade / datasDias.DiasUteisPassados, 2);
+                    mediaEPerformance.MediaDiariaLucro = datasDias.DiasUteisPassados > 0 ? Math.Round((double)rentabilidade / datasDias.DiasUteisPassados, 2) : 0;
                 else
                     mediaEPerformance.MediaDiariaLucro = 0;
 
                 if (objetivo.ObjetivoMensalLucro > 0)
                 {
                     mediaEPerformance.PerformanceMesLucro = Math.Round((double)rentabilidade * 100 / objetivo.ObjetivoMensalLucro, 2);
-                    mediaEPerformance.PerformanceDiariaLucro = Math.Round(mediaEPerformance.MediaDiariaLucro * 100 / objetivo.ObjetivoDiarioLucro, 2);
+                    mediaEPerformance.PerformanceDiariaLucro = objetivo.ObjetivoDiarioLucro > 0 ? Math.Round(mediaEPerformance.MediaDiariaLucro * 100 / objetivo.ObjetivoDiarioLucro, 2) : 0;
                 }
                 else
                 {
@@ -525,7 +525,7 @@ namespace MelveLin.Application.VEP.Modulo
                 contato += item.QuantidadeTotal;
             }
             if (contato > 0)
-                mediaEPerformance.MediaAtualContato = Math.Round(contato / datasDias.DiasUteisPassados);
+                mediaEPerformance.MediaAtualContato = datasDias.DiasUteisPassados > 0 ? Math.Round(contato / datasDias.DiasUteisPassados) : 0;
             else
                 mediaEPerformance.MediaAtualContato = 0;
 
@@ -1235,15 +1235,15 @@ namespace MelveLin.Application.VEP.Modulo
                     if (item.Dia == diaUltimaSemana)
                     {
                         // NotasDia is net of returns, so a day whose returns cancel its sales
-                        // divides by zero notes.
-                        ticketMedioUltimaSemana = Math.Round(item.ValorDia / item.NotasDia, 2);
+                        // has zero notes and shows a ticket of 0.
+                        ticketMedioUltimaSemana = item.NotasDia != 0 ? Math.Round(item.ValorDia / item.NotasDia, 2) : 0;
                     }
                 }
                 foreach (var item in ticketMedioSemanaFO)
                 {
                     if (item.Dia == diaSemanaAtual)
                     {
-                        ticketMedioSemanaAtual = Math.Round(item.ValorDia / item.NotasDia, 2);
+                        ticketMedioSemanaAtual = item.NotasDia != 0 ? Math.Round(item.ValorDia / item.NotasDia, 2) : 0;
                     }
                 }
                 vendaDiaria = new VendaDiaria();
@@ -1257,7 +1257,7 @@ namespace MelveLin.Application.VEP.Modulo
                 listaVendasDiaria.Dia.Add(venda.Dia.ToString());
                 // The goal series repeats the monthly ticket goal on every day, because that goal
                 // is not split per day.
-                listaVendasDiaria.ValorDiario.Add(Math.Round(venda.ValorDia / venda.NotasDia, 2));
+                listaVendasDiaria.ValorDiario.Add(venda.NotasDia != 0 ? Math.Round(venda.ValorDia / venda.NotasDia, 2) : 0);
                 listaVendasDiaria.Objetivo.Add(objetivo.ObjetivoDiarioTicket);
             }
 
