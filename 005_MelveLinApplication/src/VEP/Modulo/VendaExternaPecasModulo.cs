@@ -32,8 +32,8 @@ namespace MelveLin.Application.VEP.Modulo
 
                 strSql += @" from FAT_MOVIMENTO_CAPA FMC ";
 
-                // The FC alias exists only with tabelaAgregada. obterRetroativos without it refers
-                // to FC.CLIENTE and gives invalid SQL.
+                // The FC alias exists only with tabelaAgregada. obterRetroativos refers to
+                // FC.CLIENTE only when the alias exists.
                 if (tabelaAgregada)
                     strSql += " inner join (Select CLIENTE , NOME from FAT_CLIENTE ) FC on (FC.CLIENTE = FMC.CLIENTE)";
 
@@ -46,7 +46,7 @@ namespace MelveLin.Application.VEP.Modulo
             // codigoCliente is put into the SQL as a number; 0 or less means every customer.
             if (codigoCliente > 0)
                 strSql += $" and FMC.CLIENTE = {codigoCliente}";
-            else if (obterRetroativos)
+            else if (obterRetroativos && tabelaAgregada)
                 strSql += @" and FMC.CLIENTE =  FC.CLIENTE ";
 
             if (!string.IsNullOrEmpty(sqlAnd))
@@ -65,6 +65,8 @@ namespace MelveLin.Application.VEP.Modulo
                 strSql += $" and FC1.CLIENTE = {codigoCliente}";
             else if (tabelaAgregada)
                 strSql += " and FC1.CLIENTE =  FC.CLIENTE ";
+            else
+                strSql += " and FC1.CLIENTE =  FMC.CLIENTE ";
 
             // A strict "<" skips invoices on the reference instant itself, so that moment is
             // treated as "before".
