@@ -249,7 +249,7 @@ namespace MelveLin.Application.Veiculos.Modulo
 
 
 
-                    var atendimentoAcessorioExistente = ofiAtendimentoModulo.ObterAtendimentoContatoProposta(dadosAtendimento.Empresa, dadosAtendimento.Revenda,veiProposta.Contato ,transaction);
+                    var atendimentoAcessorioExistente = ofiAtendimentoModulo.ObterAtendimentoContatoProposta(dadosAtendimento.Empresa, dadosAtendimento.Revenda,veiProposta.Proposta ,transaction);
 
                     // Any order already linked is cancelled, with all its parts and services,
                     // before new ones are opened. Running this again for the same proposal
@@ -267,10 +267,10 @@ namespace MelveLin.Application.Veiculos.Modulo
                     // starts with a space.
                     informacoesDoAtendimento = CriarAtendimentoInternoEExterno(acessoriosNegociacaoInt, ofiParametroModel, dadosAtendimento, transaction, veiProposta, acessoriosNegociacaoExt);
 
-                    if (outerTransaction is null)
-                        DbContext.CommitTransaction(transaction);
-                    
                 }
+
+                if (outerTransaction is null)
+                    DbContext.CommitTransaction(transaction);
 
 
                 return informacoesDoAtendimento;
@@ -488,10 +488,10 @@ namespace MelveLin.Application.Veiculos.Modulo
         {             
             // Line numbers are drawn per order and request, keyed "contato|solicitacao". For
             // example, "5012|1" gives 1, 2, 3 in turn. The sequence belongs to the part table when
-            // Aplicacao is "P" and to the service table otherwise.
+            // Aplicacao is "P", or "O" with a stock item, and to the service table otherwise.
             var nroLancamentoSol = funcoesGerais.BuscaProximoNumeroTran(atendimento.Empresa, 
                 atendimento.Revenda, 
-                acessorio.Aplicacao == "P" ? "OFI_PECA_SOLICITADA" : "OFI_SERVICO_SOLICITADO", 
+                acessorio.Aplicacao == "P" || (acessorio.Aplicacao == "O" && acessorio.ItemEstoque > 0) ? "OFI_PECA_SOLICITADA" : "OFI_SERVICO_SOLICITADO", 
                 $"{atendimento.Contato}|{nroSolicitacao}", 
                 1, 
                 "", 
@@ -676,7 +676,7 @@ namespace MelveLin.Application.Veiculos.Modulo
                 // The value is time units times the public price of the revenda's default price
                 // policy. For example, 2 units at 150 gives 300. It is 0 when either value is
                 // null.
-                var tempoServico = DbContext.ObterScalar<int>("select coalesce((PKS.UNIDADE_TEMPO * PP.PRC_PUBLICO),0) VALOR_SERVICOS from PEC_KIT_SERVICO PKS, OFI_PARAMETRO PAR, \n                OFI_POLITICA_PRECO PP where PKS.EMPRESA = PAR.EMPRESA and PP.EMPRESA = PAR.EMPRESA and\n                PP.REVENDA = PAR.REVENDA and PP.POLITICA_PRECO = PAR.POLITICA_PADRAO and \n                PKS.KIT = :Kit and PAR.EMPRESA = :Empresa and PAR.REVENDA = :Revenda and PKS.SERVICO = :Servico", 
+                var tempoServico = DbContext.ObterScalar<decimal>("select coalesce((PKS.UNIDADE_TEMPO * PP.PRC_PUBLICO),0) VALOR_SERVICOS from PEC_KIT_SERVICO PKS, OFI_PARAMETRO PAR, \n                OFI_POLITICA_PRECO PP where PKS.EMPRESA = PAR.EMPRESA and PP.EMPRESA = PAR.EMPRESA and\n                PP.REVENDA = PAR.REVENDA and PP.POLITICA_PRECO = PAR.POLITICA_PADRAO and \n                PKS.KIT = :Kit and PAR.EMPRESA = :Empresa and PAR.REVENDA = :Revenda and PKS.SERVICO = :Servico", 
                     new {Empresa = servico.Empresa, Revenda = acessorio.Revenda, Kit = acessorio.CodigoDoKit, Servico = servico.Servico},transaction);
 
                 var solicitarServico = new OfiServicoSolicitadoModel
@@ -690,7 +690,7 @@ namespace MelveLin.Application.Veiculos.Modulo
                     Situacao = atendimento.Situacao,
                     Servico = servico.Servico,
                     Quantidade = (double)servico.UnidadeTempo,
-                    ValUnitario = (double?)(manterPrecoKitSe ? servico.ValUnitario ?? 0 : tempoServico),
+                    ValUnitario = (double?)(manterPrecoKitSe ? (double)(servico.ValUnitario ?? 0) : (double)tempoServico),
                     PerDesconto = 0,
                     TipoDesconto = 'N',
                     Agendado = 'N'
