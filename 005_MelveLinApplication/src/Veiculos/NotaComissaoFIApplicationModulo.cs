@@ -109,13 +109,13 @@ namespace MelveLin.Application.Veiculos
                  char wlNtReferencialTransacao = mStrDadosComplementaresCaption.NfReferencialTransacao is not null ? Convert.ToChar(mStrDadosComplementaresCaption.NfReferencialTransacao) : '\0';
                  int? wlNfReferencialContador = mStrDadosComplementaresCaption.NfReferencialContador is not null ? mStrDadosComplementaresCaption.NfReferencialContador : null;
 
-                // && binds tighter than ||. A 44-character NfeReferencia therefore sets
-                // wlAjusteEstorno even when ChkAjusteEstorno is not "S". NfeReferencia must not be
-                // null here, because Length is read directly.
-                if (pFiltro.ChkAjusteEstorno.ToString()  == "S" && (!string.IsNullOrEmpty(wlNfReferencialNota.ToString()) &&
+                // ChkAjusteEstorno must be "S"; then either all four referential fields or a
+                // 44-character NfeReferencia set wlAjusteEstorno. NfeReferencia must not be
+                // null when reached, because Length is read directly.
+                if (pFiltro.ChkAjusteEstorno.ToString()  == "S" && ((!string.IsNullOrEmpty(wlNfReferencialNota.ToString()) &&
                     !string.IsNullOrEmpty(wlNfReferencialSerie.ToString()) &&
                     !string.IsNullOrEmpty(wlNtReferencialTransacao.ToString()) &&
-                    !string.IsNullOrEmpty(wlNfReferencialContador.ToString())) || pFiltro.NfeReferencia.Length == 44)
+                    !string.IsNullOrEmpty(wlNfReferencialContador.ToString())) || pFiltro.NfeReferencia.Length == 44))
                 {
                     wlAjusteEstorno = true;
                 }
@@ -183,9 +183,9 @@ namespace MelveLin.Application.Veiculos
                                         {
                                             if (mStrDadosComplementaresCaption is not null)
                                             {
-                                                // VerificaNF receives the current note's own number,
-                                                // series, type and counter as its referential
-                                                // fields. The answers to the import and grain
+                                                // VerificaNF receives the referential number,
+                                                // series, type and counter resolved above as its
+                                                // referential fields. The answers to the import and grain
                                                 // prompts are taken from Configuracao.
                                                 var verificaNFResponse = VerificaNF(new VerificaNFRequestModel
                                                 {
@@ -196,10 +196,10 @@ namespace MelveLin.Application.Veiculos
                                                     Contador = pFiltro.Contador,
                                                     Contato = pFiltro.Contato,
                                                     Modalidade = pFiltro.Modalidade,
-                                                    NfReferencialContador = pFiltro.Contador,
-                                                    NfReferencialNota = pFiltro.NumeroNotaFiscal,
-                                                    NfReferencialSerie = pFiltro.SerieNotaFiscal,
-                                                    NfReferencialTransacao = pFiltro.TipoTransacao,
+                                                    NfReferencialContador = wlNfReferencialContador,
+                                                    NfReferencialNota = wlNfReferencialNota,
+                                                    NfReferencialSerie = wlNfReferencialSerie,
+                                                    NfReferencialTransacao = wlNtReferencialTransacao.ToString(),
                                                     NumeroNotaFiscal = pFiltro.NumeroNotaFiscal,
                                                     RespostaImportarNota = pFiltro.Configuracao.RespostaImportarNota,
                                                     RespostaNotaGraos = pFiltro.Configuracao.RespostaNotaGraos,
@@ -399,7 +399,7 @@ namespace MelveLin.Application.Veiculos
         /// Checks the note's own fields and the referential fields it was given. It fills the
         /// caption and colour shown to the user and, depending on the note, updates the referential
         /// value, imports a reversal note, or loads import-document data. The transaction is
-        /// optional and is passed only to AlteraValorNfReferencial.
+        /// optional and is passed to AlteraValorNfReferencial and ImportaNotaAjusteEstorno.
         /// </summary>
         public VerificaNFResponseModel? VerificaNF(VerificaNFRequestModel pFiltro, IDbTransaction? transaction = null)
         {
@@ -502,7 +502,7 @@ namespace MelveLin.Application.Veiculos
                                     Usuario = pFiltro.Usuario,
                                     ChkAjusteEstorno = pFiltro.ChkAjusteEstorno,
                                     Configuracao = pFiltro.Configuracao
-                                });
+                                }, transaction);
                             }
                             else
                             {
@@ -992,7 +992,7 @@ namespace MelveLin.Application.Veiculos
                                     ValBaseIssqnRetido = itemNfSaidaFPRecord.ValBaseIssqnRetido,
                                     ValDeducao = itemNfSaidaFPRecord.ValDeducao
 
-                                }, null);
+                                }, transaction);
                     }
                 }
             }
