@@ -347,10 +347,10 @@ namespace MelveLin.Application.Veiculos
                 result.SomaPisCofins = notaFiscal.SomaPisCofins;
                 result.ViaTransporte = notaFiscal.ViaTransporte;
                 result.Modalidade = 0;
+            }
 
-                // This sits inside the branch where the subtype is not 'D', so the reference
-                // fields and the existence check below do not run from this path. The access key
-                // is always the one copied.
+                // For a return ('D') the reference fields are filled and the origin invoice must
+                // exist. Otherwise the access key is copied.
                 if (request.SubTipoTransacaoInterno == 'D')
                 {
                     result.RefNumero = notaFiscal.NumeroNotaFiscal;
@@ -388,7 +388,6 @@ namespace MelveLin.Application.Veiculos
 
                 result.Departamento = notaFiscal.Departamento;
                 result.ValorBonificacao = notaFiscal.ValBonusVeiculo;
-            }
 
             if (request.SubTipoTransacaoInterno == 'D')
             {
@@ -427,9 +426,8 @@ namespace MelveLin.Application.Veiculos
         {
             if (request.SubTipoTransacaoInterno == 'D')
             {
-                // This throws when a date is present, while the message asks for one to be
-                // entered.
-                if (request.DataSaidaNf.HasValue)
+                // This throws when no date is present, asking for one to be entered.
+                if (!request.DataSaidaNf.HasValue)
                 {
                     throw new BeltaroException("Favor informar a Data Saída da N.F.");
                 }
