@@ -128,7 +128,7 @@ namespace MelveLin.Application.Veiculos
                     (veiculo.NovoUsadoVeiculo == 'N') &&
                     (request.InformacoesNotaEVeiculos.FonteFornecedor == 0) &&
                     (string.IsNullOrEmpty(veiculo.PedidoFabricaVeiculo)) &&
-                    (veiculo.PedidoVeiculo != null))
+                    (veiculo.PedidoVeiculo == null))
                 {
                     throw new BeltaroException("Número do Pedido deve ser informado");
                 }
