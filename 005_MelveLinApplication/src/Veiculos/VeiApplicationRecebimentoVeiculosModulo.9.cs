@@ -269,7 +269,7 @@ public partial class VeiApplicationRecebimentoVeiculosModulo : BaseModulo
 
         result.Situacao = infoOperacao.Situacao;
 
-        if (infoOperacao.CalculaPisCofins == 'S')
+        if (infoOperacao.CalculaPisCofins == 'S' && request?.CalculaPisCofinsOperacao is null)
         {
             result.CalcPisCofins = true;
         }
