@@ -86,6 +86,7 @@ namespace MelveLin.Contabilidade.Modulo.AtivoFixo
                                   AND REVENDA = :revenda
                                   AND BEM     = :bem
                                   AND AGREGADO= 0
+                                  AND DTA_ABERTURA <= :dtaMovimento
                                 UNION 
                                SELECT CAST('O' AS CHAR(1)),
                                       CAST(DTA_DEPRECIACAO AS DATE),
