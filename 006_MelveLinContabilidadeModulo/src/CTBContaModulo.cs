@@ -386,11 +386,11 @@ namespace MelveLin.Contabilidade.Modulo
         public CTBMascara GetCTBMascara(int empresa, int revenda, int grupoContabil)
         {
             // Fetches both the generic mask row (group '0') and the row for this group, ordered by
-            // group so that the generic row sorts first.
+            // group descending so that the group-specific row sorts first.
             var query = " SELECT EMPRESA AS Empresa, REVENDA AS Revenda, GRUPO_CONTABIL AS GrupoContabil, MASCARA AS Mascara " +
                 " FROM CTB_MASCARA " +
                 $" WHERE Empresa = {empresa} AND REVENDA = {revenda} AND ((GRUPO_CONTABIL = '0') OR (GRUPO_CONTABIL = {grupoContabil})) " +
-                " ORDER BY GRUPO_CONTABIL ";
+                " ORDER BY GRUPO_CONTABIL DESC ";
             var ctbMascara = Conexao.GetInstance().Obter<CTBMascara>(query);
 
             return ctbMascara;
