@@ -280,7 +280,7 @@ namespace MelveLin.CRM
                                  AND GDE.DEPARTAMENTO  = CCO.DEPARTAMENTO 
                                  AND GDE.IDENTIFICACAO = :identificacaoDepartamento ";
 
-                sql += pesquisaEmTodasRevendas ? "AND CCO.REVENDA = :revenda" : string.Empty;
+                sql += pesquisaEmTodasRevendas ? string.Empty : "AND CCO.REVENDA = :revenda";
 
                 return DbContext.Obter<CacStatusContatoUsuarioModel>(sql, new
                 {
