@@ -503,11 +503,11 @@ namespace MelveLin.Oficina.CheckinOficina
                         texto = placaVeiculo + " ";
                         if ((int?)request.MenuOcultarHora != 83)
                         {
-                            // "hh" is a 12-hour format, so 14:00 prints as 02:00 in this text. The
-                            // blocked-appointment texts below use "HH".
-                            texto += agenda.DataAgendamentoDB.GetValueOrDefault().ToString("hh:mm")
+                            // "HH" is the 24-hour format, so 14:00 prints as 14:00, as in the
+                            // blocked-appointment texts below.
+                            texto += agenda.DataAgendamentoDB.GetValueOrDefault().ToString("HH:mm")
                                 + "-"
-                                + agenda.DataTerminoDB.GetValueOrDefault().ToString("hh:mm");
+                                + agenda.DataTerminoDB.GetValueOrDefault().ToString("HH:mm");
                         }
                         if (!string.IsNullOrEmpty(nomeCliente))
                         {
