@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using MelveLin.Application.Oficina.Modulo;
 using MelveLin.DTO.Models.Oficina;
+using MelveLin.DTO.Models.Pecas;
 using MelveLin.ExceptionManager;
+using MelveLin.Infra.Interfaces;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Utils.Enums;
 using Xunit;
@@ -56,6 +60,43 @@ namespace MelveLin.Tests.Oficina
             Assert.False(modulo.LiberaDesconto(1, 1, TipoServicoOficinaEnum.Revisao, parametros));
             // Types outside the four never allow it.
             Assert.False(modulo.LiberaDesconto(1, 1, TipoServicoOficinaEnum.ContratoManutencaoPMS, parametros));
+        }
+
+        [Fact]
+        public void Cancelling_a_quote_releases_the_part_quantity_from_the_committed_stock()
+        {
+            var contexto = DispatchProxy.Create<IMelveLinDbContext, ContextoItemRevenda>();
+            var estoque = (ContextoItemRevenda)(object)contexto;
+            estoque.Item = new PecItemRevendaModel { Empresa = 1, Revenda = 1, ItemEstoque = 77, QtdComprometida = 10 };
+
+            new CancelaOrcamentoModulo(contexto).AtualizaItem(new PecaSolicitacaoOrcamentoModel { Empresa = 1, Revenda = 1, ItemEstoque = 77, Quantidade = 3 }, null);
+
+            // 10 committed, less the 3 of the cancelled part.
+            Assert.Equal(7d, estoque.QtdComprometidaGravada);
+        }
+
+        /// <summary>
+        /// Answers the item lookup with Item and keeps the committed quantity that the update of
+        /// PEC_ITEM_REVENDA writes; any other call gets the default of its type.
+        /// </summary>
+        public class ContextoItemRevenda : DispatchProxy
+        {
+            public PecItemRevendaModel Item;
+            public double? QtdComprometidaGravada;
+
+            protected override object Invoke(MethodInfo metodo, object[] args)
+            {
+                if (metodo.ReturnType == typeof(PecItemRevendaModel))
+                    return Item;
+                if (metodo.Name == nameof(IMelveLinDbContext.Execute) && ((string)args[0]).Contains("QTD_COMPROMETIDA = :QtdComprometida"))
+                {
+                    // The module binds its values as a template object inside DynamicParameters.
+                    var modelos = (System.Collections.IEnumerable)typeof(Dapper.DynamicParameters).GetField("templates", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(args[1]);
+                    foreach (var modelo in modelos)
+                        QtdComprometidaGravada = (double)modelo.GetType().GetProperty("QtdComprometida").GetValue(modelo);
+                }
+                return metodo.ReturnType.IsValueType && metodo.ReturnType != typeof(void) ? Activator.CreateInstance(metodo.ReturnType) : null;
+            }
         }
     }
 }
