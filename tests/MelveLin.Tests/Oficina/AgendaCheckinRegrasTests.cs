@@ -1,7 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using MelveLin.DTO.Models.Oficina.Checklist;
+using MelveLin.DTO.Requests.FluxoOficina.Agendamento;
 using MelveLin.ExceptionManager;
+using MelveLin.Infra.Interfaces;
 using MelveLin.Oficina.CheckinOficina;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Oficina.Modulo.Checklist;
@@ -60,6 +64,41 @@ namespace MelveLin.Tests.Oficina
             var erro = Assert.Throws<BeltaroException>(() => new OfiChkChecklistModulo().CriaRegistroChecklist(registro));
 
             Assert.Equal("Nenhum registro inserido. Limite máximo de categorias (7) atingido, verifique!", erro.Message);
+        }
+
+        [Fact]
+        public void Advisor_agenda_query_on_Oracle_pads_the_advisor_key_with_single_quoted_zeros()
+        {
+            var contexto = DispatchProxy.Create<IMelveLinDbContext, ContextoSql>();
+            ((ContextoSql)(object)contexto).Oracle = true;
+
+            new global::MelveLin.Application.Oficina.Modulo.AgendamentoModulo(contexto).ObterAgendaConsultor(new ObterAgendaConsultorRequest
+            {
+                EmpresaRevenda = "1.1", DataInicial = new DateTime(2024, 5, 10), DataFinal = new DateTime(2024, 5, 10)
+            });
+
+            var sql = ((ContextoSql)(object)contexto).Sql;
+            Assert.Contains("lpad(OAT.EMPRESA,2,'0') || lpad(OAT.REVENDA,2,'0') || lpad(OAT.VENDEDOR_AGENDADO,7,'0') as empresaRevendaVendedor", sql);
+            Assert.DoesNotContain("''", sql);
+        }
+
+        /// <summary>
+        /// Keeps the text of the last statement run; IsOracle answers with the chosen provider and
+        /// any other call gets the default of its type.
+        /// </summary>
+        public class ContextoSql : DispatchProxy
+        {
+            public bool Oracle;
+            public string Sql;
+
+            protected override object Invoke(MethodInfo metodo, object[] args)
+            {
+                if (metodo.Name == nameof(IMelveLinDbContext.IsOracle))
+                    return Oracle;
+                if (args?.Length > 0 && args[0] is string texto)
+                    Sql = texto;
+                return metodo.ReturnType.IsValueType && metodo.ReturnType != typeof(void) ? Activator.CreateInstance(metodo.ReturnType) : null;
+            }
         }
     }
 }
