@@ -257,16 +257,14 @@ namespace MelveLin.Application.Oficina.Modulo
             }
             else
             {
-                // Otherwise the contact's revision type is only checked: if another request
-                // already carries a revision, cancelling is refused; the result is then always
-                // reset to 0 so nothing is unlinked.
+                // Otherwise the contact's revision type is taken: if another request already
+                // carries a revision, cancelling is refused; else the contact is unlinked from it.
                 tipoRevisaoServico = cacContato.ObterTipoRevisaoServico(request.Empresa, request.Revenda, request.Contato, transaction);
 
                 if (tipoRevisaoServico > 0 && this.ofiSolicitacaoModulo.ExisteRegistroTipoRevisaoServico(request.Empresa, request.Revenda, request.Contato, transaction))
                 {
                     throw new BeltaroException("Esse Atendimento/O.S. possui um revisão lançada,\r\nnão é possível desvincular o contato no ciclo de\r\nvida automaticamente. Se for necessário acesse a\r\ntela de Ciclo de Vida e realize o procedimento\r\npela opção de desvincular contato.", null, 412);
                 }
-                tipoRevisaoServico = 0;
             }
             return tipoRevisaoServico;
         }
