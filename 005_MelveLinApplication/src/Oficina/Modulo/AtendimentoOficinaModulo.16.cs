@@ -307,9 +307,9 @@ namespace MelveLin.Application.Oficina.Modulo
                 }
                 throw;
             }
-            // The moved service is read back under its new request and launch number. When this
-            // method opened the transaction, that transaction is already committed by this point.
-            return ofiServicoSolicitadoModulo.ObterOfiServicoSolicitadoPorId(registro.Empresa, registro.Revenda, registro.Contato, registro.NroNovaSolicitacao.GetValueOrDefault(), nextNroLancamentoOfiTrocar, dbTransaction);
+            // The moved service is read back under its new request and launch number. A transaction
+            // this method opened is already committed by this point, so the read runs without it.
+            return ofiServicoSolicitadoModulo.ObterOfiServicoSolicitadoPorId(registro.Empresa, registro.Revenda, registro.Contato, registro.NroNovaSolicitacao.GetValueOrDefault(), nextNroLancamentoOfiTrocar, bTransactionLocal ? null : dbTransaction);
         }
 
         /// <inheritdoc cref="IAtendimentoOficinaModulo.TrocarTodosServicosSolicitacao(OfiServicoSolicitadoAlteraModel, DbTransaction)"/>
@@ -364,7 +364,7 @@ namespace MelveLin.Application.Oficina.Modulo
             }
             // The method returns every service in the target request, including any that were
             // already there before the move.
-            return ofiServicoSolicitadoModulo.ObterOfiServicoSolicitadoPorContato(registro.Empresa, registro.Revenda, registro.Contato, registro.NroNovaSolicitacao, null, dbTransaction);
+            return ofiServicoSolicitadoModulo.ObterOfiServicoSolicitadoPorContato(registro.Empresa, registro.Revenda, registro.Contato, registro.NroNovaSolicitacao, null, bTransactionLocal ? null : dbTransaction);
         }
     }
 }
