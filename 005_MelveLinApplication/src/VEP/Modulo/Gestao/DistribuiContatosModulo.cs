@@ -665,9 +665,12 @@ namespace MelveLin.Application.VEP.Modulo.Gestao
                         and GD.REVENDA = FMC.REVENDA and GD.DEPARTAMENTO = FMC.DEPARTAMENTO) where FCV.EMPRESA = :Empresa and FCV.REVENDA = :Revenda
                         and FMC.CLIENTE = FC1.CLIENTE and GD.IDENTIFICACAO IN ('B', 'T') and FCV.EMPRESA = FNV.EMPRESA and FCV.REVENDA = FNV.REVENDA ";
 
-            // -1 means all salespeople; any other code is written into the SQL as a number.
+            // -1 means all salespeople, with one portfolio row a customer so its invoices count
+            // once; any other code is written into the SQL as a number.
             if (codigoVendedor > -1)
                 sqlWhere += $" and FCV.VENDEDOR = {codigoVendedor} ";
+            else
+                sqlWhere += " and FCV.VENDEDOR = (select MIN(FCV2.VENDEDOR) from FAT_CLIENTE_VENDEDOR FCV2 where FCV2.EMPRESA = FCV.EMPRESA and FCV2.REVENDA = FCV.REVENDA and FCV2.CLIENTE = FCV.CLIENTE" + (clientesCarteira ? " and FCV2.CARTEIRA_VEP = 'S'" : "") + ") ";
 
             sqlWhere += $" and FMC.STATUS = 'F' and FTT.TIPO = 'S' and FTT.SUBTIPO_TRANSACAO = 'N' ";
 
