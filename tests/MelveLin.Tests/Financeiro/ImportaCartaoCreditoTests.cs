@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using MelveLin.Application.Financeiro.Modulo;
+using MelveLin.DTO.Models.Financeiro.ImportacaoPagamento;
+using Microsoft.AspNetCore.Http;
+using Xunit;
+
+namespace MelveLin.Tests.Financeiro
+{
+    /// <summary>
+    /// The card statement import: the Cielo fixed-position file and the grid recalculation after it.
+    /// </summary>
+    public class ImportaCartaoCreditoTests
+    {
+        /// <summary>A 250-position record (layout 013/014) of zeros with the given fields put at their 0-based positions.</summary>
+        private static string Registro(params (int posicao, string valor)[] campos)
+        {
+            var linha = new StringBuilder(new string('0', 250));
+            foreach (var (posicao, valor) in campos)
+            {
+                linha.Remove(posicao, valor.Length).Insert(posicao, valor);
+            }
+            return linha.ToString();
+        }
+
+        [Fact]
+        public void A_Cielo_sales_summary_reads_the_reseller_flag_and_the_fee_at_their_positions()
+        {
+            var header = Registro((0, "0"), (11, "20240115"), (19, "20240101"), (27, "20240115"), (42, "CIELO"), (47, "03"), (70, "013"));
+            var resumo = Registro((0, "1"), (11, "1234567"), (25, "240110"), (31, "240210"), (37, "240111"),
+                (138, "R"), (139, "240110"), (209, "0250"), (213, "01234"), (218, "0150"));
+            var trailer = Registro((0, "9"), (1, "00000000003"));
+            var bytes = Encoding.ASCII.GetBytes(string.Join("\r\n", header, resumo, trailer) + "\r\n");
+
+            var cultura = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("pt-BR");   // the culture Startup sets
+            try
+            {
+                var cielo = ImportaCartaoCreditoModulo.CriaTempLayout("C", new FormFile(new MemoryStream(bytes), 0, bytes.Length, "arquivo", "cielo.txt"));
+
+                var detalhe = Assert.Single(cielo.RegistroDetalhe);
+                Assert.Equal("R", detalhe.IdRevenda);                                  // position 138, before the capture date
+                Assert.Equal(new DateTime(2024, 1, 10), detalhe.DtaCapt.Date);
+                Assert.Equal(2.50m, detalhe.TaxaComis);
+                Assert.Equal(12.34m, detalhe.Tarifa);                                  // 213-215 and decimals 216-217
+                Assert.Equal(1.50m, detalhe.TaxaGarant);                               // from 218 on
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = cultura;
+            }
+        }
+
+        [Fact]
+        public void In_credit_only_mode_a_credit_equal_to_the_title_net_leaves_no_difference()
+        {
+            // Credit-only import: the title of 100.00 was credited 97.50, so the gap became its discount.
+            var grid = new ObterGridModel
+            {
+                CartoesCreditoModel = new List<CartoesCreditoModel>
+                {
+                    new CartoesCreditoModel { Sequencia = 1, Titulo = 10, Importa = "S", ValCredito = 97.50m, ValTitulo = 100m, ValDesconto = 2.50m }
+                }
+            };
+
+            var recalculado = new ImportaCartaoCreditoModulo().Recalcula(grid, new InicialImportacaoRequest { Layout = 0, SomenteCredito = true },
+                false, 0, 0, false, "btnIniciaImportacao");
+
+            Assert.Equal(0m, recalculado.Diferenca);
+            Assert.Equal(97.50m, recalculado.ValorLiquido);
+        }
+    }
+}
