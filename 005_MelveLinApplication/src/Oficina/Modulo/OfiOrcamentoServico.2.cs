@@ -44,7 +44,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         {
                             item.ValDesconto = (valorBrutoItem * item.PerDesconto) / percPasso;
                         }
-                        else if (item.ValDesconto > 0)
+                        else if (item.ValDesconto > 0 && valorBrutoItem != 0)
                         {
                             // A fixed discount amount is turned into a percentage of the gross
                             // value. For example, a discount of 15 on 300 gives 5%.
