@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Oficina.Modulos;
@@ -52,6 +54,18 @@ namespace MelveLin.Tests.Oficina
             var lista = new List<OfiClassificacaoClienteModel> { Faixa('A', 'P', ini1, fim1), Faixa('B', 'P', ini2, fim2) };
 
             Assert.NotEqual("Ok", OfiClassificacaoClienteModulo.ValidaFaixasPercentual(lista));
+        }
+
+        [Fact]
+        public void Valor_do_servico_da_os_tira_o_percentual_de_desconto_gravado()
+        {
+            // Made without its constructor; the value is worked out from the line alone.
+            var tipo = typeof(MelveLin.Application.Oficina.Modulo.MntServicoOSModulo);
+            var modulo = RuntimeHelpers.GetUninitializedObject(tipo);
+            var calcula = tipo.GetMethod("CalculaValorServico", BindingFlags.NonPublic | BindingFlags.Instance);
+            var linha = new RetornaInformacaoServicoOSModel { Quantidade = 2, ValServico = 50, PerDesconto = 10 };
+
+            Assert.Equal(90m, (decimal?)calcula.Invoke(modulo, new object[] { "FORD", linha }));
         }
     }
 }
