@@ -329,7 +329,7 @@ namespace MelveLin.Application.Oficina.Modulo
             }
 
             decimal percentualDescontoMO = parametro.PerDescontoMO;
-            if (parametro.VlrDescontoMO > 0 && parametro.PerDescontoMO == 0)
+            if (parametro.VlrDescontoMO > 0 && parametro.PerDescontoMO == 0 && totalServicos > 0)
             {
                 percentualDescontoMO = (parametro.VlrDescontoMO * 100) / totalServicos;
             }
