@@ -487,11 +487,11 @@ public partial class ProcessaFechamentoOsModulo : BaseModulo, IProcessaFechament
                              where EMPRESA = :Empresa
                                and REVENDA = :Revenda
                                and DEPARTAMENTO = :Departamento ";
-        var CentroCusto = DbContext.ObterScalar<int>(SqlDepartamentoPossuiCCusto, new { Empresa, Revenda, Departamento = Parametros.Departamento.Departamento }, DbTransaction);
+        var CentroCusto = DbContext.ObterScalar<int>(SqlDepartamentoPossuiCCusto, new { Empresa, Revenda, Departamento = Parametros.Departamento?.Departamento }, DbTransaction);
         // A missing row reads as zero and is rejected, so the note can be posted to accounting.
         if (CentroCusto <= 0)
         {
-            throw new BeltaroParametrosRequestInvalidos($"Esta O.S. não será enviada ao Frente de Caixa, seu departamento [{Parametros.Departamento.Departamento}] não está associado a nenhum Centro de Custo e não será possível realizar a Integração Contábil para a N.F. que será gerada!\nFaça esta associação pelo menu (30810): Contabilidade > Cadastros > Centro Custo!");
+            throw new BeltaroParametrosRequestInvalidos($"Esta O.S. não será enviada ao Frente de Caixa, seu departamento [{Parametros.Departamento?.Departamento}] não está associado a nenhum Centro de Custo e não será possível realizar a Integração Contábil para a N.F. que será gerada!\nFaça esta associação pelo menu (30810): Contabilidade > Cadastros > Centro Custo!");
         }
     }
     private void ObterServicosOs()
