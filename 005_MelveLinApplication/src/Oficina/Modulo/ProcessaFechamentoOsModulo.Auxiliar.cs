@@ -138,7 +138,7 @@ namespace MelveLin.Application.Oficina.Modulo
 
                     if (OPeca.PerDesconto > decimal.Zero)
                     {
-                        OPeca.ValDesconto = Math.Round(OPeca.ValUnitario * (OPeca.PerDesconto / 100), 2);
+                        OPeca.ValDesconto = Math.Round(Math.Abs(OPeca.Quantidade) * OPeca.ValUnitario * (OPeca.PerDesconto / 100), 2);
                     }
                 }
                 else
