@@ -42,6 +42,45 @@ namespace MelveLin.Tests.Veiculo
             Assert.Equal(new[] { "Cód Molicar" }, Faltas(2019, null));
         }
 
+        [Fact]
+        public void A_sale_with_a_trade_in_title_binds_every_parameter_its_updates_name()
+        {
+            var contexto = DispatchProxy.Create<IMelveLinDbContext, Comandos>();
+            var modulo = (VendaVeiculosApplicationModulo)RuntimeHelpers.GetUninitializedObject(typeof(VendaVeiculosApplicationModulo));
+            typeof(BaseModulo).GetField("_dbContext", Privado).SetValue(modulo, contexto);
+
+            var model = new RequestConfimarVendaModel
+            {
+                Empresa = 1,
+                Revenda = 2,
+                Proposta = 300,
+                Veiculo = new ConfimarVendaDadosVeiculoModel { CodigoTributacaoVeiculo = 7 },
+                DadosAdicionais = new ConfirmarVendaDadosAdicionaisModel { OutrasInformacoes = new ConfimarVendaDadosOutrasInformacoesModel { DataSaidaNfe = DateTime.Today } },
+                DadosNegociacao = new ConfirmarVendaDadosNegociacaoModel
+                {
+                    FormaPagamento = new ConfirmarVendaDadosFormaPagamentoModel
+                    {
+                        FormasPagamento = new[]
+                        {
+                            new ConfirmarVendaFormaPagamentoModel { NumeroPagamento = 2, Avaliacao = 9, UsadoCpTitulo = 4455, UsadoCpDuplicata = "1", UsadoCpCliente = 88, UsadoCpTipo = "DP" }
+                        }
+                    }
+                }
+            };
+
+            typeof(VendaVeiculosApplicationModulo).GetMethod("AtualizarDadosProposta", Privado).Invoke(modulo, new object[] { model, null });
+            typeof(VendaVeiculosApplicationModulo).GetMethod("SalvarTituloVeiculoDadoTroca", Privado).Invoke(modulo, new object[] { model, 1, null });
+
+            var comandos = ((Comandos)(object)contexto).Enviados;
+            Assert.Equal(3, comandos.Count);
+            foreach (var (sql, parametros) in comandos)
+            {
+                var nomes = parametros.GetType().GetProperties().Select(p => p.Name).ToList();
+                foreach (Match nome in Regex.Matches(sql, @":(\w+)"))
+                    Assert.Contains(nomes, p => string.Equals(p, nome.Groups[1].Value, StringComparison.OrdinalIgnoreCase));
+            }
+        }
+
         /// <summary>
         /// Keeps the text and the parameters of each statement the module sends and answers nothing.
         /// </summary>
