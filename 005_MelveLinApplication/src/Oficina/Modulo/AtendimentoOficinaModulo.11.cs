@@ -427,7 +427,7 @@ namespace MelveLin.Application.Oficina.Modulo
                     }
                 }
 
-                if (CNPMarcas.VerificaMarca(marca, "'NISS'"))
+                if (CNPMarcas.VerificaMarca(marca, "NISS"))
                 {
                     ofiAtendimentoModulo.IdAgendamentoSB(model.Empresa, model.Revenda, model.Contato);
                 }
