@@ -1,5 +1,8 @@
 using System.IO;
 using System.Xml.Serialization;
+using MelveLin.Application.Fulfillment.ManipularNotaFiscal;
+using MelveLin.DTO.Models.Geral;
+using MelveLin.DTO.Models.Pecas;
 using MelveLin.Faturamento.Models.Belrorix.procNFe;
 using MelveLin.Faturamento.Modulo.NFe;
 using Xunit;
@@ -51,6 +54,27 @@ namespace MelveLin.Tests.Faturamento
             Assert.Equal(1.65m, pis.VPis);
             Assert.Equal(7.60m, cofins.VCofins);
             Assert.Equal("35190000000000000000550010000000021000000025", new FatFuncoesXmlModulo().ObterChaveNfeReferencia(doc));
+        }
+
+        [Fact]
+        public void A_fulfillment_item_without_PIS_and_COFINS_groups_is_read_with_those_taxes_at_zero()
+        {
+            const string xml =
+                "<nfeProc versao=\"4.00\" xmlns=\"http://www.portalfiscal.inf.br/nfe\"><NFe><infNFe versao=\"4.00\" Id=\"NFe35200000000000000000650010000000011000000010\">" +
+                "<emit><enderEmit><cMun>3550308</cMun></enderEmit></emit>" +
+                "<dest><enderDest><cMun>3304557</cMun></enderDest></dest>" +
+                "<det nItem=\"1\"><prod><cProd>P-1</cProd><xProd>FILTRO</xProd><NCM>84212300</NCM><qCom>2.0000</qCom><vProd>50.00</vProd></prod><imposto>" +
+                "<ICMS><ICMS00><orig>0</orig><CST>00</CST><modBC>3</modBC><vBC>50.00</vBC><pICMS>18.00</pICMS><vICMS>9.00</vICMS></ICMS00></ICMS>" +
+                "</imposto></det></infNFe></NFe></nfeProc>";
+            TNfeProc nota;
+            using (var leitor = new StringReader(xml))
+                nota = (TNfeProc)new XmlSerializer(typeof(TNfeProc)).Deserialize(leitor);
+
+            var item = new ExtrairDescricaoLivreNotaFiscal(new FatMovimentoCapaDadosModel { Operacao = 5102 })
+                .ExtrairDescricaoLivreProdutoNotaFiscal(nota, new PecItemEstoqueCompletoModel(), xml, 0);
+
+            Assert.Equal(50m, item.ValTotalNotaItem);
+            Assert.Equal(new decimal?[] { 0m, 0m, 0m, 0m }, new[] { item.BasePis, item.ValPis, item.BaseCofins, item.ValCofins });
         }
 
         [Theory]
