@@ -2,6 +2,7 @@ using MelveLin.DTO.Models;
 using MelveLin.ExceptionManager;
 using MelveLin.Faturamento.Modulo;
 using MelveLin.Infra.Modulos;
+using MelveLin.Utils.Extensions;
 using System;
 using System.Collections.Generic;
 
@@ -87,9 +88,9 @@ namespace MelveLin.Application.Faturamento.Modulo
                             string Msg1 = "Marcar para os itens da nota a opção <Soma ICMS Retido do Item no total da nota>? ";
                             var item = ConfiguracoesComunsDeDialogo.PerguntaSimNao(Msg1);
                             var PIResposta = new DTO.Models.Faturamento.PerguntaNotasEntrada();
-                            PIResposta.RespostaSim = CopiarPerguntas(request.Perguntas);
+                            PIResposta.RespostaSim = request.Perguntas.DeepCopy();
                             // seta o parametro PerguntaI0599 para 'S'
-                            PIResposta.RespostaNao = CopiarPerguntas(request.Perguntas);
+                            PIResposta.RespostaNao = request.Perguntas.DeepCopy();
                             // seta o parametro PerguntaI0599 para 'N'
                             PIResposta.RespostaSim.PerguntaI0599 = "S";
                             PIResposta.RespostaNao.PerguntaI0599 = "N";
@@ -148,9 +149,9 @@ namespace MelveLin.Application.Faturamento.Modulo
                             var item = ConfiguracoesComunsDeDialogo.PerguntaSimNao(Msg1);
 
                             var PIResposta = new DTO.Models.Faturamento.PerguntaNotasEntrada();
-                            PIResposta.RespostaSim = CopiarPerguntas(request.Perguntas);
+                            PIResposta.RespostaSim = request.Perguntas.DeepCopy();
                             // seta o parametro PerguntaI0600 para 'S'
-                            PIResposta.RespostaNao = CopiarPerguntas(request.Perguntas);
+                            PIResposta.RespostaNao = request.Perguntas.DeepCopy();
                             // seta o parametro PerguntaI0600 para 'N'
                             PIResposta.RespostaSim.PerguntaI0600 = "S";
                             PIResposta.RespostaNao.PerguntaI0600 = "N";
@@ -203,9 +204,9 @@ namespace MelveLin.Application.Faturamento.Modulo
                         var item = ConfiguracoesComunsDeDialogo.PerguntaSimNao(Msg1);
 
                         var PIResposta = new DTO.Models.Faturamento.PerguntaNotasEntrada();
-                        PIResposta.RespostaSim = CopiarPerguntas(request.Perguntas);
+                        PIResposta.RespostaSim = request.Perguntas.DeepCopy();
                         // seta o parametro PerguntaI0499 para 'S'
-                        PIResposta.RespostaNao = CopiarPerguntas(request.Perguntas);
+                        PIResposta.RespostaNao = request.Perguntas.DeepCopy();
                         // seta o parametro PerguntaI0499 para 'N'
                         PIResposta.RespostaSim.PerguntaI0499 = "S";
                         PIResposta.RespostaNao.PerguntaI0499 = "N";
@@ -235,8 +236,8 @@ namespace MelveLin.Application.Faturamento.Modulo
                         string Msg1 = "Para digitar a nota acesse o {0} no menu 'Faturamento > Notas Fiscais > Notas Fiscais Descrição Livre', digite a nota e posteriormente acesse o aplicativo para vincular a ordem de serviço à nota no menu 'Valorização de O.S'.";
                         var item = ConfiguracoesComunsDeDialogo.PerguntaSimNao(Msg1);
                         var PIResposta = new DTO.Models.Faturamento.PerguntaNotasEntrada();
-                        PIResposta.RespostaSim = CopiarPerguntas(request.Perguntas);
-                        PIResposta.RespostaNao = CopiarPerguntas(request.Perguntas);
+                        PIResposta.RespostaSim = request.Perguntas.DeepCopy();
+                        PIResposta.RespostaNao = request.Perguntas.DeepCopy();
                         PIResposta.RespostaSim.PerguntaI0825 = "S";
                         PIResposta.RespostaNao.PerguntaI0825 = "N";
                         item.InformacoesComplementares = PIResposta;

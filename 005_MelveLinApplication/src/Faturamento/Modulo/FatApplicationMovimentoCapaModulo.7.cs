@@ -8,6 +8,7 @@ using MelveLin.Pecas.Modulos;
 using MelveLin.Infra.Modulos;
 using System.Linq;
 using MelveLin.Utils.CNPComponentes;
+using MelveLin.Utils.Extensions;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Financeiro.Modulo;
@@ -260,8 +261,8 @@ namespace MelveLin.Application.Faturamento.Modulo
 
                                     var perguntaDevolucao = new PerguntaImportarItensNotaTransferencia()
                                     {
-                                        RespostaSim = CopiarPerguntas(request.Perguntas),
-                                        RespostaNao = CopiarPerguntas(request.Perguntas)
+                                        RespostaSim = request.Perguntas.DeepCopy(),
+                                        RespostaNao = request.Perguntas.DeepCopy()
                                     };
                                     perguntaDevolucao.RespostaSim.PerguntaContinuarDevolucacao = "S";
                                     perguntaDevolucao.RespostaNao.PerguntaContinuarDevolucacao = "N";
@@ -422,8 +423,8 @@ namespace MelveLin.Application.Faturamento.Modulo
 
                         var perguntaImportar = new PerguntaImportarItensNotaTransferencia()
                         {
-                            RespostaSim = CopiarPerguntas(request.Perguntas),
-                            RespostaNao = CopiarPerguntas(request.Perguntas)
+                            RespostaSim = request.Perguntas.DeepCopy(),
+                            RespostaNao = request.Perguntas.DeepCopy()
                         };
                         perguntaImportar.RespostaSim.PerguntaImportarNf = "S";
                         perguntaImportar.RespostaNao.PerguntaImportarNf = "N";
@@ -741,17 +742,6 @@ namespace MelveLin.Application.Faturamento.Modulo
                 }
             }
             return result;
-        }
-
-        private static T CopiarPerguntas<T>(T origem)
-        {
-            var copia = (T)Activator.CreateInstance(origem.GetType());
-            foreach (var propriedade in origem.GetType().GetProperties())
-            {
-                if (propriedade.CanRead && propriedade.CanWrite && propriedade.GetIndexParameters().Length == 0)
-                    propriedade.SetValue(copia, propriedade.GetValue(origem));
-            }
-            return copia;
         }
     }
 }
