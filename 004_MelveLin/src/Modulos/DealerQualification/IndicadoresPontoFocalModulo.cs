@@ -1698,8 +1698,7 @@ namespace MelveLin.Modulos.DealerQualification
           dtaIni = request.DtaContatoIni,
           dtaFim = request.DtaContatoFim
         }))
-          if (p.ToInt() != 0)
-            iConta += p.ToInt();
+          iConta += p.ToInt();
 
         strSQL = iConta.ToString();
       }

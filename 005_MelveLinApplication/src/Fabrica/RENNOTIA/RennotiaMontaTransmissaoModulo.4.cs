@@ -98,11 +98,10 @@ namespace MelveLin.Application.Fabrica.RENNOTIA
             // Caso exista código = MOO, montar o registro código MOO como último do grupo.
             if (existeOpComCodigoDeItem)
             {
-                // The closing MOO line reuses whatever the other fields hold from the last MOO
-                // item processed, sets the part code to MOO and overrides quantity and net value
-                // with the totals; for example, MOO items of 1.5 and 2 hours worth 100 and 80 give
-                // one line with quantity 3.5 and value 180.
-                layout.RegistroByName(registro).FieldByName("CODIGO_PECA").Value  = "MOO";
+                // The closing MOO line reuses whatever the fields hold from the last MOO item
+                // processed (its part code is MOO, as MOO items come last) and overrides quantity
+                // and net value with the totals; for example, MOO items of 1.5 and 2 hours worth
+                // 100 and 80 give one line with quantity 3.5 and value 180.
                 layout.RegistroByName(registro).FieldByName("QUANTIDADE").Value   = qtdItem;
                 layout.RegistroByName(registro).FieldByName("VAL_LIQUIDO").Value  = vlrItem;
                 string linha = layout.RegistroByName(registro).Linha;

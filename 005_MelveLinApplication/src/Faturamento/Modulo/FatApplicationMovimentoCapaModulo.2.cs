@@ -192,7 +192,7 @@ namespace MelveLin.Application.Faturamento.Modulo
             {
                 // An empty answer throws a yes/no dialog with code 208, so the caller must ask the
                 // user and call again with 'S' or another answer.
-                if (string.IsNullOrWhiteSpace(request.PerguntaImprimirNota.ToString().Trim('\0')))
+                if (request.PerguntaImprimirNota == '\0' || char.IsWhiteSpace(request.PerguntaImprimirNota))
                 {
                     var dialog = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Emitir (Imprimir) Nota Fiscal?");
                     throw new BeltaroException("Operação necessita de confirmação", "", null, 208, "", dialog);

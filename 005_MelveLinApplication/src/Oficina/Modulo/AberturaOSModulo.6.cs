@@ -298,25 +298,25 @@ namespace MelveLin.Application.Oficina.Modulo
 
             if (Opcao == 2)
             {
-                if (!string.IsNullOrEmpty(model.CategoriaOSExt) && Opcao == 2 && !BloqueioPorTipoServico(model.Empresa,
+                if (!string.IsNullOrEmpty(model.CategoriaOSExt) && !BloqueioPorTipoServico(model.Empresa,
                     model.Revenda, model.UsuarioLogado, model.Contato, model.CategoriaOSExt.ToInt(), ref comandoExecSP, "E", conexao))
                 {
                     return;
                 }
 
-                if (!string.IsNullOrEmpty(model.CategoriaOSInt) && Opcao == 2 && !BloqueioPorTipoServico(model.Empresa,
+                if (!string.IsNullOrEmpty(model.CategoriaOSInt) && !BloqueioPorTipoServico(model.Empresa,
                     model.Revenda, model.UsuarioLogado, model.Contato, model.CategoriaOSInt.ToInt(), ref comandoExecSP, "I", conexao))
                 {
                     return;
                 }
 
-                if (!string.IsNullOrEmpty(model.CategoriaOSGar) && Opcao == 2 && !BloqueioPorTipoServico(model.Empresa,
+                if (!string.IsNullOrEmpty(model.CategoriaOSGar) && !BloqueioPorTipoServico(model.Empresa,
                     model.Revenda, model.UsuarioLogado, model.Contato, model.CategoriaOSGar.ToInt(), ref comandoExecSP, "G", conexao))
                 {
                     return;
                 }
 
-                if (!string.IsNullOrEmpty(model.CategoriaOSRev) && Opcao == 2 && !BloqueioPorTipoServico(model.Empresa,
+                if (!string.IsNullOrEmpty(model.CategoriaOSRev) && !BloqueioPorTipoServico(model.Empresa,
                     model.Revenda, model.UsuarioLogado, model.Contato, model.CategoriaOSRev.ToInt(), ref comandoExecSP, "R", conexao))
                 {
                     return;

@@ -103,12 +103,10 @@ namespace MelveLin.Application.Oficina.Modulo
                 nroRevAtrasada = cacContato.ObterTipoRevisaoServico(request.Empresa, request.Revenda, request.Contato);
                 // When the request has no revision type of its own, the contact's revision is
                 // unlinked only if no other request of that contact carries a revision type;
-                // otherwise the user must unlink it by hand on the life-cycle screen, and if the
-                // contact has no revision the value falls back to 0 so no unlinking happens.
+                // otherwise the user must unlink it by hand on the life-cycle screen. A contact
+                // with no revision (0) unlinks nothing.
                 if (nroRevAtrasada > 0 && ofiSolicitacaoModulo.ExisteRegistroTipoRevisaoServico(request.Empresa, request.Revenda, request.Contato))
                     throw new BeltaroException("Esse Atendimento/O.S. possui um revisão lançada,\r\nnão é possível desvincular o contato no ciclo de\r\nvida automaticamente. Se for necessário acesse a\r\ntela de Ciclo de Vida e realize o procedimento\r\npela opção de desvincular contato.");
-                else if (nroRevAtrasada <= 0)
-                    nroRevAtrasada = 0;
             }
 
             ///Solicitação Situação > 2
@@ -303,8 +301,6 @@ namespace MelveLin.Application.Oficina.Modulo
                 // own; otherwise the delete is refused.
                 if (idSgPadrao > 0 && ofiSolicitacaoModulo.ExisteRegistroTipoRevisaoServico(request.Empresa, request.Revenda, request.Contato))
                     throw new BeltaroException("Esse Atendimento/O.S. possui um revisão lançada,\r\nnão é possível desvincular o contato no ciclo de\r\nvida automaticamente. Se for necessário acesse a\r\ntela de Ciclo de Vida e realize o procedimento\r\npela opção de desvincular contato.");
-                else if (idSgPadrao <= 0)
-                    idSgPadrao = 0;
             }
 
             ///Se a solicitação estiver programada não poderá ser excluída

@@ -170,7 +170,6 @@ namespace MelveLin.Application.Oficina.Modulo
                             var solicitacaoEnviada = false;
                             var bloqueadoPermanente = false;
                             List<ItemParaAprovacaoModel> aprovacoes = new List<ItemParaAprovacaoModel>();
-                            var mensagensBloqueados = new List<string>();
 
                             // An existing approval for function 93 on this contact marks the
                             // request as sent, and nothing further is queued.
@@ -202,9 +201,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                 }
                                 else
                                 {
-                                    mensagensBloqueados.Add(mensagemErroAprovacao);
-                                    solicitacaoEnviada = false;
-                                    throw new BeltaroException(string.Join("\r\n", mensagensBloqueados), null, StatusCodes.Status412PreconditionFailed);
+                                    throw new BeltaroException(mensagemErroAprovacao ?? "", null, StatusCodes.Status412PreconditionFailed);
                                 }
                             }
                             else

@@ -136,17 +136,9 @@ namespace MelveLin.Application.Oficina.Modulo
             
            
 
-            // Without a quote, the visit must not yet have a work order number above zero. With a
-            // quote, the call is repeated and the visit is rejected only when the number is above
-            // zero. A null number passes.
-            if (!usaOrcamento)
-            {
-                if (ofiOrdemServicoModulo.ObterNroOs(peca.Empresa, peca.Revenda, peca.Contato, dbTransaction) > 0)
-                {
-                    throw new BeltaroException("Ordem de Serviço já aberta", null, (int)HttpStatusCode.PreconditionFailed);
-                }
-            }
-            else if (ofiOrdemServicoModulo.ObterNroOs(peca.Empresa, peca.Revenda, peca.Contato, dbTransaction) > 0 && ofiOrdemServicoModulo.ObterNroOs(peca.Empresa, peca.Revenda, peca.Contato, dbTransaction) != null)
+            // With or without a quote, the visit must not yet have a work order number above zero.
+            // A null number passes.
+            if (ofiOrdemServicoModulo.ObterNroOs(peca.Empresa, peca.Revenda, peca.Contato, dbTransaction) > 0)
             {
                 throw new BeltaroException("Ordem de Serviço já aberta", null, (int)HttpStatusCode.PreconditionFailed);
             }

@@ -63,14 +63,10 @@ public class CheckinOficinaSincronizaDadosModulo : BaseModulo
         // all deleted before the check-in is replayed. Any exception from that deletion is passed
         // on to the caller.
         if(marca == "HYD" || marca == "HYU" || marca == "HYUN" || marca == "HMB") {
-            try{
-                ApagaServicos(servicos, transaction);
-                ApagaPecas(pecas, transaction);
-                ApagaSolicitacoes(solicitacoes, transaction);
-                solicitacoes.Clear();
-            }catch(Exception ex){
-                throw;
-            }
+            ApagaServicos(servicos, transaction);
+            ApagaPecas(pecas, transaction);
+            ApagaSolicitacoes(solicitacoes, transaction);
+            solicitacoes.Clear();
         }
 
         // Excluido holds a character code, so 'N' compares as 78 and 'S' as 83. This loop handles

@@ -454,8 +454,8 @@ namespace MelveLin.Application.VEP.Modulo
 
             decimal rentabilidade = 0;
 
-            if (vendaAtualMes.ValorRealizadoFaturamento > 0)
-                mediaEPerformance.MediaDiariaFaturamento = datasDias.DiasUteisPassados > 0 ? vendaAtualMes.ValorRealizadoFaturamento / datasDias.DiasUteisPassados : 0;
+            if (vendaAtualMes.ValorRealizadoFaturamento > 0 && datasDias.DiasUteisPassados > 0)
+                mediaEPerformance.MediaDiariaFaturamento = vendaAtualMes.ValorRealizadoFaturamento / datasDias.DiasUteisPassados;
             else
                 mediaEPerformance.MediaDiariaFaturamento = 0;
 
@@ -484,8 +484,8 @@ namespace MelveLin.Application.VEP.Modulo
                     rentabilidade += item.Rentabilidade;
                 }
 
-                if (rentabilidade > 0)
-                    mediaEPerformance.MediaDiariaLucro = datasDias.DiasUteisPassados > 0 ? Math.Round((double)rentabilidade / datasDias.DiasUteisPassados, 2) : 0;
+                if (rentabilidade > 0 && datasDias.DiasUteisPassados > 0)
+                    mediaEPerformance.MediaDiariaLucro = Math.Round((double)rentabilidade / datasDias.DiasUteisPassados, 2);
                 else
                     mediaEPerformance.MediaDiariaLucro = 0;
 
@@ -524,8 +524,8 @@ namespace MelveLin.Application.VEP.Modulo
             {
                 contato += item.QuantidadeTotal;
             }
-            if (contato > 0)
-                mediaEPerformance.MediaAtualContato = datasDias.DiasUteisPassados > 0 ? Math.Round(contato / datasDias.DiasUteisPassados) : 0;
+            if (contato > 0 && datasDias.DiasUteisPassados > 0)
+                mediaEPerformance.MediaAtualContato = Math.Round(contato / datasDias.DiasUteisPassados);
             else
                 mediaEPerformance.MediaAtualContato = 0;
 
