@@ -14,6 +14,14 @@ namespace MelveLin.Application.Fabrica.Renault
     public partial class RenIntegracaoPlrApiApplicationModulo : BaseModulo
     {
         /// <summary>
+        /// Movement in the last 18 months: NVL, TO_DATE, ADD_MONTHS and SYSDATE on Oracle; on SQL
+        /// Server each date is compared against DATEADD over GETDATE.
+        /// </summary>
+        private string SqlFiltroMovimento18Meses => DbContext.IsOracle()
+            ? "GREATEST(NVL(PIR.DTA_SAIDA, TO_DATE('1900-01-01', 'YYYY-MM-DD')), NVL(PIR.DTA_ULT_ENTRADA, TO_DATE('1900-01-01', 'YYYY-MM-DD'))) > ADD_MONTHS(SYSDATE, -18)"
+            : "(PIR.DTA_SAIDA > DATEADD(MONTH, -18, GETDATE()) OR PIR.DTA_ULT_ENTRADA > DATEADD(MONTH, -18, GETDATE()))";
+
+        /// <summary>
         /// Builds the initial-load SQL and its bind values. Each returned row is one active item in
         /// one selected branch that uses the PLR API, with supplier, line, sub-line and twelve
         /// monthly demand figures. An item qualifies if it has book stock above zero, an open order
@@ -27,11 +35,6 @@ namespace MelveLin.Application.Fabrica.Renault
             // The same selection is rendered a second time against the PED alias for the
             // pending-order subquery. Only the parameter set of sqlEmpresaRevenda is returned.
             var sqlFiltroPedidoPendente = CNPUtils.GetSqlInClauseEmpresaRevenda(pFiltro.EmpresaRevendaSelecionados, "PED.EMPRESA", "PED.REVENDA");
-            // Movement in the last 18 months: NVL, TO_DATE, ADD_MONTHS and SYSDATE on Oracle; on SQL
-            // Server each date is compared against DATEADD over GETDATE.
-            var filtroMovimento = DbContext.IsOracle()
-                ? "GREATEST(NVL(PIR.DTA_SAIDA, TO_DATE('1900-01-01', 'YYYY-MM-DD')), NVL(PIR.DTA_ULT_ENTRADA, TO_DATE('1900-01-01', 'YYYY-MM-DD'))) > ADD_MONTHS(SYSDATE, -18)"
-                : "(PIR.DTA_SAIDA > DATEADD(MONTH, -18, GETDATE()) OR PIR.DTA_ULT_ENTRADA > DATEADD(MONTH, -18, GETDATE()))";
 
             // Supplier rule for parts in a maker group (GRUPO_DA_MONTADORA = 'S'): use the
             // branch's PEDIDO_CLIENTE from REN_PARAMETRO when it is above zero, otherwise
@@ -268,7 +271,7 @@ namespace MelveLin.Application.Fabrica.Renault
                                		OR PedidoPendente.ITEM_ESTOQUE IS NOT NULL
                                		
                                	   -- Possuir a última emissão ou registro de Notas fiscais (saída ou entrada), com operações que influenciam na quantidade contábil do estoque, nos últimos 18 meses
-                               		OR {filtroMovimento}
+                               		OR {SqlFiltroMovimento18Meses}
                                )";
 
 

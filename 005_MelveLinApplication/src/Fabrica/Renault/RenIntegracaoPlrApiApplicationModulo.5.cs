@@ -45,8 +45,6 @@ namespace MelveLin.Application.Fabrica.Renault
             // For example, O'Neil becomes O''Neil. A null name stays null and is interpolated as
             // empty text.
             var nomeFornecedor = pFiltro.NomeFornecedor?.Replace("'", "''");
-            // String concatenation operator for the location text: "||" on Oracle, "+" on SQL Server.
-            var operadorConcat = base.DbContext.IsOracle() ? "||" : "+";
 
             // Disponivel is the accounting quantity minus every reserved or committed bucket. It
             // can come out negative, which the mapping clamps. CustoMedio is stock value over
@@ -88,11 +86,7 @@ namespace MelveLin.Application.Fabrica.Renault
             sql += $@"       PIR.DTA_PRIM_ENTRADA DtaPrimEntrada,                                             
                                coalesce(ENTRADA.DTA_DOCUMENTO, PIR.DTA_ULT_COMPRA) DtaUltCompra,
                                SAIDA.DTA_ENTRADA_SAIDA DtaSaida,                                 
-                               PIR.LOCACAO_ZONA {operadorConcat}                                                
-                               cast(PIR.LOCACAO_RUA as varchar(2)) {operadorConcat}                             
-                               cast(PIR.LOCACAO_ESTANTE as varchar(3)) {operadorConcat}                         
-                               PIR.LOCACAO_PRATELEIRA {operadorConcat}                                          
-                               cast(PIR.LOCACAO_NUMERO as varchar(3)) Locacao,                                                   
+                               {CNPUtils.SQLConcatCampos(base.DbContext.IsOracle(), "PIR.LOCACAO_ZONA", "cast(PIR.LOCACAO_RUA as varchar(2))", "cast(PIR.LOCACAO_ESTANTE as varchar(3))", "PIR.LOCACAO_PRATELEIRA", "cast(PIR.LOCACAO_NUMERO as varchar(3))")} Locacao,                                                   
                                PIR.QTD_CONTABIL Contabil,                                         
                                PIR.QTD_PEDIDA QtdPedida,                                                    
                                PIE.QTD_EMBALAGEM QtdEmbalagem,                                                 
@@ -390,11 +384,7 @@ namespace MelveLin.Application.Fabrica.Renault
             // pending order, or a last exit or last entry within the past 18 months by the
             // database clock. A missing date is replaced by 1900-01-01, so it never wins the
             // GREATEST comparison. An item with neither date passes this clause only through the
-            // first two tests. On Oracle this block uses NVL, TO_DATE, ADD_MONTHS and SYSDATE; on
-            // SQL Server each date is compared against DATEADD over GETDATE.
-            var filtroMovimento = base.DbContext.IsOracle()
-                ? "GREATEST(NVL(PIR.DTA_SAIDA, TO_DATE('1900-01-01', 'YYYY-MM-DD')), NVL(PIR.DTA_ULT_ENTRADA, TO_DATE('1900-01-01', 'YYYY-MM-DD'))) > ADD_MONTHS(SYSDATE, -18)"
-                : "(PIR.DTA_SAIDA > DATEADD(MONTH, -18, GETDATE()) OR PIR.DTA_ULT_ENTRADA > DATEADD(MONTH, -18, GETDATE()))";
+            // first two tests. The movement test is SqlFiltroMovimento18Meses.
             sql += $@"AND (
                                -- Possuir pelo menos uma quantidade em estoque contábil  OU
                            		PIR.QTD_CONTABIL > 0	
@@ -403,7 +393,7 @@ namespace MelveLin.Application.Fabrica.Renault
                            		OR PedidoPendente.ITEM_ESTOQUE IS NOT NULL
                            		
                            	   -- Possuir a última emissão ou registro de Notas fiscais (saída ou entrada), com operações que influenciam na quantidade contábil do estoque, nos últimos 18 meses
-                           		OR {filtroMovimento}
+                           		OR {SqlFiltroMovimento18Meses}
                            )";
 
             // The returned bag holds the company/dealer parameters plus any GRUPO_PECA_n entries

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using MelveLin.DTO.Models.Financeiro.ImportacaoPagamento;
+using MelveLin.Utils.CNPComponentes;
 
 namespace MelveLin.Application.Financeiro.Modulo
 {
@@ -222,7 +223,7 @@ namespace MelveLin.Application.Financeiro.Modulo
             {
                 LayoutOutrosModel layout = new()
                 {
-                    Operadora = registro.Length > 46 ? registro.Substring(46, Math.Min(7, registro.Length - 46)).Trim() : string.Empty
+                    Operadora = registro.Copy(47, 7).Trim()
                 };
                 // Fields whose start or end position is not configured are left unset on the line
                 // model.

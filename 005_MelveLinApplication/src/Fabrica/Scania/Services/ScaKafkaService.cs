@@ -78,7 +78,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// Builds every dependent module on the one context so that calls given a transaction share
         /// the same database connection. FatClienteModulo, GerDepartamentoModulo,
         /// OfiFichaSeguimentoModulo, OfiParametroModulo, OfiTipoServicoModulo and the parameter,
-        /// order and tag services get no context. ScaParametroService also gets no context.
+        /// order and tag services get no context. ScaParametroService is the ScaParametroModulo instance.
         /// </summary>
         protected override void Inicializa(IMelveLinDbContext? dbContext = null)
         {
@@ -125,7 +125,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             ScaOrdemServicoDetalheModulo = new ScaOrdemServicoDetalheService(dbContext);
             ScaCadManutencaoFlexibleService = new ScaCadManutencaoFlexibleService(dbContext);
             ScaReservaCreditoService = new ScaReservaCreditoService(dbContext);
-            ScaParametroService = new ScaParametroService();
+            ScaParametroService = ScaParametroModulo;
         }
 
         /// <summary>
