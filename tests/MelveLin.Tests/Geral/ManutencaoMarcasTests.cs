@@ -4,32 +4,24 @@ using System.Reflection;
 using MelveLin.Infra.Interfaces;
 using MelveLin.Infra.Modulos;
 using MelveLin.Modulos.Geral.Cadastro;
-using MelveLin.Utils.Geral;
 using Xunit;
 
 namespace MelveLin.Tests.Geral
 {
     /// <summary>
-    /// The brand insert gets its values from the controller as SQL literals
-    /// (GeralUtils.CharToString/NumberToString) and binds the values they stand for.
+    /// The brand insert binds the values the controller passes as parameters, so a name with a
+    /// quote needs no literal.
     /// </summary>
     public class ManutencaoMarcasTests
     {
         [Fact]
-        public void The_brand_insert_binds_the_plain_values_of_the_controller_literals()
+        public void The_brand_insert_binds_the_controller_values_as_parameters()
         {
             var contexto = DispatchProxy.Create<IMelveLinDbContext, ComandosSql>();
             var modulo = new ManutencaoMarcasModulo();
             typeof(BaseModulo).GetField("_dbContext", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(modulo, contexto);
 
-            // As ManutencaoMarcasController.Post passes them.
-            int? semCodigo = null;
-            char? semSistematica = null;
-            modulo.PostMarcas(GeralUtils.CharToString("FOR"), GeralUtils.CharToString("D'ANGELO"),
-                GeralUtils.NumberToString(12), GeralUtils.NumberToString(semCodigo),
-                GeralUtils.CharToString(semSistematica).ToUpper(), GeralUtils.NumberToString(semCodigo),
-                GeralUtils.CharToString("H3"), GeralUtils.CharToString('N').ToUpper(),
-                GeralUtils.CharToString(null), GeralUtils.CharToString("R1"));
+            modulo.PostMarcas("FOR", "D'ANGELO", "12", null, null, null, "H3", "N", null, "R1");
 
             var parametros = ((ComandosSql)(object)contexto).Parametros;
             Assert.Single(parametros);

@@ -87,16 +87,16 @@ namespace MelveLin.Controllers.Geral.Cadastro
         {
             try
             {
-                marcas.PostMarcas(GeralUtils.CharToString(marca.marca.ToUpper()),
-                                  GeralUtils.CharToString(marca.nomeMarca.ToUpper()),
-                                  GeralUtils.NumberToString(marca.marcaSiga),
-                                  GeralUtils.NumberToString(marca.marcaWebMotors),
-                                  GeralUtils.CharToString(marca.sistematica).ToUpper(),
-                                  GeralUtils.NumberToString(marca.codigoEstoqueVeicMMC),
-                                  GeralUtils.CharToString(marca.idMarcaH3S),
-                                  GeralUtils.CharToString(marca.inativa).ToUpper(),
-                                  GeralUtils.CharToString(marca.codigoABRAC),
-                                  GeralUtils.CharToString(marca.codigoMarcaRalretor));                
+                marcas.PostMarcas(marca.marca.ToUpper(),
+                                  marca.nomeMarca.ToUpper(),
+                                  marca.marcaSiga?.ToString(),
+                                  marca.marcaWebMotors?.ToString(),
+                                  marca.sistematica?.ToString().ToUpper(),
+                                  marca.codigoEstoqueVeicMMC?.ToString(),
+                                  marca.idMarcaH3S,
+                                  marca.inativa?.ToString().ToUpper(),
+                                  marca.codigoABRAC,
+                                  marca.codigoMarcaRalretor);                
 
                 return Ok(String.Format("{0} inserido(a) com sucesso!", "Marca"));
             }
@@ -135,16 +135,16 @@ namespace MelveLin.Controllers.Geral.Cadastro
         {
             try
             {
-                marcas.PutMarcas(GeralUtils.CharToString(marca.marca),
-                                  GeralUtils.CharToString(marca.nomeMarca),
-                                  GeralUtils.NumberToString(marca.marcaSiga),
-                                  GeralUtils.NumberToString(marca.marcaWebMotors),
-                                  GeralUtils.CharToString(marca.sistematica),
-                                  GeralUtils.NumberToString(marca.codigoEstoqueVeicMMC),
-                                  GeralUtils.CharToString(marca.idMarcaH3S),
-                                  GeralUtils.CharToString(marca.inativa),
-                                  GeralUtils.CharToString(marca.codigoABRAC),
-                                  GeralUtils.CharToString(marca.codigoMarcaRalretor));
+                marcas.PutMarcas(marca.marca,
+                                  marca.nomeMarca,
+                                  marca.marcaSiga?.ToString(),
+                                  marca.marcaWebMotors?.ToString(),
+                                  marca.sistematica?.ToString(),
+                                  marca.codigoEstoqueVeicMMC?.ToString(),
+                                  marca.idMarcaH3S,
+                                  marca.inativa?.ToString(),
+                                  marca.codigoABRAC,
+                                  marca.codigoMarcaRalretor);
 
                 return Ok(String.Format("{0} alterado com sucesso!", "Marca"));
             }

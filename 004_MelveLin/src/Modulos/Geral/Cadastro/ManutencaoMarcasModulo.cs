@@ -60,9 +60,7 @@ namespace MelveLin.Modulos.Geral.Cadastro
                 ":codigoAbrac,:codMarcaRalretor)";
             DbContext.Execute(sql, new
             {
-                marca = ValorLiteral(marca), nomeMarca = ValorLiteral(nomeMarca), marcaSiga = ValorLiteral(marcaSiga), marcaWebmotors = ValorLiteral(marcaWebmotors),
-                sistematica = ValorLiteral(sistematica), codigoEstoqueveicMMC = ValorLiteral(codigoEstoqueveicMMC), idMarcaH3S = ValorLiteral(idMarcaH3S),
-                inativa = ValorLiteral(inativa), codigoAbrac = ValorLiteral(codigoAbrac), codMarcaRalretor = ValorLiteral(codMarcaRalretor)
+                marca, nomeMarca, marcaSiga, marcaWebmotors, sistematica, codigoEstoqueveicMMC, idMarcaH3S, inativa, codigoAbrac, codMarcaRalretor
             });
         }
 
@@ -87,22 +85,8 @@ namespace MelveLin.Modulos.Geral.Cadastro
                 + ",CODIGO_ABRAC =:codigoAbrac,COD_MARCA_RALRETOR =:codMarcaRalretor where MARCA =:marca";
             DbContext.Execute(sql, new
             {
-                marca = ValorLiteral(marca), nomeMarca = ValorLiteral(nomeMarca), marcaSiga = ValorLiteral(marcaSiga), marcaWebmotors = ValorLiteral(marcaWebmotors),
-                sistematica = ValorLiteral(sistematica), codigoEstoqueveicMMC = ValorLiteral(codigoEstoqueveicMMC), idMarcaH3S = ValorLiteral(idMarcaH3S),
-                inativa = ValorLiteral(inativa), codigoAbrac = ValorLiteral(codigoAbrac), codMarcaRalretor = ValorLiteral(codMarcaRalretor)
+                marca, nomeMarca, marcaSiga, marcaWebmotors, sistematica, codigoEstoqueveicMMC, idMarcaH3S, inativa, codigoAbrac, codMarcaRalretor
             });
-        }
-
-        /// <summary>
-        /// The controller passes each value as an SQL literal (GeralUtils.CharToString and
-        /// NumberToString): text in quotes, a number, or null. The value it stands for is bound.
-        /// </summary>
-        private static object ValorLiteral(object literal)
-        {
-            string texto = literal?.ToString();
-            if (texto == null || texto.Equals("null", System.StringComparison.OrdinalIgnoreCase))
-                return null;
-            return texto.Length >= 2 && texto.StartsWith("'") && texto.EndsWith("'") ? texto.Substring(1, texto.Length - 2) : texto;
         }
 
         /// <summary>
