@@ -1,6 +1,4 @@
-using System.Reflection;
 using MelveLin.CRM.Modulo;
-using MelveLin.Infra.Interfaces;
 using Xunit;
 
 namespace MelveLin.Tests.CRM
@@ -13,13 +11,13 @@ namespace MelveLin.Tests.CRM
         [Fact]
         public void The_open_contact_lookup_keeps_to_the_dealership_unless_all_dealerships_are_searched()
         {
-            var contexto = DispatchProxy.Create<IMelveLinDbContext, CacParametroTests.ComandosSql>();
-            var modulo = new CacContatoModulo(contexto);
+            var contexto = ContextoGravado.Novo();
+            var modulo = new CacContatoModulo(contexto.Contexto);
 
             modulo.ObterStatusContato(1, 2, 7, "V", false);
             modulo.ObterStatusContato(1, 2, 7, "V", true);
 
-            var sql = ((CacParametroTests.ComandosSql)(object)contexto).Sql;
+            var sql = contexto.Sql;
             Assert.Contains("CCO.REVENDA = :revenda", sql[0]);
             Assert.DoesNotContain("CCO.REVENDA = :revenda", sql[1]);
         }

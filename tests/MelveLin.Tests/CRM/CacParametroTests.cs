@@ -1,14 +1,10 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.CRM;
-using MelveLin.Infra.Interfaces;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Xunit;
 
@@ -39,31 +35,17 @@ namespace MelveLin.Tests.CRM
         [Fact]
         public void The_shared_column_fills_both_properties_and_is_written_once()
         {
-            var contexto = DispatchProxy.Create<IMelveLinDbContext, ComandosSql>();
-            var modulo = new CacParametroModulo(contexto);
+            var contexto = ContextoGravado.Novo();
+            var modulo = new CacParametroModulo(contexto.Contexto);
 
             modulo.ObterRegistroCacParametro(1, 1);
             modulo.AtualizaParametrosCrmModulo(new CacParametroCompletoModel());
 
-            var sql = ((ComandosSql)(object)contexto).Sql;
+            var sql = contexto.Sql;
             Assert.Equal(new[] { "SubTipoContatoIntegTerceiros", "SubTipoContatoIntegTer" },
                 Regex.Matches(sql[0], @"SUB_TIPO_CONTATO_INTEG_TER as (\w+)").Select(m => m.Groups[1].Value));
             Assert.Equal(new[] { "SubTipoContatoIntegTer" },
                 Regex.Matches(sql[1], @"SUB_TIPO_CONTATO_INTEG_TER = :(\w+)").Select(m => m.Groups[1].Value));
-        }
-
-        /// <summary>
-        /// Keeps the SQL the module sends and answers nothing.
-        /// </summary>
-        public class ComandosSql : DispatchProxy
-        {
-            public List<string> Sql = new List<string>();
-
-            protected override object Invoke(MethodInfo metodo, object[] args)
-            {
-                Sql.Add((string)args[0]);
-                return metodo.ReturnType.IsValueType ? Activator.CreateInstance(metodo.ReturnType) : null;
-            }
         }
     }
 }

@@ -1,11 +1,6 @@
-using System;
-using System.Collections.Generic;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using MelveLin.Application.CRM.Modulo.AgendaVendedor;
 using MelveLin.DTO.Models.CRM;
-using MelveLin.Infra.Interfaces;
-using MelveLin.Infra.Modulos;
 using Xunit;
 
 namespace MelveLin.Tests.CRM
@@ -21,34 +16,19 @@ namespace MelveLin.Tests.CRM
         [Fact]
         public void Interest_columns_of_the_detailed_report_read_the_contacts_own_interest()
         {
-            var contexto = DispatchProxy.Create<IMelveLinDbContext, ComandosSql>();
-            var modulo = new ControleContatosVeiculosModulo();
+            var contexto = ContextoGravado.Novo();
             // The module has no constructor taking a context, so the one it would build is replaced.
-            typeof(BaseModulo).GetField("_dbContext", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(modulo, contexto);
+            var modulo = ContextoGravado.NoContexto(new ControleContatosVeiculosModulo(), contexto.Contexto);
 
             // No rows come back, so the module ends in its "no records" error after the query.
             Record.Exception(() => modulo.ObterListaControleContatosVeiculoAnalitico(
                 new AgendaVendedorControleContatosVeiculoModel { Empresa = 1, Revenda = 1 }, 10));
 
-            var sql = Compacto(Assert.Single(((ComandosSql)(object)contexto).Sql));
+            var sql = Compacto(Assert.Single(contexto.Sql));
             const string doContato = "EMPRESA = CC.EMPRESA AND REVENDA = CC.REVENDA AND CONTATO = CC.CONTATO AND INTERESSE = (SELECT MAX(INTERESSE)";
             Assert.Contains("(SELECT DTA_FECHAMENTO FROM CAC_INTERESSE WHERE " + doContato, sql);
             Assert.Contains("(SELECT QTD_PRETENDIDA FROM CAC_INTERESSE WHERE " + doContato, sql);
             Assert.Contains("(SELECT VM.DES_MODELO FROM CAC_INTERESSE CI, VEI_MODELO VM WHERE CI.EMPRESA = CC.EMPRESA AND CI.REVENDA = CC.REVENDA AND CI.CONTATO = CC.CONTATO AND", sql);
-        }
-
-        /// <summary>
-        /// Keeps the SQL the module sends and answers the type's default.
-        /// </summary>
-        public class ComandosSql : DispatchProxy
-        {
-            public List<string> Sql = new List<string>();
-
-            protected override object Invoke(MethodInfo metodo, object[] args)
-            {
-                if (args.Length > 0 && args[0] is string sql) Sql.Add(sql);
-                return metodo.ReturnType.IsValueType ? Activator.CreateInstance(metodo.ReturnType) : null;
-            }
         }
     }
 }

@@ -1,12 +1,8 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using MelveLin.DTO.Models.DealerQualification;
-using MelveLin.Infra.Interfaces;
-using MelveLin.Infra.Modulos;
 using MelveLin.Modulos.DealerQualification;
 using Xunit;
 
@@ -18,14 +14,13 @@ namespace MelveLin.Tests.DealerQualification
     /// </summary>
     public class IndicadoresPontoFocalTests
     {
-        private static (IndicadoresPontoFocalModulo, ComandosSql) Modulo(params string[] linhas)
+        /// <summary>The module on a recording context: a list of text answers linhas, any other answer is empty.</summary>
+        private static (IndicadoresPontoFocalModulo, ContextoGravado) Modulo(params string[] linhas)
         {
-            var contexto = DispatchProxy.Create<IMelveLinDbContext, ComandosSql>();
-            var comandos = (ComandosSql)(object)contexto;
-            comandos.Linhas = linhas.ToList();
-            var modulo = new IndicadoresPontoFocalModulo();
-            typeof(BaseModulo).GetField("_dbContext", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(modulo, contexto);
-            return (modulo, comandos);
+            var comandos = ContextoGravado.Novo();
+            comandos.ObjetosVazios = true;
+            comandos.Respostas[typeof(List<string>)] = linhas.ToList();
+            return (ContextoGravado.NoContexto(new IndicadoresPontoFocalModulo(), comandos.Contexto), comandos);
         }
 
         private static readonly ExecutaProcessoRequest Pedido = new ExecutaProcessoRequest
@@ -52,7 +47,7 @@ namespace MelveLin.Tests.DealerQualification
                 case "5.3": modulo.ExecutaDetalhamentoTotalEstoqueObsoleto(Pedido); break;
             }
 
-            var (sql, parametros) = comandos.Chamadas.Last();
+            var (_, sql, parametros) = comandos.Comandos.Last();
             var nomes = parametros.GetType().GetProperties().Select(p => p.Name.ToUpperInvariant()).ToList();
             var semValor = Regex.Matches(sql, @":(\w+)").Select(m => m.Groups[1].Value).Distinct()
                 .Where(n => !nomes.Contains(n.ToUpperInvariant())).ToList();
@@ -77,26 +72,6 @@ namespace MelveLin.Tests.DealerQualification
 
             Assert.Contains("RET.TIPO_RETORNO in (1,3))", modulo.SQLVendasSeguro(request, true, "1,3"));
             Assert.Contains("RET.TIPO_RETORNO in (2,4))", modulo.SQLVendasDespachante(request, true, "2,4"));
-        }
-
-        /// <summary>
-        /// Keeps each command and its parameters; a list of text answers Linhas, any other answer is empty.
-        /// </summary>
-        public class ComandosSql : DispatchProxy
-        {
-            public List<(string, object)> Chamadas = new List<(string, object)>();
-            public List<string> Linhas = new List<string>();
-
-            protected override object Invoke(MethodInfo metodo, object[] args)
-            {
-                if (args.Length > 1 && args[0] is string sql) Chamadas.Add((sql, args[1]));
-                var tipo = metodo.ReturnType;
-                if (tipo == typeof(List<string>)) return Linhas;
-                if (tipo.IsValueType) return Activator.CreateInstance(tipo);
-                if (typeof(IList).IsAssignableFrom(tipo) || (tipo.IsClass && tipo != typeof(string) && tipo.GetConstructor(Type.EmptyTypes) != null))
-                    return Activator.CreateInstance(tipo);
-                return null;
-            }
         }
     }
 }

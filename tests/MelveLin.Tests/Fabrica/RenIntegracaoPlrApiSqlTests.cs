@@ -5,8 +5,6 @@ using System.Runtime.CompilerServices;
 using MelveLin.Application.Fabrica.Renault;
 using MelveLin.DTO.Models.Fabrica.Renault;
 using MelveLin.Geral;
-using MelveLin.Infra.Interfaces;
-using MelveLin.Infra.Modulos;
 using Xunit;
 
 namespace MelveLin.Tests.Fabrica
@@ -22,11 +20,10 @@ namespace MelveLin.Tests.Fabrica
         /// </summary>
         private static RenIntegracaoPlrApiApplicationModulo Modulo(bool oracle)
         {
-            var contexto = DispatchProxy.Create<IMelveLinDbContext, Contexto>();
-            ((Contexto)(object)contexto).Oracle = oracle;
-            var modulo = (RenIntegracaoPlrApiApplicationModulo)RuntimeHelpers.GetUninitializedObject(typeof(RenIntegracaoPlrApiApplicationModulo));
-            typeof(BaseModulo).GetField("_dbContext", Privado).SetValue(modulo, contexto);
-            typeof(RenIntegracaoPlrApiApplicationModulo).GetField("funcoesGerais", Privado).SetValue(modulo, new FuncoesGerais(contexto));
+            var contexto = ContextoGravado.Novo();
+            contexto.Oracle = oracle;
+            var modulo = ContextoGravado.Modulo<RenIntegracaoPlrApiApplicationModulo>(contexto.Contexto);
+            typeof(RenIntegracaoPlrApiApplicationModulo).GetField("funcoesGerais", Privado).SetValue(modulo, new FuncoesGerais(contexto.Contexto));
             return modulo;
         }
 
@@ -63,21 +60,6 @@ namespace MelveLin.Tests.Fabrica
 
             foreach (var oracle in new[] { "||", "NVL(", "GREATEST(", "ADD_MONTHS(", "SYSDATE" })
                 Assert.DoesNotContain(oracle, sql);
-        }
-
-        /// <summary>
-        /// Answers every call with the default of its type; IsOracle with the chosen provider.
-        /// </summary>
-        public class Contexto : DispatchProxy
-        {
-            public bool Oracle;
-
-            protected override object Invoke(MethodInfo metodo, object[] args)
-            {
-                if (metodo.Name == nameof(IMelveLinDbContext.IsOracle))
-                    return Oracle;
-                return metodo.ReturnType.IsValueType && metodo.ReturnType != typeof(void) ? Activator.CreateInstance(metodo.ReturnType) : null;
-            }
         }
     }
 }

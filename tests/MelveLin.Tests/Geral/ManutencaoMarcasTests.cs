@@ -1,8 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Reflection;
-using MelveLin.Infra.Interfaces;
-using MelveLin.Infra.Modulos;
 using MelveLin.Modulos.Geral.Cadastro;
 using Xunit;
 
@@ -17,13 +12,12 @@ namespace MelveLin.Tests.Geral
         [Fact]
         public void The_brand_insert_binds_the_controller_values_as_parameters()
         {
-            var contexto = DispatchProxy.Create<IMelveLinDbContext, ComandosSql>();
-            var modulo = new ManutencaoMarcasModulo();
-            typeof(BaseModulo).GetField("_dbContext", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(modulo, contexto);
+            var contexto = ContextoGravado.Novo();
+            var modulo = ContextoGravado.NoContexto(new ManutencaoMarcasModulo(), contexto.Contexto);
 
             modulo.PostMarcas("FOR", "D'ANGELO", "12", null, null, null, "H3", "N", null, "R1");
 
-            var parametros = ((ComandosSql)(object)contexto).Parametros;
+            var parametros = contexto.Parametros;
             Assert.Single(parametros);
             object Valor(string nome) => parametros[0].GetType().GetProperty(nome).GetValue(parametros[0]);
             Assert.Equal("FOR", Valor("marca"));
@@ -33,20 +27,6 @@ namespace MelveLin.Tests.Geral
             Assert.Null(Valor("sistematica"));
             Assert.Equal("N", Valor("inativa"));
             Assert.Null(Valor("codigoAbrac"));
-        }
-
-        /// <summary>
-        /// Keeps the parameters of each statement the module sends and answers nothing.
-        /// </summary>
-        public class ComandosSql : DispatchProxy
-        {
-            public List<object> Parametros = new List<object>();
-
-            protected override object Invoke(MethodInfo metodo, object[] args)
-            {
-                Parametros.Add(args.Length > 1 ? args[1] : null);
-                return metodo.ReturnType.IsValueType ? Activator.CreateInstance(metodo.ReturnType) : null;
-            }
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using AtendimentoOficinaModulo = MelveLin.Application.Oficina.Modulo.AtendimentoOficinaModulo;
 using MelveLin.DTO.Models.Oficina;
@@ -13,8 +12,6 @@ using MelveLin.ExceptionManager;
 using MelveLin.Oficina.CheckinOficina;
 using MelveLin.Oficina.Modulo;
 using MelveLin.Oficina.Modulo.Checklist;
-using MelveLin.Infra.Interfaces;
-using MelveLin.Infra.Modulos;
 using Xunit;
 
 namespace MelveLin.Tests.Oficina
@@ -75,14 +72,14 @@ namespace MelveLin.Tests.Oficina
         [Fact]
         public void Advisor_agenda_query_on_Oracle_pads_the_advisor_key_with_single_quoted_zeros()
         {
-            var contexto = DispatchProxy.Create<IMelveLinDbContext, Contexto>();
+            var contexto = Contexto();
 
-            new global::MelveLin.Application.Oficina.Modulo.AgendamentoModulo(contexto).ObterAgendaConsultor(new ObterAgendaConsultorRequest
+            new global::MelveLin.Application.Oficina.Modulo.AgendamentoModulo(contexto.Contexto).ObterAgendaConsultor(new ObterAgendaConsultorRequest
             {
                 EmpresaRevenda = "1.1", DataInicial = new DateTime(2024, 5, 10), DataFinal = new DateTime(2024, 5, 10)
             });
 
-            var sql = ((Contexto)(object)contexto).Sql;
+            var sql = contexto.Sql.Last();
             Assert.Contains("lpad(OAT.EMPRESA,2,'0') || lpad(OAT.REVENDA,2,'0') || lpad(OAT.VENDEDOR_AGENDADO,7,'0') as empresaRevendaVendedor", sql);
             Assert.DoesNotContain("''", sql);
         }
@@ -95,7 +92,7 @@ namespace MelveLin.Tests.Oficina
             typeof(AtendimentoOficinaModulo).GetMethod("VerificaAtendimento", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(modulo, new object[] { 1, 1, 5, new DateTime(2026, 3, 2, 9, 0, 0) });
 
-            var (sql, parametros) = contexto.Comandos.Single();
+            var (_, sql, parametros) = contexto.Comandos.Single();
             var nomes = parametros.GetType().GetProperties().Select(p => p.Name).ToList();
             foreach (var nome in Regex.Matches(sql, @":(\w+)").Select(m => m.Groups[1].Value).Distinct())
                 Assert.Contains(nomes, n => string.Equals(n, nome, StringComparison.OrdinalIgnoreCase));
@@ -106,7 +103,7 @@ namespace MelveLin.Tests.Oficina
         {
             // One shift from 08:00 to 17:00; the booking runs from Monday 15:00 to Tuesday 11:00.
             var (modulo, contexto) = Atendimento();
-            contexto.Programacao = new OfiProgramacaoOficinaDividrAgendaMecanico
+            contexto.Respostas[typeof(OfiProgramacaoOficinaDividrAgendaMecanico)] = new OfiProgramacaoOficinaDividrAgendaMecanico
             {
                 Empresa = 1, Revenda = 1, Mecanico = 7, DataAgendamento = new DateTime(2026, 3, 2, 15, 0, 0), DataEncerramento = new DateTime(2026, 3, 3, 11, 0, 0)
             };
@@ -128,45 +125,26 @@ namespace MelveLin.Tests.Oficina
         private static object Valor(object parametros, string nome) => parametros.GetType().GetProperty(nome)?.GetValue(parametros);
 
         /// <summary>
-        /// The module on a context that answers from <see cref="Contexto"/>; it is made without its
-        /// constructor, whose modules would open the configured database.
+        /// The module made without its constructor, whose modules would open the configured
+        /// database, on the context of <see cref="Contexto"/>.
         /// </summary>
-        private static (AtendimentoOficinaModulo, Contexto) Atendimento()
+        private static (AtendimentoOficinaModulo, ContextoGravado) Atendimento()
         {
-            var contexto = DispatchProxy.Create<IMelveLinDbContext, Contexto>();
-            var modulo = (AtendimentoOficinaModulo)RuntimeHelpers.GetUninitializedObject(typeof(AtendimentoOficinaModulo));
-            typeof(BaseModulo).GetField("_dbContext", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(modulo, contexto);
-            return (modulo, (Contexto)(object)contexto);
+            var contexto = Contexto();
+            return (ContextoGravado.Modulo<AtendimentoOficinaModulo>(contexto.Contexto), contexto);
         }
 
         /// <summary>
-        /// Answers as Oracle; keeps the text of the last statement run, and the statements and queries
-        /// sent with their parameters; answers the booking, mechanic
-        /// 7 on schedule 1 and that schedule's single shift from 08:00 to 17:00, and the default of
-        /// its type to anything else.
+        /// A recording context that answers as Oracle, with mechanic 7 on schedule 1 and that
+        /// schedule's single shift from 08:00 to 17:00.
         /// </summary>
-        public class Contexto : DispatchProxy
+        private static ContextoGravado Contexto()
         {
-            public OfiProgramacaoOficinaDividrAgendaMecanico Programacao;
-            public string Sql;
-            public List<(string Sql, object Parametros)> Comandos = new List<(string, object)>();
-
-            protected override object Invoke(MethodInfo metodo, object[] args)
-            {
-                if (metodo.Name == nameof(IMelveLinDbContext.IsOracle))
-                    return true;
-                if (args?.Length > 0 && args[0] is string texto)
-                    Sql = texto;
-                if (metodo.ReturnType == typeof(OfiProgramacaoOficinaDividrAgendaMecanico))
-                    return Programacao;
-                if (metodo.ReturnType == typeof(List<ObterOfiMecanico>))
-                    return new List<ObterOfiMecanico> { new ObterOfiMecanico { Empresa = 1, Revenda = 1, Mecanico = 7, HorarioOficina = 1 } };
-                if (metodo.ReturnType == typeof(List<ObterOfiHorarioMecanico>))
-                    return new List<ObterOfiHorarioMecanico> { new ObterOfiHorarioMecanico { Empresa = 1, Revenda = 1, HorarioOficina = 1, InicioTurno1 = new DateTime(2000, 1, 1, 8, 0, 0), FinalTurno1 = new DateTime(2000, 1, 1, 17, 0, 0) } };
-                if (metodo.Name == nameof(IMelveLinDbContext.Execute) || metodo.Name == nameof(IMelveLinDbContext.Obter))
-                    Comandos.Add(((string)args[0], args[1]));
-                return metodo.ReturnType.IsValueType && metodo.ReturnType != typeof(void) ? Activator.CreateInstance(metodo.ReturnType) : null;
-            }
+            var contexto = ContextoGravado.Novo();
+            contexto.Oracle = true;
+            contexto.Respostas[typeof(List<ObterOfiMecanico>)] = new List<ObterOfiMecanico> { new ObterOfiMecanico { Empresa = 1, Revenda = 1, Mecanico = 7, HorarioOficina = 1 } };
+            contexto.Respostas[typeof(List<ObterOfiHorarioMecanico>)] = new List<ObterOfiHorarioMecanico> { new ObterOfiHorarioMecanico { Empresa = 1, Revenda = 1, HorarioOficina = 1, InicioTurno1 = new DateTime(2000, 1, 1, 8, 0, 0), FinalTurno1 = new DateTime(2000, 1, 1, 17, 0, 0) } };
+            return contexto;
         }
     }
 }

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.DTO.Models.Veiculo;
 using MelveLin.Infra.Interfaces;
-using MelveLin.Infra.Modulos;
 using MelveLin.Veiculo.Modulo;
 using Xunit;
 
@@ -45,9 +43,8 @@ namespace MelveLin.Tests.Veiculo
         [Fact]
         public void A_sale_with_a_trade_in_title_binds_every_parameter_its_updates_name()
         {
-            var contexto = DispatchProxy.Create<IMelveLinDbContext, Comandos>();
-            var modulo = (VendaVeiculosApplicationModulo)RuntimeHelpers.GetUninitializedObject(typeof(VendaVeiculosApplicationModulo));
-            typeof(BaseModulo).GetField("_dbContext", Privado).SetValue(modulo, contexto);
+            var contexto = ContextoGravado.Novo();
+            var modulo = ContextoGravado.Modulo<VendaVeiculosApplicationModulo>(contexto.Contexto);
 
             var model = new RequestConfimarVendaModel
             {
@@ -71,28 +68,13 @@ namespace MelveLin.Tests.Veiculo
             typeof(VendaVeiculosApplicationModulo).GetMethod("AtualizarDadosProposta", Privado).Invoke(modulo, new object[] { model, null });
             typeof(VendaVeiculosApplicationModulo).GetMethod("SalvarTituloVeiculoDadoTroca", Privado).Invoke(modulo, new object[] { model, 1, null });
 
-            var comandos = ((Comandos)(object)contexto).Enviados;
+            var comandos = contexto.Comandos.Where(c => c.Metodo == nameof(IMelveLinDbContext.Execute)).Select(c => (c.Sql, c.Parametros)).ToList();
             Assert.Equal(3, comandos.Count);
             foreach (var (sql, parametros) in comandos)
             {
                 var nomes = parametros.GetType().GetProperties().Select(p => p.Name).ToList();
                 foreach (Match nome in Regex.Matches(sql, @":(\w+)"))
                     Assert.Contains(nomes, p => string.Equals(p, nome.Groups[1].Value, StringComparison.OrdinalIgnoreCase));
-            }
-        }
-
-        /// <summary>
-        /// Keeps the text and the parameters of each statement the module sends and answers nothing.
-        /// </summary>
-        public class Comandos : DispatchProxy
-        {
-            public List<(string, object)> Enviados = new List<(string, object)>();
-
-            protected override object Invoke(MethodInfo metodo, object[] args)
-            {
-                if (metodo.Name == nameof(IMelveLinDbContext.Execute))
-                    Enviados.Add(((string)args[0], args[1]));
-                return metodo.ReturnType.IsValueType && metodo.ReturnType != typeof(void) ? Activator.CreateInstance(metodo.ReturnType) : null;
             }
         }
     }
