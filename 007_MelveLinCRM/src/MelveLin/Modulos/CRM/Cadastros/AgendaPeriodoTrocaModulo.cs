@@ -108,14 +108,14 @@ namespace MelveLin.Modulos.CRM.Cadastros
 					filtro.Empresa,
 					filtro.Revenda,
 					filtro.Cliente,
-					filtroAgendaPeriodoModel.Marca,
-					filtroAgendaPeriodoModel.FamiliaGrupo,
-					filtroAgendaPeriodoModel.Regiao,
-					filtroAgendaPeriodoModel.Familia,
-					filtroAgendaPeriodoModel.Modelo,
-					filtroAgendaPeriodoModel.RegiaoVenda,
-					filtroAgendaPeriodoModel.PeriodoTroca,
-					filtroAgendaPeriodoModel.Vendedor
+					validaMarca = filtroAgendaPeriodoModel.Marca,
+					validaFamiliaGrupo = filtroAgendaPeriodoModel.FamiliaGrupo,
+					validaRegiao = filtroAgendaPeriodoModel.Regiao,
+					validaFamilia = filtroAgendaPeriodoModel.Familia,
+					validaModelo = filtroAgendaPeriodoModel.Modelo,
+					validaRegiaoVenda = filtroAgendaPeriodoModel.RegiaoVenda,
+					validaPeriodoTroca = filtroAgendaPeriodoModel.PeriodoTroca,
+					validaVendedor = filtroAgendaPeriodoModel.Vendedor
 				},
 				transaction, buffered: true).ToList();
 
@@ -338,7 +338,7 @@ namespace MelveLin.Modulos.CRM.Cadastros
                         inner join OFI_FICHA_PROPRIETARIO OFP on (OFP.CHASSI = OFS.CHASSI)                                  
                         left join FAT_CLIENTE_REGIAO FCR on (FCR.CLIENTE = OFP.CLIENTE)                                
                         left outer join FAT_CLIENTE FC on (FC.CLIENTE = OFP.CLIENTE)                                 
-                        left outer join VEI_MODELO VM on (VM.EMPRESA = 1 and VM.MODELO = OFS.MODELO)                
+                        left outer join VEI_MODELO VM on (VM.EMPRESA = :Empresa and VM.MODELO = OFS.MODELO)                
                         left outer join VEI_FAMILIA VF on (VF.EMPRESA = VM.EMPRESA and VF.FAMILIA = VM.FAMILIA)      
                         left outer join VEI_VEICULO VV on (VV.EMPRESA = VM.EMPRESA and VV.CHASSI = OFS.CHASSI)       
                         left outer join (Select CC1.CHASSI,                             
@@ -353,7 +353,7 @@ namespace MelveLin.Modulos.CRM.Cadastros
                                                   CC1.SITUACAO,                        
                                                   CC1.DES_CONTATO) CC on (CC.CHASSI = OFS.CHASSI)                                   
                         left outer join FAT_REGIAO_VENDEDOR FRV on (FRV.EMPRESA = VM.EMPRESA                  
-                                                                and FRV.REVENDA =  :Empresa
+                                                                and FRV.REVENDA =  :Revenda
                                                                 and FRV.REGIAO = coalesce(FCR.REGIAO, FC.REGIAO))  
                         where OFP.PROPRIETARIO_ATUAL = 'S' {complemento}";
 		}
@@ -443,8 +443,8 @@ namespace MelveLin.Modulos.CRM.Cadastros
 				else
 				{
 					listaRegistros.RemoveAll(item =>
-						item.TipoPeriodo == "V" && (item.ProximoPeriodoTroca != null ? int.Parse(item.ProximoPeriodoTroca) > dias : true));
-					listaRegistros.RemoveAll(item => int.Parse(item.ProximoPeriodoTroca) - DateTime.Now.Year > diasAux);
+						item.TipoPeriodo == "V" && (DateTime.TryParse(item.ProximoPeriodoTroca, out DateTime dataTroca) ? (dataTroca - DateTime.Now).TotalDays > dias : true));
+					listaRegistros.RemoveAll(item => item.TipoPeriodo == "F" && int.Parse(item.ProximoPeriodoTroca) - DateTime.Now.Year > diasAux);
 				}
 			}
 			return listaRegistros;
@@ -706,7 +706,7 @@ namespace MelveLin.Modulos.CRM.Cadastros
 				// group.
 				foreach (var item in listaAgendamento)
 				{
-					int novoContato = funcoesGerais.BuscaProximoNumero(1, 1, "CAC_CONTATO", "CONTATO", 1, "");
+					int novoContato = funcoesGerais.BuscaProximoNumero(empresa, revenda, "CAC_CONTATO", "CONTATO", 1, "");
 
 					CacContatoModel contatoModel = new CacContatoModel()
 					{
@@ -750,7 +750,8 @@ namespace MelveLin.Modulos.CRM.Cadastros
 					};
 					providenciaModulo.InsereCacProvidenciaPeriodoTroca(providenciaModel);
 
-					fichaSeguimentoModulo.SalvaDtaUltAgendaPeriodoTroca("ChassiAgrupado");
+					foreach (var chassiAgrupado in item.ChassiAgrupado.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(c => c.Trim()).Where(c => c != ""))
+						fichaSeguimentoModulo.SalvaDtaUltAgendaPeriodoTroca(chassiAgrupado);
 				}
 
 				// This is the number of client entries that received a contact, not the number of
@@ -926,17 +927,17 @@ namespace MelveLin.Modulos.CRM.Cadastros
 		{
 			CacParametroModulo parametroModulo = new CacParametroModulo();
 			CacParametroCompletoModel parametroModel = parametroModulo.ObterRegistroCacParametro(empresa, revenda);
-			var dataProximoPeriodoTroca = agendamento.AnoFabricacao + agendamento.ProximoPeriodoTroca.ToInt();
+			var dataProximoPeriodoTroca = agendamento.AnoFabricacao + (agendamento.ProximoPeriodoTroca.ToInt() - parametroModel.DiasAntTroca.GetValueOrDefault(0)) / 365;
 
-			if ((dataProximoPeriodoTroca + parametroModel.DiasAntTroca.GetValueOrDefault(0)) / 365 < DateTime.Now.Year)
+			if (dataProximoPeriodoTroca > DateTime.Now.Year)
 			{
 				if (agendamento.QuantidadeVeiculos > 1)
 				{
-					var data = agendamento.AnoFabricacao + agendamento.ProximoPeriodoTroca.ToInt();
+					var data = agendamento.AnoFabricacao + (agendamento.ProximoPeriodoTroca.ToInt() -
+						 parametroModel.DiasAgendaCliente.GetValueOrDefault(0) - parametroModel.DiasAntTroca.GetValueOrDefault(0)) / 365;
 
 
-					if ((data + parametroModel.DiasAgendaCliente.GetValueOrDefault(0) +
-						 parametroModel.DiasAntTroca.GetValueOrDefault(0)) / 365 < DateTime.Now.Year)
+					if (data > DateTime.Now.Year)
 					{
 						agendamento.PeriodoTroca = -1;
 					}
@@ -963,7 +964,12 @@ namespace MelveLin.Modulos.CRM.Cadastros
 			CacParametroModulo parametroModulo = new CacParametroModulo();
 			CacParametroCompletoModel parametroModel = parametroModulo.ObterRegistroCacParametro(empresa, revenda);
 
-			// DataVenda.Value throws InvalidOperationException when the vehicle has no sale date.
+			// A vehicle with no sale date cannot be evaluated and is marked -1.
+			if (agendamento.DataVenda == null)
+			{
+				agendamento.PeriodoTroca = -1;
+				return listaAgendamento;
+			}
 			// The due date is the sale date plus the period in days, moved earlier by
 			// DiasAntTroca. For example, a period of 1095 and DiasAntTroca of 30 make the vehicle
 			// due 1065 days after the sale.
@@ -975,7 +981,7 @@ namespace MelveLin.Modulos.CRM.Cadastros
 				if (agendamento.QuantidadeVeiculos > 1)
 				{
 					dataProximoPeriodoTroca = (agendamento.DataVenda.Value.AddDays(agendamento.ProximoPeriodoTroca.ToInt()))
-											  .AddDays(parametroModel.DiasAgendaCliente.GetValueOrDefault(0))
+											  .AddDays(-parametroModel.DiasAgendaCliente.GetValueOrDefault(0))
 											  .AddDays(-parametroModel.DiasAntTroca.GetValueOrDefault(0));
 
 					if (dataProximoPeriodoTroca > DateTime.Now)
