@@ -252,6 +252,11 @@ namespace MelveLin.Modulos.CRM.Cadastros
                 this.DbContext.FazRollback(dbTransaction);
                 throw new BeltaroException(ex.Message, "", null, ex.GetStatusCode());
             }
+            catch (Exception)
+            {
+                this.DbContext.FazRollback(dbTransaction);
+                throw;
+            }
         }
     }
 }
