@@ -28,7 +28,7 @@ namespace MelveLin.CRM.Modulo
             ParametrosAcompanhamentoContatosFAA acompanhamentoParam = new ParametrosAcompanhamentoContatosFAA();
 
             acompanhamentoParam.Funcao152 = funcoesGerais.PermissaoFuncao(usuario, 152);
-            acompanhamentoParam.Funcao385 = funcoesGerais.PermissaoFuncao(usuario, 152);
+            acompanhamentoParam.Funcao385 = funcoesGerais.PermissaoFuncao(usuario, 385);
 
             acompanhamentoParam.SomenteResgateConCaption = "Apenas contatos que participaram de resgate";
             acompanhamentoParam.SomenteResgateProvCaption = "Apenas contatos que participaram de resgate";
@@ -889,11 +889,11 @@ namespace MelveLin.CRM.Modulo
                         {
                             if (difDias < 1)
                             {
-                                GerCalendarioModel calend = calendario.First(x => x.Empresa == empresa && x.Revenda == revenda && x.DtaCalendario == item.DtaContato.Date);
+                                GerCalendarioModel calend = calendario.FirstOrDefault(x => x.Empresa == empresa && x.Revenda == revenda && x.DtaCalendario == item.DtaContato.Date);
                                 double dif = 0;
 
                                 if (item.DtaContato.DayOfWeek != DayOfWeek.Sunday && item.DtaContato.DayOfWeek != DayOfWeek.Saturday
-                                    && !(calend.TipoDaData == 'F' && calend.TipoFeriado == 'N'))
+                                    && !(calend != null && calend.TipoDaData == 'F' && calend.TipoFeriado == 'N'))
                                 {
                                     dif = item.DtaContato.TimeOfDay.MinutesBetween(horaFinExpediente);
                                 }
