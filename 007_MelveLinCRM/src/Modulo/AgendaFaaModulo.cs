@@ -46,9 +46,9 @@ namespace MelveLin.CRM.Modulo
 
             for (int i = 0; i < listaRevenda.Length; i++)
             {
-                // Each entry is converted with ToInt as it stands, without the dot split applied
+                // Each entry is converted with ToInt after the same dot split applied
                 // to the SQL filter above.
-                Geral.Modulos.GerRevendaModulo itemRevenda = new Geral.Modulos.GerRevendaModulo(empresa, listaRevenda[i].ToInt());
+                Geral.Modulos.GerRevendaModulo itemRevenda = new Geral.Modulos.GerRevendaModulo(empresa, (listaRevenda[i].Contains('.') ? listaRevenda[i].Split('.')[1] : listaRevenda[i]).ToInt());
 
                 // The first brand closes the opening quote. Later brands are appended as ",'X'",
                 // so two brands give "'A','B'".
