@@ -665,7 +665,7 @@ namespace MelveLin.CRM.Modulo
                 // Each optional assignment ends with a comma. OBSERVACAO and INTEGRADO are always
                 // set last and close the list, so they must stay at the end.
                 string sql = $@"update CAC_ATIVIDADE set STATUS = :Status, 
-                                 { (atualizaDataAtividade ? "DTA_ATIVIDADE = :DtaContatoAgendado," : "")}
+                                 { (atualizaDataAtividade ? "DTA_ATIVIDADE = :DtaAtividade," : "")}
                                  { (obj.Status == "P" ? "DTA_CONTATO_AGENDADO = :DtaContatoAgendado," : "")}
                                  { (obj.Status == "R" | atualizaDataContatoRealizado ? "DTA_CONTATO_REALIZADO = :DtaContatoRealizado," : "")}
                                  { (obj.Providencia != null ? "PROVIDENCIA = :Providencia," : "")}
