@@ -178,7 +178,7 @@ namespace MelveLin.CRM.Modulo
             String SQL = @"select CAM.CAMPANHA Campanha, CAM.DES_CAMPANHA DesCampanha, CAM.DTA_VALIDADE_INI DtaValidadeIni, CAM.DTA_VALIDADE_FIM DtaValidadeFim, CAM.DESTINO Destino, 
                       (case when :DataProcessamento >= CAM.DTA_VALIDADE_INI AND 
                                     :DataProcessamento <= CAM.DTA_VALIDADE_FIM
-                        then 'Sim' else 'Não' end) Finalizado, 
+                        then 'Não' else 'Sim' end) Finalizado, 
                       (select count(CCO.CONTATO) 
                          from CAC_CONTATO CCO inner join FAT_VENDEDOR FV
                           on (CCO.EMPRESA = FV.EMPRESA and CCO.REVENDA = FV.REVENDA and CCO.USUARIO_ENCAMINHADO = FV.USUARIO) 
@@ -614,7 +614,7 @@ namespace MelveLin.CRM.Modulo
         public static SelRegistro SelRegistroCacCampanhaComIntervalo(SelRegistroCacCampanhaModel pFiltro, bool multiplaEscolha)
         {
             string SQL =
-                             $"select CAMPANHA, DES_CAMPANHA from CAC_CAMPANHA where EMPRESA = {pFiltro.Empresa} and '{DateTime.Now.Date}' between DTA_VALIDADE_INI and DTA_VALIDADE_FIM order by DES_CAMPANHA";
+                             $"select CAMPANHA, DES_CAMPANHA from CAC_CAMPANHA where EMPRESA = {pFiltro.Empresa} and :DataAtual between DTA_VALIDADE_INI and DTA_VALIDADE_FIM order by DES_CAMPANHA";
 
             var retorno = new SelRegistro
             {
@@ -624,6 +624,7 @@ namespace MelveLin.CRM.Modulo
                 fSeparadorCampo = ".",
                 fSeparadorRegistro = ",",
                 fCommandText = SQL,
+                Parameters = new { DataAtual = DateTime.Now.Date },
                 Colunas = new string[] { "Campanha", "Descrição" },
                 fIndice = 0,
                 fMultiplaEscolha = multiplaEscolha,
