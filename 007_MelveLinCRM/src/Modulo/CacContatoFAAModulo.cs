@@ -442,9 +442,8 @@ namespace MelveLin.CRM.Modulo
 				{
 					string ListaMensagemErro = "";
 
-					// The query joins FAT_PESSOA_FISICA and FAT_PESSOA_JURIDICA with no join
-					// condition, and Obter uses a single row of whatever comes back. For a company
-					// (FISJUR 'J') CPFCNPJ takes the CNPJ column, otherwise the CPF.
+					// The query joins FAT_PESSOA_FISICA and FAT_PESSOA_JURIDICA by client. For a
+					// company (FISJUR 'J') CPFCNPJ takes the CNPJ column, otherwise the CPF.
 					var sqlDadosClienteGeral = @"SELECT FC.TELEFONE Telefone, 
 	                                     FC.CELULAR Celular, 
 	                                     FC.E_MAIL_CASA EmailCasa, 
@@ -454,9 +453,9 @@ namespace MelveLin.CRM.Modulo
 		                                     WHEN FC.FISJUR = 'F' THEN CAST(PF.CPF AS VARCHAR(14))
 			                                 WHEN FC.FISJUR = 'J' THEN PJ.CGC ELSE COALESCE(CAST(PF.CPF AS VARCHAR(14)), PJ.CGC)
 			                                 END AS CPFCNPJ
-                                     FROM FAT_CLIENTE FC,
-	                                     FAT_PESSOA_FISICA PF,
-	                                     FAT_PESSOA_JURIDICA PJ
+                                     FROM FAT_CLIENTE FC
+	                                     LEFT JOIN FAT_PESSOA_FISICA PF ON PF.CLIENTE = FC.CLIENTE
+	                                     LEFT JOIN FAT_PESSOA_JURIDICA PJ ON PJ.CLIENTE = FC.CLIENTE
                                      WHERE FC.CLIENTE = :Cliente";
 
 					var dadosClienteGeral = DbContext.Obter<DadosCliente>(sqlDadosClienteGeral, new { Cliente = model.Cliente }, localTransaction);
@@ -525,9 +524,8 @@ namespace MelveLin.CRM.Modulo
 						}
 					}
 
-					// Trim is called before the null test, so a null CPFCNPJ throws here instead
-					// of being skipped. Only non-blank documents are validated.
-					if (!string.IsNullOrEmpty(dadosClienteGeral.CPFCNPJ.Trim()))
+					// A null or blank CPFCNPJ is skipped. Only non-blank documents are validated.
+					if (!string.IsNullOrEmpty(dadosClienteGeral.CPFCNPJ?.Trim()))
 					{
 						// Only 'J' is checked as a CNPJ. Every other FISJUR value, including null,
 						// is validated as a CPF.
@@ -1372,13 +1370,12 @@ namespace MelveLin.CRM.Modulo
                                     pFiltro.FormaContato = Veiparametro.BuscaFormaContatoVeiculo(pFiltro.Empresa, pFiltro.Revenda);
 
                                     // With a rescue form of contact configured, the form matches
-                                    // only when the whole parameter text equals the form number.
-                                    // For example "5" matches form 5, while "3,5" matches neither
-                                    // 3 nor 5.
+                                    // when it is one of the comma-separated numbers in the
+                                    // parameter. For example "3,5" matches forms 3 and 5.
                                     if (!string.IsNullOrEmpty(ParametrosResult.ResgateFormaContato))
                                     {
                                         var formaContato = ("," + ParametrosResult.ResgateFormaContato + ",");
-                                        ExisteFormaVeiculo = ("," + pFiltro.FormaContato + ",").Contains(formaContato);
+                                        ExisteFormaVeiculo = formaContato.Contains("," + pFiltro.FormaContato + ",");
                                     }
                                     else
                                     {
@@ -1397,7 +1394,7 @@ namespace MelveLin.CRM.Modulo
                                     if (!string.IsNullOrEmpty(ParametrosResult.ResgateListaUsuariosIgnorar))
                                     {
                                         var usuarios = ParametrosResult.ResgateListaUsuariosIgnorar + ",";
-                                        pegouUsuarioCriadorPerseg = "".Contains(usuarios);
+                                        pegouUsuarioCriadorPerseg = ("," + usuarios).Contains("," + pFiltro.Usuario + ",");
                                     }
 
                                     // Pending rescue is flagged only for vehicle forms, on
