@@ -157,9 +157,9 @@ namespace MelveLin.CRM.Modulo
                                 group by coalesce(CCA.DES_CAMPANHA,'ZZZZZZZZZZZZ'),
                                          coalesce(CCA.DES_CAMPANHA,'SEM CAMPANHA') ";
 
-            // mesProcessamento is null, so in monthly mode the rows are placed by DtaContato. This
-            // query selects no DtaContato column.
-            BuscaPreencheItens(sqlGeralCampanha, request, responseItem, mesProcessamento: null, transaction: transaction);
+            // This query selects no DtaContato column, so in monthly mode the rows are placed in
+            // the column of the reference month.
+            BuscaPreencheItens(sqlGeralCampanha, request, responseItem, acumulaPorValor: true, mesProcessamento: request.MesReferencia, transaction: transaction);
         }
         private void GerarDadosMapeamentoSQLAgendadosPecas037(GestaoQuadroMapeamentoRequest request, GestaoQuadroMapeamentoItem responseItem, string sqlUsuariosCC, string sqlGeralCampanhaClienteAgendou, string sqlCamposBasico, string sqlWhereBasico, IDbTransaction transaction)
         {
@@ -252,8 +252,8 @@ namespace MelveLin.CRM.Modulo
         {
             string sqlCamposData = " ,OOS.DTA_ENCERRAMENTO as DtaContato ";
 
-            // Unlike 047, this does not require any requested part to exist. An order with no
-            // qualifying parts at all also passes.
+            // These are orders with at least one requested part, in a status other than 1 or 2,
+            // whose QUANTIDADE differs from QTD_ALOCADA.
             string sqlGeralWhereBasico = $@" {sqlCamposBasico}
                              {sqlCamposData}             
                               from OFI_ORDEM_SERVICO OOS
@@ -261,7 +261,7 @@ namespace MelveLin.CRM.Modulo
                                                             and OOS.REVENDA = CC.REVENDA
                                                             and OOS.CONTATO = CC.CONTATO)
                               {sqlWhereBasico}
-                              and not exists (select OPS.EMPRESA
+                              and exists (select OPS.EMPRESA
                                                 from OFI_PECA_SOLICITADA OPS
                                                where OPS.SITUACAO not in (1, 2)
                                                  and OOS.EMPRESA = OPS.EMPRESA
@@ -316,11 +316,10 @@ namespace MelveLin.CRM.Modulo
                     }
 
                     itemTotal.Itens.Add(item);
-                    // Totais[12] is the yearly average column, set to this call's running sum
-                    // divided by 12 after each item. sum is local to this call, so only the items
-                    // of this query feed it. Example: three items worth 100, 200 and 300 leave it
-                    // at 600 / 12 = 50.
-                    responseItem.Totais[12].Total = (sum / 12).ToString();
+                    // Totais[12] is the yearly average column. Each item adds its own share
+                    // divided by 12, so the items of every monthly call feed it. Example: three
+                    // items worth 100, 200 and 300 add 600 / 12 = 50.
+                    responseItem.Totais[12].Total = (responseItem.Totais[12].Total.ToDecimal() + (acumulaPorValor != null ? item.Valor : 1) / 12).ToString();
                 }
             }
             else
