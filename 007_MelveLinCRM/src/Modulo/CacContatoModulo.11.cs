@@ -579,7 +579,7 @@ namespace MelveLin.CRM.Modulo
             if (calendario != null)
             {
                 // The loop depends on the order in which the calendar rows are returned. The row
-                // flagged UltimoDia 'S' moves the window start to that date. After that, each
+                // flagged UltimoDia 'S' moves the window start and end to that date. After that, each
                 // following row typed 'N' pushes dtFinal forward, and the first row of any other
                 // type stops the scan. Until the flag is found, dtFinal follows each row's date.
                 foreach (GerCalendarioModel reg in calendario)
@@ -589,12 +589,13 @@ namespace MelveLin.CRM.Modulo
                         if (reg.UltimoDia == 'S')
                         {
                             dtInicial = reg.DtaCalendario;
+                            dtFinal = reg.DtaCalendario;
                             encontrouUltimoDiaMes = true;
                         }
                     }
 
                     // This test runs after the flag check, so the flagged row itself can end the
-                    // scan before dtFinal is moved to it.
+                    // scan, with dtFinal already moved to it.
                     if (encontrouUltimoDiaMes && reg.TipoDaData != 'N')
                         break;
 
