@@ -281,7 +281,7 @@ namespace MelveLin.CRM.Modulo
                 contato = contato,
                 chassi = chassi
             };
-            return DbContext.Obter<DadosContatoFichaSeguimento>(sql, param);
+            return DbContext.Obter<DadosContatoFichaSeguimento>(sql, param, transaction);
         }
         /// <summary>
         /// Returns the configured receptive initiative when such an open contact exists, otherwise
@@ -445,7 +445,7 @@ namespace MelveLin.CRM.Modulo
                 Contato = contato,
                 DtaBloqueioContato = bloquear ? DateTime.Now : (DateTime?)null,
                 UsuBloqueioContato = bloquear ? usuario : (int?)null
-            });
+            }, transaction);
         }
 
         public void AtualizarCacContatoChassi(int empresa, int revenda, int contato, string chassi, IDbTransaction transaction = null)
