@@ -35,7 +35,7 @@ public partial class CacContatoModulo : BaseModulo, ICacContatoModulo
 
         Contato = 0;   
         n = 0;
-        DtaContato = pDataHoraContato.ToDateTime();
+        DtaContato = pDataHoraContato == "0" || string.IsNullOrWhiteSpace(pDataHoraContato) ? null : pDataHoraContato.ToDateTime();
         while (Contato == 0)
         {
             n++;
@@ -236,7 +236,7 @@ public partial class CacContatoModulo : BaseModulo, ICacContatoModulo
             AddSql(Revenda.ToString(), "N") +
             AddSql(Contato.ToString(), "N");
 
-        if (DtaContato.HasValue)
+        if (!DtaContato.HasValue)
         {
             var horaAtendimento = clsGr.DataHoraBD(null);
             DtaContato = DateTime.Now.Date.AddHours(horaAtendimento.Hour).AddMinutes(horaAtendimento.Minute).AddSeconds(horaAtendimento.Second);
