@@ -84,7 +84,7 @@ namespace MelveLin.CRM.Modulo
                 sqlCommand += " CODIGO_LEAD_NA_RENAULT = :IdLead";
             }
 
-            sqlCommand += ")";
+            sqlCommand += (string.IsNullOrEmpty(idDdt) && string.IsNullOrWhiteSpace(idLead)) ? "1 = 0)" : ")";
 
             return DbContext.ObterScalar<long>(sqlCommand, new { Empresa = empresa, Revenda = revenda, IdDdt = idDdt, IdLead = idLead });
         }
