@@ -211,7 +211,7 @@ namespace MelveLin.CRM.Modulo
            DbContext.Execute(@"UPDATE CAC_CONTATO set SITUACAO = 'A'
                                           where EMPRESA = :empresa
                                             and REVENDA = :revenda
-                                            and CONTATO in (:contatosSelec)", new { empresa, revenda, contatosSelec }, transaction,true);
+                                            and CONTATO in :contatosSelec", new { empresa, revenda, contatosSelec = contatosSelec.Split(',').Select(c => long.Parse(c.Trim())).ToArray() }, transaction,true);
 
         }
 
