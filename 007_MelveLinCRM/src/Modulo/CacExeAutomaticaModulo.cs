@@ -202,7 +202,7 @@ namespace MelveLin.CRM.Modulo
 
             // The same pre-delete model is passed as both states. The log key uses the same
             // dash-joined format as insert and update.
-            new FuncoesGerais().GravaLogAlteracao(empresa, revenda, "A", "CAC_EXE_AUTOMATICA",
+            new FuncoesGerais().GravaLogAlteracao(empresa, revenda, "E", "CAC_EXE_AUTOMATICA",
                 $"{empresa}-{revenda}-{exeAutomatica}", cacExeAutomaticaModel, cacExeAutomaticaModel);
 
             return $"{"Seleções Para Execução Automática"} excluído(s) com sucesso!";
