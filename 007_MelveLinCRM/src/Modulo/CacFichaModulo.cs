@@ -333,11 +333,11 @@ namespace MelveLin.CRM.Modulo
                                 {CNPUtils.SQLConcatCampos(BancoDados, "FC.DDD_CELULAR", "' '", "FC.CELULAR")} Celular,
                                 {CNPUtils.SQLConcatCampos(BancoDados, "FC.DDD_FAX", "' '", "FC.FAX")} FoneComercial,
                                 CASE CF.TEMPERATURA
-                                    WHEN 'P' THEN
+                                    WHEN 'B' THEN
                                     'PROSPECT'
-                                    WHEN 'H' THEN
+                                    WHEN 'A' THEN
                                     'HOT'
-                                    WHEN 'V' THEN
+                                    WHEN 'X' THEN
                                     'VENDA PERDIDA'
                                 END Potencial
                             from CAC_FICHA CF
