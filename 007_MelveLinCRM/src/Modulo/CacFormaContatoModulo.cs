@@ -601,7 +601,7 @@ namespace MelveLin.CRM.Modulo
             }
             else if (!string.IsNullOrEmpty(pEmpresaIn))
             {
-                SQL = " Where EMPRESA in (" + pEmpresaIn + ")";
+                SQL = " Where EMPRESA in (" + ListaNumerosSql(pEmpresaIn) + ")";
             }
 
             var query = @"Select  EMPRESA Empresa,
