@@ -65,6 +65,7 @@ namespace MelveLin.CRM.Modulo {
         /// that origin, and the capacity search starts from the adjusted date.
         /// </summary>
         public int GravarContatoCampanha(GravaContatoCampanhaModel gravaContatoModel) {
+            _usuario = 0;
             _cacContatoCampanhaModel.Empresa = gravaContatoModel.Empresa;
             _cacContatoCampanhaModel.Revenda = gravaContatoModel.Revenda;
             _cacContatoCampanhaModel.Cliente = gravaContatoModel.Cliente;
@@ -78,6 +79,7 @@ namespace MelveLin.CRM.Modulo {
             _cacContatoCampanhaModel.Situacao = "A";
             _cacContatoCampanhaModel.DesContato = gravaContatoModel.Descricao;
             _cacContatoCampanhaModel.AtivoPassivo = "A";
+            _cacContatoCampanhaModel.FormaContato = gravaContatoModel.FormaContato;
             _cacContatoCampanhaModel.TipoContato = gravaContatoModel.TipoContato;
             _cacContatoCampanhaModel.SubTipoContato = gravaContatoModel.SubTipoContato;
             _cacContatoCampanhaModel.OrigemTrafego = gravaContatoModel.OrigemTrafego;
