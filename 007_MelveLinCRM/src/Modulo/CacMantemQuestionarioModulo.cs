@@ -80,11 +80,11 @@ namespace MelveLin.CRM.Modulo
                         {
                             if (pessoa.IndexOf(" ") < qtdCaracter && pessoa.IndexOf(" ") > 0)
                             {
-                                qtdCaracter = pessoa.IndexOf(" ");
+                                qtdCaracter = pessoa.IndexOf(" ") + 1;
                             }
                             if (pessoa.IndexOf(" ") == 1)
                             {
-                                qtdCaracter++;
+                                qtdCaracter = 2;
                             }
 
                             pessoa = pessoa.Substring(0, Math.Min(qtdCaracter - 1, pessoa.Length));
