@@ -17,8 +17,8 @@ namespace MelveLin.CRM.Modulo
 
         public void PostMultiplaEscolha(CacMultiplaEscolhaModel model)
         {
-            var sql = @"INSERT INTO CAC_ESCOLHA ( EMPRESA, ESCOLHA, DES_ESCOLHA, TIPO_ESCOLHA )
-                                    VALUES ( :empresa, :escolha, :desEscolha, :tipoEscolha )";
+            var sql = @"INSERT INTO CAC_ESCOLHA ( EMPRESA, ESCOLHA, DES_ESCOLHA, TIPO_ESCOLHA, PSI )
+                                    VALUES ( :empresa, :escolha, :desEscolha, :tipoEscolha, :psi )";
             DbContext.Execute(sql, model);
             _funcoesGerais.GravaLogAlteracao(model.empresa, 1, "I", "CAC_ESCOLHA", $"{model.empresa}-{model.escolha}", model, model);
         }
