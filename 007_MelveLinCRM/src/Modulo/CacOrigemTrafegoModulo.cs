@@ -367,7 +367,7 @@ namespace MelveLin.CRM.Modulo
                 TipoMidia = "IS";
                 SufixoMidia = "1";
             }
-            else if (DescricaoOrigemTrafego.Substring(0, 2) == "LD" || DescricaoOrigemTrafego.Substring(0, 2) == "MT")
+            else if (DescricaoOrigemTrafego.StartsWith("LD", StringComparison.Ordinal) || DescricaoOrigemTrafego.StartsWith("MT", StringComparison.Ordinal))
             {
                 if (DescricaoOrigemTrafego.Match("-", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Success)
                 {
@@ -414,11 +414,11 @@ namespace MelveLin.CRM.Modulo
                 }
                 else
                 {
-                    // Without a dash the description must hold at least four characters, or
-                    // Substring throws. For example, "MT07" gives type MT and suffix "07", and the
+                    // Without a dash, a three-character description takes its third character as
+                    // suffix and a two-character one takes "1". For example, "MT07" gives type MT and suffix "07", and the
                     // whole "MT07" stays as the description.
                     TipoMidia = DescricaoOrigemTrafego.Substring(0, 2);
-                    SufixoMidia = DescricaoOrigemTrafego.Substring(2, 2);
+                    SufixoMidia = DescricaoOrigemTrafego.Length > 2 ? DescricaoOrigemTrafego.Substring(2, Math.Min(2, DescricaoOrigemTrafego.Length - 2)) : "1";
                 }
             }
             else
