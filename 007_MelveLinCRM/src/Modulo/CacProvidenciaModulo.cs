@@ -2088,7 +2088,7 @@ namespace MelveLin.CRM.Modulo
             base.DbContext.Execute(@"INSERT INTO CAC_PROVIDENCIA (EMPRESA, REVENDA, CONTATO, PROVIDENCIA, USUARIO, FORMA_CONTATO, TIPO_PROVIDENCIA,
                                                               SUB_TIPO_PROVIDENCIA, DTA_PROVIDENCIA, DES_PROVIDENCIA, ATIVO_PASSIVO, USUARIO_ENCAMINHADO)
                                                       values (:Empresa, :Revenda, :Contato, :NroProvidencia, :Usuario, :FormaContato, :TipoProvidencia,
-                                                              :SubTipoProvidencia, :DtaProvidencia, :DesProvidencia, :AtivoPassivo, : UsuarioEncaminhado)",
+                                                              :SubTipoProvidencia, :DtaProvidencia, :DesProvidencia, :AtivoPassivo, :UsuarioEncaminhado)",
                 request, transaction);
         }
         #endregion
