@@ -128,11 +128,12 @@ namespace MelveLin.CRM.Modulo
         #region CAC QUESTIONARIO
         public void Post(CacQuestionarioModel cacQuestionario)
         {
-            string comando = "insert into CAC_QUESTIONARIO (EMPRESA, QUESTIONARIO, DES_QUESTIONARIO, ATIVO,CODIGO_H3S,ORIGEM, MOSTRA_EIS, TITULO_EIS, FECHAR_CONTATO_PESQUISA, CAMPO_OBRIGATORIO, ATUALIZA_NRO_OS,CODIGO_MYHONDA, PSI) " +
+            string comando = "insert into CAC_QUESTIONARIO (EMPRESA, QUESTIONARIO, DES_QUESTIONARIO, ATIVO,CODIGO_H3S,ORIGEM, MOSTRA_EIS, TITULO_EIS, FECHAR_CONTATO_PESQUISA, CAMPO_OBRIGATORIO, ATUALIZA_NRO_OS,CODIGO_MYHONDA, PSI, CODIGO_SCRIPT_INICIAL, CODIGO_SCRIPT_FINAL) " +
                 "values (" + cacQuestionario.Empresa.ToString() + "," + cacQuestionario.Questionario.ToString() + ",'" + cacQuestionario.DesQuestionario?.Replace("'", "''") + "'," + GeralUtils.CharToString(cacQuestionario.Ativo) + ","
                 + GeralUtils.NumberToString(cacQuestionario.CodigoH3S) + "," + GeralUtils.CharToString(cacQuestionario.Origem) + ","
                  + GeralUtils.CharToString(cacQuestionario.MostraEIS) + "," + GeralUtils.CharToString(cacQuestionario.TituloEIS) + "," + GeralUtils.CharToString(cacQuestionario.FecharContatoPesquisa) + ","
-                + GeralUtils.CharToString(cacQuestionario.CampoObrigatorio) + "," + GeralUtils.CharToString(cacQuestionario.AtualizaNroOS) + "," + GeralUtils.NumberToString(cacQuestionario.CodigoMyLorneren) + "," + GeralUtils.NumberToString(cacQuestionario.PSI) + ")";
+                + GeralUtils.CharToString(cacQuestionario.CampoObrigatorio) + "," + GeralUtils.CharToString(cacQuestionario.AtualizaNroOS) + "," + GeralUtils.NumberToString(cacQuestionario.CodigoMyLorneren) + "," + GeralUtils.NumberToString(cacQuestionario.PSI)
+                + "," + GeralUtils.NumberToString(cacQuestionario.ScriptIni) + "," + GeralUtils.NumberToString(cacQuestionario.ScriptFim) + ")";
 
             Conexao.GetInstance().ManipulasiData(comando);
             // The same model is passed as both before and after values, since an insert has no
