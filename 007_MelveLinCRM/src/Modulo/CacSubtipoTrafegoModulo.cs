@@ -278,11 +278,11 @@ namespace MelveLin.CRM.Modulo
                                          and COT.EMPRESA        = {filtro.Empresa} "
             };
 
-            // The sanitised value is compared with "=", not IN, so only a single origin code gives
-            // a valid filter.
+            // The sanitised value is compared with IN, so one or more origin codes give a valid
+            // filter.
             if (!string.IsNullOrEmpty(filtro.OrigemTrafegoSelecionadas))
             {
-                regSelRegistro.fCommandText += " and COT.ORIGEM_TRAFEGO = " + CNPUtils.SQLHigenizaInParametroInt(filtro.OrigemTrafegoSelecionadas, "Origem Tráfego", ",", ",") + " ";
+                regSelRegistro.fCommandText += " and COT.ORIGEM_TRAFEGO in (" + CNPUtils.SQLHigenizaInParametroInt(filtro.OrigemTrafegoSelecionadas, "Origem Tráfego", ",", ",") + ") ";
             }
             else
             {
