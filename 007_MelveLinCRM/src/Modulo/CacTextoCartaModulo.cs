@@ -35,7 +35,7 @@ namespace MelveLin.CRM.Modulo
                 // Stored text may carry Windows line breaks; the screens receive only "\n", so a
                 // text of "a\r\nb" comes back as "a\nb". Saving it again stores the normalised
                 // form.
-                if (textoCarta.Texto.Contains("\r\n"))
+                if (textoCarta.Texto != null && textoCarta.Texto.Contains("\r\n"))
                 {
                     textoCarta.Texto = textoCarta.Texto.Replace("\r\n", "\n");
                 }
@@ -95,7 +95,7 @@ namespace MelveLin.CRM.Modulo
             selTextoCarta.fChaveTipoString = true;
             selTextoCarta.fCampoChave = "Cód.";
             selTextoCarta.fCampoDescricao = "Texto Carta";
-            selTextoCarta.fCommandText = $@" Select NOME_CARTA, TEXTO_CARTA from CAC_TEXTO_CARTA where EMPRESA = {filtro.Empresa} order by TEXTO_CARTA";
+            selTextoCarta.fCommandText = $@" Select TEXTO_CARTA, NOME_CARTA from CAC_TEXTO_CARTA where EMPRESA = {filtro.Empresa} order by TEXTO_CARTA";
             selTextoCarta.Colunas = new String[] { "Cód.", "Texto Carta" };
 
             selTextoCarta.fIndice = 0;
