@@ -645,13 +645,13 @@ namespace MelveLin.CRM.Modulo
 				if (rsLcLigacaoStatus != null)
 				{
 
-					if (rsLcLigacaoStatus["ENT_SAI"].Equals('S'))
+					if ((rsLcLigacaoStatus["ENT_SAI"] ?? "").ToString() == "S")
 					{
 						Ramal.DirecaoChamada = TEntradaSaida.Saida;
 					}
-					DDR = rsLcLigacaoStatus["NUMERO_ENTRADA_CHAMADA"].ToString();
+					DDR = (rsLcLigacaoStatus["NUMERO_ENTRADA_CHAMADA"] ?? "").ToString();
 
-					sLcNumeroIdentificado = rsLcLigacaoStatus["DISPOSITIVO_ASSOCIADO"].ToString();
+					sLcNumeroIdentificado = (rsLcLigacaoStatus["DISPOSITIVO_ASSOCIADO"] ?? "").ToString();
 
 					// Parked calls are read once and then cleared in the table, so each list is
 					// delivered a single time.
@@ -707,7 +707,7 @@ namespace MelveLin.CRM.Modulo
 
 					// Status codes: D on hook, B blocked, A in a call, C ringing. Only A and C
 					// keep the call ID. Any other code leaves the status as it was.
-					switch (rsLcLigacaoStatus["STATUS"])
+					switch ((rsLcLigacaoStatus["STATUS"] ?? "").ToString().FirstOrDefault())
 					{
 						case 'D':
 							IDChamada = "";
@@ -830,7 +830,7 @@ namespace MelveLin.CRM.Modulo
 		public SituacaoCentralTelefonicaResult BuscaStatusVendedor(int empresa, int revenda, int usuario)
 		{
 			var vendedor = new MelveLin.Faturamento.Modulo.FatVendedorModulo().ObterVendedor(empresa, revenda, usuario).GetValueOrDefault();
-			AtualizaParametros(new CentralTelefonicaConstructorModel() { Empresa = empresa, Revenda = revenda, UsuarioVendedor = vendedor });
+			AtualizaParametros(new CentralTelefonicaConstructorModel() { Empresa = empresa, Revenda = revenda, UsuarioVendedor = usuario });
 			if (VendedorEmAtendimento(empresa, revenda, vendedor))
 			{
 				return AlteraStatusVendedor(empresa, revenda, vendedor, 'L', true);
@@ -848,7 +848,7 @@ namespace MelveLin.CRM.Modulo
 		public void AlterarStatusVendedorClick(int empresa, int revenda, int usuario, char tipo)
 		{
 			var vendedor = new MelveLin.Faturamento.Modulo.FatVendedorModulo().ObterVendedor(empresa, revenda, usuario).GetValueOrDefault();
-			AtualizaParametros(new CentralTelefonicaConstructorModel() { Empresa = empresa, Revenda = revenda, UsuarioVendedor = vendedor });
+			AtualizaParametros(new CentralTelefonicaConstructorModel() { Empresa = empresa, Revenda = revenda, UsuarioVendedor = usuario });
 			if (tipo == 'L')
 			{
 				LiberarRamalFunc(empresa, revenda);
