@@ -137,7 +137,7 @@ namespace MelveLin.CRM.Modulo
                     {
                         // When no date is given, the lost-sale date is bound from the item's
                         // DtaFechamento.
-                        sqlCommandText.AppendLine(", DTA_VENDA_PERDIDA = @DtaFechamento");
+                        sqlCommandText.AppendLine(", DTA_VENDA_PERDIDA = :DtaFechamento");
                     }
 
                     sqlCommandText.AppendLine(" WHERE EMPRESA =  :Empresa");
