@@ -239,7 +239,8 @@ namespace MelveLin.CRM.Modulo
                 else
                 {
                     dtaContato = parametros.DataContatoIni.Value.AddDays(1D);
-                    sql.Append(" and DTA_CONTATO between :DataContatoIni AND :dtaContato");
+                    parametros.DataContatoFim = dtaContato;
+                    sql.Append(" and DTA_CONTATO between :DataContatoIni AND :DataContatoFim");
                 }
             }
 
@@ -272,7 +273,7 @@ namespace MelveLin.CRM.Modulo
         {
             if (parametros.SomenteContatosComLeadGM || parametros.LeadIDGM.HasValue)
             {
-                sql.Append(" AND CONTATO IN (SELECT GLC.CONTATO FROM GMC_LEADS_CONTATO GLC WHERE GLC.EMPRESA = EMPRESA AND GLC.REVENDA = REVENDA");
+                sql.Append(" AND CONTATO IN (SELECT GLC.CONTATO FROM GMC_LEADS_CONTATO GLC WHERE GLC.EMPRESA = CAC_CONTATO.EMPRESA AND GLC.REVENDA = CAC_CONTATO.REVENDA");
                 if (parametros.LeadIDGM.HasValue)
                 {
                     sql.Append(" AND GLC.LEAD_ID = :LeadIDGM");
@@ -294,8 +295,8 @@ namespace MelveLin.CRM.Modulo
                 }
                 else
                 {
-                    parametros.DataProvidenciaIni.Value.AddDays(1D);
-                    sqlSB.Append("and DTA_PROVIDENCIA between :DataProvidenciaIni and :DataProvidenciaIni");
+                    parametros.DataProvidenciaFim = parametros.DataProvidenciaIni.Value.AddDays(1D);
+                    sqlSB.Append("and DTA_PROVIDENCIA between :DataProvidenciaIni and :DataProvidenciaFim");
                 }
             }
 
@@ -1029,7 +1030,7 @@ namespace MelveLin.CRM.Modulo
                 insertDados.Origem = 'M';
             }
 
-            if (marcaRevenda == "MB|RENNOTIA")
+            if (CNPMarcas.VerificaMarca(marcaRevenda, "MB|RENNOTIA"))
             {
                 if (registro.NovosRegistros.Prospectado == (int)'S')
                 {
@@ -1085,7 +1086,7 @@ namespace MelveLin.CRM.Modulo
         private void ValidaMotivoContato(string marcaRevenda, RealizaInsertContatosInteressesModel registro, CacContatoModel insertDados)
         {
             var interesseVerify = new CacInteresseModulo().ObterInteresseContato(registro.Empresa, registro.Revenda, registro.NovosRegistros.Contato);
-            if (marcaRevenda == "MB|RENNOTIA")
+            if (CNPMarcas.VerificaMarca(marcaRevenda, "MB|RENNOTIA"))
             {
                 if (registro.NovosRegistros.TipoSistematica == (int)'S')
                 {
@@ -1196,7 +1197,7 @@ namespace MelveLin.CRM.Modulo
 
         private void VerificaEAtualizaSistematicacliente(string marcaRevenda, int? cliente)
         {
-            if (marcaRevenda == "MB|RENNOTIA" && cliente != null)
+            if (CNPMarcas.VerificaMarca(marcaRevenda, "MB|RENNOTIA") && cliente != null)
             {
                 var fat_cliente_rennotia = new FatClienteRennotiaModulo();
                 fat_cliente_rennotia.AtualizaCadastroSistematicaCliente(DateTime.Now.Date, (long)cliente);
@@ -1494,7 +1495,7 @@ namespace MelveLin.CRM.Modulo
 
             new CacInteresseModulo().ExcluiRegistroCacInteresse(request.Interesse, null);
 
-            if (marcaRevenda == "MB|RENNOTIA" && tipoMarca == "A" && !new CacInteresseModulo().ExisteRegistroInteresse(request.Empresa, request.Revenda, request.Contato))
+            if (CNPMarcas.VerificaMarca(marcaRevenda, "MB|RENNOTIA") && tipoMarca == "A" && !new CacInteresseModulo().ExisteRegistroInteresse(request.Empresa, request.Revenda, request.Contato))
             {
                 if (request.MotivoContato == 'C')
                 {
