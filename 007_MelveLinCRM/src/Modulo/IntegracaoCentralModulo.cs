@@ -42,7 +42,7 @@ namespace MelveLin.CRM.Modulo
                 Numerico = true;
             }
 
-            if ((model.CodigoCliente != null) || !string.IsNullOrEmpty(model.Nome))
+            if ((model.CodigoCliente != null) || !string.IsNullOrEmpty(model.Nome) || Numerico)
             {
 
                 sql = @"select 
