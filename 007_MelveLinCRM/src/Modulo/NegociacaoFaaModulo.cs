@@ -123,16 +123,17 @@ namespace MelveLin.CRM.Modulo
             }
             negFaa.Departamento = new FatVendedorModulo().ObterDepartamento(dadosOrigem.Empresa, dadosOrigem.Revenda, dadosOrigem.UsuarioAplicacao);
 
-            // Looked up by company, dealership and client only, not by sequence.
+            // Looked up by company, dealership, client and the chosen sequence.
             negFaa.CodTabelaFin = DbContext
                 .ObterScalar<string>(@"select COD_TABELA_FIN
                   from VEI_FORMACAO F WHERE EMPRESA = :Empresa and REVENDA = :Revenda
-                  and CLIENTE = :Cliente",
+                  and CLIENTE = :Cliente and SEQUENCIA = :Sequencia",
                     new
                     {
                         dadosOrigem.Empresa,
                         dadosOrigem.Revenda,
-                        dadosOrigem.Cliente
+                        dadosOrigem.Cliente,
+                        Sequencia = sequencia
                     });
 
             negFaa.Financeira = dadosOrigem.Financeira;
@@ -243,13 +244,13 @@ namespace MelveLin.CRM.Modulo
 
                 if (paramContrato != null)
                 {
-                    // Any non-null FIRM_ORDER equal to "S", "N" or empty aborts here, before the
-                    // situation is checked. Only other values let the flow continue.
+                    // A FIRM_ORDER of "S" aborts here, before the situation is checked. "N" or
+                    // empty aborts only when a firm order proposal is being generated.
                     if (paramContrato["FIRM_ORDER"] != null)
                     {
                         if (paramContrato["FIRM_ORDER"].ToString() == "S")
                         { throw new BeltaroException("Proposta não pode ser modificada para Negócio Fechado."); }
-                        else if (paramContrato["FIRM_ORDER"].ToString() == "N" || paramContrato["FIRM_ORDER"].ToString() == "")
+                        else if (negFaa.PropostaFirmOrder && (paramContrato["FIRM_ORDER"].ToString() == "N" || paramContrato["FIRM_ORDER"].ToString() == ""))
                         { throw new BeltaroException("Proposta não pode ser modificada para Firm Order."); }
                     }
                     if (paramContrato["SITUACAO"] != null)
@@ -1445,7 +1446,7 @@ namespace MelveLin.CRM.Modulo
 
             if (!string.IsNullOrEmpty(veiculo))
             {
-                select += " LEFT JOIN VEI_VEICULO VI ON (VI.EMPRESA = 1 AND VI.VEICULO = :veiculo) ";
+                select += " LEFT JOIN VEI_VEICULO VI ON (VI.EMPRESA = :empresa AND VI.VEICULO = :veiculo) ";
             }
 
 
@@ -1525,9 +1526,9 @@ namespace MelveLin.CRM.Modulo
             return parametros.SubTotal.GetValueOrDefault(0)
                  + parametros.ValorFrete.GetValueOrDefault(0)
                  + parametros.ValorSeguro.GetValueOrDefault(0)
-                 - parametros.ValorBonus.GetValueOrDefault(0)
-                 - parametros.ValorAcessorio.GetValueOrDefault(0)
-                 + parametros.ValorDesconto.GetValueOrDefault(0);
+                 + parametros.ValorBonus.GetValueOrDefault(0)
+                 + parametros.ValorAcessorio.GetValueOrDefault(0)
+                 - parametros.ValorDesconto.GetValueOrDefault(0);
         }
 
         /// <summary>
