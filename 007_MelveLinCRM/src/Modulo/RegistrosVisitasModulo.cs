@@ -90,7 +90,7 @@ namespace MelveLin.CRM.Modulo
 
             try
             {
-                if (DbContext.Execute(sql, request) > 0)
+                if (sql != "" && DbContext.Execute(sql, request) > 0)
                 {
                     return "Registro atualizado com sucesso";
                 }
