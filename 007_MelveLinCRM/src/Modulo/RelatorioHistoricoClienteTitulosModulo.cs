@@ -82,6 +82,8 @@ namespace MelveLin.CRM.Modulo
             CultureInfo brCulture = new("pt-BR");
             // Explicit request dates win and are cut to the date part. Otherwise the period comes
             // from the first title's PerIni/PerFim.
+            if (titulo == null && (!Model.DataInicio.HasValue || !Model.DataFinal.HasValue))
+                return string.Empty;
             DateTime dtIni = Model.DataInicio.HasValue ? Model.DataInicio.Value.Date : titulo.PerIni.Value;
             DateTime dtFim = Model.DataFinal.HasValue ? Model.DataFinal.Value.Date : titulo.PerFim.Value;
 
