@@ -348,10 +348,10 @@ namespace MelveLin.CRM.Modulos
                                                 else 0
                                            end
                                            ) Ramo8,
-                                       sum(case when (FCL.FISJUR = 'J') and (TTR.TIPO = 'S') and ((FPJ.RAMO_ATIVIDADE is null) or (FPJ.RAMO_ATIVIDADE not in (-1) )) then 1
-                                                when (FCL.FISJUR = 'J') and (TTR.TIPO = 'E') and ((FPJ.RAMO_ATIVIDADE is null) or (FPJ.RAMO_ATIVIDADE not in (-1) )) then -1
-                                                when (FCL.FISJUR = 'F') and (TTR.TIPO = 'S') and ((FPF.PROFISSAO is null) or (FPF.PROFISSAO           not in (-1) )) then 1
-                                                when (FCL.FISJUR = 'F') and (TTR.TIPO = 'E') and ((FPF.PROFISSAO is null) or (FPF.PROFISSAO           not in (-1) )) then -1
+                                       sum(case when (FCL.FISJUR = 'J') and (TTR.TIPO = 'S') and ((FPJ.RAMO_ATIVIDADE is null) or (FPJ.RAMO_ATIVIDADE not in :listaTodosRamosAtividades)) then 1
+                                                when (FCL.FISJUR = 'J') and (TTR.TIPO = 'E') and ((FPJ.RAMO_ATIVIDADE is null) or (FPJ.RAMO_ATIVIDADE not in :listaTodosRamosAtividades)) then -1
+                                                when (FCL.FISJUR = 'F') and (TTR.TIPO = 'S') and ((FPF.PROFISSAO is null) or (FPF.PROFISSAO           not in :listaTodasProfissoes)) then 1
+                                                when (FCL.FISJUR = 'F') and (TTR.TIPO = 'E') and ((FPF.PROFISSAO is null) or (FPF.PROFISSAO           not in :listaTodasProfissoes)) then -1
                                                 else 0
                                            end
                                            ) SemRamo ";
@@ -960,6 +960,8 @@ namespace MelveLin.CRM.Modulos
                                   FAT_CLIENTE FCL      left outer join FAT_PESSOA_JURIDICA FPJ on FCL.CLIENTE = FPJ.CLIENTE
                                                        left outer join FAT_PESSOA_FISICA   FPF ON FCL.CLIENTE = FPF.CLIENTE
                            {RetornaSqlVendaPerdida2(request)}";
+                sql += @" and FCO.CLIENTE = CPR.CONCORRENTE
+                          and FCL.CLIENTE = CCO.CLIENTE ";
                 sql += " group by CCO.EMPRESA, CCO.REVENDA, CCO.CLIENTE, VFA.FAMILIA, VFA.DES_FAMILIA, FCO.NOME, FCO.CLIENTE ";
                 sqlPreenchido = true;
             }
@@ -992,7 +994,7 @@ namespace MelveLin.CRM.Modulos
 
             var list = DbContext.ObterLista<CacMovimentoMarketShareConsultaMovimentoResumoFamiliaModel>(sql, sqlEmpresaRevendaResult.Parameter);
             // Sets the adjacency that TotalizarItensResumoFamilia relies on to group rows.
-            list = list.OrderBy(item => item.DesFamilia).ThenBy(item => item.DesMarca).ThenBy(item => item.Empresa).ToList();
+            list = list.OrderBy(item => item.DesFamilia).ThenBy(item => item.DesMarca).ThenBy(item => item.Concorrente).ToList();
 
             return TotalizarItensResumoFamilia(request, list);
         }
