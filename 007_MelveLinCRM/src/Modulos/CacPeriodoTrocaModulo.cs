@@ -182,14 +182,15 @@ namespace MelveLin.CRM.Modulos
 		/// </summary>
 		public CacPeriodoTrocaModel BuscaPeriodoTroca(FiltroPeriodoTrocaModel filtro, IDbTransaction transaction = null)
 		{
-			// An empty or null filter value turns its comparison into "is null", and no bind
-			// parameter is used for it. For example, with no Modelo given, the first branch
-			// matches rows whose MODELO is null.
-			string isNull = " is null ";
+			// An empty or null filter value turns its comparison into one that is never true, and
+			// no bind parameter is used for it. For example, with no Modelo given, the first
+			// branch matches no row. With no Marca given, the last branch keeps the rule that names
+			// no level at all.
+			string isNull = " IS NULL AND 1 = 0 ";
 			string sqlMarca = string.IsNullOrEmpty(filtro.Modelo) ? isNull : " = :Modelo ";
 			string sqlFamilia = string.IsNullOrEmpty(filtro.Familia) ? isNull : " = :Familia ";
 			string sqlGrupoFamilia = string.IsNullOrEmpty(filtro.FamiliaGrupo) ? isNull : " = :FamiliaGrupo ";
-			string sqlModelo = string.IsNullOrEmpty(filtro.Marca) ? isNull : " = :Marca ";
+			string sqlModelo = string.IsNullOrEmpty(filtro.Marca) ? " is null " : " = :Marca ";
 
 			// The filter text is never spliced into the SQL. Only the fixed fragments above are,
 			// and the values stay bound through filtro.
@@ -210,9 +211,13 @@ namespace MelveLin.CRM.Modulos
 					  AND ((MODELO {sqlMarca})
 						OR (MODELO IS NULL AND FAMILIA {sqlFamilia})
 						OR (MODELO IS NULL AND FAMILIA IS NULL AND FAMILIA_GRUPO {sqlGrupoFamilia})
-						OR (MODELO IS NULL AND FAMILIA IS NULL AND FAMILIA_GRUPO IS NULL AND MARCA {sqlModelo})) ";
-			// Returns a single model even though the OR branches can match several rows. The
-			// statement has no ORDER BY to rank them.
+						OR (MODELO IS NULL AND FAMILIA IS NULL AND FAMILIA_GRUPO IS NULL AND MARCA {sqlModelo}))
+					ORDER BY CASE WHEN MODELO IS NOT NULL THEN 1
+								  WHEN FAMILIA IS NOT NULL THEN 2
+								  WHEN FAMILIA_GRUPO IS NOT NULL THEN 3
+								  ELSE 4 END, PERIODO_TROCA ";
+			// The OR branches can match several rows, so they are ranked from the most specific
+			// level and only the first one is returned.
 			return DbContext.Obter<CacPeriodoTrocaModel>(commandText, filtro, transaction);
 		}
 		/// <summary>
