@@ -510,7 +510,7 @@ namespace MelveLin.CRM.Modulos
                                                                     where PP.EMPRESA = CC.EMPRESA 
                                                                       and PP.REVENDA = CC.REVENDA 
                                                                       and PP.CONTATO = CC.CONTATO 
-                                                                      and PP.FORMA_CONTATO in ({ListaNumerica(formaContatoWeb)}, {ListaNumerica(formaContatoTel)})) 
+                                                                      and PP.FORMA_CONTATO in ({ListaFormasContato(formaContatoWeb, formaContatoTel)})) 
                                            and CC.DTA_CONTATO between :dataInicial" +
                                            " and :dataFinal ";
 
@@ -569,7 +569,7 @@ namespace MelveLin.CRM.Modulos
                                                                where PP.EMPRESA = CC.EMPRESA 
                                                                  and PP.REVENDA = CC.REVENDA 
                                                                  and PP.CONTATO = CC.CONTATO 
-                                                                 and PP.FORMA_CONTATO in ({ListaNumerica(formaContatoWeb)}, {ListaNumerica(formaContatoTel)})) 
+                                                                 and PP.FORMA_CONTATO in ({ListaFormasContato(formaContatoWeb, formaContatoTel)})) 
                                        and CC.DTA_CONTATO between :dataInicial" +
                                        " and :dataFinal ";
 
@@ -1062,13 +1062,14 @@ namespace MelveLin.CRM.Modulos
                     break;
                 case "Clientes Leads Volkswagem":
                     righCodigoOrigemTrafego = cacParametro.OrigemTrafegoLeadvw;
-                    // Only the VW label adds the join to lead records here.
+                    // The VW label adds the join to lead records here.
                     verificaOrigemTrafego = true;
                     break;
                 // Any label other than the first two, including "Clientes outras fontes", falls to
                 // OrigemTrafegoIcarros.
                 default:
                     righCodigoOrigemTrafego = cacParametro.OrigemTrafegoIcarros;
+                    verificaOrigemTrafego = true;
                     break;
             }
             if (request.TipoFiltro == 'P')
@@ -1557,6 +1558,17 @@ namespace MelveLin.CRM.Modulos
             // characters. For example, "12, 7;3" becomes "12,73" because the separator ';' is
             // dropped and its neighbours join.
             return Regex.Replace(lista, "[^0-9,]", "");
+        }
+
+        private static string ListaFormasContato(string formaWeb, string formaTel)
+        {
+            var partes = new List<string>();
+            foreach (var forma in new[] { ListaNumerica(formaWeb), ListaNumerica(formaTel) })
+            {
+                if (!String.IsNullOrEmpty(forma))
+                    partes.Add(forma);
+            }
+            return partes.Count > 0 ? String.Join(",", partes) : "null";
         }
     }
 }
