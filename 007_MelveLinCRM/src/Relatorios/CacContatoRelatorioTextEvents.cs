@@ -207,8 +207,8 @@ namespace MelveLin.CRM.Relatorios
             tabInfo.AddCell(RetornaCell("Limite Crédito:", font2, 1));
             tabInfo.AddCell(RetornaCell(SituacaoSaldoCliente.LimiteCredito.ToString(), font2, 1));
             tabInfo.AddCell(RetornaCell("Data Cadastro:", font2, 1));
-            // DtaCadastro.Value throws when the registration date is null.
-            tabInfo.AddCell(RetornaCell(SituacaoSaldoCliente.DtaCadastro.Value.ToString("dd/MM/yyyy"), font2, 1));
+            // A null registration date becomes an empty cell.
+            tabInfo.AddCell(RetornaCell(SituacaoSaldoCliente.DtaCadastro?.ToString("dd/MM/yyyy"), font2, 1));
             tabInfo.AddCell(RetornaCell("Nome: ", font2, 1));
             // The name spans 3 columns, so this row is label 1 + 3 + 1 + 1 + 1 + 1 = 8.
             tabInfo.AddCell(RetornaCell(InfoCliente.Nome, font3, 3));
