@@ -212,7 +212,7 @@ public class CacProcessoModulo : BaseModulo
 
         // Despite the name, this list excludes inactive rows; a null INATIVO counts as active. It
         // is also executed here, unlike SelRegistroProcessos.
-        _SelRegistro.fCommandText = @$"  SELECT CODIGO_PROCESSO AS CodigoProcesso,
+        _SelRegistro.fCommandText = @$"  SELECT CODIGO_PROCESSO AS Codigo,
                                             DESCRICAO AS Descricao
                                             FROM CAC_PROCESSO
                                             WHERE EMPRESA = {pFiltro.Empresa} AND REVENDA = {pFiltro.Revenda}
