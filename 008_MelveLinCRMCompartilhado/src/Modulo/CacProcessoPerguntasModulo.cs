@@ -251,16 +251,15 @@ public class CacProcessoPerguntasModulo : BaseModulo
                   AND REVENDA = :Revenda
                   AND CODIGO_PROCESSO = :CodigoProcesso
                   AND ANO_MES = :anoMes";
-        // The choice between insert and update is made once for the whole process-month. If any
-        // answer already exists, every submitted answer goes through UPDATE, and questions with no
-        // existing row are not inserted.
+        // If no answer exists yet for the process-month, every submitted answer is inserted.
+        // Otherwise each answer is updated when its row exists and inserted when it does not.
         bool existePreenchida = DbContext.ExecuteScalar<int>(sql, new { model.Empresa, model.Revenda, anoMes = sMesRp, model.CodigoProcesso }) == 0 ? false : true;
         foreach (MontaChecklistVerificacaoProcessoResult lista in model.Respostas)
         {
             // Only "yes" and "no" answers are stored. Other values in the request are skipped.
             foreach (ResponderDealerConsulta item in lista.ListaPergunta.Where(x => x.Resposta == (char)ResponderDealerSimNaoEnum.Sim || x.Resposta == (char)ResponderDealerSimNaoEnum.Nao).ToList())
             {
-                if (!existePreenchida)
+                if (!existePreenchida || DbContext.ExecuteScalar<int>(@"SELECT count(CODIGO_PERGUNTA) FROM CAC_PROCESSO_RESPOSTA WHERE EMPRESA = :Empresa AND REVENDA = :Revenda AND CODIGO_PROCESSO = :CodigoProcesso AND CODIGO_PERGUNTA = :CodigoPergunta AND ANO_MES = :anoMes", new { model.Empresa, model.Revenda, item.CodigoProcesso, item.CodigoPergunta, anoMes = sMesRp }) == 0)
                 {
                     // The sequence is read once, using the first answered question, and the same
                     // value is reused for every row inserted in this call. MAX over no rows is
@@ -410,7 +409,7 @@ public class CacProcessoPerguntasModulo : BaseModulo
                                 // closes the previous group. Adherence is the weight answered
                                 // "yes" over the total weight, as a percentage. For example,
                                 // weights 3 (yes) and 2 (no) give 3*100/5 = 60.
-                                cal = (double)(respPeso * 100) / totPeso;
+                                cal = totPeso == 0 ? 0 : (double)(respPeso * 100) / totPeso;
                                 porcentAderencia = Convert.ToInt32(FENLEMEXUtils.RoundToFENLEMEX(cal, -2));
                                 somaAderencia += porcentAderencia;
                             }
@@ -438,7 +437,7 @@ public class CacProcessoPerguntasModulo : BaseModulo
 
                     // The last group is never closed inside the loop, so it is scored here after
                     // the rows run out.
-                    cal = (double)(respPeso * 100) / totPeso;
+                    cal = totPeso == 0 ? 0 : (double)(respPeso * 100) / totPeso;
                     porcentAderencia = Convert.ToInt32(FENLEMEXUtils.RoundToFENLEMEX(cal, -2));
                     somaAderencia += porcentAderencia;
                 }
@@ -538,7 +537,7 @@ public class CacProcessoPerguntasModulo : BaseModulo
                     {
                         if (codProcesso != -1)
                         {
-                            cal = (double)(respPeso * 100) / totPeso;
+                            cal = totPeso == 0 ? 0 : (double)(respPeso * 100) / totPeso;
                             porcentAderencia = Convert.ToInt32(FENLEMEXUtils.RoundToFENLEMEX(cal, -2));
                             // Only the selected month (i == 0) is written into each process's
                             // Aderencia. The five earlier months feed the chart only.
@@ -581,7 +580,7 @@ public class CacProcessoPerguntasModulo : BaseModulo
                         flagAviso = true;
                     }
                 }
-                cal = (double)(respPeso * 100) / totPeso;
+                cal = totPeso == 0 ? 0 : (double)(respPeso * 100) / totPeso;
                 porcentAderencia = Convert.ToInt32(FENLEMEXUtils.RoundToFENLEMEX(cal, -2));
                 if (i == 0)
                 {
@@ -604,7 +603,7 @@ public class CacProcessoPerguntasModulo : BaseModulo
             // processes returned by CarregaListaProcessos, not by the number of processes that
             // have answers. For example, 60 and 80 over 3 processes gives 140/3, which rounds to
             // about 47.
-            somaAderencia = Convert.ToInt32(FENLEMEXUtils.RoundToFENLEMEX((double)somaAderencia / lsProcesso.Count, -2));
+            somaAderencia = lsProcesso.Count == 0 ? 0 : Convert.ToInt32(FENLEMEXUtils.RoundToFENLEMEX((double)somaAderencia / lsProcesso.Count, -2));
             {
                 var descMes = $"{FENLEMEXUtils.Copy(auxMes.ToInt().NomeMes(), 0, 3)}" + "-" + FENLEMEXUtils.Copy(anoMes, 2, 2);
                 if (i == 0)
