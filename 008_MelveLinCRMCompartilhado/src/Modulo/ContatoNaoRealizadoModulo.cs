@@ -73,6 +73,28 @@ namespace MelveLin.CRM.Compartilhado.Modulo
                         throw new BeltaroException($"Ultima atividade de Follow Up com Status {cacAtividadeModulo.ObterstatusDescricao(atividade.Status)}, não pode registrar contato não realizado.", HttpStatusCode.PreconditionFailed);
                 }
 
+                var sql = $@"select GM.MOTIVO_SVT
+                                  from GER_MOTIVO GM 
+                                 where GM.TIPO_MOTIVO = '5'
+                                   and GM.IDENTIFICACAO = 0
+                                   and GM.EMPRESA = {Filtros.Empresa}
+                                   and GM.REVENDA = {Filtros.Revenda}";
+                var dtTentativas = Conexao.GetInstance().GetData(sql).Tables[0];
+                if (dtTentativas.Rows.Count == 0)
+                    throw new BeltaroException("Motivo de contato não realizado não cadastrado para a empresa/revenda.", HttpStatusCode.PreconditionFailed);
+                var tentativas = dtTentativas.Rows[0][0].ToString().ToInt();
+
+                sql = $@"select GM.MOTIVO_SVT
+                           from GER_MOTIVO GM 
+                          where GM.TIPO_MOTIVO = '5'
+                            and GM.MOTIVO = {Filtros.Motivo}
+                            and GM.EMPRESA = {Filtros.Empresa}
+                            and GM.REVENDA = {Filtros.Revenda}";
+                var dtTentativasMotivo = Conexao.GetInstance().GetData(sql).Tables[0];
+                if (dtTentativasMotivo.Rows.Count == 0)
+                    throw new BeltaroException("Motivo informado não cadastrado para a empresa/revenda.", HttpStatusCode.PreconditionFailed);
+                var tentativasMotivo = dtTentativasMotivo.Rows[0][0].ToString().ToInt();
+
                 //Providencia
                 var providencia = new MelveLin.CRM.Modulo.CacProvidenciaModulo().IncluirProvidencia(Filtros.Empresa, Filtros.Revenda, Filtros.Contato, Filtros.CodigoUsuario, -1, formaContato, formaContato, Filtros.Comentario, null, Filtros.Motivo, false, Filtros.CodAtividade, "S", "N", "M");
 
@@ -92,22 +114,6 @@ namespace MelveLin.CRM.Compartilhado.Modulo
                     Integrado = integrado,
                     Providencia = providencia
                 });
-
-                var sql = $@"select GM.MOTIVO_SVT
-                                  from GER_MOTIVO GM 
-                                 where GM.TIPO_MOTIVO = '5'
-                                   and GM.IDENTIFICACAO = 0
-                                   and GM.EMPRESA = {Filtros.Empresa}
-                                   and GM.REVENDA = {Filtros.Revenda}";
-                var tentativas = Conexao.GetInstance().GetData(sql).Tables[0].Rows[0][0].ToString().ToInt();
-
-                sql = $@"select GM.MOTIVO_SVT
-                           from GER_MOTIVO GM 
-                          where GM.TIPO_MOTIVO = '5'
-                            and GM.MOTIVO = {Filtros.Motivo}
-                            and GM.EMPRESA = {Filtros.Empresa}
-                            and GM.REVENDA = {Filtros.Revenda}";
-                var tentativasMotivo = Conexao.GetInstance().GetData(sql).Tables[0].Rows[0][0].ToString().ToInt();
 
                 //Caso, seja esgotado as tentativas informadas no cadastro do Motivo, irá finalizar a atividade com 'Cancelado' e marcar a atividade como 'Concluida'. 
                 sql = $@"select GM.MOTIVO
