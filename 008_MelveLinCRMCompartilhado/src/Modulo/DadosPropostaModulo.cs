@@ -771,7 +771,7 @@ namespace MelveLin.CRM.Compartilhado.Modulo
 
             if (veiParametroModulo.ObterParametro<char>(Empresa, Revenda, "FINANCEIRO_ENTREGA") == 'S')
             {
-                if (!atividade.DtaContatoRealizado.HasValue)
+                if (atividade != null && !atividade.DtaContatoRealizado.HasValue)
                 {// caso não tenha sido realizado o contato, atualiza dia liberar acesso.
 
                     atividade.DtaContatoAgendado = DataEntrega.AddDays(-1);//atualiza para a data da entrega - 1 dia.
@@ -830,6 +830,16 @@ namespace MelveLin.CRM.Compartilhado.Modulo
                 throw new BeltaroParametrosRequestInvalidos("Ficha possui nota fiscal de devolução.");
             }
 
+            if (pFiltro.DtaContatoAgendado != null && pFiltro.DtaContatoAgendado > DateTime.Now)
+            {
+                CacAtividadeModel cacAcompanhamento = cacAtividadeModulo.GetCacAtividade(pFiltro.Empresa, pFiltro.Revenda, pFiltro.Ficha, "'ACO'");
+
+                if (cacAcompanhamento != null && cacAcompanhamento.Status == "P")
+                {
+                    throw new BeltaroException("Existe agendamento de acompanhamento pendente para a ficha.");
+                }
+            }
+
             //grava a providência
             CacProvidenciaModulo cacProvidenciaModulo = new CacProvidenciaModulo();
             int Providencia = cacProvidenciaModulo.IncluirProvidencia(pFiltro.Empresa,
@@ -870,16 +880,6 @@ namespace MelveLin.CRM.Compartilhado.Modulo
 
             if (pFiltro.DtaContatoAgendado != null && pFiltro.DtaContatoAgendado > DateTime.Now)
             {
-                cacAtividade = cacAtividadeModulo.GetCacAtividade(pFiltro.Empresa, pFiltro.Revenda, pFiltro.Ficha, "'ACO'");
-
-                if (cacAtividade != null)
-                {
-                    if (cacAtividade.Status == "P")
-                    {
-                        throw new BeltaroException("Existe agendamento de acompanhamento pendente para a ficha.");
-                    }
-                }
-
                 //inserir atividade ACO-AGENDAR ACOMPANHAMENTO
                 cacAtividade = new CacAtividadeModel()
                 {
@@ -909,6 +909,16 @@ namespace MelveLin.CRM.Compartilhado.Modulo
             if (pFiltro.FormaContato == -1)
             {
                 throw new BeltaroException("Selecione uma forma de contato!");
+            }
+
+            if (pFiltro.DtaContatoAgendado != null && pFiltro.DtaContatoAgendado > DateTime.Now)
+            {
+                CacAtividadeModel cacAcompanhamento = cacAtividadeModulo.GetCacAtividade(pFiltro.Empresa, pFiltro.Revenda, pFiltro.Ficha, "'ACO'");
+
+                if (cacAcompanhamento != null && cacAcompanhamento.Status == "P")
+                {
+                    throw new BeltaroException("Existe agendamento de acompanhamento pendente para a ficha.");
+                }
             }
 
             //grava a providência
@@ -951,16 +961,6 @@ namespace MelveLin.CRM.Compartilhado.Modulo
 
             if (pFiltro.DtaContatoAgendado != null && pFiltro.DtaContatoAgendado > DateTime.Now)
             {
-                cacAtividade = cacAtividadeModulo.GetCacAtividade(pFiltro.Empresa, pFiltro.Revenda, pFiltro.Ficha, "'ACO'");
-
-                if (cacAtividade != null)
-                {
-                    if (cacAtividade.Status == "P")
-                    {
-                        throw new BeltaroException("Existe agendamento de acompanhamento pendente para a ficha.");
-                    }
-                }
-
                 //inserir atividade ACO-AGENDAR ACOMPANHAMENTO
                 cacAtividade = new CacAtividadeModel()
                 {
