@@ -878,12 +878,13 @@ namespace MelveLin.CRM.Compartilhado.Modulo
                 {
 
                     // The most recent salesperson for the client is fetched with dialect-specific
-                    // SQL. On Oracle, ROWNUM = 1 is applied before ORDER BY, so the row returned
-                    // is not guaranteed to be the newest one. The TOP 1 branch sorts first.
+                    // SQL. On Oracle, the sorted rows are wrapped so ROWNUM = 1 keeps the newest
+                    // one, as TOP 1 does in the other branch.
                     if (bdAtivo == "ORACLE")
                     {
                         sSql =
                         $@"
+                                    SELECT Descricao FROM (
                                     SELECT GU.NOME Descricao 
                                       FROM GER_USUARIO GU, 
                                            CAC_CONTATO CC 
@@ -892,8 +893,9 @@ namespace MelveLin.CRM.Compartilhado.Modulo
                                        AND CC.CLIENTE = {cliente.CodigoCliente}
                                        AND CC.ORIGEM = 'V' 
                                        AND CC.USUARIO_ENCAMINHADO = GU.USUARIO 
-                                       AND ROWNUM = 1 
                                      ORDER BY CC.DTA_CONTATO DESC 
+                                    )
+                                     WHERE ROWNUM = 1 
                                 ";
                     }
                     else
