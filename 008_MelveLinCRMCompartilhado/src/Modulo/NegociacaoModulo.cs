@@ -101,7 +101,8 @@ namespace MelveLin.CRM.Compartilhado.Modulo
                                 from VEI_FORMACAO_SIMPLIFICADA
                                where EMPRESA = {pFiltro.Empresa.ToString()}
                                 and REVENDA = {pFiltro.Revenda.ToString()}
-                                and CONTATO = {pFiltro.Contato.ToString()}");
+                                and CONTATO = {pFiltro.Contato.ToString()}
+                              order by SEQUENCIA");
             DataTable dtbResult = Conexao.GetInstance().GetData(sSql.ToString(), null, false).Tables[0];
             CacFormaContatoModulo cacFormaContato = new CacFormaContatoModulo();
 
@@ -248,7 +249,11 @@ namespace MelveLin.CRM.Compartilhado.Modulo
                                                     {string.Join(",", colunasUpdate)}
                                                    where EMPRESA =   {pFiltro.Empresa} 
                                                      and REVENDA =   {pFiltro.Revenda} 
-                                                     and CONTATO =   {pFiltro.Ficha}";
+                                                     and CONTATO =   (select CF.CONTATO_PRINCIPAL
+                                                                        from CAC_FICHA CF
+                                                                       where CF.EMPRESA = {pFiltro.Empresa}
+                                                                         and CF.REVENDA = {pFiltro.Revenda}
+                                                                         and CF.FICHA = {pFiltro.Ficha})";
                         Conexao.GetInstance().Execute(update, pFiltro);
                     }
                 }
@@ -295,10 +300,10 @@ namespace MelveLin.CRM.Compartilhado.Modulo
                 mensagem.AddMessage("- Total negociado (" + totalNegociado.ToString() + ") é diferente do total pago (" + totalPago.ToString() + ")");
             }
 
-            // The second condition is true only when the summed appraisal value is negative.
-            // Because of the coalesce, a sheet with no appraisals gives 0, which does not trigger
-            // this message.
-            if (DoubleExtensions.GreaterThan(pFiltro.UsadoNaTroca, 0) && DoubleExtensions.LessThan(CarregaValorVeiculosAvaliados(pFiltro.Empresa, pFiltro.Revenda, pFiltro.Ficha), 0))
+            // The second condition is true when the summed appraisal value is zero or negative.
+            // Because of the coalesce, a sheet with no appraisals gives 0, which triggers this
+            // message.
+            if (DoubleExtensions.GreaterThan(pFiltro.UsadoNaTroca, 0) && !DoubleExtensions.GreaterThan(CarregaValorVeiculosAvaliados(pFiltro.Empresa, pFiltro.Revenda, pFiltro.Ficha), 0))
             {
                 mensagem.AddMessage("- Valor de usado na troca não existe como dados de usado.");
             }
