@@ -26,11 +26,11 @@ namespace MelveLin.CRM.Compartilhado.Modulo
         public const string SQL_DADOS_PESQUISAISC = @"   select CA.FICHA Ficha,
                                                                 CA.CONTATO Contato,
                                                                 CC.CLIENTE Cliente,
-                                                                count(CP.PROVIDENCIA) Tentativa,
+                                                                count(distinct CP.PROVIDENCIA) Tentativa,
                                                                 FC.NOME NomeCliente,
                                                                 CA2.DTA_ATIVIDADE DtaEntrega,
                                                                 CA.DTA_CONTATO_AGENDADO DtaContatoAgendado,
-                                                                VM.DES_MODELO DesModelo,
+                                                                max(VM.DES_MODELO) DesModelo,
                                                                 CA.ID_ATIVIDADE Atividade
                                                            from CAC_ATIVIDADE CA
                                                           inner join CAC_CONTATO CC on (CC.EMPRESA = CA.EMPRESA and
@@ -79,7 +79,6 @@ namespace MelveLin.CRM.Compartilhado.Modulo
                                                                   FC.NOME,
                                                                   CA2.DTA_ATIVIDADE,
                                                                   CA.DTA_CONTATO_AGENDADO,
-                                                                  VM.DES_MODELO,
                                                                   CA.ID_ATIVIDADE";
 
         public List<PesquisaISCModel> ObterPesquisa(ObterPesquisaISCModel filtro)
@@ -91,7 +90,7 @@ namespace MelveLin.CRM.Compartilhado.Modulo
             if (filtro.Ficha > 0)
             {
                 // Each appended clause must start with "and" to fit after the fixed where clause.
-                condicao += $"and CA.FICHA = {filtro.Ficha}";
+                condicao += $" and CA.FICHA = {filtro.Ficha}";
             }
 
             // The date filter applies only when both ends are given. A single date is ignored.
@@ -102,7 +101,7 @@ namespace MelveLin.CRM.Compartilhado.Modulo
 
                 // Both ends use between, so both are inclusive. Each date is formatted for the
                 // configured database by the helper.
-                condicao += "and CA.DTA_ATIVIDADE between " + dataInicial.DataHoraPSql(Conexao.BancoDados()) + " and " + dataFim.DataHoraPSql(Conexao.BancoDados());
+                condicao += " and CA.DTA_ATIVIDADE between " + dataInicial.DataHoraPSql(Conexao.BancoDados()) + " and " + dataFim.DataHoraPSql(Conexao.BancoDados());
             }
 
             return Conexao.GetInstance().ObterLista<PesquisaISCModel>(string.Format(SQL_DADOS_PESQUISAISC, filtro.Empresa, filtro.Revenda, ATIVIDADE, condicao));
