@@ -65,8 +65,8 @@ namespace MelveLin.CRM.Compartilhado.Modulo
                 dbdate = "CURRENT_TIMESTAMP";
 
             // Each salesperson row is repeated once per matching record of the day (left join), so
-            // a salesperson with no records still appears once with null record fields. A record
-            // joined to several interest rows appears more than once.
+            // a salesperson with no records still appears once with null record fields. Interest
+            // rows are reduced to one per contact, so each record appears once.
             var varComando = $@"select FV.EMPRESA as Empresa,
                                    FV.REVENDA as Revenda,
                                    FV.USUARIO as Vendedor,
@@ -112,7 +112,10 @@ namespace MelveLin.CRM.Compartilhado.Modulo
 			                              inner join CAC_FORMA_CONTATO CFC on (CFC.EMPRESA = CC.EMPRESA and CFC.FORMA_CONTATO = CC.FORMA_CONTATO and CFC.ATIVO_PASSIVO = 'P')
 			                              inner join CAC_ORIGEM_TRAFEGO COT on (COT.EMPRESA = CC.EMPRESA and COT.ORIGEM_TRAFEGO = CC.ORIGEM_TRAFEGO)
 			                              inner join FAT_CLIENTE FC on (FC.CLIENTE = CC.CLIENTE)
-			                              inner join CAC_INTERESSE CI on (CI.EMPRESA = CC.EMPRESA and CI.REVENDA = CC.REVENDA and CI.CONTATO = CC.CONTATO)
+			                              inner join (select CIX.EMPRESA, CIX.REVENDA, CIX.CONTATO, min(CIX.FAMILIA) as FAMILIA
+			                                            from CAC_INTERESSE CIX
+			                                           group by CIX.EMPRESA, CIX.REVENDA, CIX.CONTATO
+			                                         ) CI on (CI.EMPRESA = CC.EMPRESA and CI.REVENDA = CC.REVENDA and CI.CONTATO = CC.CONTATO)
 			                              left outer join VEI_FAMILIA VF on (VF.EMPRESA = CI.EMPRESA and VF.FAMILIA = CI.FAMILIA)
 							 		    ) FICHA on (FICHA.EMPRESA = FV.EMPRESA and FICHA.REVENDA = FV.REVENDA and FICHA.USUARIO_ENCAMINHADO = FV.USUARIO)
                              where FV.MESA_ATENDIMENTO is not null
@@ -153,8 +156,8 @@ namespace MelveLin.CRM.Compartilhado.Modulo
                     }
                 ))
             {
-                // Totals are the sums of the per-salesperson counts, so a record repeated by the
-                // interest join is counted as many times overall.
+                // Totals are the sums of the per-salesperson counts, so each record is counted
+                // once overall.
                 lResult.TotalTelefone += Vendedor.QtdTelefone;
                 lResult.TotalShowRoom += Vendedor.QtdShowRoom;
                 lResult.TotalEMail += Vendedor.QtdEMail;
