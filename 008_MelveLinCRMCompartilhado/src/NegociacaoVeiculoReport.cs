@@ -122,8 +122,8 @@ namespace MelveLin.CRM.Compartilhado
             tableDadosPessoa.AddCell(new Cell(1, 1).Add(new Paragraph(_model.DadosSimulacao.Parametros.DesModelo)).SetFontSize(fontSizeDadosClienteCorpo).SetTextAlignment(TextAlignment.LEFT).SetBorder(Border.NO_BORDER));
             tableDadosPessoa.AddCell(new Cell(1, 3).Add(new Paragraph("Pacote: " + _model.DadosSimulacao.Parametros.Pacote)).SetFontSize(fontSizeDadosClienteCorpo).SetTextAlignment(TextAlignment.LEFT).SetBorder(Border.NO_BORDER));
             tableDadosPessoa.AddCell(new Cell(1, 1).Add(new Paragraph("Chassi: " + _model.Chassi)).SetFontSize(fontSizeDadosClienteCorpo).SetTextAlignment(TextAlignment.LEFT).SetBorder(Border.NO_BORDER));
-            // The label reads "Fab/Mod" but prints AnoModelo first, then AnoFabricacao.
-            tableDadosPessoa.AddCell(new Cell(1, 1).Add(new Paragraph("Ano Fab/Mod: " + _model.AnoModelo.ToString() + " / " + _model.AnoFabricacao.ToString())).SetFontSize(fontSizeDadosClienteCorpo).SetTextAlignment(TextAlignment.LEFT).SetBorder(Border.NO_BORDER));
+            // The label reads "Fab/Mod" and prints AnoFabricacao first, then AnoModelo.
+            tableDadosPessoa.AddCell(new Cell(1, 1).Add(new Paragraph("Ano Fab/Mod: " + _model.AnoFabricacao.ToString() + " / " + _model.AnoModelo.ToString())).SetFontSize(fontSizeDadosClienteCorpo).SetTextAlignment(TextAlignment.LEFT).SetBorder(Border.NO_BORDER));
             tableDadosPessoa.AddCell(new Cell(1, 1).Add(new Paragraph("Cor: " + _model.DesCor)).SetFontSize(fontSizeDadosClienteCorpo).SetTextAlignment(TextAlignment.LEFT).SetBorder(Border.NO_BORDER));
 
 
