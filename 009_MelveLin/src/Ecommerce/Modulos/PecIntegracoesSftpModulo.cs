@@ -58,10 +58,10 @@ namespace MelveLin.Ecommerce.Modulos
 						SENHA Senha
 					FROM PEC_INTEGRACOES_SFTP 
 					WHERE ";
-			// When IdIntegracao is above zero it takes precedence and IdIntsfpt is ignored. Zero
-			// or a negative value falls back to a lookup by ID_INTSFPT. An integration with
+			// When IdIntsfpt is above zero the lookup is by ID_INTSFPT. Otherwise, with IdIntegracao
+			// above zero, the lookup is by ID_INTEGRACAO. An integration with
 			// several servers has more than one matching row, while Obter returns only one model.
-			if (identificadorRegistro.IdIntegracao > 0) {
+			if (identificadorRegistro.IdIntegracao > 0 && !(identificadorRegistro.IdIntsfpt > 0)) {
 				query += " ID_INTEGRACAO = :IdIntegracao";
 			} else {
 				query += " ID_INTSFPT = :IdIntsfpt";
@@ -125,9 +125,9 @@ namespace MelveLin.Ecommerce.Modulos
 						USUARIO = :Usuario,
 						SENHA = :Senha
 					WHERE ";
-			// The same selection rule applies as in the read. With IdIntegracao above zero, every
-			// server row of that integration receives the same values, including ID_INTSFPT.
-			if (identificadorRegistro.IdIntegracao > 0) {
+			// The same selection rule applies as in the read. With IdIntegracao above zero and no
+			// IdIntsfpt, every server row of that integration receives the same values, including ID_INTSFPT.
+			if (identificadorRegistro.IdIntegracao > 0 && !(identificadorRegistro.IdIntsfpt > 0)) {
 				query += " ID_INTEGRACAO = :IdIntegracao";
 			} else {
 				query += " ID_INTSFPT = :IdIntsfpt";

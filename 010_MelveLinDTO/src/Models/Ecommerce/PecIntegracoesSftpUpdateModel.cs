@@ -2,8 +2,8 @@ namespace MelveLin.DTO.Models.Ecommerce
 {
     /// <summary>
     /// New values of PEC_INTEGRACOES_SFTP rows. The update binds the same name in SET and WHERE,
-    /// so the identifying field (IdIntegracao when above zero, otherwise IdIntsfpt) keeps the
-    /// original value and selects the rows.
+    /// so the identifying field (IdIntsfpt when above zero, otherwise IdIntegracao when above
+    /// zero) keeps the original value and selects the rows.
     /// </summary>
     public class PecIntegracoesSftpUpdateModel : PecIntegracoesSftpModel
     {
@@ -17,7 +17,7 @@ namespace MelveLin.DTO.Models.Ecommerce
             Usuario = registroBase.Usuario;
             Senha = registroBase.Senha;
 
-            if (registroOriginal.IdIntegracao > 0)
+            if (registroOriginal.IdIntegracao > 0 && !(registroOriginal.IdIntsfpt > 0))
             {
                 IdIntegracao = registroOriginal.IdIntegracao;
             }
