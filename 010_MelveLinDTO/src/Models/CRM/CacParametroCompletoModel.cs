@@ -1095,8 +1095,13 @@ namespace MelveLin.DTO.Models.CRM
         [Column("FORMA_CONTATO_INTEG_TERCEIROS")]
         public int? FormaContatoIntegTerceiros { get; set; }
 
+        [NotMapped]
         [Column("SUB_TIPO_CONTATO_INTEG_TER")]
-        public long? SubTipoContatoIntegTer { get; set; }
+        public long? SubTipoContatoIntegTer
+        {
+            get => SubTipoContatoIntegTerceiros;
+            set => SubTipoContatoIntegTerceiros = value;
+        }
 
         /// <summary>
         /// The SMS recall and revision schedule counts and intervals are long values, unlike most
