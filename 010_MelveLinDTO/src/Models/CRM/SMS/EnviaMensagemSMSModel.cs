@@ -26,17 +26,17 @@ namespace MelveLin.DTO.Models.CRM.SMS
         [Range(0, 8, ErrorMessage = "Número da sms precisa estar dentre 0 e 8.")]
         public int? SMS { get; set; }
 
-        [Range(0, 3, ErrorMessage = "Número da PaisCelularSMS precisa estar dentre 0 e 3.")]
+        [Range(0, 999, ErrorMessage = "Número da PaisCelularSMS precisa ter no máximo 3 dígitos.")]
         public int? PaisCelularSMS { get; set; }
 
-        [Range(0, 3, ErrorMessage = "Número da DDDCelularSMS precisa estar dentre 0 e 3.")]
+        [Range(0, 999, ErrorMessage = "Número da DDDCelularSMS precisa ter no máximo 3 dígitos.")]
         public int? DDDCelularSMS { get; set; }
 
         /// <summary>
-        /// Range checks the numeric value, not the digit count, so any phone number above 10 is
-        /// rejected.
+        /// Range checks the numeric value, so the upper bound is the largest number with 10
+        /// digits.
         /// </summary>
-        [Range(0, 10, ErrorMessage = "Número da CelularSMS precisa estar dentre 0 e 10.")]
+        [Range(0, 9999999999, ErrorMessage = "Número da CelularSMS precisa ter no máximo 10 dígitos.")]
         public long CelularSMS { get; set; }
 
         /// <summary>
