@@ -119,6 +119,6 @@ namespace MelveLin.DTO.Models.Fabrica.Lorneren
         /// Position of the current Status among the status keys in the order they are listed, e.g.
         /// 'P' gives 2 and an unknown code gives -1. Reordering the table changes this value.
         /// </summary>
-        public int Ordem => status.Keys.OfType<string>().Select(x => x).ToList().IndexOf(Status.Value.ToString());
+        public int Ordem => status.Keys.OfType<string>().Select(x => x).ToList().IndexOf(Status?.ToString());
     }
 }
