@@ -4,8 +4,8 @@ using JsonIgnoreAttribute = Newtonsoft.Json.JsonIgnoreAttribute;
 namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
 {
     /// <summary>
-    /// Proposal status record. Its JsonIgnore is the Newtonsoft attribute, while the names come
-    /// from System.Text.Json, so the string helpers stay visible to System.Text.Json.
+    /// Proposal status record. The string helpers carry both the Newtonsoft and the
+    /// System.Text.Json JsonIgnore attributes, so neither serializer writes them.
     /// </summary>
     public class StatusPropostaDto
     {
@@ -28,7 +28,7 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
         /// Setter always creates Cr093Proposta; blank input stores Guid.Empty, and a non-Guid
         /// string throws FormatException.
         /// </summary>
-        [JsonIgnore]
+        [JsonIgnore, System.Text.Json.Serialization.JsonIgnore]
         public string? PropostaIdString 
         {
             get
@@ -50,7 +50,7 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
         /// <summary>
         /// Same rules as PropostaIdString, applied to the situation reference.
         /// </summary>
-        [JsonIgnore]
+        [JsonIgnore, System.Text.Json.Serialization.JsonIgnore]
         public string? SituacaoPropostaIdString 
         {
             get
@@ -73,7 +73,7 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
         /// Getter gives an empty string, not null, when the id is unset; blank input on the setter
         /// stores Guid.Empty.
         /// </summary>
-        [JsonIgnore]
+        [JsonIgnore, System.Text.Json.Serialization.JsonIgnore]
         public string? StatusPropostaIdString 
         {
             get
@@ -92,7 +92,7 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA
         /// <summary>
         /// Same rules as PropostaIdString, applied to the vehicle reference.
         /// </summary>
-        [JsonIgnore]
+        [JsonIgnore, System.Text.Json.Serialization.JsonIgnore]
         public string? VeiculoPropostaIdString 
         {
             get
