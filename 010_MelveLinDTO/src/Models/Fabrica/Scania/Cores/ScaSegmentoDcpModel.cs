@@ -27,7 +27,7 @@ public class ScaSegmentoDcpModel
     [ MaxLength(5)]
     [Column("PERC_DESC_PRECO")]
     public string PercDescPreco { get; set; }  
-    [ Range(0, 9, ErrorMessage="Campo pode ter no máximo de 1 digito")]
+    [ Range('0', '9', ErrorMessage="Campo pode ter no máximo de 1 digito")]
     [Column("IND_PRECO_CLIENTE")]
     public char? IndPrecoCliente { get; set; }  
     [ Range(0, 99999, ErrorMessage="Campo pode ter no máximo de 5 digitos")]
@@ -54,7 +54,7 @@ public class ScaSegmentoDcpModel
     [ MaxLength(30)]
     [Column("DES_MARGEM_CONTR")]
     public string DesMargemContr { get; set; }  
-    [ Range(0, 9, ErrorMessage="Campo pode ter no máximo de 1 digito")]
+    [ Range('0', '9', ErrorMessage="Campo pode ter no máximo de 1 digito")]
     [Column("MONOFASICO")]
     public char? Monofasico { get; set; }  
     
