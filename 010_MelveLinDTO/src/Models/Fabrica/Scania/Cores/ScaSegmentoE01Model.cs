@@ -12,7 +12,7 @@ public class ScaSegmentoE01Model
     public int Pedido { get; set; }  
     [ Range(0, 9999, ErrorMessage="Campo pode ter no máximo de 4 digitos")]
     public string Ano { get; set; }  
-    [ MaxLength(8)]
+    [ MaxLength(10)]
     public string Data { get; set; }   
     [ Range(0, 99, ErrorMessage="Campo pode ter no máximo de 2 digitos")]
     public int Caracteristica { get; set; }   
