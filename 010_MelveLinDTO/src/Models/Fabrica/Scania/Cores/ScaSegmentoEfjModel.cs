@@ -78,7 +78,6 @@ namespace MelveLin.DTO.Models.Fabrica.Scania.Cores
 		[Range(0, 99999, ErrorMessage = "Campo pode ter no máximo de 5 digitos")]
 		public int Adicional { get; set; }
 
-		[MaxLength(1)]
 		public char Reconsideracao { get; set; }
 
 		/// <summary>
