@@ -36,9 +36,7 @@ namespace MelveLin.DTO.Models.Fabrica.Scania.Cores
         public string Descricao { get; set; }
         [MaxLength(2)]
         public string Tipo { get; set; }
-        [MaxLength(1)]
         public char Ativo { get; set; }
-        [MaxLength(1)]
         public char Autorizacao { get; set; }
 
 
