@@ -36,7 +36,7 @@ namespace MelveLin.DTO.Models.Fabrica.Scania.Cores
         public int TipoMargem { get; set; }
         [Range(0, 99, ErrorMessage = ("Campo pode ter no máximo de 2 digitos"))]
         public int CodMargem { get; set; }
-        [MaxLength(8)]
+        [MaxLength(10)]
         public string DtaValidade { get; set; }
         [MaxLength(5)]
         public string Percent1 { get; set; }
