@@ -27,7 +27,7 @@ namespace MelveLin.DTO.Models.Fabrica.Scania.Cores
 
                 // The pattern gives 14 characters and five zeros fill the declared 19. For
                 // example, 05/03/2024 at 10:20:30 gives "05032024102030" followed by "00000".
-                return this.DataNota.Value.ToString("ddMMyyyyhhmmss") + "00000";
+                return this.DataNota.Value.ToString("ddMMyyyyHHmmss") + "00000";
             }
         }
 
