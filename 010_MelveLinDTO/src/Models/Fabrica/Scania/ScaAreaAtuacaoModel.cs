@@ -63,7 +63,7 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
             OriginalRevenda = registroOriginal.Revenda;
             Revenda = registroBase.Revenda;
             OriginalIBGE = registroOriginal.IBGE;
-            IBGE = registroOriginal.IBGE; 
+            IBGE = registroBase.IBGE; 
         }
     }
 
