@@ -14,6 +14,7 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
         public ScaCancelamentoDdUpdateModel(ScaCancelamentoDdModel registro, ScaCancelamentoDdBaseModel identificador)
         {
             OriginalIdCancelamentoDd = identificador.IdCancelaDd;
+            IdCancelaDd = registro.IdCancelaDd;
             Contato = registro.Contato;
             DtaEvento = registro.DtaEvento;
             Empresa = registro.Empresa;
