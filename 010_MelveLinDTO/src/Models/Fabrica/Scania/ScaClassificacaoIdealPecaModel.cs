@@ -37,7 +37,7 @@ namespace MelveLin.DTO.Models.Fabrica.Scania
         [Column("DATA_MOVTO")]
         public string? DataMovto { get; set; }
 
-        [MaxLength(10)]
+        [Range(0, int.MaxValue, ErrorMessage = "Campo pode ter no máximo de 10 digitos")]
         [Column("ITEM_ESTOQUE")]
         public int ItemEstoque { get; set; }
 
