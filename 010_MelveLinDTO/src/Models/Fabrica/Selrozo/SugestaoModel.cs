@@ -56,6 +56,7 @@ namespace MelveLin.DTO.Models.Fabrica.Selrozo
             this.usuario = toySugestao.usuario;
             this.dataSugestao = toySugestao.dataSugestao;
             this.status = toySugestao.status;
+            this.pedido = toySugestao.pedido;
         }
     }
 
