@@ -60,9 +60,9 @@ namespace MelveLin.DTO.Models.Fabrica.Selrozo
             public DateTime? DtaCancelamento { get; set; }
 
             /// <summary>
-            /// At most 11 characters, so a longer document number fails validation.
+            /// At most 14 characters, so a longer document number fails validation.
             /// </summary>
-            [MaxLength(11)]
+            [MaxLength(14)]
             [Column("CNPJ_CPF")]
             public string? CnpjCpf { get; set; }
         }
