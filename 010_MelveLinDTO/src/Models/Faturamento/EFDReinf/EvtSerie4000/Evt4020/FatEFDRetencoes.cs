@@ -9,20 +9,20 @@ namespace MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt4020 {
 
 
         /// <summary>
-        /// Get-only with no initializer in this class, so callers cannot assign it.
+        /// Assigned by callers when building the payment line.
         /// </summary>
-        public string VlrBaseAgreg { get; }
+        public string VlrBaseAgreg { get; set; }
 
-        public string VlrAgreg { get; }
+        public string VlrAgreg { get; set; }
 
-        public string VlrBaseCSLL { get; }
-        public string VlrCSLL { get; }
+        public string VlrBaseCSLL { get; set; }
+        public string VlrCSLL { get; set; }
 
-        public string VlrBaseCofins { get; }
-        public string VlrCofins { get; }
+        public string VlrBaseCofins { get; set; }
+        public string VlrCofins { get; set; }
 
-        public string VlrBasePP { get; }
-        public string VlrPP { get; }
+        public string VlrBasePP { get; set; }
+        public string VlrPP { get; set; }
 
     }
 }
