@@ -201,8 +201,9 @@ namespace MelveLin.DTO.Models.Faturamento.EFDReinf
             Senha = registroBase.Senha;
             Versao = registroBase.Versao;
             Inivalidnova = registroBase.Inivalidnova;
-            // CentralizaMatriz is not copied, so it keeps the "S" default and not the source
-            // value.
+            // CentralizaMatriz is copied too, so it takes the source value and not the "S"
+            // default.
+            CentralizaMatriz = registroBase.CentralizaMatriz;
             Fimvalidnova = registroBase.Fimvalidnova;
             Status = registroBase.Status;
             Induniao = registroBase.Induniao;
