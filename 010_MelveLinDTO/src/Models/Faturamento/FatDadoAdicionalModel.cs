@@ -325,6 +325,7 @@ namespace MelveLin.DTO.Models.Faturamento
             this.TrackingCode = registroBase.TrackingCode;
             this.CodDa = registroBase.CodDa;
             this.NumDa = registroBase.NumDa;
+            this.UfEntrega = registroBase.UfEntrega;
         }
     }
 
