@@ -953,11 +953,26 @@ namespace MelveLin.DTO.Models.Faturamento
             this.CodBenefFiscal = registroBase.CodBenefFiscal;
             this.ValIcmsComoDesconto = registroBase.ValIcmsComoDesconto;
             this.NroOsGarantia = registroBase.NroOsGarantia;
-            // This is the last field copied. The fields declared after ChassiOsGarantia are not
-            // assigned in this constructor and keep their defaults: the local stock and cost
-            // fields, INSS, RAT, Senar, ChassiOsNfEntSaiVei, ChassiOsNfesv, BaseDescontoIrrf and
-            // PctIrrf.
+            // The fields declared after ChassiOsGarantia are also copied: the local stock and
+            // cost fields, INSS, RAT, Senar, ChassiOsNfEntSaiVei, ChassiOsNfesv, BaseDescontoIrrf
+            // and PctIrrf.
             this.ChassiOsGarantia = registroBase.ChassiOsGarantia;
+            this.CustoEstoqueAtualEL = registroBase.CustoEstoqueAtualEL;
+            this.EstoqueAtualEL = registroBase.EstoqueAtualEL;
+            this.ValorCustoMedioEL = registroBase.ValorCustoMedioEL;
+            this.InssBase = registroBase.InssBase;
+            this.InssAliq = registroBase.InssAliq;
+            this.InssValor = registroBase.InssValor;
+            this.RatBase = registroBase.RatBase;
+            this.RatAliq = registroBase.RatAliq;
+            this.RatValor = registroBase.RatValor;
+            this.SenarBase = registroBase.SenarBase;
+            this.SenarAliq = registroBase.SenarAliq;
+            this.SenarValor = registroBase.SenarValor;
+            this.ChassiOsNfEntSaiVei = registroBase.ChassiOsNfEntSaiVei;
+            this.ChassiOsNfesv = registroBase.ChassiOsNfesv;
+            this.BaseDescontoIrrf = registroBase.BaseDescontoIrrf;
+            this.PctIrrf = registroBase.PctIrrf;
         }
     }
 
