@@ -42,7 +42,6 @@ namespace MelveLin.DTO.Models.Faturamento
         /// <summary>
         /// Has no Required, so a null Status passes validation.
         /// </summary>
-        [MaxLength(1, ErrorMessage = "Máximo de 1 caracter permitido.")]
         [RegularExpression(@"[FAPDC]",
            ErrorMessage = "F --> FAILED" +
            "  A --> AUTHORIZED" +
