@@ -20,11 +20,11 @@ namespace MelveLin.DTO.Models.Financeiro.Compartilhado
         public int Revenda { get; set; }
 
         /// <summary>
-        /// The pattern "SNT" is checked against the whole text, so only the exact string "SNT"
-        /// would match, not a single 'S', 'N' or 'T' as the message says; a char is also converted
+        /// The pattern "[SNT]" is checked against the whole text, so a single 'S', 'N' or 'T'
+        /// matches, as the message says; a char is also converted
         /// to text before matching.
         /// </summary>
-        [RegularExpression("SNT", ErrorMessage = "O campo aceita apenas os valores 'S', 'N' ou 'T'.")]
+        [RegularExpression("[SNT]", ErrorMessage = "O campo aceita apenas os valores 'S', 'N' ou 'T'.")]
         public char Ativo { get; set; }
     }
 }
