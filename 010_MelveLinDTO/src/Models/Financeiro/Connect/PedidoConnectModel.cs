@@ -27,7 +27,7 @@ namespace MelveLin.DTO.Models.Financeiro.Connect
         /// <summary>
         /// The dates are non-nullable, so a missing field deserializes as DateTime.MinValue.
         /// </summary>
-        [JsonProperty(PropertyName = "update_at")]
+        [JsonProperty(PropertyName = "updated_at")]
         public DateTime AtualizadoEm { get; set; }
     }
 }
