@@ -166,7 +166,7 @@ namespace MelveLin.DTO.Models.Geral
                         {
                             // From the first day, dia 31 in a 30-day month rolls over into the
                             // next month.
-                            proxGeracao = ((DateTime)proxGeracao).PrimeiroDia().AddDays(dia - 1);
+                            proxGeracao = dia == 0 ? ((DateTime)proxGeracao).UltimoDia() : ((DateTime)proxGeracao).PrimeiroDia().AddDays(dia - 1);
                         }
                     }
                     else if (Frequencia == 'S')
