@@ -49,35 +49,35 @@ namespace MelveLin.DTO.Models.Geral
                 // Byte arrays are reference types, so no '?' is added even when the column accepts
                 // nulls.
                 case "binary":
+                case "timestamp":
                 case "image":
                 case "varbinary":
                     return $"byte[]";
                 case "bit":
                     return $"bool{cVarAnulavel}".Trim();
-                // Length 1 or less maps to char, so char(1) becomes char or char?; longer columns
-                // become string with no nullable marker.
+                // Length 0 or 1 maps to char, so char(1) becomes char or char?; longer or unbounded
+                // (-1) columns become string with no nullable marker.
                 case "char":
-                    if (Tamanho <= 1)
+                    if (Tamanho >= 0 && Tamanho <= 1)
                         return $"char{cVarAnulavel}".Trim();
                     else
                         return $"string";
                 case "varchar":
-                    if (Tamanho <= 1)
+                    if (Tamanho >= 0 && Tamanho <= 1)
                         return $"char{cVarAnulavel}".Trim();
                     else
                         return $"string";
                 case "nchar":
-                    if (Tamanho <= 1)
+                    if (Tamanho >= 0 && Tamanho <= 1)
                         return $"char{cVarAnulavel}".Trim();
                     else
                         return $"string";
                 case "nvarchar":
-                    if (Tamanho <= 1)
+                    if (Tamanho >= 0 && Tamanho <= 1)
                         return $"char{cVarAnulavel}".Trim();
                     else
                         return $"string";
                 // All date and time types, including time and datetimeoffset, map to DateTime.
-                case "timestamp":
                 case "datetime2":
                 case "date":
                 case "time":
