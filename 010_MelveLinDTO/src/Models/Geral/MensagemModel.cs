@@ -62,7 +62,7 @@ namespace MelveLin.DTO.Models.Geral
         [Column("NRO_OS")]
         public int? NroOs { get; set; }
 
-        [Column("NRO_OS")]
+        [Column("CHASSI")]
         [MaxLength(17)]
         public string Chassi { get; set; }
 
