@@ -298,11 +298,11 @@ public partial class AtendimentoOficinaModulo : BaseModulo, IAtendimentoOficinaM
             VeiculoRebocado = request.VeiculoRebocado,
             MunServExt = request.MunServExt,
             TipoLogradouroLocalServico = request.TipoLogradouroLocalServico,
-            LogradouroLocalServico = request.LogradouroLocalServico,
+            LogradouroLocalServico = request.LogradouroLocalServico?.ToString(),
             NroLocalServico = request.NroLocalServico,
-            ComplementoLocalServico = request.ComplementoLocalServico,
-            BairroLocalServico = request.BairroLocalServico,
-            MunicipioLocalServico = request.MunicipioLocalServico,
+            ComplementoLocalServico = request.ComplementoLocalServico?.ToString(),
+            BairroLocalServico = request.BairroLocalServico?.ToString(),
+            MunicipioLocalServico = request.MunicipioLocalServico?.ToString(),
             UfLocalServico = request.UfLocalServico,
             CepLocalServico = request.CepLocalServico
         };

@@ -292,15 +292,15 @@ namespace MelveLin.DTO.Models.Oficina
         
         public char? TipoLogradouroLocalServico { get; set; }
         
-        public char? LogradouroLocalServico { get; set; }
+        public string LogradouroLocalServico { get; set; }
         
         public int? NroLocalServico { get; set; }
         
-        public char? ComplementoLocalServico { get; set; }
+        public string ComplementoLocalServico { get; set; }
         
-        public char? BairroLocalServico { get; set; }
+        public string BairroLocalServico { get; set; }
         
-        public char? MunicipioLocalServico { get; set; }
+        public string MunicipioLocalServico { get; set; }
         
         public char? UfLocalServico { get; set; }
         
