@@ -38,10 +38,24 @@ namespace MelveLin.DTO.Models.Oficina
         public int? TipoGarantia { get; set; }
 
         /// <summary>
-        /// RangeAttribute does not check list items, so values outside 0 to 3 in this list pass
+        /// Each item in this list is checked against 0 to 3; a null list passes
         /// validation.
         /// </summary>
-        [Range(0, 3, ErrorMessage = "Armazém só pode ser colocado (0 = JuizdeFora --> 1 = Campinas --> 2 = SaoBernardo --> 3 = Sucatear)")]
+        [ItensRange(0, 3, ErrorMessage = "Armazém só pode ser colocado (0 = JuizdeFora --> 1 = Campinas --> 2 = SaoBernardo --> 3 = Sucatear)")]
         public List<int> Armazem { get; set; }
+
+        private sealed class ItensRangeAttribute : RangeAttribute
+            {
+            public ItensRangeAttribute(int minimum, int maximum) : base(minimum, maximum) { }
+
+            public override bool IsValid(object value)
+                {
+                var itens = value as IEnumerable<int>;
+                if (itens == null) return base.IsValid(value);
+                foreach (var item in itens)
+                    if (!base.IsValid(item)) return false;
+                return true;
+                }
+            }
         }
     }
