@@ -99,7 +99,7 @@ namespace MelveLin.DTO.Models.Oficina
         /// Flag columns like this are single chars and are nullable where the source column may be
         /// empty.
         /// </summary>
-        [Column("FORMA_PAGAMENTOFORMA_PAGAMENTO")]
+        [Column("FORMA_PAGAMENTO")]
         public char? FormaPagamento { get; set; }
 
         [Column("APROVADO")]
