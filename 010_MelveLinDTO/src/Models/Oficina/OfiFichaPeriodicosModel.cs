@@ -110,12 +110,12 @@ namespace MelveLin.DTO.Models.Oficina
                 // and a DataPrevista is set. Without a DataPrevista the result is always false.
                 if (!Realizado && (DataPrevista != null))
                 {
-                    DateTime dataHojeSemHoras = DateTime.Now;
+                    DateTime dataHojeSemHoras = DateTime.Now.Date;
 
-                    // Compares the current local date and time, including the time of day, with
-                    // DataPrevista. A DataPrevista of today at 00:00 already counts as overdue at
-                    // 00:01 today.
-                    return (dataHojeSemHoras.CompareTo(DataPrevista.Value) > 0);
+                    // Compares the current local date, without the time of day, with the date of
+                    // DataPrevista. A DataPrevista of today only counts as overdue from tomorrow
+                    // on.
+                    return (dataHojeSemHoras.CompareTo(DataPrevista.Value.Date) > 0);
                 }
 
                 return false;
