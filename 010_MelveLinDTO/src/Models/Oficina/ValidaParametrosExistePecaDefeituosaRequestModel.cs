@@ -10,13 +10,13 @@ namespace MelveLin.DTO.Models.Oficina
         {
 
         /// <summary>
-        /// MaxLength does not limit the digits of an int.
+        /// MaxLength does not limit the digits of an int; Range does.
         /// </summary>
-        [MaxLength(6)]
+        [Range(-999999, 999999)]
         [Column("EMPRESA")]
         public int? Empresa { get; set; }
 
-        [MaxLength(2)]
+        [Range(-99, 99)]
         [Column("REVENDA")]
         public int? Revenda { get; set; }
 
