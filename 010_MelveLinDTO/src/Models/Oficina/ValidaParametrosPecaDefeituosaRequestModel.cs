@@ -7,17 +7,16 @@ namespace MelveLin.DTO.Models.Oficina
         {
 
         /// <summary>
-        /// MaxLength on an int is not a digit limit and fails at validation, because the attribute
-        /// cannot measure a number.
+        /// Range limits the number to at most six digits.
         /// </summary>
-        [MaxLength(6)]
+        [Range(-999999, 999999)]
         [Column("EMPRESA")]
         public int? Empresa { get; set; }
 
         /// <summary>
-        /// As with Empresa, MaxLength does not limit digits.
+        /// As with Empresa, Range limits the number to at most two digits.
         /// </summary>
-        [MaxLength(2)]
+        [Range(-99, 99)]
         [Column("REVENDA")]
         public int? Revenda { get; set; }
 
