@@ -142,13 +142,8 @@ namespace MelveLin.DTO.Models.Pecas.Compartilhado
         [MaxLength(20)]
         public string EspecieVolume { get; set; }
 
-        /// <summary>
-        /// MaxLength applies to strings and collections, not to a double.
-        /// </summary>
-        [MaxLength(20)]
         public double? PesoLiquido { get; set; }
 
-        [MaxLength(20)]
         public double? PesoBruto { get; set; }
 
         public decimal? QuantidadeVolumes { get; set; }
