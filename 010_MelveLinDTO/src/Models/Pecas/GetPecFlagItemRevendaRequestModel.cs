@@ -5,7 +5,7 @@ namespace MelveLin.DTO.Models.Pecas;
 
 public class GetPecFlagItemRevendaRequestModel : PecFlagItemRevendaBaseModel {
 
-	[RegularExpression("[ZENTEMEX]", ErrorMessage = "Apenas valor (K = Kit de Itens, I = Itens e A= Agrupado)")]
+	[RegularExpression("[AIK]", ErrorMessage = "Apenas valor (K = Kit de Itens, I = Itens e A= Agrupado)")]
 	[Required]
 	[Column("TIPO_COD")]
 	public char TipoCod { get; set; }
