@@ -19,10 +19,6 @@ public class PecItemAlternativoModel
     [MaxLength(3)]
     public string CodReferenciaRennotia { get; set; }
 
-    /// <summary>
-    /// MaxLength applies to strings and arrays, not to a char.
-    /// </summary>
-    [MaxLength(1)]
     public char? ItemSimilar { get; set; }
 
     public DateTime? DtaAlteracao { get; set; }
