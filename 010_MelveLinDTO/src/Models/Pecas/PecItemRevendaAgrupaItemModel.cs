@@ -25,10 +25,6 @@ namespace MelveLin.DTO.Models.Pecas
         [MaxLength(90)]
         public string DesItemEstoque { get; set; }
 
-        /// <summary>
-        /// MaxLength applies to strings and collections, not to an int property like this one.
-        /// </summary>
-        [MaxLength(99999)]
         public int AgrupoItem { get; set; }
 
         [MaxLength(500)]
