@@ -116,9 +116,9 @@ public class PecItemRevendaModel : PecItemRevendaBaseModel
     public double QtdConferencia { get; set; }
 
     /// <summary>
-    /// The property name and the Column string differ here. Mapping follows the Column string.
+    /// The property name and the Column string match here. Mapping follows the Column string.
     /// </summary>
-    [Column("DTA_ULT_ALTEQTD_COMPROMETIDARACAO"), Required]
+    [Column("QTD_COMPROMETIDA"), Required]
     public double QtdComprometida { get; set; }
 
     [Column("QTD_FABRICACAO"), Required]
