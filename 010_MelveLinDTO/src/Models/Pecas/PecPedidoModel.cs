@@ -200,6 +200,7 @@ namespace MelveLin.DTO.Models.Pecas
             TipoPedidoSelrozo = registroBase.TipoPedidoSelrozo;
             PedidoSelrozo = registroBase.PedidoSelrozo;
             CotacaoGestao = registroBase.CotacaoGestao;
+            NumeroCotacaoComlink = registroBase.NumeroCotacaoComlink;
         }
     }
     /// <summary>
