@@ -25,7 +25,7 @@ namespace MelveLin.DTO.Models.Pecas
         /// </summary>
         public string TagsItemRevenda { get; set; } //Lista de tags que serão enviadas do backoffice
 
-        [RegularExpression("[ZENTEMEX]", ErrorMessage = "Apenas valor (K = Kit de Itens ou I = Itens ou A = Agrupado)")]
+        [RegularExpression("[AIK]", ErrorMessage = "Apenas valor (K = Kit de Itens ou I = Itens ou A = Agrupado)")]
         [Required]
         [Column("TIPO_COD")]
         public char TipoCod { get; set; }
@@ -41,7 +41,7 @@ namespace MelveLin.DTO.Models.Pecas
         /// <summary>
         /// Same whole-value rule as the filter model, so both requests accept the same code types.
         /// </summary>
-        [RegularExpression("[ZENTEMEX]", ErrorMessage = "Apenas valor (K = Kit de Itens ou I = Itens ou A = Agrupado)")]
+        [RegularExpression("[AIK]", ErrorMessage = "Apenas valor (K = Kit de Itens ou I = Itens ou A = Agrupado)")]
         [Required]
         [Column("TIPO_COD")]
         public char TipoCod { get; set; }
