@@ -256,7 +256,7 @@ namespace MelveLin.DTO.Models.VEP
         /// </summary>
         public object Clone()
         {
-            return new VendasPerdidasMensalModel() { Periodo = Periodo, VendaPerdida = VendaPerdida, Faturado = Faturado };
+            return new VendasPerdidasMensalModel() { Periodo = Periodo, MesAno = MesAno, VendaPerdida = VendaPerdida, Faturado = Faturado };
         }
     }
 
