@@ -29,12 +29,11 @@ namespace MelveLin.DTO.Models.Veiculo
         public string OpcionalPub { get; set; }
 
         /// <summary>
-        /// This property and OpcionalPub share the same column mapping, so any column-based mapping
-        /// will read one column into both properties.
+        /// Description of the optional item, mapped to its own description column.
         /// </summary>
         [Required(ErrorMessage = "O DesOpcional é obrigatório. ")]
         [StringLength(40, ErrorMessage = "O campo {0} não pode exceder {1} caracteres. ")]
-        [Column("OPCIONAL_PUB")]
+        [Column("DES_OPCIONAL")]
         public string DesOpcional { get; set; }
 
         /// <summary>
