@@ -390,8 +390,7 @@ namespace MelveLin.DTO.Models.Veiculo
 
         /// <summary>
         /// Consortium group, cota and administrator. Here these are six- and eight-digit codes,
-        /// while ParametrosCondicaoPagamentoModel bounds the same names to small values (0–6 and
-        /// 0–8).
+        /// as in ParametrosCondicaoPagamentoModel.
         /// </summary>
         [Range(0, 999999, ErrorMessage = "O campo aceita apenas valores entre 0 e 999999.")]
         public int? Grupo { get; set; }
@@ -597,19 +596,19 @@ namespace MelveLin.DTO.Models.Veiculo
         /// Label: Grupo
         /// Description: Grupo da administradora de consorcio
         /// </summary> 
-        [Range(0, 6, ErrorMessage = "O campo aceita apenas valores entre 0 e 6.")]
+        [Range(0, 999999, ErrorMessage = "O campo aceita apenas valores entre 0 e 999999.")]
         public int? Grupo { get; set; }
 
         /// <summary>
-        /// Range 0 to 6 is a value limit, not a digit count: 7 fails.
+        /// Range 0 to 999999 is a value limit, not a digit count: 1000000 fails.
         /// </summary>
-        [Range(0, 6, ErrorMessage = "O campo aceita apenas valores entre 0 e 6.")]
+        [Range(0, 999999, ErrorMessage = "O campo aceita apenas valores entre 0 e 999999.")]
         public int? Cota { get; set; }
 
         /// <summary>
-        /// Range 0 to 8 is a value limit, not a digit count: 9 fails.
+        /// Range 0 to 99999999 is a value limit, not a digit count: 100000000 fails.
         /// </summary>
-        [Range(0, 8, ErrorMessage = "O campo aceita apenas valores entre 0 e 8.")]
+        [Range(0, 99999999, ErrorMessage = "O campo aceita apenas valores entre 0 e 99999999.")]
         public int? Administradora { get; set; }
     }
 
