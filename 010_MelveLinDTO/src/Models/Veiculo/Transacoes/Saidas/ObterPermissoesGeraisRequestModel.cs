@@ -18,12 +18,11 @@ namespace MelveLin.DTO.Models.Veiculo.Transacoes.Saidas
         public long NumeroNotaFiscal { get; set; }
 
         /// <summary>
-        /// This maps to the same column name as the invoice number above, so a column-based mapper
-        /// sees two members for one column.
+        /// Series of the invoice number above, mapped to its own column.
         /// </summary>
         [Required]
         [MaxLength(5)]
-        [Column("NUMERO_NOTA_FISCAL_INICIAL")]
+        [Column("SERIE_NOTA_FISCAL")]
         public string SerieNotaFiscal { get; set; }
 
         [Required]
