@@ -26,7 +26,6 @@ namespace MelveLin.DTO.Models.Veiculo
         public int Proposta { get; set; }
 
         [Column("SITUACAO")]
-        [MaxLength(1, ErrorMessage = "Tamanho máximo permitido 1 caracter.")]
         [Required]
         [RegularExpression("[0125789I*]", ErrorMessage = "Apenas os caracteres 0 -> Proposta Aberta " +
                                                                                   " 1 -> Proposta Pendente de Aprovação " +
