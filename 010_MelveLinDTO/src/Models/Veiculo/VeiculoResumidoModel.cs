@@ -32,7 +32,7 @@ namespace MelveLin.DTO.Models.Veiculo
         /// The column name is the one shown in the attribute, not one derived from the property
         /// name.
         /// </summary>
-        [Column("EMPRESA")]
+        [Column("NOVO_USADO")]
         public virtual string NovoUsado { get; set; }
 
         [Column("REVENDAORIGEM")]
