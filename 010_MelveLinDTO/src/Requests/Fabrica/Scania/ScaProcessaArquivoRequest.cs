@@ -13,10 +13,10 @@ namespace MelveLin.DTO.Requests.Fabrica.Scania
         public string? ArquivoNome { get; set; }
         /// <summary>
         /// DefaultValue only describes the default for documentation and serializers. A bool that
-        /// is left out still binds as false unless the binder honours this attribute.
+        /// is left out keeps the initial value below, so it binds as true.
         /// </summary>
         [DefaultValue(true)]
-        public bool ValidaProcessamentoHoje { get; set; }
+        public bool ValidaProcessamentoHoje { get; set; } = true;
 
     }
 }
