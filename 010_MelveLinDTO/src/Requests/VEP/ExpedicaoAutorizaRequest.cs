@@ -13,9 +13,9 @@ namespace MelveLin.DTO.Requests.VEP
         [Required]
         public string DescricaoItemEstoque { get; set; }
         /// <summary>
-        /// Only 1 or 2 pass the pattern.
+        /// Only 1, 2 or 3 pass the pattern; any value but 1 authorises.
         /// </summary>
-        [Required, RegularExpression("[12]", ErrorMessage = "1 - Enviar 3 - Autorizar")]
+        [Required, RegularExpression("[123]", ErrorMessage = "1 - Enviar 3 - Autorizar")]
         public int AcaoAutorizaQuantidade { get; set; }
 
         /// <summary>
