@@ -19,11 +19,14 @@ namespace MelveLin.DTO.Responses.OpenBanking
         public string Status { get; set; }
 
         /// <summary>
-        /// The property binds only to the key spelled exactly this way. Because DateTime is not
-        /// nullable, an absent key leaves DateTime.MinValue.
+        /// Sent on under the key createdAd; the reply's created_at fills it through CreatedAt below.
+        /// Because DateTime is not nullable, an absent key leaves DateTime.MinValue.
         /// </summary>
         [JsonProperty("createdAd")]
         public DateTime CreatedAd { get; set; }
+
+        [JsonProperty("created_at")]
+        private DateTime CreatedAt { set { CreatedAd = value; } }
 
         [JsonProperty("transaction_id")]
         public string TransactionId { get; set; }
