@@ -101,7 +101,7 @@ namespace MelveLin.DTO.Responses.OpenBanking
 
     /// <summary>
     /// One listed slip. RegisteredAt is a non-nullable DateTime here, so an unregistered slip with
-    /// a null value fails to bind.
+    /// a null value keeps the default DateTime.
     /// </summary>
     public class Datum
     {
@@ -163,7 +163,7 @@ namespace MelveLin.DTO.Responses.OpenBanking
         /// Issuance returns this key as object, so the two reply types differ in how strictly they
         /// parse it.
         /// </summary>
-        [JsonProperty("registered_at")]
+        [JsonProperty("registered_at", NullValueHandling = NullValueHandling.Ignore)]
         public DateTime RegisteredAt { get; set; }
 
         [JsonProperty("settled_at")]
