@@ -34,9 +34,9 @@ namespace MelveLin.DTO.Results.Fabrica.Scania
 	   /// </summary>
 	   public ScaDadosGarantiaReclamacaoCodModel ObterModelo()
 	   {
-		   // First() takes the first character of Dealerfras and throws if the string is empty or
-		   // null.
-		   return new ScaDadosGarantiaReclamacaoCodModel { Campanha = Campanha, CodFabricante = CodFabricante, CodNaturezaGarantia = CodNaturezaGarantia, CodTipoCampanha = CodTipoCampanha, Dealerfras = Dealerfras.First(), DealerfrasNr = DealerfrasNr, DescricaoLaudo = DescricaoLaudo, IdCgarantia = IdCgarantia, IdGarantia = IdGarantia, IdGarantiaReclama = IdGarantiaReclama, Laudo = Laudo, NroSerieConjunto = NroSerieConjunto, TesteCampo = TesteCampo };
+		   // Dealerfras gives its first character, or 'N' when it is empty or null: the value the
+		   // module writes for a missing one.
+		   return new ScaDadosGarantiaReclamacaoCodModel { Campanha = Campanha, CodFabricante = CodFabricante, CodNaturezaGarantia = CodNaturezaGarantia, CodTipoCampanha = CodTipoCampanha, Dealerfras = string.IsNullOrEmpty(Dealerfras) ? 'N' : Dealerfras.First(), DealerfrasNr = DealerfrasNr, DescricaoLaudo = DescricaoLaudo, IdCgarantia = IdCgarantia, IdGarantia = IdGarantia, IdGarantiaReclama = IdGarantiaReclama, Laudo = Laudo, NroSerieConjunto = NroSerieConjunto, TesteCampo = TesteCampo };
 	   }
 	}
 }
