@@ -64,11 +64,11 @@ namespace MelveLin.DTO.Results.Fabrica.Scania
         public string MensagemIntegracao { get; set; }
 
         /// <summary>
-        /// MaxLength only checks the length of strings and arrays. On this int? it is meant to
-        /// bound the NRO_OS column and does not limit the number.
+        /// MaxLength only checks the length of strings and arrays. On this int? a range bounds
+        /// the number to the seven digits of the NRO_OS column.
         /// </summary>
         [Column("NRO_OS")]
-        [MaxLength(7)]
+        [Range(0, 9999999)]
         public int? NroOs { get; set; }
     }
 }
