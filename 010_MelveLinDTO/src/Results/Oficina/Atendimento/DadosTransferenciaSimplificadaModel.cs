@@ -151,8 +151,8 @@ namespace MelveLin.DTO.Results.Oficina.Atendimento
                     case '0':
                         return $"Existem quantidades já solicitadas para {NomeFantasiaTransf} com {QtdPedido} pendentes de transferência, deseja cancelar e/ou efetuar nova transferência?";
                     case '2':
-                        // Shows QtdPedido, not QtdPendemte, as the pending amount.
-                        return $"A {NomeFantasiaTransf} atendeu o solicitação de transferência parcialmente, exitem {QtdPedido} pendentes de transferência, deseja cancelar a quantidade pendente ou solicitar nova transferência?";
+                        // Shows QtdPendemte as the pending amount.
+                        return $"A {NomeFantasiaTransf} atendeu o solicitação de transferência parcialmente, exitem {QtdPendemte} pendentes de transferência, deseja cancelar a quantidade pendente ou solicitar nova transferência?";
                     case '3':
                         return "A " + NomeFantasiaTransf + " rejeitou a solicitação de transferência deseja efetuar nova transferência?";
 
