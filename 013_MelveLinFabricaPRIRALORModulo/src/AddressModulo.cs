@@ -215,13 +215,12 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                     catch
                     {
                         // On a database failure the transaction is rolled back and the exception
-                        // is swallowed. The response keeps its defaults, with Success unset and no
-                        // message.
+                        // is rethrown to the caller.
                         DbContext.RollbackTransaction(transaction);
+                        throw;
                     }
-                    // Reached for both success and a rolled-back failure. Only an unsuccessful
-                    // status or a missing DataInformation falls through to the "not found" branch
-                    // below.
+                    // Reached on success. Only an unsuccessful status or a missing
+                    // DataInformation falls through to the "not found" branch below.
                     return responseModel;
                 }
             }
@@ -401,19 +400,18 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                                     CITY_NAME AS CityName
                                 FROM {_tabelaCity} WHERE CITY_CODE = :item_cityCode";
 
+                                // The city code is upper-cased and passed through RemoveAcento,
+                                // and both the existence check and the insert use that form.
+                                // A null code is stored as an empty string rather than null.
+                                string cityConvert = item.CityCode != null ? item.CityCode.ToUpper().RemoveAcento() : "";
+
                                 // Duplicates are detected by CITY_CODE alone across all states. A
                                 // code that already exists under another state is skipped.
-                                var cityCodeAlreadyExists = await DbContext.QueryFirstAsync<CityModel>(verifyIfCityExists, new { item_cityCode = item.CityCode }, transaction);
+                                var cityCodeAlreadyExists = await DbContext.QueryFirstAsync<CityModel>(verifyIfCityExists, new { item_cityCode = cityConvert }, transaction);
                                 if (cityCodeAlreadyExists == null)
                                 {
                                     //Insere o novo City na tabela de cidades
                                     string sqlTabelaCity = $"INSERT INTO {_tabelaCity} (COUNTRY_CODE, COUNTRY_NAME, STATE_CODE, STATE_NAME, CITY_CODE, CITY_NAME) VALUES (:item_CountryCode, :item_CountryName, :item_StateCode, :item_StateName, :item_CityCode, :item_CityName)";
-
-                                    // The stored city code is upper-cased and passed through
-                                    // RemoveAcento before the insert, while the existence check
-                                    // above queries with the code exactly as the API returned it.
-                                    // A null code is stored as an empty string rather than null.
-                                    string cityConvert = item.CityCode != null ? item.CityCode.ToUpper().RemoveAcento() : "";
 
                                     DbContext.Execute(sqlTabelaCity, new
                                     {
