@@ -70,7 +70,7 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
 
                 // Missing credentials for any revenda stop the loop at once, so later revendas get
                 // no token.
-                if(dealerCredentials.AppId != null && dealerCredentials.AppSecret != null){            
+                if(dealerCredentials != null && dealerCredentials.AppId != null && dealerCredentials.AppSecret != null){            
                     var apiUrl = $"https://crm-pre.automaker.example/api/open_api/get_token?appId={dealerCredentials.AppId}&appSecret={dealerCredentials.AppSecret}";
                     var requestMessage = new HttpRequestMessage(HttpMethod.Get, apiUrl);
 
