@@ -200,12 +200,12 @@ public class ParametrosDefaultModulo : BaseModulo
         }
         catch (Exception)
         {
-            // The exception is swallowed after rollback, so the caller only sees the reread row,
-            // which may still hold the old values or be absent.
+            // The exception is rethrown after rollback, so the caller learns the save failed.
             DbContext.RollbackTransaction(transaction);
+            throw;
         }
         
-        // Reads back outside the transaction, after commit or rollback.
+        // Reads back outside the transaction, after commit.
         var sql = @"
                 SELECT
                     EMPRESA AS Empresa, 
