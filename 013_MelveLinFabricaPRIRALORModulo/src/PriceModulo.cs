@@ -105,8 +105,15 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                 responseModel.Success = false;
                 responseModel.Code = response.StatusCode;
                 // Runs when the body is not valid JSON for the model; if the body is not JSON at
-                // all, this throws out of the method.
-                responseModel.ResponseError = JsonSerializer.Deserialize<ExpandoObject>(content);
+                // all, ResponseError is left null.
+                try
+                {
+                    responseModel.ResponseError = JsonSerializer.Deserialize<ExpandoObject>(content);
+                }
+                catch (JsonException)
+                {
+                    responseModel.ResponseError = null;
+                }
             }
             return responseModel;
         }
