@@ -125,11 +125,11 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                         else
                             failures.Add("CONFIGURATION INFORMATION É NULL");
 
-                        // A configuration whose VersionCode matches no kept version still yields a
-                        // product; desModelo is not reset per configuration, so it carries the
-                        // previous configuration's description, or stays empty for the first one.
+                        // A configuration whose VersionCode matches no kept version yields no
+                        // product; desModelo is reset for each configuration.
                         foreach (var configurationInformation in configurationInformationModel)
                         {
+                            desModelo = "";
                             foreach (var version in versionInformationModel)
                             {
                                 if (version.VersionCode == configurationInformation.VersionCode)
@@ -140,6 +140,9 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                                     desModelo = $"{version.VersionName} {configurationInformation.AppearenceColor} Interior {configurationInformation.InteriorColor}";
                                 }
                             }
+
+                            if (desModelo == "")
+                                continue;
 
                             var Product = new ProductModel()
                             {
@@ -228,9 +231,15 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                 responseModel.Message = $"Error: {ex}";
                 responseModel.Success = false;
                 responseModel.Code = response.StatusCode;
-                // Deserializing the same body again can throw once more inside this catch, and
-                // that exception leaves the method.
-                responseModel.ResponseError = JsonSerializer.Deserialize<ExpandoObject>(apiResponse);
+                // A body that is not JSON leaves ResponseError unset.
+                try
+                {
+                    responseModel.ResponseError = JsonSerializer.Deserialize<ExpandoObject>(apiResponse);
+                }
+                catch (JsonException)
+                {
+                    responseModel.ResponseError = null;
+                }
             }
 
             return responseModel;
