@@ -434,7 +434,7 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                     CustomerType = "1",
                     CustomerName = item.NomeCliente ?? "",
                     CustomerTaxId = item.Cliente.ToString(),
-                    Phone = item.DddCelular + item.Telefone,
+                    Phone = item.DddCelular + item.Celular,
                     Email = item.EMailCasa ?? "",
                     CountryCode = "BR",
                     StateCode = stateCode,
@@ -506,7 +506,7 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                     responseModel.Message = $"Error in API response. Request: {request}";
                     responseModel.Success = false;
                     responseModel.Code = response.StatusCode;
-                    responseModel.ResponseError = JsonSerializer.Deserialize<ExpandoObject>(retApi);
+                    responseModel.ResponseError = TentaLerExpando(retApi);
                     return responseModel;
                 }
 
@@ -555,11 +555,23 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                     responseModel.Code = response.StatusCode;
                     // This runs only when the reply body could not be read as the expected model,
                     // and it parses the same body again as a loose object.
-                    responseModel.ResponseError = JsonSerializer.Deserialize<ExpandoObject>(retApi);
+                    responseModel.ResponseError = TentaLerExpando(retApi);
                 }
             }
 
             return responseModel;
+        }
+
+        private static ExpandoObject TentaLerExpando(string corpo)
+        {
+            try
+            {
+                return JsonSerializer.Deserialize<ExpandoObject>(corpo);
+            }
+            catch (JsonException)
+            {
+                return null;
+            }
         }
 
         /// <summary>
