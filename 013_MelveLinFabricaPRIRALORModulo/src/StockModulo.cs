@@ -141,7 +141,7 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
 
             // Transformar os itens em strings com aspas simples
             var siglaEstoqueColocaAspas = listSiglaEstoque.Select(item => "'" + (item ?? "").Replace("'", "''") + "'");
-            return String.Join(", ", siglaEstoqueColocaAspas);
+            return siglaEstoqueColocaAspas.Any() ? String.Join(", ", siglaEstoqueColocaAspas) : "NULL";
         }
 
         public async Task<ResponseModel<List<MessageReturnStockApiModel>>> SendStockDataToPRIRALOR()
@@ -295,7 +295,7 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                         AND VEI.EMPRESA = :empresa
                     ";
 
-            var requestList = await DbContext.ObterListaAsync<ListagemEstoqueDmsModel>(sql_query_obterVeiculos, new { EmpresaParam, siglasEstoque, dataAtual });
+            var requestList = await DbContext.ObterListaAsync<ListagemEstoqueDmsModel>(sql_query_obterVeiculos, new { empresa = EmpresaParam, siglasEstoque, dataAtual });
 
             // Having nothing to send is reported as Success false with HTTP OK. The message
             // carries the status list and the SQL so the empty result can be diagnosed.
@@ -338,7 +338,15 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                     response.Code = result.StatusCode;
                     // The error body is kept as a dynamic object so fields of any shape can be
                     // returned to the caller.
-                    response.ResponseError = JsonSerializer.Deserialize<ExpandoObject>(await result.Content.ReadAsStringAsync());
+                    var corpoErro = await result.Content.ReadAsStringAsync();
+                    try
+                    {
+                        response.ResponseError = JsonSerializer.Deserialize<ExpandoObject>(corpoErro);
+                    }
+                    catch (JsonException)
+                    {
+                        response.ResponseError = null;
+                    }
                     return response;
                 }
 
