@@ -312,9 +312,10 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
             var messageMerge = messageListSuccess.ToString() + messageListFailed.ToString();
 
             response.Message = messageMerge;
+            response.Success = MessageListFailed.Count == 0;
+            response.Code = response.Success ? System.Net.HttpStatusCode.OK : System.Net.HttpStatusCode.InternalServerError;
 
-            // An empty result adds a note but leaves Success and Code at their defaults, because
-            // this method never sets them.
+            // An empty result adds a note to the message.
             if (VeiModeloList_DMS.Count == 0){
                 response.Message = messageMerge + "Nenhum modelo encontrado no Dms.";
             }
@@ -368,10 +369,12 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
             catch (Exception ex)
             {
                 response.Message = $"ERROR: {ex}";
+                response.Success = false;
+                response.Code = System.Net.HttpStatusCode.InternalServerError;
+                return response;
             }
 
-            // Set even after an exception, so callers must read Message to find out whether the
-            // table was emptied.
+            // Reached only when no exception occurred.
             response.Success = true;
 
             return response;
