@@ -226,8 +226,8 @@ namespace MelveLin.Fabrica.Ralretor.Modulo
 
             });
 
-            // The WHERE clause matches on five Original* columns and leaves COD_ESPELHO out, so
-            // every row sharing those five values is updated.
+            // The WHERE clause matches on all six Original* key columns, so only the identified
+            // row is updated.
             var sqlGenerico = @"UPDATE FIA_ESPELHO_ITEM SET 
 						EMPRESA = :Empresa,
 						REVENDA = :Revenda,
@@ -265,6 +265,7 @@ namespace MelveLin.Fabrica.Ralretor.Modulo
 					WHERE
 					EMPRESA = :OriginalEmpresa
 					AND REVENDA = :OriginalRevenda
+					AND COD_ESPELHO = :OriginalCodEspelho
 					AND ITEM_ESTOQUE = :OriginalItemEstoque
 					AND COD_SG = :OriginalCodSg
 					AND ID_ITEM_SG = :OriginalIdItemSg";
