@@ -608,7 +608,7 @@ namespace MelveLin.Fabrica.Ralretor.Modulo
                                                          and FAL.STATUS_LEAD = 2  
                                                        group by FLC.CONTATO";
 
-                    var resultTentativa = DbContext.Obter<LANRERIAValidaDescarteResultModel>(lSqlSelect, new { Empresa, Revenda, Contato }, transaction);
+                    var resultTentativa = DbContext.Obter<LANRERIAValidaDescarteResultModel>(lSqlSelect, new { Empresa, Revenda, Contato }, transaction) ?? new LANRERIAValidaDescarteResultModel();
 
                     // Both channels below their limits throws the combined message. Otherwise the
                     // channel-specific checks below apply.
