@@ -59,7 +59,7 @@ namespace MelveLin.Fabrica.Ralretor.Modulo {
         /// </summary>
         public SelRegistro SelRegistroCRMFCA(BuscaSelRegistro pFiltro, bool multiplaEscolha = false) {
             SelRegistro mSelRegistro = new SelRegistro();
-            mSelRegistro.fChaveTipoString = false;
+            mSelRegistro.fChaveTipoString = true;
             mSelRegistro.fSeparadorCampo = ".";
             mSelRegistro.fSeparadorRegistro = ",";
             mSelRegistro.fCampoChave = "Id";
