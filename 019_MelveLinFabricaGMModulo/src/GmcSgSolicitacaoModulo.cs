@@ -313,7 +313,8 @@ namespace MelveLin.Fabrica.GM.Modulo
 				GmcSgSolicitacaoBaseModel identificadorRegistro, IDbTransaction transaction = null)
 		{
 			// All columns, key columns included, are overwritten from registro. The row is found
-			// by the Original* values taken from identificadorRegistro, so the key can be changed.
+			// by the Original* values taken from identificadorRegistro, so the key can be changed,
+			// and by registro's SC line, which the identifier does not carry.
 			var sql = @"UPDATE GMC_SG_SOLICITACAO SET 
 						EMPRESA = :Empresa,
 						REVENDA = :Revenda,
@@ -361,7 +362,8 @@ namespace MelveLin.Fabrica.GM.Modulo
 					AND REVENDA = :OriginalRevenda
 					AND NRO_OS = :OriginalNroOs
 					AND NUMERO_DN = :OriginalNumeroDn
-					AND LANCAMENTO = :OriginalLancamento";
+					AND LANCAMENTO = :OriginalLancamento
+					AND SC_LINHA = :ScLinha";
 
 			try
 			{
