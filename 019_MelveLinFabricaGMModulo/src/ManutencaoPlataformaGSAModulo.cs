@@ -1,6 +1,7 @@
 using MelveLin.DTO.Models.Fabrica.GM;
 using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
+using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
@@ -37,7 +38,7 @@ namespace MelveLin.Fabrica.GM.Modulo
         {
             // The modification date is rendered as SQL text for the current database kind and
             // concatenated into the statement rather than bound.
-            var dataModificacao = CNPUtils.DataPSql(default, Conexao.BancoDados());
+            var dataModificacao = CNPUtils.DataPSql(DateTime.Now, Conexao.BancoDados());
 
             string sql = @"insert into GMC_GSA_PLATAFORMA 
                                     ( EMPRESA , PLATAFORMA , DESCRICAO , LETRA_VIN , DTA_MODIFICACAO )
@@ -53,7 +54,7 @@ namespace MelveLin.Fabrica.GM.Modulo
         /// </summary>
         public void PutManutencaoPlataformaGSA(ManutencaoPlataformaGSAModel model, int empresa, int plataforma)
         {
-            var dataModificacao = CNPUtils.DataPSql(default, Conexao.BancoDados());
+            var dataModificacao = CNPUtils.DataPSql(DateTime.Now, Conexao.BancoDados());
             // The company is not in the SET list, so a platform never moves to another company
             // here.
             string sql = $@"update GMC_GSA_PLATAFORMA set
