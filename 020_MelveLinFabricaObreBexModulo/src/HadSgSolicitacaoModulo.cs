@@ -460,11 +460,11 @@ namespace MelveLin.Fabrica.ObreBex.Modulo
 										AND NRO_OS = {pFiltro.NroOs}
 									)";
 
-			// The key column is the text key "NNNN-L", yet fChaveTipoString is false.
+			// The key column is the text key "NNNN-L", so fChaveTipoString is true.
 			// fSelecionados passes the caller's earlier choices through to the lookup.
 			SelRegistro r = new SelRegistro()
 			{
-				fChaveTipoString = false,
+				fChaveTipoString = true,
 				fCampoChave = "Solicitacao",
 				fSeparadorCampo = ".",
 				fSeparadorRegistro = ",",
