@@ -132,9 +132,9 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
         public void AlteraParaConsultaRecall(string pChassi, int? pEmpresa = null, int? pRevenda = null,
             HonParametroRecallModel parametrosRecall = null, IDbTransaction transaction = null)
         {
-            // Read outside the supplied transaction, so it does not see uncommitted changes made
-            // in that transaction.
-            var intChamadaRecall = Obter(pChassi);
+            // Read inside the supplied transaction, so it sees uncommitted changes made in that
+            // transaction.
+            var intChamadaRecall = Obter(pChassi, transaction);
 
             // Parameters passed in by the caller take priority; the database lookup runs only when
             // they are absent.
@@ -161,9 +161,8 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
             // Clearing the status marks the row as pending, which is what the polling loop waits
             // to see filled again.
             intChamadaRecall.StatusConsistencia = null;
-            // Runs without the transaction, so the write is outside any transaction the caller
-            // passed.
-            Altera(intChamadaRecall);
+            // Runs within the transaction the caller passed.
+            Altera(intChamadaRecall, transaction);
         }
 
         /// <summary>
