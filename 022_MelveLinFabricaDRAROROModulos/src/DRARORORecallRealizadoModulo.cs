@@ -53,9 +53,12 @@ namespace MelveLin.Fabrica.DRARORO.Modulos
         /// </summary>
         public void Atualiza(DRARORORecallRealizadoModel parametros, IDbTransaction transaction = null)
         {
-            // Both flags false: the row must belong to this company, dealer and contact, but any
-            // status counts.
-            if (ExisteRecallRealizado(parametros, default(bool), default(bool), transaction))
+            // The row must belong to this company and dealer, with any contact and any status.
+            if (ExisteRegistro("DRARORO_RECALL_REALIZADO", @"EMPRESA = :Empresa
+                                                                    and REVENDA = :Revenda
+                                                                    and COD_RECALL = :CodRecall
+                                                                    and COD_RECALL_DPC = :CodRecallDpc
+                                                                    and CHASSI = :Chassi", parametros, transaction))
             {
                 if (parametros.Realizado == 'X')
                 {
@@ -66,7 +69,7 @@ namespace MelveLin.Fabrica.DRARORO.Modulos
                     Altera(parametros, transaction);
                 }
             }
-            else
+            else if (parametros.Realizado != 'X')
             {
                 Insere(parametros, transaction);
             }
