@@ -26,7 +26,7 @@ namespace MelveLin.Fabrica.DRARORO.Modulos
         {
             string sql = @"Select NUMERO_DN From SUZ_PARAMETRO Where EMPRESA = :Empresa and REVENDA = :Revenda";
 
-            return base.DbContext.ObterScalar<string>(sql, new { pEmpresa, pRevenda }, transaction);
+            return base.DbContext.ObterScalar<string>(sql, new { Empresa = pEmpresa, Revenda = pRevenda }, transaction);
         }
     }
 }
