@@ -139,7 +139,7 @@ namespace MelveLin.Fabrica.Braritia.Modulos
                 response = new responseBaseDto
                 {
                     code = $"empresa: {empresa}, revenda: {revenda}, sapCode: {sapCode}",
-                    description = "partManufacturer: " + parts[0].partManufacturer + ", partCode: " + parts[1].partCode
+                    description = "partManufacturer: " + parts[0].partManufacturer + ", partCode: " + parts[0].partCode
                 }
             };
         }
@@ -197,7 +197,7 @@ namespace MelveLin.Fabrica.Braritia.Modulos
                 response = new responseBaseDto
                 {
                     code = $"empresa: {empresa}, revenda: {revenda}",
-                    description = $"lineNumber: {request.Jobs[0].lineNumber}-{request.Jobs[0].lineNumberSpecified}, warrantyType: {request.Travels[1].warrantyType}"
+                    description = $"lineNumber: {request.Jobs[0].lineNumber}-{request.Jobs[0].lineNumberSpecified}, warrantyType: {request.Travels[0].warrantyType}"
                 }
             };
         }
