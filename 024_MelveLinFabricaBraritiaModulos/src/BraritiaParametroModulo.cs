@@ -60,11 +60,23 @@ public class BraritiaParametroModulo : BaseModulo
 					        ,:SapWorkshop
 					        ,:UrlApiWorkshop ) ";
 
+		// Validar os parâmetros antes de qualquer operação
+		ValidarParametrosApiGateway(registro);
+
 		var execSql = DbContext.Execute(sql, registro, transaction);
 
 		if (execSql > 0)
 		{
-			SalvarMapeamentoApiGateway(registro.SapWorkshop, melveLinToken, registro);
+			try
+			{
+				SalvarMapeamentoApiGateway(registro.SapWorkshop, melveLinToken, registro);
+			}
+			catch
+			{
+				if (transaction == null)
+					DbContext.Execute(@"DELETE FROM IVE_PARAMETRO WHERE EMPRESA = :Empresa AND REVENDA = :Revenda ", registro, transaction);
+				throw;
+			}
 
 			return "Registro gravado com sucesso";
 		}
