@@ -55,7 +55,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo.GarantiaClara
                     // message can be logged.
                     var retornoPedido = JsonConvert.DeserializeObject<RennotiaClaraClaimErrorResponse>(apiResult.Content);
 
-                    if (retornoPedido.ListaDetalhesErros.Count > 0)
+                    if (retornoPedido?.ListaDetalhesErros?.Count > 0)
                     {
                         foreach (var item in retornoPedido.ListaDetalhesErros)
                         {
