@@ -266,17 +266,17 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo.GarantiaClara
         /// <summary>
         /// Total = parts (quantity × unit price) + services (time × rate) + extras. Example: 2×50 +
         /// 1.5×80 + 30 = 250. Each subquery falls back to 0, so a claim with no lines totals 0
-        /// rather than null. The subqueries match on order number only, not NroSg, and read
-        /// RENNOTIA_SG_ADICIONAL, not the _CLARA table. The GROUP BY keeps the result to one row per
+        /// rather than null. The subqueries match on order number and NroSg, and read
+        /// the _CLARA tables. The GROUP BY keeps the result to one row per
         /// header.
         /// </summary>
         public decimal CalculaTotalSg(int nroOs, long nroSg)
         {
             try
             {
-                var comandoSql = @"SELECT COALESCE((SELECT sum(MSI.QTD_SG * MSI.VAL_UNITARIO) FROM RENNOTIA_SG_ITEM MSI WHERE MSI.EMPRESA = :CodEmpresa AND MSI.REVENDA = :CodRevenda AND MSI.NRO_OS = :nroOs), 0) + 
-	                            COALESCE((SELECT sum(MSS.TEMPO * MSS.VALOR) FROM RENNOTIA_SG_SERVICO MSS WHERE MSS.EMPRESA = :CodEmpresa AND MSS.REVENDA = :CodRevenda AND MSS.NRO_OS = :nroOs), 0) + 
-	                            COALESCE((SELECT sum(MSA.VALOR) FROM RENNOTIA_SG_ADICIONAL MSA WHERE MSA.EMPRESA = :CodEmpresa AND MSA.REVENDA = :CodRevenda AND MSA.NRO_OS = :nroOs), 0) TOTAL_SG
+                var comandoSql = @"SELECT COALESCE((SELECT sum(MSI.QTD_SG * MSI.VAL_UNITARIO) FROM RENNOTIA_SG_ITEM_CLARA MSI WHERE MSI.EMPRESA = :CodEmpresa AND MSI.REVENDA = :CodRevenda AND MSI.NRO_OS = :nroOs AND MSI.NRO_SG = :nroSg), 0) + 
+	                            COALESCE((SELECT sum(MSS.TEMPO * MSS.VALOR) FROM RENNOTIA_SG_SERVICO_CLARA MSS WHERE MSS.EMPRESA = :CodEmpresa AND MSS.REVENDA = :CodRevenda AND MSS.NRO_OS = :nroOs AND MSS.NRO_SG = :nroSg), 0) + 
+	                            COALESCE((SELECT sum(MSA.VALOR) FROM RENNOTIA_SG_ADICIONAL_CLARA MSA WHERE MSA.EMPRESA = :CodEmpresa AND MSA.REVENDA = :CodRevenda AND MSA.NRO_OS = :nroOs AND MSA.NRO_SG = :nroSg), 0) TOTAL_SG
                          FROM RENNOTIA_SG_CAPA_CLARA MSC
 	                     WHERE MSC.EMPRESA = :CodEmpresa
 	                            AND MSC.REVENDA = :CodRevenda
