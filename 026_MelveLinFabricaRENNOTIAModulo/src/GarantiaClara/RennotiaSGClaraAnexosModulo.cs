@@ -46,7 +46,7 @@ public class RennotiaSGClaraAnexosModulo : RennotiaSGClaraBaseModulo
     public List<RennotiaSgArquivosClaraResponse> ListarArquivosClara(int nroOs, long nroSg)
     {
         const string query = @"SELECT EMPRESA, REVENDA, NRO_OS, NRO_SG, SEQUENCIA, FILEPATH, FILENAME
-                        FROM RENNOTIA_SG_ARQUIVOS
+                        FROM RENNOTIA_SG_ARQUIVOS_CLARA
                         WHERE EMPRESA = :CodEmpresa
                             AND REVENDA = :CodRevenda 
                             AND NRO_OS = :nroOs 
@@ -78,7 +78,7 @@ public class RennotiaSGClaraAnexosModulo : RennotiaSGClaraBaseModulo
         const string query = @"INSERT INTO RENNOTIA_SG_ARQUIVOS_CLARA (EMPRESA, REVENDA, NRO_OS, NRO_SG, FILEPATH, FILENAME)
                         VALUES (:Empresa, :Revenda, :NroOs, :NroSg, :FilePath, :FileName)";
 
-        DbContext.Execute(query, new { model });
+        DbContext.Execute(query, new { model.Empresa, model.Revenda, model.NroOs, model.NroSg, FilePath = model.CaminhoArquivo, FileName = model.NomeArquivo });
 
         return "Registro inserido com sucesso!";
     }
@@ -143,7 +143,7 @@ public class RennotiaSGClaraAnexosModulo : RennotiaSGClaraBaseModulo
                 NomeArquivo = fileName
             };
 
-            var excluido = DbContext.Execute(query, model);
+            var excluido = DbContext.Execute(query, new { CodEmpresa, CodRevenda, fileName, nroOs, nroSg });
             // Execute returns the number of affected rows. Zero means no entry matched the file
             // name for this OS and SG, and that case returns a message instead of throwing.
             if (excluido > 0)
