@@ -34,7 +34,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             {
                 if (consultaTela == null)
                 {
-                    InicializaMenuSintomasRennotia(request, result.ConsultaTela);
+                    result.ConsultaTela = InicializaMenuSintomasRennotia(request, result.ConsultaTela);
 
                     // HabilitaTela also writes BtnAlterarEnabled, so the button overrides below
                     // must come after this call. If they were moved above it, they would be
@@ -93,11 +93,11 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             return CriaRegistroOfiAtendSintomasRennotia(request);
         }
         /// <summary>
-        /// Builds a questionnaire whose key comes from the request and whose checkbox-style fields
+        /// Builds and returns a questionnaire whose key comes from the request and whose checkbox-style fields
         /// all default to 'N'. Text and free-answer fields are not set here and keep their type
         /// defaults.
         /// </summary>
-        public void InicializaMenuSintomasRennotia(InicializaMenuSintomasRequest request, OfiAtendSintomasRennotiaModel model)
+        public OfiAtendSintomasRennotiaModel InicializaMenuSintomasRennotia(InicializaMenuSintomasRequest request, OfiAtendSintomasRennotiaModel model)
         {
             model = new OfiAtendSintomasRennotiaModel
             {
@@ -219,6 +219,8 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                 AmVentiladorNFunciona = 'N',
                 AmVentiladorSemParar = 'N'
             };
+
+            return model;
         }
         /// <summary>
         /// Switches the four questionnaire sections and the Alterar button together from one flag.
