@@ -110,7 +110,9 @@ public class RennotiaListagemItensPrecoMenorMarkupModulo(IMelveLinDbContext dbCo
                                    WHERE FMI.EMPRESA = PIR.EMPRESA                           
                                      AND FMI.REVENDA = PIR.REVENDA                           
                                      AND FMI.ITEM_ESTOQUE = PIE.ITEM_ESTOQUE                 
-                                     AND FTT.TIPO = 'E') DtaUltimaCompra,
+                                     AND FTT.TIPO = 'E'
+                                     AND FMC.EMPRESA = FMI.EMPRESA
+                                     AND FMC.REVENDA = FMI.REVENDA) DtaUltimaCompra,
                                  (SELECT MAX(FMC.DTA_ENTRADA_SAIDA)
                                     FROM FAT_MOVIMENTO_ITEM FMI                              
                                          LEFT JOIN FAT_MOVIMENTO_CAPA FMC                         
@@ -123,7 +125,9 @@ public class RennotiaListagemItensPrecoMenorMarkupModulo(IMelveLinDbContext dbCo
                                   WHERE FMI.EMPRESA = PIR.EMPRESA                           
                                     AND FMI.REVENDA = PIR.REVENDA                           
                                     AND FMI.ITEM_ESTOQUE = PIE.ITEM_ESTOQUE                 
-                                    AND FTT.TIPO = 'S') DtaUltimaVenda,
+                                    AND FTT.TIPO = 'S'
+                                    AND FMC.EMPRESA = FMI.EMPRESA
+                                    AND FMC.REVENDA = FMI.REVENDA) DtaUltimaVenda,
                                  PIR.CUSTO_MEDIO CustoMedio,
                                  PIR.CUSTO_CONTABIL CustoContabil,
                                  PIR.PRECO_REPOSICAO PrecoReposicao,
