@@ -244,6 +244,8 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                     result.Add(model);
                 }
             }
+            if (notaFiscalAnterior != 0)
+                IncluiSGZerada(result, empresaAnterior, revendaAnterior, notaFiscalAnterior, numOsAnterior, dataAnterior, auxFiltro);
             return result;
         }
 
@@ -342,12 +344,13 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                 {
                     // Claim number 0 marks the uncovered-amount line. If one already exists for
                     // this company, dealership, date and service order, the totals are added to
-                    // it. Its overall sent total is not recomputed here.
+                    // it. Its overall sent total is recomputed here.
                     var auxSG = result.Find(r => r.Empresa == infoSg.Empresa && r.Revenda == infoSg.Revenda && r.DataGeral == data && r.NumeroSG == 0 && r.NumeroOS == infoSg.NroOs);
                     if (auxSG != null)
                     {
                         auxSG.ValorMobraRemessa += infoSg.TotalMobra;
                         auxSG.ValorPecasRemessa += infoSg.TotalPecas;
+                        auxSG.ValorTotalRemessa = auxSG.ValorPecasRemessa + auxSG.ValorMobraRemessa;
                         return;
                     }
                     else
