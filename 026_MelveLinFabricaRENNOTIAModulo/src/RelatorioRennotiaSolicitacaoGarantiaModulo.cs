@@ -22,6 +22,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 
         public byte[] GeraRelatorio(ConsultaRENNOTIASolicitacaoGarantiaRequest request)
         {
+            dataSet.Clear();
             PopulaDataSet(request);
             return RelatoriosModulo.GeraRelatorio(NOME_RELATORIO, dataSet);
         }
