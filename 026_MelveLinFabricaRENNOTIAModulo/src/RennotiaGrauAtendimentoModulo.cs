@@ -220,7 +220,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             num1 = dadosBalcao.QtdSolicitado;
             num2 = dadosBalcao.QtdSolicitado;
           }
-          else
+          else if (dadosBalcao.IdentificacaoDepartamento == "T")
           {
             num3 = dadosBalcao.QtdSolicitado;
             num4 = dadosBalcao.QtdSolicitado;
@@ -280,14 +280,12 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
           decimal num2 = new decimal();
           if (dadosVendaPerdida.IdentificacaoDepartamento == "B")
             num1 = dadosVendaPerdida.Quantidade;
-          else
+          else if (dadosVendaPerdida.IdentificacaoDepartamento == "T")
             num2 = dadosVendaPerdida.Quantidade;
           RennotiaGrauAtendimentoModulo.DadosAtendimentoMes dadosAtendimentoMes = source.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes, bool>) (r => r.Ano == dadosVendaPerdida.Ano && r.Mes == dadosVendaPerdida.Mes)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>();
           if (dadosAtendimentoMes != null)
           {
-            dadosAtendimentoMes.TotalDisponivelBalcao -= num1;
             dadosAtendimentoMes.TotalSolicitadoBalcao += num1;
-            dadosAtendimentoMes.TotalDisponivelTelePecas -= num2;
             dadosAtendimentoMes.TotalSolicitadoTelePecas += num2;
           }
           else
