@@ -129,7 +129,10 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                                and  COALESCE(OOS.STATUS_PORTAL_CLIENTES_RENNOTIA, ' ') <> 'E') 
                                 or (OOS.SITUACAO_OS = 7 
                                and  OOS.DTA_EMISSAO >= { CNPUtils.DataHoraPSql(dataInicioPortal.PrimeiraHora(), BancoDados)}
-                               and  COALESCE(OOS.STATUS_PORTAL_CLIENTES_RENNOTIA, ' ') <> ' '
+                               and  exists (select 1 from RENNOTIA_PORTAL_CLIENTES_OS_CIT MPCOC
+                                             where MPCOC.EMPRESA = OOS.EMPRESA
+                                               and MPCOC.REVENDA = OOS.REVENDA
+                                               and MPCOC.NRO_OS = OOS.NRO_OS)
                                and  COALESCE(OOS.STATUS_PORTAL_CLIENTES_RENNOTIA, ' ') <> 'X'))
                                and  FC.CATEGORIA in ({rennotiaParametroModel.CategoriaCliPortalClientes})
                              order by OOS.NRO_OS";
@@ -471,23 +474,23 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                 {
                     tipoViaEncontrada = enderecoFrase.Substring(0, cntIndex).Trim();
 
-                    if (tipoViaEncontrada.Match("RUA|R|R.", RegexOptions.IgnoreCase).Success)
+                    if (tipoViaEncontrada.Match("^(RUA|R|R\\.)$", RegexOptions.IgnoreCase).Success)
                     {
                         tipoViaNormalizada = "RUA";
                     }
-                    else if (tipoViaEncontrada.Match("AV|AVENIDA|AV.", RegexOptions.IgnoreCase).Success)
+                    else if (tipoViaEncontrada.Match("^(AV|AVENIDA|AV\\.)$", RegexOptions.IgnoreCase).Success)
                     {
                         tipoViaNormalizada = "AV";
                     }
-                    else if (tipoViaEncontrada.Match("AL|ALAMEDA|AL.", RegexOptions.IgnoreCase).Success)
+                    else if (tipoViaEncontrada.Match("^(AL|ALAMEDA|AL\\.)$", RegexOptions.IgnoreCase).Success)
                     {
                         tipoViaNormalizada = "AL";
                     }
-                    else if (tipoViaEncontrada.Match("PC|PRACA|PRAÇA|PC.", RegexOptions.IgnoreCase).Success)
+                    else if (tipoViaEncontrada.Match("^(PC|PRACA|PRAÇA|PC\\.)$", RegexOptions.IgnoreCase).Success)
                     {
                         tipoViaNormalizada = "PC";
                     }
-                    else if (tipoViaEncontrada.Match("ROD|ROD.|BR|RO|AC|AM|RR|PA|AP|TO|MA|PI|CE|RN|PB|PE|AL|SE|BA|MG|ES|RJ|SP|PR|SC|RS|MS|MT|GO|DF", RegexOptions.IgnoreCase).Success)
+                    else if (tipoViaEncontrada.Match("^(ROD|ROD\\.|BR|RO|AC|AM|RR|PA|AP|TO|MA|PI|CE|RN|PB|PE|AL|SE|BA|MG|ES|RJ|SP|PR|SC|RS|MS|MT|GO|DF)$", RegexOptions.IgnoreCase).Success)
                     {
                         tipoViaNormalizada = "ROD";
                     }
