@@ -303,7 +303,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 						END StatusPrazoAtendimento
 					FROM RENNOTIA_LEADS_ENTRADA L
 						LEFT JOIN RENNOTIA_PARAMETRO P ON P.EMPRESA = L.EMPRESA AND P.REVENDA = L.REVENDA 
-					WHERE {strCommandTextEmpRev}
+					WHERE {(string.IsNullOrWhiteSpace(strCommandTextEmpRev) ? "1=1" : strCommandTextEmpRev)}
 					{(filtroPesquisa.Vendedor != null ? vendedor : "")}
 					{(filtroPesquisa.SituacaoLead.HasValue ? "AND L.SITUACAO_LEAD = :SituacaoLead" : "")}
 					{(filtroPesquisa.DataInicial.HasValue ? "AND L.DATA_CRIACAO >= :DataInicial" : "")}
