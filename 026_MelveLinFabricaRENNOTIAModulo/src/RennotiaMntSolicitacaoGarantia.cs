@@ -790,7 +790,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
               Valor = item.ValServico,
               NroLancamento = item.NroLancamento
             };
-            rennotiaSgServicoModulo.CriaRegistroRennotiaSgServico(rennotiaSgServicoModel, transaction);
+            rennotiaSgServicoModulo.CriaRegistroRennotiaSgServico(rennotiaSgServicoModel, transaction ?? dbTransaction);
           });
 
           // Pecas
@@ -809,7 +809,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
               QtdSg = item.Quantidade,
               ValUnitario = item.ValUnitario
             };
-            rennotiaSgItemModulo.CriaRegistroRennotiaSgItem(rennotiaSgItemModel, transaction);
+            rennotiaSgItemModulo.CriaRegistroRennotiaSgItem(rennotiaSgItemModel, transaction ?? dbTransaction);
           });
 
           DbContext.CommitTransaction(dbTransaction);
