@@ -614,7 +614,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                                              and MSA.NRO_OS  = :nroOs),0) ValTotAdicional,
                                 count(MSD.NRO_OS) QtdDefeitos
                           from RENNOTIA_SG_CAPA MSC
-                               inner join RENNOTIA_SG_DEFEITO MSD 
+                               left join RENNOTIA_SG_DEFEITO MSD 
                             on (MSC.EMPRESA = MSD.EMPRESA
                            and  MSC.REVENDA = MSD.REVENDA
                            and  MSC.NRO_OS  = MSD.NRO_OS)
