@@ -92,7 +92,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             if (registro.QtdSg <= 0)
                 throw new BeltaroException("Quantidade selecionada deve ser maior do que zero.", null, (int)System.Net.HttpStatusCode.PreconditionFailed);
 
-            if (ConsisteMaisDeUmaPecaCausadora(registro.Empresa, registro.Revenda, registro.NroOs, registro.Linha, transaction) == 0)
+            if (ConsisteMaisDeUmaPecaCausadora(registro.Empresa, registro.Revenda, registro.NroOs, registro.Linha, transaction) > 1)
                 throw new BeltaroException("Não é permitido selecionar mais de uma peça causadora por defeito.", null, (int)System.Net.HttpStatusCode.PreconditionFailed);
 
             // Both quantities are totals per ITEM_ESTOQUE over the whole order, across every
@@ -192,17 +192,29 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             #endregion
 
             #region SE A LINHA SELECIONADA FOI ALTERADA, O REGISTRO SEU DE LÁ E SERÁ CRIADO O NOVO REGISTRO SGITEM NA LINHA SELECIONADA.
-            // Moving to another line is done as an insert followed by a delete, not an UPDATE. The
+            // Moving to another line is done as a delete followed by an insert, not an UPDATE. The
             // insert takes the next sequence on the target line, and the delete shifts down the
             // sequences left on the old line.
             if (registro.Linha != identificadorRegistro.Linha)
             {
-                // This call repeats the create validations against the target line and the current
-                // quantities, and those checks may throw.
-                CriaRegistroRennotiaSgItem(registro, transaction);
-                // The delete opens its own transaction through DbContext, and the transaction
-                // passed in here is not handed to it.
-                ExcluiRegistroRennotiaSgItem(identificadorRegistro.Empresa, identificadorRegistro.Revenda, identificadorRegistro.NroOs, identificadorRegistro.Linha, identificadorRegistro.Sequencia, transaction);
+                var transMover = transaction == null ? DbContext.BeginTrasaction() : null;
+                var transAtualMover = transaction ?? transMover;
+                try
+                {
+                    // The delete and the insert share one transaction, so both are kept or both are undone.
+                    ExcluiRegistroRennotiaSgItem(identificadorRegistro.Empresa, identificadorRegistro.Revenda, identificadorRegistro.NroOs, identificadorRegistro.Linha, identificadorRegistro.Sequencia, transAtualMover);
+                    // This call repeats the create validations against the target line and the current
+                    // quantities, and those checks may throw.
+                    CriaRegistroRennotiaSgItem(registro, transAtualMover);
+                    if (transMover != null)
+                        DbContext.CommitTransaction(transMover);
+                }
+                catch
+                {
+                    if (transMover != null)
+                        DbContext.RollbackTransaction(transMover);
+                    throw;
+                }
                 return "Registro atualizado com sucesso";
             }
             #endregion
@@ -314,9 +326,9 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 					AND LINHA = :Linha
 					AND SEQUENCIA = :Sequencia";
 
-            // The trans parameter of the method is not used here, and the delete always runs in a
-            // transaction opened at this point.
-            var trans = DbContext.BeginTrasaction();
+            // The delete runs in the transaction passed in, or in one opened at this point when none is given.
+            var trans = transaction == null ? DbContext.BeginTrasaction() : null;
+            var transAtual = transaction ?? trans;
             try
             {
                 int linhasAfetadas = DbContext.Execute(sql, new RennotiaSgItemModel()
@@ -326,13 +338,14 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                     NroOs = NroOs,
                     Linha = Linha,
                     Sequencia = Sequencia
-                }, trans);
+                }, transAtual);
 
                 // This runs inside the same transaction as the delete, so the commit or rollback
                 // covers both the removal and the shift of the later sequences.
-                RenumeraSequenciaItem(Empresa, Revenda, NroOs, Linha, Sequencia, trans);
+                RenumeraSequenciaItem(Empresa, Revenda, NroOs, Linha, Sequencia, transAtual);
 
-                DbContext.CommitTransaction(trans);
+                if (trans != null)
+                    DbContext.CommitTransaction(trans);
                 // The message is chosen after the commit, so a delete that matched no row still
                 // commits, and any renumbering it did is kept.
                 if (linhasAfetadas > 0)
@@ -342,7 +355,8 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             }
             catch (Exception ex)
             {
-                DbContext.RollbackTransaction(trans);
+                if (trans != null)
+                    DbContext.RollbackTransaction(trans);
                 // Any failure in the delete or in the renumbering rolls back both and is raised
                 // again with the full exception text.
                 throw new BeltaroException("Erro ao excluir registro na tabela 'RENNOTIA_SG_ITEM'." + ex.ToString(), null, (int)System.Net.HttpStatusCode.PreconditionFailed);
