@@ -91,14 +91,14 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 						   AND MSD.REVENDA = :revenda
 						   AND MSD.NRO_OS = :nroOs 
 						   AND MSD.TIPO_REPARO = 1";
-            // This query gets no transaction, so a defect inserted earlier in an uncommitted
-            // caller transaction may not be seen here.
+            // This query runs in the caller's transaction, so a defect inserted earlier in it
+            // is seen here.
             if (DbContext.ExecuteScalar<int>(Sql, new
             {
               empresa = registro.Empresa,
               revenda = registro.Revenda,
               nroOs = registro.NroOs,
-            }) == 0)
+            }, transaction) == 0)
             {
                 throw new BeltaroException("Para incluir uma peça de reposição a SG deve possuir no mínimo 1 defeito, onde o tipo de reparo seja 1 (Peça Reposição).");
             }
