@@ -140,13 +140,13 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 			if (registro.Linha != identificadorRegistro.Linha)
 			{
 				CriaRegistroRennotiaSgServico(registro, transaction);
-				// The delete opens and commits its own transaction, and the caller's transaction
-				// is not passed, so the insert and the delete are not atomic together.
+				// The caller's transaction is passed to the delete, so when one is given the
+				// insert and the delete are atomic together.
 				ExcluiRegistroRennotiaSgServico(identificadorRegistro.Empresa, 
 					identificadorRegistro.Revenda, 
 					identificadorRegistro.NroOs, 
 					identificadorRegistro.Linha, 
-					identificadorRegistro.Sequencia);
+					identificadorRegistro.Sequencia, transaction);
 				return "Registro atualizado com sucesso";
 			}
 
@@ -196,19 +196,19 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 					AND LINHA = :Linha
 					AND SEQUENCIA = :Sequencia";
 
-			// This transaction is always opened here, whatever transaction argument the caller
-			// passes.
-			var connection = this.DbContext.BeginTrasaction();
+			// A transaction is opened here only when the caller passes none.
+			var connection = transaction == null ? this.DbContext.BeginTrasaction() : null;
 
 			try
 			{
-				var retornoAcao = DbContext.Execute(sql, new RennotiaSgServicoModel() { Empresa = Empresa, Revenda = Revenda, NroOs = NroOs, Linha = Linha, Sequencia = Sequencia }, connection);
+				var retornoAcao = DbContext.Execute(sql, new RennotiaSgServicoModel() { Empresa = Empresa, Revenda = Revenda, NroOs = NroOs, Linha = Linha, Sequencia = Sequencia }, connection ?? transaction);
 
 				// Renumbering runs even if nothing was deleted; if items 1, 2 and 4 exist and 3 is
 				// deleted, item 4 becomes 3.
-				RenumeraSequenciaServico(Empresa, Revenda, NroOs, Linha, Sequencia, connection);
+				RenumeraSequenciaServico(Empresa, Revenda, NroOs, Linha, Sequencia, connection ?? transaction);
 
-				this.DbContext.CommitTransaction(connection);
+				if (connection != null)
+					this.DbContext.CommitTransaction(connection);
 				if (retornoAcao > 0)
 				{
 					return $"{retornoAcao} registro(s) excluído(s) com sucesso";
@@ -218,8 +218,10 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 			}
 			catch (System.Exception e)
 			{
-				// A failure in either the delete or the renumbering rolls both back.
-				this.DbContext.RollbackTransaction(connection);
+				// A failure in either the delete or the renumbering rolls both back; a caller's
+				// transaction is left for the caller to roll back.
+				if (connection != null)
+					this.DbContext.RollbackTransaction(connection);
 				throw new BeltaroException("Erro ao excluir registro na tabela 'RENNOTIA_SG_SERVICO'." + e.ToString());
 			}
 		}
