@@ -260,10 +260,9 @@ namespace MelveLin.Fabrica.Drabetix.Modulo
                                     Start = horaAtendimento.ToString("HH:mm")
                                 });
 
-                                // After an offered slot the step is the minute component of
-                                // TempoPadrao, not its total span, so a value of 1:00 gives a step
-                                // of zero and the loop would not advance.
-                                horaAtendimento = horaAtendimento.AddMinutes(horario.TempoPadrao.Minute);
+                                // After an offered slot the step is the total time-of-day span of
+                                // TempoPadrao in minutes, so a value of 1:00 gives a step of 60.
+                                horaAtendimento = horaAtendimento.AddMinutes(horario.TempoPadrao.TimeOfDay.TotalMinutes);
                                 continue;
                             }
                         }
