@@ -267,11 +267,15 @@ namespace MelveLin.Fabrica.Drabetix.Modulo
                             COD_PFP, DESC_PFP, BOLETIM, DTA_ATUALIZACAO)
                             select {(DbContext.IsOracle() ? "NISRECALL_SEQ.Nextval" : "next value for NISRECALL_SEQ")}, 'S', MONTADORA, CHASSI, PLACA, COD_MODELO, NOME_MODELO, NOME_VERSAO, ANO_FAB, ANO_MOD,
                                 ANO_RECALL, COD_PFP, DESC_PFP, BOLETIM, DTA_ATUALIZACAO
+                            from (select max(MONTADORA) MONTADORA, CHASSI, max(PLACA) PLACA, max(COD_MODELO) COD_MODELO, max(NOME_MODELO) NOME_MODELO,
+                                    max(NOME_VERSAO) NOME_VERSAO, max(ANO_FAB) ANO_FAB, max(ANO_MOD) ANO_MOD, max(ANO_RECALL) ANO_RECALL, COD_PFP,
+                                    max(DESC_PFP) DESC_PFP, max(BOLETIM) BOLETIM, max(DTA_ATUALIZACAO) DTA_ATUALIZACAO
                             from NIS_RECALL_TMP
                             where not exists (select ID
                                             from NIS_RECALL NRE
                                             where NRE.CHASSI = NIS_RECALL_TMP.CHASSI
 			                                    and NRE.COD_PFP = NIS_RECALL_TMP.COD_PFP)
+                            group by CHASSI, COD_PFP) NRT
                         ";
 
             this.DbContext.Execute(query, null, transaction);
