@@ -129,12 +129,12 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
   															    and os.SERVICO = oso.SERVICO)
 						   INNER JOIN OFI_MAODEOBRA om on (om.EMPRESA = os.EMPRESA
 															  and om.MAODEOBRA = os.MAODEOBRA)
-						  INNER JOIN FAT_MOVIMENTO_CAPA fmc on (fmc.EMPRESA = oso.EMPRESA
-															and fmc.REVENDA = oso.REVENDA 
-															and fmc.CONTATO = oso.CONTATO)   								  
 						  WHERE oso.EMPRESA = :Empresa
 							AND oso.REVENDA = :Revenda
-							and fmc.DTA_DOCUMENTO BETWEEN :DtaInicial and :DtaFinal";
+							and EXISTS (SELECT 1 FROM FAT_MOVIMENTO_CAPA fmc WHERE fmc.EMPRESA = oso.EMPRESA
+															and fmc.REVENDA = oso.REVENDA 
+															and fmc.CONTATO = oso.CONTATO
+															and fmc.DTA_DOCUMENTO BETWEEN :DtaInicial and :DtaFinal)";
 
             return DbContext.ObterLista<ScaSegmentoRclModel>(sql, new { filtro.Empresa, filtro.Revenda, filtro.DtaInicial, filtro.DtaFinal }, transaction);
         }
@@ -175,12 +175,12 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 									 and opo.NRO_OS = oos.NRO_OS) 
 						   INNER JOIN PEC_ITEM_ESTOQUE pie on (pie.EMPRESA = oos.EMPRESA
 								  and pie.ITEM_ESTOQUE = opo.ITEM_ESTOQUE)
-						   INNER JOIN FAT_MOVIMENTO_CAPA fmc on (fmc.EMPRESA = oos.EMPRESA
-															and fmc.REVENDA = oos.REVENDA 
-															and fmc.CONTATO = oos.CONTATO)   								  
 						   where oos.EMPRESA = :Empresa
 							 and oos.REVENDA = :Revenda
-							 and fmc.DTA_DOCUMENTO BETWEEN :DtaInicial AND :DtaFinal
+							 and EXISTS (SELECT 1 FROM FAT_MOVIMENTO_CAPA fmc WHERE fmc.EMPRESA = oos.EMPRESA
+															and fmc.REVENDA = oos.REVENDA 
+															and fmc.CONTATO = oos.CONTATO
+															and fmc.DTA_DOCUMENTO BETWEEN :DtaInicial AND :DtaFinal)
 						   group by pie.ITEM_ESTOQUE_PUB,
 									opo.NRO_LANCAMENTO,
 									opo.NRO_OS,
