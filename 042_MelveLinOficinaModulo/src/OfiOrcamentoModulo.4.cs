@@ -248,11 +248,9 @@ namespace MelveLin.Oficina.Modulo
             string sql = @"UPDATE OFI_ORCAMENTO SET SITUACAO = 1
                                           where EMPRESA = :empresa
                                             and REVENDA = :revenda
-                                            and CONTATO in (:contatosSelec)
+                                            and CONTATO in :contatosSelec
                                             and SITUACAO <> 8";
-            // contatosSelec is one string bound to the IN list, so it is compared as a single
-            // value.
-            this.DbContext.Execute(sql, new { empresa, revenda, contatosSelec }, transaction);
+            this.DbContext.Execute(sql, new { empresa, revenda, contatosSelec = contatosSelec.Split(',').Select(c => long.Parse(c.Trim())).ToArray() }, transaction);
         }
 
         public void AlterarSituacaoOrcamento(int empresa, int revenda, long contato, int situacao, DbTransaction dbTransaction)
