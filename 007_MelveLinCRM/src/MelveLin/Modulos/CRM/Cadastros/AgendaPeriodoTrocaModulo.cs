@@ -332,7 +332,7 @@ namespace MelveLin.Modulos.CRM.Cadastros
                                         (Select NOME
                                          from FAT_VENDEDOR
                                          where EMPRESA = FRV.EMPRESA
-                                           and REVENDA = FRV.EMPRESA
+                                           and REVENDA = FRV.REVENDA
                                            and VENDEDOR = FRV.VENDEDOR) NomeVendedor
                         from OFI_FICHA_SEGUIMENTO OFS                                   
                         inner join OFI_FICHA_PROPRIETARIO OFP on (OFP.CHASSI = OFS.CHASSI)                                  
