@@ -345,7 +345,7 @@ namespace MelveLin.CRM.Modulo
                     }
 
                     itemTotal.Itens.Add(item);
-                    responseItem.Totais[12].Total = (sum / 12).ToString();
+                    responseItem.Totais[12].Total = (responseItem.Totais[12].Total.ToDecimal() + (acumulaPorValor != null ? item.Valor : 1) / 12).ToString();
                 }
             }
         }
