@@ -4,7 +4,8 @@ using Xunit;
 namespace MelveLin.Tests.CRM
 {
     /// <summary>
-    /// The open-contact lookup that blocks a new contact for a client who already has one.
+    /// Contact queries: the open-contact lookup that blocks a new contact, reopening a list of contacts
+    /// and the dealer lookup by its ids.
     /// </summary>
     public class CacContatoTests
     {
@@ -20,6 +21,27 @@ namespace MelveLin.Tests.CRM
             var sql = contexto.Sql;
             Assert.Contains("CCO.REVENDA = :revenda", sql[0]);
             Assert.DoesNotContain("CCO.REVENDA = :revenda", sql[1]);
+        }
+
+        [Fact]
+        public void Reopening_several_contacts_binds_one_value_per_contact()
+        {
+            var contexto = ContextoGravado.Novo();
+
+            new CacContatoModulo(contexto.Contexto).AlteraSituacaoContatoA(1, 2, "5,7");
+
+            var parametros = contexto.Parametros[0];
+            Assert.Equal(new long[] { 5, 7 }, parametros.GetType().GetProperty("contatosSelec").GetValue(parametros) as long[]);
+        }
+
+        [Fact]
+        public void The_dealer_contact_lookup_without_ids_is_valid_sql()
+        {
+            var contexto = ContextoGravado.Novo();
+
+            new CacContatoModulo(contexto.Contexto).ObterContatoDrabetixDealer(1, 2, "", null);
+
+            Assert.DoesNotMatch(@"\(\s*\)", contexto.Sql[0]);
         }
     }
 }
