@@ -1118,9 +1118,9 @@ namespace MelveLin.CRM.Modulos
             {
                 if (campo == "CONTATADOS")
                 {
-                    // Builds a comma list of the web and phone form codes. ListaNumerica later
-                    // strips anything other than digits and commas from it.
-                    righCodigoFormaContatoWeb = righCodigoFormaContatoWeb + cacParametro.RseFormaweb + "," + cacParametro.RseFormatel;
+                    // Builds a comma list of the web and phone form codes, leaving out one that is
+                    // not configured.
+                    righCodigoFormaContatoWeb = righCodigoFormaContatoWeb + ListaFormasContato(cacParametro.RseFormaweb, cacParametro.RseFormatel);
                 }
                 else
                 {
@@ -1181,7 +1181,7 @@ namespace MelveLin.CRM.Modulos
                                                               where PP.EMPRESA = CAC.EMPRESA 
                                                                 and PP.REVENDA = CAC.REVENDA 
                                                                 and PP.CONTATO = CAC.CONTATO 
-                                                                and PP.FORMA_CONTATO in ({ListaNumerica(cacParametro.RseFormaweb)}, {ListaNumerica(cacParametro.RseFormatel)})) ";
+                                                                and PP.FORMA_CONTATO in ({ListaFormasContato(cacParametro.RseFormaweb, cacParametro.RseFormatel)})) ";
                 if (request.GerenteVendas != null && !String.IsNullOrEmpty(timeVendas))
                 {
                     sql += " and FV.TIME_VENDA in (:timeVenda) ";
@@ -1217,7 +1217,7 @@ namespace MelveLin.CRM.Modulos
                                 where PP.EMPRESA = CC.EMPRESA 
                                   and PP.REVENDA = CC.REVENDA 
                                   and PP.CONTATO = CC.CONTATO 
-                                  and PP.FORMA_CONTATO in (" + ListaNumerica(righCodigoFormaContatoWeb) + @")) ";
+                                  and PP.FORMA_CONTATO in (" + ListaFormasContato(righCodigoFormaContatoWeb, null) + @")) ";
                 if (campo == "VENDAS")
                 {
                     sql += " and CC.RESULTADO = 'R' ";
