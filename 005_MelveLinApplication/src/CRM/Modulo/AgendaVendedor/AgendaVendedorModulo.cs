@@ -41,8 +41,8 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
             AgendaVendedorConfiguracoesGeraisModel retorno = new AgendaVendedorConfiguracoesGeraisModel();
             #region Central Telefonica
 
-            // If the user has no salesperson record, the user id itself is passed on.
-            var paramCentralTelefonica = _centralTelefonicaModulo.AtualizaParametros(new CentralTelefonicaConstructorModel { Empresa = empresa, Revenda = revenda, UsuarioVendedor = new FatVendedorModulo().ObterVendedor(empresa, revenda, usuario) ?? usuario });//parametro aceita usuario (e converte para vendedor) ou vendedor
+            // The user id is passed on; AtualizaParametros converts it to its salesperson record.
+            var paramCentralTelefonica = _centralTelefonicaModulo.AtualizaParametros(new CentralTelefonicaConstructorModel { Empresa = empresa, Revenda = revenda, UsuarioVendedor = usuario });//parametro aceita usuario (e converte para vendedor) ou vendedor
 
             // Read once here and reused for the Carteira Clientes tab further down, so this
             // permission opens both tabs.
