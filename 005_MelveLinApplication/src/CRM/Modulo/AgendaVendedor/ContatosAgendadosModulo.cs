@@ -2009,13 +2009,13 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
         /// </summary>
         public string ExecutarConferencia(int empresa, int revenda, int usuario)
         {
-            // The telephony check runs as the salesperson record linked to the user. If the user
-            // has no salesperson record, the user id itself is used.
+            // The telephony check runs as the salesperson record linked to the user, which
+            // AtualizaParametros looks up from the user id.
             CentralTelefonicaModulo centralTelefonicaModulo = new CentralTelefonicaModulo(new CentralTelefonicaConstructorModel()
             {
                 Empresa = empresa,
                 Revenda = revenda,
-                UsuarioVendedor = new FatVendedorModulo().ObterVendedor(empresa, revenda, usuario) ?? usuario
+                UsuarioVendedor = usuario
             });
 
             // The result of the check is not inspected. The method always returns the same fixed
