@@ -148,12 +148,12 @@ namespace MelveLin.CRM.Modulo
         /// </summary>
         public string ChamarEsteNumero(int empresa, int revenda, int usuario, string numeroDestino)
         {
-            // The exchange parameters take the salesperson; a user without a salesperson record is passed as is.
+            // The exchange parameters take the user, which AtualizaParametros converts to its salesperson.
             var central = new CentralTelefonicaModulo(new CentralTelefonicaConstructorModel
             {
                 Empresa = empresa,
                 Revenda = revenda,
-                UsuarioVendedor = new FatVendedorModulo().ObterVendedor(empresa, revenda, usuario) ?? usuario
+                UsuarioVendedor = usuario
             });
 
             central.Consulta(numeroDestino, "");
