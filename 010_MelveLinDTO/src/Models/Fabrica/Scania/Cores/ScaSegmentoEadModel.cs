@@ -16,11 +16,9 @@ public class ScaSegmentoEadModel
     public int ScaPedido { get; set; }  
     [ Range(0, 99, ErrorMessage="Campo pode ter no máximo de 2 digitos")]
     public int CodigoErro2 { get; set; }  
-    [ MaxLength(1)]
     public char CaracteristicaPedido { get; set; }  
     [ Range(0, 99, ErrorMessage="Campo pode ter no máximo de 2 digitos")]
     public int CodigoErro3 { get; set; }  
-    [ MaxLength(1)]
     public char ViaTransporte { get; set; }  
     [ Range(0, 99, ErrorMessage="Campo pode ter no máximo de 2 digitos")]
     public int CodigoErro4 { get; set; }  
