@@ -23,7 +23,6 @@ public class ScaSegmentoEaeModel
     public string Quantidade { get; set; }  
     [ Range(0, 99, ErrorMessage="Campo pode ter no máximo de 2 digitos")]
     public int CodigoErro4 { get; set; }  
-    [ MaxLength(1)]
     public char Pendencia { get; set; }  
     [ Range(0, 99, ErrorMessage="Campo pode ter no máximo de 2 digitos")]
     public int CodigoErro5 { get; set; }  
