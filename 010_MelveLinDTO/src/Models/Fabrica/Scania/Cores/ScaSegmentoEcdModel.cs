@@ -36,10 +36,8 @@ namespace MelveLin.DTO.Models.Fabrica.Scania.Cores
 		[Range(0, 9999, ErrorMessage = "Campo pode ter no máximo de 4 digitos")]
 		public int CodTransportadora { get; set; }
 
-		[MaxLength(1)]
 		public char ViaTransporte { get; set; }
 
-		[MaxLength(1)]
 		public char ResFrete { get; set; }
 
 		[Range(0, 9999, ErrorMessage = "Campo pode ter no máximo de 4 digitos")]
