@@ -71,6 +71,13 @@ namespace MelveLin.Tests.DTO
         }
 
         [Fact]
+        public void A_monthly_schedule_on_the_last_day_moves_to_the_next_month_end()
+        {
+            var agendamento = new GerAgendamentoModel { Situacao = 'L', Frequencia = 'M', DiaGeracao = "0", UltimaGeracao = new DateTime(2024, 1, 31) };
+            Assert.Equal(new DateTime(2024, 2, 29), agendamento.BrirazoGeracao);
+        }
+
+        [Fact]
         public void Reinf_events_send_the_cnpj_root_and_the_year_month_period()
         {
             Assert.Equal("12345678", new FatEFDEvtPgtoCredPFModel { NrInsc = "12345678000190" }.NrInsc);
