@@ -298,11 +298,11 @@ public partial class AtendimentoOficinaModulo : BaseModulo, IAtendimentoOficinaM
             VeiculoRebocado = request.VeiculoRebocado,
             MunServExt = request.MunServExt,
             TipoLogradouroLocalServico = request.TipoLogradouroLocalServico,
-            LogradouroLocalServico = request.LogradouroLocalServico?.ToString(),
+            LogradouroLocalServico = request.LogradouroLocalServico,
             NroLocalServico = request.NroLocalServico,
-            ComplementoLocalServico = request.ComplementoLocalServico?.ToString(),
-            BairroLocalServico = request.BairroLocalServico?.ToString(),
-            MunicipioLocalServico = request.MunicipioLocalServico?.ToString(),
+            ComplementoLocalServico = request.ComplementoLocalServico,
+            BairroLocalServico = request.BairroLocalServico,
+            MunicipioLocalServico = request.MunicipioLocalServico,
             UfLocalServico = request.UfLocalServico,
             CepLocalServico = request.CepLocalServico
         };

@@ -101,15 +101,12 @@ namespace MelveLin.DTO.Requests.Oficina
         public char? AgendamentoInspecao { get; set; }
         public char? VeiculoRebocado { get; set; }
         public int? MunServExt { get; set; }
-        /// <summary>
-        /// Each of these address parts is a single char?, so they hold at most one character.
-        /// </summary>
         public char? TipoLogradouroLocalServico { get; set; }
-        public char? LogradouroLocalServico { get; set; }
+        public string LogradouroLocalServico { get; set; }
         public int? NroLocalServico { get; set; }
-        public char? ComplementoLocalServico { get; set; }
-        public char? BairroLocalServico { get; set; }
-        public char? MunicipioLocalServico { get; set; }
+        public string ComplementoLocalServico { get; set; }
+        public string BairroLocalServico { get; set; }
+        public string MunicipioLocalServico { get; set; }
         public char? UfLocalServico { get; set; }
         public int? CepLocalServico { get; set; }
     }
