@@ -302,7 +302,7 @@ namespace MelveLin.DTO.Models.Oficina
         
         public string MunicipioLocalServico { get; set; }
         
-        public char? UfLocalServico { get; set; }
+        public string UfLocalServico { get; set; }
         
         public int? CepLocalServico { get; set; }
         

@@ -107,7 +107,7 @@ namespace MelveLin.DTO.Requests.Oficina
         public string ComplementoLocalServico { get; set; }
         public string BairroLocalServico { get; set; }
         public string MunicipioLocalServico { get; set; }
-        public char? UfLocalServico { get; set; }
+        public string UfLocalServico { get; set; }
         public int? CepLocalServico { get; set; }
     }
 
