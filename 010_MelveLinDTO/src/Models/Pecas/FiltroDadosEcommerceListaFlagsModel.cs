@@ -4,7 +4,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace MelveLin.DTO.Models.Pecas;
 public class FiltroDadosEcommerceListaFlagsModel : PecFlagItemRevendaBaseModel{
 
-	[RegularExpression("[ZENTEMEX]", ErrorMessage = "Apenas valor (K = Kit de Itens, I = Itens ou  A= Agrupamento)")]
+	[RegularExpression("[AIK]", ErrorMessage = "Apenas valor (K = Kit de Itens, I = Itens ou  A= Agrupamento)")]
 	[Required]
 	[Column("TIPO_COD")]
 	public char TipoCod { get; set; }
