@@ -33,12 +33,9 @@ namespace MelveLin.DTO.Models.Veiculo.Transacoes.Saidas
         [Column("NUMERO_NOTA_FISCAL_INICIAL")]
         public long NumeroNotaFiscal { get; set; }
 
-        /// <summary>
-        /// Maps to the same column as the number above.
-        /// </summary>
         [Required]
         [MaxLength(5)]
-        [Column("NUMERO_NOTA_FISCAL_INICIAL")]
+        [Column("SERIE_NOTA_FISCAL")]
         public string SerieNotaFiscal { get; set; }
 
         [Required]
