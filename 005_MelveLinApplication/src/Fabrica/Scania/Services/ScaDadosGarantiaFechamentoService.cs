@@ -577,7 +577,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                         CodFabricante = retGarantRec.CodFabricante,
                         CodNaturezaGarantia = retGarantRec.CodNaturezaGarantia,
                         CodTipoCampanha = retGarantRec.CodTipoCampanha,
-                        Dealerfras = retGarantRec.Dealerfras[0],
+                        Dealerfras = string.IsNullOrEmpty(retGarantRec.Dealerfras) ? 'N' : retGarantRec.Dealerfras[0],
                         DealerfrasNr = retGarantRec.DealerfrasNr,
                         DescricaoLaudo = retGarantRec.DescricaoLaudo,
                         IdCgarantia = retGarantRec.IdCgarantia,
