@@ -587,10 +587,8 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                             CITY_NAME AS CityName
                         FROM {_tabelaCity} WHERE CITY_CODE = :item_cityCode";
 
-                    // The check uses the raw code, while the insert stores the normalised form. A
-                    // mixed-case code passes this check even when its normalised form is already
-                    // stored.
-                    var cityCodeAlreadyExists = await DbContext.QueryFirstAsync<CityModel>(verifyIfCityExists, new { item_cityCode = city.CityCode });
+                    // The check uses the normalised form that the insert stores.
+                    var cityCodeAlreadyExists = await DbContext.QueryFirstAsync<CityModel>(verifyIfCityExists, new { item_cityCode = city.CityCode?.ToUpper().RemoveAcento() });
 
                     if (cityCodeAlreadyExists == null)
                     {
@@ -600,7 +598,7 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                             //Insere o novo City na tabela de cidades
                             string sqlTabelaCity = $"INSERT INTO {_tabelaCity} (COUNTRY_CODE, COUNTRY_NAME, STATE_CODE, STATE_NAME, CITY_CODE, CITY_NAME) VALUES (:city_CountryCode, :city_CountryName, :city_StateCode, :city_StateName, :city_CityCode, :city_CityName)";
                             // The stored code is upper-cased and passed through RemoveAcento,
-                            // while the existence check above uses the code as given. Unlike the
+                            // as in the existence check above. Unlike the
                             // sync path, a null CityCode is not mapped to an empty string here, so
                             // it throws and lands in the outer catch.
                             string insertCityCode = city.CityCode.ToUpper().RemoveAcento();
