@@ -107,7 +107,7 @@ public class RennotiaSGClaraAnexosModulo : RennotiaSGClaraBaseModulo
         var jsonResponse = JsonConvert.DeserializeObject<RennotiaClaraClaimErrorResponse>(resultado.Content);
 
         // Each error detail is written as "field - message" on its own line in the log entry.
-        if (jsonResponse.ListaDetalhesErros.Count > 0)
+        if (jsonResponse?.ListaDetalhesErros?.Count > 0)
         {
             foreach (var erro in jsonResponse.ListaDetalhesErros)
             {
