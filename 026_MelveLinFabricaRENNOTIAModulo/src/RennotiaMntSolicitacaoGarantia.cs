@@ -333,8 +333,8 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
     {
       // The grand total is parts (QTD_SG × VAL_UNITARIO) plus services (TEMPO × VALOR) plus extra
       // costs (VALOR). Each part sums every row of the OS, not just one defect line. Example: 2 ×
-      // 10.00 + 1.5 × 40.00 + 15.00 = 95.00. The join to RENNOTIA_SG_DEFEITO with GROUP BY keeps
-      // the result to one row per SG, and yields no row when the SG has no defect.
+      // 10.00 + 1.5 × 40.00 + 15.00 = 95.00. The outer join to RENNOTIA_SG_DEFEITO with GROUP BY keeps
+      // the result to one row per SG, also when the SG has no defect yet.
       string sql =
                   @"SELECT
 	                        COALESCE((SELECT sum(MSI.QTD_SG * MSI.VAL_UNITARIO) FROM RENNOTIA_SG_ITEM MSI WHERE MSI.EMPRESA = :empresa AND MSI.REVENDA = :revenda AND MSI.NRO_OS = :nroOs), 0) + 
@@ -342,7 +342,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 	                        COALESCE((SELECT sum(MSA.VALOR) FROM RENNOTIA_SG_ADICIONAL MSA WHERE MSA.EMPRESA = :empresa AND MSA.REVENDA = :revenda AND MSA.NRO_OS = :nroOs), 0) TOTAL_SG
                         FROM
 	                        RENNOTIA_SG_CAPA MSC
-                        INNER JOIN RENNOTIA_SG_DEFEITO MSD ON
+                        LEFT OUTER JOIN RENNOTIA_SG_DEFEITO MSD ON
 	                        (MSC.EMPRESA = MSD.EMPRESA
 		                        AND MSC.REVENDA = MSD.REVENDA
 		                        AND MSC.NRO_OS = MSD.NRO_OS)
