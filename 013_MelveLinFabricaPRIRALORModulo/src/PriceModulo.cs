@@ -106,14 +106,7 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                 responseModel.Code = response.StatusCode;
                 // Runs when the body is not valid JSON for the model; if the body is not JSON at
                 // all, ResponseError is left null.
-                try
-                {
-                    responseModel.ResponseError = JsonSerializer.Deserialize<ExpandoObject>(content);
-                }
-                catch (JsonException)
-                {
-                    responseModel.ResponseError = null;
-                }
+                responseModel.ResponseError = RespostaErroApi.TentaLerExpando(content);
             }
             return responseModel;
         }

@@ -232,14 +232,7 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                 responseModel.Success = false;
                 responseModel.Code = response.StatusCode;
                 // A body that is not JSON leaves ResponseError unset.
-                try
-                {
-                    responseModel.ResponseError = JsonSerializer.Deserialize<ExpandoObject>(apiResponse);
-                }
-                catch (JsonException)
-                {
-                    responseModel.ResponseError = null;
-                }
+                responseModel.ResponseError = RespostaErroApi.TentaLerExpando(apiResponse);
             }
 
             return responseModel;

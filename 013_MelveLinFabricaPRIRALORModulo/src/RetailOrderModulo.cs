@@ -506,7 +506,7 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                     responseModel.Message = $"Error in API response. Request: {request}";
                     responseModel.Success = false;
                     responseModel.Code = response.StatusCode;
-                    responseModel.ResponseError = TentaLerExpando(retApi);
+                    responseModel.ResponseError = RespostaErroApi.TentaLerExpando(retApi);
                     return responseModel;
                 }
 
@@ -555,23 +555,11 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                     responseModel.Code = response.StatusCode;
                     // This runs only when the reply body could not be read as the expected model,
                     // and it parses the same body again as a loose object.
-                    responseModel.ResponseError = TentaLerExpando(retApi);
+                    responseModel.ResponseError = RespostaErroApi.TentaLerExpando(retApi);
                 }
             }
 
             return responseModel;
-        }
-
-        private static ExpandoObject TentaLerExpando(string corpo)
-        {
-            try
-            {
-                return JsonSerializer.Deserialize<ExpandoObject>(corpo);
-            }
-            catch (JsonException)
-            {
-                return null;
-            }
         }
 
         /// <summary>

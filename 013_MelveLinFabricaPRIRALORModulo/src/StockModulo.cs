@@ -338,15 +338,7 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
                     response.Code = result.StatusCode;
                     // The error body is kept as a dynamic object so fields of any shape can be
                     // returned to the caller.
-                    var corpoErro = await result.Content.ReadAsStringAsync();
-                    try
-                    {
-                        response.ResponseError = JsonSerializer.Deserialize<ExpandoObject>(corpoErro);
-                    }
-                    catch (JsonException)
-                    {
-                        response.ResponseError = null;
-                    }
+                    response.ResponseError = RespostaErroApi.TentaLerExpando(await result.Content.ReadAsStringAsync());
                     return response;
                 }
 
