@@ -274,7 +274,6 @@ namespace MelveLin.CRM.Modulo
 
         private void BuscaPreencheItens(string sql, GestaoQuadroMapeamentoRequest request, GestaoQuadroMapeamentoItem responseItem, bool? acumulaPorValor = null, int? mesProcessamento = null, IDbTransaction transaction = null)
         {
-            decimal sum = 0;
             // The request object is also passed as the parameter source for the query, so any
             // parameters named in the SQL must exist as properties on it.
             var listaItens = base.DbContext.ObterLista<GestaoQuadroMapeamentoItemTotalModel>(sql, request, transaction);
@@ -303,7 +302,6 @@ namespace MelveLin.CRM.Modulo
                     // one per row, so the column holds a count of items.
                     if (acumulaPorValor != null)
                     {
-                        sum = sum + item.Valor;
                         // Column totals are kept as strings, so each step parses the current text
                         // back to decimal, adds to it and writes it back. Rows from several
                         // queries or months can add into the same column.
@@ -311,7 +309,6 @@ namespace MelveLin.CRM.Modulo
                     }
                     else
                     {
-                        sum = sum + 1;
                         itemTotal.Total = (itemTotal.Total.ToDecimal() + 1).ToString();
                     }
 
@@ -335,12 +332,10 @@ namespace MelveLin.CRM.Modulo
 
                     if (acumulaPorValor != null)
                     {
-                        sum = sum + item.Valor;
                         itemTotal.Total = (itemTotal.Total.ToDecimal() + item.Valor).ToString();
                     }
                     else
                     {
-                        sum = sum + 1;
                         itemTotal.Total = (itemTotal.Total.ToDecimal() + 1).ToString();
                     }
 

@@ -134,15 +134,6 @@ public class RennotiaSGClaraAnexosModulo : RennotiaSGClaraBaseModulo
         try
         {
 
-            var model = new SgArquivoClaraModel
-            {
-                Empresa = CodEmpresa,
-                Revenda = CodRevenda,
-                NroOs = nroOs,
-                NroSg = nroSg,
-                NomeArquivo = fileName
-            };
-
             var excluido = DbContext.Execute(query, new { CodEmpresa, CodRevenda, fileName, nroOs, nroSg });
             // Execute returns the number of affected rows. Zero means no entry matched the file
             // name for this OS and SG, and that case returns a message instead of throwing.
