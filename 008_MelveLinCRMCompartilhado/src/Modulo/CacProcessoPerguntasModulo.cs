@@ -259,7 +259,7 @@ public class CacProcessoPerguntasModulo : BaseModulo
             // Only "yes" and "no" answers are stored. Other values in the request are skipped.
             foreach (ResponderDealerConsulta item in lista.ListaPergunta.Where(x => x.Resposta == (char)ResponderDealerSimNaoEnum.Sim || x.Resposta == (char)ResponderDealerSimNaoEnum.Nao).ToList())
             {
-                if (!existePreenchida || DbContext.ExecuteScalar<int>(@"SELECT count(CODIGO_PERGUNTA) FROM CAC_PROCESSO_RESPOSTA WHERE EMPRESA = :Empresa AND REVENDA = :Revenda AND CODIGO_PROCESSO = :CodigoProcesso AND CODIGO_PERGUNTA = :CodigoPergunta AND ANO_MES = :anoMes", new { model.Empresa, model.Revenda, item.CodigoProcesso, item.CodigoPergunta, anoMes = sMesRp }) == 0)
+                if (!existePreenchida || !ExisteRegistro("CAC_PROCESSO_RESPOSTA", "EMPRESA = :Empresa AND REVENDA = :Revenda AND CODIGO_PROCESSO = :CodigoProcesso AND CODIGO_PERGUNTA = :CodigoPergunta AND ANO_MES = :anoMes", new { model.Empresa, model.Revenda, item.CodigoProcesso, item.CodigoPergunta, anoMes = sMesRp }))
                 {
                     // The sequence is read once, using the first answered question, and the same
                     // value is reused for every row inserted in this call. MAX over no rows is
