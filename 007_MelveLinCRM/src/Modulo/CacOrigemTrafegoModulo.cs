@@ -415,8 +415,8 @@ namespace MelveLin.CRM.Modulo
                 else
                 {
                     // Without a dash, a three-character description takes its third character as
-                    // suffix and a two-character one takes "1". For example, "MT07" gives type MT and suffix "07", and the
-                    // whole "MT07" stays as the description.
+                    // suffix and a two-character one takes "1". For example, "MT07" gives type MT
+                    // and suffix "07", and the whole "MT07" stays as the description.
                     TipoMidia = DescricaoOrigemTrafego.Substring(0, 2);
                     SufixoMidia = DescricaoOrigemTrafego.Length > 2 ? DescricaoOrigemTrafego.Substring(2, Math.Min(2, DescricaoOrigemTrafego.Length - 2)) : "1";
                 }

@@ -1562,12 +1562,7 @@ namespace MelveLin.CRM.Modulos
 
         private static string ListaFormasContato(string formaWeb, string formaTel)
         {
-            var partes = new List<string>();
-            foreach (var forma in new[] { ListaNumerica(formaWeb), ListaNumerica(formaTel) })
-            {
-                if (!String.IsNullOrEmpty(forma))
-                    partes.Add(forma);
-            }
+            var partes = new[] { ListaNumerica(formaWeb), ListaNumerica(formaTel) }.Where(forma => !String.IsNullOrEmpty(forma)).ToList();
             return partes.Count > 0 ? String.Join(",", partes) : "null";
         }
     }
