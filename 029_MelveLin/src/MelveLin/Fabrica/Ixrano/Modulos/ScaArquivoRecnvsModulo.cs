@@ -66,7 +66,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 																   AND PIE2.ITEM_ESTOQUE = OPO.ITEM_ESTOQUE)
 								  INNER JOIN CAC_CONTATO CC2 ON (CC2.EMPRESA = OOS.EMPRESA
 															 AND CC2.REVENDA = OOS.REVENDA
-															 AND CC2.NRO_OS = OOS.NRO_OS)
+															 AND CC2.CONTATO = OOS.CONTATO)
 								  WHERE OOS.EMPRESA = :Empresa
 								    AND OOS.REVENDA = :Revenda
 								    AND OOS.DTA_ENCERRAMENTO BETWEEN :DtaInicial and :DtaFinal
@@ -74,7 +74,9 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 								    AND CC2.ORIGEM = CC.ORIGEM		  
 								    AND CASE WHEN PIE2.ITEM_DE_FABRICA = 'S' THEN 'S'
 											 ELSE 'T'
-									    END = PIE.ITEM_DE_FABRICA) QtdOS,
+									    END = CASE WHEN PIE.ITEM_DE_FABRICA = 'S' THEN 'S'
+											 ELSE 'T'
+									    END) QtdOS,
 								 (SELECT COUNT(*)
 								  FROM PEC_CATEGORIA
 								  WHERE EMPRESA = :Empresa) QtdLinhasTotal,
@@ -91,7 +93,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 															 AND PR.NRO_LANCAMENTO = OPO.NRO_LANCAMENTO)
 								  INNER JOIN CAC_CONTATO CC2 ON (CC2.EMPRESA = OOS.EMPRESA
 															 AND CC2.REVENDA = OOS.REVENDA
-															 AND CC2.NRO_OS = OOS.NRO_OS)
+															 AND CC2.CONTATO = OOS.CONTATO)
 								  WHERE OOS.EMPRESA = :Empresa
 								    AND OOS.REVENDA = :Revenda
 								    AND OOS.DTA_ENCERRAMENTO BETWEEN :DtaInicial and :DtaFinal
@@ -100,7 +102,9 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 								    AND PR.TIPO = 'D'
 								    AND CASE WHEN PIE2.ITEM_DE_FABRICA = 'S' THEN 'S'
 											 ELSE 'T'
-									    END = PIE.ITEM_DE_FABRICA ) QtdLinhasDevolvidas,
+									    END = CASE WHEN PIE.ITEM_DE_FABRICA = 'S' THEN 'S'
+											 ELSE 'T'
+									    END ) QtdLinhasDevolvidas,
 								 0 QtdLinhasInativas,
 							    CASE WHEN PIE.ITEM_DE_FABRICA = 'S' THEN 'S'
 									 ELSE 'T'
