@@ -31,7 +31,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 							:SomenteAnoMes Data, 
 							sgn.COD_GRUPO GrupoNegocio, 
 							ssn.COD_SUBGRUPO CodGrupoNegocio, 
-							pie.ITEM_ESTOQUE_PUB QtdVendida, 
+							fmi.QUANTIDADE QtdVendida, 
 							fmi.PCT_MARGEM_LUCRO_ITEM Margem, 
 							fmi.VAL_TOTAL_NOTA_ITEM ValTotalNotaItem
 							FROM SCA_PARAMETRO sp 
