@@ -73,7 +73,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 												   AND FMC.STATUS = 'F'
 												   AND FMC.TIPO_TRANSACAO in :TransacaoVendaMotor) QtdVendaMotor,				  
 								   COALESCE(:QuantidadeBox,0) QtdBox,
-								   (SELECT COUNT(*)
+								   (SELECT COUNT(DISTINCT OOS.NRO_OS)
 									FROM OFI_ORDEM_SERVICO OOS
 									INNER JOIN CAC_CONTATO CC ON (CC.EMPRESA = OOS.EMPRESA
 																  AND CC.REVENDA = OOS.REVENDA
@@ -88,7 +88,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 									  AND FMC.STATUS = 'F'
 									  AND FMC.DTA_ENTRADA_SAIDA BETWEEN :DtaInicial and :DtaFinal
 									  AND COALESCE(FC.MUNICIPIO_ENTREGA,FC.MUNICIPIO_COBRANCA) = GR.CIDADE) QtdOSRegiao,
-								   (SELECT COUNT(*)
+								   (SELECT COUNT(DISTINCT OOS.NRO_OS)
 									FROM OFI_ORDEM_SERVICO OOS
 									INNER JOIN CAC_CONTATO CC ON (CC.EMPRESA = OOS.EMPRESA
 																  AND CC.REVENDA = OOS.REVENDA
@@ -138,14 +138,16 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 									INNER JOIN OFI_SERVICO_OS OSO ON (OSO.EMPRESA = OOS.EMPRESA
 																	  AND OSO.REVENDA = OOS.REVENDA
 																	  AND OSO.NRO_OS = OOS.NRO_OS)	
-									INNER JOIN FAT_MOVIMENTO_CAPA FMC ON OOS.EMPRESA = FMC.EMPRESA
-																		  AND OOS.REVENDA = FMC.REVENDA
-																		  AND OOS.CONTATO = FMC.CONTATO
 									WHERE OOS.EMPRESA = GR.EMPRESA
 									  AND OOS.REVENDA = GR.REVENDA
 									  AND OOS.DTA_ENCERRAMENTO BETWEEN :DtaInicial and :DtaFinal
-									  AND FMC.STATUS = 'F'
-									  AND FMC.DTA_ENTRADA_SAIDA BETWEEN :DtaInicial and :DtaFinal ),0) AS DECIMAL(14,2)) QtdTrabalhadaPadrao,		
+									  AND EXISTS (SELECT 1
+												  FROM FAT_MOVIMENTO_CAPA FMC
+												  WHERE OOS.EMPRESA = FMC.EMPRESA
+													AND OOS.REVENDA = FMC.REVENDA
+													AND OOS.CONTATO = FMC.CONTATO
+													AND FMC.STATUS = 'F'
+													AND FMC.DTA_ENTRADA_SAIDA BETWEEN :DtaInicial and :DtaFinal) ),0) AS DECIMAL(14,2)) QtdTrabalhadaPadrao,		
 										CAST(COALESCE((SELECT SUM(CC.DIAS * {duracaoMao}
 								 	 FROM OFI_HORARIO_MECANICO OHM
 							 		 INNER JOIN OFI_MECANICO OM ON OM.EMPRESA = OHM.EMPRESA
@@ -165,27 +167,31 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 																AND CDT.REVENDA = OSO.REVENDA
 																AND CDT.NRO_OS = OSO.NRO_OS
 																AND CDT.NRO_LANCAMENTO = OSO.NRO_LANCAMENTO)
-									 INNER JOIN FAT_MOVIMENTO_CAPA FMC ON OOS.EMPRESA = FMC.EMPRESA
-																	   AND OOS.REVENDA = FMC.REVENDA
-																	   AND OOS.CONTATO = FMC.CONTATO						
 									  WHERE OOS.EMPRESA = GR.EMPRESA
 										AND OOS.REVENDA = GR.REVENDA
 										AND OOS.DTA_ENCERRAMENTO BETWEEN :DtaInicial and :DtaFinal
-										AND FMC.STATUS = 'F'
-										AND FMC.DTA_ENTRADA_SAIDA BETWEEN :DtaInicial and :DtaFinal),0) AS DECIMAL(14,2)) QtdTrabalhadaMecanico,
+										AND EXISTS (SELECT 1
+													FROM FAT_MOVIMENTO_CAPA FMC
+													WHERE OOS.EMPRESA = FMC.EMPRESA
+													  AND OOS.REVENDA = FMC.REVENDA
+													  AND OOS.CONTATO = FMC.CONTATO
+													  AND FMC.STATUS = 'F'
+													  AND FMC.DTA_ENTRADA_SAIDA BETWEEN :DtaInicial and :DtaFinal)),0) AS DECIMAL(14,2)) QtdTrabalhadaMecanico,
 								   CAST(COALESCE((SELECT SUM(OSO.VAL_SERVICO - OSO.VAL_DESCONTO)
 									FROM OFI_ORDEM_SERVICO OOS
 									INNER JOIN OFI_SERVICO_OS OSO ON (OSO.EMPRESA = OOS.EMPRESA
 																	  AND OSO.REVENDA = OOS.REVENDA
 																	  AND OSO.NRO_OS = OOS.NRO_OS)		
-									INNER JOIN FAT_MOVIMENTO_CAPA FMC ON OOS.EMPRESA = FMC.EMPRESA
-																		  AND OOS.REVENDA = FMC.REVENDA
-																		  AND OOS.CONTATO = FMC.CONTATO
 									WHERE OOS.EMPRESA = GR.EMPRESA
 									  AND OOS.REVENDA = GR.REVENDA
 									  AND OOS.DTA_ENCERRAMENTO BETWEEN :DtaInicial and :DtaFinal
-									  AND FMC.STATUS = 'F'
-									  AND FMC.DTA_ENTRADA_SAIDA BETWEEN :DtaInicial and :DtaFinal),0) AS DECIMAL(14,2)) ValorMO,
+									  AND EXISTS (SELECT 1
+												  FROM FAT_MOVIMENTO_CAPA FMC
+												  WHERE OOS.EMPRESA = FMC.EMPRESA
+													AND OOS.REVENDA = FMC.REVENDA
+													AND OOS.CONTATO = FMC.CONTATO
+													AND FMC.STATUS = 'F'
+													AND FMC.DTA_ENTRADA_SAIDA BETWEEN :DtaInicial and :DtaFinal)),0) AS DECIMAL(14,2)) ValorMO,
 								   (SELECT COUNT(MECANICO)
 									FROM OFI_MECANICO OM
 									WHERE OM.EMPRESA = GR.EMPRESA
