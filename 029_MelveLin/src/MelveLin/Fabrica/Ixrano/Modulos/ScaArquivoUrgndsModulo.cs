@@ -15,7 +15,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 		{
 			// DISTINCT applies to the whole row. The item join yields one row per item, and
 			// DISTINCT folds them back to one row per invoice. An invoice whose items carry
-			// different CFOP codes still yields one row per code. Invoices with no items, or
+			// different CFOP codes reports the lowest of them. Invoices with no items, or
 			// without SCA_PARAMETRO or GER_REVENDA rows, drop out through the inner joins.
 			string sql = @" SELECT DISTINCT(FMC.NUMERO_NOTA_FISCAL) NumeroNota,
 								 SP.NUMERO_DN Concessionaria,
@@ -25,7 +25,17 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 								 FMC.CONTADOR,
 								 FMC.DTA_DOCUMENTO DataEmissao,
 								 FMC.TOT_NOTA_FISCAL ValorTotal,
-								 FCO.CODIGO_LIVROFISCAL CFOP,
+								 (SELECT MIN(FCO3.CODIGO_LIVROFISCAL)
+								  FROM FAT_MOVIMENTO_ITEM FMI3
+								  INNER JOIN FAT_CODFISCAL_OPERACAO FCO3 ON (FCO3.EMPRESA = FMI3.EMPRESA
+																		AND FCO3.REVENDA = FMI3.REVENDA
+																		AND FCO3.CODFISCAL_OPERACAO = FMI3.CODFISCAL_OPERACAO)
+								  WHERE FMI3.EMPRESA = FMC.EMPRESA
+								    AND FMI3.REVENDA = FMC.REVENDA
+								    AND FMI3.NUMERO_NOTA_FISCAL = FMC.NUMERO_NOTA_FISCAL
+								    AND FMI3.SERIE_NOTA_FISCAL = FMC.SERIE_NOTA_FISCAL
+								    AND FMI3.TIPO_TRANSACAO = FMC.TIPO_TRANSACAO
+								    AND FMI3.CONTADOR = FMC.CONTADOR) CFOP,
 								 FMC.VIA_TRANSPORTE Transportadora,
 								 COALESCE(FMC.VAL_ICMS,0) ValorICMS,
 								 COALESCE(FMC.TOT_IPI,0) ValorIPI
