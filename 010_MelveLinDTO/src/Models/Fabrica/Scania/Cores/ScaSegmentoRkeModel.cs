@@ -62,5 +62,6 @@ namespace MelveLin.DTO.Models.Fabrica.Scania.Cores
 		[NotMapped] public string SerieNota { get; set; }
 		[NotMapped] public string TipoTransacao { get; set; }
 		[NotMapped] public string Contador { get; set; }
+		[NotMapped] public string Tipo { get; set; }
 	}
 }

@@ -536,14 +536,15 @@ using MelveLin.DTO.Requests.Fabrica.Scania;
 
                 qtdRkc += itemRk.SegmentoRkd.Count;
 
-                // Rke holds both part and service lines, and it is filtered by Cfop but not by
-                // Tipo. A service row and a part row of the same note with the same CFOP therefore
-                // both receive that note's full mixed list.
+                // Rke holds both part and service lines, and it is filtered by Cfop and by Tipo.
+                // A service row and a part row of the same note with the same CFOP therefore each
+                // receive only their own lines.
                 itemRk.SegmentoRke = listaRke.FindAll(x => x.NumeroNota == itemRka.NumeroNota
                                                 && x.SerieNota == itemRka.SerieNota
                                                 && x.TipoTransacao == itemRka.TipoTransacao
                                                 && x.Contador == itemRka.Contador
-                                                && x.Cfop == itemRka.Cfop);
+                                                && x.Cfop == itemRka.Cfop
+                                                && x.Tipo == itemRka.Tipo);
                 qtdRkc += itemRk.SegmentoRke.Count;
 
                 listaRk.Add(itemRk);
@@ -554,10 +555,15 @@ using MelveLin.DTO.Requests.Fabrica.Scania;
             if (qtdRkc > 0)
             {
                 // The detail-line total is written only once, as text, on the first Rke record of
-                // the first note. The file reads it from there and not from each note. Example:
+                // the first note that has Rke lines. The file reads it from there and not from
+                // each note. Example:
                 // note A (parts) has 3 Rkc, 1 Rkd and 3 Rke lines, and note B (service) has 2 Rkd
                 // and 1 Rke line. The total is then 3+1+3+2+1 = 10, stored as "10".
-                listaRk[0].SegmentoRke[0].TotalItens = qtdRkc.ToString();
+                var primeiroRk = listaRk.Find(x => x.SegmentoRke != null && x.SegmentoRke.Count > 0);
+                if (primeiroRk != null)
+                {
+                    primeiroRk.SegmentoRke[0].TotalItens = qtdRkc.ToString();
+                }
             }
 
             return listaRk;
