@@ -90,9 +90,8 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
         public List<ScaSegmentoRadModel> ObterListaSegmentoRad(ScaArquivoUrgpedRequest filtro, IDbTransaction transaction = null)
         {
             // One row per order item. Pendencia is 'S' whenever the requested quantity is above
-            // zero. TotalItens counts items across all requested orders of the company and
-            // dealership, not per order, so every row carries the same total; for orders with 3
-            // and 2 items each row shows 5.
+            // zero. TotalItens counts the items of the row's own order; for orders with 3
+            // and 2 items their rows show 3 and 2.
             string sql = @" SELECT PP.PEDIDO,
 								 PIE.ITEM_ESTOQUE_PUB Item, 
 								 PIP.QTDE_PEDIDA QtdSolicitada,
@@ -106,7 +105,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 																	   AND PIE2.ITEM_ESTOQUE = PIP2.ITEM_ESTOQUE)
 								  WHERE PIP2.EMPRESA = PP.EMPRESA	
 									AND PIP2.REVENDA = PP.REVENDA
-									AND PIP2.PEDIDO IN :Pedidos) TotalItens
+									AND PIP2.PEDIDO = PP.PEDIDO) TotalItens
 						  FROM PEC_PEDIDO PP
 						  INNER JOIN PEC_ITEM_PEDIDO PIP ON (PIP.EMPRESA = PP.EMPRESA	
 													     AND PIP.REVENDA = PP.REVENDA
