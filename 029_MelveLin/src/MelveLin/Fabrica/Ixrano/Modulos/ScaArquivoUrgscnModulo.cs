@@ -20,7 +20,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
         {
             // Situacao is 2 for an entry transaction of subtype 'D'; otherwise 0 for status 'F', 1
             // for 'C' and NULL for any other status. Amounts are cast to DECIMAL(8,2) and a null
-            // becomes 0; a null discount makes the goods value 0.
+            // becomes 0; a null discount counts as 0 in the goods value.
             string sql = @" SELECT SP.NUMERO_DN Concessionaria,
 								 FMC.DTA_ENTRADA_SAIDA DataNota,
 							     PIE.ITEM_ESTOQUE NrPeca,
@@ -32,7 +32,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 										END
 								 END Situacao,		
 								 CAST (COALESCE(FMI.QUANTIDADE,0) AS DECIMAL(8,2)) QtdePeca,
-								 CAST (COALESCE(FMI.VAL_TOTAL_REAL_ITEM - FMI.VAL_DESCONTO,0) AS DECIMAL(8,2)) ValorMercadoriaPeca,
+								 CAST (COALESCE(FMI.VAL_TOTAL_REAL_ITEM,0) - COALESCE(FMI.VAL_DESCONTO,0) AS DECIMAL(8,2)) ValorMercadoriaPeca,
 								 CAST (COALESCE(FMI.VAL_ICMS,0)  AS DECIMAL(8,2)) ValorICMSPeca,								 
 								 CASE WHEN (SELECT OTS.SCA_TIPO_FATURAMENTO
 											FROM OFI_SOLICITACAO OS
