@@ -244,7 +244,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 						CASE WHEN (sca.EMPRESA = fc.EMPRESA_ORIGEM AND sca.REVENDA = fc.REVENDA_ORIGEM) THEN 'Y'
 							 ELSE 'N'
 						END AS e_IsHomeDealer,
-						CASE WHEN (sca.GOP_LBRANCA = 'S' AND sca.GOP_CONSULTA = 'N') THEN (sp.VALOR_SAINT + sp.VALOR_SAINT)
+						CASE WHEN (sca.GOP_LBRANCA = 'S' AND sca.GOP_CONSULTA = 'N') THEN (sp.VALOR_SAINT + COALESCE(sca.VALOR_ADICIONAL, 0))
 							 WHEN (sca.GOP_LBRANCA = 'S' AND sca.GOP_CONSULTA = 'S') THEN '0.00'
 							 ELSE NULL
 						END AS e_GOP_Value, 
