@@ -30,9 +30,8 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 						REVENDA Revenda,
 						COD_CAMPANHA CodCampanha,
 						COD_PRODUTO CodProduto
-					FROM SCA_CAMPANHA_GARANTIA
-						 WHERE EMPRESA = :empresa ";
-			// The SQL refers to :empresa, but the parameter object passed here is empty.
+					FROM SCA_CAMPANHA_GARANTIA ";
+			// The SQL has no placeholders, so the parameter object passed here is empty.
 			return DbContext.ObterLista<ScaCampanhaGarantiaModel>(sql, new { }, transaction);
 		}
 
