@@ -47,17 +47,17 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 	                        (opo.EMPRESA = oos.EMPRESA
 	                        and opo.REVENDA = oos.REVENDA
 	                        and opo.NRO_OS = oos.NRO_OS)
-                        inner join PEC_ITEM_ESTOQUE pie on
+                        left join PEC_ITEM_ESTOQUE pie on
 	                        (pie.EMPRESA = opo.EMPRESA
 	                        and pie.ITEM_ESTOQUE = opo.ITEM_ESTOQUE)
                         left join OFI_SERVICO_OS oso on
 	                        (oso.EMPRESA = oos.EMPRESA
 	                        and oso.REVENDA = oos.REVENDA
 	                        and oso.NRO_OS = oos.NRO_OS)
-                        inner join OFI_SERVICO srv on
+                        left join OFI_SERVICO srv on
 	                        (srv.EMPRESA = oso.EMPRESA
 	                        and srv.SERVICO = oso.SERVICO)		
-                        inner join OFI_MECANICO mec on
+                        left join OFI_MECANICO mec on
 	                        (mec.EMPRESA = oso.EMPRESA
 	                        and mec.REVENDA = oso.REVENDA)
 	                        and mec.MECANICO = oso.MECANICO
