@@ -93,10 +93,10 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 		public string CriaRegistroScaFatorGarantia(ScaFatorGarantiaModel registro, IDbTransaction transaction = null )
 		{
 
-            // Any code supplied by the caller is overwritten. The lookup runs without the
-            // transaction, so it cannot see rows that earlier writes in the same transaction have
+            // Any code supplied by the caller is overwritten. The lookup runs within the
+            // transaction, so it sees rows that earlier writes in the same transaction have
             // not committed.
-            registro.CodFatorGarantia = RetornaProximoCodFatorGarantia(registro.Empresa, registro.Revenda);
+            registro.CodFatorGarantia = RetornaProximoCodFatorGarantia(registro.Empresa, registro.Revenda, transaction);
 
             string script = @"INSERT INTO sca_fator_garantia (
 					EMPRESA,
