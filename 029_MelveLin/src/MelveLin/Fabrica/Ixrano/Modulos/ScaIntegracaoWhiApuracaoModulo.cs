@@ -338,10 +338,9 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
         {
             var scaWhiWarrantyInfoList = new List<ScaWhiFailureContainer>();
 
-            // Returns one warranty id per matching product row, so a claim with several products
-            // on the same job appears several times. Each repeat produces another failure
-            // container for the same claim.
-            var query = @"SELECT sdg.ID_GARANTIA IdGarantia
+            // Returns each warranty id once, even when the claim has several products on the
+            // same job, so each claim produces a single failure container.
+            var query = @"SELECT DISTINCT sdg.ID_GARANTIA IdGarantia
                           FROM SCA_DADOS_GARANTIA sdg
                          INNER JOIN SCA_DADOS_GARANTIA_PRODUTOS sdgp ON sdgp.EMPRESA = sdg.EMPRESA
 	                                                                AND sdgp.ID_GARANTIA = sdg.ID_GARANTIA
@@ -456,7 +455,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
                                         case
 	                                        when (
 	                                        select
-		                                        sdgp.ITEM
+		                                        max(sdgp.ITEM)
 	                                        from
 		                                        SCA_DADOS_GARANTIA sdg
 	                                        JOIN SCA_DADOS_GARANTIA_PRODUTOS sdgp 
@@ -590,7 +589,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 	                                 case
 		                                 when (
 		                                 select
-			                                 sdgp.ITEM
+			                                 max(sdgp.ITEM)
 		                                 from
 			                                 SCA_DADOS_GARANTIA sdg
 		                                 JOIN SCA_DADOS_GARANTIA_PRODUTOS sdgp on
