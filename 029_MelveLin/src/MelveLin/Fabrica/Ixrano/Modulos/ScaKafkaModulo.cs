@@ -533,21 +533,16 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 			{
 				if (keyKafkaEvento.Count > 0)
 				{
-					// The single parameter takes one key per execution. Each UPDATE in the loop
-					// skips only the key of its own iteration.
-					comando += " AND (KEY_KAFKA <> :KeyKafkaEvento) ";
+					// A single UPDATE skips every key that has an event 5 row in error. Having no
+					// other held-back row is reported as no update.
+					comando += (@$" AND KEY_KAFKA NOT IN (SELECT KEY_KAFKA
+                         FROM SCA_KAFKA
+						 WHERE ID_EVENTO = 5 AND
+						          STATUS = {Dominios.IntegracaoKafkaStatus.ErroIntegracao} AND
+                            HEADER_KAFKA = :OrganizacaoIdDd) ");
 
-					foreach (string kafka in keyKafkaEvento)
-					{
-						// Stops at the first execution that touches no rows and reports "Nenhum
-						// registro foi atualizado". Rows already incremented stay changed unless
-						// the caller's transaction is rolled back.
-						if (DbContext.Execute(comando, new { OrganizacaoIdDd = organizacaoIdDd, KeyKafkaEvento = kafka }, transaction) <= 0)
-						{
-							erro = true;
-							break;
-						}
-					}
+					if (DbContext.Execute(comando, new { OrganizacaoIdDd = organizacaoIdDd }, transaction) <= 0)
+						erro = true;
 				}
 				else
 				{
