@@ -326,6 +326,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 	                'S' TipoItem,
 	                case
 		                when OSS.QUANTIDADE < 1 then 1
+		                else OSS.QUANTIDADE
 	                end QtdItem,
 	                OSS.QUANTIDADE QtdSg,
 	                '0' QtdAssumir
