@@ -222,7 +222,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 			// situations give null. Each order is joined to its highest-sequence queue entry and
 			// its latest SCA_OS_ENVIAR log, and only orders with at least one request of type 'M'
 			// or 'R' are kept.
-			var sql =  $@"select OOS.NRO_OS NumeroOs,
+			var sql =  $@"select distinct OOS.NRO_OS NumeroOs,
 								CASE OOS.SITUACAO_OS
 									when '0' then 'A'
 									when '1' then 'A'
