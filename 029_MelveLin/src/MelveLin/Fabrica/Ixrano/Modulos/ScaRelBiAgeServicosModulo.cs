@@ -50,8 +50,8 @@ public class ScaRelBiAgeServicosModulo : BaseModulo
 							Modelo,                                                  
 							Cliente,             
             				case
-								when (TipoDoCliente <> '') and (EmpresaVenda = Empresa) and (RevendaVenda = Revenda) then 'Local'
-								when (TipoDoCliente <> '') and (EmpresaVenda = Empresa) and (RevendaVenda <> Revenda) then 'Local-Grupo'
+								when (TipoDoCliente is not null) and (EmpresaVenda = Empresa) and (RevendaVenda = Revenda) then 'Local'
+								when (TipoDoCliente is not null) and (EmpresaVenda = Empresa) and (RevendaVenda <> Revenda) then 'Local-Grupo'
 								else 'Passagem'
 							end TipoDoCliente,   
 							Servico,             
@@ -81,7 +81,7 @@ public class ScaRelBiAgeServicosModulo : BaseModulo
 							MotivoCancelamento,                 
 							NaoCompareceu,                      
 							case 
-								when (NroOS is not null) and (FaturamentoPeca = 0) and (FaturamentoMO = 0) then 1
+								when (NroOS is not null) and (coalesce(FaturamentoPeca, 0) = 0) and (coalesce(FaturamentoMO, 0) = 0) then 1
 								else 0
 							end NaoAutorizouServico,   		                
 							case 
@@ -89,7 +89,7 @@ public class ScaRelBiAgeServicosModulo : BaseModulo
 								else 0
 							end ChegouAntesHorario,                         
 							CASE 
-            					when (MinutosEmissaoAgendamento <= 30) then 1
+            					when (MinutosEmissaoAgendamento >= 0) and (MinutosEmissaoAgendamento <= 30) then 1
             					else 0
 							END AtrasoAteTrintaMinutos,                     
 							CASE 
@@ -107,14 +107,14 @@ public class ScaRelBiAgeServicosModulo : BaseModulo
         if (DbContext.IsSqlServer())
             sql += $@"  (datediff(hour, HoraAberturaOS, Horario) * 60) AberturaOSInicioServico, 
 							case
-								when (datediff(hour, HoraAberturaOS, Horario) >= 30) then 1
+								when (datediff(minute, HoraAberturaOS, Horario) >= 30) then 1
 								else 0
 							end ServicoAtrasoMaisTrintaMinutos,";
 
         else if (DbContext.IsOracle())
-            sql += $@"	(extract(hour from NUMTODSINTERVAL(Horario - HoraAberturaOS, 'SECOND')) * 60) AberturaOSInicioServico, 
+            sql += $@"	(trunc(round((Horario - HoraAberturaOS) * 1440) / 60) * 60) AberturaOSInicioServico, 
 							case
-								when (extract(hour from NUMTODSINTERVAL(Horario - HoraAberturaOS, 'SECOND')) >= 30) then 1
+								when (round((Horario - HoraAberturaOS) * 1440) >= 30) then 1
 								else 0
 							end ServicoAtrasoMaisTrintaMinutos,";
 
@@ -155,7 +155,7 @@ public class ScaRelBiAgeServicosModulo : BaseModulo
             sql += @"  datediff(hour, DtaAgendamento, InicioServico) DifCriacaoAgendInicioServico, ";
 
         else if (DbContext.IsOracle())
-            sql += @" extract(hour from NUMTODSINTERVAL(DtaAgendamento - InicioServico, 'SECOND')) DifCriacaoAgendInicioServico, ";
+            sql += @" trunc(round((InicioServico - DtaAgendamento) * 1440) / 60) DifCriacaoAgendInicioServico, ";
 
         // The first branch of the derived table covers part lines. Each row carries both
         // appointment data (oa) and order data (oos) for the same contact. The inner joins on
@@ -230,9 +230,9 @@ public class ScaRelBiAgeServicosModulo : BaseModulo
 							datediff(minute, oos.DTA_EMISSAO, oa.DTA_AGENDAMENTO) MinutosEmissaoAgendamento,	";
 
         else if (DbContext.IsOracle())
-            sql += $@"	extract(day from NUMTODSINTERVAL(cc.DTA_CONTATO - oa.DTA_AGENDAMENTO, 'DAY')) DifDias,
-				            extract(hour from NUMTODSINTERVAL(oos.DTA_EMISSAO - oa.DTA_AGENDAMENTO, 'SECOND')) DifHorasAberturaOSEAgendado, 
-                            extract(minute from NUMTODSINTERVAL(oos.DTA_EMISSAO - oa.DTA_AGENDAMENTO, 'SECOND')) MinutosEmissaoAgendamento, ";
+            sql += $@"	extract(day from NUMTODSINTERVAL(oa.DTA_AGENDAMENTO - cc.DTA_CONTATO, 'DAY')) DifDias,
+				            trunc(round((oa.DTA_AGENDAMENTO - oos.DTA_EMISSAO) * 1440) / 60) DifHorasAberturaOSEAgendado, 
+                            round((oa.DTA_AGENDAMENTO - oos.DTA_EMISSAO) * 1440) MinutosEmissaoAgendamento, ";
 
         // The four correlated subqueries give order-level totals, so every line of one order
         // repeats the same values. Each total sums quantity × (unit price − discount), for example
@@ -437,12 +437,11 @@ public class ScaRelBiAgeServicosModulo : BaseModulo
 											oo.EMPRESA,
 											oo.REVENDA,
 											oo.CONTATO,
-											oo.APROVADO
+											Max(oo.APROVADO) APROVADO
 									from OFI_ORCAMENTO oo
 										group by  oo.EMPRESA,
 													oo.REVENDA,
-													oo.CONTATO,
-													oo.APROVADO) LORCA
+													oo.CONTATO) LORCA
 							ON  (LORCA.EMPRESA = oos.EMPRESA
 								and LORCA.REVENDA = oos.REVENDA
 								and LORCA.CONTATO = oos.CONTATO)
@@ -567,17 +566,17 @@ public class ScaRelBiAgeServicosModulo : BaseModulo
 							datediff(minute, oos.DTA_EMISSAO, oa.DTA_AGENDAMENTO) MinutosEmissaoAgendamento,	";
 
         else if (DbContext.IsOracle())
-            sql += $@"	extract(day from NUMTODSINTERVAL(cc.DTA_CONTATO - oa.DTA_AGENDAMENTO, 'DAY')) DifDias,
-				            extract(hour from NUMTODSINTERVAL(oos.DTA_EMISSAO - oa.DTA_AGENDAMENTO, 'SECOND')) DifHorasAberturaOSEAgendado, 
-                            extract(minute from NUMTODSINTERVAL(oos.DTA_EMISSAO - oa.DTA_AGENDAMENTO, 'SECOND')) MinutosEmissaoAgendamento, ";
+            sql += $@"	extract(day from NUMTODSINTERVAL(oa.DTA_AGENDAMENTO - cc.DTA_CONTATO, 'DAY')) DifDias,
+				            trunc(round((oa.DTA_AGENDAMENTO - oos.DTA_EMISSAO) * 1440) / 60) DifHorasAberturaOSEAgendado, 
+                            round((oa.DTA_AGENDAMENTO - oos.DTA_EMISSAO) * 1440) MinutosEmissaoAgendamento, ";
 
         // The labour branch fills Produto, DescricaoItem and Linha from the labour catalogue
         // instead of stock items. ReservaPecas is null because labour has no part reservation.
         sql += $@"		   oa.CONTATO ContatoOA,         
 							   omo.MAODEOBRA Produto,
 							   omo.DES_MAODEOBRA DescricaoItem,
-							   Null ReservaPecas,
                                os.CATEGORIA_SERVICO Linha,
+							   Null ReservaPecas,
 	     						(select distinct
 									coalesce(sum(ssopo.QUANTIDADE * (ssopo.VAL_UNITARIO - ssopo.VAL_DESCONTO)), 0) TotalMercadorias
 								from
@@ -744,12 +743,11 @@ public class ScaRelBiAgeServicosModulo : BaseModulo
 											oo.EMPRESA,
 											oo.REVENDA,
 											oo.CONTATO,
-											oo.APROVADO
+											Max(oo.APROVADO) APROVADO
 									from OFI_ORCAMENTO oo
 										group by  oo.EMPRESA,
 													oo.REVENDA,
-													oo.CONTATO,
-													oo.APROVADO) LORCA
+													oo.CONTATO) LORCA
 							ON  (LORCA.EMPRESA = oos.EMPRESA
 								and LORCA.REVENDA = oos.REVENDA
 								and LORCA.CONTATO = oos.CONTATO)
