@@ -225,7 +225,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
                         "\t\t\t\t\t\t\t(fmc.EMPRESA = oos.EMPRESA\r\n" +
                         "\t\t\t\t\t\t\tand fmc.REVENDA = oos.REVENDA\r\n" +
                         "\t\t\t\t\t\t\tand fmc.CONTATO = oos.CONTATO)\t\r\n" +
-                        "\t\t\t\t\t\tinner join FAT_MOVIMENTO_ITEM fmi on\r\n" +
+                        "\t\t\t\t\t\tleft join FAT_MOVIMENTO_ITEM fmi on\r\n" +
                         "\t\t\t\t\t\t\t(fmi.EMPRESA = fmc.EMPRESA\r\n" +
                         "\t\t\t\t\t\t\tand fmi.REVENDA = fmc.REVENDA\r\n" +
                         "\t\t\t\t\t\t\tand fmi.NUMERO_NOTA_FISCAL = fmc.NUMERO_NOTA_FISCAL\r\n" +
@@ -375,7 +375,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
                         "\t\t\t\t\t\t\t(fmc.EMPRESA = oos.EMPRESA\r\n" +
                         "\t\t\t\t\t\t\tand fmc.REVENDA = oos.REVENDA\r\n" +
                         "\t\t\t\t\t\t\tand fmc.CONTATO = oos.CONTATO)\t\r\n" +
-                        "\t\t\t\t\t\tinner join FAT_MOVIMENTO_SERVICO fms on\r\n" +
+                        "\t\t\t\t\t\tleft join FAT_MOVIMENTO_SERVICO fms on\r\n" +
                         "\t\t\t\t\t\t\t(fms.EMPRESA = fmc.EMPRESA\r\n" +
                         "\t\t\t\t\t\t\tand fms.REVENDA = fmc.REVENDA\r\n" +
                         "\t\t\t\t\t\t\tand fms.NUMERO_NOTA_FISCAL = fmc.NUMERO_NOTA_FISCAL\r\n" +
