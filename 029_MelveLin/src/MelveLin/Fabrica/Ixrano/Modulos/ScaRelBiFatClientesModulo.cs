@@ -110,15 +110,15 @@ namespace MelveLin.Fabrica.Ixrano.Modulos {
 									else to_char(fcl.CGCCPF)
 								end as CnpjCpf, ";
             }
-            // In the parts half, ValorImpostos adds ICMS and IPI before coalescing. If either of
-            // them is null, the sum is null and the tax becomes 0.
+            // In the parts half, ValorImpostos coalesces ICMS and IPI before adding them. A null
+            // value counts as 0, so the tax is the sum of the values present.
             sql += @" 			fcl.CLIENTE ClienteCodigo,
 								oos.NRO_OS Os,
 								sctos.COD_TIPO_ORDEM_SERVICO TipoOS,								
 								null TempoPrevisto,
 								null TempoAplicado,
 								coalesce(fmi.VAL_TOTAL_REAL_ITEM, 0) ValorCobrado,								
-								coalesce(fmi.VAL_ICMS + fmi.VAL_IPI, 0) ValorImpostos,								
+								coalesce(fmi.VAL_ICMS, 0) + coalesce(fmi.VAL_IPI, 0) ValorImpostos,								
 								pie.CATEGORIA Linha,	
 								pie.ITEM_ESTOQUE_PUB CodPecaBalcao,	
 								pie.ITEM_ESTOQUE_PUB CodPecaOficina,	
@@ -130,8 +130,8 @@ namespace MelveLin.Fabrica.Ixrano.Modulos {
                 sql += @" 		convert(date, oos.DTA_EMISSAO, 103) DataAbertura,		
 								convert(varchar(10), oos.DTA_EMISSAO, 108) HorarioAbertura, ";
             } else if (DbContext.IsOracle()) {
-                sql += @"		to_date(to_char(oos.DTA_EMISSAO, 'DD/MM/YYYY')) DataAbertura,		
-								to_date(to_char(oos.DTA_EMISSAO, 'HH24:MI')) HorarioAbertura, ";
+                sql += @"		to_date(to_char(oos.DTA_EMISSAO, 'DD/MM/YYYY'), 'DD/MM/YYYY') DataAbertura,		
+								to_char(oos.DTA_EMISSAO, 'HH24:MI') HorarioAbertura, ";
             }
             // The part is classed as counter ('Balcão') when the invoice header has no TIPO_OS,
             // and as workshop otherwise. PecaBalcao and PecaOficina are never both set.
@@ -159,7 +159,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos {
             if (DbContext.IsSqlServer()) {
                 sql += @" 		convert(varchar(10), oos.DTA_HORA_ENCERRAMENTO, 108) HorarioFechamentoOS, ";
             } else if (DbContext.IsOracle()) {
-                sql += @"		to_date(to_char(oos.DTA_HORA_ENCERRAMENTO, 'HH24:MI')) HorarioFechamentoOS, ";
+                sql += @"		to_char(oos.DTA_HORA_ENCERRAMENTO, 'HH24:MI') HorarioFechamentoOS, ";
             }
             // fmv comes from a left join, so TipoDoCliente is null when the invoice has no vehicle
             // movement. The outer CASE then yields 'Passagem'. 'Local' requires the vehicle sale
@@ -370,8 +370,8 @@ namespace MelveLin.Fabrica.Ixrano.Modulos {
                 sql += @" 		convert(date, oos.DTA_EMISSAO, 103) DataAbertura,		
 								convert(varchar(10), oos.DTA_EMISSAO, 108) HorarioAbertura, ";
             } else if (DbContext.IsOracle()) {
-                sql += @"		to_date(to_char(oos.DTA_EMISSAO, 'DD/MM/YYYY')) DataAbertura,		
-								to_date(to_char(oos.DTA_EMISSAO, 'HH24:MI')) HorarioAbertura, ";
+                sql += @"		to_date(to_char(oos.DTA_EMISSAO, 'DD/MM/YYYY'), 'DD/MM/YYYY') DataAbertura,		
+								to_char(oos.DTA_EMISSAO, 'HH24:MI') HorarioAbertura, ";
             }
             sql += @"			oat.KILOMETRAGEM Km,
 								case
@@ -395,7 +395,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos {
             if (DbContext.IsSqlServer()) {
                 sql += @" 		convert(varchar(10), oos.DTA_HORA_ENCERRAMENTO, 108) HorarioFechamentoOS, ";
             } else if (DbContext.IsOracle()) {
-                sql += @"		to_date(to_char(oos.DTA_HORA_ENCERRAMENTO, 'HH24:MI')) HorarioFechamentoOS, ";
+                sql += @"		to_char(oos.DTA_HORA_ENCERRAMENTO, 'HH24:MI') HorarioFechamentoOS, ";
             }
             sql += @"			fmv.VEICULO TipoDoCliente,
 								fmv.EMPRESA EmpresaVenda,
@@ -442,7 +442,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos {
             if (DbContext.IsSqlServer()) {
                 sql += @" 		datediff(hour, oat.dta_agendamento, cdt.dta_inicio) DifCriacaoAgendInicioServico, ";
             } else if (DbContext.IsOracle()) {
-                sql += @"		extract(hour from NUMTODSINTERVAL(oat.dta_agendamento - cdt.dta_inicio, 'SECOND')) DifCriacaoAgendInicioServico, ";
+                sql += @"		round((trunc(cdt.dta_inicio, 'HH24') - trunc(oat.dta_agendamento, 'HH24')) * 24) DifCriacaoAgendInicioServico, ";
             }
             sql += @"			fvd.SIGLA_CONSULTOR UsuarioCriacaoAgendamento,
 								ususcb.SIGLA_USUARIO ResponsavelAprovacaoCkl,
