@@ -86,8 +86,8 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 							SkillCode,
 							LocalSkillCode,
 							case
-								when (TipoDoCliente <> '') and (EmpresaVenda = Empresa) and (RevendaVenda = Revenda) then 'Local'
-								when (TipoDoCliente <> '') and (EmpresaVenda = Empresa) and (RevendaVenda != Revenda) then 'Local-Grupo'
+								when (TipoDoCliente is not null) and (EmpresaVenda = Empresa) and (RevendaVenda = Revenda) then 'Local'
+								when (TipoDoCliente is not null) and (EmpresaVenda = Empresa) and (RevendaVenda != Revenda) then 'Local-Grupo'
 								else 'Passagem'
 							end TipoDoCliente,	
 							Vendedor,
@@ -186,7 +186,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 									else null
 								end SiglaMecanico,
 								coalesce(fmi.VAL_TOTAL_REAL_ITEM, 0) ValorCobrado,								
-								coalesce(fmi.VAL_ICMS + fmi.VAL_IPI, 0) ValorImpostos,								
+								coalesce(fmi.VAL_ICMS, 0) + coalesce(fmi.VAL_IPI, 0) ValorImpostos,								
 								pie.CATEGORIA Linha,								
 								pie.ITEM_ESTOQUE_PUB Produto,
 								opos.QUANTIDADE QuantidadeItem,";
@@ -200,8 +200,8 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 								}
 								else if (DbContext.IsOracle())
 								{
-									strSql += @"		to_date(to_char(oos.DTA_EMISSAO, 'DD/MM/YYYY')) DataAbertura,		
-								to_date(to_char(oos.DTA_EMISSAO, 'HH24:MI')) HorarioAbertura, ";
+									strSql += @"		to_char(oos.DTA_EMISSAO, 'DD/MM/YYYY') DataAbertura,		
+								to_char(oos.DTA_EMISSAO, 'HH24:MI') HorarioAbertura, ";
 								}
 								// Empresa and Revenda are selected only so the outer TipoDoCliente
 								// case can compare them with the sale's company and branch.
@@ -222,8 +222,8 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 								}
 								else if (DbContext.IsOracle())
 								{
-									strSql += @"		to_date(to_char(oos.DTA_HORA_ENCERRAMENTO, 'DD/MM/YYYY')) DataFechamentoOS,
-								to_date(to_char(oos.DTA_HORA_ENCERRAMENTO, 'HH24:MI')) HorarioFechamentoOS, ";
+									strSql += @"		to_char(oos.DTA_HORA_ENCERRAMENTO, 'DD/MM/YYYY') DataFechamentoOS,
+								to_char(oos.DTA_HORA_ENCERRAMENTO, 'HH24:MI') HorarioFechamentoOS, ";
 								}
 								// SkillCode and LocalSkillCode are null placeholders here. UNION
 								// matches columns by position, so this branch needs them for the
@@ -252,7 +252,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 									// for the same order.
 									strSql += @"		extract(day from NUMTODSINTERVAL(oos.DTA_HORA_ENCERRAMENTO - oos.DTA_EMISSAO, 'DAY')) EntradaAteSaidaOficinaEmDias,
 								extract(day from NUMTODSINTERVAL(oos.DTA_HORA_ENCERRAMENTO - oos.DTA_EMISSAO, 'DAY')) AberturaAteFechamentoOsEmDias,		
-								extract(hour from NUMTODSINTERVAL(oos.DTA_HORA_ENCERRAMENTO - oos.DTA_EMISSAO, 'SECOND')) HorAbertOsAteHorFechamOsEmHoras, ";
+								trunc((oos.DTA_HORA_ENCERRAMENTO - oos.DTA_EMISSAO) * 24) HorAbertOsAteHorFechamOsEmHoras, ";
 								}
 								strSql += @"			mar.NOME_MARCA Marca,
 								fcl.LOGRADOURO_ENTREGA Endereco, ";
@@ -523,8 +523,8 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 								}
 								else if (DbContext.IsOracle())
 								{
-									strSql += @"        to_date(to_char(oos.DTA_EMISSAO, 'DD/MM/YYYY')) DataAbertura,		
-								to_date(to_char(oos.DTA_EMISSAO, 'HH24:MI')) HorarioAbertura, ";
+									strSql += @"        to_char(oos.DTA_EMISSAO, 'DD/MM/YYYY') DataAbertura,		
+								to_char(oos.DTA_EMISSAO, 'HH24:MI') HorarioAbertura, ";
 								}
 								strSql += @"			oat.KILOMETRAGEM Km,
 								fcl.MUNICIPIO_ENTREGA Cidade,
@@ -545,8 +545,8 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 								}
 								else if (DbContext.IsOracle())
 								{
-									strSql += @"		to_date(to_char(oos.DTA_HORA_ENCERRAMENTO, 'DD/MM/YYYY')) DataFechamentoOS,
-								to_date(to_char(oos.DTA_HORA_ENCERRAMENTO, 'HH24:MI')) HorarioFechamentoOS, ";
+									strSql += @"		to_char(oos.DTA_HORA_ENCERRAMENTO, 'DD/MM/YYYY') DataFechamentoOS,
+								to_char(oos.DTA_HORA_ENCERRAMENTO, 'HH24:MI') HorarioFechamentoOS, ";
 								}
 								// The skill codes come from the optional service specification and
 								// are null when a service has none.
@@ -570,7 +570,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 								{
 									strSql += @"		extract(day from NUMTODSINTERVAL(oos.DTA_HORA_ENCERRAMENTO - oos.DTA_EMISSAO, 'DAY')) EntradaAteSaidaOficinaEmDias,
 								extract(day from NUMTODSINTERVAL(oos.DTA_HORA_ENCERRAMENTO - oos.DTA_EMISSAO, 'DAY')) AberturaAteFechamentoOsEmDias,		
-								extract(hour from NUMTODSINTERVAL(oos.DTA_HORA_ENCERRAMENTO - oos.DTA_EMISSAO, 'SECOND')) HorAbertOsAteHorFechamOsEmHoras, ";
+								trunc((oos.DTA_HORA_ENCERRAMENTO - oos.DTA_EMISSAO) * 24) HorAbertOsAteHorFechamOsEmHoras, ";
 								}
 								strSql += @"			mar.NOME_MARCA Marca,
 								fcl.LOGRADOURO_ENTREGA Endereco, ";
