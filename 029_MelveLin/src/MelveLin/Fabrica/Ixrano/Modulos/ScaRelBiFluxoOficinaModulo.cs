@@ -307,45 +307,45 @@ public class ScaRelBiFluxoOficinaModulo : BaseModulo
 							TO_CHAR(OOS.DTA_HORA_ENCERRAMENTO, 'dd/MM/yyyy HH:mm') FechamentoOs,
 							TO_CHAR(OA.DTA_PREVISTA, 'dd/MM/yyyy HH:mm') PrevisaoEntrega,
 							TO_CHAR(FMC.DTA_ENTRADA_SAIDA, 'dd/MM/yyyy HH:mm') NfEmitida,
-							trunc((CAST(OO.DTA_ORCAMENTO AS DATE) - CAST(OO.DTA_APROVACAO AS DATE)) * 1440) ElaboracaoOrcamentoMin,
+							trunc((CAST(OO.DTA_APROVACAO AS DATE) - CAST(OO.DTA_ORCAMENTO AS DATE)) * 1440) ElaboracaoOrcamentoMin,
 							CASE 
 								WHEN OO.DTA_APROVACAO > OC.DtaInicio THEN NULL
-								ELSE trunc((CAST(OO.DTA_APROVACAO AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440)
+								ELSE trunc((CAST(OC.DtaInicio AS DATE) - CAST(OO.DTA_APROVACAO AS DATE)) * 1440)
 							END AprovacaoOrcamentoMin,
-							trunc((CAST(OOS.DTA_EMISSAO AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440) AberturaOsServicoMin, 								
+							trunc((CAST(OC.DtaInicio AS DATE) - CAST(OOS.DTA_EMISSAO AS DATE)) * 1440) AberturaOsServicoMin, 								
 							CASE
 								WHEN OC.DtaInicio > PR.DtaRequisicao THEN NULL
-								ELSE trunc((CAST(OC.DtaInicio AS DATE) - CAST(PR.DtaRequisicao AS DATE)) * 1440)
+								ELSE trunc((CAST(PR.DtaRequisicao AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440)
 							END InicioServicoRequisicaoMin, 
-							trunc((CAST(PR.DtaRequisicao AS DATE) - CAST(OC.DtaEncerramento AS DATE)) * 1440) RequisicaoServicoMin, 
-							trunc((CAST(OC.DtaInicio AS DATE) - CAST(OC.DtaEncerramento AS DATE)) * 1440) InicioServicoTerminoServicoMin,
+							trunc((CAST(OC.DtaEncerramento AS DATE) - CAST(PR.DtaRequisicao AS DATE)) * 1440) RequisicaoServicoMin, 
+							trunc((CAST(OC.DtaEncerramento AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440) InicioServicoTerminoServicoMin,
 							null TerminoServicoLiberacaoVeiculoMin, 
 							null LiberacaoVeiculoFechamentoOsMin, 
-							trunc((CAST(OC.DtaEncerramento AS DATE) - CAST(OOS.DTA_HORA_ENCERRAMENTO AS DATE)) * 1440) TerminoServicoFechamentoOsMin,
+							trunc((CAST(OOS.DTA_HORA_ENCERRAMENTO AS DATE) - CAST(OC.DtaEncerramento AS DATE)) * 1440) TerminoServicoFechamentoOsMin,
 							CASE
 								WHEN OC.DtaInicio < OO.DTA_APROVACAO THEN 1 
 								ELSE 0
 							END InicioServicoAprovacaoOrcamento,  
 							null ServicoTerminoServicoSemNoturnoFds, 
 							CASE
-								WHEN trunc((CAST(OC.DtaEncerramento AS DATE) - CAST(OOS.DTA_HORA_ENCERRAMENTO AS DATE)) * 1440) <= 240 THEN 
-									trunc((CAST(OC.DtaEncerramento AS DATE) - CAST(OOS.DTA_HORA_ENCERRAMENTO AS DATE)) * 1440)
+								WHEN trunc((CAST(OOS.DTA_HORA_ENCERRAMENTO AS DATE) - CAST(OC.DtaEncerramento AS DATE)) * 1440) <= 240 THEN 
+									trunc((CAST(OOS.DTA_HORA_ENCERRAMENTO AS DATE) - CAST(OC.DtaEncerramento AS DATE)) * 1440)
 								ELSE null
 							END TerminoServicoFechamentoOsAte4, 
 							CASE
-								WHEN trunc((CAST(OOS.DTA_EMISSAO AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440) <= 60 THEN 
-									trunc((CAST(OOS.DTA_EMISSAO AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440)
+								WHEN trunc((CAST(OC.DtaInicio AS DATE) - CAST(OOS.DTA_EMISSAO AS DATE)) * 1440) <= 60 THEN 
+									trunc((CAST(OC.DtaInicio AS DATE) - CAST(OOS.DTA_EMISSAO AS DATE)) * 1440)
 								ELSE null
 							END AberturaOsInicioServicoAte1, 
 							CASE
-								WHEN trunc((CAST(OOS.DTA_EMISSAO AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440) >= 60 AND
-									 trunc((CAST(OOS.DTA_EMISSAO AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440) <= 240 THEN 
-									trunc((CAST(OOS.DTA_EMISSAO AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440)
+								WHEN trunc((CAST(OC.DtaInicio AS DATE) - CAST(OOS.DTA_EMISSAO AS DATE)) * 1440) >= 60 AND
+									 trunc((CAST(OC.DtaInicio AS DATE) - CAST(OOS.DTA_EMISSAO AS DATE)) * 1440) <= 240 THEN 
+									trunc((CAST(OC.DtaInicio AS DATE) - CAST(OOS.DTA_EMISSAO AS DATE)) * 1440)
 								ELSE null
 							END AberturaOsInicioServico1a4,  
 							CASE
-								WHEN trunc((CAST(OOS.DTA_EMISSAO AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440) > 240 THEN 
-									trunc((CAST(OOS.DTA_EMISSAO AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440)
+								WHEN trunc((CAST(OC.DtaInicio AS DATE) - CAST(OOS.DTA_EMISSAO AS DATE)) * 1440) > 240 THEN 
+									trunc((CAST(OC.DtaInicio AS DATE) - CAST(OOS.DTA_EMISSAO AS DATE)) * 1440)
 								ELSE null
 							END AberturaOsInicioServicoMais4, 
 							null QtdSolicitacaoCreditoTotalOs, 
@@ -767,45 +767,45 @@ public class ScaRelBiFluxoOficinaModulo : BaseModulo
 							TO_CHAR(OOS.DTA_HORA_ENCERRAMENTO, 'dd/MM/yyyy HH:mm') FechamentoOs,
 							TO_CHAR(OA.DTA_PREVISTA, 'dd/MM/yyyy HH:mm') PrevisaoEntrega,
 							TO_CHAR(FMC.DTA_ENTRADA_SAIDA, 'dd/MM/yyyy HH:mm') NfEmitida,
-							trunc((CAST(OO.DTA_ORCAMENTO AS DATE) - CAST(OO.DTA_APROVACAO AS DATE)) * 1440) ElaboracaoOrcamentoMin,
+							trunc((CAST(OO.DTA_APROVACAO AS DATE) - CAST(OO.DTA_ORCAMENTO AS DATE)) * 1440) ElaboracaoOrcamentoMin,
 							CASE 
 								WHEN OO.DTA_APROVACAO > OC.DtaInicio THEN NULL
-								ELSE trunc((CAST(OO.DTA_APROVACAO AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440)
+								ELSE trunc((CAST(OC.DtaInicio AS DATE) - CAST(OO.DTA_APROVACAO AS DATE)) * 1440)
 							END AprovacaoOrcamentoMin,
-							trunc((CAST(OOS.DTA_EMISSAO AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440) AberturaOsServicoMin, 								
+							trunc((CAST(OC.DtaInicio AS DATE) - CAST(OOS.DTA_EMISSAO AS DATE)) * 1440) AberturaOsServicoMin, 								
 							CASE
 								WHEN OC.DtaInicio > PR.DtaRequisicao THEN NULL
-								ELSE trunc((CAST(OC.DtaInicio AS DATE) - CAST(PR.DtaRequisicao AS DATE)) * 1440)
+								ELSE trunc((CAST(PR.DtaRequisicao AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440)
 							END InicioServicoRequisicaoMin, 
-							trunc((CAST(PR.DtaRequisicao AS DATE) - CAST(OC.DtaEncerramento AS DATE)) * 1440) RequisicaoServicoMin, 
-							trunc((CAST(OC.DtaInicio AS DATE) - CAST(OC.DtaEncerramento AS DATE)) * 1440) InicioServicoTerminoServicoMin,
+							trunc((CAST(OC.DtaEncerramento AS DATE) - CAST(PR.DtaRequisicao AS DATE)) * 1440) RequisicaoServicoMin, 
+							trunc((CAST(OC.DtaEncerramento AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440) InicioServicoTerminoServicoMin,
 							null TerminoServicoLiberacaoVeiculoMin, 
 							null LiberacaoVeiculoFechamentoOsMin, 
-							trunc((CAST(OC.DtaEncerramento AS DATE) - CAST(OOS.DTA_HORA_ENCERRAMENTO AS DATE)) * 1440) TerminoServicoFechamentoOsMin,
+							trunc((CAST(OOS.DTA_HORA_ENCERRAMENTO AS DATE) - CAST(OC.DtaEncerramento AS DATE)) * 1440) TerminoServicoFechamentoOsMin,
 							CASE
 								WHEN OC.DtaInicio < OO.DTA_APROVACAO THEN 1
 								ELSE 0
 							END InicioServicoAprovacaoOrcamento,
 							null ServicoTerminoServicoSemNoturnoFds, 
 							CASE
-								WHEN trunc((CAST(OC.DtaEncerramento AS DATE) - CAST(OOS.DTA_HORA_ENCERRAMENTO AS DATE)) * 1440) <= 240 THEN
-									trunc((CAST(OC.DtaEncerramento AS DATE) - CAST(OOS.DTA_HORA_ENCERRAMENTO AS DATE)) * 1440)
+								WHEN trunc((CAST(OOS.DTA_HORA_ENCERRAMENTO AS DATE) - CAST(OC.DtaEncerramento AS DATE)) * 1440) <= 240 THEN
+									trunc((CAST(OOS.DTA_HORA_ENCERRAMENTO AS DATE) - CAST(OC.DtaEncerramento AS DATE)) * 1440)
 								ELSE null
 							END TerminoServicoFechamentoOsAte4,
 							CASE
-								WHEN trunc((CAST(OOS.DTA_EMISSAO AS DATE) -CAST(OC.DtaInicio AS DATE)) *1440) <= 60 THEN
-									trunc((CAST(OOS.DTA_EMISSAO AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440)
+								WHEN trunc((CAST(OC.DtaInicio AS DATE) -CAST(OOS.DTA_EMISSAO AS DATE)) *1440) <= 60 THEN
+									trunc((CAST(OC.DtaInicio AS DATE) - CAST(OOS.DTA_EMISSAO AS DATE)) * 1440)
 								ELSE null
 							END AberturaOsInicioServicoAte1,
 							CASE
-								WHEN trunc((CAST(OOS.DTA_EMISSAO AS DATE) -CAST(OC.DtaInicio AS DATE)) *1440) >= 60 AND
-									 trunc((CAST(OOS.DTA_EMISSAO AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440) <= 240 THEN
-									trunc((CAST(OOS.DTA_EMISSAO AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440)
+								WHEN trunc((CAST(OC.DtaInicio AS DATE) -CAST(OOS.DTA_EMISSAO AS DATE)) *1440) >= 60 AND
+									 trunc((CAST(OC.DtaInicio AS DATE) - CAST(OOS.DTA_EMISSAO AS DATE)) * 1440) <= 240 THEN
+									trunc((CAST(OC.DtaInicio AS DATE) - CAST(OOS.DTA_EMISSAO AS DATE)) * 1440)
 								ELSE null
 							END AberturaOsInicioServico1a4,
 							CASE
-								WHEN trunc((CAST(OOS.DTA_EMISSAO AS DATE) -CAST(OC.DtaInicio AS DATE)) *1440) > 240 THEN
-									trunc((CAST(OOS.DTA_EMISSAO AS DATE) - CAST(OC.DtaInicio AS DATE)) * 1440)
+								WHEN trunc((CAST(OC.DtaInicio AS DATE) -CAST(OOS.DTA_EMISSAO AS DATE)) *1440) > 240 THEN
+									trunc((CAST(OC.DtaInicio AS DATE) - CAST(OOS.DTA_EMISSAO AS DATE)) * 1440)
 								ELSE null
 							END AberturaOsInicioServicoMais4,
 							null QtdSolicitacaoCreditoTotalOs, 
