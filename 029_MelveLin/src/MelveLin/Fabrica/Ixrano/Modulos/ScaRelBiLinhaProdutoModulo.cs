@@ -31,7 +31,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 							     TAB3.TipoOs, 
 							     TAB3.DescricaoTipoOs,
 							     null AlteracaoDescricaoTipoOs
-						 FROM(SELECT ROW_NUMBER() OVER(PARTITION BY SP.REVENDA
+						 FROM(SELECT ROW_NUMBER() OVER(PARTITION BY SP.EMPRESA, SP.REVENDA
 										 ORDER BY SP.REVENDA DESC) AS SEQ,
 										 SP.EMPRESA,
 										 SP.REVENDA,
@@ -48,7 +48,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 											  OCS.CATEGORIA_SERVICO Linha,
 											  OCS.DES_CATEGORIA DescricaoLinha
 									   FROM OFI_CATEGORIA_SERVICO OCS) T1 ON(T1.EMPRESA = SP.EMPRESA)) TAB1
-						 LEFT JOIN(SELECT ROW_NUMBER() OVER(PARTITION BY OTS.REVENDA
+						 LEFT JOIN(SELECT ROW_NUMBER() OVER(PARTITION BY OTS.EMPRESA, OTS.REVENDA
 										  ORDER BY OTS.EMPRESA, OTS.REVENDA, OTS.TIPO_SERVICO ASC) AS SEQ,
 										  OTS.EMPRESA,
 										  OTS.REVENDA,
