@@ -75,7 +75,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 								else '0'
 							end TotalFeriados,
 							case
-								when (datepart(weekday, gc.DTA_CALENDARIO) <> 7 and datepart(weekday, gc.DTA_CALENDARIO) <> 1) then '1'
+								when (datepart(weekday, gc.DTA_CALENDARIO) <> 7 and datepart(weekday, gc.DTA_CALENDARIO) <> 1) and coalesce(gc.TIPO_FERIADO, 'X') not in ('N', 'R') then '1'
 								else '0'
 							end TotalDiasUteis,		
 							'W-' + cast(datepart(week, gc.dta_calendario) as varchar) WeekYear,
@@ -111,8 +111,8 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
             }
             else if (DbContext.IsOracle())
             {
-                // Holidays never count toward TotalDiasUteis; only weekends are removed. A holiday
-                // on a weekday therefore counts both in TotalFeriados and in TotalDiasUteis.
+                // Both weekends and holidays are removed from TotalDiasUteis, so a holiday on a
+                // weekday counts only in TotalFeriados.
                 sql = $@" select
 							gc.dta_calendario as DateBase,
 							sp.numero_dn as DealerId,
@@ -120,7 +120,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 							extract(month from gc.dta_calendario) as Mes,
 							to_number(to_char(gc.dta_calendario, 'Q')) as Quarter,
 							to_number(to_char(gc.dta_calendario, 'IW')) as SemanaAno,
-							(to_number(to_char(gc.dta_calendario, 'IW')) - to_number(to_char(trunc(gc.dta_calendario, 'MM'), 'IW')) + 1) as SemanaMes,
+							((trunc(gc.dta_calendario, 'IW') - trunc(trunc(gc.dta_calendario, 'MM'), 'IW')) / 7 + 1) as SemanaMes,
 							to_char(gc.dta_calendario, 'Month') as MesNome,
 							to_char(gc.dta_calendario, 'Mon/yy', 'NLS_DATE_LANGUAGE=PORTUGUESE') as MesAno,
 							to_char(gc.dta_calendario, 'Day', 'NLS_DATE_LANGUAGE=PORTUGUESE') as DiaNome,
@@ -146,7 +146,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 								else '0'
 							end as TotalFeriados,
 							case
-								when not (to_number(to_char(gc.dta_calendario, 'D')) IN (1, 7)) then '1'
+								when not (to_number(to_char(gc.dta_calendario, 'D')) IN (1, 7)) and nvl(gc.TIPO_FERIADO, 'X') not in ('N', 'R') then '1'
 								else '0'
 							end as TotalDiasUteis,
 							'W-' || to_number(to_char(gc.dta_calendario, 'IW')) as WeekYear,
