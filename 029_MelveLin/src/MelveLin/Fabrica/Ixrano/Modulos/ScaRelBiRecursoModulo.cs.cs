@@ -35,7 +35,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
             // This is the outer select over the derived table t. It must list only aliases that
             // the inner select produces. Eficiencia is derived here as sold over applied hours
             // times 100, so 6 sold and 8 applied hours give 75. When HorasAplicadas is zero or
-            // null, the division is decided by the database rather than guarded here.
+            // null, Eficiencia is null.
             String query = @"select
 							DealerId,                               
 							DateBase,                               
@@ -55,7 +55,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 							IndispDeslocamento,                     
 							IndispOutros,                           
 
-							((HorasVendidas/HorasAplicadas) * 100) Eficiencia,             
+							((HorasVendidas/NULLIF(HorasAplicadas, 0)) * 100) Eficiencia,             
               
 							Marca,                                 
             
@@ -133,7 +133,16 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 								sscdt2.EMPRESA = oc.EMPRESA
 								and sscdt2.REVENDA = oc.REVENDA
 								and sscdt2.MECANICO = oc.MECANICO
-								and sol.TIPO_SERVICO_OS = 'I'
+								and exists (select 1 from OFI_ORDEM_SERVICO oos2
+									inner join OFI_SOLICITACAO sol2
+										on (sol2.EMPRESA = oos2.EMPRESA
+											and sol2.REVENDA = oos2.REVENDA
+											and sol2.CONTATO = oos2.CONTATO
+											and sol2.SITUACAO <> 8)
+									where oos2.EMPRESA = sscdt2.EMPRESA
+										and oos2.REVENDA = sscdt2.REVENDA
+										and oos2.NRO_OS = sscdt2.NRO_OS
+										and sol2.TIPO_SERVICO_OS = 'I')
 								and convert(date, sscdt2.DTA_INICIO, 103) = convert(date, oc.DTA_INICIO, 103) ) HorasInternas,
 				
 				
@@ -296,7 +305,16 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 								sscdt2.EMPRESA = oc.EMPRESA
 								and sscdt2.REVENDA = oc.REVENDA
 								and sscdt2.MECANICO = oc.MECANICO
-								and sol.TIPO_SERVICO_OS = 'I'
+								and exists (select 1 from OFI_ORDEM_SERVICO oos2
+									inner join OFI_SOLICITACAO sol2
+										on (sol2.EMPRESA = oos2.EMPRESA
+											and sol2.REVENDA = oos2.REVENDA
+											and sol2.CONTATO = oos2.CONTATO
+											and sol2.SITUACAO <> 8)
+									where oos2.EMPRESA = sscdt2.EMPRESA
+										and oos2.REVENDA = sscdt2.REVENDA
+										and oos2.NRO_OS = sscdt2.NRO_OS
+										and sol2.TIPO_SERVICO_OS = 'I')
 								and to_date(sscdt2.DTA_INICIO, 'DD-MM-YY') = to_date(oc.DTA_INICIO, 'DD-MM-YY')) HorasInternas,
 				
 				
