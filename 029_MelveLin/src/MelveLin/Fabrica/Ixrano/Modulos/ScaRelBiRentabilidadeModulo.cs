@@ -29,6 +29,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 			// true, the date expression is left empty and the query has no DataEmissaoFatura
 			// column.
 			bool isOracle = !isSQLServer && this.DbContext.IsOracle();
+			string veiculoPreenchido = isOracle ? "fmv.VEICULO is not null" : "fmv.VEICULO <> ''";
 
 			// These assignments change the caller's request object, so the caller sees the widened
 			// dates after the call returns.
@@ -80,7 +81,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 								sp.NUMERO_DN DealerId,
 								sp.REVENDA Matriz, " + (isSQLServer ? @" 
 		convert(varchar(10), fmc.DTA_ENTRADA_SAIDA, 103) DataEmissaoFatura,	" : isOracle ? @"
-		to_date(to_char(fmc.DTA_ENTRADA_SAIDA, 'DD/MM/YYYY')) DataEmissaoFatura, " : "");
+		to_char(fmc.DTA_ENTRADA_SAIDA, 'DD/MM/YYYY') DataEmissaoFatura, " : "");
 
 			// Parts branch: one row per part on the order that also appears as an item on an
 			// invoice for the same contact. Parts that were never invoiced are dropped by the
@@ -91,8 +92,8 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 								oor.NRO_ORCAMENTO NumeroPedido,
 								fcl.CLIENTE CodigoCliente,
 								case
-									when (fmv.VEICULO <> '') and (fmv.EMPRESA = oos.EMPRESA) and (fmv.REVENDA = oos.REVENDA) then 'Local'
-									when (fmv.VEICULO <> '') and (fmv.EMPRESA = oos.EMPRESA) and (fmv.REVENDA <> oos.REVENDA) then 'Local-Grupo'
+									when (" + veiculoPreenchido + @") and (fmv.EMPRESA = oos.EMPRESA) and (fmv.REVENDA = oos.REVENDA) then 'Local'
+									when (" + veiculoPreenchido + @") and (fmv.EMPRESA = oos.EMPRESA) and (fmv.REVENDA <> oos.REVENDA) then 'Local-Grupo'
 									else 'Passagem'
 								end ClienteLp,
 								sol.TIPO_SERVICO_OS TipoFatura,
@@ -225,7 +226,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 								sp.NUMERO_DN DealerId,
 								sp.REVENDA Matriz, " + (isSQLServer ? @" 
 		convert(varchar(10), fmc.DTA_ENTRADA_SAIDA, 103) DataEmissaoFatura,	" : isOracle ? @"
-		to_date(to_char(fmc.DTA_ENTRADA_SAIDA, 'DD/MM/YYYY')) DataEmissaoFatura, " : "");
+		to_char(fmc.DTA_ENTRADA_SAIDA, 'DD/MM/YYYY') DataEmissaoFatura, " : "");
 
 			// Services branch: one row per labour line on the order that was billed as a service
 			// on an invoice for the same contact. This branch has no net value or cost for labour,
@@ -236,8 +237,8 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 								oor.NRO_ORCAMENTO NumeroPedido,
 								fcl.CLIENTE CodigoCliente,
 								case
-									when (fmv.VEICULO <> '') and (fmv.EMPRESA = oos.EMPRESA) and (fmv.REVENDA = oos.REVENDA) then 'Local'
-									when (fmv.VEICULO <> '') and (fmv.EMPRESA = oos.EMPRESA) and (fmv.REVENDA <> oos.REVENDA) then 'Local-Grupo'
+									when (" + veiculoPreenchido + @") and (fmv.EMPRESA = oos.EMPRESA) and (fmv.REVENDA = oos.REVENDA) then 'Local'
+									when (" + veiculoPreenchido + @") and (fmv.EMPRESA = oos.EMPRESA) and (fmv.REVENDA <> oos.REVENDA) then 'Local-Grupo'
 									else 'Passagem'
 								end ClienteLp,
 								sol.TIPO_SERVICO_OS TipoFatura,
