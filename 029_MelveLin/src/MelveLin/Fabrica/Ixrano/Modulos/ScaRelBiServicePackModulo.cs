@@ -34,11 +34,10 @@ public class ScaRelBiServicePackModulo : BaseModulo
             // Oracle's substr with a negative start counts from the end, matching RIGHT on SQL
             // Server.
             agrupamentoIdentificacaoVeiculoPostgre = "SUBSTR(OFS.CHASSI, -7)";
-            // On Oracle the date is formatted and then parsed back with the session's default
-            // format, giving a date value instead of text, so the result type of DataAbertura and
-            // DataFechamento differs between the two databases.
-            agrupamentoDataEmissaoPostgre = "TO_DATE(TO_CHAR(OOS.DTA_EMISSAO, 'DD/MM/YYYY'))";
-            agrupamentoDataFechamentoPostgre = "TO_DATE(TO_CHAR(OOS.DTA_HORA_ENCERRAMENTO, 'DD/MM/YYYY'))";
+            // On Oracle the date is formatted as day/month/year text, so the result type of
+            // DataAbertura and DataFechamento matches between the two databases.
+            agrupamentoDataEmissaoPostgre = "TO_CHAR(OOS.DTA_EMISSAO, 'DD/MM/YYYY')";
+            agrupamentoDataFechamentoPostgre = "TO_CHAR(OOS.DTA_HORA_ENCERRAMENTO, 'DD/MM/YYYY')";
         }
 
         // The outer select only exists so TotalGeral can add the four category totals by alias and
