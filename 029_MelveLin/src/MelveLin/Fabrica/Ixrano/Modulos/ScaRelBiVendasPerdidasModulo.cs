@@ -110,8 +110,8 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 											pvp.QUANTIDADE Qtde, 
 											gm.NOME_MARCA Marca,  
 											CASE 
-												WHEN (fmv.VEICULO <> '') and (fmv.EMPRESA = oos.EMPRESA) and (fmv.REVENDA = oos.REVENDA) THEN 'Local' 
-												WHEN (fmv.VEICULO <> '') and (fmv.EMPRESA = oos.EMPRESA) and (fmv.REVENDA <> oos.REVENDA) THEN 'Local-Grupo' 
+												WHEN (fmv.VEICULO IS NOT NULL) and (CASE WHEN fmv.VEICULO = '' THEN 0 ELSE 1 END = 1) and (fmv.EMPRESA = oos.EMPRESA) and (fmv.REVENDA = oos.REVENDA) THEN 'Local' 
+												WHEN (fmv.VEICULO IS NOT NULL) and (CASE WHEN fmv.VEICULO = '' THEN 0 ELSE 1 END = 1) and (fmv.EMPRESA = oos.EMPRESA) and (fmv.REVENDA <> oos.REVENDA) THEN 'Local-Grupo' 
 												ELSE 'Passagem'
 												END TipoCliente, 
 											CASE 
