@@ -54,6 +54,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
                 count++;
             }
 
+            result = strQueryUpdate.ToString();
             return result;
         }
 
