@@ -11,15 +11,6 @@ public class ScaWHIAtualizarRegistrosModulo : BaseModulo
 {
     public void AtualizarRegistros(List<string> lotes)
     {
-        var loteString = "";
-
-        foreach (var lote in lotes)
-        {
-            loteString += $"'{lote}'" + ",";
-        }
-
-        var lotesStr = loteString.Substring(0, loteString.Length - 1);
-
         const string sql = @"
                 UPDATE
                     SCA_OS_TRANSITO_WHI
@@ -27,8 +18,8 @@ public class ScaWHIAtualizarRegistrosModulo : BaseModulo
                     STATUS = 1,
                     DATA_HORA = :DataHoraAtual
                 WHERE
-                    NUMERO_LOTE IN (:Lotes);";
+                    NUMERO_LOTE IN :Lotes;";
         
-        base.DbContext.ExecuteCommand(sql, new { DataHoraAtual = DateTime.Now, Lotes = lotesStr });
+        base.DbContext.ExecuteCommand(sql, new { DataHoraAtual = DateTime.Now, Lotes = lotes });
     }
 }
