@@ -19,7 +19,7 @@ public class ScaWhiFalhaReportModulo : BaseModulo
                     NUMERO_LOTE = :NumeroLote
             ";
 
-        base.DbContext.ExecuteCommandAsync(sqlReportarFalha, new { NumeroLote = numeroLote }, transaction);
+        base.DbContext.ExecuteCommandAsync(sqlReportarFalha, new { NumeroLote = numeroLote }, transaction).GetAwaiter().GetResult();
 
         SisLogSingleton.GravarLogExcecaoAsync(
             new SisLogBaseModel()
