@@ -176,7 +176,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
                 // picks the billing address.
                 enderecoEntrega = @"
                         CASE FC.ENDERECO_MALA
- 		                    WHEN 1 THEN
+ 		                    WHEN 1 THEN (
                                                        FC.TIPOVIA_ENTREGA || ' ' ||
                                                        FC.LOGRADOURO_ENTREGA || ' || ' ||
                                                        FC.NUMERO_ENTREGA || ' ' ||
@@ -185,7 +185,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
                                                        FC.MUNICIPIO_ENTREGA || ' - ' ||
                                                        FC.UF_ENTREGA || ' || ' ||
                                                        FC.CEP_ENTREGA)
- 		                    ELSE CONCAT(
+ 		                    ELSE (
                                                        FC.TIPOVIA_COBRANCA || ' ' ||
                                                        FC.LOGRADOURO_COBRANCA || ' || ' ||
                                                        FC.NUMERO_COBRANCA || ' ' ||
@@ -263,10 +263,11 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
                             and vf.FAMILIA = vm.FAMILIA) ";
             // First attempt: a verification list whose TIPO_FAMILIA contains the vehicle family
             // type.
+            var padraoFamilia = DbContext.IsOracle() ? "'%' || vf.TIPO_FAMILIA || '%'" : "'%' + vf.TIPO_FAMILIA + '%'";
             var inner1 = $@"       inner join VEI_LISTA_VERIFICACAO vlv
                             on (vlv.EMPRESA = oos.EMPRESA
                             and vlv.REVENDA = oos.REVENDA
-                            and vlv.TIPO_FAMILIA like '%' + vf.TIPO_FAMILIA + '%'
+                            and vlv.TIPO_FAMILIA like {padraoFamilia}
 							) ";
             // Fallback: the list configured as the default receiving list in OFI_PARAMETRO for the
             // dealer.
