@@ -34,8 +34,8 @@ namespace MelveLin.Fabrica.Ixrano.Modulos {
 							CnpjCpf,
 							ClienteCodigo,
 							case
-								when (TipoDoCliente <> '') and (EmpresaVenda = Empresa) and (RevendaVenda = Revenda) then 'Local'
-								when (TipoDoCliente <> '') and (EmpresaVenda = Empresa) and (RevendaVenda <> Revenda) then 'Local-Grupo'
+								when (TipoDoCliente is not null) and (EmpresaVenda = Empresa) and (RevendaVenda = Revenda) then 'Local'
+								when (TipoDoCliente is not null) and (EmpresaVenda = Empresa) and (RevendaVenda <> Revenda) then 'Local-Grupo'
 								else 'Passagem'
 							end TipoDoCliente,
 							ValorCobrado,
