@@ -70,8 +70,8 @@ public class ScaRelBiFluxoOficinaModulo : BaseModulo
 								ELSE OTS.TIPO_SERVICO_OS
 							END Agrupamento,
 							CASE
-								WHEN (FMV.VEICULO <> '') AND (FMV.EMPRESA = OOS.EMPRESA) AND (FMV.REVENDA = OOS.REVENDA) THEN 'Local'
-								WHEN (FMV.VEICULO <> '') AND (FMV.EMPRESA = OOS.EMPRESA) AND (FMV.REVENDA <> OOS.REVENDA) THEN 'Local-Grupo'
+								WHEN (FMV.VEICULO IS NOT NULL) AND (FMV.EMPRESA = OOS.EMPRESA) AND (FMV.REVENDA = OOS.REVENDA) THEN 'Local'
+								WHEN (FMV.VEICULO IS NOT NULL) AND (FMV.EMPRESA = OOS.EMPRESA) AND (FMV.REVENDA <> OOS.REVENDA) THEN 'Local-Grupo'
 								ELSE 'Passagem'	
 							END TipoCliente,
 							PIE.CATEGORIA Linha, 
@@ -543,8 +543,8 @@ public class ScaRelBiFluxoOficinaModulo : BaseModulo
 								ELSE OTS.TIPO_SERVICO_OS 
 							END Agrupamento,
 							CASE
-								WHEN (FMV.VEICULO <> '') AND (FMV.EMPRESA = OOS.EMPRESA) AND (FMV.REVENDA = OOS.REVENDA) THEN 'Local'
-								WHEN (FMV.VEICULO <> '') AND (FMV.EMPRESA = OOS.EMPRESA) AND (FMV.REVENDA <> OOS.REVENDA) THEN 'Local-Grupo'
+								WHEN (FMV.VEICULO IS NOT NULL) AND (FMV.EMPRESA = OOS.EMPRESA) AND (FMV.REVENDA = OOS.REVENDA) THEN 'Local'
+								WHEN (FMV.VEICULO IS NOT NULL) AND (FMV.EMPRESA = OOS.EMPRESA) AND (FMV.REVENDA <> OOS.REVENDA) THEN 'Local-Grupo'
 								ELSE 'Passagem'	
 							END TipoCliente,
 							OS.CATEGORIA_SERVICO Linha, 
