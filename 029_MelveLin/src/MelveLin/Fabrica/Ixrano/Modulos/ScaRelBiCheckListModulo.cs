@@ -43,7 +43,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
             }
             else if (DbContext.IsOracle())
             {
-                sql.Append("\tto_date(to_char(DateBase, 'HH24:MI')) DateBase, ");
+                sql.Append("\tto_char(DateBase, 'DD/MM/YYYY') DateBase, ");
             }
 
             // Agrupamento holds the raw service type code; Origem is its label. Any code not
@@ -90,8 +90,8 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
             }
             else if (DbContext.IsOracle())
             {
-                sql.Append("\tconcat(to_date(to_char(DataAberturaOS, 'DD/MM/YYYY')) DataAberturaOS, ' ', to_date(to_char(DataAberturaOS, 'DD/MM/YYYY')) DataAberturaOS,\r\n" +
-                       "\t\t\t\t\t\t\tconcat(to_date(to_char(DataFechamentoOS, 'DD/MM/YYYY')) DataFechamentoOS, ' ', to_date(to_char(DataFechamentoOS, 'DD/MM/YYYY')) DataFechamentoOS, ");
+                sql.Append("\tto_char(DataAberturaOS, 'DD/MM/YYYY HH24:MI') DataAberturaOS,\r\n" +
+                       "\t\t\t\t\t\t\tto_char(DataFechamentoOS, 'DD/MM/YYYY HH24:MI') DataFechamentoOS, ");
             }
 
             // The inner query already replaces a missing checklist setting with 'N', so
@@ -108,8 +108,8 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
                         "\t\t\t\t\t\t\tIdentificacaoVeiculo,\r\n" +
                         "\t\t\t\t\t\t\tMarca,\r\n" +
                         "\t\t\t\t\t\t\tcase\r\n" +
-                        "\t\t\t\t\t\t\t\twhen (TipoDoCliente <> '') and (EmpresaVenda = Empresa) and (RevendaVenda = Revenda) then 'Local'\r\n" +
-                        "\t\t\t\t\t\t\t\twhen (TipoDoCliente <> '') and (EmpresaVenda = Empresa) and (RevendaVenda <> Revenda) then 'Local-Grupo'\r\n" +
+                        "\t\t\t\t\t\t\t\twhen (TipoDoCliente is not null) and (EmpresaVenda = Empresa) and (RevendaVenda = Revenda) then 'Local'\r\n" +
+                        "\t\t\t\t\t\t\t\twhen (TipoDoCliente is not null) and (EmpresaVenda = Empresa) and (RevendaVenda <> Revenda) then 'Local-Grupo'\r\n" +
                         "\t\t\t\t\t\t\t\telse 'Passagem'\r\n" +
                         "\t\t\t\t\t\t\tend TipoDoCliente\t\t\r\n" +
                         "\t\t\t\t\t\tfrom\r\n" +
