@@ -26,15 +26,14 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
             string sql = $@"select distinct
 				sp.NUMERO_DN DealerId,
 				mec.SIGLA_MEC Mecanico,	";
-            // Each dialect formats the day on its own, so a column's type or format can differ
-            // between SQL Server and Oracle output.
+            // Each dialect formats the day on its own, both as day/month/year text.
             if (DbContext.IsSqlServer())
             {
                 sql += $@" 	format(cdt.DTA_INICIO, 'dd/MM/yyyy') as DateBase, ";
             }
             else if (DbContext.IsOracle())
             {
-                sql += $@"	to_date(to_char(cdt.DTA_INICIO, 'DD/MM/YYYY')) DateBase,	 ";
+                sql += $@"	to_char(cdt.DTA_INICIO, 'DD/MM/YYYY') DateBase,	 ";
             }
             // Any row from OFI_ATENDIMENTO with a scheduling date marks the order as scheduled; a
             // null date maps to 'NÃO'.
