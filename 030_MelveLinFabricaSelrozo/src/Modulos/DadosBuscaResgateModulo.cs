@@ -283,7 +283,16 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                              inner join FAT_CLIENTE FC on (FC.CLIENTE = CC.CLIENTE)
                               left join FAT_PESSOA_FISICA FPF on (FPF.CLIENTE = FC.CLIENTE)
                               left join FAT_PESSOA_JURIDICA FPJ on (FPJ.CLIENTE = FC.CLIENTE)
-                              left join VEI_PROPOSTA VP on (VP.EMPRESA = CF.EMPRESA and VP.REVENDA = CF.REVENDA and VP.CONTATO = CF.CONTATO_PRINCIPAL)
+                              left join (select MAX(VP.PROPOSTA) as PROPOSTA,
+                                                VP.EMPRESA,
+                                                VP.REVENDA,
+                                                VP.CONTATO
+                                           from VEI_PROPOSTA VP
+                                          group by VP.EMPRESA,
+                                                   VP.REVENDA,
+                                                   VP.CONTATO
+                                        ) VEIPRO on (VEIPRO.EMPRESA = CF.EMPRESA and VEIPRO.REVENDA = CF.REVENDA and VEIPRO.CONTATO = CF.CONTATO_PRINCIPAL)
+                              left join VEI_PROPOSTA VP on (VP.EMPRESA = CF.EMPRESA and VP.REVENDA = CF.REVENDA and VP.CONTATO = CF.CONTATO_PRINCIPAL and VP.PROPOSTA = VEIPRO.PROPOSTA)
                               left join VEI_VEICULO VV on (VV.EMPRESA = VP.EMPRESA and VV.VEICULO = VP.VEICULO)
                               left join VEI_PEDIDO VPE on (VPE.EMPRESA = VP.EMPRESA AND VPE.PEDIDO = VP.PEDIDO)
                               left join CAC_INTERESSE CI on (CI.EMPRESA = CC.EMPRESA and CI.REVENDA = CC.REVENDA and CI.CONTATO = CC.CONTATO)
