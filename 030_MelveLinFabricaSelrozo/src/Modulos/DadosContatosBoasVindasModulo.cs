@@ -127,7 +127,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
             // Any other value of ContatoRealizado adds no filter, so both done and pending
             // contacts are listed.
             if (Filtros.ContatoRealizado == "S") { where += " and CA.OBSERVACAO = 'CONTATO PESSOAL REALIZADO' "; }
-            if (Filtros.ContatoRealizado == "N") { where += " and CA.OBSERVACAO <> 'CONTATO PESSOAL REALIZADO' "; }
+            if (Filtros.ContatoRealizado == "N") { where += " and (CA.OBSERVACAO is null or CA.OBSERVACAO <> 'CONTATO PESSOAL REALIZADO') "; }
 
             // -1 or less means any consultant. Zero is a real filter value.
             if (Filtros.Consultor > -1) { where += " and CC.USUARIO_ENCAMINHADO = :Consultor "; }
