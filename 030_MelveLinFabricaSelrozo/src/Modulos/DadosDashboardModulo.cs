@@ -531,9 +531,9 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
         {
             var filtro = "";
 
-            // For every tipo except "A", a missing DEVVEI status is coalesced to 'A', so fichas
+            // For every tipo except "A" and "F", a missing DEVVEI status is coalesced to 'A', so fichas
             // without a DEVVEI row are excluded.
-            if (tipo != "A") { filtro += " AND coalesce(DEVVEI.STATUS, 'A') != 'A'  "; }
+            if (tipo != "A" && tipo != "F") { filtro += " AND coalesce(DEVVEI.STATUS, 'A') != 'A'  "; }
 
             // An expired reservation (end time earlier than now) counts as not reserved. It uses
             // the same :DataHoraCorrente as the "R" bucket, so both sides use the same cut-off.
@@ -1248,8 +1248,8 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
             "L" => lista.Where(x => x.Imagem == "3" || x.Ordenacao == "5").ToList(),
             "D" => lista.Where(x => x.Imagem == "0" || x.Imagem == "1" || x.Ordenacao == "6" || x.Ordenacao == "4").ToList(),
             "R" => lista.Where(x => x.Imagem == "2" || x.Imagem == "6" || x.Ordenacao == "2" || x.Ordenacao == "3").ToList(),
-            "T" => lista.Where(x => x.Imagem == "5" || x.Ordenacao == "1").ToList(),
-            "N" => lista.Where(x => x.Imagem == "4" || x.Ordenacao == "7").ToList(),
+            "T" => lista.Where(x => x.Imagem == "4" || x.Ordenacao == "7").ToList(),
+            "N" => lista.Where(x => x.Imagem == "5" || x.Ordenacao == "1").ToList(),
             _ => lista
         };
 
