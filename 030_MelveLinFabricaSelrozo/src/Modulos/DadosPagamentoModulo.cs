@@ -31,7 +31,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
         private const string SQL_SELECT_PAGAMENTO_SQLSERVER = @" SELECT PAG.NUMERO_PAGAMENTO as numeropagamento,
                                                            CASE
 		                                                     WHEN COALESCE(FCP.CONSORCIO_VEICULO,'N') = 'S' THEN 
-	                                                            FCP.DES_CONDICAO + ' Grupo: ' + CAST(VN.GRUPO_CONSORCIO_NEGOC AS VARCHAR(6)) + ' Cota: ' + CAST(VN.COTA_CONSORCIO_NEGOC AS VARCHAR(6)) + ' Administradora: ' + CAST(VN.ADMINISTRADORA_CONSORCIO_NEGOC AS VARCHAR(8)) + '-'+CAST(FC.NOME  AS VARCHAR(70))
+	                                                            FCP.DES_CONDICAO + ' Grupo: ' + CAST(VN.GRUPO_CONSORCIO_NEGOC AS VARCHAR(6)) + ' Cota: ' + CAST(VN.COTA_CONSORCIO_NEGOC AS VARCHAR(6)) + ' Administradora: ' + CAST(VN.ADMINISTRADORA_CONSORCIO_NEGOC AS VARCHAR(8)) + '-'+COALESCE(CAST(FC.NOME  AS VARCHAR(70)),'')
 		                                                     ELSE FCP.DES_CONDICAO
 	                                                       END descpagamento,
                                                            PAG.IDENTIFICACAO as identificacao,
