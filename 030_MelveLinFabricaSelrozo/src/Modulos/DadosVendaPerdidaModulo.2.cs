@@ -90,7 +90,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                     // 0 instead of null.
                     cmdCamposConsultaInsteresse = string.Format(@"  coalesce(sum(case when INSTR(CFPRES.PESQUISA, '""Veiculo""') > 0 then 1 else 0 end), 0) as QtdComprouOutroVeiculo,
                                        coalesce(sum(case when INSTR(CFPRES.PESQUISA, '""NaoTemInteresse"":true') > 0 then 1 else 0 end), 0) as QtdNaoTemInteresse,
-                                       sum(coalesce(PROCONT.MOTIVO,0)) as QtdProblemaContato,
+                                       coalesce(sum(case when PROCONT.MOTIVO is not null then 1 else 0 end), 0) as QtdProblemaContato,
                                        coalesce(sum(case when INSTR(CFPRES.PESQUISA, '""Preco"":true') > 0 then 1 else 0 end), 0) as QtdPreco,
                                        coalesce(sum(case when INSTR(CFPRES.PESQUISA, '""ExigenciaSinal"":true') > 0 then 1 else 0 end), 0) as QtdExigenciaSinal,
                                        coalesce(sum(case when INSTR(CFPRES.PESQUISA, '""TaxaFinanciamento"":true') > 0 then 1 else 0 end), 0) as QtdTaxaFinanciamento,
@@ -121,7 +121,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                     // DadosSqlVendaPerdidaResult is filled by alias.
                     cmdCamposConsultaInsteresse = string.Format(@"  coalesce(sum(case when CHARINDEX('""Veiculo""', CFPRES.PESQUISA) > 0 then 1 else 0 end), 0) as QtdComprouOutroVeiculo,
                                        coalesce(sum(case when CHARINDEX('""NaoTemInteresse"":true', CFPRES.PESQUISA) > 0 then 1 else 0 end), 0) as QtdNaoTemInteresse,
-                                       sum(coalesce(PROCONT.MOTIVO,0)) as QtdProblemaContato,
+                                       coalesce(sum(case when PROCONT.MOTIVO is not null then 1 else 0 end), 0) as QtdProblemaContato,
                                        coalesce(sum(case when CHARINDEX('""Preco"":true', CFPRES.PESQUISA) > 0 then 1 else 0 end), 0) as QtdPreco,
                                        coalesce(sum(case when CHARINDEX('""ExigenciaSinal"":true', CFPRES.PESQUISA) > 0 then 1 else 0 end), 0) as QtdExigenciaSinal,
                                        coalesce(sum(case when CHARINDEX('""TaxaFinanciamento"":true', CFPRES.PESQUISA) > 0 then 1 else 0 end), 0) as QtdTaxaFinanciamento,
