@@ -173,7 +173,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                                 {@" from CAC_ATIVIDADE CA
                                                             inner join CAC_CONTATO CC on (CC.EMPRESA = CA.EMPRESA and CC.REVENDA = CA.REVENDA and CC.CONTATO = CA.CONTATO)
                                                             inner join FAT_CLIENTE FC on (FC.CLIENTE = CC.CLIENTE)
-                                                            inner join CAC_FICHA CF on(CF.EMPRESA = CC.EMPRESA and CF.REVENDA = CC.REVENDA and CF.CONTATO_PRINCIPAL = CC.CONTATO)
+                                                            inner join CAC_FICHA CF on(CF.EMPRESA = CA.EMPRESA and CF.REVENDA = CA.REVENDA and CF.FICHA = CA.FICHA)
                                                             inner join FAT_VENDEDOR FV on(FV.EMPRESA = CC.EMPRESA and FV.REVENDA = CC.REVENDA and FV.USUARIO = CC.USUARIO_ENCAMINHADO)
                                                              left join GER_MOTIVO GM on (GM.EMPRESA = CA.EMPRESA and GM.REVENDA = CA.REVENDA and GM.MOTIVO = CA.MOTIVO_BLOQUEIO)
                                                              left join (select COALESCE(VM.DES_MODELO, VF.DES_FAMILIA) MODELO_INTERESSE,
@@ -291,7 +291,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                             DadosItem.DescricaoMotivo,
                             DadosItem.Justificativa
                         }).
-                    OrderBy(DadosItemGroup => DadosItemGroup.Key.Data).
+                    OrderBy(DadosItemGroup => DadosItemGroup.Key.Data.ToDate()).
                     Select(DadosItemGroup => new
                     {
                         DadosItemGroup.Key.Data,
@@ -311,12 +311,15 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                     ItemSegundoNivelResult.Justificativa = SegundoNivelItem.Justificativa;
                     ItemSegundoNivelResult.Agendas = new List<DadosAgendasBloqueadasUsuarioResult>();
 
-                    // This filters by salesperson and date only, not by reason, so every
-                    // second-level entry for a date lists all appointments of that date.
+                    // This filters by salesperson, date and reason, so every second-level entry
+                    // lists only the appointments of its own date and reason.
                     var DatasAgenda =
                         query.
                         Where(x => x.UsuarioVendedor == PrimeiroNivelItem.UsuarioVendedor &&
-                        x.Data == SegundoNivelItem.Data).Select(x => x).OrderBy(x => x.Hora).ToList();
+                        x.Data == SegundoNivelItem.Data &&
+                        x.MotivoBloqueio == SegundoNivelItem.MotivoBloqueio &&
+                        x.DescricaoMotivo == SegundoNivelItem.DescricaoMotivo &&
+                        x.Justificativa == SegundoNivelItem.Justificativa).Select(x => x).OrderBy(x => x.Hora).ToList();
 
                     foreach (var DataAgenda in DatasAgenda)
                     {
