@@ -25,7 +25,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                     "";
 
             Utils.CNPComponentes.SelRegistro selRegistro = new Utils.CNPComponentes.SelRegistro();
-            selRegistro.fChaveTipoString = false;
+            selRegistro.fChaveTipoString = true;
             selRegistro.fCampoChave = "CLASSE_ESPECIAL";
             selRegistro.fSeparadorCampo = ".";
             selRegistro.fSeparadorRegistro = ", ";
