@@ -19,16 +19,21 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
 {
     public class ToyCampanhaClienteModulo : BaseModulo
     {
+        private static readonly object TravaProximoId = new object();
+
         public void PostToyCampanhaCliente(ToyCampanhaClienteModel Obj)
         {
             try
             {
                 // The id is read just before the insert, so the two steps must stay together.
+                lock (TravaProximoId)
+                {
                 Obj.CampanhaClienteId = (long)(ObterProximoId());
                 string Sql = @"insert into TOY_CAMPANHA_CLIENTE (CAMPANHA_CLIENTE_ID, EMPRESA,  REVENDA,  CAMPANHA,  VENDEDOR,  ORIGEM_TRAFEGO, NOME_CLIENTE, TELEFONE,  CELULAR,  EMAIL,  CPF,  TIPO_INTERESSE, DTA_CRIACAO)
                                                          values (:CampanhaClienteId, :Empresa, :Revenda, :Campanha, :Vendedor, :OrigemTrafego, :NomeCliente, :Telefone, :Celular, :Email, :Cpf, :TipoInteresse, :DtaCriacao)";
 
                 MelveLin.Utils.Conexao.GetInstance().ManipulasiData<ToyCampanhaClienteModel>(Sql, Obj);
+                }
             }
             catch (Exception e)
             {
@@ -37,8 +42,8 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
         }
 
         /// <summary>
-        /// Next id is the current maximum plus one, or 1 on an empty table. Two inserts running at
-        /// the same time can read the same maximum.
+        /// Next id is the current maximum plus one, or 1 on an empty table. Callers hold the id
+        /// lock from this read until their insert finishes.
         /// </summary>
         private int ObterProximoId()
         {
