@@ -262,10 +262,8 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                 catch (Exception e)
                 {
                     var err = $"Erro ao processar DealerNumber: {Campanha.DealerNumber}; OfertaId: {Campanha.OfertaId}; ClienteCPF: {Campanha.ClienteCPF} - ";
-                    // Substring(0, 250) throws if the exception text is shorter than 250
-                    // characters. Because this runs inside the catch block, that exception escapes
-                    // the loop and is not logged as an event.
-                    err += $"Erro: {e.ToString().Substring(0, 250).Replace("\r", "").Replace("\n", "")}";
+                    // The exception text is cut to at most 250 characters, without line breaks.
+                    err += $"Erro: {e.ToString().Substring(0, Math.Min(250, e.ToString().Length)).Replace("\r", "").Replace("\n", "")}";
 
                     ToyListaEventosModulo Eventos = new ToyListaEventosModulo(null);
                     Eventos.GravarToyListaEventos(
@@ -609,8 +607,8 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
             };
 
             // Only the first offer's campaign name is used, with "Campanha T-DOS" as the fallback.
-            // A non-null offer list that is empty makes the index [0] throw.
-            var desCampanha = campanha.Ofertas?.ListaOfertas[0]?.Campanha ?? "Campanha T-DOS";
+            // A null or empty offer list also falls back to that name.
+            var desCampanha = campanha.Ofertas?.ListaOfertas?.FirstOrDefault()?.Campanha ?? "Campanha T-DOS";
 
             var result = new ToyCampanhaClientes
             {
