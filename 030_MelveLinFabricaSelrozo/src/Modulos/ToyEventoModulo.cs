@@ -76,7 +76,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                                                                 :Revenda,
                                                                 :Contato,
                                                                 :Evento,
-                                                                {(Conexao.BancoDados() == "SQLSERVER" ? "(SELECT SYSTIMESTAMP FROM DUAL)": "current_timestamp")},
+                                                                {(Conexao.BancoDados() == "SQLSERVER" ? "current_timestamp" : "(SELECT SYSTIMESTAMP FROM DUAL)")},
                                                                 'P',
                                                                 0,
                                                                 '',
