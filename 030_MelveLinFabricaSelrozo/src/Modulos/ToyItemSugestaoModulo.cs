@@ -372,7 +372,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                     classeSubClasse = $"{iE["CLASS_ABC"]}{iE["CLASS_XYZ"]}",
                     loteCompra = loteCompra,
                     desUnidadeMedida = $"{iE["UNIDADE_MEDIDA"]} - {iE["DES_UNIDADE_MEDIDA"]}",
-                    embalagem = double.Parse(iE["QTD_EMBALAGEM"].ToString()) <= 0 ? 1 : double.Parse(iE["QTD_EMBALAGEM"].ToString()),
+                    embalagem = double.TryParse(iE["QTD_EMBALAGEM"]?.ToString(), out var qtdEmbalagem) && qtdEmbalagem > 0 ? qtdEmbalagem : 1,
                     quantidadePendenteVOR = int.Parse(iE["QUANTIDADE_PENDENTE_VOR"].ToString()),
                     quantidadePendenteURG = int.Parse(iE["QUANTIDADE_PENDENTE_URG"].ToString()),
                     quantidadePendenteESP = int.Parse(iE["QUANTIDADE_PENDENTE_ESP"].ToString()),
@@ -1075,7 +1075,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                 {
                     // Rounding to 2 decimals keeps tiny floating remainders from a fractional
                     // packaging from failing the check.
-                    if (Math.Round(quantidade % embalagem, 2) > 0)
+                    if (Math.Round(quantidade % embalagem, 2) > 0 && Math.Round(embalagem - quantidade % embalagem, 2) > 0)
                         multiplo = 1;
                 }
                 else if (loteCompra > embalagem)
