@@ -292,12 +292,12 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                 dadosPlan.ClienteAgendado = dado.DtaAgendamento == null || dado.DtaAgendamento <= date ? "N" : "S";
                 dadosPlan.ClienteAguardando = dado.ClienteAguarda;
 
-                // Requests fill the primary type and then up to five extra slots, in query order.
-                // A sixth or later extra request is dropped. The Sequencia value is not used for
-                // ordering.
+                // Requests fill the primary type and then up to five extra slots, in Sequencia
+                // order, keeping query order for equal values. A sixth or later extra request is
+                // dropped.
                 List<SeqSolicitacoes> seqSolicitacoes = RetornaSequenciaTipoServico(filtros, dado.Contato);
                 var temValorPrimario = false;
-                foreach (SeqSolicitacoes seqSoli in seqSolicitacoes)
+                foreach (SeqSolicitacoes seqSoli in seqSolicitacoes.OrderBy(s => s.Sequencia))
                 {
                     if (!temValorPrimario)
                     {
@@ -508,19 +508,17 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                 dadosPlan.TaxaEficienciaTecnica = Math.Round(horaRealTotal > 0 ? (horaPadraoTotal * 100) / horaRealTotal : 0, 2);
 
                 // Equal counts also cover the case where nothing was requested and nothing is
-                // pending, and they keep the divisor below from being zero. Example: 5 requested
-                // with 5 pending gives 0.
+                // pending. Example: 5 requested with 5 pending gives 0.
                 if (dado.QtdePecasSolicitadas == dado.QtdePecasPendetes)
                 {
                     dadosPlan.TaxaAtendimentoOS = 0;
                 }
                 else
                 {
-                    // Divides by the count of parts not pending, so the result is at least 100
-                    // whenever any part is still pending. Example: 10 requested with 2 pending
-                    // gives 10 / 8 * 100 = 125. Both counts are decimal, so the division is not
-                    // integer division.
-                    dadosPlan.TaxaAtendimentoOS = Math.Round(dado.QtdePecasSolicitadas > 0 || dado.QtdePecasPendetes > 0 ? (dado.QtdePecasSolicitadas / (dado.QtdePecasSolicitadas - dado.QtdePecasPendetes)) * 100 : 0, 2);
+                    // Divides the parts not pending by the parts requested, never below 0.
+                    // Example: 10 requested with 2 pending gives 8 / 10 * 100 = 80. Both counts
+                    // are decimal, so the division is not integer division.
+                    dadosPlan.TaxaAtendimentoOS = Math.Round(dado.QtdePecasSolicitadas > 0 ? Math.Max(0, (dado.QtdePecasSolicitadas - dado.QtdePecasPendetes) / dado.QtdePecasSolicitadas) * 100 : 0, 2);
                 }
 
                 dadosPlan.LeadTime = "00:00:00";
@@ -738,9 +736,9 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
 
             List<DateTime> allDates = new List<DateTime>();
 
-            // Steps from the opening time by whole days, so a Saturday after the last 24-hour step
-            // is missed. Example: opening Fri 15:00 and ready Sat 10:00 counts no Saturday.
-            for (DateTime date = dataInicio; date <= dataFim; date = date.AddDays(1))
+            // Steps over whole calendar days from the opening day to the ready day. Example:
+            // opening Fri 15:00 and ready Sat 10:00 counts one Saturday.
+            for (DateTime date = dataInicio.Date; date <= dataFim.Date; date = date.AddDays(1))
             {
                 allDates.Add(date);
             }
