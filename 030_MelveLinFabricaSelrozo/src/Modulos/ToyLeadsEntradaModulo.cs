@@ -373,7 +373,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
 
             foreach (ToyParametroLeadsModel integracaoLeads in parametrosEmpresas)
             {
-                var retornoGetToyLeads = GetToyLeads(integracaoLeads, null, useMaxId);
+                var retornoGetToyLeads = GetToyLeads(integracaoLeads, dataProcessamento, useMaxId);
                 listaLeadsDatabaseModel.AddRange(retornoGetToyLeads);
             }
             return listaLeadsDatabaseModel;
@@ -831,7 +831,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
             var txtQueroAgendarTestDrive = campanha.Veiculos.ListaVeiculos[0].QueroAgendarTestDrive ? "Agendar Test Drive: Sim" : "Agendar Test Drive: Não";
             var txtOferta = !string.IsNullOrEmpty(campanha.Ofertas?.ListaOfertas[0]?.DetalhesCampanha) ? " Oferta: " + campanha.Ofertas.ListaOfertas[0].DetalhesCampanha : null;
 
-            var descricao = !string.IsNullOrEmpty(campanha.Comentarios?.ListaComentarios[0].Comentario)
+            var descricao = string.IsNullOrEmpty(campanha.Comentarios?.ListaComentarios[0].Comentario)
                 ? $"Modelo: {campanha.Veiculos.ListaVeiculos[0].Modelo} {campanha.Veiculos.ListaVeiculos[0].Versao}; Cor {campanha.Veiculos.ListaVeiculos[0].CorExterna}; {txtOferta}; {txtQueroFinanciar}; {txtClienteSelrozo}; {txtUsadoNaTroca}; {txtQueroAgendarTestDrive}"
                 : campanha.Comentarios?.ListaComentarios[0].Comentario;
 
