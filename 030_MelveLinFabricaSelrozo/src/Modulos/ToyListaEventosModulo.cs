@@ -17,10 +17,14 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
      : base(dbContext)
         { }
 
+        private static readonly object travaProximoId = new object();
+
         public int GravarToyListaEventos(ToyListaEventosModel model)
         {
             try
             {
+                lock (travaProximoId)
+                {
                 // The ID is assigned before the insert and written back to the model, so the
                 // caller receives it as the return value.
                 model.Id = BuscaProximoID();
@@ -34,6 +38,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                 Conexao.GetInstance().Execute(query, model);
 
                 return model.Id;
+                }
             }
             catch (Exception ex)
             {
@@ -48,8 +53,8 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
             try
             {
                 // Next ID is one past the current maximum, starting at 1 on an empty table (empty:
-                // 1; max 41: 42). The read and the later insert are separate statements, so two
-                // writers can obtain the same ID.
+                // 1; max 41: 42). The read and the later insert are separate statements; the caller
+                // holds a lock across both so writers in this process do not obtain the same ID.
                 return Conexao.GetInstance().GetData(@"select coalesce(MAX(ID), 0) + 1 as ID from TOY_LISTA_EVENTOS").Tables[0].Rows[0][0].ToString().ToInt();
             }
             catch (Exception ex)
@@ -125,15 +130,20 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
 
     public class ToyListaEventosXMLModulo
     {
+        private static readonly object travaProximoIdXml = new object();
+
         public void GravarToyListaEventosXML(ToyListaEventosXMLModel ToyListaEventosXML)
         {
             try
             {
+                lock (travaProximoIdXml)
+                {
                 ToyListaEventosXML.Id = BuscaProximoID();
                 string query = @"insert into TOY_LISTA_EVENTOS_XML (ID,  ID_EVENTO, REQUEST,  RESPONSE)
                                                            values(:Id, :IdEvento, :Request,:Response)";
 
                 Conexao.GetInstance().GravaDefault(query, ToyListaEventosXML);
+                }
             }
             catch (Exception ex)
             {
