@@ -76,8 +76,8 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
 
         /// <summary>
         /// Reports every pair of classes whose ranges overlap. A row conflicts when another class
-        /// has its starting point (demand and frequency) or its ending point inside this row's
-        /// demand and frequency box.
+        /// has its starting demand inside this row's demand range while the frequency ranges
+        /// overlap, or has its ending point inside this row's demand and frequency box.
         /// </summary>
         public List<ConflitoMatriz> GetConflitoMatriz(int empresa, int revenda)
         {
@@ -107,7 +107,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                             and  CLASSE_SUBCLASSE   != '{rowAnalisado["classeSubClasse"].ToString().Replace("'", "''")}'
                             and  DEMANDA_INICIAL    >= {GeralUtils.NumberToString(rowAnalisado["demandaInicial"]).Replace(",", ".")}
                             and  DEMANDA_INICIAL    <= {GeralUtils.NumberToString(rowAnalisado["demandaFinal"]).Replace(",", ".")}
-                            and  FREQUENCIA_INICIAL >= {GeralUtils.NumberToString(rowAnalisado["frequenciaInicial"]).Replace(",", ".")}
+                            and  FREQUENCIA_FINAL   >= {GeralUtils.NumberToString(rowAnalisado["frequenciaInicial"]).Replace(",", ".")}
                             and  FREQUENCIA_INICIAL <= {GeralUtils.NumberToString(rowAnalisado["frequenciaFinal"]).Replace(",", ".")}
                             and (DEMANDA_INICIAL    != 0
                              or  DEMANDA_FINAL      != 0
