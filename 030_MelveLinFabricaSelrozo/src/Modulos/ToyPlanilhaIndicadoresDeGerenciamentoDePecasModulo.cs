@@ -115,6 +115,8 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                                 "Efetue a inclusão/ajuste em [Peças - Gerenciamento do Estoque - Curva AJ - Template de Arquivos].\r\n" +
                                 "Inserindo o modelo padrão [RELCLIENTESAGENDADOSPREOS].");
             }
+
+            msg.RaiseException();
         }
     }
 }
