@@ -59,7 +59,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                 tipo = char.Parse(tipo),
                 statusComunicacao = statusComunicacao,
                 statusProcessamento = statusProcessamento,
-                observacao = JsonConvert.SerializeObject(observacao, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }).Replace("'", "''"),
+                observacao = JsonConvert.SerializeObject(observacao, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }),
                 nomeArquivoPai = nomeArquivoPai,
                 menu = menu
             };
