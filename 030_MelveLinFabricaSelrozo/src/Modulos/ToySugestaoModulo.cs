@@ -548,8 +548,8 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
         }
 
         /// <summary>
-        /// fornecedoresSelecionados is bound as one parameter inside "in (...)". It therefore
-        /// matches a list of supplier codes only as far as the data access layer expands it.
+        /// fornecedoresSelecionados is a comma-separated list of supplier codes. Each code is
+        /// parsed as an integer and bound as one value of the "in" list.
         /// </summary>
         private List<ToySugestaoProdutos> CarregarItens(string fornecedoresSelecionados)
         {
@@ -671,14 +671,14 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                                         ) TDS2 ON (TDS2.EMPRESA = TDS.EMPRESA and TDS2.REVENDA = TDS.REVENDA and TDS2.ITEM_ESTOQUE = TDS.ITEM_ESTOQUE AND TDS2.ANO_SEMANA = TDS.ANO_SEMANA)
                              where PIR.EMPRESA = :Empresa
                                and PIR.REVENDA = :Revenda
-                               and PIF.FORNECEDOR in (:fornecedoresSelecionados)
+                               and PIF.FORNECEDOR in :fornecedoresSelecionados
                                and 'S' = coalesce(TCE.FAZ_SUGESTAO,COALESCE(TDS2.INCORPORADO,'X'))
                                and not exists (select PRE.ITEM_PUBLICO 
                                                  from PEC_ITEM_RELACAO PRE 
                                                 where PIR.EMPRESA = PRE.EMPRESA 
                                                   and PIR.ITEM_ESTOQUE = PRE.ITEM_PUBLICO 
                                                   and PRE.ITEM_ESTOQUE <> PRE.ITEM_PUBLICO)";
-            return DbContext.ObterLista<ToySugestaoProdutos>(sql, new { Empresa = Empresa, Revenda = Revenda, fornecedoresSelecionados = fornecedoresSelecionados });
+            return DbContext.ObterLista<ToySugestaoProdutos>(sql, new { Empresa = Empresa, Revenda = Revenda, fornecedoresSelecionados = (fornecedoresSelecionados ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(f => int.Parse(f)).ToList() });
         }
 
         /// <summary>
@@ -1053,7 +1053,8 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                 pecPecaOrdemCompraModelN.QtdeInformada = pecPecaOrdemCompraModelN.Quantidade;
                 pecPecaOrdemCompraModelN.CustoReposicao = null;
                 pecPecaOrdemCompraModelN.Status = null;
-                pecPecaOrdemCompraModulo.GravarPecPecaOrdemCompra(pecPecaOrdemCompraModelN, transaction);
+                if (pecPecaOrdemCompraModelN.Quantidade > 0)
+                    pecPecaOrdemCompraModulo.GravarPecPecaOrdemCompra(pecPecaOrdemCompraModelN, transaction);
             }
 
             return ret;
@@ -1265,9 +1266,9 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
         public void DeleteToySugestao()
         {
             ToySugestaoItens toySugestao = GetToySugestao();
-            if (toySugestao.status == "P" || toySugestao.pedido.Length > 0)
+            if (toySugestao.status == "P" || !string.IsNullOrEmpty(toySugestao.pedido))
             {
-                throw new BeltaroException($"Empresa: {Empresa} Revenda: {Revenda} Sugestão : {Sugestao} com pedido {(toySugestao.pedido.Length > 0 ? toySugestao.pedido : "")} gerado não pode ser excluído.", httpStatusCode: 412);
+                throw new BeltaroException($"Empresa: {Empresa} Revenda: {Revenda} Sugestão : {Sugestao} com pedido {(toySugestao.pedido ?? "")} gerado não pode ser excluído.", httpStatusCode: 412);
             }
 
             ToyItemSugestaoModulo toyItemSugestaoModulo = new ToyItemSugestaoModulo(Empresa, Revenda,
