@@ -280,6 +280,7 @@ public class ToySugestaoRelatoriosModulo
             _ToySugestaoItens.quantidadePendenteBAL = double.Parse(item["QUANTIDADE_PENDENTE_BAL"].ToString());
             _ToySugestaoItens.quantidadePendenteBO = int.Parse(item["QUANTIDADE_PENDENTE_BO"].ToString());
             _ToySugestaoItens.itemEstoquePub = item["ITEM_ESTOQUE_PUB"].ToString();
+            _ToySugestaoItens.grupoDesconto = item["GRUPO_DESCONTO"].ToString();
             _ToySugestaoItens.desItemEstoque = item["DES_ITEM_ESTOQUE"].ToString();
             // A package size of zero or less is shown as 1, so a row never reports an empty
             // package. The column is read twice; both reads must stay in step if the source
@@ -458,11 +459,10 @@ public class ToySugestaoRelatoriosModulo
                                        and PIR.QTD_PEDIDA > 0";
             DataSet _dataSetPendente = Conexao.GetInstance().GetData(_strQuery, null, false);
             // SUM over no rows gives NULL in SQL. ToString of DBNull is an empty string, which
-            // double.Parse does not accept, so these lines expect at least one matching row in the
-            // dealer.
-            _ToySugestaoRelatoriosResumo.pendentes.valorReposicao = double.Parse(_dataSetPendente.Tables[0].Rows[0]["TOTAL_CUSTO_REPOS"].ToString());
-            _ToySugestaoRelatoriosResumo.pendentes.valorMedio = double.Parse(_dataSetPendente.Tables[0].Rows[0]["TOTAL_CUSTO_MEDIO"].ToString());
-            _ToySugestaoRelatoriosResumo.pendentes.valorVenda = double.Parse(_dataSetPendente.Tables[0].Rows[0]["TOTAL_PRECO_PUBLICO_ATUAL"].ToString());
+            // double.Parse does not accept, so a NULL sum is read as 0.
+            _ToySugestaoRelatoriosResumo.pendentes.valorReposicao = _dataSetPendente.Tables[0].Rows[0].IsNull("TOTAL_CUSTO_REPOS") ? 0 : double.Parse(_dataSetPendente.Tables[0].Rows[0]["TOTAL_CUSTO_REPOS"].ToString());
+            _ToySugestaoRelatoriosResumo.pendentes.valorMedio = _dataSetPendente.Tables[0].Rows[0].IsNull("TOTAL_CUSTO_MEDIO") ? 0 : double.Parse(_dataSetPendente.Tables[0].Rows[0]["TOTAL_CUSTO_MEDIO"].ToString());
+            _ToySugestaoRelatoriosResumo.pendentes.valorVenda = _dataSetPendente.Tables[0].Rows[0].IsNull("TOTAL_PRECO_PUBLICO_ATUAL") ? 0 : double.Parse(_dataSetPendente.Tables[0].Rows[0]["TOTAL_PRECO_PUBLICO_ATUAL"].ToString());
 
             // The stock value uses VAL_ESTOQUE as it stands when positive, and otherwise
             // replacement cost times the accounting quantity. The replacement and sale totals
@@ -507,13 +507,13 @@ public class ToySugestaoRelatoriosModulo
             RazaoSocial = _ToySugestaoRelatoriosModel.sugestao.razaoSocial,
             Fornecedor = Convert.ToUInt64(_ToySugestaoRelatoriosModel.sugestao.cgcFornecedor).ToString(@"00\.000\.000\/0000\-00") + " - " + _ToySugestaoRelatoriosModel.sugestao.nomeFornecedor,
             NumeroSugestao = _ToySugestaoRelatoriosModel.sugestao.sugestao,
-            Mes1 = _ToySugestaoRelatoriosModel.itensSugestao[0].demandas[5].mes,
-            Mes2 = _ToySugestaoRelatoriosModel.itensSugestao[0].demandas[4].mes,
-            Mes3 = _ToySugestaoRelatoriosModel.itensSugestao[0].demandas[3].mes,
-            Mes4 = _ToySugestaoRelatoriosModel.itensSugestao[0].demandas[2].mes,
-            Mes5 = _ToySugestaoRelatoriosModel.itensSugestao[0].demandas[1].mes,
-            Mes6 = _ToySugestaoRelatoriosModel.itensSugestao[0].demandas[0].mes,
-            MesAnterior = _ToySugestaoRelatoriosModel.itensSugestao[0].VendaMes.mes,
+            Mes1 = _ToySugestaoRelatoriosModel.itensSugestao.FirstOrDefault()?.demandas[5].mes ?? string.Empty,
+            Mes2 = _ToySugestaoRelatoriosModel.itensSugestao.FirstOrDefault()?.demandas[4].mes ?? string.Empty,
+            Mes3 = _ToySugestaoRelatoriosModel.itensSugestao.FirstOrDefault()?.demandas[3].mes ?? string.Empty,
+            Mes4 = _ToySugestaoRelatoriosModel.itensSugestao.FirstOrDefault()?.demandas[2].mes ?? string.Empty,
+            Mes5 = _ToySugestaoRelatoriosModel.itensSugestao.FirstOrDefault()?.demandas[1].mes ?? string.Empty,
+            Mes6 = _ToySugestaoRelatoriosModel.itensSugestao.FirstOrDefault()?.demandas[0].mes ?? string.Empty,
+            MesAnterior = _ToySugestaoRelatoriosModel.itensSugestao.FirstOrDefault()?.VendaMes.mes ?? string.Empty,
         };
 
         using (var ms = new MemoryStream())

@@ -281,7 +281,7 @@ namespace MelveLin.DTO.Models.Fabrica.Selrozo
     {
         public int itemEstoque { get; set; }
         public string desItemEstoque { get; set; }
-        public int? grupoDesconto { get; set; }
+        public string grupoDesconto { get; set; }
         public double qtdEmbalagem { get; set; }
         /// <summary>
         /// Demand per period. The array length and order are fixed by the producer.
