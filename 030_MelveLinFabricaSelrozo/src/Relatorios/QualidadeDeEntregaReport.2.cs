@@ -65,7 +65,7 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
 										and VP.REVENDA = VNEG.REVENDA
 										and VP.PROPOSTA = VNEG.PROPOSTA
 										and VP.NEGOCIACAO = VNEG.NEGOCIACAO
-									    and VP.NUMERO_PAGAMENTO = 1
+									    order by VP.NUMERO_PAGAMENTO asc fetch first 1 rows only
 									) AS JsonFormaPagamentos,
 									(select '{ ""DtaPreEntAgenda1"":""' ||
 										    TO_CHAR(CA.DTA_CONTATO_AGENDADO, 'dd/mm/YYYY HH24:MI:SS') ||
@@ -112,14 +112,7 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
 									     and CA.EMPRESA = CF.EMPRESA
 										 and CA.REVENDA = CF.REVENDA
 										 and CA.FICHA = CF.FICHA
-									     and CA.ID_ATIVIDADE = (Select min(CA2.ID_ATIVIDADE)
-                                                                          from CAC_ATIVIDADE CA2
-                                                                         where CA2.COD_ATIVIDADE = 'ENT'
-																		   and CA2.STATUS = 'P'
-																		   and CA2.EMPRESA = CA.EMPRESA
-																		   and CA2.REVENDA = CA.REVENDA
-																		   and CA2.FICHA = CA.FICHA
-                                                                       )
+									     order by CA.ID_ATIVIDADE asc fetch first 1 rows only
 								              ) as JsonAgendaEntrega, ";
                     break;
                 case "SQLSERVER":
@@ -237,14 +230,14 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
 										    and CA.EMPRESA = CF.EMPRESA
 										    and CA.REVENDA = CF.REVENDA
 										    and CA.FICHA = CF.FICHA
-										    and CA.ID_ATIVIDADE > (select max(CA.ID_ATIVIDADE)
+										    and CA.ID_ATIVIDADE > coalesce((select max(CA.ID_ATIVIDADE)
 																			 from CAC_ATIVIDADE CA
 																		    where CA.COD_ATIVIDADE in ('DCG')
 																			  and CA.STATUS = 'R'
 																			  and CA.EMPRESA = CF.EMPRESA
 																			  and CA.REVENDA = CF.REVENDA
 																			  and CA.FICHA = CF.FICHA
-																		  )
+																		  ), 0)
                                 ) as DtaReserva,
                                 (select max(CA.DTA_ATIVIDADE)
 										   from CAC_ATIVIDADE CA
