@@ -829,9 +829,9 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
             var txtQueroFinanciar = campanha.Veiculos.ListaVeiculos[0].QueroFinanciar ? "Quero Financiar: Sim" : "Quero Financiar: Não";
             var txtUsadoNaTroca = campanha.Veiculos.ListaVeiculos[0].UsadoNaTroca ? "Usado na Troca: Sim" : "Usado na Troca: Não";
             var txtQueroAgendarTestDrive = campanha.Veiculos.ListaVeiculos[0].QueroAgendarTestDrive ? "Agendar Test Drive: Sim" : "Agendar Test Drive: Não";
-            var txtOferta = !string.IsNullOrEmpty(campanha.Ofertas?.ListaOfertas[0]?.DetalhesCampanha) ? " Oferta: " + campanha.Ofertas.ListaOfertas[0].DetalhesCampanha : null;
+            var txtOferta = !string.IsNullOrEmpty(campanha.Ofertas?.ListaOfertas?.FirstOrDefault()?.DetalhesCampanha) ? " Oferta: " + campanha.Ofertas.ListaOfertas[0].DetalhesCampanha : null;
 
-            var descricao = string.IsNullOrEmpty(campanha.Comentarios?.ListaComentarios[0].Comentario)
+            var descricao = string.IsNullOrEmpty(campanha.Comentarios?.ListaComentarios?.FirstOrDefault()?.Comentario)
                 ? $"Modelo: {campanha.Veiculos.ListaVeiculos[0].Modelo} {campanha.Veiculos.ListaVeiculos[0].Versao}; Cor {campanha.Veiculos.ListaVeiculos[0].CorExterna}; {txtOferta}; {txtQueroFinanciar}; {txtClienteSelrozo}; {txtUsadoNaTroca}; {txtQueroAgendarTestDrive}"
                 : campanha.Comentarios?.ListaComentarios[0].Comentario;
 
