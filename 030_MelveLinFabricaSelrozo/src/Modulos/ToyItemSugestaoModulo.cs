@@ -126,7 +126,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                 ds.desUnidadeMedida = $"{iE["UNIDADE_MEDIDA"]} - {iE["DES_UNIDADE_MEDIDA"]}";
                 // A packaging of zero or less is shown as 1, matching the check in
                 // SugestaoVerificaEmbalagem.
-                ds.embalagem = double.Parse(iE["QTD_EMBALAGEM"].ToString()) <= 0 ? 1 : double.Parse(iE["QTD_EMBALAGEM"].ToString());
+                ds.embalagem = double.TryParse(iE["QTD_EMBALAGEM"]?.ToString(), out var qtdEmbalagem) && qtdEmbalagem > 0 ? qtdEmbalagem : 1;
                 ds.quantidadePendenteVOR = int.Parse(iE["QUANTIDADE_PENDENTE_VOR"].ToString());
                 ds.quantidadePendenteURG = int.Parse(iE["QUANTIDADE_PENDENTE_URG"].ToString());
                 ds.quantidadePendenteESP = int.Parse(iE["QUANTIDADE_PENDENTE_ESP"].ToString());
@@ -281,7 +281,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                 ds.classeSubClasse = $"{iE["CLASS_ABC"]}{iE["CLASS_XYZ"]}";
                 ds.loteCompra = loteCompra;
                 ds.desUnidadeMedida = $"{iE["UNIDADE_MEDIDA"]} - {iE["DES_UNIDADE_MEDIDA"]}";
-                ds.embalagem = double.Parse(iE["QTD_EMBALAGEM"].ToString()) <= 0 ? 1 : double.Parse(iE["QTD_EMBALAGEM"].ToString());
+                ds.embalagem = double.TryParse(iE["QTD_EMBALAGEM"]?.ToString(), out var qtdEmbalagem) && qtdEmbalagem > 0 ? qtdEmbalagem : 1;
                 ds.quantidadePendenteVOR = int.Parse(iE["QUANTIDADE_PENDENTE_VOR"].ToString());
                 ds.quantidadePendenteURG = int.Parse(iE["QUANTIDADE_PENDENTE_URG"].ToString());
                 ds.quantidadePendenteESP = int.Parse(iE["QUANTIDADE_PENDENTE_ESP"].ToString());
