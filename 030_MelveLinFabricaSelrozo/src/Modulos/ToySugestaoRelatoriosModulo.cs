@@ -282,10 +282,9 @@ public class ToySugestaoRelatoriosModulo
             _ToySugestaoItens.itemEstoquePub = item["ITEM_ESTOQUE_PUB"].ToString();
             _ToySugestaoItens.grupoDesconto = item["GRUPO_DESCONTO"].ToString();
             _ToySugestaoItens.desItemEstoque = item["DES_ITEM_ESTOQUE"].ToString();
-            // A package size of zero or less is shown as 1, so a row never reports an empty
-            // package. The column is read twice; both reads must stay in step if the source
-            // changes.
-            _ToySugestaoItens.qtdEmbalagem = double.Parse(item["QTD_EMBALAGEM"].ToString()) <= 0 ? 1 : double.Parse(item["QTD_EMBALAGEM"].ToString());
+            // A package size that is unset, zero or less is shown as 1, so a row never reports an
+            // empty package.
+            _ToySugestaoItens.qtdEmbalagem = double.TryParse(item["QTD_EMBALAGEM"].ToString(), out var qtdEmbalagem) && qtdEmbalagem > 0 ? qtdEmbalagem : 1;
             _ToySugestaoItens.grupo = int.Parse(item["GRUPO"].ToString());
             _ToySugestaoItens.codigoInvertido = item["CODIGO_INVERTIDO"].ToString();
             _ToySugestaoItens.categoria = int.Parse(item["CATEGORIA"].ToString());
