@@ -23,7 +23,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
         public static Utils.CNPComponentes.SelRegistro SelRegistroClasseSubClasse(SelRegistroClasseSubClasseModulo pFiltro)
         {
             Utils.CNPComponentes.SelRegistro selRegistro = new Utils.CNPComponentes.SelRegistro();
-            selRegistro.fChaveTipoString = false;
+            selRegistro.fChaveTipoString = true;
             selRegistro.fCampoChave = "CLASSE_SUBCLASSE";
             selRegistro.fSeparadorCampo = ".";
             selRegistro.fSeparadorRegistro = ", ";
