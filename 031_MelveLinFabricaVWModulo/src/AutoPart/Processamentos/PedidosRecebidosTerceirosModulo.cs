@@ -246,14 +246,18 @@ namespace MelveLin.Fabrica.VW.Modulo.AutoPart.Processamentos
             sqlBuilder = new StringBuilder();
             sqlBuilder2 = new StringBuilder();
 
-            // With a dealership list, the IN clause and its own parameter object are used. Without
-            // one, the query is limited to the request's single Empresa/Revenda.
+            // With a dealership list, the IN clause is used and its parameters are added to the
+            // request's. Without one, the query is limited to the request's single Empresa/Revenda.
             if (!String.IsNullOrEmpty(request.EmpresaRevenda))
             {
                 SqlEmpresaRevendaResult clausulaIN = CNPUtils.GetSqlInClauseEmpresaRevenda(request.EmpresaRevenda, "MC.EMPRESA", "MC.REVENDA", null);
                 sqlBuilder.Append($" and (  {clausulaIN.Command}  ) ");
 
-                parametros = clausulaIN.Parameter;
+                var destino = (IDictionary<string, object>)parametros;
+                foreach (var item in (IDictionary<string, object>)clausulaIN.Parameter)
+                {
+                    destino[item.Key] = item.Value;
+                }
             }
             else
             {
