@@ -146,10 +146,10 @@ namespace MelveLin.Fabrica.VW.Modulo
                                                 AND SLD.SITUACAO = 'S')) ";
             }
 
-            // UNION ALL keeps duplicates. An invoice that meets both branches, meaning it was
+            // UNION removes duplicates. An invoice that meets both branches, meaning it was
             // processed on or after the last-send date and also has an 'N' or 'P' CK3 log row,
-            // comes back twice, so it is read and sent twice.
-            query += " UNION ALL ";
+            // comes back once, so it is read and sent once.
+            query += " UNION ";
 
             // The second branch repeats the first select without the date limit. It brings back
             // invoices of any age that have a pending ('N') or partial ('P') CK3 log row, so
