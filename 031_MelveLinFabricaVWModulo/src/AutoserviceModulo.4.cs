@@ -351,7 +351,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                                   FCC.E_MAIL_CASA                               AS EmailPessoal,  
                                   FCC.E_MAIL_CASA_ACEITA_CONTATO				AS AutorizaContatoEmailPes,
                                   FCC.E_MAIL_CASA_ACEITA_PESQUISA				AS AutorizaPesquisaEmailPes,
-                                  FCC.E_MAIL_TRABALHO                           AS EmailComercial, 
+                                  FCC.E_MAIL_TRABALHO                           AS EmailTrabalho, 
                                   FCC.E_MAIL_TRAB_ACEITA_CONTATO				AS AutorizaContatoEmailTrab,
                                   FCC.E_MAIL_TRAB_ACEITA_PESQUISA				AS AutorizaPesquisaEmailTrab,  ";
 
