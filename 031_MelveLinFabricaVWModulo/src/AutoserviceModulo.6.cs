@@ -84,6 +84,10 @@ namespace MelveLin.Fabrica.VW.Modulo
             try
             {
                 result = JsonConvert.DeserializeObject<ContentCkResponse>(response.Content);
+                if (result == null)
+                {
+                    throw new JsonSerializationException("Resposta sem conteúdo");
+                }
             }
             catch (TimeoutException)
             {
@@ -271,7 +275,7 @@ namespace MelveLin.Fabrica.VW.Modulo
             var transaction = DbContext.BeginTrasaction();
             string sqlComando = "INSERT INTO SIS_LOG_DETALHADO (SEQUENCIA,INTERFACE,EMPRESA,REVENDA,CONTATO,NRO_OS,NUMERO_NOTA_FISCAL," +
                                 "SERIE_NOTA_FISCAL,TIPO_TRANSACAO,CONTADOR,DTA_TRANSMISSAO,USUARIO_NOTIFICACAO,SITUACAO,CODIGO_RETORNO,MENSAGEM_RETORNO,SEQUENCIA_LOG_WEB,NRO_TRANSMISSOES,SITUACAO_OS)\n" +
-                                "VALUES(:NroSequencia,:Ck, :CodEmpresa, :CodRevenda, :CodContato, :OS, :NF, :Serie, :TpTransacao,:Contador,:DtTransmissao,:UsrNotificacao,:CodSituacao,:CodRetorno,:MsgRetorno,:SequenciaSisLog,:NroTransmissoes,:SituacaoOs)";
+                                "VALUES(:NroSequencia,:Ck, :Empresa, :Revenda, :Contato, :NroOs, :NroNf, :SerieNf, :TipoTransacao,:Contador,:DtTransmissao,:UsrNotificacao,:CodSituacao,:CodRetorno,:MsgRetorno,:SequenciaSisLog,:NroTransmissoes,:SituacaoOs)";
 
             try
             {
@@ -464,7 +468,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                     // 0 when nothing failed.
                     processoOk = response.RegistrosProcessados > 0 && response.RegistrosComErros == 0;
                     cod = response.RegistrosComErros > 0
-                        ? Convert.ToInt32(response.ListaRegistrosErro[0].DetalhesErro[0].CodigoErro)
+                        ? Convert.ToInt32(response.ListaRegistrosErro[0].DetalhesErro?.FirstOrDefault()?.CodigoErro)
                         : 0;
 
                     comentario = isNf ? $"Autoservice ({sisLogDetalhado.Interface}) - Erro ao transmitir NF: {sisLogDetalhado.NroNf}, empresa {sisLogDetalhado.Empresa} e revenda {sisLogDetalhado.Revenda}," : $"Autoservice ({sisLogDetalhado.Interface}), empresa {sisLogDetalhado.Empresa} e revenda {sisLogDetalhado.Revenda}, - Erro ao transmitir O.S.: {sisLogDetalhado.NroOs}";
@@ -542,7 +546,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                 {
                     processoOk = response.RegistrosProcessados > 0 && response.RegistrosComErros == 0;
                     cod = response.RegistrosComErros > 0
-                        ? Convert.ToInt32(response.ListaRegistrosErro[0].DetalhesErro[0].CodigoErro)
+                        ? Convert.ToInt32(response.ListaRegistrosErro[0].DetalhesErro?.FirstOrDefault()?.CodigoErro)
                         : 0;
 
                     comentario = $"Autoservice (CK5) - Erro ao transmitir Resumo DN {mes}, empresa {sisLogDetalhado.Empresa} e revenda {sisLogDetalhado.Revenda}. ";
