@@ -434,9 +434,9 @@ public partial class AutoserviceModulo : BaseModulo
                     ck3.TotalPecas = ck3.TotalPecas == 0 ? 0 : ck3.TotalPecas.Trunca(2);
                     erroMsg.Append(" - ck3002");
                     var ck3002 = ObterCk3002(ck3.CodCliente, ck3.NroNotaFiscal, ck3.SerieNotaFiscal, ck3.TipoTransacao, ck3.Contador);
-                    // When no customer contact row is found, the Ck3002 already on the record is
-                    // kept. The lines that follow read its municipality, district, UF and postal
-                    // code directly.
+                    // When no customer contact row is found, ObterCk3002 returns an empty Ck3002,
+                    // so the checks that follow report its municipality, district, UF and postal
+                    // code as missing.
                     if (ck3002 != null)
                     {
                         ck3.Ck3002 = ck3002;
@@ -507,9 +507,9 @@ public partial class AutoserviceModulo : BaseModulo
             ListaCk3003 = [],
         };
 
-        // The initialized object above is replaced by the query result, which may be null when the
-        // customer has no row.
-        ck3002 = DbContext.Obter<Ck3002>(queryCtc, new { CodCliente = codCliente });
+        // The initialized object above is replaced by the query result. When the customer has no
+        // row, the initialized object is kept.
+        ck3002 = DbContext.Obter<Ck3002>(queryCtc, new { CodCliente = codCliente }) ?? ck3002;
 
         if (ck3002 != null)
         {
