@@ -106,10 +106,9 @@ namespace MelveLin.Fabrica.VW.Modulo
                 filtro7 = "DN" + numeroDn + "C" + nroOS.ToString() + "G";
             }
 
-            // These keys repeat the suffixes without the "DN...C" prefix. Only the second branch
-            // binds filtro9 to filtro12, and only as values for the Contato placeholders. filtro8
-            // is passed only under the name filtro6 in the first branch, which its query does not
-            // reference.
+            // These keys repeat the suffixes without the "DN...C" prefix. They are bound only as
+            // values for the Contato column. The first branch passes filtro8 to filtro11 under the
+            // names filtro6 to filtro9, and the second branch passes filtro9 to filtro12.
             var filtro8 = contato.ToString() + "X";
             var filtro9 = nroOS.ToString() + "E";
             var filtro10 = nroOS.ToString() + "I";
@@ -121,12 +120,11 @@ namespace MelveLin.Fabrica.VW.Modulo
             // item.
             if (moduloIlsGatilho.ILSVWAtualizado())
             {
-                // ':contatoCont' and similar names sit inside quotes, so they are string literals
-                // rather than bind parameters. The Contato column therefore shows the placeholder
-                // text itself. UNION also removes duplicate rows across the five selects.
+                // The Contato column is bound from the contact or order key of each select.
+                // UNION also removes duplicate rows across the five selects.
                 queryIlsConsIntegracaoVW = $@"select ILO.DATA_HORA DataHora, ILO.ID_SERVICO IdServico,
                                    ILO.ID_REGISTRO IdRegistro, ILO.ID_COMANDO IdComando, 
-                                   ':contatoCont' Contato,
+                                   :filtro6 Contato,
                               case ICO.STATUS when 'E' then 'Erro'
                                               when 'S' then 'Enviado com sucesso'
                                               when 'R' then 'Reenviado' end StatusEnvio,
@@ -142,7 +140,7 @@ namespace MelveLin.Fabrica.VW.Modulo
 
                             select ILO.DATA_HORA DataHora, ILO.ID_SERVICO IdServico,
                                    ILO.ID_REGISTRO IdRegistro, ILO.ID_COMANDO IdComando, 
-                                   ':contatoNroOS' Contato,
+                                   :filtro7 Contato,
                                    case ICO.STATUS when 'E' then 'Erro'
                                                    when 'S' then 'Enviado com sucesso'
                                                    when 'R' then 'Reenviado' end StatusEnvio,
@@ -158,7 +156,7 @@ namespace MelveLin.Fabrica.VW.Modulo
 
                             select ILO.DATA_HORA DataHora, ILO.ID_SERVICO IdServico,
                                    ILO.ID_REGISTRO IdRegistro, ILO.ID_COMANDO IdComando, 
-                                   ':contatoNroOsI' Contato,
+                                   :filtro8 Contato,
                                    case ICO.STATUS when 'E' then 'Erro'
                                                    when 'S' then 'Enviado com sucesso'
                                                    when 'R' then 'Reenviado' end StatusEnvio,
@@ -174,7 +172,7 @@ namespace MelveLin.Fabrica.VW.Modulo
 
                             select ILO.DATA_HORA DataHora, ILO.ID_SERVICO IdServico,
                                    ILO.ID_REGISTRO IdRegistro, ILO.ID_COMANDO IdComando, 
-                                   ':contatoNroOsR' Contato,
+                                   :filtro9 Contato,
                                    case ICO.STATUS when 'E' then 'Erro'
                                                    when 'S' then 'Enviado com sucesso'
                                                    when 'R' then 'Reenviado' end StatusEnvio,
@@ -190,7 +188,7 @@ namespace MelveLin.Fabrica.VW.Modulo
 
                             select ILO.DATA_HORA DataHora, ILO.ID_SERVICO IdServico,
                                    ILO.ID_REGISTRO IdRegistro, ILO.ID_COMANDO IdComando, 
-                                   ':NroOS' Contato,
+                                   :nroOS Contato,
                                    case ICO.STATUS when 'E' then 'Erro'
                                                    when 'S' then 'Enviado com sucesso'
                                                    when 'R' then 'Reenviado' end StatusEnvio,
@@ -202,11 +200,11 @@ namespace MelveLin.Fabrica.VW.Modulo
                             where ILO.ID_DMS = :filtro5  
                               and ILO.ID_SERVICO in ('OrderService -> SubscriptionData,BusinessPartnerData,CustomerVehicleData,WorkshopOrder,FishInfoBox -> SubscriptionData,OrderServiceParts ->                      SubscriptionData,ShopData')
                             order by 1 desc";
-                // This anonymous object carries more members than the query names. Only filtro1 to
-                // filtro5 are referenced as real placeholders. The filtro6 to filtro9 members here
-                // hold values from filtro8 to filtro11.
+                // filtro1 to filtro5 match ID_DMS, and nroOS plus filtro6 to filtro9 fill the
+                // Contato column. The filtro6 to filtro9 members here hold values from filtro8 to
+                // filtro11.
                 return DbContext.ObterLista<IntegracaoVWElsaProReserveEtkaModel>(queryIlsConsIntegracaoVW,
-                    new { nroOS = nroOS, filtro1 = filtro1, filtro2 = filtro2, filtro3 = filtro3, filtro4 = filtro4, filtro5 = filtro5,
+                    new { nroOS = nroOS.ToString(), filtro1 = filtro1, filtro2 = filtro2, filtro3 = filtro3, filtro4 = filtro4, filtro5 = filtro5,
                         filtro6 = filtro8, filtro7 = filtro9, filtro8 = filtro10, filtro9 = filtro11});
             }
             else
