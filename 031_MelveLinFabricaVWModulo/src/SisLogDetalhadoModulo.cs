@@ -121,7 +121,8 @@ namespace MelveLin.Fabrica.VW.Modulo
                     sets.Add(" SLD.SITUACAO = :Situacao");
                 }
 
-                query += $" WHERE{string.Join(" AND ", sets)}";
+                if (sets.Count > 0)
+                    query += $" WHERE{string.Join(" AND ", sets)}";
             }
 
             // Ordering by sequence gives a stable, chronological listing.
@@ -139,7 +140,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                 model.Mensagem,
                 model.Situacao,
                 model.DataFinal,
-                Usuario = "'" + model.Usuario + "'"
+                Usuario = model.Usuario
             });
 
             // Status codes are translated for display. Only "E" rows get Retransmitir "N", and
