@@ -174,14 +174,14 @@ namespace MelveLin.Fabrica.VW.Modulo
                 var flag = new VwbParametroModulo().ObterCampo<char?>("AUTOPART", item.Empresa, item.Revenda);
                 if (flag.GetValueOrDefault('N') == 'S')
                 {
-                    // The lookup key uses the current time as the entry date, so it matches only a
-                    // record whose date is exactly equal to that time.
+                    // The lookup key uses the current date as the entry date, so it matches the
+                    // record created for the item on the same day.
                     VwbAjusteEstoqueBaseModel identificadorRegistro = new VwbAjusteEstoqueBaseModel
                     {
                         Empresa = item.Empresa,
                         Revenda = item.Revenda,
                         ItemEstoque = item.ItemEstoque,
-                        DtaDigitacao = System.DateTime.Now,
+                        DtaDigitacao = System.DateTime.Today,
                         TipoAjuste = item.TipoAjuste
                     };
                     var registroExiste = ObterRegistroVwbAjusteEstoque(identificadorRegistro);
@@ -194,7 +194,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                             Empresa = item.Empresa,
                             Revenda = item.Revenda,
                             ItemEstoque = item.ItemEstoque,
-                            DtaDigitacao = System.DateTime.Now,
+                            DtaDigitacao = System.DateTime.Today,
                             TipoAjuste = item.TipoAjuste,
                             QtdPeca = item.QtdPeca,
                             Incluido = 'S'
@@ -205,6 +205,11 @@ namespace MelveLin.Fabrica.VW.Modulo
                     {
                         VwbAjusteEstoqueModel registro = new VwbAjusteEstoqueModel
                         {
+                            Empresa = identificadorRegistro.Empresa,
+                            Revenda = identificadorRegistro.Revenda,
+                            ItemEstoque = identificadorRegistro.ItemEstoque,
+                            DtaDigitacao = identificadorRegistro.DtaDigitacao,
+                            TipoAjuste = identificadorRegistro.TipoAjuste,
                             QtdPeca = item.QtdPeca,
                             Incluido = 'A',
                             DtaTransmissao = null,
