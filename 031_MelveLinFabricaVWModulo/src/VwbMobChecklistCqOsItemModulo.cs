@@ -149,7 +149,8 @@ namespace MelveLin.Fabrica.VW.Modulo
 
 		/// <summary>
 		/// The key columns are updated too, so a row can be moved to a new key; the Original*
-		/// parameters in the WHERE clause locate the row by its old key.
+		/// parameters in the WHERE clause locate the row by its old key, and ID and NRO_SOLICITACAO
+		/// pick the single item row under that key.
 		/// </summary>
 		public string AlteraRegistroVwbMobChecklistCqOsItem(VwbMobChecklistCqOsItemModel registro, VwbMobChecklistCqOsItemBaseModel identificadorRegistro, IDbTransaction transaction = null)
 		{
@@ -170,7 +171,9 @@ namespace MelveLin.Fabrica.VW.Modulo
 						EMPRESA = :OriginalEmpresa
 					AND REVENDA = :OriginalRevenda
 					AND NRO_OS = :OriginalNroOs
-					AND DTA_REALIZACAO = :OriginalDtaRealizacao";
+					AND DTA_REALIZACAO = :OriginalDtaRealizacao
+					AND ID = :Id
+					AND NRO_SOLICITACAO = :NroSolicitacao";
 			try
 			{
 					// The update model carries both the new values and the original key, so one
