@@ -134,9 +134,8 @@ namespace MelveLin.Fabrica.VW.Modulo
 
 	
 		/// <summary>
-		/// Matches on only seven key columns, leaving out TIPO_PEDIDO and TIPO_BAIXA, so it updates
-		/// the quantity on every row sharing those seven; the returned text stays the same whatever
-		/// the count.
+		/// Matches on all nine key columns, so it updates the quantity of the one identified row;
+		/// the returned text stays the same whatever the count.
 		/// </summary>
 		public string AlteraQuantidadeRegistroVwbPedido(VwbPedidoModel registro, VwbPedidoBaseModel identificadorRegistro, IDbTransaction transaction = null)
 		{
@@ -151,7 +150,9 @@ namespace MelveLin.Fabrica.VW.Modulo
 					AND SERIE_NOTA_FISCAL = :OriginalSerieNotaFiscal
 					AND TIPO_TRANSACAO = :OriginalTipoTransacao
 					AND CONTADOR = :OriginalContador
-					AND ORDEM = :OriginalOrdem";
+					AND ORDEM = :OriginalOrdem
+					AND TIPO_PEDIDO = :OriginalTipoPedido
+					AND TIPO_BAIXA = :OriginalTipoBaixa";
 
 			try
 			{

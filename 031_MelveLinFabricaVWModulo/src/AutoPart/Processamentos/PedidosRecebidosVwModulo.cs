@@ -116,6 +116,8 @@ namespace MelveLin.Fabrica.VW.Modulo.AutoPart.Processamentos
                         TipoTransacao = pedido.TipoTransacao,
                         Contador = pedido.Contador,
                         Ordem = pedido.Ordem,
+                        TipoPedido = tipoPedido,
+                        TipoBaixa = 'E',
                     };
                     
                     // Only Quantidade is set on the model passed here. The key comes from the base
