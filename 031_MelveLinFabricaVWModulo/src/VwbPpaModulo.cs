@@ -556,9 +556,11 @@ namespace MelveLin.Fabrica.VW.Modulo
         /// </summary>
         public string Exportar(VwbPpaBaseModel filtro)
         {
-            // If no report matches the filter, the result is null and the data line below fails
-            // with a null reference.
+            // If no report matches the filter, the result is null and the export stops here,
+            // leaving any earlier export in place.
             var arquivo = ObterRegistroVwbPpa(filtro);
+            if (arquivo == null)
+                throw new BeltaroException("Nenhum registro encontrado para exportar.", null, 412);
             var revenda = new GerRevendaModulo(filtro.Empresa, filtro.Revenda);
 
             string diretorio = revenda.DirArquivos;
