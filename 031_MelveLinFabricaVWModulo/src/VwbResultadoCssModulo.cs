@@ -226,13 +226,13 @@ namespace MelveLin.Fabrica.VW.Modulo
             {
                 return new RetornaDetalhesQuesitoResult() { Ordem = 11, DescricaoQuesito = "Q6A.51.Informações sobre várias opções de financiamento/ leasing", DescricaoProcesso = "Oportunidade de Sucesso 'Entendendo as opções de F&I' - Processo de Gestão de Vendas de Agregados", DescricaoDicas = "1 -Aplicar o e-Training 'Entendendo as opções de F&I' com a equipe de vendas. \\r\\n\n                                2 - Propôr leitura das Apostilas 'Entendendo as opções de F&I' do Dealer Qualification. \\r\\n\n                                3 - Explicar todas as condições do financiamento proposto. \\r\\n\n                                4 - Apresentar e oferecer serviços agregados. " };
             }
-            else if (quesito == "QUESTAO_7A_0_REV" || quesito == "QUESTAO_7A_0_REG")
+            else if (quesito == "QUESTAO_7A_REV" || quesito == "QUESTAO_7A_REG")
             {
-                // This branch and the one for 7B match the names with "_0"; columns whose names
+                // This branch and the one for 7B match the names without "_0"; columns whose names
                 // differ from these strings fall through to the empty result.
                 return new RetornaDetalhesQuesitoResult() { Ordem = 4, DescricaoQuesito = "Q.7A.Foi oferecido um Test drive na concessionária?", DescricaoProcesso = "Oportunidade de Sucesso 'Desejo do Best Drive' - Processo de Qualificação da Venda", DescricaoDicas = "1 -Aplicar e-Training 'Desejo do Best Drive' com a equipe de vendas. \\r\\n\n                                2 - Propôr leitura da Apostila 'Desejo do Best Drive' do Dealer Qualification. \\r\\n\n                                3 - Garantir a oferta do Best Drive para 100% dos clientes (ex.: Vale Best-Drive / Campanhas de incentivo). \\r\\n\n                                4 - Manter os veículos de Best Drive limpos, organizados, bem identificados e de fácil acesso para os clientes. " };
             }
-            else if (quesito == "QUESTAO_7B_0_REV" || quesito == "QUESTAO_7B_0_REG")
+            else if (quesito == "QUESTAO_7B_REV" || quesito == "QUESTAO_7B_REG")
             {
                 return new RetornaDetalhesQuesitoResult() { Ordem = 5, DescricaoQuesito = "Q.7B.Test drive realizado", DescricaoProcesso = "Oportunidade de Sucesso 'A Experiência do Best Drive' - Processo de Qualificação da Venda", DescricaoDicas = "1 -Aplicar e-Training 'A Experiência do Best Drive' com a equipe de vendas. \\r\\n\n                                2 - Propôr leitura da Apostila 'A Experiência do Best Drive' do Dealer Qualification. \\r\\n\n                                3 - Explicar possíveis diferenças e semelhanças entre o veículo BD e o veículo do cliente. \\r\\n\n                                4 - Proporcionar roteiro de BD que apresente as condições normais de uso. " };
             }
