@@ -33,9 +33,8 @@ namespace MelveLin.Modulo.Faturamento
                 // column.
                 string descricao = descricao_via_transporte?.Replace("'", "''");
 
-                // The delete filters on COD_MODAL_ANP, but the insert below does not write that
-                // column. A second call with the same values can therefore miss the row it
-                // inserted earlier.
+                // The delete filters on all four values, which the insert below also writes, so a
+                // second call with the same values replaces the row it inserted earlier.
                 string SQL = $"DELETE FROM FAT_VIA_TRANSPORTE WHERE VIA_TRANSPORTE = {via_transporte} " +
                             $"AND DES_VIA_TRANSPORTE = '{descricao}' " +
                             $"AND COD_MODAL_ANP = {cod_modal_anp} " +
@@ -45,8 +44,8 @@ namespace MelveLin.Modulo.Faturamento
                 // insert fails, the delete has already taken effect.
                 Conexao.GetInstance().ManipulasiData(SQL);
 
-                SQL = $"INSERT INTO FAT_VIA_TRANSPORTE (VIA_TRANSPORTE, DES_VIA_TRANSPORTE, TIPO_VIA_TRANSPORTE_DI)" +
-                    $"VALUES ({via_transporte}, '{descricao}', {tipo_via_transporte_di})";
+                SQL = $"INSERT INTO FAT_VIA_TRANSPORTE (VIA_TRANSPORTE, DES_VIA_TRANSPORTE, COD_MODAL_ANP, TIPO_VIA_TRANSPORTE_DI)" +
+                    $"VALUES ({via_transporte}, '{descricao}', {cod_modal_anp}, {tipo_via_transporte_di})";
 
                 Conexao.GetInstance().ManipulasiData(SQL);
 
@@ -103,9 +102,10 @@ namespace MelveLin.Modulo.Faturamento
             // triggers creating the default.
             if (viaTransporte <= 0)
             {
-                // The new code is the count of ROD% rows plus one. This branch only runs when that
-                // count is zero, so the default is always created with code 1.
-                viaTransporte = QuantidadeDeViasCadastradas() + 1;
+                // The new code is the highest existing mode code plus one, so it does not collide
+                // with a mode of another kind.
+                viaTransporte = this.DbContext.ExecuteScalar<int>(@"select coalesce(max(fvt.VIA_TRANSPORTE), 0)
+                                                                      from FAT_VIA_TRANSPORTE fvt") + 1;
                 viaTransporte = GravaDefault(viaTransporte, "RODOVIARIO", 0, 7) ? viaTransporte : 0;
             }
 
