@@ -37,10 +37,10 @@ namespace MelveLin.Modulos.Faturamento
                 double nPropDiasUteisAux = oCalendario.DiasUteis(empresa, revenda, nMes, nAno);
 
                 // A month with fewer than one business day would make the per-day division below
-                // meaningless. Totals already added from earlier months are dropped, because
-                // Valor, Qtde and Lucro are only set after the loop ends.
+                // meaningless. The loop stops there, and the totals already added from earlier
+                // months are kept as the outputs.
                 if (nPropDiasUteisAux < 1)
-                    return;
+                    break;
 
                 string SQL = @$" select VAL_OBJETIVO,                QTD_OBJETIVO,                LUC_OBJETIVO
                                    from FAT_OBJETIVO_VENDEDOR 
@@ -87,7 +87,7 @@ namespace MelveLin.Modulos.Faturamento
                         break;
                     }
                 }
-            } while (DtIni < DtFim);
+            } while (DtIni <= DtFim);
 
             Valor = fTotalVal;
             Qtde = fTotalQtd;
