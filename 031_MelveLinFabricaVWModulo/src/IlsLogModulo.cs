@@ -214,7 +214,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                 // first.
                 queryIlsConsIntegracaoVW = $@"select ILO.DATA_HORA DataHora, ILO.ID_SERVICO IdServico,
                                    ILO.ID_REGISTRO IdRegistro, ILO.ID_COMANDO IdComando, 
-                            	   ':Contato' Contato,
+                            	   :contato Contato,
                                    case ICO.STATUS when 'E' then 'Erro'
                                                    when 'S' then 'Enviado com sucesso'
                                                    when 'R' then 'Reenviado' end StatusEnvio,
@@ -230,7 +230,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                             
                             select ILO.DATA_HORA DataHora, ILO.ID_SERVICO IdServico,
                                    ILO.ID_REGISTRO IdRegistro, ILO.ID_COMANDO IdComando, 
-                            	   ':contatoNroOs' Contato,
+                            	   :contatoNroOs Contato,
                                    case ICO.STATUS when 'E' then 'Erro'
                                                    when 'S' then 'Enviado com sucesso'
                                                    when 'R' then 'Reenviado' end StatusEnvio,
@@ -246,7 +246,7 @@ namespace MelveLin.Fabrica.VW.Modulo
 
                             select ILO.DATA_HORA DataHora, ILO.ID_SERVICO IdServico,
                                    ILO.ID_REGISTRO IdRegistro, ILO.ID_COMANDO IdComando, 
-                            	   ':contatoNroOsI' Contato,
+                            	   :contatoNroOsI Contato,
                                    case ICO.STATUS when 'E' then 'Erro'
                                                    when 'S' then 'Enviado com sucesso'
                                                    when 'R' then 'Reenviado' end StatusEnvio,
@@ -262,7 +262,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                             
                             select ILO.DATA_HORA DataHora, ILO.ID_SERVICO IdServico,
                                    ILO.ID_REGISTRO IdRegistro, ILO.ID_COMANDO IdComando, 
-                            	   ':contatoNroOsR' Contato,
+                            	   :contatoNroOsR Contato,
                                    case ICO.STATUS when 'E' then 'Erro'
                                                    when 'S' then 'Enviado com sucesso'
                                                    when 'R' then 'Reenviado' end StatusEnvio,
@@ -278,7 +278,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                             
                             select ILO.DATA_HORA DataHora, ILO.ID_SERVICO IdServico,
                                    ILO.ID_REGISTRO IdRegistro, ILO.ID_COMANDO IdComando, 
-                            	   ':contatoNroOsG' Contato,
+                            	   :contatoNroOsG Contato,
                                    case ICO.STATUS when 'E' then 'Erro'
                                                    when 'S' then 'Enviado com sucesso'
                                                    when 'R' then 'Reenviado' end StatusEnvio,
@@ -291,12 +291,11 @@ namespace MelveLin.Fabrica.VW.Modulo
                               and ILO.ID_SERVICO in ('OrderService -> SubscriptionData','BusinessPartnerData','CustomerVehicleData','WorkshopOrder','FishInfoBox -> SubscriptionData',
 'OrderServiceParts -> SubscriptionData','ShopData')
                             order by 1 desc";
-                // Placeholder names bound here must match the :filtroN names used in the query.
-                // The contatoNroOs* entries match only quoted text in the select list, not bind
-                // placeholders.
+                // Placeholder names bound here must match the names used in the query.
+                // The contato and contatoNroOs* entries fill the Contato column.
                 return DbContext.ObterLista<IntegracaoVWElsaProReserveEtkaModel>(queryIlsConsIntegracaoVW,
                     new
-                    {contato = contato,
+                    {contato = contato.ToString(),
                         filtro6 = filtro6,
                         contatoNroOs = filtro9,
                         filtro2 = filtro2,
