@@ -19,9 +19,9 @@ namespace MelveLin.Fabrica.VW.Modulo
         {
             string database = DbContext.IsSqlServer() ? "SQLSERVER" : "ORACLE";
 
-            // Two branches joined by UNION ALL: the first takes cancellations since the last CK4
+            // Two branches joined by UNION: the first takes cancellations since the last CK4
             // send, the second any cancellation whose CK4 log is still N or P regardless of date.
-            // A note matching both appears twice.
+            // A note matching both appears once.
             string sql = @"SELECT CASE WHEN(GER.IDENTIFICACAO = 'B' OR GER.IDENTIFICACAO = 'T') AND (GER.SETOR = 'B') THEN 'NB'
 			               ELSE 'NS' END             AS TipoCancelamento, 
                            VWB.NUMERO_DN             AS NumeroDn, 
@@ -57,7 +57,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                                                 AND SLD.SITUACAO = 'S'))";
             }
 
-            sql += " UNION ALL ";
+            sql += " UNION ";
             sql += @"SELECT CASE WHEN(GER.IDENTIFICACAO = 'B' OR GER.IDENTIFICACAO = 'T') AND (GER.SETOR = 'B') THEN 'NB'
 			               ELSE 'NS' END             AS TipoCancelamento, 
                            VWB.NUMERO_DN             AS NumeroDn, 
@@ -82,7 +82,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                                              AND FMC.CONTADOR = SLD.CONTADOR 
                                              AND SLD.INTERFACE = 'CK4'
                                              AND SLD.SITUACAO  IN ('N','P')))";
-            // The same exclusion is repeated for the second branch because UNION ALL does not
+            // The same exclusion is repeated for the second branch because UNION does not
             // carry the first branch's WHERE clause.
             if (_parametrosAutoService.RetransmissaoCK4 == "N")
             {
@@ -135,7 +135,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                                                  AND SLD.SITUACAO = 'S'))";
             }
 
-            sql += " UNION ALL ";
+            sql += " UNION ";
             sql += @"SELECT 'OS'               AS TipoCancelamento, 
                            VWB.NUMERO_DN            AS NumeroDn, 
 	                       OOS.NRO_OS               AS NumeroOrdemServico,
