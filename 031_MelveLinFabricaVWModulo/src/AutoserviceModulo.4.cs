@@ -223,10 +223,10 @@ namespace MelveLin.Fabrica.VW.Modulo
         }
 
         /// <summary>
-        /// Lists the orders to report as the UNION ALL of two selects. The first takes orders
+        /// Lists the orders to report as the UNION of two selects. The first takes orders
         /// changed since the last send and skips situation 7. The second takes orders whose CK6 log
         /// entry is 'N' or 'P', whatever their date or situation. An order that matches both
-        /// selects is returned twice.
+        /// selects is returned once.
         /// </summary>
         private string ObterQueryCk6011()
         {
@@ -242,13 +242,13 @@ namespace MelveLin.Fabrica.VW.Modulo
 
             // Without retransmission, orders that already have a successful CK6 log entry at
             // situation 9 are excluded. The same filter is added to each branch because a WHERE
-            // clause in one select does not apply across UNION ALL.
+            // clause in one select does not apply across UNION.
             if (_parametrosAutoService.RetransmissaoCK6 == "N")
             {
                 sql += "  AND  (NOT EXISTS (SELECT 1\n                                                   FROM SIS_LOG_DETALHADO sld \n                                                   WHERE OOS.EMPRESA = SLD.EMPRESA \n                                                     AND OOS.REVENDA = SLD.REVENDA \n                                                     AND OOS.NRO_OS  = SLD.NRO_OS\n                                                     AND SLD.INTERFACE = 'CK6'\n                                                     AND COALESCE(SLD.SITUACAO_OS,0) = 9\n                                                     AND SLD.SITUACAO = 'S'))";
             }
 
-            sql += "    UNION ALL ";
+            sql += "    UNION ";
 
             sql += "SELECT	VWB.NUMERO_DN           AS NumeroDn, \n		                            OOS.NRO_OS              AS NumeroOrdemServico,\n		                            OOS.DTA_EMISSAO         AS DtAberturaOrdemServico,\n                                    OOS.SITUACAO_OS         AS SituacaoOS,     \n		                            OOS.DTA_ULTIMA_ALTERACAO AS DtUltimaAlteracao, \n		                            CASE WHEN COALESCE(DTA_ENCERRAMENTO,DTA_ULTIMA_ALTERACAO) <> DTA_ULTIMA_ALTERACAO \n                                          THEN DTA_ULTIMA_ALTERACAO \n                                    END AS DtFechamentoOrdemServico,\n		                            COALESCE(OOS.FONTE_PAGADORA_EXT, OOS.FONTE_PAGADORA_REV, OOS.FONTE_PAGADORA_INT, OOS.FONTE_PAGADORA_GAR) AS FontePagadora,\n                                    OOS.CONTATO AS CodContato\n                           FROM  OFI_ORDEM_SERVICO OOS \n                                  INNER JOIN VWB_PARAMETRO VWB ON (OOS.EMPRESA = VWB.EMPRESA AND OOS.REVENDA = VWB.REVENDA)\n                           WHERE OOS.EMPRESA = :CodEmpresa \n                                  AND OOS.REVENDA = :CodRevenda \n                                  AND (EXISTS (SELECT 1\n                                               FROM SIS_LOG_DETALHADO sld\n                                               WHERE OOS.EMPRESA = SLD.EMPRESA\n                                                 AND OOS.REVENDA = SLD.REVENDA\n                                                 AND OOS.NRO_OS = SLD.NRO_OS\n                                                 AND SLD.INTERFACE = 'CK6'\n                                                 AND SLD.SITUACAO IN('N', 'P')))";
 
