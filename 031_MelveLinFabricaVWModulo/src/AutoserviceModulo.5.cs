@@ -289,10 +289,10 @@ namespace MelveLin.Fabrica.VW.Modulo
         }
 
         /// <summary>
-        /// The query has two SELECT blocks joined with UNION ALL. The first takes finalized service
+        /// The query has two SELECT blocks joined with UNION. The first takes finalized service
         /// invoices processed since the last send. The second takes invoices of any date whose CK7
         /// log row is still "N" or "P", so earlier failures are retried. An invoice that matches
-        /// both blocks is returned twice.
+        /// both blocks is returned once.
         /// </summary>
         private string ObterQueryCk7001()
         {
@@ -357,7 +357,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                                                     AND SLD.SITUACAO = 'S'))";
             }
 
-            query += " UNION ALL ";
+            query += " UNION ";
 
             query += @"SELECT  FMC.NUMERO_NOTA_FISCAL	AS NroNotaFiscal,
                             VWB.NUMERO_DN                   AS NumeroDn,
