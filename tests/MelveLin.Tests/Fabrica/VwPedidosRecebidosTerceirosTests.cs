@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using MelveLin.DTO.Models.Fabrica.VW;
 using MelveLin.ExceptionManager;
 using MelveLin.Fabrica.VW.Modulo.AutoPart.Processamentos;
@@ -31,6 +32,19 @@ namespace MelveLin.Tests.Fabrica
             // 31/01 + 1 month is 29/02 (2024): that end is allowed, the same day is allowed.
             PedidosRecebidosTerceirosModulo.ValidaDatasRequest(Periodo("2024-01-31", "2024-02-29"));
             PedidosRecebidosTerceirosModulo.ValidaDatasRequest(Periodo("2024-01-31", "2024-01-31"));
+        }
+
+        [Fact]
+        public void A_dealership_list_keeps_the_period_among_the_query_parameters()
+        {
+            var request = Periodo("2024-03-01", "2024-03-31");
+            request.EmpresaRevenda = "1.2";
+
+            PedidosRecebidosTerceirosModulo.InicializaConsultaPedidos(request, out var parametros, out _, out _);
+
+            var valores = (IDictionary<string, object>)parametros;
+            Assert.Equal(DateTime.Parse("2024-03-01"), valores["DataInicial"]);
+            Assert.Equal(DateTime.Parse("2024-03-31"), valores["DataFinal"]);
         }
     }
 }
