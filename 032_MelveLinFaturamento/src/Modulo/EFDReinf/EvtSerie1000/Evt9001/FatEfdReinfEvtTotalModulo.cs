@@ -187,7 +187,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.Evt9001
                                                            :descRetorno,
                                                            :NrProtEntr)";
 
-        private const string BUSCA_EFD_EVENTOS = "SELECT COUNT(*) FROM EFD_EVENTOS ee WHERE ee.IDLOTE = :idLote";
+        private const string BUSCA_EFD_EVENTOS = "SELECT COUNT(*) FROM EFD_EVENTOS ee WHERE ee.IDLOTE = :idLote AND ee.IDEVENTO = :idEvento";
 
         private const string INS_EFD_EVENTOS = @"insert into EFD_EVENTOS
                                                              (IDLOTE,
@@ -527,6 +527,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.Evt9001
         private void AtualizarEFDEvtRetRetorno(IDbTransaction transaction, EvtTotal evtTotal, string idEvento)
         {
             GravarLog.GravarLogSQLeJSON(ATU_EFD_EVTRET_RETORNO, $"002-9001 AtualizarEFDEvtRetRetorno", null);
+            if (evtTotal.InfoTotal == null) return;
             DbContext.Execute(ATU_EFD_EVTRET_RETORNO, new
             {
                 idEvento,
@@ -559,7 +560,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.Evt9001
                 evtTotal.InfoRecEv.Hash,
                 cdRetorno = _status,
                 descRetorno,
-                evtTotal.InfoTotal.NrRecArqBase,
+                NrRecArqBase = evtTotal.InfoTotal?.NrRecArqBase,
                 evtDupl
             }, transaction, true);
         }
@@ -575,9 +576,8 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.Evt9001
             string protocoloEnvio)
         {
 
-            // This local never changes. AtualizaRegEfdEvtRet receives it by value, so the "E" that
-            // method may set stays inside it. As a result, the R-1000 check below depends only on
-            // the event type.
+            // Set to "E" below when the event's return code is present and not "0", so the R-1000
+            // check below only applies to accepted events.
             string statusEvtret = "C";
             // Stays empty when the event has no IdeEvento, and the empty value is then written to
             // PER_APUR.
@@ -590,6 +590,12 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.Evt9001
                     if (retornoEvento.EvtTotal.IdeEvento != null)
                     {
                         PerApur = retornoEvento.EvtTotal.IdeEvento.PerApur;
+                    }
+
+                    var ideStatus = retornoEvento.EvtTotal.IdeRecRetorno?.IdeStatus;
+                    if (ideStatus != null && ideStatus.CdRetorno != null && !ideStatus.CdRetorno.Equals("0"))
+                    {
+                        statusEvtret = "E";
                     }
 
                     AtualizaRegEfdEvtRet(
@@ -649,7 +655,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.Evt9001
             {
                 IdEvtRet,
                 Id = Id,
-                DhRecepcao = ModelGravar.DhRecepcao,
+                DhRecepcao = ModelGravar.DhRecepcao.Truncate(20),
                 VersaoProcessamentoLote = ModelGravar.VersaoProcessamentoLote,
                 ProtocoloEnvio = protocoloEnvio,
                 statusEvtret,
@@ -686,8 +692,8 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.Evt9001
         {
             foreach (var retornoEvento in retornoEventos)
             {
-                if ((retornoEvento.EvtTotal != null && retornoEvento.EvtTotal.IdeRecRetorno.IdeStatus != null)
-                    || (retornoEvento.EvtTotal.InfoRecEv != null || retornoEvento.EvtTotal.IdeRecRetorno.IdeStatus.RegOcorr != null && retornoEvento.EvtTotal.IdeRecRetorno.IdeStatus.RegOcorr.Count > 0))
+                if (retornoEvento.EvtTotal != null && ((retornoEvento.EvtTotal.IdeRecRetorno.IdeStatus != null)
+                    || (retornoEvento.EvtTotal.InfoRecEv != null || retornoEvento.EvtTotal.IdeRecRetorno.IdeStatus?.RegOcorr != null && retornoEvento.EvtTotal.IdeRecRetorno.IdeStatus.RegOcorr.Count > 0)))
                 {
                     InserirEFDEventos(
                         transaction,
@@ -704,7 +710,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.Evt9001
                     // retornoEvento.Id.
                     InserirEFDXml(transaction, retornoEvento.EvtTotal.IdLote);
 
-                    if (retornoEvento.EvtTotal.IdeRecRetorno.IdeStatus.RegOcorr != null
+                    if (retornoEvento.EvtTotal.IdeRecRetorno.IdeStatus?.RegOcorr != null
                         && retornoEvento.EvtTotal.IdeRecRetorno.IdeStatus.RegOcorr.Count > 0)
                     {
                         InserirEFDOcorEvento(
@@ -890,7 +896,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.Evt9001
                 // assumed to be the same list as retornoEventos.
                 if (ModelGravar.RetornoEventos != null && ModelGravar.RetornoEventos.Count > 0 && retornoEventos[0].EvtTotal != null)
                 {
-                    var eventoPerapur = retornoEventos[0].EvtTotal.IdeEvento.PerApur;
+                    var eventoPerapur = retornoEventos[0].EvtTotal.IdeEvento?.PerApur;
                     if (!string.IsNullOrWhiteSpace(eventoPerapur))
                     {
                         PerApur = eventoPerapur;
@@ -1019,7 +1025,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.Evt9001
                     GravarLog.GravarLogSQLeJSON(UPDT_EFD_LOTE, $"007-9001 AtualizarEFDLote", null);
                     DbContext.Execute(UPDT_EFD_LOTE, new
                     {
-                        evtTotal.IdeEvento.PerApur,
+                        PerApur = evtTotal.IdeEvento?.PerApur,
                         ideTransmissor,
                         cdRetorno = _status,
                         descRetorno,
@@ -1033,7 +1039,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.Evt9001
                     DbContext.Execute(INS_EFD_LOTE, new
                     {
                         idLote,
-                        evtTotal.IdeEvento.PerApur,
+                        PerApur = evtTotal.IdeEvento?.PerApur,
                         ideTransmissor,
                         cdRetorno = _status,
                         descRetorno,
@@ -1076,14 +1082,15 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.Evt9001
             }
 
             GravarLog.GravarLogSQLeJSON(BUSCA_EFD_EVENTOS, $"018-9001 BuscarEFDEventos", null);
-            // The count is by lot only. If any event of the lot already exists, this event goes to
-            // the update, keyed by lot and event, and no insert happens.
+            // The count is by lot and event, the same key the update uses, so only an existing
+            // row for this event goes to the update.
             var qtdRecord =
             DbContext.ObterScalar<int?>
             (BUSCA_EFD_EVENTOS,
             new
             {
-                idLote
+                idLote,
+                idEvento
             },
             transaction
         );
