@@ -532,8 +532,9 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
             {
                 string nextVal = _funcao.BuscaProximoNumero(1, 1, "EFD_INFOPROCJUD", "ID_INFOPROCJUD", 1, "", 0).ToString();
 
-                decimal? vlrDespCustas = FatEfdReinfUtils.ToDecimal(InfoProcJudi.DespProcJud[0].VlrDespCustas);
-                decimal? vlrDespAdvogados = FatEfdReinfUtils.ToDecimal(InfoProcJudi.DespProcJud[0].VlrDespAdvogados);
+                bool existeDespProcJud = InfoProcJudi.DespProcJud != null && InfoProcJudi.DespProcJud.Count > 0;
+                decimal? vlrDespCustas = existeDespProcJud ? FatEfdReinfUtils.ToDecimal(InfoProcJudi.DespProcJud[0].VlrDespCustas) : (decimal?)null;
+                decimal? vlrDespAdvogados = existeDespProcJud ? FatEfdReinfUtils.ToDecimal(InfoProcJudi.DespProcJud[0].VlrDespAdvogados) : (decimal?)null;
 
                 DbContext.Execute(INS_EFD_INFOPROCJUD, new
                 {
@@ -550,7 +551,10 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
                 GravarLog.GravarLogSQLeJSON(INS_EFD_INFOPROCJUD, "4010-InserirEFDInfoProcJud");
 
                 // The lawyer rows are keyed to the InfoProcJud id generated in this iteration.
-                this.InserirEFDIdeAdvPf(transaction, "id_InfoProcJud", nextVal, InfoProcJudi.DespProcJud[0].IdeAdv);
+                if (existeDespProcJud)
+                {
+                    this.InserirEFDIdeAdvPf(transaction, "id_InfoProcJud", nextVal, InfoProcJudi.DespProcJud[0].IdeAdv);
+                }
             }
         }
 
