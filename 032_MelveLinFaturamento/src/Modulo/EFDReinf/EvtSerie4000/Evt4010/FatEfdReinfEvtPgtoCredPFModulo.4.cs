@@ -618,8 +618,8 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
                 resultado.Add(new IdePgto()
                 {
                     NatRend = natureza,
-                    Observ = paramInfoPgto.NovaListaIdePgto.First(x =>
-                    x.NatRend == natureza && !string.IsNullOrWhiteSpace(x.NatRend) && !string.IsNullOrWhiteSpace(natureza)).Observ,
+                    Observ = paramInfoPgto.NovaListaIdePgto.FirstOrDefault(x =>
+                    x.NatRend == natureza && !string.IsNullOrWhiteSpace(x.NatRend) && !string.IsNullOrWhiteSpace(natureza))?.Observ,
                     InfoPgto = infoPgto
                 });
             }
@@ -667,7 +667,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
             // equality. Otherwise it compares references.
             var paramProdutos = new FatEfdReinfParamInfoPgto()
             {
-                NovaListaIdePgto = listaIdePgto.Where(x => x.NatRend.Equals(natureza)).Distinct()
+                NovaListaIdePgto = listaIdePgto.Where(x => x.NatRend == natureza).Distinct()
                                           .Select(x => new FatEfdReinfBuscaInfoPgto()
                                           {
                                               NroNfse = x.NroNFSe,
