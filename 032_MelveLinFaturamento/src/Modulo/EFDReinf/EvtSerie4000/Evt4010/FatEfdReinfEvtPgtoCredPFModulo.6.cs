@@ -167,7 +167,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
 		                         ei.ID_EVENTO = eer.ID_EVENTO
 		                         AND eer.id_evento = :id_evento
 		                         )";
-            return DbContext.ObterLista<DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt4010.SelectDetDed>(sql, new { nronfse, serienfse, id_idepgto, id_evento });
+            return DbContext.ObterLista<DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt4010.SelectDetDed>(sql, new { nronfse, serienfse = serienfse.ToUpper(), id_idepgto, id_evento });
         }
 
         private string MontarSqlInfoPgto(string id_IdePgto, string natRend, string nroNFSe, string serieNFSe)
@@ -364,7 +364,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
             }
             else
             {
-                sql += $" min(to_char(extract(year from vw.DTFG), '0000') || '-' || trim(to_char(extract(month from vw.DTFG), '00'))) as PerApur, ";
+                sql += $" min(trim(to_char(extract(year from vw.DTFG), '0000')) || '-' || trim(to_char(extract(month from vw.DTFG), '00'))) as PerApur, ";
             }
 
             sql = sql + $@" max(coalesce(EER.TPAMB,0))      as TpAmb,
