@@ -76,6 +76,10 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
                                                   AND CAST(FMC.NUMERO_NOTA_FISCAL AS VARCHAR(12)) = EN.NUMDOCTO
                                                   AND FMC.SERIE_NOTA_FISCAL = EN.SERIE
                                                   AND FPF.CPF = EN.NRINSC
+                                                  AND GER.EMPRESA = FMC.EMPRESA
+                                                  AND GER.REVENDA = FMC.REVENDA
+                                                  AND FMC.CANCELAR = 'E'
+                                                  AND FMC.STATUS = 'F'
                                                   AND GER.CNPJ = EIP.NRINSCESTAB)
                              GROUP BY EIP.TRIBUTO
                                      ,{FatEfdReinfUtils.RetonarTipoDeDadoData(BancoDeDados, "EIP.DTFG")}
