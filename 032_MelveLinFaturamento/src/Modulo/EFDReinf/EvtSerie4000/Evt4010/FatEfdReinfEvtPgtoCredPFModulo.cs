@@ -561,14 +561,16 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
                 if (reg.ID == null)
                     return "ID do Json vazio. Não vai prosseguir o processamento";
 
-                // Only the first payment group's income type is checked against event 4010, so
-                // IdePgto must have at least one entry or indexing throws. Other groups are
-                // checked only for validity period in the loop below.
-                var regNatRen = retornaConsistencias.ConsisteNaturezaRendimento(reg.IdeBenef.IdePgto[0].NatRend, "4010");
-                if (!string.IsNullOrWhiteSpace(regNatRen))
+                // Every payment group's income type is checked against event 4010. Validity
+                // periods are checked in the loop below.
+                foreach (var pgto in reg.IdeBenef.IdePgto)
                 {
-                    GravarLog.GravarLogSQLeJSON($"4010-[{reg.ID}] - [{regNatRen}]", "ConsisteNaturezaRendimento", null);
-                    return $"[{reg.ID}] [{regNatRen}]";
+                    var regNatRen = retornaConsistencias.ConsisteNaturezaRendimento(pgto.NatRend, "4010");
+                    if (!string.IsNullOrWhiteSpace(regNatRen))
+                    {
+                        GravarLog.GravarLogSQLeJSON($"4010-[{reg.ID}] - [{regNatRen}]", "ConsisteNaturezaRendimento", null);
+                        return $"[{reg.ID}] [{regNatRen}]";
+                    }
                 }
                 foreach (var ide in reg.IdeBenef.IdePgto)
                 {
