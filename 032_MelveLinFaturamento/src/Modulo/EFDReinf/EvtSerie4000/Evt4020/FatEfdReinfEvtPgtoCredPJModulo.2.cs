@@ -64,9 +64,9 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
             };
 
             // A receipt is looked up only for rectifications (IndRetif "2") that have no receipt
-            // yet. In every other case NrRecibo is set to null, including an existing receipt on a
-            // rectification.
-            regIDs.NrRecibo = regIDs.IndRetif.Equals("2") && string.IsNullOrWhiteSpace(regIDs.NrRecibo) ? new FatEFDReinfGer().BuscarUltimoRecibo(regIDs.Id) : null;
+            // yet. An existing receipt on a rectification is kept. In every other case NrRecibo is
+            // set to null.
+            regIDs.NrRecibo = regIDs.IndRetif.Equals("2") ? (string.IsNullOrWhiteSpace(regIDs.NrRecibo) ? new FatEFDReinfGer().BuscarUltimoRecibo(regIDs.Id) : regIDs.NrRecibo) : null;
 
             // The whole group becomes one response, built from the representative record's company
             // and beneficiary data.
