@@ -203,18 +203,18 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
         /// <returns>O tipo do Tributo encontrado.</returns>
         private static string ObterTipoDoTributo(InfoPgto regInfoPgto)
         {
-            // && binds tighter than ||, so this reads as four alternatives: aggregated base and
-            // value both positive; or CSLL, PP and Cofins bases and values all positive and the IR
-            // base null; or the IR base zero and IR null; or IR zero. Any one of them yields PCC.
+            // This reads as two alternatives: aggregated base and value both positive; or CSLL, PP
+            // and Cofins bases and values all positive with no IR, meaning the IR base null, or the
+            // IR base zero and IR null, or IR zero. Either one of them yields PCC.
             // IR is returned only when none of those hold and both the IR base and the IR value
             // are positive; otherwise SEM.
             if (FatEfdReinfUtils.ToDecimal(regInfoPgto.Retencoes.VlrBaseAgreg) > default(decimal) && FatEfdReinfUtils.ToDecimal(regInfoPgto.Retencoes.VlrAgreg) > default(decimal) ||
                 FatEfdReinfUtils.ToDecimal(regInfoPgto.Retencoes.VlrBaseCSLL) > default(decimal) && FatEfdReinfUtils.ToDecimal(regInfoPgto.Retencoes.VlrCSLL) > default(decimal) &&
                 FatEfdReinfUtils.ToDecimal(regInfoPgto.Retencoes.VlrBasePP) > default(decimal) && FatEfdReinfUtils.ToDecimal(regInfoPgto.Retencoes.VlrPP) > default(decimal) &&
                 FatEfdReinfUtils.ToDecimal(regInfoPgto.Retencoes.VlrBaseCofins) > default(decimal) && FatEfdReinfUtils.ToDecimal(regInfoPgto.Retencoes.VlrCofins) > default(decimal) &&
-                FatEfdReinfUtils.ToDecimal(regInfoPgto.Retencoes.VlrBaseIR) == null ||
+                (FatEfdReinfUtils.ToDecimal(regInfoPgto.Retencoes.VlrBaseIR) == null ||
                 FatEfdReinfUtils.ToDecimal(regInfoPgto.Retencoes.VlrBaseIR) == default(decimal) && FatEfdReinfUtils.ToDecimal(regInfoPgto.Retencoes.VlrIR) == null ||
-                FatEfdReinfUtils.ToDecimal(regInfoPgto.Retencoes.VlrIR) == default(decimal))
+                FatEfdReinfUtils.ToDecimal(regInfoPgto.Retencoes.VlrIR) == default(decimal)))
                 return EFDTipoTributo.PCC;
             else if (FatEfdReinfUtils.ToDecimal(regInfoPgto.Retencoes.VlrBaseIR) > default(decimal) && FatEfdReinfUtils.ToDecimal(regInfoPgto.Retencoes.VlrIR) > default(decimal))
                 return EFDTipoTributo.IR;
