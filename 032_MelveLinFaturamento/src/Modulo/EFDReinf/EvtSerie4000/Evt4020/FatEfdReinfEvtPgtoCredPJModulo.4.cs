@@ -160,7 +160,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
                              cast(EINF.VLRPP as {FatEfdReinfUtils.RetonarTipoDeDadoNumerico(BancoDeDados)}(15,2)) as VlrPP,
 	                         COALESCE(EINF.ID_INFOPGTO, 0) as IdInfoPgto
                           from EFD_INFOPGTO EINF
-                         where EINF.ID_IDEPGTO = :IdIdePgto";
+                         where EINF.ID_IDEPGTO = :ID_IDEPGTO";
             // Without an invoice number, every row of the IdePgto is returned. Otherwise only the
             // rows of that invoice and series are returned.
             if (!string.IsNullOrWhiteSpace(nroNfse))
