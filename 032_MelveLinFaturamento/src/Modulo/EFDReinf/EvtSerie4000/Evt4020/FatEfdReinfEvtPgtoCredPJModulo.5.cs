@@ -138,6 +138,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
 
                 foreach (var x in selectInfoProcJud)
                 {
+                    infoProcJudFinal = new List<DespProcJud>();
                     // Amounts are formatted with the "n2" pattern. The lawyer list is queried once
                     // per court-case row using that row's Id_InfoProcJud.
                     infoProcJudFinal.Add(new DespProcJud
