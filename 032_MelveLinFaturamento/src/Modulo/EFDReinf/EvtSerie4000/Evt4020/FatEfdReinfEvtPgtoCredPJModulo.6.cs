@@ -449,7 +449,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
             if (BancoDeDados == "SQLSERVER") {
                 sql += @" ,min(format(YEAR(VW.DTFG), '0000') + '-' + format(MONTH(VW.DTFG), '00')) as PerApur ";
             } else {                 
-                sql += @" ,min(to_char(extract(year from vw.DTFG), '0000') || '-' || trim(to_char(extract(month from vw.DTFG), '00'))) as PerApur ";
+                sql += @" ,min(trim(to_char(extract(year from vw.DTFG), '0000')) || '-' || trim(to_char(extract(month from vw.DTFG), '00'))) as PerApur ";
             }
             
             sql += @"  ,max(coalesce(EER.TPAMB, 0))         as TpAmb
