@@ -46,7 +46,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
                                  ,EINF.SERIENFSE             as SerieNfse
                             from EFD_IdePgto EIDE
                            inner join (SELECT F.ID_IDEPGTO, F.NRONFSE, F.SERIENFSE, F.NRINSCESTAB FROM EFD_INFOPGTO F) EINF ON (EINF.ID_IDEPGTO = EIDE.ID_IDEPGTO)
-                           where EIDE.ID_EVENTO IN ('" + iD + "')";
+                           where EIDE.ID_EVENTO IN ('" + EscaparListaSql(iD) + "')";
             
             GravarLog.GravarLogSQLeJSON(strSql1, "03-4020-MontarSqlEFDIdePgto");
             return strSql1;
@@ -59,7 +59,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
                                     EIDE.ID_IDEPGTO                       as Id_IdePgto
                               FROM EFD_IDEPGTO EIDE
                              INNER JOIN (SELECT F.ID_IDEPGTO, F.NRONFSE, F.SERIENFSE, F.NRINSCESTAB FROM EFD_INFOPGTO F) EINF ON (EINF.ID_IDEPGTO = EIDE.ID_IDEPGTO)
-                             WHERE EIDE.ID_EVENTO = ('" + iD + "')";
+                             WHERE EIDE.ID_EVENTO = ('" + EscaparListaSql(iD) + "')";
 
             GravarLog.GravarLogSQLeJSON(strSql2, "03-4020-MontarSqlEFDIdePgtoEnvio");
             return strSql2;
@@ -128,12 +128,12 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
 
             if (!string.IsNullOrWhiteSpace(iD_IdePgto) && !iD_IdePgto.Equals("0"))
             {
-                strSql1 = strSql1 + " and EIDE.NATREND IN ('" + natRend + "')";
+                strSql1 = strSql1 + " and EIDE.NATREND IN ('" + EscaparListaSql(natRend) + "')";
             }
 
-            strSql1 = strSql1 +$@" and VW.NatRend IN ('{natRend}')
-                       and VW.NUMERO_NOTA_FISCAL IN ('{nroNFSe}')
-                       and VW.SERIE_NOTA_FISCAL IN ('{serieNFSe.ToUpper()}')";
+            strSql1 = strSql1 +$@" and VW.NatRend IN ('{EscaparListaSql(natRend)}')
+                       and VW.NUMERO_NOTA_FISCAL IN ('{EscaparListaSql(nroNFSe)}')
+                       and VW.SERIE_NOTA_FISCAL IN ('{EscaparListaSql(serieNFSe.ToUpper())}')";
 
             if (EvtInfoContri.CentralizaMatriz.ToUpper().Equals("N"))
             {
@@ -193,8 +193,8 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
 	                               'N'               as DeduzirIrPrimeiraParcela
                               FROM EFD_INFOPGTO EINF
                              INNER JOIN (SELECT F.EMPRESA, F.REVENDA, F.CNPJ, F.RAZAO_SOCIAL FROM GER_REVENDA F) GRE ON (GRE.CNPJ = EINF.NRINSCESTAB)
-                             LEFT JOIN (SELECT F.CLIENTE, F.CGC, F.FAT_AGREGAR_PCC_REINF FROM FAT_PESSOA_JURIDICA F) FPJ ON (FPJ.CGC = '{cnpjBenef}') 
-                             WHERE EINF.ID_IDEPGTO = '{iD_IdePgto}'";
+                             LEFT JOIN (SELECT F.CLIENTE, F.CGC, F.FAT_AGREGAR_PCC_REINF FROM FAT_PESSOA_JURIDICA F) FPJ ON (FPJ.CGC = :cnpjBenef) 
+                             WHERE EINF.ID_IDEPGTO = :id_idepgto";
 
             GravarLog.GravarLogSQLeJSON(strSql1, "04-4020-MontarSqlEFDInfoPgtoEnvio");
             return strSql1;
