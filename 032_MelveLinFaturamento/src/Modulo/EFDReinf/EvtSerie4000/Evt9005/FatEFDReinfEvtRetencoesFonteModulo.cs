@@ -391,8 +391,11 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt9005
                     {
                         // The EvtRetCons branch reads InfoRecEv.IdEv and IdeRecRetorno.IdeStatus
                         // although only one of the two was checked for null above.
-                        AtualizarEFDEventos(transaction, retornoEvento.Id, retornoEvento.EvtRetCons.InfoRecEv.IdEv, retornoEvento.EvtDupl, retornoEvento.EvtRetCons);
-                        AtualizarEFDEvtRetRetorno(transaction, retornoEvento.EvtRetCons, retornoEvento.EvtRetCons.InfoRecEv.IdEv);
+                        AtualizarEFDEventos(transaction, retornoEvento.EvtRetCons.IdLote, retornoEvento.EvtRetCons.InfoRecEv.IdEv, retornoEvento.EvtDupl, retornoEvento.EvtRetCons);
+                        if (retornoEvento.EvtRetCons.InfoCrCnr != null)
+                        {
+                            AtualizarEFDEvtRetRetorno(transaction, retornoEvento.EvtRetCons, retornoEvento.EvtRetCons.InfoRecEv.IdEv);
+                        }
 
                         if (retornoEvento.EvtRetCons.IdeRecRetorno.IdeStatus != null && retornoEvento.EvtRetCons.IdeRecRetorno.IdeStatus.RegOcorr != null && retornoEvento.EvtRetCons.IdeRecRetorno.IdeStatus.RegOcorr.Count > 0)
                         {
@@ -405,7 +408,10 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt9005
 
                 //caso seja o 9005-EvtRet
                 AtualizarEFDEventos(transaction, retornoEvento.Id, retornoEvento.EvtRet.InfoRecEv.IdEv, retornoEvento.EvtDupl, retornoEvento.EvtRet);
-                AtualizarEFDEvtRetRetorno(transaction, retornoEvento.EvtRet, retornoEvento.EvtRet.InfoRecEv.IdEv);
+                if (retornoEvento.EvtRet.InfoTotal != null)
+                {
+                    AtualizarEFDEvtRetRetorno(transaction, retornoEvento.EvtRet, retornoEvento.EvtRet.InfoRecEv.IdEv);
+                }
 
                 if (retornoEvento.EvtRet.IdeRecRetorno.IdeStatus != null && retornoEvento.EvtRet.IdeRecRetorno.IdeStatus.RegOcorr != null && retornoEvento.EvtRet.IdeRecRetorno.IdeStatus.RegOcorr.Count > 0)
                 {
@@ -426,8 +432,8 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt9005
                                                     and IDEVENTO = :idEvento";
 
         /// <summary>
-        /// Sets NRRECIBO on every EFD_EVTRET_RETORNO row for the event; when InfoTotal is null the
-        /// receipt read here throws and the whole transaction is rolled back.
+        /// Sets NRRECIBO on every EFD_EVTRET_RETORNO row for the event; InfoTotal must be present,
+        /// so the callers skip it for an event without one.
         /// </summary>
         private void AtualizarEFDEvtRetRetorno(System.Data.IDbTransaction transaction, EvtRet evtRet, string idEvento)
         {
@@ -472,7 +478,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt9005
                 Hash = evtRet.InfoRecEv.Hash,
                 cdRetorno = cdRetorno,
                 descRetorno = descRetorno,
-                NrRecArqBase = evtRet.InfoTotal.NrRecArqBase,
+                NrRecArqBase = evtRet.InfoTotal?.NrRecArqBase,
                 evtDupl = evtDupl,
                 DhRecepcao = evtRet.InfoRecEv.DhRecepcao
             }, transaction
@@ -499,7 +505,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt9005
                 Hash = evtRetCons.InfoRecEv.Hash,
                 cdRetorno = cdRetorno,
                 descRetorno = descRetorno,
-                NrRecArqBase = evtRetCons.InfoCrCnr.NrRecArqBase,
+                NrRecArqBase = evtRetCons.InfoCrCnr?.NrRecArqBase,
                 evtDupl = evtDupl,
                 DhRecepcao = evtRetCons.InfoRecEv.DhRecepcao
             }, transaction
@@ -623,9 +629,9 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt9005
                 //caso seja o EvtRetCons
                 if (retornoEvento.EvtRetCons != null)
                 {
-                    // Any one of the four parts present is enough to enter; the calls below still
-                    // read InfoRecEv, IdeRecRetorno and InfoCrCnr unconditionally.
-                    if (retornoEvento.EvtRetCons.IdeRecRetorno != null || retornoEvento.EvtRetCons.InfoRecEv != null || retornoEvento.EvtRetCons.InfoCrCnr != null || retornoEvento.EvtRetCons.InfoTotalCr != null)
+                    // InfoRecEv must be present to enter; IdeRecRetorno and InfoCrCnr are read
+                    // below only when present.
+                    if (retornoEvento.EvtRetCons.InfoRecEv != null)
                     {
                         // The consolidated return is keyed by EvtRetCons.IdLote for the event and
                         // lot rows, while occurrences and InfoCrCnr/InfoTotalCr rows use
@@ -633,9 +639,12 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt9005
                         InserirEFDEventos(transaction, retornoEvento.EvtRetCons.IdLote, retornoEvento.EvtRetCons.InfoRecEv.IdEv, retornoEvento.EvtRetCons);
                         InserirEFDLote(transaction, retornoEvento.EvtRetCons.IdLote, retornoEvento.EvtRetCons, ideTransmissor);
                         InserirEFDXml(transaction, retornoEvento.EvtRetCons.IdLote);
-                        AtualizarEFDEvtRetRetorno(transaction, retornoEvento.EvtRetCons, retornoEvento.EvtRetCons.InfoRecEv.IdEv);
+                        if (retornoEvento.EvtRetCons.InfoCrCnr != null)
+                        {
+                            AtualizarEFDEvtRetRetorno(transaction, retornoEvento.EvtRetCons, retornoEvento.EvtRetCons.InfoRecEv.IdEv);
+                        }
 
-                        if (retornoEvento.EvtRetCons.IdeRecRetorno.IdeStatus != null && retornoEvento.EvtRetCons.IdeRecRetorno.IdeStatus.RegOcorr != null && retornoEvento.EvtRetCons.IdeRecRetorno.IdeStatus.RegOcorr.Count > 0)
+                        if (retornoEvento.EvtRetCons.IdeRecRetorno != null && retornoEvento.EvtRetCons.IdeRecRetorno.IdeStatus != null && retornoEvento.EvtRetCons.IdeRecRetorno.IdeStatus.RegOcorr != null && retornoEvento.EvtRetCons.IdeRecRetorno.IdeStatus.RegOcorr.Count > 0)
                         {
                             InserirEFDOcorEvento(transaction, retornoEvento.Id, retornoEvento.EvtRetCons.InfoRecEv.IdEv, retornoEvento.EvtRetCons.IdeRecRetorno.IdeStatus.RegOcorr);
                         }
@@ -674,7 +683,10 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt9005
                         InserirEFDEventos(transaction, retornoEvento.Id, retornoEvento.EvtRet.InfoRecEv.IdEv, retornoEvento.EvtDupl, retornoEvento.EvtRet);
                         InserirEFDLote(transaction, retornoEvento.Id, retornoEvento.EvtRet, ideTransmissor);
                         InserirEFDXml(transaction, retornoEvento.EvtRet.IdLote);
-                        AtualizarEFDEvtRetRetorno(transaction, retornoEvento.EvtRet, retornoEvento.EvtRet.InfoRecEv.IdEv);
+                        if (retornoEvento.EvtRet.InfoTotal != null)
+                        {
+                            AtualizarEFDEvtRetRetorno(transaction, retornoEvento.EvtRet, retornoEvento.EvtRet.InfoRecEv.IdEv);
+                        }
 
                         if (retornoEvento.EvtRet.IdeRecRetorno.IdeStatus != null && retornoEvento.EvtRet.IdeRecRetorno.IdeStatus.RegOcorr != null && retornoEvento.EvtRet.IdeRecRetorno.IdeStatus.RegOcorr.Count > 0)
                         {
@@ -1913,8 +1925,8 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt9005
 
         /// <summary>
         /// The consolidated return has no establishment block, so establishment type is fixed at
-        /// "1", its number is empty and EVTDUPL is 0; InfoCrCnr must be present for the receipt
-        /// number.
+        /// "1", its number is empty and EVTDUPL is 0; without InfoCrCnr the receipt number is
+        /// stored as null.
         /// </summary>
         private void InserirEFDEventos(System.Data.IDbTransaction transaction, string idLote, string idEvento, EvtRetCons evtRetCons)
         {
@@ -1945,7 +1957,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt9005
                 Hash = evtRetCons.InfoRecEv.Hash,
                 cdRetorno = cdRetorno,
                 descRetorno = descRetorno,
-                NrRecArqBase = evtRetCons.InfoCrCnr.NrRecArqBase,
+                NrRecArqBase = evtRetCons.InfoCrCnr?.NrRecArqBase,
                 tpInscEstab = tpInscEstab,
                 nrInscEstab = nrInscEstab,
                 evtDupl = evtDupl,
