@@ -29,11 +29,11 @@ public class FatEFDReinfConsolidRetencaoFonteModulo : BaseModulo, IFatEFDReinfCo
             // A null transaction makes the existence check run without one.
             GravarLog.GravarLogSQLeJSON(JsonConvert.SerializeObject(request), "000-Request ConsultarEFDReinfConsolidRetencaoFonte", null);
 
-            string tpEventos = null;
+            // With no event types the list holds a single null, which matches no event type.
+            List<string> tpEventos = new List<string> { null };
             if(request.TipoEventos != null && request.TipoEventos.Count > 0){
-                // Joins event types as a','b; bound as a single parameter, this becomes one IN
-                // value, not a list.
-                tpEventos = string.Join("','", request.TipoEventos.Select(tipoEven => tipoEven.TpEvento));
+                // Bound as a list, each event type becomes its own IN value.
+                tpEventos = request.TipoEventos.Select(tipoEven => tipoEven.TpEvento).ToList();
             }
 
             // The fixed SQL is traced on every call when logging is on.
@@ -75,7 +75,7 @@ public class FatEFDReinfConsolidRetencaoFonteModulo : BaseModulo, IFatEFDReinfCo
 	                            FECH.FECHRET = '0'
 	                            and FECH.PERAPUR = :PerApur
 	                            and FECH.NRINSC = :NrInsc
-	                            and EVT.TPEV in (:eventos)
+	                            and EVT.TPEV in :eventos
 	                            and (EVT.CDRETORNO = '0'
 	                             or EVT.CDRETORNO = 'C')
                             order by
