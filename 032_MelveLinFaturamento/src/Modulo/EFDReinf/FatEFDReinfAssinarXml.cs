@@ -121,7 +121,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf
 
                 // OpenExistingOnly makes the open fail rather than create a missing store;
                 // IncludeArchived also lists archived certificates.
-                store.Open(OpenFlags.ReadWrite | OpenFlags.OpenExistingOnly | OpenFlags.IncludeArchived);
+                store.Open(OpenFlags.ReadOnly | OpenFlags.OpenExistingOnly | OpenFlags.IncludeArchived);
 
                 foreach (var certificado in store.Certificates)
                 {
@@ -283,8 +283,8 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf
                     reference = new Reference();
 
 
-                    // Throws when element i lacks the idRef attribute; the empty catch below then
-                    // skips that element.
+                    // Throws when element i lacks the idRef attribute; the catch below passes the
+                    // error on to the caller.
                     reference.Uri = "#" + nodeNfe[i].Attributes[idRef].Value;
                     // Add an enveloped transformation to the reference.
                     reference.AddTransform(new XmlDsigEnvelopedSignatureTransform());
@@ -320,6 +320,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf
                 }
                 catch (Exception)
                 {
+                    throw;
 
                 }
             }
