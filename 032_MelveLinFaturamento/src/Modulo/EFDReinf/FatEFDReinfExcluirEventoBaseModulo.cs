@@ -174,7 +174,8 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf
                                      ret.id_evento = :ID
                                      AND ret.id_evento = ide.id_evento
                                      AND ide.id_idepgto = inf.id_idepgto
-                                     AND inf.id_infopgto = ded.id_infopgto)";
+                                     AND inf.id_infopgto = ded.id_infopgto
+                                     AND det.id_detded = ded.id_detded)";
 
             DbContext.Execute(sql, new { ModelGravar.ID }, transaction);
 
