@@ -28,7 +28,10 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf
         /// <summary>
         /// Model de entrada do JSON
         /// </summary>
-        public static FatEvtRetencoesFonteRequest ModelGravar { get; set; }
+        public static FatEvtRetencoesFonteRequest ModelGravar { get => _modelGravar; set => _modelGravar = value; }
+
+        [ThreadStatic]
+        private static FatEvtRetencoesFonteRequest _modelGravar;
 
         /// <summary>
         /// Funcionalidades Gerais
