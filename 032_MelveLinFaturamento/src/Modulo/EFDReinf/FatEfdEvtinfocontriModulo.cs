@@ -352,6 +352,8 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf
 
             // This query runs outside any transaction, unlike the other methods, which accept one.
             var resultado = DbContext.Obter<FatEfdEvtinfocontriModel>(sql, new { cnpjRaiz });
+            if (resultado == null)
+                return null;
 
             // The GerRevendaModulo is built from the Nrinsc of the record just read, so the
             // company and resale used for the vendor lookup always come from the stored tax-ID
