@@ -244,11 +244,11 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf
 
             var valor = FatEfdReinfUtils.ToDecimal(ret.VlrAgreg);
 
-            if (agregado.Equals("I") && valor > 0)
+            if ("I".Equals(agregado) && valor > 0)
             {
                 return false;
             }
-            else if( agregado.Equals("A") && valor == null || valor == 0)
+            else if( "A".Equals(agregado) && (valor == null || valor == 0))
             {
                 return false;
             }
