@@ -72,10 +72,10 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf
                     DeletarRegistros(transaction);
                     InserirRegistros(tpInsc, transaction);
 
-                    DbContext.CommitTransaction();
-
                     GravarLog.GravarLogSQLeJSON(JsonConvert.SerializeObject(request), "900-2040 Gravado com sucesso");
                 }
+
+                DbContext.CommitTransaction();
 
                 return new FatEFDReinfRespostaResponse();
             }
@@ -501,7 +501,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf
                                                                    new
                                                                    {
                                                                        Id = id,
-                                                                       CnpjAssocDesp = cnpj
+                                                                       cnpj = cnpj
                                                                    });
             return listaInfoRecursos;
         }
@@ -512,7 +512,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf
                                                                    new
                                                                    {
                                                                        Id = id,
-                                                                       CnpjAssocDesp = cnpj
+                                                                       cnpj = cnpj
                                                                    });
             return listaInfoProc;
         }
