@@ -59,13 +59,13 @@ public static class FatEfdReinfUtils
 
         if (!string.IsNullOrWhiteSpace(valorPadrao) &&
             valorPadrao.Contains(','))
-            valorPadrao = valorPadrao.Replace(",", ".");
+            valorPadrao = valorPadrao.Replace(".", "").Replace(",", ".");
 
         // Never reached, because blank input already returned null above.
         if (string.IsNullOrWhiteSpace(valorPadrao))
             return "0.00";
 
-        // Text with both separators, such as "1.234,56", becomes "1.234.56" and throws here.
+        // Text with both separators, such as "1.234,56", becomes "1234.56" before parsing here.
         var valor = double.Parse(valorPadrao, CultureInfo.InvariantCulture);
 
         // "n2" adds thousands commas, e.g. "1,234.50", which Replace strips back to "1234.50".
