@@ -155,7 +155,7 @@ namespace MelveLin.Faturamento.Modulo.Belrorix
 		/// <summary>
 		/// Finds receivable titles settled in full (PT) that have a payment of collection type P.
 		/// </summary>
-		private static string RetornarSqlTituloPagoTotalmentePorConta => @"select FC.NOME as Nome,
+		private static string RetornarSqlTituloPagoTotalmentePorConta => @"select count(*) from (select FC.NOME as Nome,
                     FT.EMPRESA as Empresa,
                     FT.REVENDA as Revenda,
                     FT.TITULO as Titulo,
@@ -177,7 +177,7 @@ namespace MelveLin.Faturamento.Modulo.Belrorix
                 and FTP.DUPLICATA = FT.DUPLICATA
                 and FTP.CLIENTE = FT.CLIENTE
                 and FTP.TIPO = FT.TIPO
-                and FTP.TIPO_COBRANCA = 'P'";
+                and FTP.TIPO_COBRANCA = 'P') TITULOS";
 
 
 		private bool VerificarSeTituloFoiPagoTotalmentePorConta(int empresa, int revenda, int operacao)
@@ -275,15 +275,17 @@ namespace MelveLin.Faturamento.Modulo.Belrorix
 					return false;
 				}
 
-				// Only the first title returned is checked for payments; the rest of the
-				// operation's titles are not looked at.
-				var executarSqlFinTituloPagamento = ExecutarSqlFinTituloPagamento(empresa, revenda, cliente, executarSql[0].Titulo, executarSql[0].Duplicata, executarSql[0].Tipo);
-
-				// A null sum, when there are no payment rows, is read as zero, so the title counts
-				// as unpaid.
-				if (executarSqlFinTituloPagamento > 0)
+				// Every title returned for the operation is checked for payments.
+				foreach (var tituloFin in executarSql)
 				{
-					return true;
+					var executarSqlFinTituloPagamento = ExecutarSqlFinTituloPagamento(empresa, revenda, cliente, tituloFin.Titulo, tituloFin.Duplicata, tituloFin.Tipo);
+
+					// A null sum, when there are no payment rows, is read as zero, so the title counts
+					// as unpaid.
+					if (executarSqlFinTituloPagamento > 0)
+					{
+						return true;
+					}
 				}
 
 				return false;
