@@ -24,6 +24,8 @@ namespace MelveLin.Faturamento.Modulo.Belrorix
 
         private readonly FatBelrorixLogModulo moduloLog;
 
+        private readonly List<FatInfExportacaoCapaModel> capasInseridas = new List<FatInfExportacaoCapaModel>();
+
         public FatBelrorixImportaSpedModulo()
         {
             moduloLog = new FatBelrorixLogModulo();
@@ -193,6 +195,7 @@ namespace MelveLin.Faturamento.Modulo.Belrorix
         public bool CarregarSpedEL(InfSped sped, List<FatDiretorioELModel> empresasRevendas, string arquivo)
         {
             List<FatInfExportacaoCapaModel> listCapaModel = new List<FatInfExportacaoCapaModel>();
+            capasInseridas.Clear();
 
             try
             {
@@ -250,22 +253,22 @@ namespace MelveLin.Faturamento.Modulo.Belrorix
                 // GravarRegistros return false. So a null list only means validation failed for
                 // some matched branch, and an empty list means no branch tax ID matched. A list
                 // whose declarations were all already imported also returns false and goes on to
-                // EstornarInsert, which deletes the earlier rows for those same declarations.
+                // EstornarInsert, which deletes only the declarations this run inserted.
                 if (GravarRegistros(listCapaModel))
                     return true;
 
                 if (listCapaModel == null)
                     throw new BeltaroException($"Não encontrou Empresa.Revenda que tenha integração com a BELRORIX ou o conteúdo do arquivo está vazio ou arquivo já importado. Arquivo: [{arquivo}]");
                 else
-                    EstornarInsert(listCapaModel);
+                    EstornarInsert(capasInseridas);
                 return false;
             }
             catch (Exception ex)
             {
                 // Any exception, including one from validation or date parsing before anything was
-                // written, reaches here. The cleanup deletes every declaration in listCapaModel by
-                // key, whether or not this run inserted it.
-                EstornarInsert(listCapaModel);
+                // written, reaches here. The cleanup deletes by key only the declarations this run
+                // inserted.
+                EstornarInsert(capasInseridas);
                 throw new BeltaroException(ex.Message);
             }
         }
@@ -289,7 +292,7 @@ namespace MelveLin.Faturamento.Modulo.Belrorix
 	                        (fiec.EMPRESA = fiei.EMPRESA
 		                        and fiec.REVENDA = fiei.REVENDA
 		                        and fiec.NRO_DECLARACAO = fiei.NRO_DECLARACAO)
-	                        and fiec.EMPRESA = :empresa
+	                        where fiec.EMPRESA = :empresa
 	                        and fiec.REVENDA = :revenda
 	                        and fiec.NRO_DECLARACAO = :nroDeclaracao";
 
@@ -330,9 +333,10 @@ namespace MelveLin.Faturamento.Modulo.Belrorix
                         // the record dump, and the caller then undoes the writes.
                         if (CriarRegistrosCapa(fatSpedInvoiceModel) > 0)
                         {
+                            capasInseridas.Add(fatSpedInvoiceModel);
                             // At this point the capa row has already been inserted. Returning
                             // false here leaves it in place until the caller runs EstornarInsert
-                            // over the whole list.
+                            // over the capas this run inserted.
                             if (fatSpedInvoiceModel.DetExp == null || fatSpedInvoiceModel.DetExp.Count == 0)
                                 return false;
 
@@ -467,7 +471,7 @@ namespace MelveLin.Faturamento.Modulo.Belrorix
             foreach (FatInfExportacaoCapaModel fatSpedInvoiceModel in model)
             {
                 // Items are deleted before the capa so that item rows never outlive their header.
-                // The delete runs by key, so it also removes rows that existed before this import.
+                // The delete runs by key, so callers pass only declarations this import inserted.
                 DeletarRegistrosDetalhe(fatSpedInvoiceModel.NroDeclaracao, fatSpedInvoiceModel.Empresa, fatSpedInvoiceModel.Revenda);
                 DeletarRegistrosCapa(fatSpedInvoiceModel.NroDeclaracao, fatSpedInvoiceModel.Empresa, fatSpedInvoiceModel.Revenda);
             }
