@@ -100,7 +100,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
                 novoListaIdePgto.Add(new IdePgto
                 {
                     NatRend = natureza,
-                    Observ = objParam.NovaListaIdePgto.First(x => (!string.IsNullOrWhiteSpace(x.NatRend) && !string.IsNullOrWhiteSpace(natureza) && x.NatRend.Equals(natureza))).Observ,
+                    Observ = objParam.NovaListaIdePgto.FirstOrDefault(x => (!string.IsNullOrWhiteSpace(x.NatRend) && !string.IsNullOrWhiteSpace(natureza) && x.NatRend.Equals(natureza)))?.Observ,
                     InfoPgto = novaListaInfoPgto
                 });
             }
