@@ -426,10 +426,11 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
                                                  Constants.ID_INFOPROCJUD,
                                                  NumeroConstants.UM).ToString();
             // Only the first expense entry of the process is read, and its lawyer list is passed
-            // on. DespProcJud must not be empty, and IdeAdv must not be null, because the loop
-            // below iterates it directly.
-            var vlrDespCustas = FatEfdReinfUtils.ToDecimal(infoProcJud.DespProcJud[0].VlrDespCustas);
-            var vlrDespAdvogados = FatEfdReinfUtils.ToDecimal(infoProcJud.DespProcJud[0].VlrDespAdvogados);
+            // on. Without an expense entry the cost fields stay null and no lawyer rows are
+            // written; IdeAdv must not be null, because the loop below iterates it directly.
+            bool existeDespProcJud = infoProcJud.DespProcJud != null && infoProcJud.DespProcJud.Count > 0;
+            var vlrDespCustas = existeDespProcJud ? FatEfdReinfUtils.ToDecimal(infoProcJud.DespProcJud[0].VlrDespCustas) : null;
+            var vlrDespAdvogados = existeDespProcJud ? FatEfdReinfUtils.ToDecimal(infoProcJud.DespProcJud[0].VlrDespAdvogados) : null;
 
             DbContext.Execute(INS_EFD_INFOPROCJUD, new
             {
@@ -444,7 +445,10 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
             }, transaction);
 
             GravarLog.GravarLogSQLeJSON(INS_EFD_INFOPROCJUD, "4020-InserirEFDInfoProcJud");
-            InserirEFDIdeAdvPj(transaction, id_InfoProcJud, infoProcJud.DespProcJud[0].IdeAdv);
+            if (existeDespProcJud)
+            {
+                InserirEFDIdeAdvPj(transaction, id_InfoProcJud, infoProcJud.DespProcJud[0].IdeAdv);
+            }
         }
 
         /// <summary>
