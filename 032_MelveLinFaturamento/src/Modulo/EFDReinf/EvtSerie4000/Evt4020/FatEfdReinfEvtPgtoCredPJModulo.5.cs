@@ -331,6 +331,10 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
                                                              AND CAST(FMC.NUMERO_NOTA_FISCAL AS VARCHAR(12)) = EN.NUMDOCTO
                                                              AND FMC.SERIE_NOTA_FISCAL = EN.SERIE
 							                                 AND FPJ.CGC = EN.NRINSC
+                                                             AND GER.EMPRESA = FMC.EMPRESA
+                                                             AND GER.REVENDA = FMC.REVENDA
+                                                             AND FMC.CANCELAR = 'E'
+                                                             AND FMC.STATUS = 'F'
 							                                 AND GER.CNPJ = EIP.NRINSCESTAB)
                                 GROUP BY EIP.TRIBUTO
                                          ,GRE.EMPRESA
