@@ -211,15 +211,15 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
             }
 
             sql += $@" where VW.CPF_FORN = :cpfBenef
-                        and VW.NatRend IN ('{natRend}')";
+                        and VW.NatRend IN ('{MontarListaSql(natRend)}')";
 
             if (!string.IsNullOrWhiteSpace(id_IdePgto) && !id_IdePgto.Equals("0"))
             {
-                sql += $@" and EIDE.NATREND IN ('{natRend}')";
+                sql += $@" and EIDE.NATREND IN ('{MontarListaSql(natRend)}')";
             }
 
-            sql += $@" and VW.NroNFSe IN ('{nroNFSe}')
-                       and VW.SerieNFSe IN ('{serieNFSe.ToUpper()}')";
+            sql += $@" and VW.NroNFSe IN ('{MontarListaSql(nroNFSe)}')
+                       and VW.SerieNFSe IN ('{MontarListaSql(serieNFSe.ToUpper())}')";
 
             if (EvtInfoContri.CentralizaMatriz.ToUpper().Equals("N"))
             {
@@ -306,7 +306,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
                                 EINF.SERIENFSE as SerieNfse
                            from EFD_IDEPGTO EIDE
                            inner join (SELECT F.ID_IDEPGTO, F.NRONFSE, F.SERIENFSE, F.NRINSCESTAB FROM EFD_INFOPGTO F) EINF ON (EINF.ID_IDEPGTO = EIDE.ID_IDEPGTO)
-                          where EIDE.ID_EVENTO IN ('{id_evento}')";
+                          where EIDE.ID_EVENTO IN ('{MontarListaSql(id_evento)}')";
             GravarLog.GravarLogSQLeJSON(sql, "004-4010-MontarSqlIdePgto");
             return sql;
         }
@@ -317,7 +317,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
                                     EIDE.ID_IDEPGTO                      as Id_IdePgto
                                FROM EFD_IDEPGTO EIDE
                               INNER JOIN (SELECT F.ID_IDEPGTO, F.NRONFSE, F.SERIENFSE, F.NRINSCESTAB FROM EFD_INFOPGTO F) EINF ON (EINF.ID_IDEPGTO = EIDE.ID_IDEPGTO)
-                              WHERE EIDE.ID_EVENTO = ('{id_evento}')";
+                              WHERE EIDE.ID_EVENTO = ('{MontarListaSql(id_evento)}')";
             GravarLog.GravarLogSQLeJSON(sql, "004-4010-MontarSqlIdePgtoEnvio");
             return sql;
         }
@@ -345,7 +345,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
                        from 
                          EFD_IDEDEP EFD
                        where
-                         EFD.ID_EVENTO IN ('{id_evento}')";
+                         EFD.ID_EVENTO IN ('{MontarListaSql(id_evento)}')";
             }
             GravarLog.GravarLogSQLeJSON(sql, "003-4010-MontarSqlIdeDep");
             return sql;
