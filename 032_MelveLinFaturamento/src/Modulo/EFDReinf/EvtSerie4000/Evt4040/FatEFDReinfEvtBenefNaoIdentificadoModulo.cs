@@ -257,11 +257,15 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4040
                     return "ID do Json vazio. Não vai prosseguir o processamento";
                 }
 
-                var retorno_ = retornaConsistencias.ConsisteNaturezaRendimento(regEvento.Idenat[0].NatRend, "4040");
-                if (string.IsNullOrWhiteSpace(retorno_) == false)
+                var retorno_ = "";
+                foreach (var idenat in regEvento.Idenat)
                 {
-                    GravarLog.GravarLogSQLeJSON($"[{regEvento.Id}] - [{retorno_}]", "ConsisteNaturezaRendimento");
-                    return $"[{regEvento.Id}] [{retorno_}]";
+                    retorno_ = retornaConsistencias.ConsisteNaturezaRendimento(idenat.NatRend, "4040");
+                    if (string.IsNullOrWhiteSpace(retorno_) == false)
+                    {
+                        GravarLog.GravarLogSQLeJSON($"[{regEvento.Id}] - [{retorno_}]", "ConsisteNaturezaRendimento");
+                        return $"[{regEvento.Id}] [{retorno_}]";
+                    }
                 }
 
                 foreach (var idenat in regEvento.Idenat)
