@@ -182,6 +182,8 @@ namespace MelveLin.Faturamento.Modulo
                 {
                     "INNER  JOIN FAT_MOVIMENTO_CAPA FMC",
                     "ON     FMC.NUMERO_NOTA_FISCAL = :NumeroNotaFiscal",
+                    "AND    FMC.EMPRESA = N.EMPRESA",
+                    "AND    FMC.REVENDA = N.REVENDA",
                     "AND    N.NUMERO_CUPOM = FMC.NUMERO_NOTA_FISCAL",
                     "AND    N.NOTA_REFERENTE_CUPOM = 'S'"
                 });
