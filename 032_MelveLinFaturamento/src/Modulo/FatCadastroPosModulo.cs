@@ -237,17 +237,19 @@ namespace MelveLin.Faturamento.Modulo
         }
 
         /// <summary>
-        /// The query has no WHERE clause, so the empresa, revenda and idPos parameters do not
-        /// filter it. It returns serials for every terminal that has at least one salesperson, once
-        /// per linked salesperson.
+        /// The query is filtered by the empresa, revenda and idPos parameters. It returns the
+        /// terminal's serial once when the terminal has at least one salesperson.
         /// </summary>
         public List<string> ObterSeriais(int empresa, int revenda, int idPos, IDbTransaction transaction = null)
         {
-            var SQL = @"SELECT FCP.NUMERO_SERIE
+            var SQL = @"SELECT DISTINCT FCP.NUMERO_SERIE
                               FROM FAT_CADASTRO_POS FCP
                             INNER JOIN FAT_CADASTRO_POS_VENDEDORES FCPV ON FCP.EMPRESA = FCPV.EMPRESA
                                                                        AND FCP.REVENDA = FCPV.REVENDA
-                                                                       AND FCP.ID_POS = FCPV.ID_POS";
+                                                                       AND FCP.ID_POS = FCPV.ID_POS
+                             WHERE FCP.EMPRESA = :empresa
+                               AND FCP.REVENDA = :revenda
+                               AND FCP.ID_POS = :idPos";
 
             return DbContext.ObterListaScalar<string>(SQL, new { empresa, revenda, idPos}, transaction);
         }
