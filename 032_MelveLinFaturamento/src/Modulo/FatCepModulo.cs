@@ -204,7 +204,7 @@ namespace MelveLin.Faturamento.Modulo
 
                 var tipos_vias_cadastrados = _gerTipoviaModulo.ObterTiposViaSimples();
 
-                if (cepWebService.linxcep.tipologradouro != null)
+                if (cepWebService.linxcep.tipologradouro == null)
                 {
                     cepWebService.linxcep.tipologradouro = filtro_tipoVia;
                 }
