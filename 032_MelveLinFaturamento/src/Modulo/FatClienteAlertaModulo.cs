@@ -19,7 +19,7 @@ namespace MelveLin.Faturamento.Modulo
         public FatClienteAlertaModulo(IMelveLinDbContext dbContext) : base(dbContext) { }
 
         /// <summary>
-        /// With both filters on, a row passes when INATIVO is null or 'N' and the current moment is
+        /// With both filters on, a row passes when INATIVO is null or 'N' and today's date is
         /// inside DTA_INICIO..DTA_FIM, or at or after DTA_INICIO when DTA_FIM is null.
         /// </summary>
         public List<FatClienteAlertaModel> ObterLista(int pCliente, bool pSomenteAtivos = true, bool pSomenteValidos = true)
@@ -46,9 +46,9 @@ namespace MelveLin.Faturamento.Modulo
                             Where CLIENTE = :Cliente
                                 {where}";
 
-            // Data carries the time of day, so a row whose DTA_FIM is today at midnight stops
-            // matching as soon as that day begins.
-            return DbContext.ObterLista<FatClienteAlertaModel>(SQL, new { Cliente = pCliente, Data = DateTime.Now });
+            // Data carries only the date, so a row whose DTA_FIM is today at midnight still
+            // matches for the whole of that day.
+            return DbContext.ObterLista<FatClienteAlertaModel>(SQL, new { Cliente = pCliente, Data = DateTime.Now.Date });
         }
 
         /// <summary>
@@ -59,12 +59,12 @@ namespace MelveLin.Faturamento.Modulo
         {
             DateTime Hoje = DateTime.Now.Date;
 
-            // In SQL a NULL INATIVO fails the <> 'S' test, so rows with no flag are left out here
-            // although ObterLista treats them as active.
+            // In SQL a NULL INATIVO fails the <> 'S' test, so rows with no flag are accepted
+            // explicitly, as ObterLista treats them as active.
             var SQL = @"SELECT MENSAGEM
                             FROM FAT_CLIENTE_ALERTA
                             WHERE CLIENTE = :cliente
-                            AND INATIVO <> 'S'
+                            AND (INATIVO is null or INATIVO <> 'S')
                             and DTA_INICIO <= :data ";
             return DbContext.ObterLista<string>(SQL, new { cliente, @data = Hoje });
         }
