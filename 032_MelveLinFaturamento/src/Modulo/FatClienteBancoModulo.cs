@@ -76,7 +76,7 @@ namespace MelveLin.Faturamento.Modulo
         /// When this account is the deposit account, clears the flag on every other account of the
         /// same customer, keeping a single deposit account.
         /// </summary>
-        public void RemoveOutrasContasDepositos(FatClienteBancoModel registro)
+        public void RemoveOutrasContasDepositos(FatClienteBancoModel registro, IDbTransaction transaction = null)
         {
             if (registro.ContaDeposito == 'S')
             {
@@ -86,9 +86,9 @@ namespace MelveLin.Faturamento.Modulo
 						CLIENTE = :Cliente
 						AND CONTA_CORRENTE != :ContaCorrente ";
 
-                // Runs without the caller's transaction, so this change is not undone if that
-                // transaction rolls back.
-                DbContext.Execute(SQL, registro);
+                // Runs in the caller's transaction when one is given, so this change is undone if
+                // that transaction rolls back.
+                DbContext.Execute(SQL, registro, transaction);
             }
         }
         /// <summary>
@@ -134,7 +134,7 @@ namespace MelveLin.Faturamento.Modulo
 
             if (LinhasAfetadas > 0)
             {
-                RemoveOutrasContasDepositos(registro);
+                RemoveOutrasContasDepositos(registro, transaction);
 
                 return $"Registro gravado com sucesso";
             }
@@ -179,7 +179,7 @@ namespace MelveLin.Faturamento.Modulo
                 {
                     // Uses the new key values, so the updated account keeps its deposit flag while
                     // the others lose it.
-                    RemoveOutrasContasDepositos(registro);
+                    RemoveOutrasContasDepositos(registro, transaction);
 
                     return $"Registro atualizado com sucesso";
                 }
