@@ -272,7 +272,7 @@ namespace MelveLin.Faturamento.Modulo
         }
 
         /// <summary>
-        /// Returns true when a row with exactly these values already exists. Observacoes is
+        /// Returns true when another row with exactly these values already exists. Observacoes is
         /// compared only when it is filled in, so an empty note matches a row that has any note.
         /// </summary>
         public bool VerificarCampos(FatClienteChavePixModel chavePixModel)
@@ -296,6 +296,11 @@ namespace MelveLin.Faturamento.Modulo
             if (!string.IsNullOrEmpty(chavePixModel.Observacoes))
             {
                 query = query + " AND FCCP.OBSERVACAO = :Observacoes";
+            }
+
+            if (chavePixModel.Sequencia != null)
+            {
+                query = query + " AND FCCP.SEQUENCIA <> :Sequencia";
             }
 
             var resultado = DbContext.ObterScalar<int>(
