@@ -286,7 +286,7 @@ namespace MelveLin.Faturamento.Modulo
             // makes sure only folders under the configured base directory are created.
             var fullDirPath = Path.GetFullPath(diretorio);
 
-            if (fullDirPath.StartsWith(diretorioBase, StringComparison.Ordinal) && !Directory.Exists(fullDirPath))
+            if (fullDirPath.StartsWith(Path.GetFullPath(diretorioBase), StringComparison.Ordinal) && !Directory.Exists(fullDirPath))
             {
                 try
                 {
