@@ -417,7 +417,7 @@ public class FatClienteLGPDModulo : BaseModulo
             linha = SubstituiCampo(linha, "<BAIRRO-REVENDA>", $"{dadosRevenda.BairroEntrega}");
             // The custom format inserts the dash into a numeric postal code; for example, 12345678
             // becomes "12345-678".
-            linha = SubstituiCampo(linha, "<CEP-REVENDA>", $"{dadosRevenda.CepEntrega:#####-###}");
+            linha = SubstituiCampo(linha, "<CEP-REVENDA>", $"{dadosRevenda.CepEntrega:00000-000}");
             linha = SubstituiCampo(linha, "<UF-REVENDA>", $"{dadosRevenda.UfEntrega}");
             linha = SubstituiCampo(linha, "<CIDADE-REVENDA>", $"{dadosRevenda.MunicipioEntrega}");
             linha = SubstituiCampo(linha, "<CNPJ-REVENDA>", $"{dadosRevenda.Cgc}");
@@ -433,7 +433,7 @@ public class FatClienteLGPDModulo : BaseModulo
                 linha = SubstituiCampo(linha, "<ENDERECO-CLIENTE>", $"{fatCliente.TipoviaEntrega}{fatCliente.LogradouroEntrega}");
                 linha = SubstituiCampo(linha, "<BAIRRO-CLIENTE>", $"{fatCliente.BairroEntrega}");
                 linha = SubstituiCampo(linha, "<COMPLEMENTO-CLIENTE>", $"{fatCliente.ComplementoEntrega}");
-                linha = SubstituiCampo(linha, "<CEP-CLIENTE>", $"{fatCliente.CepEntrega:#####-###}");
+                linha = SubstituiCampo(linha, "<CEP-CLIENTE>", $"{fatCliente.CepEntrega:00000-000}");
                 linha = SubstituiCampo(linha, "<CIDADE-CLIENTE>", $"{fatCliente.MunicipioEntrega}");
                 linha = SubstituiCampo(linha, "<UF-CLIENTE>", $"{fatCliente.UfEntrega}");
             }
@@ -442,7 +442,7 @@ public class FatClienteLGPDModulo : BaseModulo
                 linha = SubstituiCampo(linha, "<ENDERECO-CLIENTE>", $"{fatCliente.TipoviaCobranca}{fatCliente.LogradouroCobranca}");
                 linha = SubstituiCampo(linha, "<BAIRRO-CLIENTE>", $"{fatCliente.BairroCobranca}");
                 linha = SubstituiCampo(linha, "<COMPLEMENTO-CLIENTE>", $"{fatCliente.ComplementoCobranca}");
-                linha = SubstituiCampo(linha, "<CEP-CLIENTE>", $"{fatCliente.CepCobranca:#####-###}");
+                linha = SubstituiCampo(linha, "<CEP-CLIENTE>", $"{fatCliente.CepCobranca:00000-000}");
                 linha = SubstituiCampo(linha, "<CIDADE-CLIENTE>", $"{fatCliente.MunicipioCobranca}");
                 linha = SubstituiCampo(linha, "<UF-CLIENTE>", $"{fatCliente.UfCobranca}");
             }
