@@ -169,7 +169,7 @@ namespace MelveLin.Faturamento.Modulo
             // Stores matching this CNPJ fragment or with a test or training name go to environment
             // 'H'; all others go to 'P'. The regex has a 100 ms timeout, so a match that runs
             // longer throws.
-            if(strCnpj.Contains("54517628") || Regex.IsMatch(retorno.NomeFantasia, "(TESTE|BELTARO|TREINAMENTO)", RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(100)))
+            if(strCnpj.Contains("54517628") || Regex.IsMatch(retorno.NomeFantasia ?? "", "(TESTE|BELTARO|TREINAMENTO)", RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(100)))
                 retorno.AmbienteDataLake = 'H';
             else
                 retorno.AmbienteDataLake = 'P';
@@ -350,14 +350,6 @@ namespace MelveLin.Faturamento.Modulo
 
                 #endregion
 
-                // The row is marked as sent before the POST, so a failed POST, whose error is
-                // swallowed, still leaves it marked within this transaction.
-                DbContext.Execute(@"   UPDATE  FAT_CLIENTE
-                                        SET     ENVIADO_DATALAKE = 'S',
-                                                DTA_ENVIADO_DATALAKE = :DtaEnviadoDatalake
-                                        WHERE   CLIENTE = :Cliente", new { Cliente = request.Registro.Cliente, DtaEnviadoDatalake = DateTime.Now }, transaction);
-
-
                 #region Preenchimento do Body
 
                 restRequest.AddParameter("operacao", "customers");
@@ -383,6 +375,13 @@ namespace MelveLin.Faturamento.Modulo
                 // is not raised here.
                 if(beltaroPostResponse.ErrorMessage.IsAny())
                     throw new BeltaroException($"Erro ao enviar Beltaro DLK: [{beltaroPostResponse.ErrorMessage}]", null, 412);
+
+                // The row is marked as sent only after a successful POST, within this transaction.
+                if(beltaroPostResponse.IsSuccessful)
+                    DbContext.Execute(@"   UPDATE  FAT_CLIENTE
+                                        SET     ENVIADO_DATALAKE = 'S',
+                                                DTA_ENVIADO_DATALAKE = :DtaEnviadoDatalake
+                                        WHERE   CLIENTE = :Cliente", new { Cliente = request.Registro.Cliente, DtaEnviadoDatalake = DateTime.Now }, transaction);
             }
             catch
             {}
