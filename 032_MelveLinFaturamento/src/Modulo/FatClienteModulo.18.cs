@@ -242,12 +242,12 @@ namespace MelveLin.Faturamento.Modulo
         public List<ReservaCreditoResponse> ListaReservaCredito(ReservaCreditoRequest request)
         {
             // Parts and services are each summed in their own subquery for each request. If either
-            // side has no lines its SUM is NULL, which makes ValorOrcamento NULL. For example,
-            // 100.00 in parts with no services yields NULL, not 100.00.
+            // side has no lines its SUM is NULL, which is counted as zero in ValorOrcamento. For example,
+            // 100.00 in parts with no services yields 100.00.
             var SQL = @"select 
 	                        Contato,
 	                        NroOrcamento,
-	                        ROUND((TotalPecas + TotalServicos), 2) ValorOrcamento,
+	                        ROUND((COALESCE(TotalPecas, 0) + COALESCE(TotalServicos, 0)), 2) ValorOrcamento,
 	                        Liberado
                         from
 	                        (
