@@ -344,9 +344,10 @@ namespace MelveLin.Faturamento.Modulo
             FatParametroModulo fatParametroModulo;
             fatParametroModulo = new FatParametroModulo();
 
-            // char.Parse throws if Tipocli is not exactly one character. Required fields are only
-            // checked when the parameters mark this customer type as needing them.
-            if (fatParametroModulo.VerificaTipoClienteObr(cliente.Empresa.Value, cliente.Revenda.Value, char.Parse(cliente.Tipocli)))
+            // Required fields are only checked when company, branch and a one-character Tipocli are
+            // present and the parameters mark this customer type as needing them.
+            if (cliente.Empresa.HasValue && cliente.Revenda.HasValue && cliente.Tipocli != null && cliente.Tipocli.Length == 1
+                && fatParametroModulo.VerificaTipoClienteObr(cliente.Empresa.Value, cliente.Revenda.Value, char.Parse(cliente.Tipocli)))
             {
                 Geral.Modulos.GerRevendaModulo gerRevendaModulo;
                 gerRevendaModulo = new Geral.Modulos.GerRevendaModulo();
