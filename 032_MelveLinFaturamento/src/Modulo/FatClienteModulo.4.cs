@@ -129,10 +129,10 @@ namespace MelveLin.Faturamento.Modulo
            ,DTA_FUNDACAO = :DtaFundacao
            ,TROCA_FROTA = :TrocaFrota WHERE CLIENTE=:Cliente ";
 
-            // The insert writes fewer columns than the update. CNAE, employee count, monthly
-            // revenue and fleet change are left out when the row is first created.
-            var QueryInsert = @"INSERT INTO FAT_PESSOA_JURIDICA (CLIENTE,CGC,INSCRICAO_ESTADUAL,INSCRICAO_MUNICIPAL,DDD_LOCADOR,TELEFONE_LOCADOR,DTA_FUNDACAO,TAMANHO_FROTA,CONTADOR,RESPONSAVEL) 
- VALUES ( :Cliente, :Cgc, :InscricaoEstadual, :InscricaoMunicipal, :DddLocador, :TelefoneLocador, :DtaFundacao, :TamanhoFrota, :Contador, :Responsavel)";
+            // The insert writes the same columns as the update, including CNAE, employee count,
+            // monthly revenue and fleet change.
+            var QueryInsert = @"INSERT INTO FAT_PESSOA_JURIDICA (CLIENTE,CGC,INSCRICAO_ESTADUAL,INSCRICAO_MUNICIPAL,DDD_LOCADOR,TELEFONE_LOCADOR,DTA_FUNDACAO,TAMANHO_FROTA,CONTADOR,RESPONSAVEL,CODIGO_CNAE,NUMERO_EMPREGADOS,FATURAMENTO_MENSAL,TROCA_FROTA) 
+ VALUES ( :Cliente, :Cgc, :InscricaoEstadual, :InscricaoMunicipal, :DddLocador, :TelefoneLocador, :DtaFundacao, :TamanhoFrota, :Contador, :Responsavel, :CodigoCnae, :NumeroEmpregados, :FaturamentoMensal, :TrocaFrota)";
 
             Conexao conexao = new Conexao();
             conexao.IniciaTransacao();
