@@ -212,11 +212,11 @@ namespace MelveLin.Faturamento.Modulo
                 parametros.Categoria,
                 parametros.TipoCliente,
                 parametros.Nome,
-                DDDTelefone = string.IsNullOrEmpty(parametros.DDDTelefone) ? "NULL" : parametros.DDDTelefone,
-                Telefone = string.IsNullOrEmpty(parametros.Telefone) ? "NULL" : parametros.Telefone,
+                DDDTelefone = string.IsNullOrEmpty(parametros.DDDTelefone) ? null : parametros.DDDTelefone,
+                Telefone = string.IsNullOrEmpty(parametros.Telefone) ? null : parametros.Telefone,
                 parametros.Ramal,
-                DDDCelular = string.IsNullOrEmpty(parametros.DDDCelular) ? "NULL" : parametros.DDDCelular,
-                Celular = string.IsNullOrEmpty(parametros.Celular) ? "NULL" : parametros.Celular,
+                DDDCelular = string.IsNullOrEmpty(parametros.DDDCelular) ? null : parametros.DDDCelular,
+                Celular = string.IsNullOrEmpty(parametros.Celular) ? null : parametros.Celular,
                 CEP = parametros.CEP,
                 parametros.TipoVia,
                 parametros.Endereco,
@@ -403,10 +403,10 @@ namespace MelveLin.Faturamento.Modulo
 
                     // The CPF is returned as plain digits, so a value with leading zeros comes
                     // back shorter than 11 digits.
-                    parametros.Cgccpf = pessoaFisica.CPF.ToString();
-                    parametros.Identidade = pessoaFisica.Identidade;
+                    parametros.Cgccpf = pessoaFisica?.CPF.ToString();
+                    parametros.Identidade = pessoaFisica?.Identidade;
 
-                    if (pessoaFisica.DtaNascimento.HasValue)
+                    if (pessoaFisica?.DtaNascimento.HasValue == true)
                     {
                         // The birth date goes out as text in dd/MM/yyyy form, for example
                         // 05/03/1990. It stays null when the column is empty.
@@ -423,9 +423,9 @@ namespace MelveLin.Faturamento.Modulo
                                 ";
                     var pessoaJuridica = Conexao.GetInstance().Obter<TipoGenericoModel>(sql, false);
 
-                    parametros.Cgccpf = pessoaJuridica.Codigo;
+                    parametros.Cgccpf = pessoaJuridica?.Codigo;
 
-                    if (!string.IsNullOrWhiteSpace(pessoaJuridica.Descricao))
+                    if (!string.IsNullOrWhiteSpace(pessoaJuridica?.Descricao))
                     {
                         // The foundation date arrives as text and is parsed with the current
                         // culture before being reformatted to dd/MM/yyyy.
