@@ -64,13 +64,14 @@ public partial class FatClienteModulo : BaseModulo {
                 // The DMS CPF is left-padded to 11 digits before comparing, so a stored CPF that
                 // lost its leading zeros (e.g. "1234567890" becomes "01234567890") still matches
                 // the document received from the service.
-                var Cliente = Clientes.Clientes.Find(Cli => Cli.Documento == ClienteDms.Cpf.PadLeft(11, '0'));
+                var Cliente = Clientes.Clientes.Find(Cli => (Cli.Documento.Length > 11 ? Cli.Documento2 : Cli.Documento) == ClienteDms.Cpf.PadLeft(11, '0'));
 
                 if (Cliente != null)
                 {
                     // The service id is filled in only when the DMS record has none, so an id
                     // already linked is never overwritten by a later package.
-                    if (ClienteDms.CustomerIdReshop == null) 
+                    bool SemCustomerIdReshop = ClienteDms.CustomerIdReshop == null;
+                    if (SemCustomerIdReshop) 
                         ClienteDms.CustomerIdReshop = Cliente.Id;
 
                     // Deleted records are dropped from the package without touching the DMS
@@ -231,7 +232,7 @@ public partial class FatClienteModulo : BaseModulo {
                         }
                         catch
                         {
-                            if (ClienteDms.CustomerIdReshop == null)
+                            if (SemCustomerIdReshop)
                                 AtualizaCustomerIdReshop(ClienteDms.Cliente, Cliente.Id);
                         }
                         finally
