@@ -152,7 +152,7 @@ namespace MelveLin.Faturamento.Modulo
             // Uses the same two-way coalesce for the delivery and billing city.
             if (!string.IsNullOrEmpty(request.Cidade))
             {
-                request.Cidade = request.Cidade + "%";
+                request.Cidade = request.Cidade.ToLower() + "%";
                 where += "  and  ( (coalesce( lower(FC.municipio_entrega) ,lower(FC.municipio_cobranca))) LIKE :Cidade \n" +
                                 @"                                or     (coalesce( lower(FC.municipio_cobranca) ,lower(FC.municipio_entrega))) LIKE :Cidade ) ";
             }
@@ -265,7 +265,7 @@ namespace MelveLin.Faturamento.Modulo
             }
             // This test must run before the inactive-customer condition is prepended. After that
             // step, where is never empty.
-            if (string.IsNullOrEmpty(where))
+            if (string.IsNullOrEmpty(where) && string.IsNullOrEmpty(request.CnpjCpf))
             {
                 // 412 marks a search with no filter at all, as opposed to a server fault.
                 throw new BeltaroException("Nenhuma opção do filtro foi preenchida. Utilize os campos da tela para filtrar os registros desejados.", null, 412);
@@ -305,7 +305,8 @@ namespace MelveLin.Faturamento.Modulo
 							  GTI.DES_TIPOVIA DesTipovia
                         from FAT_CLIENTE FC  
                              left outer join GER_TIPOVIA GTI on 
-                                     (FC.TIPOVIA_ENTREGA = GTI.TIPOVIA), ";
+                                     (FC.TIPOVIA_ENTREGA = GTI.TIPOVIA)
+                             LEFT OUTER JOIN FAT_PESSOA_JURIDICA FPJ on FC.CLIENTE = FPJ.CLIENTE ";
                 if (request.DtaReservaCreditoIni != null && request.DtaReservaCreditoFim != null)
                 {
                     sql += @" inner join CAC_CONTATO CC on
@@ -315,6 +316,7 @@ namespace MelveLin.Faturamento.Modulo
                                     and SRC.REVENDA = CC.REVENDA
                                     and SRC.CONTATO = CC.CONTATO) ";
                 }
+                sql += ", ";
                 if (!string.IsNullOrEmpty(request.SelVendedor))
                 {
                     // The FROM list is comma-separated here. Every optional table ends with a
@@ -330,12 +332,38 @@ namespace MelveLin.Faturamento.Modulo
                         and   FPF.CPF    = :CnpjCpf
                        " + where + @"
                         union
-                        select distinct CAST(FPJ.CGC AS VARCHAR(14)) CGC_CPF, FC.*, FPJ.INSCRICAO_ESTADUAL,
-                              GTI.DES_TIPOVIA,
-                               cast('' as varchar(15)) TRATAMENTO_PESSOA
+                        select distinct CAST(FPJ.CGC AS VARCHAR(14)) CgcCpf,
+                              FC.CLIENTE Cliente,
+                              FC.NOME Nome,
+                              FC.FANTASIA Fantasia,
+                              FC.LOGRADOURO_ENTREGA LogradouroEntrega,
+                              FC.COMPLEMENTO_ENTREGA ComplementoEntrega,
+                              FC.BAIRRO_ENTREGA BairroEntrega,
+                              FC.MUNICIPIO_ENTREGA MunicipioEntrega,
+                              FC.UF_ENTREGA UfEntrega,
+                              FC.CEP_ENTREGA CepEntrega,
+                              FC.E_MAIL_CASA EMailCasa,
+                              FC.E_MAIL_TRABALHO EMailTrabalho,
+                              FC.DTA_CADASTRO DtaCadastro,
+                              FC.DTA_ULTIMO_MOVIMENTO DtaUltimoMovimento,
+                              FC.TELEFONE Telefone,
+                              FC.USUARIO Usuario,
+                              cast('' as varchar(15)) DesTratamentoPessoa,
+                              FPJ.INSCRICAO_ESTADUAL InscricaoEstadual,
+                              GTI.DES_TIPOVIA DesTipovia
                         from FAT_CLIENTE FC
                              left outer join GER_TIPOVIA GTI on 
-                                     (FC.TIPOVIA_ENTREGA = GTI.TIPOVIA), ";
+                                     (FC.TIPOVIA_ENTREGA = GTI.TIPOVIA) ";
+                if (request.DtaReservaCreditoIni != null && request.DtaReservaCreditoFim != null)
+                {
+                    sql += @" inner join CAC_CONTATO CC on
+                                    (CC.CLIENTE = FC.CLIENTE)
+                                  inner join SCA_RESERVA_CREDITO SRC on
+                                    (SRC.EMPRESA = CC.EMPRESA
+                                    and SRC.REVENDA = CC.REVENDA
+                                    and SRC.CONTATO = CC.CONTATO) ";
+                }
+                sql += ", ";
                 if (!string.IsNullOrEmpty(request.SelVendedor))
                 {
                     sql += " FAT_CLIENTE_VENDEDOR FCV,  ";
