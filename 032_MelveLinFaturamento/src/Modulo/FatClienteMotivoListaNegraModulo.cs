@@ -9,9 +9,8 @@ namespace MelveLin.Faturamento.Modulo
     {
         public List<MotivoListaNegraClienteUsuarioModel> ConsultaMotivoListaNegraClienteUsuario(ConsultaMotivoListaNegraClienteUsuarioRequest request, IDbTransaction transaction = null)
         {
-            // The two tables are not joined. Every blacklist reason for the customer is paired
-            // with the login of the requested user, not the user who recorded the reason. If that
-            // user does not exist, no rows are returned.
+            // Every blacklist reason for the customer is paired with the login of the user
+            // who recorded the reason.
             var SQL = @"SELECT 
 						FCMLN.CLIENTE Cliente,
 						FCMLN.DTA_MOTIVO DtaMotivo,
@@ -20,7 +19,7 @@ namespace MelveLin.Faturamento.Modulo
 						GU.LOGIN Login
 					FROM FAT_CLIENTE_MOTIVO_LISTA_NEGRA FCMLN, GER_USUARIO GU
 					where FCMLN.CLIENTE = :Cliente
-					  and GU.USUARIO = :Usuario ";
+					  and GU.USUARIO = FCMLN.USUARIO ";
 
             return DbContext.ObterLista<MotivoListaNegraClienteUsuarioModel>(SQL, request, transaction);
         }
