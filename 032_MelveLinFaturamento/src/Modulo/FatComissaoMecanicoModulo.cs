@@ -162,8 +162,8 @@ namespace MelveLin.Faturamento.Modulo
 
         /// <summary>
         /// The new values come from dadosOrigem. The row to change is picked by the four codigo*
-        /// values, which hold the key before the edit, so a key field can be renamed. The WHERE has
-        /// no EMPRESA or REVENDA condition.
+        /// values, which hold the key before the edit, so a key field can be renamed. The WHERE also
+        /// matches EMPRESA and REVENDA from dadosOrigem.
         /// </summary>
         public void PutFatComissaoMecanico(FatComissaoMecanicoModel dadosOrigem, int codigoTipoOs, int codigoCatOs, int codigoCatServico, int codigoMecanico)
         {
@@ -176,12 +176,14 @@ namespace MelveLin.Faturamento.Modulo
                          PADRAO = :Padrao,
                          COD_COMISSAO = :CodComissao
                         where
+                         EMPRESA = :Empresa and
+                         REVENDA = :Revenda and
                          TIPO_OS = :codigoTipoOs and
                          CATEGORIA_OS = :codigoCatOs and
                          CATEGORIA_SERVICO = :codigoCatServico and
                          MECANICO = :codigoMecanico";
 
-            DbContext.Execute(sql, new { dadosOrigem.TipoOs, dadosOrigem.CategoriaOs, dadosOrigem.CategoriaServico, dadosOrigem.Mecanico, dadosOrigem.Formula, dadosOrigem.Padrao, dadosOrigem.CodComissao, codigoTipoOs, codigoCatOs, codigoCatServico, codigoMecanico });
+            DbContext.Execute(sql, new { dadosOrigem.Empresa, dadosOrigem.Revenda, dadosOrigem.TipoOs, dadosOrigem.CategoriaOs, dadosOrigem.CategoriaServico, dadosOrigem.Mecanico, dadosOrigem.Formula, dadosOrigem.Padrao, dadosOrigem.CodComissao, codigoTipoOs, codigoCatOs, codigoCatServico, codigoMecanico });
         }
 
         /// <summary>
@@ -209,9 +211,8 @@ namespace MelveLin.Faturamento.Modulo
         /// </summary>
         public void DuplicaComissaoMecanico(FatComissaoMecanicoDuplicaComissaoMecanico model)
         {
-            // Rejected with code 412 only when all four lists are empty. If just one list is null,
-            // Split below throws instead.
-            if (String.IsNullOrEmpty(model.SelRegistroTipoOS) && String.IsNullOrEmpty(model.SelRegistroCategoriaOS) && String.IsNullOrEmpty(model.SelRegistroCategoriaServico) && String.IsNullOrEmpty(model.SelRegistroMecanico))
+            // Rejected with code 412 when any of the four lists is empty.
+            if (String.IsNullOrEmpty(model.SelRegistroTipoOS) || String.IsNullOrEmpty(model.SelRegistroCategoriaOS) || String.IsNullOrEmpty(model.SelRegistroCategoriaServico) || String.IsNullOrEmpty(model.SelRegistroMecanico))
             {
                 throw new BeltaroException("Nenhuma opção foi selecionada", null, 412);
             }
