@@ -300,10 +300,18 @@ namespace MelveLin.Faturamento.Modulo
             // one.
             _funcoesGerais.GravaLogAlteracao(Convert.ToInt32(condicoesPagamento.Empresa), 1, "A", "FAT_CONDICAO_PAGAMENTO",
                 $"{condicoesPagamento.Empresa}-{condicoesPagamento.Condicao}", condicaoBeforeSave, condicoesPagamento);
+            // A term that stays 'F' under a new code takes its instalment rows along to the new code.
+            if (condicaoAntiga.TipoPagto == "F" && condicoesPagamento.TipoPagto == "F" && Convert.ToInt32(condicoesPagamento.Condicao) != CondicaoAntiga)
+            {
+                DbContext.Execute(@"update FAT_CONDICAO_DIAS
+                                    set CONDICAO = :Condicao
+                                    where
+                                     EMPRESA = :Empresa and
+                                     CONDICAO = :CondicaoAntiga ", new { condicoesPagamento.Condicao, condicoesPagamento.Empresa, CondicaoAntiga });
+            }
             FatCondicaoDiasModulo condicaoDiasModulo = new FatCondicaoDiasModulo();
-            // Looked up under the new code after the update. Instalment rows kept under an old
-            // code are not moved by this method, so renaming an 'F' term finds none here and a
-            // fresh default row is added.
+            // Looked up under the new code after the update and after any instalment rows were
+            // moved to it, so a fresh default row is added only when none exist.
             var condicoesDias = condicaoDiasModulo.ObterListaCondicoesDias(Convert.ToInt32(condicoesPagamento.Empresa), Convert.ToInt32(condicoesPagamento.Condicao));
             int cont = condicoesDias.Count;
             // Adds the 1-day, 100 percent row only when an 'F' term has no schedule yet, so an
