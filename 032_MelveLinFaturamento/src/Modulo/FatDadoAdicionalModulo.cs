@@ -479,7 +479,7 @@ namespace MelveLin.Faturamento.Modulo
                 SelRegistro.fCampoChave = "CodigoChequeMoradia";
                 SelRegistro.Colunas = new string[] { "CodigoChequeMoradia", "DescricaoAbreviadaChequeMoradia", "ObservacaoChequeMoradia" };
                 SelRegistro.fCommandText = @"select OBSERVACAO_PADRAO CodigoChequeMoradia,
-														ABREVIADA DescAbreviadaChequeMoradia,
+														ABREVIADA DescricaoAbreviadaChequeMoradia,
 														OBSERVACAO ObservacaoChequeMoradia
 												from GER_OBSERVACAO_PADRAO ";
                 // Both values must be present and positive. Otherwise no filter is added and the
