@@ -192,14 +192,14 @@ namespace MelveLin.Faturamento.Modulo
 
             if (retorno == null) return false;
 
-            // A Cliente of zero or less makes the entry apply to every customer, so the result is
-            // false for all of them.
+            // An entry with a Cliente of zero or less names no customer, so the result is false,
+            // as in FuncoesGerais.EnquadramentoIPI.
             if (retorno.Cliente > 0)
             {
                 // An entry with a positive Cliente reports true only when the customer passed in
-                // is a different one; the customer it names gets false, exactly as when no entry
+                // is the one it names; any other customer gets false, exactly as when no entry
                 // exists.
-                return retorno.Cliente != codCliente;
+                return retorno.Cliente == codCliente;
             }
 
             return false;
