@@ -277,7 +277,7 @@ namespace MelveLin.Faturamento.Modulo
                         MAX(COALESCE(T4.VALOR, 0)) AS ValConferida,
                         PR.tipo AS Tipo, 
                         PR.direcao AS Direcao, 
-                        FCL.nome AS NomeTransportadora, 
+                        FT.nome AS NomeTransportadora, 
                         PR.observacao AS Observacao, 
                         CC.tipo_transacao AS TipoTransacao, 
                         CASE WHEN MAX(PR.motivo_problema) > 0 THEN 'S' ELSE 'N' END AS ExisteProblema,
@@ -340,6 +340,7 @@ namespace MelveLin.Faturamento.Modulo
                     LEFT JOIN FAT_DADO_ADICIONAL FDA ON FMC.EMPRESA = FDA.EMPRESA
                         AND FMC.REVENDA = FDA.REVENDA
                         AND FMC.CONTATO = FDA.CONTATO
+                    LEFT JOIN FAT_CLIENTE FT ON FDA.TRANSPORTADOR = FT.CLIENTE
                     LEFT JOIN FAT_CLIENTE FCL ON CC.CLIENTE = FCL.CLIENTE
                     LEFT JOIN GER_DEPARTAMENTO GD ON GD.EMPRESA = CC.EMPRESA 
                         AND GD.REVENDA = CC.REVENDA 
@@ -417,8 +418,7 @@ namespace MelveLin.Faturamento.Modulo
             // "%Rapido%".
             if (model.Transportadora != null)
             {
-                // ft is an alias only in the standard query. In the counter query the carrier name
-                // comes from FCL.
+                // ft is the carrier alias in both the standard and the counter query.
                 model.Transportadora = "%" + model.Transportadora + "%";
                 // FMC exists only in the counter query, so this clause is appended only when
                 // ExibeExpedicaoBalcao is 'S'. Otherwise NroNotaFiscal is still bound but ignored.
@@ -482,7 +482,7 @@ namespace MelveLin.Faturamento.Modulo
                         FMC.STATUS,
                         PR.tipo,
                         PR.direcao,
-                        FCL.nome,
+                        FT.nome,
                         PR.observacao,
                         CC.tipo_transacao,
                         FMC.DTA_DOCUMENTO,
