@@ -133,9 +133,8 @@ namespace MelveLin.Faturamento.Modulo
         public void Put(ModeloNFLivroFiscalRequest modeloNFLivroFiscalResponse)
         {
             // The previous state is read before the update so the log can record old against new.
-            // The read is keyed by codModeloNfUsofiscalUpdate, while the UPDATE filters by
-            // codModeloNfUsofiscal.
-            var modeloNFLivroFiscal = DbContext.Obter<ModeloNFLivroFiscalModel>(GetSelectString() + " where COD_MODELO_NF_USOFISCAL = :codModeloNfUsofiscalUpdate", new { modeloNFLivroFiscalResponse.codModeloNfUsofiscalUpdate });
+            // The read is keyed by codModeloNfUsofiscal, the same code the UPDATE filters by.
+            var modeloNFLivroFiscal = DbContext.Obter<ModeloNFLivroFiscalModel>(GetSelectString() + " where COD_MODELO_NF_USOFISCAL = :codModeloNfUsofiscal", new { modeloNFLivroFiscalResponse.codModeloNfUsofiscal });
 
             var queryModeloNFUpdate = @"UPDATE FAT_MODELO_NF_USOFISCAL SET COD_MODELO_NF_USOFISCAL = :codModeloNfUsofiscalUpdate,
                                     DES_MODELO = :desModelo,
