@@ -311,9 +311,9 @@ namespace MelveLin.Faturamento.Modulo
                           AND FMC.SERIE_NOTA_FISCAL = :serieNotaFiscal
                           AND FMC.STATUS = 'F'
                           AND FTT.TIPO = 'E'
-                          AND FMC.CLIENTE IN ( :clientes )";
+                          AND FMC.CLIENTE IN :clientes";
 
-            return DbContext.Obter<FatMovimentoCapaGnreModel>(sqlDadosPrincipais, new { numeroNotaFiscal, serieNotaFiscal, clientes });
+            return DbContext.Obter<FatMovimentoCapaGnreModel>(sqlDadosPrincipais, new { numeroNotaFiscal, serieNotaFiscal, clientes = clientes.Split(',') });
         }
 
         /// <summary>
