@@ -53,14 +53,14 @@ namespace MelveLin.Faturamento.Modulo
                 notasAtuInventario.NumeroNotaFiscal,
                 notasAtuInventario.SerieNotaFiscal,
                 notasAtuInventario.TipoTransacao
-            });
+            }, transaction);
         }
 
         /// <summary>
         /// Builds the selection-dialog definition for parts invoices of one customer. The query
         /// only lists output invoices of subtype 'N' tied to a parts service order (ORIGEM 'P').
         /// </summary>
-        public static SelRegistro SelecionaContatoPeca(FatMovimentoCapaSelRegistro pFiltro, bool multiplaEscolha = false, string campoChave = "Contato;Data Emissão;Nro Nota;Série,Departamento", int indice = 2)
+        public static SelRegistro SelecionaContatoPeca(FatMovimentoCapaSelRegistro pFiltro, bool multiplaEscolha = false, string campoChave = "Contato;Data Emissão;Nro Nota;Série;Departamento", int indice = 2)
         {
             Select BSelecao = new Select();
 
