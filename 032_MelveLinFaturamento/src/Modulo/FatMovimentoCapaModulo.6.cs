@@ -403,16 +403,15 @@ namespace MelveLin.Faturamento.Modulo
 
             if (request.CkbValorICMSFreteFPF == 'S')
             {
-                // The retained value uses the base from the request, not the base just computed
-                // into result, so a freshly changed freight is not reflected here unless the
-                // caller passes the new base. With 'S' the freight ICMS already charged is
+                // The retained value uses the base held in result, which is the base just
+                // computed when freight, MVA and rate are present. With 'S' the freight ICMS already charged is
                 // subtracted; if ValIcmsFretePf is null the whole value becomes null.
-                result.ValIcmsRetidoPf = ((request.BaseIcmsRetidoPf ?? 0) * ((request.PctAliqicmsIcmsretPf ?? 0) / 100)).Trunca(2)
+                result.ValIcmsRetidoPf = ((result.BaseIcmsRetidoPf ?? 0) * ((request.PctAliqicmsIcmsretPf ?? 0) / 100)).Trunca(2)
                       - request.ValIcmsFretePf;
             }
             else
             {
-                result.ValIcmsRetidoPf = ((request.BaseIcmsRetidoPf ?? 0) * ((request.PctAliqicmsIcmsretPf ?? 0) / 100)).Trunca(2);
+                result.ValIcmsRetidoPf = ((result.BaseIcmsRetidoPf ?? 0) * ((request.PctAliqicmsIcmsretPf ?? 0) / 100)).Trunca(2);
             }
 
             return result;
