@@ -179,9 +179,8 @@ internal class BematechOrcamentoITextEvents : PdfPageEventHelper
             cell19.Border = Rectangle.NO_BORDER;
 
             // With this format a CEP of 1310100 prints as "01310-100": the zero placeholders force
-            // the last three digits, and '#' drops a leading zero only when no digit is left for
-            // it.
-            PdfPCell cell20 = new PdfPCell(new Paragraph("CEP: " + Model.Cep.ToString("#####-000"), fontColunas));
+            // every digit, so a leading zero is kept.
+            PdfPCell cell20 = new PdfPCell(new Paragraph("CEP: " + Model.Cep.ToString("00000-000"), fontColunas));
             cell20.Border = Rectangle.NO_BORDER;
 
             PdfPCell cell21 = new PdfPCell(new Paragraph("Data de abertura", fontTitleTable));
