@@ -167,10 +167,8 @@ internal class AutoShopOrcamentoITextEvents : PdfPageEventHelper
             PdfPCell celBairro = new PdfPCell(Bairro);
             celBairro.Border = 0;
 
-            // The last three digits come from "000" after the dash, and the rest fill "#####". For
-            // example, 12345678 gives "12345-678", and a leading zero is dropped, so 1310100 gives
-            // "1310-100".
-            Paragraph cep = new Paragraph($"CEP: {Model.Cep.ToString("#####-000")}", _standardFontCabecalho);
+            // Every digit is forced, so 12345678 gives "12345-678" and 1310100 gives "01310-100".
+            Paragraph cep = new Paragraph($"CEP: {Model.Cep.ToString("00000-000")}", _standardFontCabecalho);
             PdfPCell celCep = new PdfPCell(cep);
             celCep.Border = 0;
 
