@@ -297,9 +297,9 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                 PdfPCell cidade_prop = new PdfPCell(new Phrase(new Phrase(new Paragraph("UF: " + Model.Cliente.Uf, Font))));
                 cidade_prop.Border = 0;
 
-                // With the "#" placeholder, a leading zero in the CEP is not printed. A value of
-                // 1310100 gives "1310-100".
-                PdfPCell tefone_comercial = new PdfPCell(new Phrase(new Phrase(new Paragraph("CEP: " + Model.Cliente.Cep.ToString("#####-###"), Font))));
+                // Every digit is forced, so a leading zero in the CEP is printed. A value of
+                // 1310100 gives "01310-100".
+                PdfPCell tefone_comercial = new PdfPCell(new Phrase(new Phrase(new Paragraph("CEP: " + Model.Cliente.Cep.ToString("00000-000"), Font))));
                 tefone_comercial.Border = 0;
 
                 TableCliente2.AddCell(PdfCell);
