@@ -220,8 +220,8 @@ namespace MelveLin.Oficina.Relatorios
                 bairroCel.Border = 0;
 
                 // The CEP is formatted as a number. For example, 1310100 prints as 01310-100
-                // because the last three digits are forced.
-                PdfPCell cepCel = new PdfPCell(new Phrase("CEP: " + Relatorio.DadosHeader.Cep.ToString("#####-000"), empresaFonte));
+                // because every digit is forced.
+                PdfPCell cepCel = new PdfPCell(new Phrase("CEP: " + Relatorio.DadosHeader.Cep.ToString("00000-000"), empresaFonte));
                 cepCel.Border = 0;
 
                 PdfPCell dataImpressaotitulo = new PdfPCell(new Phrase("Data de Impressão", atendimentoFonte));
