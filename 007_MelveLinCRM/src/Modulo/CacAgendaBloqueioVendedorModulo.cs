@@ -34,7 +34,7 @@ namespace MelveLin.CRM.Modulo
         public const string AGENDAS_BLOQUEADAS_SQL_FROM = @" from CAC_ATIVIDADE CA
                                                             inner join CAC_CONTATO CC on (CC.EMPRESA = CA.EMPRESA and CC.REVENDA = CA.REVENDA and CC.CONTATO = CA.CONTATO)
                                                             inner join FAT_CLIENTE FC on (FC.CLIENTE = CC.CLIENTE)
-                                                            inner join CAC_FICHA CF on(CF.EMPRESA = CC.EMPRESA and CF.REVENDA = CC.REVENDA and CF.CONTATO_PRINCIPAL = CC.CONTATO)
+                                                            inner join CAC_FICHA CF on(CF.EMPRESA = CA.EMPRESA and CF.REVENDA = CA.REVENDA and CF.FICHA = CA.FICHA)
                                                             inner join FAT_VENDEDOR FV on(FV.EMPRESA = CC.EMPRESA and FV.REVENDA = CC.REVENDA and FV.USUARIO = CC.USUARIO_ENCAMINHADO)
                                                              left join GER_MOTIVO GM on (GM.EMPRESA = CA.EMPRESA and GM.REVENDA = CA.REVENDA and GM.MOTIVO = CA.MOTIVO_BLOQUEIO)
                                                              left join (select COALESCE(VM.DES_MODELO, VF.DES_FAMILIA) MODELO_INTERESSE,
@@ -289,7 +289,7 @@ namespace MelveLin.CRM.Modulo
                                                                                                          DateTime.Now.AddDays(-1),
                                                                                                          " and CA.MOTIVO_BLOQUEIO is NULL ");
 
-                            foreach (string Data in listaAgendas.Select(x => x.Data).Distinct().OrderBy(x => x).ToList())
+                            foreach (string Data in listaAgendas.Select(x => x.Data).Distinct().OrderBy(x => x.ToDate()).ToList())
                             {
                                 AgendasBloqueadasUsuarioResult ABU = new AgendasBloqueadasUsuarioResult();
                                 AgendasBloqueadasUsuario.Add(ABU);
@@ -473,7 +473,7 @@ namespace MelveLin.CRM.Modulo
                                                     DadosItem.DescricaoMotivo,
                                                     DadosItem.Justificativa
                                                 })
-                                                .OrderBy(DadosItemGroup => DadosItemGroup.Key.Data)
+                                                .OrderBy(DadosItemGroup => DadosItemGroup.Key.Data.ToDate())
                                                 .Select(DadosItemGroup => new
                                                 {
                                                     DadosItemGroup.Key.Data,
@@ -495,7 +495,10 @@ namespace MelveLin.CRM.Modulo
                                 foreach (ObterAgendasBloqueadasModel ListaAgendaSemMotivo in listaAgendas
                                                                                         .Where(x => x.UsuarioVendedor == Vendedor.UsuarioVendedor)
                                                                                         .ToList()
-                                                                                        .Where(x => x.Data == Data.Data)
+                                                                                        .Where(x => x.Data == Data.Data &&
+                                                                                        x.MotivoBloqueio == Data.MotivoBloqueio &&
+                                                                                        x.DescricaoMotivo == Data.DescricaoMotivo &&
+                                                                                        x.Justificativa == Data.Justificativa)
                                                                                         .OrderBy(x => x.Hora).ToList())
                                 {
                                     ABU.Agendas.Add(new DadosAgendasBloqueadasUsuarioResult
