@@ -649,14 +649,14 @@ namespace MelveLin.Pecas.Modulos
                 {
                     if (vwbParametroModulo.RetornaAutopart(empresa, revenda) == 'S')
                     {
-                        // The lookup key uses the current date and time, while new and altered
-                        // records are keyed by the date alone.
+                        // The lookup key uses the current date, as new and altered records are
+                        // keyed by the date alone.
                         VwbAjusteEstoqueModel dadosVwbAjusteEstoque = modVwbAjusteEstoque.ObterRegistroVwbAjusteEstoque(new VwbAjusteEstoqueBaseModel
                         {
                             Empresa = empresa,
                             Revenda = revenda,
                             ItemEstoque = itemEstoque,
-                            DtaDigitacao = DateTime.Now,
+                            DtaDigitacao = DateTime.Now.Date,
                             TipoAjuste = tipoAjuste
                         }, transaction);
 
