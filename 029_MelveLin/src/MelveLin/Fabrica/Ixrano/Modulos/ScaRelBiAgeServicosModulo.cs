@@ -212,7 +212,7 @@ public class ScaRelBiAgeServicosModulo : BaseModulo
         sql += $@"          oa.KILOMETRAGEM Km,                            
 								'Agendamento Via Digital Delaer' AVDD,          
 								fcm.NOME NomeMotorista,               
-								coalesce(notaitem.VAL_TOTAL_REAL_ITEM - notaitem.VAL_DESCONTO, 0) FaturamentoPeca,    
+								coalesce(notaitem.VAL_TOTAL_REAL_ITEM - coalesce(notaitem.VAL_DESCONTO, 0), 0) FaturamentoPeca,    
                                 null FaturamentoMO,
 								gm.DES_MOTIVO MotivoCancelamento,                   
 								case 
@@ -550,7 +550,7 @@ public class ScaRelBiAgeServicosModulo : BaseModulo
 								'Agendamento Via Digital Delaer' AVDD,         
 								fcm.NOME NomeMotorista,             
 								null FaturamentoPeca,    
-                                coalesce(notaservico.VAL_REAL_TOTAL - notaservico.VAL_DESCONTO, 0) FaturamentoMO,
+                                coalesce(notaservico.VAL_REAL_TOTAL - coalesce(notaservico.VAL_DESCONTO, 0), 0) FaturamentoMO,
 								gm.DES_MOTIVO MotivoCancelamento,       
 								case 
 									when oos.NRO_OS is null then 1
