@@ -117,7 +117,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 								end	TipoItem,
 								oat.CHASSI Chassis,
 								opos.QUANTIDADE Quantidade,
-								(fmi.VAL_TOTAL_REAL_ITEM - fmi.VAL_DESCONTO) ValorLiquido,
+								(fmi.VAL_TOTAL_REAL_ITEM - coalesce(fmi.VAL_DESCONTO, 0)) ValorLiquido,
 								fmi.VAL_CUSTO_MEDIO CustoLiquido,
 								vmd.DES_MODELO Modelo,
 								seg.DES_SEGUIMENTO Categoria,
