@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using MelveLin.CRM.Modulo;
+using MelveLin.DTO.Models.CRM;
+using MelveLin.DTO.Requests.CRM;
+using Xunit;
+
+namespace MelveLin.Tests.CRM
+{
+    /// <summary>
+    /// The justified blocked appointments a manager unblocks: dates in order, each reason with its own appointments.
+    /// </summary>
+    public class CacAgendaBloqueioVendedorTests
+    {
+        [Fact]
+        public void Justified_dates_are_in_date_order_and_each_reason_lists_only_its_own_appointments()
+        {
+            var contexto = ContextoGravado.Novo();
+            contexto.Respostas[typeof(ToyBloqueioAgendaModel)] = new ToyBloqueioAgendaModel { BloqueiaAgenda = "S", DtaBloqueioAgenda = new DateTime(2024, 2, 1) };
+            contexto.Respostas[typeof(List<CacAgendaBloqueioVendedorModulo.ObterAgendasBloqueadasModel>)] = new List<CacAgendaBloqueioVendedorModulo.ObterAgendasBloqueadasModel>
+            {
+                new() { UsuarioVendedor = 7, NomeVendedor = "ANA", Data = "05/03/2024", Hora = "09:00", MotivoBloqueio = 1, DescricaoMotivo = "FERIAS", Ficha = 11 },
+                new() { UsuarioVendedor = 7, NomeVendedor = "ANA", Data = "05/03/2024", Hora = "10:00", MotivoBloqueio = 2, DescricaoMotivo = "CURSO", Ficha = 12 },
+                new() { UsuarioVendedor = 7, NomeVendedor = "ANA", Data = "20/02/2024", Hora = "08:00", MotivoBloqueio = 1, DescricaoMotivo = "FERIAS", Ficha = 13 }
+            };
+            var request = new ObterAgendasJustificadasRequest { Empresa = 1, Revenda = 1, Usuario = -1 };
+
+            var cultura = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("pt-BR");   // the culture Startup sets
+            try
+            {
+                var datas = Assert.Single(ContextoGravado.Modulo<CacAgendaBloqueioVendedorModulo>(contexto.Contexto).ObterAgendasJustificadas(request)).Datas;
+
+                Assert.Equal(new[] { new DateTime(2024, 2, 20), new DateTime(2024, 3, 5), new DateTime(2024, 3, 5) }, datas.Select(d => d.DataAgenda));
+                Assert.Equal(new long[] { 13 }, datas[0].Agendas.Select(a => a.Ficha));
+                Assert.All(datas.Skip(1), d => Assert.Equal(d.MotivoBloqueio == 1 ? 11 : 12, Assert.Single(d.Agendas).Ficha));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = cultura;
+            }
+        }
+    }
+}
