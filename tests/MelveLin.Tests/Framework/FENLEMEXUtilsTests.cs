@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.FENLEMEXComponentes;
 using Xunit;
@@ -42,7 +43,18 @@ namespace MelveLin.Tests.Framework
         [InlineData("12.9", 12)]
         public void ToInt_reads_texts_and_takes_empty_as_zero(string texto, int esperado)
         {
-            Assert.Equal(esperado, texto.ToInt());
+            // The program's start makes pt-BR every thread's default culture, and a test that
+            // starts it may run at the same time, so the cases are read in a fixed culture.
+            var cultura = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            try
+            {
+                Assert.Equal(esperado, texto.ToInt());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = cultura;
+            }
         }
 
         [Theory]
