@@ -27,30 +27,31 @@ namespace MelveLin.Application.Oficina.Modulo
                         var transaction = DbContext.IniciaTransacao();
                         try
                         {
-                            var ofiServicoSolicitacoAtendimentoModel = ofiServicoSolicitadoModulo.ObterOfiServicoSolicitadoPorSolicitacao(request.Empresa, request.Revenda, request.Contato, request.NroSolicitacao, transaction);
-                            var conPecaSolicitadaModels = ofiPecaSolicitadaModulo.ConPecaSolicitada(request.Empresa, request.Revenda, request.Contato, request.NroSolicitacao, transaction);
-                            var atendimentoChassiPoliticaPrecoResult = ofiAtendimentoModulo.ObterAtendimentoChassiPoliticaPreco(request.Empresa, request.Revenda, request.Contato, transaction);
-                            // The new type is converted once here. Both the service and the part
-                            // repricing use this converted value, not the raw field from the
-                            // request.
-                            var tipoServicoOficinaEnum = funcoesGeraisOficinaApplicationModulo.RetornaNumTipoServicoOficina(request.DadosAlterados.TipoServicoOs);
-                            // Each requested service is repriced under the new type and under the
-                            // price policy of the attendance's chassis.
                             if (tipoServicoAlterado)
-                            foreach (var item in ofiServicoSolicitacoAtendimentoModel)
                             {
-                                var valor = funcoesGeraisOficinaApplicationModulo.BuscaPrecoServico(request.Empresa, request.Revenda, (int)item.Servico, (Utils.Enums.TipoServicoOficinaEnum)tipoServicoOficinaEnum, null, false, null, atendimentoChassiPoliticaPrecoResult.PoliticaPreco, transaction);
-                                ofiServicoSolicitadoModulo.AtualizarValorOfiServicoSolicitadoSemLancamento(request.Empresa, request.Revenda, request.Contato, request.NroSolicitacao, valor, transaction);
-                            }
+                                var ofiServicoSolicitacoAtendimentoModel = ofiServicoSolicitadoModulo.ObterOfiServicoSolicitadoPorSolicitacao(request.Empresa, request.Revenda, request.Contato, request.NroSolicitacao, transaction);
+                                var conPecaSolicitadaModels = ofiPecaSolicitadaModulo.ConPecaSolicitada(request.Empresa, request.Revenda, request.Contato, request.NroSolicitacao, transaction);
+                                var atendimentoChassiPoliticaPrecoResult = ofiAtendimentoModulo.ObterAtendimentoChassiPoliticaPreco(request.Empresa, request.Revenda, request.Contato, transaction);
+                                // The new type is converted once here. Both the service and the part
+                                // repricing use this converted value, not the raw field from the
+                                // request.
+                                var tipoServicoOficinaEnum = funcoesGeraisOficinaApplicationModulo.RetornaNumTipoServicoOficina(request.DadosAlterados.TipoServicoOs);
+                                // Each requested service is repriced under the new type and under the
+                                // price policy of the attendance's chassis.
+                                foreach (var item in ofiServicoSolicitacoAtendimentoModel)
+                                {
+                                    var valor = funcoesGeraisOficinaApplicationModulo.BuscaPrecoServico(request.Empresa, request.Revenda, (int)item.Servico, (Utils.Enums.TipoServicoOficinaEnum)tipoServicoOficinaEnum, null, false, null, atendimentoChassiPoliticaPrecoResult.PoliticaPreco, transaction);
+                                    ofiServicoSolicitadoModulo.AtualizarValorOfiServicoSolicitadoSemLancamento(request.Empresa, request.Revenda, request.Contato, request.NroSolicitacao, valor, transaction);
+                                }
 
-                            // Requested parts are repriced under the new type with the same
-                            // transaction. Passing it lets these reads see the writes made earlier
-                            // in this method.
-                            if (tipoServicoAlterado)
-                            foreach (var item in conPecaSolicitadaModels)
-                            {
-                                var valor = funcoesGeraisOficinaApplicationModulo.BuscaPrecoPeca(request.Empresa, request.Revenda, (int)item.ItemEstoque, tipoServicoOficinaEnum, null, null, null, null, null, null, 0, null, null, false, null, null, null, null, 0, null, transaction);
-                                ofiPecaSolicitadaModulo.AlterarValUnitario(request.Empresa, request.Revenda, request.Contato, request.NroSolicitacao, valor, transaction);
+                                // Requested parts are repriced under the new type with the same
+                                // transaction. Passing it lets these reads see the writes made earlier
+                                // in this method.
+                                foreach (var item in conPecaSolicitadaModels)
+                                {
+                                    var valor = funcoesGeraisOficinaApplicationModulo.BuscaPrecoPeca(request.Empresa, request.Revenda, (int)item.ItemEstoque, tipoServicoOficinaEnum, null, null, null, null, null, null, 0, null, null, false, null, null, null, null, 0, null, transaction);
+                                    ofiPecaSolicitadaModulo.AlterarValUnitario(request.Empresa, request.Revenda, request.Contato, request.NroSolicitacao, valor, transaction);
+                                }
                             }
 
                             // A queue entry is added only when there was an original description
