@@ -393,11 +393,11 @@ namespace MelveLin.Application.Oficina.Modulo
 
                 // First tries a match on plate plus chassis when a chassis is known. If nothing
                 // matches and a plate is given, it retries on plate alone, so a record stored under the same plate with
-                // a different or missing chassis is still caught. With no chassis both queries are
-                // the same plate-only query.
+                // a different or missing chassis is still caught. With no chassis the first query is
+                // already the plate-only one, so it is not run again.
                 var consulta = DbContext.Obter<AtendimentoAbertoModel>(comandoSql + comandoWhere + comandoWhereLink, new { chassi, placa });
 
-                if (consulta == null && !string.IsNullOrEmpty(placa))
+                if (consulta == null && !string.IsNullOrEmpty(placa) && !string.IsNullOrEmpty(chassi))
                 {
                     consulta =
                         DbContext.Obter<AtendimentoAbertoModel>(comandoSql + " where ATE.PLACA = :placa " + comandoWhereLink, new { chassi, placa });
