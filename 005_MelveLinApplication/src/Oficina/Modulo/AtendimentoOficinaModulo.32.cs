@@ -103,11 +103,11 @@ namespace MelveLin.Application.Oficina.Modulo
                 if (romaneioNovo.IsAny())
                 {
                     // Rows are grouped by printer in the order they come back. The first row's
-                    // printer is the starting printer, so rows sent to that printer keep their
-                    // original romaneio number.
+                    // printer is the starting printer, so the leading rows sent to that printer keep
+                    // their original romaneio number; from the first printer change on, each run of
+                    // rows takes a new number.
                     var impressora = romaneioNovo[0].Impressora;
-                    var romaneioAtual = romaneioNovo[0].Romaneio;
-                    var trocouImpressora = false;
+                    long? romaneioAtual = null;
                     foreach (var item in romaneioNovo)
                     {
                         // The number is captured before any renumbering, because the update must
@@ -119,11 +119,10 @@ namespace MelveLin.Application.Oficina.Modulo
                             if (item.Impressora != impressora) {
                                 impressora = item.Impressora;
                                 romaneioAtual = funcoesGerais.BuscaProximoNumero(empresa, revenda, "PEC_ROMANEIO", "ROMANEIO");
-                                trocouImpressora = true;
                             }
-                            if (trocouImpressora)
+                            if (romaneioAtual.HasValue)
                             {
-                                item.Romaneio = romaneioAtual;
+                                item.Romaneio = romaneioAtual.Value;
                             }
                             item.Situacao = 'I';
                             // The row is found by its original number and gets situation 'I' plus
