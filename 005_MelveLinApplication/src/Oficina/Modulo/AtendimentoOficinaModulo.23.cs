@@ -175,8 +175,7 @@ namespace MelveLin.Application.Oficina.Modulo
                             // request as sent, and nothing further is queued.
                             if (!gerAprovacaoModulo.SolicitacaoAprovada(request.Empresa, request.Revenda, request.Contato, 93, request.Usuario, ref bloqueadoPermanente, 0, 0, 0, 0, true, ref mensagemErroAprovacao))
                             {
-                                // A permanent block records its message and stops the change with
-                                // it.
+                                // A permanent block stops the change with its message (412).
                                 if (!bloqueadoPermanente)
                                 {
                                     var itemDesconto = new ItemParaAprovacaoModel()
