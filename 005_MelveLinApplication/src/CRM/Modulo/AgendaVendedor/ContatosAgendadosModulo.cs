@@ -3,7 +3,6 @@ namespace MelveLin.Application.CRM.Modulo.AgendaVendedor
     using MelveLin.CRM.Modulo;
     using MelveLin.DTO.Models.CRM;
     using MelveLin.ExceptionManager;
-    using MelveLin.Faturamento.Modulo;
     using MelveLin.Pecas.Modulos;
     using MelveLin.Utils.CNPComponentes;
     using System;
