@@ -2,7 +2,6 @@ using MelveLin.Data;
 using MelveLin.DTO.Models.Geral.Cadastro;
 using MelveLin.ExceptionManager;
 using MelveLin.Modulos.Geral.Cadastro;
-using MelveLin.Utils.Geral;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json.Linq;
