@@ -58,20 +58,8 @@ namespace MelveLin.DTO.Models.Geral
                 // Length 0 or 1 maps to char, so char(1) becomes char or char?; longer or unbounded
                 // (-1) columns become string with no nullable marker.
                 case "char":
-                    if (Tamanho >= 0 && Tamanho <= 1)
-                        return $"char{cVarAnulavel}".Trim();
-                    else
-                        return $"string";
                 case "varchar":
-                    if (Tamanho >= 0 && Tamanho <= 1)
-                        return $"char{cVarAnulavel}".Trim();
-                    else
-                        return $"string";
                 case "nchar":
-                    if (Tamanho >= 0 && Tamanho <= 1)
-                        return $"char{cVarAnulavel}".Trim();
-                    else
-                        return $"string";
                 case "nvarchar":
                     if (Tamanho >= 0 && Tamanho <= 1)
                         return $"char{cVarAnulavel}".Trim();
