@@ -61,7 +61,7 @@ namespace MelveLin.Ecommerce.Modulos
 			// When IdIntsfpt is above zero the lookup is by ID_INTSFPT. Otherwise, with IdIntegracao
 			// above zero, the lookup is by ID_INTEGRACAO. An integration with
 			// several servers has more than one matching row, while Obter returns only one model.
-			if (identificadorRegistro.IdIntegracao > 0 && !(identificadorRegistro.IdIntsfpt > 0)) {
+			if (identificadorRegistro.SelecionaPorIntegracao()) {
 				query += " ID_INTEGRACAO = :IdIntegracao";
 			} else {
 				query += " ID_INTSFPT = :IdIntsfpt";
@@ -127,7 +127,7 @@ namespace MelveLin.Ecommerce.Modulos
 					WHERE ";
 			// The same selection rule applies as in the read. With IdIntegracao above zero and no
 			// IdIntsfpt, every server row of that integration receives the same values, including ID_INTSFPT.
-			if (identificadorRegistro.IdIntegracao > 0 && !(identificadorRegistro.IdIntsfpt > 0)) {
+			if (identificadorRegistro.SelecionaPorIntegracao()) {
 				query += " ID_INTEGRACAO = :IdIntegracao";
 			} else {
 				query += " ID_INTSFPT = :IdIntsfpt";

@@ -13,5 +13,11 @@ namespace MelveLin.DTO.Models.Ecommerce
 
         [Column("ID_INTEGRACAO")]
         public int IdIntegracao { get; set; }
+
+        /// <summary>
+        /// The rule reads and updates share: every row of the integration when IdIntegracao is
+        /// above zero and IdIntsfpt is not, otherwise the row IdIntsfpt.
+        /// </summary>
+        public bool SelecionaPorIntegracao() => IdIntegracao > 0 && !(IdIntsfpt > 0);
     }
 }

@@ -17,7 +17,7 @@ namespace MelveLin.DTO.Models.Ecommerce
             Usuario = registroBase.Usuario;
             Senha = registroBase.Senha;
 
-            if (registroOriginal.IdIntegracao > 0 && !(registroOriginal.IdIntsfpt > 0))
+            if (registroOriginal.SelecionaPorIntegracao())
             {
                 IdIntegracao = registroOriginal.IdIntegracao;
             }
