@@ -11,7 +11,7 @@ namespace MelveLin.Ecommerce.Modulos
 {
 	/// <summary>
 	/// Data access for PEC_INTEGRACOES_SFTP. Reads, updates and deletes target either every row of
-	/// an integration or a single server, depending on IdIntegracao.
+	/// an integration or a single server, depending on IdIntegracao and IdIntsfpt.
 	/// </summary>
 	public class PecIntegracoesSftpModulo : BaseModulo
 	{

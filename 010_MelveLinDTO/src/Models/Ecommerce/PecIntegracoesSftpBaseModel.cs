@@ -4,7 +4,7 @@ namespace MelveLin.DTO.Models.Ecommerce
 {
     /// <summary>
     /// Identifies PEC_INTEGRACOES_SFTP rows: every row of the integration when IdIntegracao is
-    /// above zero, otherwise the row IdIntsfpt.
+    /// above zero (for reads and updates only when IdIntsfpt is not), otherwise the row IdIntsfpt.
     /// </summary>
     public class PecIntegracoesSftpBaseModel
     {
