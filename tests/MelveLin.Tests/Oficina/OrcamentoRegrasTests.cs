@@ -65,38 +65,31 @@ namespace MelveLin.Tests.Oficina
         [Fact]
         public void Cancelling_a_quote_releases_the_part_quantity_from_the_committed_stock()
         {
-            var contexto = DispatchProxy.Create<IMelveLinDbContext, ContextoItemRevenda>();
-            var estoque = (ContextoItemRevenda)(object)contexto;
-            estoque.Item = new PecItemRevendaModel { Empresa = 1, Revenda = 1, ItemEstoque = 77, QtdComprometida = 10 };
+            var contexto = ContextoGravado.Novo();
+            contexto.Respostas[typeof(PecItemRevendaModel)] = new PecItemRevendaModel { Empresa = 1, Revenda = 1, ItemEstoque = 77, QtdComprometida = 10 };
 
-            new CancelaOrcamentoModulo(contexto).AtualizaItem(new PecaSolicitacaoOrcamentoModel { Empresa = 1, Revenda = 1, ItemEstoque = 77, Quantidade = 3 }, null);
+            new CancelaOrcamentoModulo(contexto.Contexto).AtualizaItem(new PecaSolicitacaoOrcamentoModel { Empresa = 1, Revenda = 1, ItemEstoque = 77, Quantidade = 3 }, null);
 
             // 10 committed, less the 3 of the cancelled part.
-            Assert.Equal(7d, estoque.QtdComprometidaGravada);
+            Assert.Equal(7d, QtdComprometidaGravada(contexto));
         }
 
         /// <summary>
-        /// Answers the item lookup with Item and keeps the committed quantity that the update of
-        /// PEC_ITEM_REVENDA writes; any other call gets the default of its type.
+        /// The committed quantity that the update of PEC_ITEM_REVENDA writes, or null when no such
+        /// update was sent.
         /// </summary>
-        public class ContextoItemRevenda : DispatchProxy
+        private static double? QtdComprometidaGravada(ContextoGravado contexto)
         {
-            public PecItemRevendaModel Item;
-            public double? QtdComprometidaGravada;
-
-            protected override object Invoke(MethodInfo metodo, object[] args)
-            {
-                if (metodo.ReturnType == typeof(PecItemRevendaModel))
-                    return Item;
-                if (metodo.Name == nameof(IMelveLinDbContext.Execute) && ((string)args[0]).Contains("QTD_COMPROMETIDA = :QtdComprometida"))
+            double? gravada = null;
+            foreach (var (metodo, sql, parametros) in contexto.Comandos)
+                if (metodo == nameof(IMelveLinDbContext.Execute) && sql.Contains("QTD_COMPROMETIDA = :QtdComprometida"))
                 {
                     // The module binds its values as a template object inside DynamicParameters.
-                    var modelos = (System.Collections.IEnumerable)typeof(Dapper.DynamicParameters).GetField("templates", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(args[1]);
+                    var modelos = (System.Collections.IEnumerable)typeof(Dapper.DynamicParameters).GetField("templates", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(parametros);
                     foreach (var modelo in modelos)
-                        QtdComprometidaGravada = (double)modelo.GetType().GetProperty("QtdComprometida").GetValue(modelo);
+                        gravada = (double)modelo.GetType().GetProperty("QtdComprometida").GetValue(modelo);
                 }
-                return metodo.ReturnType.IsValueType && metodo.ReturnType != typeof(void) ? Activator.CreateInstance(metodo.ReturnType) : null;
-            }
+            return gravada;
         }
     }
 }
