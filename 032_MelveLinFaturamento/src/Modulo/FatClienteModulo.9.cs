@@ -272,6 +272,14 @@ namespace MelveLin.Faturamento.Modulo
             }
             where = " and ((FC.INATIVO_CONSULTAS = 'N') or (FC.INATIVO_CONSULTAS is null)) " + where;
             var sql = "";
+            // The credit-reservation filter in where uses SRC, so each branch below adds this join
+            // when that period is given.
+            var joinReservaCredito = @" inner join CAC_CONTATO CC on
+                                    (CC.CLIENTE = FC.CLIENTE)
+                                  inner join SCA_RESERVA_CREDITO SRC on
+                                    (SRC.EMPRESA = CC.EMPRESA
+                                    and SRC.REVENDA = CC.REVENDA
+                                    and SRC.CONTATO = CC.CONTATO) ";
             // With a tax ID, the query is a UNION of an individual branch (FPF.CPF) and a company
             // branch (FPJ.CGC), each carrying the same where filter.
             if (!string.IsNullOrEmpty(request.CnpjCpf))
@@ -309,12 +317,7 @@ namespace MelveLin.Faturamento.Modulo
                              LEFT OUTER JOIN FAT_PESSOA_JURIDICA FPJ on FC.CLIENTE = FPJ.CLIENTE ";
                 if (request.DtaReservaCreditoIni != null && request.DtaReservaCreditoFim != null)
                 {
-                    sql += @" inner join CAC_CONTATO CC on
-                                    (CC.CLIENTE = FC.CLIENTE)
-                                  inner join SCA_RESERVA_CREDITO SRC on
-                                    (SRC.EMPRESA = CC.EMPRESA
-                                    and SRC.REVENDA = CC.REVENDA
-                                    and SRC.CONTATO = CC.CONTATO) ";
+                    sql += joinReservaCredito;
                 }
                 sql += ", ";
                 if (!string.IsNullOrEmpty(request.SelVendedor))
@@ -356,12 +359,7 @@ namespace MelveLin.Faturamento.Modulo
                                      (FC.TIPOVIA_ENTREGA = GTI.TIPOVIA) ";
                 if (request.DtaReservaCreditoIni != null && request.DtaReservaCreditoFim != null)
                 {
-                    sql += @" inner join CAC_CONTATO CC on
-                                    (CC.CLIENTE = FC.CLIENTE)
-                                  inner join SCA_RESERVA_CREDITO SRC on
-                                    (SRC.EMPRESA = CC.EMPRESA
-                                    and SRC.REVENDA = CC.REVENDA
-                                    and SRC.CONTATO = CC.CONTATO) ";
+                    sql += joinReservaCredito;
                 }
                 sql += ", ";
                 if (!string.IsNullOrEmpty(request.SelVendedor))
@@ -415,12 +413,7 @@ namespace MelveLin.Faturamento.Modulo
                              LEFT OUTER JOIN FAT_PESSOA_JURIDICA FPJ on FC.CLIENTE = FPJ.CLIENTE ";
                 if (request.DtaReservaCreditoIni != null && request.DtaReservaCreditoFim != null)
                 {
-                    sql += @" inner join CAC_CONTATO CC on
-                                    (CC.CLIENTE = FC.CLIENTE)
-                                  inner join SCA_RESERVA_CREDITO SRC on
-                                    (SRC.EMPRESA = CC.EMPRESA
-                                    and SRC.REVENDA = CC.REVENDA
-                                    and SRC.CONTATO = CC.CONTATO) ";
+                    sql += joinReservaCredito;
                 }
                 if (!string.IsNullOrEmpty(request.SelVendedor))
                 {
