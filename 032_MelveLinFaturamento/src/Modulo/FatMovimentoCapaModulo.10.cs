@@ -265,7 +265,7 @@ namespace MelveLin.Faturamento.Modulo
         {
             var existsNFSameNumberSerieSupplier = false;
             var cpfCnpj = string.Empty;
-            var supplierList = string.Empty;
+            var supplierList = new List<string>();
             // FISJUR picks the table used for lookup. "F" means an individual with a CPF, and "J"
             // means a company with a CGC.
             var typePessoa = DbContext.Obter<string>("SELECT FISJUR FROM FAT_CLIENTE WHERE CLIENTE = :clienteNotaDigitada", new { clienteNotaDigitada = clienteNotaDigitada });
@@ -275,19 +275,17 @@ namespace MelveLin.Faturamento.Modulo
                 cpfCnpj = DbContext.Obter<string>("SELECT CPF FROM FAT_PESSOA_FISICA WHERE CLIENTE = :clienteNotaDigitada", new { clienteNotaDigitada = clienteNotaDigitada });
                 // The search covers every client sharing the document, including the one that was
                 // typed in, so duplicate registrations of the same supplier are caught.
-                var suppliersCpf = DbContext.ObterLista<string>("SELECT CLIENTE FROM FAT_PESSOA_FISICA WHERE CPF = :cpf", new { cpf = cpfCnpj }).ToList();
-                supplierList = string.Join(",", suppliersCpf);
+                supplierList = DbContext.ObterLista<string>("SELECT CLIENTE FROM FAT_PESSOA_FISICA WHERE CPF = :cpf", new { cpf = cpfCnpj }).ToList();
             }
             else if (typePessoa == "J")
             {
                 cpfCnpj = DbContext.Obter<string>("SELECT CGC FROM FAT_PESSOA_JURIDICA WHERE CLIENTE = :clienteNotaDigitada", new { clienteNotaDigitada = clienteNotaDigitada });
-                var suppliersCnpj = DbContext.ObterLista<string>("SELECT CLIENTE FROM FAT_PESSOA_JURIDICA WHERE CGC = :cgc", new { cgc = cpfCnpj }).ToList();
-                supplierList = string.Join(",", suppliersCnpj);
+                supplierList = DbContext.ObterLista<string>("SELECT CLIENTE FROM FAT_PESSOA_JURIDICA WHERE CGC = :cgc", new { cgc = cpfCnpj }).ToList();
             }
 
             // If the client has no document row, that lookup returns no clients, the list stays
             // empty, and the header query is skipped.
-            if (!string.IsNullOrEmpty(supplierList) && ObterDadosMovimentoCapa(nroNotaDigitada, serieNotaDigitada, supplierList) != null)
+            if (supplierList.Count > 0 && ObterDadosMovimentoCapa(nroNotaDigitada, serieNotaDigitada, supplierList) != null)
                 existsNFSameNumberSerieSupplier = true;
 
             return existsNFSameNumberSerieSupplier;
@@ -298,7 +296,7 @@ namespace MelveLin.Faturamento.Modulo
         /// has TIPO 'E', and whose client is among the given ones. It returns null when none is
         /// found.
         /// </summary>
-        private FatMovimentoCapaGnreModel ObterDadosMovimentoCapa(long numeroNotaFiscal, string serieNotaFiscal, string clientes)
+        private FatMovimentoCapaGnreModel ObterDadosMovimentoCapa(long numeroNotaFiscal, string serieNotaFiscal, List<string> clientes)
         {
             var sqlDadosPrincipais = @"SELECT FMC.NUMERO_NOTA_FISCAL NumeroNotaFiscal,
                                FMC.SERIE_NOTA_FISCAL SerieNotaFiscal,
@@ -313,7 +311,7 @@ namespace MelveLin.Faturamento.Modulo
                           AND FTT.TIPO = 'E'
                           AND FMC.CLIENTE IN :clientes";
 
-            return DbContext.Obter<FatMovimentoCapaGnreModel>(sqlDadosPrincipais, new { numeroNotaFiscal, serieNotaFiscal, clientes = clientes.Split(',') });
+            return DbContext.Obter<FatMovimentoCapaGnreModel>(sqlDadosPrincipais, new { numeroNotaFiscal, serieNotaFiscal, clientes });
         }
 
         /// <summary>
