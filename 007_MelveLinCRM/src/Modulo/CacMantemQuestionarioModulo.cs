@@ -82,10 +82,6 @@ namespace MelveLin.CRM.Modulo
                             {
                                 qtdCaracter = pessoa.IndexOf(" ") + 1;
                             }
-                            if (pessoa.IndexOf(" ") == 1)
-                            {
-                                qtdCaracter = 2;
-                            }
 
                             pessoa = pessoa.Substring(0, Math.Min(qtdCaracter - 1, pessoa.Length));
                         }
