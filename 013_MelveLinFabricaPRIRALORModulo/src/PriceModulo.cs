@@ -4,7 +4,6 @@ using MelveLin.DTO.Models.Fabrica.PRIRALOR.Price;
 using MelveLin.DTO.Models.Fabrica.PRIRALOR.Responses;
 using MelveLin.Infra.Modulos;
 using System;
-using System.Dynamic;
 using System.Net.Http;
 using System.Text.Json;
 
