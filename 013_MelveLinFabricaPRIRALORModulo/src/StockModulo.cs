@@ -7,7 +7,6 @@ using MelveLin.DTO.Models.Fabrica.PRIRALOR.Stock;
 using MelveLin.Infra.Modulos;
 using System.Data.Common;
 using MelveLin.DTO.Models.Fabrica.PRIRALOR;
-using System.Dynamic;
 
 namespace MelveLin.Fabrica.PRIRALOR.Modulo
 {
