@@ -30,14 +30,12 @@ namespace MelveLin.CRM.Modulo
                 throw new ExceptionManager.BeltaroException("Usuário não possui permissão para executar a função.", null, 412);
             }
 
-            var revendaSplit = revendas.Split(',');
+            // Each entry may come as "prefix.value", and only the part after the dot is kept.
+            var listaRevenda = revendas.Split(',').Select(valor => valor.Contains('.') ? valor.Split('.')[1] : valor).ToArray();
 
-            // Each entry may come as "prefix.value", and only the part after the dot is kept. Each
-            // value is quoted and any single quote inside it is doubled, because the result is
-            // pasted into the SQL text as a literal list: "1.20,30" gives "'20','30'".
-            var revendaFiltro = string.Join(",", revendaSplit.Select(valor => valor.Contains('.') ? $"'{valor.Split('.')[1].Replace("'", "''")}'" : $"'{valor.Replace("'", "''")}'"));
-
-            var listaRevenda = revendas.Split(",");
+            // Each value is quoted and any single quote inside it is doubled, because the result
+            // is pasted into the SQL text as a literal list: "1.20,30" gives "'20','30'".
+            var revendaFiltro = string.Join(",", listaRevenda.Select(valor => $"'{valor.Replace("'", "''")}'"));
 
             // Builds a quoted, comma-separated list of the brands of every listed revenda, for
             // example "'VW','RENNOTIA'". The brand checks below use Contains on this whole string, so a
@@ -46,9 +44,9 @@ namespace MelveLin.CRM.Modulo
 
             for (int i = 0; i < listaRevenda.Length; i++)
             {
-                // Each entry is converted with ToInt after the same dot split applied
-                // to the SQL filter above.
-                Geral.Modulos.GerRevendaModulo itemRevenda = new Geral.Modulos.GerRevendaModulo(empresa, (listaRevenda[i].Contains('.') ? listaRevenda[i].Split('.')[1] : listaRevenda[i]).ToInt());
+                // Each entry is converted with ToInt after the same dot split that feeds the
+                // SQL filter above.
+                Geral.Modulos.GerRevendaModulo itemRevenda = new Geral.Modulos.GerRevendaModulo(empresa, listaRevenda[i].ToInt());
 
                 // The first brand closes the opening quote. Later brands are appended as ",'X'",
                 // so two brands give "'A','B'".
