@@ -28,7 +28,6 @@ namespace MelveLin.CRM.Modulo
 
             bool utilizaFiltroProvidencia = false;
             bool utilizaFiltroInteresse = false;
-            DateTime dtaContato = DateTime.MinValue;
 
             this.AdicionarCondicaoContatos(ref sql, parametros);
             this.AdicionarCondicoesSms(ref sql, parametros);
@@ -40,7 +39,7 @@ namespace MelveLin.CRM.Modulo
 
             this.AdicionarCondicoesOperacoes(ref sql, parametros);
             this.AdicionarCondicoesContato(ref sql, parametros);
-            this.AdicionarCondicoesDeDatas(ref dtaContato, ref sql, parametros);
+            this.AdicionarCondicoesDeDatas(ref sql, parametros);
             this.AdicionarCondicaoPeriodoSituacao(ref sql, parametros);
             this.AdicionarCondicoesDeLeads(ref sql, parametros);
 
@@ -227,7 +226,7 @@ namespace MelveLin.CRM.Modulo
             }
         }
 
-        private void AdicionarCondicoesDeDatas(ref DateTime dtaContato, ref StringBuilder sql, ParametrosConsultaContatosInteressesModel parametros)
+        private void AdicionarCondicoesDeDatas(ref StringBuilder sql, ParametrosConsultaContatosInteressesModel parametros)
         {
             if (parametros.DataContatoIni.HasValue)
             {
@@ -238,8 +237,7 @@ namespace MelveLin.CRM.Modulo
                 }
                 else
                 {
-                    dtaContato = parametros.DataContatoIni.Value.AddDays(1D);
-                    parametros.DataContatoFim = dtaContato;
+                    parametros.DataContatoFim = parametros.DataContatoIni.Value.AddDays(1D);
                     sql.Append(" and DTA_CONTATO between :DataContatoIni AND :DataContatoFim");
                 }
             }
