@@ -233,13 +233,12 @@ namespace MelveLin.CRM.Modulo
                 if (parametros.DataContatoFim.HasValue)
                 {
                     parametros.DataContatoFim = parametros.DataContatoFim.Value.AddDays(1D);
-                    sql.Append(" and DTA_CONTATO between :DataContatoIni AND :DataContatoFim");
                 }
                 else
                 {
                     parametros.DataContatoFim = parametros.DataContatoIni.Value.AddDays(1D);
-                    sql.Append(" and DTA_CONTATO between :DataContatoIni AND :DataContatoFim");
                 }
+                sql.Append(" and DTA_CONTATO between :DataContatoIni AND :DataContatoFim");
             }
 
             if (parametros.DataFechamentoIni.HasValue)
@@ -289,13 +288,12 @@ namespace MelveLin.CRM.Modulo
                 if (parametros.DataProvidenciaFim.HasValue)
                 {
                     parametros.DataProvidenciaFim = parametros.DataProvidenciaFim.Value.AddDays(1D);
-                    sqlSB.Append("and DTA_PROVIDENCIA between :DataProvidenciaIni and :DataProvidenciaFim");
                 }
                 else
                 {
                     parametros.DataProvidenciaFim = parametros.DataProvidenciaIni.Value.AddDays(1D);
-                    sqlSB.Append("and DTA_PROVIDENCIA between :DataProvidenciaIni and :DataProvidenciaFim");
                 }
+                sqlSB.Append("and DTA_PROVIDENCIA between :DataProvidenciaIni and :DataProvidenciaFim");
             }
 
             if (parametros.TipoProvidenciaConIndex.HasValue)
