@@ -263,7 +263,7 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                 {
                     var err = $"Erro ao processar DealerNumber: {Campanha.DealerNumber}; OfertaId: {Campanha.OfertaId}; ClienteCPF: {Campanha.ClienteCPF} - ";
                     // The exception text is cut to at most 250 characters, without line breaks.
-                    err += $"Erro: {e.ToString().Substring(0, Math.Min(250, e.ToString().Length)).Replace("\r", "").Replace("\n", "")}";
+                    err += $"Erro: {e.ToString().Truncate(250).Replace("\r", "").Replace("\n", "")}";
 
                     ToyListaEventosModulo Eventos = new ToyListaEventosModulo(null);
                     Eventos.GravarToyListaEventos(
