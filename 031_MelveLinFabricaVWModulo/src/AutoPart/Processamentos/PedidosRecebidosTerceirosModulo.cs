@@ -250,14 +250,10 @@ namespace MelveLin.Fabrica.VW.Modulo.AutoPart.Processamentos
             // request's. Without one, the query is limited to the request's single Empresa/Revenda.
             if (!String.IsNullOrEmpty(request.EmpresaRevenda))
             {
-                SqlEmpresaRevendaResult clausulaIN = CNPUtils.GetSqlInClauseEmpresaRevenda(request.EmpresaRevenda, "MC.EMPRESA", "MC.REVENDA", null);
+                SqlEmpresaRevendaResult clausulaIN = CNPUtils.GetSqlInClauseEmpresaRevenda(request.EmpresaRevenda, "MC.EMPRESA", "MC.REVENDA", parametros);
                 sqlBuilder.Append($" and (  {clausulaIN.Command}  ) ");
 
-                var destino = (IDictionary<string, object>)parametros;
-                foreach (var item in (IDictionary<string, object>)clausulaIN.Parameter)
-                {
-                    destino[item.Key] = item.Value;
-                }
+                parametros = clausulaIN.Parameter;
             }
             else
             {
