@@ -297,7 +297,8 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                         DadosItemGroup.Key.Data,
                         DadosItemGroup.Key.MotivoBloqueio,
                         DadosItemGroup.Key.DescricaoMotivo,
-                        DadosItemGroup.Key.Justificativa
+                        DadosItemGroup.Key.Justificativa,
+                        Itens = DadosItemGroup
                     });
 
                 foreach (var SegundoNivelItem in query2Datas)
@@ -311,15 +312,10 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                     ItemSegundoNivelResult.Justificativa = SegundoNivelItem.Justificativa;
                     ItemSegundoNivelResult.Agendas = new List<DadosAgendasBloqueadasUsuarioResult>();
 
-                    // This filters by salesperson, date and reason, so every second-level entry
-                    // lists only the appointments of its own date and reason.
-                    var DatasAgenda =
-                        query.
-                        Where(x => x.UsuarioVendedor == PrimeiroNivelItem.UsuarioVendedor &&
-                        x.Data == SegundoNivelItem.Data &&
-                        x.MotivoBloqueio == SegundoNivelItem.MotivoBloqueio &&
-                        x.DescricaoMotivo == SegundoNivelItem.DescricaoMotivo &&
-                        x.Justificativa == SegundoNivelItem.Justificativa).Select(x => x).OrderBy(x => x.Hora).ToList();
+                    // The group holds the salesperson's appointments of this date and reason only,
+                    // so every second-level entry lists only the appointments of its own date and
+                    // reason.
+                    var DatasAgenda = SegundoNivelItem.Itens.OrderBy(x => x.Hora).ToList();
 
                     foreach (var DataAgenda in DatasAgenda)
                     {
