@@ -500,19 +500,22 @@ public class ToySugestaoRelatoriosModulo
 
         ToySugestaoRelatoriosModel _ToySugestaoRelatoriosModel = CarregaDados();
 
+        // The month headers come from the first item; with no items they are empty.
+        var primeiroItem = _ToySugestaoRelatoriosModel.itensSugestao.FirstOrDefault();
+
         DadosCabecalho dadosCabecalho = new()
         {
             Concessionaria = dadosRevendaModulo.Get(_ToySugestaoRelatoriosModel.sugestao.empresa, _ToySugestaoRelatoriosModel.sugestao.revenda).Concessionaria,
             RazaoSocial = _ToySugestaoRelatoriosModel.sugestao.razaoSocial,
             Fornecedor = Convert.ToUInt64(_ToySugestaoRelatoriosModel.sugestao.cgcFornecedor).ToString(@"00\.000\.000\/0000\-00") + " - " + _ToySugestaoRelatoriosModel.sugestao.nomeFornecedor,
             NumeroSugestao = _ToySugestaoRelatoriosModel.sugestao.sugestao,
-            Mes1 = _ToySugestaoRelatoriosModel.itensSugestao.FirstOrDefault()?.demandas[5].mes ?? string.Empty,
-            Mes2 = _ToySugestaoRelatoriosModel.itensSugestao.FirstOrDefault()?.demandas[4].mes ?? string.Empty,
-            Mes3 = _ToySugestaoRelatoriosModel.itensSugestao.FirstOrDefault()?.demandas[3].mes ?? string.Empty,
-            Mes4 = _ToySugestaoRelatoriosModel.itensSugestao.FirstOrDefault()?.demandas[2].mes ?? string.Empty,
-            Mes5 = _ToySugestaoRelatoriosModel.itensSugestao.FirstOrDefault()?.demandas[1].mes ?? string.Empty,
-            Mes6 = _ToySugestaoRelatoriosModel.itensSugestao.FirstOrDefault()?.demandas[0].mes ?? string.Empty,
-            MesAnterior = _ToySugestaoRelatoriosModel.itensSugestao.FirstOrDefault()?.VendaMes.mes ?? string.Empty,
+            Mes1 = primeiroItem?.demandas[5].mes ?? string.Empty,
+            Mes2 = primeiroItem?.demandas[4].mes ?? string.Empty,
+            Mes3 = primeiroItem?.demandas[3].mes ?? string.Empty,
+            Mes4 = primeiroItem?.demandas[2].mes ?? string.Empty,
+            Mes5 = primeiroItem?.demandas[1].mes ?? string.Empty,
+            Mes6 = primeiroItem?.demandas[0].mes ?? string.Empty,
+            MesAnterior = primeiroItem?.VendaMes.mes ?? string.Empty,
         };
 
         using (var ms = new MemoryStream())
