@@ -112,17 +112,6 @@ namespace MelveLin.Modulo.Faturamento
             return viaTransporte;
         }
 
-        /// <summary>
-        /// Counts only rows whose description starts with ROD, not every registered mode.
-        /// </summary>
-        private int QuantidadeDeViasCadastradas()
-        {
-            string sql = @"select count(fvt.VIA_TRANSPORTE)
-                          from FAT_VIA_TRANSPORTE fvt
-                         where fvt.DES_VIA_TRANSPORTE like 'ROD%'";
-            return this.DbContext.ExecuteScalar<int>(sql);
-        }
-
         public List<DTO.Models.Faturamento.FatViaTransporteModel> ObterListaFatViaTransporte(IDbTransaction transaction = null)
         {
             string sql = @" select VIA_TRANSPORTE ViaTransporte,
