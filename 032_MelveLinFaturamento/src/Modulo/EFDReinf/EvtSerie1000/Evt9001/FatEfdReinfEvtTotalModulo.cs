@@ -602,7 +602,6 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.Evt9001
                         transaction,
                         retornoVerificaSeExisteRegistro.IdEvtRet,
                         retornoEvento.Id,
-                        retornoEvento.EvtTotal.IdeRecRetorno,
                         protocoloEnvio,
                         statusEvtret,
                         PerApur
@@ -626,15 +625,14 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.Evt9001
         }
 
         /// <summary>
-        /// Writes the batch status: "E" when the event's return code is present and not "0",
-        /// otherwise the status passed in. The event's Id is written to ID_LOTE. Batch-level fields
-        /// come from ModelGravar.
+        /// Writes the batch status passed in, which the caller has already set to "E" when the
+        /// event's return code is present and not "0". The event's Id is written to ID_LOTE.
+        /// Batch-level fields come from ModelGravar.
         /// </summary>
         private void AtualizaRegEfdEvtRet(
             IDbTransaction transaction,
             int IdEvtRet,
             string Id,
-            IdeRecRetorno ideRecRetorno,
             string protocoloEnvio,
             string statusEvtret,
             string PerApur)
@@ -643,13 +641,6 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.Evt9001
 
             // Truncated to 2048 characters, the same limit used when the batch row is inserted.
             var DescRetorno = ModelGravar.DescResposta.Truncate(2048);
-
-            // Only a code other than "0" marks the batch as "E". A missing status or a missing
-            // code leaves the status unchanged.
-            if (ideRecRetorno != null && ideRecRetorno.IdeStatus != null && ideRecRetorno.IdeStatus.CdRetorno != null && !ideRecRetorno.IdeStatus.CdRetorno.Equals("0"))
-            {
-                statusEvtret = "E";
-            }
 
             DbContext.Execute(ATU_EFD_EVTRET, new
             {
