@@ -676,15 +676,16 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie1000.Evt9001
 
         /// <summary>
         /// Inserts or upserts, for each event: the event row, the lot row, the XML, the
-        /// occurrences, then the InfoTotal summary. In the condition, &amp;&amp; binds tighter than
-        /// ||, so any event with InfoRecEv set qualifies.
+        /// occurrences, then the InfoTotal summary. An event with EvtTotal qualifies when it has a
+        /// status or InfoRecEv set.
         /// </summary>
         private void InserirRegistros(IDbTransaction transaction, List<RetornoEvento> retornoEventos, string ideTransmissor)
         {
             foreach (var retornoEvento in retornoEventos)
             {
-                if (retornoEvento.EvtTotal != null && ((retornoEvento.EvtTotal.IdeRecRetorno.IdeStatus != null)
-                    || (retornoEvento.EvtTotal.InfoRecEv != null || retornoEvento.EvtTotal.IdeRecRetorno.IdeStatus?.RegOcorr != null && retornoEvento.EvtTotal.IdeRecRetorno.IdeStatus.RegOcorr.Count > 0)))
+                // An occurrence list needs a status, so the status test already covers it.
+                if (retornoEvento.EvtTotal != null && (retornoEvento.EvtTotal.IdeRecRetorno.IdeStatus != null
+                    || retornoEvento.EvtTotal.InfoRecEv != null))
                 {
                     InserirEFDEventos(
                         transaction,
