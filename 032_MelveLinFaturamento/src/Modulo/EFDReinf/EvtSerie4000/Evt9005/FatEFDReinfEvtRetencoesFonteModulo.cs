@@ -392,10 +392,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt9005
                         // The EvtRetCons branch reads InfoRecEv.IdEv and IdeRecRetorno.IdeStatus
                         // although only one of the two was checked for null above.
                         AtualizarEFDEventos(transaction, retornoEvento.EvtRetCons.IdLote, retornoEvento.EvtRetCons.InfoRecEv.IdEv, retornoEvento.EvtDupl, retornoEvento.EvtRetCons);
-                        if (retornoEvento.EvtRetCons.InfoCrCnr != null)
-                        {
-                            AtualizarEFDEvtRetRetorno(transaction, retornoEvento.EvtRetCons, retornoEvento.EvtRetCons.InfoRecEv.IdEv);
-                        }
+                        AtualizarEFDEvtRetRetorno(transaction, retornoEvento.EvtRetCons, retornoEvento.EvtRetCons.InfoRecEv.IdEv);
 
                         if (retornoEvento.EvtRetCons.IdeRecRetorno.IdeStatus != null && retornoEvento.EvtRetCons.IdeRecRetorno.IdeStatus.RegOcorr != null && retornoEvento.EvtRetCons.IdeRecRetorno.IdeStatus.RegOcorr.Count > 0)
                         {
@@ -408,10 +405,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt9005
 
                 //caso seja o 9005-EvtRet
                 AtualizarEFDEventos(transaction, retornoEvento.Id, retornoEvento.EvtRet.InfoRecEv.IdEv, retornoEvento.EvtDupl, retornoEvento.EvtRet);
-                if (retornoEvento.EvtRet.InfoTotal != null)
-                {
-                    AtualizarEFDEvtRetRetorno(transaction, retornoEvento.EvtRet, retornoEvento.EvtRet.InfoRecEv.IdEv);
-                }
+                AtualizarEFDEvtRetRetorno(transaction, retornoEvento.EvtRet, retornoEvento.EvtRet.InfoRecEv.IdEv);
 
                 if (retornoEvento.EvtRet.IdeRecRetorno.IdeStatus != null && retornoEvento.EvtRet.IdeRecRetorno.IdeStatus.RegOcorr != null && retornoEvento.EvtRet.IdeRecRetorno.IdeStatus.RegOcorr.Count > 0)
                 {
@@ -432,22 +426,24 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt9005
                                                     and IDEVENTO = :idEvento";
 
         /// <summary>
-        /// Sets NRRECIBO on every EFD_EVTRET_RETORNO row for the event; InfoTotal must be present,
-        /// so the callers skip it for an event without one.
+        /// Sets NRRECIBO on every EFD_EVTRET_RETORNO row for the event; an event without
+        /// InfoTotal is skipped.
         /// </summary>
         private void AtualizarEFDEvtRetRetorno(System.Data.IDbTransaction transaction, EvtRet evtRet, string idEvento)
         {
+            if (evtRet.InfoTotal == null) return;
             GravarLog.GravarLogSQLeJSON(ATU_EFD_EVTRET_RETORNO, "002-9005 AtualizarEFDEvtRetRetorno");
 
             this.DbContext.Execute(ATU_EFD_EVTRET_RETORNO, new { idEvento = idEvento, NrRecArqBase = evtRet.InfoTotal.NrRecArqBase }, transaction);
         }
 
         /// <summary>
-        /// Same receipt update taken from InfoCrCnr of the consolidated return; InfoCrCnr must be
-        /// present.
+        /// Same receipt update taken from InfoCrCnr of the consolidated return; an event without
+        /// InfoCrCnr is skipped.
         /// </summary>
         private void AtualizarEFDEvtRetRetorno(System.Data.IDbTransaction transaction, EvtRetCons evtRetCons, string idEvento)
         {
+            if (evtRetCons.InfoCrCnr == null) return;
             GravarLog.GravarLogSQLeJSON(ATU_EFD_EVTRET_RETORNO, "006-9005 AtualizarEFDEvtRetRetorno");
 
             this.DbContext.Execute(ATU_EFD_EVTRET_RETORNO, new { idEvento = idEvento, NrRecArqBase = evtRetCons.InfoCrCnr.NrRecArqBase }, transaction);
@@ -639,10 +635,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt9005
                         InserirEFDEventos(transaction, retornoEvento.EvtRetCons.IdLote, retornoEvento.EvtRetCons.InfoRecEv.IdEv, retornoEvento.EvtRetCons);
                         InserirEFDLote(transaction, retornoEvento.EvtRetCons.IdLote, retornoEvento.EvtRetCons, ideTransmissor);
                         InserirEFDXml(transaction, retornoEvento.EvtRetCons.IdLote);
-                        if (retornoEvento.EvtRetCons.InfoCrCnr != null)
-                        {
-                            AtualizarEFDEvtRetRetorno(transaction, retornoEvento.EvtRetCons, retornoEvento.EvtRetCons.InfoRecEv.IdEv);
-                        }
+                        AtualizarEFDEvtRetRetorno(transaction, retornoEvento.EvtRetCons, retornoEvento.EvtRetCons.InfoRecEv.IdEv);
 
                         if (retornoEvento.EvtRetCons.IdeRecRetorno != null && retornoEvento.EvtRetCons.IdeRecRetorno.IdeStatus != null && retornoEvento.EvtRetCons.IdeRecRetorno.IdeStatus.RegOcorr != null && retornoEvento.EvtRetCons.IdeRecRetorno.IdeStatus.RegOcorr.Count > 0)
                         {
@@ -683,10 +676,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt9005
                         InserirEFDEventos(transaction, retornoEvento.Id, retornoEvento.EvtRet.InfoRecEv.IdEv, retornoEvento.EvtDupl, retornoEvento.EvtRet);
                         InserirEFDLote(transaction, retornoEvento.Id, retornoEvento.EvtRet, ideTransmissor);
                         InserirEFDXml(transaction, retornoEvento.EvtRet.IdLote);
-                        if (retornoEvento.EvtRet.InfoTotal != null)
-                        {
-                            AtualizarEFDEvtRetRetorno(transaction, retornoEvento.EvtRet, retornoEvento.EvtRet.InfoRecEv.IdEv);
-                        }
+                        AtualizarEFDEvtRetRetorno(transaction, retornoEvento.EvtRet, retornoEvento.EvtRet.InfoRecEv.IdEv);
 
                         if (retornoEvento.EvtRet.IdeRecRetorno.IdeStatus != null && retornoEvento.EvtRet.IdeRecRetorno.IdeStatus.RegOcorr != null && retornoEvento.EvtRet.IdeRecRetorno.IdeStatus.RegOcorr.Count > 0)
                         {
