@@ -130,15 +130,13 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
             // no query.
             if (!string.IsNullOrWhiteSpace(id_InfoPgto) && !id_InfoPgto.Equals("0"))
             {
-                var infoProcJudFinal = new List<DespProcJud>();
-
                 var infoProcJud = new List<InfoProcJud>();
                 var selectInfoProcJud = base.DbContext.ObterLista<SelectInfoProcJud>(MontarSqlEFDInfoProcJud(id_InfoPgto),
                                                                                    new { id_InfoPgto, requestId });
 
                 foreach (var x in selectInfoProcJud)
                 {
-                    infoProcJudFinal = new List<DespProcJud>();
+                    var infoProcJudFinal = new List<DespProcJud>();
                     // Amounts are formatted with the "n2" pattern. The lawyer list is queried once
                     // per court-case row using that row's Id_InfoProcJud.
                     infoProcJudFinal.Add(new DespProcJud
