@@ -80,7 +80,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
         private List<InfoPgto> ObterListaInfoPgtoEnvio(string id_idepgto, string cnpjBenef, string natRend, string requestId)
         {
             var listaInfoPgto = new List<InfoPgto>();
-            var selectInfoPgtoEnvio = base.DbContext.ObterLista<SelectInfoPgto>(MontarSqlEFDInfoPgtoEnvio(id_idepgto, cnpjBenef),
+            var selectInfoPgtoEnvio = base.DbContext.ObterLista<SelectInfoPgto>(MontarSqlEFDInfoPgtoEnvio(),
                                                                                 new { id_idepgto, cnpjBenef, requestId }).ToList();
 
             foreach (var listaidpgto in selectInfoPgtoEnvio)

@@ -155,9 +155,9 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
             return strSql1;
         }
 
-        private string MontarSqlEFDInfoPgtoEnvio(string iD_IdePgto, string cnpjBenef)
+        private string MontarSqlEFDInfoPgtoEnvio()
         {
-            string strSql1 = $@"
+            string strSql1 = @"
                             SELECT GRE.EMPRESA,
                                    GRE.REVENDA,
 	                               EINF.TPINSCESTAB as TpInscEstab,
