@@ -513,49 +513,25 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 		/// </summary>
 		public string IncrementaScaKafkaTentativa(string organizacaoIdDd, IDbTransaction transaction = null)
 		{
-			bool erro = false;
-
-			// Collects the keys that have an event 5 row in error. Updates are kept away from
-			// those keys while this list is used.
-			string comandoConsulta = (@$"SELECT KEY_KAFKA KeyKafka 
-                         FROM SCA_KAFKA 
-						 WHERE ID_EVENTO = 5 AND 
-						          STATUS = {Dominios.IntegracaoKafkaStatus.ErroIntegracao} AND
-                            HEADER_KAFKA = :OrganizacaoIdDd");
-
-			List<string> keyKafkaEvento = DbContext.ObterLista<string>(comandoConsulta, new { OrganizacaoIdDd = organizacaoIdDd }, transaction);
-
 			string comando = (@$"UPDATE SCA_KAFKA SET TENTATIVA = TENTATIVA + 1
                          WHERE HEADER_KAFKA = :OrganizacaoIdDd AND 
 						 TENTATIVA < 0 ");
 
 			try
 			{
-				if (keyKafkaEvento.Count > 0)
-				{
-					// A single UPDATE skips every key that has an event 5 row in error. Having no
-					// other held-back row is reported as no update.
-					comando += (@$" AND KEY_KAFKA NOT IN (SELECT KEY_KAFKA
+				// A single UPDATE skips every key that has an event 5 row in error. When no key is
+				// in error the subquery is empty and every held-back row of the organisation is
+				// covered. Having no qualifying row is reported as no update.
+				comando += (@$" AND KEY_KAFKA NOT IN (SELECT KEY_KAFKA
                          FROM SCA_KAFKA
 						 WHERE ID_EVENTO = 5 AND
 						          STATUS = {Dominios.IntegracaoKafkaStatus.ErroIntegracao} AND
                             HEADER_KAFKA = :OrganizacaoIdDd) ");
 
-					if (DbContext.Execute(comando, new { OrganizacaoIdDd = organizacaoIdDd }, transaction) <= 0)
-						erro = true;
-				}
-				else
-				{
-					// When no key is in error, one UPDATE covers every held-back row of the
-					// organisation. Having none of them is reported as no update.
-					if (DbContext.Execute(comando, new { OrganizacaoIdDd = organizacaoIdDd }, transaction) <= 0)
-						erro = true;
-				}
+				if (DbContext.Execute(comando, new { OrganizacaoIdDd = organizacaoIdDd }, transaction) <= 0)
+					return "Nenhum registro foi atualizado";
 
-				if (!erro)
-					return msgSucesso;
-
-				return "Nenhum registro foi atualizado";
+				return msgSucesso;
 			}
 			catch (Exception ex)
 			{
