@@ -35,7 +35,6 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
             var count = 0;
             int numeroLote = 1;
             string lote = GetLote(numeroLote);
-            string result = "";
             var strQueryUpdate = new StringBuilder();
 
             foreach (var os in osSemLote)
@@ -54,8 +53,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
                 count++;
             }
 
-            result = strQueryUpdate.ToString();
-            return result;
+            return strQueryUpdate.ToString();
         }
 
         private IEnumerable<ScaServicoWHIFiltroTransitoOSResult> GetOSs(bool reenvio)
