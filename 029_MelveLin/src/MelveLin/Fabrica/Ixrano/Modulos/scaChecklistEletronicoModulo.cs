@@ -263,7 +263,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
                             and vf.FAMILIA = vm.FAMILIA) ";
             // First attempt: a verification list whose TIPO_FAMILIA contains the vehicle family
             // type.
-            var padraoFamilia = DbContext.IsOracle() ? "'%' || vf.TIPO_FAMILIA || '%'" : "'%' + vf.TIPO_FAMILIA + '%'";
+            var padraoFamilia = CNPUtils.SQLConcatCampos(DbContext.IsOracle(), "'%'", "vf.TIPO_FAMILIA", "'%'");
             var inner1 = $@"       inner join VEI_LISTA_VERIFICACAO vlv
                             on (vlv.EMPRESA = oos.EMPRESA
                             and vlv.REVENDA = oos.REVENDA
