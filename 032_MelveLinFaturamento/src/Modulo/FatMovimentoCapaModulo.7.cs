@@ -24,10 +24,9 @@ public partial class FatMovimentoCapaModulo : BaseModulo, IFatMovimentoCapaModul
         {
             if (request.CfopIcmsEmbalagem.HasValue)
             {
-                // This assigns the fiscal operation code to the rate field for now. It is
-                // overwritten only when a rate is found for the code, so a failed lookup returns
-                // the code itself as the rate.
-                request.AliqIcmsEmbalagem = request.CfopIcmsEmbalagem;
+                // The rate field stays empty here. It is filled only when a rate is found for the
+                // code, so a failed lookup returns no rate.
+                request.AliqIcmsEmbalagem = null;
                 decimal? aliquota = new FatCodfiscalOperacaoModulo().RetornaALiquotaICMS(request.Empresa, request.Revenda, request.CfopIcmsEmbalagem ?? 0);
                 if (aliquota.HasValue)
                 {
@@ -70,13 +69,12 @@ public partial class FatMovimentoCapaModulo : BaseModulo, IFatMovimentoCapaModul
         bool substituicao = false;
 
         // This follows the same rule as the packaging charge: it recalculates only when the
-        // financing charge rate is empty. The operation code stands as the rate until the lookup
-        // finds one.
+        // financing charge rate is empty. The rate stays empty until the lookup finds one.
         if (!request.AliqIcmsEncFinanceiro.HasValue)
         {
             if (request.CfopIcmsEncFinanceiro.HasValue)
             {
-                request.AliqIcmsEncFinanceiro = request.CfopIcmsEncFinanceiro;
+                request.AliqIcmsEncFinanceiro = null;
                 decimal? aliquota = new FatCodfiscalOperacaoModulo().RetornaALiquotaICMS(request.Empresa, request.Revenda, request.CfopIcmsEncFinanceiro ?? 0);
                 if (aliquota.HasValue)
                 {
@@ -119,7 +117,7 @@ public partial class FatMovimentoCapaModulo : BaseModulo, IFatMovimentoCapaModul
         {
             if (request.CfopIcmsFrete.HasValue)
             {
-                request.AliqIcmsFrete = request.CfopIcmsFrete;
+                request.AliqIcmsFrete = null;
                 decimal? aliquota = new FatCodfiscalOperacaoModulo().RetornaALiquotaICMS(request.Empresa, request.Revenda, request.CfopIcmsFrete ?? 0);
                 if (aliquota.HasValue)
                 {
@@ -163,7 +161,7 @@ public partial class FatMovimentoCapaModulo : BaseModulo, IFatMovimentoCapaModul
         {
             if (request.CfopIcmsSeguro.HasValue)
             {
-                request.AliqIcmsSeguro = request.CfopIcmsSeguro;
+                request.AliqIcmsSeguro = null;
                 decimal? aliquota = new FatCodfiscalOperacaoModulo().RetornaALiquotaICMS(request.Empresa, request.Revenda, request.CfopIcmsSeguro ?? 0);
                 if (aliquota.HasValue)
                 {
