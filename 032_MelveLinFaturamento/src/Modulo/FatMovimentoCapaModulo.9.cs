@@ -356,7 +356,7 @@ namespace MelveLin.Faturamento.Modulo
                 schemaStr += @" (VV.EMPRESA = MV.EMPRESA AND 
                               VV.VEICULO = MV.VEICULO )
                        join FAT_TIPO_TRANSACAO TT ON
-                            TT.TIPO_TRANSACAO = MV.TIPO_TRANSACAO
+                            TT.TIPO_TRANSACAO = MC.TIPO_TRANSACAO
                       LEFT OUTER  JOIN FAT_NOTAS_VENDEDOR SV ON
                                 (SV.EMPRESA = MC.EMPRESA) AND 
                                 (SV.NUMERO_NOTA_FISCAL = MC.NUMERO_NOTA_FISCAL) AND 
