@@ -998,8 +998,8 @@ namespace MelveLin.Faturamento.Modulo
             #endregion
 
             #region UPDATE
-            // The WHERE clause has no ORDEM. Every line of the invoice with this CONTADOR receives
-            // the same values from pFiltro, including DESCRICAO and the totals.
+            // The WHERE clause includes ORDEM, so only the line identified by the full key receives
+            // the values from pFiltro, including DESCRICAO and the totals.
             var update = @"UPDATE FAT_MOVIMENTO_DESC_LIVRE
                             SET DESCRICAO = :Descricao 
 	                            ,QUANTIDADE = :Quantidade 
@@ -1161,7 +1161,8 @@ namespace MelveLin.Faturamento.Modulo
                                         and NUMERO_NOTA_FISCAL = :NumeroNotaFiscal
                                         and SERIE_NOTA_FISCAL = :SerieNotaFiscal
                                         and TIPO_TRANSACAO = :TipoTransacao
-                                        and CONTADOR = :Contador";
+                                        and CONTADOR = :Contador
+                                        and ORDEM = :Ordem";
 
             #endregion
 
