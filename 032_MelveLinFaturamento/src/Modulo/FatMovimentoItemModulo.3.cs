@@ -78,9 +78,9 @@ namespace MelveLin.Faturamento.Modulo
             foreach (ItemEntradaSimplificadoModel item in ItensEntradaSimplificado(pFiltro.Empresa, pFiltro.Revenda, pFiltro.NumeroNotaFiscal, pFiltro.SerieNotaFiscal, pFiltro.TipoTransacao, pFiltro.Contador))
             {
                 // The query joins through PEC_ITEM_RELACAO and can return the same line once per
-                // related stock item, so lines are kept unique by part code plus order. The first
+                // related stock item, so lines are kept unique by order. The first
                 // row met wins, which follows the query order of ORDEM then ITEM_EDICAO.
-                if(!pecasEquivalentes.Any(x => x.ItemEstoque == item.ItemEstoque && x.Ordem == item.Ordem))
+                if(!pecasEquivalentes.Any(x => x.Ordem == item.Ordem))
                 {
                     pecasEquivalentes.Add(new PecaEquivalenteModel
                     {
