@@ -67,8 +67,8 @@ namespace MelveLin.Faturamento.Modulo
                        FMI.VAL_ICMS                                 ValIcms,                                
                        FMI.BASE_ICMS_FSEE                           BaseIcmsFsee,                          
                        FMI.VAL_ICMS_FRETE_SEGURO                    ValIcmsFsee,                           
-                      (FMI.BASE_ICMS + FMI.BASE_ICMS_FSEE)          BaseIcmsTotal,                         
-                       (FMI.VAL_ICMS  + FMI.VAL_ICMS_FRETE_SEGURO)  ValIcmsTotal,                          
+                      (coalesce(FMI.BASE_ICMS, 0) + coalesce(FMI.BASE_ICMS_FSEE, 0))          BaseIcmsTotal,                         
+                       (coalesce(FMI.VAL_ICMS, 0)  + coalesce(FMI.VAL_ICMS_FRETE_SEGURO, 0))  ValIcmsTotal,                          
                        coalesce(FMI.VAL_OUTROS, 0)                  ValOutros,                              
                        coalesce(FMI.VAL_ISENTO, 0)                  ValIsento,                              
                        coalesce(FMI.VAL_OUTROS_FSEE, 0)             ValOutrosFsee,                         
@@ -138,8 +138,8 @@ namespace MelveLin.Faturamento.Modulo
             foreach (var item in result.ListaProdutos)
             {
                 // BaseIcmsTotal and ValIcmsTotal are added in SQL as BASE_ICMS + BASE_ICMS_FSEE
-                // and VAL_ICMS + VAL_ICMS_FRETE_SEGURO. If either column is null, the SQL sum is
-                // null, so that item adds 0 here.
+                // and VAL_ICMS + VAL_ICMS_FRETE_SEGURO. Each column is coalesced to 0 in SQL, so a
+                // null column counts as 0 in that item's sum.
                 totBaseIcms += item.BaseIcmsTotal ?? 0;
                 totValorIcms += item.ValIcmsTotal ?? 0;
                 // This total adds up the retained ICMS base (ValBaseIcmRetido), not the retained
