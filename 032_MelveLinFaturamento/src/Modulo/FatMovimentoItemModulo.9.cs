@@ -125,7 +125,9 @@ namespace MelveLin.Faturamento.Modulo
                 // salesmen still gives one value per row and never multiplies the rows.
                 // OFI_FICHA_SEGUIMENTO is an inner join here, so lines whose chassis has no
                 // follow-up record are dropped, unlike the left join on the counter path.
-                comando.Append("   select distinct OPO.ITEM_ESTOQUE Codigo, ")
+                // OFI_PECA_OS is read once per part and service type, so a part launched twice on
+                // the order does not multiply the invoice lines of that part.
+                comando.Append("   select OPO.ITEM_ESTOQUE Codigo, ")
                      .Append("         IE.CATEGORIA as Categoria, ")
                      .Append("         IE.DES_ITEM_ESTOQUE as DescricaoPeca,  ")
                      .Append("         OPO.TIPO_SERVICO Identificacao, ")
@@ -174,7 +176,8 @@ namespace MelveLin.Faturamento.Modulo
                      .Append("   inner join OFI_ORDEM_SERVICO OOS on (FMC.EMPRESA = OOS.EMPRESA ")
                      .Append("                                    and FMC.REVENDA = OOS.REVENDA ")
                      .Append("                                    and FMC.CONTATO = OOS.CONTATO) ")
-                     .Append("   inner join OFI_PECA_OS OPO on (FMC.EMPRESA      = OPO.EMPRESA ")
+                     .Append("   inner join (select distinct EMPRESA, REVENDA, CONTATO, ITEM_ESTOQUE, TIPO_SERVICO from OFI_PECA_OS) ")
+                     .Append("   OPO on (FMC.EMPRESA      = OPO.EMPRESA ")
                      .Append("                              and FMC.REVENDA      = OPO.REVENDA ")
                      .Append("                              and FMC.CONTATO      = OPO.CONTATO ")
                      .Append("                              and FMI.EMPRESA      = OPO.EMPRESA ")
@@ -199,7 +202,7 @@ namespace MelveLin.Faturamento.Modulo
                 //===============================================================================
                 //II)Monta registro de Mão obra da OS (srvPeca) ou outro tipo de serviço (outroSrv)
                 //===============================================================================
-                comando.Append("union ")
+                comando.Append("union all ")
                     .Append("select distinct OSO.SERVICO Codigo, ")
                     .Append("       -1 as Categoria, ")
                     .Append("       '' as DescricaoPeca, ")
