@@ -24,13 +24,14 @@ namespace MelveLin.Faturamento.Modulo
             {
                 return notificacao;
             }
-            else if(parametroNotificacao?.DataUltimaAlteracao < DateTime.UtcNow)
+            else if(parametroNotificacao?.DataUltimaAlteracao < DateTime.UtcNow.AddDays(-(this.moduloLanreriaParametro.UtilizaWCD(empresa, revenda) ? 30 : (int)parametroNotificacao.DiasNotificacao)))
             {
-                int diasCorteNotificacao = 30;
+                int diasCorteNotificacao = (int)parametroNotificacao.DiasNotificacao;
                 // With WCD in use, the 30-day period is written back to the parameters and the
                 // wording requires an update.
                 if (this.moduloLanreriaParametro.UtilizaWCD(empresa, revenda))
                 {
+                    diasCorteNotificacao = 30;
                     if (parametroNotificacao == null || parametroNotificacao.DiasNotificacao != diasCorteNotificacao)
                     {
                         this.moduloParametro.AtualizarDiasNotificacao(empresa, revenda, diasCorteNotificacao);
