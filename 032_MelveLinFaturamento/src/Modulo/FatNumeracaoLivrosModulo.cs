@@ -100,7 +100,7 @@ namespace MelveLin.Faturamento.Modulo
             var dataDiario = DbContext.ObterScalar<DateTime?>(sql, new { Empresa, Revenda }, transaction);
 
             // Diário definitivo
-            if (DataMovimento <= dataDiario)
+            if (DataMovimento.Date <= dataDiario?.Date)
             {
                 // Status 412 is passed as the third argument so callers can tell this block apart
                 // from other failures.
