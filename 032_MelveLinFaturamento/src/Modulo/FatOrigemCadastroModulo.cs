@@ -28,7 +28,7 @@ namespace MelveLin.Faturamento.Modulo
                 case 0:
                     // The key is numeric here, ORIGEM_CADASTRO, so it is not treated as a string.
                     result.fChaveTipoString = false;
-                    result.fCampoChave = "Descrição";
+                    result.fCampoChave = "Origem";
                     result.fSeparadorCampo = ";";
                     result.fSeparadorRegistro = ",";
                     // Inactive origins (ATIVO other than 'S') are left out, so selections saved
