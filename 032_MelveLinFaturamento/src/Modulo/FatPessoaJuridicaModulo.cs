@@ -170,10 +170,9 @@ namespace MelveLin.Faturamento.Modulo
 
             // The SET list is built from only the fields that carry a value, so absent fields keep
             // their stored value. CONTADOR must stay first and is the only entry without a leading
-            // comma; if Contador is negative it is left out, and any following field then starts
-            // the list with a comma, giving invalid SQL. With Contador negative and nothing else
-            // filled, the statement becomes "set where", which also fails.
-            query += PessoaJuridicaSimplificado.Contador >= 0 ? " CONTADOR = :Contador " : "";
+            // comma; a negative Contador sets the column to itself, so it keeps its stored value
+            // and the list stays valid with or without the fields that follow.
+            query += PessoaJuridicaSimplificado.Contador >= 0 ? " CONTADOR = :Contador " : " CONTADOR = CONTADOR ";
             // Empty or null strings are treated as "not sent" rather than as a request to clear
             // the column, so this method cannot blank INSCRICAO_ESTADUAL or INSCRICAO_MUNICIPAL.
             query += !string.IsNullOrEmpty(PessoaJuridicaSimplificado.InscricaoEstadual) ? ", INSCRICAO_ESTADUAL = :InscricaoEstadual " : "";
