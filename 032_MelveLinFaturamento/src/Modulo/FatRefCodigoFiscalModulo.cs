@@ -171,13 +171,14 @@ namespace MelveLin.Faturamento.Modulo
             // original value, split on commas. Every combination gets its own row. For example,
             // DuplicacaoTipoTransacao "A,B" with TipoTransacao "C" gives {A,B,C}; with 2
             // categories, 1 UF and 1 origin code that makes 3×2×1×1 = 6 candidate rows.
-            var TipoTransacao = (request.DuplicacaoTipoTransacao + "," + request.TipoTransacao).Split(',');
-            // If DuplicacaoCategoria is null or empty, the joined string starts with a comma, so
-            // the first element is "". int.Parse then throws a FormatException. The same applies
-            // to CodigoTributacaoOri and to any stray space or blank between commas.
-            var Categoria = (request.DuplicacaoCategoria + "," + request.Categoria).Split(',');
-            var UF = (request.DuplicacaoUF + "," + request.UF).Split(',');
-            var CodigoTributacaoOri = (request.DuplicacaoCodigoTributacaoOri + "," + request.CodigoTributacaoOri).Split(',');
+            var TipoTransacao = (request.DuplicacaoTipoTransacao + "," + request.TipoTransacao).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            // If DuplicacaoCategoria is null or empty, the joined string starts with a comma; the
+            // resulting empty element is dropped by the split. A whitespace-only or non-numeric
+            // element still makes int.Parse throw a FormatException. The same applies to
+            // CodigoTributacaoOri.
+            var Categoria = (request.DuplicacaoCategoria + "," + request.Categoria).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            var UF = (request.DuplicacaoUF + "," + request.UF).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            var CodigoTributacaoOri = (request.DuplicacaoCodigoTributacaoOri + "," + request.CodigoTributacaoOri).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var item1 in TipoTransacao)
             {
                 foreach (var item2 in Categoria)
