@@ -83,9 +83,15 @@ namespace MelveLin.Faturamento.Modulo
 
             DbContext.Execute(update, Parameters);
 
-            // The log key and the after image both come from the model, which holds the old key
-            // values, not the new ones written.
-            _funcoesGerais.GravaLogAlteracao(model.Empresa, model.Revenda, "A", "FAT_REF_TRANSACAO_ORIGEM", $"{model.Empresa}-{model.Revenda}-{model.Origem}-{model.TipoTransacaoOrigem}", modelOld, model);
+            // The log key and the after image carry the new key values written.
+            var modelNew = new FatRefTransacaoOrigemModel
+            {
+                Empresa = model.Empresa,
+                Revenda = model.Revenda,
+                TipoTransacaoOrigem = TipoTransacaoOrigem,
+                Origem = Origem,
+            };
+            _funcoesGerais.GravaLogAlteracao(model.Empresa, model.Revenda, "A", "FAT_REF_TRANSACAO_ORIGEM", $"{model.Empresa}-{model.Revenda}-{Origem}-{TipoTransacaoOrigem}", modelOld, modelNew);
         }
 
         public void DeleteFatRefTransacaoOrigem(int Empresa, int Revenda,
