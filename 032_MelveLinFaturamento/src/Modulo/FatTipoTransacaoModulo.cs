@@ -641,7 +641,7 @@ namespace MelveLin.Faturamento.Modulo
                                                     FROM
 	                                                    FAT_TIPO_TRANSACAO
                                                     WHERE
-	                                                    INATIVO_CONSULTAS <> 'S'
+	                                                    ((INATIVO_CONSULTAS <> 'S') OR (INATIVO_CONSULTAS IS NULL))
 	                                                    AND ((TIPO = 'S' AND SUBTIPO_TRANSACAO = 'N')
 	                                                    OR (TIPO = 'E' AND SUBTIPO_TRANSACAO = 'D'))
                                                     ORDER BY
