@@ -1843,7 +1843,7 @@ FROM FAT_VENDEDOR FV
                                          and EMPRESA = :Empresa
                                          and REVENDA = :Revenda";
                 FatMntVendedorModel retorno = DbContext.Obter<FatMntVendedorModel>(sqlCpf, model);
-                if (retorno == null)
+                if (retorno != null && !string.IsNullOrEmpty(retorno.Nome))
                 {
                     throw new BeltaroException("Já existe vendedor cadastrado com este CPF! Não é possível incluir o registro!");
                 }
@@ -3545,10 +3545,10 @@ FROM FAT_VENDEDOR FV
 
             if (!string.IsNullOrEmpty(model.ListaDepartamentos))
             {
-                // The composite department filter is passed as a bound parameter and not as SQL
-                // text, so the database receives it as a value.
+                // The composite department filter is built as SQL text and appended as an extra
+                // condition.
                 model.ListaDepartamentos = CNPUtils.MontaSqlComposta(new string[] { "FVE.EMPRESA", "FVE.REVENDA", "FVE.DEPARTAMENTO" }, model.ListaDepartamentos);
-                sql += " :ListaDepartamentos ";
+                sql += " and (" + model.ListaDepartamentos + ") ";
             }
 
             // The most recent contact comes first, and Obter takes that first row.
@@ -3624,8 +3624,8 @@ FROM FAT_VENDEDOR FV
         private (string, string, string) ObterSqlDataContatoComBaseNoBanco()
         {
             // Oracle uses to_date and extract; SQL Server uses cast and day/month/year. The second
-            // and third parts end with a comma because they are put in front of CONTATO in GROUP
-            // BY and ORDER BY.
+            // and third parts end with a comma because they are put in front of the period in
+            // GROUP BY and ORDER BY.
             if (DbContext.IsOracle())
             {
                 return ("to_date(DTA_CONTATO)",
@@ -3654,9 +3654,9 @@ FROM FAT_VENDEDOR FV
         from CAC_CONTATO
         where DTA_CONTATO between :dataInicial1 and :dataInicial2
         and USUARIO_ENCAMINHADO = :usuario
-        group by {sqlExtract} CONTATO, {sqlPeriodo}
+        group by {sqlExtract} {sqlPeriodo}
         having count(CONTATO) < :nroContatos
-        order by {sqlExtract2} CONTATO, {sqlPeriodo}";
+        order by {sqlExtract2} {sqlPeriodo}";
 
             var result = DbContext.Obter<RetornaPeriodoDtaContatoModel>(sqlBuscaData, new { dataInicial1, dataInicial2, usuario, nroContatos });
 
