@@ -10,11 +10,14 @@ using System.Linq;
 namespace MelveLin.Faturamento.Modulo
 {
     /// <summary>
-    /// Client for an HR service. The token is static, so it is shared by all instances.
+    /// Client for an HR service. The token is cached per thread and per set of credentials.
     /// </summary>
     public class HumanusModulo
     {
+        [System.ThreadStatic]
         private static string token;
+        [System.ThreadStatic]
+        private static string tokenChave;
         private ParamsHumanus prHumanus;
         /// <summary>
         /// addBearer false is used for the authentication calls, which avoids recursing into
@@ -40,7 +43,8 @@ namespace MelveLin.Faturamento.Modulo
         {
             // Checking the cached token costs a remote validation call every time a request is
             // built.
-            if (TokenValido(token))
+            var chave = $"{prHumanus.UrlModulo}|{prHumanus.AliasName}|{prHumanus.UserName}";
+            if (tokenChave == chave && TokenValido(token))
             {
                 return token;
             }
@@ -56,6 +60,7 @@ namespace MelveLin.Faturamento.Modulo
 
             // The response body is a JSON string, so it is deserialized to strip the quotes.
             token = JsonConvert.DeserializeObject<string>(response.Content);
+            tokenChave = chave;
             return token;
         }
         public bool TokenValido(string token)
