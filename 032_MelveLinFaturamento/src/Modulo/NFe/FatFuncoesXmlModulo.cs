@@ -50,6 +50,9 @@ namespace MelveLin.Faturamento.Modulo.NFe
                 case "Item01":
                     codigoTributacaoICMS = 01;
                     break;
+                case "Item02":
+                    codigoTributacaoICMS = 2;
+                    break;
                 case "Item10":
                     codigoTributacaoICMS = 10;
                     break;
