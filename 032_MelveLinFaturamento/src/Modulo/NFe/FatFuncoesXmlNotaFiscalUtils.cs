@@ -29,10 +29,9 @@ namespace MelveLin.Faturamento.Modulo.NFe
             {
                 foreach (var nfr in doc.NFe.infNFe.ide.NFref)
                 {
-                    // Item is the chosen NFref element, whatever its kind. ToString gives its text
-                    // only when it is a string. For other kinds it gives the type name, which is
-                    // non-empty and so would be taken as the key.
-                    var ch = nfr.Item.ToString();
+                    // Item is the chosen NFref element, whatever its kind. Only a string element
+                    // carries a key. Other kinds give null and are skipped.
+                    var ch = nfr.Item as string;
                     if (!string.IsNullOrEmpty(ch))
                     {
                         // The first non-empty reference wins, and any later NFref entries are
@@ -70,6 +69,10 @@ namespace MelveLin.Faturamento.Modulo.NFe
 
                 case "Item01":
                     retorno = 1;
+                    break;
+
+                case "Item02":
+                    retorno = 2;
                     break;
 
                 case "Item10":
