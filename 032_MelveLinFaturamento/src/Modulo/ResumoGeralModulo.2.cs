@@ -199,7 +199,7 @@ namespace MelveLin.Faturamento.Modulo
             flxo.Retorno = resumoAux.RetornoAtendimentoVendas;
 
             // The sale row is guarded by TotalVendas. Its origin percentages divide by
-            // TotalVendas; the test-drive texts below divide by Total.
+            // TotalVendas, and so do the test-drive texts below.
             if (resumoAux.TotalVendas > 0)
             {
                 flxo.PercProspectado = Math.Round(CNPUtils.RoundToCNP((resumoAux.CliProspectVendas / resumoAux.TotalVendas * 100), -2));
@@ -209,8 +209,8 @@ namespace MelveLin.Faturamento.Modulo
 
                 #region TESTE_DRIVE_VENDAS
 
-                flxo.DriveRealizado = $"{resumoAux.TesteDriveRealizadoVenda} {CNPUtils.RoundToCNP((resumoAux.TesteDriveRealizadoVenda / resumoAux.Total), -2) * 100} %";
-                flxo.DriveNaoRealizado = $"{resumoAux.TesteDriveNaoRealizadoVenda} {CNPUtils.RoundToCNP((resumoAux.TesteDriveNaoRealizadoVenda / resumoAux.Total), -2) * 100} %";
+                flxo.DriveRealizado = $"{resumoAux.TesteDriveRealizadoVenda} {CNPUtils.RoundToCNP((resumoAux.TesteDriveRealizadoVenda / resumoAux.TotalVendas), -2) * 100} %";
+                flxo.DriveNaoRealizado = $"{resumoAux.TesteDriveNaoRealizadoVenda} {CNPUtils.RoundToCNP((resumoAux.TesteDriveNaoRealizadoVenda / resumoAux.TotalVendas), -2) * 100} %";
 
                 #endregion
             }
