@@ -94,7 +94,7 @@ namespace MelveLin.Faturamento.Modulo
                        from VEI_PARAMETRO 
                        where EMPRESA = :Empresa
                        and REVENDA = :Revenda))
-                       and EXISTS (select min(PP9.PROVIDENCIA)
+                       and EXISTS (select PP9.PROVIDENCIA
                        from CAC_PROVIDENCIA PP9 
                        where PP9.EMPRESA = CC.EMPRESA 
                        and PP9.REVENDA = CC.REVENDA 
