@@ -33,7 +33,7 @@ namespace MelveLin.Faturamento.Modulo
             // DataPSql is given the dialect name so that the date literals it writes match the
             // active database.
             string tipoBanco = DbContext.IsOracle() ? "ORACLE" : "SQLSERVER";
-            // A sale counts when the proposal's final negotiation has status 2, 5, 7 or 9 and was
+            // A sale counts when the proposal's final negotiation has status 7 or 9 and was
             // approved by management in the period. It counts as showroom only when the contact
             // has origin 'V' and at least one action with a contact form listed in RseFormapre.
             // RseFormapre is written into the text as it stands, so it must already be a
@@ -59,7 +59,7 @@ namespace MelveLin.Faturamento.Modulo
                     and PROP.REVENDA = NEG.REVENDA 
                     and PROP.PROPOSTA = NEG.PROPOSTA 
                     and PROP.NEGOCIACAO_FINAL = NEG.NEGOCIACAO 
-                    and PROP.SITUACAO in ('2' ,'5' ,'7' ,'9' ) 
+                    and PROP.SITUACAO in ('7' ,'9' ) 
                     and NEG.DTA_APR_GERENCIAL between 
                     {CNPUtils.DataPSql(dados.DataInicio.Date, tipoBanco)} and {CNPUtils.DataPSql(dados.DataFim, tipoBanco)}
                     and CC.ORIGEM = 'V'
@@ -77,8 +77,8 @@ namespace MelveLin.Faturamento.Modulo
        /// <summary>
        /// Also a subquery fragment that depends on an outer FVE. It counts all sales for that user,
        /// with no origin or contact-form filter, so it is the denominator against
-       /// SqlVendasShowroom. It accepts only statuses 7 and 9, while SqlVendasShowroom also accepts
-       /// 2 and 5, so the two counts use different status sets.
+       /// SqlVendasShowroom. It accepts statuses 7 and 9, the same status set as
+       /// SqlVendasShowroom.
        /// </summary>
        public string SqlVendasTotais(ResumoGerencialInputModel dados)
         {
@@ -287,9 +287,8 @@ namespace MelveLin.Faturamento.Modulo
        public List<SatisfacaoClienteModel> SatisfacaoAtendimento(ResumoGerencialInputModel dados)
         {
             string tipoBanco = DbContext.IsOracle() ? "ORACLE" : "SQLSERVER";
-            // The average is taken over CAC_QUE_ESCOLHA.NOTA joined on the question only, not on
-            // the choice picked in CAC_RESPOSTA. The join produces one row per answer and
-            // configured option, so each salesperson's score is averaged over those rows.
+            // The average is taken over CAC_QUE_ESCOLHA.NOTA for the choice picked in
+            // CAC_RESPOSTA_ITEM, so each answer contributes the score of its chosen option.
             string sql = $@"select avg(CQE.NOTA) Nota, FV.NOME NomeVendedor
                           from CAC_PARAMETRO CP 
                           inner join CAC_QUESTIONARIO CQ on (CQ.EMPRESA = CP.EMPRESA 
@@ -301,8 +300,11 @@ namespace MelveLin.Faturamento.Modulo
                           and CC.CONTATO = CR.CONTATO) 
                           inner join CAC_QUE_QUESTAO CQQ on (CQQ.EMPRESA = CQ.EMPRESA 
                           and CQQ.QUESTIONARIO = CQ.QUESTIONARIO) 
-                          inner join CAC_QUE_ESCOLHA CQE on (CQE.EMPRESA = CQQ.EMPRESA 
-                          and CQE.QUESTAO = CQQ.QUESTAO)
+                          inner join CAC_RESPOSTA_ITEM CRI on (CRI.RESPOSTA = CR.RESPOSTA 
+                          and CRI.QUESTAO = CQQ.QUESTAO) 
+                          inner join CAC_QUE_ESCOLHA CQE on (CQE.EMPRESA = CRI.EMPRESA 
+                          and CQE.QUESTAO = CRI.QUESTAO
+                          and CQE.ESCOLHA = CRI.ESCOLHA)
                           inner join FAT_VENDEDOR FV on (FV.EMPRESA = CR.EMPRESA and 
                           FV.REVENDA = CR.REVENDA and 
                           FV.VENDEDOR = CR.VENDEDOR)
@@ -321,8 +323,8 @@ namespace MelveLin.Faturamento.Modulo
        /// <summary>
        /// Counts answers to the best-drive question for each chosen option's description. Each
        /// answer item is counted once for each joined questionnaire and question row, so the
-       /// numbers depend on those joins. The query also refers to FVE, so it only runs where the
-       /// connection's query context supplies it.
+       /// numbers depend on those joins. The company and dealership come from the bound :Empresa
+       /// and :Revenda parameters.
        /// </summary>
        public List<OferecimentoBestDriveModel> OferencimentoTestDrive(ResumoGerencialInputModel dados)
         {
@@ -355,8 +357,8 @@ namespace MelveLin.Faturamento.Modulo
                           and CQQ.QUESTAO = CP.FAA_QUESTAO_RESG_BESTDRIVE 
                           and CRI.QUESTAO = CP.FAA_QUESTAO_RESG_BESTDRIVE 
                           and CP.REVENDA = CC.REVENDA 
-                          and CC.EMPRESA = FVE.EMPRESA
-                          and CC.REVENDA =  FVE.REVENDA
+                          and CC.EMPRESA = :Empresa
+                          and CC.REVENDA =  :Revenda
                           and CR.DTA_RESPOSTA between 
                           {CNPUtils.DataPSql(dados.DataInicio.Date, tipoBanco)} and {CNPUtils.DataPSql(dados.DataFim, tipoBanco)}
                           group by CE.DES_ESCOLHA ";
