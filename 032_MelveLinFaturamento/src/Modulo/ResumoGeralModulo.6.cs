@@ -840,8 +840,11 @@ namespace MelveLin.Faturamento.Modulo
                     and CC.CONTATO = CR.CONTATO) 
                     inner join CAC_QUE_QUESTAO CQQ on (CQQ.EMPRESA = CQ.EMPRESA 
                     and CQQ.QUESTIONARIO = CQ.QUESTIONARIO) 
+                    inner join CAC_RESPOSTA_ITEM CRI on (CRI.RESPOSTA = CR.RESPOSTA 
+                    and CRI.QUESTAO = CQQ.QUESTAO) 
                     inner join CAC_QUE_ESCOLHA CQE on (CQE.EMPRESA = CQQ.EMPRESA 
-                    and CQE.QUESTAO = CQQ.QUESTAO)
+                    and CQE.QUESTAO = CQQ.QUESTAO
+                    and CQE.ESCOLHA = CRI.ESCOLHA)
                     inner join FAT_VENDEDOR FV on (FV.EMPRESA = CR.EMPRESA and 
                     FV.REVENDA = CR.REVENDA and 
                     FV.VENDEDOR = CR.VENDEDOR)
@@ -862,7 +865,7 @@ namespace MelveLin.Faturamento.Modulo
                     inner join CAC_QUESTIONARIO CQ on (CQ.EMPRESA = CP.EMPRESA 
                     and  CQ.QUESTIONARIO = CP.FAA_QUESTIONARIO_RESGATE) 
                     inner join CAC_QUESTAO CQU on (CQU.EMPRESA = CP.EMPRESA 
-                    AND CQU.QUESTAO = CP.FAA_QUESTIONARIO_RESGATE) 
+                    AND CQU.QUESTAO = CP.FAA_QUESTAO_RESG_BESTDRIVE) 
                     inner join CAC_RESPOSTA CR on (CR.EMPRESA = CQ.EMPRESA 
                     and CR.QUESTIONARIO = CQ.QUESTIONARIO) 
                     inner join CAC_CONTATO CC on (CC.EMPRESA = CR.EMPRESA 
