@@ -127,7 +127,7 @@ namespace MelveLin.Faturamento.Modulo
                     and EXISTS 
                     (
                     select
-                    min(PP9.PROVIDENCIA) 
+                    PP9.PROVIDENCIA 
                     from
                     CAC_PROVIDENCIA PP9 
                     where
@@ -414,8 +414,9 @@ namespace MelveLin.Faturamento.Modulo
                 PsiRegistro.TotalLigacoes += item.TotalLigacoes;
                 PsiRegistro.LigacoesRealizada += item.TotalResposta;
                 PsiRegistro.ClienteSemContato += item.SemContato;
-                PsiRegistro.LigacoesPedentes = item.TotalResposta - item.TotalLigacoes - item.SemContato;
+                PsiRegistro.LigacoesPedentes += item.TotalLigacoes - item.TotalResposta - item.SemContato;
                 relatorioPsi.PesquisaSastifacaoInterna.Add(PsiRegistro);
+                PsiRegistro = new PesquisaSastifacaoInternaModel();
             }
 
             // Each row is one answered item of a PSI questionnaire in the period, with the
@@ -433,7 +434,7 @@ namespace MelveLin.Faturamento.Modulo
                 and CQE.ESCOLHA = CRI.ESCOLHA ) 
                 inner join CAC_ESCOLHA CE on (CE.EMPRESA = CQE.EMPRESA 
                 and CE.ESCOLHA = CQE.ESCOLHA) 
-                inner join CAC_QUESTIONARIO CQ on (CQ.EMPRESA = CQ.EMPRESA 
+                inner join CAC_QUESTIONARIO CQ on (CQ.EMPRESA = CR.EMPRESA 
                 and CQ.QUESTIONARIO = CR.QUESTIONARIO) 
                 inner join CAC_QUESTAO CQ1 on (CQ1.EMPRESA = CRI.EMPRESA 
                 and CQ1.QUESTAO = CRI.QUESTAO) 
@@ -481,7 +482,7 @@ namespace MelveLin.Faturamento.Modulo
 
                 if (nroEntrevistas != 0)
                 {
-                    tempPsiRegistro.NroEntrevista = item.NroEntrevista / nroEntrevistas * 100;
+                    tempPsiRegistro.NroEntrevista = item.NroEntrevista * 100 / nroEntrevistas;
                 }
 
                 // Resultado is set only when both Percentual and Nota are non-zero. Otherwise it
@@ -521,6 +522,7 @@ namespace MelveLin.Faturamento.Modulo
                 }
 
                 relatorioPsi.QuestionarioPSI1.Add(PesquisaSatisfacaoInterna2QPSIModel);
+                PesquisaSatisfacaoInterna2QPSIModel = new QuestionarioPSI1Model();
 
             }
 
