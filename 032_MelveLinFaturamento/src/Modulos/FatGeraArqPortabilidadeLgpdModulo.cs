@@ -161,9 +161,9 @@ WHERE
 
                 MontaCabecalho(sw);
 
-                // Reads model.Cliente without a null check, so this line depends on the lookup
-                // above having returned a customer.
-                sw.WriteLine("C01;" + model.Cliente.Nome + ";" + model.Cliente.Cpf + ";" + model.Cliente.Endereco + ";" + model.Cliente.Estado + ";" + model.Cliente.Cidade + ";" + model.Cliente.Email + ";" + model.Cliente.Telefone + ";" + model.Cliente.Celular);
+                // Reads model.Cliente with null-conditional access, so the fields are empty when the
+                // lookup above found no customer.
+                sw.WriteLine("C01;" + model.Cliente?.Nome + ";" + model.Cliente?.Cpf + ";" + model.Cliente?.Endereco + ";" + model.Cliente?.Estado + ";" + model.Cliente?.Cidade + ";" + model.Cliente?.Email + ";" + model.Cliente?.Telefone + ";" + model.Cliente?.Celular);
 
                 // The casts to FatMovimentoCapaModel require each element of NotasFiscais to be
                 // that type at run time; an element of another type throws InvalidCastException.
