@@ -367,7 +367,7 @@ namespace MelveLin.Faturamento.Modulos
             // The same content is read a second time below in a wrapped shape. Both updates can
             // run for one response: this one stores the protocol, and the next one sets the status
             // and message.
-            if (resultadoGalraren.NrProtocolo != null && resGalraren.IsSuccessful)
+            if (resultadoGalraren != null && resultadoGalraren.NrProtocolo != null && resGalraren.IsSuccessful)
             {
                 AtualizaRetornoEnvioGalraren('S', resultadoGalraren.NrProtocolo, resultadoGalraren.StatusIntegracao,
                     resultadoGalraren.MsgmIntegracao, resultadoGalraren.DataIntegracao, integracaoGalraren.Empresa, integracaoGalraren.Revenda, integracaoGalraren.NumeroNotaFiscal, integracaoGalraren.SerieNotaFiscal, integracaoGalraren.TipoTransacao, integracaoGalraren.Contador);
@@ -378,7 +378,7 @@ namespace MelveLin.Faturamento.Modulos
             // up again by the list query.
             var retornoGeneric = JsonConvert.DeserializeObject<retornoGenericoResult>(resGalraren.Content);
 
-            if (retornoGeneric.SalvarDadosDocumentoInformacaoResult.StatusIntegracao != null && resGalraren.IsSuccessful)
+            if (retornoGeneric?.SalvarDadosDocumentoInformacaoResult?.StatusIntegracao != null && resGalraren.IsSuccessful)
             {
                 // The message is compared exactly, including its trailing space. The service's
                 // reply that the invoice is already registered is treated as success, so a resend
@@ -590,14 +590,14 @@ namespace MelveLin.Faturamento.Modulos
             var result = DbContext.Obter<CarregaDesconto>(sql, integracaoGalraren);
 
             var valorFinal = total;
-            // Each discount is subtracted from the original total.
+            // Each discount is subtracted in turn from the running total.
             if (!result.Desconto.IsEqual(0.0F))
             {
                 valorFinal = total - result.Desconto;
             }
             if (!result.DescontoMO.IsEqual(0.0F))
             {
-                valorFinal = total - result.DescontoMO;
+                valorFinal = valorFinal - result.DescontoMO;
             }
 
             // The result is rounded to two decimals. For example, 1000.00 minus 150.555 gives
