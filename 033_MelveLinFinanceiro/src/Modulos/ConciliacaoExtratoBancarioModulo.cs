@@ -129,7 +129,14 @@ namespace MelveLin.Financeiro.Modulos
 
                 if (dia > 0 && mes > 0 && ano > 0)
                 {
-                    data = new DateTime(ano, mes, dia);
+                    if (mes <= 12 && ano <= 9999 && dia <= DateTime.DaysInMonth(ano, mes))
+                    {
+                        data = new DateTime(ano, mes, dia);
+                    }
+                    else
+                    {
+                        exception.AddMessage($"A linha {indiceLinha + 1} do arquivo está com a '{nomeCampo}' inválida '{dado}'.");
+                    }
                 }
             }
 
