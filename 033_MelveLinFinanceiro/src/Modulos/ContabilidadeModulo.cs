@@ -272,7 +272,7 @@ namespace MelveLin.Financeiro.Modulos
                 Console.WriteLine("Erro durante a execução da requisição Lança Caixa e Bancos: " + ex.Message);
             }
 
-            return vResposta.status;
+            return (vResposta ?? new ContabilidadeResponse()).status;
         }
 
         public CriaAdiantamentoTEFResponse CriaAdiantamentoTEF(AdiantamentoTefModel adiantamentoTEF)
