@@ -86,6 +86,13 @@ namespace MelveLin.Financeiro.Modulos
             return String.Join(',', empresasGrupo);
         }
 
+        private string FiltroEmpresaRevenda(string empresaGrupo, string revendaGrupo)
+        {
+            var empresas = empresaGrupo.Split(',');
+            var revendas = revendaGrupo.Split(',');
+            return "(" + String.Join(" OR ", empresas.Zip(revendas, (e, r) => $"(ft.EMPRESA = {e} AND ft.REVENDA = {r})")) + ")";
+        }
+
         private void AtualizaTitulos()
         {
             foreach(var item in titulos)
@@ -353,9 +360,7 @@ namespace MelveLin.Financeiro.Modulos
                                             $"AND " +
                                                 $"ft.EMPRESA = gr.EMPRESA\n" +
                                             $"WHERE\n" +
-                                                $"ft.EMPRESA in ({empresaGrupo})\n" +
-                                            $"AND  \n" +
-                                                $"ft.REVENDA in ({revendaGrupo})\n" +
+                                                $"{FiltroEmpresaRevenda(empresaGrupo, revendaGrupo)}\n" +
                                             $"AND\n" +
                                                $"ft.STATUS IN ('EM', 'PP', 'PT', 'CA')\n" +
                                             $"AND\n" +
@@ -485,14 +490,16 @@ namespace MelveLin.Financeiro.Modulos
             string revendaGrupo = ObterGrupoRevenda();
 
             string diretorioPasta = new GerRevendaModulo().ObterDiretorioEquals(model.Empresa, model.Revenda);
+            string diretorioUpload = diretorioPasta;
             int idEquals = new GerRevendaModulo().ObterIdEquals(model.Empresa, model.Revenda);
 
             //Utilizado no serviço, o envio é feito a partir da revenda 1, setando assim os valores manualmente, e a empresa e revenda escolhidas vão ficar apenas nas outras consultas
             if (utilizaService)
             {
-                // In service mode the history and upload folders are those of dealership 1, while
-                // the CSV is generated for model.Revenda.
+                // In service mode the history folder is that of dealership 1, while the CSV is
+                // generated and read in the upload folder of model.Revenda.
                 diretorioPasta = new GerRevendaModulo().ObterDiretorioEquals(model.Empresa, 1);
+                CriarPastas(model.Empresa, 1);
                 // Outside service mode the flag stays true, so a manual send can repeat on the
                 // same day.
                 arquivoFoiEnviado = BuscaCSVCriadoHoje(diretorioPasta + "\\Historico-Envio-CSV\\");
@@ -511,7 +518,7 @@ namespace MelveLin.Financeiro.Modulos
 
                         string idEquals32 = idEquals.ToString();
                         string caminhoFTP = idEquals32 + "/upload/beltaro-2122-" + idEquals32 + "-" + produto + "/";
-                        string caminhoArquivoCSVLocal = diretorioPasta + "\\Upload\\" + nomeDoArquivoCSV;
+                        string caminhoArquivoCSVLocal = diretorioUpload + "\\Upload\\" + nomeDoArquivoCSV;
                         FileInfo fileInfo = new FileInfo(caminhoArquivoCSVLocal);
 
                         //ENVIO DO CSV
@@ -542,10 +549,10 @@ namespace MelveLin.Financeiro.Modulos
 
                         // Moving the file to history is what makes BuscaCSVCriadoHoje block
                         // another service upload on the same day.
-                        System.IO.File.Move(diretorioPasta + "\\Upload\\" + nomeDoArquivoCSV, diretorioPasta + "\\Historico-Envio-CSV\\" + nomeDoArquivoCSV);
+                        System.IO.File.Move(diretorioUpload + "\\Upload\\" + nomeDoArquivoCSV, diretorioPasta + "\\Historico-Envio-CSV\\" + nomeDoArquivoCSV);
                         // After the Move the source no longer exists. File.Delete does not throw
                         // for a missing file.
-                        System.IO.File.Delete(diretorioPasta + "\\Upload\\" + nomeDoArquivoCSV);
+                        System.IO.File.Delete(diretorioUpload + "\\Upload\\" + nomeDoArquivoCSV);
                         mensagemEnvio = "Arquivo Enviado.";
 
                         //Atualiza Titulos quando o Arquivo é enviado
