@@ -75,6 +75,11 @@ namespace MelveLin.Financeiro.Modulos
             var url = "/cadastro/clientes";
             request.AddParameter("nrCpfCnpj", cnpj);
             var ClienteResponse = JsonConvert.DeserializeObject<ClienteEqualsResponse>(Requisicao(url, request));
+            if (ClienteResponse == null)
+            {
+                throw new BeltaroException("Ocorreu um erro desconhecido.", null, 412, string.Empty);
+            }
+
             var IdRevenda = gerRevendaModulo.ObterIdEquals(empresa, revenda);
             if (ClienteResponse.existente == null || ClienteResponse.existente.idCliente == 0)
             {
