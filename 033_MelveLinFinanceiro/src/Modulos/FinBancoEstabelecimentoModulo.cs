@@ -37,7 +37,9 @@ public class FinBancoEstabelecimentoModulo : BaseModulo
     {
         if (this._validacoes.Any())
         {
-            throw new BeltaroParametrosRequestInvalidos(string.Join(Environment.NewLine, this._validacoes));
+            string mensagem = string.Join(Environment.NewLine, this._validacoes);
+            this._validacoes.Clear();
+            throw new BeltaroParametrosRequestInvalidos(mensagem);
         }
     }
 
