@@ -41,8 +41,8 @@ public class FinBancoModulo : BaseModulo
 
     /// <summary>
     /// Validation messages are collected here by every check and thrown together by
-    /// VerificaValidacoes. The list is an instance field, so the messages live as long as this
-    /// module object does.
+    /// VerificaValidacoes. The list is an instance field, and it is emptied when its messages are
+    /// thrown, so a later call on the same module object starts with no messages.
     /// </summary>
     private readonly List<string> _validacoes = [];
     private readonly FuncoesGerais _funcoesGerais = new();
@@ -67,7 +67,11 @@ public class FinBancoModulo : BaseModulo
         // All collected messages go out in one exception, one per line. For example, a missing
         // company and a missing dealership produce two lines in the same error.
         if (_validacoes.Any())
-            throw new BeltaroParametrosRequestInvalidos(string.Join(Environment.NewLine, _validacoes));
+        {
+            var mensagem = string.Join(Environment.NewLine, _validacoes);
+            _validacoes.Clear();
+            throw new BeltaroParametrosRequestInvalidos(mensagem);
+        }
     }
     
     #region Obter
@@ -1049,6 +1053,9 @@ public class FinBancoModulo : BaseModulo
                 return "Registro atualizado com sucesso";
             }
 
+            if (isTransactionTemp)
+                DbContext.RollbackTransaction();
+
             return "Nenhum registro foi atualizado";
         }
         catch
@@ -1240,6 +1247,9 @@ public class FinBancoModulo : BaseModulo
                 // registro(s) excluído(s) com sucesso".
                 return qtdeLinhas + " registro(s) excluído(s) com sucesso";
             }
+
+            if (isTransactionTemp)
+                DbContext.RollbackTransaction();
 
             return "Nenhum registro foi excluído.";
         }
