@@ -32,8 +32,8 @@ public class FinBancoOcorrenciaModulo : BaseModulo
 
 	#region Variaveis
 	/// <summary>
-	/// Validation messages pile up here for the life of the instance and are never cleared, so a
-	/// message from one call is still present on the next call of the same instance.
+	/// Validation messages collected during a call; they are cleared by VerificaValidacoes before it
+	/// throws, so a message from one call is not carried into the next call of the same instance.
 	/// </summary>
 	private readonly List<string> _validacoes = new List<string>();
 	private readonly FuncoesGerais _funcoesGerais = new();
@@ -65,7 +65,9 @@ public class FinBancoOcorrenciaModulo : BaseModulo
 		{
 			// Every collected message is joined one per line into a single exception, so the
 			// caller sees all input problems at once instead of only the first.
-			throw new ExceptionManager.BeltaroParametrosRequestInvalidos(string.Join(Environment.NewLine, _validacoes));
+			var mensagem = string.Join(Environment.NewLine, _validacoes);
+			_validacoes.Clear();
+			throw new ExceptionManager.BeltaroParametrosRequestInvalidos(mensagem);
 		}
 	}
 	#endregion Verifica validações
