@@ -10,8 +10,8 @@ public class FinBoletoStoneModulo : BaseModulo
 {
     private readonly FuncoesGerais funcoesGeraisModulo;
     /// <summary>
-    /// Set by InsereLancamentoBanco and read by DesfazLancamentoBanco, so they are state per
-    /// instance, carried between calls. -1 means no bank entry has been inserted yet, and the undo
+    /// Set by InsereLancamentoBanco and read by DesfazLancamentoBanco. ExecutaPagamentoTitulo resets
+    /// them at the start of each payment. -1 means no bank entry has been inserted yet, and the undo
     /// then skips its deletes.
     /// </summary>
     private int _ultimoLancamentoBanco = -1;
@@ -517,6 +517,8 @@ public class FinBoletoStoneModulo : BaseModulo
                 int RevendaIntegracao = refCruzada.revendaIntegracao;
                 int iLcLancamentoGeral = -1;
                 int NumeroPagamentoTitulo = -1;
+                _ultimoLancamentoBanco = -1;
+                _ultimaOperacaoBanco = -1;
                 var transaction = DbContext.BeginTrasaction();
 
                 try
