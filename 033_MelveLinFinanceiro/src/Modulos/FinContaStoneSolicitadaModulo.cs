@@ -41,11 +41,11 @@ namespace MelveLin.Financeiro.Modulos
             }
 
             // A null status list and an empty list both skip the filter; an empty IN list would be
-            // invalid SQL. The Status filter compares against the stored column as it is, not the
-            // lowered value.
+            // invalid SQL. The Status filter compares against the lowered value, matching the
+            // codes offered by SelRegistroStatus.
             if(Filtro.Status?.Count > 0)
             {
-                sql += @"AND STATUS_SOLICITACAO in :Status";
+                sql += @"AND LOWER (STATUS_SOLICITACAO) in :Status";
             }
 
             // Statuses are refreshed from the provider before the select so the list reflects
