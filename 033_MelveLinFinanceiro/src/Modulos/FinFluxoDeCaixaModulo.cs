@@ -789,10 +789,11 @@ namespace MelveLin.Financeiro.Modulos
                 tiposVAL.AddRange(new List<string> { "VALP_VEI", "VALP_OFI", "VALP_PEC", "VALP_OUT" });
             } else {
                 tiposVAL.Add("VALP_CPAG");
+            }
 
-                // Supplier columns are numbered 01, 02 and so on in request order, the same order
-                // MontaSqlFornecedor uses for ORDEM. This runs only when not grouping by
-                // department, and it needs a non-null Fornecedores.
+            // Supplier columns are numbered 01, 02 and so on in request order, the same order
+            // MontaSqlFornecedor uses for ORDEM. This runs whenever suppliers are chosen.
+            if (!request.Fornecedores.IsNullOrEmpty()) {
                 int fornecedorContador = 0;
                 foreach (var fornecedor in request.Fornecedores) {
                     fornecedorContador++;
@@ -975,8 +976,8 @@ namespace MelveLin.Financeiro.Modulos
             else
             {
                 // A bank with no stored balance still gets a zero entry with its name. Its later
-                // movements are then added from all dates, because the date filter below becomes
-                // "> 0".
+                // movements are then added from all dates, because the date filter below then
+                // only requires an emission date.
                 result = new FinFluxoDeCaixaDadosSaldosBancoModel
                 {
                     Banco = finBanco.Banco,
@@ -989,6 +990,7 @@ namespace MelveLin.Financeiro.Modulos
 
             // Bank titles ("BC") that are not cancelled, issued after the balance date, summed
             // separately for receipts and payments.
+            string filtroEmissao = result.DataBanco == null ? "DTA_EMISSAO IS NOT NULL" : "DTA_EMISSAO > " + FENLEMEXUtils.DataPSql(result.DataBanco, bancoDeDados);
             string sqlSaldosTotais = $@"select sum(VAL_TITULO) ValorTotal,
                                   PAGAR_RECEBER PagarReceber
                              from FIN_TITULO
@@ -996,7 +998,7 @@ namespace MelveLin.Financeiro.Modulos
                             {criteria} 
                               and BANCO =  {finBanco.Banco}
                               and STATUS <> 'CA'
-                              and DTA_EMISSAO >  {(result.DataBanco == null ? (object)0 : FENLEMEXUtils.DataPSql(result.DataBanco, bancoDeDados))}
+                              and {filtroEmissao}
                             {sqlAuxTipo}
                              group by PAGAR_RECEBER";
 
