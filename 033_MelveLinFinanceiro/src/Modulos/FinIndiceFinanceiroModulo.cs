@@ -23,7 +23,7 @@ namespace MelveLin.Financeiro.Modulos
 
         /// <summary>
         /// Errors pile up in this list across a call and are thrown together by VerificaValidacoes,
-        /// and the list is never cleared.
+        /// which clears the list before throwing.
         /// </summary>
         private readonly List<string> _validacoes = new List<string>();
         /// <summary>
@@ -54,7 +54,9 @@ namespace MelveLin.Financeiro.Modulos
         {
             if (_validacoes.Any())
             {
-                throw new BeltaroParametrosRequestInvalidos(string.Join(Environment.NewLine, _validacoes));
+                var mensagem = string.Join(Environment.NewLine, _validacoes);
+                _validacoes.Clear();
+                throw new BeltaroParametrosRequestInvalidos(mensagem);
             }
         }
 
@@ -359,6 +361,7 @@ namespace MelveLin.Financeiro.Modulos
 
             // When no transaction is passed in, one is opened here so that the two deletes either
             // both apply or neither does.
+            bool transacaoLocal = transaction == null;
             if (transaction == null)
                 transaction = DbContext.BeginTrasaction();
             try
@@ -374,16 +377,20 @@ namespace MelveLin.Financeiro.Modulos
                     // The log entry is written before the commit, with the row read earlier passed
                     // as both the old and the new state.
                     _funcoesGerais.GravaLogAlteracao(Empresa, 1, "E", "FIN_INDICE_FINANCEIRO", $"{Empresa}-{Indice}", registro, registro);
-                    DbContext.CommitTransaction();
+                    if (transacaoLocal)
+                        DbContext.CommitTransaction();
                     return result.ToString() + " registro(s) excluído(s) com sucesso";
                 }
+                if (transacaoLocal)
+                    DbContext.RollbackTransaction();
                 return "Nenhum registro foi excluído.";
             }
             catch (Exception ex)
             {
-                // Any failure in either delete or in the logging rolls back both deletes, and the
-                // cause is appended to the new exception's message.
-                DbContext.RollbackTransaction();
+                // When the transaction was opened here, any failure in either delete or in the
+                // logging rolls back both deletes, and the cause is appended to the new exception's message.
+                if (transacaoLocal)
+                    DbContext.RollbackTransaction();
                 throw new BeltaroException("Erro ao excluir registro na tabela 'FIN_INDICE_FINANCEIRO'." + ex.ToString());
             }
         }
