@@ -448,6 +448,10 @@ namespace MelveLin.Financeiro.Modulos
                 foreach (var pagamentoStone in pagamentos)
                 {
                     faultedPagamento = pagamentoStone;
+                    _ultimaOperacaoTitulo = -1;
+                    _ultimaOperacaoBanco = -1;
+                    _ultimoLancamentoBanco = -1;
+                    _ultimoNumeroPagamento = -1;
                     ConsultaPagamentoOpenBankingResponse pagamentoOpenBanking;
                     try
                     {
