@@ -53,7 +53,7 @@ namespace MelveLin.Financeiro.Modulos
         /// Checks that the row identified by the Original fields still exists before it is updated.
         /// It compares every key column, including the old instalment range.
         /// </summary>
-        private bool PossuiCadastro(FinRefPagtoCartaoUpdateModel finRefPagtoCartao)
+        private bool PossuiCadastro(FinRefPagtoCartaoUpdateModel finRefPagtoCartao, IDbTransaction? transaction = null)
         {
             string query = @"SELECT 
 	                            BANDEIRA
@@ -78,7 +78,7 @@ namespace MelveLin.Financeiro.Modulos
 
             // The query selects BANDEIRA, not a count, so this is true only when the row exists
             // and its brand code is above zero.
-            return DbContext.ObterScalar<int>(query, finRefPagtoCartao) > 0 ? true : false;
+            return DbContext.ObterScalar<int>(query, finRefPagtoCartao, transaction) > 0 ? true : false;
         }
         /// <summary>
         /// Turns the brand field into a list of codes. The field holds either one code or several
@@ -386,29 +386,33 @@ namespace MelveLin.Financeiro.Modulos
             var first = true;
             var possuiCadastro = false;
 
+            bool primeiraTransacao;
+            IDbTransaction transaction = BeginTransaction(out primeiraTransacao, null);
+            try
+            {
             foreach (var bandeira in listaBandeira)
             {
                 if (first)
                 {
                     // PossuiCadastro keeps returning false while first stays true, so it is asked
                     // again for each brand until the original row is found.
-                    possuiCadastro = PossuiCadastro(finRefPagtoCartao);
+                    possuiCadastro = PossuiCadastro(finRefPagtoCartao, transaction);
                 }
                     
                 if(possuiCadastro)
                 {
                     finRefPagtoCartao.BandeiraEscolhida = bandeira.Cod;
-                    // The UPDATE runs without a transaction, so a later insert that fails leaves
-                    // this update in place.
-                    DbContext.Execute(query, finRefPagtoCartao);
+                    // The UPDATE runs in the same transaction as the later inserts, so a later
+                    // insert that fails rolls this update back.
+                    DbContext.Execute(query, finRefPagtoCartao, transaction);
                     first = false;
                     possuiCadastro = false;
                 }
                 else if(listaBandeira.Count > 1)
                 {
                     // Extra brands chosen on update are added as new rules through the create
-                    // path, with the same overlap check. This call opens its own transaction,
-                    // separate from the UPDATE above.
+                    // path, with the same overlap check. This call joins the transaction of the
+                    // UPDATE above.
                     CadastrarRefPagtoCartao(new FinRefPagtoCartaoModel()
                     {
                         Empresa = finRefPagtoCartao.Empresa,
@@ -422,11 +426,19 @@ namespace MelveLin.Financeiro.Modulos
                         Banco = finRefPagtoCartao.Banco,
                         Condicao = finRefPagtoCartao.Condicao,
                         TaxaAdministradora = finRefPagtoCartao.TaxaAdministradora
-                    });
+                    }, transaction);
                 }
             }
 
+            CommitTransaction(primeiraTransacao, transaction);
+
             return "Referencia de pagamento atualizada";
+            }
+            catch (Exception)
+            {
+                RollbackTransaction(primeiraTransacao, transaction);
+                throw;
+            }
         }
         public string ExcluirRefPagtoCartao(FinRefPagtoCartaoModel finRefPagtoCartao)
         {
