@@ -37,6 +37,9 @@ namespace MelveLin.Financeiro.Modulos
             // installments are generated later by CriaParcelas and CriaVencimentos from the
             // computed total.
             if(Payload.NovosValoresRenegociacao.Count > 0) {
+                if(Payload.NovosValoresRenegociacao.Count != Payload.DadosRenegociacao.Parcelas){
+                    throw new BeltaroException("Quantidade de parcelas informadas não confere com o número de parcelas da renegociação.", null, 412);
+                }
                 decimal somaTitulos = 0;
                 DateTime? dataVencimento = null;
                 decimal somaParcelas = 0;
