@@ -236,7 +236,7 @@ namespace MelveLin.Financeiro.Modulos
                     }
                 }
 
-                new FinTituloRenegociadoModulo(DbContext).ExcluirRenegociacao(Payload.Empresa, Payload.Revenda, Payload.Operacao, Payload.Titulo, Payload.Cliente, Payload.Usuario, transaction);
+                new FinTituloRenegociadoModulo(DbContext).ExcluirRenegociacao(Payload.Empresa, Payload.Revenda, Payload.Operacao, Payload.Titulo, Payload.Cliente, Payload.Usuario, null);
                 Contabilidade.LancaContabilidade(Payload.Empresa, Payload.Revenda, -1, -1, -1, "L");
             }
             catch (Exception ex)
@@ -282,7 +282,7 @@ namespace MelveLin.Financeiro.Modulos
                         Duplicata = vTituloRenegociado.Duplicata,
                         Tipo = vTituloRenegociado.Tipo,
                         Titulo = vTituloRenegociado.Titulo
-                    }, vTituloRenegociado.Status, transaction);
+                    }, vTituloRenegociado.Status);
 
                     AtualizaOperacaoTitulo(new DTO.Models.Financeiro.FinTituloChaveModel
                     {
