@@ -234,7 +234,7 @@ namespace MelveLin.Financeiro.Modulos
 
                     ObterSQLboLcNSULojaDTEF(param.BoLcNSULoja, sLcWhereNSULoja, sLcNSULoja_VerificaZerosCampoBanco, ref sLcFiltroCase, ref sLcFiltroCaseEnd);
 
-                    ObterSQLboLcNSURedeDTEF(param.BoLcNSURede, sLcWhereNSURede, sLcNSULoja_VerificaZerosCampoBanco, ref sLcFiltroCase, ref sLcFiltroCaseEnd);
+                    ObterSQLboLcNSURedeDTEF(param.BoLcNSURede, sLcWhereNSURede, sLcNSURede_VerificaZerosCampoBanco, ref sLcFiltroCase, ref sLcFiltroCaseEnd);
 
                     // The nested CASE yields 'TRUE' or 'FALSE' as text. It is joined with OR to
                     // any transaction or payment filter.
@@ -279,7 +279,7 @@ namespace MelveLin.Financeiro.Modulos
         }
 
         /// <summary>
-        /// The payment ID alternative is appended with a leading "or". When a payment ID is set,
+        /// The payment ID alternative is joined with "or" to the transaction ID filter when both are set. When a payment ID is set,
         /// the result ends up inside "AND ( ... )" through ObterSQlFiltroDTEF.
         /// </summary>
         private static string ObterSQlTranPayDTEF(string sLcTransaction_ID, string sLcPayment_ID, string strFiltro)
@@ -291,7 +291,7 @@ namespace MelveLin.Financeiro.Modulos
 
             if (!string.IsNullOrEmpty(sLcPayment_ID))
             {
-                strFiltro += " or T.PAYMENT_ID = :sLcPayment_ID ";
+                strFiltro = ValidaDTEF(strFiltro) + " T.PAYMENT_ID = :sLcPayment_ID ";
             }
 
             return strFiltro;
@@ -774,7 +774,7 @@ namespace MelveLin.Financeiro.Modulos
                 }
             }
 
-            return sql2.Replace("$FiltroNsu", filtroNsu);
+            return sql2.Replace("$FiltroNsu", string.IsNullOrEmpty(filtroNsu) ? "1 = 0" : filtroNsu);
         }
 
         /// <summary>
