@@ -156,6 +156,7 @@ namespace MelveLin.Financeiro.Modulos
                         finTituloPagamentoModulo.InserePagamento(pagamentoInserir, transaction);
 
                         titulosPagamento.Add(pagamentoInserir);
+                        gravados.Add(itemGeraMovimento);
 
                         AtualizaStatusTitulo(new FinTituloChaveModel()
                         {
@@ -285,13 +286,8 @@ namespace MelveLin.Financeiro.Modulos
             }
             catch (Exception)
             {
-                foreach (var item in gravados)
-                {
-                    int operacaoModulo = ObterOperacaoModulo(item.Empresa, item.Revenda, item.Duplicata, item.Titulo, item.Tipo, item.CodigoCliente);
-
-                    // Each payment is undone by the operation recorded on its own title.
-                    finTituloPagamentoModulo.DesfazPagamentoTitulo(payload.Empresa, payload.Revenda, operacaoModulo);
-                }
+                // The payments were inserted under this call's operation at the paying branch.
+                finTituloPagamentoModulo.DesfazPagamentoTitulo(payload.Empresa, payload.Revenda, operacao);
 
                 // Removes the title created under this call's operation.
                 DesfazTitulo(payload.Empresa, payload.Revenda, operacao);
@@ -318,6 +314,7 @@ namespace MelveLin.Financeiro.Modulos
                         Operacao = EnumOperacoesLog.InserirRegistro,
                     }, ex, null);
                 }
+                throw;
             }
         }
 
