@@ -168,7 +168,7 @@ namespace MelveLin.Financeiro.Modulos
 			                            AND FMC.STATUS <> 'C' ) IssRetidoNotaFiscal
 	                            ,T.VAL_OUTRAS_DESPESAS_TITULO TituloOutrasDespesas
 	                            ,T.VAL_TITULO - (
-		                            SELECT SUM( P.VAL_PAGAMENTO ) 
+		                            SELECT COALESCE( SUM( P.VAL_PAGAMENTO ), 0 ) 
 		                            FROM FIN_TITULO_PAGAMENTO P
 		                            WHERE P.TIPO = T.TIPO
 			                            AND P.EMPRESA = T.EMPRESA
