@@ -412,8 +412,8 @@ namespace MelveLin.Financeiro.Modulos
         /// </summary>
         public void VinculaDadosDDA(FinTituloChaveModel Titulo, VinculaDadosDDAModel dados, IDbTransaction Transacao)
         {
-            // This UPDATE does not filter on REVENDA. A title key that repeats across branches of
-            // the same company is updated in every branch.
+            // This UPDATE filters on REVENDA as well, so only the title in the given branch is
+            // updated.
             string Sql = @"UPDATE FIN_TITULO
                                          SET 
                                          ENVIADO = :Enviado,
@@ -423,6 +423,7 @@ namespace MelveLin.Financeiro.Modulos
                                          BANCO_REMESSA = :BancoRemessa,
                                          TIPO_LANCAMENTO = :TipoLancamento
                                          WHERE EMPRESA = :Empresa
+                                        AND REVENDA = :Revenda
                                         AND TITULO = :Titulo
                                         AND DUPLICATA = :Duplicata 
                                         AND CLIENTE = :Cliente
