@@ -327,13 +327,13 @@ namespace MelveLin.Financeiro.Modulos
                 ContabilidadeResponse retorno = null;
                 try
                 {
-                    // Across companies, origin accounting is called with the destination company
-                    // and branch. Otherwise it uses the transfer company and the origin branch.
+                    // Origin accounting uses the transfer company and the origin branch in both
+                    // cases.
                     if (Transferencia.DadosDestino != null
                         && Transferencia.DadosDestino.Empresa != null
                         && Transferencia.DadosDestino.Empresa != Transferencia.Empresa)
                     {
-                        retorno = new ContabilidadeModulo().LancaContabilidade(Transferencia.DadosDestino.Empresa ?? Transferencia.Empresa, Transferencia.DadosDestino.Revenda, Transferencia.Usuario,
+                        retorno = new ContabilidadeModulo().LancaContabilidade(Transferencia.Empresa, Transferencia.DadosOrigem.Revenda, Transferencia.Usuario,
                     iLcOperacao, iLcOperacao, "T", "", 0, "", iRetorno, "", 0);
                     }
                     else
@@ -363,8 +363,35 @@ namespace MelveLin.Financeiro.Modulos
                 }
                 catch(Exception)
                 {
+                    // Origin accounting that was already posted is reversed before the rows go.
+                    if (retorno != null)
+                    {
+                        try
+                        {
+                            new ContabilidadeModulo().LancaContabilidade(Transferencia.Empresa, Transferencia.DadosOrigem.Revenda, Transferencia.Usuario,
+                            iLcOperacao, iLcOperacaoTitulo, "E", "", 0, "", iRetorno, "", 0);
+                        }
+                        catch (Exception exx)
+                        {
+                            SisLogSingleton.GravarLogExcecaoAsync(new SisLogBaseModel
+                            {
+                                Descricao = "Erro ao cancelar lançamentos.",
+                                Empresa = Transferencia.Empresa,
+                                Revenda = Transferencia.DadosOrigem.Revenda,
+                                Operacao = (int)EnumOperacoesSisLog.ConsultarApi,
+                                Processo = EnumListaProcessos.Financeiro,
+                                Usuario = Transferencia.Usuario
+                            }, exx);
+                        }
+                    }
                     //Desfaz lançamento bancário 
                     DesfazLancaBanco(iLcOperacao, Transferencia.Empresa, Transferencia.DadosOrigem.Revenda, CalculoValFederais ? iLcOperacaoTitulo : -1);
+                    if (Transferencia.DadosDestino != null
+                        && Transferencia.DadosDestino.Empresa != null
+                        && Transferencia.DadosDestino.Empresa != Transferencia.Empresa)
+                    {
+                        DesfazLancaBanco(iLcOperacaoDestino, Transferencia.DadosDestino.Empresa ?? Transferencia.Empresa, Transferencia.DadosDestino.Revenda);
+                    }
                     // The payment row is removed only when a bill was settled. iLcOperacaoTitulo
                     // was passed above so that the matching history link is deleted too.
                     if (CalculoValFederais)
@@ -427,7 +454,17 @@ namespace MelveLin.Financeiro.Modulos
                     finally
                     {
                         //Desfaz lançamento bancário 
-                        DesfazLancaBanco(iLcOperacao, Transferencia.Empresa, Transferencia.DadosOrigem.Revenda);
+                        DesfazLancaBanco(iLcOperacao, Transferencia.Empresa, Transferencia.DadosOrigem.Revenda, CalculoValFederais ? iLcOperacaoTitulo : -1);
+                        if (CalculoValFederais)
+                        {
+                            DesfazFinTituloPagamento(TituloTransferencia, Origem, NroPagamento);
+                        }
+                        if (Transferencia.DadosDestino != null
+                            && Transferencia.DadosDestino.Empresa != null
+                            && Transferencia.DadosDestino.Empresa != Transferencia.Empresa)
+                        {
+                            DesfazLancaBanco(iLcOperacaoDestino, Transferencia.DadosDestino.Empresa ?? Transferencia.Empresa, Transferencia.DadosDestino.Revenda);
+                        }
                         // This rethrows the destination accounting error with its original stack,
                         // after the bank rows have been deleted. It runs from the finally, so it
                         // happens whether or not the reversal succeeded.
