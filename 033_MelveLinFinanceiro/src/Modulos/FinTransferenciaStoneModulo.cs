@@ -119,6 +119,7 @@ namespace MelveLin.Financeiro.Modulos
                 Empresa = Transferencia.TransferenciaMelveLin.Empresa,
                 Revenda = Transferencia.TransferenciaMelveLin.Revenda,
                 Departamento = Transferencia.TransferenciaMelveLin.Departamento,
+                Usuario = Transferencia.TransferenciaMelveLin.Usuario,
                 Compensado = "N",
                 Historico = Transferencia.TransferenciaMelveLin.Historico,
                 Tipo = Tipo,
