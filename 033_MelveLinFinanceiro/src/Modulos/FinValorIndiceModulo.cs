@@ -46,6 +46,7 @@ namespace MelveLin.Financeiro.Modulos
         private readonly FuncoesGerais _funcoesGerais = new FuncoesGerais();
         public FinValorIndiceModulo(IMelveLinDbContext? dbContext) : base(dbContext)
         {
+            _moduloIndice = new FinIndiceFinanceiroModulo(dbContext);
         }
 
         /// <summary>
@@ -57,7 +58,9 @@ namespace MelveLin.Financeiro.Modulos
             // together in one exception, separated by line breaks.
             if (_validacoes.Any())
             {
-                throw new BeltaroParametrosRequestInvalidos(string.Join(Environment.NewLine, _validacoes));
+                var mensagem = string.Join(Environment.NewLine, _validacoes);
+                _validacoes.Clear();
+                throw new BeltaroParametrosRequestInvalidos(mensagem);
             }
         }
 
@@ -320,6 +323,7 @@ namespace MelveLin.Financeiro.Modulos
             // it are left untouched.
             var registrosAtuais = ObterIntervaloFinValorIndice(config.Empresa, config.Indice, config.DtaPeriodoInicial, config.DtaPeriodoFinal) ?? new List<FinValorIndiceModel>();
             // A transaction is opened here only when the caller did not supply one.
+            bool transacaoPropria = transaction == null;
             if (transaction == null)
                 transaction = DbContext.BeginTrasaction();
             // Each day multiplies the value by the 30th root of the monthly factor, so 30
@@ -376,22 +380,25 @@ namespace MelveLin.Financeiro.Modulos
                     // ValIndiceInicial × base^N.
                     IndiceAcumulado *= baseJurosAnual;
                 }
-                // All days are committed together. A single day failing validation or the database
-                // call rolls back the whole range.
-                DbContext.CommitTransaction();
+                // When the transaction was opened here, all days are committed together. A single
+                // day failing validation or the database call rolls back the whole range.
+                if (transacaoPropria)
+                    DbContext.CommitTransaction();
             }
             catch (BeltaroParametrosRequestInvalidos ex)
             {
                 // Validation errors raised by the inner create or alter calls land here. The whole
-                // series is undone before the message is rethrown.
-                DbContext.RollbackTransaction();
+                // series is undone before the message is rethrown, unless the caller owns the transaction.
+                if (transacaoPropria)
+                    DbContext.RollbackTransaction();
                 throw new BeltaroException(ex.Message, new StackTrace(ex), null, "", null);
             }
 
             catch (Exception ex)
             {
                 // Any other failure also rolls back everything written so far in the loop.
-                DbContext.RollbackTransaction();
+                if (transacaoPropria)
+                    DbContext.RollbackTransaction();
                 throw new BeltaroException("Erro ao incluir registro na tabela 'FIN_INDICE_FINANCEIRO'."+ex.ToString(),
                         null, 412, "", null);
             }
