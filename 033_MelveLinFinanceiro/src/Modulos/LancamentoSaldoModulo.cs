@@ -167,13 +167,15 @@ namespace MelveLin.Financeiro.Modulos
             // are keyed by it.
             ConsultaLancamentoSaldoResponse resultado = Conexao.GetInstance().Obter<ConsultaLancamentoSaldoResponse>(sql);
 
-            // The update is not limited to type 'AD' or installment "00" like the lookup, so it
-            // matches every title with this company, dealer, title number and client.
+            // The update is limited to type 'AD' and installment "00" like the lookup, so it
+            // matches only the advance title with this company, dealer, title number and client.
             string sqlUpdate = @"UPDATE FIN_TITULO SET STATUS = 'CA', DTA_CANCELAMENTO = " + CNPUtils.DataHoraPSql(DateTime.Now.Date, Conexao.GetInstance().BancoDeDados) + @"
                                                                 WHERE EMPRESA = :Empresa 
                                                                 AND REVENDA = :Revenda
                                                                 AND TITULO = :Titulo 
-                                                                AND CLIENTE = :Cliente";
+                                                                AND CLIENTE = :Cliente
+                                                                AND TIPO = 'AD'
+                                                                AND DUPLICATA = 00";
 
             con.Execute(sqlUpdate, new
             {
