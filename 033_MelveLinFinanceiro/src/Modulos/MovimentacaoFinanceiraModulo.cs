@@ -568,6 +568,8 @@ namespace MelveLin.Financeiro.Modulos
                 // The same revenda filter and the same RevendaComp column are passed in so that
                 // the UNION branch lines up with the first SELECT.
                 comando.AddRange(MontaUnionRegimeCaixa(request, IfRevSelect, whereRevendas));
+                parametros["DataInicial"] = request.DataInicial;
+                parametros["DataFim"] = request.DataFim;
             }
 
             return comando;
