@@ -30,8 +30,7 @@ namespace MelveLin.Financeiro.Modulos
             request.AddHeader("CLIENTE", cliente);
 
             var response = client.Execute(request);
-            // When neither error shape has a message, execution falls through and the error body
-            // is returned as if the call had succeeded.
+            // When neither error shape has a message, an unknown error is raised.
             if (!response.IsSuccessful)
             {
                 var erro = JsonConvert.DeserializeObject<EqualsErrorModel>(response.Content);
@@ -51,6 +50,8 @@ namespace MelveLin.Financeiro.Modulos
                 {
                     throw new BeltaroException(error.message, null, 412);
                 }
+
+                throw new BeltaroException("Erro desconhecido.", null, 412);
             }
 
             return response.Content;
