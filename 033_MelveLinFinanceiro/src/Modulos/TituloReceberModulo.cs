@@ -74,8 +74,8 @@ namespace MelveLin.Financeiro.Modulos
 
         private void IncluiNovoTituloReceber(TituloReceberModel tituloReceber, int operacao)
         {
-            // Bills dated in a period with a definitive journal already issued are refused.
-            if (integracaoContabil.DiarioEmitido(tituloReceber.Empresa, tituloReceber.Revenda, tituloReceber.DataEmissao))
+            // Bills whose accounting date falls in a period with a definitive journal already issued are refused.
+            if (integracaoContabil.DiarioEmitido(tituloReceber.Empresa, tituloReceber.Revenda, tituloReceber.DataContabil ?? tituloReceber.DataEmissao))
             {
                 throw new Exception("Livro Diário definitivo da contabilidade já emitido");
             }
