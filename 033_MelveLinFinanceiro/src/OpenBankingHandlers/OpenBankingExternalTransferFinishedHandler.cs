@@ -83,7 +83,7 @@ namespace MelveLin.Financeiro.OpenBankingHandlers
             {
                 // Failures are logged without company, branch or user, because the transfer may
                 // not have been loaded when the error happened.
-                var MensagemErro = "Erro ao realizar a baixa da transferencia externa de identificador: [" + model.TargetId + "]";
+                var MensagemErro = "Erro ao realizar a baixa da transferencia externa de identificador: [" + model?.TargetId + "]";
                 GravaLogErro(ex, MensagemErro, null, null, null);
             }
         }
