@@ -434,7 +434,7 @@ namespace MelveLin.Financeiro.Compartilhado.Modulo
             
             // The base query binds only :Empresa and has no REVENDA filter; ordering and paging
             // are left to SQLPaginacao.
-            return new SQLPaginacao().SQLPaginationExecute<BancoPaginadoFiltro, BancoPaginadoDadosAdicionais, BancoPaginadoResultado>(request, sqlBase.ToString() , true, "PB.BANCO, PB.MARCA");
+            return new SQLPaginacao().SQLPaginationExecute<BancoPaginadoFiltro, BancoPaginadoDadosAdicionais, BancoPaginadoResultado>(request, sqlBase.ToString() , true, "FB.BANCO");
         }
         #endregion
         public FinBancoModel ObterFinBanco(FinBancoIdentificadorModel finBancoIdentificador, IDbTransaction Transacao = null)
