@@ -421,7 +421,7 @@ namespace MelveLin.Financeiro.Compartilhado.Modulo
                        and CLIENTE   = :usadoCliente
                        and TIPO      = :usadoTipo";
 
-            return DbContext.ObterScalar<decimal>(sql, new
+            return DbContext.ObterScalar<decimal?>(sql, new
             {
                 usadoEmp,
                 usadoRev,
@@ -724,7 +724,7 @@ namespace MelveLin.Financeiro.Compartilhado.Modulo
         /// </summary>
         public bool TituloPagoTotalmentePorConta(int empresa, int revenda, int operacao)
         {
-            var sql = $@"select FC.NOME as Nome,
+            var sql = $@"select count(*) from (select FC.NOME as Nome,
                     FT.EMPRESA as Empresa,
                     FT.REVENDA as Revenda,
                     FT.TITULO as Titulo,
@@ -746,7 +746,7 @@ namespace MelveLin.Financeiro.Compartilhado.Modulo
                 and FTP.DUPLICATA = FT.DUPLICATA
                 and FTP.CLIENTE = FT.CLIENTE
                 and FTP.TIPO = FT.TIPO
-                and FTP.TIPO_COBRANCA = 'P'";
+                and FTP.TIPO_COBRANCA = 'P') X";
 
             var ret = DbContext.ObterScalar<int>(sql, new { empresa, revenda, operacao });
 
