@@ -140,10 +140,11 @@ public class FraMarcaModulo : BaseModulo, IFraMarcaModulo
                         where MARCA = :MarcaCod
                           and MARCA_ID = :FraMarcaId";
 
+		var transacaoPropria = transaction == null;
 		try
 		{
 			// Opens its own transaction when the caller passes none. Commit and rollback then go
-			// through DbContext, so the caller's transaction is handled the same way.
+			// through DbContext and apply only to that transaction; a caller's transaction is left to the caller.
 			if (transaction == null)
 				transaction = DbContext.BeginTrasaction();
 
@@ -156,14 +157,16 @@ public class FraMarcaModulo : BaseModulo, IFraMarcaModulo
 			}
 
 			var affectedrows = DbContext.Execute(sql, request, transaction);
-			DbContext.CommitTransaction();
+			if (transacaoPropria)
+				DbContext.CommitTransaction();
 			if (affectedrows > 0)
 				return "Marca desvinculada com sucesso";
 			return "Nenhuma marca foi desvinculada";
 		}
 		catch (Exception e)
 		{
-			DbContext.RollbackTransaction();
+			if (transacaoPropria)
+				DbContext.RollbackTransaction();
 			throw new MelveLin.ExceptionManager.BeltaroException("Erro ao desvincular Marca Catálogo, tabela  'FRA_MARCA'." + e.ToString(), null, 412);
 		}
 	}
