@@ -410,10 +410,17 @@ namespace MelveLin.Geral
                                                                "   where CCO.ORIGEM = 'V' " +
                                                                "   and FMC.EMPRESA = CCO.EMPRESA " +
                                                                "   AND FMC.REVENDA = CCO.REVENDA " +
-                                                               "   AND FMC.CONTATO = CCO.CONTATO) " +
+                                                               "   AND FMC.CONTATO = CCO.CONTATO)) " +
+                                                               "   and FTP.TIPO " + mTipos +
+                                                               "   and exists (select FTI.TITULO from FIN_TITULO FTI " +
+                                                               "   where FTI.EMPRESA = FTP.EMPRESA " +
+                                                               "   and FTI.REVENDA = FTP.REVENDA " +
+                                                               "   and FTI.TITULO = FTP.TITULO " +
+                                                               "   and FTI.DUPLICATA = FTP.DUPLICATA " +
+                                                               "   and FTI.CLIENTE = FTP.CLIENTE " +
+                                                               "   and FTI.TIPO = FTP.TIPO " +
                                                                "   and FTI.DTA_VENCIMENTO between " + CNPUtils.DataPSql(mDataRef, Conexao.BancoDados()) +
                                                                "   and " + CNPUtils.DataPSql(mDataFinal, Conexao.BancoDados()) +
-                                                               "   and FTP.TIPO " + mTipos +
                                                                "   and not exists (select FMC.NUMERO_NOTA_FISCAL " +
                                                                "                    from FAT_MOVIMENTO_CAPA FMC " +
                                                                "                      inner join CAC_CONTATO CCO ON (FMC.EMPRESA = CCO.EMPRESA " +
