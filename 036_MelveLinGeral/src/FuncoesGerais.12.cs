@@ -452,7 +452,7 @@ namespace MelveLin.Geral
                              where OOS.EMPRESA = OA.EMPRESA
                             and OOS.REVENDA = OA.REVENDA
                             and OOS.CONTATO = OA.CONTATO)
-                  and OO.DTA_VALIDADE >= " + CNPUtils.DataPSql(pDataProcessamento, Conexao.BancoDados()) + " GROUP BY OS.NRO_SOLICITACAO"
+                  and OO.DTA_VALIDADE >= " + CNPUtils.DataPSql(pDataProcessamento, Conexao.BancoDados()) + " "
 ;
 
                 var totalOfiOrca = vlTotal;
