@@ -617,10 +617,10 @@ namespace MelveLin.Geral
             // starts with "and", directly after the preceding text.
             if (nroOs > 0)
                 aux += @"and OPO.NRO_OS = :nroOs
-                         and POM.NRO_OS  = OPO.NRO_OS";
+                         and POM.NRO_OS  = OPO.NRO_OS ";
             if (contato > 0)
                 aux += @"and OPO.CONTATO = :contato
-                         and POM.CONTATO  = OPO.CONTATO";
+                         and POM.CONTATO  = OPO.CONTATO ";
             if (nroSolicitacao > 0)
                 aux += @"and POM.NRO_SOLICITACAO = :nroSolicitacao ";
             if (nroLancamento > 0)
