@@ -122,7 +122,7 @@ namespace MelveLin.Geral
 				// When the sale is not in person ("1") and the delivery contact's state differs
 				// from the resale's state, that state wins. Otherwise EnderecoMala picks delivery
 				// (1), billing (2), or the resale's own state.
-				if (retHeader.UfEntregaContato != retHeader.Uf && retHeader.IndicadorPresenca == "1" && !string.IsNullOrEmpty(retHeader.UfEntregaContato))
+				if (retHeader.UfEntregaContato != retHeader.Uf && retHeader.IndicadorPresenca != "1" && !string.IsNullOrEmpty(retHeader.UfEntregaContato))
 				{
 					ufDestinatario = retHeader.UfEntregaContato;
 				}
