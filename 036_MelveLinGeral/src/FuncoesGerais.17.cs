@@ -53,43 +53,43 @@ namespace MelveLin.Geral
             switch (TipoSMS)
             {
                 case "A":
-                    TipoSMS = "Abertura de O.S.";
+                    Sufixo = "Abertura de O.S.";
                     break;
                 case "I":
-                    TipoSMS = "Início de Serviço";
+                    Sufixo = "Início de Serviço";
                     break;
                 case "C":
-                    TipoSMS = "Conclusão de O.S.";
+                    Sufixo = "Conclusão de O.S.";
                     break;
                 case "P":
-                    TipoSMS = "Recebimento de Peça Requisitada";
+                    Sufixo = "Recebimento de Peça Requisitada";
                     break;
                 case "O":
-                    TipoSMS = "Orçamento";
+                    Sufixo = "Orçamento";
                     break;
                 case "S":
-                    TipoSMS = "Vencimento de Seguro";
+                    Sufixo = "Vencimento de Seguro";
                     break;
                 case "R":
-                    TipoSMS = "Revisão";
+                    Sufixo = "Revisão";
                     break;
                 case "N":
-                    TipoSMS = "Aniversário";
+                    Sufixo = "Aniversário";
                     break;
                 case "E":
-                    TipoSMS = "Recall";
+                    Sufixo = "Recall";
                     break;
                 case "G":
-                    TipoSMS = "Agendamento da Oficina";
+                    Sufixo = "Agendamento da Oficina";
                     break;
                 case "M":
-                    TipoSMS = "Mala Direta";
+                    Sufixo = "Mala Direta";
                     break;
                 case "T":
-                    TipoSMS = "Entrega do veículo(Pós Venda)";
+                    Sufixo = "Entrega do veículo(Pós Venda)";
                     break;
                 default:
-                    TipoSMS = "";
+                    Sufixo = "";
                     break;
             }
 
@@ -511,7 +511,7 @@ namespace MelveLin.Geral
 
                         if (TextoMsg.IndexOf("<MODELO>") > -1)
                         {
-                            TextoMsg = TextoMsg.Replace("<MODELO>", modelo.Split(" ")[0]);
+                            TextoMsg = TextoMsg.Replace("<MODELO>", (modelo ?? "").Split(" ")[0]);
                         }
                     }
 
@@ -649,9 +649,9 @@ namespace MelveLin.Geral
                         Data = new DateTimeBeltaro(Data.Day, Data.Month, Data.Year, SMSEntregaHora.Value.Hour, SMSEntregaHora.Value.Minute, SMSEntregaHora.Value.Second).ToDateTime();
                     }
 
-                    // NroOS must have a value here, since .Value is read for every recorded
-                    // contact.
-                    ret = GravaContatoSMS(Empresa, Revenda, UsuarioLogado, Data, TextoMsg, TipoSMS, TipoContatoSMS, SubTipoContatoSMS, FormaContatoSMS, OrigemTrafegoSMS, PaisCelularPadrao, DDD, Celular, Cliente, NroOS.Value, NroContato);
+                    // NroOS may be null for message types without an OS; it is passed as 0,
+                    // which GravaContatoSMS stores as no OS.
+                    ret = GravaContatoSMS(Empresa, Revenda, UsuarioLogado, Data, TextoMsg, TipoSMS, TipoContatoSMS, SubTipoContatoSMS, FormaContatoSMS, OrigemTrafegoSMS, PaisCelularPadrao, DDD, Celular, Cliente, NroOS ?? 0, NroContato);
                     // Workshop appointments get a second contact ahead of the appointment.
                     // TextoTag must parse as the appointment date. For example, an appointment on
                     // day 10 with SMS_AGENDA_TEMPO 2 schedules the reminder for day 8. The return
@@ -661,7 +661,7 @@ namespace MelveLin.Geral
                         dataContatoAgendamento = TextoTag.ToDateTime();
                         Data = dataContatoAgendamento.Value.AddDays(SMSAgendaTempo * -1);
                         // Same text as the main message, with "Lembrete: " in front.
-                        ret = GravaContatoSMS(Empresa, Revenda, UsuarioLogado, Data, "Lembrete: " + TextoMsg, TipoSMS, TipoContatoSMS, SubTipoContatoSMS, FormaContatoSMS, OrigemTrafegoSMS, PaisCelularPadrao, DDD, Celular, Cliente, NroOS.Value, NroContato);
+                        ret = GravaContatoSMS(Empresa, Revenda, UsuarioLogado, Data, "Lembrete: " + TextoMsg, TipoSMS, TipoContatoSMS, SubTipoContatoSMS, FormaContatoSMS, OrigemTrafegoSMS, PaisCelularPadrao, DDD, Celular, Cliente, NroOS ?? 0, NroContato);
                     }
                 }
             }
