@@ -629,18 +629,16 @@ namespace MelveLin.Geral
                         //******************************************************
                         // Tratamento alteração de sequence de logs
                         //******************************************************
-                        else if (Tabela == "GER_LOG_CADASTROS" ||
+                        else if ((Tabela == "GER_LOG_CADASTROS" ||
                             Tabela == "CAC_CONTATO" ||
                             Tabela == "GER_OPERACAO" ||
                             Tabela == "FAT_OPERACAO" ||
                             Tabela == "ILS_PPSVW" ||
                             Tabela == "GER_LOG_ENVIO_XML" ||
+                            Tabela == "FAT_REQUISICAO_NFE") &&
                             (
-                                Tabela == "FAT_REQUISICAO_NFE" &&
-                                (
-                                    BancoDados == "ORACLE" ||
-                                    (BancoDados == "SQLSERVER" && VersaoSQLServer >= 11)
-                                )
+                                BancoDados == "ORACLE" ||
+                                (BancoDados == "SQLSERVER" && VersaoSQLServer >= 11)
                             )
                         )
                         {
@@ -860,17 +858,15 @@ namespace MelveLin.Geral
                             // and 22 with Incremento 3 give 19.
                             ProximoNumero = (InstrucaoSQL.ToInt() - Incremento);
                         }
-                        else if (Tabela == "GER_LOG_CADASTROS" ||
+                        else if ((Tabela == "GER_LOG_CADASTROS" ||
                             Tabela == "CAC_CONTATO" ||
                             Tabela == "GER_OPERACAO" ||
                             Tabela == "FAT_OPERACAO" ||
                             Tabela == "ILS_PPSVW" ||
                             Tabela == "GER_LOG_ENVIO_XML" ||
-                            (
-                                Tabela == "FAT_REQUISICAO_NFE" &&
+                            Tabela == "FAT_REQUISICAO_NFE") &&
                                 (BancoDados == "ORACLE" ||
-                                (BancoDados == "SQLSERVER" && VersaoSQLServer >= 11))
-                           ))
+                                (BancoDados == "SQLSERVER" && VersaoSQLServer >= 11)))
                         {
                             // nextval is called Incremento times on the same name chosen during
                             // lookup: Campo for CAC_CONTATO "SMS", Tabela otherwise.
@@ -933,8 +929,8 @@ namespace MelveLin.Geral
                             // Bloco para atualizar e obter o GER_NUMERADOR
                             //*******************************************
                             FoiGravado = false;
-                            // The update is tried up to 10 times. After the tenth failure the loop
-                            // stops, the error is not rethrown, and the read below still runs.
+                            // The update is tried up to 10 times. After the tenth failure the error
+                            // is rethrown and the read below does not run.
                             NumeroTentativas = 0;
                             while (!FoiGravado)
                             {
@@ -954,7 +950,7 @@ namespace MelveLin.Geral
                                     NumeroTentativas++;
                                     if (NumeroTentativas == 10)
                                     {
-                                        FoiGravado = true;
+                                        throw;
                                     }
                                     else
                                     {
