@@ -68,7 +68,7 @@ public partial class FuncoesGerais : BaseModulo
                 SQL = "select ULTIMO_LANCAMENTO from GMC_SG_CAPA";
                 SQL = SQL + ChaveBusca;
                 DataSet ClientDataSet = Conexao.GetInstance().GetData(SQL);
-                if (ClientDataSet != null && ClientDataSet.Tables.Count > 0)
+                if (ClientDataSet != null && ClientDataSet.Tables.Count <= 0)
                 {
                     foreach (DataRow Row in ClientDataSet.Tables[0].Rows)
                     {
@@ -120,7 +120,7 @@ public partial class FuncoesGerais : BaseModulo
                 SQL = "select ULTIMO_ITEM from GMC_SG_SOLICITACAO";
                 SQL = SQL + ChaveBusca;
                 DataSet ClientDataSet = Conexao.GetInstance().GetData(SQL);
-                if (ClientDataSet != null && ClientDataSet.Tables.Count > 0)
+                if (ClientDataSet != null && ClientDataSet.Tables.Count <= 0)
                 {
                     foreach (DataRow Row in ClientDataSet.Tables[0].Rows)
                     {
@@ -168,7 +168,7 @@ public partial class FuncoesGerais : BaseModulo
                 SQL = "select ULTIMO_LANCAMENTO from GMC_GWM_SG_CAPA";
                 SQL = SQL + ChaveBusca;
                 DataSet ClientDataSet = Conexao.GetInstance().GetData(SQL);
-                if (ClientDataSet != null && ClientDataSet.Tables.Count > 0)
+                if (ClientDataSet != null && ClientDataSet.Tables.Count <= 0)
                 {
                     foreach (DataRow Row in ClientDataSet.Tables[0].Rows)
                     {
@@ -214,7 +214,7 @@ public partial class FuncoesGerais : BaseModulo
                 SQL = "select ULTIMO_ITEM from GMC_GWM_SG_SOLICITACAO";
                 SQL = SQL + ChaveBusca;
                 DataSet ClientDataSet = Conexao.GetInstance().GetData(SQL);
-                if (ClientDataSet != null && ClientDataSet.Tables.Count > 0)
+                if (ClientDataSet != null && ClientDataSet.Tables.Count <= 0)
                 {
                     foreach (DataRow Row in ClientDataSet.Tables[0].Rows)
                     {
@@ -387,10 +387,12 @@ public partial class FuncoesGerais : BaseModulo
                             }
                         }
                         Conexao.FazCommit();
+                        Conexao.FechaConexao();
                     }
                     catch (Exception e)
                     {
                         Conexao.FazRollback();
+                        Conexao.FechaConexao();
                         throw new BeltaroException("Erro ao atualizar numerador (" + PTabela + "): " + e.Message);
                     }
                 }
@@ -729,9 +731,9 @@ public partial class FuncoesGerais : BaseModulo
                         SQL = "select PROXIMO_NUMERO from GER_NUMERADOR";
                         SQL = SQL + ChaveBusca;
                         DataSet ClientDataSet = Conexao.GetInstance().GetData(SQL);
-                        // If FIN_TITULO has no counter row, this returns 0 and creates no
-                        // sequence.
-                        if (ClientDataSet == null || (ClientDataSet != null && ClientDataSet.Tables.Count == 0) || ClientDataSet != null && ClientDataSet.Tables.Count > 0 && ClientDataSet.Tables[0].Rows.Count == 0)
+                        // If the counter query gives no result table, this returns 0 and creates
+                        // no sequence.
+                        if (ClientDataSet == null || (ClientDataSet != null && ClientDataSet.Tables.Count == 0))
                         {
                             return retorno;
                         }
@@ -827,7 +829,8 @@ public partial class FuncoesGerais : BaseModulo
                 {
                     if (PBancoDados == "ORACLE" || (PBancoDados == "SQLSERVER" && PVersaoSQLServer >= 11))
                     {
-                        // Draws PIncremento values. The last value minus PIncremento is returned.
+                        // Draws PIncremento values. The last value minus PIncremento, plus 1, is
+                        // returned.
                         for (int increm = 1; increm < PIncremento + 1; increm++)
                         {
                             if (PBancoDados == "ORACLE")
@@ -840,8 +843,8 @@ public partial class FuncoesGerais : BaseModulo
                             }
                             DataSet ClientDataSet = Conexao.GetInstance().GetData(SQL);
                             // For example, with PIncremento 3 the draws are 101, 102 and 103, and
-                            // 103 - 3 gives 100.
-                            retorno = ClientDataSet.Tables[0].Rows[0]["PROXIMO_NUMERO"].ToString().ToInt() - PIncremento;
+                            // 103 - 3 + 1 gives 101.
+                            retorno = ClientDataSet.Tables[0].Rows[0]["PROXIMO_NUMERO"].ToString().ToInt() - PIncremento + 1;
                         }
                         return retorno;
                     }
@@ -861,7 +864,7 @@ public partial class FuncoesGerais : BaseModulo
                                 SQL = "select next value for " + PTabela + "E" + PEmpresa + "R" + PRevenda + " PROXIMO_NUMERO";
                             }
                             DataSet ClientDataSet = Conexao.GetInstance().GetData(SQL);
-                            // Same arithmetic as the CTB_LANCAMENTO sequence: the last value drawn
+                            // Returns the last value drawn
                             // minus PIncremento.
                             retorno = ClientDataSet.Tables[0].Rows[0]["PROXIMO_NUMERO"].ToString().ToInt() - PIncremento;
                         }
@@ -893,7 +896,7 @@ public partial class FuncoesGerais : BaseModulo
                 Eof = false;
                 tentativas = 0;
                 // A failed update is rolled back and retried, up to 10 attempts in total. After
-                // the tenth failure the loop exits and the select below still runs.
+                // the tenth failure the error is raised and no number is returned.
                 while (!Eof)
                 {
                     ConexaoNumerador.IniciaTransacao();
@@ -905,7 +908,7 @@ public partial class FuncoesGerais : BaseModulo
                     {
                         ConexaoNumerador.ManipulasiData(SQL);
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
                         ConexaoNumerador.FazRollback();
                         ConexaoNumerador.FechaConexao();
@@ -913,6 +916,7 @@ public partial class FuncoesGerais : BaseModulo
                         if (tentativas == 10)
                         {
                             Eof = true;
+                            throw new BeltaroException("Erro ao atualizar numerador (" + PTabela + "): " + e.Message);
                         }
                         else
                         {
