@@ -283,10 +283,10 @@ namespace MelveLin.Geral
 
                 string ufDestino = ufCliente;
 
-                // The client's state is sent as the destination only when the margin is exactly
-                // 0.001 and that state computes substitution through the rate difference.
+                // The client's state is sent as the destination only when the margin equals zero
+                // within 0.001 and that state computes substitution through the rate difference.
                 // Otherwise the destination is empty.
-                if (pctMargemLucro.CompareTo(0.001) != 0 || !CNPUtils.RetornaICMSSTPelaDIFAL(ufCliente))
+                if (CNPUtils.CompareValue((decimal)pctMargemLucro, 0, 0.001) != 0 || !CNPUtils.RetornaICMSSTPelaDIFAL(ufCliente))
                 {
                     ufDestino = "";
                 }
