@@ -108,7 +108,7 @@ namespace MelveLin.Geral
 
             foreach (string lcInfo in informacao.TrimEnd().Split(tipoSplit))
             {
-                tmpStr = lcInfo.Split(tipoSplit);
+                tmpStr = lcInfo.Split(".");
                 if (!string.IsNullOrEmpty(lcStr))
                     lcStr += ",";
                 switch (campo ?? "")
