@@ -54,7 +54,8 @@ namespace MelveLin.Geral
                                                                 AND FMC.REVENDA = GP.REVENDA
                                                                 AND FMC.FATOPERACAO = GP.OPERACAO) 
                                   LEFT OUTER JOIN VEI_AGENDA_ENTREGA ENT ON (ENT.EMPRESA = VP.EMPRESA
-                                                                             AND ENT.REVENDA  = VP.REVENDA)
+                                                                             AND ENT.REVENDA  = VP.REVENDA
+                                                                             AND ENT.PROPOSTA = VP.PROPOSTA)
                                  WHERE VP.EMPRESA  = :empresa
                                    AND VP.REVENDA  = :revenda 
                                    AND VP.PROPOSTA = :proposta";
@@ -274,8 +275,8 @@ namespace MelveLin.Geral
                 // Looked up by the delivery schedule of the proposal, not by the contact.
                 IDictionary<string, object> agendaEntrega = DbContext.ToDictionary(sqlAgenda, new { model.EmpresaProposta, model.RevendaProposta, model.PropostaProposta });
 
-                if (textoSms.IndexOf("<MODELO>") > -1) { textoSms = textoSms.Replace("<MODELO>", agendaEntrega["DES_MODELO"].ToString().Split(" ")[0]); }
-                if (textoSms.IndexOf("<NOME CONSULTOR>") > -1) { textoSms = textoSms.Replace("<NOME CONSULTOR>", agendaEntrega["NOME"].ToString().Split(" ")[0]); }
+                if (agendaEntrega != null && textoSms.IndexOf("<MODELO>") > -1) { textoSms = textoSms.Replace("<MODELO>", agendaEntrega["DES_MODELO"].ToString().Split(" ")[0]); }
+                if (agendaEntrega != null && textoSms.IndexOf("<NOME CONSULTOR>") > -1) { textoSms = textoSms.Replace("<NOME CONSULTOR>", agendaEntrega["NOME"].ToString().Split(" ")[0]); }
                 if (textoSms.IndexOf("<NOME CLIENTE>") > -1)
                 {
                     string _nomeCliente = DbContext.ExecuteScalar<string>(@" select NOME
@@ -350,7 +351,7 @@ namespace MelveLin.Geral
 
                 textoSms = textoSms.Replace("<NOME CLIENTE>", nomeCliente);
                 textoSms = textoSms.Replace("<PRIMEIRO NOME CLIENTE>", nomeCliente.Split(" ")[0]);
-                if (textoSms.IndexOf("<MODELO>") > -1) { textoSms = textoSms.Replace("<MODELO>", modelo.Split(" ")[0]); }
+                if (textoSms.IndexOf("<MODELO>") > -1) { textoSms = textoSms.Replace("<MODELO>", string.IsNullOrEmpty(modelo) ? "" : modelo.Split(" ")[0]); }
             }
 
             return textoSms;
