@@ -5,6 +5,7 @@ using System.Linq;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Infra.Modulos;
+using MelveLin.Infra.Utils;
 using MelveLin.Utils;
 using CNPComponentes = MelveLin.Utils.CNPComponentes;
 using Microsoft.IdentityModel.Tokens;
@@ -74,7 +75,7 @@ namespace MelveLin.Geral
             Lista = "";
             chaveAnterior = "";
 
-            aux4 = CNPComponentes.CNPUtils.Copy(PCampos, 0, PCampos.IndexOf(';'));
+            aux4 = CNPUtilsInfra.Copy(PCampos, 0, PCampos.IndexOf(';'));
 
             while (PLista != "")
             {
@@ -85,7 +86,7 @@ namespace MelveLin.Geral
                 m = PLista.IndexOf(SeparadorRegistros);
                 if (m > 0)
                 {
-                    Lista = CNPComponentes.CNPUtils.Copy(PLista, 0, m).Trim();
+                    Lista = CNPUtilsInfra.Copy(PLista, 0, m).Trim();
                 }
                 else
                 {
@@ -93,7 +94,7 @@ namespace MelveLin.Geral
                 }
 
                 q = PLista.Length;
-                PLista = CNPComponentes.CNPUtils.Copy(PLista, m + p, q - m);
+                PLista = CNPUtilsInfra.Copy(PLista, m + p, q - m);
                 k = 0;
                 if ((lRetorno != "" && tam != 2))
                 {
@@ -101,7 +102,7 @@ namespace MelveLin.Geral
                 }
                 else
                 {
-                    if (Q == 0)
+                    if (Q == 0 && lRetorno != "")
                     {
                         lRetorno = lRetorno + " or ";
                     }
@@ -116,15 +117,15 @@ namespace MelveLin.Geral
                     {
                         o = aux3.IndexOf(";");
                         l = aux3.Length;
-                        aux2 = CNPComponentes.CNPUtils.Copy(aux3, 0, o);
-                        aux3 = CNPComponentes.CNPUtils.Copy(aux3, o + j, l - o);
+                        aux2 = CNPUtilsInfra.Copy(aux3, 0, o);
+                        aux3 = CNPUtilsInfra.Copy(aux3, o + j, l - o);
                         n = aux.IndexOf(";");
                         w = aux.Length;
-                        formato = CNPComponentes.CNPUtils.Copy(aux, 1, n - 1);
-                        aux = CNPComponentes.CNPUtils.Copy(aux, n + j, w - n);
+                        formato = CNPUtilsInfra.Copy(aux, 0, n);
+                        aux = CNPUtilsInfra.Copy(aux, n + j, w - n);
                         r = Lista.IndexOf(SeparadorCampos);
                         i = Lista.Length;
-                        aux4 = CNPComponentes.CNPUtils.Copy(Lista, 0, r).Trim();
+                        aux4 = CNPUtilsInfra.Copy(Lista, 0, r).Trim();
 
                         if (tam == 2)
                         {
@@ -175,7 +176,7 @@ namespace MelveLin.Geral
                             }
                             else
                             {
-                                Lista = CNPComponentes.CNPUtils.Copy(Lista, r + p, i - r).Trim();
+                                Lista = CNPUtilsInfra.Copy(Lista, r + p, i - r).Trim();
                                 if (Q == 0)
                                 {
                                     lRetorno = lRetorno + aux2 + " = " + delimitador + aux4 + delimitador + " and ";
@@ -191,7 +192,7 @@ namespace MelveLin.Geral
                             else
                             {
 
-                                Lista = CNPComponentes.CNPUtils.Copy(Lista, r + p, i - r).Trim();
+                                Lista = CNPUtilsInfra.Copy(Lista, r + p, i - r).Trim();
 
                                 lRetorno = lRetorno + aux2 + " = " + delimitador + aux4 + delimitador + " and ";
 
@@ -211,15 +212,15 @@ namespace MelveLin.Geral
 
                         o = aux3.IndexOf(";");
                         l = aux3.Length;
-                        aux2 = CNPComponentes.CNPUtils.Copy(aux3, 1, o - 1);
-                        aux3 = CNPComponentes.CNPUtils.Copy(aux3, o + j, l - o);
+                        aux2 = CNPUtilsInfra.Copy(aux3, 0, o);
+                        aux3 = CNPUtilsInfra.Copy(aux3, o + j, l - o);
                         n = aux.IndexOf(";");
                         w = aux.Length;
-                        formato = CNPComponentes.CNPUtils.Copy(aux, 1, n - 1);
-                        aux = CNPComponentes.CNPUtils.Copy(aux, n + j, w - n);
+                        formato = CNPUtilsInfra.Copy(aux, 0, n);
+                        aux = CNPUtilsInfra.Copy(aux, n + j, w - n);
                         r = Lista.IndexOf(SeparadorCampos);
                         i = Lista.Length;
-                        aux4 = CNPComponentes.CNPUtils.Copy(Lista, 1, r - 1).Trim();
+                        aux4 = CNPUtilsInfra.Copy(Lista, 0, r).Trim();
 
                         if (formato == "S")
                         {
@@ -230,7 +231,7 @@ namespace MelveLin.Geral
                             else
                             {
 
-                                Lista = CNPComponentes.CNPUtils.Copy(Lista, r + p, i - r).Trim();
+                                Lista = CNPUtilsInfra.Copy(Lista, r + p, i - r).Trim();
                                 lRetorno = lRetorno + aux2 + " = '" + aux4 + "' and ";
 
                             }
@@ -247,7 +248,7 @@ namespace MelveLin.Geral
                             else
                             {
 
-                                Lista = CNPComponentes.CNPUtils.Copy(Lista, r + p, i - r).Trim();
+                                Lista = CNPUtilsInfra.Copy(Lista, r + p, i - r).Trim();
 
                                 lRetorno = lRetorno + aux2 + " = " + aux4 + " and ";
 
@@ -258,7 +259,7 @@ namespace MelveLin.Geral
                         }
                     }
                 }
-                if (m == 0)
+                if (m < 0)
                 {
                     PLista = "";
                 }
@@ -331,7 +332,7 @@ namespace MelveLin.Geral
 
                     
                 }
-                else if (!selecionadosAtual.IsNullOrEmpty() && selecionados == null)
+                else if (!selecionadosAtual.IsNullOrEmpty())
                 {
                     seleciona = selecionadosAtual.Split(separador);
                     foreach (var item in seleciona)
