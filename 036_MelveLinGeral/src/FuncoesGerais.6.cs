@@ -221,9 +221,9 @@ namespace MelveLin.Geral
       }
         if (!string.IsNullOrEmpty(sPfOutrasMarcas)) {
           if (sPfOutrasMarcas == "N") {
-          sPvSQL = sPvSQL + " AND VF.MARCA = (select GR2.MARCA" + "                    from GER_REVENDA GR2" + "                   where GR2.EMPRESA =  " + iPfEmpresa.ToString() + "                    and GR2.REVENDA in (" + sPfRevendas + ")) ";
+          sPvSQL = sPvSQL + " AND VF.MARCA = (select GR2.MARCA" + "                    from GER_REVENDA GR2" + "                   where GR2.EMPRESA =  " + iPfEmpresa.ToString() + "                    and GR2.REVENDA = VV.REVENDA_ORIGEM) ";
         } else
-          sPvSQL = sPvSQL + " AND VF.MARCA <> (select GR2.MARCA" + "                    from GER_REVENDA GR2" + "                   where GR2.EMPRESA =  " + iPfEmpresa.ToString() + "                    and GR2.REVENDA in (" + sPfRevendas + ")) ";
+          sPvSQL = sPvSQL + " AND VF.MARCA <> (select GR2.MARCA" + "                    from GER_REVENDA GR2" + "                   where GR2.EMPRESA =  " + iPfEmpresa.ToString() + "                    and GR2.REVENDA = VV.REVENDA_ORIGEM) ";
       }
 
         if (bPfRevendaBiMarca) {
