@@ -34,11 +34,11 @@ namespace MelveLin.Geral
               "             AND OTS.TIPO_SERVICO_OS = 'I'" +
               "             AND OSO.SITUACAO = 'N'" +
               "             AND OSO.TIPO_REQUISICAO = 1 " +
-              "             AND CASE (SELECT VP.DTA_INVENTARIO_VEICULO" +
+              "             AND CASE (SELECT " + (base.DbContext.IsOracle() ? "" : "TOP 1 ") + "VP.DTA_INVENTARIO_VEICULO" +
               "                        FROM VEI_PARAMETRO VP" +
               "                        WHERE VP.EMPRESA = " + pEmpresa +
               "                         AND VP.REVENDA = " + pRevenda_Origem +
-              "                         AND ROWNUM = 1)" +
+              "                        " + (base.DbContext.IsOracle() ? " AND ROWNUM = 1" : "") + ")" +
               "                   WHEN 'E' THEN OOS.DTA_EMISSAO" +
               "                   WHEN 'N' THEN OOS.DTA_ENCERRAMENTO" +
               "                 END >= (SELECT MAX(VV1.DTA_ENTRADA)" +
