@@ -257,9 +257,9 @@ namespace MelveLin.Geral
                                AND TIT.REVENDA > 0 
                                AND TIT.TITULO  > 0 ";
 
-            // Unlike the other queries this check does not trim, so a list of only spaces still
-            // adds "IN (   )" to the query.
-            if (!string.IsNullOrEmpty(slcTitulosCredito))
+            // Unlike the other queries a null list does not throw here; a list of only spaces
+            // means no type filter.
+            if (!string.IsNullOrWhiteSpace(slcTitulosCredito))
             {
                 slcSQL = slcSQL + " and TIT.TIPO IN (" + slcTitulosCredito + ")";
             }
