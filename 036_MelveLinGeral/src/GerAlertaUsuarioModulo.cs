@@ -231,8 +231,8 @@ namespace MelveLin.Geral
 					// left-joined columns. An alert with no matching pending item therefore
 					// returns no row rather than a zero count. The message part has no such
 					// filter, so for a subscribed user it yields a row even at 0. The last part
-					// has no gau.USUARIO filter, so it covers every subscriber of alert 9 in that
-					// company and branch.
+					// is limited to the given user's subscription to alert 9 in that company and
+					// branch.
 					SQL = $@"select ga.ID , ga.ALERTA, count(gap.APROVACAO) QtdPendente, max(gap.DTA_INCLUSAO) DtaUltimoAlerta
                         from GER_ALERTA GA
                         inner join GER_ALERTA_USUARIO gau on (gau.ID_ALERTA = ga.ID)
@@ -298,6 +298,7 @@ namespace MelveLin.Geral
                         left join PEC_PEDIDO_TRANSF_SIMPLIFICADA ppts on (ppts.EMPRESA = :empresa and ppts.REVENDA_TRANSF = :revenda and ppts.STATUS = '0')
                         where ppts.EMPRESA = :empresa
                         and ppts.REVENDA_TRANSF = :revenda
+                        and gau.USUARIO = :usuario
                         and ga.ID = {9}
                         GROUP by ga.ID, ga.ALERTA";
 				}
