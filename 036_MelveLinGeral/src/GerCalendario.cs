@@ -466,11 +466,10 @@ namespace MelveLin.Geral
 						continue;
 					}
 					vlrFeriado += 1440;
-					if (dataIgualHoje)
+					if (dataIgualHoje && dataFim.Date.Equals(cal.DtaCalendario))
 					{
-						// When dataFim is today, this is subtracted once for every counted date in
-						// the period, not only for dataFim's own date. For example, two holidays
-						// with dataFim today at 14:30 give 2 × (1440 - 570) = 1740.
+						// When dataFim is today, this is subtracted only for dataFim's own date.
+						// For example, two holidays ending today at 14:30 give 1440 + 870 = 2310.
 						vlrFeriado -= minDescontoDataFim;
 					}
 				}
