@@ -534,7 +534,10 @@ namespace MelveLin.Geral
                             // Departments that do not exist, or that already have a target for
                             // this month, are skipped silently rather than failing, so re-running
                             // the copy only adds the missing rows.
-                            if (ExisteDepto(emp, rev.Split(".")[1], depto.Split(".")[2], transacao) &&
+                            if (int.Parse(rev.Split(".")[0]) == int.Parse(emp) &&
+                                int.Parse(depto.Split(".")[0]) == int.Parse(emp) &&
+                                int.Parse(depto.Split(".")[1]) == int.Parse(rev.Split(".")[1]) &&
+                                ExisteDepto(emp, rev.Split(".")[1], depto.Split(".")[2], transacao) &&
                                 !TemReferencia(emp, rev.Split(".")[1], depto.Split(".")[2], model.AnoMes, transacao))
                             {
                                 // The same model instance is reused for every insert, so only the
