@@ -101,9 +101,9 @@ namespace MelveLin.Geral.LayoutArquivos
         private bool ShouldUpdateResult(Referencia referencia)
         {
             // A De of "NULL" in any case matches fields marked IsNull. Otherwise the texts must
-            // match exactly, case included. Valor must not be null, or ToString throws.
+            // match exactly, case included. A null Valor matches no De text.
             var isReferenceNull = referencia.De.ToString().ToUpper() == "NULL";
-            var isReferenceEqualResult = referencia.De.ToString() == this.Valor.ToString();
+            var isReferenceEqualResult = referencia.De.ToString() == this.Valor?.ToString();
             return isReferenceNull && this.IsNull || isReferenceEqualResult;
         }
         private object UpdateResult(Referencia referencia)
