@@ -68,9 +68,8 @@ namespace MelveLin.Geral.LayoutArquivos
             }
 
             // In FixoSeparado each value gets the separator appended, so the last field has it
-            // removed here; e.g. "ABC;" becomes "ABC". If the last field failed and its Valor is
-            // null, ToString throws.
-            if (Tipo == TipoLayout.FixoSeparado)
+            // removed here; e.g. "ABC;" becomes "ABC". A last field that failed is left untouched.
+            if (Tipo == TipoLayout.FixoSeparado && !Campos[i].IsNull)
             {
                 var field = Campos[i];
                 var valor = Campos[i].Valor.ToString();
@@ -111,8 +110,7 @@ namespace MelveLin.Geral.LayoutArquivos
 
         /// <summary>
         /// Builds the error message with the raw text of the field; i is shown 1-based. This is
-        /// called from inside a catch, so a line too short for Substring throws again here and
-        /// escapes SetLinha.
+        /// called from inside a catch, so for a line too short only the available text is shown.
         /// </summary>
         private void TratarExcecao(int i, Campo fCampo, string Value)
         {
@@ -120,17 +118,23 @@ namespace MelveLin.Geral.LayoutArquivos
             switch (Tipo)
             {
                 case TipoLayout.Fixo:
-                    posicaoCampo = Value.Substring(fCampo.Inicio - 1, fCampo.Tamanho);
+                    posicaoCampo = Trecho(Value, fCampo.Inicio, fCampo.Tamanho);
                     break;
                 case TipoLayout.Separado:
                     posicaoCampo = Util.SeparaCampos(Value, fCampo.Inicio, Separador);
                     break;
                 case TipoLayout.FixoSeparado:
-                    posicaoCampo = Value.Substring(fCampo.Inicio - 1, fCampo.Tamanho) + Separador;
+                    posicaoCampo = Trecho(Value, fCampo.Inicio, fCampo.Tamanho) + Separador;
                     break;
             }
 
             mensagens.Add($"Campo: [{fCampo.Nome}] Posição do Campo: [{i + 1}] Conteúdo: [{posicaoCampo}]");
+        }
+
+        private static string Trecho(string Value, int inicio, int tamanho)
+        {
+            if (Value == null || inicio < 1 || inicio - 1 >= Value.Length) return "";
+            return Value.Substring(inicio - 1, Math.Max(0, Math.Min(tamanho, Value.Length - (inicio - 1))));
         }
 
         /// <summary>
