@@ -210,7 +210,7 @@ namespace MelveLin.Geral.LayoutArquivos.Utils
                 // Implied decimals: with numeroDecimais 2, "12345" becomes 123.45. Past 9 decimals
                 // the divisor overflows int and throws.
                 int divisor = numeroDecimais > 0 ? int.Parse($"1{new string('0', numeroDecimais)}") : 1;
-                return float.Parse(resultado) / divisor;
+                return decimal.Parse(resultado, CultureInfo.InvariantCulture) / divisor;
             }
 
             valueIsNull = true;
