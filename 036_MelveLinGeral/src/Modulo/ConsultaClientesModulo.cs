@@ -201,7 +201,10 @@ namespace MelveLin.Geral.Modulo
                 if (listaFiltro.Count == 0)
                     throw new BeltaroException("Nenhum cliente encontrado!", httpCode: 404);
 
-                // If every row had a null client the list is empty and "IN ()" is invalid SQL.
+                // If every row had a null client there is no one to search, so it also ends with 404.
+                if (!listaFiltro.Any(item => item.HasValue))
+                    throw new BeltaroException("Nenhum cliente encontrado!", httpCode: 404);
+
                 var clientesFiltro = string.Join(",", listaFiltro.Where(item => item.HasValue));
 
                 filtro = $"FC.CLIENTE IN ({clientesFiltro})";
