@@ -54,6 +54,11 @@ namespace MelveLin.Geral.Modulo
             HttpClient _request = new HttpClient();
             _request.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", await GetToken(Cadastro));
             HttpResponseMessage response = await _request.GetAsync(Url);
+            if (!response.IsSuccessStatusCode)
+            {
+                _request.Dispose();
+                throw new BeltaroException(response.ReasonPhrase, new StackTrace(true));
+            }
             string content = await response.Content.ReadAsStringAsync();
             _request.Dispose();
             return content;
