@@ -99,11 +99,11 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
                 {
                     if (UsaControleSenhas == "S")
                     {
-                        if (dSenha.Tables[0].Rows[0]["SENHA"].ToString() != NovaSenha.Cript())
+                        if (dSenha.Tables[0].Rows[0]["SENHA"].ToString() != (CriterioSeguranca == 0 ? NovaSenha.ToUpper() : NovaSenha).Cript())
                         {
                             if (NroSenhasUtilizadas > 0)
                             {
-                                if (!new GeralUtils().VerificaUltimasSenhas(idUsuario, NroSenhasUtilizadas, NovaSenha.Cript()))
+                                if (!new GeralUtils().VerificaUltimasSenhas(idUsuario, NroSenhasUtilizadas, (CriterioSeguranca == 0 ? NovaSenha.ToUpper() : NovaSenha).Cript()))
                                 {
                                     throw new BeltaroException(string.Format("A nova senha não pode ser igual a uma das últimas [{0}] senhas já utilizadas.", NroSenhasUtilizadas));
                                 }
