@@ -3,6 +3,7 @@ using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using MelveLin.DTO.Models.Geral;
 using System.Linq;
 using System.Data;
@@ -66,9 +67,9 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
                 // exist, no column matches and updateCampos stays empty.
                 if (usuarioOrigemConfig.Keys.Contains(item))
                 {
-                    // A value that is not a string reads as null here, so it is written as SQL
-                    // null. An empty string is written as null too.
-                    string vlr = usuarioOrigemConfig[item] as string;
+                    // Any value is converted to its invariant text here. A null value or an empty
+                    // string is written as SQL null.
+                    string vlr = Convert.ToString(usuarioOrigemConfig[item], CultureInfo.InvariantCulture);
                     updateCampos += $"{item} = {(string.IsNullOrEmpty(vlr) ? "null" : $"'{vlr.Replace("'", "''")}'")},";
                 }
             }
@@ -94,11 +95,10 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
 
             var existeMenu = (DbContext.Obter<GerUsuarioMenuModel>(selectUsuario, new { Usuario = usuario, Empresa = empresa, Revenda = revenda, Menu = menu }));
 
-            // When the menu row does not exist, the new row gets the original menu and not
-            // menuAlt.
+            // When the menu row does not exist, the new row gets menuAlt.
             if (existeMenu == null)
             {
-                AdicionaMenuUsuario(usuario, empresa, revenda, menu);
+                AdicionaMenuUsuario(usuario, empresa, revenda, menuAlt);
                 return;
             }
 
