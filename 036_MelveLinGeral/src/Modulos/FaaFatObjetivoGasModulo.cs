@@ -182,7 +182,7 @@ namespace MelveLin.Geral.Modulos
                 // period.
                 DbContext.Execute(cText, dadosVw);
 
-                // The new ID is one above the highest ID in FAT_OBJETIVO_GAS, which gives 1 when
+                // The new ID is one above the highest ID in VWB_OBJETIVO_RSE, which gives 1 when
                 // that table is empty. The ternary fills only the period that was given. For
                 // example, Semana = 12 stores SEMANA 12 with MES null, and Mes = 3 stores SEMANA
                 // null with MES 3.
@@ -206,7 +206,7 @@ namespace MelveLin.Geral.Modulos
                           VENDAS_TOTAIS, 
                           VENDAS_FINANCIAMENTO)
                           values(
-                          (select coalesce(max(ID),0) + 1 from FAT_OBJETIVO_GAS), 
+                          (select coalesce(max(ID),0) + 1 from VWB_OBJETIVO_RSE), 
                           :Empresa, 
                           :Revenda, 
                           :Vendedor, 
