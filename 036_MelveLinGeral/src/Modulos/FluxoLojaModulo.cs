@@ -472,8 +472,7 @@ namespace MelveLin.Geral.Modulos
                                 $"\n                                                                FROM CAC_PROVIDENCIA CP1" +
                                 $"\n                                                                WHERE CP1.EMPRESA = CP.EMPRESA" +
                                 $"\n                                                                AND CP1.REVENDA = CP.REVENDA" +
-                                $"\n                                                                AND CP1.CONTATO = CP.CONTATO" +
-                                $"\n                                                                AND CP1.PROVIDENCIA = CP.PROVIDENCIA))" +
+                                $"\n                                                                AND CP1.CONTATO = CP.CONTATO))" +
                                 $"\n                                                                IN ({(ParametrosCac(Empresa, Revenda)).RSEFormaTel})" +
                                 $"\n                            AND NEG.DTA_APR_GERENCIAL BETWEEN" +
                                 $"\n                            {DataHoraPSql(PvDataContatoIni, BancoDados)}" +
