@@ -48,9 +48,9 @@ namespace MelveLin.Geral.Modulos
         public MelveLinGerAgendamentosModel<T> ObterAgendamentosMelveLin<T>(int menu, int contador)
             where T : class
         {
-            // The lookup returns a list that may be empty. FirstOrDefault then hands a null item
-            // to the wrapper model.
-            return new MelveLinGerAgendamentosModel<T>((ObterAgendamentos(menu, contador) ?? throw new BeltaroParametrosRequestInvalidos($"Contador indisponível para Agendamento da Extração de dados. Contador inválido: {contador}")).FirstOrDefault());
+            // The lookup returns a list that may be empty. An empty list means the counter is
+            // invalid, and an exception is raised.
+            return new MelveLinGerAgendamentosModel<T>(ObterAgendamentos(menu, contador).FirstOrDefault() ?? throw new BeltaroParametrosRequestInvalidos($"Contador indisponível para Agendamento da Extração de dados. Contador inválido: {contador}"));
         }
 
         public List<MelveLinGerAgendamentosModel<T>> ObterAgendamentosMelveLin<T>(int menu, string botao = null) where T : class
@@ -65,9 +65,9 @@ namespace MelveLin.Geral.Modulos
         public AutshopGerAgendamentosModel<T> ObterAgendamentosAutoshop<T>(int menu, int contador)
             where T : class
         {
-            // The Autoshop wrapper follows the same null-on-missing behaviour as the MelveLin
+            // The Autoshop wrapper raises the same invalid-counter error as the MelveLin
             // lookup.
-            return new AutshopGerAgendamentosModel<T>((ObterAgendamentos(menu, contador) ?? throw new BeltaroParametrosRequestInvalidos($"Contador indisponível para Agendamento da Extração de dados. Contador inválido: {contador}")).FirstOrDefault());
+            return new AutshopGerAgendamentosModel<T>(ObterAgendamentos(menu, contador).FirstOrDefault() ?? throw new BeltaroParametrosRequestInvalidos($"Contador indisponível para Agendamento da Extração de dados. Contador inválido: {contador}"));
         }
 
         public SQLPaginacaoResultado<AutshopGerAgendamentosModel<R>> ObterAgendamentosAutoshop<R>(SQLPaginacaoRequest<FiltroAgendamentosAutoshopModel, ObterAgendamentosAutoshopModel> request)
