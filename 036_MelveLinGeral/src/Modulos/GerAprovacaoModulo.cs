@@ -342,9 +342,9 @@ namespace MelveLin.Geral.Modulos
                 {
                     throw new BeltaroDialogConfirmationException("Operação necessita de confirmação", null, MelveLin.ExceptionManager.ConfiguracoesComunsDeDialogo.PerguntaSimNao($"Solicitação para função {codigoFuncao} - {respostaFuncao.DescricaoFuncao} não autorizada. Solicitar novamente?", codigoFuncao, informacoesComplementares: informacoesComplementares), 208, "");
                 }
-                else if (situacaoAprovacao.Situacao == 3 && valorAprovado.HasValue)
+                else if (situacaoAprovacao.Situacao == 3)
                 {
-                    new GerAprovacaoModulo().AutorizacaoLiberada(empresa, revenda, situacaoAprovacao.Aprovacao, valorAprovado.Value);
+                    new GerAprovacaoModulo().AutorizacaoLiberada(empresa, revenda, situacaoAprovacao.Aprovacao, valorAprovado ?? 0);
 
                     return $"Autorização para a função {codigoFuncao} - {respostaFuncao.DescricaoFuncao} aprovada pela solicitação número {situacaoAprovacao.Aprovacao}";
                 }
@@ -568,7 +568,7 @@ namespace MelveLin.Geral.Modulos
 
             if (codItem > 0)
             {
-                sql += $@" left join GER_APROVACAO_ITEM GAI on (GAP.EMPRESA = GAI.EMPRESA and 
+                sql += $@" inner join GER_APROVACAO_ITEM GAI on (GAP.EMPRESA = GAI.EMPRESA and 
 						                                            GAP.REVENDA = GAI.REVENDA and 
 															        GAP.CONTATO = GAI.CONTATO and 
 															        GAP.APROVACAO = GAI.APROVACAO and 
@@ -1338,10 +1338,10 @@ namespace MelveLin.Geral.Modulos
         public List<VerificarAprovacaoModel> VerificaAprovacao(int empresa, int revenda, long contato, int? funcao, DbTransaction transaction = null)
         {
             var sql = "SELECT APROVADO Aprovado, \n" +
-                                  "PER_SOLICITADO PerAprovado, \n" +
-                                  "VAL_SOLICITADO ValAprovado,\n" +
-                                  "PER_SOLICITADO_MO PerAprovadoMo,\n" +
-                                  "VAL_SOLICITADO_MO ValAprovadoMo\n" +
+                                  "PER_APROVADO PerAprovado, \n" +
+                                  "VAL_APROVADO ValAprovado,\n" +
+                                  "PER_APROVADO_MO PerAprovadoMo,\n" +
+                                  "VAL_APROVADO_MO ValAprovadoMo\n" +
                            "FROM GER_APROVACAO \n" +
                            "WHERE EMPRESA = :Empresa \n" +
                              "AND REVENDA = :Revenda \n" +
