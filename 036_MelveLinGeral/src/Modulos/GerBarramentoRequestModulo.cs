@@ -63,9 +63,11 @@ namespace MelveLin.Geral.Modulos
             model.tabela_dms = tabelaDms;
             model.data_ultimo_request = data;
 
-            // Chooses between insert and update by comparing the read value with
-            // DateTime.MinValue.
-            if (GetDataUltimoRequest(tabelaDms) == DateTime.MinValue)
+            // Chooses between insert and update by checking whether the table already has a row.
+            string sql = @"Select DATA_ULTIMO_REQUEST as Data from GER_BARRAMENTO_REQUEST 
+                                     where TABELA_DMS = :tabela_dms ";
+            Conexao.GetInstance().setInternal(true);
+            if (Conexao.GetInstance().Obter<UltimoRequest>(Conexao.GetInstance().MapeiaPropriedadesParaSQL(sql, model)) is null)
             {
                 PostBarramentoRequest(model);
             }
