@@ -46,7 +46,7 @@ namespace MelveLin.Geral.Modulos
 							 OBRIGAR_CST_OUTRO_VEIC_USADOS as {(modelNovo ? "ObrigarCSTOutroVeicUsados" : "cstOutroVeiculoUsado")},
 							 PERC_RED_BASE_ICM as {(modelNovo ? "PercRedBaseICM" : "percRedBaseICM")},
 							 GRAVA_ISENTO_OUTROS as {(modelNovo ? "GravaIsentoOutros" : "gravaIsentoOutros")},
-							 REDUZ_IPI_COM_BASEICMSTST as {(modelNovo ? "ReduzIpiComBaseicmsst" : "reduzIpiComBaseicmstst")}
+							 REDUZ_IPI_COM_BASEICMSTST as {(modelNovo ? "ReduzIpiComBaseicmstst" : "reduzIpiComBaseicmstst")}
                         from GER_CODIGO_TRIBUTACAO ";
         }
 
@@ -390,10 +390,10 @@ namespace MelveLin.Geral.Modulos
         {
             // Only the SQL text is returned, and the arguments are not used in it. The caller must
             // bind :Empresa and :CodigoTributacao. The join to GER_CODTRIB_BENEFFISCAL is on the
-            // code only, so benefit rows of other companies that share the code are included.
+            // company and the code, so only benefit rows of the requested company are included.
             return @"SELECT BF.EMPRESA as Empresa, BF.CODIGO_TRIBUTACAO as CodigoTributacao, BF.COD_BENEF_FISCAL as CodigoBeneficioFiscal
                                    FROM GER_CODIGO_TRIBUTACAO CDT
-                                  INNER JOIN GER_CODTRIB_BENEFFISCAL BF ON (CDT.CODIGO_TRIBUTACAO = BF.CODIGO_TRIBUTACAO)
+                                  INNER JOIN GER_CODTRIB_BENEFFISCAL BF ON (CDT.EMPRESA = BF.EMPRESA AND CDT.CODIGO_TRIBUTACAO = BF.CODIGO_TRIBUTACAO)
                                   WHERE CDT.EMPRESA = :Empresa
                                     AND CDT.CODIGO_TRIBUTACAO = :CodigoTributacao ";
         }
