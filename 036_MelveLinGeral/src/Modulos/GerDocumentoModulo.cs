@@ -40,7 +40,7 @@ namespace MelveLin.Geral.Modulos
                 listaTipoVariaveis.Add(new TipoVariaveis("<SERVICO>", "Serviço"));
                 listaTipoVariaveis.Add(new TipoVariaveis("<E-MAIL CASA>", "E-mail da Casa do Cliente"));
                 listaTipoVariaveis.Add(new TipoVariaveis("<E-MAIL TRABALHO>", "E-mail do Trabalho do Cliente"));
-                listaTipoVariaveis.Add(new TipoVariaveis("<REVENDA]>", "Razão Social da Revenda"));
+                listaTipoVariaveis.Add(new TipoVariaveis("<REVENDA>", "Razão Social da Revenda"));
                 listaTipoVariaveis.Add(new TipoVariaveis("<RUA>", "Endereço do Cliente"));
                 listaTipoVariaveis.Add(new TipoVariaveis("<BAIRRO>", "Bairro do Cliente"));
                 listaTipoVariaveis.Add(new TipoVariaveis("<CIDADE>", "Cidade do Cliente"));
@@ -968,7 +968,7 @@ namespace MelveLin.Geral.Modulos
                 listaTipoVariaveis.Add(new TipoVariaveis("<VALOR-SERVICO11>", "Valor do Serviço Ocorrência 11"));
                 listaTipoVariaveis.Add(new TipoVariaveis("<SEQ-SERVICO12>", "Sequência Serviço Ocorrência 12"));
                 listaTipoVariaveis.Add(new TipoVariaveis("<DES-SERVICO12>", "Descrição do Serviço Ocorrência 12"));
-                listaTipoVariaveis.Add(new TipoVariaveis("<VALOR-SERVICO13>", "Valor do Serviço Ocorrência 12"));
+                listaTipoVariaveis.Add(new TipoVariaveis("<VALOR-SERVICO12>", "Valor do Serviço Ocorrência 12"));
                 listaTipoVariaveis.Add(new TipoVariaveis("Dados do Usuário:", null));
                 listaTipoVariaveis.Add(new TipoVariaveis("<NOME-USUARIO>", "Nome do Usuário"));
                 // Owner tags here use underscores in some names and hyphens in others, for example
@@ -1128,10 +1128,11 @@ namespace MelveLin.Geral.Modulos
                 // Solicitations use @1, services use @2 and part items use @3. The same base name,
                 // for example DATA_REQUISICAO, is used for both services and parts; only the
                 // suffix tells them apart.
-                listaTipoVariaveis.Add(new TipoVariaveis("Lista das Solicitações (Utilizar em tabelas do Editor):", "<NUM_SOLICITACAO_@1>"));
-                listaTipoVariaveis.Add(new TipoVariaveis("Número da Solicitação", "<COD_SOLICITACAO_@1>"));
-                listaTipoVariaveis.Add(new TipoVariaveis("Código da Solicitação", "<DESC_SOLICITACAO_@1>"));
-                listaTipoVariaveis.Add(new TipoVariaveis("Descrição da Solicitação", "Lista dos Serviços (Utilizar em tabelas do Editor):"));
+                listaTipoVariaveis.Add(new TipoVariaveis("Lista das Solicitações (Utilizar em tabelas do Editor):", null));
+                listaTipoVariaveis.Add(new TipoVariaveis("<NUM_SOLICITACAO_@1>", "Número da Solicitação"));
+                listaTipoVariaveis.Add(new TipoVariaveis("<COD_SOLICITACAO_@1>", "Código da Solicitação"));
+                listaTipoVariaveis.Add(new TipoVariaveis("<DESC_SOLICITACAO_@1>", "Descrição da Solicitação"));
+                listaTipoVariaveis.Add(new TipoVariaveis("Lista dos Serviços (Utilizar em tabelas do Editor):", null));
                 listaTipoVariaveis.Add(new TipoVariaveis("<NUM_SERVICOS_@2>", "Número do Serviço"));
                 listaTipoVariaveis.Add(new TipoVariaveis("<COD_MO_SERVICOS_@2>", "Código de Mão-de-obra do Serviço"));
                 listaTipoVariaveis.Add(new TipoVariaveis("<DESC_SERVICOS_@2>", "Descrição da Mão-de-obra do Serviço"));
