@@ -146,7 +146,7 @@ namespace MelveLin.Geral.Modulos
         {
             var sql = @"INSERT INTO GER_ENDERECO_EMISSAO_NF
                                 (EMPRESA, REVENDA, CONTATO, CLIENTE, CLIENTE_SERVICO, END_NF_PECA, END_NF_SERVICO, END_NF_VEICULO)
-                                VALUES(:Empresa, :Revenda, :Contato, :Cliente, :ClienteServico, :EndNFPeca, :EndNFServico, :EndNFVeiculo);";
+                                VALUES(:Empresa, :Revenda, :Contato, :Cliente, :ClienteServico, :EndNFPeca, :EndNFServico, :EndNFVeiculo)";
 
             DbContext.Execute(sql, registro, transaction);
         }
