@@ -236,7 +236,7 @@ namespace MelveLin.Geral.Modulos
 
                     // ENVIAR PARA CONSULTAR A ANALISE DE CREDITO DO CLIENTE
                     urlFull = endPointApi + "/consultas/depsmix";
-                    StringContent? content = ToRequest(dataConsulta);
+                    StringContent? content = ToRequest(dataConsulta.Value);
                     Log("Enviando os dados para consultar o credito do cliente na Deps" 
                         + "\r\nURL > " + urlFull 
                         + "\r\ndocumento >  " + cliente.Documento 
