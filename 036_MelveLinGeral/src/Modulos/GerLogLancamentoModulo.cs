@@ -34,14 +34,14 @@ namespace MelveLin.Geral.Modulos
                                INNER JOIN GER_USUARIO GU ON GLL.USUARIO = GU.USUARIO 
                                WHERE GLL.EMPRESA = :Empresa
                                  AND GLL.REVENDA = :Revenda
-                                 AND ((GLL.NRO_OS = :NroOS))
+                                 AND ((GLL.NRO_OS = :NroOS)
                                   OR GLL.CONTATO = :Contato
                                   OR (GLL.CONTATO = (select CAC.CONTATO_ORIGEM 
                                                      from CAC_CONTATO CAC
                                                      where CAC.CONTATO = :Contato
                                                        and CAC.EMPRESA = :Empresa
                                                        and CAC.REVENDA = :Revenda
-                                                      AND GLL.NRO_OS IS NULL))
+                                                      AND GLL.NRO_OS IS NULL)))
                                ORDER BY GLL.SEQUENCIA ";
 
             return DbContext.ObterLista<ObterOrdemServicoManutencaoLogAlteracoesModel>(sqlLogLancamento, new { Empresa, Revenda, NroOS, Contato });
