@@ -188,7 +188,8 @@ namespace MelveLin.Geral.Modulos
                     var vezes = check.First().Split(".")[1].ToInt() + 1;
 
                     //Troca os campos no string de origem pelo campo novo
-                    entity.Realizado = entity.Realizado.Replace(check.First(), $"{empresa}.{vezes}.{status}");
+                    var atual = check.First();
+                    entity.Realizado = string.Join(";", entity.Realizado.Split(";").Select(x => x == atual ? $"{empresa}.{vezes}.{status}" : x));
 
                 }
             }
