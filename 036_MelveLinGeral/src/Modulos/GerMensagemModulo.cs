@@ -80,6 +80,9 @@ namespace MelveLin.Geral.Modulos
                         WHERE USUARIO_ORIGEM = {usuarioOrigem} 
                         AND USUARIO_DESTINO = {usuarioDestino} ";
 
+            if (this.UsaBaseModulo)
+                return this.DbContext.ObterScalar<DateTime?>(sqlMax, null, this.DbContextTransacao) ?? default(DateTime);
+
             return Conexao.GetInstance().GetScalar<DateTime>(sqlMax);
         }
 
