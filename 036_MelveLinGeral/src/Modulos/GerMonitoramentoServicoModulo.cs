@@ -51,7 +51,7 @@ namespace MelveLin.Geral.Modulos
             model.Resultado = Resultado;
             model.DtaUltimaExecucao = DateTime.Now;
             // An empty error leaves Erro unset on the model.
-            if (Erro != string.Empty)
+            if (!string.IsNullOrEmpty(Erro))
             {
                 Erro = FormataString(Erro, 4000);
                 model.Erro = Erro;
