@@ -262,11 +262,11 @@ namespace MelveLin.Geral.Modulos
                              FROM
                                 GER_REVENDA gr
                              WHERE
-                                gr.CNPJ NOT IN (:listCnpj)
+                                gr.CNPJ NOT IN :listCnpj
                              AND
  	                         	gr.EMPRESA = :empresa";
 
-            var param = new { empresa, listCnpj };
+            var param = new { empresa, listCnpj = listCnpj.Split(',') };
 
             return DbContext.ObterLista<DropdownEquals>(sqlCommandText, param);
         }
