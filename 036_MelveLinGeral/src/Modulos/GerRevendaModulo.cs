@@ -199,10 +199,9 @@ namespace MelveLin.Geral.Modulos
                 //Se não achou nada, pega o CNPJ da menor empresa/revenda com a mesma raiz como default
                 if (string.IsNullOrWhiteSpace(cnpj))
                 {
-                    // The fallback takes the lowest EMPRESA and the lowest REVENDA as two separate
-                    // minimums over the root. A row is found only if one branch holds both
-                    // minimums at once. Otherwise cnpj stays empty and the exact lookup below
-                    // throws.
+                    // The fallback takes the lowest EMPRESA over the root and, within that
+                    // company, the lowest REVENDA of the root. If no branch of the root exists,
+                    // cnpj stays empty and the exact lookup below throws.
                     sql = $@"SELECT gr.CNPJ
                                FROM GER_REVENDA gr 
                                WHERE gr.CNPJ {condicao}
@@ -213,7 +212,8 @@ namespace MelveLin.Geral.Modulos
                                AND gr.REVENDA = (
 		                               SELECT MIN(gr2.REVENDA)
 		                               FROM GER_REVENDA gr2
-		                               WHERE gr2.CNPJ {condicao})";
+		                               WHERE gr2.CNPJ {condicao}
+		                               AND gr2.EMPRESA = gr.EMPRESA)";
                     cnpj = DbContext.ObterScalar<string>(sql, new { cnpjCondicao });
                 }
             }
@@ -435,7 +435,7 @@ namespace MelveLin.Geral.Modulos
                     selRegistro.Colunas = new string[] { "Cód.", "Razão" };
                     selRegistro.fCommandText = $@"SELECT REVENDA, RAZAO_SOCIAL
                                                              FROM GER_REVENDA 
-                                                            WHERE EMPRESA =  {pFiltro.Empresa};";
+                                                            WHERE EMPRESA =  {pFiltro.Empresa}";
                     // The selector gets permission function 284 in addition to the fixed query.
                     selRegistro.fFuncaoPermissao = 284;
                     selRegistro.fMultiplaEscolha = fMultiplaEscolha;
@@ -753,10 +753,10 @@ namespace MelveLin.Geral.Modulos
             };
 
             var usuarioModulo = new Modulos.Cadastro.Usuarios.UsuariosModulo();
-            // This query is always built. It replaces the access-based query except when the
-            // running application is the showroom one and the user has no showroom branches.
+            // This query is always built. It replaces the access-based query only when the
+            // running application is the showroom one and the user has showroom branches.
             var queryGestaoShowroom = new Modulos.Cadastro.Usuarios.UsuariosModulo().BuscaEmpresaRevendaUsuario((int)Constantes.TIPOMENU.GestaoShowroom, pFiltro.Usuario, indice: 1);
-            if (ContextRequest.GetContextNomeAplicativo("MelveLinPrincipal") == "MelveLinGestaoShowroom" && !usuarioModulo.PossuiEmpresaRevendaUsuario((int)Constantes.TIPOMENU.GestaoShowroom, pFiltro.Usuario))
+            if (ContextRequest.GetContextNomeAplicativo("MelveLinPrincipal") != "MelveLinGestaoShowroom" || !usuarioModulo.PossuiEmpresaRevendaUsuario((int)Constantes.TIPOMENU.GestaoShowroom, pFiltro.Usuario))
             {
                 selRegistro.fCommandText = query;
             }
