@@ -18,8 +18,10 @@ namespace MelveLin.Geral.Modulos
             foreach (var m in SqlExecutado)
             {
                 // Drops the first 19 characters and cuts at ", DetalhesDoErro". A message without
-                // that marker, or shorter than 19 characters, throws and stops the whole list.
-                m.Erro = m.Erro.Substring(19, m.Erro.IndexOf(", DetalhesDoErro", 0, m.Erro.Length) - 19).RemoveEspacosExtras();
+                // that marker, or shorter than 19 characters, is left as it is.
+                var fim = m.Erro.IndexOf(", DetalhesDoErro", 0, m.Erro.Length);
+                if (fim >= 19)
+                    m.Erro = m.Erro.Substring(19, fim - 19).RemoveEspacosExtras();
             }
             return SqlExecutado;
         }
