@@ -61,10 +61,10 @@ namespace MelveLin.Geral.Modulos
 
         public void AtualizaDescricaoVw(string idProcesso, string descricao, IDbTransaction transaction = null)
         {
-            // Filters by ID_PROCESSO only, not PROCESSO, so a matching ID under another process is
-            // updated too.
+            // Filters by ID_PROCESSO within the VW-REVISOES process only.
             DbContext.Execute(@"UPDATE GER_TABELAS SET DESCRICAO = :descricao 
-                                  where ID_PROCESSO = :idProcesso", new { idProcesso, descricao }, transaction);
+                                  where PROCESSO = 'VW-REVISOES'
+                                    and ID_PROCESSO = :idProcesso", new { idProcesso, descricao }, transaction);
         }
 
         public List<IdProcessoDescricaoModel> RetornaProcessoVw()
