@@ -136,13 +136,11 @@ namespace MelveLin.Geral.Modulos
                         // when they are null. Vendor lookups and calendar queries further down
                         // rely on those values being set.
                         var turno = BuscaTurno(Empresa, Revenda, Contato, Tipo, agenda, transaction);
-                        // request.Cliente is never set on this request object, so the value passed
-                        // is whatever the request model holds by default, not the Cliente
-                        // parameter.
-                        validacoes.IntervaloPesquisaLiberado = GeraContatoIntervaloPesquisa(request.Cliente, agenda, Tipo, turno, transaction: transaction);
-                        // GravaContato is only ever set to true here, never cleared before this
-                        // call. A true value left over from an earlier schedule is kept unless a
-                        // step below clears it.
+                        // The Cliente parameter is passed as the customer to check.
+                        validacoes.IntervaloPesquisaLiberado = GeraContatoIntervaloPesquisa(Cliente, agenda, Tipo, turno, transaction: transaction);
+                        // GravaContato is only ever set to true in this call, so it is cleared
+                        // first and a value left over from an earlier schedule does not carry over.
+                        validacoes.GravaContato = false;
                         SetaGravaContatoEnviaMensagem(validacoes, agenda.TipoResultado);
 
                         validacoes.UsuarioVendedor = GeraContatoUsuarioVendedor(Empresa, Revenda, Contato, Tipo, agenda, transaction);
@@ -273,13 +271,13 @@ namespace MelveLin.Geral.Modulos
 
                                 if (diasDatas > 0)
                                 {
-                                    // Returns the latest normal calendar day that falls strictly
-                                    // inside the 60 days before the appointment. The lead time is
-                                    // checked above but is not used in this query.
+                                    // Returns the latest normal calendar day on or before the
+                                    // appointment minus the lead time in days, within the 60 days
+                                    // before the appointment.
                                     string sqlLembrarAgenda = @"select DTA_CALENDARIO from GER_CALENDARIO
                                                                 where EMPRESA = :Empresa
                                                                   and REVENDA = :Revenda
-                                                                  and DTA_CALENDARIO < :dtaAgendada
+                                                                  and DTA_CALENDARIO <= :dtaAgendada
                                                                   and DTA_CALENDARIO > :dtaAgendadaAlterada
                                                                   and TIPO_DA_DATA = 'N'
                                                              order by 1 desc";
@@ -288,7 +286,7 @@ namespace MelveLin.Geral.Modulos
                                         {
                                             Empresa,
                                             Revenda,
-                                            dtaAgendada,
+                                            dtaAgendada = dtaAgendada.AddDays(-diasDatas),
                                             dtaAgendadaAlterada = dtaAgendada.AddDays(-60)
                                         },
                                         transaction);
@@ -415,12 +413,36 @@ namespace MelveLin.Geral.Modulos
                                         AtualizaCacContato(parameters, transaction);
                                     }
 
-                                    // The second insert reuses the same parameters object,
-                                    // including the contact number.
+                                    // The second insert takes its own contact number and
+                                    // otherwise the same values as the first.
                                     if (Usuario > 0)
                                     {
                                         sql = MontaSqlInsertCacContato(Contato, Tipo, request, resgate, PosVendas, ref dtaHoraContato, dtaContatoAgenda, tipoAgendamento, nroOS, temAgendaPV: false);
-                                        DbContext.Execute(sql, parameters, transaction);
+                                        int proximoNumeroContato2 = funcoGerais.BuscaProximoNumeroTran(Empresa, Revenda, "CAC_CONTATO", "CONTATO", 1, "", 0, transaction);
+                                        DbContext.Execute(sql, new
+                                        {
+                                            parameters.empresa,
+                                            parameters.revenda,
+                                            nroContato = proximoNumeroContato2,
+                                            parameters.dtaHoraContato,
+                                            parameters.descPesquisa,
+                                            parameters.AtivoPassivo,
+                                            parameters.Departamento,
+                                            parameters.TipoContato,
+                                            parameters.SubTipoContato,
+                                            parameters.usuario,
+                                            parameters.Cliente,
+                                            parameters.contato,
+                                            parameters.FormaContato,
+                                            parameters.OrigemTrafego,
+                                            parameters.origem,
+                                            parameters.tipo,
+                                            parameters.agendaPesquisa,
+                                            parameters.nroOS,
+                                            parameters.lembrar,
+                                            parameters.Chassi,
+                                            parameters.resgate
+                                        }, transaction);
                                     }
 
                                     validacoes.GravaContato = true;
@@ -434,11 +456,11 @@ namespace MelveLin.Geral.Modulos
                                 // order gets the contact anyway. This time the insert includes the
                                 // brand, so RENNOTIA rows get MOTIVO_CONTATO.
                                 lstFatVendedor = BuscaFatVendedor(Empresa, Revenda, agenda, validacoes, dtaHoraContato, temTotal: false, transaction: transaction);
-                                if (lstFatVendedor != null)
+                                if (lstFatVendedor != null && lstFatVendedor.Count > 0)
                                 {
                                     int proximoNumeroContato = funcoGerais.BuscaProximoNumeroTran(Empresa, Revenda, "CAC_CONTATO", "CONTATO", 1, "", 0, transaction);
 
-                                    // Throws when the list is empty.
+                                    // The list holds at least one vendor here.
                                     var fatVendedorResult = lstFatVendedor[0];
                                     var parameters = new
                                     {
@@ -477,10 +499,33 @@ namespace MelveLin.Geral.Modulos
                                     if (Usuario > 0)
                                     {
                                         sql = MontaSqlInsertCacContato(Contato, Tipo, request, resgate, PosVendas, ref dtaHoraContato, dtaContatoAgenda, tipoAgendamento, nroOS);
-                                        // The new number is not put into parameters, so this
-                                        // insert reuses the number of the first insert.
+                                        // This insert takes the new number and otherwise the
+                                        // same values as the first insert.
                                         proximoNumeroContato = funcoGerais.BuscaProximoNumeroTran(Empresa, Revenda, "CAC_CONTATO", "CONTATO", 1);
-                                        DbContext.Execute(sql, parameters, transaction);
+                                        DbContext.Execute(sql, new
+                                        {
+                                            parameters.empresa,
+                                            parameters.revenda,
+                                            nroContato = proximoNumeroContato,
+                                            parameters.dtaHoraContato,
+                                            parameters.descPesquisa,
+                                            parameters.AtivoPassivo,
+                                            parameters.Departamento,
+                                            parameters.TipoContato,
+                                            parameters.SubTipoContato,
+                                            parameters.usuario,
+                                            parameters.Cliente,
+                                            parameters.contato,
+                                            parameters.FormaContato,
+                                            parameters.OrigemTrafego,
+                                            parameters.origem,
+                                            parameters.tipo,
+                                            parameters.agendaPesquisa,
+                                            parameters.nroOS,
+                                            parameters.lembrar,
+                                            parameters.Chassi,
+                                            parameters.resgate
+                                        }, transaction);
                                     }
                                 }
                             }
@@ -591,8 +636,8 @@ namespace MelveLin.Geral.Modulos
                     });
                 }
 
-                // A failure in any schedule skips the commit. The exception is swallowed, so the
-                // caller gets no error.
+                // A failure in any schedule skips the commit, and the exception is passed on to
+                // the caller.
                 if (executeCommitTransaction)
                 {
                     DbContext.CommitTransaction();
@@ -604,6 +649,7 @@ namespace MelveLin.Geral.Modulos
                 {
                     DbContext.RollbackTransaction();
                 }
+                throw;
             }
         }
 
@@ -672,10 +718,10 @@ namespace MelveLin.Geral.Modulos
                                         where DTA_MENSAGEM    =  :DataHora
                                           and USUARIO_ORIGEM  =  :UsuarioOrigem
                                           and USUARIO_DESTINO =  :UsuarioDestino";
-            // ObterScalar<DateTime> never yields null, so HasValue is always true and the second
-            // query always runs. The insert still uses DateTime.Now, and the DataHora computed
-            // here is not used.
-            DateTime? DataHora = DbContext.ObterScalar<DateTime>(sqlDtaMsg, new { DataHora = DateTime.Now, UsuarioOrigem, UsuarioDestino }, transaction);
+            // When a message already exists at this time, the insert uses one second after the
+            // latest message from that time on.
+            DateTime dataHoraAtual = DateTime.Now;
+            DateTime? DataHora = DbContext.ObterScalar<DateTime?>(sqlDtaMsg, new { DataHora = dataHoraAtual, UsuarioOrigem, UsuarioDestino }, transaction);
 
             if (DataHora.HasValue)
             {
@@ -684,12 +730,12 @@ namespace MelveLin.Geral.Modulos
                                                   and USUARIO_ORIGEM  =  :UsuarioOrigem
                                                   and USUARIO_DESTINO =  :UsuarioDestino
                                                 order by DTA_MENSAGEM desc";
-                DataHora = DbContext.ObterScalar<DateTime>(sqlDtaMsg, new { DataHora = DateTime.Now, UsuarioOrigem, UsuarioDestino }, transaction).AddSeconds(1);
+                DataHora = (DbContext.ObterScalar<DateTime?>(sqlDtaMsg, new { DataHora = dataHoraAtual, UsuarioOrigem, UsuarioDestino }, transaction) ?? DataHora.Value).AddSeconds(1);
             }
 
             sqlDtaMsg = @"Insert into GER_MENSAGEM (DTA_MENSAGEM, USUARIO_ORIGEM,USUARIO_DESTINO,ASSUNTO,MENSAGEM,SITUACAO) 
                                                                 values(:DataHora, :UsuarioOrigem, :UsuarioDestino, :Assunto, :Mensagem, 'N')";
-            DbContext.Execute(sqlDtaMsg, new { DataHora = DateTime.Now, UsuarioOrigem, UsuarioDestino, Assunto, Mensagem }, transaction);
+            DbContext.Execute(sqlDtaMsg, new { DataHora = DataHora ?? dataHoraAtual, UsuarioOrigem, UsuarioDestino, Assunto, Mensagem }, transaction);
         }
 
         /// <summary>
@@ -769,7 +815,11 @@ namespace MelveLin.Geral.Modulos
                                                   and FCL.CLIENTE = CCO.CLIENTE";
             }
 
-            // When neither condition above holds, sqlMensagem is still empty when this query runs.
+            // When neither condition above holds, there is no query to run and null is returned.
+            if (string.IsNullOrEmpty(sqlMensagem))
+            {
+                return null;
+            }
             MensagemModel mensagemModel = DbContext.Obter<MensagemModel>(sqlMensagem, new { Empresa, Revenda, Contato }, transaction);
             // Phones get an area-code prefix only when the area code is positive. Example: 11 and
             // 99990000 give "(11)99990000".
@@ -1134,9 +1184,9 @@ namespace MelveLin.Geral.Modulos
                 }
                 else
                 {
-                    // Tipo "14" needs dtaContatoAgenda, but the call above does not pass it, so
-                    // .Value throws.
-                    maiorDataPesquisa = dtaContatoAgenda.Value;
+                    // Tipo "14" uses dtaContatoAgenda when it is given, and otherwise keeps the
+                    // date worked out above.
+                    maiorDataPesquisa = dtaContatoAgenda ?? maiorDataPesquisa;
                 }
 
                 string sqlAgenda = @"Select CCO.CONTATO from CAC_CONTATO CCO
@@ -1440,9 +1490,9 @@ namespace MelveLin.Geral.Modulos
         {
             bool isPesquisaOS;
 
-            // Applies only to schedule type 1 with Tipo "0". It passes when none of the four
+            // Applies only to schedule type 1 with Tipo "O". It passes when none of the four
             // service flags equals 1.
-            if (agenda.SomenteOsEncerrada == 'S' && agenda.TipoPesquisa == 1 && Tipo == "0")
+            if (agenda.SomenteOsEncerrada == 'S' && agenda.TipoPesquisa == 1 && Tipo == "O")
             {
                 string sqlParmPesquisa = @"select SERVICO_EXTERNO,
                                                 SERVICO_INTERNO, 
@@ -1585,8 +1635,8 @@ namespace MelveLin.Geral.Modulos
         {
             bool tipoPessoaLiberado;
 
-            // Tipo values outside this list are always rejected here. When none of the three flags
-            // is set, any person type passes.
+            // Tipo values outside this list are not filtered by person type. When none of the
+            // three flags is set, any person type passes.
             if (Tipo == "V" || Tipo == "O" || Tipo == "8" || Tipo == "9" || Tipo == "9" || Tipo == "10" || Tipo == "14" || Tipo == "15")
             {
                 tipoPessoaLiberado = agenda.GerarContatoPF == null && agenda.GerarContatoPJ == null && agenda.GerarContatoO == null;
@@ -1607,7 +1657,7 @@ namespace MelveLin.Geral.Modulos
             }
             else
             {
-                tipoPessoaLiberado = false;
+                tipoPessoaLiberado = true;
             }
 
             return tipoPessoaLiberado;
