@@ -179,11 +179,11 @@ namespace MelveLin.Geral.Modulos
                 decimal valorOrcamentos = 0;
                 foreach(var orcamento in orcamentosAnteriores)
                 {
-                    valorOrcamentos += orcamento.ValorLiquido;
+                    valorOrcamentos = orcamento.ValorLiquido;
                 }
 
-                // True when the summed net values differ by at least one cent; an empty or null
-                // list means no earlier quote and returns false.
+                // True when the contact's payment total differs by at least one cent; an empty or
+                // null list means no earlier quote and returns false.
                 return (Math.Abs(valorOrcamentos - valorAtual) >= 0.01M);
             }
         }
