@@ -210,6 +210,7 @@ namespace MelveLin.Geral.Modulos
             Conexao conn = new Conexao();
 
             conn.IniciaTransacao();
+            bool desfeito = false;
 
             try
             {
@@ -258,14 +259,16 @@ namespace MelveLin.Geral.Modulos
             }
             catch (Exception e)
             {
+                desfeito = true;
                 conn.FazRollback();
                 throw;
             }
             finally
             {
-                // The commit sits in finally and also runs after a rollback in the catch block.
+                // The commit sits in finally and is skipped after a rollback in the catch block.
                 // The error is then rethrown.
-                conn.FazCommit();
+                if (!desfeito)
+                    conn.FazCommit();
             }
 
         }
@@ -432,6 +435,7 @@ namespace MelveLin.Geral.Modulos
             Conexao conn = new Conexao();
 
             conn.IniciaTransacao();
+            bool desfeito = false;
 
             try
             {
@@ -458,12 +462,14 @@ namespace MelveLin.Geral.Modulos
             }
             catch (Exception)
             {
+                desfeito = true;
                 conn.FazRollback();
                 throw;
             }
             finally
             {
-                conn.FazCommit();
+                if (!desfeito)
+                    conn.FazCommit();
             }
         }
 
@@ -475,6 +481,7 @@ namespace MelveLin.Geral.Modulos
             }
 
             var st = DbContext.IniciaTransacao();
+            bool desfeito = false;
 
             try
             {
@@ -509,12 +516,14 @@ namespace MelveLin.Geral.Modulos
             }
             catch (Exception)
             {
+                desfeito = true;
                 DbContext.RollbackTransaction(st);
                 throw;
             }
             finally
             {
-                DbContext.CommitTransaction(st);
+                if (!desfeito)
+                    DbContext.CommitTransaction(st);
             }
         }
 
