@@ -1389,9 +1389,8 @@ namespace MelveLin.Geral.Modulos
         private void AtualizaPecDemandaHistoricaPelaFatMovimentoItem(int empresa, int revenda, int codigoItem, int anoLancamento, int mesLancamento, IDbTransaction transacaoEmUso = null)
         {
             var dadosItem = CarregaDadosClasseDoItem(empresa, revenda, codigoItem, anoLancamento, mesLancamento, transacaoEmUso);
-            // DateTimeBeltaro(3, ...) is given day 3, but the invoice range still ends at the last
-            // day of that month.
-            var dtaInicioMes = new DateTimeBeltaro(3, mesLancamento, anoLancamento, 0, 0, 0).ToDateTime();
+            // The invoice range runs from day 1 to the last day of that month.
+            var dtaInicioMes = new DateTimeBeltaro(1, mesLancamento, anoLancamento, 0, 0, 0).ToDateTime();
 
             var sqlSelect = PreparaConsultaSqlDadosFatMovimentoItem(empresa, revenda, transacaoEmUso);
 
@@ -1426,7 +1425,8 @@ namespace MelveLin.Geral.Modulos
         {
             var resumoEstoque = ObtemResumoEstoqueInicial(empresa, revenda, codigoItem, anoLancamento, mesLancamento, transacaoEmUso);
             // The month is replayed from day 1 to its last day on top of that month's opening
-            // quantity and value. resumoEstoque is null when that month has no opening row.
+            // quantity and value. A month with no opening row starts from zero.
+            resumoEstoque ??= new EstoqueInicialNaItemRevendaResumoModel();
             var dtaInicioMes = new DateTimeBeltaro(1, mesLancamento, anoLancamento, 0, 0, 0).ToDateTime();
 
             var sqlSelect = PreparaConsultaSqlDadosFatMovimentoItem(empresa, revenda, transacaoEmUso);
