@@ -19,6 +19,7 @@ namespace MelveLin.Geral.Modulos
         public void AtualizaNovidades()
         {
             List<Estado> ufsPermitidos = modNovNovidades.GetEstados();
+            List<GerNovNovidadesModel> novidades = new List<GerNovNovidadesModel>();
 
             foreach (Estado estado in ufsPermitidos)
             {
@@ -29,19 +30,20 @@ namespace MelveLin.Geral.Modulos
                 if (response.ResponseStatus == ResponseStatus.Completed && response.Content.Replace("[", "").Replace("]", "").Length > 0)
                 {
                     var obj = JsonConvert.DeserializeObject<List<GerNovNovidadesModel>>(response.Content);
-
-                    // Each item is posted on its own; a failure partway leaves earlier items
-                    // already stored.
-                    foreach (GerNovNovidadesModel objModel in obj)
-                        modNovNovidades.PostGerNovNovidade(objModel);
+                    novidades.AddRange(obj);
                 }
             }
+
+            // Each item is posted on its own; a failure partway leaves earlier items
+            // already stored.
+            foreach (GerNovNovidadesModel objModel in novidades)
+                modNovNovidades.PostGerNovNovidade(objModel);
         }
 
         public void Sincroniza()
         {
             // Reads are synced before likes; each pass marks a movement as synced only when the
-            // HTTP call completed, so failed ones are retried next run.
+            // HTTP call succeeded, so failed ones are retried next run.
             SincronizaLidas();
             SincronizaLikes();
         }
@@ -54,9 +56,8 @@ namespace MelveLin.Geral.Modulos
             {
                 var response = DefinirNovidadeComoLida(model);
 
-                // Completed means a response arrived, not that it was a 2xx status, so an error
-                // reply from the service still marks the read as synced.
-                if (response.ResponseStatus == ResponseStatus.Completed)
+                // Only a completed call with a 2xx status marks the read as synced.
+                if (response.ResponseStatus == ResponseStatus.Completed && response.IsSuccessful)
                     modNovMovimento.PutSincGerNovMovimento_lidas(model.id_novidade, model.codigo_usuario);
             }
         }
@@ -69,7 +70,7 @@ namespace MelveLin.Geral.Modulos
             {
                 var response = DefinirLikeNovidade(model);
 
-                if (response.ResponseStatus == ResponseStatus.Completed)
+                if (response.ResponseStatus == ResponseStatus.Completed && response.IsSuccessful)
                     modNovMovimento.PutSincGerNovMovimento_likes(model.id_novidade, model.codigo_usuario);
             }
         }
