@@ -215,7 +215,7 @@ namespace MelveLin.Geral.Modulos
                     dados.RevendaAtualGrupoEconomico = ttrEmpresaMatriz;
                     break;
                 }
-                else if (model.GrpEcoFiliais.Contains(empresaRevenda))
+                else if (ContemCodigo(model.GrpEcoFiliais, empresaRevenda))
                 {
                     dados.RevendaAtualGrupoEconomico = ttrEmpresaFilial;
                     break;
@@ -223,6 +223,18 @@ namespace MelveLin.Geral.Modulos
             }
 
             return dados;
+        }
+
+        private static bool ContemCodigo(string? lista, string codigo)
+        {
+            if (string.IsNullOrWhiteSpace(lista))
+                return false;
+
+            foreach (string item in lista.Split(new[] { ',', ';', ' ', '\'' }, StringSplitOptions.RemoveEmptyEntries))
+                if (item == codigo)
+                    return true;
+
+            return false;
         }
 
         /// Retorna os dados de Matriz e Filiais.
