@@ -554,7 +554,7 @@ namespace MelveLin.Geral.Modulos
 
             // Same rule as the fixed layouts: only null or "0" give the zeroed pattern; any other
             // unparsable text prints the default DateTime.
-            if (DateTime.TryParse(pValor?.ToString(), out DateTime date) || pValor?.ToString() != "0")
+            if (DateTime.TryParse(pValor?.ToString(), out DateTime date) || (pValor?.ToString() ?? "0") != "0")
             {
                 return date.ToString(pFormatoData);
             }
