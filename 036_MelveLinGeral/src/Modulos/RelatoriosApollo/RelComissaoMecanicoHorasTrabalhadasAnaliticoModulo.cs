@@ -107,13 +107,12 @@ namespace MelveLin.Geral.Modulos.RelatoriosApollo
 			                                                             OEM.EQUIPE  = MEC.EQUIPE  and 
                                                                          OEM.REVENDA = MEC.REVENDA)
                                   where CDT.DTA_ENCERRAMENTO is not null";
-            // Comparing with "" lets a null filter through to ListaNumerica, which turns it into
-            // an empty list.
-            if (request.Mecanico != "")
+            // A null or empty filter leaves its condition out of the query.
+            if (!string.IsNullOrEmpty(request.Mecanico))
             {
                 sql = sql + @"     and MEC.MECANICO in (" + ListaNumerica(request.Mecanico) + ")";
             }
-            if (request.EquipeMecanico != "")
+            if (!string.IsNullOrEmpty(request.EquipeMecanico))
             {
                 sql = sql + @"     and OEM.EQUIPE in (" + ListaNumerica(request.EquipeMecanico) + ")";
             }
