@@ -99,7 +99,7 @@ namespace MelveLin.Geral.Modulos
             // only the default value "" is handled.
             if (mensagem.Length > 0)
             {
-                url += $"/?text={mensagem}";
+                url += $"/?text={Uri.EscapeDataString(mensagem).Replace("%250a", "%0a")}";
             }
 
             return url;
@@ -224,7 +224,7 @@ namespace MelveLin.Geral.Modulos
                     
                     // The description is cut or padded to exactly 15 characters to keep columns
                     // lined up. A null description becomes 15 spaces.
-                    string descricao   = (peca.Descricao?.Length > 15 ? peca.Descricao.Substring(0, 15) : peca.Descricao).PadRight(15, ' ');
+                    string descricao   = (peca.Descricao?.Length > 15 ? peca.Descricao.Substring(0, 15) : peca.Descricao ?? "").PadRight(15, ' ');
                     // Formatted with the current culture and not NumberInfo, so the separators for
                     // quantity can differ from the money columns.
                     string quantidade  = peca.Quantidade.ToString("N2").PadLeft(4, ' ');
@@ -277,7 +277,7 @@ namespace MelveLin.Geral.Modulos
                 mensagemRetorno.AppendLine("*Serviços*");
                 foreach (ProdutoServicoWhatsappModel servico in mensagem.Servicos)
                 {
-                    string descricao    = (servico.Descricao?.Length > 15 ? servico.Descricao.Substring(0, 15) : servico.Descricao).PadRight(15, ' ');
+                    string descricao    = (servico.Descricao?.Length > 15 ? servico.Descricao.Substring(0, 15) : servico.Descricao ?? "").PadRight(15, ' ');
                     string quantidade   = servico.Quantidade.ToString("N2").PadLeft(4, ' ');
                     string valorUnit  = servico.ValorUnitario.ToString("N", NumberInfo).PadLeft(7, ' ');
                     string valorTotal   = ("*" + servico.ValorTotal.ToString("N", NumberInfo) + "*").PadLeft(7, ' ');
@@ -362,7 +362,7 @@ namespace MelveLin.Geral.Modulos
                 // itens
                 foreach (PagamentoWhatsappModel pagto in mensagem.Pagamentos!)
                 {
-                    totalLinhas = (pagto.Descricao?.Length > 20 ? pagto.Descricao.Substring(0, 20) : pagto.Descricao).PadRight(20, ' ');
+                    totalLinhas = (pagto.Descricao?.Length > 20 ? pagto.Descricao.Substring(0, 20) : pagto.Descricao ?? "").PadRight(20, ' ');
                     valorSomaDescFormatado = (pagto.Valor.ToString("N", NumberInfo) ?? "").PadLeft(8, ' ');
                     mensagemRetorno.AppendLine($"```{totalLinhas}{valorSomaDescFormatado}```");
                 }
