@@ -298,9 +298,9 @@ namespace MelveLin.Geral
                 " (VLRBASEAGREG IS NOT NULL OR VLRBASEAGREG > 0) OR (VLRBASECSLL IS NOT NULL OR VLRBASECSLL > 0) OR " +
                 " (VLRBASECOFINS IS NOT NULL OR VLRBASECOFINS > 0) OR (VLRBASEPP IS NOT NULL OR VLRBASEPP > 0);",
                 "GUID_6FB9FCE0-A8CA-400F-95E8-DF6119A29EC7", "", false, false, ">=5.08"));
-            // Runs after the 'PCC' update, so any row with a non-null VLRIR ends as 'IR', even one
+            // Runs after the 'PCC' update, so any row with VLRIR above zero ends as 'IR', even one
             // set to 'PCC' above. Swapping the two lines changes the result.
-            dadosRetorno.Add(new ScriptsGUIDModel("UPDATE EFD_INFOPGTO SET TRIBUTO = 'IR' WHERE VLRIR IS NOT NULL OR VLRIR > 0;",
+            dadosRetorno.Add(new ScriptsGUIDModel("UPDATE EFD_INFOPGTO SET TRIBUTO = 'IR' WHERE VLRIR > 0;",
                 "GUID_C78D0369-FBBD-49BC-99D7-62197D2D2ED4", "", false, false, ">=5.08"));
             // Catches every row that neither update touched, so TRIBUTO is never NULL after this
             // step.
@@ -327,11 +327,11 @@ namespace MelveLin.Geral
             // The SQL Server form. It deletes non-'VW' rows whose ID occurs more than once. Rows
             // with MARCA 'VW' are kept even when they are duplicates.
             dadosRetorno.Add(new ScriptsGUIDModel("DELETE FROM VWB_MOB_CHECKLIST_CQ WHERE EXISTS (SELECT TOP 1 1 FROM VWB_MOB_CHECKLIST_CQ B WHERE VWB_MOB_CHECKLIST_CQ.ID = B.ID GROUP BY ID HAVING COUNT(B.ID) > 1) AND MARCA <> 'VW';", "GUID_E6BD899B-C5FC-42C8-98C1-A2DBA5ACECE4", "SQLSERVER", true, false, ">=5.08"));
-            // The Oracle form of the same delete, using ROWNUM in place of TOP. The primary key
+            // The Oracle form of the same delete, without the TOP row limit. The primary key
             // re-added below fails if duplicate IDs remain.
             dadosRetorno.Add(new ScriptsGUIDModel("DELETE FROM VWB_MOB_CHECKLIST_CQ WHERE EXISTS " +
                                                   " (SELECT 1 FROM VWB_MOB_CHECKLIST_CQ B " +
-                                                  " WHERE VWB_MOB_CHECKLIST_CQ.ID = B.ID AND ROWNUM = 1 GROUP BY ID HAVING COUNT(B.ID) > 1) " +
+                                                  " WHERE VWB_MOB_CHECKLIST_CQ.ID = B.ID GROUP BY ID HAVING COUNT(B.ID) > 1) " +
                                                   " AND MARCA <> 'VW';", "GUID_9620EB74-8935-40D3-90E7-2D401C6DFCF1", "ORACLE", true, false, ">=5.08"));
             // The engines spell a nullability change differently. Oracle repeats the type, SQL
             // Server only states NULL.
@@ -781,19 +781,19 @@ namespace MelveLin.Geral
                                                   " PERCENTUAL, VAL_FAIXA6 VALOR , 0 PERC_PECA_OFI, 0 PERC_SERVICO_OFI FROM MCC_REGRA_VEICULO WHERE FAIXA6_INI <> 0;", "GUID_0F37970A-8DF3-4BE9-BC34-F456CB5E3F39", "", false, false, ">=5.08"));
             // Workshop rules ('O') fill the parts and service percentages. This INSERT has no
             // column list, so it matches by the position of each SELECT column, not by its alias.
-            // Here VALOR is selected last while the table declares it fourth from the end.
+            // Here VALOR is selected right after PERCENTUAL, where the table declares it.
             dadosRetorno.Add(new ScriptsGUIDModel("INSERT INTO MCC_REGRA_FAIXA SELECT COD_REGRA, 'O' TIPO_REGRA, 1 FAIXA_ORDEM, FAIXA1_INI INICIO, FAIXA1_FIM FIM, PER_TOTAL_FAIXA1 " +
-                                                  " PERCENTUAL, PER_PECA_FAIXA1 PERC_PECA_OFI, PER_SERVICO_FAIXA1 PERC_SERVICO_OFI, 0 VALOR FROM MCC_REGRA_OFICINA WHERE FAIXA1_INI <> 0;", "GUID_CB42EEA3-4377-45B9-830F-D89F615C0F4A", "", false, false, ">=5.08"));
+                                                  " PERCENTUAL, 0 VALOR, PER_PECA_FAIXA1 PERC_PECA_OFI, PER_SERVICO_FAIXA1 PERC_SERVICO_OFI FROM MCC_REGRA_OFICINA WHERE FAIXA1_INI <> 0;", "GUID_CB42EEA3-4377-45B9-830F-D89F615C0F4A", "", false, false, ">=5.08"));
             dadosRetorno.Add(new ScriptsGUIDModel("INSERT INTO MCC_REGRA_FAIXA SELECT COD_REGRA, 'O' TIPO_REGRA, 2 FAIXA_ORDEM, FAIXA2_INI INICIO, FAIXA2_FIM FIM, PER_TOTAL_FAIXA2 " +
-                                                  " PERCENTUAL, PER_PECA_FAIXA2 PERC_PECA_OFI, PER_SERVICO_FAIXA2 PERC_SERVICO_OFI, 0 VALOR FROM MCC_REGRA_OFICINA WHERE FAIXA2_INI <> 0;", "GUID_361A0428-E8BE-4F56-8CEF-B53392443E60", "", false, false, ">=5.08"));
+                                                  " PERCENTUAL, 0 VALOR, PER_PECA_FAIXA2 PERC_PECA_OFI, PER_SERVICO_FAIXA2 PERC_SERVICO_OFI FROM MCC_REGRA_OFICINA WHERE FAIXA2_INI <> 0;", "GUID_361A0428-E8BE-4F56-8CEF-B53392443E60", "", false, false, ">=5.08"));
             dadosRetorno.Add(new ScriptsGUIDModel("INSERT INTO MCC_REGRA_FAIXA SELECT COD_REGRA, 'O' TIPO_REGRA, 3 FAIXA_ORDEM, FAIXA3_INI INICIO, FAIXA3_FIM FIM, PER_TOTAL_FAIXA3 " +
-                                                  " PERCENTUAL, PER_PECA_FAIXA3 PERC_PECA_OFI, PER_SERVICO_FAIXA3 PERC_SERVICO_OFI, 0 VALOR FROM MCC_REGRA_OFICINA WHERE FAIXA3_INI <> 0;", "GUID_73E73536-8439-4AD6-8CD2-B950EED70E9F", "", false, false, ">=5.08"));
+                                                  " PERCENTUAL, 0 VALOR, PER_PECA_FAIXA3 PERC_PECA_OFI, PER_SERVICO_FAIXA3 PERC_SERVICO_OFI FROM MCC_REGRA_OFICINA WHERE FAIXA3_INI <> 0;", "GUID_73E73536-8439-4AD6-8CD2-B950EED70E9F", "", false, false, ">=5.08"));
             dadosRetorno.Add(new ScriptsGUIDModel("INSERT INTO MCC_REGRA_FAIXA SELECT COD_REGRA, 'O' TIPO_REGRA, 4 FAIXA_ORDEM, FAIXA4_INI INICIO, FAIXA4_FIM FIM, PER_TOTAL_FAIXA4 " +
-                                                  " PERCENTUAL, PER_PECA_FAIXA4 PERC_PECA_OFI, PER_SERVICO_FAIXA4 PERC_SERVICO_OFI, 0 VALOR FROM MCC_REGRA_OFICINA WHERE FAIXA4_INI <> 0;", "GUID_E3E373A0-2F96-4FF3-BD66-45BE2E5EE14B", "", false, false, ">=5.08"));
+                                                  " PERCENTUAL, 0 VALOR, PER_PECA_FAIXA4 PERC_PECA_OFI, PER_SERVICO_FAIXA4 PERC_SERVICO_OFI FROM MCC_REGRA_OFICINA WHERE FAIXA4_INI <> 0;", "GUID_E3E373A0-2F96-4FF3-BD66-45BE2E5EE14B", "", false, false, ">=5.08"));
             dadosRetorno.Add(new ScriptsGUIDModel("INSERT INTO MCC_REGRA_FAIXA SELECT COD_REGRA, 'O' TIPO_REGRA, 5 FAIXA_ORDEM, FAIXA5_INI INICIO, FAIXA5_FIM FIM, PER_TOTAL_FAIXA5 " +
-                                                  " PERCENTUAL, PER_PECA_FAIXA5 PERC_PECA_OFI, PER_SERVICO_FAIXA5 PERC_SERVICO_OFI, 0 VALOR FROM MCC_REGRA_OFICINA WHERE FAIXA5_INI <> 0;", "GUID_7D1F806E-0206-4EC7-A501-1AE1D2148D82", "", false, false, ">=5.08"));
+                                                  " PERCENTUAL, 0 VALOR, PER_PECA_FAIXA5 PERC_PECA_OFI, PER_SERVICO_FAIXA5 PERC_SERVICO_OFI FROM MCC_REGRA_OFICINA WHERE FAIXA5_INI <> 0;", "GUID_7D1F806E-0206-4EC7-A501-1AE1D2148D82", "", false, false, ">=5.08"));
             dadosRetorno.Add(new ScriptsGUIDModel("INSERT INTO MCC_REGRA_FAIXA SELECT COD_REGRA, 'O' TIPO_REGRA, 6 FAIXA_ORDEM, FAIXA6_INI INICIO, FAIXA6_FIM FIM, PER_TOTAL_FAIXA6 " +
-                                                  " PERCENTUAL, PER_PECA_FAIXA6 PERC_PECA_OFI, PER_SERVICO_FAIXA6 PERC_SERVICO_OFI, 0 VALOR FROM MCC_REGRA_OFICINA WHERE FAIXA6_INI <> 0;", "GUID_227607EE-25C0-47A9-A477-E74C65FECB5B", "", false, false, ">=5.08"));
+                                                  " PERCENTUAL, 0 VALOR, PER_PECA_FAIXA6 PERC_PECA_OFI, PER_SERVICO_FAIXA6 PERC_SERVICO_OFI FROM MCC_REGRA_OFICINA WHERE FAIXA6_INI <> 0;", "GUID_227607EE-25C0-47A9-A477-E74C65FECB5B", "", false, false, ">=5.08"));
             dadosRetorno.Add(new ScriptsGUIDModel("INSERT INTO MCC_REGRA_FAIXA SELECT COD_REGRA, 'A' TIPO_REGRA, 1 FAIXA_ORDEM, FAIXA1_INI INICIO, FAIXA1_FIM FIM, PER_FAIXA1 " +
                                                   " PERCENTUAL, VALOR_FAIXA1 VALOR, 0 PERC_PECA_OFI, 0 PERC_SERVICO_OFI FROM MCC_REGRA_AGENDAMENTO WHERE FAIXA1_INI <> 0;", "GUID_DAA6E883-38E6-4972-A816-267FAF1FD063", "", false, false, ">=5.08"));
             dadosRetorno.Add(new ScriptsGUIDModel("INSERT INTO MCC_REGRA_FAIXA SELECT COD_REGRA, 'A' TIPO_REGRA, 2 FAIXA_ORDEM, FAIXA2_INI INICIO, FAIXA2_FIM FIM, PER_FAIXA2 " +
