@@ -672,7 +672,10 @@ namespace MelveLin.Geral.Compartilhado.Modulo
 
             TrocaSenhaModel trocaSenha = new TrocaSenhaModel();
             trocaSenha.Usuario = request.Usuario;
-            trocaSenha.ForcaSenha = this.PreparaSenha()?.CriterioSegurancaSenha ?? default;
+            var preparaSenha = this.PreparaSenha();
+            trocaSenha.ForcaSenha = preparaSenha?.CriterioSegurancaSenha ?? default;
+            trocaSenha.UsaControleSenhas = preparaSenha?.UsaControleSenhas;
+            trocaSenha.NroSenhas = preparaSenha?.NroSenhasUtilizadas ?? default;
             trocaSenha.SenhaAtual = request.SenhaAtual;
             trocaSenha.SenhaNova = request.SenhaNova;
 
@@ -743,7 +746,7 @@ namespace MelveLin.Geral.Compartilhado.Modulo
             {
                 GeralUtils geralUtil = new GeralUtils();
 
-                var retorno = geralUtil.VerificaUltimasSenhas(model.Usuario, model.NroSenhas, model.SenhaNova);
+                var retorno = geralUtil.VerificaUltimasSenhas(model.Usuario, model.NroSenhas, BeltaroUtilsComponentes.Cript(model.SenhaNova));
 
                 if (!retorno)
                 {
