@@ -26,9 +26,8 @@ namespace MelveLin.Geral.Compartilhado.Modulo.SelKit
         private readonly SelKitInfAdicionalModulo selKitInfAdicionalModulo = new();
 
         /// <summary>
-        /// Builds the three kit sections from one request. With atualizarPreco true, each part's
-        /// ValUnitario is replaced through oficina, so oficina must then be non-null or the part
-        /// loop throws.
+        /// Builds the three kit sections from one request. With atualizarPreco true and oficina
+        /// non-null, each part's ValUnitario is replaced through oficina.
         /// </summary>
         public SelKitDadosResult ObterSelKitDados(SelKitDadosRequest Request, IFuncoesGeraisOficinaApplicationModulo oficina, bool atualizarPreco = true, bool featureFlagSelKitInfAdicional = true)
         {
@@ -143,8 +142,7 @@ namespace MelveLin.Geral.Compartilhado.Modulo.SelKit
             // not total count.
             if (result is not null && result.Registros is not null)
             {
-                // Each row costs one kit load and, per part, one price lookup through oficina, so
-                // oficina must not be null here.
+                // Each row costs one kit load and, per part, one price lookup through oficina.
                 result.Registros = CalcularPrecoKit(request.DadosAdicionais.Empresa, request.DadosAdicionais.Revenda, request.DadosAdicionais.Contato, request.DadosAdicionais.TipoServicoOS, oficina, result.Registros);
             }
 
@@ -177,8 +175,7 @@ namespace MelveLin.Geral.Compartilhado.Modulo.SelKit
                                                                              Contato = contato,
                                                                              NroSolicitacao = nroSolicitacao
                                                                          }, transaction);
-            // oficina defaults to null but pricing refreshes part prices, so callers must supply
-            // it whenever any kit is returned.
+            // oficina defaults to null, and then the parts keep their stored prices.
             result = this.CalcularPrecoKit(empresa, revenda, contato, tipoServicoOS, oficina, result);
             return result;
         }
@@ -278,7 +275,7 @@ namespace MelveLin.Geral.Compartilhado.Modulo.SelKit
 		                                                    )
                                                     end ),0)
                                          ) PrecoKit,
-                                         coalesce(sum(((PKI.PRECO_PECAS + PKI.PRECO_SERVICOS) - (PKI.PRECO_SERVICOS * ((PKI.PER_MONTADORA_MO + PKI.PER_REDE_MO)/100)))), (SUM(PKI.PRECO_PECAS + PKI.PRECO_SERVICOS))) PrecoSub
+                                         coalesce(max(((PKI.PRECO_PECAS + PKI.PRECO_SERVICOS) - (PKI.PRECO_SERVICOS * ((PKI.PER_MONTADORA_MO + PKI.PER_REDE_MO)/100)))), (MAX(PKI.PRECO_PECAS + PKI.PRECO_SERVICOS))) PrecoSub
                                     from OFI_SOLICITACAO OS
                                     left join OFI_PECA_SOLICITADA OPS on (OPS.EMPRESA = OS.EMPRESA and OPS.REVENDA = OS.REVENDA and OPS.CONTATO = OS.CONTATO and OPS.NRO_SOLICITACAO = OS.NRO_SOLICITACAO and OPS.KIT > 0)
                                     left join OFI_SERVICO_SOLICITADO OSS on (OSS.EMPRESA = OS.EMPRESA and OSS.REVENDA = OS.REVENDA and OSS.CONTATO = OS.CONTATO and OSS.NRO_SOLICITACAO = OS.NRO_SOLICITACAO and OSS.KIT > 0)
