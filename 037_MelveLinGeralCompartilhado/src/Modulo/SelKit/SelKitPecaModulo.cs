@@ -113,8 +113,8 @@ namespace MelveLin.Geral.Compartilhado.Modulo.SelKit
             var result = DbContext.ObterLista<SelKitPecaResult>(sql, Request, Transaction);
 
             // When refreshing, every part's stored or contract price is overwritten, including
-            // contract prices; oficina must be non-null.
-            if (atualizarPreco)
+            // contract prices; the refresh is skipped when oficina is null.
+            if (atualizarPreco && oficina != null)
             {
                 result.ForEach(item =>
                     {
