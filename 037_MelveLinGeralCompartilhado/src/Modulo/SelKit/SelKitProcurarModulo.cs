@@ -1003,7 +1003,7 @@ namespace MelveLin.Geral.Compartilhado.Modulo.SelKit
                 //OUTROS MOTORES
                 case "4":
 
-                    switch (Request.PacoteKMAtual.Value)
+                    switch (Request.PacoteKMAtual.GetValueOrDefault())
                     {
                         case long InRangeKm when InRangeKm >= 9000 && InRangeKm <= 15000:
                             RangeKM = 1;
