@@ -1682,10 +1682,10 @@ namespace MelveLin.Geral.Compartilhado.Modulos.Cadastro
             char aceitaNF = 'S';
             if (!String.IsNullOrWhiteSpace(model.CPFCNPJ))
             {
-                // A document of up to 11 characters is taken as a CPF, anything longer as a CNPJ.
-                // For example, "12345678901" is PF, while "12.345.678/0001-99" is PJ because the
-                // punctuation is still present at this point.
-                tipoPessoa = model.CPFCNPJ.Length <= 11 ? (int)TipoPessoaFisicaJuridica.PESSOA_FISICA : (int)TipoPessoaFisicaJuridica.PESSOA_JURIDICA;
+                // A document of up to 11 digits, punctuation ignored, is taken as a CPF, anything
+                // longer as a CNPJ. For example, "123.456.789-01" is PF, while "12.345.678/0001-99"
+                // is PJ.
+                tipoPessoa = model.CPFCNPJ.Replace(".", "").Replace("-", "").Replace("/", "").Length <= 11 ? (int)TipoPessoaFisicaJuridica.PESSOA_FISICA : (int)TipoPessoaFisicaJuridica.PESSOA_JURIDICA;
             }
             else
             {
@@ -1807,17 +1807,17 @@ namespace MelveLin.Geral.Compartilhado.Modulos.Cadastro
                     throw new BeltaroParametrosRequestInvalidos("Cliente não informado.");
                 }
             }
+            if (!string.IsNullOrEmpty(model.CPFCNPJ))
+            {
+                model.CPFCNPJ = model.CPFCNPJ.Replace(".", "").Replace("-", "").Replace("/", "");
+            }
+
             // The duplicate check runs only on insert, because on update the client already owns
             // the document.
             char TipoPessoa = ObterTipoPessoa(model.TipoPessoa, model.CPFCNPJ);
             if (!update && funcoesGerais.ExisteCPFCNPJ(model.CPFCNPJ, TipoPessoa))
             {
                 throw new BeltaroParametrosRequestInvalidos("CPF/CNPJ já cadastrado.");
-            }
-
-            if (!string.IsNullOrEmpty(model.CPFCNPJ))
-            {
-                model.CPFCNPJ = model.CPFCNPJ.Replace(".", "").Replace("-", "").Replace("/", "");
             }
 
             if (String.IsNullOrEmpty(model.Nome))
