@@ -477,7 +477,7 @@ namespace MelveLin.Geral.Compartilhado.Relatorios.Bematech
 
                 pdftableHeaderPecasTotal = new PdfPTableModel() { HorizontalAlignment = iTextSharp.text.Element.ALIGN_LEFT, TotalWidth = TamanhoLinhaSemMargens, LockedWidth = true, TamanhoLinhaSemMargens = new float[] { 43 }, NumCollumn = 1 }.PdfPTable();
             }
-            else if (total == 1)
+            else if (total == 1 || (total == 2 && imprimirCodInterno))
             {
                 pdftableItensVendidos = new PdfPTableModel() { HorizontalAlignment = iTextSharp.text.Element.ALIGN_LEFT, TotalWidth = TamanhoLinhaSemMargens, LockedWidth = true, TamanhoLinhaSemMargens = new float[] { 31.5F, 31.5F }, NumCollumn = 2 }.PdfPTable();
 
@@ -516,9 +516,8 @@ namespace MelveLin.Geral.Compartilhado.Relatorios.Bematech
 
             PdfDocBematech.Add(pdftableItensVendidos);
 
-            // Qtd. spans 2 columns, so this row uses Colspan 2 + 1 + 2 = 5 cells of space. iText
-            // only writes a PdfPTable row once it is complete, so with a 3- or 4-column table the
-            // last cell wraps onto a partial second row.
+            // Qtd. spans 2 columns and Valor Total up to 3. iText clamps a colspan to the columns
+            // left in the row, so the last cell either closes the row or fills a whole second row.
             var cellHeaderPecasQtd = new PdfCellModel() { Border = 0, HorizontalAlignment = Element.ALIGN_RIGHT, Paragrafo = new Paragraph("Qtd.", FontH1), Colspan = 2 }.PdfCell();
             // With total 0 or 1 the totals table has only 1 or 2 columns, so the alignment of Qtd.
             // is changed to fit the narrower layout. The data rows below repeat the same rule, so
@@ -533,7 +532,7 @@ namespace MelveLin.Geral.Compartilhado.Relatorios.Bematech
             }
 
             var cellHeaderPecasVlrUN = new PdfCellModel() { Border = 0, HorizontalAlignment = Element.ALIGN_RIGHT, Paragrafo = new Paragraph("Vlr. Unitário", FontH1), Colspan = 1 }.PdfCell();
-            var cellHeaderPecasVlrTotal = new PdfCellModel() { Border = 0, HorizontalAlignment = Element.ALIGN_RIGHT, Paragrafo = new Paragraph("Valor Total", FontH1), Colspan = 2 }.PdfCell();
+            var cellHeaderPecasVlrTotal = new PdfCellModel() { Border = 0, HorizontalAlignment = Element.ALIGN_RIGHT, Paragrafo = new Paragraph("Valor Total", FontH1), Colspan = 3 }.PdfCell();
 
             pdftableHeaderPecasTotal.AddCell(cellHeaderPecasQtd);
             pdftableHeaderPecasTotal.AddCell(cellHeaderPecasVlrUN);
@@ -568,7 +567,7 @@ namespace MelveLin.Geral.Compartilhado.Relatorios.Bematech
 
                     pdftablePecasVendidasTotal = new PdfPTableModel() { HorizontalAlignment = iTextSharp.text.Element.ALIGN_LEFT, TotalWidth = TamanhoLinhaSemMargens, LockedWidth = true, TamanhoLinhaSemMargens = new float[] { 43 }, NumCollumn = 1 }.PdfPTable();
                 }
-                else if (total == 1)
+                else if (total == 1 || (total == 2 && imprimirCodInterno))
                 {
                     pdftableItensVendidos = new PdfPTableModel() { HorizontalAlignment = iTextSharp.text.Element.ALIGN_LEFT, TotalWidth = TamanhoLinhaSemMargens, LockedWidth = true, TamanhoLinhaSemMargens = new float[] { 31.5F, 31.5F }, NumCollumn = 2 }.PdfPTable();
 
@@ -625,7 +624,7 @@ namespace MelveLin.Geral.Compartilhado.Relatorios.Bematech
                 // 0. Example: 12,50 × 4 − 5,00 = 45,00. The value is cast to decimal so it can be
                 // summed exactly into totalPecas.
                 var totalPeca = (decimal)(row.ValUnitario * row.Quantidade - row.ValDesconto.GetValueOrDefault());
-                var cellPecasVendidasTotal = new PdfCellModel() { Border = 0, FixedHeight = 15f, HorizontalAlignment = Element.ALIGN_RIGHT, Paragrafo = new Paragraph(totalPeca.ToString("N2"), FontH1), Colspan = 2 }.PdfCell();
+                var cellPecasVendidasTotal = new PdfCellModel() { Border = 0, FixedHeight = 15f, HorizontalAlignment = Element.ALIGN_RIGHT, Paragrafo = new Paragraph(totalPeca.ToString("N2"), FontH1), Colspan = 3 }.PdfCell();
 
                 pdftablePecasVendidasTotal.AddCell(cellHeaderPecasQtdPecasVendidas);
                 pdftablePecasVendidasTotal.AddCell(cellPecasVendidasVlr);
