@@ -248,12 +248,13 @@ namespace MelveLin.Geral.Compartilhado
 
                 if (porcentagemTotal > 100)
                 {
-                    if ((100 - porcentagemTotal >= DIFERENCA_VALIDA_PERCENTUAL) | opcao)
+                    if ((porcentagemTotal - 100 <= DIFERENCA_VALIDA_PERCENTUAL) | opcao)
                     {
                         // Example: three items at 33.34% sum to 100.02, so the largest drops to
                         // 33.32 and its time drops by the same excess.
                         itens[last].Porcentagem -= porcentagemTotal - 100;
                         itens[last].Tempo -= tempoTotalCalculado - tempoTotal.Value;
+                        tempoTotalCalculado = tempoTotal.Value;
                     }
                     else { throw new Exception("O percentual dos serviços não totaliza 100%."); }
                 }
@@ -263,15 +264,16 @@ namespace MelveLin.Geral.Compartilhado
                     {
                         itens[last].Porcentagem += 100 - porcentagemTotal;
                         itens[last].Tempo += tempoTotal.Value - tempoTotalCalculado;
+                        tempoTotalCalculado = tempoTotal.Value;
                     }
                     else { throw new Exception("O percentual dos serviços não totaliza 100%."); }
                 }
 
-                // Time is checked again after the percentage step, comparing the sums taken before
-                // that correction.
+                // Time is checked again after the percentage step, which already brings the time
+                // sum to the total when it corrects anything.
                 if (tempoTotalCalculado > tempoTotal)
                 {
-                    if ((100 - tempoTotalCalculado >= DIFERENCA_VALIDA_TEMPO) | opcao)
+                    if ((tempoTotalCalculado - tempoTotal.Value <= DIFERENCA_VALIDA_TEMPO) | opcao)
                     {
                         itens[last].Porcentagem -= porcentagemTotal - 100;
                         itens[last].Tempo -= tempoTotalCalculado - tempoTotal.Value;
@@ -280,7 +282,7 @@ namespace MelveLin.Geral.Compartilhado
                 }
                 else if (tempoTotalCalculado < tempoTotal)
                 {
-                    if ((100 - tempoTotalCalculado <= DIFERENCA_VALIDA_TEMPO) | opcao)
+                    if ((tempoTotal.Value - tempoTotalCalculado <= DIFERENCA_VALIDA_TEMPO) | opcao)
                     {
                         itens[last].Porcentagem += 100 - porcentagemTotal;
                         itens[last].Tempo += tempoTotal.Value - tempoTotalCalculado;
