@@ -7,6 +7,7 @@ using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Models.Gerencial.Fiscal;
 using MelveLin.Geral;
 using MelveLin.Utils.Geral;
+using System.Globalization;
 
 namespace MelveLin.Gerencial.Modulos.Fiscal
 {
@@ -67,17 +68,17 @@ namespace MelveLin.Gerencial.Modulos.Fiscal
 
             if (usuariosFilter != "")
             {
-                wherePrincipal = wherePrincipal + " and USU.USUARIO IN (" + usuariosFilter + ")";
+                wherePrincipal = wherePrincipal + " and USU.USUARIO IN (" + SanitizaLista(usuariosFilter) + ")";
             }
 
             if (departamentosFilter != "")
             {
-                wherePrincipal = wherePrincipal + " and FMC.DEPARTAMENTO in (" + departamentosFilter + ")";
+                wherePrincipal = wherePrincipal + " and FMC.DEPARTAMENTO in (" + SanitizaLista(departamentosFilter) + ")";
             }
 
             if (transacoesFilter != "")
             {
-                wherePrincipal = wherePrincipal + " and FMC.TIPO_TRANSACAO in (" + transacoesFilter + ")";
+                wherePrincipal = wherePrincipal + " and FMC.TIPO_TRANSACAO in (" + SanitizaLista(transacoesFilter) + ")";
             }
 
             string andDiasAtraso;
@@ -114,6 +115,26 @@ namespace MelveLin.Gerencial.Modulos.Fiscal
             listaRetorno = DbContext.ObterLista<FiscalNFAtrasoModel>(select);
 
             return listaRetorno;
+        }
+
+        private static string SanitizaLista(string lista)
+        {
+            var itens = new List<string>();
+            foreach (string parte in (lista ?? "").Split(','))
+            {
+                string item = parte.Trim();
+                if (long.TryParse(item, out long numero))
+                {
+                    itens.Add(numero.ToString(CultureInfo.InvariantCulture));
+                    continue;
+                }
+                if (item.Length >= 2 && item.StartsWith("'") && item.EndsWith("'"))
+                {
+                    item = item.Substring(1, item.Length - 2).Replace("''", "'");
+                }
+                itens.Add("'" + item.Replace("'", "''") + "'");
+            }
+            return string.Join(",", itens);
         }
     }
 }
