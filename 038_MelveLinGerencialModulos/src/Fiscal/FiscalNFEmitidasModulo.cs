@@ -6,6 +6,7 @@ using MelveLin.Utils.CNPComponentes;
 using MelveLin.Utils.Geral;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace MelveLin.Gerencial.Modulos.Fiscal
 {
@@ -49,15 +50,15 @@ namespace MelveLin.Gerencial.Modulos.Fiscal
 
             if (!String.IsNullOrEmpty(filtrosGrupo.Usuarios))
             {
-                query += string.Format("AND USU.usuario IN ( {0} ) ", filtrosGrupo.Usuarios);
+                query += string.Format("AND USU.usuario IN ( {0} ) ", ListaSegura(filtrosGrupo.Usuarios));
             }
             if (!String.IsNullOrEmpty(filtrosGrupo.Departamentos))
             {
-                query += string.Format("AND FMC.departamento in ( {0} ) ", filtrosGrupo.Departamentos);
+                query += string.Format("AND FMC.departamento in ( {0} ) ", ListaSegura(filtrosGrupo.Departamentos));
             }
             if (!String.IsNullOrEmpty(filtrosGrupo.Transacoes))
             {
-                query += string.Format("AND FMC.tipo_transacao in ({0}) ", filtrosGrupo.Transacoes);
+                query += string.Format("AND FMC.tipo_transacao in ({0}) ", ListaSegura(filtrosGrupo.Transacoes));
             }
 
             query +=
@@ -68,6 +69,29 @@ namespace MelveLin.Gerencial.Modulos.Fiscal
 
             List<FiscalNFEmitidasModel> returnList = Conexao.GetInstance().ObterLista<FiscalNFEmitidasModel>(query, false);
             return returnList;
+        }
+
+        private static string ListaSegura(string lista)
+        {
+            var itens = new List<string>();
+            foreach (var parte in lista.Split(','))
+            {
+                var item = parte.Trim();
+                if (item.Length == 0)
+                    continue;
+                long numero;
+                if (long.TryParse(item, NumberStyles.Integer, CultureInfo.InvariantCulture, out numero))
+                {
+                    itens.Add(numero.ToString(CultureInfo.InvariantCulture));
+                }
+                else
+                {
+                    if (item.Length >= 2 && item[0] == '\'' && item[item.Length - 1] == '\'')
+                        item = item.Substring(1, item.Length - 2).Replace("''", "'");
+                    itens.Add("'" + item.Replace("'", "''") + "'");
+                }
+            }
+            return string.Join(", ", itens);
         }
     }
 }
