@@ -91,6 +91,8 @@ namespace MelveLin.Gerencial.Modulos.Fiscal
         {
             var colunasMesAno = new List<string>();
 
+            dataInicial = new DateTime(dataInicial.Year, dataInicial.Month, 1);
+
             while (dataInicial <= dataFinal)
             {
                 var mesAnoPorExtenso = string.Format("{0} {1}",
@@ -127,7 +129,7 @@ namespace MelveLin.Gerencial.Modulos.Fiscal
                     foundModel.TryAdd("Revenda", linha.Revenda);
                 }
 
-                var mesAnoPorExtenso = string.Format("{0}{1}",
+                var mesAnoPorExtenso = string.Format("{0} {1}",
                 DateTimeFormatInfo.CurrentInfo.GetAbbreviatedMonthName(linha.Mes),
                     linha.Ano);
 
