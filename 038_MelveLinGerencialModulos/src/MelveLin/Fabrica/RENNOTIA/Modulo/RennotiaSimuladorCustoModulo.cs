@@ -104,10 +104,10 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
    	                                                                                            ROUND((ROUND(SUM(Crescimento), 2)*100)     / ROUND(SUM(TotalServicoVendido), 2),2)  AS CrescimentoTotal,
    	                                                                                            ROUND(ROUND(SUM(TotalServicoVendido), 2)  / ROUND(SUM(QtdHorasVendidas), 2),2)  AS MediaHoraVendida,
    	                                                                                            ROUND(SUM(TotalServicoSimulado) / ROUND(SUM(QtdHorasVendidas), 2) ,2)           AS MediaHoraSimulada,
-   	                                                                                            CASE WHEN SUM(Nivel1ValReal) <> 0 then ROUND((ROUND(SUM(Nivel1ValSimulado), 2)*100)/ROUND(SUM(Nivel1ValReal)), 2)*-1 ELSE 0 END AS Nivel1,
-                                                                                                CASE WHEN SUM(Nivel2ValReal) <> 0 then ROUND((ROUND(SUM(Nivel2ValSimulado), 2)*100)/ROUND(SUM(Nivel2ValReal)), 2)*-1 ELSE 0 END AS Nivel2,
-                                                                                                CASE WHEN SUM(Nivel3ValReal) <> 0 then ROUND((ROUND(SUM(Nivel3ValSimulado), 2)*100)/ROUND(SUM(Nivel3ValReal)), 2)*-1 ELSE 0 END AS Nivel3,
-                                                                                                CASE WHEN SUM(Nivel4ValReal) <> 0 then ROUND((ROUND(SUM(Nivel4ValSimulado), 2)*100)/ROUND(SUM(Nivel4ValReal)), 2)*-1 ELSE 0 END AS Nivel4 
+   	                                                                                            CASE WHEN SUM(Nivel1ValReal) <> 0 then ROUND((ROUND(SUM(Nivel1ValSimulado), 2)*100)/ROUND(SUM(Nivel1ValReal), 0), 2)*-1 ELSE 0 END AS Nivel1,
+                                                                                                CASE WHEN SUM(Nivel2ValReal) <> 0 then ROUND((ROUND(SUM(Nivel2ValSimulado), 2)*100)/ROUND(SUM(Nivel2ValReal), 0), 2)*-1 ELSE 0 END AS Nivel2,
+                                                                                                CASE WHEN SUM(Nivel3ValReal) <> 0 then ROUND((ROUND(SUM(Nivel3ValSimulado), 2)*100)/ROUND(SUM(Nivel3ValReal), 0), 2)*-1 ELSE 0 END AS Nivel3,
+                                                                                                CASE WHEN SUM(Nivel4ValReal) <> 0 then ROUND((ROUND(SUM(Nivel4ValSimulado), 2)*100)/ROUND(SUM(Nivel4ValReal), 0), 2)*-1 ELSE 0 END AS Nivel4 
                                                                                             FROM
 	                                                                                            (
 	                                                                                            SELECT
@@ -170,8 +170,8 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 		                                                                                            AND {(IsOrcamento() ? "ORC" : "OOS")}.EMPRESA = {empresa}
                                                                                                     AND {(IsOrcamento() ? "ORC" : "OOS")}.REVENDA = {revenda}
 		                                                                                            {tipoSolicitacao}
-	                                                                                            ORDER BY
-		                                                                                            1 ASC
+	                                                                                            {(bancoDeDados == "ORACLE" ? "ORDER BY" : "")}
+		                                                                                            {(bancoDeDados == "ORACLE" ? "1 ASC" : "")}
                                                                                               ) CARDS ";
 
             return DbContext.ObterLista<RennotiaSimuladorCustosTotalizadoresCardsModel>(sql);
@@ -228,7 +228,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                                                                                                         (1 - (
                                                                                                                 CASE
 			                                                                                                    WHEN
-			                                                                                                         ({RetornaTotalVendido()}) != 0
+			                                                                                                         (OMNP.VAL_NIVEL * {(IsOrcamento() ? "OSS" : "OSO")}.QUANTIDADE) != 0
                                                                                                                 THEN
                                                                                                                  ({RetornaTotalVendido()}) 
                                                                                                                         / (OMNP.VAL_NIVEL * {(IsOrcamento() ? "OSS" : "OSO")}.QUANTIDADE)
@@ -463,7 +463,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                         break;
 
                     case TiposSolicitacoes.Orcamentos_Desaprovados:
-                        query += $" GA.APROVADO <> 'S'  AND ORC.DTA_ORCAMENTO BETWEEN " +
+                        query += $" (GA.APROVADO IS NULL OR GA.APROVADO <> 'S')  AND ORC.DTA_ORCAMENTO BETWEEN " +
                             $"{CNPUtils.DataHoraPSql(dataInicio.PrimeiraHora(), bancoDeDados)} AND {CNPUtils.DataHoraPSql(dataFim.UltimaHora(), bancoDeDados)}";
                         break;
 
