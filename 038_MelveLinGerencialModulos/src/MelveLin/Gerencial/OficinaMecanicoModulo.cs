@@ -163,14 +163,13 @@ namespace MelveLin.Gerencial
                        "   on (ATE.EMPRESA  = OS.EMPRESA " +
                        "   and ATE.REVENDA  = OS.REVENDA " +
                        "   and ATE.CONTATO  = OS.CONTATO";
+                sSql = sSql + ")" +
+                       "  , OFI_MECANICO MEC, OFI_TIPO_SERVICO TS " +
+                       "where CDT.SEQUENCIA = 1";
                 if (sLcDepartamentosOficina != "")
                 {
                     sSql = sSql + " and ATE.DEPARTAMENTO in (" + sLcDepartamentosOficina + ")";
                 }
-
-                sSql = sSql + ")" +
-                       "  , OFI_MECANICO MEC, OFI_TIPO_SERVICO TS " +
-                       "where CDT.SEQUENCIA = 1";
                 sSql = sSql + "   and CDT.SITUACAO  = 'F' " +
                        "   and TS.PRODUTIVO  = 'S'";
                 sSql = sSql + "   and CDT.DTA_INICIO between " +
@@ -394,6 +393,7 @@ namespace MelveLin.Gerencial
                 DataRow linha = dtHorasMecanico.Rows.Find(Mecanico);
                 if (linha != null)
                 {
+                    dLcQtdOs = Convert.ToDouble(dtHorasMecanico.ExtendedProperties["QTD_OS_" + Mecanico]);
                     if (Situacao == "N")
                     {
                         if (DataOS != tLcDataFim)
@@ -487,6 +487,8 @@ namespace MelveLin.Gerencial
                     linha["VLR_PECA"] = Valorpecas;
                     dtHorasMecanico.Rows.Add(linha);
                 }
+
+                dtHorasMecanico.ExtendedProperties["QTD_OS_" + Mecanico] = dLcQtdOs;
 
                 if (linha["VLR_FAT_TOT"].ToString().ToFloat() > 0 && dLcQtdOs > 0)
                 {
