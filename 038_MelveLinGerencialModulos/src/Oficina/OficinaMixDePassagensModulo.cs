@@ -309,7 +309,21 @@ namespace MelveLin.Gerencial.Modulos.Oficina
                     "                           and ATE.CONTATO = OS.CONTATO";
 
             if (ssLcEmpresa != "" && !ilceEmpty)
-                sSQL1 += " and (" + GeralUtils.SQLEmpresaRevenda(ssLcEmpresa, "OS.EMPRESA", "OS.REVENDA") + ")";
+            {
+                if (iLcOfiRevendaOrigem == 0)
+                {
+                    sSQL1 += " and (" + GeralUtils.SQLEmpresaRevenda(ssLcEmpresa, "OS.EMPRESA", "OS.REVENDA") + ")";
+                }
+                else
+                {
+                    sSQL1 += $@" and ATE.CONTATO in (select distinct FMC.CONTATO 
+                                                            from FAT_MOVIMENTO_CAPA FMC 
+                                                           where FMC.EMPRESA = ATE.EMPRESA 
+                                                             and FMC.REVENDA = ATE.REVENDA 
+                                                             and FMC.CONTATO = ATE.CONTATO 
+                                                             and " + GeralUtils.SQLEmpresaRevenda(ssLcEmpresa, "FMC.EMPRESA_ORIGEM", "FMC.REVENDA_ORIGEM") + ")";
+                }
+            }
 
             if (departamentos != "")
                 sSQL1 += " and ate.departamento in (" + departamentos + ")";
@@ -861,7 +875,7 @@ namespace MelveLin.Gerencial.Modulos.Oficina
                                                and TMP.TIPO = 'S'
                                          then cast((TMP.VAL_SERVICO * TMP.QUANTIDADE) as numeric(12, 2)) - coalesce(TMP.VAL_DESCONTO,0)
                                          else 0 end) + 
-                                     sum(case when TMP.TIPO_SERVICO_OS = 'I'
+                                     sum(case when TMP.TIPO_SERVICO_OS = 'I' {strTipoRequisicao}
                                                and TMP.SERVICO_INTERNO in (1, 8) 
                                                and TMP.TIPO = 'S'
                                          then cast((TMP.VAL_SERVICO * TMP.QUANTIDADE) as numeric(12, 2)) -  coalesce(TMP.VAL_DESCONTO,0)
@@ -1115,7 +1129,7 @@ namespace MelveLin.Gerencial.Modulos.Oficina
                                                and TMP.DTA_FIM_EXTERNO {dataInicioFim}
                                          then cast((TMP.VAL_SERVICO * TMP.QUANTIDADE) as numeric(12, 2)) - coalesce(TMP.VAL_DESCONTO,0)
                                          else 0 end) + 
-                                     sum(case when TMP.TIPO_SERVICO_OS = 'I'
+                                     sum(case when TMP.TIPO_SERVICO_OS = 'I' {strTipoRequisicao}
                                                and TMP.TIPO = 'S'
                                                and TMP.DTA_FIM_INTERNO {dataInicioFim}
                                          then cast((TMP.VAL_SERVICO * TMP.QUANTIDADE) as numeric(12, 2)) -  coalesce(TMP.VAL_DESCONTO,0)
@@ -1346,6 +1360,12 @@ namespace MelveLin.Gerencial.Modulos.Oficina
 
             if (departamentos != "")
                 sSQL2 += " and ate.departamento in (" + departamentos + ")";
+
+            sSQL2 += $@"   and exists (select TIPO_INDUSTRIALIZACAO from OFI_CATEGORIA_OS
+                                              where EMPRESA = OS.EMPRESA 
+                                                and REVENDA = OS.REVENDA 
+                                                and CATEGORIA_OS = OS.CATEGORIA_OS
+                                                and TIPO_INDUSTRIALIZACAO is null)";
 
             sSQL2 += $@"                      and TS.EMPRESA = SOS.EMPRESA
                                               and TS.REVENDA = SOS.REVENDA
@@ -1694,7 +1714,7 @@ namespace MelveLin.Gerencial.Modulos.Oficina
         private static string MontaListaDepartamentos(string departamentos)
         {
             if (string.IsNullOrEmpty(departamentos))
-                return departamentos;
+                return "";
 
             List<string> itens = new();
             foreach (string item in departamentos.Split(','))
