@@ -56,8 +56,8 @@ namespace MelveLin.Gerencial.Modulos.Oficina
 
             else if (BancoDados == "SQLSERVER")
                 sSQL += "       convert(datetime, convert(char, OS.DTA_EMISSAO, 103), 103) DTA_EMISSAO,       " +
-                          "convert(integer, OS.DTA_ENCERRAMENTO)-convert(integer, convert(datetime, convert(char, OS.DTA_EMISSAO, 103), 103)) DIAS,        " +
-                          "CASE convert(integer, OS.DTA_ENCERRAMENTO)-convert(integer, convert(datetime, convert(char, OS.DTA_EMISSAO, 103), 103)) ";
+                          "convert(integer, convert(datetime, convert(char, OS.DTA_ENCERRAMENTO, 103), 103))-convert(integer, convert(datetime, convert(char, OS.DTA_EMISSAO, 103), 103)) DIAS,        " +
+                          "CASE convert(integer, convert(datetime, convert(char, OS.DTA_ENCERRAMENTO, 103), 103))-convert(integer, convert(datetime, convert(char, OS.DTA_EMISSAO, 103), 103)) ";
 
             else
                 sSQL += "       CAST(OS.DTA_EMISSAO AS DATE) DTA_EMISSAO,      " +
