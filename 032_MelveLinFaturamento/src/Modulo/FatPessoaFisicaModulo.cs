@@ -171,19 +171,17 @@ namespace MelveLin.Faturamento.Modulo
       var objAnterior = ObterPessoaFisicaSimplificado(PessoaFisicaSimplificado.Cliente, transaction);
 
       // Builds the SET list from the fields that are filled, so empty fields keep their stored
-      // values. CONTADOR is added without a leading comma and the rest with one. The statement
-      // therefore relies on Contador being zero or more whenever any other field is set.
+      // values. CONTADOR is added without a leading comma and the rest with one.
       var sql = @"update FAT_PESSOA_FISICA set ";
-      // A Contador of 0 still counts as set and is written. Only negative values leave the column
-      // alone.
-      sql += PessoaFisicaSimplificado.Contador >= 0                         ? "  CONTADOR = :Contador " : "";
+      // A Contador of 0 still counts as set and is written. A negative value sets the column to
+      // itself, so it keeps its stored value and the list stays valid.
+      sql += PessoaFisicaSimplificado.Contador >= 0                         ? "  CONTADOR = :Contador " : "  CONTADOR = CONTADOR ";
       sql += CNPUtils.PreenchidoCampoLong(PessoaFisicaSimplificado.CPF)     ? ", CPF = :CPF " : "";
       sql += !string.IsNullOrEmpty(PessoaFisicaSimplificado.Identidade)     ? ", IDENTIDADE = :Identidade " : "";
       sql += CNPUtils.PreenchidoCampoLong(PessoaFisicaSimplificado.CarteiraHabilitacao) ? ", CARTEIRA_HABILITACAO = :CarteiraHabilitacao " : "";
       sql += CNPUtils.PreenchidoCampoInt(PessoaFisicaSimplificado.Profissao)   ? ", PROFISSAO = :Profissao " : "";
       sql += PessoaFisicaSimplificado.DtaNascimento.HasValue                   ? ", DTA_NASCIMENTO = :DtaNascimento " : "";
       sql += CNPUtils.PreenchidoCampoInt(PessoaFisicaSimplificado.EstadoCivil) ? ", ESTADO_CIVIL = :EstadoCivil " : "";
-      // When no field qualifies, this leaves "set" with no assignments in front of WHERE.
       sql += " where CLIENTE = :Cliente";
 
       DbContext.Execute(sql, PessoaFisicaSimplificado, transaction);
