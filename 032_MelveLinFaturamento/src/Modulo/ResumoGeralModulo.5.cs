@@ -329,15 +329,13 @@ namespace MelveLin.Faturamento.Modulo
        public List<OferecimentoBestDriveModel> OferencimentoTestDrive(ResumoGerencialInputModel dados)
         {
             string tipoBanco = DbContext.IsOracle() ? "ORACLE" : "SQLSERVER";
-            // CAC_QUESTAO is joined on QUESTAO = FAA_QUESTIONARIO_RESGATE, so rows appear only
-            // when a question with that same code exists.
             string sql = $@"select COUNT(CQU.DES_QUESTAO) Quantidade,
                           CE.DES_ESCOLHA Descricao
                           from CAC_PARAMETRO CP 
                           inner join CAC_QUESTIONARIO CQ on (CQ.EMPRESA = CP.EMPRESA 
                           and  CQ.QUESTIONARIO = CP.FAA_QUESTIONARIO_RESGATE)
                           inner join CAC_QUESTAO CQU on (CQU.EMPRESA = CP.EMPRESA 
-                          AND CQU.QUESTAO = CP.FAA_QUESTIONARIO_RESGATE) 
+                          AND CQU.QUESTAO = CP.FAA_QUESTAO_RESG_BESTDRIVE) 
                           inner join CAC_RESPOSTA CR on (CR.EMPRESA = CQ.EMPRESA 
                           and CR.QUESTIONARIO = CQ.QUESTIONARIO) 
                           inner join CAC_CONTATO CC on (CC.EMPRESA = CR.EMPRESA 
