@@ -68,7 +68,7 @@ namespace MelveLin.Financeiro.OpenBankingHandlers
             }
             catch (System.Exception e)
             {
-                GravaLogErro(e, $"Erro ao realizar a baixa da transferencia interna de identificador: [{model.TargetId}]");
+                GravaLogErro(e, $"Erro ao realizar a baixa da transferencia interna de identificador: [{model?.TargetId}]");
             }
         }
     }
