@@ -431,8 +431,8 @@ namespace MelveLin.Financeiro.Modulos
                             && Transferencia.DadosDestino.Empresa != Transferencia.Empresa)
                         {
                             //Realiza o lançamento em contabilidade destino.
-                            new ContabilidadeModulo().LancaContabilidade(Transferencia.Empresa,
-                                Transferencia.DadosOrigem.Revenda, Transferencia.Usuario,
+                            new ContabilidadeModulo().LancaContabilidade(Transferencia.DadosDestino.Empresa ?? Transferencia.Empresa,
+                                Transferencia.DadosDestino.Revenda, Transferencia.Usuario,
                                 iLcOperacaoDestino, iLcOperacaoTituloDestino, "E", "", 0,
                                 "", iRetornoDestino, "", 0);
                         }
