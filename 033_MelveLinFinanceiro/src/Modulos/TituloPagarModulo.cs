@@ -68,9 +68,9 @@ namespace MelveLin.Financeiro.Modulos
         /// </summary>
         private void IncluiNovoTituloPagar(TituloPagarModel tituloPagar, int operacao)
         {
-            // Refuses bills whose issue date falls in a period whose definitive journal is already
-            // issued.
-            if (integracaoContabil.DiarioEmitido(tituloPagar.Empresa, tituloPagar.Revenda, tituloPagar.DataEmissao))
+            // Refuses bills whose accounting date falls in a period whose definitive journal is
+            // already issued.
+            if (integracaoContabil.DiarioEmitido(tituloPagar.Empresa, tituloPagar.Revenda, tituloPagar.DataContabil ?? tituloPagar.DataEmissao))
             {
                 throw new BeltaroException("Livro Diário definitivo da contabilidade já emitido");
             }
@@ -273,8 +273,8 @@ namespace MelveLin.Financeiro.Modulos
                             duplicata = i.ToString();
                         }
 
-                        // Checked on every loop pass, but it uses the same issue date each time.
-                        if (integracaoContabil.DiarioEmitido(criarTitulo.Empresa, criarTitulo.Revenda, criarTitulo.DataEmissao))
+                        // Checked on every loop pass, but it uses the same accounting date each time.
+                        if (integracaoContabil.DiarioEmitido(criarTitulo.Empresa, criarTitulo.Revenda, criarTitulo.DataContabil ?? criarTitulo.DataEmissao))
                         {
                             throw new BeltaroException("Livro Diário definitivo da contabilidade já emitido");
                         }
