@@ -70,11 +70,11 @@ namespace MelveLin.Financeiro.Modulos
         }
 
         /// <summary>
-        /// Refuses to post when the final accounting journal is already issued for the issue date.
+        /// Refuses to post when the final accounting journal is already issued for the accounting date.
         /// </summary>
         private void IncluiNovoAdiantamento(AdiantamentoModel adiantamento, int operacao)
         {
-            if (integracaoContabil.DiarioEmitido(adiantamento.Empresa, adiantamento.Revenda, adiantamento.DataEmissao))
+            if (integracaoContabil.DiarioEmitido(adiantamento.Empresa, adiantamento.Revenda, adiantamento.DataContabil ?? adiantamento.DataEmissao))
             {
                 throw new Exception("Livro Diário definitivo da contabilidade já emitido");
             }
