@@ -43,7 +43,7 @@ namespace MelveLin.Tests.Geral
             object resultado = Util.ValorCampo(ref nulo, false, false, valor, TipoCampo.Float, decimais, null);
 
             Assert.False(nulo);
-            Assert.Equal(esperado, (float)resultado, 3);
+            Assert.Equal(esperado, (float)(decimal)resultado, 3);
         }
 
         [Theory]
