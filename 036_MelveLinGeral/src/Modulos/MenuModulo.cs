@@ -345,6 +345,7 @@ namespace MelveLin.Geral.Modulos
             Conexao conn = new Conexao();
 
             conn.IniciaTransacao();
+            bool desfeito = false;
 
             try
             {
@@ -388,12 +389,14 @@ namespace MelveLin.Geral.Modulos
             }
             catch (Exception e)
             {
+                desfeito = true;
                 conn.FazRollback();
                 throw;
             }
             finally
             {
-                conn.FazCommit();
+                if (!desfeito)
+                    conn.FazCommit();
             }
         }
 
@@ -409,6 +412,7 @@ namespace MelveLin.Geral.Modulos
             Conexao conn = new Conexao();
 
             conn.IniciaTransacao();
+            bool desfeito = false;
 
             try
             {
@@ -421,12 +425,14 @@ namespace MelveLin.Geral.Modulos
             }
             catch (Exception)
             {
+                desfeito = true;
                 conn.FazRollback();
                 throw;
             }
             finally
             {
-                conn.FazCommit();
+                if (!desfeito)
+                    conn.FazCommit();
             }
         }
 
