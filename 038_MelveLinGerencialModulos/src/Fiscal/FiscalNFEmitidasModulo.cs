@@ -71,7 +71,7 @@ namespace MelveLin.Gerencial.Modulos.Fiscal
             return returnList;
         }
 
-        private static string ListaSegura(string lista)
+        internal static string ListaSegura(string lista)
         {
             var itens = new List<string>();
             foreach (var parte in lista.Split(','))

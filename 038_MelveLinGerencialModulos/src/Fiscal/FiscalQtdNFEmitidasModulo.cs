@@ -59,15 +59,15 @@ namespace MelveLin.Gerencial.Modulos.Fiscal
 
             if (!String.IsNullOrEmpty(filtrosGrupo.Usuarios))
             {
-                query += string.Format("AND USU.usuario IN ( {0} ) ", filtrosGrupo.Usuarios);
+                query += string.Format("AND USU.usuario IN ( {0} ) ", FiscalNFEmitidasModulo.ListaSegura(filtrosGrupo.Usuarios));
             }
             if (!String.IsNullOrEmpty(filtrosGrupo.Departamentos))
             {
-                query += string.Format("AND FMC.departamento in ( {0} ) ", filtrosGrupo.Departamentos);
+                query += string.Format("AND FMC.departamento in ( {0} ) ", FiscalNFEmitidasModulo.ListaSegura(filtrosGrupo.Departamentos));
             }
             if (!String.IsNullOrEmpty(filtrosGrupo.Transacoes))
             {
-                query += string.Format("AND FMC.tipo_transacao in ({0}) ", filtrosGrupo.Transacoes);
+                query += string.Format("AND FMC.tipo_transacao in ({0}) ", FiscalNFEmitidasModulo.ListaSegura(filtrosGrupo.Transacoes));
             }
 
             query +=
