@@ -468,7 +468,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                         break;
 
                     case TiposSolicitacoes.Orcamentos_AbertoEDesaprovados:
-                        query += $"(GA.APROVADO <> 'S' OR ORC.SITUACAO in (0)) AND ORC.DTA_ORCAMENTO BETWEEN " +
+                        query += $"(GA.APROVADO IS NULL OR GA.APROVADO <> 'S' OR ORC.SITUACAO in (0)) AND ORC.DTA_ORCAMENTO BETWEEN " +
                             $"{CNPUtils.DataHoraPSql(dataInicio.PrimeiraHora(), bancoDeDados)} AND {CNPUtils.DataHoraPSql(dataFim.UltimaHora(), bancoDeDados)}";
                         break;
 
