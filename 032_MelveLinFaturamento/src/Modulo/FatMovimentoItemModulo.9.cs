@@ -125,8 +125,9 @@ namespace MelveLin.Faturamento.Modulo
                 // salesmen still gives one value per row and never multiplies the rows.
                 // OFI_FICHA_SEGUIMENTO is an inner join here, so lines whose chassis has no
                 // follow-up record are dropped, unlike the left join on the counter path.
-                // OFI_PECA_OS is read once per part and service type, so a part launched twice on
-                // the order does not multiply the invoice lines of that part.
+                // OFI_PECA_OS is read once per part and service type, and GER_DEPARTAMENTO once per
+                // company and department, so a part launched twice on the order or a department
+                // kept in several dealerships does not multiply the invoice lines of that part.
                 comando.Append("   select OPO.ITEM_ESTOQUE Codigo, ")
                      .Append("         IE.CATEGORIA as Categoria, ")
                      .Append("         IE.DES_ITEM_ESTOQUE as DescricaoPeca,  ")
@@ -157,7 +158,7 @@ namespace MelveLin.Faturamento.Modulo
                      .Append("                                    and FNV.TIPO_TRANSACAO = FMC.TIPO_TRANSACAO ")
                      .Append("                                    and FNV.CONTADOR  = FMC.CONTADOR) as Vendedor ")
                      .Append("   from FAT_MOVIMENTO_ITEM FMI ")
-                     .Append("   inner join GER_DEPARTAMENTO GD on (GD.EMPRESA = FMI.EMPRESA ")
+                     .Append("   inner join (select distinct EMPRESA, DEPARTAMENTO from GER_DEPARTAMENTO) GD on (GD.EMPRESA = FMI.EMPRESA ")
                      .Append("                                 and GD.DEPARTAMENTO = :Departamento )")
                      .Append("   inner join PEC_ITEM_ESTOQUE IE on (IE.EMPRESA     = FMI.EMPRESA ")
                      .Append("                                 and IE.ITEM_ESTOQUE = FMI.ITEM_ESTOQUE) ")
