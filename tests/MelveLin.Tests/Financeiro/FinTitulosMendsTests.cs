@@ -63,13 +63,15 @@ namespace MelveLin.Tests.Financeiro
             var contexto = ContextoGravado.Novo();
             contexto.ListasVazias = true;
             contexto.ObjetosVazios = true;
+            var antes = DateTime.Now.Date;
 
             new MovimentacaoFinanceiraModulo(contexto.Contexto).MovimentacaoFinanceiraConsulta(
                 new MovimentacaoFinanceiraRequestModel { Empresa = 1, Revenda = 1, Tipo = "'CX'", RegimeCaixa = true });
 
+            var depois = DateTime.Now.Date;
             var parametros = (IDictionary<string, object>)contexto.Comandos.Last(c => c.Sql.Contains("UNION")).Parametros;
-            Assert.Equal(DateTime.Now.Date, parametros["DataInicial"]);
-            Assert.Equal(DateTime.Now.Date, parametros["DataFim"]);
+            Assert.InRange(Assert.IsType<DateTime>(parametros["DataInicial"]), antes, depois);
+            Assert.InRange(Assert.IsType<DateTime>(parametros["DataFim"]), antes, depois);
         }
 
         [Fact]
