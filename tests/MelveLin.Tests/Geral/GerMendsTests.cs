@@ -48,7 +48,7 @@ namespace MelveLin.Tests.Geral
         public void A_message_posted_through_a_context_is_stamped_after_the_latest_one_in_that_context()
         {
             var contexto = ContextoGravado.Novo();
-            var ultima = DateTime.Today.AddDays(1);
+            var ultima = new DateTime(2999, 1, 1);
             contexto.Respostas[typeof(DateTime?)] = (DateTime?)ultima;
 
             var data = new GerMensagemModulo(contexto.Contexto).PostGerMensagem(new GerMensagemModel { UsuarioOrigem = 1, UsuarioDestino = 2 });
