@@ -753,7 +753,9 @@ public partial class FuncoesGerais : BaseModulo
                             SQL = SQL + " order";
                         }
                         Conexao.GetInstance().ManipulasiData(SQL);
-                        for (int increm = 1; increm < PIncremento + 1; increm++)
+                        // PIncremento + 1 values are drawn, as in BuscaProximoNumeroTran, because the
+                        // next call returns its last value drawn minus PIncremento.
+                        for (int increm = 1; increm < PIncremento + 2; increm++)
                         {
                             if (PBancoDados == "ORACLE")
                             {
