@@ -17,15 +17,23 @@ namespace MelveLin.Tests.Geral
         [Fact]
         public void Only_the_holiday_of_today_loses_the_minutes_still_to_come()
         {
-            var contexto = ContextoGravado.Novo();
-            contexto.Respostas[typeof(List<GerCalendarioModel>)] = new List<GerCalendarioModel>
+            DateTime hoje;
+            int minutos;
+            // The module reads today's date itself, so a run that crosses midnight is repeated.
+            do
             {
-                new GerCalendarioModel { DtaCalendario = DateTime.Today.AddDays(-1), TipoDaData = 'F' },
-                new GerCalendarioModel { DtaCalendario = DateTime.Today, TipoDaData = 'F' },
-            };
-            var calendario = ContextoGravado.Modulo<GerCalendario>(contexto.Contexto);
+                hoje = DateTime.Today;
+                var contexto = ContextoGravado.Novo();
+                contexto.Respostas[typeof(List<GerCalendarioModel>)] = new List<GerCalendarioModel>
+                {
+                    new GerCalendarioModel { DtaCalendario = hoje.AddDays(-1), TipoDaData = 'F' },
+                    new GerCalendarioModel { DtaCalendario = hoje, TipoDaData = 'F' },
+                };
+                var calendario = ContextoGravado.Modulo<GerCalendario>(contexto.Contexto);
 
-            int minutos = calendario.CalcularNumeroFeriados(1, 1, DateTime.Today.AddDays(-1), DateTime.Today.AddHours(14.5));
+                minutos = calendario.CalcularNumeroFeriados(1, 1, hoje.AddDays(-1), hoje.AddHours(14.5));
+            }
+            while (hoje != DateTime.Today);
 
             Assert.Equal(1440 + 870, minutos);
         }
