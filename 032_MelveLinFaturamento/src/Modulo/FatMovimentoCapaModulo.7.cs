@@ -26,7 +26,6 @@ public partial class FatMovimentoCapaModulo : BaseModulo, IFatMovimentoCapaModul
             {
                 // The rate field stays empty here. It is filled only when a rate is found for the
                 // code, so a failed lookup returns no rate.
-                request.AliqIcmsEmbalagem = null;
                 decimal? aliquota = new FatCodfiscalOperacaoModulo().RetornaALiquotaICMS(request.Empresa, request.Revenda, request.CfopIcmsEmbalagem ?? 0);
                 if (aliquota.HasValue)
                 {
@@ -74,7 +73,6 @@ public partial class FatMovimentoCapaModulo : BaseModulo, IFatMovimentoCapaModul
         {
             if (request.CfopIcmsEncFinanceiro.HasValue)
             {
-                request.AliqIcmsEncFinanceiro = null;
                 decimal? aliquota = new FatCodfiscalOperacaoModulo().RetornaALiquotaICMS(request.Empresa, request.Revenda, request.CfopIcmsEncFinanceiro ?? 0);
                 if (aliquota.HasValue)
                 {
@@ -117,7 +115,6 @@ public partial class FatMovimentoCapaModulo : BaseModulo, IFatMovimentoCapaModul
         {
             if (request.CfopIcmsFrete.HasValue)
             {
-                request.AliqIcmsFrete = null;
                 decimal? aliquota = new FatCodfiscalOperacaoModulo().RetornaALiquotaICMS(request.Empresa, request.Revenda, request.CfopIcmsFrete ?? 0);
                 if (aliquota.HasValue)
                 {
@@ -161,7 +158,6 @@ public partial class FatMovimentoCapaModulo : BaseModulo, IFatMovimentoCapaModul
         {
             if (request.CfopIcmsSeguro.HasValue)
             {
-                request.AliqIcmsSeguro = null;
                 decimal? aliquota = new FatCodfiscalOperacaoModulo().RetornaALiquotaICMS(request.Empresa, request.Revenda, request.CfopIcmsSeguro ?? 0);
                 if (aliquota.HasValue)
                 {
