@@ -24,14 +24,16 @@ namespace MelveLin.Faturamento.Modulo
             {
                 return notificacao;
             }
-            else if(parametroNotificacao?.DataUltimaAlteracao < DateTime.UtcNow.AddDays(-(this.moduloLanreriaParametro.UtilizaWCD(empresa, revenda) ? 30 : (int)parametroNotificacao.DiasNotificacao)))
+            // WCD is looked up once. With it in use the period is 30 days, otherwise the
+            // configured one.
+            bool utilizaWcd = this.moduloLanreriaParametro.UtilizaWCD(empresa, revenda);
+            int diasCorteNotificacao = utilizaWcd ? 30 : (int)parametroNotificacao.DiasNotificacao;
+            if(parametroNotificacao?.DataUltimaAlteracao < DateTime.UtcNow.AddDays(-diasCorteNotificacao))
             {
-                int diasCorteNotificacao = (int)parametroNotificacao.DiasNotificacao;
                 // With WCD in use, the 30-day period is written back to the parameters and the
                 // wording requires an update.
-                if (this.moduloLanreriaParametro.UtilizaWCD(empresa, revenda))
+                if (utilizaWcd)
                 {
-                    diasCorteNotificacao = 30;
                     if (parametroNotificacao == null || parametroNotificacao.DiasNotificacao != diasCorteNotificacao)
                     {
                         this.moduloParametro.AtualizarDiasNotificacao(empresa, revenda, diasCorteNotificacao);
