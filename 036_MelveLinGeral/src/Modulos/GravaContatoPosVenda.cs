@@ -419,30 +419,7 @@ namespace MelveLin.Geral.Modulos
                                     {
                                         sql = MontaSqlInsertCacContato(Contato, Tipo, request, resgate, PosVendas, ref dtaHoraContato, dtaContatoAgenda, tipoAgendamento, nroOS, temAgendaPV: false);
                                         int proximoNumeroContato2 = funcoGerais.BuscaProximoNumeroTran(Empresa, Revenda, "CAC_CONTATO", "CONTATO", 1, "", 0, transaction);
-                                        DbContext.Execute(sql, new
-                                        {
-                                            parameters.empresa,
-                                            parameters.revenda,
-                                            nroContato = proximoNumeroContato2,
-                                            parameters.dtaHoraContato,
-                                            parameters.descPesquisa,
-                                            parameters.AtivoPassivo,
-                                            parameters.Departamento,
-                                            parameters.TipoContato,
-                                            parameters.SubTipoContato,
-                                            parameters.usuario,
-                                            parameters.Cliente,
-                                            parameters.contato,
-                                            parameters.FormaContato,
-                                            parameters.OrigemTrafego,
-                                            parameters.origem,
-                                            parameters.tipo,
-                                            parameters.agendaPesquisa,
-                                            parameters.nroOS,
-                                            parameters.lembrar,
-                                            parameters.Chassi,
-                                            parameters.resgate
-                                        }, transaction);
+                                        DbContext.Execute(sql, parameters with { nroContato = proximoNumeroContato2 }, transaction);
                                     }
 
                                     validacoes.GravaContato = true;
@@ -502,30 +479,7 @@ namespace MelveLin.Geral.Modulos
                                         // This insert takes the new number and otherwise the
                                         // same values as the first insert.
                                         proximoNumeroContato = funcoGerais.BuscaProximoNumeroTran(Empresa, Revenda, "CAC_CONTATO", "CONTATO", 1);
-                                        DbContext.Execute(sql, new
-                                        {
-                                            parameters.empresa,
-                                            parameters.revenda,
-                                            nroContato = proximoNumeroContato,
-                                            parameters.dtaHoraContato,
-                                            parameters.descPesquisa,
-                                            parameters.AtivoPassivo,
-                                            parameters.Departamento,
-                                            parameters.TipoContato,
-                                            parameters.SubTipoContato,
-                                            parameters.usuario,
-                                            parameters.Cliente,
-                                            parameters.contato,
-                                            parameters.FormaContato,
-                                            parameters.OrigemTrafego,
-                                            parameters.origem,
-                                            parameters.tipo,
-                                            parameters.agendaPesquisa,
-                                            parameters.nroOS,
-                                            parameters.lembrar,
-                                            parameters.Chassi,
-                                            parameters.resgate
-                                        }, transaction);
+                                        DbContext.Execute(sql, parameters with { nroContato = proximoNumeroContato }, transaction);
                                     }
                                 }
                             }
