@@ -97,13 +97,19 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
 
                 if (dSenha != null && dSenha.Tables.Count > 0)
                 {
+                    //Senha Maiuscula
+                    if (CriterioSeguranca == 0)
+                    {
+                        NovaSenha = NovaSenha.ToUpper();
+                    }
+
                     if (UsaControleSenhas == "S")
                     {
-                        if (dSenha.Tables[0].Rows[0]["SENHA"].ToString() != (CriterioSeguranca == 0 ? NovaSenha.ToUpper() : NovaSenha).Cript())
+                        if (dSenha.Tables[0].Rows[0]["SENHA"].ToString() != NovaSenha.Cript())
                         {
                             if (NroSenhasUtilizadas > 0)
                             {
-                                if (!new GeralUtils().VerificaUltimasSenhas(idUsuario, NroSenhasUtilizadas, (CriterioSeguranca == 0 ? NovaSenha.ToUpper() : NovaSenha).Cript()))
+                                if (!new GeralUtils().VerificaUltimasSenhas(idUsuario, NroSenhasUtilizadas, NovaSenha.Cript()))
                                 {
                                     throw new BeltaroException(string.Format("A nova senha não pode ser igual a uma das últimas [{0}] senhas já utilizadas.", NroSenhasUtilizadas));
                                 }
@@ -113,12 +119,6 @@ namespace MelveLin.Geral.Modulos.Cadastro.Usuarios
                         }
                     }
                     
-                    //Senha Maiuscula
-                    if (CriterioSeguranca == 0)
-                    {
-                        NovaSenha = NovaSenha.ToUpper();
-                    }
-
                     updateTrocaSenhaUsuario(idUsuario, NovaSenha);
 
                     if (inseriuRegistroHistorico)
