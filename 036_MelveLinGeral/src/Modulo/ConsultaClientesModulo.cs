@@ -197,11 +197,8 @@ namespace MelveLin.Geral.Modulo
                    WHERE PLACA = :Placa";
                 var listaFiltro = DbContext.ObterListaScalar<int?>(sqlfiltro, model);
 
-                // No row for the plate ends the search with 404 before the main query runs.
-                if (listaFiltro.Count == 0)
-                    throw new BeltaroException("Nenhum cliente encontrado!", httpCode: 404);
-
-                // If every row had a null client there is no one to search, so it also ends with 404.
+                // No row for the plate, or only rows with a null client, ends the search with 404
+                // before the main query runs.
                 if (!listaFiltro.Any(item => item.HasValue))
                     throw new BeltaroException("Nenhum cliente encontrado!", httpCode: 404);
 
