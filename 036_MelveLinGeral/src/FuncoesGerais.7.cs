@@ -34,11 +34,10 @@ namespace MelveLin.Geral
               "             AND OTS.TIPO_SERVICO_OS = 'I'" +
               "             AND OSO.SITUACAO = 'N'" +
               "             AND OSO.TIPO_REQUISICAO = 1 " +
-              "             AND CASE (SELECT " + (base.DbContext.IsOracle() ? "" : "TOP 1 ") + "VP.DTA_INVENTARIO_VEICULO" +
+              "             AND CASE (" + CNPUtils.MontaSQLTop("VP.DTA_INVENTARIO_VEICULO" +
               "                        FROM VEI_PARAMETRO VP" +
               "                        WHERE VP.EMPRESA = " + pEmpresa +
-              "                         AND VP.REVENDA = " + pRevenda_Origem +
-              "                        " + (base.DbContext.IsOracle() ? " AND ROWNUM = 1" : "") + ")" +
+              "                         AND VP.REVENDA = " + pRevenda_Origem, base.DbContext.IsOracle()) + ")" +
               "                   WHEN 'E' THEN OOS.DTA_EMISSAO" +
               "                   WHEN 'N' THEN OOS.DTA_ENCERRAMENTO" +
               "                 END >= (SELECT MAX(VV1.DTA_ENTRADA)" +
