@@ -917,7 +917,6 @@ public partial class FuncoesGerais : BaseModulo
                         tentativas++;
                         if (tentativas == 10)
                         {
-                            Eof = true;
                             throw new BeltaroException("Erro ao atualizar numerador (" + PTabela + "): " + e.Message);
                         }
                         else
