@@ -133,8 +133,7 @@ namespace MelveLin.Geral.LayoutArquivos
 
         private static string Trecho(string Value, int inicio, int tamanho)
         {
-            if (Value == null || inicio < 1 || inicio - 1 >= Value.Length) return "";
-            return Value.Substring(inicio - 1, Math.Max(0, Math.Min(tamanho, Value.Length - (inicio - 1))));
+            return inicio < 1 ? "" : CNPUtils.Copy(Value, inicio, tamanho);
         }
 
         /// <summary>
