@@ -176,11 +176,7 @@ namespace MelveLin.Geral.Modulos
             }
             else
             {
-                decimal valorOrcamentos = 0;
-                foreach(var orcamento in orcamentosAnteriores)
-                {
-                    valorOrcamentos = orcamento.ValorLiquido;
-                }
+                decimal valorOrcamentos = orcamentosAnteriores[orcamentosAnteriores.Count - 1].ValorLiquido;
 
                 // True when the contact's payment total differs by at least one cent; an empty or
                 // null list means no earlier quote and returns false.
