@@ -550,20 +550,16 @@ using MelveLin.DTO.Requests.Fabrica.Scania;
                 listaRk.Add(itemRk);
             }
 
-            // When no Rka row matched anything, the count stays 0 and no record is touched. Any
-            // count above zero implies that listaRka had at least one row.
-            if (qtdRkc > 0)
+            // The detail-line total is written only once, as text, on the first Rke record of
+            // the first note that has Rke lines. The file reads it from there and not from
+            // each note. Example:
+            // note A (parts) has 3 Rkc, 1 Rkd and 3 Rke lines, and note B (service) has 2 Rkd
+            // and 1 Rke line. The total is then 3+1+3+2+1 = 10, stored as "10". When no note has
+            // Rke lines, no record is touched.
+            var primeiroRk = listaRk.Find(x => x.SegmentoRke.Count > 0);
+            if (primeiroRk != null)
             {
-                // The detail-line total is written only once, as text, on the first Rke record of
-                // the first note that has Rke lines. The file reads it from there and not from
-                // each note. Example:
-                // note A (parts) has 3 Rkc, 1 Rkd and 3 Rke lines, and note B (service) has 2 Rkd
-                // and 1 Rke line. The total is then 3+1+3+2+1 = 10, stored as "10".
-                var primeiroRk = listaRk.Find(x => x.SegmentoRke != null && x.SegmentoRke.Count > 0);
-                if (primeiroRk != null)
-                {
-                    primeiroRk.SegmentoRke[0].TotalItens = qtdRkc.ToString();
-                }
+                primeiroRk.SegmentoRke[0].TotalItens = qtdRkc.ToString();
             }
 
             return listaRk;
