@@ -830,15 +830,7 @@ namespace MelveLin.CRM.Compartilhado.Modulo
                 throw new BeltaroParametrosRequestInvalidos("Ficha possui nota fiscal de devolução.");
             }
 
-            if (pFiltro.DtaContatoAgendado != null && pFiltro.DtaContatoAgendado > DateTime.Now)
-            {
-                CacAtividadeModel cacAcompanhamento = cacAtividadeModulo.GetCacAtividade(pFiltro.Empresa, pFiltro.Revenda, pFiltro.Ficha, "'ACO'");
-
-                if (cacAcompanhamento != null && cacAcompanhamento.Status == "P")
-                {
-                    throw new BeltaroException("Existe agendamento de acompanhamento pendente para a ficha.");
-                }
-            }
+            VerificaAcompanhamentoPendente(pFiltro.Empresa, pFiltro.Revenda, pFiltro.Ficha, pFiltro.DtaContatoAgendado);
 
             //grava a providência
             CacProvidenciaModulo cacProvidenciaModulo = new CacProvidenciaModulo();
@@ -911,15 +903,7 @@ namespace MelveLin.CRM.Compartilhado.Modulo
                 throw new BeltaroException("Selecione uma forma de contato!");
             }
 
-            if (pFiltro.DtaContatoAgendado != null && pFiltro.DtaContatoAgendado > DateTime.Now)
-            {
-                CacAtividadeModel cacAcompanhamento = cacAtividadeModulo.GetCacAtividade(pFiltro.Empresa, pFiltro.Revenda, pFiltro.Ficha, "'ACO'");
-
-                if (cacAcompanhamento != null && cacAcompanhamento.Status == "P")
-                {
-                    throw new BeltaroException("Existe agendamento de acompanhamento pendente para a ficha.");
-                }
-            }
+            VerificaAcompanhamentoPendente(pFiltro.Empresa, pFiltro.Revenda, pFiltro.Ficha, pFiltro.DtaContatoAgendado);
 
             //grava a providência
             CacProvidenciaModulo cacProvidenciaModulo = new CacProvidenciaModulo();
@@ -978,6 +962,23 @@ namespace MelveLin.CRM.Compartilhado.Modulo
                 };
 
                 cacAtividadeModulo.PostCacAtividade(cacAtividade, false);
+            }
+        }
+
+        /// <summary>
+        /// A follow-up scheduled in the future is refused, before anything is written, while the
+        /// card's latest ACO activity is still pending.
+        /// </summary>
+        private void VerificaAcompanhamentoPendente(int empresa, int revenda, long ficha, DateTime? dtaContatoAgendado)
+        {
+            if (dtaContatoAgendado != null && dtaContatoAgendado > DateTime.Now)
+            {
+                CacAtividadeModel cacAcompanhamento = cacAtividadeModulo.GetCacAtividade(empresa, revenda, ficha, "'ACO'");
+
+                if (cacAcompanhamento != null && cacAcompanhamento.Status == "P")
+                {
+                    throw new BeltaroException("Existe agendamento de acompanhamento pendente para a ficha.");
+                }
             }
         }
 
