@@ -300,23 +300,18 @@ namespace MelveLin.CRM.Modulo
 
                     // Any non-null acumulaPorValor, even false, adds money from Valor. Null counts
                     // one per row, so the column holds a count of items.
-                    if (acumulaPorValor != null)
-                    {
-                        // Column totals are kept as strings, so each step parses the current text
-                        // back to decimal, adds to it and writes it back. Rows from several
-                        // queries or months can add into the same column.
-                        itemTotal.Total = (itemTotal.Total.ToDecimal() + item.Valor).ToString();
-                    }
-                    else
-                    {
-                        itemTotal.Total = (itemTotal.Total.ToDecimal() + 1).ToString();
-                    }
+                    decimal valor = acumulaPorValor != null ? item.Valor : 1;
+
+                    // Column totals are kept as strings, so each step parses the current text
+                    // back to decimal, adds to it and writes it back. Rows from several
+                    // queries or months can add into the same column.
+                    itemTotal.Total = (itemTotal.Total.ToDecimal() + valor).ToString();
 
                     itemTotal.Itens.Add(item);
                     // Totais[12] is the yearly average column. Each item adds its own share
                     // divided by 12, so the items of every monthly call feed it. Example: three
                     // items worth 100, 200 and 300 add 600 / 12 = 50.
-                    responseItem.Totais[12].Total = (responseItem.Totais[12].Total.ToDecimal() + (acumulaPorValor != null ? item.Valor : 1) / 12).ToString();
+                    responseItem.Totais[12].Total = (responseItem.Totais[12].Total.ToDecimal() + valor / 12).ToString();
                 }
             }
             else
@@ -329,18 +324,12 @@ namespace MelveLin.CRM.Modulo
                     // DtaContato, which is what the sqlCamposData fragments of the callers
                     // provide.
                     var itemTotal = responseItem.Totais.Find(itemTotal => itemTotal.Titulo.ToUpper() == item.DtaContato.Month.NomeMes().ToUpper());
+                    decimal valor = acumulaPorValor != null ? item.Valor : 1;
 
-                    if (acumulaPorValor != null)
-                    {
-                        itemTotal.Total = (itemTotal.Total.ToDecimal() + item.Valor).ToString();
-                    }
-                    else
-                    {
-                        itemTotal.Total = (itemTotal.Total.ToDecimal() + 1).ToString();
-                    }
+                    itemTotal.Total = (itemTotal.Total.ToDecimal() + valor).ToString();
 
                     itemTotal.Itens.Add(item);
-                    responseItem.Totais[12].Total = (responseItem.Totais[12].Total.ToDecimal() + (acumulaPorValor != null ? item.Valor : 1) / 12).ToString();
+                    responseItem.Totais[12].Total = (responseItem.Totais[12].Total.ToDecimal() + valor / 12).ToString();
                 }
             }
         }
