@@ -409,7 +409,7 @@ public class CacProcessoPerguntasModulo : BaseModulo
                                 // closes the previous group. Adherence is the weight answered
                                 // "yes" over the total weight, as a percentage. For example,
                                 // weights 3 (yes) and 2 (no) give 3*100/5 = 60.
-                                cal = totPeso == 0 ? 0 : (double)(respPeso * 100) / totPeso;
+                                cal = PercentualAderencia(respPeso, totPeso);
                                 porcentAderencia = Convert.ToInt32(FENLEMEXUtils.RoundToFENLEMEX(cal, -2));
                                 somaAderencia += porcentAderencia;
                             }
@@ -437,7 +437,7 @@ public class CacProcessoPerguntasModulo : BaseModulo
 
                     // The last group is never closed inside the loop, so it is scored here after
                     // the rows run out.
-                    cal = totPeso == 0 ? 0 : (double)(respPeso * 100) / totPeso;
+                    cal = PercentualAderencia(respPeso, totPeso);
                     porcentAderencia = Convert.ToInt32(FENLEMEXUtils.RoundToFENLEMEX(cal, -2));
                     somaAderencia += porcentAderencia;
                 }
@@ -537,7 +537,7 @@ public class CacProcessoPerguntasModulo : BaseModulo
                     {
                         if (codProcesso != -1)
                         {
-                            cal = totPeso == 0 ? 0 : (double)(respPeso * 100) / totPeso;
+                            cal = PercentualAderencia(respPeso, totPeso);
                             porcentAderencia = Convert.ToInt32(FENLEMEXUtils.RoundToFENLEMEX(cal, -2));
                             // Only the selected month (i == 0) is written into each process's
                             // Aderencia. The five earlier months feed the chart only.
@@ -580,7 +580,7 @@ public class CacProcessoPerguntasModulo : BaseModulo
                         flagAviso = true;
                     }
                 }
-                cal = totPeso == 0 ? 0 : (double)(respPeso * 100) / totPeso;
+                cal = PercentualAderencia(respPeso, totPeso);
                 porcentAderencia = Convert.ToInt32(FENLEMEXUtils.RoundToFENLEMEX(cal, -2));
                 if (i == 0)
                 {
@@ -643,6 +643,15 @@ public class CacProcessoPerguntasModulo : BaseModulo
             result.MensagemAviso = "Há perguntas não respondidas para o período selecionado.";
         }
         return result;
+    }
+
+    /// <summary>
+    /// The weight answered "yes" over the total weight, as a percentage; a group with no weight
+    /// at all gives 0.
+    /// </summary>
+    private static double PercentualAderencia(int respPeso, int totPeso)
+    {
+        return totPeso == 0 ? 0 : (double)(respPeso * 100) / totPeso;
     }
 
     public BuscaPlanoAcaoResult BuscaPlanoAcao(BuscarIndiceGeralAderenciaMensalRequest model)
