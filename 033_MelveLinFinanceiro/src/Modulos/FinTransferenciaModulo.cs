@@ -327,20 +327,10 @@ namespace MelveLin.Financeiro.Modulos
                 ContabilidadeResponse retorno = null;
                 try
                 {
-                    // Origin accounting uses the transfer company and the origin branch in both
-                    // cases.
-                    if (Transferencia.DadosDestino != null
-                        && Transferencia.DadosDestino.Empresa != null
-                        && Transferencia.DadosDestino.Empresa != Transferencia.Empresa)
-                    {
-                        retorno = new ContabilidadeModulo().LancaContabilidade(Transferencia.Empresa, Transferencia.DadosOrigem.Revenda, Transferencia.Usuario,
+                    // Origin accounting uses the transfer company and the origin branch, within
+                    // one company and across companies alike.
+                    retorno = new ContabilidadeModulo().LancaContabilidade(Transferencia.Empresa, Transferencia.DadosOrigem.Revenda, Transferencia.Usuario,
                     iLcOperacao, iLcOperacao, "T", "", 0, "", iRetorno, "", 0);
-                    }
-                    else
-                    {
-                        retorno = new ContabilidadeModulo().LancaContabilidade(Transferencia.Empresa, Transferencia.DadosOrigem.Revenda, Transferencia.Usuario,
-                    iLcOperacao, iLcOperacao, "T", "", 0, "", iRetorno, "", 0);
-                    }
 
                     // The bill is marked with ENVIADO = 2 and STATUS = 'PT' only after origin
                     // accounting has succeeded.
