@@ -34,12 +34,11 @@ namespace MelveLin.Financeiro.Modulos
 
         readonly FinIndiceFinanceiroModulo? _moduloIndice;
         /// <summary>
-        /// Chaining to the other constructor with null runs the base setup first. The index module
-        /// is assigned afterwards.
+        /// Chaining to the other constructor with null runs the base setup and builds the index
+        /// module with no context, as new FinIndiceFinanceiroModulo() does.
         /// </summary>
         public FinValorIndiceModulo() : this(null)
         {
-            _moduloIndice = new FinIndiceFinanceiroModulo();
         }
 
         private readonly List<string> _validacoes = new List<string>();
