@@ -361,9 +361,7 @@ namespace MelveLin.Financeiro.Modulos
 
             // When no transaction is passed in, one is opened here so that the two deletes either
             // both apply or neither does.
-            bool transacaoLocal = transaction == null;
-            if (transaction == null)
-                transaction = DbContext.BeginTrasaction();
+            transaction = BeginTransaction(out bool transacaoLocal, transaction);
             try
             {
                 // Rows in FIN_VALOR_INDICE are deleted before the index row itself, so no stored
@@ -377,20 +375,17 @@ namespace MelveLin.Financeiro.Modulos
                     // The log entry is written before the commit, with the row read earlier passed
                     // as both the old and the new state.
                     _funcoesGerais.GravaLogAlteracao(Empresa, 1, "E", "FIN_INDICE_FINANCEIRO", $"{Empresa}-{Indice}", registro, registro);
-                    if (transacaoLocal)
-                        DbContext.CommitTransaction();
+                    CommitTransaction(transacaoLocal, transaction);
                     return result.ToString() + " registro(s) excluído(s) com sucesso";
                 }
-                if (transacaoLocal)
-                    DbContext.RollbackTransaction();
+                RollbackTransaction(transacaoLocal, transaction);
                 return "Nenhum registro foi excluído.";
             }
             catch (Exception ex)
             {
                 // When the transaction was opened here, any failure in either delete or in the
                 // logging rolls back both deletes, and the cause is appended to the new exception's message.
-                if (transacaoLocal)
-                    DbContext.RollbackTransaction();
+                RollbackTransaction(transacaoLocal, transaction);
                 throw new BeltaroException("Erro ao excluir registro na tabela 'FIN_INDICE_FINANCEIRO'." + ex.ToString());
             }
         }

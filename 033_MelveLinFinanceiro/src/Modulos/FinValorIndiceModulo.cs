@@ -322,9 +322,7 @@ namespace MelveLin.Financeiro.Modulos
             // it are left untouched.
             var registrosAtuais = ObterIntervaloFinValorIndice(config.Empresa, config.Indice, config.DtaPeriodoInicial, config.DtaPeriodoFinal) ?? new List<FinValorIndiceModel>();
             // A transaction is opened here only when the caller did not supply one.
-            bool transacaoPropria = transaction == null;
-            if (transaction == null)
-                transaction = DbContext.BeginTrasaction();
+            transaction = BeginTransaction(out bool transacaoPropria, transaction);
             // Each day multiplies the value by the 30th root of the monthly factor, so 30
             // consecutive days compound to exactly one month's rate. For example, PercJurosAoMes =
             // 1 gives 1.01^(1/30) ≈ 1.0003317. Starting at 100, the value is about 100.0332 after
@@ -381,23 +379,20 @@ namespace MelveLin.Financeiro.Modulos
                 }
                 // When the transaction was opened here, all days are committed together. A single
                 // day failing validation or the database call rolls back the whole range.
-                if (transacaoPropria)
-                    DbContext.CommitTransaction();
+                CommitTransaction(transacaoPropria, transaction);
             }
             catch (BeltaroParametrosRequestInvalidos ex)
             {
                 // Validation errors raised by the inner create or alter calls land here. The whole
                 // series is undone before the message is rethrown, unless the caller owns the transaction.
-                if (transacaoPropria)
-                    DbContext.RollbackTransaction();
+                RollbackTransaction(transacaoPropria, transaction);
                 throw new BeltaroException(ex.Message, new StackTrace(ex), null, "", null);
             }
 
             catch (Exception ex)
             {
                 // Any other failure also rolls back everything written so far in the loop.
-                if (transacaoPropria)
-                    DbContext.RollbackTransaction();
+                RollbackTransaction(transacaoPropria, transaction);
                 throw new BeltaroException("Erro ao incluir registro na tabela 'FIN_INDICE_FINANCEIRO'."+ex.ToString(),
                         null, 412, "", null);
             }
