@@ -724,13 +724,7 @@ namespace MelveLin.Financeiro.Compartilhado.Modulo
         /// </summary>
         public bool TituloPagoTotalmentePorConta(int empresa, int revenda, int operacao)
         {
-            var sql = $@"select count(*) from (select FC.NOME as Nome,
-                    FT.EMPRESA as Empresa,
-                    FT.REVENDA as Revenda,
-                    FT.TITULO as Titulo,
-                    FT.DUPLICATA as Duplicata,
-                    FT.CLIENTE as Cliente,
-                    FT.TIPO as Tipo
+            var sql = $@"select count(*)
                from FIN_TITULO FT,
                     FIN_TITULO_PAGAMENTO FTP,
                     FAT_CLIENTE FC
@@ -746,7 +740,7 @@ namespace MelveLin.Financeiro.Compartilhado.Modulo
                 and FTP.DUPLICATA = FT.DUPLICATA
                 and FTP.CLIENTE = FT.CLIENTE
                 and FTP.TIPO = FT.TIPO
-                and FTP.TIPO_COBRANCA = 'P') X";
+                and FTP.TIPO_COBRANCA = 'P'";
 
             var ret = DbContext.ObterScalar<int>(sql, new { empresa, revenda, operacao });
 
