@@ -34,7 +34,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             {
                 if (consultaTela == null)
                 {
-                    result.ConsultaTela = InicializaMenuSintomasRennotia(request, result.ConsultaTela);
+                    result.ConsultaTela = InicializaMenuSintomasRennotia(request);
 
                     // HabilitaTela also writes BtnAlterarEnabled, so the button overrides below
                     // must come after this call. If they were moved above it, they would be
@@ -97,9 +97,9 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
         /// all default to 'N'. Text and free-answer fields are not set here and keep their type
         /// defaults.
         /// </summary>
-        public OfiAtendSintomasRennotiaModel InicializaMenuSintomasRennotia(InicializaMenuSintomasRequest request, OfiAtendSintomasRennotiaModel model)
+        public OfiAtendSintomasRennotiaModel InicializaMenuSintomasRennotia(InicializaMenuSintomasRequest request)
         {
-            model = new OfiAtendSintomasRennotiaModel
+            var model = new OfiAtendSintomasRennotiaModel
             {
                 Empresa = request.Empresa,
                 Revenda = request.Revenda,
