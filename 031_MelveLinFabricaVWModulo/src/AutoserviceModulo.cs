@@ -433,14 +433,10 @@ public partial class AutoserviceModulo : BaseModulo
                     // A zero total is kept as zero. Any other value is passed through Trunca(2).
                     ck3.TotalPecas = ck3.TotalPecas == 0 ? 0 : ck3.TotalPecas.Trunca(2);
                     erroMsg.Append(" - ck3002");
-                    var ck3002 = ObterCk3002(ck3.CodCliente, ck3.NroNotaFiscal, ck3.SerieNotaFiscal, ck3.TipoTransacao, ck3.Contador);
                     // When no customer contact row is found, ObterCk3002 returns an empty Ck3002,
                     // so the checks that follow report its municipality, district, UF and postal
                     // code as missing.
-                    if (ck3002 != null)
-                    {
-                        ck3.Ck3002 = ck3002;
-                    }
+                    ck3.Ck3002 = ObterCk3002(ck3.CodCliente, ck3.NroNotaFiscal, ck3.SerieNotaFiscal, ck3.TipoTransacao, ck3.Contador);
 
                     erros.Append(ValidaCampo(ck3.Ck3002.Municipio, "Município", 50));
                     erros.Append(ValidaCampo(ck3.Ck3002.Bairro, "Bairro", 50));
