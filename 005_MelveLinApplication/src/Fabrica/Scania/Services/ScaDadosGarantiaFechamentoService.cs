@@ -569,22 +569,11 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     transaction);
                 if (retGarantRec != null)
                 {
-                    var novoRetGarantRec = new ScaDadosGarantiaReclamacaoCodModel
-                    {
-                        IdGarantiaReclama = 0,
-                        IdGarantia = garantia.IdGarantia,
-                        Campanha = retGarantRec.Campanha,
-                        CodFabricante = retGarantRec.CodFabricante,
-                        CodNaturezaGarantia = retGarantRec.CodNaturezaGarantia,
-                        CodTipoCampanha = retGarantRec.CodTipoCampanha,
-                        Dealerfras = string.IsNullOrEmpty(retGarantRec.Dealerfras) ? 'N' : retGarantRec.Dealerfras[0],
-                        DealerfrasNr = retGarantRec.DealerfrasNr,
-                        DescricaoLaudo = retGarantRec.DescricaoLaudo,
-                        IdCgarantia = retGarantRec.IdCgarantia,
-                        Laudo = retGarantRec.Laudo,
-                        NroSerieConjunto = retGarantRec.NroSerieConjunto,
-                        TesteCampo = retGarantRec.TesteCampo
-                    };
+                    // ObterModelo copies the coded fields (an empty Dealerfras as 'N'); the copy
+                    // becomes a new complaint row of the new RR.
+                    var novoRetGarantRec = retGarantRec.ObterModelo();
+                    novoRetGarantRec.IdGarantiaReclama = 0;
+                    novoRetGarantRec.IdGarantia = garantia.IdGarantia;
                     scaDadosGarantiaReclamacaoService.CriaRegistroScaDadosGarantiaReclamacao(novoRetGarantRec, transaction);
                 }
 
