@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using MelveLin.DTO.Models.Faturamento;
 using MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt9005;
 using MelveLin.DTO.Requests.Faturamento.EFDReinf.EvtSerie4000.Evt9005;
@@ -29,7 +28,7 @@ namespace MelveLin.Tests.Faturamento
         private static T Modulo<T>(ContextoGravado contexto) where T : MelveLin.Infra.Modulos.BaseModulo
         {
             var modulo = ContextoGravado.Modulo<T>(contexto.Contexto);
-            var log = ContextoGravado.NoContexto((FatEFDReinfLogs)RuntimeHelpers.GetUninitializedObject(typeof(FatEFDReinfLogs)), contexto.Contexto);
+            var log = ContextoGravado.Modulo<FatEFDReinfLogs>(contexto.Contexto);
             typeof(T).GetField("GravarLog", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(modulo, log);
             return modulo;
         }
