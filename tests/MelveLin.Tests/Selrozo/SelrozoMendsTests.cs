@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using MelveLin.CRM.Modulo;
 using MelveLin.DTO.Models.Fabrica.Selrozo;
 using MelveLin.DTO.Requests.Fabrica.Selrozo.Relatorios;
 using MelveLin.Fabrica.Selrozo.Model;
 using MelveLin.Fabrica.Selrozo.Modulos;
+using MelveLin.Tests.CRM;
 using Xunit;
 
 namespace MelveLin.Tests.Selrozo
@@ -91,32 +91,14 @@ namespace MelveLin.Tests.Selrozo
         public void Each_block_reason_lists_its_own_appointments_in_date_order()
         {
             var contexto = ContextoGravado.Novo();
-            contexto.Respostas[typeof(List<CacAgendaBloqueioVendedorModulo.ObterAgendasBloqueadasModel>)] = new List<CacAgendaBloqueioVendedorModulo.ObterAgendasBloqueadasModel>
-            {
-                new() { UsuarioVendedor = 7, NomeVendedor = "ANA", Data = "05/03/2024", Hora = "09:00", MotivoBloqueio = 1, DescricaoMotivo = "FERIAS", Ficha = 11 },
-                new() { UsuarioVendedor = 7, NomeVendedor = "ANA", Data = "05/03/2024", Hora = "10:00", MotivoBloqueio = 2, DescricaoMotivo = "CURSO", Ficha = 12 },
-                new() { UsuarioVendedor = 7, NomeVendedor = "ANA", Data = "20/02/2024", Hora = "08:00", MotivoBloqueio = 1, DescricaoMotivo = "FERIAS", Ficha = 13 }
-            };
+            contexto.Respostas[typeof(List<CacAgendaBloqueioVendedorModulo.ObterAgendasBloqueadasModel>)] = CacAgendaBloqueioVendedorTests.AgendasBloqueadas();
             var request = new DesbloqueioAgendasRequest
             {
                 Empresa = 1, Revenda = 1, EmpresaRevenda = "1.1", Consultor = -1,
                 DataIni = new DateTime(2024, 2, 1), DataFim = new DateTime(2024, 3, 31)
             };
 
-            var cultura = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("pt-BR");   // the culture Startup sets
-            try
-            {
-                var datas = Assert.Single(ContextoGravado.Modulo<DesbloqueioAgendasModulo>(contexto.Contexto).ObterDesbloqueioAgendas(request)).Datas;
-
-                Assert.Equal(new[] { new DateTime(2024, 2, 20), new DateTime(2024, 3, 5), new DateTime(2024, 3, 5) }, datas.Select(d => d.DataAgenda));
-                Assert.Equal(new long[] { 13 }, datas[0].Agendas.Select(a => a.Ficha));
-                Assert.All(datas.Skip(1), d => Assert.Equal(d.MotivoBloqueio == 1 ? 11 : 12, Assert.Single(d.Agendas).Ficha));
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = cultura;
-            }
+            CacAgendaBloqueioVendedorTests.ConfereDatasPorMotivo(() => ContextoGravado.Modulo<DesbloqueioAgendasModulo>(contexto.Contexto).ObterDesbloqueioAgendas(request));
         }
     }
 }
