@@ -477,7 +477,7 @@ namespace MelveLin.Gerencial.Modulos.Oficina
                 sqlTipoOSFat += " and ate.departamento in (" + sLcDepartamentosOficina + ")";
             }
             sqlTipoOSFat += " order by os.nro_os";
-            dtsTipoOSFat.Reset();
+            dtsTipoOSFat?.Reset();
             dtsTipoOSFat = Conexao.GetInstance().GetData(sqlTipoOSFat, null);
             if (dtsTipoOSFat != null && dtsTipoOSFat.Tables.Count > 0)
             {
