@@ -1016,6 +1016,7 @@ namespace MelveLin.Gerencial.Modulos.Oficina
                 {
                     SQL += " and " + GeralUtils.SQLEmpresaRevenda(empresaRevenda, "FMC.EMPRESA_ORIGEM", "FMC.REVENDA_ORIGEM") + "";
                 }
+            }
 
                 if (pecaTransacaoNaoMovimenta != "")
                 {
@@ -1115,7 +1116,6 @@ namespace MelveLin.Gerencial.Modulos.Oficina
                         dtRetorno.Rows.Add(DRTemp);
                     }
                 }
-            }
 
             var mapper = new DataTableMapper<OficinaVendasDetalhadoModel>();
 
