@@ -240,6 +240,10 @@ namespace MelveLin.Gerencial.Modulos.Pecas
             // The detail list returns sales first and then returns, each in query order, without
             // per-seller totals.
             FiltrosPecasVendedorExterno filtroPecasVendedor = new GerDefault().ObterDefault<FiltrosPecasVendedorExterno>(consultaGerencial.empresaRevenda, rota, consultaGerencial.codigoUsuario, 0);
+            if (filtroPecasVendedor == null)
+            {
+                filtroPecasVendedor = new FiltrosPecasVendedorExterno();
+            }
             string sqlVendas = MontaSqlVendedorExterno(false, consultaGerencial, filtroPecasVendedor, codigoVendedor);
             string sqlDevolucao = MontaSqlVendedorExterno(true, consultaGerencial, filtroPecasVendedor, codigoVendedor);
             List<ConsultaPecasVendidasPorVendedorExternoModel> vendas = Conexao.GetInstance().ObterLista<ConsultaPecasVendidasPorVendedorExternoModel>(sqlVendas, true);
