@@ -505,8 +505,8 @@ namespace MelveLin.Gerencial.Modulos.PecasPe
                                                                                              GerencialConsultaModel consultaFiltro, FiltrosPecasVendedor filtroPecasVendedor)
         {
 
-            string empresa = consultaFiltro.empresaRevenda.Split(".")[0];
-            string revenda = consultaFiltro.empresaRevenda.Split(".")[1];
+            string empresa = consultaFiltro.codigoFilial.Split(".")[0];
+            string revenda = consultaFiltro.codigoFilial.Split(".")[1];
             bool ma_vendedores = Conexao.GetInstance().GetScalar<string>($@"SELECT VENDAS_MA_VENDEDORES FROM EIS_PARAMETRO WHERE EMPRESA = {int.Parse(empresa)} AND REVENDA = {int.Parse(revenda)} ") == "S";
             string sql = string.Empty;
             List<PecasVendasVendedorAnaliticoModel> listaVendasVendedorAnalitico = new List<PecasVendasVendedorAnaliticoModel>();
@@ -527,7 +527,7 @@ namespace MelveLin.Gerencial.Modulos.PecasPe
                 analiticoVendas.NumeroNotaFiscal = linha.NumeroNotaFiscal;
                 analiticoVendas.NomeCliente = linha.NomeCliente;
 
-                analiticoVendas.ValorVenda = filtroPecasVendedor.ConsiderarICMSImpostos ? linha.ValorVenda + linha.ValorICMSRetido + linha.ValorIPI : linha.ValorVenda;
+                analiticoVendas.ValorVenda = filtroPecasVendedor.ConsiderarIpiIcmsStValorVenda ? linha.ValorVenda + linha.ValorICMSRetido + linha.ValorIPI : linha.ValorVenda;
                 analiticoVendas.ValorDeveria = linha.ValorDeveria;
                 analiticoVendas.PrecoPublico = linha.PrecoPublico;
                 analiticoVendas.ValorFrete = linha.ValorFrete;
@@ -559,18 +559,21 @@ namespace MelveLin.Gerencial.Modulos.PecasPe
                 if (filtroPecasVendedor.OpcoesDeCusto == (int)PecasVendedorOpcoesDeCustoEnum.Calculado)
                 {
                     analiticoVendas.Rentabilidade = analiticoVendas.ValorVenda - custoFinanceiro - (imposto + linha.CustoRentabilidade + linha.ValorFretePF);
-                    analiticoVendas.Rentab = analiticoVendas.ValorVenda + custoFinanceiro - linha.ValorFrete - (imposto + linha.ValorDespesaRentabilidade + linha.CustoRentabilidade);
+                    analiticoVendas.Rentab = analiticoVendas.ValorVenda - custoFinanceiro - linha.ValorFrete - (imposto + linha.ValorDespesaRentabilidade + linha.CustoRentabilidade);
                 }
                 else
                 {
                     analiticoVendas.Rentabilidade = analiticoVendas.ValorVenda - custoFinanceiro - (imposto + linha.Custo + linha.ValorFretePF);
-                    analiticoVendas.Rentab = analiticoVendas.ValorVenda + custoFinanceiro - linha.ValorFrete - (imposto + linha.ValorDespesaRentabilidade + linha.Custo);
+                    analiticoVendas.Rentab = analiticoVendas.ValorVenda - custoFinanceiro - linha.ValorFrete - (imposto + linha.ValorDespesaRentabilidade + linha.Custo);
                 }
 
                 if (analiticoVendas.ValorVenda > 0.001m)
                 {
                     analiticoVendas.PctRentabilidade = (analiticoVendas.Rentabilidade / analiticoVendas.ValorVenda) * 100;
-                    analiticoVendas.RentabPercentual = (analiticoVendas.Rentab / (analiticoVendas.ValorVenda - analiticoVendas.ValorFrete)) * 100;
+                    if ((analiticoVendas.ValorVenda - analiticoVendas.ValorFrete) != 0)
+                    {
+                        analiticoVendas.RentabPercentual = (analiticoVendas.Rentab / (analiticoVendas.ValorVenda - analiticoVendas.ValorFrete)) * 100;
+                    }
                 }
 
                 listaVendasVendedorAnalitico.Add(analiticoVendas);
@@ -592,7 +595,7 @@ namespace MelveLin.Gerencial.Modulos.PecasPe
                 analiticoVendas.DataEntradaSaida = linha.DataEntradaSaida;
                 analiticoVendas.NumeroNotaFiscal = linha.NumeroNotaFiscal;
                 analiticoVendas.NomeCliente = linha.NomeCliente;
-                analiticoVendas.ValorVenda = (filtroPecasVendedor.ConsiderarICMSImpostos ? linha.ValorVenda + linha.ValorICMSRetido + linha.ValorIPI : linha.ValorVenda) * -1;
+                analiticoVendas.ValorVenda = (filtroPecasVendedor.ConsiderarIpiIcmsStValorVenda ? linha.ValorVenda + linha.ValorICMSRetido + linha.ValorIPI : linha.ValorVenda) * -1;
                 analiticoVendas.ValorDeveria = linha.ValorDeveria * -1;
                 analiticoVendas.PrecoPublico = linha.PrecoPublico * -1;
                 analiticoVendas.ValorFrete = linha.ValorFrete * -1;
