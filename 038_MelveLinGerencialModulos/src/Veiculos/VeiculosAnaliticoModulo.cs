@@ -993,7 +993,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
                     row2["VALOR_VENDA_PRES"] = ValorVenda * (-1);
 
                     ValorRentBruta = ((ValorVenda
-                                    - row2["VALOR_CUSTO_CONTABIL"].ToString().ToFloat()
+                                    - row["VALOR_CUSTO_CONTABIL"].ToString().ToFloat()
                                     + row2["CORTESIA"].ToString().ToFloat()
                                     - row2["VAL_VENDA_INTERNA"].ToString().ToFloat()));
 
@@ -1029,7 +1029,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
                         (row["VALOR_VENDA"].ToString().ToFloat()
                          - row["VALOR_CUSTO_HIST"].ToString().ToFloat()) * (-1);
 
-                    if (row2["VALOR_VENDA"].ToString().ToFloat() > 0)
+                    if (row["VALOR_VENDA"].ToString().ToFloat() > 0)
                     {
                         row2["PER_RENTABILIDADE_HIST"] =
                             row2["VALOR_RENT_HIST"].ToString().ToFloat()
