@@ -630,16 +630,16 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
                                     + "   AND PP.NEGOCIACAO_FINAL = PG.NEGOCIACAO "
                                     + "   AND PG.EMPRESA = CP.EMPRESA "
                                     + "   AND PG.CONDICAO = CP.CONDICAO "
-                                    + "   AND PP.EMPRESA=" + _dadosMovimentoVeiculo.Tables[0].Rows[0]["EMPRESA"].ToString().ToInt().ToString()
-                                    + "   AND PP.REVENDA=" + _dadosMovimentoVeiculo.Tables[0].Rows[0]["REVENDA"].ToString().ToInt().ToString()
-                                    + "   AND PP.VEICULO='" + _dadosMovimentoVeiculo.Tables[0].Rows[0]["VEICULO"].ToString().Replace("'", "''") + "'"
+                                    + "   AND PP.EMPRESA=" + fRegistro["EMPRESA"].ToString().ToInt().ToString()
+                                    + "   AND PP.REVENDA=" + fRegistro["REVENDA"].ToString().ToInt().ToString()
+                                    + "   AND PP.VEICULO='" + fRegistro["VEICULO"].ToString().Replace("'", "''") + "'"
                                     + " UNION "
                                     + "select 99999, CAST('USADOS NA TROCA' AS VARCHAR(30)), 0.00, count(*) "
                                     + "  from vei_proposta pp,"
                                     + "       vei_avaliacao_proposta ap "
-                                    + " where pp.empresa =" + _dadosMovimentoVeiculo.Tables[0].Rows[0]["EMPRESA"].ToString().ToInt().ToString()
-                                    + "   and pp.revenda =" + _dadosMovimentoVeiculo.Tables[0].Rows[0]["REVENDA"].ToString().ToInt().ToString()
-                                    + "   and pp.veiculo ='" + _dadosMovimentoVeiculo.Tables[0].Rows[0]["VEICULO"].ToString().Replace("'", "''") + "'"
+                                    + " where pp.empresa =" + fRegistro["EMPRESA"].ToString().ToInt().ToString()
+                                    + "   and pp.revenda =" + fRegistro["REVENDA"].ToString().ToInt().ToString()
+                                    + "   and pp.veiculo ='" + fRegistro["VEICULO"].ToString().Replace("'", "''") + "'"
                                     + "   and pp.empresa = ap.empresa "
                                     + "   and pp.revenda = ap.revenda "
                                     + "   and pp.proposta = ap.proposta ";
@@ -654,16 +654,16 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
                                     + "       FAT_CONDICAO_PAGAMENTO CP "
                                     + " WHERE OC.EMPRESA = CP.EMPRESA "
                                     + "   AND OC.CONDICAO = CP.CONDICAO "
-                                    + "   AND OC.EMPRESA=" + _dadosMovimentoVeiculo.Tables[0].Rows[0]["EMPRESA"].ToString().ToInt().ToString()
-                                    + "   AND OC.REVENDA=" + _dadosMovimentoVeiculo.Tables[0].Rows[0]["REVENDA"].ToString().ToInt().ToString()
-                                    + "   AND OC.OPERACAO='" + _dadosMovimentoVeiculo.Tables[0].Rows[0]["FATOPERACAO"].ToString().Replace("'", "''") + "'"
+                                    + "   AND OC.EMPRESA=" + fRegistro["EMPRESA"].ToString().ToInt().ToString()
+                                    + "   AND OC.REVENDA=" + fRegistro["REVENDA"].ToString().ToInt().ToString()
+                                    + "   AND OC.OPERACAO='" + fRegistro["FATOPERACAO"].ToString().Replace("'", "''") + "'"
                                     + " UNION "
                                     + "select 99999, CAST('USADOS NA TROCA' AS VARCHAR(30)), 0.00, count(*) "
                                     + "  from vei_proposta pp,"
                                     + "       vei_avaliacao_proposta ap "
-                                    + " where pp.empresa =" + _dadosMovimentoVeiculo.Tables[0].Rows[0]["EMPRESA"].ToString().ToInt().ToString()
-                                    + "   and pp.revenda =" + _dadosMovimentoVeiculo.Tables[0].Rows[0]["REVENDA"].ToString().ToInt().ToString()
-                                    + "   and pp.contato ='" + _dadosMovimentoVeiculo.Tables[0].Rows[0]["CONTATO"].ToString().Replace("'", "''") + "'"
+                                    + " where pp.empresa =" + fRegistro["EMPRESA"].ToString().ToInt().ToString()
+                                    + "   and pp.revenda =" + fRegistro["REVENDA"].ToString().ToInt().ToString()
+                                    + "   and pp.contato ='" + fRegistro["CONTATO"].ToString().Replace("'", "''") + "'"
                                     + "   and pp.empresa = ap.empresa "
                                     + "   and pp.revenda = ap.revenda "
                                     + "   and pp.proposta = ap.proposta ";
