@@ -95,7 +95,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
         UltimaDataAno = dataFim.AddYears(-1);
       }
 
-      while (empresaRevendaRestante != "")
+      do
       {
         if (ConsiderarRevenda == 0)
           strConsulta.Append(GetSqlCastEmpresaRevenda("FMC.EMPRESA", "FMC.REVENDA"));
@@ -277,7 +277,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
 
         if (empresaRevendaRestante != "")
           strConsulta.Append(" UNION ");
-      }
+      } while (empresaRevendaRestante != "");
 
       if (VendaDireta)
       {
