@@ -473,7 +473,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
                         if (CNPUtils.Copy(modeloRows["DES_MODELO"].ToString(), 1, 3) != "V.D")
                         {
                             modeloRows["QTDE_GIRO"] =
-                                ((modeloRows["QTDE_GIRO"].ToString().Trim() != "" ? float.Parse(modeloRows["QTDE_GIRO"].ToString()) : 0) + (float.Parse(modeloRows["QUANTIDADE"].ToString())));
+                                ((modeloRows["QTDE_GIRO"].ToString().Trim() != "" ? float.Parse(modeloRows["QTDE_GIRO"].ToString()) : 0) + (float.Parse(Dr["QUANTIDADE"].ToString())));
                         }
 
                         if (incluido)
