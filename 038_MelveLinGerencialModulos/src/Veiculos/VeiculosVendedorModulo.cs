@@ -467,6 +467,8 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
                         // For example, a 5,000 return and a 100,000 objective give -105,000.
                         vendas["DIF_VAL"] = (VALOR_VENDAS * (-1)) - VAL_Obj;
                         vendas["DIF_QTD"] = (QUANTIDADE * (-1)) - QTD_Obj;
+                        vendas["QUANTIDADEMA"] = 0;
+                        veiculosVendidos.Rows.Add(vendas);
                     }
 
                 }
@@ -501,6 +503,17 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
                         vendas["LUC_OBJETIVO"] = LUC_Obj;
 
                         vendas["QUANTIDADEMA"] = QUANTIDADE * (-1);
+                        vendas["CORTESIA"] = 0;
+                        vendas["VENDA_INTERNA"] = 0;
+                        vendas["VAL_VENDA"] = 0;
+                        vendas["VAL_CUSTO"] = 0;
+                        vendas["QUANTIDADE"] = 0;
+                        vendas["VAL_CUSTO_HIST"] = 0;
+                        vendas["VAL_CUSTO_PRES"] = 0;
+                        vendas["VAL_VENDA_PRES"] = 0;
+                        vendas["DIF_VAL"] = VAL_Obj * (-1);
+                        vendas["DIF_QTD"] = QTD_Obj * (-1);
+                        veiculosVendidos.Rows.Add(vendas);
                     }
                 }
 
@@ -786,7 +799,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
                     {
                         // With ConsiderarRevenda set, direct sales are filtered by the
                         // salesperson's default user branch rather than by the vehicle's branch.
-                        SQL += "   and VEN.USUARIO = (select USUARIO" +
+                        SQL += "   and VEN.USUARIO = (select min(USUARIO)" +
                                 "                       from   GER_USUARIO_REVENDA GUR" +
                                 "                       where  GUR.PADRAO = 'S'" +
                                 "                      and ( " + GeralUtils.SQLEmpresaRevenda(emp_Revenda, "GUR.EMPRESA", "GUR.REVENDA", 2) + ")" +
@@ -1027,7 +1040,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
             // this string through ref, and the loop ends when nothing is left.
             String FilialConsultaAux = emp_Revenda;
 
-            while (FilialConsultaAux != "")
+            do
             {
 
                 SQL += " select FAM.DES_FAMILIA, ";
@@ -1258,7 +1271,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
                 {
                     SQL += " UNION ";
                 }
-            }
+            } while (FilialConsultaAux != "");
 
             // The direct and fleet block mirrors the invoice column order. It uses 'VD ' as the
             // transaction type, 0 as invoice and operation number, and dataFim as the movement
