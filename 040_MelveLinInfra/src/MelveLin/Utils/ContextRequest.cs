@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using MelveLin.Infra.Modulos;
 using Microsoft.AspNetCore.Http;
 
@@ -83,7 +84,7 @@ namespace MelveLin.Utils
         {
             _facadeRequest.ObterRequest().HttpContext.Request.Headers.TryGetValue("idSessaoAtiva", out var valorId);
 
-            double id = Convert.ToDouble(valorId.ToString());
+            double.TryParse(valorId.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double id);
 
             return id;
         }
