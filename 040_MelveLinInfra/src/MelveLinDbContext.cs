@@ -191,8 +191,8 @@ namespace MelveLin.Infra
                 parameters = new { };
             }
             sqlCommand = ParseSqlCommand(sqlCommand, parameters);
-            // Unlike the synchronous version, this method does not rethrow. Any failure is only
-            // logged, and the caller gets null.
+            // Like the synchronous version, this method logs any failure and rethrows it wrapped
+            // in a BeltaroException.
             IDictionary<string, object> result = default;
             try
             {
@@ -213,6 +213,7 @@ namespace MelveLin.Infra
                 {
                     sqlMonitor.MonitorSQL("Erro ao executar comando SQL(Monitor): " + ex?.ToString());
                 }
+                throw new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()) + " - " + ex.Message, ex.ToString(), new StackTrace(true), 500, sqlCommand, parameters);
             }
 
             return result;
@@ -253,8 +254,8 @@ namespace MelveLin.Infra
                 parameters = new { };
             }
             sqlCommand = ParseSqlCommand(sqlCommand, parameters);
-            // On failure this returns null, while an empty result set gives an empty list. Callers
-            // can tell the two apart by checking for null.
+            // An empty result set gives an empty list; a failure is logged and rethrown wrapped in
+            // a BeltaroException.
             List<IDictionary<string, object>> result = default;
             try
             {
@@ -272,6 +273,7 @@ namespace MelveLin.Infra
                 {
                     sqlMonitor.MonitorSQL("Erro ao executar comando SQL(Monitor): " + ex?.ToString());
                 }
+                throw new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()) + " - " + ex.Message, ex.ToString(), new StackTrace(true), 500, sqlCommand, parameters);
             }
 
             return result;
@@ -301,6 +303,7 @@ namespace MelveLin.Infra
                 {
                     sqlMonitor.MonitorSQL("Erro ao executar comando SQL(Monitor): " + ex?.ToString());
                 }
+                throw new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()) + " - " + ex.Message, ex.ToString(), new StackTrace(true), 500, sql, param);
             }
 
             return result;
@@ -323,6 +326,7 @@ namespace MelveLin.Infra
                 {
                     sqlMonitor.MonitorSQL("Erro ao executar comando SQL(Monitor): " + ex?.ToString());
                 }
+                throw new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()) + " - " + ex.Message, ex.ToString(), new StackTrace(true), 500, sql, param);
             }
 
             return result;
@@ -345,6 +349,7 @@ namespace MelveLin.Infra
                 {
                     sqlMonitor.MonitorSQL("Erro ao executar comando SQL(Monitor): " + ex?.ToString());
                 }
+                throw new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()) + " - " + ex.Message, ex.ToString(), new StackTrace(true), 500, sql, param);
             }
 
             return result;
@@ -367,6 +372,7 @@ namespace MelveLin.Infra
                 {
                     sqlMonitor.MonitorSQL("Erro ao executar comando SQL(Monitor): " + ex?.ToString());
                 }
+                throw new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()) + " - " + ex.Message, ex.ToString(), new StackTrace(true), 500, sql, param);
             }
 
             return result;
@@ -389,6 +395,7 @@ namespace MelveLin.Infra
                 {
                     sqlMonitor.MonitorSQL("Erro ao executar comando SQL(Monitor): " + ex?.ToString());
                 }
+                throw new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()) + " - " + ex.Message, ex.ToString(), new StackTrace(true), 500, sql, param);
             }
 
             return result;
@@ -411,6 +418,7 @@ namespace MelveLin.Infra
                 {
                     sqlMonitor.MonitorSQL("Erro ao executar comando SQL(Monitor): " + ex?.ToString());
                 }
+                throw new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()) + " - " + ex.Message, ex.ToString(), new StackTrace(true), 500, sql, param);
             }
 
             return result;
@@ -449,8 +457,8 @@ namespace MelveLin.Infra
                 parameters = new { };
             }
 
-            // The async Obter variants return default or null on failure instead of throwing,
-            // while the synchronous ones throw BeltaroException.
+            // The async Obter variants throw BeltaroException on failure, like the synchronous
+            // ones.
             T result = default;
 
             try
@@ -467,6 +475,7 @@ namespace MelveLin.Infra
                 {
                     sqlMonitor.MonitorSQL("Erro ao executar comando SQL(Monitor): " + ex?.ToString());
                 }
+                throw new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()) + " - " + ex.Message, ex.ToString(), new StackTrace(true), 500, sqlCommand, parameters);
             }
 
             return result;
@@ -563,6 +572,7 @@ namespace MelveLin.Infra
                 {
                     sqlMonitor.MonitorSQL("Erro ao executar comando SQL(Monitor): " + ex?.ToString());
                 }
+                throw new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()) + " - " + ex.Message, ex.ToString(), new StackTrace(true), 500, sqlCommand, parameters);
             }
 
             return result;
@@ -637,6 +647,7 @@ namespace MelveLin.Infra
                 {
                     sqlMonitor.MonitorSQL("Erro ao executar comando SQL(Monitor): " + ex?.ToString());
                 }
+                throw new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()) + " - " + ex.Message, ex.ToString(), new StackTrace(true), 500, sqlCommand, parameters);
             }
 
             return result;
@@ -845,9 +856,10 @@ namespace MelveLin.Infra
                 }
                 copy.WriteToServer(dataTable);
             }
-            // This closes the context's own connection after the copy, so later calls on it will
-            // reopen it.
-            GetDbConnection().Close();
+            // When no transaction is open on the context, this closes the context's own connection
+            // after the copy, so later calls on it will reopen it.
+            if (Database.CurrentTransaction == null)
+                GetDbConnection().Close();
         }
 
         private string ParseSqlCommand(string sqlCommand, object parameters, bool executaCompatBanco = true)
@@ -882,7 +894,7 @@ namespace MelveLin.Infra
                         sqlCommand = sqlCommand.Replace(":" + parameterNome, "@" + parameterNome);
                     }
                 }
-                else
+                else if (parameters != null)
                 {
                     // This uses reflection over the public properties. The empty anonymous object
                     // that callers substitute for null has none, so the statement is left
