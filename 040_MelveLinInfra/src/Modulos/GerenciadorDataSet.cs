@@ -46,9 +46,9 @@ namespace MelveLin.Infra.Modulos
         {
             List<PropertyInfo> properties;
             // Uses the named table if it exists, otherwise the first table. A new DataTable is
-            // created only for an empty set, and that table is never added to the returned
+            // created only for an empty set, and that table is added to the returned
             // DataSet.
-            DataTable dataTable = dataSet.Tables.Count > 0 ? (dataSet.Tables[tableName] != null ? dataSet.Tables[tableName] : dataSet.Tables[0]) : new DataTable(tableName);
+            DataTable dataTable = dataSet.Tables.Count > 0 ? (dataSet.Tables[tableName] != null ? dataSet.Tables[tableName] : dataSet.Tables[0]) : dataSet.Tables.Add(tableName);
             bool HasColumn = dataTable.Columns.Count > 0;
 
             // Existing rows are cleared but existing columns are kept, so the item properties must
@@ -67,9 +67,8 @@ namespace MelveLin.Infra.Modulos
                     DataColumn dc;
                     properties.ForEach(y =>
                     {
-                        // y.GetType() is the PropertyInfo type, not the property's type, so every
-                        // column gets that type.
-                        dc = new DataColumn(y.Name, y.GetType());
+                        // The column takes the property's type, with nullable types unwrapped.
+                        dc = new DataColumn(y.Name, Nullable.GetUnderlyingType(y.PropertyType) ?? y.PropertyType);
                         dataTable.Columns.Add(dc);
                     });
 
