@@ -82,13 +82,13 @@ namespace MelveLin.Infra.Modulos
 
                 inserirTransacao = @"INSERT INTO GER_LOG_SQL_CLOB (ID, ID_LOG_SQL, SQL, DTA_EXEC, TIPO) VALUES ( :id, :idSeq, :sql, :DataAtual, 'D' )";
 
-                // The parameter names are crossed here: ID gets the header id and ID_LOG_SQL gets
-                // newId, newId+1 and newId+2 in the three inserts.
-                DbContext.ExecuteCommand(inserirTransacao, new { id = idSeq, idSeq = newId, sql = UltimoSqlExecutado, dataAtual = DateTime.Now });
+                // ID gets newId, newId+1 and newId+2 in the three inserts, and ID_LOG_SQL gets
+                // the header id.
+                DbContext.ExecuteCommand(inserirTransacao, new { id = newId, idSeq = idSeq, sql = UltimoSqlExecutado, dataAtual = DateTime.Now });
 
-                DbContext.ExecuteCommand(inserirTransacao, new { id = idSeq, idSeq = newId + 1, sql = descricaoAmbiente, dataAtual = DateTime.Now });
+                DbContext.ExecuteCommand(inserirTransacao, new { id = newId + 1, idSeq = idSeq, sql = descricaoAmbiente, dataAtual = DateTime.Now });
 
-                DbContext.ExecuteCommand(inserirTransacao, new { id = idSeq, idSeq = newId + 2, sql = descricaoEvento, dataAtual = DateTime.Now });
+                DbContext.ExecuteCommand(inserirTransacao, new { id = newId + 2, idSeq = idSeq, sql = descricaoEvento, dataAtual = DateTime.Now });
             }
             catch (Exception e)
             {
