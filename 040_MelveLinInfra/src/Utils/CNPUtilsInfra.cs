@@ -279,7 +279,7 @@ namespace MelveLin.Infra.Utils
                     for (X = 0; X < 15; X++)
                         tabelaLeft[X] = "";
 
-                    while ((txt.ToUpper().IndexOf("MAX") > -1 && Copy(txt, txt.ToUpper().IndexOf("MAX") + 3, txt.Length).Trim().IndexOf("(") == 0) || (txt.ToUpper().IndexOf("SUM") > -1 && Copy(txt, txt.ToUpper().IndexOf("SUM") + 3, txt.Length).Trim().IndexOf("(") == 0) || (txt.ToUpper().IndexOf("AVG") > -1 && Copy(txt, txt.ToUpper().IndexOf("AVG") + 3, txt.Length).Trim().IndexOf("(") == 0) || (txt.ToUpper().IndexOf("MIN") > -1 && Copy(txt, txt.ToUpper().IndexOf("MIN") + 3, txt.Length).Trim().IndexOf("(") == 0) || (txt.ToUpper().IndexOf("COUNT") > -1 && Copy(txt, txt.ToUpper().IndexOf("COUNT") + 3, txt.Length).Trim().IndexOf("(") == 0))
+                    while ((txt.ToUpper().IndexOf("MAX") > -1 && Copy(txt, txt.ToUpper().IndexOf("MAX") + 3, txt.Length).Trim().IndexOf("(") == 0) || (txt.ToUpper().IndexOf("SUM") > -1 && Copy(txt, txt.ToUpper().IndexOf("SUM") + 3, txt.Length).Trim().IndexOf("(") == 0) || (txt.ToUpper().IndexOf("AVG") > -1 && Copy(txt, txt.ToUpper().IndexOf("AVG") + 3, txt.Length).Trim().IndexOf("(") == 0) || (txt.ToUpper().IndexOf("MIN") > -1 && Copy(txt, txt.ToUpper().IndexOf("MIN") + 3, txt.Length).Trim().IndexOf("(") == 0) || (txt.ToUpper().IndexOf("COUNT") > -1 && Copy(txt, txt.ToUpper().IndexOf("COUNT") + 5, txt.Length).Trim().IndexOf("(") == 0))
                     {
                         if ((txt.ToUpper().IndexOf("MAX") > -1 && Copy(txt, txt.ToUpper().IndexOf("MAX") + 3, txt.Length).Trim().IndexOf("(") == 0) && Copy(txt, txt.ToUpper().IndexOf("MAX") + 3, txt.Length).Trim().ToUpper().IndexOf("SELECT") > -1)
                         {
@@ -322,14 +322,14 @@ namespace MelveLin.Infra.Utils
                         if (strAgregado != "MIN" && (txt.ToUpper().IndexOf("MIN") > -1 && Copy(txt, txt.ToUpper().IndexOf("MIN") + 3, txt.Length).Trim().IndexOf("(") == 0))
                             txt = txt.ReplaceFirstInfra("MIN", "SUBSTITUIMI");
 
-                        if ((txt.ToUpper().IndexOf("COUNT") > -1 && Copy(txt, txt.ToUpper().IndexOf("COUNT") + 4, txt.Length).Trim().ToUpper().IndexOf("(") == 0) && Copy(txt, txt.ToUpper().IndexOf("COUNT") + 4, txt.Length).Trim().ToUpper().IndexOf("SELECT") > -1)
+                        if ((txt.ToUpper().IndexOf("COUNT") > -1 && Copy(txt, txt.ToUpper().IndexOf("COUNT") + 5, txt.Length).Trim().ToUpper().IndexOf("(") == 0) && Copy(txt, txt.ToUpper().IndexOf("COUNT") + 5, txt.Length).Trim().ToUpper().IndexOf("SELECT") > -1)
                         {
-                            if ((Copy(txt, txt.ToUpper().IndexOf("COUNT") + 4, txt.Length).Trim().ToUpper().IndexOf("SELECT") < Copy(txt, txt.ToUpper().IndexOf("COUNT") + 4, txt.Length).Trim().ToUpper().IndexOf(")")) || ((NumStr(Copy(Copy(txt, txt.ToUpper().IndexOf("COUNT") + 3, txt.Length).Trim(), 0, Copy(txt, txt.ToUpper().IndexOf("COUNT") + 3, txt.Length).Trim().ToUpper().IndexOf("SELECT") + 1), '(') > NumStr(Copy(Copy(txt, txt.ToUpper().IndexOf("COUNT") + 3, txt.Length).Trim(), 0, Copy(txt, txt.ToUpper().IndexOf("COUNT") + 3, txt.Length).Trim().ToUpper().IndexOf("SELECT") + 1), ')') + 2)) && (Copy(Copy(txt, txt.ToUpper().IndexOf("COUNT") + 3, txt.Length).Trim(), 0, Copy(txt, txt.ToUpper().IndexOf("COUNT") + 3, txt.Length).Trim().ToUpper().IndexOf("SELECT") + 1).Trim().ToUpper().IndexOf("FROM") == -1))
+                            if ((Copy(txt, txt.ToUpper().IndexOf("COUNT") + 5, txt.Length).Trim().ToUpper().IndexOf("SELECT") < Copy(txt, txt.ToUpper().IndexOf("COUNT") + 5, txt.Length).Trim().ToUpper().IndexOf(")")) || ((NumStr(Copy(Copy(txt, txt.ToUpper().IndexOf("COUNT") + 5, txt.Length).Trim(), 0, Copy(txt, txt.ToUpper().IndexOf("COUNT") + 5, txt.Length).Trim().ToUpper().IndexOf("SELECT") + 1), '(') > NumStr(Copy(Copy(txt, txt.ToUpper().IndexOf("COUNT") + 5, txt.Length).Trim(), 0, Copy(txt, txt.ToUpper().IndexOf("COUNT") + 5, txt.Length).Trim().ToUpper().IndexOf("SELECT") + 1), ')') + 2)) && (Copy(Copy(txt, txt.ToUpper().IndexOf("COUNT") + 5, txt.Length).Trim(), 0, Copy(txt, txt.ToUpper().IndexOf("COUNT") + 5, txt.Length).Trim().ToUpper().IndexOf("SELECT") + 1).Trim().ToUpper().IndexOf("FROM") == -1))
                             {
                                 strAgregado = "COUNT";
                             }
                         }
-                        if (strAgregado != "COUNT" && (txt.ToUpper().IndexOf("COUNT") > -1 && Copy(txt, txt.ToUpper().IndexOf("COUNT") + 4, txt.Length).Trim().IndexOf("(") == 0))
+                        if (strAgregado != "COUNT" && (txt.ToUpper().IndexOf("COUNT") > -1 && Copy(txt, txt.ToUpper().IndexOf("COUNT") + 5, txt.Length).Trim().IndexOf("(") == 0))
                             txt = txt.ReplaceFirstInfra("COUNT", "SUBSTITUICO");
 
                         if (strAgregado != "")
@@ -401,16 +401,16 @@ namespace MelveLin.Infra.Utils
 
                                     for (int i = 0; i < tabela.Length; i++)
                                     {
-                                        if (tabela[X] == '(')
+                                        if (tabela[i] == '(')
                                         {
                                             if (parenteses == 0)
-                                                pos_local = X;
+                                                pos_local = i;
                                             parenteses = parenteses + 1;
                                         }
-                                        if (tabela[X] == ')') parentesesAbertos = parentesesAbertos + 1;
+                                        if (tabela[i] == ')') parentesesAbertos = parentesesAbertos + 1;
                                         if ((parentesesAbertos == parenteses) && (parentesesAbertos > 0))
                                         {
-                                            tabela = tabela.ReplaceFirstInfra(Copy(tabela, pos_local + 1, (X + 1) - pos_local), " ");
+                                            tabela = tabela.ReplaceFirstInfra(Copy(tabela, pos_local + 1, (i + 1) - pos_local), " ");
                                             break;
                                         }
                                     }
@@ -708,12 +708,12 @@ namespace MelveLin.Infra.Utils
 
                     while (Texto.IndexOf("||") > -1)
                     {
-                        StrAux = (Copy(Texto, 0, Texto.IndexOf("||") - 1)).Trim();
+                        StrAux = (Copy(Texto, 0, Texto.IndexOf("||"))).Trim();
 
                         while (StrAux.IndexOf("( ") > -1)
                             StrAux = StrAux.Replace("( ", "(");
 
-                        Texto = (Copy(Texto, Texto.IndexOf("||") + 3, Texto.Length)).Trim();
+                        Texto = (Copy(Texto, Texto.IndexOf("||") + 2, Texto.Length)).Trim();
 
                         bRetorno = false;
 
@@ -860,7 +860,7 @@ namespace MelveLin.Infra.Utils
                 resultadoAux = resultadoAux.Replace(" NUMBER(", " NUMERIC(", true, System.Globalization.CultureInfo.CurrentCulture);
                 resultadoAux = resultadoAux.Replace(" SUBSTR(", " SUBSTRING( ", true, System.Globalization.CultureInfo.CurrentCulture);
                 resultadoAux = resultadoAux.Replace(" SUBSTR ", " SUBSTRING  ", true, System.Globalization.CultureInfo.CurrentCulture);
-                resultadoAux = resultadoAux.Replace("(SUBSTR(", " SUBSTRING( ", true, System.Globalization.CultureInfo.CurrentCulture);
+                resultadoAux = resultadoAux.Replace("(SUBSTR(", "(SUBSTRING( ", true, System.Globalization.CultureInfo.CurrentCulture);
                 resultadoAux = resultadoAux.Replace("(SUBSTR ", " SUBSTRING( ", true, System.Globalization.CultureInfo.CurrentCulture);
                 resultadoAux = resultadoAux.Replace("||SUBSTR ", "||SUBSTRING ", true, System.Globalization.CultureInfo.CurrentCulture);
                 resultadoAux = resultadoAux.Replace("||SUBSTR(", "||SUBSTRING(", true, System.Globalization.CultureInfo.CurrentCulture);
