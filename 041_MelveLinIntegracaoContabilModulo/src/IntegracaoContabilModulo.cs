@@ -122,10 +122,9 @@ namespace MelveLin.IntegracaoContabil.Modulo
                     // default.
                     if (dtDiv.Select("TIPO_DIVISAO = 'C'").Length > 0 && xCentroCusto == 0)
                     {
-                        // int.Parse throws when the default query returns an empty string, which
-                        // happens when min() finds no cost centre. The ledger row was inserted
-                        // first and stays behind.
-                        xCentroCusto = int.Parse(BuscaDivisaoPadrao("C"));
+                        // When the default query returns an empty string, which happens when min()
+                        // finds no cost centre, the cost centre stays 0 and is not written.
+                        int.TryParse(BuscaDivisaoPadrao("C"), out xCentroCusto);
                     }
 
                     // The item type must be resolved before the category, because the category
@@ -434,14 +433,14 @@ namespace MelveLin.IntegracaoContabil.Modulo
                 }
                 else
                 {
-                    // DateTime.Parse uses the current culture. The day/month order of this literal
-                    // therefore depends on the thread culture.
-                    dRetorno = DateTime.Parse("30/12/1899");
+                    // The fallback date is built from its parts, so it does not depend on the
+                    // thread culture.
+                    dRetorno = new DateTime(1899, 12, 30);
                 }
             }
             else
             {
-                dRetorno = DateTime.Parse("30/12/1899");
+                dRetorno = new DateTime(1899, 12, 30);
             }
 
             return dRetorno;
@@ -868,7 +867,7 @@ namespace MelveLin.IntegracaoContabil.Modulo
         /// <summary>
         /// Removes the entries of an operation and reverses their summarized monthly balances, but
         /// only while the daily book covering them has not been issued. Failures are reported
-        /// through CodigoErroIntegracao rather than thrown: 11 or 5.
+        /// through CodigoErroIntegracao rather than thrown: 9, 11 or 5.
         /// </summary>
         public void ExcluiLancamentos(int empresa, int revenda, int operacao, string origem = "N", string tipo = "",
                               IDbTransaction transaction = null)
@@ -883,7 +882,6 @@ namespace MelveLin.IntegracaoContabil.Modulo
             int? categoria = default(int?);
             int? secao_oficina = default(int?);
 
-            IntegracaoContabilModulo integracaoContabil = new IntegracaoContabilModulo();
             CtbLancamentoModulo ctbLancamento = new CtbLancamentoModulo();
             CtbLancamentoDivididoModulo ctbDivididoModulo = new CtbLancamentoDivididoModulo();
             CtbSalantMesModulo ctbSalantMesModulo = new CtbSalantMesModulo();
@@ -933,7 +931,7 @@ namespace MelveLin.IntegracaoContabil.Modulo
                     {
                         // An issued book leaves the entries in place without setting an error code
                         // here. DiarioEmitido itself records 9.
-                        if (!integracaoContabil.DiarioEmitido(empresa, revenda, (DateTime)vMaiorDataDiario))
+                        if (!DiarioEmitido(empresa, revenda, (DateTime)vMaiorDataDiario))
                         {
 
                             //atualiza CTB_SALANT_MES
