@@ -284,9 +284,12 @@ namespace MelveLin.Oficina.Modulo.Checklist
             }
             catch
             {
-                // Unlike the other methods, this rollback runs whether or not this method opened
-                // the transaction, so a caller's transaction is also rolled back.
-                this.DbContext.RollbackTransaction();
+                // As in the other methods, the rollback runs only when this method opened the
+                // transaction.
+                if (gerenciaCommit)
+                {
+                    this.DbContext.RollbackTransaction();
+                }
 
                 throw new BeltaroException($"Erro ao inserir registro na tabela 'OFI_CHK_CHECKLIST'. Verifique se a tabela está em uso, ou se há alguma FK vinculada.");
             }
