@@ -439,10 +439,9 @@ namespace MelveLin.Oficina.Modulo.Checklist
             {
                 if (DbContext.Execute(query, item, transaction) > 0)
                 {
-                    // Item photos are inserted without passing the transaction. They run outside
-                    // the transaction that created the item, so a later rollback does not undo
-                    // them.
-                    CriaRegistroOfiChkLancamentoItemFoto(item.Fotos);
+                    // Item photos are inserted in the same transaction that created the item, so
+                    // a later rollback undoes them too.
+                    CriaRegistroOfiChkLancamentoItemFoto(item.Fotos, transaction);
                 }
 
             }
@@ -647,8 +646,8 @@ namespace MelveLin.Oficina.Modulo.Checklist
         public int? ObtemKilometragemAtendimento(int empresa, int revenda, long contato, int? nroOs)
         {
             // The work-order number filter is spliced into the join only when nroOs has a value.
-            // Without it, any order of the visit can match. The work order's mileage takes
-            // priority over the checklist's. The join to OOS has no company or branch condition.
+            // Without it, the most recent order of the visit is used. The work order's mileage
+            // takes priority over the checklist's. Every join is scoped by company and branch.
             var query = $@"SELECT
 								COALESCE(OOS.KILOMETRAGEM,
 								chk.KILOMETRAGEM) AS KILOMETRAGEM
@@ -658,6 +657,8 @@ namespace MelveLin.Oficina.Modulo.Checklist
 							OFI_ORDEM_SERVICO OOS
 							ON
 								OOS.CONTATO = oati.CONTATO
+								AND OOS.EMPRESA = oati.EMPRESA
+								AND OOS.REVENDA = oati.REVENDA
 								{(nroOs.HasValue ? " AND OOS.NRO_OS = :nroOs " : " ")}
 							LEFT JOIN
 							OFI_CHK_LANCAMENTO chk
@@ -666,7 +667,10 @@ namespace MelveLin.Oficina.Modulo.Checklist
 								AND chk.EMPRESA = :empresa
 								AND chk.REVENDA = :revenda
 							WHERE
-								oati.CONTATO = :contato ";
+								oati.CONTATO = :contato
+								AND oati.EMPRESA = :empresa
+								AND oati.REVENDA = :revenda
+							ORDER BY OOS.NRO_OS DESC, chk.DTA_LANCAMENTO DESC ";
 
             return DbContext.ObterScalar<int?>(query, new
             {
@@ -708,7 +712,7 @@ namespace MelveLin.Oficina.Modulo.Checklist
             try
             {
                 // Items are updated only if the header row matched. When zero rows are affected,
-                // the method returns without commit or rollback of a transaction it opened itself.
+                // a transaction opened here is rolled back before returning.
                 if (DbContext.Execute(query, registro, transaction) > 0)
                 {
                     if (registro.Itens != null && registro.Itens.Count > 0)
@@ -723,6 +727,10 @@ namespace MelveLin.Oficina.Modulo.Checklist
                     }
 
                     return "Registro atualizado com sucesso";
+                }
+                if (executarCommit)
+                {
+                    DbContext.RollbackTransaction();
                 }
                 return "Nenhum registro foi atualizado";
             }
@@ -780,9 +788,8 @@ namespace MelveLin.Oficina.Modulo.Checklist
 							AND REVENDA = :Revenda
 							AND CONTATO = :Contato";
 
-                // The result message is based only on the header delete. Child rows already
-                // deleted stay in the transaction, and it is neither committed nor rolled back
-                // when the header is missing.
+                // The result message is based only on the header delete. When the header is
+                // missing, child deletes in a transaction opened here are rolled back.
                 if (DbContext.Execute(queryRequisicao, registro, transaction) > 0)
                 {
                     // Faz o commit da Trasation caso ela seja iniciada aqui
@@ -792,6 +799,10 @@ namespace MelveLin.Oficina.Modulo.Checklist
                     }
 
                     return "Registro excluído com sucesso";
+                }
+                if (executarCommit)
+                {
+                    DbContext.RollbackTransaction();
                 }
                 return "Nenhum registro foi excluído";
             }
