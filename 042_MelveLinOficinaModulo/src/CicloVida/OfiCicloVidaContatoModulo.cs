@@ -266,7 +266,7 @@ namespace MelveLin.Oficina.Modulo.CicloVida
         /// </summary>
         public List<OfiCicloVidaContatoModel> ObterListaOfiCicloVidaContato(FiltroCicloVidaContatoModel filtro, IDbTransaction transaction = null)
         {
-            return DbContext.ObterLista<OfiCicloVidaContatoModel>(MontarSQLConsulta(filtro), new { }, transaction);
+            return DbContext.ObterLista<OfiCicloVidaContatoModel>(MontarSQLConsulta(filtro), new { filtro.Cliente }, transaction);
         }
 
         public SQLPaginacaoResultado<OfiCicloVidaContatoModel> ObterListaOfiCicloVidaContatoPaginado(SQLPaginacaoRequest<FiltroCicloVidaContatoFiltroModel, FiltroCicloVidaContatoModel> request)
