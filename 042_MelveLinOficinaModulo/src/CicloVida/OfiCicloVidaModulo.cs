@@ -73,9 +73,7 @@ namespace MelveLin.Oficina.Modulo.CicloVida
         }
 
         /// <summary>
-        /// Returns the rule whose ID matches identificadorRegistro.Id. DIAS_ANTECIPACAO is not
-        /// selected, so saving the returned model as it stands writes that default back over the
-        /// stored value.
+        /// Returns the rule whose ID matches identificadorRegistro.Id, including DIAS_ANTECIPACAO.
         /// </summary>
         public OfiCicloVidaModel ObterRegistroOfiCicloVida(OfiCicloVidaBaseModel identificadorRegistro, IDbTransaction transaction = null)
         {
@@ -93,7 +91,8 @@ namespace MelveLin.Oficina.Modulo.CicloVida
 								MODELOS Modelos,
 								VIGENCIA_INI VigenciaIni,
 								VIGENCIA_FIM VigenciaFim,
-								DTA_ULTIMO_PROCESS DtaUltimoProcess
+								DTA_ULTIMO_PROCESS DtaUltimoProcess,
+								DIAS_ANTECIPACAO DiasAntecipacao
                            FROM OFI_CICLO_VIDA
                           WHERE ID = :Id ";
 
@@ -325,6 +324,10 @@ namespace MelveLin.Oficina.Modulo.CicloVida
             // The count runs on the same transaction, so contacts inserted earlier in that
             // transaction also block the delete.
             if (TotalContatoCiclo(Id, transaction) > 0) {
+                if (!transacaoAtiva)
+                {
+                    DbContext.RollbackTransaction();
+                }
                 throw new BeltaroException("Não é possível excluir Ciclo de Vida com Contatos gerados.", null, (int)HttpStatusCode.PreconditionFailed);
             }
 
@@ -533,6 +536,7 @@ namespace MelveLin.Oficina.Modulo.CicloVida
 										CICLO_POR_KM CicloPorKm,
 										REPETICAO_POR_MESES RepeticaoPorMeses,
 										REPETICAO_POR_KM RepeticaoPorKm,
+										DIAS_ANTECIPACAO DiasAntecipacao,
 										SITUACOES Situacoes,
 										MAOS_DE_OBRAS MaosDeObras,
 										MARCAS Marcas,
@@ -651,10 +655,10 @@ namespace MelveLin.Oficina.Modulo.CicloVida
                         return;
                     }
 
-                    // This reads ATIVO from the first FAT_VENDEDOR row for the contact's company
-                    // and branch. It is not tied to the contact's own user.
-                    string CnpSql = @"SELECT ATIVO FROM FAT_VENDEDOR FV WHERE FV.EMPRESA = " + cicloVidaContato.Empresa + " AND FV.REVENDA = " + cicloVidaContato.Revenda;
-                    string Ativo = DbContext.ObterScalar<string>(CnpSql.ToString(), new { }, transaction);
+                    // This reads ATIVO from the FAT_VENDEDOR row of the contact's own user in the
+                    // contact's company and branch.
+                    string CnpSql = @"SELECT ATIVO FROM FAT_VENDEDOR FV WHERE FV.EMPRESA = " + cicloVidaContato.Empresa + " AND FV.REVENDA = " + cicloVidaContato.Revenda + " AND FV.USUARIO = :Usuario";
+                    string Ativo = DbContext.ObterScalar<string>(CnpSql.ToString(), new { cicloVidaContato.Usuario }, transaction);
 
                     // A salesperson is picked again only when that flag is 'S'. Otherwise the
                     // current user stays on the contact.
