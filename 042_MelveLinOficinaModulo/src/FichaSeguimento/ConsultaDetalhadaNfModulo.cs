@@ -115,9 +115,9 @@ namespace MelveLin.Oficina.Modulo.FichaSeguimento
             // resolved here before the SQL text is built.
             var SGBD = DbContext.IsSqlServer() ? "SQLSERVER" : "ORACLE";
 
-            // Inner joins drop any service line whose service, labour or mechanic row is missing,
-            // including lines with no mechanic. ValTotal is the line total minus its discount,
-            // e.g. 300.00 - 30.00 = 270.00.
+            // Inner joins drop any service line whose service or labour row is missing; the mechanic
+            // is left-joined, so lines with no mechanic keep a null name. ValTotal is the line total
+            // minus its discount, e.g. 300.00 - 30.00 = 270.00.
             var query = $@"SELECT MS.ORDEM Ordem,
                                  {CNPUtils.SQLConcatCampos(SGBD, "SERV.MODELO_SERVICO", "'-'", "SERV.MAODEOBRA")} Codigo,
                                  MO.DES_RESUMIDA Descricao,
@@ -126,10 +126,13 @@ namespace MelveLin.Oficina.Modulo.FichaSeguimento
                                  MS.VAL_DESCONTO ValDesconto,
                                  (MS.VAL_NOTA_TOTAL - MS.VAL_DESCONTO) ValTotal,
                                  MEC.NOME NomeMecanico
-                            FROM FAT_MOVIMENTO_SERVICO MS,
-                                 OFI_SERVICO           SERV,
+                            FROM OFI_SERVICO           SERV,
                                  OFI_MAODEOBRA         MO,
-                                 OFI_MECANICO          MEC
+                                 FAT_MOVIMENTO_SERVICO MS
+                                 LEFT JOIN OFI_MECANICO MEC
+                                   ON MEC.EMPRESA = MS.EMPRESA
+                                  AND MEC.REVENDA = MS.REVENDA
+                                  AND MEC.MECANICO = MS.MECANICO
                            WHERE MS.EMPRESA = :empresa
                              AND MS.REVENDA = :revenda
                              AND MS.TIPO_TRANSACAO = :tipoTransacao
@@ -140,9 +143,6 @@ namespace MelveLin.Oficina.Modulo.FichaSeguimento
                              AND SERV.SERVICO = MS.SERVICO
                              AND MO.EMPRESA = SERV.EMPRESA
                              AND MO.MAODEOBRA = SERV.MAODEOBRA
-                             AND MEC.EMPRESA = MS.EMPRESA
-                             AND MEC.REVENDA = MS.REVENDA
-                             AND MEC.MECANICO = MS.MECANICO
                         ORDER BY MS.ORDEM";
 
             // Only the engine-specific concatenation is interpolated into the SQL; all filter
