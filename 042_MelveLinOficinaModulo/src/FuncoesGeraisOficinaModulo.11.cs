@@ -1,4 +1,5 @@
 using System.Data.Common;
+using System.Linq;
 using MelveLin.DTO.Models.Geral;
 using MelveLin.ExceptionManager;
 using MelveLin.Geral;
@@ -60,10 +61,10 @@ namespace MelveLin.Oficina.Modulo
                 PermitirOSIntMesmaTipo = retSql["AUT_ABRIR_OS_MESMO_TIPO_INT"]?.ToString() == "S";
                 PermitirOSRevMesmaTipo = retSql["AUT_ABRIR_OS_MESMO_TIPO_REV"]?.ToString() == "S";
                 PermitirOSGarMesmaTipo = retSql["AUT_ABRIR_OS_MESMO_TIPO_GAR"]?.ToString() == "S";
-                tiposervExt = retSql["TIPO_SERV_AUT_MESMO_TIPO_EXT"]?.ToString();
-                tiposervRev = retSql["TIPO_SERV_AUT_MESMO_TIPO_REV"]?.ToString();
-                tiposervInt = retSql["TIPO_SERV_AUT_MESMO_TIPO_INT"]?.ToString();
-                tiposervGar = retSql["TIPO_SERV_AUT_MESMO_TIPO_GAR"]?.ToString();
+                tiposervExt = retSql["TIPO_SERV_AUT_MESMO_TIPO_EXT"]?.ToString() ?? "";
+                tiposervRev = retSql["TIPO_SERV_AUT_MESMO_TIPO_REV"]?.ToString() ?? "";
+                tiposervInt = retSql["TIPO_SERV_AUT_MESMO_TIPO_INT"]?.ToString() ?? "";
+                tiposervGar = retSql["TIPO_SERV_AUT_MESMO_TIPO_GAR"]?.ToString() ?? "";
             }
 
             // PermitirOS is used here as a gate for the next step: requests of the current contact
@@ -97,10 +98,10 @@ namespace MelveLin.Oficina.Modulo
                             if (ret["TIPO_SERVICO_OS"]?.ToString() == "E")
                             {
                                 PermitirOSExt = true;
-                                // This is a substring test on the configured text, not a list
-                                // lookup. A match decides whether the later query is narrowed by
+                                // This is a lookup in the comma-separated configured list. A
+                                // match decides whether the later query is narrowed by
                                 // the configured types.
-                                if (tiposervExt.Contains(ret["TIPO_SERVICO"]?.ToString()))
+                                if (tiposervExt.Split(',').Select(t => t.Trim().Trim('\'')).Contains(ret["TIPO_SERVICO"]?.ToString()))
                                     PermiteEXT = true;
                             }
                         }
@@ -110,7 +111,7 @@ namespace MelveLin.Oficina.Modulo
                             if (ret["TIPO_SERVICO_OS"]?.ToString() == "I")
                             {
                                 PermitirOSInt = true;
-                                if (tiposervInt.Contains(ret["TIPO_SERVICO"]?.ToString()))
+                                if (tiposervInt.Split(',').Select(t => t.Trim().Trim('\'')).Contains(ret["TIPO_SERVICO"]?.ToString()))
                                     PermiteI = true;
                             }
                         }
@@ -120,7 +121,7 @@ namespace MelveLin.Oficina.Modulo
                             if (ret["TIPO_SERVICO_OS"]?.ToString() == "R")
                             {
                                 PermitirOSRev = true;
-                                if (tiposervRev.Contains(ret["TIPO_SERVICO"]?.ToString()))
+                                if (tiposervRev.Split(',').Select(t => t.Trim().Trim('\'')).Contains(ret["TIPO_SERVICO"]?.ToString()))
                                     PermiteRev = true;
                             }
                         }
@@ -130,7 +131,7 @@ namespace MelveLin.Oficina.Modulo
                             if (ret["TIPO_SERVICO_OS"]?.ToString() == "G")
                             {
                                 PermitirOSGar = true;
-                                if (tiposervGar.Contains(ret["TIPO_SERVICO"]?.ToString()))
+                                if (tiposervGar.Split(',').Select(t => t.Trim().Trim('\'')).Contains(ret["TIPO_SERVICO"]?.ToString()))
                                     PermiteG = true;
                             }
                         }
