@@ -195,7 +195,7 @@ namespace MelveLin.Oficina.Modulo
                 {
                     if (dadosFabrica["LOCALIZACAO"]?.ToString() == "V")
                     {
-                        if (Convert.ToDecimal((dataPrimeiraVenda - DateTime.Now).TotalDays) >= dadosFabrica["LOCALIZACAO"].ToString().ToInt())
+                        if (Convert.ToDecimal((DateTime.Now - dataPrimeiraVenda).TotalDays) >= (dadosFabrica["PRAZO_CONSIDERA_VD"]?.ToString()).ToInt())
                         {
                             if (dadosFabrica["AUTORIZAR_ABRIR_OS_EXT"]?.ToString() == "S")
                                 TrocarTipoServExt = true;
@@ -212,13 +212,13 @@ namespace MelveLin.Oficina.Modulo
                     }
                     else
                     {
-                        if (dadosFabrica["AUTORIZAR_ABRIR_OS_EXT"].ToString() == "S")
+                        if (dadosFabrica["AUTORIZAR_ABRIR_OS_EXT"]?.ToString() == "S")
                             TrocarTipoServExt = true;
 
-                        if (dadosFabrica["AUTORIZAR_ABRIR_OS_INT"].ToString() == "S")
+                        if (dadosFabrica["AUTORIZAR_ABRIR_OS_INT"]?.ToString() == "S")
                             TrocarTipoServInt = true;
 
-                        if (dadosFabrica["AUTORIZAR_ABRIR_OS_REV"].ToString() == "S")
+                        if (dadosFabrica["AUTORIZAR_ABRIR_OS_REV"]?.ToString() == "S")
                             TrocarTipoServRev = true;
 
                         if (dadosFabrica["AUTORIZAR_ABRIR_OS_GAR"]?.ToString() == "S")
@@ -259,15 +259,15 @@ namespace MelveLin.Oficina.Modulo
                     // authorization, this alone makes the method return 3 (estimate pending).
                     retSol = true;
 
-                    foreach (var item in dadosFabrica)
+                    foreach (var item in DbContext.ToListDictionary(sql, new { Empresa, Revenda, Contato }, conexao, true))
                     {
                         if (TrocarTipoServExt)
                         {
                             // A request in situation "8" is not counted as pending. Any other
                             // situation, including null, counts as pending for its type.
-                            if (dadosFabrica["TIPO_SERVICO_OS"]?.ToString() == "E")
+                            if (item["TIPO_SERVICO_OS"]?.ToString() == "E")
                             {
-                                if (dadosFabrica["SITUACAO"]?.ToString() != "8")
+                                if (item["SITUACAO"]?.ToString() != "8")
                                 {
                                     pendenciaServExt = true;
                                 }
@@ -276,9 +276,9 @@ namespace MelveLin.Oficina.Modulo
 
                         if (TrocarTipoServInt)
                         {
-                            if (dadosFabrica["TIPO_SERVICO_OS"]?.ToString() == "I")
+                            if (item["TIPO_SERVICO_OS"]?.ToString() == "I")
                             {
-                                if (dadosFabrica["SITUACAO"]?.ToString() != "8")
+                                if (item["SITUACAO"]?.ToString() != "8")
                                 {
                                     pendenciaServInt = true;
                                 }
@@ -287,9 +287,9 @@ namespace MelveLin.Oficina.Modulo
 
                         if (TrocarTipoServRev)
                         {
-                            if (dadosFabrica["TIPO_SERVICO_OS"]?.ToString() == "R")
+                            if (item["TIPO_SERVICO_OS"]?.ToString() == "R")
                             {
-                                if (dadosFabrica["SITUACAO"]?.ToString() != "8")
+                                if (item["SITUACAO"]?.ToString() != "8")
                                 {
                                     pendenciaServRev = true;
                                 }
@@ -298,9 +298,9 @@ namespace MelveLin.Oficina.Modulo
 
                         if (TrocarTipoServGar)
                         {
-                            if (dadosFabrica["TIPO_SERVICO_OS"]?.ToString() == "G")
+                            if (item["TIPO_SERVICO_OS"]?.ToString() == "G")
                             {
-                                if (dadosFabrica["SITUACAO"]?.ToString() != "8")
+                                if (item["SITUACAO"]?.ToString() != "8")
                                 {
                                     pendenciaServGar = true;
                                 }
@@ -309,9 +309,9 @@ namespace MelveLin.Oficina.Modulo
 
                         if ((conFabricante.Marca == "SCA" && TrocarTipoServMec))
                         {
-                            if (dadosFabrica["TIPO_SERVICO_OS"]?.ToString() == "C")
+                            if (item["TIPO_SERVICO_OS"]?.ToString() == "C")
                             {
-                                if (dadosFabrica["SITUACAO"]?.ToString() != "8")
+                                if (item["SITUACAO"]?.ToString() != "8")
                                 {
                                     MecanicoInterno = true;
                                 }
@@ -330,13 +330,13 @@ namespace MelveLin.Oficina.Modulo
                     if (dadosFabrica != null)
                     {
                         retSol = true;
-                        foreach (var item in dadosFabrica)
+                        foreach (var item in DbContext.ToListDictionary(sql, new { Empresa, Revenda, Contato }, conexao, true))
                         {
                             if (TrocarTipoServExt)
                             {
-                                if (dadosFabrica["TIPO_SERVICO_OS"]?.ToString() == "E")
+                                if (item["TIPO_SERVICO_OS"]?.ToString() == "E")
                                 {
-                                    if (dadosFabrica["SITUACAO"]?.ToString() != "8")
+                                    if (item["SITUACAO"]?.ToString() != "8")
                                     {
                                         pendenciaServExt = true;
                                     }
@@ -345,9 +345,9 @@ namespace MelveLin.Oficina.Modulo
 
                             if (TrocarTipoServInt)
                             {
-                                if (dadosFabrica["TIPO_SERVICO_OS"]?.ToString() == "I")
+                                if (item["TIPO_SERVICO_OS"]?.ToString() == "I")
                                 {
-                                    if (dadosFabrica["SITUACAO"]?.ToString() != "8")
+                                    if (item["SITUACAO"]?.ToString() != "8")
                                     {
                                         pendenciaServInt = true;
                                     }
@@ -356,9 +356,9 @@ namespace MelveLin.Oficina.Modulo
 
                             if (TrocarTipoServRev)
                             {
-                                if (dadosFabrica["TIPO_SERVICO_OS"]?.ToString() == "R")
+                                if (item["TIPO_SERVICO_OS"]?.ToString() == "R")
                                 {
-                                    if (dadosFabrica["SITUACAO"]?.ToString() != "8")
+                                    if (item["SITUACAO"]?.ToString() != "8")
                                     {
                                         pendenciaServRev = true;
                                     }
@@ -367,9 +367,9 @@ namespace MelveLin.Oficina.Modulo
 
                             if (TrocarTipoServGar)
                             {
-                                if (dadosFabrica["TIPO_SERVICO_OS"]?.ToString() == "G")
+                                if (item["TIPO_SERVICO_OS"]?.ToString() == "G")
                                 {
-                                    if (dadosFabrica["SITUACAO"]?.ToString() != "8")
+                                    if (item["SITUACAO"]?.ToString() != "8")
                                     {
                                         pendenciaServGar = true;
                                     }
@@ -378,9 +378,9 @@ namespace MelveLin.Oficina.Modulo
 
                             if ((conFabricante.Marca == "SCA" && TrocarTipoServMec))
                             {
-                                if (dadosFabrica["TIPO_SERVICO_OS"]?.ToString() == "C")
+                                if (item["TIPO_SERVICO_OS"]?.ToString() == "C")
                                 {
-                                    if (dadosFabrica["SITUACAO"]?.ToString() != "8")
+                                    if (item["SITUACAO"]?.ToString() != "8")
                                     {
                                         MecanicoInterno = true;
                                     }
@@ -398,25 +398,25 @@ namespace MelveLin.Oficina.Modulo
                         dadosFabrica = DbContext.ToDictionary(sql, new { Empresa, Revenda, Contato }, conexao);
                         if (dadosFabrica != null)
                         {
-                            foreach (var item in dadosFabrica)
+                            foreach (var item in DbContext.ToListDictionary(sql, new { Empresa, Revenda, Contato }, conexao, true))
                             {
                                 // The TIPO_SERVICO_OS value is read without the null-conditional
                                 // operator here. A null value throws.
-                                if (TrocarTipoServExt && dadosFabrica["TIPO_SERVICO_OS"].ToString() == "E")
+                                if (TrocarTipoServExt && item["TIPO_SERVICO_OS"].ToString() == "E")
                                     pendenciaServExt = true;
 
-                                if (TrocarTipoServInt && dadosFabrica["TIPO_SERVICO_OS"].ToString() == "I")
+                                if (TrocarTipoServInt && item["TIPO_SERVICO_OS"].ToString() == "I")
                                     pendenciaServInt = true;
 
-                                if (TrocarTipoServRev && dadosFabrica["TIPO_SERVICO_OS"].ToString() == "R")
+                                if (TrocarTipoServRev && item["TIPO_SERVICO_OS"].ToString() == "R")
                                     pendenciaServRev = true;
 
-                                if (TrocarTipoServGar && dadosFabrica["TIPO_SERVICO_OS"].ToString() == "G")
+                                if (TrocarTipoServGar && item["TIPO_SERVICO_OS"].ToString() == "G")
                                     pendenciaServGar = true;
 
                                 if ((conFabricante.Marca == "SCA" && TrocarTipoServMec))
                                 {
-                                    if (dadosFabrica["TIPO_SERVICO_OS"]?.ToString() == "C")
+                                    if (item["TIPO_SERVICO_OS"]?.ToString() == "C")
                                     {
                                         MecanicoInterno = true;
                                     }
@@ -502,7 +502,7 @@ namespace MelveLin.Oficina.Modulo
 
                 if (servicos != null)
                 {
-                    if (pendenciaServExt && string.IsNullOrEmpty(tipoServBloquioExt))
+                    if (pendenciaServExt && !string.IsNullOrEmpty(tipoServBloquioExt))
                     {
                         // Each character of the configured list is tested for containment in the
                         // request's TIPO_SERVICO. For example, with list "AB" and TIPO_SERVICO
@@ -522,11 +522,11 @@ namespace MelveLin.Oficina.Modulo
                             pendenciaServExt = false;
                     }
 
-                    if (pendenciaServInt && string.IsNullOrEmpty(tipoServBloquioInt))
+                    if (pendenciaServInt && !string.IsNullOrEmpty(tipoServBloquioInt))
                     {
                         var idm = servicos.Where((item) =>
                         {
-                            return item["TIPO_SERVICO_OS"].ToString() == "E" &&
+                            return item["TIPO_SERVICO_OS"].ToString() == "I" &&
                             tipoServBloquioInt.Any(item["TIPO_SERVICO"].ToString().Contains);
                         }).ToList().ToList();
 
@@ -539,11 +539,11 @@ namespace MelveLin.Oficina.Modulo
                             pendenciaServInt = false;
                     }
 
-                    if (pendenciaServGar && string.IsNullOrEmpty(tipoServBloquioGar))
+                    if (pendenciaServGar && !string.IsNullOrEmpty(tipoServBloquioGar))
                     {
                         var idm = servicos.Where((item) =>
                         {
-                            return item["TIPO_SERVICO_OS"].ToString() == "E" &&
+                            return item["TIPO_SERVICO_OS"].ToString() == "G" &&
                             tipoServBloquioGar.Any(item["TIPO_SERVICO"].ToString().Contains);
                         }).ToList().ToList();
 
@@ -556,11 +556,11 @@ namespace MelveLin.Oficina.Modulo
                             pendenciaServGar = false;
                     }
 
-                    if (MecanicoInterno && string.IsNullOrEmpty(tipoServBloquioPms))
+                    if (MecanicoInterno && !string.IsNullOrEmpty(tipoServBloquioPms))
                     {
                         var pms = servicos.Where((item) =>
                         {
-                            return item["TIPO_SERVICO_OS"].ToString() == "E" &&
+                            return item["TIPO_SERVICO_OS"].ToString() == "C" &&
                             tipoServBloquioPms.Any(item["TIPO_SERVICO"].ToString().Contains);
                         }).ToList().ToList();
 
@@ -573,11 +573,11 @@ namespace MelveLin.Oficina.Modulo
                             MecanicoInterno = false;
                     }
 
-                    if (pendenciaServRev && string.IsNullOrEmpty(tipoServBloquioRev))
+                    if (pendenciaServRev && !string.IsNullOrEmpty(tipoServBloquioRev))
                     {
                         var idm = servicos.Where((item) =>
                         {
-                            return item["TIPO_SERVICO_OS"].ToString() == "E" &&
+                            return item["TIPO_SERVICO_OS"].ToString() == "R" &&
                             tipoServBloquioRev.Any(item["TIPO_SERVICO"].ToString().Contains);
                         }).ToList().ToList();
 
