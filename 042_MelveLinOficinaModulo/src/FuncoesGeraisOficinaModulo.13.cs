@@ -427,7 +427,7 @@ namespace MelveLin.Oficina.Modulo
                                        ofiPecaItem.Contato,
                                        ofiPecaItem.ItemEstoque,
                                        Contador = funcoesGerais.BuscaProximoNumero(empresa, revenda, "OFI_PECA_PENDENTE", ofiPecaItem.Contato.ToString() + "|" + ofiPecaItem.ItemEstoque.GetValueOrDefault(), 1, "", 0),
-                                       Quantidade = qtde.ToString(),
+                                       Quantidade = qtde,
                                        Providencia = "E",
                                        TipoProvidencia = "5",
                                        DtaInclusao = DateTime.Now.Date,
