@@ -216,8 +216,8 @@ namespace MelveLin.Oficina.Modulo
                         }
 
                         // The original line is marked as fully returned and unlinked from the
-                        // request. This uses the method's nroLancamento, not the row's own number,
-                        // so it relies on the caller passing the launch being returned.
+                        // request. It is keyed by the row's own NRO_LANCAMENTO, so it also works
+                        // when nroLancamento is 0 and every row is returned.
                         ar = @"update OFI_PECA_OS 
                                              set NRO_LANCAMENTO_SOL = null,
                                                  QTD_DEVOLVIDA = QUANTIDADE
@@ -232,7 +232,7 @@ namespace MelveLin.Oficina.Modulo
                                 revenda,
                                 contato,
                                 nroOs,
-                                nroLancamento
+                                nroLancamento = NroSolicitacao
                             },
                           transaction);
 
