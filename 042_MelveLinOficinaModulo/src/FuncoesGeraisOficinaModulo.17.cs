@@ -287,17 +287,20 @@ namespace MelveLin.Oficina.Modulo
                 int nroOsAnterior = 0, nroLancamentoAnterior = 0, nroSolicitacao = 0, nroLancamentoSolicitacao = 0;
                 long contato = 0;
                 // The previous order and line are captured before AtualizaDadosCdt, because that
-                // update repoints the entry. If no linked line is found, obterOfiServicoOsCdt is
-                // null and the property reads throw.
+                // update repoints the entry. If no linked line is found, the previous values
+                // stay 0.
                 if (filtro.GravarServico)
                 {
                     OfiServicoOSModel obterOfiServicoOsCdt = OfiServicoOSModulo.ObterOfiServicoOsCdt(filtro.Empresa, filtro.Revenda, filtro.Mecanico, filtro.DataInicio,
                                                                                                            sequenciaCdt, transaction);
-                    nroOsAnterior = obterOfiServicoOsCdt.NroOS;
-                    nroLancamentoAnterior = obterOfiServicoOsCdt.NroLancamento;
-                    contato = obterOfiServicoOsCdt.Contato;
-                    nroSolicitacao = obterOfiServicoOsCdt.NroSolicitacao;
-                    nroLancamentoSolicitacao = obterOfiServicoOsCdt.NroLancamentoSOL;
+                    if (obterOfiServicoOsCdt != null)
+                    {
+                        nroOsAnterior = obterOfiServicoOsCdt.NroOS;
+                        nroLancamentoAnterior = obterOfiServicoOsCdt.NroLancamento;
+                        contato = obterOfiServicoOsCdt.Contato;
+                        nroSolicitacao = obterOfiServicoOsCdt.NroSolicitacao;
+                        nroLancamentoSolicitacao = obterOfiServicoOsCdt.NroLancamentoSOL;
+                    }
                 }
                 DadosCdtModel DadosCdt = OfiCdtModulo.ObterDadosCdt(filtro.Empresa, filtro.Revenda, filtro.Mecanico, filtro.DataInicio, null, sequenciaCdt, transaction);
                 if (DadosCdt != null)
@@ -436,10 +439,9 @@ namespace MelveLin.Oficina.Modulo
                 DateTime InicioTurno2 = filtro.DataInicio.Date + Horarios.InicioTurno2.TimeOfDay;
                 DateTime InicioIntervalo1 = filtro.DataInicio.Date + Horarios.InicioIntervalo1.TimeOfDay;
                 DateTime FimIntervalo1 = filtro.DataInicio.Date + Horarios.FinalIntervalo1.TimeOfDay;
-                // InicioIntervalo2 is taken from InicioIntervalo1, so both interval windows share
-                // the same start time, and the third gap block compares against the first
-                // interval's start.
-                DateTime InicioIntervalo2 = filtro.DataInicio.Date + Horarios.InicioIntervalo1.TimeOfDay;
+                // InicioIntervalo2 is taken from the second interval's own start, and the third
+                // gap block compares against it.
+                DateTime InicioIntervalo2 = filtro.DataInicio.Date + Horarios.InicioIntervalo2.TimeOfDay;
                 DateTime FimIntervalo2 = filtro.DataInicio.Date + Horarios.FinalIntervalo2.TimeOfDay;
 
 
@@ -458,7 +460,7 @@ namespace MelveLin.Oficina.Modulo
                         Sequencia = 1,
                         SecaoOficina = filtro.SecaoOficina,
                         TipoServico = parametroCdt.TipoServico,
-                        HoraReal = (decimal)OfiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, InicioIntervalo1, (DateTime)dataUltimoCdt, transaction),
+                        HoraReal = (decimal)OfiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, (DateTime)dataUltimoCdt, InicioIntervalo1, transaction),
                         DataEncerramento = InicioIntervalo1,
                         TipoHora = 'N',
                         Situacao = 'F',
@@ -476,7 +478,7 @@ namespace MelveLin.Oficina.Modulo
 
                 // This covers a gap that spans the break between shifts. It is skipped when there
                 // is no shift 2, which shows up as DateTime.MinValue.
-                if (dataUltimoCdt != null && dataUltimoCdt < InicioTurno1 && filtro.DataInicio > InicioTurno2 && InicioTurno2 != DateTime.MinValue)
+                if (dataUltimoCdt != null && dataUltimoCdt < InicioTurno1 && filtro.DataInicio > InicioTurno2 && Horarios.InicioTurno2 != DateTime.MinValue)
                 {
                     // Término do último CDT
                     InclusaoCdtModel InsereCdt = new InclusaoCdtModel
@@ -505,7 +507,7 @@ namespace MelveLin.Oficina.Modulo
                 }
 
                 // Verifica se finalizou o turno 1 e iniciou o turno 2
-                if (dataUltimoCdt != null && dataUltimoCdt == InicioTurno1 && filtro.DataInicio >= InicioTurno2 && InicioTurno2 != DateTime.MinValue)
+                if (dataUltimoCdt != null && dataUltimoCdt == InicioTurno1 && filtro.DataInicio >= InicioTurno2 && Horarios.InicioTurno2 != DateTime.MinValue)
                 {
                     InclusaoCdtModel InsereCdt = new InclusaoCdtModel
                     {
