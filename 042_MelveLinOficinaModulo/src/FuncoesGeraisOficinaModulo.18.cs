@@ -127,9 +127,8 @@ namespace MelveLin.Oficina.Modulo
 			DateTime t2 = filtro.DataInicio.Date + horariosMecanicoModel.InicioTurno2.TimeOfDay;
 			DateTime t3 = filtro.DataInicio.Date + horariosMecanicoModel.InicioIntervalo1.TimeOfDay;
 			DateTime t4 = filtro.DataInicio.Date + horariosMecanicoModel.FinalIntervalo1.TimeOfDay;
-			// Same time of day as t3, so the third window below runs from the start of interval 1
-			// to the end of interval 2.
-			DateTime dt = filtro.DataInicio.Date + horariosMecanicoModel.InicioIntervalo1.TimeOfDay;
+			// The third window below runs from the start of interval 2 to the end of interval 2.
+			DateTime dt = filtro.DataInicio.Date + horariosMecanicoModel.InicioIntervalo2.TimeOfDay;
 			DateTime dt2 = filtro.DataInicio.Date + horariosMecanicoModel.FinalIntervalo2.TimeOfDay;
 			if (parametroCDT.FecharServicoLanche == "S")
 			{
@@ -354,7 +353,7 @@ namespace MelveLin.Oficina.Modulo
 		}
 
 		/// <summary>
-		/// Its window runs from the start of interval 1 to the end of interval 2, matching the
+		/// Its window runs from the start of interval 2 to the end of interval 2, matching the
 		/// third window used in FecharServicoLanche.
 		/// </summary>
 		public DateTime GravarFinalCdtAntesIntervalo2(GravaCdtModel filtro, int sequenciaCdt, DateTime? dataUltimoCdt, bool gravaTempoParado, IDbTransaction transaction)
@@ -362,7 +361,7 @@ namespace MelveLin.Oficina.Modulo
 			OfiHorarioMecanicoModulo ofiHorarioMecanicoModulo = new OfiHorarioMecanicoModulo(base.DbContext);
 			OfiCdtModulo ofiCdtModulo = new OfiCdtModulo(base.DbContext);
 			HorariosMecanicoModel horariosMecanicoModel = new OfiHorarioMecanicoModulo().HorariosMecanico(filtro.Empresa, filtro.Revenda, filtro.DataInicio, filtro.Mecanico);
-			DateTime t = filtro.DataInicio.Date + horariosMecanicoModel.InicioIntervalo1.TimeOfDay;
+			DateTime t = filtro.DataInicio.Date + horariosMecanicoModel.InicioIntervalo2.TimeOfDay;
 			DateTime dt = filtro.DataInicio.Date + horariosMecanicoModel.FinalIntervalo2.TimeOfDay;
 			if (dataUltimoCdt < t && filtro.DataEncerramento > t)
 			{
