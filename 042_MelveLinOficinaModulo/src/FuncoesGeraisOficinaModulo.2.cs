@@ -323,9 +323,8 @@ namespace MelveLin.Oficina.Modulo
                                         /* cria um JOB na RENNOTIA_PROCESSO_XENTRY, enviando a OS e o CONTATO */
                                         try
                                         {
-                                            // The job always records the nroOs and contato
-                                            // arguments, even when the loop is over several
-                                            // selected orders. One job is inserted for each 'D'
+                                            // The job records the order and contact of the
+                                            // current row. One job is inserted for each 'D'
                                             // row.
                                             DbContext.Execute("INSERT INTO RENNOTIA_PROCESSO_XENTRY\n" +
                                                               "       (EMPRESA, REVENDA, ID_INTERNO, TIPO_JOB, OPERACAO, SITUACAO, NRO_OS, CONTATO, DATA_ULT_ATUALIZACAO)\n" +
@@ -335,8 +334,8 @@ namespace MelveLin.Oficina.Modulo
                                                                   empresa,
                                                                   revenda,
                                                                   idXEntry = integraSOB,
-                                                                  nroOs,
-                                                                  contato,
+                                                                  nroOs = fRow.NroOs,
+                                                                  contato = fRow.Contato,
                                                                   dataHora = DateTime.Now
                                                               }, tran, true);
                                         }
@@ -577,17 +576,16 @@ namespace MelveLin.Oficina.Modulo
                             sqlSolicitacoes += " and NRO_SOLICITACAO <> :tipoServicoOS";
                         }
 
-                        // This passes the second and third characters of the type string as
-                        // parameters. The type value must therefore be at least three characters
-                        // long, or indexing throws and the closing rolls back.
+                        // This passes the type string, and the number after its first character
+                        // (0 when there is none), as parameters.
                         var solicitacoes = DbContext.ObterLista<DTO.Models.Oficina.OfiOrdemServicoSolAbertoAux>(sqlSolicitacoes,
                                                                                                                  new
                                                                                                                  {
                                                                                                                      empresa,
                                                                                                                      revenda,
                                                                                                                      contatosSelec = contatosOsSelec,
-                                                                                                                     tipoServicoOSU = tipoServicoOS[1],
-                                                                                                                     tipoServicoOS = tipoServicoOS[2]
+                                                                                                                     tipoServicoOSU = tipoServicoOS,
+                                                                                                                     tipoServicoOS = tipoServicoOS.Substring(1).ToInt()
                                                                                                                  }, tran);
                         foreach (var solicitacao in solicitacoes)
                         {
@@ -884,11 +882,11 @@ namespace MelveLin.Oficina.Modulo
                                 if (marca == "GM" && VerificaIntegraCRMGM(empresa, revenda, contato))
                                 {
                                     var motivoCrmGm = VerificaMotivoCRMGM(empresa, revenda, null, "RFNS").GetValueOrDefault(0);
-                                    // If the GM CRM integration reports failure, the method
-                                    // returns false before commit or rollback, and the transaction
-                                    // is left as it stands.
+                                    // If the GM CRM integration reports failure, the transaction
+                                    // is rolled back and the method returns false.
                                     if (!IntegraCRMGM(empresa, revenda, contato, 1, motivoCrmGm, null, false, true, "", "", false))
                                     {
+                                        DbContext.RollbackTransaction(tran);
                                         return false;
                                     }
                                 }
