@@ -216,9 +216,18 @@ namespace MelveLin.Oficina.Modulo
             {
                 strParam += " and MO.MODELO in (:modelo) ";
             }
+            // The empresa/revenda pairs of local are bound as parameters, added to the
+            // query's own parameters.
+            var empresaRevenda = CNPUtils.GetSqlInClauseEmpresaRevenda(local, "FS.EMPRESA", "FS.REVENDA", new
+            {
+                marca,
+                modelo,
+                dataProcessamento = dataProcessamento.ToDateTime().AddMonths(aquisicao * -1),
+                cliente
+            });
             if (String.IsNullOrEmpty(local) == false)
             {
-                strParam += " and (:empresaRevenda)";
+                strParam += " and " + empresaRevenda.Command;
             }
             // Only 'N' or 'U' add a new/used filter. Any other character, including the blank
             // default, matches both kinds.
@@ -256,18 +265,7 @@ namespace MelveLin.Oficina.Modulo
                                                  WHERE CHASSI = FS.CHASSI)
                             " + strParam + " ";
 
-            var p = new
-            {
-                marca
-                ,
-                modelo
-                ,
-                empresaRevenda = CNPUtils.SQLEmpresaRevendaCNPUtils(local, "FS.EMPRESA", "FS.REVENDA", 2)
-                ,
-                dataProcessamento = dataProcessamento.ToDateTime().AddMonths(aquisicao * -1)
-                ,
-                cliente
-            };
+            var p = empresaRevenda.Parameter;
 
             string retorno = DbContext.Obter<string>(strSql, p);
             if (retorno != null)
@@ -302,18 +300,7 @@ namespace MelveLin.Oficina.Modulo
 
                 // These parameters must match the count query's parameters, because both queries
                 // share strParam.
-                var prm2 = new
-                {
-                    marca
-                    ,
-                    modelo
-                    ,
-                    empresaRevenda = CNPUtils.SQLEmpresaRevendaCNPUtils(local, "FS.EMPRESA", "FS.REVENDA", 2)
-                    ,
-                    dataProcessamento = dataProcessamento.ToDateTime().AddMonths(aquisicao * -1)
-                    ,
-                    cliente
-                };
+                var prm2 = empresaRevenda.Parameter;
                 var listaChassi = DbContext.ObterLista<string>(strSql,prm2);
                 // VerificaCondic2 starts true and any vehicle whose done services differ from its
                 // due services turns it false. An empty list leaves it true.
@@ -377,7 +364,7 @@ namespace MelveLin.Oficina.Modulo
                 if (ofiFichaSeguimento.DtaPrimeiraVenda != null)
                 {
                     aux = ofiFichaSeguimento.DtaPrimeiraVenda!;
-                    nroMes2 = dataProc.Value.Month + aux.Value.Month - aux.Value.Month;
+                    nroMes2 = (dataProc.Value.Year - aux.Value.Year) * 12 + dataProc.Value.Month - aux.Value.Month;
                     if (nroMes2 < 0)
                     {
                         nroMes2 = nroMes2 * -1;
@@ -390,7 +377,7 @@ namespace MelveLin.Oficina.Modulo
                 {
                     aux = dataProc;
                 }
-                nroMes2 = dataProc.Value.Month + aux.Value.Month - aux.Value.Month;
+                nroMes2 = (dataProc.Value.Year - aux.Value.Year) * 12 + dataProc.Value.Month - aux.Value.Month;
                 if (nroMes2 < 0)
                 {
                     nroMes2 = nroMes2 * -1;
@@ -711,7 +698,7 @@ namespace MelveLin.Oficina.Modulo
                 }
                 else
                 {
-                    strSql += ", :motivo ";
+                    strSql += ", null, :motivo ";
                 }
             }
 
