@@ -189,7 +189,7 @@ namespace MelveLin.Oficina.Modulo
 
                     if (!string.IsNullOrEmpty(aux?.Trim()))
                     {
-                        aux = "(Select coalesce(max(ID_VEICULO),0)+1 from ITC_VEICULO)";
+                        aux = (aux.ToInt() + 1).ToString();
                     }
                     else
                     {
@@ -230,8 +230,7 @@ namespace MelveLin.Oficina.Modulo
                     {
                         DbContext.Execute(comando, new { IdVeiculo = aux, Marca = marca, Modelo = modelo, AnoModelo = g, Cor = cor, Chassi = chassi2, Placa = placa, Quilometragem = km });
 
-                        // The ID is read back by chassis because it is assigned inside the insert
-                        // statement, not in this code.
+                        // The ID is read back by chassis.
                         veiculoSIN = DbContext.ExecuteScalar<string>(@"Select max(ID_VEICULO) ID from ITC_VEICULO Where CHASSI = :Chassi",
                                                                         new { Chassi = dre["CHASSI"].ToString() })
                                                                         .ToInt();
@@ -456,7 +455,7 @@ namespace MelveLin.Oficina.Modulo
 
                         if (!string.IsNullOrEmpty(aux?.Trim()))
                         {
-                            aux = "(Select max(Coalesce(ID,0))+1 from ITC_SIN)";
+                            aux = aux.Trim();
                         }
                         else
                         {
@@ -749,7 +748,7 @@ namespace MelveLin.Oficina.Modulo
                      where OS.EMPRESA = :EmpresaAux
                        and OS.REVENDA = :RevendaAux
                        and OS.CONTATO = :Contato
-                       and OS.TIPO_SERVICO_OS in ( :tipoServicoAux )
+                       and OS.TIPO_SERVICO_OS in ( :tipoServicoAux, :tipoServicoAux2 )
                     Union                                                                 
                     Select 'P' TIPO,                                                    
                            PK.KIT,                                                        
@@ -791,7 +790,7 @@ namespace MelveLin.Oficina.Modulo
                      where OS.EMPRESA = :EmpresaAux
                        and OS.REVENDA = :RevendaAux
                        and OS.CONTATO = :Contato
-                       and OS.TIPO_SERVICO_OS in ( :tipoServicoAux )
+                       and OS.TIPO_SERVICO_OS in ( :tipoServicoAux, :tipoServicoAux2 )
                      Group by OPS.EMPRESA,                                                
                               OPS.ITEM_ESTOQUE,                                           
                               PK.KIT,                                                     
@@ -803,7 +802,7 @@ namespace MelveLin.Oficina.Modulo
 
                 // Parts of the same kit and stock item are grouped and their quantities summed, so
                 // one part appears once per kit.
-                List<IDictionary<string, object>> drh = DbContext.ToListDictionary(comando, new { EmpresaAux, RevendaAux, Contato, tipoServicoAux = TServ });
+                List<IDictionary<string, object>> drh = DbContext.ToListDictionary(comando, new { EmpresaAux, RevendaAux, Contato, tipoServicoAux = TipoServico == "C" ? "E" : TipoServico, tipoServicoAux2 = TipoServico == "C" ? "R" : TipoServico });
 
                 if (drh != null && drh.Count > 0)
                 {
@@ -858,7 +857,7 @@ namespace MelveLin.Oficina.Modulo
                                                      where OS.EMPRESA  = PKS.EMPRESA 
                                                        and OS.REVENDA  = :RevendaAux
                                                        and OS.CONTATO  = :Contato
-                                                       and OS.TIPO_SERVICO_OS in ( :tipoServicoAux )
+                                                       and OS.TIPO_SERVICO_OS in ( :tipoServicoAux, :tipoServicoAux2 )
                                                       and PK.EMPRESA  = PKS.EMPRESA 
                                                        and PK.KIT      = PKS.KIT 
                                                        and OSO.SERVICO = PKS.SERVICO 
@@ -888,7 +887,7 @@ namespace MelveLin.Oficina.Modulo
                                                      where OS.EMPRESA =  PPK.EMPRESA 
                                                         and OS.REVENDA = :RevendaAux
                                                       and OS.CONTATO = :Contato
-                                                       and OS.TIPO_SERVICO_OS in ( :tipoServicoAux )
+                                                       and OS.TIPO_SERVICO_OS in ( :tipoServicoAux, :tipoServicoAux2 )
                                                       and PK.EMPRESA = PPK.EMPRESA 
                                                        and PK.KIT     = PPK.KIT 
                                                        and OPO.ITEM_ESTOQUE = PPK.ITEM_ESTOQUE 
@@ -897,7 +896,7 @@ namespace MelveLin.Oficina.Modulo
                                      and PPK.KIT     = :Kit
                                    Order By KIT, TIPO";
 
-                            IDictionary<string, object> dr2 = DbContext.ToDictionary(comando, new { EmpresaAux, RevendaAux, Contato, tipoServicoAux = TServ, Kit = linhap["KIT"].ToString() });
+                            IDictionary<string, object> dr2 = DbContext.ToDictionary(comando, new { EmpresaAux, RevendaAux, Contato, tipoServicoAux = TipoServico == "C" ? "E" : TipoServico, tipoServicoAux2 = TipoServico == "C" ? "R" : TipoServico, Kit = linhap["KIT"].ToString() });
 
                             // insKit stays as set here for every row of this kit, so it decides
                             // whether all of that kit's items are written.
@@ -1004,7 +1003,7 @@ namespace MelveLin.Oficina.Modulo
 
                 // COD_SEQ_PAC_SIN is the largest package code already recorded for the same
                 // factory service, or -1 when there is none.
-                comando = @"Select coalesce((Select SERVICO_FABRICA from OFI_SERVICO where EMPRESA = OS.EMPRESA and SERVICO = OSS.SERVICO), '''') TIPO_SERV_FABRICA,
+                comando = @"Select coalesce((Select SERVICO_FABRICA from OFI_SERVICO where EMPRESA = OS.EMPRESA and SERVICO = OSS.SERVICO), '') TIPO_SERV_FABRICA,
                            OSO.SERVICO,                                                      
                            OSO.VAL_SERVICO - OSO.VAL_DESCONTO VAL_SERVICO,                   
                            OSO.QUANTIDADE,                                                   
@@ -1054,9 +1053,9 @@ namespace MelveLin.Oficina.Modulo
                     where OS.EMPRESA = :EmpresaAux
                       and OS.REVENDA = :RevendaAux
                       and OS.CONTATO = :Contato
-                      and OS.TIPO_SERVICO_OS in ( :tipoServicoAux )";
+                      and OS.TIPO_SERVICO_OS in ( :tipoServicoAux, :tipoServicoAux2 )";
 
-                List<IDictionary<string, object>> drh = DbContext.ToListDictionary(comando, new { EmpresaAux, RevendaAux, Contato, tipoServicoAux = TServ });
+                List<IDictionary<string, object>> drh = DbContext.ToListDictionary(comando, new { EmpresaAux, RevendaAux, Contato, tipoServicoAux = TipoServico == "C" ? "E" : TipoServico, tipoServicoAux2 = TipoServico == "C" ? "R" : TipoServico });
 
                 if (drh != null && drh.Count > 0)
                 {
@@ -1090,7 +1089,7 @@ namespace MelveLin.Oficina.Modulo
                             ID = IdSin,
                             Contador = seqServ,
                             ServicoSin = (string.IsNullOrEmpty(linhap["SERVICO_FABRICA"].ToString()) ? null : linhap["SERVICO_FABRICA"].ToString()),
-                            TipoServico = (string.IsNullOrEmpty(linhap["TIPO_SERV_FABRICA"].ToString()) ? "REPARO_GERAL" : linhap["TIPO_SERV_FABRICA"].ToString()),
+                            TipoServico = (string.IsNullOrEmpty(linhap["TIPO_SERV_FABRICA"]?.ToString()) ? "REPARO_GERAL" : linhap["TIPO_SERV_FABRICA"].ToString()),
                             Descricao = linhap["DESCRICAO"].ToString(),
                             Tempo = linhap["QUANTIDADE"].ToString().Replace(",", "."),
                             ValServico = linhap["VAL_SERVICO"].ToString().Replace(",", "."),
@@ -1153,9 +1152,9 @@ namespace MelveLin.Oficina.Modulo
                     where OPO.EMPRESA = :EmpresaAux
                       and OPO.REVENDA = :RevendaAux
                       and OPO.CONTATO = :Contato
-                      and OS.TIPO_SERVICO_OS in ( :tipoServicoAux )";
+                      and OS.TIPO_SERVICO_OS in ( :tipoServicoAux, :tipoServicoAux2 )";
 
-                List<IDictionary<string, object>> drh = DbContext.ToListDictionary(comando, new { EmpresaAux, RevendaAux, Contato, tipoServicoAux = TServ });
+                List<IDictionary<string, object>> drh = DbContext.ToListDictionary(comando, new { EmpresaAux, RevendaAux, Contato, tipoServicoAux = TipoServico == "C" ? "E" : TipoServico, tipoServicoAux2 = TipoServico == "C" ? "R" : TipoServico });
 
                 if (drh != null && drh.Count > 0)
                 {
@@ -1186,7 +1185,7 @@ namespace MelveLin.Oficina.Modulo
 
                         DbContext.Execute(comando, new
                         {
-                            IdPeca = "(select coalesce(max(ID_PECA),0) + 1 ID from ITC_PECAS)",
+                            IdPeca = DbContext.ExecuteScalar<string>("select coalesce(max(ID_PECA),0) + 1 ID from ITC_PECAS"),
                             PecaSin = (string.IsNullOrEmpty(drp["PECA_FABRICA"].ToString()) ? null : drp["PECA_FABRICA"].ToString()),
                             Partnumber = drp["ITEM_ESTOQUE_PUB"].ToString(),
                             Descricao = drp["DESCRICAO"].ToString(),
@@ -1355,6 +1354,7 @@ namespace MelveLin.Oficina.Modulo
                         :IncricaoEstadual,
                         :DataInicioAtividade,
                         :DataCadastro,
+                        :StatusCadastro,
                         :Ssp,
                         :EstadoCivil)";
 
@@ -1365,20 +1365,21 @@ namespace MelveLin.Oficina.Modulo
                         Nome = dr["NOME"].ToString().Length < 40 ? dr["NOME"].ToString() : dr["NOME"].ToString().Substring(0, 40),
                         Tipovia = dr["TIPOVIA"].ToString(),
                         Logradouro = dr["LOGRADOURO"].ToString().Length < 60 ? dr["LOGRADOURO"].ToString() : dr["LOGRADOURO"].ToString().Substring(0, 60),
-                        Numero = dr["FISJUR"].ToString(),
+                        Numero = "",
                         Complemento = dr["COMPLEMENTO"].ToString().Length < 15 ? dr["COMPLEMENTO"].ToString() : dr["COMPLEMENTO"].ToString().Substring(0, 15),
                         Bairro = dr["BAIRRO"].ToString(),
                         Cep = dr["CEP"].ToString(),
                         Municipio = dr["MUNICIPIO"].ToString(),
                         Uf = dr["UF"].ToString(),
                         Ramal = dr["RAMAL"].ToString(),
-                        Email = dr["FISJUR"].ToString(),
+                        Email = "",
                         Identidade = dr["IDENTIDADE"].ToString(),
                         Sexo = dr["SEXO"].ToString(),
                         DataNascimento = (string.IsNullOrEmpty(dr["DTA_NASCIMENTO"].ToString()) ? null : dr["DTA_NASCIMENTO"].ToString()),
                         IncricaoEstadual = dr["INSCRICAO_ESTADUAL"].ToString(),
                         DataInicioAtividade = dr["DTA_INICIO_ATIVIDADE"].ToString().ToDateTime(),
                         DataCadastro = dr["DTA_CADASTRO"].ToString().ToDateTime(),
+                        StatusCadastro = "O",
                         Ssp = dr["SSP"].ToString(),
                         EstadoCivil = dr["ESTADO_CIVIL"].ToString()
                     });
