@@ -132,8 +132,8 @@ namespace MelveLin.Oficina.Modulo
                     }
 
                 // Company, dealership and contact are written directly into the SQL text. A null
-                // CONTACT leaves "OS.CONTATO =" with nothing after it.
-                retorno = $" {modelSelect} \n                 where OS.EMPRESA = {empresa}\n                   and OS.REVENDA = {revenda}\n                   and OS.CONTATO = {retorno_["CONTATO"]?.ToString()} ";
+                // CONTACT is written as null, so no request matches.
+                retorno = $" {modelSelect} \n                 where OS.EMPRESA = {empresa}\n                   and OS.REVENDA = {revenda}\n                   and OS.CONTATO = {(String.IsNullOrEmpty(retorno_["CONTATO"]?.ToString()) ? "null" : retorno_["CONTATO"].ToString())} ";
 
                 // Budget mode ignores service types and picks statuses 1 and 2; otherwise statuses
                 // 6, 7 and 9, narrowed by type only when at least one flag is set.
