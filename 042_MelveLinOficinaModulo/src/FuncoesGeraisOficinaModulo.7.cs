@@ -300,18 +300,24 @@ namespace MelveLin.Oficina.Modulo
                     // are left out.
                     sql = @"select SOL.TIPO_SERVICO_OS, 
                                  SOL.DES_SOLICITACAO, 
-                                 sum(OSS.QUANTIDADE * OSS.VAL_UNITARIO) as PRECO_SERVICOS, 
-                                 sum(OPS.QUANTIDADE * OPS.VAL_UNITARIO) as PRECO_PECAS, 
+                                 sum(OSS.TOTAL) as PRECO_SERVICOS, 
+                                 sum(OPS.TOTAL) as PRECO_PECAS, 
                                  SOL.ID_VWB_COR_SERVICO 
                             from OFI_ATENDIMENTO OA 
                            inner join OFI_SOLICITACAO SOL on (SOL.EMPRESA = OA.EMPRESA 
                                                           and SOL.REVENDA = OA.REVENDA 
                                                           and SOL.CONTATO = OA.CONTATO)  
-                           left join OFI_SERVICO_SOLICITADO OSS on (OSS.EMPRESA = SOL.EMPRESA 
+                           left join (select EMPRESA, REVENDA, CONTATO, NRO_SOLICITACAO, 
+                                             sum(QUANTIDADE * VAL_UNITARIO) as TOTAL 
+                                        from OFI_SERVICO_SOLICITADO 
+                                       group by EMPRESA, REVENDA, CONTATO, NRO_SOLICITACAO) OSS on (OSS.EMPRESA = SOL.EMPRESA 
                                                                 and OSS.REVENDA = SOL.REVENDA 
                                                                 and OSS.CONTATO = SOL.CONTATO 
                                                                 and OSS.NRO_SOLICITACAO = SOL.NRO_SOLICITACAO) 
-                           left join OFI_PECA_SOLICITADA OPS on (OPS.EMPRESA = SOL.EMPRESA 
+                           left join (select EMPRESA, REVENDA, CONTATO, NRO_SOLICITACAO, 
+                                             sum(QUANTIDADE * VAL_UNITARIO) as TOTAL 
+                                        from OFI_PECA_SOLICITADA 
+                                       group by EMPRESA, REVENDA, CONTATO, NRO_SOLICITACAO) OPS on (OPS.EMPRESA = SOL.EMPRESA 
                                                              and OPS.REVENDA = SOL.REVENDA 
                                                              and OPS.CONTATO = SOL.CONTATO 
                                                              and OPS.NRO_SOLICITACAO = SOL.NRO_SOLICITACAO) 
