@@ -348,10 +348,10 @@ namespace MelveLin.Oficina.Modulo {
                 request.AddParameter("application/json", JsonConvert.SerializeObject(objOss), ParameterType.RequestBody);
 
                 var response = client.Execute(request);
-                // Failure is detected only by the marker text in the response body. Any other
-                // body, including an empty one or an HTTP error without the marker, counts as
+                // Failure is a transport or HTTP error, or the marker text in the response body.
+                // Any other successful response, including one with an empty body, counts as
                 // success.
-                if (response.Content.IndexOf("BODFailureMessage") > -1)
+                if (!response.IsSuccessful || response.Content.IndexOf("BODFailureMessage") > -1)
                     return false;
                 else
                     return true;
