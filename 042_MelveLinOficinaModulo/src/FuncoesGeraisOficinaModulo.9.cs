@@ -543,19 +543,19 @@ namespace MelveLin.Oficina.Modulo {
             // referenced a quote.
             if (!string.IsNullOrEmpty(orcamentos)){
                 // Detaches source requests from the listed quotes before the quotes are deleted,
-                // so no request keeps pointing at a removed quote. The list is bound as one string
-                // parameter.
+                // so no request keeps pointing at a removed quote. The quote numbers read above are
+                // bound as a list, one parameter each.
                 sql = @"Update OFI_SOLICITACAO set NRO_ORCAMENTO = null
                                         where EMPRESA = :Empresa
                                           and REVENDA = :Revenda
                                           and CONTATO = :Contato
-                                          and NRO_ORCAMENTO in ( :orcamentosPExclusao )";
+                                          and NRO_ORCAMENTO in :orcamentosPExclusao";
                 try
                 {
                     DbContext.Execute(sql, new {Empresa,
                                                 Revenda,
                                                 Contato,
-                                                orcamentosPExclusao = orcamentos}, conexao, true);
+                                                orcamentosPExclusao = orcamentos.Split(',').Select(o => o.Trim().ToLong())}, conexao, true);
                 } catch {
                     retorno = 0;
                 }
@@ -570,14 +570,14 @@ namespace MelveLin.Oficina.Modulo {
                            where EMPRESA = :Empresa
                              and REVENDA = :Revenda
                              and CONTATO = :Contato
-                             and NRO_ORCAMENTO in ( :orcamentosPExclusao )";
+                             and NRO_ORCAMENTO in :orcamentosPExclusao";
                 try
                 {
                     DbContext.Execute(sql, new { NovoContato = NovoContato.ToString(),
                                                  Empresa,
                                                  Revenda,
                                                  Contato,
-                                                 orcamentosPExclusao = orcamentos}, conexao, true);
+                                                 orcamentosPExclusao = orcamentos.Split(',').Select(o => o.Trim().ToLong())}, conexao, true);
                 } catch {
                     retorno = 0;
                 }
@@ -589,13 +589,13 @@ namespace MelveLin.Oficina.Modulo {
                                            where EMPRESA = :Empresa
                                              and REVENDA = :Revenda
                                              and CONTATO = :Contato
-                                             and NRO_ORCAMENTO in ( :orcamentosPExclusao )";
+                                             and NRO_ORCAMENTO in :orcamentosPExclusao";
                 try
                 {
                     DbContext.Execute(sql, new { Empresa,
                                                  Revenda,
                                                  Contato,
-                                                 orcamentosPExclusao = orcamentos}, conexao, true);
+                                                 orcamentosPExclusao = orcamentos.Split(',').Select(o => o.Trim().ToLong())}, conexao, true);
                 } catch {
                     retorno = 0;
                 }
@@ -605,13 +605,13 @@ namespace MelveLin.Oficina.Modulo {
                                            where EMPRESA = :Empresa
                                              and REVENDA = :Revenda
                                              and CONTATO = :Contato
-                                             and NRO_ORCAMENTO in ( :orcamentosPExclusao ) ";
+                                             and NRO_ORCAMENTO in :orcamentosPExclusao ";
                 try
                 {
                     DbContext.Execute(sql, new { Empresa,
                                                  Revenda,
                                                  Contato,
-                                                 orcamentosPExclusao = orcamentos}, conexao, true);
+                                                 orcamentosPExclusao = orcamentos.Split(',').Select(o => o.Trim().ToLong())}, conexao, true);
                 } catch {
                     retorno = 0;
                 }
@@ -622,13 +622,13 @@ namespace MelveLin.Oficina.Modulo {
                                            where EMPRESA = :Empresa
                                              and REVENDA = :Revenda
                                              and CONTATO = :Contato
-                                             and NRO_ORCAMENTO in ( :orcamentosPExclusao )";
+                                             and NRO_ORCAMENTO in :orcamentosPExclusao";
                 try
                 {
                     DbContext.Execute(sql, new { Empresa,
                                                  Revenda,
                                                  Contato,
-                                                 orcamentosPExclusao = orcamentos}, conexao, true);
+                                                 orcamentosPExclusao = orcamentos.Split(',').Select(o => o.Trim().ToLong())}, conexao, true);
                 } catch {
                     retorno = 0;
                 }
