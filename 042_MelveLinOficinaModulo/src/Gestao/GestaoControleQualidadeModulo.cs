@@ -46,20 +46,19 @@ namespace MelveLin.Oficina.Modulo.Gestao
             // are dated by the end of quality control.
             if (CNPMarcas.VerificaMarca(marca, "RENNOTIA"))
             {
-                // COUNT ignores the nulls the CASE gives for unmatched rows, so TotalNOk counts
-                // joined rows only. If one order matches several requests it is counted once per
-                // match in both Total and TotalNOk.
+                // COUNT ignores the nulls the CASE gives for orders without a flagged request, so
+                // TotalNOk counts only orders with one. Each order is counted once, however many
+                // requests match it.
                 sql = $@" select count (*) as Total,
                                  count (case
-                                        when (OS.CONTATO is not null) then 1
+                                        when exists (select 1 from OFI_SOLICITACAO OS
+								  where OS.EMPRESA = OOS.EMPRESA
+								  and OS.REVENDA = OOS.REVENDA
+								  and OS.CONTATO = OOS.CONTATO
+								  and OS.NOVO_DEFEITO = 'S') then 1
                                         else null
                                         end) as TotalNOk
                                   from OFI_ORDEM_SERVICO OOS
-								  left join OFI_SOLICITACAO OS on
-								  (OS.EMPRESA = OOS.EMPRESA
-								  and OS.REVENDA = OOS.REVENDA
-								  and OS.CONTATO = OOS.CONTATO
-								  and OS.NOVO_DEFEITO = 'S')
                                  where OOS.DTA_EMISSAO between :dtaInicio
                                                            and :dtaFim
                                    and OOS.EMPRESA = :empresa ";
@@ -132,15 +131,14 @@ namespace MelveLin.Oficina.Modulo.Gestao
                 // the same way.
                 sql = $@" select count (*) as Total,
                                  count (case
-                                        when (OS.CONTATO is not null) then 1
+                                        when exists (select 1 from OFI_SOLICITACAO OS
+								  where OS.EMPRESA = OOS.EMPRESA
+								  and OS.REVENDA = OOS.REVENDA
+								  and OS.CONTATO = OOS.CONTATO
+								  and OS.NOVO_DEFEITO = 'S') then 1
                                         else null
                                         end) as TotalNOk
                                   from OFI_ORDEM_SERVICO OOS
-								  left join OFI_SOLICITACAO OS on
-								  (OS.EMPRESA = OOS.EMPRESA
-								  and OS.REVENDA = OOS.REVENDA
-								  and OS.CONTATO = OOS.CONTATO
-								  and OS.NOVO_DEFEITO = 'S')
                                  where OOS.DTA_EMISSAO between :dtaInicio
                                                            and :dtaFim
                                    and OOS.EMPRESA = :empresa ";
