@@ -208,7 +208,7 @@ namespace MelveLin.Oficina.Modulo.GestaoPosVendas
 
                 // The contact is resolved to its client id, and that id is put straight into the
                 // SQL text rather than bound as a parameter.
-                whereUni += " and FC.CLIENTE = " + DbContext.ExecuteScalar<long?>(comandoClienteContato, model) + " ";
+                whereUni += " and FC.CLIENTE = " + (DbContext.ExecuteScalar<long?>(comandoClienteContato, model)?.ToString() ?? "null") + " ";
             }
 
             if (!string.IsNullOrEmpty(model.Email))
