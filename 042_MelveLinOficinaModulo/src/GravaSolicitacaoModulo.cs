@@ -275,7 +275,7 @@ namespace MelveLin.Oficina.Modulo
 			var aprovado = false;
 			var msgRetorno = string.Empty;
 
-			if (!funcoesGeraisOficinaModulo.SolicitacaoAprovada(request.Empresa, request.Revenda, request.Contato, 292
+			if (!funcoesGeraisOficinaModulo.SolicitacaoAprovada(request.Empresa, request.Revenda, request.Contato, 93
 				, request.Usuario, ref aprovado, 0.00m, 0.00m, 0m, 0m, false
 				, ref msgRetorno))
 			{
