@@ -148,8 +148,8 @@ namespace MelveLin.Oficina.Modulo
                                                                               ELSE CDT2.HORA_PADRAO 
                                                                          END)
                                                              FROM OFI_CDT CDT2
-					                                         INNER JOIN OFI_SERVICO OSE ON (OSE.EMPRESA = CDT.EMPRESA
-							                                                                    AND OSE.SERVICO = CDT.SERVICO)
+					                                         INNER JOIN OFI_SERVICO OSE ON (OSE.EMPRESA = CDT2.EMPRESA
+							                                                                    AND OSE.SERVICO = CDT2.SERVICO)
                                                              WHERE CDT2.EMPRESA = CDT.EMPRESA
                                                                AND CDT2.REVENDA =  CDT.REVENDA
                                                                AND CDT2.MECANICO = CDT.MECANICO
@@ -1015,7 +1015,7 @@ Autorize o desbloqueio da O.S em: [Oficina - Ordem de Serviço - Manutenção - 
                     NroSolicitacao = filtro.NroSolicitacao ?? 1,
                     NroLancamento = confirmaAlteracoes.NroLancamento,
                     SecaoOficina = mecanico.SecaoOficina,
-                    Servico = filtro.Servico.Value,
+                    Servico = filtro.Servico ?? 0,
                     ExecutadoSecao = filtro.Secao ?? 0,
                     HoraReal = filtro.HoraReal,
                     HoraPadrao = filtro.Tpr ?? 0,
@@ -1081,12 +1081,12 @@ Autorize o desbloqueio da O.S em: [Oficina - Ordem de Serviço - Manutenção - 
             if (parametroCdt.HoraCentesimal == "S")
             {
                 tipoHoraInicialCentesimal = false;
-                permiteEditarHoraInicialCentesimal = funcoesGerais.PermissaoFuncao(filtro.Usuario, 239) && parametroCdt.HoraIniFim == "N";
+                permiteEditarHoraInicialCentesimal = !funcoesGerais.PermissaoFuncao(filtro.Usuario, 239) && parametroCdt.HoraIniFim == "N";
             }
             else
             {
                 tipoHoraInicial = false;
-                permiteEditarHoraInicial = funcoesGerais.PermissaoFuncao(filtro.Usuario, 239) && parametroCdt.HoraIniFim == "N";
+                permiteEditarHoraInicial = !funcoesGerais.PermissaoFuncao(filtro.Usuario, 239) && parametroCdt.HoraIniFim == "N";
             }
 
             var model = new BloqueiaCamposSegueServicosCdtMecanico
@@ -1559,9 +1559,9 @@ Autorize o desbloqueio da O.S em: [Oficina - Ordem de Serviço - Manutenção - 
 
             var tipoDeServico = new OfiTipoServicoModulo().GetOfiTipoServico(filtro.Empresa, filtro.Revenda, filtro.TipoServico);
 
-            // Only warranty services are held to the minimum share, and Scania type "C" (PMS)
-            // services along with them.
-            if (tipoDeServico.TipoServicoOS == "G" || (tipoDeServico.TipoServicoOS == "C" && marca.VerificaMarca("SCA")))
+            // Only warranty services with a standard time are held to the minimum share, and
+            // Scania type "C" (PMS) services along with them.
+            if ((filtro.Tpr ?? 0) > 0 && (tipoDeServico.TipoServicoOS == "G" || (tipoDeServico.TipoServicoOS == "C" && marca.VerificaMarca("SCA"))))
             {
                 var cdt = new OfiCdtModulo();
 
@@ -1804,16 +1804,9 @@ Apontamento não pode ser encerrado.");
                 throw new BeltaroException("Mecânico cadastrado em Box de Revisão Expressa, só pode ser lançado serviço de Revisão Expressa.");
             }
 
-            // With this check in place, a mechanic in a type "5" box can never reach the return
-            // below, whether or not the service is an express review.
-            if (revisaoExpressa == "S" && mecanicoBox.TipoDeBox == "5")
-            {
-                throw new BeltaroException("Mecânico cadastrado em Box de Revisão Expressa, só pode ser lançado serviço de Revisão Expressa.");
-            }
-
-            // Only the path where the service is not an express review and the box is not type "5"
-            // reaches this return, because every other combination throws above. The CDT is then
-            // recorded for the box's Mecanico1, not for the mechanic who made the entry.
+            // Only the two matching combinations reach this return: an express review in a type "5"
+            // box, or neither. The CDT is then recorded for the box's Mecanico1, not for the
+            // mechanic who made the entry.
             return (int) mecanicoBox.Mecanico1!;
         }
 
