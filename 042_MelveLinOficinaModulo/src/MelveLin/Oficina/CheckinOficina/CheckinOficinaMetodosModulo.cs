@@ -2722,8 +2722,8 @@ namespace MelveLin.Oficina.CheckinOficina
                     cdsSolicitacoesRegras.ForEach(s =>
                     {
                         // Only the mileage rule is checked, and only for rows whose mileage
-                        // condition is zero. RegraAplica returns false for a condition of 0.
-                        if (RegraAplica(s.CondicaoKm == 0, s.CondicaoKm, s.ToleranciaKm, parametros.KmAtual, cdsFichaVeiculo.DtaVenda, s.Operacao))
+                        // condition is positive. RegraAplica returns false for a condition of 0.
+                        if (RegraAplica(s.CondicaoKm > 0, s.CondicaoKm, s.ToleranciaKm, parametros.KmAtual, cdsFichaVeiculo.DtaVenda, s.Operacao))
                         {
                             s.Ativo = 'S';
                         }
@@ -2992,8 +2992,8 @@ namespace MelveLin.Oficina.CheckinOficina
             {
                 // The elapsed period is counted in months from the sale date, with 30-day blocks
                 // of leftover days added.
-                var vandamentos = ((dataVenda.Year - DateTime.Now.Year) * 12) + dataVenda.Month - DateTime.Now.Month;
-                var quantDia = (dataVenda.AddMonths(vandamentos) - DateTime.Now).Days;
+                var vandamentos = ((DateTime.Now.Year - dataVenda.Year) * 12) + DateTime.Now.Month - dataVenda.Month;
+                var quantDia = (DateTime.Now - dataVenda.AddMonths(vandamentos)).Days;
                 var vandDias = quantDia != 0 ? quantDia / 30 : 0;
                 var vandPeriod = vandamentos + vandDias;
                 if (Tipo == "A")
