@@ -258,7 +258,9 @@ namespace MelveLin.Oficina.Orcamento
         public OficinaParametroServicoModels ObterOficinaParametro(int pEmpresa, int pRevenda)
         {
             string sql = string.Empty;
-            sql = " Select AUT_ABRIR_OS_MESMO_TIPO_EXT, AUT_ABRIR_OS_MESMO_TIPO_INT," +
+            sql = " Select EMPRESA, REVENDA, TIPO_OS, SERVICO_INTERNO, HORA_EMISSAO, GRAVA_NRO_ROMANEIO," +
+                  "        IMPRIME_CUPOM, POLITICA_PADRAO," +
+                  "        AUT_ABRIR_OS_MESMO_TIPO_EXT, AUT_ABRIR_OS_MESMO_TIPO_INT," +
                   "        AUT_ABRIR_OS_MESMO_TIPO_GAR, AUT_ABRIR_OS_MESMO_TIPO_REV, " +
                   "        AUTORIZAR_ORCAMENTO, TIPO_SERV_AUT_MESMO_TIPO_EXT," +
                   "        TIPO_SERV_AUT_MESMO_TIPO_INT, TIPO_SERV_AUT_MESMO_TIPO_GAR," +
@@ -270,10 +272,9 @@ namespace MelveLin.Oficina.Orcamento
             DataSet ds = Utils.Conexao.GetInstance().GetData(sql, null);
 
             OficinaParametroServicoModels oficinaParametroModels = new OficinaParametroServicoModels();
-            if(ds.Tables.Count > 0)
+            if(ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
             {
-                // These columns are not in the SELECT list above, so reading them depends on
-                // columns the query does not return.
+                // These columns are read from the first row returned by the SELECT above.
                 oficinaParametroModels.Empresa = ds.Tables[0].Rows[0]["EMPRESA"].ToString().ToInt();
                 oficinaParametroModels.Revenda = ds.Tables[0].Rows[0]["REVENDA"].ToString().ToInt();
                 oficinaParametroModels.TipoOS = ds.Tables[0].Rows[0]["TIPO_OS"].ToString().ToInt();
