@@ -22,6 +22,8 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
         /// </summary>
         private static readonly BaseFont bf = BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false);
 
+        private static readonly object travaRelatorio = new();
+
         private static readonly Font fontH1 =
             new Font(bf)
             {
@@ -341,7 +343,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                     // Only the first nroColunas cells written set larguraColunas,
                                     // one per FiltroRelatorio entry. Those cells are the
                                     // "Estq.Atual" row of the first product. If there are no
-                                    // products, the array stays all zero.
+                                    // products, the array keeps the values set in GeraRelatorio.
                                     if (coluna < DadosRelatorio.nroColunas)
                                     {
                                         DadosRelatorio.larguraColunas[coluna] = colunaRelatorio.Width;
@@ -433,6 +435,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
         /// <returns></returns>
         public byte[] GeraRelatorio(AutoShopApoioComprasConsolidadoRelatorioModel relatorio)
         {
+            lock (travaRelatorio)
             using (var stream = new MemoryStream())
             {
                 // Landscape A4 with 15-point side margins. The 80-point top and 70-point bottom
@@ -448,6 +451,8 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                         DadosRelatorio.nroColunas = relatorio.FiltroRelatorio.Count;
                         DadosRelatorio.filtroRelatorio = relatorio.FiltroRelatorio;
                         DadosRelatorio.larguraColunas = new float[DadosRelatorio.nroColunas];
+                        for (int i = 0; i < DadosRelatorio.nroColunas; i++)
+                            DadosRelatorio.larguraColunas[i] = relatorio.FiltroRelatorio[i].Field == "Total" ? 100 : relatorio.FiltroRelatorio[i].Width;
 
                         //pega as colunas da tabela
                         List<PdfPCell> linhaTabela = MontaTabelaRelatorio(relatorio);
@@ -459,7 +464,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
                         // Opening the document starts the first page, which fires OnStartPage.
                         // That handler sizes its tables from larguraColunas, so the widths must
-                        // already be filled by MontaTabelaRelatorio.
+                        // already be filled at this point.
                         doc.Open();
 
                         var body = new PdfPTable(DadosRelatorio.nroColunas)
