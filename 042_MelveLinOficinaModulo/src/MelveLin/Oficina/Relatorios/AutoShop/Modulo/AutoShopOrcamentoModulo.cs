@@ -78,7 +78,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop.Modulo
         public AutoShopOrcamentoModel ObterDados()
         {
             var model = new AutoShopOrcamentoModel();
-            model.Header = ObterDadosHeader();
+            model.Header = ObterDadosHeader() ?? new AutoShopOrcamentoHeaderModel();
             // Header must load first: TipoServicoOs is copied from it here, and
             // ObterDadosInformacoesAdicionais later reads and writes model.Header.
             TipoServicoOs = model.Header.TipoServicoOs;
