@@ -423,14 +423,13 @@ namespace MelveLin.Oficina.Relatorios
 
                 if (dadosRelatorio.DadosLancamento.Fotos.Count > 0)
                 {
-                    // This reuses the checklist column count for the photo grid.
-                    PdfPTable table = new PdfPTable(DadosRelatorio.nroColunas);
+                    // The photo grid always has three columns.
+                    PdfPTable table = new PdfPTable(3);
                     table.HorizontalAlignment = Element.ALIGN_LEFT;
                     table.TotalWidth = (pdfDoc.Right - pdfDoc.Left);
                     table.LockedWidth = true;
                     // These are relative widths, so three equal columns share the locked total
-                    // width. The count must match nroColunas, which comes from the filter list. If
-                    // the filter does not have exactly three columns, SetWidths rejects the array.
+                    // width. The count matches the three columns of the photo grid.
                     table.SetWidths(new float[] { 200F, 200F, 200F });
 
                     foreach (var foto in dadosRelatorio.DadosLancamento.Fotos)
@@ -524,7 +523,7 @@ namespace MelveLin.Oficina.Relatorios
 
                         if (item.Fotos.Count > 0)
                         {
-                            table = new PdfPTable(DadosRelatorio.nroColunas);
+                            table = new PdfPTable(3);
                             table.HorizontalAlignment = Element.ALIGN_LEFT;
                             table.TotalWidth = (pdfDoc.Right - pdfDoc.Left);
                             table.LockedWidth = true;
