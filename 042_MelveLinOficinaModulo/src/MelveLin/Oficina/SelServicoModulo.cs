@@ -221,7 +221,7 @@ namespace MelveLin.Oficina
                         {
                             valorTempoServicos = item.ValServico ?? 0.00;
                         }
-                        else if (request.ValHoraServico.GetValueOrDefault().IsEqual(0))
+                        else if (!request.ValHoraServico.GetValueOrDefault().IsEqual(0))
                         {
                             valorTempoServicos = request.ValHoraServico ?? 0.00;
                         }
@@ -279,7 +279,7 @@ namespace MelveLin.Oficina
                         {
                             SetValorDoCampo(servico, variaveisDinamicasTela.CampoPrecoServico, item.ValServico);
                         }
-                        else if (request.ValHoraServico.GetValueOrDefault().IsEqual(0))
+                        else if (!request.ValHoraServico.GetValueOrDefault().IsEqual(0))
                         {
                             SetValorDoCampo(servico, variaveisDinamicasTela.CampoPrecoServico, request.ValHoraServico ?? 0.00);
                         }
@@ -295,7 +295,7 @@ namespace MelveLin.Oficina
                         {
                             SetValorDoCampo(servico, variaveisDinamicasTela.CampoPrecoServico, item.ValServico);
                         }
-                        else if (request.ValHoraServico.GetValueOrDefault().IsEqual(0))
+                        else if (!request.ValHoraServico.GetValueOrDefault().IsEqual(0))
                         {
                             SetValorDoCampo(servico, variaveisDinamicasTela.CampoPrecoServico, request.ValHoraServico ?? 0.00);
                         }
@@ -351,7 +351,7 @@ namespace MelveLin.Oficina
                         var requestHora = (item.ValServico ?? 0.00);
                         valorHora = requestHora.ToString("########0.00");
                     }
-                    else if (request.ValHoraServico.GetValueOrDefault().IsEqual(0))
+                    else if (!request.ValHoraServico.GetValueOrDefault().IsEqual(0))
                     {
                         var requestHora = (request.ValHoraServico ?? 0.00);
                         valorHora = requestHora.ToString("########0.00");
@@ -590,7 +590,7 @@ namespace MelveLin.Oficina
         private void AdicionaServico(PreSelecionaServicoRequest request, PreSelecionaServicoResult result,
             GerRevendaCompleto gerRevenda, bool usaPAFCEF, bool usaNFCE, bool homologacao, string marca)
         {
-            if (VerServico(request.ServicosSelecionados, request.ServicoNovoSelecionado))
+            if (request.ServicosSelecionados != null && VerServico(request.ServicosSelecionados, request.ServicoNovoSelecionado))
             {
                 result.MensagemAlerta += "\r\nEste item já foi selecionado.";
                 return;
