@@ -413,9 +413,8 @@ namespace MelveLin.Oficina.Modulo
                     }
                     var bancoDados = Conexao.BancoDados();
                     // The date literal is inlined into the SQL for whichever database is in use.
-                    // Comparing against midnight of the start day only matches entries that begin
-                    // exactly at 00:00.
-                    sql = @"select * from OFI_PROGRAMACAO_OFICINA where Empresa = :Empresa and Revenda = :Revenda and Mecanico = :Mecanico and Dta_Agendamento = " + ((DateTime?)dtDataInicio.Date).DataHoraPSql(bancoDados);
+                    // It is compared against the exact start time of the current service.
+                    sql = @"select * from OFI_PROGRAMACAO_OFICINA where Empresa = :Empresa and Revenda = :Revenda and Mecanico = :Mecanico and Dta_Agendamento = " + ((DateTime?)dtDataInicio).DataHoraPSql(bancoDados);
                     var programacaoOficinas = DbContext.ObterLista<ProgramacaoOficinaModel>(sql, new { empresa = model.Empresa, revenda = model.Revenda, mecanico = model.Mecanico }, transaction: transaction);
                     // Only when no entry exists does this write the agenda row and move on.
                     // dtDataInicio then advances to the end of this service, so the next service
@@ -561,7 +560,9 @@ namespace MelveLin.Oficina.Modulo
                 }
             }
 
-            var bDlContinuaLCzinho = true;
+            // The loop runs only when some timetable has a complete shift to place minutes in.
+            var bDlContinuaLCzinho = (tLcInicioManha.Hour > 0 && tLcFimManha.Hour > 0) || (tLcInicioTarde.Hour > 0 && tLcFimTarde.Hour > 0)
+                || (tLcInicioManhaSab.Hour > 0 && tLcFimManhaSab.Hour > 0) || (tLcInicioTardeSab.Hour > 0 && tLcFimTardeSab.Hour > 0);
 
             try
             {
@@ -570,7 +571,7 @@ namespace MelveLin.Oficina.Modulo
                 // across the shifts.
                 dPlMinutos = Convert.ToDouble(duracao * 60);
                 // This loop ends only once the remaining minutes reach 1 or less. If the days
-                // visited have no usable morning shift, the loop never ends.
+                // visited have no usable shift, the loop never ends.
                 while (bDlContinuaLCzinho)
                 {
                     // A result of 0 means the day is not worked and is skipped. A result of 3
@@ -638,9 +639,9 @@ namespace MelveLin.Oficina.Modulo
                         // gap is crossed.
                         tDlLcHoraFim = tLcInicioIntervalo.AddMinutes(dPlMinutos);
                         // The whole day's placement, including the stop check, sits inside this
-                        // block. A day with no morning start or end never lowers the remaining
-                        // minutes.
-                        if (tLcDataRecurso > returnValue && tLcHoraRecurso > returnValue)
+                        // block. A day with neither a complete morning nor a complete afternoon
+                        // shift never lowers the remaining minutes.
+                        if ((tLcDataRecurso > returnValue && tLcHoraRecurso > returnValue) || (tLcDataRecurso1 > returnValue && tLcDataRecurso6 > returnValue))
                         {
                             //Verifica se o serviço termina manhã
                             if (tLcInicioIntervalo >= tLcDataRecurso && tLcInicioIntervalo <= tLcHoraRecurso)
@@ -1007,9 +1008,9 @@ namespace MelveLin.Oficina.Modulo
 
             if (!tipoConsultor)
             {
-                // The body runs only once, because bPrimeiraVez is cleared at the end. The
-                // overflow to the next or previous working day computed below is therefore never
-                // applied to the result.
+                // The body repeats only when the end runs past the day end, restarting on the
+                // next working day with the overflowing minutes. Otherwise bPrimeiraVez is cleared
+                // at the end, so the overflow to the previous working day is never applied.
                 while (bPrimeiraVez)
                 {
                     sql = @"select B.INICIO_INTERVALO1 InicioIntervalo1, B.FINAL_INTERVALO1 FinalIntervalo1, B.INICIO_INTERVALO2 InicioIntervalo2, B.FINAL_INTERVALO2 FinalIntervalo2, B.FINAL_TURNO1 FinalTurno1, B.FINAL_TURNO2 FinalTurno2, B.INICIO_TURNO1 InicioTurno1, B.INICIO_TURNO2 InicioTurno2 from OFI_HORARIO_MECANICO B where B.EMPRESA = (select A.EMPRESA from OFI_MECANICO A where A.EMPRESA = B.EMPRESA and A.REVENDA = B.REVENDA ";
@@ -1041,7 +1042,7 @@ namespace MelveLin.Oficina.Modulo
 
                         // If the afternoon shift end has any time set, the day ends at the
                         // afternoon end. Otherwise it ends at the morning end.
-                        if (tsTurno.MinutesBetween(intervalosMecanico.FinalTurno2.TimeOfDay) > 0)
+                        if (intervalosMecanico.FinalTurno2.TimeOfDay.MinutesBetween(tsTurno) > 0)
                         {
                             dTmFim = intervalosMecanico.FinalTurno2;
                         }
@@ -1252,9 +1253,10 @@ namespace MelveLin.Oficina.Modulo
                         dTmFim = horaIni.Date + dTmFim.TimeOfDay;
                         if (CompareDateTime(dTmTermino, dTmFim) > 0)  //Comparar quando passar do Dia
                         {
-                            dbMinutosExtrapolados = dTmFim.TimeOfDay.MinutesBetween(dTmTermino.TimeOfDay);
+                            dbMinutosExtrapolados = dTmTermino.TimeOfDay.MinutesBetween(dTmFim.TimeOfDay);
 
-                            horaIni = Calendario.ProximoDiaUtil(empresa, revenda, horaIni);
+                            horaIni = Calendario.ProximoDiaUtil(empresa, revenda, horaIni.AddDays(1));
+                            continue;
                         }
                     }
 
@@ -1382,9 +1384,9 @@ namespace MelveLin.Oficina.Modulo
                     sql += @" (select (CAST(OSL.NRO_SOLICITACAO AS varchar(1000))+ ' - ' + CAST(OSL.DES_SOLICITACAO AS varchar(1000))) ";
          }
                     sql +=@"       FROM OFI_SOLICITACAO OSL
-                        	 WHERE OSL.EMPRESA = OSO.EMPRESA
-                        		AND OSL.REVENDA = OSO.REVENDA
-                        		AND OSL.CONTATO = OSO.CONTATO
+                        	 WHERE OSL.EMPRESA = OPO.EMPRESA
+                        		AND OSL.REVENDA = OPO.REVENDA
+                        		AND OSL.CONTATO = OPO.CONTATO
                         		AND OSL.NRO_SOLICITACAO = OPO.NRO_SOLICITACAO) NroSolicitacao,
                         	OPO.NRO_LANCAMENTO NroLancamento,
                         	OPO.NRO_OS NroOs,
