@@ -387,7 +387,9 @@ namespace MelveLin.Oficina.Modulo
             long idNorvinoPromo = ObterIdNorvinoPromoServico(dados.Empresa, dados.Revenda, dados.Contato, dados.Servico, dados.NroSolicitacao.GetValueOrDefault(), dados.NroLancamentoSol.GetValueOrDefault(), transaction, dados.Id);
             if (idNorvinoPromo <= 0)
             {
-                return CriaRegistroNorvinoPromoServico(dados, transaction);
+                string retorno = CriaRegistroNorvinoPromoServico(dados, transaction);
+                GravaRegistroNorvinoPromoPecPromocao(beneficios, opcao, mapVersion, dados.Id, transaction);
+                return retorno;
             }
             var registro = ObterRegistroNorvinoPromoServico(new NorvinoPromoServicoBaseModel() { Id = idNorvinoPromo }, transaction);
             registro.Quantidade = dados.Quantidade;
