@@ -67,9 +67,9 @@ namespace MelveLin.Oficina.Modulo
                         }
 
                         // The id is zero-padded to 7 digits so the final string sort follows
-                        // numeric order, e.g. 42 becomes "0000042 - Name". The booking branch of
-                        // the query is not filtered by mechanic, so a row may belong to a mechanic
-                        // outside the list; Find then gives null and the label ends in " - ".
+                        // numeric order, e.g. 42 becomes "0000042 - Name". Both branches of the
+                        // query are filtered by the listed mechanics; if Find still gives null,
+                        // the label ends in " - ".
                         var mecanico = programacao.Mecanico.ToString().PadLeft(7, '0') + " - " + mecanicos.Find(q => q.Mecanico == programacao.Mecanico)?.Nome;
                         var agendaMecanico = CriarObterAgendaMecanico(agenda, mecanico);
                         agendaMecanico.Agenda.Add(new ItemAgendaModel()
@@ -146,6 +146,7 @@ namespace MelveLin.Oficina.Modulo
                              WHERE PO.EMPRESA = :empresa
                                AND PO.REVENDA = :revenda
                                AND :horaProgramada between PO.DTA_AGENDAMENTO and PO.DTA_ENCERRAMENTO
+                               AND PO.MECANICO IN :mecanicos
                             UNION
                             SELECT CDT.MECANICO Mecanico, 2 Ordem,
 	                            CASE SOS.SITUACAO 
