@@ -124,7 +124,7 @@ namespace MelveLin.Oficina.Modulo
                     conn.ManipulasiData(insert);
                 }
 
-                if (String.IsNullOrEmpty(chassiRecall))
+                if (!String.IsNullOrEmpty(chassiDelete))
                 {
                     conn.ManipulasiData(String.Format(@"DELETE FROM OFI_RECALL_VEICULO WHERE CHASSI = '{0}'", chassiDelete));
                 }
@@ -262,7 +262,7 @@ namespace MelveLin.Oficina.Modulo
 
                     conn.ManipulasiData(insertZentemexChassi);
                 }
-                else
+
                 {
                     String chassiPeriodico = conn.GetScalar<String>(
                         string.Format(@"SELECT
