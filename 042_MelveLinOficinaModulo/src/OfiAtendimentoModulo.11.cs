@@ -90,11 +90,16 @@ namespace MelveLin.Oficina.Modulo
 
         public ObterAgendaConsultorResponse ObterItemAgendaConsultor(int empresa, int revenda, long contato)
         {
-            // Only the receiving user and the cancellation reason are selected;
-            // SituacaoAgendamento and NumeroOrdemServico on the returned object are not filled by
-            // this query.
+            // Selects the receiving user, the cancellation reason, the scheduling situation and
+            // the number of the service order opened for the contact (0 when none).
             string sQuery = @"select USU_ENTRADA_VEICULO as CodigoUsuarioEntradaVeiculo,
-                                  MOTIVO_CANCELAMENTO_AGENDA as MotivoCancelamentoAgenda
+                                  MOTIVO_CANCELAMENTO_AGENDA as MotivoCancelamentoAgenda,
+                                  SITUACAO_AGENDAMENTO as SituacaoAgendamento,
+                                  COALESCE((select max(OOS.NRO_OS)
+                                              from OFI_ORDEM_SERVICO OOS
+                                             where OOS.EMPRESA = OFI_ATENDIMENTO.EMPRESA
+                                               and OOS.REVENDA = OFI_ATENDIMENTO.REVENDA
+                                               and OOS.CONTATO = OFI_ATENDIMENTO.CONTATO), 0) as NumeroOrdemServico
                              from OFI_ATENDIMENTO                              
                             where EMPRESA = :empresa
                               and REVENDA = :revenda
@@ -190,9 +195,8 @@ namespace MelveLin.Oficina.Modulo
                 throw new BeltaroException("Recebimento do veículo já confirmado.", null, 412);
             }
 
-            // The SituacaoAgendamento and NumeroOrdemServico checks depend on fields that
-            // ObterItemAgendaConsultor's query does not select, so they only block when the mapped
-            // object carries them by other means.
+            // The SituacaoAgendamento and NumeroOrdemServico checks use the fields read by
+            // ObterItemAgendaConsultor's query.
             if (!string.IsNullOrEmpty(responseAux.SituacaoAgendamento) && responseAux.SituacaoAgendamento == "C")
             {
                 throw new BeltaroException("Não é possível confirmar agendamentos com situação <Não Compareceu>.", null, 412);
@@ -283,17 +287,17 @@ namespace MelveLin.Oficina.Modulo
 
         public void AlteraSituacao(int empresa, int revenda, int situacao, string contatosSelec, IDbTransaction transaction = null)
         {
-            // contatosSelec is bound as one string parameter, so the IN list receives a single
-            // value; "10,11" is compared as one literal, not as two contacts.
+            // contatosSelec is a comma-separated list of contacts, bound as one value per contact
+            // so that "10,11" updates contacts 10 and 11.
             DbContext.Execute(@"UPDATE OFI_ATENDIMENTO set SITUACAO = :situacao
                                   where EMPRESA = :empresa
                                     and REVENDA = :revenda
-                                    and CONTATO in (:contatosSelec)", new
+                                    and CONTATO in :contatosSelec", new
             {
                 empresa = empresa,
                 revenda = revenda,
                 situacao = situacao,
-                contatosSelec = contatosSelec
+                contatosSelec = Array.ConvertAll(contatosSelec.Split(','), long.Parse)
             }, transaction);
         }
 
