@@ -34,8 +34,8 @@ namespace MelveLin.Oficina.Modulo
             // and the writes below target contact 0.
             var statusAgendamento = this.CalculaStatusAgendamento(request.DadosRequest, usuario, tipoAba, cacContatoModulo: cacContatoModulo);
 
-            // Only when a contact is selected is the appointment date read. Otherwise dtaAgenda
-            // stays null and the note text ends with "do dia ." and no date.
+            // Only when a contact is selected is the appointment date read. Otherwise an empty
+            // result is returned and nothing is written.
             if (request.DadosRequest.Contato.HasValue)
             {
                 dadosPrevios.DadosComplementares.DataAgenda = request.DataAgenda;
@@ -56,8 +56,19 @@ namespace MelveLin.Oficina.Modulo
                 });
             }
 
-            // FormaContato must have a value here. Calling .Value on an empty nullable throws
-            // InvalidOperationException before anything is written.
+            if (!request.DadosRequest.Contato.HasValue)
+            {
+                return dadosPrevios;
+            }
+
+            // Without a contact form the screen is asked to open the form picker before anything
+            // is written.
+            if (!request.FormaContato.HasValue)
+            {
+                dadosPrevios.AbreSelecaoFormaContato = true;
+                return dadosPrevios;
+            }
+
             cacProvidenciaModulo.NovaProvidencia(
                 statusAgendamento.EmpresaAgenda,
                 statusAgendamento.RevendaAgenda,
