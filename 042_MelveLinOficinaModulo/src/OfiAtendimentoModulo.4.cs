@@ -35,7 +35,7 @@ namespace MelveLin.Oficina.Modulo
 
             if (TopmotiveIdCesta > 0)
             {
-                filtroSql = " AND OCTP.ID_CESTA = :TopmotiveIdCesta ";
+                filtroSql += " AND OCTP.ID_CESTA = :TopmotiveIdCesta ";
             }
 
             if (nroSolicitacao > 0)
@@ -271,7 +271,7 @@ namespace MelveLin.Oficina.Modulo
 
             if (TopmotiveIdCesta > 0)
             {
-                filtroSql = " AND OCTP.ID_CESTA = :TopmotiveIdCesta ";
+                filtroSql += " AND OCTP.ID_CESTA = :TopmotiveIdCesta ";
             }
 
             if (nroSolicitacao > 0)
