@@ -58,7 +58,7 @@ namespace MelveLin.Oficina.Modulo
                           " INNER JOIN FAT_VENDEDOR FV ON (FV.EMPRESA = OA.EMPRESA"+
                                                      " AND FV.REVENDA = OA.REVENDA"+
                                                      " AND FV.VENDEDOR = OA.VENDEDOR)" +
-                          " inner JOIN CAC_FORMA_CONTATO CFC ON (CFC.EMPRESA = CC.EMPRESA and CFC.FORMA_CONTATO = CC.FORMA_CONTATO)" +
+                          " LEFT JOIN CAC_FORMA_CONTATO CFC ON (CFC.EMPRESA = CC.EMPRESA and CFC.FORMA_CONTATO = CC.FORMA_CONTATO)" +
                            " LEFT JOIN OFI_ORDEM_SERVICO OOS ON (OOS.EMPRESA = OA.EMPRESA"+
                                                            " AND OOS.REVENDA = OA.REVENDA"+
                                                            " AND OOS.CONTATO = OA.CONTATO)" +
@@ -449,8 +449,8 @@ namespace MelveLin.Oficina.Modulo
 			"                    left join (  SELECT FMC.EMPRESA,\n " +
 		    "                                      FMC.REVENDA, \n " +
 		    "                                      FMC.CONTATO,\n " +
-		    "                                      SUM(FMC.TOT_SERVICOS) ValorTotalServico,\n " +
-		    "                                      SUM(coalesce(FMS.VAL_CUSTO_TEL, case when coalesce(OP.CUSTO_MAODEOBRA,0) > 0 then OP.CUSTO_MAODEOBRA * FMS.QUANTIDADE  else FMC.TOT_SERVICOS end)) CustoTotalServico\n " +
+		    "                                      SUM(FMC.TOT_SERVICOS / FMSQ.QTD_LINHAS) ValorTotalServico,\n " +
+		    "                                      SUM(coalesce(FMS.VAL_CUSTO_TEL, case when coalesce(OP.CUSTO_MAODEOBRA,0) > 0 then OP.CUSTO_MAODEOBRA * FMS.QUANTIDADE  else FMC.TOT_SERVICOS / FMSQ.QTD_LINHAS end)) CustoTotalServico\n " +
 		    "                                 FROM FAT_MOVIMENTO_SERVICO FMS\n " +
 			"                                inner join FAT_MOVIMENTO_CAPA FMC on (FMC.EMPRESA = FMS.EMPRESA \n " +
 			"                                                                  and FMC.REVENDA = FMS.REVENDA\n " +
@@ -460,6 +460,10 @@ namespace MelveLin.Oficina.Modulo
 			"                                                                  and FMC.CONTADOR = FMS.CONTADOR)\n " +
 			"                                inner join FAT_TIPO_TRANSACAO FTT on (FTT.TIPO_TRANSACAO = FMC.TIPO_TRANSACAO)\n " +
 			"                                inner join OFI_PARAMETRO OP on (OP.EMPRESA = FMC.EMPRESA and OP.REVENDA = FMC.REVENDA)\n " +
+			"                                inner join (select FMSC.EMPRESA, FMSC.REVENDA, FMSC.NUMERO_NOTA_FISCAL, FMSC.SERIE_NOTA_FISCAL, FMSC.TIPO_TRANSACAO, FMSC.CONTADOR, COUNT(0) QTD_LINHAS\n " +
+			"                                              FROM FAT_MOVIMENTO_SERVICO FMSC\n " +
+			"                                             group by FMSC.EMPRESA, FMSC.REVENDA, FMSC.NUMERO_NOTA_FISCAL, FMSC.SERIE_NOTA_FISCAL, FMSC.TIPO_TRANSACAO, FMSC.CONTADOR\n " +
+			"                                           ) FMSQ on (FMSQ.EMPRESA = FMS.EMPRESA and FMSQ.REVENDA = FMS.REVENDA and FMSQ.NUMERO_NOTA_FISCAL = FMS.NUMERO_NOTA_FISCAL and FMSQ.SERIE_NOTA_FISCAL = FMS.SERIE_NOTA_FISCAL and FMSQ.TIPO_TRANSACAO = FMS.TIPO_TRANSACAO and FMSQ.CONTADOR = FMS.CONTADOR)\n " +
 			"                                WHERE FMC.STATUS = 'F'\n " +
 			"                                  and FTT.TIPO = 'S'\n " +
 			"                         group by FMC.EMPRESA, FMC.REVENDA, FMC.CONTATO" +
