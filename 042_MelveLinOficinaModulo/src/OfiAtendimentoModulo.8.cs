@@ -309,12 +309,15 @@ namespace MelveLin.Oficina.Modulo
                 {
                     sql += " AND OFP.CLIENTE = :CodigoCliente ";
                 }
+                if (string.IsNullOrEmpty(request.Placa) && string.IsNullOrEmpty(request.Chassi) && !request.CodigoCliente.HasValue)
+                {
+                    sql += " AND 1 = 0 ";
+                }
 
                 sql += "order by FC.NOME ";
 
                 // Only the plate, chassis and customer filters narrow this query; a search by
-                // contact, order, budget or situation alone matches every current owner, sorted by
-                // name.
+                // contact, order, budget or situation alone matches no owner.
                 var atendimentoVeiculo = DbContext.ObterLista<AtendimentoResult>(sql, request);
 
                 if (atendimentoVeiculo.Count > 0)
