@@ -395,7 +395,7 @@ namespace MelveLin.Oficina.Modulo
     														    )
                                                     end ),0)
                                          ) PrecoKit,
-                                         coalesce(sum(((PKI.PRECO_PECAS + PKI.PRECO_SERVICOS) - (PKI.PRECO_SERVICOS * ((PKI.PER_MONTADORA_MO + PKI.PER_REDE_MO)/100)))), (SUM(PKI.PRECO_PECAS + PKI.PRECO_SERVICOS))) PrecoSub
+                                         coalesce(max(((PKI.PRECO_PECAS + PKI.PRECO_SERVICOS) - (PKI.PRECO_SERVICOS * ((PKI.PER_MONTADORA_MO + PKI.PER_REDE_MO)/100)))), (MAX(PKI.PRECO_PECAS + PKI.PRECO_SERVICOS))) PrecoSub
                                     from OFI_SOLICITACAO OS
                                     left join OFI_PECA_SOLICITADA OPS on (OPS.EMPRESA = OS.EMPRESA and OPS.REVENDA = OS.REVENDA and OPS.CONTATO = OS.CONTATO and OPS.NRO_SOLICITACAO = OS.NRO_SOLICITACAO and OPS.KIT > 0)
                                     left join OFI_SERVICO_SOLICITADO OSS on (OSS.EMPRESA = OS.EMPRESA and OSS.REVENDA = OS.REVENDA and OSS.CONTATO = OS.CONTATO and OSS.NRO_SOLICITACAO = OS.NRO_SOLICITACAO and OSS.KIT > 0)
