@@ -60,8 +60,12 @@ namespace MelveLin.Oficina.Modulo
             }
 
             // The mecânico must be among those available to the requesting user. Find returns null
-            // when he is not, and mecanico.Nome below is then read from that result.
+            // when he is not, and the request is then refused.
             var mecanico = ofiMecanicoModulo.ObtemMecanicosDisponiveis(request.Empresa, request.Revenda, request.Usuario, false).Find(x => x.Mecanico == request.Mecanico.GetValueOrDefault(0));
+            if (mecanico == null)
+            {
+                throw new BeltaroException("Mecânico não disponível para o usuário.");
+            }
 
             // A missing start date is replaced by a fixed date, so later steps always receive a
             // value.
@@ -301,6 +305,10 @@ namespace MelveLin.Oficina.Modulo
                                                  and tipo_hora = 'N') ";
 
             var retorno = this.DbContext.Obter<PegaUltimoCdtModel>(sql, new { empresa, revenda, mecanico }, transaction);
+            if (retorno == null)
+            {
+                return default(DateTime);
+            }
             DateTime ret = retorno.DtaEncerramento.GetValueOrDefault();
             // When the last closed entry started and ended at the same instant, the returned time
             // is pushed one minute later. For example, an entry with both start and end at 10:15
@@ -338,6 +346,10 @@ namespace MelveLin.Oficina.Modulo
                                                  and tipo_hora = 'N') ";
 
             var retorno = this.DbContext.Obter<PegaUltimoCdtModel>(sql, new { empresa, revenda, mecanico, dtaVerificacao }, transaction);
+            if (retorno == null)
+            {
+                return default(DateTime);
+            }
             DateTime ret = retorno.DtaEncerramento.GetValueOrDefault();
             // Same one-minute push as in PegaUltimoCdt. An entry opened and closed at 14:30 yields
             // 14:31, so the next entry starts after it rather than at the same instant.
