@@ -136,11 +136,11 @@ namespace MelveLin.Oficina.Modulo
                 if (lstMecanicos.IsAny())
                 {
                     foreach (var item in lstMecanicos)
-                        GravaRateioHoraReal(request.Empresa, request.Revenda, servicoAberto.NroOs ?? 0, item.Mecanico);
+                        GravaRateioHoraReal(request.Empresa, request.Revenda, servicoAberto.NroOs ?? 0, item.Mecanico, transaction);
                 }
                 else
                 {
-                    GravaRateioHoraReal(request.Empresa, request.Revenda, servicoAberto.NroOs ?? 0, mecanicoRateio);
+                    GravaRateioHoraReal(request.Empresa, request.Revenda, servicoAberto.NroOs ?? 0, mecanicoRateio, transaction);
                 }
             }
             else
@@ -272,7 +272,7 @@ namespace MelveLin.Oficina.Modulo
                     revenda,
                     mecanico,
                     nroOs
-                });
+                }, transaction);
                 // The transaction is opened here only if none was passed in. ControlaTransacao
                 // tells commit and rollback whether this method owns it.
                 BeginTransaction(out bool ControlaTransacao, transaction);
