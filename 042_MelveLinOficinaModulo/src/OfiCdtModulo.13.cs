@@ -341,7 +341,7 @@ namespace MelveLin.Oficina.Modulo
                                             " WHERE OTS.EMPRESA = OC.EMPRESA" +
                                             "   AND OTS.REVENDA = OC.REVENDA" +
                                             "   AND OTS.TIPO_SERVICO = OC.TIPO_SERVICO" +
-                                            "   AND OTS.TIPO_SERVICO_OS IN ('G' " + CdtCap;
+                                            "   AND OTS.TIPO_SERVICO_OS IN ('G' " + CdtCap + ")";
 
             var existeServicoPendente = DbContext.ObterScalar<int?>(sql, new
             {
