@@ -111,12 +111,12 @@ namespace MelveLin.Oficina.Modulo
             // Builds a text key from NRO_OS, NRO_LANCAMENTO and SERVICO so one IN test can match
             // all three columns. SQL Server needs the casts because + on numbers would add them;
             // Oracle's || converts to text. For example, NRO_OS 12, NRO_LANCAMENTO 3 and SERVICO
-            // 45 give '12345'. The fragment leaves the subquery open; its FROM, WHERE and closing
+            // 45 give '12|3|45'. The fragment leaves the subquery open; its FROM, WHERE and closing
             // parenthesis come from the statement below.
-            var retornoCdt = DbContext.IsSqlServer() ? @" (cast(NRO_OS as varchar)+cast(NRO_LANCAMENTO as varchar)+cast(SERVICO as varchar)) in
-                                                              (Select cast(NRO_OS as varchar)+cast(NRO_LANCAMENTO as varchar)+cast(SERVICO as varchar) " 
-                                                            : @" (NRO_OS||NRO_LANCAMENTO||SERVICO) in
-                                                            (Select NRO_OS||NRO_LANCAMENTO||SERVICO ";
+            var retornoCdt = DbContext.IsSqlServer() ? @" (cast(NRO_OS as varchar)+'|'+cast(NRO_LANCAMENTO as varchar)+'|'+cast(SERVICO as varchar)) in
+                                                              (Select cast(NRO_OS as varchar)+'|'+cast(NRO_LANCAMENTO as varchar)+'|'+cast(SERVICO as varchar) " 
+                                                            : @" (NRO_OS||'|'||NRO_LANCAMENTO||'|'||SERVICO) in
+                                                            (Select NRO_OS||'|'||NRO_LANCAMENTO||'|'||SERVICO ";
 
             // Zeroes the mechanic's entries that start before DataInicio when the same OS, launch
             // and service also appear in one of the mechanic's entries starting at or after
