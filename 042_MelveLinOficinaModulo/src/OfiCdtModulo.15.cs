@@ -241,10 +241,10 @@ namespace MelveLin.Oficina.Modulo
                 if (refObjOdu.cdt.Servico > 0)
                 {
                     iOfiCdtCompletoDTO.Servico = refObjOdu.cdt.Servico;
-                    // For warranty services, and for SCA revendas when the parameter is 'S', the
-                    // charged time is the standard time less ValTPRGar. For example, 2.0 - 0.5 =
-                    // 1.5.
-                    if (iOfiTipoServico.TipoServicoOS == "G" || (refObjOdu.infoRevenda.Marca == "SCA" && iOfiTipoServico.TipoServicoOS == "C" && refObjOdu.cdt.ParametroCdt.DiminuirTPRGar == 'S'))
+                    // For warranty services, and for SCA revendas with type 'C', when the parameter
+                    // is 'S', the charged time is the standard time less ValTPRGar. For example,
+                    // 2.0 - 0.5 = 1.5.
+                    if ((iOfiTipoServico.TipoServicoOS == "G" || (refObjOdu.infoRevenda.Marca == "SCA" && iOfiTipoServico.TipoServicoOS == "C")) && refObjOdu.cdt.ParametroCdt.DiminuirTPRGar == 'S')
                     {
                         iOfiCdtCompletoDTO.HoraCobrada = iOfiCdtCompletoDTO.HoraPadrao - refObjOdu.cdt.ParametroCdt.ValTPRGar.GetValueOrDefault(0);
                     }
