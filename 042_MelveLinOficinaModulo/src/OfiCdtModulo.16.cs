@@ -227,7 +227,7 @@ namespace MelveLin.Oficina.Modulo
                             // The order quantity is changed only when the stored service time
                             // matches the service quantity within 0.001 hours. A time that has
                             // already been adjusted is left alone.
-                            if (CNPUtils.CompareValue(a.ofiServicoOsModulo.BuscaTempoServicoOs(a.cdt.Empresa, a.cdt.Revenda, cdt.NroOs.GetValueOrDefault(0), cdt.NroLancamento.GetValueOrDefault(0), a.transaction) ?? 0, servico.Quantidade, 0.001) == 0)
+                            if (CNPUtils.CompareValue(a.ofiServicoOsModulo.BuscaTempoServicoOs(a.cdt.Empresa, a.cdt.Revenda, servico.NroOS, servico.NroLancamento, a.transaction) ?? 0, servico.Quantidade, 0.001) == 0)
                             {
                                 // Tratamento que altera a quantidade da OS caso haja preenchimento do TPR garantia
                                 a.ofiServicoOsModulo.AlteraQuantidadeServico(new AlteraQuantidadeServicoModel
@@ -253,11 +253,10 @@ namespace MelveLin.Oficina.Modulo
                         {
                             servico.DtaInicioServico = a.dataInicial;
                         }
-                        // The service quantity is set to the main entry's billed hours, not to
-                        // this entry's own value.
+                        // The service quantity is set to this entry's own billed hours.
                         if (tpServico.TipoServicoOS == "G" || (a.infoRevenda.Marca == "SCA" && tpServico.TipoServicoOS == "C" && a.cdt.ParametroCdt.DiminuirTPRGar == 'S' && servico.Quantidade == (decimal)(cdt.HoraPadrao ?? 0)))
                         {
-                            servico.Quantidade = (decimal)(cdt.HoraCobrada ?? 0);
+                            servico.Quantidade = (decimal)(cdtOutros.HoraCobrada ?? 0);
                         }
                         a.ofiServicoOsModulo.PutOfiServicoOS(servico, servico.NroOS, servico.NroLancamento, a.transaction);
                         if (servico.NroOS > 0 && servico.NroLancamento > 0)
