@@ -87,12 +87,12 @@ namespace MelveLin.Oficina.Modulo
                                             }
                                             situacaoAgenda = 'P';
                                         }
-                                        // Unlike the matching call in the else branch, this call
-                                        // passes no transaction.
+                                        // Like the matching call in the else branch, this call
+                                        // passes the transaction.
                                         ofiProgramacaoOficinaModulo.AtualizaSituacaoProgramacaoOficina
                                                 (serv.Empresa, serv.Revenda,
                                                 serv.Mecanico, serv.DtaAgendamento,
-                                                situacaoAgenda);
+                                                situacaoAgenda, dados.transaction);
                                     }
                                 }
                             }
