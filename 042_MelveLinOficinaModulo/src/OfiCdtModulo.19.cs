@@ -35,16 +35,13 @@ namespace MelveLin.Oficina.Modulo
             }, contexto.transaction) != null)
             {
                 // If a record already exists for this mechanic, start time and sequence, the
-                // sequence is moved past it. The query filters on SEQUENCIA equal to the same
-                // value, so the MAX always returns that value and the new sequence is simply
-                // sequencia + 1.
+                // sequence is moved past the highest one stored for this mechanic and start time.
                 const string sqlGetSequencia = @"select MAX(SEQUENCIA) SEQUENCIA from OFI_CDT
 					            WHERE 
 						            EMPRESA = :empresa
 					            AND REVENDA = :revenda
 					            AND MECANICO = :mecanico
-					            AND DTA_INICIO = :dtaInicio
-					            AND SEQUENCIA = :sequencia";
+					            AND DTA_INICIO = :dtaInicio";
 
                 sequencia = DbContext.ExecuteScalar<int>(sqlGetSequencia, new
                 {
