@@ -53,7 +53,7 @@ namespace MelveLin.Oficina.Modulo
                                                                   and SOS.SITUACAO = 'E'
                                                                   and MEC.EMPRESA = SOS.EMPRESA
                                                                   and MEC.REVENDA = SOS.REVENDA
-                                                                  and MEC.MECANICO = SOS.MECANICO
+                                                                  and MEC.MECANICO = MSS.MECANICO
                                                                 order by MEC.NOME",
                                                                 new { empresa, revenda });
 
