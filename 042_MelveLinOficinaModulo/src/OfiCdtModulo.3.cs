@@ -365,13 +365,13 @@ namespace MelveLin.Oficina.Modulo
             }
         }
         /// <summary>
-        /// Looks up by the request's order and entry number, and compares those stored values
+        /// Looks up by the request's previous order and entry number, and compares those stored values
         /// against the request.
         /// </summary>
         private void AtualizaLogCadastroLogAlteracaoCdtDois(AtualizacaoLogRequestDois request, IDbTransaction transaction = null)
         {
             FuncoesGerais funcoesGerais = new FuncoesGerais();
-            var servicoAux = RetornaDadosOfiCdtServicoAuxiliar(request.Empresa, request.Revenda, request.NroOs, request.NroLancamento, transaction);
+            var servicoAux = RetornaDadosOfiCdtServicoAuxiliar(request.Empresa, request.Revenda, request.NroOsAnterior, request.NroLancamentoAnterior, transaction);
             if (servicoAux != null)
             {
                 if (servicoAux.NroOs != request.NroOs)
