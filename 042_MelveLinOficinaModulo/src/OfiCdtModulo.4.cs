@@ -55,7 +55,7 @@ namespace MelveLin.Oficina.Modulo
                 HoraCobrada = request.HoraCobrada
             }, transaction);
 
-            AtualizaOfiCdt(request, null);
+            AtualizaOfiCdt(request, transaction);
 
 
             // "S" makes the service take the mechanic's real hours. Any other value, including
@@ -127,7 +127,7 @@ namespace MelveLin.Oficina.Modulo
                                             dados.Dados.NroOsAnterior.Value,
                                             request.NroLancamento,
                                             dados.Dados.NroLancamentoOsAnterior.Value,
-                                            null);
+                                            transaction);
 
                 // The delete order matters: mechanic links first, then the service order row, then
                 // the requested service, so that child rows are gone before their parent.
@@ -330,11 +330,13 @@ namespace MelveLin.Oficina.Modulo
                     Sequencia = 1,
                     SecaoOficina = request.DadosPrincipais.SecaoOficina,
                     TipoServico = request.ServicoImprodutivo,
-                    HoraReal = modulo.CalculaHoraReal(request.DadosPrincipais.Empresa,
+                    HoraReal = request.InicioIntervalo1.HasValue
+                        ? modulo.CalculaHoraReal(request.DadosPrincipais.Empresa,
                                                     request.DadosPrincipais.Revenda,
                                                     request.DadosPrincipais.Mecanico,
-                                                    request.InicioIntervalo1!.Value,
-                                                    request.UltimoCdt!.Value),
+                                                    request.InicioIntervalo1.Value,
+                                                    request.UltimoCdt!.Value)
+                        : 0,
                     DtaEncerramento = request.InicioIntervalo1,
                     TipoHora = 'N',
                     Situacao = 'F'
@@ -504,8 +506,8 @@ namespace MelveLin.Oficina.Modulo
         }
         /// <summary>
         /// This writes the final idle gap from UltimoCdt to the new start, when there is one. It
-        /// then always writes the new period as an open row with Situacao 'A'. That open row reuses
-        /// the DtaInicio of the object, so it carries whatever start the gap row left in it.
+        /// then always writes the new period as an open row with Situacao 'A'. That open row starts
+        /// at the new period's start and has no end time.
         /// </summary>
         private void GravaCdtDois(GravaInicioCdtRequest request, IOfiTorreControleInterface modulo, IDbTransaction transaction = null)
         {
@@ -543,8 +545,10 @@ namespace MelveLin.Oficina.Modulo
             }
 
             // This marks the open row, which has no measured real hours yet. Do not treat it as a
-            // duration, because DtaEncerramento still holds the gap's end time.
+            // duration, because the row is still open.
             insereOfiCdt.HoraReal = 48;
+            insereOfiCdt.DtaInicio = request.DadosPrincipais.DtaInicio;
+            insereOfiCdt.DtaEncerramento = null;
             insereOfiCdt.TipoServico = request.DadosPrincipais.TipoServico;
             insereOfiCdt.ExecutadoSecao = request.DadosPrincipais.ExecutadoSecao;
             insereOfiCdt.TipoHora = request.DadosPrincipais.TipoHora.ToChar();
