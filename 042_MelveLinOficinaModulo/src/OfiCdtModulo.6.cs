@@ -37,7 +37,7 @@ namespace MelveLin.Oficina.Modulo
         {           
             if (request.UltimoCdt != null)
             {
-                if (request.UltimoCdt.Value.TimeOfDay < request.InicioIntervalo1.Value.TimeOfDay)
+                if (request.InicioIntervalo1 != null && request.UltimoCdt.Value.TimeOfDay < request.InicioIntervalo1.Value.TimeOfDay)
                 {                    
                     if (request.DadosPrincipais.DtaEncerramento.TimeOfDay > request.InicioIntervalo1.Value.TimeOfDay)
                     {
