@@ -110,7 +110,7 @@ namespace MelveLin.Oficina.Modulo
                            WHERE EMPRESA = :empresa
                              AND REVENDA = :revenda
                              AND MECANICO = :mecanico
-                             AND DTA_INICIO = :dtaHoraInicio
+                             AND DTA_INICIO >= :dtaHoraInicio
                              AND DTA_INICIO <= :dtaHoraFim
                              AND SEQUENCIA = 1
                              AND TIPO_HORA = 'N'";
@@ -283,7 +283,7 @@ namespace MelveLin.Oficina.Modulo
                                                           AND NRO_OS = :NroOs
                                                           AND NRO_LANCAMENTO = :NroLancamento ";
 
-            return DbContext.ExecuteScalar<DateTime>(SQL, new { Empresa, Revenda, NroOs, NroLancamento }, null);
+            return DbContext.ExecuteScalar<DateTime?>(SQL, new { Empresa, Revenda, NroOs, NroLancamento }, null);
         }
 
 
@@ -298,7 +298,7 @@ namespace MelveLin.Oficina.Modulo
                           AND MECANICO = :Mecanico
                           AND " + CNPUtils.DataHoraPSql(DataCdt, banco) + " BETWEEN DTA_INICIO AND DTA_ENCERRAMENTO ";
 
-            var situacao = DbContext.ExecuteScalar<string>(Sql, new { Empresa, Revenda, Mecanico }, null);
+            var situacao = DbContext.ExecuteScalar<string>(Sql, new { Empresa, Revenda, Mecanico }, dbTransaction);
 
             return !string.IsNullOrEmpty(situacao) ? true : false;
 
@@ -377,7 +377,7 @@ namespace MelveLin.Oficina.Modulo
                           {whereUsaRateio} 
                           {whereTipoServico} ";
 
-            return DbContext.ObterScalar<decimal>(Sql, DadosCdt);
+            return DbContext.ObterScalar<decimal>(Sql, DadosCdt, dbTransaction);
         }
 
         public decimal TotalTprCdt(DadosCdtModel DadosCdt, bool ValidacaoTpr, DbTransaction dbTransaction = null)
@@ -413,7 +413,7 @@ namespace MelveLin.Oficina.Modulo
                           {whereNroOs} 
                           {whereTipoServico} ";
 
-            return DbContext.ObterLista<InclusaoCdtModel>(Sql, DadosCdt, null, true).Sum(x => ((DadosCdtModel)x).HoraPadrao.Value);
+            return DbContext.ObterLista<InclusaoCdtModel>(Sql, DadosCdt, dbTransaction, true).Sum(x => ((DadosCdtModel)x).HoraPadrao ?? 0);
         }
 
         public decimal TempoVendidoCdt(DadosCdtModel DadosCdt, DbTransaction dbTransaction = null)
@@ -456,7 +456,7 @@ namespace MelveLin.Oficina.Modulo
                           FROM OFI_SERVICO_OS OSO
                           {whereNroOs} ";
 
-            return DbContext.ObterScalar<decimal>(Sql, DadosCdt);
+            return DbContext.ObterScalar<decimal>(Sql, DadosCdt, dbTransaction);
 
         }
 
