@@ -97,16 +97,14 @@ namespace MelveLin.Oficina.Modulo
                                 // Walks the mechanic's schedule entries in order alongside the OS
                                 // services, comparing each entry's date with the service at the
                                 // same position. While dates keep matching, nothing is removed.
-                                // After the first mismatch, each later entry triggers deletions
-                                // that run down the shared counter. This assumes
-                                // resultadoLancamentos has at least as many items as there are
-                                // schedule entries reached while dates still match; otherwise
-                                // indexing by restanteServico throws.
+                                // From the first mismatch on, that entry and every later entry
+                                // are deleted. A missing service or a service without schedule
+                                // date counts as a mismatch.
                                 foreach (var item in ofiProgOficina)
                                 {
                                     if (agendamentoIgual == true)
                                     {
-                                        if (item.DtaAgendamento.ComparaDatasDatime(resultadoLancamentos[restanteServico].DtaAgendamento.Value) == 0)
+                                        if (restanteServico < resultadoLancamentos.Count && resultadoLancamentos[restanteServico].DtaAgendamento.HasValue && item.DtaAgendamento.ComparaDatasDatime(resultadoLancamentos[restanteServico].DtaAgendamento.Value) == 0)
                                         {
                                             agendamentoIgual = true;
                                         }
@@ -115,20 +113,16 @@ namespace MelveLin.Oficina.Modulo
                                             agendamentoIgual = false;
                                         }
                                     }
-                                    else
+                                    if (agendamentoIgual == false)
                                     {
-                                        // Deletes by the current item's date, repeated while
-                                        // qtdeAgendamento is positive. With 4 entries and a
-                                        // mismatch at the first, the second item enters here with
-                                        // the counter at 3 and drains it to 0. Line 110 then makes
-                                        // it negative, so later items delete nothing.
-                                        while (qtdeAgendamento > 0)
+                                        // Deletes the current item's schedule entry once, while
+                                        // qtdeAgendamento is positive.
+                                        if (qtdeAgendamento > 0)
                                         {
                                             // Uses request.CodigoMecanico, not
                                             // InformacaoMecanico.Mecanico as the select above
                                             // does, so a null code deletes for mecanico 0.
                                             OfiProgramacaoOficinaModulo.ExcluiRegistroOfiProgramacaoOficina(request.Empresa, request.Revenda, request.CodigoMecanico ?? 0, item.DtaAgendamento);
-                                            qtdeAgendamento--;
                                         }
                                     }
                                     qtdeAgendamento--;
