@@ -392,6 +392,7 @@ namespace MelveLin.Oficina.Modulo
                                    and OAT.REVENDA = OS.REVENDA
                                    and OAT.CONTATO = OS.CONTATO
                                    and OS.SITUACAO_OS < 7
+                                   and SOS.SITUACAO = 'P'
                                  order by SOS.NRO_OS, SOS.NRO_LANCAMENTO";
                     }
                 }
@@ -820,12 +821,11 @@ namespace MelveLin.Oficina.Modulo
                     // this order.
                     if (!string.IsNullOrEmpty(mec))
                     {
-                        sql += " and SOS.MECANICO = :mecanico ";
+                        sql += " and MECANICO = :mecanico ";
                     }
-                    // Closes the subquery. In the subquery, the unqualified-looking SOS.SITUACAO =
-                    // 'A' refers to the outer row's alias only if OFI_CDT has no SOS alias, so be
-                    // careful when renaming aliases here.
-                    sql += " and SOS.SITUACAO = 'A')";
+                    // Closes the subquery. The unqualified MECANICO and SITUACAO refer to the
+                    // OFI_CDT columns, so keep them unqualified here.
+                    sql += " and SITUACAO = 'A')";
                     
                 }
                 else
@@ -892,9 +892,9 @@ namespace MelveLin.Oficina.Modulo
                     // open.
                     if (!string.IsNullOrEmpty(mec))
                     {
-                        sql += " and SOS.MECANICO = :mecanico ";
+                        sql += " and MECANICO = :mecanico ";
                     }
-                    sql += " and SOS.SITUACAO = 'A')";
+                    sql += " and SITUACAO = 'A')";
                     
                 }
 
