@@ -27,7 +27,7 @@ namespace MelveLin.Oficina.Modulo
         /// Sentinel for "no date", passed to SQL as the COALESCE fallback and compared against in
         /// the readers.
         /// </summary>
-        private readonly DateTime DateNullDelphi = DateTime.Parse("30/12/1899");
+        private readonly DateTime DateNullDelphi = new DateTime(1899, 12, 30);
         public OfiCheckVeiculoItemModulo(IMelveLinDbContext dbContext) : base(dbContext)
         {
             moduloFuncoesGeraisOficina = new FuncoesGeraisOficinaModulo(DbContext);
@@ -526,7 +526,7 @@ namespace MelveLin.Oficina.Modulo
                                       IDbTransaction transaction = null)
         {
             DateTime DataRealizacao = DateNullDelphi;
-            var Sql = @"SELECT COALESCE(DTA_REALIZACAO, :DateNullDelphi) DataRealizacao from OFI_CHECK_VEICULO WHERE EMPRESA = :empresa AND REVENDA = :revenda AND CONTATO = :contato AND TIPO = :tipo";
+            var Sql = @"SELECT COALESCE(MAX(DTA_REALIZACAO), :DateNullDelphi) DataRealizacao from OFI_CHECK_VEICULO WHERE EMPRESA = :empresa AND REVENDA = :revenda AND CONTATO = :contato AND TIPO = :tipo";
             var result = DbContext.Obter<ItemOfiCheckVeiculo>(Sql
                 , new
                 {
