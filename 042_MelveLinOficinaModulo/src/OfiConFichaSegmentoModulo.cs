@@ -374,7 +374,7 @@ namespace MelveLin.Oficina.Modulo
                 ano_fabricacao = int.Parse(dr["ANO_FABRICACAO"].ToString()),
                 ano_modelo = int.Parse(dr["ANO_MODELO"].ToString()),
                 edtTipoVeiculo = dr["TIPO_VEICULO"].ToString(),
-                des_cor = dr["COR"].ToString(),
+                des_cor = dr["des_cor"].ToString(),
                 edtCombustivel = dr["COMBUSTIVEL"].ToString(),
                 km_media = dr["KM_MEDIA"].ToString(),
                 des_categoria_veiculo = dr["des_categoria_veiculo"].ToString(),
