@@ -48,9 +48,10 @@ namespace MelveLin.Oficina.Modulo
                 throw new BeltaroException($"O campo {"quantidade de tempos"} deve ser preenchido.");
             }
 
-            // A transaction passed in by the caller is also committed or rolled back here, so the
-            // caller's transaction ends with this call.
-            if (transaction == null)
+            // A transaction passed in by the caller is left for the caller to commit or roll back;
+            // only a transaction opened here is finished here.
+            var transacaoPropria = transaction == null;
+            if (transacaoPropria)
                 transaction = DbContext.IniciaTransacao();
 
             try
@@ -59,13 +60,15 @@ namespace MelveLin.Oficina.Modulo
                                                      values
                                                             (:Empresa, :Revenda, :DtaAgenda, :QtdTempo)", request, transaction);
 
-                DbContext.FazCommit(transaction);
+                if (transacaoPropria)
+                    DbContext.FazCommit(transaction);
                 return "Data Agenda inserida com sucesso.";
 
             }
             catch (Exception ex)
             {
-                DbContext.FazRollback(transaction);
+                if (transacaoPropria)
+                    DbContext.FazRollback(transaction);
                 // The original exception is wrapped with status 500 after the rollback.
                 throw new BeltaroException(ex, "Erro ao Inserir Data Agenda.", ex.ToString(), new StackTrace(true), 500);
             }
@@ -73,7 +76,8 @@ namespace MelveLin.Oficina.Modulo
 
         public string DeleteDataAgenda(OfiDataAgendaModel request, IDbTransaction transaction = null)
         {
-            if (transaction == null)
+            var transacaoPropria = transaction == null;
+            if (transacaoPropria)
                 transaction = DbContext.IniciaTransacao();
 
             try
@@ -86,13 +90,15 @@ namespace MelveLin.Oficina.Modulo
                                    and DTA_AGENDA = :DtaAgenda
                                    and QTD_TEMPO = :QtdTempo", request, transaction);
 
-                // Same rule as the insert: even a caller's transaction is finished here.
-                DbContext.FazCommit(transaction);
+                // Same rule as the insert: only a transaction opened here is finished here.
+                if (transacaoPropria)
+                    DbContext.FazCommit(transaction);
                 return "Data Agenda Excluída com sucesso.";
             }
             catch (Exception ex)
             {
-                DbContext.FazRollback(transaction);
+                if (transacaoPropria)
+                    DbContext.FazRollback(transaction);
                 throw new BeltaroException(ex, "Erro ao Excluir Data Agenda.", ex.ToString(), new StackTrace(true), 500);
             }
         }
