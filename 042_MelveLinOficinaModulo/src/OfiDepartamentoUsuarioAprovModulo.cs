@@ -37,10 +37,10 @@ namespace MelveLin.Oficina.Modulo
 
             if(!string.IsNullOrEmpty(model.UsuariosSelecionados))
             {
-                // Example: "12,34" inserts users 12 and 34. An empty or non-numeric entry such as
-                // in "12,,34" throws after the delete has already run, and nothing here rolls that
-                // back.
-                string[] usuarios = model.UsuariosSelecionados.Split(',');
+                // Example: "12,34" inserts users 12 and 34. Empty entries such as in "12,,34" or a
+                // trailing comma are skipped; a non-numeric entry throws after the delete has
+                // already run, and nothing here rolls that back.
+                string[] usuarios = model.UsuariosSelecionados.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
                 foreach (string usuario in usuarios)
                 {
