@@ -375,7 +375,7 @@ namespace MelveLin.Oficina.Modulo
 							                                                     left outer join FAT_CLIENTE CLI on CLI.CLIENTE = CAC.CLIENTE left outer join OFI_SERVICO SE on SE.EMPRESA = SOS.EMPRESA and SE.SERVICO = SOS.SERVICO 
 							                                                     inner join OFI_MECANICO_SERVICO_OS MSO on MSO.EMPRESA = SOS.EMPRESA and MSO.REVENDA = SOS.REVENDA and MSO.NRO_OS  = SOS.NRO_OS and MSO.NRO_LANCAMENTO = SOS.NRO_LANCAMENTO and MSO.MECANICO <> SOS.MECANICO 
 							                                                     left outer join OFI_MECANICO MEC on MEC.EMPRESA = MSO.EMPRESA and MEC.REVENDA = MSO.REVENDA and MEC.MECANICO = MSO.MECANICO 
-							                                                     left outer join RENNOTIA_CONTROLE_EFICIENCIA MCE on MCE.EMPRESA = SOS.EMPRESA and MCE.REVENDA = SOS.REVENDA and MCE.CONTATO = SOS.CONTATO and MCE.NRO_SOLICITACAO = SOS.NRO_SOLICITACAO and MCE.MECANICO = SOS.MECANICO 
+							                                                     left outer join RENNOTIA_CONTROLE_EFICIENCIA MCE on MCE.EMPRESA = SOS.EMPRESA and MCE.REVENDA = SOS.REVENDA and MCE.CONTATO = SOS.CONTATO and MCE.NRO_SOLICITACAO = SOS.NRO_SOLICITACAO and MCE.MECANICO = MSO.MECANICO 
                                                where OS.EMPRESA = :Empresa
 													     and OS.REVENDA = :Revenda
 													         " + filtroTerceiro + " ";
