@@ -310,7 +310,7 @@ namespace MelveLin.Oficina.Modulo
                             from OFI_FICHA_OPCIONAL OFO LEFT JOIN VEI_OPCIONAL_MODELO VOM ON VOM.EMPRESA = OFO.EMPRESA AND VOM.MODELO = OFO.MODELO AND VOM.OPCIONAL = OFO.OPCIONAL 
                                                         LEFT JOIN VEI_OPCIONAL VO ON VO.OPCIONAL  = VOM.OPCIONAL 
                            where CHASSI = :chassi";
-			return DbContext.ObterLista<OfiFichaOpcional>(query, new { chassi });
+			return DbContext.ObterLista<OfiFichaOpcional>(query, new { chassi }, transaction);
 		}
 	}
 }
