@@ -587,6 +587,9 @@ namespace MelveLin.Oficina.Modulo
                     dataFinal = new DateTime(2999, 12, 31)
                 });
 
+            if (data == null)
+                throw new BeltaroException("Nenhum item do ciclo encontrado para este tipo de revisão e veículo.");
+
             var revisaoResetadData = data.RevisaoResetaData;
             var tipoRevisaoServico = data.TipoRevisaoServico;
             var qtdMeses = data.QtdMeses;
