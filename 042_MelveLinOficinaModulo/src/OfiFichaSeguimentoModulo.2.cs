@@ -258,10 +258,10 @@ namespace MelveLin.Oficina.Modulo
             };
 
             var sql = SqlProcurarFichaSeguimento(procurarFichaSeguimentosRequest);
-            // The query is built from the copy, but parameters are bound from the caller's
-            // request. The wildcards that filter building adds to the copy therefore do not reach
-            // the bound values.
-            var resultado = base.DbContext.ObterLista<FichaSeguimentoAbaResultadoModel>(sql, request, like: true);
+            // The query is built from the copy, and parameters are bound from the same copy, so
+            // the wildcards and upper-casing that filter building adds to the copy reach the
+            // bound values.
+            var resultado = base.DbContext.ObterLista<FichaSeguimentoAbaResultadoModel>(sql, procurarFichaSeguimentosRequest, like: true);
 
             return resultado;
         }
