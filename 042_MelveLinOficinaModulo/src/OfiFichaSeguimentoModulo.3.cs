@@ -310,11 +310,11 @@ namespace MelveLin.Oficina.Modulo
             {
                 // Duplicate chassi and plate are checked only when inserting; an update keeps its
                 // own values.
-                if (ChassiCadastrado(request.Chassi))
+                if (ChassiCadastrado(request.Chassi?.ToUpper().Truncate(17)))
                 {
                     exceptionList.AddMessage("Chassi já cadastrado.");
                 }
-                if (PlacaCadastrada(request.Placa))
+                if (PlacaCadastrada(request.Placa?.ToUpper().Truncate(7)))
                 {
                     exceptionList.AddMessage("Placa já cadastrada.");
                 }
