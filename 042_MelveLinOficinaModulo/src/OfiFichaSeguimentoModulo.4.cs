@@ -533,7 +533,7 @@ namespace MelveLin.Oficina.Modulo
                                                                             os.NRO_ORCAMENTO = oo.NRO_ORCAMENTO 
                                                                             AND os.EMPRESA = oa.EMPRESA 
                                                                             AND os.REVENDA = oa.REVENDA)) 
-                            INNER JOIN FAT_VENDEDOR fv ON (oa.REVENDA = fv.REVENDA AND oa.VENDEDOR = fv.VENDEDOR) 
+                            INNER JOIN FAT_VENDEDOR fv ON (oa.EMPRESA = fv.EMPRESA AND oa.REVENDA = fv.REVENDA AND oa.VENDEDOR = fv.VENDEDOR) 
                         WHERE 
                             oa.CHASSI = :Chassi ";
         }
