@@ -363,6 +363,9 @@ public class OfiHorarioMecanicoModulo : BaseModulo
 
         diff = DataFinal - DataInicial;
 
+        if (horariosMecanico == null)
+            return Math.Round(diff.TotalMinutes / 60, 2);
+
         // Break 1 is deducted in full only when work starts before it begins and ends after it
         // finishes. A partial overlap is not deducted.
         if (horariosMecanico.InicioIntervalo1.HasValue && horariosMecanico.FinalIntervalo1.HasValue)
