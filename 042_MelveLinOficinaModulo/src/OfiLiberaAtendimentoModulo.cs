@@ -49,9 +49,8 @@ namespace MelveLin.Oficina.Modulo
                 }
 
                 ValorTotalAuxiliarModel valorTotalAuxiliarModel = BuscaValorAtendimento(empresa, revenda, contato);
-                // If either sum is null (no parts or no services at all), the total is null and
-                // the value check below never rejects.
-                decimal? ValorTotalAtendimento = (valorTotalAuxiliarModel.ValorTotalPecas == null || valorTotalAuxiliarModel.ValorTotalServicos == null) ? (decimal?)null : valorTotalAuxiliarModel.ValorTotalPecas + valorTotalAuxiliarModel.ValorTotalServicos;
+                // A null sum (no parts or no services at all) counts as zero in the total.
+                decimal? ValorTotalAtendimento = (valorTotalAuxiliarModel.ValorTotalPecas ?? 0) + (valorTotalAuxiliarModel.ValorTotalServicos ?? 0);
                 // Nulling the limit makes the final test return false.
                 if (ValorTotalAtendimento > ofiParametroModel.ValorAutorizadoAberturaOs)
                 {
@@ -66,14 +65,12 @@ namespace MelveLin.Oficina.Modulo
 
         public ValorTotalAuxiliarModel BuscaValorAtendimento(int Empresa, int Revenda, long Contato, DbTransaction transaction = null)
         {
-            // Parts and services are both left-joined to the same visit, so each part row repeats
-            // once per service row and vice versa; with 2 parts and 3 services, each sum counts
-            // its lines 3 and 2 times respectively.
-            string query = @"Select   sum((PEC.QUANTIDADE * PEC.VAL_UNITARIO) - COALESCE(PEC.VAL_DESCONTO,0)) ValorTotalPecas,
-		                            sum((SER.QUANTIDADE * COALESCE(SER.VAL_UNITARIO,0)) - COALESCE(SER.VAL_DESCONTO,0)) ValorTotalServicos 
+            // Parts and services are summed in separate subqueries, so each line is counted once.
+            string query = @"Select   (select sum((PEC.QUANTIDADE * PEC.VAL_UNITARIO) - COALESCE(PEC.VAL_DESCONTO,0)) from OFI_PECA_SOLICITADA PEC
+		                                where PEC.EMPRESA = OA.EMPRESA AND PEC.REVENDA = OA.REVENDA AND PEC.CONTATO = OA.CONTATO) ValorTotalPecas,
+		                            (select sum((SER.QUANTIDADE * COALESCE(SER.VAL_UNITARIO,0)) - COALESCE(SER.VAL_DESCONTO,0)) from OFI_SERVICO_SOLICITADO SER
+		                                where SER.EMPRESA = OA.EMPRESA AND SER.REVENDA = OA.REVENDA AND SER.CONTATO = OA.CONTATO) ValorTotalServicos 
                             from OFI_ATENDIMENTO OA
-		                        LEFT OUTER JOIN OFI_PECA_SOLICITADA PEC ON PEC.EMPRESA = OA.EMPRESA AND PEC.REVENDA = OA.REVENDA AND PEC.CONTATO = OA.CONTATO
-	                            LEFT OUTER JOIN OFI_SERVICO_SOLICITADO SER ON SER.EMPRESA = OA.EMPRESA AND SER.REVENDA = OA.REVENDA AND SER.CONTATO = OA.CONTATO
 		                    where OA.EMPRESA = :Empresa and OA.REVENDA = :Revenda and OA.CONTATO = :Contato";
             return DbContext.Obter<ValorTotalAuxiliarModel>(query, new { Empresa = Empresa, Revenda = Revenda, Contato = Contato }, transaction);
         }
