@@ -656,7 +656,7 @@ namespace MelveLin.Oficina.Modulo
 
         /// <summary>
         /// Walks the jobs in the order returned and moves each one. The first job is shifted by the
-        /// requested minutes. Every later job is placed from the start just given to the job before
+        /// requested minutes. Every later job is placed from the end just given to the job before
         /// it, through HoraFim, so the whole chain moves together. Returns the OS numbers and
         /// contacts touched, so the caller can update them once after the loop.
         /// </summary>
@@ -675,6 +675,7 @@ namespace MelveLin.Oficina.Modulo
                 request.Posicao = request.Posicao != null ? ++request.Posicao : request.Posicao;
 
                 OfiProgramacaoOficinaCompletoModel itemGravado = item;
+                DateTime dataAgendamentoOriginal = item.DtaAgendamento;
                 // The duration is measured in working minutes from the job's stored start and end,
                 // before the start is changed. The new end is then rebuilt from this duration, so
                 // breaks and shift gaps are not counted as work time.
@@ -687,9 +688,9 @@ namespace MelveLin.Oficina.Modulo
                 // Passing request.Sinal == "-" tells the calculation the move is backwards, so it
                 // can walk back across breaks instead of forward.
                 itemGravado.DtaEncerramento = mntProgramacaoMecanicoModulo.CalculaTerminoAgendamento(item.DtaAgendamento, (int)request.Duracao.Value.TotalMinutes, false, request.Request.Empresa, request.Request.Revenda, request.Request.Mecanico, false, request.Sinal == "-", transaction: transaction);
-                // Remembers this job's new start. The next iteration reads it through
+                // Remembers this job's new end. The next iteration reads it through
                 // ValidaHoraFim to place the following job.
-                request.HoraFim = itemGravado.DtaAgendamento;
+                request.HoraFim = itemGravado.DtaEncerramento;
 
                 // When CDT activation passes a total duration, every moved job is marked 'E'.
                 if (request.DuracaoTotal > 0)
@@ -726,8 +727,8 @@ namespace MelveLin.Oficina.Modulo
 
                     // Delete and insert run in the caller's transaction, so a failure in either
                     // one is undone by the rollback in AjustarHorarioMecanico. The delete is keyed
-                    // by the request's date and time, not by the item's.
-                    ofiProgramacaoOficinaModulo.ExcluiRegistroOfiProgramacaoOficina(request.Request.Empresa, request.Request.Revenda, request.Request.Mecanico, request.Request.DataAgendamento, transaction: transaction);
+                    // by the item's original date and time.
+                    ofiProgramacaoOficinaModulo.ExcluiRegistroOfiProgramacaoOficina(request.Request.Empresa, request.Request.Revenda, request.Request.Mecanico, dataAgendamentoOriginal, transaction: transaction);
                     ofiProgramacaoOficinaModulo.InserirOfiProgramacaoOficina(oper, transaction: transaction);
                 }
             }
@@ -739,7 +740,7 @@ namespace MelveLin.Oficina.Modulo
         /// Decides the new start of one job. If this is the first job and no total duration is
         /// given, the start is shifted by Minutos. If this is the first job and a total duration is
         /// given, the start is kept. For every later job, the start is recalculated from the
-        /// previous job's new start with 0 extra minutes.
+        /// previous job's new end with 0 extra minutes.
         /// </summary>
         private DateTime ValidaHoraFim(PercorreOrigemDestinoAux request, DateTime dataAgendamentoItem, DateTime dataAgendamentoAtual, IDbTransaction transaction = null)
         {
@@ -976,7 +977,7 @@ namespace MelveLin.Oficina.Modulo
                 DataFim.TimeOfDay.CompareTo(horarios.InicioTurno2.TimeOfDay) > 0
             )
             {
-                return minutos - (horarios.FinalTurno1.TimeOfDay.TotalMinutes - horarios.InicioTurno2.TimeOfDay.TotalMinutes);
+                return minutos - (horarios.InicioTurno2.TimeOfDay.TotalMinutes - horarios.FinalTurno1.TimeOfDay.TotalMinutes);
             }
 
             if (
