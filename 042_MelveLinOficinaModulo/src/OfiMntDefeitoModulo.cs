@@ -142,7 +142,7 @@ namespace MelveLin.Oficina.Modulo
 
 			var component = new SelRegistro
 			{
-				fChaveTipoString = false,
+				fChaveTipoString = true,
 				fCampoChave = "Defeito",
 				fCampoDescricao = "Descrição defeito",
 				fSeparadorCampo = ";",
