@@ -380,9 +380,9 @@ namespace MelveLin.Oficina.Modulo
                 sql += " and f.DES_FERRAMENTA like :Descricao";
             }
 
-            // This dereferences .Value, so a null DevolucaoFerramentasDanificadas throws. When
+            // A null DevolucaoFerramentasDanificadas is treated as false. When
             // true, only returns of damaged tools ('D' / 'D') are listed.
-            if (request.DevolucaoFerramentasDanificadas.Value)
+            if (request.DevolucaoFerramentasDanificadas == true)
             {
                 sql += @" and mf.TIPO_TRANSACAO = 'D'
                           and mf.COND_FERRAMENTA = 'D'";
