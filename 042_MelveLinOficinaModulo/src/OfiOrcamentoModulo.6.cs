@@ -55,7 +55,7 @@ namespace MelveLin.Oficina.Modulo
                 if (comprometeItemPendente && CompareValue((decimal)request.QtdComprometida, (decimal)request.Quantidade, 0.005) >= 0)
                 {
                     // A negative return from MovimentaItem marks the write as failed, but
-                    // processing continues and line 85 later overwrites this flag.
+                    // processing continues and the flag is carried into the final result.
                     if (movimentaItemModulo.MovimentaItem(request.Empresa, request.Revenda, request.ItemEstoque, "COMPROMETIDA", "OFICINA", request.Quantidade * -1, null, transaction) < 0)
                         result.GravouRegistro = false;
                     qtdAtualizaComprometido = request.Quantidade;
@@ -93,9 +93,9 @@ namespace MelveLin.Oficina.Modulo
 
             AtualizaItemOficinaAuxiliarDois(request, qtdAtualizaComprometido, transaction);
 
-            // Only this result decides GravouRegistro from here on; earlier failures from lines 57
-            // and 65 are not carried over.
-            result.GravouRegistro = RetornaGravouRegistroAux(request.Empresa, request.Revenda, request.ItemEstoque, tipoPedido.SemEstoque, qtdAtualizaComprometido, transaction);
+            // This result is combined with GravouRegistro; earlier failures from lines 57
+            // and 65 are carried over.
+            result.GravouRegistro = RetornaGravouRegistroAux(request.Empresa, request.Revenda, request.ItemEstoque, tipoPedido.SemEstoque, qtdAtualizaComprometido, transaction) && result.GravouRegistro;
 
             AtualizaDataProvidenciaQuantidade data = new AtualizaDataProvidenciaQuantidade()
             {
