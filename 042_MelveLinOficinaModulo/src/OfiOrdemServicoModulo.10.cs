@@ -75,7 +75,7 @@ namespace MelveLin.Oficina.Modulo
                             from ILS_LOG ILO
                             left outer join ILS_COMANDO ICO on (ILO.ID_COMANDO = ICO.ID) 
                             where ILO.ID_DMS = :filtro1
-                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData,BusinessPartnerData,CustomerVehicleData,WorkshopOrder,FishInfoBox -> SubscriptionData,OrderServiceParts ->                      SubscriptionData,ShopData')
+                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData','BusinessPartnerData','CustomerVehicleData','WorkshopOrder','FishInfoBox -> SubscriptionData','OrderServiceParts -> SubscriptionData','ShopData')
                             
                             union
 
@@ -91,7 +91,7 @@ namespace MelveLin.Oficina.Modulo
                             from ILS_LOG ILO
                             left outer join ILS_COMANDO ICO on (ILO.ID_COMANDO = ICO.ID) 
                             where ILO.ID_DMS = :filtro2
-                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData,BusinessPartnerData,CustomerVehicleData,WorkshopOrder,FishInfoBox -> SubscriptionData,OrderServiceParts ->                      SubscriptionData,ShopData')
+                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData','BusinessPartnerData','CustomerVehicleData','WorkshopOrder','FishInfoBox -> SubscriptionData','OrderServiceParts -> SubscriptionData','ShopData')
                              
                             union 
 
@@ -107,7 +107,7 @@ namespace MelveLin.Oficina.Modulo
                             from ILS_LOG ILO
                             left outer join ILS_COMANDO ICO on (ILO.ID_COMANDO = ICO.ID) 
                             where ILO.ID_DMS = :filtro3
-                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData,BusinessPartnerData,CustomerVehicleData,WorkshopOrder,FishInfoBox -> SubscriptionData,OrderServiceParts-                            SubscriptionData,ShopData')
+                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData','BusinessPartnerData','CustomerVehicleData','WorkshopOrder','FishInfoBox -> SubscriptionData','OrderServiceParts -> SubscriptionData','ShopData')
                               
                             union
 
@@ -123,7 +123,7 @@ namespace MelveLin.Oficina.Modulo
                             from ILS_LOG ILO
                             left outer join ILS_COMANDO ICO on (ILO.ID_COMANDO = ICO.ID) 
                             where ILO.ID_DMS = :filtro4
-                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData,BusinessPartnerData,CustomerVehicleData,WorkshopOrder,FishInfoBox -> SubscriptionData,OrderServiceParts-                            SubscriptionData,ShopData')
+                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData','BusinessPartnerData','CustomerVehicleData','WorkshopOrder','FishInfoBox -> SubscriptionData','OrderServiceParts -> SubscriptionData','ShopData')
                               
                             union
 
@@ -139,17 +139,17 @@ namespace MelveLin.Oficina.Modulo
                             from ILS_LOG ILO
                             left outer join ILS_COMANDO ICO on (ILO.ID_COMANDO = ICO.ID) 
                             where ILO.ID_DMS = :filtro5  
-                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData,BusinessPartnerData,CustomerVehicleData,WorkshopOrder,FishInfoBox -> SubscriptionData,OrderServiceParts ->                      SubscriptionData,ShopData')
+                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData','BusinessPartnerData','CustomerVehicleData','WorkshopOrder','FishInfoBox -> SubscriptionData','OrderServiceParts -> SubscriptionData','ShopData')
                             order by 1 desc";
 
                 return DbContext.ObterLista<IntegracaoVWElsaProReserveEtkaModel>(sql, new
                 {
                     NroOS,
-                    contContato,
-                    contNroOs2E,
-                    contNroOs2I,
-                    contNroOs2R,
-                    contNroOs,
+                    filtro1 = contContato,
+                    filtro2 = contNroOs2E,
+                    filtro3 = contNroOs2I,
+                    filtro4 = contNroOs2R,
+                    filtro5 = contNroOs,
                     Contato2,
                     NroOs2E,
                     NroOs2I,
@@ -157,7 +157,7 @@ namespace MelveLin.Oficina.Modulo
                 });
             }
 
-            // Unlike the query above, this one lists each service name as its own literal in the
+            // Like the query above, this one lists each service name as its own literal in the
             // IN list.
             sql = @"select ILO.DATA_HORA DataHora, ILO.ID_SERVICO IdServico,
                                    ILO.ID_REGISTRO IdRegistro, ILO.ID_COMANDO IdComando, 
@@ -350,7 +350,7 @@ namespace MelveLin.Oficina.Modulo
             var nFOS = DbContext.ObterLista<DtsOrdemServico>(sql, pars).FirstOrDefault();
             if (nFOS != null)
             {
-                if (nFOS.PerRentabilidadePecas is not null)
+                if (nFOS.PerRentabilidadePecas is not null && ufRevenda != "R")
                 {
                     ObterRentabilidadebyPecas(Empresa, Revenda, NroOS, appDepartamentoUsuario, nroCliente, "R", "E");
                 }
