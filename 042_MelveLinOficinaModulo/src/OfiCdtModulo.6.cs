@@ -231,8 +231,8 @@ namespace MelveLin.Oficina.Modulo
                                         and DTA_INICIO < :ultimoCdt", new { request.Empresa, request.Revenda, request.Mecanico, request.NroOs, request.NroLancamento, ultimoCdt }, transaction);
                 // The key columns are joined as text to match the same service in the subquery.
                 // SQL Server needs explicit casts and "+", while the other branch uses the "||"
-                // operator. The joined values are not separated, so different key triples can
-                // produce the same text.
+                // operator. The joined values are separated by '|', so different key triples
+                // cannot produce the same text.
                 if (DbContext.IsSqlServer())
                 {
                     DbContext.Execute(@"UPDATE OFI_CDT set HORA_PADRAO = 0, HORA_COBRADA = 0
@@ -240,8 +240,8 @@ namespace MelveLin.Oficina.Modulo
                                             and REVENDA = :revenda
                                             and MECANICO = :mecanico
                                             and DTA_INICIO < :dtaInicio
-                                            and (cast(NRO_OS as varchar)+cast(NRO_LANCAMENTO as varchar)+cast(SERVICO as varchar)) in
-                                                (select cast(NRO_OS as varchar)+cast(NRO_LANCAMENTO as varchar)+cast(SERVICO as varchar)
+                                            and (cast(NRO_OS as varchar)+'|'+cast(NRO_LANCAMENTO as varchar)+'|'+cast(SERVICO as varchar)) in
+                                                (select cast(NRO_OS as varchar)+'|'+cast(NRO_LANCAMENTO as varchar)+'|'+cast(SERVICO as varchar)
                                                    from OFI_CDT
                                                   where EMPRESA = :empresa
                                                     and REVENDA = :revenda
@@ -260,8 +260,8 @@ namespace MelveLin.Oficina.Modulo
                                             and REVENDA = :revenda
                                             and MECANICO = :mecanico
                                             and DTA_INICIO < :dtaInicio
-                                            and (NRO_OS||NRO_LANCAMENTO||SERVICO) in
-                                                (SELECT NRO_OS||NRO_LANCAMENTO||SERVICO 
+                                            and (NRO_OS||'|'||NRO_LANCAMENTO||'|'||SERVICO) in
+                                                (SELECT NRO_OS||'|'||NRO_LANCAMENTO||'|'||SERVICO 
                                                    from OFI_CDT
                                                   where EMPRESA = :empresa
                                                     and REVENDA = :revenda
