@@ -112,11 +112,11 @@ namespace MelveLin.Oficina.Modulo
                 if (a.cdt.Servico > 0)
                 {
                     cdt.Servico = a.cdt.Servico;
-                    // Warranty services, and 'C' services at SCA dealers when DiminuirTPRGar is
+                    // Warranty services, and 'C' services at SCA dealers, when DiminuirTPRGar is
                     // 'S', are billed less the ValTPRGar deduction. For example, 2.0 standard
                     // hours less 0.3 gives 1.7 billed. When Servico is 0 or less, HoraCobrada
                     // stays unset.
-                    if (tpServico.TipoServicoOS == "G" || (a.infoRevenda.Marca == "SCA" && tpServico.TipoServicoOS == "C" && a.cdt.ParametroCdt.DiminuirTPRGar == 'S'))
+                    if ((tpServico.TipoServicoOS == "G" || (a.infoRevenda.Marca == "SCA" && tpServico.TipoServicoOS == "C")) && a.cdt.ParametroCdt.DiminuirTPRGar == 'S')
                     {
                         cdt.HoraCobrada = cdt.HoraPadrao - (a.cdt.ParametroCdt.ValTPRGar ?? 0);
                     }
@@ -220,7 +220,7 @@ namespace MelveLin.Oficina.Modulo
                             HoraPadrao = (double)servico.Quantidade
                         };
 
-                        if (tpServico.TipoServicoOS == "G" || (a.infoRevenda.Marca == "SCA" && tpServico.TipoServicoOS == "C" && a.cdt.ParametroCdt.DiminuirTPRGar == 'S'))
+                        if ((tpServico.TipoServicoOS == "G" || (a.infoRevenda.Marca == "SCA" && tpServico.TipoServicoOS == "C")) && a.cdt.ParametroCdt.DiminuirTPRGar == 'S')
                         {
                             cdtOutros.HoraCobrada = (double)servico.Quantidade - (a.cdt.ParametroCdt.ValTPRGar ?? 0);
 
