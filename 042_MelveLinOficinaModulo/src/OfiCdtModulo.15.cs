@@ -401,9 +401,9 @@ namespace MelveLin.Oficina.Modulo
                         {
                             iOfiCdtOutroServico.HoraCobrada = (double)iOfiServicoOutroServico.Quantidade - refObjOdu.cdt.ParametroCdt.ValTPRGar.GetValueOrDefault(0);
 
-                            // The quantity is changed only when the main service's time matches
-                            // this service's quantity within 0.001.
-                            if (CNPUtils.CompareValue(refObjOdu.ofiServicoOsModulo.BuscaTempoServicoOs(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, iOfiCdtCompletoDTO.NroOs.GetValueOrDefault(0), iOfiCdtCompletoDTO.NroLancamento.GetValueOrDefault(0), refObjOdu.transaction).GetValueOrDefault(0), iOfiServicoOutroServico.Quantidade, 0.001) == 0)
+                            // The quantity is changed only when this service's time matches
+                            // its quantity within 0.001.
+                            if (CNPUtils.CompareValue(refObjOdu.ofiServicoOsModulo.BuscaTempoServicoOs(refObjOdu.cdt.Empresa, refObjOdu.cdt.Revenda, iOfiServicoOutroServico.NroOS, iOfiServicoOutroServico.NroLancamento, refObjOdu.transaction).GetValueOrDefault(0), iOfiServicoOutroServico.Quantidade, 0.001) == 0)
                             {
                                 refObjOdu.ofiServicoOsModulo.AlteraQuantidadeServico(new AlteraQuantidadeServicoModel
                                 {
@@ -445,11 +445,11 @@ namespace MelveLin.Oficina.Modulo
 
                         if ((iOfiTipoServico.TipoServicoOS == "G" || (refObjOdu.infoRevenda.Marca == "SCA" && iOfiTipoServico.TipoServicoOS == "C")) && refObjOdu.cdt.ParametroCdt.DiminuirTPRGar == 'S')
                         {
-                            // This compares against the main entry's standard and charged times,
-                            // not this service's.
+                            // This compares against the main entry's standard time, and sets this
+                            // service's own charged time.
                             if (iOfiServicoOutroServico.Quantidade == (decimal)iOfiCdtCompletoDTO.HoraPadrao.GetValueOrDefault(0))
                             {
-                                iOfiServicoOutroServico.Quantidade = (decimal)iOfiCdtCompletoDTO.HoraCobrada.GetValueOrDefault(0);
+                                iOfiServicoOutroServico.Quantidade = (decimal)iOfiCdtOutroServico.HoraCobrada.GetValueOrDefault(0);
                             }
                         }
 
