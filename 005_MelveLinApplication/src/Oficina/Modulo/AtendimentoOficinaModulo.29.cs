@@ -141,9 +141,9 @@ namespace MelveLin.Application.Oficina.Modulo
                 sqlBuilder += @" (select (CAST(OSL.NRO_SOLICITACAO AS varchar(1000))+ ' - ' + CAST(OSL.DES_SOLICITACAO AS varchar(1000))) ";
             }
             sqlBuilder += @" from OFI_SOLICITACAO OSL
-                      where OSL.EMPRESA = OSO.EMPRESA
-                        and OSL.REVENDA = OSO.REVENDA
-                        and OSL.CONTATO = OSO.CONTATO
+                      where OSL.EMPRESA = OPO.EMPRESA
+                        and OSL.REVENDA = OPO.REVENDA
+                        and OSL.CONTATO = OPO.CONTATO
                         and OSL.NRO_SOLICITACAO = OPO.NRO_SOLICITACAO) as NroSolicitacao,
                             OPO.NRO_LANCAMENTO NroLancamento,
                             OPO.NRO_OS NroOs,
