@@ -387,8 +387,8 @@ namespace MelveLin.Oficina.Modulo
                     return false;
             }
             catch { }
-            // Any exception in the queries above ends here and the value is accepted.
-            return true;
+            // Any exception in the queries above ends here and the value is refused.
+            return false;
         }
 
         public void AlteraSituacaoOrcamentoNaoCancelada(int empresa, int revenda, long contato, int situacao, IDbTransaction transaction = null)
