@@ -194,7 +194,7 @@ internal class AutoShopOrcamentoITextEvents : PdfPageEventHelper
             PdfPCell celTelefone = new PdfPCell(Telefone);
             celTelefone.Border = 0;
 
-            Paragraph celDtAbertura = new Paragraph(Model.DataEmissao.ToString("dd/MM/yyyy hh:mm:ss"), _standardFontCabecalho);
+            Paragraph celDtAbertura = new Paragraph(Model.DataEmissao.ToString("dd/MM/yyyy HH:mm:ss"), _standardFontCabecalho);
             PdfPCell Cel08 = new PdfPCell(celDtAbertura);
             Cel08.BorderWidthLeft = 1f;
             Cel08.BorderWidthRight = 1f;
@@ -238,7 +238,7 @@ internal class AutoShopOrcamentoITextEvents : PdfPageEventHelper
 
             // The printing date is read again on every page, so pages of one report can show
             // different times.
-            Paragraph Datagravacao = new Paragraph(DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss"), _standardFontCabecalho);
+            Paragraph Datagravacao = new Paragraph(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"), _standardFontCabecalho);
             PdfPCell celDataEmissao = new PdfPCell(Datagravacao);
             celDataEmissao.BorderWidthLeft = 1f;
             celDataEmissao.BorderWidthRight = 1f;
