@@ -2416,7 +2416,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                 HorizontalAlignment = 1
             };
 
-            PdfPCell DataOs = new(new Phrase("DATA: " + DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss"), Data))
+            PdfPCell DataOs = new(new Phrase("DATA: " + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"), Data))
             {
                 BorderWidth = 200f,
                 BorderWidthTop = 0f,
@@ -2457,7 +2457,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
             Linha3.BorderWidthRight = 0f;
             Linha3.HorizontalAlignment = 0;
 
-            PdfPCell CellDataPedido = new(new Phrase("DATA PEDIDO: " + Model.Header.DataEmissao.ToString("dd/MM/yyyy hh:mm:ss") + " ", FontH1))
+            PdfPCell CellDataPedido = new(new Phrase("DATA PEDIDO: " + Model.Header.DataEmissao.ToString("dd/MM/yyyy HH:mm:ss") + " ", FontH1))
             {
                 BorderWidth = 200f,
                 BorderWidthTop = 0.3f,
