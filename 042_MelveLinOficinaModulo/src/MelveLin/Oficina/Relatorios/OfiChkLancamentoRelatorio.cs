@@ -242,9 +242,7 @@ namespace MelveLin.Oficina.Relatorios
                 PdfPCell telefoneCel = new PdfPCell(new Phrase("Telefone: " + (Relatorio.DadosHeader.DddTelefone > 0 ? Relatorio.DadosHeader.DddTelefone.ToString() : "") + " - " + (Relatorio.DadosHeader.Telefone > 0 ? Relatorio.DadosHeader.Telefone.ToString("####-####") : ""), empresaFonte));
                 telefoneCel.Border = 0;
 
-                // The format uses a 12-hour clock with no AM/PM, so a morning time and an
-                // afternoon time print the same.
-                PdfPCell dataCel = new PdfPCell(new Phrase(DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss"), empresaFonte));
+                PdfPCell dataCel = new PdfPCell(new Phrase(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"), empresaFonte));
                 dataCel.BorderWidthLeft = 1;
                 dataCel.BorderWidthRight = 1;
                 dataCel.BorderWidthBottom = 1;
