@@ -202,9 +202,7 @@ internal class BematechOrcamentoITextEvents : PdfPageEventHelper
             PdfPCell cell25 = new PdfPCell(new Paragraph("Telefone: " + (Model.DddTelefone > 0 ? Model.DddTelefone.ToString() : "") + " - " + (Model.Telefone > 0 ? Model.Telefone.ToString("####-####") : ""), fontColunas));
             cell25.Border = Rectangle.NO_BORDER;
 
-            // "hh" is the 12-hour clock and the pattern has no AM/PM marker, so 14:30 and 02:30
-            // print the same.
-            PdfPCell cell26 = new PdfPCell(new Paragraph(Model.DataEmissao.ToString("dd/MM/yyyy hh:mm:ss"), fontColunas));
+            PdfPCell cell26 = new PdfPCell(new Paragraph(Model.DataEmissao.ToString("dd/MM/yyyy HH:mm:ss"), fontColunas));
             cell26.BorderWidthLeft = 1;
             cell26.BorderWidthRight = 1;
             cell26.HorizontalAlignment = Element.ALIGN_CENTER;
@@ -239,7 +237,7 @@ internal class BematechOrcamentoITextEvents : PdfPageEventHelper
             PdfPCell cell35 = new PdfPCell(new Paragraph("Ins. Estadual: " + Model.InscricaoEstadual, fontColunas));
             cell35.Border = Rectangle.NO_BORDER;
 
-            PdfPCell cell36 = new PdfPCell(new Paragraph(DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss"), fontColunas));
+            PdfPCell cell36 = new PdfPCell(new Paragraph(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"), fontColunas));
             cell36.BorderWidthLeft = 1;
             cell36.BorderWidthRight = 1;
             cell36.BorderWidthBottom = 1;
