@@ -23,6 +23,7 @@ namespace MelveLin.Oficina.Relatorios
         private static readonly BaseFont bf = BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false);
         private static readonly Font fontH1 = new Font(bf) { Size = 10, Color = BaseColor.BLACK };
         private static readonly Font fontH2 = new Font(bf) { Size = 8, Color = BaseColor.BLACK };
+        private static readonly object travaRelatorio = new();
 
         public static class DadosRelatorio
         {
@@ -624,6 +625,7 @@ namespace MelveLin.Oficina.Relatorios
 
         public byte[] GeraRelatorio(OfiChkLancamentoChecklistRelatorioModel relatorio)
         {
+            lock (travaRelatorio)
             using (MemoryStream fs = new MemoryStream())
             {
                 // The 124pt top margin leaves room for the header table that OnEndPage writes from
