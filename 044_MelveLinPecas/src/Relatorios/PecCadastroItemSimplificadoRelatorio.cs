@@ -121,10 +121,13 @@ namespace MelveLin.Pecas.Relatorios
     /// </summary>
     public class PecCadastroItemSimplificadoRelatorio
     {
+        private static readonly object travaRelatorio = new();
+
         public byte[] GerarRelatorioItemSimplificado(RelatorioModel _relatorio)
         {
             GerRevendaModulo modRevenda = new();
             using MemoryStream memoryStream = new();
+            lock (travaRelatorio)
             using (Document document = new(PageSize.A4, 15, 15, 100, 40))
             {
                 try
