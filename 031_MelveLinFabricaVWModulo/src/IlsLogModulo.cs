@@ -115,9 +115,7 @@ namespace MelveLin.Fabrica.VW.Modulo
             var filtro11 = nroOS.ToString() + "R";
             var filtro12 = nroOS.ToString() + "G";
 
-            // The two branches differ in how ID_SERVICO is matched. The first compares against one
-            // long single-quoted literal, while the second lists each service name as its own IN
-            // item.
+            // Both branches list each service name as its own IN item.
             if (moduloIlsGatilho.ILSVWAtualizado())
             {
                 // The Contato column is bound from the contact or order key of each select.
@@ -134,7 +132,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                             from ILS_LOG ILO
                             left outer join ILS_COMANDO ICO on (ILO.ID_COMANDO = ICO.ID) 
                             where ILO.ID_DMS = :filtro1
-                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData,BusinessPartnerData,CustomerVehicleData,WorkshopOrder,FishInfoBox -> SubscriptionData,OrderServiceParts ->                      SubscriptionData,ShopData')
+                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData','BusinessPartnerData','CustomerVehicleData','WorkshopOrder','FishInfoBox -> SubscriptionData','OrderServiceParts -> SubscriptionData','ShopData')
                             
                             union
 
@@ -150,7 +148,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                             from ILS_LOG ILO
                             left outer join ILS_COMANDO ICO on (ILO.ID_COMANDO = ICO.ID) 
                             where ILO.ID_DMS = :filtro2
-                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData,BusinessPartnerData,CustomerVehicleData,WorkshopOrder,FishInfoBox -> SubscriptionData,OrderServiceParts ->                      SubscriptionData,ShopData')
+                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData','BusinessPartnerData','CustomerVehicleData','WorkshopOrder','FishInfoBox -> SubscriptionData','OrderServiceParts -> SubscriptionData','ShopData')
                              
                             union 
 
@@ -166,7 +164,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                             from ILS_LOG ILO
                             left outer join ILS_COMANDO ICO on (ILO.ID_COMANDO = ICO.ID) 
                             where ILO.ID_DMS = :filtro3
-                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData,BusinessPartnerData,CustomerVehicleData,WorkshopOrder,FishInfoBox -> SubscriptionData,OrderServiceParts-                            SubscriptionData,ShopData')
+                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData','BusinessPartnerData','CustomerVehicleData','WorkshopOrder','FishInfoBox -> SubscriptionData','OrderServiceParts -> SubscriptionData','ShopData')
                               
                             union
 
@@ -182,7 +180,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                             from ILS_LOG ILO
                             left outer join ILS_COMANDO ICO on (ILO.ID_COMANDO = ICO.ID) 
                             where ILO.ID_DMS = :filtro4
-                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData,BusinessPartnerData,CustomerVehicleData,WorkshopOrder,FishInfoBox -> SubscriptionData,OrderServiceParts-                            SubscriptionData,ShopData')
+                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData','BusinessPartnerData','CustomerVehicleData','WorkshopOrder','FishInfoBox -> SubscriptionData','OrderServiceParts -> SubscriptionData','ShopData')
                               
                             union
 
@@ -198,7 +196,7 @@ namespace MelveLin.Fabrica.VW.Modulo
                             from ILS_LOG ILO
                             left outer join ILS_COMANDO ICO on (ILO.ID_COMANDO = ICO.ID) 
                             where ILO.ID_DMS = :filtro5  
-                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData,BusinessPartnerData,CustomerVehicleData,WorkshopOrder,FishInfoBox -> SubscriptionData,OrderServiceParts ->                      SubscriptionData,ShopData')
+                              and ILO.ID_SERVICO in ('OrderService -> SubscriptionData','BusinessPartnerData','CustomerVehicleData','WorkshopOrder','FishInfoBox -> SubscriptionData','OrderServiceParts -> SubscriptionData','ShopData')
                             order by 1 desc";
                 // filtro1 to filtro5 match ID_DMS, and nroOS plus filtro6 to filtro9 fill the
                 // Contato column. The filtro6 to filtro9 members here hold values from filtro8 to
