@@ -368,6 +368,7 @@ namespace MelveLin.Oficina.Modulo
                                                                                from OFI_ORDEM_SERVICO SS
                                                                               inner join OFI_ATENDIMENTO ATEE on (SS.EMPRESA = ATEE.EMPRESA and SS.REVENDA = ATEE.REVENDA and SS.CONTATO = ATEE.CONTATO)
                                                                               where ATEE.CHASSI  = ATE.CHASSI
+                                                                                and SS.SITUACAO_OS <> 7
                                                                                 and OS.EMPRESA  = ATE.EMPRESA 
                                                                                 and OS.REVENDA  = ATE.REVENDA 
                                                                                 and OS.CONTATO  = ATE.CONTATO
