@@ -536,12 +536,11 @@ namespace MelveLin.Oficina.Modulo
 					{
 						if (tipoServico.TipoServicoOS == "G" || (tipoServico.TipoServicoOS == "C" && CNPMarcas.VerificaMarca(Marca, "SCA")))
 						{
-							if (paramCdt.PercMinTrabOsGar > 0)
+							if (paramCdt.PercMinTrabOsGar > 0 && Filtro.Tpr > 0)
 							{
 								// Percent done = (hours already logged on this service plus this
 								// entry's hours) × 100 / Tpr. Example: 1.5 h logged plus 0.5 h new
-								// with Tpr 4 gives 50. A zero Tpr throws DivideByZeroException,
-								// which is not caught here.
+								// with Tpr 4 gives 50. A service with no Tpr isn't held to the minimum.
 								var MostraPercentual = (ofiCdtModulo.VerificaTempoCdt(Filtro.Empresa, Filtro.Revenda, Filtro.NroOs.Value, Filtro.Servico.Value)
 									+ Math.Round((decimal)CNPUtils.MinuteSpan(Filtro.DataInicial, Filtro.DataFinal) / 60, 2)) * 100 / Filtro.Tpr;
 								// Closing a warranty service fails when this falls below
@@ -737,10 +736,10 @@ namespace MelveLin.Oficina.Modulo
 				}
 
 				// For edits the warranty minimum is enforced whether or not the service is being
-				// closed. Servico must have a value, and a zero Tpr divides by zero.
+				// closed. Servico must have a value; a service with no Tpr isn't held to the minimum.
 				if (tipoServico.TipoServicoOS == "G" || (tipoServico.TipoServicoOS == "C" && CNPMarcas.VerificaMarca(Marca, "SCA")))
 				{
-					if (paramCdt.PercMinTrabOsGar > 0)
+					if (paramCdt.PercMinTrabOsGar > 0 && Filtro.Tpr > 0)
 					{
 						var MostraPercentual = (ofiCdtModulo.VerificaTempoCdt(Filtro.Empresa, Filtro.Revenda, Filtro.NroOs, Filtro.Servico.Value)
 							+ Math.Round((decimal)CNPUtils.MinuteSpan(Filtro.DataInicial, Filtro.DataFinal) / 60, 2)) * 100 / Filtro.Tpr;
