@@ -74,13 +74,13 @@ namespace MelveLin.Infra.Modulos
                 // all exist.
                 idSeq = DbContext.ExecuteScalarRaw<long?>("SELECT COALESCE(MAX(ID), 0) + 1 FROM GER_LOG_SQL");
 
-                var inserirTransacao = @"INSERT INTO GER_LOG_SQL (ID, USUARIO, DATA_GERACAO) VALUES (:idSeq, 0, :DataAtual )";
+                var inserirTransacao = @"INSERT INTO GER_LOG_SQL (ID, USUARIO, DATA_GERACAO) VALUES (:idSeq, 0, :dataAtual )";
 
                 DbContext.ExecuteCommand(inserirTransacao, new { idSeq = idSeq, dataAtual = DateTime.Now });
 
                 var newId = DbContext.ExecuteScalarRaw<long?>("SELECT COALESCE(MAX(ID), 0) + 1 FROM GER_LOG_SQL_CLOB");
 
-                inserirTransacao = @"INSERT INTO GER_LOG_SQL_CLOB (ID, ID_LOG_SQL, SQL, DTA_EXEC, TIPO) VALUES ( :id, :idSeq, :sql, :DataAtual, 'D' )";
+                inserirTransacao = @"INSERT INTO GER_LOG_SQL_CLOB (ID, ID_LOG_SQL, SQL, DTA_EXEC, TIPO) VALUES ( :id, :idSeq, :sql, :dataAtual, 'D' )";
 
                 // ID gets newId, newId+1 and newId+2 in the three inserts, and ID_LOG_SQL gets
                 // the header id.
