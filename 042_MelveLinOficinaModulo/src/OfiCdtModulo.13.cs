@@ -56,9 +56,9 @@ namespace MelveLin.Oficina.Modulo
             if (tipoServico == "G" || (marca.Marca == "SCA" && tipoServico == "C"))
             {
                 double perc = parametroCDT.PercMinTrabOsGar.GetValueOrDefault(0);
-                // A missing or zero percentage disables the check, and an empty message is
-                // returned.
-                if (perc > 0)
+                // A missing or zero percentage, or a service with no standard time, disables
+                // the check, and an empty message is returned.
+                if (perc > 0 && tpr > 0)
                 {
                     const string sql2 = @"select sum(HORA_REAL) TOTAL 
                         from OFI_CDT 
