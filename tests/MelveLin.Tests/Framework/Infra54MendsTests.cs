@@ -60,10 +60,10 @@ namespace MelveLin.Tests.Framework
         [Fact]
         public void CompatBanco_keeps_the_names_around_a_concatenation_without_spaces()
         {
-            var sqlServer = "SELECT NOME||SOBRENOME FROM GER_USUARIO".CompatBanco("SQLSERVER");
+            var sqlServer = "SELECT NOME||CIDADE FROM GER_USUARIO".CompatBanco("SQLSERVER");
 
             Assert.Contains("NOME", sqlServer);
-            Assert.Contains("SOBRENOME", sqlServer);
+            Assert.Contains("CIDADE", sqlServer);
             Assert.DoesNotContain("||", sqlServer);
         }
     }
