@@ -1249,9 +1249,9 @@ namespace MelveLin.Oficina.Modulo
                     else
                     {
                         // The timetable's day end is put on horaIni's date before comparing with
-                        // dTmTermino.
+                        // dTmTermino. A day end of 00:00 (no timetable found) has no overflow.
                         dTmFim = horaIni.Date + dTmFim.TimeOfDay;
-                        if (CompareDateTime(dTmTermino, dTmFim) > 0)  //Comparar quando passar do Dia
+                        if (dTmFim.TimeOfDay > TimeSpan.Zero && CompareDateTime(dTmTermino, dTmFim) > 0)  //Comparar quando passar do Dia
                         {
                             dbMinutosExtrapolados = dTmTermino.TimeOfDay.MinutesBetween(dTmFim.TimeOfDay);
 

@@ -45,5 +45,16 @@ namespace MelveLin.Tests.Oficina
 
             Assert.Equal(2.5, horas);
         }
+
+        [Fact]
+        public void A_job_of_a_mechanic_without_a_timetable_ends_after_its_plain_minutes()
+        {
+            // The timetable query finds no row, so there is no day end for the job to run past.
+            var modulo = ContextoGravado.Modulo<MntProgramacaoMecanicoModulo>(ContextoGravado.Novo().Contexto);
+
+            var fim = modulo.CalculaTerminoAgendamento(new DateTime(2026, 3, 2, 10, 0, 0), 90, false, 1, 1, 7);
+
+            Assert.Equal(new DateTime(2026, 3, 2, 11, 30, 0), fim);
+        }
     }
 }
