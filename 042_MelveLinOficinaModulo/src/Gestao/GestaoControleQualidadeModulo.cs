@@ -51,14 +51,16 @@ namespace MelveLin.Oficina.Modulo.Gestao
                 // requests match it.
                 sql = $@" select count (*) as Total,
                                  count (case
-                                        when exists (select 1 from OFI_SOLICITACAO OS
-								  where OS.EMPRESA = OOS.EMPRESA
-								  and OS.REVENDA = OOS.REVENDA
-								  and OS.CONTATO = OOS.CONTATO
-								  and OS.NOVO_DEFEITO = 'S') then 1
+                                        when (OS.CONTATO is not null) then 1
                                         else null
                                         end) as TotalNOk
                                   from OFI_ORDEM_SERVICO OOS
+								  left join (select distinct EMPRESA, REVENDA, CONTATO
+								  from OFI_SOLICITACAO
+								  where NOVO_DEFEITO = 'S') OS on
+								  (OS.EMPRESA = OOS.EMPRESA
+								  and OS.REVENDA = OOS.REVENDA
+								  and OS.CONTATO = OOS.CONTATO)
                                  where OOS.DTA_EMISSAO between :dtaInicio
                                                            and :dtaFim
                                    and OOS.EMPRESA = :empresa ";
@@ -131,14 +133,16 @@ namespace MelveLin.Oficina.Modulo.Gestao
                 // the same way.
                 sql = $@" select count (*) as Total,
                                  count (case
-                                        when exists (select 1 from OFI_SOLICITACAO OS
-								  where OS.EMPRESA = OOS.EMPRESA
-								  and OS.REVENDA = OOS.REVENDA
-								  and OS.CONTATO = OOS.CONTATO
-								  and OS.NOVO_DEFEITO = 'S') then 1
+                                        when (OS.CONTATO is not null) then 1
                                         else null
                                         end) as TotalNOk
                                   from OFI_ORDEM_SERVICO OOS
+								  left join (select distinct EMPRESA, REVENDA, CONTATO
+								  from OFI_SOLICITACAO
+								  where NOVO_DEFEITO = 'S') OS on
+								  (OS.EMPRESA = OOS.EMPRESA
+								  and OS.REVENDA = OOS.REVENDA
+								  and OS.CONTATO = OOS.CONTATO)
                                  where OOS.DTA_EMISSAO between :dtaInicio
                                                            and :dtaFim
                                    and OOS.EMPRESA = :empresa ";
