@@ -707,7 +707,7 @@ namespace MelveLin.Oficina
                 tempoSelecionado = request.QtdHoras.GetValueOrDefault();
             }
             var result = new ValidaDadosServicoResult();
-            if (!request.AlteraServico && !VerServico(request.ServicosSelecionados, request.ServicoNovoSelecionado)
+            if (!request.AlteraServico && (request.ServicosSelecionados == null || !VerServico(request.ServicosSelecionados, request.ServicoNovoSelecionado))
                 && request.SolicitaQtd
                 && string.IsNullOrEmpty(request.Maodeobra2))
             {
