@@ -156,7 +156,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop.Modulo
                 }
             };
 
-            foreach (var loja in (relatorio.FiltroPesquisa.EmpresasRevendas ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList().OrderBy(x => x))
+            foreach (var loja in (string.IsNullOrEmpty(relatorio.FiltroPesquisa.EmpresasRevendas) ? string.Join(",", dadosRelatorio.Select(x => x.Empresa + "." + x.Revenda).Distinct()) : relatorio.FiltroPesquisa.EmpresasRevendas).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList().OrderBy(x => x))
             {
                 filtroColunas.Add(new FiltroRelatorioBaseModel
                 {
