@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace MelveLin.Pecas.Relatorios
 {
     /// <summary>
-    /// Static fields are shared by every report in the process, so concurrent reports overwrite
-    /// each other.
+    /// Static fields are shared by every report in the process, so the report that fills them
+    /// (PecCadastroItemSimplificadoRelatorio) runs one at a time under its lock.
     /// </summary>
     public static class DadosRelatorio
     {
