@@ -253,8 +253,9 @@ namespace MelveLin.Oficina.Modulo
                         {
                             servico.DtaInicioServico = a.dataInicial;
                         }
-                        // The service quantity is set to this entry's own billed hours.
-                        if (tpServico.TipoServicoOS == "G" || (a.infoRevenda.Marca == "SCA" && tpServico.TipoServicoOS == "C" && a.cdt.ParametroCdt.DiminuirTPRGar == 'S' && servico.Quantidade == (decimal)(cdt.HoraPadrao ?? 0)))
+                        // The service quantity is set to this entry's own billed hours, only while
+                        // it still equals the main entry's standard hours.
+                        if ((tpServico.TipoServicoOS == "G" || (a.infoRevenda.Marca == "SCA" && tpServico.TipoServicoOS == "C")) && a.cdt.ParametroCdt.DiminuirTPRGar == 'S' && servico.Quantidade == (decimal)(cdt.HoraPadrao ?? 0))
                         {
                             servico.Quantidade = (decimal)(cdtOutros.HoraCobrada ?? 0);
                         }
