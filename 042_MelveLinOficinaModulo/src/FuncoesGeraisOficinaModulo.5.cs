@@ -674,20 +674,13 @@ namespace MelveLin.Oficina.Modulo
             void GravaKits(string EmpresaAux, string RevendaAux, string Contato, string IdSin, string TipoServico)
             {
                 bool insKit = false;
-                string TServ = "";
                 int seq = 0;
                 int seqPac = 0;
                 int seqItem = 0;
 
                 // C stands for the merged E and R types and selects both of them.
-                if (TipoServico == "C")
-                {
-                    TServ = "'E','R'";
-                }
-                else
-                {
-                    TServ = "'" + TipoServico + "'";
-                }
+                string tipoServicoAux = TipoServico == "C" ? "E" : TipoServico;
+                string tipoServicoAux2 = TipoServico == "C" ? "R" : TipoServico;
 
                 comando = @"Select 'S' TIPO,                                                    
                            PK.KIT,                                                        
@@ -802,7 +795,7 @@ namespace MelveLin.Oficina.Modulo
 
                 // Parts of the same kit and stock item are grouped and their quantities summed, so
                 // one part appears once per kit.
-                List<IDictionary<string, object>> drh = DbContext.ToListDictionary(comando, new { EmpresaAux, RevendaAux, Contato, tipoServicoAux = TipoServico == "C" ? "E" : TipoServico, tipoServicoAux2 = TipoServico == "C" ? "R" : TipoServico });
+                List<IDictionary<string, object>> drh = DbContext.ToListDictionary(comando, new { EmpresaAux, RevendaAux, Contato, tipoServicoAux, tipoServicoAux2 });
 
                 if (drh != null && drh.Count > 0)
                 {
@@ -896,7 +889,7 @@ namespace MelveLin.Oficina.Modulo
                                      and PPK.KIT     = :Kit
                                    Order By KIT, TIPO";
 
-                            IDictionary<string, object> dr2 = DbContext.ToDictionary(comando, new { EmpresaAux, RevendaAux, Contato, tipoServicoAux = TipoServico == "C" ? "E" : TipoServico, tipoServicoAux2 = TipoServico == "C" ? "R" : TipoServico, Kit = linhap["KIT"].ToString() });
+                            IDictionary<string, object> dr2 = DbContext.ToDictionary(comando, new { EmpresaAux, RevendaAux, Contato, tipoServicoAux, tipoServicoAux2, Kit = linhap["KIT"].ToString() });
 
                             // insKit stays as set here for every row of this kit, so it decides
                             // whether all of that kit's items are written.
@@ -989,17 +982,10 @@ namespace MelveLin.Oficina.Modulo
             // 90. With quantity 0 the whole discount is subtracted.
             void GravaServicos(string EmpresaAux, string RevendaAux, string Contato, string IdSin, string TipoServico)
             {
-                string TServ = "";
                 int seqServ = 0;
 
-                if (TipoServico == "C")
-                {
-                    TServ = "'E','R'";
-                }
-                else
-                {
-                    TServ = "'" + TipoServico + "'";
-                }
+                string tipoServicoAux = TipoServico == "C" ? "E" : TipoServico;
+                string tipoServicoAux2 = TipoServico == "C" ? "R" : TipoServico;
 
                 // COD_SEQ_PAC_SIN is the largest package code already recorded for the same
                 // factory service, or -1 when there is none.
@@ -1055,7 +1041,7 @@ namespace MelveLin.Oficina.Modulo
                       and OS.CONTATO = :Contato
                       and OS.TIPO_SERVICO_OS in ( :tipoServicoAux, :tipoServicoAux2 )";
 
-                List<IDictionary<string, object>> drh = DbContext.ToListDictionary(comando, new { EmpresaAux, RevendaAux, Contato, tipoServicoAux = TipoServico == "C" ? "E" : TipoServico, tipoServicoAux2 = TipoServico == "C" ? "R" : TipoServico });
+                List<IDictionary<string, object>> drh = DbContext.ToListDictionary(comando, new { EmpresaAux, RevendaAux, Contato, tipoServicoAux, tipoServicoAux2 });
 
                 if (drh != null && drh.Count > 0)
                 {
@@ -1108,16 +1094,8 @@ namespace MelveLin.Oficina.Modulo
             // quantity 0 depends on how the database handles division by zero.
             void GravaPecasOS(string EmpresaAux, string RevendaAux, string Contato, string IDSin, string TipoServico)
             {
-                string TServ = "";
-
-                if (TipoServico == "C")
-                {
-                    TServ = "'E','R'";
-                }
-                else
-                {
-                    TServ = "'" + TipoServico + "'";
-                }
+                string tipoServicoAux = TipoServico == "C" ? "E" : TipoServico;
+                string tipoServicoAux2 = TipoServico == "C" ? "R" : TipoServico;
 
                 // COD_SEQ_PAC_SIN is the largest package code already recorded for the same
                 // factory part, or -1 when there is none.
@@ -1154,7 +1132,7 @@ namespace MelveLin.Oficina.Modulo
                       and OPO.CONTATO = :Contato
                       and OS.TIPO_SERVICO_OS in ( :tipoServicoAux, :tipoServicoAux2 )";
 
-                List<IDictionary<string, object>> drh = DbContext.ToListDictionary(comando, new { EmpresaAux, RevendaAux, Contato, tipoServicoAux = TipoServico == "C" ? "E" : TipoServico, tipoServicoAux2 = TipoServico == "C" ? "R" : TipoServico });
+                List<IDictionary<string, object>> drh = DbContext.ToListDictionary(comando, new { EmpresaAux, RevendaAux, Contato, tipoServicoAux, tipoServicoAux2 });
 
                 if (drh != null && drh.Count > 0)
                 {
