@@ -538,6 +538,8 @@ namespace MelveLin.Oficina.Modulo {
                     }
                 }
             }
+            // The quote numbers read above, bound as a list by every statement below.
+            var nrosOrcamento = orcamentos.Split(',').Select(o => o.Trim().ToLong()).ToList();
 
             // All quote clean-up on the source contact is skipped when none of the moved requests
             // referenced a quote.
@@ -555,7 +557,7 @@ namespace MelveLin.Oficina.Modulo {
                     DbContext.Execute(sql, new {Empresa,
                                                 Revenda,
                                                 Contato,
-                                                orcamentosPExclusao = orcamentos.Split(',').Select(o => o.Trim().ToLong())}, conexao, true);
+                                                orcamentosPExclusao = nrosOrcamento}, conexao, true);
                 } catch {
                     retorno = 0;
                 }
@@ -577,7 +579,7 @@ namespace MelveLin.Oficina.Modulo {
                                                  Empresa,
                                                  Revenda,
                                                  Contato,
-                                                 orcamentosPExclusao = orcamentos.Split(',').Select(o => o.Trim().ToLong())}, conexao, true);
+                                                 orcamentosPExclusao = nrosOrcamento}, conexao, true);
                 } catch {
                     retorno = 0;
                 }
@@ -595,7 +597,7 @@ namespace MelveLin.Oficina.Modulo {
                     DbContext.Execute(sql, new { Empresa,
                                                  Revenda,
                                                  Contato,
-                                                 orcamentosPExclusao = orcamentos.Split(',').Select(o => o.Trim().ToLong())}, conexao, true);
+                                                 orcamentosPExclusao = nrosOrcamento}, conexao, true);
                 } catch {
                     retorno = 0;
                 }
@@ -611,7 +613,7 @@ namespace MelveLin.Oficina.Modulo {
                     DbContext.Execute(sql, new { Empresa,
                                                  Revenda,
                                                  Contato,
-                                                 orcamentosPExclusao = orcamentos.Split(',').Select(o => o.Trim().ToLong())}, conexao, true);
+                                                 orcamentosPExclusao = nrosOrcamento}, conexao, true);
                 } catch {
                     retorno = 0;
                 }
@@ -628,7 +630,7 @@ namespace MelveLin.Oficina.Modulo {
                     DbContext.Execute(sql, new { Empresa,
                                                  Revenda,
                                                  Contato,
-                                                 orcamentosPExclusao = orcamentos.Split(',').Select(o => o.Trim().ToLong())}, conexao, true);
+                                                 orcamentosPExclusao = nrosOrcamento}, conexao, true);
                 } catch {
                     retorno = 0;
                 }
