@@ -251,15 +251,15 @@ namespace MelveLin.Oficina.Modulo
                              and ORC.CONTATO = SOL.CONTATO
                              and ORC.NRO_ORCAMENTO = SOL.NRO_ORCAMENTO
                              and (ORC.APROVADO is null or ORC.APROVADO = 'N')";
-                dadosFabrica = DbContext.ToDictionary(sql, new { Empresa, Revenda, Contato }, conexao);
-                if (dadosFabrica != null)
+                var solicitacoesOrcNaoAprovado = DbContext.ToListDictionary(sql, new { Empresa, Revenda, Contato }, conexao, true);
+                if (solicitacoesOrcNaoAprovado.Count > 0)
                 {
                     // retSol records that the contact has requests linked to an unapproved
                     // estimate, or requests with no estimate. When the workshop requires estimate
                     // authorization, this alone makes the method return 3 (estimate pending).
                     retSol = true;
 
-                    foreach (var item in DbContext.ToListDictionary(sql, new { Empresa, Revenda, Contato }, conexao, true))
+                    foreach (var item in solicitacoesOrcNaoAprovado)
                     {
                         if (TrocarTipoServExt)
                         {
@@ -326,11 +326,11 @@ namespace MelveLin.Oficina.Modulo
                                and REVENDA = :Revenda
                                and CONTATO = :Contato
                                and NRO_ORCAMENTO is null";
-                    dadosFabrica = DbContext.ToDictionary(sql, new { Empresa, Revenda, Contato }, conexao);
-                    if (dadosFabrica != null)
+                    var solicitacoesSemOrcamento = DbContext.ToListDictionary(sql, new { Empresa, Revenda, Contato }, conexao, true);
+                    if (solicitacoesSemOrcamento.Count > 0)
                     {
                         retSol = true;
-                        foreach (var item in DbContext.ToListDictionary(sql, new { Empresa, Revenda, Contato }, conexao, true))
+                        foreach (var item in solicitacoesSemOrcamento)
                         {
                             if (TrocarTipoServExt)
                             {
@@ -395,10 +395,10 @@ namespace MelveLin.Oficina.Modulo
                                  and REVENDA = :Revenda
                                  and CONTATO = :Contato
                                  and NRO_ORCAMENTO is not null";
-                        dadosFabrica = DbContext.ToDictionary(sql, new { Empresa, Revenda, Contato }, conexao);
-                        if (dadosFabrica != null)
+                        var solicitacoesComOrcamento = DbContext.ToListDictionary(sql, new { Empresa, Revenda, Contato }, conexao, true);
+                        if (solicitacoesComOrcamento.Count > 0)
                         {
-                            foreach (var item in DbContext.ToListDictionary(sql, new { Empresa, Revenda, Contato }, conexao, true))
+                            foreach (var item in solicitacoesComOrcamento)
                             {
                                 // The TIPO_SERVICO_OS value is read without the null-conditional
                                 // operator here. A null value throws.
