@@ -91,6 +91,10 @@ namespace MelveLin.Oficina.Modulo
                 var tipoServicoOs = DbContext.ToListDictionary(sql, new { Empresa, Revenda, Contato }, conexao);
                 if (tipoServicoOs != null && tipoServicoOs.Count > 0)
                 {
+                    // Whether the type is an entry of a comma-separated configured list, whose
+                    // entries may be quoted.
+                    static bool TipoNaLista(string lista, string tipo) => lista.Split(',').Select(t => t.Trim().Trim('\'')).Contains(tipo);
+
                     foreach (var ret in tipoServicoOs)
                     {
                         if (PermitirOSExtMesmaTipo)
@@ -101,7 +105,7 @@ namespace MelveLin.Oficina.Modulo
                                 // This is a lookup in the comma-separated configured list. A
                                 // match decides whether the later query is narrowed by
                                 // the configured types.
-                                if (tiposervExt.Split(',').Select(t => t.Trim().Trim('\'')).Contains(ret["TIPO_SERVICO"]?.ToString()))
+                                if (TipoNaLista(tiposervExt, ret["TIPO_SERVICO"]?.ToString()))
                                     PermiteEXT = true;
                             }
                         }
@@ -111,7 +115,7 @@ namespace MelveLin.Oficina.Modulo
                             if (ret["TIPO_SERVICO_OS"]?.ToString() == "I")
                             {
                                 PermitirOSInt = true;
-                                if (tiposervInt.Split(',').Select(t => t.Trim().Trim('\'')).Contains(ret["TIPO_SERVICO"]?.ToString()))
+                                if (TipoNaLista(tiposervInt, ret["TIPO_SERVICO"]?.ToString()))
                                     PermiteI = true;
                             }
                         }
@@ -121,7 +125,7 @@ namespace MelveLin.Oficina.Modulo
                             if (ret["TIPO_SERVICO_OS"]?.ToString() == "R")
                             {
                                 PermitirOSRev = true;
-                                if (tiposervRev.Split(',').Select(t => t.Trim().Trim('\'')).Contains(ret["TIPO_SERVICO"]?.ToString()))
+                                if (TipoNaLista(tiposervRev, ret["TIPO_SERVICO"]?.ToString()))
                                     PermiteRev = true;
                             }
                         }
@@ -131,7 +135,7 @@ namespace MelveLin.Oficina.Modulo
                             if (ret["TIPO_SERVICO_OS"]?.ToString() == "G")
                             {
                                 PermitirOSGar = true;
-                                if (tiposervGar.Split(',').Select(t => t.Trim().Trim('\'')).Contains(ret["TIPO_SERVICO"]?.ToString()))
+                                if (TipoNaLista(tiposervGar, ret["TIPO_SERVICO"]?.ToString()))
                                     PermiteG = true;
                             }
                         }
