@@ -89,7 +89,6 @@ namespace MelveLin.Oficina.Modulo
                             var ofiProgOficina = OfiProgramacaoOficinaModulo.SelecionaProgramacaoOficinaCdt(request.Empresa, request.Revenda, request.InformacaoMecanico.Mecanico, request.DataInicioCdt.GetValueOrDefault(DateTime.Now));
 
                             bool agendamentoIgual = true;
-                            var qtdeAgendamento = ofiProgOficina.Count;
                             var restanteServico = 0;
 
                             if (ofiProgOficina.Count > 0)
@@ -115,17 +114,12 @@ namespace MelveLin.Oficina.Modulo
                                     }
                                     if (agendamentoIgual == false)
                                     {
-                                        // Deletes the current item's schedule entry once, while
-                                        // qtdeAgendamento is positive.
-                                        if (qtdeAgendamento > 0)
-                                        {
-                                            // Uses request.CodigoMecanico, not
-                                            // InformacaoMecanico.Mecanico as the select above
-                                            // does, so a null code deletes for mecanico 0.
-                                            OfiProgramacaoOficinaModulo.ExcluiRegistroOfiProgramacaoOficina(request.Empresa, request.Revenda, request.CodigoMecanico ?? 0, item.DtaAgendamento);
-                                        }
+                                        // Deletes the current item's schedule entry once.
+                                        // Uses request.CodigoMecanico, not
+                                        // InformacaoMecanico.Mecanico as the select above
+                                        // does, so a null code deletes for mecanico 0.
+                                        OfiProgramacaoOficinaModulo.ExcluiRegistroOfiProgramacaoOficina(request.Empresa, request.Revenda, request.CodigoMecanico ?? 0, item.DtaAgendamento);
                                     }
-                                    qtdeAgendamento--;
                                     restanteServico++;
                                 }
                             }
