@@ -590,7 +590,7 @@ namespace MelveLin.Oficina
         private void AdicionaServico(PreSelecionaServicoRequest request, PreSelecionaServicoResult result,
             GerRevendaCompleto gerRevenda, bool usaPAFCEF, bool usaNFCE, bool homologacao, string marca)
         {
-            if (request.ServicosSelecionados != null && VerServico(request.ServicosSelecionados, request.ServicoNovoSelecionado))
+            if (VerServico(request.ServicosSelecionados, request.ServicoNovoSelecionado))
             {
                 result.MensagemAlerta += "\r\nEste item já foi selecionado.";
                 return;
@@ -665,7 +665,7 @@ namespace MelveLin.Oficina
         /// </summary>
         public bool VerServico(List<ServicoSelecionadoModel> servicos, ServicoSelecionadoModel servico)
         {
-            return servicos.Exists(x => x.Servico == servico.Servico);
+            return servicos != null && servicos.Exists(x => x.Servico == servico.Servico);
         }
 
         /// <summary>
@@ -707,7 +707,7 @@ namespace MelveLin.Oficina
                 tempoSelecionado = request.QtdHoras.GetValueOrDefault();
             }
             var result = new ValidaDadosServicoResult();
-            if (!request.AlteraServico && (request.ServicosSelecionados == null || !VerServico(request.ServicosSelecionados, request.ServicoNovoSelecionado))
+            if (!request.AlteraServico && !VerServico(request.ServicosSelecionados, request.ServicoNovoSelecionado)
                 && request.SolicitaQtd
                 && string.IsNullOrEmpty(request.Maodeobra2))
             {
