@@ -156,7 +156,11 @@ namespace MelveLin.Oficina.Relatorios.AutoShop.Modulo
                 }
             };
 
-            foreach (var loja in (string.IsNullOrEmpty(relatorio.FiltroPesquisa.EmpresasRevendas) ? string.Join(",", dadosRelatorio.Select(x => x.Empresa + "." + x.Revenda).Distinct()) : relatorio.FiltroPesquisa.EmpresasRevendas).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList().OrderBy(x => x))
+            // Without a branch filter, the branches found in the data become the columns.
+            var lojas = string.IsNullOrEmpty(relatorio.FiltroPesquisa.EmpresasRevendas)
+                ? dadosRelatorio.Select(x => x.Empresa + "." + x.Revenda).Distinct()
+                : relatorio.FiltroPesquisa.EmpresasRevendas.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            foreach (var loja in lojas.OrderBy(x => x))
             {
                 filtroColunas.Add(new FiltroRelatorioBaseModel
                 {
