@@ -155,10 +155,14 @@ namespace MelveLin.Oficina.Modulo
                             break;
                     }
                 }
+                else
+                {
+                    continue;
+                }
 
                 // Only a single scalar is read for each invoice pair, so one order number is added
                 // per row of notas, even when several orders would match.
-                int? nrOs = DbContext.ObterScalar<int?>(sqlOSPendentes);
+                int? nrOs = DbContext.ObterScalar<int?>(sqlOSPendentes, request);
                 // Null or non-positive results are skipped, so pairs without a matching order add
                 // nothing to the list.
                 if (nrOs != null && nrOs > 0)
