@@ -55,11 +55,12 @@ namespace MelveLin.Oficina.Modulo
             // NumeroOS.Value throws when the request carries no order number, so this method
             // requires an existing order.
             var ofiOrdemServico = this.ObterOrdemServicoSimplificado(codigoEmpresa, codigoRevenda, request.RetornoDataSet.ItemOs.NumeroOS.Value);
-            // CodigoContato.Value is read unconditionally here, even though the Scania driver
-            // block below checks it for null; a request without a contact fails at this line
-            // before that check is reached.
-            var ofiAtendimento = this.ObterOfiAtendimentoAux(request.RetornoDataSet.ItemOs.CodigoEmpresa,
-              request.RetornoDataSet.ItemOs.CodigoRevenda, request.RetornoDataSet.ItemOs.CodigoContato.Value);
+            // The attendance record is read only when the request carries a contact; without one
+            // the attendance fields below are left empty.
+            var ofiAtendimento = request.RetornoDataSet.ItemOs.CodigoContato != null
+              ? this.ObterOfiAtendimentoAux(request.RetornoDataSet.ItemOs.CodigoEmpresa,
+                  request.RetornoDataSet.ItemOs.CodigoRevenda, request.RetornoDataSet.ItemOs.CodigoContato.Value)
+              : null;
 
             mnt.Cabecalho = new MntOrdemServicoDadosGeraisCabecalho
             {
@@ -157,6 +158,8 @@ namespace MelveLin.Oficina.Modulo
                 mnt.AbaAtendimentoExterno.AbaVisivel = request.RetornoDataSet.DadosOfiAtendimento.TipoAtendimento == 'E';
             }
 
+            if (ofiAtendimento != null)
+            {
             mnt.AbaAtendimentoExterno.Contato = ofiAtendimento.NomeContato;
             mnt.AbaAtendimentoExterno.Mecanico = ofiAtendimento.Mecanico;
             mnt.AbaAtendimentoExterno.DataVisita = ofiAtendimento.DataAgendamento;
@@ -172,6 +175,7 @@ namespace MelveLin.Oficina.Modulo
             mnt.AbaAtendimentoExterno.Complemento = ofiAtendimento.Complemento;
             mnt.AbaAtendimentoExterno.Numero = ofiAtendimento.Numero;
             mnt.AbaAtendimentoExterno.Via = ofiAtendimento.TipoVia;
+            }
             mnt.AbaCodigoSiebelTicket = new MntOrdemServicoDadosGeraisAbaCodigoSiebel();
             // Ticket tab visibility follows the "CHRY" brand code, but the code and ticket number
             // are copied for every brand.
@@ -229,11 +233,13 @@ namespace MelveLin.Oficina.Modulo
             if (dadosMarca.Marca == "SCA")
             {
                 mnt.AbaDadosDetalhamentoOSScania.AbaVisivel = true;
-                // Uses CodigoContato.Value again; a Scania order without a contact already failed
-                // at the attendance read above.
-                objAuxOsDetScania = RetornaOrdemServicoDetalheScania(request.RetornoDataSet.ItemOs.CodigoEmpresa,
+                // Uses CodigoContato.Value when present; a Scania order without a contact gets the
+                // default detail values below.
+                objAuxOsDetScania = request.RetornoDataSet.ItemOs.CodigoContato != null
+                                            ? RetornaOrdemServicoDetalheScania(request.RetornoDataSet.ItemOs.CodigoEmpresa,
                                             request.RetornoDataSet.ItemOs.CodigoRevenda, request.RetornoDataSet.ItemOs.CodigoContato.Value,
-                                            request.RetornoDataSet.ItemOs.NumeroOS.Value);
+                                            request.RetornoDataSet.ItemOs.NumeroOS.Value)
+                                            : null;
                 // Without a stored detail row the tab is pre-filled with defaults: no Assistance
                 // flag, checklist allocation 'N', and the dealer's default order type.
                 if (objAuxOsDetScania != null)
