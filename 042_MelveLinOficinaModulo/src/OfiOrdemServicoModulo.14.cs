@@ -173,7 +173,7 @@ namespace MelveLin.Oficina.Modulo
             // invoiced only if it ended after the latest invoice's entry/exit date. Closing then
             // uses the internal end date, tipo "I" and invoice number 0 instead of the latest
             // invoice.
-            if (!servInterno && retornoOs.ServicoInterno == 9)
+            if (!servInterno && retornoOs != null && retornoOs.ServicoInterno == 9)
                 if (retornoOs.DtaFimInterno > dataSaida)
                 {
                     servInterno = true;
@@ -583,9 +583,8 @@ namespace MelveLin.Oficina.Modulo
             {
                 if (request.DadosOfiAtendimento.Departamento != departamento)
                 {
-                    // The department type is looked up for the department already on the service
-                    // visit, not for the new one. A missing department is looked up as 0.
-                    if (moduloFunGerais.BuscaTipoDepartamento(request.ItemOs.CodigoEmpresa, request.ItemOs.CodigoRevenda, request.DadosOfiAtendimento.Departamento.GetValueOrDefault(0)) != "O")
+                    // The department type is looked up for the newly selected department.
+                    if (moduloFunGerais.BuscaTipoDepartamento(request.ItemOs.CodigoEmpresa, request.ItemOs.CodigoRevenda, departamento.GetValueOrDefault(0)) != "O")
                         throw new BeltaroException("O departamento selecionado não pertence a oficina\r\n\r\nAcesse a aba [Informações Gerais] e ajuste o campo [Departamento(54)].\r\n\r\nPara correção definitiva, o departamento do usuário em questão deve ser ajustado em: [Faturamento - Cadastros - Vendedores - Cadastro de Vendedores]. ", (StackTrace)null, new int?(412), "");
                 }
             }
