@@ -188,15 +188,15 @@ namespace MelveLin.Oficina.Modulo
                 }
                 if (pFiltro.ItemOs.ServicoExterno == "1" || pFiltro.ItemOs.ServicoExterno == "8" || pFiltro.ItemOs.ServicoExterno == "9")
                 {
-                    Interno = "E";
+                    Scania = "E";
                 }
                 if (pFiltro.ItemOs.ServicoGarantia == 1 || pFiltro.ItemOs.ServicoGarantia == 8 || pFiltro.ItemOs.ServicoGarantia == 9)
                 {
-                    Interno = "G";
+                    Garantia = "G";
                 }
                 if (pFiltro.ItemOs.ServicoRevisao == 1 || pFiltro.ItemOs.ServicoRevisao == 8 || pFiltro.ItemOs.ServicoRevisao == 9)
                 {
-                    Interno = "R";
+                    Revisao = "R";
                 }
                 if (pFiltro.Marca == "SCA")
                 {
