@@ -242,15 +242,15 @@ namespace MelveLin.Oficina.Modulo
                                       (SELECT US.LOGIN FROM GER_USUARIO US WHERE US.USUARIO = OS.USUARIO_AUTORIZANTE_OS_E) AutorizanteOsE,
                                       OS.SERVICO_INTERNO ServicoInterno, 
                                       OS.DTA_FIM_INTERNO DtaFimInterno,
-	                                  CASE WHEN (PAR.DIAS_VENCIMENTO_OS_I > 0 AND OS.SERVICO_EXTERNO > 0) THEN OS.DTA_EMISSAO+PAR.DIAS_VENCIMENTO_OS_I ELSE NULL END VencimentoOsI,
+	                                  CASE WHEN (PAR.DIAS_VENCIMENTO_OS_I > 0 AND OS.SERVICO_INTERNO > 0) THEN OS.DTA_EMISSAO+PAR.DIAS_VENCIMENTO_OS_I ELSE NULL END VencimentoOsI,
 	                                  (SELECT US.LOGIN FROM GER_USUARIO US WHERE US.USUARIO = OS.USUARIO_AUTORIZANTE_OS_I) AutorizanteOsI,
 	                                  OS.SERVICO_REVISAO ServicoRevisao, 
                                       OS.DTA_FIM_REVISAO DtaFimRevisao,
-	                                  CASE WHEN (PAR.DIAS_VENCIMENTO_OS_R > 0 AND OS.SERVICO_EXTERNO > 0) THEN OS.DTA_EMISSAO+PAR.DIAS_VENCIMENTO_OS_R ELSE NULL END VencimentoOsR,
+	                                  CASE WHEN (PAR.DIAS_VENCIMENTO_OS_R > 0 AND OS.SERVICO_REVISAO > 0) THEN OS.DTA_EMISSAO+PAR.DIAS_VENCIMENTO_OS_R ELSE NULL END VencimentoOsR,
 	                                  (SELECT US.LOGIN FROM GER_USUARIO US WHERE US.USUARIO = OS.USUARIO_AUTORIZANTE_OS_R) AutorizanteOsR,
 	                                  OS.SERVICO_GARANTIA ServicoGarantia,
                                       OS.DTA_FIM_GARANTIA DtaFimGarantia,
-	                                  CASE WHEN (PAR.DIAS_VENCIMENTO_OS_G > 0 AND OS.SERVICO_EXTERNO > 0) THEN OS.DTA_EMISSAO+PAR.DIAS_VENCIMENTO_OS_G ELSE NULL END VencimentoOsG,
+	                                  CASE WHEN (PAR.DIAS_VENCIMENTO_OS_G > 0 AND OS.SERVICO_GARANTIA > 0) THEN OS.DTA_EMISSAO+PAR.DIAS_VENCIMENTO_OS_G ELSE NULL END VencimentoOsG,
 	                                  (SELECT US.LOGIN FROM GER_USUARIO US WHERE US.USUARIO = OS.USUARIO_AUTORIZANTE_OS_G) AutorizanteOsG,
 	                                  OS.CONTATO Contato
                                from OFI_ORDEM_SERVICO OS
