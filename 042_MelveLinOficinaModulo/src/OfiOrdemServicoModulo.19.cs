@@ -396,7 +396,7 @@ namespace MelveLin.Oficina.Modulo
             {
                 lcOS = funcoesGeraisOficinaModulo.BuscaSerieNota(empresa, revenda, serie);
 
-                if (string.IsNullOrEmpty(numeroOs.ToString()))
+                if (numeroOs == 0)
                 {
                     numeroLote = NroOs;
                 }
@@ -508,7 +508,7 @@ namespace MelveLin.Oficina.Modulo
                                          "                 (EMPRESA, REVENDA, TIPO_TRANSACAO, NUMERO_NOTA_FISCAL, SERIE_NOTA_FISCAL,\n" +
                                          "                  CONTADOR, ORDEM, DESCRICAO, QUANTIDADE, VAL_TOTAL_NOTA_ITEM, CODFISCAL_OPERACAO,\n" +
                                          "                  CODIGO_TRIBUTACAO, TIPO, VAL_OUTROS, NRO_OS_NFESV, POSICAO_FISCAL,\n" +
-                                         "                  INCIDE_IRRF, COD_EAN_GTIN, CHASSI_OS_NFESV)\n" +
+                                         "                  INCIDE_IRRF, COD_EAN_GTIN, COD_EAN_TRIB_GTIN, CHASSI_OS_NFESV)\n" +
                                          "                  values\n" +
                                          "                 (:empresa, :revenda, :tipoTransacao, :numeroNota, :serie, :contador, :lcTo,\n" +
                                          "                  :produto, '1', :valorVeiculo, :cfOP, :codTributacao, 'I', :valorOutras, :numOs,\n" +
@@ -541,7 +541,7 @@ namespace MelveLin.Oficina.Modulo
             // later entry can reuse the sequence.
             if (geraNFVeiculoOS == "R")
             {
-                if (string.IsNullOrEmpty(numeroOs.ToString()))
+                if (numeroOs == 0)
                 {
                     numeroOs = nota.ToInt();
                 }
@@ -708,7 +708,7 @@ namespace MelveLin.Oficina.Modulo
                                           "             NUMERACAO_NFOS, DTA_AGENDAMENTO)\n" +
                                           "            values\n" +
                                           "            (:empresa, :revenda, :novoContato, 'L', '9', :usuario,\n" +
-                                          "             :clienteDL, :clienteDL, :numeroOs, :dtaProcessamento", new
+                                          "             1, :clienteDL, :clienteDL, :numeroOs, :dtaProcessamento)", new
                                           {
                                               empresa = empresa,
                                               revenda = revenda,
