@@ -302,12 +302,12 @@ namespace MelveLin.Oficina.Modulo
                     {
                         if ((iRow?["SITUACAO"])?.ToString() != "F")/* Caso o apontamento de mecânico estiver diferente de F(Executado), não verifica o status, este mesmo será finalizado!*/
                         {
-                            // For internal labour requests (TIPO_REQUISICAO 1), the inner check is
-                            // always true, so such services not finished ("F") always count as
-                            // open.
+                            // For internal labour requests (TIPO_REQUISICAO 1), services not
+                            // finished ("F") count as open when their quantity is above zero, or
+                            // when zero quantity is not allowed by APONTAR_SERVICO_QTD_ZERADA.
                             if (iRow?["TIPO_REQUISICAO"]?.ToString().ToInt() == 1)//Requisição interna "Mão de Obra"
                             {
-                                if (iRow?["TIPO_REQUISICAO"]?.ToString().ToInt() > 0)
+                                if (Convert.ToDecimal(iRow?["QUANTIDADE"] ?? 0) > 0)
                                     ExisteServicoAberto = true;
                                 else
                                 {
