@@ -99,8 +99,8 @@ namespace MelveLin.Oficina.Modulo
                     revenda,
                     nroOs
                 });
-            // With no matching order, strSQL stays empty and listaFiltro stays empty, yet the list
-            // query below still runs with that empty text and a null contact.
+            // With no matching order, strSQL stays empty and listaFiltro stays empty, so an empty
+            // list is returned without running the list query.
             if (retornoBusca is not null)
             {
                 // Each counter above zero adds its type code, so an order with external and
@@ -222,6 +222,10 @@ namespace MelveLin.Oficina.Modulo
                 // Ordering by request number gives a stable order for callers that show or walk
                 // the requests in sequence.
                 strSQL += " Order by NRO_SOLICITACAO ";
+            }
+            if (retornoBusca is null)
+            {
+                return new List<DadosOfiSolicitacao>();
             }
             var lista = base.DbContext.ObterLista<DadosOfiSolicitacao>(strSQL,
                 new
