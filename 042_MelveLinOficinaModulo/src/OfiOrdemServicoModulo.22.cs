@@ -77,6 +77,7 @@ namespace MelveLin.Oficina.Modulo
                 var addRegistroAdicional = false;
                 var quantidade = 0;
                 var quantidadeDisponivel = 0;
+                var deixouDeSerAtendida = false;
                 var resumoItem = resumoItems.Find(
                         delegate (OfiOrdemServicoIapoResumoOsModel findItem)
                         {
@@ -88,8 +89,10 @@ namespace MelveLin.Oficina.Modulo
                 
                 if(resumoItem != null)
                 {
+                    var atendidaAntes = resumoItem.Solicitada == resumoItem.Disponivel;
                     resumoItem.Solicitada += resumoAnaliseItem.Quantidade;
                     resumoItem.Disponivel += resumoAnaliseItem.QtdAlocada;
+                    deixouDeSerAtendida = atendidaAntes && resumoItem.Solicitada != resumoItem.Disponivel;
 
                     if (string.IsNullOrEmpty(resumoItem.SeparacaoAntecipada))
                     {
@@ -110,7 +113,7 @@ namespace MelveLin.Oficina.Modulo
                     resumoItem = new OfiOrdemServicoIapoResumoOsModel();
                     resumoItem.Concessionaria = resumoAnaliseItem.RazaoSocial;
                     resumoItem.Data = resumoAnaliseItem.DtaSolicitacao;
-                    resumoItem.DesFamilia = resumoAnaliseItem.DesSeguimento;
+                    resumoItem.DesFamilia = resumoAnaliseItem.DesFamilia;
                     resumoItem.NroOs = resumoAnaliseItem.NroOs;
                     resumoItem.Solicitada = resumoAnaliseItem.Quantidade;
                     resumoItem.Disponivel = resumoAnaliseItem.QtdAlocada;
@@ -149,6 +152,10 @@ namespace MelveLin.Oficina.Modulo
                     {
                         resumoMes.TotalOsAtendidas += 1;
                     }
+                }
+                else if (deixouDeSerAtendida)
+                {
+                    resumoMes.TotalOsAtendidas -= 1;
                 }
                 if (resumoMes.TotalOsRegistradas > 0)
                 {
@@ -189,6 +196,10 @@ namespace MelveLin.Oficina.Modulo
                     {
                         resumoSemana.TotalSeparacaoAntecipadas += 1;
                     }
+                }
+                else if (deixouDeSerAtendida)
+                {
+                    resumoSemana.TotalOsAtendidas -= 1;
                 }
             }
             resumo.ResumoOs = resumoItems;
@@ -272,7 +283,7 @@ namespace MelveLin.Oficina.Modulo
                                                               or (SERVICO_EXTERNO = 9
                                                               or SERVICO_GARANTIA = 9 
                                                               or SERVICO_REVISAO = 9)   
-                                                             and SERVICO_PMS_SCANIA < 9";
+                                                             and SERVICO_PMS_SCANIA < 9)";
 
 
             return DbContext.Obter<string>(query, new { empresa, revenda, OSSelec }, transaction);
