@@ -225,9 +225,9 @@ namespace MelveLin.Oficina.Modulo
                                  )";
 
             if (parametros.PeriodoDataInicial != null)
-                query += " AND OS.DTA_FIM_REVISAO > :PeriodoDataInicial";
+                query += " AND OS.DTA_FIM_REVISAO >= :PeriodoDataInicial";
             if (parametros.PeriodoDataFinal != null)
-                query += " AND OS.DTA_FIM_REVISAO < :PeriodoDataFinal";
+                query += " AND OS.DTA_FIM_REVISAO <= :PeriodoDataFinal";
             if (parametros.NroOs != null)
                 query += " AND OS.NRO_OS = :NroOs";
 
@@ -373,7 +373,9 @@ namespace MelveLin.Oficina.Modulo
                                   FROM 
                                      OFI_SERVICO_OS OSO2 
                                   WHERE 
-                                     OSO2.SITUACAO IN ('A', 'E')
+                                     OSO2.EMPRESA = OSO.EMPRESA
+                                     AND OSO2.REVENDA = OSO.REVENDA
+                                     AND OSO2.SITUACAO IN ('A', 'E')
                                )";
 
             if (!string.IsNullOrEmpty(request.Placa))
