@@ -359,8 +359,7 @@ namespace MelveLin.Oficina.Modulo
         {
             string campo = ""; 
 
-            // Only E, I, G and R map to a column. For any other tipoOs, campo stays blank and the
-            // statement names no column, so callers should pass one of the four.
+            // Only E, I, G and R map to a column. For any other tipoOs, no column is updated.
             switch (tipoOs)
             {
                 case 'E':
@@ -375,6 +374,8 @@ namespace MelveLin.Oficina.Modulo
                 case 'R':
                     campo = " FONTE_PAGADORA_REV ";
                     break;
+                default:
+                    return;
             }
 
             var sql = "UPDATE OFI_ORDEM_SERVICO set " + campo + @" = :fontePagadora
