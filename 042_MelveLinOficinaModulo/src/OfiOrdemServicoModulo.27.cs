@@ -103,7 +103,7 @@ public partial class OfiOrdemServicoModulo
     private void ValidaQuantidadeRequisicao(OfiPecaDisponivelPorOs dtsPecasDisponiveis, OfiParametroCompletoModel dtsParametro, int empresa, int revenda, int mecanico)
     {
         bool fechamentoMec = false;
-        string sql3 = @"Select SOS.NRO_OS as NroOs  from OFI_SERVICO_OS SOS, OFI_TIPO_SERVICO TS
+        string sql3 = @"Select SOS.NRO_OS as NroOs, SOS.MECANICO as Mecanico  from OFI_SERVICO_OS SOS, OFI_TIPO_SERVICO TS
                                           where SOS.EMPRESA =:empresa 
                                           and SOS.REVENDA =:revenda 
                                           and SOS.NRO_OS =:NroOs
