@@ -320,7 +320,7 @@ namespace MelveLin.Oficina.Modulo
                 // When moduloOficina is false, reabrir stays false, so situation 7 still reopens
                 // but situation 9 falls through to the cancellation path, where it is rejected as
                 // already closed.
-                if (dadosOrdemServico.SituacaoOs == 7 || (dadosOrdemServico.SituacaoOs == 9 && reabrir))
+                if (dadosOrdemServico.SituacaoOs == 7 || reabrir)
                 {
                     #region REABERTURA DE O.S
 
@@ -593,12 +593,16 @@ WHERE SOS.EMPRESA = :Empresa
                             retornoMensagem += "Devolução automática das peças realizada com sucesso.\r\n\r\n";
                         }
                     }
-                    // If the return fails, the order is not cancelled, but the transaction is
-                    // still committed below.
+                    // If the return fails, the order is not cancelled and the operation is
+                    // aborted.
                     if (devolveu)
                     {
 
                         moduloFuncoesGeraisOficina.CancelarOS(empresa, revenda, contato, nroOS, motivo, DateTime.Now.Date, DateTime.Now, DateTime.Now.Date, usuario, transaction);
+                    }
+                    else
+                    {
+                        throw new BeltaroParametrosRequestInvalidos("Não foi possível realizar a devolução automática das peças. Processo abortado.");
                     }
 
                     #endregion
