@@ -182,7 +182,7 @@ namespace MelveLin.Oficina.Modulo
                 {
                     var numNota = (string)infMovimento["NUMERO_NOTA_FISCAL"];
                     var serieNota = (string)infMovimento["SERIE_NOTA_FISCAL"];
-                    var dtaEntradaSaida = (string)infMovimento["DTA_ENTRADA_SAIDA"];
+                    var dtaEntradaSaida = infMovimento["DTA_ENTRADA_SAIDA"]?.ToString();
                     var tipoTransacao = (string)infMovimento["TIPO_TRANSACAO"];
 
                     sqlComando = @" select count(NUMERO_NOTA_FISCAL) QTD_NOTA 
