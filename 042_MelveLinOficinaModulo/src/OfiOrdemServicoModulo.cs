@@ -458,7 +458,7 @@ namespace MelveLin.Oficina.Modulo
                 // Critica para verificar se é necessário informar a data de conclusão.
                 if (revendaModulo.Marca == "GM" || revendaModulo.Marca == "HAD" || revendaModulo.Marca == "HAR" || revendaModulo.Marca == "ZENTEMEX" || revendaModulo.Marca == "PEUG" || revendaModulo.Marca == "RALRETOR" || revendaModulo.Marca == "CHRY" || revendaModulo.Marca == "JEEP" || revendaModulo.Marca == "RENA")
                 {
-                    if (string.IsNullOrEmpty(dictOS?["DTA_CONCLUSAO"].ToString()))
+                    if (string.IsNullOrEmpty(dictOS?["DTA_CONCLUSAO"]?.ToString()))
                     {
                         var dataFecCDT = moduloOfiCDT.UltCDTFecPorOS(model.Empresa, model.Revenda, model.NroOS);
                         if (!string.IsNullOrEmpty(dataFecCDT))
@@ -546,9 +546,9 @@ namespace MelveLin.Oficina.Modulo
                 }
 
                 #region Libera Serviços de Garantia quando a OS passa de Aberta para Fechada de PS
-                // Unlike the earlier read, this indexes dictOfiParametro without a null check. All
+                // Like the earlier read, this tolerates a missing dictOfiParametro. All
                 // warranty-type services of the order are set to 'F'.
-                if (dictOfiParametro["FECHAR_SERVICO_GARANTIA"]?.ToString() == "S")
+                if (dictOfiParametro?["FECHAR_SERVICO_GARANTIA"]?.ToString() == "S")
                 {
                     //Libera Serviços de Garantia quando a OS passa de Aberta para Fechada de PS...
                     DbContext.Execute(@"update OFI_SERVICO_OS Set SITUACAO  = 'F'
