@@ -88,8 +88,8 @@ namespace MelveLin.Oficina.Modulo
         /// </summary>
         public void PutParametroCDT(OfiParametroCDTModel model)
         {
-            // DataUltimoCDT goes into the SQL as a day/month/year text literal instead of a bound
-            // parameter. For example, 5 March 2024 is written as '05/03/2024'. The database must
+            // In the insert, DataUltimoCDT goes into the SQL as a day/month/year text literal instead
+            // of a bound parameter. For example, 5 March 2024 is written as '05/03/2024'. The database must
             // read that literal in the same day-first order.
             string dataUltimoCDT = null;
             if (model.DataUltimoCDT.HasValue)
@@ -114,7 +114,7 @@ namespace MelveLin.Oficina.Modulo
                                     TIPO_SERVICO = :TipoServico,
                                     TOLERANCIA = :Tolerancia,
                                     SITUACAO_ULTIMO_CDT = :SituacaoUltimoCDT,
-                                    DATA_ULTIMO_CDT = '{dataUltimoCDT}',
+                                    DATA_ULTIMO_CDT = :DataUltimoCDT,
                                     HORA_CENTESIMAL = :HoraCentesimal,
                                     FECHAR_SERVICO_LANCHE = :FecharServicoLanche,
                                     MOSTRAR_TPR_POR_LCTO = :MostrarTprPorLcto,
