@@ -438,9 +438,9 @@ namespace MelveLin.Oficina.Modulo
 
 
 				OfiParametrosImpressaoLayoutModel config = this.ObterConfiguracaoLayoutImpressao(empresa, revenda);
-				parametroConfiguracao.ModeloLayoutOrcamento = config.ModeloLayoutOrcamento;
-				parametroConfiguracao.ModeloLayoutRomaneio = config.ModeloLayoutRomaneio;
-				parametroConfiguracao.ModeloLayoutOS = config.ModeloLayoutOS;
+				parametroConfiguracao.ModeloLayoutOrcamento = config?.ModeloLayoutOrcamento;
+				parametroConfiguracao.ModeloLayoutRomaneio = config?.ModeloLayoutRomaneio;
+				parametroConfiguracao.ModeloLayoutOS = config?.ModeloLayoutOS;
 				parametroConfiguracao.Catalogo = ObterParametrosCatalogo(empresa, revenda);
 				// A null name-usage flag becomes 'N', so the screen always gets a definite
 				// Y/N-style value.
