@@ -658,9 +658,9 @@ namespace MelveLin.Oficina.Modulo
                            and REVENDA = :Revenda
                         ";
 
-            // Split throws if the column is null for this company and branch. A stored list "a,b"
+            // A null column for this company and branch gives no recipients. A stored list "a,b"
             // gives ["a", "b"]; entries are not trimmed, so "a, b" gives ["a", " b"].
-            return DbContext.ObterScalar<String>(comandoSQL, new { parametros.Empresa, parametros.Revenda },transaction).Split(",");
+            return DbContext.ObterScalar<String>(comandoSQL, new { parametros.Empresa, parametros.Revenda },transaction)?.Split(",") ?? Array.Empty<String>();
         }
 
         #endregion
@@ -697,11 +697,11 @@ namespace MelveLin.Oficina.Modulo
                 case 'I': tipo = "BLOQUEAR_SEM_ORCAMENTO_INT"; break;    //ORÇAMENTO INTERNO
                 case 'G': tipo = "BLOQUEAR_SEM_ORCAMENTO_GAR"; break;    //ORCAMENTO GARANTIA (FÁBRICA)
                 case 'R': tipo = "BLOQUEAR_SEM_ORCAMENTO_REV"; break;    //O. REVENDA
-                case 'F': break;    //PÓS-VENDA
-                case 'H': break;    //ORCAMENTO INTERNO - AUSENTE TABELA
+                case 'F': return false;    //PÓS-VENDA
+                case 'H': return false;    //ORCAMENTO INTERNO - AUSENTE TABELA
             }
 
-            // tipo stays empty for 'F', 'H' and any other letter, which leaves the SELECT without
+            // tipo stays empty for any other letter, which leaves the SELECT without
             // a column, so the database rejects the statement.
             string comandoSQL = "Select " + tipo + @" from OFI_PARAMETRO
                              where EMPRESA = :empresa
