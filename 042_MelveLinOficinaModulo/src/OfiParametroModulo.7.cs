@@ -78,7 +78,7 @@ namespace MelveLin.Oficina.Modulo
             // carries this flag value.
             if (request.EmitirNfdesclivrGarantia != null && (int?)request.EmitirNfdesclivrGarantia == 83)
             {
-                if (string.IsNullOrEmpty(request.TipoTransacaoNfdesclgar) && request.CondpagNfdesclgar == null)
+                if (string.IsNullOrEmpty(request.TipoTransacaoNfdesclgar) || request.CondpagNfdesclgar == null)
                 {
                     throw new BeltaroException($"É necessário informar todos os campos do item: \r\nEmitir N.F.Descr.Livre das Peças nas O.S.de Garantia, no nome do cliente - Legislação de MG!", null, 412);
                 }
@@ -144,7 +144,7 @@ namespace MelveLin.Oficina.Modulo
             {
                 if (request.UsaPreOsDocumento != null &&
                     (int?)request.UsaPreOsDocumento == 83 &&
-                    (long?)request.DocPreOs == 83
+                    request.DocPreOs == null
                    )
                 {
                     throw new BeltaroException($"O campo {"Dcumento da Pré-OS"} deve ser preenchido.", null, 412);
