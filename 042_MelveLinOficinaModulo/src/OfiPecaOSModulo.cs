@@ -694,10 +694,10 @@ namespace MelveLin.Oficina.Modulo
             String SQL = @"Update OFI_PECA_OS set SITUACAO = 'R'
                                               where EMPRESA = :empresa
                                                 and REVENDA = :revenda
-                                                and NRO_OS in (:OSSelec)
+                                                and NRO_OS in :OSSelec
                                                 and TIPO_SERVICO in (SELECT TIPO_SERVICO FROM OFI_TIPO_SERVICO WHERE TIPO_SERVICO_OS = :tipoServicoOS)
-                                                :substituir";
-            DbContext.Execute(SQL, new { empresa, revenda, OSSelec, tipoServicoOS, substituir = condicaoNroSolicitacao.Replace("{ALIAS_SUBSTITUIR}", "") }, transaction);
+                                                " + condicaoNroSolicitacao.Replace("{ALIAS_SUBSTITUIR}", "");
+            DbContext.Execute(SQL, new { empresa, revenda, OSSelec = ObterListaNumerosOS(OSSelec), tipoServicoOS }, transaction);
         }
 
         public void AlteraValorDiminuindoFranquia(int empresa, int revenda, String contatosSelec, String tipoServicoOS, String condicaoNroSolicitacao, IDbTransaction transaction = null)
@@ -710,8 +710,8 @@ namespace MelveLin.Oficina.Modulo
                                             and REVENDA = :revenda 
                                             and CONTATO in (:contatosSelec)
                                             and TIPO_SERVICO in (SELECT TIPO_SERVICO from OFI_TIPO_SERVICO WHERE TIPO_SERVICO_OS = :tipoServicoOS)
-                                            :substituir";
-            DbContext.Execute(SQL, new { empresa, revenda, contatosSelec, tipoServicoOS, substituir = condicaoNroSolicitacao.Replace("{ALIAS_SUBSTITUIR}", "") }, transaction);
+                                            " + condicaoNroSolicitacao.Replace("{ALIAS_SUBSTITUIR}", "");
+            DbContext.Execute(SQL, new { empresa, revenda, contatosSelec, tipoServicoOS }, transaction);
         }
 
         public List<OfiOrdemServicoPecaAux> ObterQuantidadeItemEstoqueAlias(Int32 empresa, Int32 revenda, String OSSelec, String condicaoNroSolicitacao, String tipoServicoOS)
@@ -726,10 +726,10 @@ namespace MelveLin.Oficina.Modulo
                                                                                                    and COALESCE(OS.GAR_RECALL_LANRERIA, 'N') = 'N')
                                                                      where OPO.EMPRESA = :empresa
                                                                        and OPO.REVENDA = :revenda
-                                                                       and OPO.NRO_OS in (:osSelec)
+                                                                       and OPO.NRO_OS in :osSelec
                                                                        and OPO.SITUACAO = 'R'
                                                                        and OPO.TIPO_LANCAMENTO in (1,2)
-                                                                       :substituir
+                                                                       " + condicaoNroSolicitacao.Replace("{ALIAS_SUBSTITUIR}", "OPO.") + @"
                                                                        and OPO.TIPO_SERVICO in (SELECT TIPO_SERVICO
                                                                                                   from OFI_TIPO_SERVICO
                                                                                                  where TIPO_SERVICO_OS = :tipoServicoOS)
@@ -740,8 +740,7 @@ namespace MelveLin.Oficina.Modulo
                                                                 {
                                                                     empresa,
                                                                     revenda,
-                                                                    osSelec = OSSelec,
-                                                                    substituir = condicaoNroSolicitacao.Replace("{ALIAS_SUBSTITUIR}", "OPO."),
+                                                                    osSelec = ObterListaNumerosOS(OSSelec),
                                                                     tipoServicoOS
                                                                 });
         }
@@ -752,17 +751,16 @@ namespace MelveLin.Oficina.Modulo
                                                                     from OFI_PECA_OS
                                                                    where EMPRESA = :empresa
                                                                      and REVENDA = :revenda
-                                                                     and NRO_OS in (:OSSelec)
+                                                                     and NRO_OS in :OSSelec
                                                                      and SITUACAO = 'R'
                                                                      and TIPO_LANCAMENTO in (1,2)
-                                                                     :condicaoNroSolciitacao
                                                                      and TIPO_SERVICO in (SELECT TIPO_SERVICO
                                                                                             from OFI_TIPO_SERVICO
                                                                                            where TIPO_SERVICO_OS = :tipoServicoOS)
                                                                      group by ITEM_ESTOQUE
                                                                      order by ITEM_ESTOQUE ";
 
-            return DbContext.ObterLista<ListaQuantidadeAuxiliar>(SQL, new { empresa, revenda, OSSelec, tipoServicoOS }, transaction);
+            return DbContext.ObterLista<ListaQuantidadeAuxiliar>(SQL, new { empresa, revenda, OSSelec = ObterListaNumerosOS(OSSelec), tipoServicoOS }, transaction);
         }
         
         public void AtualizarReferencial(int empresa, int revenda, long contato, DbTransaction dbTransaction = null){
@@ -824,7 +822,7 @@ namespace MelveLin.Oficina.Modulo
                                OSTRIB.CONTADOR_E as ContadorE,
                                OSTRIB.ORDEM_ITEM_NF_E as OrdemItemNfE,
                                OPO.ITEM_ESTOQUE as ItemEstoque,
-                               (OPO.QUANTIDADE - coalesce(OPO.QTD_DEVOLVIDA, 0)) QUANTIDADE as Quantidade
+                               (OPO.QUANTIDADE - coalesce(OPO.QTD_DEVOLVIDA, 0)) as Quantidade
                           from OFI_PECA_OS OPO
                                left join OFI_PECA_OS_MAISTRIB OSTRIB on (OPO.EMPRESA = OSTRIB.EMPRESA and
                                                                          OPO.REVENDA = OSTRIB.REVENDA and
@@ -1211,7 +1209,7 @@ namespace MelveLin.Oficina.Modulo
                                 PECA.DRT_RENNOTIA,                        
                                 GAR_RECALL_LANRERIA";
 
-            if (solicitacaoGoodWill)
+            if (solicitacaoGoodWill || (gerRevendaModulo.Homologacao(empresa, revenda) && gerRevendaModulo.UsaPAFECF(empresa, revenda)))
             {
                 SQL += @"      , PECAOS.ITEM_ESTOQUE_PUB_PAF ";
             }
@@ -1661,7 +1659,7 @@ namespace MelveLin.Oficina.Modulo
                 resultado.InfoPecaSolicitada = new OfiPecaSolicitadaModulo().ObterOfiPecaSolicitada(request.Empresa, request.Revenda, resultado.InfoPecaOs.Contato, resultado.InfoPecaOs.NroSolicitacao, resultado.InfoPecaOs.NroLancamentoSOL.GetValueOrDefault());
             }
 
-            resultado.Valor = ((resultado.InfoPecaOs.Quantidade * resultado.InfoPecaOs.ValUnitario) - ((resultado.InfoPecaOs.Quantidade * resultado.InfoPecaOs.ValUnitario) / 100));
+            resultado.Valor = (resultado.InfoPecaOs.Quantidade * resultado.InfoPecaOs.ValUnitario);
             if (resultado.InfoPecaOs.ValDesconto.HasValue)
             {
                 resultado.Valor = ((resultado.InfoPecaOs.Quantidade * resultado.InfoPecaOs.ValUnitario) - resultado.InfoPecaOs.ValDesconto.GetValueOrDefault());
