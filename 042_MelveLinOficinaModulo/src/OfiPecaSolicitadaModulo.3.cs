@@ -141,9 +141,15 @@ namespace MelveLin.Oficina.Modulo
             // first finds nothing and does nothing.
             if (ofiPecaSolicitada != null)
             {
-                OfiPecaSolicitadaModel ofiPecaSolicitadaModelAnterior = ofiPecaSolicitada;
+                OfiPecaSolicitadaModel ofiPecaSolicitadaModelAnterior = DbContext.Obter<OfiPecaSolicitadaModel>(sql, new
+                {
+                    empresa = empresa,
+                    revenda = revenda,
+                    contato = contato,
+                    itemEstoque = itemEstoque
+                });
 
-                ofiPecaSolicitada.Situacao = 51;
+                ofiPecaSolicitada.Situacao = 3;
 
                 #region SQL
                 // This update is not limited to the row read above. Every row of this item on the
