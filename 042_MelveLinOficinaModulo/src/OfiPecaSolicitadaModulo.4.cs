@@ -254,10 +254,11 @@ namespace MelveLin.Oficina.Modulo
             // methods roll it back themselves before rethrowing.
             var transaction = DbContext.BeginTrasaction();
             bool houveAlteracao = false;
+            bool todasPecasOk = true;
             foreach (var ofiPecaDisponivel in request.Pecas)
             {
                 // The success flags are reset at the start of each part. The commit decision below
-                // reads their values after the last part.
+                // reads the combined result of every part.
                 verifGravouRegistro = true;
                 verifMovEstoqueCerto = true;
                 if (request.Operacao == EnumOperacao.Alocar)
@@ -295,6 +296,7 @@ namespace MelveLin.Oficina.Modulo
                 // just made for this part. A negative budgeted or allocated quantity clears
                 // verifMovEstoqueCerto.
                 TestarQuantidadeFicouNegativa(pecItemRevendaModulo.ObterRegistroPecItemRevenda(request.Empresa, request.Revenda, ofiPecaDisponivel.ItemEstoque, transaction), ref verifMovItemEstoquePub, ref verifMovQtd, ref verifMovEstoqueCerto, ref verifMovTipo, ofiPecaDisponivel);
+                todasPecasOk = todasPecasOk && verifGravouRegistro && verifMovEstoqueCerto;
             }
 
             if (houveAlteracao)
@@ -303,7 +305,7 @@ namespace MelveLin.Oficina.Modulo
                 // together with the item writes.
                 ProcessaListaRomaneio(request, ref numeroRomaneio, transaction);
             }
-            if (verifGravouRegistro && verifMovEstoqueCerto)
+            if (todasPecasOk)
             {
                 DbContext.CommitTransaction();
             }
@@ -393,19 +395,19 @@ namespace MelveLin.Oficina.Modulo
         private void ProcessaListaRomaneio(AlocarDevolverPecasPorOsRequest request, ref int numeroRomaneio, DbTransaction transaction)
         {
             int x = 1;
-            int? CodImp = 0;
+            int? CodImp = null;
             long[] listaRomaneios = new long[10];
             foreach (var BuscaOfiPecaSolicitadaAtaRomaneio in pecRomaneioModulo.ObterListaRegistroPecRomaneio(request.Empresa, request.Revenda, request.Contato, transaction))
             {
                 listaRomaneios[x] = BuscaOfiPecaSolicitadaAtaRomaneio.Romaneio;
-                CodImp = BuscaOfiPecaSolicitadaAtaRomaneio.Impressora;
                 if (BuscaOfiPecaSolicitadaAtaRomaneio.Situacao == 'A')
                 {
-                    if (BuscaOfiPecaSolicitadaAtaRomaneio.Impressora.GetValueOrDefault() != CodImp)
+                    if (CodImp != null && BuscaOfiPecaSolicitadaAtaRomaneio.Impressora.GetValueOrDefault() != CodImp)
                     {
                         numeroRomaneio = funcoesGerais.BuscaProximoNumero(request.Empresa, request.Revenda, "PEC_ROMANEIO", "ROMANEIO");
                         x = x + 1;
                     }
+                    CodImp = BuscaOfiPecaSolicitadaAtaRomaneio.Impressora.GetValueOrDefault();
 
                     BuscaOfiPecaSolicitadaAtaRomaneio.Romaneio = numeroRomaneio;
                     BuscaOfiPecaSolicitadaAtaRomaneio.Situacao = 'I';
