@@ -356,7 +356,7 @@ namespace MelveLin.Oficina.Modulo
                 if (perDescItemKitRenault > 0)
                 {
                     sql = @"update OFI_PECA_SOLICITADA 
-                                    set VAL_DESCONTO = VAL_UNITARIO * (PER_DESCONTO /100),
+                                    set VAL_DESCONTO = VAL_UNITARIO * (:perDescItemKitRenault /100),
                                    PER_DESCONTO = :perDescItemKitRenault
                                   where EMPRESA = :empresa
                                     and REVENDA =  :revenda
