@@ -215,7 +215,7 @@ namespace MelveLin.Oficina.Modulo
                                                         :TipoPedidoRenault,
                                                         :NroOSRenault,
                                                         :SemEstoque,
-                                                        :ColdItemPedidoCompra,
+                                                        :CodItemPedidoCompra,
                                                         :OIID_ILS,
                                                         :PecaFabrica,
                                                         :AtualizarPreco,
@@ -315,7 +315,7 @@ namespace MelveLin.Oficina.Modulo
 							   DESCRICAO Descricao,
 							   APROVACAO,
 							   INDTOT IndTot
-						  FROM OFI_PECA_SOLICITADA 
+						  FROM OFI_PECA_SOLICITADA PS
 						 WHERE EMPRESA = :empresa
 						   AND REVENDA = :revenda
 						   AND CONTATO = :contato
