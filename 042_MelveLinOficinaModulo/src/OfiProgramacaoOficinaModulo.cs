@@ -423,7 +423,7 @@ namespace MelveLin.Oficina.Modulo
             var sql = @"DELETE FROM OFI_PROGRAMACAO_OFICINA 
                         WHERE EMPRESA = :empresa AND 
                               REVENDA = :revenda AND 
-                              CONTATO = :nroOs";
+                              NRO_OS = :nroOs";
 
             this.DbContext.Execute(sql,
                 new { empresa, revenda, nroOs },
