@@ -433,8 +433,8 @@ namespace MelveLin.Oficina.Modulo
         {
             var resultado = "";
             // Situacao 2 leaves situation unfiltered, and isSalve returns null instead of
-            // throwing. If ProblemaOrigem is zero or less, the lookup matches on company alone.
-            var problemaResultado = ObterOfiRegistroProblema(new ObterOfiRegistroProblemaRequestModel { Empresa = pFiltro.Empresa, Codigo = pFiltro.ProblemaOrigem, Situacao = 2 }, true);
+            // throwing. If ProblemaOrigem is zero or less, no lookup is made and a new row is inserted.
+            var problemaResultado = pFiltro.ProblemaOrigem > 0 ? ObterOfiRegistroProblema(new ObterOfiRegistroProblemaRequestModel { Empresa = pFiltro.Empresa, Codigo = pFiltro.ProblemaOrigem, Situacao = 2 }, true) : null;
 
             if (problemaResultado == null)
             {
