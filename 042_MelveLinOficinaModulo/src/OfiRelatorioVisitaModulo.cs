@@ -228,11 +228,10 @@ namespace MelveLin.Oficina.Modulo
 			{
 				if (RelParams.DtaEmissaoFim != null)
 				{
-					// Both ends are cut to midnight, so the emission filter includes only rows
-					// whose DTA_EMISSAO falls at or before the start of the final day; a time
-					// later that day is outside the range.
+					// The start is cut to midnight and the end moved to the last second of the
+					// final day, so the whole final day is included.
 					RelParams.DtaEmissaoIni = RelParams.DtaEmissaoIni.Value.Date;
-					RelParams.DtaEmissaoFim = (RelParams.DtaEmissaoFim.Value.Date);
+					RelParams.DtaEmissaoFim = (RelParams.DtaEmissaoFim.Value.Date.AddDays(1).AddSeconds(-1));
 					linhasWhere.Add(@"    AND     VIS.DTA_EMISSAO BETWEEN :DtaEmissaoIni AND :DtaEmissaoFim");
 				}
 			}
