@@ -364,9 +364,10 @@ namespace MelveLin.Oficina.Modulo
             var funcoesGerais = new FuncoesGerais(DbContext);
             var requisicao = ObterRegistro(model.Empresa, model.Revenda, model.NroRequisicao)
                 ?? throw new BeltaroException("Requisição de Serviço não encontrada!");
-            // Unlike approval, the situation is not checked here. Any requisition the approver can
-            // act on can be rejected.
-            if (model.UsuarioAprovador != model.Usuario || !funcoesGerais.PermissaoFuncao(model.Usuario, 848))
+            // Unlike approval, only invoiced ('F') and deleted ('D') requisitions are refused here.
+            // Any other requisition the approver can act on can be rejected.
+            if (model.UsuarioAprovador != model.Usuario || !funcoesGerais.PermissaoFuncao(model.Usuario, 848)
+                || requisicao.Situacao == 'F' || requisicao.Situacao == 'D')
                 throw new BeltaroException("Não é possível Reprovar a requisição de serviço de terceiros. " +
                     "Verifique se você é o aprovador ou se possui a permissão 848!");
 
@@ -963,13 +964,14 @@ namespace MelveLin.Oficina.Modulo
             {
                 var revendas = ParseRevendas(model.Revendas);
                 var listaNroNota = BuscaContatoPeloNumeroNota(model.Empresa, revendas, model.NroNotaServico.Value);
-                // When no invoice matches the number, no condition is added, so the note filter
-                // does not narrow the result.
+                // When no invoice matches the number, a condition that matches nothing is added.
                 if (listaNroNota.IsAny())
                 {
                     query.Append(" AND REQ.CONTATO_NF IN :ListaNroNotasServico");
                     parameters.ListaNroNotasServico = listaNroNota;
                 }
+                else
+                    query.Append(" AND 1 = 0");
             }
         }
 
@@ -991,7 +993,7 @@ namespace MelveLin.Oficina.Modulo
             var revendas = ParseRevendas(model.Revendas);
 
             // Chassis takes precedence over plate; a plate is used only when no chassis is given.
-            // When no O.S. matches, no condition is added.
+            // When no O.S. matches, a condition that matches nothing is added.
             if (!string.IsNullOrEmpty(model.Chassi))
             {
                 var listaNroOsChassi = BuscaOSPelaPlacaEChassi(model.Empresa, revendas, model.Chassi, "");
@@ -1000,6 +1002,8 @@ namespace MelveLin.Oficina.Modulo
                     query.Append(" AND REQ.NRO_OS IN :ListaNroOs ");
                     parameters.ListaNroOs = listaNroOsChassi;
                 }
+                else
+                    query.Append(" AND 1 = 0 ");
             }
             else if (!string.IsNullOrEmpty(model.Placa))
             {
@@ -1009,6 +1013,8 @@ namespace MelveLin.Oficina.Modulo
                     query.Append(" AND REQ.NRO_OS IN :ListaNroOs");
                     parameters.ListaNroOs = listaNroOsPlaca;
                 }
+                else
+                    query.Append(" AND 1 = 0 ");
             }
         }
         
