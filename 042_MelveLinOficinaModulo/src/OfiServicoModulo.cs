@@ -181,7 +181,7 @@ namespace MelveLin.Oficina.Modulo
             filter = ValidaChassiGM(filtro, dadosMarca, filter);
 
             var sqlQuery = "";
-            if (dadosMarca.Marca == "G" || dadosMarca.Marca == "N")
+            if (dadosMarca.TipoMarca == "G" || dadosMarca.TipoMarca == "N")
             {
                 sqlQuery = @$"SELECT SE.EMPRESA Empresa,
                               SE.SERVICO Servico,
@@ -1115,13 +1115,14 @@ namespace MelveLin.Oficina.Modulo
 
         public void AlteraSituacaoParaSeisComAlias(int empresa, int revenda, string contatosSelec, string tipoServicoOS, string condicaoNroSolicitacao, IDbTransaction transaction = null)
         {
-            DbContext.Execute(@"UPDATE OFI_SERVICO set SITUACAO = 6
+            var condicao = condicaoNroSolicitacao.Replace("{ALIAS_SUBSTITUIR}", "");
+            DbContext.Execute($@"UPDATE OFI_SERVICO set SITUACAO = 6
                                           where EMPRESA = :empresa
                                             and REVENDA = :revenda
-                                            and CONTATO in (:contatosSelec)
+                                            and CONTATO in :contatosSelec
                                             and SITUACAO <> 8
-                                            and TIPO_SERVICO in (SELECT TIPO_SERVICO FROM OFI_TIPO_SERVICO WHERE TIPO_SERVICO_OS = :tipoServicoOs)
-                                            :substituir", new { empresa, revenda, contatosSelec, tipoServicoOs = tipoServicoOS, substituir = condicaoNroSolicitacao.Replace("{ALIAS_SUBSTITUIR}", "") }, transaction);
+                                            and TIPO_SERVICO in (SELECT TIPO_SERVICO FROM OFI_TIPO_SERVICO WHERE TIPO_SERVICO_OS = :tipoServicoOS)
+                                            {condicao}", new { empresa, revenda, contatosSelec = contatosSelec.Split(',').Select(c => long.Parse(c.Trim())).ToArray(), tipoServicoOS }, transaction);
         }
 
         public DetalhamentoEAdicional RetornaDetalhamentoEAdicional(int empresa, int servico)
@@ -1229,10 +1230,9 @@ namespace MelveLin.Oficina.Modulo
                                         FROM OFI_SERVICO
                                         WHERE EMPRESA = :empresa 
                                                     and MODELO_SERVICO = :sLcModeloServico 
-                                                    and MAODEOBRA = :sPfCodMaoDeObra
-                                                    and UNIDADE_TEMPO = :unidadeTempo";
+                                                    and MAODEOBRA = :sPfCodMaoDeObra";
 
-            return DbContext.Obter<OfiServicoTtrModel>(sqlQuery, new { empresa, sLcModeloServico, sPfCodMaoDeObra, unidadeTempo });
+            return DbContext.Obter<OfiServicoTtrModel>(sqlQuery, new { empresa, sLcModeloServico, sPfCodMaoDeObra });
         }
 
         public void UpdateOfiServicoTTR(OfiServicoTtrModel registro)
