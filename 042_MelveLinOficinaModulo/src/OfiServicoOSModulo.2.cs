@@ -289,7 +289,7 @@ where EMPRESA = :empresa
             // The mechanic is copied onto the matching customer service request, located through
             // the contact, request number and request line read back from this order line, so both
             // records show the same mechanic.
-            new OfiServicoSolicitadoModulo().GravaMecanicoEmLancamentoDaSolicitacao(empresa, revenda, oso.Contato, oso.NroSolicitacao, oso.NroLancamentoSOL, mecanico);
+            new OfiServicoSolicitadoModulo(DbContext).GravaMecanicoEmLancamentoDaSolicitacao(empresa, revenda, oso.Contato, oso.NroSolicitacao, oso.NroLancamentoSOL, mecanico, dbTransaction);
         }
 
         /// <summary>
