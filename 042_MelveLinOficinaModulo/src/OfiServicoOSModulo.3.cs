@@ -355,7 +355,7 @@ namespace MelveLin.Oficina.Modulo
             // is left stale against the new price.
             if (zerarDesconto)
             {
-                sql += @", PER_DESCONTO = 0, VAL_DESCONTO = 0 ";
+                sql += valorDesconto > 0 ? @", PER_DESCONTO = 0 " : @", PER_DESCONTO = 0, VAL_DESCONTO = 0 ";
             }
             // Only a positive discount is written. Zero or a negative value leaves VAL_DESCONTO as
             // it is, unless it was reset above.
@@ -573,21 +573,20 @@ namespace MelveLin.Oficina.Modulo
                                                                    ORDEM_NFSE_DESTE_SERVICO = NULL
                                           WHERE EMPRESA = :empresa
                                             and REVENDA = :revenda
-                                            and NRO_OS in (:OSSelec)
+                                            and NRO_OS in :OSSelec
                                             and TIPO_SERVICO in (SELECT TIPO_SERVICO FROM OFI_TIPO_SERVICO WHERE TIPO_SERVICO_OS = :tipoServicoOS)
-                                            :substituido",
+                                            " + condicaoNroSolicitacao.Replace("{ALIAS_SUBSTITUIR}", ""),
                                         new
                                         {
                                             empresa = empresa,
                                             revenda = revenda,
-                                            OSSelec = OSSelec,
-                                            tipoServicoOS = tipoServicoOS,
-                                            substituido = condicaoNroSolicitacao.Replace("{ALIAS_SUBSTITUIR}", "")
+                                            OSSelec = ListaNumerica(OSSelec),
+                                            tipoServicoOS = tipoServicoOS
                                         }, transaction);
         }
 
         /// <summary>
-        /// contatosSelec is bound as a single value for the IN list.
+        /// contatosSelec is a comma-separated list of contacts, bound as a list for the IN.
         /// </summary>
         public void AlteraValServicoOSZero(int empresa, int revenda, string contatosSelec, IDbTransaction transaction = null)
         {
@@ -597,7 +596,7 @@ namespace MelveLin.Oficina.Modulo
             DbContext.Execute(@"UPDATE OFI_SERVICO_OS set VAL_SERVICO = 0 
                                               where EMPRESA = :empresa
                                                 and REVENDA = :revenda
-                                                and CONTATO in (:contatosSelec)
+                                                and CONTATO in :contatosSelec
                                                 and exists (select servico from ofi_servico
                                                              where EMPRESA = OFI_SERVICO_OS.EMPRESA
                                                                and SERVICO = OFI_SERVICO_OS.SERVICO
@@ -606,13 +605,13 @@ namespace MelveLin.Oficina.Modulo
                                         {
                                             empresa = empresa,
                                             revenda = revenda,
-                                            contatosSelec = contatosSelec
+                                            contatosSelec = ListaNumerica(contatosSelec)
                                         }, transaction);
         }
 
         /// <summary>
-        /// contatosSelec is bound as a single value, so the IN list matches one CONTACT value. Any
-        /// "{ALIAS_SUBSTITUIR}" marker in the request condition is removed before it is passed.
+        /// contatosSelec is a comma-separated list of contacts, bound as a list for the IN. Any
+        /// "{ALIAS_SUBSTITUIR}" marker in the request condition is removed before it is appended.
         /// </summary>
         public void AlteraValServicoOSComAlias(int empresa, int revenda, string contatosSelec, string tipoServicoOS, string condicaoNroSolicitacao, IDbTransaction transaction = null)
         {
@@ -623,17 +622,21 @@ namespace MelveLin.Oficina.Modulo
                                                                        VAL_DESCONTO_FRANQUIA = 0
                                               where EMPRESA = :empresa
                                                 and REVENDA = :revenda
-                                                and CONTATO in (:contatosSelec)
+                                                and CONTATO in :contatosSelec
                                                 and TIPO_SERVICO in (SELECT TIPO_SERVICO FROM OFI_TIPO_SERVICO WHERE TIPO_SERVICO_OS = :tipoServicoOS)
-                                                :substituir",
+                                                " + condicaoNroSolicitacao.Replace("{ALIAS_SUBSTITUIR}", ""),
                                         new
                                         {
                                             empresa = empresa,
                                             revenda = revenda,
-                                            contatosSelec = contatosSelec,
-                                            tipoServicoOS = tipoServicoOS,
-                                            substituir = condicaoNroSolicitacao.Replace("{ALIAS_SUBSTITUIR}", "")
+                                            contatosSelec = ListaNumerica(contatosSelec),
+                                            tipoServicoOS = tipoServicoOS
                                         }, transaction);
+        }
+
+        private static List<long> ListaNumerica(string valores)
+        {
+            return valores.Split(',').Select(v => long.Parse(v.Trim())).ToList();
         }
     }
 }
