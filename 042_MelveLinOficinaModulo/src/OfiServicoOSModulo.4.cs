@@ -108,7 +108,7 @@ namespace MelveLin.Oficina.Modulo
                 model.Revenda,
                 model.NroOS,
                 model.NroLancamento,
-                valServico = (novoValor / (model.Quantidade))
+                valServico = model.Quantidade == 0 ? novoValor : (novoValor / (model.Quantidade))
             }, transaction);
         }
 
@@ -354,7 +354,8 @@ namespace MelveLin.Oficina.Modulo
                            AND NRO_OS = :NroOs
                            AND NRO_LANCAMENTO = :NroLancamento ";
 
-            return DbContext.ObterScalar<bool>(query, ServicoOsCdt, dbTransaction);
+            DbContext.Execute(query, ServicoOsCdt, dbTransaction);
+            return true;
         }
 
         /// <summary>
