@@ -596,7 +596,7 @@ namespace MelveLin.Oficina.Modulo
                            AND NRO_LANCAMENTO = :NroLancamento 
                            AND SITUACAO = 'E' ";
 
-            var result = DbContext.ObterScalar<bool>(query, ServicoOs, dbTransaction);
+            var result = DbContext.Execute(query, ServicoOs, dbTransaction) > 0;
 
             return result;
         }
