@@ -356,6 +356,9 @@ public partial class OfiServicoOSModulo : BaseModulo
             .Select(n => n.Trim().Trim('\''))
             .Where(n => long.TryParse(n, out _)));
 
+        if (numerosValidos.Length == 0)
+            return null;
+
         // Net value per line is quantity times unit value, minus the discount, minus PIS/COFINS
         // substitution and CSLL, minus withheld ISS, minus withheld INSS, minus the IRRF
         // deduction. Every deduction except quantity and unit value is wrapped in COALESCE, so a
