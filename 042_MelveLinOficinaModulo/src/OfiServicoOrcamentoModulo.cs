@@ -45,12 +45,14 @@ namespace MelveLin.Oficina.Modulo
 		{
 			// Keeps only the entries that parse as whole numbers, so the SQL gets digits and
 			// commas only. Example: "12, x,34" becomes "12,34". With null, empty or no valid entry
-			// the list is empty and "in ()" is rejected by the database.
+			// the list is empty and the method returns null without querying.
 			var numeros = string.Join(",", (NumerosOrcamento ?? string.Empty)
 				.Split(',')
 				.Select(n => long.TryParse(n.Trim(), out var numero) ? (long?)numero : null)
 				.Where(n => n.HasValue)
 				.Select(n => n.Value));
+			if (numeros.Length == 0)
+				return null;
 			// Each line counts as quantity times unit price minus its absolute discount, a missing
 			// discount counting as zero. Example: 3 x 50.00 with 10.00 off gives 140.00. Lines
 			// with zero or negative quantity are left out.
