@@ -110,7 +110,8 @@ namespace MelveLin.Oficina.Modulo
                                 Inner Join OFI_SOLICITACAO OS on
                                     (OOS.EMPRESA = OS.EMPRESA
                                         and OOS.REVENDA = OS.REVENDA
-                                        and OOS.CONTATO = OS.CONTATO)
+                                        and OOS.CONTATO = OS.CONTATO
+                                        and OOS.NRO_SOLICITACAO = OS.NRO_SOLICITACAO)
                             Where OOS.EMPRESA = :Empresa
                                 and OOS.REVENDA = :Revenda
                                 and OOS.NRO_OS = :NroOs
@@ -321,9 +322,14 @@ namespace MelveLin.Oficina.Modulo
             {
                 foreach (var registroSel in registrosSel)
                 {
+                    if (registroSel.SalvoCdt)
+                    {
+                        continue;
+                    }
+
                     var tipoServico = ObterTipoServico(request.Empresa, request.Revenda, request.NroOs, registroSel.NroLancamento, transaction);
 
-                    // Each service is opened and then closed at once with the computed start and
+                    // Each unsaved service is opened and then closed at once with the computed start and
                     // end times, with normal hour type 'N'. The mechanic's section is used for
                     // both the mechanic and the service.
                     ofiCdtModulo.BtnOkInicioCdt(new BtnOkInicioCdtRequest
