@@ -44,7 +44,7 @@ namespace MelveLin.Oficina.Modulo
 					      OSS.DESCRICAO Descricao,
 					      OSS.MAODEOBRA_PAF MaodeobraPaf,
 					      OSS.OIID_ILS OiidIls,
-					      OSS.SERVICO_FABRICA ServicoFabric";
+					      OSS.SERVICO_FABRICA ServicoFabrica";
 
         /// <summary>
         /// Same column list with FROM and the OSS alias. Callers append only a WHERE clause.
@@ -70,7 +70,7 @@ namespace MelveLin.Oficina.Modulo
 					      OSS.DESCRICAO Descricao,
 					      OSS.MAODEOBRA_PAF MaodeobraPaf,
 					      OSS.OIID_ILS OiidIls,
-					      OSS.SERVICO_FABRICA ServicoFabric FROM OFI_SERVICO_SOLICITADO OSS ";
+					      OSS.SERVICO_FABRICA ServicoFabrica FROM OFI_SERVICO_SOLICITADO OSS ";
 
 
         public OfiServicoSolicitadoModulo()
@@ -318,7 +318,7 @@ $@"SELECT	  OSS.EMPRESA Empresa,
 					      OSS.DESCRICAO Descricao,
 					      OSS.MAODEOBRA_PAF MaodeobraPaf,
 					      OSS.OIID_ILS OiidIls,
-					      OSS.SERVICO_FABRICA ServicoFabric,	SERV.MAODEOBRA MaoDeObra,
+					      OSS.SERVICO_FABRICA ServicoFabrica,	SERV.MAODEOBRA MaoDeObra,
 			SERV.MODELO_SERVICO ModeloServico,
 			OSS.DESCRICAO Descricao,
 			OS.TIPO_SERVICO_OS TipoServicoSolicitacao,
@@ -841,7 +841,7 @@ $@"SELECT	  OSS.EMPRESA Empresa,
             DbContext.Execute(@"UPDATE OFI_SERVICO_SOLICITADO set VAL_UNITARIO = 0 
                                               where EMPRESA = :empresa
                                                 and REVENDA = :revenda
-                                                and CONTATO in (:contatosSelec)
+                                                and CONTATO in :contatosSelec
                                                 and exists (select servico from ofi_servico
                                                              where EMPRESA = OFI_SERVICO_SOLICITADO.EMPRESA
                                                                and SERVICO = OFI_SERVICO_SOLICITADO.SERVICO
@@ -850,7 +850,7 @@ $@"SELECT	  OSS.EMPRESA Empresa,
                                                 {
                                                     empresa,
                                                     revenda,
-                                                    contatosSelec
+                                                    contatosSelec = contatosSelec.Split(',').Select(c => long.Parse(c.Trim())).ToArray()
                                                 }, transaction);
         }
 
@@ -933,9 +933,9 @@ $@"SELECT	  OSS.EMPRESA Empresa,
 
 
             // For RENNOTIA revendas of type C, the factory service models are searched by Baumuster.
-            // The chassis is sliced inside that search, so it must have at least 9 characters
-            // here.
-            if (model1.Marca == "RENNOTIA" && model1.TipoMarca == "C")
+            // The chassis is sliced inside that search, so the search runs only when it has at
+            // least 9 characters.
+            if (model1.Marca == "RENNOTIA" && model1.TipoMarca == "C" && request.Chassi?.Length >= 9)
             {
                 var responseBaumuster = BuscaModeloServicoBaumuster(request.Chassi);
                 model.DadosVeiculo = new OfiFichaSeguimentoModulo().ObtemDadosVeiculoBaumusterRENNOTIA(request.Chassi);
@@ -957,7 +957,9 @@ $@"SELECT	  OSS.EMPRESA Empresa,
                         model.Familia = request.RegistroBaumusterSelecionado.FamiliaAsra;
                         model.AbrirModalBaumuster = false;
                     }
-
+                }
+                else
+                {
                     model.Mensagem = "Nenhum modelo de serviço baseado no número do Baumuster encontrado para este veículo.";
                 }
 
