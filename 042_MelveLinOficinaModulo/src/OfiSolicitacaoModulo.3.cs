@@ -287,11 +287,10 @@ namespace MelveLin.Oficina.Modulo
 
             try
             {
-                // The locally opened transaction is committed only when something changed. With
-                // zero rows it stays open and is neither committed nor rolled back here.
+                // The locally opened transaction is committed even when zero rows changed.
                 var regAtualizado = AtualizaSolicitacao(listaRequest, TipoItemSolicitacao.PECA, TipoVinculoSolicitacao.VINCULAR, dbTransaction);
 
-                if (regAtualizado > 0 && transacaoLocal)
+                if (transacaoLocal)
                     DbContext.CommitTransaction();
 
                 return regAtualizado;
@@ -320,8 +319,8 @@ namespace MelveLin.Oficina.Modulo
 
             try
             {
-                // Unlinking commits a local transaction even when zero rows changed, which differs
-                // from linking.
+                // Unlinking commits a local transaction even when zero rows changed, as linking
+                // does.
                 var regAtualizado = AtualizaSolicitacao(listaRequest, TipoItemSolicitacao.PECA, TipoVinculoSolicitacao.DESVINCULAR, dbTransaction);
 
                 if (transacaoLocal)
@@ -353,7 +352,7 @@ namespace MelveLin.Oficina.Modulo
             {
                 var regAtualizado = AtualizaSolicitacao(listaRequest, TipoItemSolicitacao.SERVICO, TipoVinculoSolicitacao.VINCULAR, dbTransaction);
 
-                if (regAtualizado > 0 && transacaoLocal)
+                if (transacaoLocal)
                     DbContext.CommitTransaction();
 
                 return regAtualizado;
