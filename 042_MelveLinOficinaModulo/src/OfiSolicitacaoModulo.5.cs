@@ -565,8 +565,8 @@ namespace MelveLin.Oficina.Modulo
         }
 
         /// <summary>
-        /// contatosSelec is passed as one string parameter for the IN list. It is compared as a
-        /// single value, not split into several contacts.
+        /// contatosSelec holds the selected contacts separated by ",". Each one is read as a
+        /// number and placed in the IN list.
         /// </summary>
         public void AnulaNumeroCOOeContadorCupomFiscal(int empresa, int revenda, string contatosSelec, IDbTransaction transaction = null)
         {
@@ -574,7 +574,7 @@ namespace MelveLin.Oficina.Modulo
                                                                     NUMERO_COO = null
                                           where EMPRESA = :empresa
                                             and REVENDA = :revenda
-                                            and CONTATO in (:contatosSelec)", new { empresa, revenda, contatosSelec }, transaction);
+                                            and CONTATO in :contatosSelec", new { empresa, revenda, contatosSelec = contatosSelec.Split(',').Select(c => long.Parse(c.Trim())).ToArray() }, transaction);
         }
 
         public void AlteraPendFrenteCaixaSim(int empresa, int revenda, long contato, int nroSolicitacao, IDbTransaction transaction = null)
