@@ -318,11 +318,11 @@ namespace MelveLin.Oficina.Modulo
                 }
             }
 
-            // The department comes from the service record read at the start of this method, and
-            // null is passed as 0.
+            // The department comes from the service record read at the start of this method, or
+            // from the request when the record had none, and null is passed as 0.
             var aux = funcoesGeraisOficinaModulo.BuscaTipoDepartamento(request.Empresa,
                                                                        request.Revenda,
-                                                                       ofiAtendimento.Departamento ?? 0);
+                                                                       ofiAtendimento.Departamento ?? request.Departamento ?? 0);
 
             if (aux != "O")
             {
@@ -568,7 +568,7 @@ namespace MelveLin.Oficina.Modulo
             var proximoServico = ofiSolicitacao.ProximoServico;
 
             // For brand "GM" the chassis must be exactly 17 characters.
-            if (dadosMarcaRevenda.Marca == "GM" && request.Chassi.Length != 17)
+            if (dadosMarcaRevenda.Marca == "GM" && (request.Chassi?.Length ?? 0) != 17)
             {
                 throw new BeltaroException("Número do Chassi incorreto.", null, 412);
             }
@@ -665,8 +665,8 @@ namespace MelveLin.Oficina.Modulo
                 }
             }
 
-            // Runs without the transaction, even when no service was recorded.
-            ofiServicoSolicitadoModulo.AtualizaServicoSolicitadoAgendaScania(request.Empresa, request.Revenda, request.Contato, request.NroSolicitacao, proximoServico);
+            // Runs within the transaction, even when no service was recorded.
+            ofiServicoSolicitadoModulo.AtualizaServicoSolicitadoAgendaScania(request.Empresa, request.Revenda, request.Contato, request.NroSolicitacao, proximoServico, transaction);
         }
 
         /// <summary>
