@@ -250,10 +250,11 @@ namespace MelveLin.Oficina.Modulo
                                   WHERE EMPRESA = {pFiltro.Empresa}
                                     AND REVENDA = {pFiltro.Revenda}
                                     AND CONTATO = {pFiltro.Contato} 
-                                    AND TIPO_SERVICO = {pFiltro.TipoServico}
+                                    AND TIPO_SERVICO = :TipoServico
                                     AND DES_SOLICITACAO not like 'CCC%' 
                                     {filtro}
                                   ORDER BY NRO_SOLICITACAO ",
+				Parameters = new { pFiltro.TipoServico },
 				fIndice = 0,
 				fMultiplaEscolha = false,
 				fSelecionados = pFiltro.Selecionados,
