@@ -12,6 +12,7 @@ using System.Data.Common;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using MelveLin.DTO.Responses.Oficina;
 using MelveLin.Veiculo.Modulo;
 using MelveLin.Geral.Modulos;
@@ -150,11 +151,9 @@ namespace MelveLin.Oficina.Modulo
 
             foreach (var registro in registros)
             {
-                // string.Join with a single string argument returns that string unchanged, and
-                // each pass overwrites the last, so only the final row's category list is
-                // returned. Row order is not fixed, because the query has no ORDER BY. With no
-                // rows the result is an empty string.
-                categoriaPorSolicitacao = string.Join(",", registro);
+                // Each row's category list is appended, comma separated. Row order is not fixed,
+                // because the query has no ORDER BY. With no rows the result is an empty string.
+                categoriaPorSolicitacao = string.IsNullOrEmpty(categoriaPorSolicitacao) ? registro : categoriaPorSolicitacao + "," + registro;
             }
 
             return categoriaPorSolicitacao;
@@ -548,10 +547,9 @@ WHERE
                 // the price untouched and returns false.
                 if (tipoServicoMecanica != null && !string.IsNullOrEmpty(tipoServicoMecanica.CategoriasPeca) && tipoServicoMecanica.PercentualPrecoRepos > 0)
                 {
-                    // Substring test on the category list, so with "12,3" a category of 1 or 2
-                    // also matches. Any separator format works as long as no code is part of
-                    // another.
-                    peca = tipoServicoMecanica.CategoriasPeca.Contains(categoria.ToString());
+                    // Each run of digits in the category list is read as one code, so with "12,3"
+                    // only categories 12 and 3 match. Any separator format works.
+                    peca = Regex.Split(tipoServicoMecanica.CategoriasPeca, @"\D+").Any(c => int.TryParse(c, out var codigo) && codigo == categoria);
 
                     if (peca)
                     {
