@@ -28,7 +28,7 @@ namespace MelveLin.Oficina.Modulo
         public string InsertPecasOutraSolicitacao(AlterarPecasSelecionada dtsPeca, AlterarPecasSelecionada dtsPecaAuxiliar, AlterarPecasOutrasSolicitacoes dsSolicitacaoDestino, int contato, int categoria, IFuncoesGeraisOficinaApplicationModulo oficina)
         {
             // The new entry number is one past the auxiliary row's ProxNumeroLancamento; the
-            // counter is only advanced after commit, so two concurrent moves can compute the same
+            // counter is advanced outside the transaction, so two concurrent moves can compute the same
             // number.
             int codigoPecaSolicitada = dtsPecaAuxiliar.ProxNumeroLancamento + 1;
             string tipoServicoOs = dsSolicitacaoDestino.TipoServicoOs;
@@ -105,12 +105,12 @@ namespace MelveLin.Oficina.Modulo
                             break;
                     }
 
-                    // The price lookup receives the destination's service kind but the source
-                    // request's tipoServicoOs and politicaPrecoPeca.
+                    // The price lookup receives the destination's service kind, service type and
+                    // price policy.
                     valorDoItem = Convert.ToDouble(oficina.BuscaPrecoPeca
                         (dsSolicitacaoDestino.Empresa, dsSolicitacaoDestino.Revenda,
                         dtsPeca.ItemEstoque, servicoVenda, null, null, null,
-                        tipoServicoOs, null, null, 0, null, null, false, null, true, null, null, politicaPrecoPeca));
+                        dsSolicitacaoDestino.TipoServicoOs, null, null, 0, null, null, false, null, true, null, null, dsSolicitacaoDestino.PoliticaPrecoPeca));
                 }
 
                 // Same percentage rule as the branch above, applied to the possibly repriced
@@ -179,11 +179,9 @@ namespace MelveLin.Oficina.Modulo
             // Removing the source entry last keeps it available while dependent rows are moved off
             // it.
             ofiPecaSolicitadaModulo.ExcluiOfiPecaSolicitada(modelDeleteOfiPecaSolicitada,dbTransaction);
-            
-            DbContext.CommitTransaction(dbTransaction);
 
-            // Runs after commit, outside the transaction, so a failure here still reaches the
-            // catch, whose rollback then targets an already committed transaction.
+            // Runs before commit, outside the transaction, so a failure here reaches the
+            // catch and the move is rolled back.
             new MelveLin.Geral.FuncoesGerais().BuscaProximoNumero(
                 dtsPeca.Empresa,
                 dtsPeca.Revenda,
@@ -191,6 +189,8 @@ namespace MelveLin.Oficina.Modulo
                 $"{dtsPeca.Contato}|{dsSolicitacaoDestino.NroSolicitacao}",
                 1,
                 "");
+            
+            DbContext.CommitTransaction(dbTransaction);
 
                 return "Registro movido com sucesso!";
             }
