@@ -186,7 +186,7 @@ namespace MelveLin.Oficina.Modulo
 									                                   WHEN os.RENNOTIA_SERVICE_MEASURE = 1 THEN 'Manutenção'
 									                                   WHEN os.RENNOTIA_SERVICE_MEASURE = 2 THEN 'Reclamação'
 									                                   WHEN os.RENNOTIA_SERVICE_MEASURE = 3 THEN 'Desejo do Cliente'
-									                                   ELSE os.RENNOTIA_SERVICE_MEASURE
+									                                   ELSE CAST(os.RENNOTIA_SERVICE_MEASURE AS VARCHAR(10))
 								                                   END RennotiaServiceMeasureDes,
 												   os.RENAULT_EDR RenaultEdr,
 												   os.TIPO_REVISAO_SERVICO TipoRevisaoServico,
@@ -387,7 +387,7 @@ namespace MelveLin.Oficina.Modulo
                                 and CONTATO = :contato
                               group by TIPO_SERVICO";
                     var tipoServico = DbContext.ObterScalar<string>(sql, new { registro.Empresa, registro.Revenda, registro.Contato }, transaction);
-                    if (tipoServico.Length > 0)
+                    if (!string.IsNullOrEmpty(tipoServico))
                         registro.TipoServico = tipoServico;
                 }
                 ValidaCamposCriaRegistro(registro, transaction, atendimento, parametro);
