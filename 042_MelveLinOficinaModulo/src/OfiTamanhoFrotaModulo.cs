@@ -75,7 +75,8 @@ namespace MelveLin.Oficina.Modulo
         public void PutTamanhoFrota(OfiTamanhoFrotaModel model, int empresa, int revenda, int usuario, string TamanhoFrotaAux)
         {
             ValidaMarca(model, empresa, revenda);
-            Verifica(model, usuario);
+            // The band being edited is still stored under its previous key during the range check.
+            Verifica(model, usuario, TamanhoFrotaAux);
 
             var dbTransaction = this.DbContext.BeginTrasaction();
             try
@@ -151,7 +152,7 @@ namespace MelveLin.Oficina.Modulo
         /// Range rules apply only for users with fleet-type scheduling enabled; others skip all
         /// checks.
         /// </summary>
-        private void Verifica(OfiTamanhoFrotaModel model, int usuario)
+        private void Verifica(OfiTamanhoFrotaModel model, int usuario, string tamanhoFrotaGravado = null)
         {
             UsuariosModulo usuariosModulo = new UsuariosModulo();
             if (usuariosModulo.HabilitarAgendaTipoFrota(usuario))
@@ -188,7 +189,7 @@ namespace MelveLin.Oficina.Modulo
                         {
                             retorno = true;
                         }
-                        else if (model.TamanhoFrota != listTamanhoFrota[0]["TAMANHO_FROTA"].ToString())
+                        else if ((tamanhoFrotaGravado ?? model.TamanhoFrota) != listTamanhoFrota[0]["TAMANHO_FROTA"].ToString())
                         {
                             retorno = true;
                         }
