@@ -120,8 +120,8 @@ namespace MelveLin.Oficina.Modulo
         }
 
         /// <summary>
-        /// Replaces every link for the type: a delete, then one insert per record. The two are not
-        /// in a transaction, so a failing insert leaves the type with only some of its users. A
+        /// Replaces every link for the type: a delete, then one insert per record. The two run in
+        /// one transaction, so a failing insert rolls the delete back. A
         /// null Selecionados throws before anything is deleted.
         /// </summary>
         public void UpdateTipoSeguroUsuario(OfiTipoSeguroUsuarioModulo pFiltro)
@@ -129,26 +129,41 @@ namespace MelveLin.Oficina.Modulo
             string[] cUsuarios = pFiltro.Selecionados.Split("<|>");
             string[] cResult = new string[2];
 
-            string cSql = $@"delete from OFI_TIPO_SEGURO_USUARIO
-                                        where TIPO_SEGURO = {pFiltro.TipoSeguro}";
-            Conexao.GetInstance().ManipulasiData(cSql);
-
-            foreach (string x in cUsuarios)
+            Conexao conexao = new Conexao();
+            conexao.IniciaTransacao();
+            try
             {
-                cResult = x.Split('§');
-                // A record with no "§", such as the empty one left by a trailing separator, is
-                // skipped. The user id must parse as an int, or int.Parse throws after the delete
-                // has already run.
-                if (cResult.Length != 1)
+                string cSql = $@"delete from OFI_TIPO_SEGURO_USUARIO
+                                        where TIPO_SEGURO = {pFiltro.TipoSeguro}";
+                conexao.ManipulasiData(cSql);
+
+                foreach (string x in cUsuarios)
                 {
-                    cSql = $@"insert into OFI_TIPO_SEGURO_USUARIO
+                    cResult = x.Split('§');
+                    // A record with no "§", such as the empty one left by a trailing separator, is
+                    // skipped. The user id must parse as an int, or int.Parse throws and the delete
+                    // is rolled back.
+                    if (cResult.Length != 1)
+                    {
+                        cSql = $@"insert into OFI_TIPO_SEGURO_USUARIO
                                         (TIPO_SEGURO,
                                          USUARIO,
                                          PERMISSAO_MANUTENCAO)
                                     values 
                                         ({pFiltro.TipoSeguro},{int.Parse(cResult[0])},'{cResult[1].Replace("'", "''")}')";
-                    Conexao.GetInstance().ManipulasiData(cSql);
+                        conexao.ManipulasiData(cSql);
+                    }
                 }
+                conexao.FazCommit();
+            }
+            catch
+            {
+                conexao.FazRollback();
+                throw;
+            }
+            finally
+            {
+                conexao.FechaConexao();
             }
         }
 
