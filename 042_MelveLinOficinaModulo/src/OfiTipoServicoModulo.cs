@@ -392,7 +392,7 @@ namespace MelveLin.Oficina.Modulo
                 EmpresaOld = empresa,
                 RevendaOld = revenda,
                 TipoServicoOld = tipoServico,
-                model.TipoServico,
+                TipoServico = model.TipoServico.Trim(),
                 model.DesTipoServico,
                 model.Produtivo,
                 model.TipoServicoOS,
@@ -420,7 +420,7 @@ namespace MelveLin.Oficina.Modulo
                 model.ClienteFaturamentoPecas,
                 model.ClienteEmissaoNfServicos,
                 model.ClienteFaturamentoServicos,
-                model.ScaContratoManutencao,
+                ScaContratoManutencao = model.ScaContratoManutencao ?? 'N',
                 model.ScaTipoFaturamento,
                 model.SomenteOrgaoPublico,
                 model.FontePagadoraAutoService,
@@ -430,13 +430,13 @@ namespace MelveLin.Oficina.Modulo
                 model.TipoOsPadraoSelrozo
             };
             // The before image is read before the update so the log can record the old values. The
-            // parameter object captured the untrimmed TipoServico, so the trim on the next line
-            // does not reach the UPDATE.
+            // parameter object holds the trimmed TipoServico, and the next line trims the model to
+            // match.
             var modelAntigo = this.DbContext.Obter<OfiTipoServicoModel>(GetSelectString() + " where ots.EMPRESA = :EmpresaOld and ots.REVENDA = :RevendaOld and ots.TIPO_SERVICO = :TipoServicoOld", parametros);
             model.TipoServico = model.TipoServico.Trim();
 
-            // Has no effect on the UPDATE, because parametros already holds the original nullable
-            // value. It only changes what is passed on to the Scania upsert and the log.
+            // parametros already applies the same 'N' default for the UPDATE. This keeps the model
+            // passed on to the Scania upsert and the log in step with it.
             if (!model.ScaContratoManutencao.HasValue)
             {
                 model.ScaContratoManutencao = 'N';
@@ -1453,9 +1453,8 @@ namespace MelveLin.Oficina.Modulo
         }
 
         /// <summary>
-        /// The first part prefers a warranty type whose description contains "RECALL", and the
-        /// UNION adds the first warranty type of any kind. UNION does not guarantee row order, and
-        /// the scalar read takes whichever row comes first.
+        /// The first query prefers a warranty type whose description contains "RECALL". Only when
+        /// none exists is the first warranty type of any kind returned.
         /// </summary>
         public string ObterTipoServicoRecall(int pEmpresa, int pRevenda)
         {
@@ -1465,8 +1464,10 @@ namespace MelveLin.Oficina.Modulo
                                                         and TIPO_SERVICO_OS = 'G'";
 
             string query = CNPUtils.MontaSQLTop(" " + command + " and DES_TIPO_SERVICO like '%RECALL%'", DbContext.IsOracle());
-            query += " union " + CNPUtils.MontaSQLTop(command, DbContext.IsOracle());
-            return DbContext.ObterScalar<string>(query, new { Empresa = pEmpresa, Revenda = pRevenda });
+            var tipoRecall = DbContext.ObterScalar<string>(query, new { Empresa = pEmpresa, Revenda = pRevenda });
+            if (tipoRecall != null)
+                return tipoRecall;
+            return DbContext.ObterScalar<string>(CNPUtils.MontaSQLTop(command, DbContext.IsOracle()), new { Empresa = pEmpresa, Revenda = pRevenda });
         }
 
         public string RetornaTipoServicoSelecionado(int empresa, int revenda, string tipoServico, IDbTransaction transaction = null)
