@@ -362,7 +362,7 @@ namespace MelveLin.Oficina.Modulo
                 Empresa = request.Empresa,
                 Revenda = request.Revenda,
                 Contato = request.Contato,
-                NroSolicitacao = Solicitacao.Nro,
+                NroSolicitacao = nrSolicitacao,
                 DtaInclusao = DateTime.Now,
                 TipoServico = request.TipoServico.CategoriaServico.Value.ToString(),
                 TipoServicoOs = request.TipoServico.TipoServicoOs,
