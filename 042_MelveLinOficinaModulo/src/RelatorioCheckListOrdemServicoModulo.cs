@@ -157,7 +157,8 @@ namespace MelveLin.Oficina.Modulo
             // when both are missing the result is just "-".
             dadosCliente.TelefoneCompleto = string.Format("{0}-{1}", dadosCliente.DDD, dadosCliente.Telefone);
             // The issue date is shown in the short date format of the current culture.
-            dadosCliente.DataEmissaoOS = Convert.ToDateTime(dadosCliente.DataEmissaoOS).ToShortDateString();
+            if (!string.IsNullOrEmpty(dadosCliente.DataEmissaoOS))
+                dadosCliente.DataEmissaoOS = Convert.ToDateTime(dadosCliente.DataEmissaoOS).ToShortDateString();
 
             return dadosCliente;
         }
