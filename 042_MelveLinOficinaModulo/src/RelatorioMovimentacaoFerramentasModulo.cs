@@ -95,9 +95,9 @@ namespace MelveLin.Oficina.Modulo
                                     "DTA_MOVIMENTO >= :DataInicio" :
                                     "DTA_MOVIMENTO <= :DataFim";
 
-                // The IS NULL branch keeps tools without movements in the report whatever the date
-                // range.
-                sqlRelatorio += $" and ( { filtroDatas } or DTA_MOVIMENTO IS NULL)";
+                // The date filter sits in the movement join, so tools without movements in the date
+                // range stay in the report with empty movement columns.
+                sqlRelatorio = sqlRelatorio.Replace("and (OFE.FERRAMENTA = OMF.FERRAMENTA)", $"and (OFE.FERRAMENTA = OMF.FERRAMENTA) and ({ filtroDatas })");
             }
 
 
