@@ -48,11 +48,11 @@ namespace MelveLin.Oficina.Modulo
             dados.EnderecoFornecedor = $"{dados.TipoviaFornecedor} {dados.EnderecoFornecedor}, {dados.NroFornecedor} - {dados.BairroFornecedor}";
             dados.TelefoneFornecedorFormatado = $"{CNPUtils.FormataTelefone(dados.DddTelefoneFornecedor, dados.TelefoneFornecedor)} {(dados.FaxFornecedor != null ? $" Fax: {CNPUtils.FormataTelefone(dados.DddFaxFornecedor, dados.FaxFornecedor)}" : "")}";
 
-            // The requested service is expected as "code - description"; without a hyphen,
-            // servico[1] throws, and further hyphens cut the description short.
-            var servico = dados.ServicoSolicitado.Split('-');
-            dados.CodPeca = servico[0].Trim();
-            dados.ServicoSolicitado = servico[1].Trim();
+            // The requested service is expected as "code - description"; without a hyphen the
+            // whole text is the description, and further hyphens stay in the description.
+            var servico = dados.ServicoSolicitado.Split('-', 2);
+            dados.CodPeca = servico.Length > 1 ? servico[0].Trim() : string.Empty;
+            dados.ServicoSolicitado = servico[^1].Trim();
 
             GerenciadorDataSet.Insere(relReqServicoTerceirosDS.DadosRequisicao, dados);
         }
