@@ -195,11 +195,11 @@ namespace MelveLin.Oficina.Modulo
         {
             var fatClienteModulo = new FatClienteModulo();
             var estruraCliente = fatClienteModulo.ObterRegistroCliente(info.Fornecedor.GetValueOrDefault(0));
-            // Reads FornecServicoTerceiro, not the AprovaAutoServter flag used in validation; a
-            // supplier with neither flag set starts as pending ('P'). The client record is
+            // Reads the AprovaAutoServter flag used in validation; a supplier without that flag
+            // set starts as pending ('P'). The client record is
             // dereferenced without a null check, so this relies on validation having found a
             // supplier.
-            char situacao = estruraCliente.FornecServicoTerceiro.GetValueOrDefault('N') == 'S' ? 'A' : 'P';
+            char situacao = estruraCliente.AprovaAutoServter.GetValueOrDefault('N') == 'S' ? 'A' : 'P';
 
             // A service that requires a request overrides supplier auto-approval and forces
             // pending.
