@@ -65,7 +65,7 @@ namespace MelveLin.Parcerias.Modulo
 
                 // A zero or negative stock gives "Not Available". Stock below the requested amount
                 // gives "Partial"; for example, 3 in stock against 5 requested is partial.
-                if (inventInfo.QuantityAvailable == 0)
+                if (inventInfo.QuantityAvailable <= 0)
                 {
                     status = "Not Available";
                 }
