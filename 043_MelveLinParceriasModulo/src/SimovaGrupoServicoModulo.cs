@@ -229,11 +229,15 @@ namespace MelveLin.Parcerias.Modulo
                                                                                 Where DES_CATEGORIA like '%{filtro.DescricaoCategoriaServico.Replace("'", "''")}%' 
                                                                                     and EMPRESA = {((ParametroIntegracaoSimovaModel)ParametrizacaoSimova).Empresa}");
 
-                // When no category matches the description, no category condition is added and the
-                // category filter is dropped.
+                // When no category matches the description, a condition that no row meets is added,
+                // so no service is returned.
                 if (subQuery != null && subQuery.Count > 0)
                 {
                     selectServicosDisponiveis += $" and OS.CATEGORIA_SERVICO in ({String.Join(',', subQuery)})";
+                }
+                else
+                {
+                    selectServicosDisponiveis += " and 1 = 0";
                 }
             }
 
