@@ -169,12 +169,14 @@ namespace MelveLin.Pecas.Modulo {
                     foreach (var item in itens)
                         this.BloqueiaItemBalcaoPercentualDescontoCondicao(item);
 
+                    var bloqueadoSemReferencia = itens.Count > 0;
+
                     itens = this.BuscaItensNaoAutorizadosBalcaoPercentualDescontoCondicao(atendimento, false);
 
                     foreach (var item in itens)
                         this.BloqueiaItemBalcaoPercentualDescontoCondicao(item);
 
-                    bloqueio.AtendimentoBloqueado = itens.Count > 0;
+                    bloqueio.AtendimentoBloqueado = bloqueadoSemReferencia || itens.Count > 0;
 
                     return bloqueio;
 
@@ -187,7 +189,7 @@ namespace MelveLin.Pecas.Modulo {
 
                     if (itensOs.Count > 0) {
                         foreach (var item in itensOs)
-                            bloqueio.ItensBloqueados = $"Cód: {item.CodigoItem} {item.DescricaoItem} Desc: {item.PctDescontoPeca}% - Cond Pagto: {item.NomeCondicao} Desc Max: {item.PctDescontoCondicao}%";
+                            bloqueio.ItensBloqueados += (string.IsNullOrEmpty(bloqueio.ItensBloqueados) ? "" : Environment.NewLine) + $"Cód: {item.CodigoItem} {item.DescricaoItem} Desc: {item.PctDescontoPeca}% - Cond Pagto: {item.NomeCondicao} Desc Max: {item.PctDescontoCondicao}%";
                     }
 
                     return bloqueio;
