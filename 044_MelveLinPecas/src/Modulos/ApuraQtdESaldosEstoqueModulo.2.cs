@@ -55,12 +55,13 @@ namespace MelveLin.Pecas.Modulos
             // Entries are grouped by consecutive runs of Documento and Operacao, so the list from
             // SomaLancamento must come ordered by those two fields. A pair that reappears later is
             // checked again as a separate group.
-            foreach (var itemCusto in listaLancto)
+            // A null entry is appended to a non-empty list so that the last group is also closed.
+            foreach (var itemCusto in listaLancto.Concat(listaLancto.Any() ? new SomaLancamentoModel[] { null } : Enumerable.Empty<SomaLancamentoModel>()))
             {
                 // A change of Documento or Operacao closes the previous group. Its debit and
                 // credit sums are compared before the new entry is added. The first entry never
                 // triggers this, because wDocumento and wOperacao start from that same entry.
-                if (wDocumento != itemCusto.Documento || wOperacao != itemCusto.Operacao)
+                if (itemCusto == null || wDocumento != itemCusto.Documento || wOperacao != itemCusto.Operacao)
                 {
                     string strSql;
 
@@ -145,6 +146,9 @@ namespace MelveLin.Pecas.Modulos
                             }
                         }
                     }
+
+                    if (itemCusto == null)
+                        break;
 
                     wOperacao = itemCusto.Operacao;
                     wDocumento = itemCusto.Documento;
