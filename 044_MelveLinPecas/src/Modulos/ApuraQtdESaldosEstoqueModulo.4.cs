@@ -106,7 +106,7 @@ namespace MelveLin.Pecas.Modulos
 
                         // Item code 0 triggers one stock readjustment for every item in the month.
                         // A specific item readjusts only the parts lines ('I') that AcertaPecas
-                        // recorded. If nothing was recorded, it readjusts the requested item
+                        // recorded. If no parts line was recorded, it readjusts the requested item
                         // itself.
                         if (codigoItemP1 == 0)
                             pecItemRevendaModulo.AcertaEstoque(empresa, revenda, usuario, $"{DataIni}", $"{DataFim}",
@@ -123,7 +123,7 @@ namespace MelveLin.Pecas.Modulos
                             }
                             // This covers an item with no parts movement in the month. Its stock
                             // is still readjusted for the period.
-                            if (itensAcertados.Count == 0)
+                            if (!itensAcertados.Any(x => x.Item > 0 && x.Tipo == 'I'))
                             {
                                 pecItemRevendaModulo.AcertaEstoque(empresa, revenda, usuario, $"{DateTime.Parse(DataIni.ToString())}", $"{DateTime.Parse(DataFim.ToString())}",
                                     true, true, true, true, TransNaoMov, true, false, false, false, codigoItemP1, true);
@@ -398,7 +398,7 @@ namespace MelveLin.Pecas.Modulos
                     if (notaFiscal != 0)
                         sql += " AND FMC.NUMERO_NOTA_FISCAL = :notaFiscal ";
 
-                    sql += " ORDER BY FMC.NUMERO_NOTA_FISCAL ";
+                    sql += " ORDER BY FMC.NUMERO_NOTA_FISCAL, FMC.SERIE_NOTA_FISCAL, FMC.TIPO_TRANSACAO, FMC.CONTADOR ";
 
                     // The notaFiscal parameter is always bound. It is only referenced by the SQL
                     // when it is nonzero.
@@ -451,6 +451,7 @@ namespace MelveLin.Pecas.Modulos
                         // on the line and adds nothing to the header.
                         if (notaFiscalServico.CalculaPisCofins == 'N')
                         {
+                            valNota = 0;
                             valPis = 0;
                             ValCofins = 0;
                             BasePis = 0;
@@ -666,7 +667,7 @@ namespace MelveLin.Pecas.Modulos
                     if (notaFiscal != 0)
                         Sql += " AND FMC.NUMERO_NOTA_FISCAL = :notaFiscal ";
 
-                    Sql += " ORDER BY FMC.NUMERO_NOTA_FISCAL ";
+                    Sql += " ORDER BY FMC.NUMERO_NOTA_FISCAL, FMC.SERIE_NOTA_FISCAL, FMC.TIPO_TRANSACAO, FMC.CONTADOR ";
 
                     // The rows are ordered by invoice number, so each invoice's lines are
                     // adjacent, as the grouping loop requires.
@@ -766,8 +767,8 @@ namespace MelveLin.Pecas.Modulos
                             Tipo = 'D'
                         });
 
-                        // Same invoice-break rule as the services section. The header holds only
-                        // the sum of the free-text lines.
+                        // Same invoice-break rule as the services section. The header holds the
+                        // free-text lines plus the parts and service lines already stored.
                         if (notaFiscalPisCofins.NumeroNotaFiscal != notaFiscalAcertaPisCofins ||
                             notaFiscalPisCofins.TipoTransacao != tipoTransacao ||
                             notaFiscalPisCofins.SerieNotaFiscal != serieNotaFiscal ||
@@ -776,6 +777,8 @@ namespace MelveLin.Pecas.Modulos
                             notaFiscalPisCofins.Revenda != revendaNota ||
                             i >= notaFiscalPisCofinsModels.Count)
                         {
+                            SomaImpostoOutrasLinhas("FAT_MOVIMENTO_ITEM", empresaNota, revendaNota, tipoTransacao, notaFiscalAcertaPisCofins, serieNotaFiscal, contador, ref acertaPisCofins, ref acertaCofins, ref vlBasePis, ref vlBaseCofins);
+                            SomaImpostoOutrasLinhas("FAT_MOVIMENTO_SERVICO", empresaNota, revendaNota, tipoTransacao, notaFiscalAcertaPisCofins, serieNotaFiscal, contador, ref acertaPisCofins, ref acertaCofins, ref vlBasePis, ref vlBaseCofins);
 
                             fatMovimentoCapaModulo.AtualizaImpostoNota(new AtualizaImpostoNotaModel
                             {
@@ -862,7 +865,7 @@ namespace MelveLin.Pecas.Modulos
                     if (notaFiscal != 0)
                         Sql += " AND FMC.NUMERO_NOTA_FISCAL = :notaFiscal ";
 
-                    Sql += " ORDER BY FMC.NUMERO_NOTA_FISCAL ";
+                    Sql += " ORDER BY FMC.NUMERO_NOTA_FISCAL, FMC.SERIE_NOTA_FISCAL, FMC.TIPO_TRANSACAO, FMC.CONTADOR ";
 
                     var notaFiscalVeiculoModels = DbContext.ObterLista<NotaFiscalVeiculoModel>(Sql, new { empresa, revenda, dataInicio = DataIni, dataFim = DataFim, notaFiscal = notaFiscal });
 
@@ -967,8 +970,8 @@ namespace MelveLin.Pecas.Modulos
                             Tipo = 'V'
                         });
 
-                        // Same invoice-break rule as services. The header holds only the sum of
-                        // the vehicle lines.
+                        // Same invoice-break rule as services. The header holds the vehicle lines
+                        // plus the parts, service and free-text lines already stored.
                         if (notaFiscalVeiculo.NumeroNotaFiscal != notaFiscalAcertaPisCofins ||
                             notaFiscalVeiculo.TipoTransacao != tipoTransacao ||
                             notaFiscalVeiculo.SerieNotaFiscal != serieNotaFiscal ||
@@ -977,6 +980,9 @@ namespace MelveLin.Pecas.Modulos
                             notaFiscalVeiculo.Revenda != revendaNota ||
                             i >= notaFiscalVeiculoModels.Count)
                         {
+                            SomaImpostoOutrasLinhas("FAT_MOVIMENTO_ITEM", empresaNota, revendaNota, tipoTransacao, notaFiscalAcertaPisCofins, serieNotaFiscal, contador, ref acertaPisNota, ref ValCofinsAcerta, ref BasePisAcerta, ref BaseCofinsAcerta);
+                            SomaImpostoOutrasLinhas("FAT_MOVIMENTO_SERVICO", empresaNota, revendaNota, tipoTransacao, notaFiscalAcertaPisCofins, serieNotaFiscal, contador, ref acertaPisNota, ref ValCofinsAcerta, ref BasePisAcerta, ref BaseCofinsAcerta);
+                            SomaImpostoOutrasLinhas("FAT_MOVIMENTO_DESC_LIVRE", empresaNota, revendaNota, tipoTransacao, notaFiscalAcertaPisCofins, serieNotaFiscal, contador, ref acertaPisNota, ref ValCofinsAcerta, ref BasePisAcerta, ref BaseCofinsAcerta);
 
                             fatMovimentoCapaModulo.AtualizaImpostoNota(new AtualizaImpostoNotaModel
                             {
@@ -1032,6 +1038,32 @@ namespace MelveLin.Pecas.Modulos
                 // The mes argument is set to 0 before each call.
                 int mes = 0;
                 IncrementaAnoMes(ref a1, ref m1, ref mes);
+            }
+        }
+
+        // Adds the PIS/COFINS already stored on one invoice's lines in the given table.
+        private void SomaImpostoOutrasLinhas(string tabela, int empresaNota, int revendaNota, string tipoTransacao, long numeroNotaFiscal, string serieNotaFiscal, int contadorNota, ref double valPis, ref double valCofins, ref double basePis, ref double baseCofins)
+        {
+            var sql = @"select sum(VAL_PIS)     ValPis,
+                               sum(VAL_COFINS)  ValCofins,
+                               sum(BASE_PIS)    BasePis,
+                               sum(BASE_COFINS) BaseCofins
+                          from " + tabela + @"
+                         where EMPRESA = :empresaNota
+                         AND   REVENDA = :revendaNota
+                         AND   TIPO_TRANSACAO = :tipoTransacao
+                         AND   NUMERO_NOTA_FISCAL = :numeroNotaFiscal
+                         AND   SERIE_NOTA_FISCAL = :serieNotaFiscal
+                         AND   CONTADOR = :contadorNota ";
+
+            var total = DbContext.Obter<TotalImpostoItemModel>(sql, new { empresaNota, revendaNota, tipoTransacao, numeroNotaFiscal, serieNotaFiscal, contadorNota });
+
+            if (total != null)
+            {
+                valPis += (double)(total.ValPis ?? 0);
+                valCofins += (double)(total.ValCofins ?? 0);
+                basePis += (double)(total.BasePis ?? 0);
+                baseCofins += (double)(total.BaseCofins ?? 0);
             }
         }
     }
