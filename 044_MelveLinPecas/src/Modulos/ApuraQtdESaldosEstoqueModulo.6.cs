@@ -72,7 +72,12 @@ namespace MelveLin.Pecas.Modulos
                                    and    FMC.DTA_ENTRADA_SAIDA BETWEEN :dataInicio AND :dataFinal
                                    and    FMC.STATUS = 'F') ";
 
-            List<PecasMovimentadasModel> itensMovimentados = DbContext.ObterLista<PecasMovimentadasModel>(vSql, new { empresa, revenda, dataInicio, dataFinal });
+            if (itemEstoque != 0)
+            {
+                vSql += " and PIR.ITEM_ESTOQUE = :itemEstoque ";
+            }
+
+            List<PecasMovimentadasModel> itensMovimentados = DbContext.ObterLista<PecasMovimentadasModel>(vSql, new { empresa, revenda, itemEstoque, dataInicio, dataFinal });
 
             double valEstoque = 0;
             double qtdContabil = 0;
@@ -134,11 +139,11 @@ namespace MelveLin.Pecas.Modulos
                 #endregion
 
                 #region Recalcular Movimentações
-                // && binds tighter than ||. In an all-parts run, a part without an opening balance
-                // starts from zero. When one part is requested, the running totals are zeroed once
+                // && binds tighter than ||. A part without an opening balance starts from zero.
+                // When one part is requested, the running totals are zeroed once
                 // the movement list has already been loaded. Otherwise the totals start from the
                 // opening value and quantity.
-                if (itemEstoque == 0 && estoqueInicial == null || itemEstoque != 0 && listaMovimentoItem != null && listaMovimentoItem.Count != 0)
+                if (estoqueInicial == null || itemEstoque != 0 && listaMovimentoItem != null && listaMovimentoItem.Count != 0)
                 {
                     valEstoque = 0;
                     qtdContabil = 0;
