@@ -122,8 +122,8 @@ namespace MelveLin.Pecas.Modulos
             #endregion
 
             ///Reabate alteração de permissão apenas se for executado 
-            ///"Gerar Acerto Estoque" E "Gerar Acerto Estoque Terceiros"
-            if (request.OpcoesExecucao == 6 && request.CkbExecutarTodoEstoque == (char)BeltaroSimNao.Sim && request.OpcoesExecucao == 7 && request.CkbExecutarTodoEstoqueTerceiros == (char)BeltaroSimNao.Sim)
+            ///"Gerar Acerto Estoque" OU "Gerar Acerto Estoque Terceiros"
+            if ((request.OpcoesExecucao == 6 && request.CkbExecutarTodoEstoque == (char)BeltaroSimNao.Sim) || (request.OpcoesExecucao == 7 && request.CkbExecutarTodoEstoqueTerceiros == (char)BeltaroSimNao.Sim))
             {
                 gerUsuarioRevendaModulo.AlteraAcertaEstoque(null, request.IdSessaoAtiva ?? 0);
             }
@@ -327,8 +327,7 @@ namespace MelveLin.Pecas.Modulos
                 int antigoItemEstoque = 0;
                 foreach (var movimentoItemModel in listaMovimentoItem)
                 {
-                    // Both branches add the stored day sums exactly as returned. An exit lowers
-                    // the balance only if its quantity and cost are stored with a negative sign.
+                    // Entries add the stored day sums and exits subtract them.
                     // Only non-'E' rows can trigger the negative-stock flag.
                     if (movimentoItemModel.Tipo == 'E')
                     {
@@ -337,8 +336,8 @@ namespace MelveLin.Pecas.Modulos
                     }
                     else
                     {
-                        qtdCalculada += (double)movimentoItemModel.Quantidade.GetValueOrDefault(0);
-                        valEstoque += movimentoItemModel.ValCustoMedio.GetValueOrDefault(0);
+                        qtdCalculada -= (double)movimentoItemModel.Quantidade.GetValueOrDefault(0);
+                        valEstoque -= movimentoItemModel.ValCustoMedio.GetValueOrDefault(0);
 
                         // antigoItemEstoque stays at 0 until the first negative balance. This
                         // limits the item to one "negative stock" entry, however many later days
