@@ -123,9 +123,9 @@ namespace MelveLin.Pecas.Modulos
             Item.ValUnitario4Casas = Convert.ToDecimal(dadosDoItem.dadosDoItem.ValorUnitario);
             Item.BaseIcmsRetido = (decimal)dadosDoItem.detalhesDesconto.impostos.IcmsRetido.Base;
 
-            // With multiple taxations the total comes from the entry-invoice item, so
-            // ItemNotaEntrada must not be null on this path.
-            if (usaMaisDeUmaTributacao)
+            // With multiple taxations and an entry-invoice item present, the total comes from
+            // that item.
+            if (usaMaisDeUmaTributacao && dadosDoItem.ItemNotaEntrada != null)
             {
                 Item.ValTotal = (decimal)dadosDoItem.ItemNotaEntrada.ValorTotalItem;
             }
