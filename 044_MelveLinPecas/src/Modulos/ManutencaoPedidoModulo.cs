@@ -275,7 +275,7 @@ namespace MelveLin.Pecas.Modulos
             string sql;
             foreach (PecPecaOrdemCompraModel peca in listaPecas)
             {
-                PecItemPedidoModel pecItemPedido = pecItemPedidoModulo.ObterPecItemPedido(empresa, revendaCompra, pedido, peca.ItemEstoque);
+                PecItemPedidoModel pecItemPedido = pecItemPedidoModulo.ObterPecItemPedido(empresa, revenda, pedido, peca.ItemEstoque);
                 if (novaGarantiaRenault && pedidoModel.Tipo == 'G')
                 {
                     sql = @"select OOS.NRO_OS NroOs, OSL.TIPO_SERVICO_OS TipoServicoOs
@@ -1312,12 +1312,12 @@ namespace MelveLin.Pecas.Modulos
             {
                 throw new BeltaroException("O campo Chassi deve ser informado para pedidos PVI.");
             }
-            if (pedido.ChassiZentemex.Length != 17)
+            if (!string.IsNullOrEmpty(pedido.ChassiZentemex) && pedido.ChassiZentemex.Length != 17)
             {
                 throw new BeltaroException("O campo Chassi deve ser informado com 17 dígitos.");
             }
             OfiFichaSeguimentoModulo ofiFichaSeguimentoModulo = new OfiFichaSeguimentoModulo(DbContext);
-            if (!ofiFichaSeguimentoModulo.ChassiCadastrado(pedido.ChassiZentemex)) //valida se o chassi existe na fi_fichaseg
+            if (!string.IsNullOrEmpty(pedido.ChassiZentemex) && !ofiFichaSeguimentoModulo.ChassiCadastrado(pedido.ChassiZentemex)) //valida se o chassi existe na fi_fichaseg
             {
                 if (string.IsNullOrEmpty(confirmaChassiNaoCadastrado))
                 {
@@ -1485,9 +1485,6 @@ namespace MelveLin.Pecas.Modulos
 
                         return;
                     }
-                }
-                else
-                {
                     throw new BeltaroException("Não foi possível fechar o pedido");
                 }
             }
@@ -2265,7 +2262,7 @@ namespace MelveLin.Pecas.Modulos
             }
 
             double qtdeValida = request.QtdePedida;
-            int qtdeAnterior = request.QtdePedida;
+            int qtdeAnterior = pecItemPedidoModel.QtdePedida;
             string descricao = "QTD_EMBALAGEM";
             string tabelaSql = "PEC_ITEM_ESTOQUE";
             string msgEmbalagem = "Quantidade mínima por embalagem [{0}].";
@@ -2333,7 +2330,7 @@ namespace MelveLin.Pecas.Modulos
                    request.Revenda,
                    request.Pedido,
                    request.ItemEstoque,
-                   request.QtdePedida,
+                   QtdePedida = Convert.ToInt32(qtdeValida),
                    request.PrecoUnitario
                });
             double qtde = qtdeAnterior - qtdeValida;
