@@ -1047,9 +1047,9 @@ public class NorvinoPromoPecaModulo : BaseModulo
                 
                 if(request.ItemSel > 0)
                 {
-                    // With only ItemSel this keeps the same sequence rather than excluding it,
-                    // unlike the combined case above.
-                    filtros.Add($" SEQUENCIA = :ItemSel ");
+                    // With only ItemSel the entries with the same sequence are excluded,
+                    // as in the combined case above.
+                    filtros.Add($" SEQUENCIA != :ItemSel ");
                 }
             }
         }
