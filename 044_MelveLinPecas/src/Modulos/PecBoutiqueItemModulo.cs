@@ -81,7 +81,7 @@ namespace MelveLin.Pecas.Modulos
                 throw new BeltaroException($"Item de Boutique:  { request.ItemEstoque }  = Quantidade disponível Boutique inferior à quantidade solicitada.'", null, 412);
             }
 
-            // Called without the transaction, so this insert is not part of the caller's
+            // Called with the transaction, so this insert is part of the caller's
             // transaction.
             InsereBoutiqueItem(new RequestInsereBoutiqueItem
             {
@@ -91,7 +91,7 @@ namespace MelveLin.Pecas.Modulos
                 ItemEstoque = request.ItemEstoque,
                 Quantidade = request.Quantidade,
                 Sequencia = request.Sequencia
-            });
+            }, transaction);
 
             return request;
         }
