@@ -332,7 +332,7 @@ namespace MelveLin.Pecas.Modulos {
                 }
 
                 if (veiculo.Cest == null)
-                    result.Cest = veiculo.Cest;
+                    result.Cest = classFiscal.Cest;
 
                 // The outgoing tax code replaces the vehicle's setting only when the
                 // classification has one; otherwise the vehicle's value stays.
