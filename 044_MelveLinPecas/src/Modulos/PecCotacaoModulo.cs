@@ -82,14 +82,18 @@ namespace MelveLin.Pecas.Modulos
         /// </summary>
         public int BuscaProximoNroCotacao(int Empresa, int Revenda)
         {
+            return BuscaProximoNroCotacao(Empresa, Revenda, null);
+        }
+
+        private int BuscaProximoNroCotacao(int Empresa, int Revenda, System.Data.IDbTransaction transaction)
+        {
             string sql = @"select max(COTACAO) cotacao 
                     from PEC_COTACAO
                    where EMPRESA = :Empresa
                      and REVENDA = :Revenda";
 
-            // This read takes no transaction parameter, so it runs outside any transaction the
-            // caller passed in. Two concurrent creations can therefore read the same maximum.
-            int? nextId = DbContext.ExecuteScalar<int?>(sql, new { Empresa, Revenda });
+            // This read runs inside the transaction passed in, when there is one.
+            int? nextId = DbContext.ExecuteScalar<int?>(sql, new { Empresa, Revenda }, transaction);
             return (nextId ?? 0) + 1;
         }
 
@@ -112,7 +116,7 @@ namespace MelveLin.Pecas.Modulos
             {
                 registro.Observacao = registro.Observacao.ToUpper();
             }
-            int NumeroNovaCotacao = BuscaProximoNroCotacao(registro.Empresa, registro.Revenda);
+            int NumeroNovaCotacao = BuscaProximoNroCotacao(registro.Empresa, registro.Revenda, transaction);
 
             string sql = $@"INSERT INTO PEC_COTACAO (EMPRESA,
 											 	 REVENDA,
