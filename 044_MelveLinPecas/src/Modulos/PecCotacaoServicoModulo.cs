@@ -52,15 +52,20 @@ namespace MelveLin.Pecas.Modulos
 
         public int BuscaProximoNroCotacaoServico(int Empresa, int Revenda, int Cotacao)
         {
+            return BuscaProximoNroCotacaoServico(Empresa, Revenda, Cotacao, null);
+        }
+
+        private int BuscaProximoNroCotacaoServico(int Empresa, int Revenda, int Cotacao, IDbTransaction transaction)
+        {
             var sql = @"select max(pcs.SEQUENCIA) sequencia 
                           from PEC_COTACAO_SERVICO pcs
                          where pcs.EMPRESA = :Empresa
                            and pcs.REVENDA = :Revenda
                            and pcs.COTACAO = :Cotacao";
 
-            // No transaction is passed, so this query runs outside any transaction the caller
-            // holds.
-            var numero = DbContext.ExecuteScalar<int?>(sql, new { Empresa, Revenda, Cotacao });
+            // The query runs within the given transaction, if any, so rows already inserted in it
+            // are counted.
+            var numero = DbContext.ExecuteScalar<int?>(sql, new { Empresa, Revenda, Cotacao }, transaction);
 
             // MAX over no rows yields NULL, read here as null, so the first line of a quotation
             // gets sequence 1; otherwise the highest existing sequence plus one, e.g. 1, 2, 5
@@ -70,10 +75,10 @@ namespace MelveLin.Pecas.Modulos
 
         public string CriaRegistroPecCotacaoServico(PecCotacaoServicoModel registro, IDbTransaction transaction = null)
         {
-            // The next sequence is read without the caller's transaction, so rows already inserted
-            // in that transaction are not counted when the database isolates them, and two
-            // concurrent inserts on one quotation can compute the same number.
-            int sequencia = BuscaProximoNroCotacaoServico(registro.Empresa, registro.Revenda, registro.Cotacao);
+            // The next sequence is read within the caller's transaction, so rows already inserted
+            // in that transaction are counted; two concurrent inserts on one quotation can still
+            // compute the same number.
+            int sequencia = BuscaProximoNroCotacaoServico(registro.Empresa, registro.Revenda, registro.Cotacao, transaction);
 
             // Descriptions are stored in upper case on both insert and update; a null DesServico
             // throws here before anything is written.
