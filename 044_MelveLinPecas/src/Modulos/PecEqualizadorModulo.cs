@@ -330,7 +330,7 @@ namespace MelveLin.Pecas.Modulos
             // The chosen availability formula is wrapped in parentheses with the reduction factor.
             // From here on, every use of `formula` (the selected columns, the type filter and the
             // reorder-point test) sees the reduced availability.
-            formula = $"( {formula} * (1-({pctreducao}/100)))";
+            formula = $"( {formula} * (1-({pctreducao.ToString(System.Globalization.CultureInfo.InvariantCulture)}/100.0)))";
             string strTipoItem = "";
             if (filtro.TipoItem == 'C')
             {
@@ -673,7 +673,8 @@ namespace MelveLin.Pecas.Modulos
                     }
                     // A new PEC_EQUALIZADOR row is inserted with Saldo 0 only when none exists for
                     // the key. The inserted model then serves as the record to update below.
-                    var identificadorRegistro = ObterRegistroPecEqualizador(item);
+                    item.Revenda = filtro.RevendaAplicacao;
+                    var identificadorRegistro = ObterRegistroPecEqualizador(item, transaction);
                     if (identificadorRegistro == null)
                     {
                         PecEqualizadorModel pecEqualizador = new PecEqualizadorModel()
@@ -687,7 +688,7 @@ namespace MelveLin.Pecas.Modulos
                             Status = item.Status,
                             Saldo = 0
                         };
-                        CriaRegistroPecEqualizador(pecEqualizador);
+                        CriaRegistroPecEqualizador(pecEqualizador, transaction);
                         identificadorRegistro = pecEqualizador;
                     }
                     double qtdRevenda = 0;
@@ -710,7 +711,7 @@ namespace MelveLin.Pecas.Modulos
                                 RevendaEqualizada = int.Parse(verificaRevenda.Revenda),
                                 Quantidade = excesso < 0 ? (int)excesso * -1 : 0
                             };
-                            pecEqualizadorRevendaModulo.CriaRegistroPecEqualizadorRevenda(pecEqualizadorRevenda);
+                            pecEqualizadorRevendaModulo.CriaRegistroPecEqualizadorRevenda(pecEqualizadorRevenda, transaction);
                             listaEqualizados.Add(pecEqualizadorRevenda);
                             // qtdRevenda sums the signed excess values. For example, excesses of
                             // -3 and 2 give -1.
@@ -733,7 +734,7 @@ namespace MelveLin.Pecas.Modulos
                             ItemEstoque = item.ItemEstoque,
                         };
                         identificadorRegistro.Saldo = item.Saldo;
-                        AlteraRegistroPecEqualizador(identificadorRegistro, pecEqualizador);
+                        AlteraRegistroPecEqualizador(identificadorRegistro, pecEqualizador, transaction);
                     }
                     if (filtro.ItemAlternativoEqualizacao)
                     {
