@@ -121,6 +121,12 @@ namespace MelveLin.Pecas.Modulos
                     CaminhoArquivo = caminhoWeb + nome_arquivo
                 };
 
+                // Inserir rechecks that idFoto is still max+1, which catches another writer that
+                // took the id after line 400.
+                // The row goes in before the file is written, so a second upload with the same id
+                // fails here and does not replace the file.
+                Inserir(modelInserir, transaction);
+
                 //tratamento para salvar no sistema de arquivos, caso tenha controlado
                 try
                 {
@@ -128,16 +134,15 @@ namespace MelveLin.Pecas.Modulos
                     if (!Directory.Exists(testePath))
                         Directory.CreateDirectory(testePath);
 
-                    // The write is best effort: an IO failure is swallowed, so the row is inserted
-                    // even without a file on disk.
+                    // An IO failure removes the row again and is raised, so no row is left without
+                    // a file on disk.
                     File.WriteAllBytes(testePath + nome_arquivo, fotoBytes);
                 }
                 catch (Exception)
                 {
+                    Excluir(idFoto, transaction);
+                    throw;
                 }
-                // Inserir rechecks that idFoto is still max+1, which catches another writer that
-                // took the id after line 400.
-                Inserir(modelInserir, transaction);
 
             }
             catch (Exception ex) // Tratamento já efetuado em camadas abaixo
