@@ -396,7 +396,7 @@ namespace MelveLin.Pecas.Modulos
 
             // The identifier lookup runs in the caller's transaction when one is given, so it
             // stays in step with the insert that follows.
-            filtro.IdGrupoIntegrado = funcoesGerais.BuscaProximoNumeroTran(1, 1, "PEC_GRUPOS_INTEGRADOS", "ID_GRUPO_INTEGRADO", 1, "", 0, dbTransaction);
+            filtro.IdGrupoIntegrado = funcoesGerais.BuscaProximoNumeroTran(filtro.Empresa, filtro.Revenda, "PEC_GRUPOS_INTEGRADOS", "ID_GRUPO_INTEGRADO", 1, "", 0, dbTransaction);
             filtro.DtaAlteracao = DateTime.Now;
 
             string query = $@"INSERT INTO PEC_GRUPOS_INTEGRADOS (ID_GRUPO_INTEGRADO
@@ -471,7 +471,7 @@ namespace MelveLin.Pecas.Modulos
         {
             // Read before the delete for the same reason as in the other delete. Company, branch
             // and group for the date refresh all come from this row, not from the filter.
-            PecGruposIntegradosModel atual = ObterRegistroPecGruposIntegrados(filtro.IdGrupoIntegrado);
+            PecGruposIntegradosModel atual = ObterRegistroPecGruposIntegrados(filtro.IdGrupoIntegrado, dbTransaction);
 
             #region DeleteIntegracaoEcommerceGrupo Validate
 
