@@ -96,9 +96,9 @@ namespace MelveLin.Pecas.Modulos
             if (itensGrupo)
             {
                 // The lookup uses the new Marca and Grupo, not the original key, so it finds items
-                // already filed under the target group. This query does not filter by EMPRESA, but
-                // the update below does, so only items of pecGrupos.Empresa are changed.
-                string sqlAux = $@"select ITEM_EDICAO as ItemEdicao, ITEM_ESTOQUE as ItemEstoque from PEC_ITEM_ESTOQUE where MARCA = '{pecGrupos.Marca?.Replace("'", "''")}' and GRUPO = {pecGrupos.Grupo}";
+                // already filed under the target group. Both this query and the update below filter
+                // by EMPRESA, so only items of pecGrupos.Empresa are read and changed.
+                string sqlAux = $@"select ITEM_EDICAO as ItemEdicao, ITEM_ESTOQUE as ItemEstoque from PEC_ITEM_ESTOQUE where EMPRESA = {pecGrupos.Empresa} and MARCA = '{pecGrupos.Marca?.Replace("'", "''")}' and GRUPO = {pecGrupos.Grupo}";
 
                 var selecListGrupos = Conexao.GetInstance().ObterLista<AuxiliarModel>(sqlAux, false);
                 foreach(var Item in selecListGrupos)
