@@ -211,16 +211,16 @@ namespace MelveLin.Pecas.Modulos
             var valorCofins = CalculaImpostoPcc(cliente.IncideCofinsSt, servicoFora, valorNotaTributaPisCofins, aliquotasRevenda.AliquotaCofins);
             var valorCsll = CalculaImpostoPcc(cliente.IncideCsll, servicoFora, valorTotalNota, aliquotasRevenda.AliquotaCsll);
             var totalImposto = valorPis + valorCofins + valorCsll;
-            // If the taxes would be more than the order's value, each base is worked back by
-            // dividing by the combined rate, less 1, and the taxes are computed again. For
-            // example, with rates of 0.65 + 3 + 1 = 4.65%, a 465 CSLL base gives 465 / 0.0465 - 1
-            // = 9999. The PIS/COFINS base is recomputed from basePccPisCofinsStTg, not from its
-            // adjusted value. The second result is not checked against valorTotal again.
+            // If the taxes would be more than the order's value, each base is worked back from
+            // valorTotal by dividing it by the combined rate, less 1, and the taxes are computed
+            // again. For example, with rates of 0.65 + 3 + 1 = 4.65%, a valorTotal of 465 gives
+            // 465 / 0.0465 - 1 = 9999. Both bases are recomputed from valorTotal. The second
+            // result is not checked against valorTotal again.
             if (totalImposto > valorTotal)
             {
                 var totalAliquota = (aliquotasRevenda.AliquotaCofins + aliquotasRevenda.AliquotaCsll + aliquotasRevenda.AliquotaPis) / 100;
-                valorTotalNota = (valorTotalNota / totalAliquota).Arredonda(2) - 1;
-                valorNotaTributaPisCofins = (basePccPisCofinsStTg / totalAliquota).Arredonda(2) - 1;
+                valorTotalNota = (valorTotal / totalAliquota).Arredonda(2) - 1;
+                valorNotaTributaPisCofins = (valorTotal / totalAliquota).Arredonda(2) - 1;
                 valorPis = CalculaImpostoPcc(cliente.IncidePisSt, servicoFora, valorNotaTributaPisCofins, aliquotasRevenda.AliquotaPis);
                 valorCofins = CalculaImpostoPcc(cliente.IncideCofinsSt, servicoFora, valorNotaTributaPisCofins, aliquotasRevenda.AliquotaCofins);
                 valorCsll = CalculaImpostoPcc(cliente.IncideCsll, servicoFora, valorTotalNota, aliquotasRevenda.AliquotaCsll);
