@@ -240,9 +240,8 @@ public class PecItemEstoqueFuncoesModulo
     }
 
     /// <summary>
-    /// Returns the comma-joined ids of items whose dimensions are incomplete. An id is added on its
-    /// first occurrence whatever its dimensions, because every skip below requires the id to be
-    /// listed already.
+    /// Returns the comma-joined ids of items whose dimensions are incomplete. An item with height,
+    /// width, length and a positive weight is skipped when its id is not listed yet.
     /// </summary>
     public string ProcuraInconsistencias(DefineValorPadraoRequestModel filtro)
     {
@@ -252,15 +251,15 @@ public class PecItemEstoqueFuncoesModulo
         {
             if(item.AlturaItem is not null)
             {
-                if(listaInconsistencias.Contains(item.ItemEstoque.ToString()))
+                if(!listaInconsistencias.Contains(item.ItemEstoque.ToString()))
                 {
                     if(item.LarguraItem is not null)
                     {
-                        if(listaInconsistencias.Contains(item.ItemEstoque.ToString()))
+                        if(!listaInconsistencias.Contains(item.ItemEstoque.ToString()))
                         {
                             if(item.ComprimentoItem is not null)
                             {
-                                if(listaInconsistencias.Contains(item.ItemEstoque.ToString()))
+                                if(!listaInconsistencias.Contains(item.ItemEstoque.ToString()))
                                 {
                                     if(item.PesoItem is not null)
                                     {
