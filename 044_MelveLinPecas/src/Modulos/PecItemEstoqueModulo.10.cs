@@ -186,8 +186,8 @@ namespace MelveLin.Pecas.Modulos
                 throw new BeltaroException(REVENDA_NAO_INFORMADA);
             }
 
-            // Only negative values are rejected, so user 0 passes this check.
-            if (filtro.Usuario < 0)
+            // Negative values are rejected, and user 0 is accepted only for insertion.
+            if (filtro.Usuario < 0 || (filtro.Usuario == 0 && !filtro.BlnInsercao))
             {
                 throw new BeltaroException("Nenhum usuário informado!");
             }
@@ -295,7 +295,7 @@ namespace MelveLin.Pecas.Modulos
             }
 
             // Lista itens encontrados
-            ListaItemsEcommerce.AddRange(ObterListaItemEstoqueEcommerce(filtro.Empresa, ListaItemEstoqueUpdate, filtro.HabilitarDesabilitaEcommerce, transaction));
+            ListaItemsEcommerce.AddRange(ObterListaItemEstoqueEcommerce(filtro.Empresa, filtro.Revenda, ListaItemEstoqueUpdate, filtro.HabilitarDesabilitaEcommerce, transaction));
 
             // Nothing to change when no requested item is in the opposite state. This is an error,
             // not a silent success.
@@ -318,6 +318,8 @@ namespace MelveLin.Pecas.Modulos
                 // Inicia Transação
                 transaction = DbContext.IniciaTransacao();
 
+                try
+                {
                 // Verifica Inconsistências
                 VerificaInconsistencias(new VerificaInconsistenciasRequestModel()
                 {
@@ -380,6 +382,12 @@ namespace MelveLin.Pecas.Modulos
                 {
                     DbContext.CommitTransaction(transaction);
                 }                
+                }
+                catch
+                {
+                    DbContext.RollbackTransaction(transaction);
+                    throw;
+                }
             }
 
             return "Processo concluído.";
@@ -511,7 +519,7 @@ namespace MelveLin.Pecas.Modulos
             }
         }
 
-        private List<InconsistenciasModel> ObterListaItemEstoqueEcommerce(int Empresa, string ItensEstoque, bool HabilitarDesabilitaEcommerce, IDbTransaction transaction = null)
+        private List<InconsistenciasModel> ObterListaItemEstoqueEcommerce(int Empresa, int Revenda, string ItensEstoque, bool HabilitarDesabilitaEcommerce, IDbTransaction transaction = null)
         {
             var condicao = string.Empty;
 
@@ -535,12 +543,13 @@ namespace MelveLin.Pecas.Modulos
 	                                    ,PIE.COMPRIMENTO_ITEM ComprimentoItem
 	                                    ,PIE.PESO_ITEM PesoItem
                                     FROM PEC_ITEM_ESTOQUE PIE
-                                    INNER JOIN PEC_ITEM_REVENDA PIR ON(PIE.ITEM_ESTOQUE=PIR.ITEM_ESTOQUE)
+                                    INNER JOIN PEC_ITEM_REVENDA PIR ON(PIE.EMPRESA=PIR.EMPRESA AND PIE.ITEM_ESTOQUE=PIR.ITEM_ESTOQUE)
                                     WHERE PIE.EMPRESA = :Empresa
-	                                    AND PIE.ITEM_ESTOQUE IN (" + ItensEstoque + @")
+                                        AND PIR.REVENDA = :Revenda
+	                                    AND " + CNPUtils.AjustaInSelect("PIE.ITEM_ESTOQUE", ItensEstoque, "in", 995) + @"
                                         " + condicao;
 
-            return DbContext.ObterLista<InconsistenciasModel>(SqlScript, new { Empresa }, transaction);
+            return DbContext.ObterLista<InconsistenciasModel>(SqlScript, new { Empresa, Revenda }, transaction);
         }
     }
 }
