@@ -123,11 +123,10 @@ namespace MelveLin.Pecas.Modulos
             item.CodigoTributacaoE = filtro.CodigoTributacaoE;
             item.CodigoTributacaoS = filtro.CodigoTributacaoS;
 
-            // The inverted code is computed from the source item's public code while it is still
-            // on the model; moving this below the next line would derive it from the new code
-            // instead.
-            item.CodigoInvertido = RetornaCodigoInvertido(item.ItemEstoquePub);
+            // The inverted code is computed after the public code is replaced, so it is derived
+            // from the new code.
             item.ItemEstoquePub = filtro.ItemEstoquePub;
+            item.CodigoInvertido = RetornaCodigoInvertido(item.ItemEstoquePub);
             // Edit formatting runs after the public code is replaced, so the mask is applied to
             // the new code using the source item's brand and group.
             item.ItemEdicao = FormataItemEdicao(item);
@@ -217,10 +216,9 @@ namespace MelveLin.Pecas.Modulos
                     {
                         strMessageWMS = wMS.CadastroNovoItem(novoItemWMS, novoItemModel.Empresa, novoItemModel.Revenda);
 
-                        // Double quotes are replaced by spaces, so a reply of "true" in quotes
-                        // becomes " true " and does not match the comparison below; only an
-                        // unquoted true counts as success.
-                        strMessageWMS = strMessageWMS.Replace('\"', ' ');
+                        // Double quotes are removed, so a reply of "true" in quotes or an
+                        // unquoted true both count as success.
+                        strMessageWMS = strMessageWMS.Replace("\"", string.Empty);
 
                         if (strMessageWMS == "true")
                         {
@@ -404,7 +402,7 @@ namespace MelveLin.Pecas.Modulos
             }
 
             // An inverted code is generated only when none was supplied, so a duplicated item
-            // keeps the one computed from its source code.
+            // keeps the one computed from its new code.
             if (string.IsNullOrEmpty(registros.CodigoInvertido))
             {
                 registroSalvar.CodigoInvertido = GeraCodigoInvertido(registros.ItemEstoquePub, registros.Marca, registros.Grupo, transaction);
