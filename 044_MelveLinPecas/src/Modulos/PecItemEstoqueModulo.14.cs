@@ -305,10 +305,10 @@ namespace MelveLin.Pecas.Modulos
                 throw new BeltaroException("Ano informado incorreto, informe os 4 digítos do ano (YYYY).");
             }
             // The date string is day/month/year and is parsed with the current culture, so the
-            // check depends on the thread culture accepting that order. The first day of the
-            // current month is rejected, which limits entries to closed months.
+            // check depends on the thread culture accepting that order. The current month and
+            // later ones are rejected, which limits entries to closed months.
             var dataConvertida = Convert.ToDateTime("01/" + filtro.Mes + "/" + filtro.Ano);
-            if (dataConvertida.Date >= DateTime.Now.Date)
+            if (dataConvertida.Date >= new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1))
             {
                 throw new BeltaroException("Não é permitido informar valores no Mês e Ano acessado ou superior.");
             }
