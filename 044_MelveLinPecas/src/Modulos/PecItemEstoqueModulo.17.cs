@@ -51,7 +51,7 @@ namespace MelveLin.Pecas.Modulos
                 }
             }
 
-            if (preco > 0.00M)
+            if (preco > 0.00M && preco != item.Preco && request.TabelaPreco > 0)
             {
                 PecTabelaPrecoItemModel pecTabelaPrecoItemModel = new()
                 {
@@ -502,7 +502,7 @@ namespace MelveLin.Pecas.Modulos
             {
                 if (compPendente == "S")
                 {
-                    if (String.IsNullOrEmpty(item.Pedido))
+                    if (!String.IsNullOrEmpty(item.Pedido))
                     {
                         strSQL += CriaCamposPecItemRevenda(item, Empresa, Revenda);
                     }
