@@ -152,7 +152,7 @@ public partial class PecItemEstoqueModulo : BaseModulo, IPecItemEstoqueModulo
         {
             foreach (var item in model.ListaItens)
             {
-                if (string.IsNullOrEmpty(item.DocumentIdHyu) && !item.IdEventoHyu.HasValue)
+                if (!string.IsNullOrEmpty(item.DocumentIdHyu) && item.IdEventoHyu.HasValue)
                 {
                     sql = $@" update HYU_PARTS_INVOICE    
                                   set RECEIVE_STATUS = :Conferencia,
@@ -507,7 +507,7 @@ public partial class PecItemEstoqueModulo : BaseModulo, IPecItemEstoqueModulo
 
     /// <summary>
     /// Serves a pending part for a contact. Workshop-origin contacts ('O') first update the
-    /// request. Open contacts then receive counter handling. A finished contact ('F') only has its
+    /// request. Other open contacts receive counter handling. A finished contact ('F') only has its
     /// pending row closed.
     /// </summary>
     public void GravaPecaSolicitada(ParamAtualizaItemPendenteModel model, LancamentoItemPendenteModel resultadoOfiPecaPendente)
@@ -591,10 +591,9 @@ public partial class PecItemEstoqueModulo : BaseModulo, IPecItemEstoqueModulo
             }
         }
 
-        // The workshop branch above does not return. An open workshop contact also runs the
-        // counter steps below, so quoted, committed and negotiated quantities may all change for
-        // one pending row.
-        if (!finalizado)
+        // The workshop branch above handles workshop-origin contacts on its own. Only other
+        // contacts run the counter steps below.
+        else if (!finalizado)
         {
             // CompareValue returning 1 means the quantity is positive beyond the 0.005 tolerance.
             // Only then is a new counter line and pending row created.
@@ -728,8 +727,8 @@ public partial class PecItemEstoqueModulo : BaseModulo, IPecItemEstoqueModulo
                 QuantidadePc = resultadoOfiPecaPendente.Quantidade
             });
 
-            // The negotiated quantity grows by the pending quantity on every open-contact call,
-            // including the workshop-origin ones.
+            // The negotiated quantity grows by the pending quantity on every open counter-contact
+            // call.
             var sqlUpdateItemRevenda = @"UPDATE PEC_ITEM_REVENDA
                         SET QTD_NEGOCIACAO = QTD_NEGOCIACAO + :QuantidadePc
                         WHERE EMPRESA = :Empresa
