@@ -644,9 +644,9 @@ namespace MelveLin.Pecas.Modulos
             }
 
 
-            // This has the same condition as the check above that always throws, so this block is
-            // never reached.
-            if (request.ItemSubstituido.ItemEstoqueSubstituto != null)
+            // This applies when the substitute item has itself already been substituted by
+            // another part.
+            if (request.ItemSubstituto.ItemEstoqueSubstituto != null)
             {
                 var itemEstoquePubNaoSubstituido = ObterItemEstoquePub(request.ItemSubstituto.Empresa, (int)request.ItemSubstituto.ItemEstoqueSubstituto);
                 if (itemEstoquePubNaoSubstituido != null)
