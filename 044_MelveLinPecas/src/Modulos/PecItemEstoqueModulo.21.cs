@@ -152,6 +152,7 @@ namespace MelveLin.Pecas.Modulos
 
             // The replaced item's row keeps existing but is left with no stock, value or pending
             // quantities, so nothing is counted twice.
+            var ocorrenciaVendasSubstituido = itemToSubstituteEncontrado.OcorrenciaVendas;
             itemToSubstituteEncontrado.OcorrenciaVendas = 0;
             itemToSubstituteEncontrado.ValEstoque = 0;
             itemToSubstituteEncontrado.BaseIcmsRetido = 0;
@@ -184,7 +185,7 @@ namespace MelveLin.Pecas.Modulos
                 sustitutoEncontrado.DemandaBalcao = itemToSubstituteEncontrado.DemandaBalcao;
                 sustitutoEncontrado.DemandaOficina = itemToSubstituteEncontrado.DemandaOficina;
                 sustitutoEncontrado.DemandaTelemark = itemToSubstituteEncontrado.DemandaTelemark;
-                sustitutoEncontrado.OcorrenciaVendas = itemToSubstituteEncontrado.OcorrenciaVendas;
+                sustitutoEncontrado.OcorrenciaVendas = ocorrenciaVendasSubstituido;
 
                 // Monthly history is only carried over when the substitute already existed. Tipo 0
                 // overwrites the substitute's months, and tipo 1 adds to them.
@@ -330,7 +331,7 @@ namespace MelveLin.Pecas.Modulos
             {
                 new PecItemRelacaoModulo(this.DbContext).AlteraItemEstoquePecItemRelacao(new AlteraItemPublicoPecItemRelacao()
                 {
-                    Empresa = request.ItemEstoqueSubstituto,
+                    Empresa = request.Empresa,
                     ItemEstoque = request.ItemEstoqueSubstituido
                 }, request.ItemEstoqueSubstituto, transaction);
             }
@@ -525,7 +526,7 @@ namespace MelveLin.Pecas.Modulos
                     stringBuilder.AppendFormat(" AND {0}.REVENDA = :revenda", $"ps{i}");
                 }
 
-                stringBuilder.AppendFormat(" AND {0}.{1} = {0}.{1})", $"ps{i}", request.CampoChave);
+                stringBuilder.AppendFormat(" AND {0}.{1} = {2}.{1})", $"ps{i}", request.CampoChave, request.Tabela);
             }
 
             // Only substitute rows whose key value also exists for the replaced item are summed.
