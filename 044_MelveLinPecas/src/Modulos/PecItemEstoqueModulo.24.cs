@@ -36,7 +36,7 @@ namespace MelveLin.Pecas.Modulos
                             GROUP BY OPO.ITEM_ESTOQUE, PIE.DES_ITEM_ESTOQUE,PIE.ITEM_ESTOQUE_PUB"                                     
 ;
 
-            pecasItemPorNroOsSelRegistro.fCampoChave = "Código";
+            pecasItemPorNroOsSelRegistro.fCampoChave = "Codigo";
             pecasItemPorNroOsSelRegistro.fChaveTipoString = false;
             pecasItemPorNroOsSelRegistro.fSeparadorCampo = ".";
             pecasItemPorNroOsSelRegistro.fSeparadorRegistro = ",";
