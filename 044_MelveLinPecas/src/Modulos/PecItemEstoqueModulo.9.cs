@@ -405,8 +405,8 @@ namespace MelveLin.Pecas.Modulos
 
             var itens = model.Itens;
 
-            // Find returns the first row with this public code, and that row is the one used for
-            // the barcode lookup below. The loop still updates every matching row that is in
+            // Find returns the first row with this public code, and that row is the one updated
+            // below when no row has a difference. The loop still updates every matching row that is in
             // conference and has a difference.
             var item = itens.Find(x => x.ItemEstoquePub == model.CodEntrada);
 
@@ -436,15 +436,23 @@ namespace MelveLin.Pecas.Modulos
                 {
                     item = AtualizaQuantidadesItensOuEmbalagem(model, item, ref dLcQuantidade, ref codBarrasItem);
                 }
-
-                var itemEstoque = GetItemEstoque(codBarrasItem, item, model.OpcaoItemEmbalagem, model.Empresa, model.Revenda);
-
-                // A barcode match adds its quantity on top of any update above. It also clears
-                // codBarrasItem, so the not-found exception is suppressed.
-                if (itemEstoque != null && !string.IsNullOrEmpty(itemEstoque.CodItem))
+            }
+            else
+            {
+                // With no public code match, each row is tried by barcode and the first match is
+                // updated. A match clears codBarrasItem, so the not-found exception is suppressed.
+                for (int i = 0; i < itens.Count; i++)
                 {
-                    codBarrasItem = "";
-                    AtualizaQuantidade(ref item, itemEstoque.Quantidade);
+                    var itemBarra = itens[i];
+                    var itemEstoque = GetItemEstoque(codBarrasItem, itemBarra, model.OpcaoItemEmbalagem, model.Empresa, model.Revenda);
+
+                    if (itemEstoque != null && !string.IsNullOrEmpty(itemEstoque.CodItem))
+                    {
+                        codBarrasItem = "";
+                        AtualizaQuantidade(ref itemBarra, itemEstoque.Quantidade);
+                        itens[i] = itemBarra;
+                        break;
+                    }
                 }
             }
 
