@@ -369,6 +369,7 @@ namespace MelveLin.Pecas.Modulos
 	                        and IE.ITEM_ESTOQUE = IR.ITEM_PUBLICO 
 	                        and IE.EMPRESA = PIR.EMPRESA 
                             and IE.ITEM_ESTOQUE = PIR.ITEM_ESTOQUE
+                            and PIR.REVENDA = :Revenda
                             and IE.EMPRESA = CTE.EMPRESA 
 	                        and IE.CODIGO_TRIBUTACAO_E = CTE.CODIGO_TRIBUTACAO 
 	                        and IE.EMPRESA = CTS.EMPRESA 
@@ -462,7 +463,7 @@ namespace MelveLin.Pecas.Modulos
 	                            ,IE.ALIQUOTA_IPI AliquotaIpi
 	                            ,CTE.DES_CODIGO_TRIBUTACAO CodigoTributacaoEntrada
 	                            ,IE.CODIGO_TRIBUTACAO_S TributacaoSaida
-                                ,IE.CODIGO_TRIBUTACAO_BONIF CodigoTributacaoBonif
+                                ,IE.CODIGO_TRIBUTACAO_BONIF TributacaoBonif
 	                            ,CTS.DES_CODIGO_TRIBUTACAO CodigoTributacaoSaida
                                 ,CTB.DES_CODIGO_TRIBUTACAO CodigoTributacaoBonif
 	                            ,IR.ITEM_ESTOQUE ATUAL
