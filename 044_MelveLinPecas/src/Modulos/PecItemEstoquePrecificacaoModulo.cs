@@ -142,7 +142,7 @@ namespace MelveLin.Pecas.Modulos
 		                        CASE WHEN FMI.QUANTIDADE = 0 THEN 0.0 ELSE ROUND(FMI.VAL_TOTAL_NOTA_ITEM / FMI.QUANTIDADE, 2) END PrecoNF,
                                 {custo} CustoNF,
                                 FMI.VAL_TOTAL_NOTA_ITEM TotalNF,
-                                CASE WHEN FMI.VAL_CUSTO_MEDIO = 0 THEN 100.0 ELSE ROUND((PIE.PRECO_PUBLICO_ATUAL - ({custo})) * 100 / ({custo}), 2) END MargemCalculadaAtual,
+                                CASE WHEN ({custo}) = 0 THEN 100.0 ELSE ROUND((PIE.PRECO_PUBLICO_ATUAL - ({custo})) * 100 / ({custo}), 2) END MargemCalculadaAtual,
                                 {disponibilidade}
                                 PIE.PRECO_PUBLICO_ATUAL PrecoPublicoAtual
                            FROM FAT_MOVIMENTO_CAPA FMC
