@@ -897,6 +897,7 @@ namespace MelveLin.Pecas.Modulos
 
                                     foreach (var item in itensAjusteEntrada)
                                     {
+                                        valCustoMedioItem = 0;
                                         if (item.CustoMedio == 0)
                                         {
                                             valCustoMedioItem =
@@ -1148,8 +1149,8 @@ namespace MelveLin.Pecas.Modulos
                                         }
                                         else
                                         {
-                                            TBaseICMSRet += (double)fat.BaseIcmsretArecolher;
-                                            TValorICMSRet += (double)fat.ValorIcmsretArecolher;
+                                            TBaseICMSRet += (double)fat.ValBaseIcmRetido;
+                                            TValorICMSRet += (double)fat.ValIcmsRetido;
                                         }
 
                                         TBaseICMS_Outros += (double)fat.BaseIcmsAuxOutros;
@@ -1370,7 +1371,7 @@ namespace MelveLin.Pecas.Modulos
 
                                             var funcoes = new FuncoesGerais(DbContext);
 
-                                            var codigoTributacao = funcoes.RetornaCodTributacao(request.Empresa, request.Revenda, "E", CodTributacao, ref CodBeneficioFiscal, (int)CodCliente.Value, null, 0, transaction);
+                                            var codigoTributacao = funcoes.RetornaCodTributacao(request.Empresa, request.Revenda, "S", CodTributacao, ref CodBeneficioFiscal, (int)CodCliente.Value, null, 0, transaction);
 
                                             CodTributacao = codigoTributacao;
 
@@ -1380,7 +1381,7 @@ namespace MelveLin.Pecas.Modulos
                                             }
 
 
-                                            CodFiscalOper = GerRetornaCodigoFiscalDeOperacao.RetornaCFO(request.Empresa, request.Revenda, PUF, "E", (int)CodCliente.Value, CodTributacaoCFO, "P", "", PPosicaoFiscal);
+                                            CodFiscalOper = GerRetornaCodigoFiscalDeOperacao.RetornaCFO(request.Empresa, request.Revenda, PUF, "S", (int)CodCliente.Value, CodTributacaoCFO, "P", "", PPosicaoFiscal);
 
 
                                             if (CodFiscalOper == -1)
@@ -1589,8 +1590,8 @@ namespace MelveLin.Pecas.Modulos
                                         }
                                         else
                                         {
-                                            TBaseICMSRet += (double)fat.BaseIcmsretArecolher;
-                                            TValorICMSRet += (double)fat.ValorIcmsretArecolher;
+                                            TBaseICMSRet += (double)fat.ValBaseIcmRetido;
+                                            TValorICMSRet += (double)fat.ValIcmsRetido;
                                         }
 
                                         TBaseICMS_Outros += (double)fat.BaseIcmsAuxOutros;
@@ -1652,7 +1653,7 @@ namespace MelveLin.Pecas.Modulos
                                                 fatMovtoI.CriaRegistroFatMovimentoItem(fat, transaction);
 
 
-                                                new PecItemRevendaModulo(DbContext).ItemInventarioAtualizaQtdeContabil(request.Empresa, request.Revenda, item.ItemEstoque, (decimal)item.QtdeAjuste, (decimal)fat.ValCustoMedio, (decimal)fat.ValCustoMedioSemIcmsret, transaction);
+                                                new PecItemRevendaModulo(DbContext).ItemInventarioAtualizaQtdeContabil(request.Empresa, request.Revenda, item.ItemEstoque, -(decimal)fat.Quantidade, (decimal)fat.ValCustoMedio, (decimal)fat.ValCustoMedioSemIcmsret, transaction);
 
 
 
@@ -1739,7 +1740,7 @@ namespace MelveLin.Pecas.Modulos
 
                                                     fatMovtoI.CriaRegistroFatMovimentoItem(fat, transaction);
 
-                                                    new PecItemRevendaModulo(DbContext).ItemInventarioAtualizaQtdeContabil(request.Empresa, request.Revenda, item.ItemEstoque, (decimal)item.QtdeAjuste, (decimal)fat.ValCustoMedio, (decimal)fat.ValCustoMedioSemIcmsret, transaction);
+                                                    new PecItemRevendaModulo(DbContext).ItemInventarioAtualizaQtdeContabil(request.Empresa, request.Revenda, item.ItemEstoque, -(decimal)fat.Quantidade, (decimal)fat.ValCustoMedio, (decimal)fat.ValCustoMedioSemIcmsret, transaction);
 
 
 
@@ -2002,6 +2003,10 @@ namespace MelveLin.Pecas.Modulos
                 }
                 catch (Exception ex)
                 {
+                    if (notaResponse.Count == 0)
+                    {
+                        notaResponse.Add(new ResponseRetorno());
+                    }
                     notaResponse[0].Mensagem = "Erro: " + ex.Message;
                 }
             }
@@ -2157,7 +2162,7 @@ namespace MelveLin.Pecas.Modulos
 	                                    AND REVENDA = :Revenda
 	                                    AND QTDE_AJUSTE <> 0 ";
 
-            return DbContext.Execute(sql, new { Empresa = empresa, Revenda = revenda });
+            return DbContext.Execute(sql, new { Empresa = empresa, Revenda = revenda }, transaction);
         }
 
         public void SubtraiPecaTributacaoInventario(ListaItensNotasEntrada notaItem, int vItemEstoque, double dLcQtdPecPecaDuasTributacoes)
