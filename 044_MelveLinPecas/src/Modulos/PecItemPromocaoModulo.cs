@@ -120,16 +120,9 @@ namespace MelveLin.Pecas.Modulos
 
         public void ConfirmarSelecaoPecas(ConfirmarSelecaoPecasModel request)
         {
-            decimal pctPromocao = default;
-            PecPromocaoItemBaseModel pecaBase = request.Pecas.FirstOrDefault();
-
-            if (pecaBase != null)
-            {
-                pctPromocao = this.CaculaValoresTipoSelecao(request.TipoSelecaoParametros, pecaBase.Criterio);
-            }
-
             foreach (var peca in request.Pecas)
             {
+                decimal pctPromocao = this.CaculaValoresTipoSelecao(request.TipoSelecaoParametros, peca.Criterio);
                 var pecaPromocao = new PecPromocaoItemModel
                 {
                     Empresa = peca.Empresa,
@@ -504,8 +497,9 @@ namespace MelveLin.Pecas.Modulos
                             }
 
                             precoGerado = precoGerado * (1 + (novoValorAliquotaIpi / 100));
+                            decimal precoBaseLote = precoGerado;
                             precoGerado = precoGerado * (decimal)pctAjuste;
-                            precoGerado = precoGerado + precoGerado;
+                            precoGerado = precoBaseLote + precoGerado;
                         }
 
                         // Calculo de percentual = Porcentual de promoção = (1 - (preco promocao / preco praticado)) * 100
@@ -647,10 +641,10 @@ namespace MelveLin.Pecas.Modulos
                     sqlTemp = this.ClassificacaoABC("1", item.EstoqueZero, item.ClassicacaoABCFiltro);
                     break;
                 case 3:
-                    sqlTemp = this.MovimentoSaida("1", item.EstoqueZero, item.TempoPermanenciaFiltro.Mes1A, item.MovimentoSaidaFiltro, item.PorDemandaFiltro);
+                    sqlTemp = this.MovimentoSaida("1", item.EstoqueZero, item.TempoPermanenciaFiltro?.Mes1A, item.MovimentoSaidaFiltro, item.PorDemandaFiltro);
                     break;
                 case 4:
-                    sqlTemp = this.PorDemanda("41", item.EstoqueZero, item.TempoPermanenciaFiltro.Mes1A, item.MovimentoSaidaFiltro, item.PorDemandaFiltro);
+                    sqlTemp = this.PorDemanda("41", item.EstoqueZero, item.TempoPermanenciaFiltro?.Mes1A, item.MovimentoSaidaFiltro, item.PorDemandaFiltro);
                     break;
             }
 
@@ -699,19 +693,19 @@ namespace MelveLin.Pecas.Modulos
 
                     break;
                 case 4:
-                    sqlTemp = this.MovimentoSaida("42", item.EstoqueZero, item.TempoPermanenciaFiltro.Mes1A, item.MovimentoSaidaFiltro, item.PorDemandaFiltro, true, true);
+                    sqlTemp = this.MovimentoSaida("42", item.EstoqueZero, item.TempoPermanenciaFiltro?.Mes1A, item.MovimentoSaidaFiltro, item.PorDemandaFiltro, true, true);
                     if (!string.IsNullOrEmpty(sqlTemp))
                     {
                         sqlTotal = sqlTotal + " UNION " + sqlTemp + " " + sql;
                     }
 
-                    sqlTemp = this.MovimentoSaida("43", item.EstoqueZero, item.TempoPermanenciaFiltro.Mes1A, item.MovimentoSaidaFiltro, item.PorDemandaFiltro, true, true);
+                    sqlTemp = this.MovimentoSaida("43", item.EstoqueZero, item.TempoPermanenciaFiltro?.Mes1A, item.MovimentoSaidaFiltro, item.PorDemandaFiltro, true, true);
                     if (!string.IsNullOrEmpty(sqlTemp))
                     {
                         sqlTotal = sqlTotal + " UNION " + sqlTemp + " " + sql;
                     }
 
-                    sqlTemp = this.MovimentoSaida("44", item.EstoqueZero, item.TempoPermanenciaFiltro.Mes1A, item.MovimentoSaidaFiltro, item.PorDemandaFiltro, true, true);
+                    sqlTemp = this.MovimentoSaida("44", item.EstoqueZero, item.TempoPermanenciaFiltro?.Mes1A, item.MovimentoSaidaFiltro, item.PorDemandaFiltro, true, true);
                     if (!string.IsNullOrEmpty(sqlTemp))
                     {
                         sqlTotal = sqlTotal + " UNION " + sqlTemp + " " + sql;
@@ -1146,7 +1140,7 @@ namespace MelveLin.Pecas.Modulos
                                         AND REVENDA = :Revenda))";
 
             sqlMesCreterio = "  AND (PIR.DTA_SAIDA < " + CNPUtils.DataPSql(movimentoSaidaFiltro.DtaUltimaSaidaIni, this.bancoDeDados)
-                        + " OR PIR.DTA_SAIDA > " + CNPUtils.DataPSql(movimentoSaidaFiltro.DtaUltimaSaidaIni, this.bancoDeDados) + ")";
+                        + " OR PIR.DTA_SAIDA > " + CNPUtils.DataPSql(movimentoSaidaFiltro.DtaUltimaSaidaFim, this.bancoDeDados) + ")";
 
             if (movimentoSaidaFiltro.ConsiderarComSaida == 'S')
             {
@@ -1157,7 +1151,7 @@ namespace MelveLin.Pecas.Modulos
             if (criterio == "1" && movimentoSaidaFiltro.DtaUltimaSaidaIni.HasValue && movimentoSaidaFiltro.PorcentagemSaida.HasValue)
             {
                 sqlSelect = this.sqlSelectPecPromo + " '1' Criterio " + sqlWhere;
-                sqlSelect = sqlSelect + $" {sqlMesCreterio} {mes1A.Value}";
+                sqlSelect = sqlSelect + $" {sqlMesCreterio}";
             }
 
             if (criterio == "41" && porDemandaFiltro.NroDemanda1.HasValue)
@@ -1194,7 +1188,7 @@ namespace MelveLin.Pecas.Modulos
 
             if (criterio == "43" && porDemandaFiltro.NroDemanda3.HasValue)
             {
-                sqlSelect = this.sqlSelectPecPromo + " '43 Criterio " + sqlWhere;
+                sqlSelect = this.sqlSelectPecPromo + " '43' Criterio " + sqlWhere;
                 sqlSelect = sqlSelect + $" AND {FormulasGerais.FormulaDisponivelBalcao} > (PIR.DEMANDA_MEDIA  * {porDemandaFiltro.NroDemanda3})";
 
                 if (porDemandaFiltro.NroDemanda4.HasValue)
@@ -1205,7 +1199,7 @@ namespace MelveLin.Pecas.Modulos
 
             if (criterio == "44" && porDemandaFiltro.NroDemanda4.HasValue)
             {
-                sqlSelect = this.sqlSelectPecPromo + " '44 Criterio " + sqlWhere;
+                sqlSelect = this.sqlSelectPecPromo + " '44' Criterio " + sqlWhere;
                 sqlSelect = sqlSelect + $" AND {FormulasGerais.FormulaDisponivelBalcao} > (PIR.DEMANDA_MEDIA  * {porDemandaFiltro.NroDemanda4})";
             }
 
