@@ -178,9 +178,9 @@ namespace MelveLin.Pecas.Modulos
                 {
 
                     InserirNovo = true;
-                    // Match by Checklist alone. The Ordem loaded earlier must still equal the
-                    // stored one, because the delete also filters on ORDEM.
-                    PecKitChecklistModel pec = lstAssociados.Where(c => c.Checklist.Equals(Item.ToInt())).FirstOrDefault();
+                    // Match by Checklist alone. The Ordem is read again here, because the delete
+                    // also filters on ORDEM and each earlier delete renumbers the kit.
+                    PecKitChecklistModel pec = GetPecKitChecklist(pfiltro.Empresa, pfiltro.Kit, transaction).Where(c => c.Checklist.Equals(Item.ToInt())).FirstOrDefault();
 
                     if (pec != null)
                     {
