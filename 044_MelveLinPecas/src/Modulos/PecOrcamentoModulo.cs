@@ -263,7 +263,7 @@ namespace MelveLin.Pecas.Modulos
             {
                 ConfiguracaoImpressao = dadosIdentificacao,
                 Assunto = textoEmailOrcamento.Assunto,
-                CorpoEmail = textoEmailOrcamento.CorpoEmail.Replace("$NOME_CLIENTE$", dadosCliente.NomeCliente).Replace("$NOME_VENDEDOR$", vendedorSelecionado),
+                CorpoEmail = (textoEmailOrcamento.CorpoEmail ?? "").Replace("$NOME_CLIENTE$", dadosCliente.NomeCliente).Replace("$NOME_VENDEDOR$", vendedorSelecionado),
                 EmailsParaEnvio = ListaEmailsEnvio(dadosCliente)
             };
             return configuracaoEmail;
