@@ -105,7 +105,7 @@ namespace MelveLin.Pecas.Modulos
 
         public void GravarPecOrdemCompra(PecOrdemCompraModel ordemCompra, IDbTransaction transaction = null, bool gerarProximoNumero = false)
         {
-            ordemCompra = TrataDadosPecOrdemCompra(ordemCompra, false);
+            ordemCompra = TrataDadosPecOrdemCompra(ordemCompra, gerarProximoNumero);
 
             string sql = @"INSERT INTO PEC_ORDEM_COMPRA ( 
                                                  EMPRESA,  
@@ -264,7 +264,7 @@ namespace MelveLin.Pecas.Modulos
         {
             ValidarDadosOrdemCompra(ordemCompra, ordemCompra.Situacao.ToString());
 
-            PecOrdemCompraModel ordemCompraAnterior = ObterPecOrdemCompra(ordemCompra.Empresa, ordemCompra.Revenda, ordemCompra.OrdemCompra);
+            PecOrdemCompraModel ordemCompraAnterior = ObterPecOrdemCompra(ordemCompra.Empresa, ordemCompra.Revenda, ordemCompra.OrdemCompra, transaction);
 
             string sql = @"UPDATE PEC_ORDEM_COMPRA 
                                     SET ORIGEM = :Origem,
@@ -597,6 +597,8 @@ namespace MelveLin.Pecas.Modulos
                                  WHERE PPOC.EMPRESA = :empresa 
                                    AND PPOC.REVENDA = :revenda 
                                    AND PPOC.ITEM_ESTOQUE = :itemEstoque
+                                   AND PPOC.EMPRESA = POC.EMPRESA 
+                                   AND PPOC.REVENDA = POC.REVENDA 
                                    AND PPOC.ORDEM_COMPRA = POC.ORDEM_COMPRA 
                                    AND POC.SITUACAO = 'N' 
                                    AND POC.ORDEM_COMPRA <> :ordemCompra 
@@ -803,7 +805,7 @@ namespace MelveLin.Pecas.Modulos
 
             if (validaDemandaModel.DemandaCriada)
             {
-                if (validaDemandaModel.Balcao || validaDemandaModel.Oficina)
+                if (!validaDemandaModel.Balcao && !validaDemandaModel.Oficina)
                 {
                     return "F";
                 }
