@@ -21,9 +21,9 @@ namespace MelveLin.Pecas.Modulos
         public PecParGestDescarteModulo(IMelveLinDbContext dbContext) : base(dbContext)
         {
             funcoesGerais = new MelveLin.Geral.FuncoesGerais(DbContext);
-            // The group module is built without a context, so its writes do not use this module's
-            // context or transaction.
-            pecParGestDescarteGrupoModulo = new PecParGestDescarteGrupoModulo();
+            // The group module is built with this module's context, so its writes can use this
+            // module's context and transaction.
+            pecParGestDescarteGrupoModulo = new PecParGestDescarteGrupoModulo(DbContext);
         }
         #endregion
 
@@ -98,9 +98,9 @@ namespace MelveLin.Pecas.Modulos
                         // Each link is pointed at the new setting's ID, overwriting whatever the
                         // caller sent.
                         grupoMarca.PecParGestDescarte = registro.Id;
-                        // Links are written with a null transaction, so they are not rolled back
+                        // Links are written in the caller's transaction, so they are rolled back
                         // together with the main insert.
-                        pecParGestDescarteGrupoModulo.CriaRegistroPecParGestDescarteGrupo(grupoMarca, null);
+                        pecParGestDescarteGrupoModulo.CriaRegistroPecParGestDescarteGrupo(grupoMarca, transaction);
                     }
                 }
                 return "Parâmetro gravado com sucesso";
@@ -130,16 +130,16 @@ namespace MelveLin.Pecas.Modulos
                 // Links are replaced only when the main row update hit a row.
                 if (DbContext.Execute(strSQL, new PecParGestDescarteUpdateModel(registro, identificadorRegistro), transaction) > 0)
                 {
-                    // All existing links are deleted using the new Id, not OriginalId; then the
+                    // All existing links are deleted using OriginalId; then the
                     // sent list is inserted again, so a null or empty list leaves the setting with
                     // no groups.
-                    pecParGestDescarteGrupoModulo.ExcluiRegistrosPecParGestDescarteGrupo(registro.Id, null);
+                    pecParGestDescarteGrupoModulo.ExcluiRegistrosPecParGestDescarteGrupo(identificadorRegistro.Id, transaction);
                     if (registro.GruposMarcas != null && registro.GruposMarcas.Length > 0)
                     {
                         foreach (var grupoMarca in registro.GruposMarcas)
                         {
                             grupoMarca.PecParGestDescarte = registro.Id;
-                            pecParGestDescarteGrupoModulo.CriaRegistroPecParGestDescarteGrupo(grupoMarca, null);
+                            pecParGestDescarteGrupoModulo.CriaRegistroPecParGestDescarteGrupo(grupoMarca, transaction);
                         }
                     }
                     return "Parâmetro atualizado com sucesso";
