@@ -404,10 +404,10 @@ namespace MelveLin.Pecas.Modulos
 
         public static int GetParametroDiasValidadeOrcamento(int empresa, int revenda)
         {
-            // This reads the same column as the service-validity method but without the lock
-            // filter. A missing value becomes 0.
+            // This reads the quote-validity column without the lock filter. A missing value
+            // becomes 0.
             return Conexao.GetInstance().GetScalar<int?>($@"
-                    SELECT DIAS_VALIDADE_ATENDIMENTO 
+                    SELECT DIAS_VALIDADE_ORCAMENTO 
                     FROM PEC_PARAMETRO
                     WHERE EMPRESA = {empresa}
                         AND REVENDA = {revenda} ", typeof(int)) ?? 0;
