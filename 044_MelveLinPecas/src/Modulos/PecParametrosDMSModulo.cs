@@ -125,7 +125,7 @@ namespace MelveLin.Pecas.Modulos
 
             // The budget layout is stored in OFI_PARAMETRO rather than the JSON column, so it is
             // compared and saved separately.
-            if (parametrosAtuais.ModeloLayoutOrcamento != parametros.ModeloLayoutOrcamento)
+            if (ObterParametrosPecasOrcamentoDMS(parametros.Empresa, parametros.Revenda) != parametros.ModeloLayoutOrcamento)
                 AlterarOfiParametrosPecasDMS(parametros.Empresa, parametros.Revenda, parametros.ModeloLayoutOrcamento);
 
 
