@@ -134,6 +134,8 @@ namespace MelveLin.Pecas.Modulos
                         //Não encontrou referência a nota de saída
                         if (itensRef.Count == 0)
                         {
+                            transac.FazRollback();
+                            transac.FechaConexao();
                             resp.Codigo = 1;
                             resp.Mensagem = "Nota/Serie [ " + nota.NumeroNotaFiscal.ToString() + " / " + nota.SerieNotaFiscal + " ] com itens de referência não encontrados. " + BitributacaoControleErros(nota, "P");
                             return resp;
