@@ -1457,10 +1457,10 @@ namespace MelveLin.Pecas.Modulos
 
         public void AtualizarDadosNoRegistroExistenteDaBalcao(ListaItensNotasEntrada nota, PecPecaBalcaoModel item)
         {
-            // The line total uses the entry item's balance times the counter unit price, rounded
+            // The line total uses the quantity used times the counter unit price, rounded
             // to two places. For example, 2.5 × 10.333 = 25.8325, which becomes 25.83. The
             // QUANTIDADE column is set from QuantidadeUtilizada.
-            var valorTotal = ((PecPecaDuasTributacoesModel)nota).QuantidadeSaldo * (double)item.ValUnitario;
+            var valorTotal = (double)nota.QuantidadeUtilizada * (double)item.ValUnitario;
             var valTotalArredondado = DoubleExtensions.Arredonda(valorTotal, 2);
             var sql = @"UPDATE PEC_PECA_BALCAO 
                               SET QUANTIDADE            = :QuantidadeSaldo, 
