@@ -273,7 +273,10 @@ namespace MelveLin.Pecas.Modulos
                     GravarPecPecaOrdemCompra(pecaOrdemCompra);
                     break;
                 case "A":
-                    AtualizaPecPecaOrdemCompra(pecaOrdemCompra);
+                    var pecaOrdemCompraExistente = ObterDadosPecaOrdemCompra(pecaOrdemCompra.Empresa, pecaOrdemCompra.Revenda, pecaOrdemCompra.OrdemCompra
+                        , pecaOrdemCompra.ItemEstoque) ?? pecaOrdemCompra;
+                    pecaOrdemCompraExistente.QtdeInformada = pecaOrdemCompra.QtdeInformada;
+                    AtualizaPecPecaOrdemCompra(pecaOrdemCompraExistente);
                     break;
             }
         }
