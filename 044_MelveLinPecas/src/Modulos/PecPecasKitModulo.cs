@@ -92,7 +92,7 @@ namespace MelveLin.Pecas.Modulos
                     Empresa = dadosDoItem.dadosOrigem.configuracaoOrigem.Empresa,
                     ItemEstoque = dadosDoItem.dadosDoItem.ItemEstoque,
                 };
-                AlteraRegistroPecPecasKit(pecPecasKitModel, pecPecasKitModelFiltro);
+                AlteraRegistroPecPecasKit(pecPecasKitModel, pecPecasKitModelFiltro, false);
             }
 
         }
