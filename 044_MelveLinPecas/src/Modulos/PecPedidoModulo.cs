@@ -436,7 +436,7 @@ public class PecPedidoModulo : BaseModulo
         //Busca um objeto com os dados ATUAIS do registro
         var objetoOriginal = ObterPedido(empresa, revenda, pedido);
 
-        var objetoModificado = objetoOriginal;
+        var objetoModificado = ObterPedido(empresa, revenda, pedido);
         objetoModificado.Situacao = situacao;
 
         const string SQL = @"UPDATE pec_pedido SET SITUACAO = :situacao 
@@ -672,14 +672,17 @@ public class PecPedidoModulo : BaseModulo
             }
             else
             {
-                // For other brands, the alternative factory price is used. It stays at the
-                // previous item's value when no price row exists, because ValorUnitario is not
-                // reset between items.
+                // For other brands, the alternative factory price is used. It is 0 when no
+                // price row exists.
                 var preco = new PecItemEstoqueModulo().ObtemPrecosFabricaItemEstoque(0, item.Empresa, item.ItemEstoque);
 
                 if (preco != null)
                 {
                     ValorUnitario = preco.Alternativo.HasValue ? preco.Alternativo.Value : 0;
+                }
+                else
+                {
+                    ValorUnitario = 0;
                 }
 
                 // Example: an alternative price of 100.00 with PercLote 10 gives a unit value of
@@ -707,9 +710,9 @@ public class PecPedidoModulo : BaseModulo
 
             ValorTotalIpi += TotalIpiLinha;
 
-            // The discount is the percentage of a single unit value, with no multiplication by
-            // quantity. Example: unit 90.00 with 10 percent gives 9.00 for the whole line.
-            ValorDescontoLinha = ValorUnitario * Convert.ToDecimal(item.PercLote != null ? item.PercLote.Value : 0) / 100;
+            // The discount is the percentage of the unit value multiplied by quantity. Example:
+            // unit 90.00 with 10 percent and quantity 1 gives 9.00 for the whole line.
+            ValorDescontoLinha = ValorUnitario * Convert.ToDecimal(item.PercLote != null ? item.PercLote.Value : 0) / 100 * item.Qtde;
             ValorDescontoLinha = CNPUtils.RoundToCNPDecimal(ValorDescontoLinha, -2);
 
             ValorDesconto += ValorDescontoLinha;
