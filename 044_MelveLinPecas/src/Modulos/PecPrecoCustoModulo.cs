@@ -133,7 +133,7 @@ namespace MelveLin.Pecas.Modulos
                     }
                     else
                     {
-                        liCodTributacao = DbContext.ObterScalar<int>(sqlCab, transaction: null);
+                        liCodTributacao = DbContext.ObterScalar<int>(sqlCab, transaction: transaction);
                         liCodTributacao = new FuncoesGerais().RetornaCodTributacao(empresa, revenda, tipoTransacao, liCodTributacao, codigoCliente, null, 0, transaction);
                     }
 
@@ -147,7 +147,7 @@ namespace MelveLin.Pecas.Modulos
                         }
                         else
                         {
-                            li_CodSaida = DbContext.ObterScalar<int>(sqlCab, transaction: null);
+                            li_CodSaida = DbContext.ObterScalar<int>(sqlCab, transaction: transaction);
                         }
                         // The markup is kept only when the tax code's fiscal operation is 1; any
                         // other value, or no row (0), keeps the cost as it is.
