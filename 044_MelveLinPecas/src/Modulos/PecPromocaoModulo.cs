@@ -78,6 +78,10 @@ namespace MelveLin.Pecas.Modulos
             {
                 var pecItemEstoque = pecItemEstoqueModulo.GetPecItemEstoque(filtro.Empresa, filtro.CodigoFabricante);
                 filtro.ItemEstoque = pecItemEstoque != null ? pecItemEstoque.ItemEstoque.ToString() : null;
+                if (pecItemEstoque == null)
+                {
+                    sql += " AND 1 = 0";
+                }
             }
 
             if (!String.IsNullOrEmpty(filtro.ItemEstoque))
