@@ -86,9 +86,9 @@ namespace MelveLin.Pecas.Modulos
             string valor2 = model.valor2.ToString().Replace(',', '.');
             var sql = $@"{GetSelectString()}
                                                         where EMPRESA = {model.empresa}
-                                                            and VALOR1 >= {valor1}
-                                                            and VALOR2 <= {valor2}";
-            return Conexao.GetInstance().ObterLista<PecReajusteMarkupModel>(sql)[0].codReajusteMarkup;
+                                                            and VALOR1 <= {valor2}
+                                                            and VALOR2 >= {valor1}";
+            return Conexao.GetInstance().ObterLista<PecReajusteMarkupModel>(sql).Find(r => r.codReajusteMarkup != model.codReajusteMarkup).codReajusteMarkup;
         }
         //Verifica se os valores estão entre outros intervalos e se possui o mesmo codigo
         public bool VerificaValoresBanco(PecReajusteMarkupModel model)
@@ -97,12 +97,12 @@ namespace MelveLin.Pecas.Modulos
             string valor2 = model.valor2.ToString().Replace(',', '.');
             var sql = $@"{GetSelectString()}
                                                         where EMPRESA = {model.empresa}
-                                                            and VALOR1 >= {valor1}
-                                                            and VALOR2 <= {valor2}";
+                                                            and VALOR1 <= {valor2}
+                                                            and VALOR2 >= {valor1}";
             var retorno = Conexao.GetInstance().ObterLista<PecReajusteMarkupModel>(sql);
             if (retorno != null && retorno.Count > 0 )
             {
-                if (retorno[0].codReajusteMarkup == model.codReajusteMarkup)
+                if (!retorno.Exists(r => r.codReajusteMarkup != model.codReajusteMarkup))
                     return false;
                 return true;
             }
