@@ -736,7 +736,8 @@ public class PecReciboGestDescarteModulo : BaseModulo
 								fc.CLIENTE = prgd.CLIENTE
                             LEFT JOIN FAT_PESSOA_FISICA FPF ON (FPF.CLIENTE = FC.CLIENTE)
 					        LEFT JOIN FAT_PESSOA_JURIDICA FPJ ON (FPJ.CLIENTE = FC.CLIENTE)
-							WHERE prgd.NRO_RECIBO = :nroRecibo ";
+							WHERE prgd.NRO_RECIBO = :nroRecibo
+								AND fmi.ORDEM = prgd.ORDEM ";
 
         return DbContext.Obter<PecReciboGestDescarteClienteModel>(sql, new { nroRecibo }, transaction);
 
@@ -795,7 +796,8 @@ public class PecReciboGestDescarteModulo : BaseModulo
 								fc.CLIENTE = prgd.CLIENTE
                             LEFT JOIN FAT_PESSOA_FISICA FPF ON (FPF.CLIENTE = FC.CLIENTE)
                             LEFT JOIN FAT_PESSOA_JURIDICA FPJ ON (FPJ.CLIENTE = FC.CLIENTE)
-							WHERE prgd.ID = :id";
+							WHERE prgd.ID = :id
+								AND fmi.ORDEM = prgd.ORDEM";
 
         return DbContext.Obter<PecReciboGestDescarteClienteModel>(sql, new { id }, transaction);
 
