@@ -485,8 +485,9 @@ namespace MelveLin.Pecas.Modulos
 
                     // Signatures go only under the last page, and only when at least one was
                     // supplied.
-                    if (i + 1 == arquivo.Count && possuiAssinatura)
-                        doc.Add(GeraAssinaturas(assinaturas, font));
+                    var tabelaAssinaturas = i + 1 == arquivo.Count && possuiAssinatura ? GeraAssinaturas(assinaturas, font) : null;
+                    if (tabelaAssinaturas != null)
+                        doc.Add(tabelaAssinaturas);
                     
                     doc.NewPage();
                 }
