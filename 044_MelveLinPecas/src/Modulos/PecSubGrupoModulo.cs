@@ -83,7 +83,7 @@ namespace MelveLin.Pecas.Modulos
             string sql = "";
 
             // Oracle has no ISNUMERIC, so it uses a digit-only REGEXP_LIKE; the other branch
-            // relies on ISNUMERIC.
+            // adds a digit-only LIKE to ISNUMERIC.
             if (DbContext.IsOracle())
             {
                 sql = "SELECT COALESCE(MAX(CAST(SUB_GRUPO as int)), 0) + 1 FROM PEC_SUBGRUPO WHERE REGEXP_LIKE(SUB_GRUPO, '^[[:digit:]]+$')" +
@@ -91,7 +91,7 @@ namespace MelveLin.Pecas.Modulos
             }
             else
             {
-                sql = "SELECT COALESCE(MAX(CAST(SUB_GRUPO as int)), 0) + 1 FROM PEC_SUBGRUPO where ISNUMERIC(SUB_GRUPO) = 1" +
+                sql = "SELECT COALESCE(MAX(CAST(SUB_GRUPO as int)), 0) + 1 FROM PEC_SUBGRUPO where ISNUMERIC(SUB_GRUPO) = 1 AND SUB_GRUPO NOT LIKE '%[^0-9]%'" +
                     " AND EMPRESA = :empresa ";
             }
 
