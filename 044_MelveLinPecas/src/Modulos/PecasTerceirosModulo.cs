@@ -515,7 +515,7 @@ namespace MelveLin.Pecas.Modulos
 							FMC2.EMPRESA = :Empresa
 							AND FMC2.REVENDA = :Revenda
 							AND FMC2.STATUS = 'F'
-							AND PIE2.ITEM_ESTOQUE = :ItemEstoque							
+							" + (filtro.ItemEstoque.HasValue ? "AND PIE2.ITEM_ESTOQUE = :ItemEstoque" : "") + @"
 							AND EXISTS (
 								SELECT
 									TIPO_TRANSACAO
