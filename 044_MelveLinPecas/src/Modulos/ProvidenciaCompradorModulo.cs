@@ -406,7 +406,7 @@ namespace MelveLin.Pecas.Modulos
                     Revenda = parametros.Revenda,
                     Contato = parametros.Contato,
                     ItemEstoque = parametros.ItemEstoque,
-                    Contador = 0,
+                    Contador = parametros.Contador,
                     StatusProvidencia = '7',
                     Providencia = 'V',
                     TipoProvidencia = '1'
@@ -618,11 +618,11 @@ namespace MelveLin.Pecas.Modulos
                                     httpStatusCode: 208);
             }
             
-            // A new order number is reserved only on "N" or no answer, and only when no order
-            // exists yet. On "S", the number of the existing order is kept.
+            // A new order number is reserved on "N", or on no answer when no order exists yet.
+            // On "S", the number of the existing order is kept.
             if (parametros.PerguntaIncluirOrdemCompraContato == "N" || string.IsNullOrEmpty(parametros.PerguntaIncluirOrdemCompraContato))
             {
-                if(ordemCompraGerada == 0)
+                if(ordemCompraGerada == 0 || parametros.PerguntaIncluirOrdemCompraContato == "N")
                 {
                     ordemCompraGerada = new FuncoesGerais(DbContext).BuscaProximoNumero(parametros.Empresa, parametros.Revenda,
                     "PEC_ORDEM_COMPRA", "ORDEM_COMPRA", 1, "");
