@@ -28,9 +28,9 @@ namespace MelveLin.Pecas.Modulos
             foreach (ItenConferidoModel item in itens)
             {
                 RegistroCompletoModel registroCompleto = pecItemEstoqueModulo.ObterRegistroCompleto(item);
-                // Compares the stored quantity with the QtdConferida read from stock, before the
-                // caller's count overwrites it below, so "S" reflects the registro's own values.
-                if (!registroCompleto.Quantidade.Equals(registroCompleto.QtdConferida))
+                // Compares the stored quantity with the quantity counted by the caller, so "S"
+                // marks a divergence between stock and the count.
+                if (!registroCompleto.Quantidade.Equals(item.QtdConferida))
                 {
                     registroCompleto.Conferencia = "S";
                 }
