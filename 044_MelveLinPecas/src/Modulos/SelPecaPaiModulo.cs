@@ -274,7 +274,8 @@ namespace MelveLin.Pecas.Modulos
         {
             var commandoText = "Select DEPARTAMENTO, NOME " +
                     "From GER_DEPARTAMENTO Where EMPRESA = :Empresa and REVENDA = :Revenda " +
-                    ObterFiltroConsultaSelRegistro(request.DadosAdicionais, 0);
+                    ObterFiltroConsultaSelRegistro(request.DadosAdicionais,
+                        SelPecaPaiOrigemModulo.TestaOrigem(request.DadosAdicionais).DepartamentoOrigem(request.DadosAdicionais.Contato));
 
             return new CNPComponentes.SQLPaginacao().SQLPaginationExecute<
                 GerDepartamentoFiltro,
@@ -2895,7 +2896,7 @@ $@"SELECT
                                                  INNER JOIN CAC_CONTATO cc ON (fc.CLIENTE  = cc.CLIENTE)
                    WHERE CC.EMPRESA = {empresa} 
                      AND CC.REVENDA = {revenda}
-                     AND CC.CONTATO = {contato}
+                     AND CC.CONTATO = {(contato.HasValue ? contato.Value.ToString() : "NULL")}
                      AND FC.FISJUR  = 'J'";
             sqlEmpresaGrupoUfCategoria = sqlEmpresaGrupoUfCategoria.Replace("\r\n", "");
 
