@@ -26,23 +26,13 @@ namespace MelveLin.Pecas.Modulos
 		public const int CodigoErroDoFront = 503;
 
 		/// <summary>
-		/// A single static instance is shared by every caller; each TestaOrigem call overwrites
-		/// DadosOrigem, so the origin seen by a method is whatever the most recent TestaOrigem set.
-		/// </summary>
-		private static SelPecaPaiOrigemModulo modulo;
-
-		/// <summary>
 		/// Informar em que aba o usuário está navegando
 		/// </summary>
 		/// <param name="origem">Originado na propriedade SelecionarPeca de CacAtendimento</param>
 		public static SelPecaPaiOrigemModulo TestaOrigem(IdentificadorBaseAtendimentoModel origem)
 		{
-			// The instance is created lazily on first use and reused afterwards; only the origin
-			// data changes between calls.
-			if (modulo == null)
-			{
-				modulo = new SelPecaPaiOrigemModulo();
-			}
+			// Each call gets its own instance, so callers never see another caller's origin data.
+			var modulo = new SelPecaPaiOrigemModulo();
 
 			modulo.DadosOrigem = origem;
 
@@ -887,7 +877,7 @@ namespace MelveLin.Pecas.Modulos
                                          else FATE.TIPO_TRANSACAO
                                     end AS TIPO_TRANSACAO
                                from OFI_ORDEM_SERVICO OOS
-                              inner join OFI_ATENDIMENTO ATE on (ATE.EMPRESA = ATE.EMPRESA and OOS.REVENDA = ATE.REVENDA and OOS.CONTATO = ATE.CONTATO)
+                              inner join OFI_ATENDIMENTO ATE on (OOS.EMPRESA = ATE.EMPRESA and OOS.REVENDA = ATE.REVENDA and OOS.CONTATO = ATE.CONTATO)
                               inner join GER_DEPARTAMENTO DEP on (DEP.EMPRESA = ATE.EMPRESA and DEP.REVENDA = ATE.REVENDA and DEP.DEPARTAMENTO = ATE.DEPARTAMENTO)
                               inner join OFI_PARAMETRO OP on (OP.EMPRESA = OOS.EMPRESA and OP.REVENDA = OOS.REVENDA)
                               left join FAT_TIPO_TRANSACAO FATE on (FATE.TIPO_TRANSACAO = coalesce(OOS.TRANSACAO_EXTERNA, coalesce(OP.TIPO_TRANSACAO_EXT, DEP.TIPO_TRANSACAO)))
@@ -1982,13 +1972,12 @@ WHERE
 
 		public void AlteraDepartamento(int empresa, int revenda, long contato, int departamento, int codigoOrigem)
 		{
-			// This replaces the shared origin with one carrying only CodigoOrigem; empresa,
-			// revenda and usuario in it are left at their defaults, so any later call relying on
-			// DadosOrigem sees those defaults until TestaOrigem is called again.
-			TestaOrigem(new IdentificadorBaseAtendimentoModel { CodigoOrigem = codigoOrigem });
+			// This builds an origin instance carrying only CodigoOrigem; empresa, revenda and
+			// usuario in it are left at their defaults.
+			var origemAlteracao = TestaOrigem(new IdentificadorBaseAtendimentoModel { CodigoOrigem = codigoOrigem });
 			// Only counter-service origins move the department on the contact record; other
 			// origins leave it unchanged without error.
-			if (VerificaSeAtendimentoBalcao())
+			if (origemAlteracao.VerificaSeAtendimentoBalcao())
 			{
 				new CacContatoModulo().AlteraDepartamentoContato(empresa, revenda, contato, departamento);
 			}
