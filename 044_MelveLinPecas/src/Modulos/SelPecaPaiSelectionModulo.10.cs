@@ -243,9 +243,9 @@ namespace MelveLin.Pecas.Modulos
                     //com quantidade zerada em estoque
                     if (valorCusto < 0.001)
                     {
-                        // The flag is compared with lowercase 'r'. The SQL coalesce gives 'N' when
+                        // The flag is compared with 'S'. The SQL coalesce gives 'N' when
                         // the column is null.
-                        if (preMin?.ConsiReposQtdZero == 'r')
+                        if (preMin?.ConsiReposQtdZero == 'S')
                         {
                             impost = funcoesGer.CalculaCustoReposicao(empresa, revenda, codItem, dbTransaction);
                         }
@@ -302,9 +302,9 @@ namespace MelveLin.Pecas.Modulos
             precoC = CNPUtils.RoundToCNP(impost, -2);
 
             var rentabilidade = new Rentabilidade();
-            // The extra-cost percentage is looked up for the current year and month. This cast
-            // throws when codDepto is null.
-            var custoAdicional = rentabilidade.CalculaCustoRentabilidades(codItem, (int)codDepto, DateTime.Now.ToString("yyyyMM"), empresa, revenda);
+            // The extra-cost percentage is looked up for the current year and month. Without a
+            // department no extra cost is applied.
+            var custoAdicional = codDepto.HasValue ? rentabilidade.CalculaCustoRentabilidades(codItem, codDepto.Value, DateTime.Now.ToString("yyyyMM"), empresa, revenda) : 0;
 
             if( !custoAdicional.IsEqual(0) )
             {
