@@ -513,11 +513,11 @@ namespace MelveLin.Pecas.Modulos
                     "                              Tela Peças -> Cadastros -> Itens.";
 
                 // A rejected discount is reset to zero, and the total falls back to the initial
-                // unit price before any exception is thrown.
+                // unit price times the quantity before any exception is thrown.
                 dadosItem.dadosDoItem.Desconto = 0;
                 dadosItem.detalhesDesconto.descontoPercentual = 0;
                 dadosItem.detalhesDesconto.descontoPercentualTotal = 0;
-                dadosItem.detalhesDesconto.valorTotal = ((double)dadosItem.ValorUnitarioInicial).Arredonda(2);
+                dadosItem.detalhesDesconto.valorTotal = ((double)dadosItem.ValorUnitarioInicial * dadosItem.dadosDoItem.Quantidade).Arredonda(2);
 
                 if (bloqueiaTela)
                 {
