@@ -327,10 +327,10 @@ namespace MelveLin.Pecas.Modulos
 
             if (usaRentabilidadeReal)
             {
-                // The real-profitability path passes no transaction to PreencheDadosDoRegistro,
+                // The real-profitability path passes the caller's transaction to PreencheDadosDoRegistro,
                 // then truncates the discount to 2 decimals. For example, 12.3456 becomes 12.34
                 // with no rounding up.
-                registro = PreencheDadosDoRegistro(dadosOperacao.dadosDoItem, dadosOperacao.dadosOrigem, numeroDeOrdem, CalculaIndiceItemParaInsert(dadosOperacao.dadosOrigem, numeroDeOrdem, dbTransaction), parametrosImposto, parametrosRevenda, parametrosCliente, false, true);
+                registro = PreencheDadosDoRegistro(dadosOperacao.dadosDoItem, dadosOperacao.dadosOrigem, numeroDeOrdem, CalculaIndiceItemParaInsert(dadosOperacao.dadosOrigem, numeroDeOrdem, dbTransaction), parametrosImposto, parametrosRevenda, parametrosCliente, false, true, dbTransaction);
                 dadosOperacao.dadosDoItem.Desconto = dadosOperacao.dadosDoItem.Desconto.Trunca(2);
             }
             else
