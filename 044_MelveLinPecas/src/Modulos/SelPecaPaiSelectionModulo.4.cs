@@ -168,12 +168,11 @@ namespace MelveLin.Pecas.Modulos
                 if (peca.Desconto > 0)
                 {
                     peca.RentabilidadePercentual = dadosRentabilidade.Rentabilidade;
-                    // The right-hand side reads peca.Rentabilidade, not
-                    // dadosRentabilidade.Rentabilidade, so the value this produces depends on
-                    // whatever Inicializa left in Rentabilidade. The net unit price is
+                    // The right-hand side reads the freshly calculated
+                    // dadosRentabilidade.Rentabilidade percentage. The net unit price is
                     // ValorUnitario minus the whole Desconto, and the result is rounded to 2
                     // places.
-                    peca.Rentabilidade = (peca.ValorUnitario - peca.Desconto) >= 0.01 ? (Math.Round(((peca.Rentabilidade / 100) * (peca.ValorUnitario - peca.Desconto)), 2)) : 0;
+                    peca.Rentabilidade = (peca.ValorUnitario - peca.Desconto) >= 0.01 ? (Math.Round(((dadosRentabilidade.Rentabilidade / 100) * (peca.ValorUnitario - peca.Desconto)), 2)) : 0;
                 }
                 else
                 {
