@@ -114,11 +114,11 @@ namespace MelveLin.Pecas.Modulos
 			var sPbCodigoTributacaoMP = BuscaGerTributacaoMpNaOfiParametroInd(configuracaoOrigem.Empresa, configuracaoOrigem.Revenda, dbTransaction);
 			
 			// Throws only for production orders (ORDEM_PRODUCAO 'S') that have raw-material codes
-			// configured, when the given tax code is one of them. A missing order or parameter row
+			// configured, when the given tax code is not one of them. A missing order or parameter row
 			// never blocks.
 			if (tipoOrdemServico?.ToString() == "S"
 				&& !string.IsNullOrEmpty(sPbCodigoTributacaoMP) &&
-				BuscaCodigoTributacaoIndustrializacao(configuracaoOrigem.Empresa, codigoTributacao, sPbCodigoTributacaoMP) > 0)
+				BuscaCodigoTributacaoIndustrializacao(configuracaoOrigem.Empresa, codigoTributacao, sPbCodigoTributacaoMP) == 0)
 			{
 				throw new BeltaroParametrosRequestInvalidos($"Somente é permitido incluir matéria-prima em uma ordem de produção.");
 			}
@@ -352,8 +352,8 @@ namespace MelveLin.Pecas.Modulos
 			// value or target profitability it keeps the total unrounded.
 			if (!calculaDescontoPercentual)
 			{
-				valorBruto = (itemSelecionado.dadosDoItem.ValorUnitario * itemSelecionado.dadosDoItem.Quantidade) - valorDescontoTotal;
-				resultado.valorTotal = Math.Round(valorBruto, 2);
+				valorBruto = itemSelecionado.dadosDoItem.ValorUnitario * itemSelecionado.dadosDoItem.Quantidade;
+				resultado.valorTotal = Math.Round(valorBruto - valorDescontoTotal, 2);
 				if (calculaValorDesconto || calculaRentabilidadeDesejada)
 				{
 					valorBruto = itemSelecionado.dadosDoItem.Quantidade * itemSelecionado.dadosDoItem.ValorUnitario;
