@@ -486,6 +486,10 @@ namespace MelveLin.Pecas.Modulos
                 {
                     double multiplicaBasePis = parametros.Valortotal;
                     basePis = CNPUtils.RoundToCNP(multiplicaBasePis * (parametros.PctPis / 100), -2);
+                    if (parametros.PercentPis > 0)
+                    {
+                        valorPis = CNPUtils.RoundToCNP((basePis * (parametros.PercentPis / 100)).Value, -2);
+                    }
                 }
                 else
                 {
@@ -509,6 +513,10 @@ namespace MelveLin.Pecas.Modulos
                 {
                     double multiplicaBaseCofins = parametros.Valortotal;
                     baseCofins = CNPUtils.RoundToCNP(multiplicaBaseCofins * (parametros.PctCofins / 100), -2);
+                    if (parametros.PercentCofins > 0)
+                    {
+                        valorCofins = CNPUtils.RoundToCNP((baseCofins * (parametros.PercentCofins / 100)).Value, -2);
+                    }
                 }
                 else
                 {
