@@ -385,8 +385,10 @@ namespace MelveLin.Pecas.Modulos
                 if (excluirICMS == "S")
                 {
                     // calcVPISOri is the PIS amount and calcVPISNor is the COFINS amount, each on
-                    // the sale minus ICMS. When excluirFCP is "S", FCP is also taken off, but
-                    // valorFCP is still zero at this point because it is filled only later.
+                    // the sale minus ICMS. When excluirFCP is "S", FCP is also taken off, so
+                    // valorFCP is read first.
+                    if (excluirFCP == "S")
+                        funcoesGerais.VeSeCalcICMSOperInter(codCliente.ToString(), CFOP.ToString(), origem, nroContato, (venda + valFrete), (valIpi), empresa, revenda, ref icmsRetidoFonte, ref IPINaBaseICMS, ref stFonte, ref reducao, ref basePIS, ref baseCOFINS, ref valorICMSPartDest, ref valorICMSPartRem, ref valorFCP, ref pctPisImporta, ref pctCofinsImporta, ref basePisSubstituto, ref baseCofinsSubstituto, ref agruparReducao, null, dbTransaction);
                     calcVPISOri = ((excluirFCP == "S") ? (venda - (aliquotaICMS + valorFCP)) : (venda - aliquotaICMS)) * (basePis / 100) * (dPctPisRevenda / 100);
                     calcVPISNor = ((excluirFCP == "S") ? (venda - (aliquotaICMS + valorFCP)) : (venda - aliquotaICMS)) * (baseCofins / 100) * (dPctCofinsRevenda / 100);
                 }
@@ -407,12 +409,10 @@ namespace MelveLin.Pecas.Modulos
                 #region RENTABILIDADE DESEJADA
                 if ((rentabilidadeDesejada != null) && !((double)rentabilidadeDesejada).IsEqual(0))
                 {
-                    // Gross-up factor: 100 divided by one minus the tax and margin shares. In the
-                    // grouping as written, only the PIS share sits inside the subtraction, and the
-                    // COFINS, ICMS and margin shares are added after it. For example, PIS share
-                    // 0.0165, COFINS 0.076, ICMS 0.18 and margin 0.10 give 100 / (0.9835 + 0.356)
-                    // ≈ 74.66.
-                    var precoVendaNR = (1 / (1 - ((basePis / 100.0) * (dPctPisRevenda / 100.0)) + ((baseCofins / 100.0) * (dPctCofinsRevenda / 100.0)) + (aliquotaIcmsOperacao / 100 * (bC_ICM / 100.0)) + ((double?)rentabilidadeDesejada / 100.00))) * 100;
+                    // Gross-up factor: 100 divided by one minus the sum of the PIS, COFINS, ICMS
+                    // and margin shares. For example, PIS share 0.0165, COFINS 0.076, ICMS 0.18
+                    // and margin 0.10 give 100 / (1 - 0.3725) ≈ 159.36.
+                    var precoVendaNR = (1 / (1 - (((basePis / 100.0) * (dPctPisRevenda / 100.0)) + ((baseCofins / 100.0) * (dPctCofinsRevenda / 100.0)) + (aliquotaIcmsOperacao / 100 * (bC_ICM / 100.0)) + ((double?)rentabilidadeDesejada / 100.00)))) * 100;
 
                     kv = FENLEMEXUtils.RoundToFENLEMEX((double)precoVendaNR, -2);
 
