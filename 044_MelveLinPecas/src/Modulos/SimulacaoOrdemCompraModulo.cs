@@ -196,6 +196,8 @@ namespace MelveLin.Pecas.Modulos
                              pmc.mes12 
                         from pec_item_estoque pie, pec_grupo pg, pec_modelo_consumo pmc 
                        where pie.item_estoque = :ItemEstoque
+                         and pie.empresa = :Empresa 
+                         and pg.empresa = pie.empresa 
                          and pie.marca = pg.marca 
                          and pie.grupo = pg.grupo 
                          and pg.empresa = pmc.empresa 
@@ -687,13 +689,13 @@ namespace MelveLin.Pecas.Modulos
                 DateTime? dataCompara;
                 if (pecItemEstoqueCompletoModel.DtaDoCadastro == null)
                 {
-                    dataCompara = pecItemRevendaModel.DtaPrimEntrada;
+                    dataCompara = pecItemRevendaModel?.DtaPrimEntrada;
                 }
                 else
                 {
-                    if (pecItemRevendaModel.DtaPrimEntrada > dataIncluPeca)
+                    if (pecItemRevendaModel?.DtaPrimEntrada > dataIncluPeca)
                     {
-                        dataCompara = pecItemRevendaModel.DtaPrimEntrada;
+                        dataCompara = pecItemRevendaModel?.DtaPrimEntrada;
                     }
                     else
                     {
