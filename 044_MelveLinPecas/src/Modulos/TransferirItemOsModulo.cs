@@ -217,10 +217,10 @@ namespace MelveLin.Pecas.Modulos
                         }
                     }
 
-                    // The objects read from the origin are changed in place and then reused by the
-                    // delete loops below, so those loops act on the new contact and launch
-                    // numbers, not on the origin keys.
+                    // The objects read from the origin are changed in place; the delete loops
+                    // below read the origin rows again, so they act on the origin keys.
                     peca.Contato = request.NroOsSelecionada.Contato;
+                    var nroLancamentoOrigem = peca.NroLancamento;
                     // Each copy gets a fresh launch number from the per-table sequence, keyed here
                     // by destination contact and request number, so it cannot collide with lines
                     // already on the destination order.
@@ -229,10 +229,10 @@ namespace MelveLin.Pecas.Modulos
                         request.Request.Revenda,
                         "OFI_PECA_SOLICITADA",
                         $"{request.NroOsSelecionada.Contato}|{peca.NroSolicitacao}", 1, "", 0, transacao);
-                    // Key "request;newLaunch" lets the OS-part and pending-part copies link back
+                    // Key "request;originLaunch" lets the OS-part and pending-part copies link back
                     // to the new requested-part row; a duplicate key would make Add throw and roll
                     // back the whole transfer.
-                    pecaSolLanc.Add($"{peca.NroSolicitacao};{peca.NroLancamento}", peca.NroLancamento.ToString());
+                    pecaSolLanc.Add($"{peca.NroSolicitacao};{nroLancamentoOrigem}", peca.NroLancamento.ToString());
 
                     ofiPecaSolicitada.InserirOfiPecaSolicitada(peca, transacao);
                 }
@@ -240,6 +240,7 @@ namespace MelveLin.Pecas.Modulos
                 var listaPecasOs = OfiPecaOs.ObterOfiPecaOS(request.Request.Empresa, request.Request.Revenda, request.Request.NroOs, lancamentos, transacao);
                 foreach (var peca in listaPecasOs.ToList())
                 {
+                    var nroLancamentoOrigem = peca.NroLancamento;
                     peca.NroOS = request.NroOsSelecionada.NroOs;
                     peca.Contato = request.NroOsSelecionada.Contato;
                     peca.NroLancamento = funcoesGeraisModulo.BuscaProximoNumeroTran(
@@ -247,7 +248,7 @@ namespace MelveLin.Pecas.Modulos
                         request.Request.Revenda,
                         "OFI_PECA_OS",
                         $"{peca.NroOS}", 1, "", 0, transacao);
-                    osLanc.Add($"{peca.NroLancamento}", peca.NroLancamento.ToString());
+                    osLanc.Add($"{nroLancamentoOrigem}", peca.NroLancamento.ToString());
 
                     // Returns the service type only when the destination contact has a request
                     // with the same number and the same service type; otherwise the link to the
@@ -279,12 +280,11 @@ namespace MelveLin.Pecas.Modulos
                     var teste = DbContext.ExecuteScalar<string>(consulta, param, transacao);
                     if (!string.IsNullOrEmpty(teste))
                     {
-                        // The key only matches when the part row's new launch number equals the
-                        // new launch number given to the requested-part row for the same request,
-                        // because pecaSolLanc is keyed by the new requested-part numbers; when no
+                        // The part row's link to its origin requested-part row is looked up in
+                        // pecaSolLanc, which is keyed by the origin requested-part numbers; when no
                         // key matches, valor stays null and the result of ToInt is what gets
                         // stored.
-                        pecaSolLanc.TryGetValue($"{peca.NroSolicitacao};{peca.NroLancamento}", out string valor);
+                        pecaSolLanc.TryGetValue($"{peca.NroSolicitacao};{peca.NroLancamentoSOL}", out string valor);
                         peca.NroLancamentoSOL = valor.ToInt();
                     }
 
@@ -309,9 +309,8 @@ namespace MelveLin.Pecas.Modulos
                 {
                     item.NroOs = request.NroOsSelecionada.NroOs;
                     item.Contato = request.NroOsSelecionada.Contato;
-                    // Romaneio rows still hold the old launch number, but osLanc is keyed by the
-                    // new OFI_PECA_OS numbers, so a match depends on the old and new numbers being
-                    // equal; an unmatched key leaves valor null before ToInt.
+                    // Romaneio rows still hold the old launch number, and osLanc is keyed by the
+                    // old OFI_PECA_OS numbers; an unmatched key leaves valor null before ToInt.
                     osLanc.TryGetValue($"{item.NroLancamento}", out string valor);
                     item.NroLancamento = valor.ToInt();
                     pecRomaneio.CriaRegistroPecRomaneio(item, transacao);
@@ -323,8 +322,8 @@ namespace MelveLin.Pecas.Modulos
                     item.NroOs = request.NroOsSelecionada.NroOs;
                     item.Contato = request.NroOsSelecionada.Contato;
                     // Pending-part rows are looked up by request number and their old launch
-                    // number against keys built from new requested-part numbers, so the same kind
-                    // of mismatch can leave valor null.
+                    // number against keys built from the origin requested-part numbers; an
+                    // unmatched key leaves valor null.
                     pecaSolLanc.TryGetValue($"{item.NroSolicitacao};{item.NroLancamento}", out string valor);
                     item.NroLancamento = valor.ToInt();
                     ofiPecaPendente.CriaRegistroOfiPecaPendente(item, transacao);
@@ -334,7 +333,7 @@ namespace MelveLin.Pecas.Modulos
                 // the inserts (pending, romaneio, VW sale, OS part, requested part), so dependent
                 // rows are removed before the rows they refer to; any failure rolls back copies
                 // and deletes together.
-                foreach (var item in listaOfiPecaPendente)
+                foreach (var item in ofiPecaPendente.ObterListaOfiPecaPendente(request.Request.Empresa, request.Request.Revenda, request.Request.NroOs, lancamentos, transacao))
                 {
                     ofiPecaPendente.ExcluiRegistroOfiPecaPendente(
                         item.Empresa,
@@ -345,17 +344,20 @@ namespace MelveLin.Pecas.Modulos
                         transacao);
                 }
 
-                foreach (var item in listaPecasPec)
+                foreach (var item in pecRomaneio.ObterListaPecRomaneio(request.Request.Empresa, request.Request.Revenda, request.Request.NroOs, lancamentos, transacao))
                 {
                     pecRomaneio.ExcluiRegistroPecRomaneio(item.Empresa, item.Revenda, item.Contato, item.NroOs, item.Romaneio, transacao);
                 }
 
-                foreach (var item in listaPecasVw)
+                foreach (var item in vwbVendaNormalOs.ObterListaVwbVendaNormalOs(request.Request.Empresa, request.Request.Revenda, request.Request.NroOs, lancamentos, transacao))
                 {
                     vwbVendaNormalOs.ExcluiRegistroVwbVendaNormalOs(item.Empresa, item.Revenda, item.NroOs, item.NroLancamento, transacao);
                 }
 
-                foreach (var item in listaPecasOs)
+                // The origin requested-part rows are found through their OS-part rows, so they are
+                // read before those are deleted.
+                listaPecasSol = ofiPecaSolicitada.ObterOfiPecaSolicitada(request.Request.Empresa, request.Request.Revenda, request.Request.Contato, lancamentos, transacao);
+                foreach (var item in OfiPecaOs.ObterOfiPecaOS(request.Request.Empresa, request.Request.Revenda, request.Request.NroOs, lancamentos, transacao))
                 {
                     OfiPecaOs.DeleteOfiPecaOS(item, transacao);
                 }
