@@ -35,6 +35,11 @@ namespace MelveLin.Pecas.Relatorios
     private decimal TotalIpi;
     private decimal TotalIcmsRetido;
     /// <summary>
+    /// Total of all quotation items, across every block. The payment conditions cover the whole
+    /// quotation, so their adjustment compares against this value.
+    /// </summary>
+    private decimal TotalGeralOrcamento;
+    /// <summary>
     /// Running height of everything added to the PDF so far. Every Formata/Imprime helper adds its
     /// table's CalculateHeights() result here. The page-fill logic uses it to guess where on the
     /// page the next table will land.
@@ -131,6 +136,8 @@ namespace MelveLin.Pecas.Relatorios
             {
               listaItens = listaItens.OrderBy(x => x.Ordem).ToList();
             }
+
+            TotalGeralOrcamento = listaItens.Sum(x => x.ValTotal + x.ValorIcmsRetido.GetValueOrDefault(0) + x.ValFcpSt.GetValueOrDefault(0) + x.ValIpi.GetValueOrDefault(0));
 
             bool imprimePecasSemIcmsRetido = false;
 
@@ -316,7 +323,7 @@ namespace MelveLin.Pecas.Relatorios
     }
 
     /// <summary>
-    /// Adds one empty cell whose fixed height equals the page height minus the running text height,
+    /// Adds one empty cell whose fixed height equals the page height minus the running text height on the current page,
     /// which pushes the next content to the top of a new page. The filler's height is then added to
     /// the counter like any other table.
     /// </summary>
@@ -332,7 +339,7 @@ namespace MelveLin.Pecas.Relatorios
       var fonte = new Font { Size = 9 };
 
       // calcula espaço para completar a altura da página
-      float espacoNecessario = AlturaDaPagina - AlturaDoTexto;
+      float espacoNecessario = CalculaEspacoParaNaoQuebrarPagina(AlturaDoTexto, AlturaDaPagina, AlturaDaPagina, 0f);
 
 
       pdfTable.AddCell(new PdfPCell(new Paragraph(" ", fonte)) { Border = PdfPCell.NO_BORDER, Colspan = 1, VerticalAlignment = Element.ALIGN_CENTER, HorizontalAlignment = Element.ALIGN_RIGHT, FixedHeight = espacoNecessario, });
@@ -399,7 +406,7 @@ namespace MelveLin.Pecas.Relatorios
         }
 
         // AJUSTA O TOTAL DAS CONDICOES DE PAGAMENTO PARA QUE NÃO HAJAM ERROS
-        decimal diferenca = (TotalGeral + valoresAdicionais) - (decimal)somaCondicoesPgto;
+        decimal diferenca = (TotalGeralOrcamento + valoresAdicionais) - (decimal)somaCondicoesPgto;
         if (Math.Abs(diferenca) >= 0.01m)
         {
           listaCondicoesPagamento[listaCondicoesPagamento.Count - 1].Valor = (double)((decimal)listaCondicoesPagamento[listaCondicoesPagamento.Count - 1].Valor + diferenca).Arredonda(2);
@@ -1288,7 +1295,7 @@ namespace MelveLin.Pecas.Relatorios
       // total. For example, 10.00 × 4 + 2.00 retained ICMS + 0 FCP-ST gives 42.00; a 3.00 discount
       // is then 7.14%.
       valUnitario = item.ValUnitario * item.Quantidade + item.ValorIcmsRetido.GetValueOrDefault(0) + item.ValFcpSt.GetValueOrDefault(0);
-      decimal porcentagemDesconto = 100.00m * valDesconto / valUnitario;
+      decimal porcentagemDesconto = valUnitario != 0m ? 100.00m * valDesconto / valUnitario : 0m;
       porcentagemDesconto = porcentagemDesconto.Arredonda(2);
 
       subTable.AddCell(new PdfPCell(new Paragraph(configuraImpressao.CkbImprimeDesconto ? porcentagemDesconto.ToString("N", formatoNumero) : " ", fonteNormal)) { Border = PdfPCell.NO_BORDER, VerticalAlignment = Element.ALIGN_CENTER, HorizontalAlignment = Element.ALIGN_RIGHT, FixedHeight = alturaFonte });
