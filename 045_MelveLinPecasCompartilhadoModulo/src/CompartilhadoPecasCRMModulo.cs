@@ -1095,8 +1095,8 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
 
                 indiceProvidencia++;
                 providenciaItemAtendimentoModel.Ordem = itemModel.Ordem;
-                // When the committed quantity is empty, the value from the previous item remains
-                // in qtdePecaPendente.
+                // When the committed quantity is empty, qtdePecaPendente is 0 for this item.
+                qtdePecaPendente = 0;
                 if (!string.IsNullOrEmpty(itemModel.QtdeComprometida.ToString()))
                 {
                     qtdePecaPendente = Convert.ToDecimal(itemModel.QtdeComprometida);
@@ -1226,7 +1226,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                                 indiceProvidencia++;
                             }
 
-                            if (qtdePecaPendente < itemModel.Quantidade)
+                            if (Convert.ToDecimal(itemModel.QtdeComprometida) < itemModel.Quantidade)
                             {
                                 itens.Add($"{itemModel.ItemEstoque} | {itemModel.Ordem}");
                                 itemModel.Situacao = 'P';
@@ -1241,7 +1241,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                             }
                             else
                             {
-                                itemModel.Quantidade = Convert.ToDecimal(qtdePecaPendente);
+                                itemModel.Quantidade = Convert.ToDecimal(itemModel.QtdeComprometida);
                                 string sql = $@"UPDATE PEC_PECA_BALCAO set QUANTIDADE = :Quantidade
                                             where EMPRESA = :Empresa and REVENDA = :Revenda and ITEM_ESTOQUE = :ItemEstoque and ATENDE_BALCAO = {contato}";
                                 if (itemModel.Ordem != null)
