@@ -182,7 +182,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // programming is removed and the booking is marked 'C' with status NC.
                 if (situacaoAgendamento == null)
                 {
-                    this.moduloOfiProgramacaoOficina.ExcluirOfiProgramacaoOficina(request.Empresa, request.Revenda, request.Contato, transaction);
+                    this.moduloOfiProgramacaoOficina.ExcluirOfiProgramacaoOficina(request.Empresa, request.Revenda, (long)request.Contato, transaction);
                     /// Atualiza o atendimento
                     update.SituacaoAgendamento = 'C';
                     update.RequestNaoCompareceu.Status = "NC";
