@@ -79,7 +79,7 @@ namespace MelveLin.Oficina.Modulo
                                        revenda,
                                        contato, marca, ref contatosOsSelec, ref nroOsSelecionadas);
                 // When the lookup returns no contacts, the method falls back to the single contact
-                // passed in. The IN (:contatosSelec) filters below then still target at least that
+                // passed in. The IN :contatosSelec filters below then still target at least that
                 // contact.
                 if (string.IsNullOrEmpty(contatosOsSelec))
                 {
@@ -87,12 +87,15 @@ namespace MelveLin.Oficina.Modulo
                 }
 
                 // When the lookup returns no order numbers, the method falls back to the order
-                // passed in. Every NRO_OS IN (:osSelec) statement below then still has a value to
+                // passed in. Every NRO_OS IN :osSelec statement below then still has a value to
                 // bind.
                 if (string.IsNullOrEmpty(nroOsSelecionadas))
                 {
                     nroOsSelecionadas = nroOs.ToString();
                 }
+                // Both lists are bound item by item, so each contact and order is matched.
+                var listaContatosSelec = Array.ConvertAll(contatosOsSelec.Split(','), c => c.Trim());
+                var listaOsSelec = Array.ConvertAll(nroOsSelecionadas.Split(','), o => o.Trim());
                 const string sqlObterMovimentoCapa =
                     "select FMC.TIPO_OS TipoOs,\n" +
                     "       FMD.EMPRESA Empresa\n" +
@@ -198,7 +201,7 @@ namespace MelveLin.Oficina.Modulo
                 var query = "UPDATE OFI_SERVICO_OS set SITUACAO = 'N'\n" +
                             " where EMPRESA = :empresa\n" +
                             "   and REVENDA = :revenda\n" +
-                            "   and NRO_OS in (:osSelec)\n" +
+                            "   and NRO_OS in :osSelec\n" +
                             "   and TIPO_SERVICO in (SELECT TIPO_SERVICO \n" +
                             "                          FROM OFI_TIPO_SERVICO\n" +
                             "                         where EMPRESA = :empresa\n" +
@@ -222,15 +225,12 @@ namespace MelveLin.Oficina.Modulo
                 {
                     try
                     {
-                        // NRO_OS IN (:osSelec) is bound to a single comma-separated string. The
-                        // statement therefore matches only as far as the library and the database
-                        // expand or compare that string.
                         DbContext.Execute(query,
                                           new
                                           {
                                               empresa,
                                               revenda,
-                                              osSelec = nroOsSelecionadas,
+                                              osSelec = listaOsSelec,
                                               tipoServicoOS
                                           }, tran, true);
                     }
@@ -249,7 +249,7 @@ namespace MelveLin.Oficina.Modulo
                         var textoSQL = "UPDATE OFI_PECA_OS set SITUACAO = 'N'\n" +
                                        " where EMPRESA = :empresa\n" +
                                        "   and REVENDA = :revenda\n" +
-                                       "   and NRO_OS in (:osSelec)\n" +
+                                       "   and NRO_OS in :osSelec\n" +
                                        "   and TIPO_SERVICO in (SELECT TIPO_SERVICO \n" +
                                        "                          FROM OFI_TIPO_SERVICO\n" +
                                        "                         where EMPRESA = :empresa\n" +
@@ -270,7 +270,7 @@ namespace MelveLin.Oficina.Modulo
                                               {
                                                   empresa,
                                                   revenda,
-                                                  osSelec = nroOsSelecionadas,
+                                                  osSelec = listaOsSelec,
                                                   tipoServicoOS
                                               }, tran, true);
                         }
@@ -302,8 +302,8 @@ namespace MelveLin.Oficina.Modulo
                                     "  from OFI_ORDEM_SERVICO\n" +
                                     " where EMPRESA = :empresa\n" +
                                     "   and REVENDA = :revenda\n" +
-                                    "   and NRO_OS in (:osSelec)";
-                                var dtOsXentry = DbContext.ObterLista<DTO.Models.Oficina.OfiOrdemServicoXEntryAux>(sqlObterOsXentr, new { empresa, revenda, osSelec = nroOsSelecionadas }, tran);
+                                    "   and NRO_OS in :osSelec";
+                                var dtOsXentry = DbContext.ObterLista<DTO.Models.Oficina.OfiOrdemServicoXEntryAux>(sqlObterOsXentr, new { empresa, revenda, osSelec = listaOsSelec }, tran);
                                 /* passa por todas as OS, caso houver alguma pendente, cria os processos */
                                 foreach (var fRow in dtOsXentry)
                                 {
@@ -364,7 +364,7 @@ namespace MelveLin.Oficina.Modulo
                             DbContext.Execute("UPDATE FIA_SG_SOLICITACAO set STATUS = 2  \n" +
                                               "                                                                         where EMPRESA = :empresa\n" +
                                               "                                                                           and REVENDA = :revenda\n" +
-                                              "                                                                           and NRO_OS in (:osSelec)\n" +
+                                              "                                                                           and NRO_OS in :osSelec\n" +
                                               "                                                                           and LANCAMENTO in (select DISTINCT FSI.LANCAMENTO\n" +
                                               "                                                                                                from FIA_SG_ITEM FSI,\n" +
                                               "                                                                                                     OFI_PECA_OS OPO,\n" +
@@ -383,7 +383,7 @@ namespace MelveLin.Oficina.Modulo
                                               {
                                                   empresa,
                                                   revenda,
-                                                  osSelec = nroOsSelecionadas,
+                                                  osSelec = listaOsSelec,
                                                   tipoServicoOS
                                               }, tran, true);
                         }
@@ -404,9 +404,9 @@ namespace MelveLin.Oficina.Modulo
                             DbContext.Execute("UPDATE HAD_SG_SOLICITACAO SET STATUS = 8\n" +
                                               "                                                                     where EMPRESA = :empresa\n" +
                                               "                                                                       and REVENDA = :revenda\n" +
-                                              "                                                                       and NRO_OS in (:oSSelec)\n" +
+                                              "                                                                       and NRO_OS in :osSelec\n" +
                                               "                                                                       and STATUS = 7",
-                                              new { empresa, revenda, osSelec = nroOsSelecionadas }, tran, true);
+                                              new { empresa, revenda, osSelec = listaOsSelec }, tran, true);
                         }
                         catch
                         {
@@ -424,7 +424,7 @@ namespace MelveLin.Oficina.Modulo
                             DbContext.Execute("UPDATE REN_SG_SOLICITACAO SET STATUS = 4\n" +
                                               "                                                                     WHERE EMPRESA = :empresa\n" +
                                               "                                                                       and REVENDA = :revenda\n" +
-                                              "                                                                       and NUMERO_DOCUMENTO in (:osSelec)\n" +
+                                              "                                                                       and NUMERO_DOCUMENTO in :osSelec\n" +
                                               "                                                                       and TIPO_DOCUMENTO = 'OS'\n" +
                                               "                                                                       and CONT_DOCUMENTO = 0\n" +
                                               "                                                                       and LANCAMENTO in (SELECT DISTINCT RSI.LANCAMENTO\n" +
@@ -447,7 +447,7 @@ namespace MelveLin.Oficina.Modulo
                                               {
                                                   empresa,
                                                   revenda,
-                                                  osSelec = nroOsSelecionadas,
+                                                  osSelec = listaOsSelec,
                                                   tipoServicoOS
                                               }, tran, true);
                         }
@@ -469,7 +469,7 @@ namespace MelveLin.Oficina.Modulo
                     "       CAC_CONTATO CC\n" +
                     " where ATE.EMPRESA = :empresa\n" +
                     "   and ATE.REVENDA = :revenda\n" +
-                    "   and ATE.CONTATO in (:contatosSelec)\n" +
+                    "   and ATE.CONTATO in :contatosSelec\n" +
                     "   and OOS.EMPRESA = ATE.EMPRESA\n" +
                     "   and OOS.REVENDA = ATE.REVENDA\n" +
                     "   and OOS.CONTATO = ATE.CONTATO\n" +
@@ -480,7 +480,7 @@ namespace MelveLin.Oficina.Modulo
                 // This loads one row per chassis, order, client and contact for the selected
                 // contacts, ordered by chassis and order. The same list drives the movement
                 // records, the CRM calls, the revision cleanup and the per-client recalculation.
-                var infoClienteOsSelec = DbContext.ObterLista<DTO.Models.Oficina.OfiOrdemServicoOsSelecionadaAux>(sqlSolicitacaoParaDemaisOs, new { empresa, revenda, contatosSelec = contatosOsSelec }, tran);
+                var infoClienteOsSelec = DbContext.ObterLista<DTO.Models.Oficina.OfiOrdemServicoOsSelecionadaAux>(sqlSolicitacaoParaDemaisOs, new { empresa, revenda, contatosSelec = listaContatosSelec }, tran);
                 if (servicoGarantiaGerado)
                 {
                     if ((tipoPeca == null || string.IsNullOrEmpty(tipoPeca)) || tipoPeca == "null"
@@ -569,7 +569,7 @@ namespace MelveLin.Oficina.Modulo
                                               "  from OFI_SOLICITACAO  \n" +
                                               " where EMPRESA = :empresa\n" +
                                               "   and REVENDA = :revenda\n" +
-                                              "   and CONTATO in (:contatosSelec)\n" +
+                                              "   and CONTATO in :contatosSelec\n" +
                                               "   and TIPO_SERVICO_OS <> :tipoServicoOSU";
                         if (marca == "SCA" && tipoServicoOS == "C")
                         {
@@ -583,7 +583,7 @@ namespace MelveLin.Oficina.Modulo
                                                                                                                  {
                                                                                                                      empresa,
                                                                                                                      revenda,
-                                                                                                                     contatosSelec = contatosOsSelec,
+                                                                                                                     contatosSelec = listaContatosSelec,
                                                                                                                      tipoServicoOSU = tipoServicoOS,
                                                                                                                      tipoServicoOS = tipoServicoOS.Substring(1).ToInt()
                                                                                                                  }, tran);
@@ -611,13 +611,13 @@ namespace MelveLin.Oficina.Modulo
                                                 "        and OSO.TIPO_SERVICO = OTS.TIPO_SERVICO)\n" +
                                                 " where OSO.EMPRESA = :empresa\n" +
                                                 "   and OSO.REVENDA = :revenda\n" +
-                                                "   and OSO.CONTATO in (:contatosSelec)\n" +
+                                                "   and OSO.CONTATO in :contatosSelec\n" +
                                                 "   and OSO.TIPO_SERVICO_OS = :tipoServicoOS\n" +
                                                 "   and OTS.EH_SERVICO_REVISAO = 'S'\n" +
                                                 "   " + nroOsSelecionadasQuery.Replace("{ALIAS_SUBSTITUIR}", "OSO.");
                         // A non-null result means at least one request of this type uses a
                         // revision service.
-                        var servicoRevisao = DbContext.Obter<string>(sqlServicoRevisao, new { empresa, revenda, contatosSelec = contatosOsSelec, tipoServicoOS }, tran);
+                        var servicoRevisao = DbContext.Obter<string>(sqlServicoRevisao, new { empresa, revenda, contatosSelec = listaContatosSelec, tipoServicoOS }, tran);
                         if (servicoRevisao != null)
                         {
                             ehServicoRevisao = true;
@@ -632,10 +632,10 @@ namespace MelveLin.Oficina.Modulo
                             const string sqlFranquia = "SELECT VAL_FRANQUIA from OFI_ORDEM_SERVICO\n" +
                                                        " where EMPRESA = :empresa\n" +
                                                        "   and REVENDA = :revenda\n" +
-                                                       "   and NRO_OS in (:osSelec)\n" +
+                                                       "   and NRO_OS in :osSelec\n" +
                                                        "   and VAL_FRANQUIA > 0\n" +
                                                        "   and SITUACAO_FRANQUIA in (1,8)";
-                            if (DbContext.Obter<string>(sqlFranquia, new { empresa, revenda, osSelec = nroOsSelecionadas }, tran) != null)
+                            if (DbContext.Obter<string>(sqlFranquia, new { empresa, revenda, osSelec = listaOsSelec }, tran) != null)
                             {
                                 possuiFranquia = true;
                             }
@@ -657,8 +657,8 @@ namespace MelveLin.Oficina.Modulo
                                                           "                             DTA_FIM_PMS_SCANIA = :dtaEncerramento\n" +
                                                           " where EMPRESA = :empresa\n" +
                                                           "   and REVENDA = :revenda\n" +
-                                                          "   and NRO_OS in (:osSelec)",
-                                                          new { dtaEncerramento, empresa, revenda, osSelec = nroOsSelecionadas }, tran, true);
+                                                          "   and NRO_OS in :osSelec",
+                                                          new { dtaEncerramento, empresa, revenda, osSelec = listaOsSelec }, tran, true);
                                     }
                                     catch
                                     {
@@ -699,8 +699,8 @@ namespace MelveLin.Oficina.Modulo
                                     DbContext.Execute("UPDATE OFI_ORDEM_SERVICO SET " + camposServico + "\n" +
                                                       " where EMPRESA = :empresa\n" +
                                                       "   and REVENDA = :revenda\n" +
-                                                      "   and NRO_OS in (:osSelec)",
-                                                      new { dtaEncerramento, empresa, revenda, osSelec = nroOsSelecionadas }, tran, true);
+                                                      "   and NRO_OS in :osSelec",
+                                                      new { dtaEncerramento, empresa, revenda, osSelec = listaOsSelec }, tran, true);
                                 }
                                 catch
                                 {
@@ -720,9 +720,9 @@ namespace MelveLin.Oficina.Modulo
                                     DbContext.Execute("UPDATE OFI_ORCAMENTO set SITUACAO = 9\n" +
                                                       " where EMPRESA = :empresa\n" +
                                                       "   and REVENDA = :revenda\n" +
-                                                      "   and CONTATO in (:contatosSelec)\n" +
+                                                      "   and CONTATO in :contatosSelec\n" +
                                                       "   and SITUACAO <> 8",
-                                                      new { empresa, revenda, contatosSelec = contatosOsSelec }, tran, true);
+                                                      new { empresa, revenda, contatosSelec = listaContatosSelec }, tran, true);
                                 }
                                 catch
                                 {
@@ -734,9 +734,9 @@ namespace MelveLin.Oficina.Modulo
                                     DbContext.Execute("UPDATE OFI_ATENDIMENTO set SITUACAO = 9\n" +
                                                       " where EMPRESA = :empresa\n" +
                                                       "   and REVENDA = :revenda\n" +
-                                                      "   and CONTATO in (:contatosSelec)\n" +
+                                                      "   and CONTATO in :contatosSelec\n" +
                                                       "   and SITUACAO <> 8",
-                                                      new { empresa, revenda, contatosSelec = contatosOsSelec }, tran, true);
+                                                      new { empresa, revenda, contatosSelec = listaContatosSelec }, tran, true);
                                 }
                                 catch
                                 {
@@ -795,13 +795,13 @@ namespace MelveLin.Oficina.Modulo
                                                                  "   and OM.MAODEOBRA = OS.MAODEOBRA\n" +
                                                                  "   and OSO.EMPRESA = :empresa\n" +
                                                                  "   and OSO.REVENDA = :revenda\n" +
-                                                                 "   and OSO.NRO_OS in (:osSelec)\n" +
+                                                                 "   and OSO.NRO_OS in :osSelec\n" +
                                                                  "   and OSO.TIPO_SERVICO in (select OTS.TIPO_SERVICO\n" +
                                                                  "                              from OFI_TIPO_SERVICO OTS\n" +
                                                                  "                             where OTS.EMPRESA = OSO.EMPRESA\n" +
                                                                  "                               and OTS.REVENDA = OSO.REVENDA\n" +
                                                                  "                               and OTS.TIPO_SERVICO_OS = :tipoServicoOS)";
-                                    var idProdutoLanreria = DbContext.Obter<string>(sqlProdutoLanreria, new { empresa, revenda, osSelec = nroOsSelecionadas, tipoServicoOS }, tran);
+                                    var idProdutoLanreria = DbContext.Obter<string>(sqlProdutoLanreria, new { empresa, revenda, osSelec = listaOsSelec, tipoServicoOS }, tran);
                                     if (idProdutoLanreria != null)
                                     {
                                         produtoComprado = idProdutoLanreria;
@@ -823,13 +823,13 @@ namespace MelveLin.Oficina.Modulo
                                                                       "              and OM.MAODEOBRA = OS.MAODEOBRA\n" +
                                                                       "              and OSO.EMPRESA = :empresa\n" +
                                                                       "              and OSO.REVENDA = :revenda\n" +
-                                                                      "              and OSO.NRO_OS in (:osSelec)\n" +
+                                                                      "              and OSO.NRO_OS in :osSelec\n" +
                                                                       "              and OSO.TIPO_SERVICO in (select OTS.TIPO_SERVICO\n" +
                                                                       "                                         from OFI_TIPO_SERVICO OTS\n" +
                                                                       "                                        where OTS.EMPRESA = OSO.EMPRESA\n" +
                                                                       "                                          and OTS.REVENDA = OSO.REVENDA\n" +
                                                                       "                                          and OTS.TIPO_SERVICO_OS = :tipoServicoOS))";
-                                        var productCode = DbContext.Obter<string>(sqlProductCode, new { empresa, revenda, osSelec = nroOsSelecionadas, tipoServicoOS }, tran);
+                                        var productCode = DbContext.Obter<string>(sqlProductCode, new { empresa, revenda, osSelec = listaOsSelec, tipoServicoOS }, tran);
                                         if (productCode != null)
                                         {
                                             produtoComprado = productCode;
@@ -979,8 +979,8 @@ namespace MelveLin.Oficina.Modulo
                                                           "       DTA_FECHAMENTO = :dtaEncerramento\n" +
                                                           " where EMPRESA = :empresa\n" +
                                                           "   and REVENDA = :revenda\n" +
-                                                          "   and CONTATO in (:contatosSelec)",
-                                                          new { nroOs, dtaEncerramento, empresa, revenda, contatosSelec = contatosOsSelec }, tran, true);
+                                                          "   and CONTATO in :contatosSelec",
+                                                          new { nroOs, dtaEncerramento, empresa, revenda, contatosSelec = listaContatosSelec }, tran, true);
                                     }
                                     catch
                                     {
@@ -1036,11 +1036,11 @@ namespace MelveLin.Oficina.Modulo
                                                       "                                                                              DTA_HORA_ENCERRAMENTO = :dataTemp\n" +
                                                       "                                                                        where EMPRESA = :empresa   \n" +
                                                       "                                                                          and REVENDA = :revenda\n" +
-                                                      "                                                                          and NRO_OS in (:osSelec)",
+                                                      "                                                                          and NRO_OS in :osSelec",
                                                       new
                                                       {
                                                           dtaEncerramento = dtaEncerramento, dataTemp = km, empresa, revenda,
-                                                          osSelec = nroOsSelecionadas
+                                                          osSelec = listaOsSelec
                                                       }, tran, true);
                                 }
                                 catch
@@ -1055,9 +1055,9 @@ namespace MelveLin.Oficina.Modulo
                                     DbContext.Execute("UPDATE OFI_ORDEM_SERVICO set SITUACAO_FRANQUIA = 0\n" +
                                                       "                                                                        where EMPRESA = :empresa   \n" +
                                                       "                                                                          and REVENDA = :revenda\n" +
-                                                      "                                                                          and NRO_OS in (:osSelec)\n" +
+                                                      "                                                                          and NRO_OS in :osSelec\n" +
                                                       "                                                                          and SITUACAO_FRANQUIA in (1,8)",
-                                                      new { empresa, revenda, osSelec = nroOsSelecionadas }, tran, true);
+                                                      new { empresa, revenda, osSelec = listaOsSelec }, tran, true);
                                 }
                                 catch
                                 {
@@ -1120,7 +1120,7 @@ namespace MelveLin.Oficina.Modulo
                                 var qrNroOsSubQuery = "select distinct EMPRESA from OFI_ORDEM_SERVICO\n" +
                                                       "                                                                  where EMPRESA = :empresa\n" +
                                                       "                                                                    and REVENDA = :revenda\n" +
-                                                      "                                                                    and NRO_OS in (:osSelec)\n" +
+                                                      "                                                                    and NRO_OS in :osSelec\n" +
                                                       "                                                                    and (SERVICO_INTERNO in (1,8)\n" +
                                                       "                                                                     or SERVICO_EXTERNO in (1,8)\n" +
                                                       "                                                                     or SERVICO_REVISAO in (1,8)\n" +
@@ -1132,7 +1132,7 @@ namespace MelveLin.Oficina.Modulo
                                 }
 
                                 qrNroOsSubQuery += ")";
-                                var observacaoNroOs = DbContext.Obter<string>(qrNroOsSubQuery, new { empresa, revenda, osSelec = nroOsSelecionadas }, tran);
+                                var observacaoNroOs = DbContext.Obter<string>(qrNroOsSubQuery, new { empresa, revenda, osSelec = listaOsSelec }, tran);
                                 // If no selected order matches these services, the flag is
                                 // cleared, but the steps that follow still run.
                                 if (observacaoNroOs == null)
@@ -1148,12 +1148,12 @@ namespace MelveLin.Oficina.Modulo
                                     DbContext.Execute("UPDATE OFI_PECA_PENDENTE set STATUS_PROVIDENCIA = '9'\n" +
                                                       "                                                                        where EMPRESA = :empresa\n" +
                                                       "                                                                          and REVENDA = :revenda\n" +
-                                                      "                                                                          and NRO_OS in (:osSelec)\n" +
+                                                      "                                                                          and NRO_OS in :osSelec\n" +
                                                       "                                                                          and STATUS_PROVIDENCIA = '0'", new
                                                       {
                                                           empresa,
                                                           revenda,
-                                                          osSelec = nroOsSelecionadas
+                                                          osSelec = listaOsSelec
                                                       }, tran, true);
                                 }
                                 catch
@@ -1242,8 +1242,8 @@ namespace MelveLin.Oficina.Modulo
                                     DbContext.Execute("UPDATE OFI_ORDEM_SERVICO set SITUACAO_OS = 8\n" +
                                                       "                                                      where EMPRESA = :empresa\n" +
                                                       "                                                        and REVENDA = :revenda\n" +
-                                                      "                                                        and NRO_OS in (:osSelec)",
-                                                      new { empresa, revenda, osSelec = nroOsSelecionadas }, tran, true);
+                                                      "                                                        and NRO_OS in :osSelec",
+                                                      new { empresa, revenda, osSelec = listaOsSelec }, tran, true);
                                 }
                                 catch
                                 {
@@ -1358,8 +1358,8 @@ namespace MelveLin.Oficina.Modulo
                             "  from ofi_ordem_servico\n" +
                             " where empresa = :empresa\n" +
                             "   and revenda = :revenda\n" +
-                            "   and nro_os in (:osSelec)";
-                        var ofiParametroCategoria = DbContext.Obter<string>(sqlObterCategorias, new { empresa, revenda, osSelec = nroOsSelecionadas }, tran);
+                            "   and nro_os in :osSelec";
+                        var ofiParametroCategoria = DbContext.Obter<string>(sqlObterCategorias, new { empresa, revenda, osSelec = listaOsSelec }, tran);
                         if (ofiParametroCategoria == null)
                         {
                             encerraRecall = false;
@@ -1385,9 +1385,9 @@ namespace MelveLin.Oficina.Modulo
                             "  from ofi_industrializacao\n" +
                             " where empresa = :empresa\n" +
                             "   and revenda = :revenda\n" +
-                            "   and nro_os in (:osSelec)";
+                            "   and nro_os in :osSelec";
                         // Orders that have an industrialization record never post a vehicle cost.
-                        if (DbContext.Obter<string>(selectIndustrializacao, new { empresa, revenda, osSelec = nroOsSelecionadas }, tran) != null)
+                        if (DbContext.Obter<string>(selectIndustrializacao, new { empresa, revenda, osSelec = listaOsSelec }, tran) != null)
                         {
                             encerraRecall = false;
                         }
