@@ -125,10 +125,9 @@ namespace MelveLin.Application.Oficina.Modulo
                 if ((tipoServicoModel != null) && (!String.IsNullOrEmpty(tipoServicoModel.CategoriasPeca)) && (tipoServicoModel.PercentualPrecoRepos > 0))
                 {
                     int categoriaPecaItemEstoque = new PecItemEstoqueModulo().GetCategoriaPecItemEstoqueByEmpresaItemEstoque(codigoEmpresa, itemEstoque);
-                    // The match is a substring test on the CategoriasPeca text, not a comparison
-                    // of separate codes, so category 1 is also found inside a list that only holds
-                    // 12.
-                    retorno = tipoServicoModel.CategoriasPeca.Contains(categoriaPecaItemEstoque.ToString());
+                    // Each run of digits in the category list is read as one code, so with "12,3"
+                    // only categories 12 and 3 match.
+                    retorno = System.Text.RegularExpressions.Regex.Split(tipoServicoModel.CategoriasPeca, @"\D+").Any(c => int.TryParse(c, out var codigo) && codigo == categoriaPecaItemEstoque);
                     if (retorno)
                     {
                         double custoReposicao = new FuncoesGerais().CalculaCustoReposicao(codigoEmpresa, codigoRevenda, itemEstoque);
