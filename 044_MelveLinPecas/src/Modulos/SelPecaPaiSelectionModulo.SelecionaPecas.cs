@@ -347,8 +347,8 @@ namespace MelveLin.Pecas.Modulos
                     if (!string.IsNullOrEmpty(tipoServicoModel.CategoriasPeca) && tipoServicoModel.PercentualPrecoRepos > 0)
                     {
                         int categoria = new PecItemEstoqueModulo().GetCategoriaPecItemEstoqueByEmpresaItemEstoque(codigoEmpresa, itemEstoque);
-                        // Category membership is a substring test on the category list text.
-                        if (tipoServicoModel.CategoriasPeca.Contains(categoria.ToString()))
+                        // Each run of digits in the category list is read as one code.
+                        if (System.Text.RegularExpressions.Regex.Split(tipoServicoModel.CategoriasPeca, @"\D+").Any(c => int.TryParse(c, out var codigo) && codigo == categoria))
                         {
                             // Replacement cost plus the service type's percentage. Example: cost
                             // 50 with 20 percent gives 50 * 120 / 100 = 60.
