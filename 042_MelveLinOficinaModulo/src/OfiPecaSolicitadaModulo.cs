@@ -280,7 +280,7 @@ namespace MelveLin.Oficina.Modulo
 
             return DbContext.Obter<OfiPecaSolicitadaModel>(SELECT, new { empresa, revenda, contato, nroSolicitacao, nroLancamento }, dbTransaction);
         }
-        public List<OfiPecaSolicitadaModel> ObterOfiPecaSolicitada(int empresa, int revenda, long contato, List<int> nroLancamento, IDbTransaction dbTransaction = null)
+        public List<OfiPecaSolicitadaModel> ObterOfiPecaSolicitada(int empresa, int revenda, long contato, int nroOs, List<int> nroLancamento, IDbTransaction dbTransaction = null)
         {
             string SELECT = @"SELECT EMPRESA Empresa,
 							   REVENDA Revenda,
@@ -329,7 +329,7 @@ namespace MelveLin.Oficina.Modulo
                                                  and     PO.NRO_LANCAMENTO_SOL = PS.NRO_LANCAMENTO
                                                  and     PO.NRO_LANCAMENTO in :nroLancamento ) ";
                                                 
-            return DbContext.ObterLista<OfiPecaSolicitadaModel>(SELECT, new { empresa, revenda, contato, nroLancamento }, dbTransaction);
+            return DbContext.ObterLista<OfiPecaSolicitadaModel>(SELECT, new { empresa, revenda, contato, NRO_OS = nroOs, nroLancamento }, dbTransaction);
         }
         /// <summary>
         /// Distinct solicitation numbers that have requested entries for the contact. The database

@@ -203,7 +203,7 @@ namespace MelveLin.Pecas.Modulos
 
             try
             {
-                var listaPecasSol = ofiPecaSolicitada.ObterOfiPecaSolicitada(request.Request.Empresa, request.Request.Revenda, request.Request.Contato, lancamentos, transacao);
+                var listaPecasSol = ofiPecaSolicitada.ObterOfiPecaSolicitada(request.Request.Empresa, request.Request.Revenda, request.Request.Contato, request.Request.NroOs, lancamentos, transacao);
                 foreach (var peca in listaPecasSol.ToList())
                 {
                     if (peca.ItemEstoque.HasValue)
@@ -356,7 +356,7 @@ namespace MelveLin.Pecas.Modulos
 
                 // The origin requested-part rows are found through their OS-part rows, so they are
                 // read before those are deleted.
-                listaPecasSol = ofiPecaSolicitada.ObterOfiPecaSolicitada(request.Request.Empresa, request.Request.Revenda, request.Request.Contato, lancamentos, transacao);
+                listaPecasSol = ofiPecaSolicitada.ObterOfiPecaSolicitada(request.Request.Empresa, request.Request.Revenda, request.Request.Contato, request.Request.NroOs, lancamentos, transacao);
                 foreach (var item in OfiPecaOs.ObterOfiPecaOS(request.Request.Empresa, request.Request.Revenda, request.Request.NroOs, lancamentos, transacao))
                 {
                     OfiPecaOs.DeleteOfiPecaOS(item, transacao);
