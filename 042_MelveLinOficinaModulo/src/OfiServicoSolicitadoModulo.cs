@@ -1133,7 +1133,7 @@ $@"SELECT	  OSS.EMPRESA Empresa,
                                                                      int nroSolicitacao, int nroLancamento, IDbTransaction transaction = null)
         {
             // Only RENA revendas change anything. For every other brand the method does nothing.
-            var marca = new GerRevendaModulo().ObterDadosMarca(empresa, revenda, transaction);
+            var marca = new GerRevendaModulo(DbContext).ObterDadosMarca(empresa, revenda, transaction);
 
             if (marca.Marca == "RENA") //RENAULT
             {
