@@ -1679,7 +1679,7 @@ namespace MelveLin.Pecas.Modulos
                                                             // O Parametro recebe a quantidade que e movimentada de cada item pois e a mesma quantidade no FatMovmentoItem
                                                             SalvaItensReferenciaInventario(request, notaItem, SrNotaS, request.TransaDeSaida, ilcOrdemSaidaPerNF, item.ItemEstoque, transaction);
 
-                                                            SubtraiPecaTributacaoInventario(notaItem, item.ItemEstoque, qtdeAdicionada);
+                                                            SubtraiPecaTributacaoInventario(notaItem, item.ItemEstoque, qtdeAdicionada, transaction);
                                                         }
                                                     }
                                                 }
@@ -1766,7 +1766,7 @@ namespace MelveLin.Pecas.Modulos
                                                                 // O Parametro recebe a quantidade que e movimentada de cada item pois e a mesma quantidade no FatMovmentoItem
                                                                 SalvaItensReferenciaInventario(request, notaItem, SrNotaS, request.TransaDeSaida, ilcOrdemSaidaPerNF, item.ItemEstoque, transaction);
 
-                                                                SubtraiPecaTributacaoInventario(notaItem, item.ItemEstoque, qtdeAdicionada);
+                                                                SubtraiPecaTributacaoInventario(notaItem, item.ItemEstoque, qtdeAdicionada, transaction);
                                                             }
                                                         }
                                                     }
@@ -2165,7 +2165,7 @@ namespace MelveLin.Pecas.Modulos
             return DbContext.Execute(sql, new { Empresa = empresa, Revenda = revenda }, transaction);
         }
 
-        public void SubtraiPecaTributacaoInventario(ListaItensNotasEntrada notaItem, int vItemEstoque, double dLcQtdPecPecaDuasTributacoes)
+        public void SubtraiPecaTributacaoInventario(ListaItensNotasEntrada notaItem, int vItemEstoque, double dLcQtdPecPecaDuasTributacoes, DbTransaction transaction)
         {
             var request = new PecPecaDuasTributacoesModel()
             {
@@ -2179,7 +2179,7 @@ namespace MelveLin.Pecas.Modulos
                 OrdemItemNf = notaItem.OrdemItemNf,
             };
 
-            Repository.SubtraiQuantidadePecPecaDuasTributacoes(request, (decimal)dLcQtdPecPecaDuasTributacoes);
+            new PecPecaDuasTributacoesRepositoryModulo(DbContext).SubtraiQuantidadePecPecaDuasTributacoes(request, (decimal)dLcQtdPecPecaDuasTributacoes, transaction);
         }
 
         public void SalvaItensReferenciaInventario(AtualizaItensInventariadosObsRequest request, ListaItensNotasEntrada notaItem, string serie, string tipoTransacao, int vIlcOrdemI, int vItem, DbTransaction dbTransaction)

@@ -287,7 +287,7 @@ namespace MelveLin.Pecas.Modulos
         /// Lowers the balance of one entry item by the quantity used. The shown code has no check
         /// that keeps the balance from going below zero.
         /// </summary>
-        public void SubtraiQuantidadePecPecaDuasTributacoes(PecPecaDuasTributacoesModel pecPecaDuasTributacoesItem, decimal quantidadeDevolvida)
+        public void SubtraiQuantidadePecPecaDuasTributacoes(PecPecaDuasTributacoesModel pecPecaDuasTributacoesItem, decimal quantidadeDevolvida, DbTransaction transaction = null)
         {
             string sql = @"update PEC_PECA_DUAS_TRIBUTACOES
                               set QTDE_SALDO = QTDE_SALDO - :quantidadeDevolvida
@@ -313,7 +313,7 @@ namespace MelveLin.Pecas.Modulos
                 quantidadeDevolvida
             };
 
-            DbContext.Execute(sql, parms);
+            DbContext.Execute(sql, parms, transaction);
         }
 
         /// <summary>
