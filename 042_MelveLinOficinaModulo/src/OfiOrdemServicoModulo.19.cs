@@ -693,7 +693,7 @@ namespace MelveLin.Oficina.Modulo
                 sucessoTran = false;
             }
 
-            if (string.IsNullOrEmpty(numeroOs.ToString()))
+            if (numeroOs == 0)
             {
                 numeroOs = nota.ToInt();
             }
