@@ -238,7 +238,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                 (filtro.VinculoCatalogo == null) &&
                 (!filtro.Consultados) &&
                 (filtro.IdLocalOperacaoCws == 0 || filtro.IdLocalOperacaoCws == null) &&
-                (filtro.IdClienteCws == 0 || filtro.IdLocalOperacaoCws == null))
+                (filtro.IdClienteCws == 0 || filtro.IdClienteCws == null))
             {
                 throw new BeltaroException("Nenhuma opção do filtro foi preenchida. Utilize os campos da tela para filtrar os registros desejados.",
                                        string.Empty,
@@ -661,7 +661,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                 {
                     retorno.MensagemSucesso += " Itens enviados para frente de caixa.";
 
-                    InserirFrenteCaixa(item, transacaoSelecionada, (int)caixa, orcamento, somarIPITotal);
+                    InserirFrenteCaixa(item, transacaoSelecionada, (int)caixa, orcamento, somarIPITotal, norvinoPromoMotor);
 
                     AlteraSituacaoPecPecaBalcao(item);
                 }
@@ -1152,7 +1152,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                                                                                   item.Valorizacao,
                                                                                   percentualPoliticaDeptoAbc,
                                                                                   politicaIndividualizada,
-                                                                                  listaPrecosPoliticas.Find(p => p.Politica == filtro.PoliticaPreco.CodigoPolitica && p.ItemEstoque == item.CodigoEstoque),
+                                                                                  listaPrecosPoliticas.Find(p => p.Politica == filtro.PoliticaPreco?.CodigoPolitica && p.ItemEstoque == item.CodigoEstoque),
                                                                                   false);
 
                 if (item.PrecoPolitica < 0.001 && SelPecaPaiOrigemModulo.TestaOrigem(filtro.ConfiguracaoBase).OrigemUsaPrecoMedioContabil())
@@ -1352,7 +1352,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                 ConfiguracaoBase = dadosItem.dadosOrigem.configuracaoOrigem
             };
 
-            string tipoTransacao = AtendimentoBalcaoModulo.GetTipoTransacaoEValorizacao(dadosItem.dadosOrigem.configuracaoOrigem.Empresa, dadosItem.dadosOrigem.configuracaoOrigem.Revenda, dadosItem.dadosOrigem.configuracaoOrigem.Usuario).TipoTransacao;
+            string tipoTransacao = AtendimentoBalcaoModulo.GetTipoTransacaoEValorizacao(dadosItem.dadosOrigem.configuracaoOrigem.Empresa, dadosItem.dadosOrigem.configuracaoOrigem.Revenda, dadosItem.contato ?? 0).TipoTransacao;
 
             SQLPaginacaoRequest<SelPecaPaiAutoShopModelFiltroModel, FiltroSelPecaPaiModel> request = new SQLPaginacaoRequest<SelPecaPaiAutoShopModelFiltroModel, FiltroSelPecaPaiModel>()
             {
