@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Data;
 using System.Linq;
+using System.Text.RegularExpressions;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.DTO.Interfaces.Oficina;
 
@@ -140,7 +141,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                                                    }, transaction: transaction);
 
             // Origin 24 with no transaction type takes the type from the contact's
-            // highest-numbered budget. Max throws if the contact has no budgets, and the type
+            // highest-numbered budget. The type stays empty if the contact has no budgets, and
             // stays null when the lookup returns null.
             if (string.IsNullOrEmpty(model.TipoTransacao) && model.CodigoOrigem == 24 && funcoesGeraisOficinaApplication != null)
             {
@@ -148,9 +149,12 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
 
                 List<NumeroOrcamentoModel> orcamentos = manipulaOrcamento.AchaOrcamentosDoContato(model);
 
-                long orcamentoMaior = orcamentos.Max(x => x.NumeroOrcamento);
+                if (orcamentos.Count > 0)
+                {
+                    long orcamentoMaior = orcamentos.Max(x => x.NumeroOrcamento);
 
-                model.TipoTransacao = funcoesGeraisOficinaApplication.ObterContatoTipoTransacao(model.Empresa, model.Revenda, null, (int)orcamentoMaior)?.Descricao;
+                    model.TipoTransacao = funcoesGeraisOficinaApplication.ObterContatoTipoTransacao(model.Empresa, model.Revenda, null, (int)orcamentoMaior)?.Descricao;
+                }
             }
 
             // The origin is worked out after TipoTransacao may have been filled in above, and it
@@ -297,9 +301,9 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
             if (dadosCliente?.Categoria != null)
             {
                 // A term with empty CategoriasValidas is open to every category. Otherwise the
-                // match is a substring Contains on the category number, not an exact match on a
-                // list item. The filter is skipped when the customer or the category is null.
-                retorno.ListaCondicaoPagamento = retorno.ListaCondicaoPagamento.Where(x => string.IsNullOrEmpty(x.CategoriasValidas) || x.CategoriasValidas.Contains(dadosCliente.Categoria.Value.ToString())).ToList();
+                // category number must exactly equal one of the numbers in the list. The filter
+                // is skipped when the customer or the category is null.
+                retorno.ListaCondicaoPagamento = retorno.ListaCondicaoPagamento.Where(x => string.IsNullOrEmpty(x.CategoriasValidas) || Regex.Split(x.CategoriasValidas, @"\D+").Contains(dadosCliente.Categoria.Value.ToString())).ToList();
             }
 
             // An empty list from the transaction lookup means no transaction restriction, so all
