@@ -433,7 +433,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
             var sql = @" SELECT O.CLIENTE Cliente,
                                 C.SITUACAO_CREDITO SituacaoCredito,
                                 C.BLOQUEIO_CREDITO BloqueioCredito,
-                                C.LIMITE_CREDITO LimiteCretido,
+                                C.LIMITE_CREDITO LimiteCredito,
                                 C.FISJUR FisicaJuridica,
                                 J.CGC Cgc,
                                 F.CPF Cpf,
