@@ -375,7 +375,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                 sql += " AND TP.TITULO = :titulo ";
             }
 
-            return DbContext.ExecuteScalar<decimal?>(sql, new { Empresa = empresa, Revenda = revenda, Cliente = cliente, Duplicata = duplicata, titulo = titulo }, transaction).GetValueOrDefault(0);
+            return DbContext.ObterListaScalar<decimal?>(sql, new { Empresa = empresa, Revenda = revenda, Cliente = cliente, Duplicata = duplicata, titulo = titulo }, transaction).Sum().GetValueOrDefault(0);
         }
 
         public decimal ValorComprometido(int empresa, int revenda, int cliente, DbTransaction transaction = null)
