@@ -110,7 +110,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                     break;
             }
 
-            if (item.TipoServicoOS[0] != 'C' && ((ListaPagamentos(item).ValorTotal + item.Valor) > valorSaldo || item.Percentual > 100.0))
+            if (item.TipoServicoOS?[0] != 'C' && ((ListaPagamentos(item).ValorTotal + item.Valor) > valorSaldo || item.Percentual > 100.0))
             {
                 throw new ExceptionManager.BeltaroException("Valor informado é maior que saldo para pagamento");
             }
