@@ -39,7 +39,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                     (DbTransaction?)transaction);
                 if (listaFatCondicaoDias.Count > 0)
                 {
-                    numeroDias = listaFatCondicaoDias.FirstOrDefault()!.QuantidadeDias + condicaoRepetida;
+                    numeroDias = listaFatCondicaoDias.FirstOrDefault()!.QuantidadeDias;
                 }
             }
 
