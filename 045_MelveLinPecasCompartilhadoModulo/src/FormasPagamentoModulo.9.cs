@@ -216,7 +216,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
 
                if (atendimento.NotaDespesa)
                {
-                    if (atendimento.Diferenca.CompareTo(0.001) != 0)
+                    if (Math.Abs(atendimento.Diferenca) > 0.001m)
                     {
                          throw new BeltaroException("Existem condições que precisam ser autorizadas.");
                     }
@@ -238,7 +238,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                     {
                          if (item.TipoPagamento == 'A')
                          {
-                              DbContext.Execute("UPDATE FAT_CONDICAO_PAGAMENTO SET NRO_DIAS = :NumeroDeDias + 100");
+                              DbContext.Execute("UPDATE FAT_CONDICAO_PAGAMENTO SET NRO_DIAS = :NumeroDeDias + 100 WHERE EMPRESA = :Empresa and CONDICAO = :Condicao", item);
                          }
 
                          ObterDadosFatOperacaoCondicao(item);
