@@ -232,7 +232,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                 queryAdiantamentosPagos += @"     and TP.REVENDA = :Revenda ";
             }
 
-            return DbContext.ExecuteScalar<decimal?>(queryAdiantamentosPagos, new { Empresa = empresa, Revenda = revenda, Contato = contato, Cliente = cliente }).GetValueOrDefault(0);
+            return DbContext.ObterListaScalar<decimal?>(queryAdiantamentosPagos, new { Empresa = empresa, Revenda = revenda, Contato = contato, Cliente = cliente }).Sum().GetValueOrDefault(0);
         }
 
         /// <summary>
@@ -272,7 +272,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                 queryAdiantamentosUtilizados += @"     and TP.REVENDA = :Revenda ";
             }
 
-            return DbContext.ExecuteScalar<decimal?>(queryAdiantamentosUtilizados, new { Empresa = empresa, Revenda = revenda, Cliente = cliente }).GetValueOrDefault(0);
+            return DbContext.ObterListaScalar<decimal?>(queryAdiantamentosUtilizados, new { Empresa = empresa, Revenda = revenda, Cliente = cliente }).Sum().GetValueOrDefault(0);
         }
 
         /// <summary>
