@@ -364,7 +364,7 @@ public class InformacoesAdicionaisModulo : BaseModulo
 
     internal DadosTransacaoEntradaModel VerificaTransacaoEntrada(int empresa, int revenda, long contato)
     {
-        var sql = @"SELECT FTT.TIPO Tipo, FTT.SUBTIPO_TRANSACAO SubTipo, FMC.SERIE_NOTA_FISCAL SerieNotaFiscal
+        var sql = @"SELECT FTT.TIPO TipoTransacao, FTT.SUBTIPO_TRANSACAO SubTipoTransacao, FMC.SERIE_NOTA_FISCAL SerieNotaFiscal
                         from FAT_MOVIMENTO_CAPA FMC inner join FAT_TIPO_TRANSACAO FTT on (FTT.TIPO_TRANSACAO = FMC.TIPO_TRANSACAO) 
                         where FMC.EMPRESA = :empresa and FMC.REVENDA = :revenda and FMC.CONTATO = :contato";
 
