@@ -148,7 +148,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                 return (int)dataPagamento.Value.Subtract(DateTime.Today).TotalDays;
             }
             else if (numeroDias.HasValue)
-                return DateTime.Now.AddDays(numeroDias.Value - 1);
+                return DateTime.Now.AddDays(numeroDias.Value);
 
             throw new BeltaroException("Necessário enviar a data do pagamento ou o número de dias");
         }
