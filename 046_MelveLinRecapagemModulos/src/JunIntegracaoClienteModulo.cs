@@ -97,6 +97,7 @@ namespace MelveLin.Recapagem.Modulos
                              clienteReq,
                              ref registrosLog,
                              false);
+                        DbContext.RollbackTransaction(Transaction);
                         continue;
                     }
 
@@ -324,10 +325,10 @@ namespace MelveLin.Recapagem.Modulos
                         // notification.
                         ClienteEstrangeiro = true;
                         var tipoPessoa = 0;
-                        // More than 11 characters is treated as a CNPJ, so the customer is a legal
-                        // entity with TipoPessoa 1. Anything of 11 characters or fewer is an
+                        // More than 11 digits is treated as a CNPJ, so the customer is a legal
+                        // entity with TipoPessoa 1. Anything of 11 digits or fewer is an
                         // individual with TipoPessoa 0.
-                        if (cliente.nrCpfCnpj.Length > 11)
+                        if (cliente.nrCpfCnpj.Replace(".", "").Replace("-", "").Replace("/", "").Length > 11)
                         {
                             tipoPessoa = 1;
                         }
