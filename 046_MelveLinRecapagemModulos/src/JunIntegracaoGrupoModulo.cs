@@ -164,10 +164,9 @@ namespace MelveLin.Recapagem.Modulos
                         if (JunGrupoPecas != null)
                         {
                             Marca = JunGrupoPecas.Marca;
-                            // Grupo is assumed non-null on a row found by remote code. A row
-                            // created below with a null Grupo would make .Value throw if it were
-                            // matched here.
-                            Grupo_ = JunGrupoPecas.Grupo.Value;
+                            // A row created below with a null Grupo can be matched here, so a
+                            // null Grupo is read as 0.
+                            Grupo_ = JunGrupoPecas.Grupo.GetValueOrDefault();
                         }
                     }
 
