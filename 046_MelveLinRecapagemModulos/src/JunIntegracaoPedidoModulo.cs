@@ -367,7 +367,7 @@ namespace MelveLin.Recapagem.Modulos
                                         {
                                             Empresa = Empresa,
                                             Revenda = Revenda,
-                                            Sequencia = new MelveLin.Geral.FuncoesGerais().BuscaProximoNumero(Empresa, Revenda, "JUN_PEDIDO_NF", "SEQUENCIA", 1, String.Empty, 0),
+                                            Sequencia = funcoesGerais.BuscaProximoNumeroTran(Empresa, Revenda, "JUN_PEDIDO_NF", "SEQUENCIA", 1, String.Empty, 0, Transaction),
                                             Pedido = item.id,
                                             NumeroNotaFiscal = movimentoCapa.NumeroNotaFiscal,
                                             SerieNotaFiscal = movimentoCapa.SerieNotaFiscal,
@@ -719,7 +719,7 @@ namespace MelveLin.Recapagem.Modulos
                 MontarObservacaoNF(item, itensObs);
 
                 var exists = itensPedido.Where(x => x.item.id == item.item.id).ToList();
-                //caso a linha exista, atualizar valores(qtd e total)
+                //caso a linha exista, atualizar valores(qtd, total e desconto)
                 if ((itensPedidos.Count > 0) && (exists.Count > 0))
                 {
                     foreach (ItensPedido itemVerificar in itensPedido)
@@ -728,6 +728,7 @@ namespace MelveLin.Recapagem.Modulos
                         {
                             itemVerificar.qtd += item.qtd;
                             itemVerificar.vlTotal += item.vlTotal;
+                            itemVerificar.vlDesconto += item.vlDesconto;
                             // Observations are appended with no separator.
                             itemVerificar.observacao += item.observacao;
                             break;
