@@ -38,8 +38,8 @@ public interface ICriptografia
             aesAlg.BlockSize= 128;
             aesAlg.KeySize  = 256;
 
-            aesAlg.Key = Key;
-            aesAlg.IV = IV;
+            aesAlg.Key = key;
+            aesAlg.IV = iv;
             // PKCS7 padding makes the ciphertext length the next multiple of 16 above the
             // plaintext's UTF-8 byte count. For example, 5 bytes become 16, and exactly 16 bytes
             // become 32 because a whole block of padding is added. Decrypt has to use the same
@@ -91,8 +91,8 @@ public interface ICriptografia
             aesAlg.BlockSize = 128;
             aesAlg.KeySize = 256;
 
-            aesAlg.Key = Key;
-            aesAlg.IV = IV;
+            aesAlg.Key = key;
+            aesAlg.IV = iv;
             aesAlg.Padding = PaddingMode.PKCS7;
             aesAlg.Mode = CipherMode.CBC;
 
