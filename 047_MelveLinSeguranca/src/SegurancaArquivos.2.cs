@@ -22,16 +22,16 @@ namespace MelveLin.Seguranca
         }
         public SegurancaArquivos(string[] caminhoCompleto)
         {
-            if (Path.EndsInDirectorySeparator(caminhoCompleto.ToString()))
+            if (Path.EndsInDirectorySeparator(Path.Combine(caminhoCompleto)))
             {
-                CaminhoOriginal = Path.GetFullPath(caminhoCompleto.ToString()).Split('\\');
+                CaminhoOriginal = Path.GetFullPath(Path.Combine(caminhoCompleto)).Split('\\');
                 isValid = false;
             }
             else
             {
                 isValid = true;
-                NomeArquivo = Path.GetFileName(caminhoCompleto.ToString());
-                CaminhoOriginal = Path.GetFullPath(caminhoCompleto.ToString()).Split('\\');
+                NomeArquivo = Path.GetFileName(Path.Combine(caminhoCompleto));
+                CaminhoOriginal = Path.GetDirectoryName(Path.GetFullPath(Path.Combine(caminhoCompleto))).Split('\\');
             }
 
             if (isValid.GetValueOrDefault(false))
@@ -58,6 +58,8 @@ namespace MelveLin.Seguranca
             CaminhoDestino = Path.GetDirectoryName(arquivoOrigemDestino.ArquivoDestino).Split('\\');
 
             TestaArquivo(string.Join<string>('\\', CaminhoDestino.AsEnumerable()), NomeArquivoDestino);
+            NomeArquivo = Path.GetFileName(arquivoOrigemDestino.ArquivoOrigem);
+            CaminhoOriginal = Path.GetDirectoryName(arquivoOrigemDestino.ArquivoOrigem).Split('\\');
         }
 
         public SegurancaArquivos(string originalPath, string fileName, string prefixAlias)
@@ -83,7 +85,7 @@ namespace MelveLin.Seguranca
         {
             var fileName = nomeArquivo;
             CaminhoOriginal = originalPath.Split('\\');
-            isValid = !fileName.Contains("\\") && !fileName.Contains("/");
+            isValid = !fileName.Contains("\\") && !fileName.Contains("/") && fileName != "..";
             if (isValid.GetValueOrDefault(false))
             {
                 NomeArquivo = fileName;
