@@ -89,11 +89,6 @@ namespace MelveLin.SisLog.Modulo
         public int GravarDetalhesConfiguracao(SisLogConfigBaseModel configuracao, int usuario)
         {
             var criou = false;
-            if (Transacao == null)
-            {
-                criou = true;
-                Transacao = DbContext.BeginTrasaction();
-            }
             var existe = ExisteConfiguracaoDetalhes(configuracao.Id);
             var permissoes = ObterPermissoesUsuario(usuario);
             if ((!permissoes.PermiteCriarConfiguracao && !existe) || (!permissoes.PermiteEditarConfiguracao && existe))
@@ -115,6 +110,11 @@ namespace MelveLin.SisLog.Modulo
                 configuracao.Id = AchaProximoIdDeDetalhes();
             }
 
+            if (Transacao == null)
+            {
+                criou = true;
+                Transacao = DbContext.BeginTrasaction();
+            }
             try
             {
                 DbContext.Execute(sql, new { configuracao.Id, configuracao.Descricao, Configuracao = new DbContextClobParameter(JsonConvert.SerializeObject(configuracao.Configuracao)) }, Transacao);
@@ -133,6 +133,11 @@ namespace MelveLin.SisLog.Modulo
                 if (criou)
                     DbContext.RollbackTransaction(Transacao);
                 throw new BeltaroException($"Erro ao gravar configurações de log: {ex.Message}");
+            }
+            finally
+            {
+                if (criou)
+                    Transacao = null;
             }
 
             return configuracao.Id.Value;
