@@ -266,7 +266,7 @@ namespace MelveLin.Utils.CNPComponentes
             // Mar from AddMonths, and this step moves it to 31 Mar.
             if (Mes < 0)
             {
-                if ((Dia == 30 || Dia == 31) && MesAno != 2 || (Dia == 28 || Dia == 29) && MesAno == 30)
+                if ((Dia == 30 || Dia == 31) && MesAno != 2 || Dia == DateTime.DaysInMonth(dt.Year, 2) && MesAno == 2)
                 {
                     SomaMes = new DateTime(SomaMes.Year, SomaMes.Month, DateTime.DaysInMonth(SomaMes.Year, SomaMes.Month));
                 }
