@@ -685,7 +685,7 @@ namespace MelveLin.Utils
             {
                 saida = Convert.ToChar(valor);
             }
-            else if (tipo == typeof(bool))
+            else if (tipo == typeof(bool) || tipo == typeof(bool?))
             {
                 saida = Convert.ToBoolean(valor);
             }
@@ -757,6 +757,18 @@ namespace MelveLin.Utils
             else if (Type.GetTypeCode(variavel.GetType()) == TypeCode.DateTime)
             {
                 return BancoDeDados == "ORACLE" ? ((DateTime)(object)variavel).DataHoraPDtHrORA() : ((DateTime)(object)variavel).DataHoraPDtHrSQL();
+            }
+            else if (variavel is bool)
+            {
+                return (bool)(object)variavel ? "1" : "0";
+            }
+            else if (variavel is Enum)
+            {
+                return Convert.ToInt64(variavel).ToString(CultureInfo.InvariantCulture);
+            }
+            else if (variavel is Guid)
+            {
+                return ComAspasSimples(variavel.ToString());
             }
             else
             {
