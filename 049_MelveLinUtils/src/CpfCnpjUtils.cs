@@ -24,12 +24,20 @@ namespace MelveLin.Utils
             }
 
             // Only dots, hyphens and slashes are removed, so any other character makes the length
-            // test or int.Parse in CalculateDigit fail.
+            // test or the digit test fail.
             cpf = RemoveSpecialCharacters(cpf);
 
             if (cpf.Length != 11)
             {
                 return false;
+            }
+
+            foreach (char c in cpf)
+            {
+                if (c < '0' || c > '9')
+                {
+                    return false;
+                }
             }
 
             int i;
