@@ -32,10 +32,10 @@ namespace MelveLin.Utils.Extensions
                     try
                     {
                         // Convert.ChangeType can also throw FormatException or OverflowException,
-                        // and only InvalidCastException is caught.
+                        // and these are caught together with InvalidCastException.
                         result[i] = (T)Convert.ChangeType(value, typeof(T));
                     }
-                    catch (InvalidCastException)
+                    catch (Exception ex) when (ex is InvalidCastException || ex is FormatException || ex is OverflowException)
                     {
                         result[i] = default(T);
                     }
