@@ -68,9 +68,8 @@ namespace MelveLin.Utils.FENLEMEXComponentes
 
 
         /// <summary>
-        /// Only Allow rules whose identity is exactly the current user's SID count; rights granted
-        /// through groups are not recognised here, so a user with group-only access fails the
-        /// check.
+        /// Only Allow rules whose identity is the current user's SID or one of the user's group
+        /// SIDs count, so rights granted through groups are recognised as well.
         /// </summary>
         public static bool ValidaRulesFiles(string directoryPath, bool exception)
         {
@@ -86,10 +85,11 @@ namespace MelveLin.Utils.FENLEMEXComponentes
                     bool addFilesAllowed = false;
                     bool deleteAllowed = false;
                     bool userRuleExists = false;
+                    WindowsIdentity currentIdentity = WindowsIdentity.GetCurrent();
 
                     foreach (FileSystemAccessRule rule in rules)
                     {
-                        if (rule.AccessControlType == AccessControlType.Allow && rule.IdentityReference == WindowsIdentity.GetCurrent().User)
+                        if (rule.AccessControlType == AccessControlType.Allow && (rule.IdentityReference == currentIdentity.User || (currentIdentity.Groups != null && currentIdentity.Groups.Contains(rule.IdentityReference))))
                         {
                             // Each right must be fully present in a single rule's mask; rights are
                             // accumulated across rules, so they may come from different Allow
