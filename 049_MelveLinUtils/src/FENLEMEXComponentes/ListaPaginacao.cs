@@ -24,8 +24,8 @@ namespace MelveLin.Utils.FENLEMEXComponentes
             var listaOrdenada = OrdenarLista(Filtro(itens, request), request);
 
             // Example: 23 filtered items at 10 per page gives ceiling(2.3) = 3 pages. An empty
-            // list with ItensPorPagina 0 divides zero by zero and throws.
-            var totalPagina = CalculaTotalPaginas(Convert.ToDecimal(listaOrdenada.Count), Convert.ToDecimal(itensPorPagina));
+            // list with ItensPorPagina 0 gives 0 pages.
+            var totalPagina = itensPorPagina == 0 ? 0 : CalculaTotalPaginas(Convert.ToDecimal(listaOrdenada.Count), Convert.ToDecimal(itensPorPagina));
 
             var itensPaginados = new List<T>();
 
