@@ -372,7 +372,7 @@ namespace MelveLin.Utils.Geral
 
             if (!string.IsNullOrEmpty(Marca))
             {
-                Condicao = Condicao + "'" + GetMarca(Marca) + "'";
+                Condicao = Condicao + "'" + (GetMarca(Marca) == string.Empty ? Marca.Replace("'", "''") : GetMarca(Marca)) + "'";
             }
             else if (EmpresaRevenda)
             {
