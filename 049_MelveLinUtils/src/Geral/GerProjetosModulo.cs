@@ -213,7 +213,8 @@ namespace MelveLin.Utils.Geral
 							       TIPO_MARCA TipoMarca,
 							       TIPO Tipo,
 							       ATIVO Ativo,
-							       SITUACAO Situacao
+							       SITUACAO Situacao,
+							       USUARIO Usuario
 					              FROM GER_PROJETOS
                                  WHERE PROJETO = :projeto
                                    AND ATIVO = 'S' ";
