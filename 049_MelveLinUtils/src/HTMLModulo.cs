@@ -82,7 +82,7 @@ namespace MelveLin.Utils
                 //executa o corpo do javascript
                 html = ExecuteJS(html);
                 //verifica se o texto ainda contém o código <script type="text/javascript" no HTML transformado com JS e se sim, remove
-                var indexOfScript = html.ToLower().IndexOf("<script type=text/javascript");
+                var indexOfScript = html.ToLower().IndexOf("<script type=\"text/javascript\"");
                 if (indexOfScript >= 0)
                 {
                     string endScript = $"</script>";
