@@ -67,9 +67,10 @@ namespace MelveLin.Utils
             string tipoTemplateEnum = Descricoes[1];
             string sistema = Descricoes[2];
             string strPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location); //Obter caminho onde o assembly se localiza
-            // Cuts the first characters off the assembly directory before loading the system DLL
-            // from it; the path and the backslash separator suit Windows only.
-            strPath = CNPUtilsInfra.Copy(strPath, 6, strPath.Length);
+            // Cuts a leading URI prefix, if present, off the assembly directory before loading the
+            // system DLL from it; the path and the backslash separator suit Windows only.
+            if (strPath.StartsWith("file:", StringComparison.OrdinalIgnoreCase))
+                strPath = CNPUtilsInfra.Copy(strPath, 6, strPath.Length);
             var assembly = Assembly.LoadFrom(strPath + "\\MelveLin." + sistema + ".dll");
             Type tType = assembly.GetType("MelveLin." + sistema + ".Modulo." + "Template" + tipoTemplateEnum + "Modulo");
             if (tType != null)
