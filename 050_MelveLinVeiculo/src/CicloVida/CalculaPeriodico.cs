@@ -44,7 +44,7 @@ namespace MelveLin.Veiculo.CicloVida
                 else
                     sSql = "select coalesce(DTA_PRIMEIRA_VENDA, DTA_VENDA) DTA_VENDA from OFI_FICHA_SEGUIMENTO where CHASSI = '" + chassi + "'";
                 DataSet = Conexao.GetInstance().GetData(sSql, (DbTransaction)null, false);
-                DataPrimeiraVenda = Convert.ToDateTime(DataSet.Tables[0].Rows[0][0]); 
+                DataPrimeiraVenda = (DataSet.Tables[0].Rows.Count > 0 && DataSet.Tables[0].Rows[0][0] != DBNull.Value) ? Convert.ToDateTime(DataSet.Tables[0].Rows[0][0]) : (DateTime?)null;
 
             if (DataPrimeiraVenda != null)
                 {
@@ -52,12 +52,11 @@ namespace MelveLin.Veiculo.CicloVida
                         CNPUtils.DataPDtSQL((DateTime)DataPrimeiraVenda);
                     else
                         CNPUtils.DataPDtOra((DateTime)DataPrimeiraVenda);    
-                }
 
             sSql = " update OFI_FICHA_SEGUIMENTO " +
                    "    set KM_MEDIA = " + CalculaKmMedia((DateTime)DataPrimeiraVenda, KM_Atual) + ", " +
                    "        KM_ATUAL = " + KM_Atual + "," +
-                   "        DTA_ATUALIZACAO_KM = '" + CNPUtils.DataHoraPSql( (DateTime?)DataPrimeiraVenda, tipoBanco ) + "'" + //C8892 - Alteração data de atualização
+                   "        DTA_ATUALIZACAO_KM = " + CNPUtils.DataHoraPSql( (DateTime?)DataProcessamento, tipoBanco ) + //C8892 - Alteração data de atualização
                    "  where CHASSI = '" + chassi + "'";
                 try
                     {
@@ -67,6 +66,7 @@ namespace MelveLin.Veiculo.CicloVida
                     {
                         throw new Exception("Ocorreu um erro" + erroNota01.Message);
                     }
+                }
              }
             
 
@@ -252,7 +252,7 @@ namespace MelveLin.Veiculo.CicloVida
             }
             catch (Exception erro03)
             {
-                Mensagem = "Erro ao gravar o Serviço Periódico" + erro03.Message;
+                throw new Exception("Erro ao gravar o Serviço Periódico" + erro03.Message);
             }
 
             //atualiza periodicos caso o km seja diferente
