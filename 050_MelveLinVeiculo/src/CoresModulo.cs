@@ -198,7 +198,7 @@ namespace MelveLin.Veiculo
 
         public TipoGenericoModel GetCorPorDescricaoOuPrimeiroRegistro(int empresa, string cor)
         {
-            var param = new { empresa = empresa, cor = cor.ToUpper(), corInicio = cor + "%" };
+            var param = new { empresa = empresa, cor = cor.ToUpper(), corInicio = cor.ToUpper() + "%" };
 
             var sql = $@"
                     select COR CODIGO, DES_COR DESCRICAO
@@ -227,7 +227,8 @@ namespace MelveLin.Veiculo
             sql = $@"
                     select COR CODIGO, DES_COR DESCRICAO
                     from VEI_COR 
-                    where cor = (select min(COR) from VEI_COR where EMPRESA = :empresa)";
+                    where EMPRESA = :empresa
+                      and cor = (select min(COR) from VEI_COR where EMPRESA = :empresa)";
 
             return DbContext.Obter<TipoGenericoModel>(sql, param );
         }
