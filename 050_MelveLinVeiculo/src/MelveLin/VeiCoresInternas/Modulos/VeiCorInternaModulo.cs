@@ -158,10 +158,8 @@ namespace MelveLin.VeiCoresInternas.Modulos
 
         public string AlteraRegistroVeiCorInterna(VeiCorInternaModel registro, VeiCorInternaBaseModel identificadorRegistro, IDbTransaction transaction = null)
         {
-            // The snapshot is matched by COR alone and read outside the transaction; if several
-            // empresas share the colour, Obter decides which row becomes the "before" state for
-            // the log.
-            var reg = DbContext.Obter<VeiCorInternaModel>(GetSelectString() + " where COR = :Cor", new { identificadorRegistro.Cor });
+            // The snapshot is matched by EMPRESA and COR and read outside the transaction.
+            var reg = DbContext.Obter<VeiCorInternaModel>(GetSelectString() + " where COR = :Cor AND EMPRESA = :Empresa ", new { identificadorRegistro.Cor, identificadorRegistro.Empresa });
 
             string sql = @"UPDATE VEI_COR_INTERNA SET 
 						EMPRESA = :Empresa,
