@@ -167,12 +167,12 @@ namespace MelveLin.Veiculos.Modulos
                             WHERE EMPRESA = {pFiltro.Empresa}
                             ORDER BY DESCRICAO_PADRAO";
 
-            // The "Código" column holds DESCRICAO_PADRAO, and fChaveTipoString is set to false.
+            // The "Código" column holds DESCRICAO_PADRAO, and fChaveTipoString is set to true.
             // Fields are separated by "." and records by ",". Entries already chosen come in
             // through pFiltro.Selecionados.
             SelRegistro _selRegistro = new SelRegistro()
             {
-                fChaveTipoString = false,
+                fChaveTipoString = true,
                 fSeparadorCampo = ".",
                 fSeparadorRegistro = ",",
                 fMultiplaEscolha = multiplaEscolha,
