@@ -309,7 +309,7 @@ public class VeiValorMercadoModulo : BaseModulo
             model.Modelo = $"%{model.Modelo}%";
             sqlString += $" and V.MODELO like :Modelo ";
         }
-        sqlString += $" order by V.MARCA, M.NOME_MARCA, V.ANO, V.PORTAS ";
+        sqlString += $" order by 1 ";
         var numRegistros = DbContext.ExecuteScalar<int?>(sqlString, model);
         // Absence is reported by throwing, so this method never returns false.
         if ((numRegistros ?? 0) < 1)
