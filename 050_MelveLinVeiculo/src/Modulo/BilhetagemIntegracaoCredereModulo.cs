@@ -15,8 +15,8 @@ namespace MelveLin.Veiculo.Modulo
         public void BilhategemCredere()
         {
             // Rows come from two branches. Sends need a partner proposal id, an issued invoice
-            // ('F') and approved financing ('A'). This branch does not check
-            // BARRAMENTO_INTEGRACAO, so such deals are selected again on every run. Withdrawals
+            // ('F') and approved financing ('A'), and skip proposals already marked 'CE', so a
+            // reported deal is not sent again. Withdrawals
             // need the proposal to be marked 'CE' plus either rejected financing ('R') or a
             // cancelled invoice ('C'). Only sale transactions of subtype 'N' are considered.
             string ConsultaSQL = @"select VP.EMPRESA Empresa,
@@ -66,7 +66,7 @@ namespace MelveLin.Veiculo.Modulo
 
 							INNER JOIN (SELECT EMPRESA, VEICULO, CHASSI FROM VEI_VEICULO) VV 
 							ON (VV.EMPRESA = FMV.EMPRESA AND
-								VV.VEICULO = FMV.VEICULO)  WHERE FMC.STATUS IN ('F', 'C')  and VN.APR_FINANCIAMENTO IN ('A', 'R')  and FMC.TIPO_TRANSACAO IN (SELECT TIPO_TRANSACAO FROM FAT_TIPO_TRANSACAO WHERE TIPO = 'S' AND SUBTIPO_TRANSACAO = 'N')  and ((VN.ID_PROPOSTA_CREDERE IS NOT NULL AND (FMC.STATUS = 'F' AND  VN.APR_FINANCIAMENTO = 'A')) 
+								VV.VEICULO = FMV.VEICULO)  WHERE FMC.STATUS IN ('F', 'C')  and VN.APR_FINANCIAMENTO IN ('A', 'R')  and FMC.TIPO_TRANSACAO IN (SELECT TIPO_TRANSACAO FROM FAT_TIPO_TRANSACAO WHERE TIPO = 'S' AND SUBTIPO_TRANSACAO = 'N')  and ((VN.ID_PROPOSTA_CREDERE IS NOT NULL AND (FMC.STATUS = 'F' AND  VN.APR_FINANCIAMENTO = 'A') AND (VP.BARRAMENTO_INTEGRACAO IS NULL OR VP.BARRAMENTO_INTEGRACAO <> 'CE')) 
 									OR (VP.BARRAMENTO_INTEGRACAO = 'CE' AND (VN.APR_FINANCIAMENTO = 'R' OR FMC.STATUS = 'C'))) ";
 
             foreach (BilhetagemCredereIntegracaoConsulta item in DbContext.ObterLista<BilhetagemCredereIntegracaoConsulta>(ConsultaSQL, new { }))
