@@ -288,7 +288,7 @@ namespace MelveLin.Veiculo.Modulo
 
                 if (ojt.Status.ToString() != "D")
                 {
-                    if ((cLinhaIncidencia != "(") || (cLinhaIncidencia != ")"))
+                    if ((cLinhaIncidencia != "(") && (cLinhaIncidencia != ")"))
                     {
                         if (cTipo != "B")
                         {
@@ -374,8 +374,8 @@ namespace MelveLin.Veiculo.Modulo
                                 // set before, so CLIENTE_FI is stored as NULL.
                                 if ((cLinhaIncidencia == "5") && (cGerarTituloParaFi == "S"))
                                 {
-                                    compartilhadoAux.SPvClienteFI = DbContext.Obter<string>(@"SELECT CLIENTE from VEI_FORMULA_LINHA where EMPRESA = :empresa and FORMULA = :Formula",
-                                        new { empresa, Formula = ojt.Formula }, transaction).ToInt();
+                                    compartilhadoAux.SPvClienteFI = DbContext.Obter<string>(@"SELECT CLIENTE from VEI_FORMULA_LINHA where EMPRESA = :empresa and FORMULA = :Formula and LINHA_FORMULA = :linha",
+                                        new { empresa, Formula = ojt.Formula, linha = iLinhaFormula }, transaction).ToInt();
                                 }
 
                                 DateTime? xdDtaIncidencia = dataRefParam;
@@ -1193,7 +1193,7 @@ $@"SELECT {ColunasVeiVeiculo()},
 
             // The negotiation overrides the values above only when company, reseller, proposal and
             // negotiation are all nonzero. Its payments replace the sale value only when the
-            // payment query returns a row.
+            // payment query returns a nonnull sum.
             if (empresa != 0 && revenda != 0 && proposta != 0 && negociacao != 0)
             {
                 VeiNegociacaoAux negociacaoAux = DbContext.Obter<VeiNegociacaoAux>(@"SELECT VAL_VEICULO ValVeiculo,
@@ -1218,7 +1218,7 @@ $@"SELECT {ColunasVeiVeiculo()},
 											  and PROPOSTA = :proposta
 											  and NEGOCIACAO = :negociacao", new { empresa, revenda, proposta, negociacao }, transaction);
 
-                    if (pagamentoAux != null)
+                    if (pagamentoAux != null && pagamentoAux.ValPagamento.HasValue)
                     {
                         modulo.DPbValorVenda = pagamentoAux.ValPagamento.GetValueOrDefault(0);
                     }
