@@ -320,6 +320,11 @@ namespace MelveLin.Veiculo.Modulo
                 SQL = SQL + " AND vdv.DTA_DESPESA_VEICULO <= " + FENLEMEXUtils.DataPSql(consultaRequest.DtaFinalPeriodoDespesaReceita.Value.UltimaHora(), ConexaoDat.BancoDados) + " ";
             }
 
+            if (consultaRequest.TotalizarDespesasReceitas != 'S' && !string.IsNullOrEmpty(consultaRequest.Receitas))
+            {
+                SQL += " AND vdv.DESPESA in (" + FENLEMEXUtils.SQLHigenizaInParametroInt(consultaRequest.Receitas, "Receitas") + ") ";
+            }
+
             // This closes the revenue subquery, which counts only entries whose VEI_DESPESA has
             // SINAL '+'. It then opens the expense subquery, which gets the same period filter
             // below.
@@ -343,19 +348,14 @@ namespace MelveLin.Veiculo.Modulo
                 SQL = SQL + " AND vdv.DTA_DESPESA_VEICULO <= " + FENLEMEXUtils.DataPSql(consultaRequest.DtaFinalPeriodoDespesaReceita.Value.UltimaHora(), ConexaoDat.BancoDados) + " ";
             }
 
-            // Chosen expense and revenue codes narrow only the expense sum, and only when
-            // TotalizarDespesasReceitas is not 'S'. With 'S', every '-' entry in the period is
-            // summed.
+            // Chosen expense codes narrow only the expense sum, and chosen revenue codes only the
+            // revenue sum, both only when TotalizarDespesasReceitas is not 'S'. With 'S', every
+            // '-' entry in the period is summed.
             if (consultaRequest.TotalizarDespesasReceitas != 'S')
             {
                 if (consultaRequest.Despesas != null)
                 {
                     SQL += " AND vdv.DESPESA in (:Despesas) ";
-                }
-
-                if (!string.IsNullOrEmpty(consultaRequest.Receitas))
-                {
-                    SQL += " AND vdv.DESPESA in (" + FENLEMEXUtils.SQLHigenizaInParametroInt(consultaRequest.Receitas, "Receitas") + ") ";
                 }
             }
 
