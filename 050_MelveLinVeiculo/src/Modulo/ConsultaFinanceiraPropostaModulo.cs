@@ -119,8 +119,7 @@ namespace MelveLin.Veiculo.Modulo
         /// <summary>
         /// Lists proposals for the filter and fills each with its payments and per-title detail.
         /// Payments are loaded once with the same WHERE text and parameters, then matched in memory
-        /// by proposal number only. Matching ignores empresa and revenda, so a multi-store query
-        /// can attach another store's payments when proposal numbers collide.
+        /// by empresa, revenda and proposal number.
         /// </summary>
         public List<ConsultaFinanceiraPropostaModel> ListarPropostas(ConsultaPropostaRequestModel request, IVeiAvaliacaoModulo avaliacaoModulo)
         {
@@ -176,7 +175,7 @@ namespace MelveLin.Veiculo.Modulo
                     }
                     // Per-title detail also accumulates ValorPago, ValorAReceber and Flag on the
                     // proposal, so this must run after the proposal's own fields are set.
-                    proposta.Pagamentos = pagamentos.Where(p => p.Proposta == proposta.Proposta).ToList();
+                    proposta.Pagamentos = pagamentos.Where(p => p.Empresa == proposta.Empresa && p.Revenda == proposta.Revenda && p.Proposta == proposta.Proposta).ToList();
                     foreach (var pagamento in proposta.Pagamentos)
                     {
                         pagamento.DetalhePagamento = ConsultaPagamento(proposta, pagamento, avaliacaoModulo);
@@ -206,19 +205,18 @@ namespace MelveLin.Veiculo.Modulo
         }
 
         /// <summary>
-        /// The WHERE keyword is emitted only when EmpresaRevenda is given. Every later filter
-        /// starts with " AND ", so a request with no EmpresaRevenda but any other filter produces
-        /// invalid SQL.
+        /// The WHERE keyword is always emitted with an always-true condition, so every later
+        /// filter can start with " AND ".
         /// </summary>
         private static string MontaSqlWhereFiltroParaPropostaZero(ConsultaPropostaRequestModel request, out ExpandoObject parameters)
         {
-            StringBuilder sqlWhere = new StringBuilder();
+            StringBuilder sqlWhere = new StringBuilder(" WHERE 1 = 1 ");
             parameters = new ExpandoObject();
 
             if (!string.IsNullOrEmpty(request.EmpresaRevenda))
             {
                 SqlEmpresaRevendaResult sqlInClause = CNPUtils.GetSqlInClauseEmpresaRevenda(request.EmpresaRevenda, "PP.EMPRESA", "PP.REVENDA");
-                sqlWhere.Append($" WHERE {sqlInClause.Command}");
+                sqlWhere.Append($" AND {sqlInClause.Command}");
                 parameters = CNPUtils.MergeObjects(sqlInClause.Parameter, request);
             }
 
@@ -708,8 +706,8 @@ namespace MelveLin.Veiculo.Modulo
             if (valorPago > 0)
             {
                 // A payable title ('P') has its amount negated, so it reduces the paid total. For
-                // example, 300 becomes 300 + (300 × -1) = 0 added.
-                valorPago = valorPago + (titulo.PagarReceber != 'P' ? 0 : valorPago * direcao);
+                // example, 300 becomes -300.
+                valorPago = titulo.PagarReceber != 'P' ? valorPago : valorPago * direcao;
                 propostas.ValorPago += valorPago.Value;
                 propostas.ValorAReceber = propostas.Valor - propostas.ValorPago;
                 var maximoDiferencaPermitidaParaArredondamentoCentavos = 0.01M;
@@ -1104,12 +1102,12 @@ namespace MelveLin.Veiculo.Modulo
             // Whole days from now, truncated. A due date later today gives 0.
             var intervalo = (item.DtaVencimento.Value - DateTime.Now).Days;
 
-            // When only a maximum is set, the minimum is 0. When only a minimum is set, the
-            // maximum stays 0 and any date past the minimum fails. With neither set, there is no
+            // When only a maximum is set, the minimum is 0. When only a minimum is set, there is
+            // no maximum. With neither set, there is no
             // limit.
             if (diasMinimo > 0 || diasMaximo > 0)
             {
-                if (intervalo < diasMinimo || intervalo > diasMaximo)
+                if (intervalo < diasMinimo || (diasMaximo > 0 && intervalo > diasMaximo))
                 {
                     throw new BeltaroException("[Erro 2325] Prazo fora dos limites da condição de pagamento", null, 412);
                 }
@@ -1298,15 +1296,15 @@ namespace MelveLin.Veiculo.Modulo
 
             if (condicaoPagamentoModel != null)
             {
-                // The comparison is made against Status, but the value copied and the one tested
-                // for 'A'/'R' is Situacao. Only 'A' or 'R' stamps the approving user and date. Any
+                // The comparison, the value copied and the one tested for 'A'/'R' all use
+                // Status. Only 'A' or 'R' stamps the approving user and date. Any
                 // other value clears both.
                 if (condicaoPagamentoModel.Status != pagamento.Situacao)
                 {
-                    pagamento.Situacao = condicaoPagamentoModel.Situacao;
+                    pagamento.Situacao = condicaoPagamentoModel.Status;
 
-                    if (condicaoPagamentoModel.Situacao == 'A' ||
-                        condicaoPagamentoModel.Situacao == 'R')
+                    if (condicaoPagamentoModel.Status == 'A' ||
+                        condicaoPagamentoModel.Status == 'R')
                     {
                         pagamento.UsuFinanceiro = model.Usuario;
                         pagamento.DtaAprFinanceiro = dataAprovacao;
@@ -1318,7 +1316,7 @@ namespace MelveLin.Veiculo.Modulo
                     }
                 }
 
-                // The value persisted is Status, not the Situacao copied above. The user and date
+                // The value persisted is Status, the same value copied above. The user and date
                 // come from the stored row, possibly changed above.
                 new VeiPagamentoModulo().AtualizaStatusAprovacao(new AtualizaStatusAprovacaoModel()
                 {
