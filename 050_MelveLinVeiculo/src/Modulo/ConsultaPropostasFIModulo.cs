@@ -133,7 +133,7 @@ namespace MelveLin.Veiculo.Modulo
                       AND P.REVENDA = :Revenda
                       AND (P.NEGOCIACAO_FINAL = N.NEGOCIACAO AND P.NEGOCIACAO_FINAL IS NOT NULL OR
                            P.NEGOCIACAO_FINAL IS NULL)
-                      AND N.APR_FINANCIAMENTO <> 'R'";
+                      AND (N.APR_FINANCIAMENTO <> 'R' OR N.APR_FINANCIAMENTO IS NULL)";
 
             if(model.Proposta != null)          { stringSqlVenda += " AND P.PROPOSTA = :Proposta";}
             if(model.Cliente != null)           { stringSqlVenda += " AND C.CLIENTE = :Cliente";}
