@@ -1028,7 +1028,7 @@ WHERE P.EMPRESA = M.EMPRESA
                 // Expired reservations are cancelled before the lists are read, so a vehicle whose
                 // reservation ran out shows as free in this query; each revenda row triggers its
                 // own committed transaction.
-                CancelarReservasVencidas(rev.Empresa, DateTime.UtcNow, string.Empty, filtro.Usuario);
+                CancelarReservasVencidas(rev.Empresa, DateTime.Now, string.Empty, filtro.Usuario);
             }
 
             List<VeiConsultaVeiculoModel> listaDominio = new List<VeiConsultaVeiculoModel>();
@@ -1082,9 +1082,9 @@ WHERE P.EMPRESA = M.EMPRESA
 
                             foreach (var item in VencidasUsuario)
                             {
-                                // The mensagem variable is never reset inside the loop, so each
-                                // later user also receives the text built for the users before,
-                                // and the "to expire" list is appended again on every pass.
+                                // The mensagem variable is reset for each user, so every user
+                                // receives only the text built for that user.
+                                mensagem = string.Empty;
                                 mensagem += MontarMensagemReservasVencidas(item.ToList());
                                 mensagem += MontarMensagemReservasParaVencer(empresa, data, transaction);
                                 // The mail goes from the user running the process to the
