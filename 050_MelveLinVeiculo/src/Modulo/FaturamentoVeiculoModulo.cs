@@ -33,11 +33,19 @@ namespace MelveLin.Veiculo.Modulo
                 throw new BeltaroException(strData, null, 412);
             }
 
-            // The range clause is added only when both dates are set. It is the only clause with
-            // no leading AND, so it must come before every other filter.
+            // The date clause uses a range when both dates are set, or a single bound otherwise. It is
+            // the only clause with no leading AND, so it must come before every other filter.
             if (filtroRequest.DataEntrada != null && filtroRequest.DataSaida != null)
             {
                 sqlWhere += $" FMC.DTA_DOCUMENTO BETWEEN {CNPUtils.DataPSql(Convert.ToDateTime(filtroRequest.DataEntrada), dataBase)} AND {CNPUtils.DataPSql(Convert.ToDateTime(filtroRequest.DataSaida), dataBase)} ";
+            }
+            else if (filtroRequest.DataEntrada != null)
+            {
+                sqlWhere += $" FMC.DTA_DOCUMENTO >= {CNPUtils.DataPSql(Convert.ToDateTime(filtroRequest.DataEntrada), dataBase)} ";
+            }
+            else
+            {
+                sqlWhere += $" FMC.DTA_DOCUMENTO <= {CNPUtils.DataPSql(Convert.ToDateTime(filtroRequest.DataSaida), dataBase)} ";
             }
 
             // A branch filter without a company is rejected, because branch codes are only matched
@@ -161,14 +169,14 @@ namespace MelveLin.Veiculo.Modulo
             // afterwards.
             string RetornaFiltroMarca(FiltroRequest f, string sqlWhere)
             {
-                if (f.Marca != null)
+                if (!string.IsNullOrEmpty(f.Marca))
                 {
                     if (f.Marca.ToUpper() == "ROY")
                     {
                         // Comparison is case-insensitive, so "roy" also selects the whole group
                         // REB, ROYA and ROY.
                         f.Marca = "('REB', 'ROYA', 'ROY')";
-                        sqlWhere += " AND GR.MARCA IN :Marca";
+                        sqlWhere += " AND GR.MARCA IN ('REB', 'ROYA', 'ROY')";
 
                     }
                     else
