@@ -56,7 +56,7 @@ public class FinanciamentoModulo : BaseModulo
 		{
 			fatorPrestacoes = fator.Value;
 		}
-		else if (prazo != 0 && !taxaRetorno.Value.IsEqual(0.0))
+		else if ((prazo ?? 0) != 0 && !(taxaRetorno ?? 0.0).IsEqual(0.0))
 		{
 			// Compound factor spread over the term: (1 + rate/100)^term / term. For 2% over 12
 			// months, 1.02^12 = 1.26824, divided by 12 gives 0.10569.
