@@ -210,11 +210,11 @@ namespace MelveLin.Veiculo.Modulo
                 string stringSQL = @"create sequence " + tabelaAux + @"
                                   minvalue 1
                                   maxvalue 999999999
-                                  start with :inicio
+                                  start with " + inicioSequencia + @"
                                   increment by 1
                                   cache 20";
                 if (DbContext.IsOracle()) stringSQL += @" order"; //ORDER tem que ser definido depois do cache para funcionar no Oracle.
-                DbContext.Execute(stringSQL, new { inicio = inicioSequencia }, dbTransaction);
+                DbContext.Execute(stringSQL, new { }, dbTransaction);
 
                 if (DbContext.IsOracle())
                     proxNumero = DbContext.ExecuteScalar<long>("select " + tabelaAux + @".nextval PROXIMO_NUMERO  from dual", new { }, dbTransaction);
