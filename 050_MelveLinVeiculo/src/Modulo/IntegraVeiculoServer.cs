@@ -97,7 +97,7 @@ namespace MelveLin.Veiculo.Modulo
             if (propostaModel != null)
             {
                 vpropNovoUsado = propostaModel.NovoUsado;
-                vpropTipoVenda = propostaModel.TipoVenda;
+                vpropTipoVenda = propostaModel.TipoVenda ?? "";
             }
             #endregion
 
@@ -274,7 +274,7 @@ namespace MelveLin.Veiculo.Modulo
                                                                            NULL, ";
                         // With 'V' the delivery is recorded at the user's default company and
                         // dealership. This expects that user to have a default row; without one,
-                        // usuarioParamModel is null and building the parameters throws.
+                        // usuarioParamModel is null and no value is passed for them.
                         if (usuarioAgendaReceptor.HasValue && usuarioAgendaReceptor.Value.Equals('V'))
                             insertSQL += @":EmpresaUsuario,
                                               :RevendaUsuario )";
@@ -290,8 +290,8 @@ namespace MelveLin.Veiculo.Modulo
                             veiculo,
                             proposta,
                             tipoVenda = vpropTipoVenda,
-                            EmpresaUsuario = usuarioParamModel.EmpresaUsuario,
-                            RevendaUsuario = usuarioParamModel.RevendaUsuario
+                            EmpresaUsuario = usuarioParamModel?.EmpresaUsuario,
+                            RevendaUsuario = usuarioParamModel?.RevendaUsuario
                         }, transaction);
                         posAgendaAutoAtendidor = true;
                         break;
@@ -363,8 +363,8 @@ namespace MelveLin.Veiculo.Modulo
                     proposta,
                     tipoVenda = vpropTipoVenda,
                     usuario,
-                    EmpresaUsuario = usuarioParamModel.EmpresaUsuario,
-                    RevendaUsuario = usuarioParamModel.RevendaUsuario
+                    EmpresaUsuario = usuarioParamModel?.EmpresaUsuario,
+                    RevendaUsuario = usuarioParamModel?.RevendaUsuario
                 }, transaction);
             }
             #endregion
