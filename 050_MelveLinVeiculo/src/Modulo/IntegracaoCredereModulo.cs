@@ -203,8 +203,9 @@ namespace MelveLin.Veiculo.Modulo
 
                 if (maxSeq != null)
                 {
-                    var idSql = $@"SELECT ID_CREDERE from VEI_FORMACAO where SEQUENCIA = {maxSeq} ";
-                    var Id = DbContext.ObterScalar<string>(idSql);
+                    var idSql = $@"SELECT ID_CREDERE from VEI_FORMACAO where EMPRESA = :empresa
+                                    and REVENDA = :revenda and SEQUENCIA = {maxSeq} ";
+                    var Id = DbContext.ObterScalar<string>(idSql, new { empresa, revenda });
 
 
                     return Id;
