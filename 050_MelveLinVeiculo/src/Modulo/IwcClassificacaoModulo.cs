@@ -57,11 +57,12 @@ namespace MelveLin.Veiculo.Modulo
 				item = new IwcClassificacaoModel();
                 item.Empresa = empresa;
                 item.Veiculo = veiculo;
-				// Creating the record assumes the vehicle and its tracking sheet both exist; if
-				// either is null, this throws before anything is inserted.
+				// When the vehicle or its tracking sheet is missing, the door count stays empty
+				// and the record is still inserted.
 				var modeloVeiculo = new VeiVeiculoModulo().ObterVeiculo(empresa, veiculo);
-				var ofiFichaSeguimento = new OfiFichaSeguimentoVeiculoModulo().ObterFichaSeguimento(modeloVeiculo.Chassi);
-				item.NroPortasWebmotors = ofiFichaSeguimento.Portas;
+				var ofiFichaSeguimento = modeloVeiculo == null ? null : new OfiFichaSeguimentoVeiculoModulo().ObterFichaSeguimento(modeloVeiculo.Chassi);
+				if (ofiFichaSeguimento != null)
+					item.NroPortasWebmotors = ofiFichaSeguimento.Portas;
 				CriaRegistroIwcClassificacao(item);
 			}
 			return item;
