@@ -172,9 +172,8 @@ namespace MelveLin.Veiculo.Modulo
             }
             else if (fiaModuloAtivo)
             {
-                // .Value throws if UsaIntegracaoAvonale is null, so this flag must be filled
-                // whenever FIA is enabled.
-                if (veiParametro.UsaIntegracaoAvonale.Value == 'S')
+                // An empty UsaIntegracaoAvonale flag is treated as no integration.
+                if (veiParametro.UsaIntegracaoAvonale == 'S')
                 {
                     parametrosTela.IPvIntegracaoFI = (int)IntegracaoFI.FIA;
                 }
