@@ -136,9 +136,9 @@ namespace MelveLin.Veiculo.Modulo
 
                 try
                 {
-                    // The key is stored in the machine key set, persisted and marked exportable,
-                    // so it outlives this object and can be read under the service account.
-                    cert = new X509Certificate2(informacoes.PathCertificado, senhaDecriptografada, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
+                    // The key is stored in the machine key set and marked exportable, so it can be
+                    // read under the service account. It is removed when this object is released.
+                    cert = new X509Certificate2(informacoes.PathCertificado, senhaDecriptografada, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable);
                 }
                 catch
                 {
@@ -619,7 +619,11 @@ namespace MelveLin.Veiculo.Modulo
 
              // The certificate is loaded again on every call. The registry needs it for every
              // request, including lookups.
-             var response = RequestRenave(empresa, revenda, url, request, CarregarCertificado(empresa, revenda));
+             string response;
+             using (var cert = CarregarCertificado(empresa, revenda))
+             {
+                 response = RequestRenave(empresa, revenda, url, request, cert);
+             }
 
             return JsonConvert.DeserializeObject<IList<ConsultaMunicipioRetorno>>(response);
         }
@@ -1305,7 +1309,7 @@ namespace MelveLin.Veiculo.Modulo
         }
 
         /// <summary>
-        /// The optional filter refers to alias VV, which this query never declares. Only 'S' counts
+        /// The optional filter checks the vehicle in VEI_VEICULO by chassis. Only 'S' counts
         /// as unfinished, and no row reads as 'N'.
         /// </summary>
         public bool VerificaSeChassiEInacabado(string chassi, int empresa, int revenda, string veiculo = null)
@@ -1323,7 +1327,7 @@ namespace MelveLin.Veiculo.Modulo
 
             if (!string.IsNullOrEmpty(veiculo))
             {
-                verificaSeChassiEInacabado += @" and VV.VEICULO = :veiculo ";
+                verificaSeChassiEInacabado += @" and EXISTS (SELECT 1 FROM VEI_VEICULO VV WHERE VV.CHASSI = ofs.CHASSI AND VV.VEICULO = :veiculo) ";
             }
 
             return DbContext.ObterScalar<char?>(verificaSeChassiEInacabado, new { chassi, empresa, revenda, veiculo }).GetValueOrDefault('N') == 'S';
