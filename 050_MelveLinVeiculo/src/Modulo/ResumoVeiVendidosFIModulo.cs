@@ -894,12 +894,12 @@ public class ResumoVeiVendidosFIModulo : BaseModulo
         //não deixar ordenar pelo mesmo que está totalizado
         if (ordem == "1" && totalizacao != "ER" ||
             ordem == "4" && totalizacao != "DV" ||
-            ordem == "5" && totalizacao != "DL" ||
-            ordem == "6" && totalizacao != "TS" ||
-            ordem == "7" && totalizacao != "ST" ||
-            ordem == "8" && totalizacao != "CL" ||
-            ordem == "9" && totalizacao != "PR" ||
-            ordem == "10" && totalizacao != "VN")
+            ordem == "5" && totalizacao != "TS" ||
+            ordem == "6" && totalizacao != "CL" ||
+            ordem == "7" && totalizacao != "VN" ||
+            ordem == "8" && totalizacao != "PR" ||
+            ordem == "9" && totalizacao != "ST" ||
+            ordem == "10" && totalizacao != "CT")
             retorno = true;
 
         return retorno;
