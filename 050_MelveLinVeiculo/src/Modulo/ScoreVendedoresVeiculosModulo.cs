@@ -370,9 +370,9 @@ namespace MelveLin.Veiculo.Modulo
                         ValorFinanciado = veiculo.Financiamento,
                         RetornoLivre1 = veiculo.Livre1,
                         RetornoLivre2 = veiculo.Livre2,
-                        EmpresaRevenda = veiculo.EmpresaRevenda.Substring(0, veiculo.EmpresaRevenda.IndexOf(','))
+                        EmpresaRevenda = veiculo.EmpresaRevenda?.Substring(0, veiculo.EmpresaRevenda.IndexOf(','))
                     };
-                    scoreVendedor.Revenda = veiculo.EmpresaRevenda.Substring((veiculo.EmpresaRevenda.IndexOf(',') + 1), (veiculo.EmpresaRevenda.Length - (veiculo.EmpresaRevenda.IndexOf(',') + 1)));
+                    scoreVendedor.Revenda = veiculo.EmpresaRevenda?.Substring((veiculo.EmpresaRevenda.IndexOf(',') + 1), (veiculo.EmpresaRevenda.Length - (veiculo.EmpresaRevenda.IndexOf(',') + 1)));
                     scoreVendedor.NotaQualidade = BuscaNota(veiculo.Usuario, request.DtaReferenciaIni);
                     scoreVendedor.Troca = BuscaUsados(veiculo.Usuario, request.DtaReferenciaIni, request.DtaReferenciaFim, request.TransfEntradaUsados);
 
