@@ -174,7 +174,7 @@ namespace MelveLin.Veiculo.Modulo
             SelRegistro sel = new SelRegistro()
             {
                 fCampoChave = "Campo",
-                fChaveTipoString = false,
+                fChaveTipoString = true,
                 fCampoDescricao = "Ordem",
                 Colunas = new string[] { "Ordem", "Campo" }, 
                 fSeparadorCampo = ".",
