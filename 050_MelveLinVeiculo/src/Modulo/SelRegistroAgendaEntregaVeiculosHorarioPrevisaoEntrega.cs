@@ -59,9 +59,8 @@ namespace MelveLin.Veiculo.Modulo
                WHERE EMPRESA = :Empresa 
                AND REVENDA = :Revenda";
 
-            // Equals is called on the result, so a company/dealership with no parameter row makes
-            // this throw.
-            if (DbContext.Obter<string>(sql, new { pFiltro.Empresa, pFiltro.Revenda }).Equals("S"))
+            // A company/dealership with no parameter row is treated as not multi-company.
+            if (DbContext.Obter<string>(sql, new { pFiltro.Empresa, pFiltro.Revenda }) == "S")
                 multiEmpresa = true;
 
             sql = "SELECT VENDEDOR FROM FAT_VENDEDOR ";
