@@ -272,7 +272,7 @@ namespace MelveLin.Veiculo.Modulo.Transacoes.Saidas
 									AND O.REVENDA = :Revenda
 									AND O.OPERACAO = :Operacao";
 
-            return DbContext.ExecuteCommand(strSql, new { Empresa, Revenda, Operacao }) > 0;
+            return DbContext.ObterLista<string>(strSql, new { Empresa, Revenda, Operacao }).Count > 0;
         }
 
         #endregion
