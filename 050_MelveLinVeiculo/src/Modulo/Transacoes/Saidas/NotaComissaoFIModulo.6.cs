@@ -12,9 +12,10 @@ namespace MelveLin.Veiculo.Modulo.Transacoes.Saidas
         /// <summary>
         /// Recomputes every item of a commission invoice and the invoice header: it spreads the
         /// header charges over the items, works out withheld IR, ISSQN, INSS and PIS/COFINS/CSLL,
-        /// checks the goods total and saves the header. When GravarDados is true it also changes
-        /// the status and saves again. It throws BeltaroException with code 412 if a charge is set
-        /// while the goods total is zero, or if the item goods total differs from the header.
+        /// checks the goods total and saves the items and the header. When GravarDados is true it
+        /// also changes the status and saves again. It throws BeltaroException with code 412 if a
+        /// charge is set while the goods total is zero, or if the item goods total differs from the
+        /// header.
         /// </summary>
         public void ValidaItensDescLivre(FatMovimentoCapaDadosModel dtsNota, Boolean UsarEstesVlrsICMSRetRecol, Boolean ImprimeNota, Boolean GravarDados)
         {
@@ -81,6 +82,8 @@ namespace MelveLin.Veiculo.Modulo.Transacoes.Saidas
             decimal vAux22 = default(decimal);
             decimal vAux23 = default(decimal);
             decimal vAux24 = default(decimal);
+            decimal vAuxPis = default(decimal);
+            decimal vAuxCofins = default(decimal);
             decimal aux3 = default(decimal);
             char cSubtipo = '\0';
             //Verifica Valores para Calculo de IR e ISSQN Retido
@@ -378,7 +381,7 @@ namespace MelveLin.Veiculo.Modulo.Transacoes.Saidas
                 }
                 else
                 {
-                    vAux12 = vTotalNota;
+                    vAux12 = vAux12 + vTotalNota;
                     //Calcular IR
 
                     if (rsDescItem.IncideIrrf == 83)
@@ -443,11 +446,6 @@ namespace MelveLin.Veiculo.Modulo.Transacoes.Saidas
                                 vAux8 = vAux8 + (rsDescItem.ValIssRetido ?? 0);
                                 vAux17 = vAux17 + (rsDescItem.ValBaseIssqnRetido ?? 0);
 
-                            }
-                            else
-                            {
-                                vAux8 = 0;
-                                vAux17 = 0;
                             }
 
                         }
@@ -549,12 +547,12 @@ namespace MelveLin.Veiculo.Modulo.Transacoes.Saidas
                 // PIS, COFINS and ICMS bases and values are summed over all items, goods and
                 // services alike.
                 vAux16 = vAux16 + (rsDescItem.BasePis ?? 0);
-                vAux19 = vAux19 + (rsDescItem.ValPis ?? 0);
+                vAuxPis = vAuxPis + (rsDescItem.ValPis ?? 0);
                 vAux18 = vAux18 + (rsDescItem.BaseCofins ?? 0);
-                vAux20 = vAux20 + (rsDescItem.ValCofins ?? 0);
+                vAuxCofins = vAuxCofins + (rsDescItem.ValCofins ?? 0);
                 vAux23 = vAux23 + (rsDescItem.BaseIcms ?? 0);
                 aux3 = aux3 + (rsDescItem.ValIcms ?? 0);
-                vAux23 = vAux23 + (rsDescItem.BaseIcmsAuxOutros ?? 0);
+                msld2 = msld2 + (rsDescItem.BaseIcmsAuxOutros ?? 0);
                 vAux24 = vAux24 + (rsDescItem.ValorIcmsAuxOutros ?? 0);
             }
 
@@ -574,6 +572,11 @@ namespace MelveLin.Veiculo.Modulo.Transacoes.Saidas
             if (vAux > 0.009m)
             {
                 throw new BeltaroException(string.Format("Atenção! Total de Mercadorias Informado: [{0}].\r\nTotal de Mercadorias Calculado: [{1}].\r\nConsolidação não será executada!", ValorTotalMerc, vAux10), null, 412, "", null);
+            }
+
+            foreach (FatMovimentoDescLivreModel rsDescItem in rsDescLivre)
+            {
+                fatMovimentoDescLivreModulo.AtualizaFatMovDescLivre(rsDescItem, null);
             }
 
             // An IR total below the revenda minimum is not withheld at all. It is cleared on every
@@ -599,7 +602,7 @@ namespace MelveLin.Veiculo.Modulo.Transacoes.Saidas
                 vAux17 = 0;
                 foreach (FatMovimentoDescLivreModel rsDescItem in rsDescLivre)
                 {
-                    rsDescItem.ValBaseIcmRetido = 0;
+                    rsDescItem.ValBaseIssqnRetido = 0;
                     rsDescItem.ValIssRetido = 0;
 
 
@@ -726,10 +729,10 @@ namespace MelveLin.Veiculo.Modulo.Transacoes.Saidas
             }
 
             dtsNota.ValBasePis = vAux16;
-            dtsNota.ValPis = vAux19;
+            dtsNota.ValPis = vAuxPis;
             dtsNota.ValBaseCofins = vAux18;
             dtsNota.ValBasePis = vAux16;
-            dtsNota.ValCofins = vAux20;
+            dtsNota.ValCofins = vAuxCofins;
             dtsNota.ValBaseIcms = vAux23;
             dtsNota.ValIcms = aux3;
             dtsNota.BaseIcmsAuxOutros = msld2;
@@ -764,7 +767,7 @@ namespace MelveLin.Veiculo.Modulo.Transacoes.Saidas
                 // adds the discount back to the total before the header is saved a second time.
                 if (resultado.Contains("sucesso"))
                 {
-                    dtsNota.TotNotaFiscal = dtsNota.TotNotaFiscal + dtsNota.Valdesconto;
+                    dtsNota.TotNotaFiscal = dtsNota.TotNotaFiscal + (dtsNota.Valdesconto ?? 0);
                 }
                 fatMovimentoCapaModulo.AlteraRegistroFatMovimentoCapa(dtsNota, new FatMovimentoCapaBaseModel()
                 {
