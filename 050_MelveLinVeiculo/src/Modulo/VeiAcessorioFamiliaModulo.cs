@@ -42,9 +42,9 @@ namespace MelveLin.Veiculo.Modulo
             var FamiliasAcessorio = familiasModulo.ObterAcessoriosFamilias(Empresa, Acessorio);
 
             var familiaExiste = false;
-            // An empty string yields one empty element, which int.Parse rejects with a
-            // FormatException; spaces around numbers also make the text comparison below miss.
-            var FamiliaSelecionado = FamiliasSelecionados.Split(",");
+            // Empty entries, such as those from an empty string, are skipped; spaces around
+            // numbers still make the text comparison below miss.
+            var FamiliaSelecionado = FamiliasSelecionados.Split(",", StringSplitOptions.RemoveEmptyEntries);
 
             foreach (string obj in FamiliaSelecionado)
             {
