@@ -175,18 +175,20 @@ namespace MelveLin.Veiculo.Modulo
 		}
 		/// <summary>
 		/// Removes only the negotiation's accessories whose catalog entry carries this kit code.
-		/// The join to VEI_ACESSORIO is needed because the kit code is not stored on the
+		/// The lookup in VEI_ACESSORIO is needed because the kit code is not stored on the
 		/// negotiation row.
 		/// </summary>
 		public void ExcluiRegistrosVeiAcessorioNegociacaoCodigoKit(int Empresa, int Revenda, int Proposta, int Negociacao, int KitAcessorio, IDbTransaction transaction = null)
 		{
-			var query = @"DELETE VAN FROM VEI_ACESSORIO_NEGOCIACAO VAN 
-                            INNER JOIN VEI_ACESSORIO VA ON( VAN.Empresa = VA.EMPRESA AND VAN.ACESSORIO = VA.ACESSORIO) 
-                            WHERE VAN.EMPRESA = :Empresa 
-                            AND VAN.REVENDA = :Revenda
-                            AND VAN.PROPOSTA = :Proposta
-                            AND VAN.NEGOCIACAO = :Negociacao
-                            AND VA.CODIGO_DO_KIT = :KitAcessorio";
+			var query = @"DELETE FROM VEI_ACESSORIO_NEGOCIACAO 
+                            WHERE EMPRESA = :Empresa 
+                            AND REVENDA = :Revenda
+                            AND PROPOSTA = :Proposta
+                            AND NEGOCIACAO = :Negociacao
+                            AND EXISTS (SELECT 1 FROM VEI_ACESSORIO VA
+                                         WHERE VA.EMPRESA = VEI_ACESSORIO_NEGOCIACAO.EMPRESA
+                                           AND VA.ACESSORIO = VEI_ACESSORIO_NEGOCIACAO.ACESSORIO
+                                           AND VA.CODIGO_DO_KIT = :KitAcessorio)";
 
 			DbContext.Execute(query, new { Empresa, Revenda, Proposta, Negociacao, KitAcessorio }, transaction);
 		}
