@@ -489,7 +489,7 @@ namespace MelveLin.Veiculo.Modulo
             if (request.Vendedor != null && request.Vendedor.Count > 0)
             {
                 sql.AppendLine($@" INNER JOIN VEI_PROPOSTA PRO 
-                        ON and (PRO.VENDEDOR in  (@edtVendedor)
+                        ON (PRO.VENDEDOR in  @edtVendedor
                         and {agendaEntregaAlias}.EMPRESA = PRO.EMPRESA     
                         and {agendaEntregaAlias}.REVENDA = PRO.REVENDA  
                         and {agendaEntregaAlias}.PROPOSTA = PRO.PROPOSTA) ");
@@ -497,8 +497,15 @@ namespace MelveLin.Veiculo.Modulo
 
             if (request.Departamento != null && request.Departamento.Count > 0)
             {
+                if (request.Vendedor == null || request.Vendedor.Count == 0)
+                {
+                    sql.AppendLine($@" INNER JOIN VEI_PROPOSTA PRO 
+                        ON ({agendaEntregaAlias}.EMPRESA = PRO.EMPRESA     
+                        and {agendaEntregaAlias}.REVENDA = PRO.REVENDA  
+                        and {agendaEntregaAlias}.PROPOSTA = PRO.PROPOSTA) ");
+                }
                 sql.AppendLine(" INNER JOIN CAC_CONTATO CAC ");
-                sql.AppendLine(" ON CAC.DEPARTAMENTO in  (@edtdepto) ");
+                sql.AppendLine(" ON CAC.DEPARTAMENTO in  @departamento ");
                 if (request.Vendedor != null && request.Vendedor.Count > 0)
                 {
                     sql = sql.AppendLine(" and CAC.EMPRESA = PRO.EMPRESA ");
@@ -583,6 +590,7 @@ namespace MelveLin.Veiculo.Modulo
                 revenda = request.Revenda,
                 usuario = request.Usuario,
                 departamento = request.Departamento,
+                edtVendedor = request.Vendedor,
                 fisJur = request.FisJur,
                 dtaIni = request.DataEntregaIni,
                 dtaFim = request.DataEntregaFin,
