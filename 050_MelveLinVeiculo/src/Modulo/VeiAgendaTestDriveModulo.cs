@@ -49,12 +49,11 @@ namespace MelveLin.Veiculo.Modulo
             // A null result is allowed here. The checks below turn it into a 412 error on any day.
             var horarioTestDrive = new VeiParametroModulo().RetornaHorarioTestDrive(VeiAgendaTestDrive.Empresa, VeiAgendaTestDrive.Revenda);
 
-            // The missing-hours checks depend on which day it is when the call runs, not on the
-            // booking date. A branch with no weekday hours can still book on a Saturday, and the
-            // reverse also holds.
+            // The missing-hours checks depend on the booking date. A branch with no weekday hours
+            // can still book on a Saturday, and the reverse also holds.
             if (horarioTestDrive == null || horarioTestDrive.HorarioTestdrive == null)
             {
-                var _dataAtual = DateTime.Now;
+                var _dataAtual = VeiAgendaTestDrive.DtaAgendamento;
                 if (_dataAtual.DayOfWeek != DayOfWeek.Saturday)
                 {
                     throw new BeltaroException("Verifique o horário do registro nos parâmetros. ", null, 412);
@@ -63,16 +62,16 @@ namespace MelveLin.Veiculo.Modulo
 
             if (horarioTestDrive == null || horarioTestDrive.HorarioTestdriveSabado == null)
             {
-                var _dataAtual = DateTime.Now;
+                var _dataAtual = VeiAgendaTestDrive.DtaAgendamento;
                 if (_dataAtual.DayOfWeek == DayOfWeek.Saturday)
                 {
                     throw new BeltaroException("Verifique o horário do registro no sábado nos parâmetros. ", null, 412);
                 }
             }
 
-            // Picks the weekday or Saturday reception hour, again based on today's date, and uses
+            // Picks the weekday or Saturday reception hour, again based on the booking date, and uses
             // it as the key for looking up the duration.
-            var data = DateTime.Now.DayOfWeek != DayOfWeek.Saturday ? horarioTestDrive?.HorarioTestdrive : horarioTestDrive?.HorarioTestdriveSabado;
+            var data = VeiAgendaTestDrive.DtaAgendamento.DayOfWeek != DayOfWeek.Saturday ? horarioTestDrive?.HorarioTestdrive : horarioTestDrive?.HorarioTestdriveSabado;
 
             var sqlDuracao = @"SELECT 
                                                     OFS.DURACAO_TEST_DRIVE DuracaoTestDrive
