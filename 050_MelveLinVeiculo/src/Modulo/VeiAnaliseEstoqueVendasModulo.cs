@@ -197,7 +197,7 @@ namespace MelveLin.Veiculo.Modulo
 
             if (!string.IsNullOrEmpty(model.ModeloPub))
             {
-                consulta = consulta + ($@" AND M.MODELO = :ModeloPub ");
+                consulta = consulta + ($@" AND V.MODELO = :ModeloPub ");
             }
 
             var veiculos = DbContext.ObterLista<CalculoCustoVeiculosModel>(consulta, parametros);
@@ -933,6 +933,8 @@ namespace MelveLin.Veiculo.Modulo
             {
                 if ((parametros.ConValorVendaInicio > 0)
                     || (parametros.ConValorVendaFim > 0)
+                    || (parametros.ValorVendaInicio > 0)
+                    || (parametros.ValorVendaFim > 0)
                     || (parametros.ConsiderarDeptoVendas == 'S'))
                 {
                     comm = comm + ($@" LEFT OUTER JOIN FAT_MOVIMENTO_CAPA NFV
@@ -1022,7 +1024,7 @@ namespace MelveLin.Veiculo.Modulo
             if (!string.IsNullOrWhiteSpace(parametros.ConEdicao))
             {
                 var conEdicao = parametros.ConEdicao.Replace(",", "!!").Replace(".", "$$").Replace(":", ".").Replace("#", ",");
-                var result = FENLEMEXUtils.GetSqlInClauseEmpresaRevenda(conEdicao, "FIC.MODELO", "FIC.EDICAO", conEdicao);
+                var result = FENLEMEXUtils.GetSqlInClauseEmpresaRevenda(conEdicao, "FIC.MODELO", "FIC.EDICAO", dynamicParameters);
 
                 comm = comm + ($@" AND ({result.Command.Replace("!!", ",").Replace("$$", ".")})");
                 dynamicParameters = result.Parameter;
@@ -1332,11 +1334,11 @@ namespace MelveLin.Veiculo.Modulo
 
             if (mediaSimples == 'S')
             {
-                percentualProd = Math.Round((media / listaVeiculos.Count).Value, 2);
+                percentualProd = listaVeiculos.Count == 0 ? 0 : Math.Round((media / listaVeiculos.Count).Value, 2);
             }
             else
             {
-                percentualProd = Math.Round((lucroTotal / valorVendaTotal) * 100 ?? 0, 2);
+                percentualProd = valorVendaTotal == 0 ? 0 : Math.Round((lucroTotal / valorVendaTotal) * 100 ?? 0, 2);
             }
 
             return percentualProd;
