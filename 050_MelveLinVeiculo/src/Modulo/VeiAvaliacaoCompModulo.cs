@@ -43,7 +43,7 @@ namespace MelveLin.Veiculo.Modulo
 
         public void AlteraVeiAvaliacaoCompAtivoOpc(List<VeiAvaliacaoCompAtivoModel> itens, int empresa, int avaliacao)
         {
-            ExcluiAvaliacaoComp(empresa, avaliacao);
+            List<VeiAvaliacaoCompModel> novos = new List<VeiAvaliacaoCompModel>();
             foreach (var registro in itens)
             {
                 if (registro.Ativo == 'S')
@@ -51,13 +51,18 @@ namespace MelveLin.Veiculo.Modulo
                     VeiAvaliacaoCompModel regOpc = new VeiAvaliacaoCompModel();
 
                     regOpc.Empresa = registro.Empresa;
-                    regOpc.Avaliacao = registro.Avaliacao.Value;
+                    regOpc.Avaliacao = registro.Avaliacao ?? avaliacao;
                     regOpc.ComponeteAval = registro.ComponeteAval;
                     regOpc.Situacao = registro.Situacao.Value;
                     regOpc.Caracteristica = registro.Caracteristica;
 
-                    CriaVeiAvaliacaoComp(regOpc);
+                    novos.Add(regOpc);
                 }
+            }
+            ExcluiAvaliacaoComp(empresa, avaliacao);
+            foreach (var regOpc in novos)
+            {
+                CriaVeiAvaliacaoComp(regOpc);
             }
         }
 
