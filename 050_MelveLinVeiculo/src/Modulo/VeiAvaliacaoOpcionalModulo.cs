@@ -67,14 +67,15 @@ namespace MelveLin.Veiculo.Modulo
         {
             ExcluiVeiAvaliacaoOpcional(request.Empresa, request.Avaliacao, request.Modelo);
 
-            var opcionais = request.Selecionados.Split(";");
+            var opcionais = request.Selecionados.Split(";", StringSplitOptions.RemoveEmptyEntries);
             foreach (var opcional in opcionais)
             {
+                var campos = opcional.Split("?");
                 CriaVeiAvaliacaoOpcional(new VeiAvaliacaoOpcionalModel {
                     Empresa = request.Empresa,
                     Avaliacao = request.Avaliacao,
                     Modelo = request.Modelo,
-                    Opcional = opcional.ToInt()
+                    Opcional = campos[campos.Length - 1].ToInt()
                 });
             }
         }
