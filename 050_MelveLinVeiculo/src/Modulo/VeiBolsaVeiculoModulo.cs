@@ -115,12 +115,13 @@ namespace MelveLin.Veiculo.Modulo
                 });
             // The two dates are written into the SQL text by CNPUtils.DataHoraPSql for the current
             // database, not bound as parameters, so they are absent from the parameter object
-            // below. COR is not in the SET list, so colour never changes here.
+            // below. COR is in the SET list, so colour is updated with the other columns.
             string sql = $@"UPDATE VEI_BOLSA_VEICULO SET 
                     EMPRESA = :Empresa,
                     PLACA = :Placa,
                     REVENDA_ORIGEM = :RevendaOrigem,
                     PROPRIETARIO = :Proprietario,
+                    COR = :Cor,
                     MODELO = :Modelo,
                     FAMILIA = :Familia,
                     SITUACAO = :Situacao,
@@ -145,6 +146,7 @@ namespace MelveLin.Veiculo.Modulo
                     registro.Placa,
                     registro.RevendaOrigem,
                     registro.Proprietario,
+                    registro.Cor,
                     registro.Modelo,
                     registro.Familia,
                     registro.Situacao,
