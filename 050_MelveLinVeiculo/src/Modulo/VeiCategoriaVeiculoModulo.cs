@@ -197,7 +197,7 @@ namespace MelveLin.Veiculo.Modulo
             lrConfigurao.fCommandText = $@" select CATEGORIA_VEICULO, DES_CATEGORIA_VEICULO
                                              from VEI_CATEGORIA_VEICULO
                                              where EMPRESA = {pFiltro.Empresa}
-                                             and inativo_consultas <> 'S'
+                                             and (inativo_consultas <> 'S' or inativo_consultas is null)
                                              order by CATEGORIA_VEICULO ";
             lrConfigurao.fIndice = 0;
             lrConfigurao.fSelecionados = pFiltro.Selecionados;
