@@ -1005,17 +1005,16 @@ namespace MelveLin.Veiculo.Modulo
             var commandText = @"SELECT max(FAMILIA) from VEI_FAMILIA
                                                  where EMPRESA = :empresa";
 
-            // limiteMaximo only switches on the "below 999" cap. Its value is not used in the
-            // query. For example, with families 5, 12 and 999 and a positive limit, the result is
-            // 12.
+            // A positive limiteMaximo caps the result below that value. For example, with families
+            // 5, 12 and 999 and a limit of 999, the result is 12.
             if (limiteMaximo > 0)
             {
-                commandText += " and FAMILIA < 999 ";
+                commandText += " and FAMILIA < :limiteMaximo ";
             }
 
             // The scalar is read as int, and that is what is returned when the company has no
             // families.
-            var result = DbContext.ObterScalar<int>(commandText, new { empresa}, transaction);
+            var result = DbContext.ObterScalar<int>(commandText, new { empresa, limiteMaximo }, transaction);
 
             return result;
         }
