@@ -85,13 +85,13 @@ namespace MelveLin.Veiculo.Modulo
         public void CriarRegistro(VeiHistoricoReservaModel model, IDbTransaction transaction = null)
         {
 
-            // The ID_HIST_RESERVA value is the current maximum taken from the table itself, not a
+            // The ID_HIST_RESERVA value is one above the current maximum taken from the table itself, not a
             // caller value.
             string commandSql = @"INSERT INTO VEI_HISTORICO_RESERVA (
                                         ID_HIST_RESERVA, EMPRESA, REVENDA, 
                                         VEICULO, DATA_ALTERACAO, USUARIO, 
                                         HORAS_ACRESC, ALTERACAO) VALUES (
-                                        (SELECT MAX(ID_HIST_RESERVA) FROM VEI_HISTORICO_RESERVA),
+                                        (SELECT COALESCE(MAX(ID_HIST_RESERVA), 0) + 1 FROM VEI_HISTORICO_RESERVA),
                                         :Empresa, :Revenda, :Veiculo, :DataAlteracao, :Usuario, :HorasAcresc, :Alteracao)";
 
             base.DbContext.Execute(commandSql, model, transaction);
