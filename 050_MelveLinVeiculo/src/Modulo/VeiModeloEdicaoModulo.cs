@@ -311,7 +311,7 @@ namespace MelveLin.Veiculo.Modulo
                 // The commit happens here even when the caller supplied the transaction.
                 DbContext.FazCommit(transaction);
             }
-            catch (BeltaroException e)
+            catch (Exception e)
             {
                 // Rolls back, then rethrows the error with status 500.
                 DbContext.FazRollback(transaction);
@@ -364,7 +364,9 @@ namespace MelveLin.Veiculo.Modulo
             // The origin key is written into the text while the new values are bound, so the row
             // can move to a new key.
             var strSql = $@"UPDATE VEI_MODELO_EDICAO
-                        SET ANO_MODELO = :AnoModelo
+                        SET EMPRESA = :Empresa
+                            ,MODELO = :Modelo
+                            ,ANO_MODELO = :AnoModelo
                             ,EDICAO = :Edicao
                             ,PRECO_PUBLICO = :PrecoPublico
 	                        ,VAL_PINTURA_M = :ValorPinturaM
