@@ -82,8 +82,8 @@ namespace MelveLin.Veiculo.Modulo
                 if (registros != null && registros.Tables[0].Rows.Count > 0)
                 {
                     // With testaCBU set, null is returned when the family's Selrozo series code is
-                    // anything other than "CB", or when the family description is LEXUS.
-                    if ((registros.Tables[0].Rows[0]["SERIE_CODE_SELROZO"].ToString() != "CB" ||
+                    // "CB", or when the family description is LEXUS.
+                    if ((registros.Tables[0].Rows[0]["SERIE_CODE_SELROZO"].ToString() == "CB" ||
                          registros.Tables[0].Rows[0]["DES_FAMILIA"].ToString() == "LEXUS") &&
                          testaCBU)
                     {
@@ -850,9 +850,8 @@ namespace MelveLin.Veiculo.Modulo
             #endregion
             try
             {
-                // This call passes no transaction, so the delete does not take part in a caller's
-                // transaction even when one is given.
-                int qtdLinhas = DbContext.Execute(sql, filtro);
+                // The delete takes part in the caller's transaction when one is given.
+                int qtdLinhas = DbContext.Execute(sql, filtro, transaction);
                 if (qtdLinhas > 0)
                     return $"{qtdLinhas} registro(s) excluído(s) com sucesso";
                 else
@@ -2322,6 +2321,8 @@ namespace MelveLin.Veiculo.Modulo
 
             familia = modeloPesquisaChassi.Familia;
             empresaOrigem = modeloPesquisaChassi.Empresa;
+            marcaEmpresaOrigem = modeloPesquisaChassi.Marca;
+            LAND = modeloPesquisaChassi.DesFamilia;
             #endregion
 
             // Checks the origin family; its brand is then compared with the origin brand.
