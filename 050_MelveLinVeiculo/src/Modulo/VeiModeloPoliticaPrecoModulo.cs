@@ -121,7 +121,11 @@ namespace MelveLin.Veiculo.Modulo
                         else if (lListaPoliticaApt.Where(x => x.PoliticaPreco != itemPolitica.PoliticaPreco
                         && x.Empresa == itemPolitica.Empresa
                         && x.Revenda == itemPolitica.Revenda
-                        ).Any() == true)
+                        ).Any() == true
+                        && lListaPoliticaApt.Where(x => x.PoliticaPreco == itemPolitica.PoliticaPreco
+                        && x.Empresa == itemPolitica.Empresa
+                        && x.Revenda == itemPolitica.Revenda
+                        ).Any() == false)
                         {
                             string Verdade = UpdatePoliticaPreco(new UpdatePoliticaPrecoMORequestModel()
                             {
@@ -382,9 +386,9 @@ namespace MelveLin.Veiculo.Modulo
 
                 if (!string.IsNullOrEmpty(pFiltro.PoliticasPrecos))
                 {
-                    // Codes are compared as exact text with the stored values. "1,2" works, but "
-                    // 2" does not equal "2", although Int32.Parse would still accept it.
-                    listaPoliticasPrecos = pFiltro.PoliticasPrecos.Split(",").ToList();
+                    // Codes are trimmed and then compared as exact text with the stored values, so
+                    // "1, 2" works like "1,2".
+                    listaPoliticasPrecos = pFiltro.PoliticasPrecos.Split(",").Select(s => s.Trim()).ToList();
                 }
 
                 // Only the given dealership's rows are read. Other dealerships of the same model
