@@ -123,7 +123,8 @@ namespace MelveLin.Veiculo.Modulo
             List<VeiModeloPrecoModel> verificarExistenciaRegistro = ObterListaModeloPrecoVenda(filtro, transaction);
 
             // A new transaction is opened only when the caller passed none.
-            if (transaction == null)
+            bool transacaoPropria = transaction == null;
+            if (transacaoPropria)
                 transaction = DbContext.IniciaTransacao();
 
             try
@@ -134,16 +135,20 @@ namespace MelveLin.Veiculo.Modulo
                     InsertModeloPrecoRevenda(pFiltro, transaction);
                 else
                     UpdateModeloPrecoRevenda(pFiltro, transaction);
+
+                if (transacaoPropria)
+                    DbContext.CommitTransaction(transaction);
             }
-            catch (BeltaroException ex)
+            catch (Exception ex)
             {
-                DbContext.RollbackTransaction(transaction);
-                throw ex ?? new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()), ex.ToString(), new System.Diagnostics.StackTrace(true));
+                if (transacaoPropria)
+                    DbContext.RollbackTransaction(transaction);
+                throw ex is BeltaroException ? ex : new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()), ex.ToString(), new System.Diagnostics.StackTrace(true));
             }
             finally
             {
-                DbContext.CommitTransaction(transaction);
-                DbContext.CloseConnection();
+                if (transacaoPropria)
+                    DbContext.CloseConnection();
             }
 
             return new SalvarModeloPrecoRevendaResponseModel { Mensagem = "Registro salvo com sucesso" };
