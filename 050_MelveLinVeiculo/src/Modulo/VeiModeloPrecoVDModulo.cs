@@ -137,7 +137,8 @@ namespace MelveLin.Veiculo.Modulo
             List<VeiModeloPrecoVDModel> verificarExistenciaRegistro = ObterListaModeloPrecoVD(filtro);
 
             // A new transaction is started only when the caller did not pass one.
-            if (transaction == null)
+            bool transacaoPropria = transaction == null;
+            if (transacaoPropria)
                 transaction = DbContext.IniciaTransacao();
 
             try
@@ -147,16 +148,20 @@ namespace MelveLin.Veiculo.Modulo
                     InsertModeloPrecoRevendaVD(pFiltro, transaction);
                 else
                     UpdateModeloPrecoRevendaVD(pFiltro, transaction);
+
+                if (transacaoPropria)
+                    DbContext.CommitTransaction(transaction);
             }
-            catch (BeltaroException ex)
+            catch (Exception ex)
             {
-                DbContext.RollbackTransaction(transaction);
-                throw ex ?? new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()), ex.ToString(), new System.Diagnostics.StackTrace(true));
+                if (transacaoPropria)
+                    DbContext.RollbackTransaction(transaction);
+                throw ex is BeltaroException ? ex : new BeltaroException(ex, BeltaroException.MensagemResumida(ex.ToString()), ex.ToString(), new System.Diagnostics.StackTrace(true));
             }
             finally
             {
-                DbContext.CommitTransaction(transaction);
-                DbContext.CloseConnection();
+                if (transacaoPropria)
+                    DbContext.CloseConnection();
             }
 
             return new SalvarModeloPrecoRevendaVDResponseModel { Mensagem = "Registro salvo com sucesso" };
