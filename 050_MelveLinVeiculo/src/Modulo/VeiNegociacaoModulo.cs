@@ -794,6 +794,7 @@ namespace MelveLin.Veiculo.Modulo
             }
 
             // monta opcionais se necessário
+            result = this.edtValVeiculoChange(result, model.Chassi, model.NovoUsado);
             if (result.Opcionais > 0 && veiParametro.ValVeiculoCR == '2')
             {
                 result.ValVeiculo = valorEdicao.GetValueOrDefault(0) - result.Opcionais;
@@ -871,7 +872,7 @@ namespace MelveLin.Veiculo.Modulo
                 // freight and insurance keep the request values.
                 if (veiParametro.ValVeiculoCR == '2')
                 {
-                    result.ValVeiculo = veiculo.PrecoConcessionaria.GetValueOrDefault(0);
+                    result.ValVeiculo = veiculo?.PrecoConcessionaria.GetValueOrDefault(0) ?? result.ValVeiculo;
                 }
                 else
                 {
@@ -891,7 +892,7 @@ namespace MelveLin.Veiculo.Modulo
 
                         // With a specific vehicle, the edition price comes from the vehicle's
                         // follow-up sheet, including its paint type.
-                        if (Convert.ToInt32(veiParametro.UtilizaPrecoEdicao) == 83 && osFicha.Edicao != null)
+                        if (Convert.ToInt32(veiParametro.UtilizaPrecoEdicao) == 83 && osFicha?.Edicao != null)
                         {
                             result.ValVeiculo = new VeiModeloEdicaoModulo().BuscaValorEdicao(osFicha.Empresa, veiModelo.Modelo,
                                 osFicha.TipoPintura.ToChar(), osFicha.Edicao, osFicha.AnoModelo);
@@ -908,17 +909,17 @@ namespace MelveLin.Veiculo.Modulo
                             // adds nothing.
                             result.ValVeiculo = veiModelo.PrecoPublicoRevenda;
 
-                            if (osFicha.TipoPintura == "M")
+                            if (osFicha?.TipoPintura == "M")
                             {
                                 result.ValVeiculo = result.ValVeiculo + veiModelo.ValPinturaMRevenda;
                             }
 
-                            if (osFicha.TipoPintura == "P")
+                            if (osFicha?.TipoPintura == "P")
                             {
                                 result.ValVeiculo = result.ValVeiculo + veiModelo.ValPinturaPRevenda;
                             }
 
-                            if (osFicha.TipoPintura == "E")
+                            if (osFicha?.TipoPintura == "E")
                             {
                                 result.ValVeiculo = result.ValVeiculo + veiModelo.ValPinturaERevenda;
                             }
@@ -991,9 +992,9 @@ namespace MelveLin.Veiculo.Modulo
             var transVeiculoLiteral = novoUsado == 'U' ? veiParametro.TipoTransacaoVendaUsado : veiParametro.TipoTransacaoVenda;
 
             // All three conditions must hold: the dealership has exemption for used vehicles
-            // enabled, novoUsado is 'S', and the client takes ICMS as a discount. Otherwise the
+            // enabled, novoUsado is 'U', and the client takes ICMS as a discount. Otherwise the
             // stored IcmsDesonerado is left untouched.
-            if (veiParametro.TemIcmsDesoneradoVu == 'S' && novoUsado == 'S' && cli.IcmsComoDesconto == 'S')
+            if (veiParametro.TemIcmsDesoneradoVu == 'S' && novoUsado == 'U' && cli.IcmsComoDesconto == 'S')
             {
                 // This base mirrors the Total formula without substitution tax, income-tax
                 // discount or the exemption itself. The exemption is computed on the value before
