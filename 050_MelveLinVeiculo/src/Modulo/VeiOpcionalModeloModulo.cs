@@ -269,7 +269,10 @@ namespace MelveLin.Veiculo.Modulo
                     OpcionalPub = openModel.OpcionalPub,
                     ValOpcional = openModel.ValOpcional,
                     ValWeb = openModel.ValWeb,
-                    PrecoIndexado = openModel.PrecoIndexado
+                    PrecoIndexado = openModel.PrecoIndexado,
+                    OpcionalUsado = openModel.OpcionalUsado,
+                    OpcionalNovo = openModel.OpcionalNovo,
+                    OpcionalFvaVw = openModel.OpcionalFvaVw
                 });
 
                 comandText = @"insert into vei_opcional_conteudo (EMPRESA, MODELO, OPCIONAL, CONTEUDO)
