@@ -194,23 +194,21 @@ namespace MelveLin.Veiculo.Modulo
 
         private IDictionary<string, object> GetTabelasAuxiliares(int empresa, int revenda, string veiculo, long documento, int contador)
         {
-            string comando = @"SELECT VDV.DTA_DESPESA_VEICULO,
+            string comando = @"SELECT VDV2.DTA_DESPESA_VEICULO,
                                         VS.ACEITA_LANCAMENTO,
                                         VS.LOCALIZACAO,
-                                        VDV.VEICULO,
+                                        VV.VEICULO,
                                         VDV2.VEICULO AS VEICULOAUX,
                                         VP.PROPOSTA
-                                   FROM VEI_DESPESA_VEICULO VDV, VEI_VEICULO VV, VEI_MODELO VM, VEI_SITUACAO VS
+                                   FROM VEI_VEICULO VV, VEI_MODELO VM, VEI_SITUACAO VS
                               LEFT JOIN VEI_DESPESA_VEICULO VDV2 ON (VDV2.EMPRESA = :empresa AND VDV2.VEICULO = :veiculo AND VDV2.DOCUMENTO = :documento AND VDV2.CONTADOR = :contador)
                               LEFT JOIN VEI_PROPOSTA VP ON (VP.EMPRESA = :empresa AND VP.REVENDA = :revenda AND VP.VEICULO = :veiculo AND VP.SITUACAO in (2, 5))
-                                  WHERE VDV.EMPRESA = VV.EMPRESA
-                                    AND VDV.VEICULO = VV.VEICULO
-                                    AND VV.EMPRESA = VM.EMPRESA
+                                  WHERE VV.EMPRESA = VM.EMPRESA
                                     AND VV.MODELO = VM.MODELO
                                     AND VS.EMPRESA = VV.EMPRESA
                                     AND VS.SITUACAO = VV.SITUACAO
-                                    AND VDV.EMPRESA = :empresa
-                                    AND VDV.VEICULO = :veiculo";
+                                    AND VV.EMPRESA = :empresa
+                                    AND VV.VEICULO = :veiculo";
 
             return DbContext.ToDictionary(comando, new { empresa = empresa, revenda = revenda, veiculo = veiculo, documento = documento, contador = contador });
         }
@@ -362,7 +360,7 @@ namespace MelveLin.Veiculo.Modulo
                 throw new BeltaroException("O usuário não possui permissão para realizar a manutenção das outras despesas de veículos", statusCode: 412);
             }
 
-            ValidaAcoesOutrasDespesas(model.Empresa, model.Revenda, model.Usuario, model.Veiculo, documentoOriginal, contadorOriginal, 'A');
+            ValidaAcoesOutrasDespesas(model.Empresa, model.Revenda, model.Usuario, veiculoOriginal, documentoOriginal, contadorOriginal, 'A');
 
             var dbModel = GetVeiOutrasDespesas(model.Empresa, veiculoOriginal, documentoOriginal, contadorOriginal);
 
