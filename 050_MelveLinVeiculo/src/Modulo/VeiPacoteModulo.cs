@@ -65,7 +65,7 @@ namespace MelveLin.Veiculo.Modulo
 
             var ret = new List<VeiOpcionalModeloModel>();
 
-            dataSet = Conexao.GetInstance().GetData(getString, null, false);
+            var dataSet = Conexao.GetInstance().GetData(getString, null, false);
 
             var arquivo = new VeiOpcionalPacoteModel[dataSet.Tables[0].Rows.Count];
             for (var i = 0; i < dataSet.Tables[0].Rows.Count; i++)
@@ -115,7 +115,7 @@ namespace MelveLin.Veiculo.Modulo
             string getString = @"select * from VEI_OPCIONAL_PACOTE where EMPRESA = "
                                 + empresa.ToString() + " and PACOTE = '" + TextoSql(pacote) + "'";
 
-            dataSet = Conexao.GetInstance().GetData(getString, null, false);
+            var dataSet = Conexao.GetInstance().GetData(getString, null, false);
 
             var arquivo = new VeiOpcionalPacoteModel[dataSet.Tables[0].Rows.Count];
             for (var i = 0; i < dataSet.Tables[0].Rows.Count; i++)
@@ -151,7 +151,7 @@ namespace MelveLin.Veiculo.Modulo
             string getString = @"select m.OPCIONAL, m.OPCIONAL_PUB, o.DES_OPCIONAL from vei_opcional_modelo m, vei_opcional o where m.EMPRESA = " + empresa.ToString() + " and m.MODELO = '" + TextoSql(modelo) + "' and m.OPCIONAL = o.OPCIONAL"
                                 + " order by m.OPCIONAL_PUB, o.DES_OPCIONAL, m.MODELO";
 
-            dataSet = Conexao.GetInstance().GetData(getString, null, false);
+            var dataSet = Conexao.GetInstance().GetData(getString, null, false);
 
             var arquivo = new VeiOpcionalModeloModel[dataSet.Tables[0].Rows.Count];
             for (var i = 0; i < dataSet.Tables[0].Rows.Count; i++)
@@ -390,7 +390,7 @@ namespace MelveLin.Veiculo.Modulo
             string strSql = @"SELECT DISTINCT PACOTE,
                                    DES_PACOTE
                               FROM VEI_PACOTE
-                             " + (string.IsNullOrEmpty(pFiltro.Empresa) ? "" : " where EMPRESA in (" + pFiltro.Empresa + ")");
+                             " + (string.IsNullOrEmpty(pFiltro.Empresa) ? "" : " where EMPRESA in (" + string.Join(",", pFiltro.Empresa.Split(',').Select(e => int.Parse(e.Trim()))) + ")");
 
             selReg.fCaption = "Seleção de Pacote/Catálogo";
             selReg.fCampoChave = "Pacote";
