@@ -522,6 +522,7 @@ namespace MelveLin.Veiculo.Modulo
                                 NUMERO_PAGAMENTO = :NumeroPagamento ";
 
                     pagamento.Situacao = aprovar ? 'A' : 'R';
+                    pagamento.UsuFinanceiro = usuarioId;
                     DbContext.Execute(sqlUpdate, new
                     {
                         pagamento.Situacao
@@ -531,7 +532,7 @@ namespace MelveLin.Veiculo.Modulo
                         , pagamento.Negociacao
                         , pagamento.NumeroPagamento
                         , Usuario = usuarioId
-                        , dtaAprFinanceiro = DateTime.Now.Date
+                        , Data = DateTime.Now.Date
                         , usuFinanceiro = usuariosModulo.BuscarLoginUsuario(usuarioId).Login
                     });
 
@@ -613,6 +614,10 @@ namespace MelveLin.Veiculo.Modulo
                     continue;
                 }
 
+                if (pag.Situacao != 'A' && status != 'R')
+                {
+                    status = pag.Situacao;
+                }
             }
 
             VeiNegociacaoModulo veiNegociacaoModulo = new VeiNegociacaoModulo();
