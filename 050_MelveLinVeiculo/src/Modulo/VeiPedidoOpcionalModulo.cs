@@ -218,9 +218,9 @@ namespace MelveLin.Veiculo.Modulo
 			// is inserted.
 			if (!string.IsNullOrEmpty(request.OpcionaisSelecionados))
 			{
-				// With "3;7;" the split gives "3", "7" and an empty string, and each piece, the
-				// empty one too, goes through ToInt and becomes its own insert.
-				var listaOpcionaisPedido = request.OpcionaisSelecionados.Split(";");
+				// With "3;7;" the split gives "3" and "7"; empty pieces are dropped, and each
+				// remaining piece goes through ToInt and becomes its own insert.
+				var listaOpcionaisPedido = request.OpcionaisSelecionados.Split(";", System.StringSplitOptions.RemoveEmptyEntries);
 
 				foreach (var opcional in listaOpcionaisPedido)
 				{
