@@ -918,8 +918,8 @@ namespace MelveLin.Veiculo.Modulo
         /// Moves the waiting queue forward after reservation idReserva changes. The row is loaded
         /// first because its vehicle, model, colour, year and new/used values drive the queue
         /// query. If the vehicle has rows in situation 'A', only the earliest of them is promoted.
-        /// Otherwise every non-cancelled type 'P' row with the same model, colour, manufacturing
-        /// year and new/used value is promoted, not only the first.
+        /// Otherwise only the earliest non-cancelled type 'P' row of the same company with the
+        /// same model, colour, manufacturing year and new/used value is promoted.
         /// </summary>
         public void AjustarFilaDeReserva(int idReserva, string veiculoSituacao, int? usuario, DateTime? dataInicial, DateTime? dataFinal)
         {
@@ -980,9 +980,10 @@ namespace MelveLin.Veiculo.Modulo
             }
             else
             {
-                // This branch does not filter by EMPRESA. Its Modelo, Cor, AnoFabricacao and
-                // NovoUsado parameters are bound from the row loaded above.
-                sqlPreReservasVeiculo += @"WHERE VPR.SITUACAO !='C' AND VPR.MODELO =:Modelo AND VPR.COR = :Cor AND VPR.ANO_FABRICACAO = :AnoFabricacao AND VPR.NOVO_USADO = :NovoUsado AND TIPO = 'P' ";
+                // Its Empresa, Modelo, Cor, AnoFabricacao and NovoUsado parameters are bound from
+                // the row loaded above.
+                sqlPreReservasVeiculo += @"WHERE VPR.SITUACAO !='C' AND VPR.MODELO =:Modelo AND VPR.COR = :Cor AND VPR.ANO_FABRICACAO = :AnoFabricacao AND VPR.NOVO_USADO = :NovoUsado AND TIPO = 'P' AND VPR.EMPRESA = :Empresa ";
+                retornarNaPrimeiraPreReservaEncontrarVeiculo = true;
             }
 
             sqlPreReservasVeiculo += @"ORDER BY VPR.dta_pre_reserva";
