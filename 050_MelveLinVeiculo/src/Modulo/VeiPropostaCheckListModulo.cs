@@ -182,10 +182,13 @@ namespace MelveLin.Veiculo.Modulo
                 }
                 else
                 {
-                    //Deleta tudo
+                    //Deleta tudo do usuário ou sem usuário
                     foreach (var item in checklists)
                     {
-                        var retornoExclui = ExcluiRegistroVeiPropostaCheckList(item.Empresa, item.Revenda, item.Proposta, item.Sequencia, item.Tipo, transaction);
+                        if ((item.Usuario == pFiltro.Usuario) || (item.Usuario == null))
+                        {
+                            var retornoExclui = ExcluiRegistroVeiPropostaCheckList(item.Empresa, item.Revenda, item.Proposta, item.Sequencia, item.Tipo, transaction);
+                        }
                     }
                 }
 
