@@ -676,13 +676,13 @@ namespace MelveLin.Veiculo.Modulo
             {
                 GravarFatMovimentoCapaBase(veiGravacaoNotaFiscalPropostasModel, veiParametroGeral, transaction);
 
-                int ordem = 0;
+                int ordem = 1;
 
                 foreach (var proposta in veiGravacaoNotaFiscalPropostasModel.Propostas)
                 {
-                    // Every line uses the first revenue entry for its description and commission.
-                    // An empty Receitas list throws, which rolls back the whole invoice.
-                    GravarFatMovimentoDescLivre(veiGravacaoNotaFiscalPropostasModel, veiParametroGeral, proposta, veiGravacaoNotaFiscalPropostasModel.Receitas.First(), ordem, transaction);
+                    // Each line uses its own proposal's revenue entry for its description and commission.
+                    // A missing entry throws, which rolls back the whole invoice.
+                    GravarFatMovimentoDescLivre(veiGravacaoNotaFiscalPropostasModel, veiParametroGeral, proposta, veiGravacaoNotaFiscalPropostasModel.Receitas.First(r => r.Proposta.ToString() == proposta.Proposta), ordem++, transaction);
 
                     AtualizarVeiVeiculoNfAdicional(veiGravacaoNotaFiscalPropostasModel, proposta, transaction);
                 }
@@ -809,7 +809,7 @@ namespace MelveLin.Veiculo.Modulo
                     Origem = 'L',
                     Situacao = 'P',
                     TipoOs = "X",
-                    TipoTransacao = veiParametroGeral.TipoTransacao,
+                    TipoTransacao = veiParametroGeral.TipoTransacaoCvd,
                     TipoOperacao = 'S',
                     Seguradora = 'N',
                     Caixa = veiGravacaoNotaFiscalPropostasModel.CaixaUsuarioRevenda,
