@@ -111,7 +111,7 @@ namespace MelveLin.Veiculo.Modulo
 					                               fpf.NACIONALIDADE AS CL_NACIONALIDADE,   
                                                    L.NOME_PAIS AS CL_NOME_PAIS,			
                                                    L.E_MAIL_CASA AS CL_E_MAIL_CASA,  
-                                                   L.DDD_FAX || L.FAX AS CL_FAX ,
+                                                   CONCAT(L.DDD_FAX, L.FAX) AS CL_FAX ,
                                                    fpf.QTD_DEPENDENTES AS CL_QTD_DEPENDENTES,
                                                    ( SELECT cp.DES_PASSATEMPO FROM CAC_PASSATEMPO cp WHERE cp.PASSATEMPO = fpf.PASSATEMPO ) AS CL_PASSATEMPO ,
                                                    ( case
@@ -199,9 +199,9 @@ namespace MelveLin.Veiculo.Modulo
                                                            )
                                                        END
                                                    ) AS CL_INSCRICAO_ESTADUAL_RG,
-                                                   CAST( L.DDD_TELEFONE AS varchar(3))  || CAST(L.TELEFONE AS varchar(9))  AS CL_TELEFONE, 
-                                                   CAST( L.DDD_TELEFONE AS varchar(3))  || CAST(L.TELEFONE AS varchar(9))  AS CL_TELEFONE_1, 
-                                                   CAST( L.DDD_CELULAR  AS varchar(3))  || CAST(L.CELULAR  AS varchar(12)) AS CL_CELULAR,                                                   
+                                                   CONCAT(CAST( L.DDD_TELEFONE AS varchar(3)), CAST(L.TELEFONE AS varchar(9)))  AS CL_TELEFONE, 
+                                                   CONCAT(CAST( L.DDD_TELEFONE AS varchar(3)), CAST(L.TELEFONE AS varchar(9)))  AS CL_TELEFONE_1, 
+                                                   CONCAT(CAST( L.DDD_CELULAR  AS varchar(3)), CAST(L.CELULAR  AS varchar(12))) AS CL_CELULAR,                                                   
                                                    CASE fpf.FORMACAO_ACADEMICA 
                                                         WHEN 1 THEN 'Fundamental'
 														WHEN 2 THEN 'Nivel Médio'
