@@ -146,7 +146,7 @@ namespace MelveLin.Veiculo.Modulo
             String tables = " " + getSelectTabelasPropostaFinanceira();
 
             String where = ValidaParametrosConsultaPropostaPorFinanceira(parametros);
-            where = " " + getCondicaoPropostaFinanceira(parametros.Revendas);
+            where = " " + getCondicaoPropostaFinanceira(parametros.Revendas) + where;
 
             // The blank VARCHAR columns only reserve properties on the result model and always
             // come back empty. The select ends with a comma, so exactly one of the extra columns
@@ -227,7 +227,7 @@ namespace MelveLin.Veiculo.Modulo
             String tables = " " + getSelectTabelasPropostaFinanceira();
 
             String where = ValidaParametrosConsultaPropostaPorFinanceira(parametros);
-            where = " " + getCondicaoPropostaFinanceira(parametros.Revendas);
+            where = " " + getCondicaoPropostaFinanceira(parametros.Revendas) + where;
 
             // Same layout as the salesperson summary, grouped by finance company instead. FIN is
             // the customer row of the finance company.
@@ -301,7 +301,7 @@ namespace MelveLin.Veiculo.Modulo
             String tables = " " + getSelectTabelasPropostaFinanceira();
 
             String where = ValidaParametrosConsultaPropostaPorFinanceira(parametros);
-            where = " " + getCondicaoPropostaFinanceira(parametros.Revendas);
+            where = " " + getCondicaoPropostaFinanceira(parametros.Revendas) + where;
 
             // Same layout, grouped by cash desk.
             String sql = @"SELECT
@@ -374,7 +374,7 @@ namespace MelveLin.Veiculo.Modulo
 
 
             String where = ValidaParametrosConsultaPropostaPorFinanceira(parametros);
-            where = " " + getCondicaoPropostaFinanceira(parametros.Revendas);
+            where = " " + getCondicaoPropostaFinanceira(parametros.Revendas) + where;
 
             // Same layout, grouped by department.
             String sql = @"SELECT
@@ -657,8 +657,11 @@ namespace MelveLin.Veiculo.Modulo
             var dadosLorneren = _veiVeiculoModulo.ObterDadosLorneren(veiculo);
 
             // Null values from ObterDadosLorneren stay null, because "?? default(int?)" yields null.
-            model.ModalidadeVendaLorneren = dadosLorneren.ModalidadeVendaLorneren ?? default(int?);
-            model.QtdParcelas = dadosLorneren.QtdParcelas ?? default(int?);
+            if (model != null)
+            {
+                model.ModalidadeVendaLorneren = dadosLorneren.ModalidadeVendaLorneren ?? default(int?);
+                model.QtdParcelas = dadosLorneren.QtdParcelas ?? default(int?);
+            }
             // For a legal-entity customer the commercial phone is replaced with the main phone.
             if (model?.PJ != null)
             {
