@@ -104,8 +104,8 @@ namespace MelveLin.Veiculo.Modulo
                 set += "SET VEICULO = :veiculo ";
             }
 
-            // EMPRESA_VEICULO is appended to VEICULO only when a source resale is given; in that
-            // case the WHERE also filters by REVENDA.
+            // EMPRESA_VEICULO is appended to VEICULO when a source resale is given, in which
+            // case the WHERE also filters by REVENDA, or when atualizarEmpresaVeiculo is true.
             if (revendaOrigem != null)
             {
                 set += string.IsNullOrEmpty(set) ? "SET " : ", ";
@@ -113,10 +113,15 @@ namespace MelveLin.Veiculo.Modulo
             }
             else if (atualizarEmpresaVeiculo)
             {
-                // This branch assigns rather than appends, so when revendaOrigem is null and
-                // atualizarEmpresaVeiculo is true, any VEICULO clause set above is dropped and
-                // only EMPRESA_VEICULO is written.
-                set = "SET EMPRESA_VEICULO = :empresa ";
+                // This branch appends, so any VEICULO clause set above is kept alongside
+                // EMPRESA_VEICULO.
+                set += string.IsNullOrEmpty(set) ? "SET " : ", ";
+                set += "EMPRESA_VEICULO = :empresa ";
+            }
+
+            if (string.IsNullOrEmpty(set))
+            {
+                return;
             }
 
             // The update is keyed by PEDIDO, not PROPOSTA, so every proposal of the company
