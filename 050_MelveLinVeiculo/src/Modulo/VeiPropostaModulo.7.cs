@@ -134,7 +134,7 @@ namespace MelveLin.Veiculo.Modulo
             {
                 // AjustaRevendas writes only parsed integers, so the IN list holds only digits and
                 // commas.
-                sql += model.Revendas != null ? @" and E.USUARIO = (select USUARIO 
+                sql += !string.IsNullOrEmpty(AjustaRevendas(model.Revendas)) ? @" and E.USUARIO = (select USUARIO 
                                                 from GER_USUARIO_REVENDA GUR 
                                                 where GUR.PADRAO = 'S' 
                                                   and GUR.EMPRESA  = :Empresa 
@@ -149,7 +149,7 @@ namespace MelveLin.Veiculo.Modulo
             else
             {
                 // With no Revendas list, only the single :Revenda from the model is used.
-                sql += model.Revendas != null ? " and P.REVENDA in (" + AjustaRevendas(model.Revendas) + ")" : "  and P.REVENDA =  :Revenda";
+                sql += !string.IsNullOrEmpty(AjustaRevendas(model.Revendas)) ? " and P.REVENDA in (" + AjustaRevendas(model.Revendas) + ")" : "  and P.REVENDA =  :Revenda";
             }
 
             if (model.SomentePropostasDaRevenda == 'S')
@@ -487,7 +487,7 @@ namespace MelveLin.Veiculo.Modulo
                                     AND VP.SITUACAO = 0 -- Proposta com situação aberta
                                     AND VP.PROPOSTA <> :Proposta
                                     AND VP.CONTATO_ORIGINAL_RENNOTIA = :Contato
-                                    AND VP.DTA_EMISSAO = ( SELECT VPT.DTA_EMISSAO FROM VEI_PROPOSTA VPT WHERE VPT.PROPOSTA = :Proposta )";
+                                    AND VP.DTA_EMISSAO = ( SELECT VPT.DTA_EMISSAO FROM VEI_PROPOSTA VPT WHERE VPT.EMPRESA = :Empresa AND VPT.REVENDA = :Revenda AND VPT.PROPOSTA = :Proposta )";
 
             // Situation 0 means open. A proposal counts as a match only on the same issue date and
             // the same original RENNOTIA contact.
