@@ -623,7 +623,11 @@ namespace MelveLin.Veiculo.Modulo
                         (x.ValPagamento * -1), "AD") == "PT";
 
                     if (baixado)
+                    {
                         x.ValPago += x.ValPagamento;
+                        x.ValDif -= x.ValPagamento;
+                        itemPropostaPagPendente.ValPago += x.ValPagamento;
+                    }
                 }
             }
 
