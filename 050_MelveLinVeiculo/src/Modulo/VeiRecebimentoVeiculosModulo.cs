@@ -1139,7 +1139,7 @@ namespace MelveLin.Veiculo.Modulo
                 veiculo.ValBaseIcmsRetido = veiculosNota.ValBaseIcmsRetido;
                 veiculo.ValIcmsRetido = veiculosNota.ValIcmsretido;
 
-                if (new NisParametroModulo().UtilizaDrabetixDi(model.Empresa, model.Revenda) && string.IsNullOrEmpty(veiculosNota.CodigoSemiClaro))
+                if (new NisParametroModulo().UtilizaDrabetixDi(model.Empresa, model.Revenda) && !string.IsNullOrEmpty(veiculosNota.CodigoSemiClaro))
                 {
                     veiculo.CodigoSemiClaroVeiculo = veiculosNota.CodigoSemiClaro;
                 }
