@@ -64,6 +64,7 @@ namespace MelveLin.Veiculo.Modulo
 	                    REC.OBSERVACAO Observacao,
 	                    REC.VAL_CHEQUE ValCheque,
 	                    REC.TITULO TituloRecibo,
+	                    REC.TITULO TituloRecebido,
 	                    REC.USUARIO UsuarioRecibo,
 	                    CLR.NOME NomeClienteRecibo
                     FROM
