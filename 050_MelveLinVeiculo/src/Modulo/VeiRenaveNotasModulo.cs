@@ -149,7 +149,7 @@ namespace MelveLin.Veiculo.Modulo
         /// </summary>
         public void DeletaEnviNota(string placa)
         {
-            var sql = @"DELETE FROM VEI_RENAVE_NOTAS WHERE PLACA = :placa AND TIPO_OPERACAO = 'A';";
+            var sql = @"DELETE FROM VEI_RENAVE_NOTAS WHERE PLACA = :placa AND TIPO_OPERACAO = 'A'";
 
             DbContext.Execute(sql, new {placa});
         }
