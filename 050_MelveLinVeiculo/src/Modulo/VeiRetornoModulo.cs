@@ -43,10 +43,10 @@ namespace MelveLin.Veiculo.Modulo
             if (pFiltro.NumeroNotaFiscal == 0)
                 throw new BeltaroException("Nenhum numero nota fiscal informado!", null, 412);
 
-            if (!string.IsNullOrWhiteSpace(pFiltro.SerieNotaFiscal))
+            if (string.IsNullOrWhiteSpace(pFiltro.SerieNotaFiscal))
                 throw new BeltaroException("Nenhuma série nota fiscal informada!", null, 412);
 
-            if (!string.IsNullOrWhiteSpace(pFiltro.TipoTransacao))
+            if (string.IsNullOrWhiteSpace(pFiltro.TipoTransacao))
                 throw new BeltaroException("Nenhuma tipo de transação informada!", null, 412);
 
             if (pFiltro.Contador == 0)
@@ -61,7 +61,7 @@ namespace MelveLin.Veiculo.Modulo
                             "\n\t,SERIE_NOTA_FISCAL = NULL" +
                             "\n\t,TIPO_TRANSACAO = NULL" +
                             "\n\t,CONTADOR = NULL" +
-                            "\n\t,SITUACAO = ' A '" +
+                            "\n\t,SITUACAO = 'A'" +
                             "\nWHERE EMPRESA = :Empresa" +
                             "\n\tAND REVENDA = :Revenda" +
                             "\n\tAND NUMERO_NOTA_FISCAL = :NumeroNotaFiscal" +
@@ -89,10 +89,10 @@ namespace MelveLin.Veiculo.Modulo
             if (pFiltro.NumeroNotaFiscal == 0)
                 throw new BeltaroException("Nenhum numero nota fiscal informado!", null, 412);
 
-            if (!string.IsNullOrWhiteSpace(pFiltro.SerieNotaFiscal))
+            if (string.IsNullOrWhiteSpace(pFiltro.SerieNotaFiscal))
                 throw new BeltaroException("Nenhuma série nota fiscal informada!", null, 412);
 
-            if (!string.IsNullOrWhiteSpace(pFiltro.TipoTransacao))
+            if (string.IsNullOrWhiteSpace(pFiltro.TipoTransacao))
                 throw new BeltaroException("Nenhuma tipo de transação informada!", null, 412);
 
             if (pFiltro.Contador == 0)
@@ -135,8 +135,8 @@ namespace MelveLin.Veiculo.Modulo
         public List<VeiRetornoComissaoFIModel> ObterListaVeiRetornoComissaoFI(VeiRetornoComissaoFIParametrosModel parametros)
         {
             // The LEFT JOIN on FAT_MOVIMENTO_CAPA keeps entries that have no matching movement
-            // row, and their invoice columns come back null. That join uses only company,
-            // dealership and CONTATO, so one entry can appear once per matching movement row.
+            // row, and their invoice columns come back null. That join takes only the issued ('F')
+            // movement of the proposal's contact, which is its sale invoice.
             string commandText =
                 "SELECT" +
                                 "\n\tP.PROPOSTA Proposta," +
@@ -161,6 +161,7 @@ namespace MelveLin.Veiculo.Modulo
                                 "\n\t\tM.EMPRESA = P.EMPRESA" +
                                 "\n\t\tAND M.REVENDA = P.REVENDA" +
                                 "\n\t\tAND M.CONTATO = P.CONTATO" +
+                                "\n\t\tAND M.STATUS = 'F'" +
                                 "\n\t\t)" +
                                 "\nWHERE" +
                                 "\n\tR.EMPRESA = :Empresa" +
