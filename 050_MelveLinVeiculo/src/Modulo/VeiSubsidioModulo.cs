@@ -60,7 +60,7 @@ namespace MelveLin.Veiculo.Modulo {
         /// </summary>
         public void PutVeiSubsidio(VeiSubsidioModel model, string Subsidio) {
             string commandText = GetSelectString()
-                                 + $" WHERE EMPRESA = {model.Empresa} and SUBSIDIO = '{model.Subsidio?.Replace("'", "''")}'";
+                                 + $" WHERE EMPRESA = {model.Empresa} and SUBSIDIO = '{Subsidio?.Replace("'", "''")}'";
             VeiSubsidioModel modeoAnterior = Conexao.GetInstance().Obter<VeiSubsidioModel>(commandText);
 
             string commandText2 = @"update VEI_SUBSIDIO 
