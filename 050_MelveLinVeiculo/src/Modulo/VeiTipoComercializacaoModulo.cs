@@ -162,7 +162,7 @@ namespace MelveLin.Veiculo.Modulo
 
             SelRegistro xSelReg = new SelRegistro
             {
-                fChaveTipoString = false,
+                fChaveTipoString = true,
                 fCampoChave = "Cód.",
                 fCampoDescricao = "Descrição",
                 fSeparadorCampo = ".",
