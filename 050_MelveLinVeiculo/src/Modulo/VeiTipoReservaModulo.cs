@@ -108,7 +108,7 @@ namespace MelveLin.Veiculo.Modulo
             if (TipoReservaOriginal.ToString() != tipoReserva.ToString())
             {
                 var deleteString = "delete from VEI_TIPO_RESERVA_USUARIO where EMPRESA = :empresa and TIPO_RESERVA = :tipoReserva";
-                Conexao.GetInstance().Execute(deleteString, new { empresa = codEmpresa, tipoReserva = codTipoReserva });
+                Conexao.GetInstance().Execute(deleteString, new { empresa = codEmpresa, tipoReserva = TipoReservaOriginal });
             }
 
             Conexao.GetInstance().Execute(updateString, new
