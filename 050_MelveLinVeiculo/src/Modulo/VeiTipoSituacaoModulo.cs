@@ -112,9 +112,9 @@ namespace MelveLin.Veiculo.Modulo
 
         public void Put(VeiTipoSituacaoModel model, string situacaoUpdate)
         {
-            // The before image is read using the new model.Situacao, not situacaoUpdate. When the
-            // code is renamed this finds a different row, or none at all.
-            var command = GetSelectString() + $" WHERE EMPRESA = {model.Empresa} and SITUACAO = '{EscapaTexto(model.Situacao)}'";
+            // The before image is read using the old code in situacaoUpdate, so a renamed code
+            // still finds the row as it was before the change.
+            var command = GetSelectString() + $" WHERE EMPRESA = {model.Empresa} and SITUACAO = '{EscapaTexto(situacaoUpdate)}'";
             VeiTipoSituacaoModel modelOriginal = Conexao.GetInstance().Obter<VeiTipoSituacaoModel>(command);
             
             // SITUACAO may be renamed. The row is found by company plus the old code in
