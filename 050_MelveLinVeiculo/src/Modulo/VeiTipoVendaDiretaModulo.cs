@@ -43,10 +43,9 @@ namespace MelveLin.Veiculo.Modulo
 
         public void PutVeiTipoVendaDireta(VeiTipoVendaDiretaModel model, string TipoVendaVd)
         {
-            // The before image is read with the new model.TipoVendaVd, while the update below
-            // matches on the old TipoVendaVd argument. After a rename these two point to different
-            // rows.
-            var command = GetSelectString() + $" WHERE EMPRESA = {model.Empresa} and TIPO_VENDA_VD = '{EscapaTexto(model.TipoVendaVd)}'";
+            // The before image is read with the old TipoVendaVd argument, the same key the update
+            // below matches on.
+            var command = GetSelectString() + $" WHERE EMPRESA = {model.Empresa} and TIPO_VENDA_VD = '{EscapaTexto(TipoVendaVd)}'";
             VeiTipoVendaDiretaModel modelOriginal = Conexao.GetInstance().Obter<VeiTipoVendaDiretaModel>(command);
             
             // The WHERE clause takes the old code escaped and inlined, while SET binds the new
