@@ -451,11 +451,11 @@ namespace MelveLin.Veiculo.Modulo
                 // re-send check counts as pending when the stored photo has length above zero.
                 AtualizaStatus(model, ", STATUS_FOTO_DOCUMENTO = NULL");
             }
-            else if (fotosAtuais.FotoDocumento != null && model.FotoDocumento.Length == 0)
+            else if (fotosAtuais.FotoDocumento != null && (model.FotoDocumento == null || model.FotoDocumento.Length == 0))
             {
                 // An empty array over a stored photo marks it 'E'; BuscaFieldPossuiRegistroWeb
                 // flags 'E' for re-sending only while the matching web id is not null. A null
-                // model photo here throws on Length.
+                // model photo is treated the same way.
                 AtualizaStatus(model, ", STATUS_FOTO_DOCUMENTO = 'E' ");
             }
             else if (fotosAtuais.FotoDocumento != null && !fotosAtuais.FotoDocumento.SequenceEqual(model.FotoDocumento))
@@ -472,7 +472,7 @@ namespace MelveLin.Veiculo.Modulo
             {
                 AtualizaStatus(model, ", STATUS_FOTO_INTERNA = NULL");
             }
-            else if (fotosAtuais.FotoInterna != null && model.FotoInterna.Length == 0)
+            else if (fotosAtuais.FotoInterna != null && (model.FotoInterna == null || model.FotoInterna.Length == 0))
             {
                 AtualizaStatus(model, ", STATUS_FOTO_INTERNA = 'E' ");
             }
