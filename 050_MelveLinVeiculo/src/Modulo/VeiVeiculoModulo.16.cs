@@ -128,8 +128,9 @@ namespace MelveLin.Veiculo.Modulo
                                        DTA_FAT_FABRICA AS DtaFatFabrica,
                                        DTA_VENDA AS DtaVenda
                                   FROM VEI_VEICULO 
-                                 WHERE VEICULO = :veiculo";
-            VeiVeiculoDatasMovimentoModel datas = DbContext.Obter<VeiVeiculoDatasMovimentoModel>(sql, new { veiculo });
+                                 WHERE EMPRESA = :empresa
+                                   AND VEICULO = :veiculo";
+            VeiVeiculoDatasMovimentoModel datas = DbContext.Obter<VeiVeiculoDatasMovimentoModel>(sql, new { empresa, veiculo });
 
             if (datas == null)
             {
