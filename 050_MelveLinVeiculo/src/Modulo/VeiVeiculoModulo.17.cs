@@ -219,9 +219,9 @@ namespace MelveLin.Veiculo.Modulo
         public DadosVeiculoNegociacaoModel ProcurarVeiculoNegociacao(int empresa, string veiculo)
         {
             // Uses implicit inner joins, so the vehicle is returned only when its chassis has a
-            // follow-up record and its color exists in VEI_COR. The color join checks COR only,
-            // not EMPRESA, so a color code shared by several companies can produce more than one
-            // row. If any join fails, the result is whatever Obter returns for no row.
+            // follow-up record and its color exists in VEI_COR for the vehicle's company. The
+            // color join checks both COR and EMPRESA, so only that company's color row matches.
+            // If any join fails, the result is whatever Obter returns for no row.
             var query = @"SELECT 
                     V.EMPRESA AS Empresa,
                     V.VEICULO AS Veiculo,
@@ -421,6 +421,7 @@ namespace MelveLin.Veiculo.Modulo
                  WHERE V.CHASSI  = F.CHASSI
                    AND V.EMPRESA = :empresa
                    AND VC.COR = V.COR 
+                   AND VC.EMPRESA = V.EMPRESA
                    AND V.VEICULO = :veiculo ";
 
             var dados = DbContext.Obter<DadosVeiculoNegociacaoModel>(query, new { empresa, veiculo });
