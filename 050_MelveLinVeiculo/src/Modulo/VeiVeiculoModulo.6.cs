@@ -46,6 +46,7 @@ namespace MelveLin.Veiculo.Modulo
         {
             MelveLin.DTO.Models.Veiculo.VeiVeiculoModel obterVeiculo = this.ObterVeiculo(model.Empresa, model.Veiculo);
             MelveLin.DTO.Models.Veiculo.VeiVeiculoModel veiculoSalvar = obterVeiculo;
+            MelveLin.DTO.Models.Veiculo.VeiVeiculoModel veiculoAnterior = JsonConvert.DeserializeObject<MelveLin.DTO.Models.Veiculo.VeiVeiculoModel>(JsonConvert.SerializeObject(obterVeiculo));
             Boolean reservaComProposta = false;
             DateTime? dataInicioReserva = null;
             DateTime? dataFimReserva = null;
@@ -190,7 +191,7 @@ namespace MelveLin.Veiculo.Modulo
                 }
 
                 new FuncoesGerais(this.DbContext).GravaLogAlteracao(model.Empresa, model.Revenda, "A", "VEI_VEICULO", $"{model.Empresa}-{model.Veiculo}",
-                    obterVeiculo, veiculoSalvar);
+                    veiculoAnterior, veiculoSalvar);
 
                 // A null return means success. A text is returned only for the sold-vehicle case
                 // below.
