@@ -78,12 +78,15 @@ namespace MelveLin.Veiculo.Modulo
             }
             // A seller may belong to a different company or branch than the one shown, so the
             // seller's own Empresa/Revenda are copied from FAT_VENDEDOR. If the seller is not
-            // found for this company/branch, vendedorInfo is null and the next lines throw.
+            // found for this company/branch, the Empresa/Revenda sent by the caller are kept.
             if ((pFiltro.InfoVeiculo.VendedorReserva ?? 0) != 0)
             {
                 FatVendedor vendedorInfo = ObtemInfoVendedor(pFiltro.InfoVeiculo.VendedorReserva.Value, pFiltro.Empresa, pFiltro.Revenda);
-                pFiltro.InfoVeiculo.EmpresaVendedorReserva = vendedorInfo.Empresa;
-                pFiltro.InfoVeiculo.RevendaVendedorReserva = vendedorInfo.Revenda;
+                if (vendedorInfo != null)
+                {
+                    pFiltro.InfoVeiculo.EmpresaVendedorReserva = vendedorInfo.Empresa;
+                    pFiltro.InfoVeiculo.RevendaVendedorReserva = vendedorInfo.Revenda;
+                }
             }
 
             if ((pFiltro.InfoVeiculo.ClienteReserva ?? 0) != 0 || (pFiltro.InfoVeiculo.VendedorReserva ?? 0) != 0)
