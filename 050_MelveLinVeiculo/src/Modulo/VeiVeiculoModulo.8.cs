@@ -100,7 +100,7 @@ namespace MelveLin.Veiculo.Modulo
             response.MostraSituacaoNegociacao = false;
             // The negotiation notice is shown only to users who can see the reservation tab
             // (function 53), and only when the parameter blocks vehicles in negotiation.
-            if ((parametroVeiculoModel.BloqVeiculoNegociacao == 'S') && (response.AbaReservaFuncao53))
+            if ((parametroVeiculoModel?.BloqVeiculoNegociacao == 'S') && (response.AbaReservaFuncao53))
             {
                 int? propostaVeiculo = new VeiPropostaModulo().BuscaPropostaVeiculo(request.Empresa, request.Veiculo);
                 if (propostaVeiculo != null)
@@ -430,7 +430,7 @@ namespace MelveLin.Veiculo.Modulo
                     posicaoLeitura++;
                     caracterGeral = descricao.Copy(posicaoLeitura, 1);
                 }
-                if (!string.IsNullOrEmpty(numeros))
+                if (!string.IsNullOrEmpty(numeros) && descricao.Contains(comparaStrog + numeros + "@>"))
                 {
                     string comparaStrog2 = comparaStrog + numeros + "@>";
 
