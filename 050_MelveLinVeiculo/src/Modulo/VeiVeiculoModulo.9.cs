@@ -251,11 +251,11 @@ namespace MelveLin.Veiculo.Modulo
                     }
                 }
 
-                // When an end date is present and a maximum time is configured, the dates are
-                // reset. Start becomes today and end becomes now plus that many hours. For
+                // When no end date is given and a maximum time is configured, the dates are
+                // derived. Start becomes today and end becomes now plus that many hours. For
                 // example, TempoMaximoReserva 48 saved at 10:00 gives an end two days later at
                 // 10:00.
-                if (registro.DtaFimReserva != null && parametroGeral.TempoMaximoReserva != 0)
+                if (registro.DtaFimReserva == null && parametroGeral.TempoMaximoReserva != 0)
                 {
                     registro.DtaReserva = DateTime.Now.Date;
                     registro.DtaFimReserva = DateTime.Now.AddHours(parametroGeral.TempoMaximoReserva);
