@@ -165,7 +165,7 @@ namespace MelveLin.Veiculo.Modulo
                                        M.MODELO Modelo,
                                        M.DES_MODELO DesModelo,
                                        F.EDICAO Edicao,
-                                       COALESCE(M.RENAVAM, M.RENAVAM) Renavam,
+                                       COALESCE(F.RENAVAM, M.RENAVAM) Renavam,
                                        FA.TEMPO_ESTOQUE_DIF TempoEstoqueDif,
                                        FA.QTD_DIAS_INI_PRETO QtdDiasIniPreto,
                                        FA.QTD_DIAS_FIM_PRETO QtdDiasFimPreto,
@@ -372,7 +372,7 @@ namespace MelveLin.Veiculo.Modulo
                                                                      and FME.REVENDA = x.REVENDA
                                                                      and FME.NUMERO_NOTA_FISCAL = x.TITULO
                                                                      and FME.CLIENTE = x.CLIENTE
-                                                                     and 'CP' = FTP.TIPO )) SitVeic,
+                                                                     and 'CP' = x.TIPO )) SitVeic,
                                        V.NUMERO_NOTA_NFENTRADA NumeroNotaNFEntrada,
                                        (select FMC.DTA_DOCUMENTO
                                           from FAT_MOVIMENTO_CAPA FMC
@@ -671,7 +671,7 @@ namespace MelveLin.Veiculo.Modulo
                                                                       and FME.REVENDA = x.REVENDA
                                                                       and FME.NUMERO_NOTA_FISCAL = x.TITULO
                                                                       and FME.CLIENTE = x.CLIENTE
-                                                                      and 'CP' = FTP.TIPO )) SitVeic,
+                                                                      and 'CP' = x.TIPO )) SitVeic,
                                         V.NUMERO_NOTA_NFENTRADA NumeroNotaNFEntrada,
                                         (select FMC.DTA_DOCUMENTO
                                            from FAT_MOVIMENTO_CAPA FMC
@@ -925,7 +925,7 @@ namespace MelveLin.Veiculo.Modulo
                                                                        and FME.REVENDA = x.REVENDA
                                                                        and FME.NUMERO_NOTA_FISCAL = x.TITULO
                                                                        and FME.CLIENTE = x.CLIENTE
-                                                                       and 'CP' = FTP.TIPO )) SitVeic,
+                                                                       and 'CP' = x.TIPO )) SitVeic,
                                         V.NUMERO_NOTA_NFENTRADA NumeroNotaNFEntrada,
                                         (select FMC.DTA_DOCUMENTO
                                            from FAT_MOVIMENTO_CAPA FMC
@@ -1221,7 +1221,7 @@ namespace MelveLin.Veiculo.Modulo
                                                                         and FME.REVENDA = x.REVENDA
                                                                         and FME.NUMERO_NOTA_FISCAL = x.TITULO
                                                                         and FME.CLIENTE = x.CLIENTE
-                                                                        and 'CP' = FTP.TIPO )) SitVeic,
+                                                                        and 'CP' = x.TIPO )) SitVeic,
                                          VEI.NUMERO_NOTA_NFENTRADA NumeroNotaNFEntrada,
                                          (select FMC.DTA_DOCUMENTO
                                             from FAT_MOVIMENTO_CAPA FMC
