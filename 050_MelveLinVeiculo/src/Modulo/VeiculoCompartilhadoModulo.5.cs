@@ -509,7 +509,7 @@ namespace MelveLin.Veiculo.Modulo
                                        and CCO.EMPRESA = OS.EMPRESA
                                        and CCO.REVENDA = OS.REVENDA
                                        and CCO.CONTATO = OS.CONTATO";
-                        sql += TrataDataOs(tipoDataDeFechamentoDaOS, pfDataFabrica, pfDataVenda, vBancoDados);
+                        sql += TrataDataOs(tipoDataDeFechamentoDaOS == 'N' ? null : tipoDataDeFechamentoDaOS, pfDataFabrica, pfDataVenda, vBancoDados);
                         sql += $@" AND ATE.CHASSI = '{pfChassi}'
                                        and OS.SITUACAO_OS = 9
                                        and OS.SERVICO_INTERNO = 9
