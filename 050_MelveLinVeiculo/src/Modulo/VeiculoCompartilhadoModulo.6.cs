@@ -698,14 +698,13 @@ namespace MelveLin.Veiculo.Modulo
             {
                 DateTime? UltimaData = null;
 
-                // Because the query filters on DTA_INDICE equal to the given date, the max can
-                // only be that date itself, and only when its value is at least 10. Otherwise the
-                // result is null.
+                // Returns the latest date, on or after the given date, whose value is at least 10.
+                // Otherwise the result is null.
                 var Sql = $@"select max(DTA_INDICE) ULT_DTA_INDICE
                                   from FIN_VALOR_INDICE
                                  where EMPRESA = {Empresa}
                                    and INDICE = {Indice}
-                                   and DTA_INDICE = {CNPUtils.DataPSql(DtaIndice, Conexao.GetInstance().BancoDeDados)}
+                                   and DTA_INDICE >= {CNPUtils.DataPSql(DtaIndice, Conexao.GetInstance().BancoDeDados)}
                                    and VAL_INDICE >= 10 ";
 
                 var queryDataSet = Conexao.GetInstance().GetData(Sql);
