@@ -570,8 +570,8 @@ namespace MelveLin.Veiculo.Modulo
                     I = x.Incidencia;
                     T = x.Tipo.ToString();
                     bLcDeflacao = x.ConsiderarDeflacao == 'S';
-                    // A null percentage becomes the sentinel. PF_Result is never null after this,
-                    // so the unscaled branches below are not reached.
+                    // A null percentage becomes the sentinel, and the base amount is then used
+                    // unscaled.
                     PF_Result = x.Percentual == null ? sw : x.Percentual;
                     D = x.Referencia.ToString();
 
@@ -581,7 +581,7 @@ namespace MelveLin.Veiculo.Modulo
                     {
                         ValorHistorico = this.DPbValorVenda - CustoHistorico;
                         ValorPresente = (this.ValorVendaPresente ?? 0) - CustoPresente;
-                        if (PF_Result != null)
+                        if (PF_Result != sw)
                         {
                             ValorHistorico = decimal.Round((ValorHistorico * (PF_Result ?? 0)) / 100, 2);
                             ValorPresente = decimal.Round((ValorPresente * (PF_Result ?? 0)) / 100, 2);
@@ -590,10 +590,9 @@ namespace MelveLin.Veiculo.Modulo
                     else if (I == "8")
                     {
                         ValorHistorico = 0;
-                        // Here F, the return type, is passed where the other method passes the
-                        // formula code.
-                        ValorPresente = this.BuscaIncidencia(V, F, E, R, L, PF_Result ?? 0, dataProcessamento ?? DateTime.Now, false, "");
-                        if (PF_Result != null)
+                        // The vehicle's costing formula code is passed, as in the other method.
+                        ValorPresente = this.BuscaIncidencia(V, formula, E, R, L, PF_Result ?? 0, dataProcessamento ?? DateTime.Now, false, "");
+                        if (PF_Result != sw)
                         {
                             ValorHistorico = decimal.Round((ValorHistorico * (PF_Result ?? 0)) / 100, 2);
                             ValorPresente = decimal.Round((ValorPresente * (PF_Result ?? 0)) / 100, 2);
@@ -603,11 +602,11 @@ namespace MelveLin.Veiculo.Modulo
                     {
                         if (I == "C")
                         {
-                            ValorHistorico = this.BuscaIncidencia(V, F, E, R, L, PF_Result ?? 0, dataProcessamento ?? DateTime.Now, false, "$");
+                            ValorHistorico = this.BuscaIncidencia(V, formula, E, R, L, PF_Result ?? 0, dataProcessamento ?? DateTime.Now, false, "$");
                         }
                         else
                         {
-                            ValorHistorico = this.BuscaIncidencia(V, F, E, R, L, PF_Result ?? 0, dataProcessamento ?? DateTime.Now, false, "");
+                            ValorHistorico = this.BuscaIncidencia(V, formula, E, R, L, PF_Result ?? 0, dataProcessamento ?? DateTime.Now, false, "");
                         }
 
                         if (this.Veiculo.DtaVenda != null)
@@ -639,7 +638,7 @@ namespace MelveLin.Veiculo.Modulo
                         }
                         else
                         {
-                            DataAux1 = this.BuscaReferencia(V, F, E, L, dataProcessamento ?? DateTime.Now);
+                            DataAux1 = this.BuscaReferencia(V, formula, E, L, dataProcessamento ?? DateTime.Now);
                         }
 
                         if ((DataAux1 >= DataRef) && (!bLcDeflacao))
@@ -681,6 +680,19 @@ namespace MelveLin.Veiculo.Modulo
                                 }
 
                                 ValorPresente = this.CalculaValorPresente(empresa, revenda, Tabela, I, V, ValorHistorico, DataAux1, DataAux3);
+                                if (DataRef > DataAux2)
+                                {
+                                    if (UF == 0)
+                                    {
+                                        Tabela = x.Indice ?? 0;
+                                    }
+                                    else
+                                    {
+                                        Tabela = UF;
+                                    }
+                                    DataRef = DataRef.Date.AddDays((double)(x.DiasAdicionaisVenda ?? 0));
+                                    ValorPresente = this.CalculaValorPresente(empresa, revenda, Tabela, I, V, ValorPresente, DataAux2, DataRef);
+                                }
                             }
                             else
                             {
