@@ -371,11 +371,11 @@ namespace MelveLin.Veiculo.Modulo
                         DataSet ds = Conexao.GetInstance().GetData(sql);
                         if (ds.Tables[0].Rows.Count > 0 && !string.IsNullOrEmpty(ds.Tables[0].Rows[0]["PCT_ISSQN"].ToString()))
                         {
-                            // The ISSQN rate is truncated to an integer before use, so 2.5 becomes
-                            // 2. The result is rounded to 2 decimals through double. When the
+                            // The ISSQN rate is used with its fractional part, so 2.5 stays
+                            // 2.5. The result is rounded to 2 decimals through double. When the
                             // revenda row or rate is missing, the value is left untaxed.
-                            int issqn = (int)Math.Truncate(ds.Tables[0].Rows[0]["PCT_ISSQN"].ToString().ToDecimal());
-                            valor = Convert.ToDecimal(FENLEMEXUtils.RoundToFENLEMEX(Convert.ToDouble(valor) * issqn / 100d, -2));
+                            decimal issqn = ds.Tables[0].Rows[0]["PCT_ISSQN"].ToString().ToDecimal();
+                            valor = Convert.ToDecimal(FENLEMEXUtils.RoundToFENLEMEX(Convert.ToDouble(valor) * Convert.ToDouble(issqn) / 100d, -2));
                         }
                     }
                 }
