@@ -100,7 +100,10 @@ namespace MelveLin.Veiculo.Modulo
 					INNER JOIN VEI_NEGOCIACAO vn ON(vn.EMPRESA = vp.EMPRESA AND 
 													vn.REVENDA = vp.REVENDA AND 
 													vn.PROPOSTA = vp.PROPOSTA)
-					LEFT JOIN FAT_FRENTE_CAIXA ffc ON(ffc.EMPRESA = vp.EMPRESA AND 
+					LEFT JOIN (SELECT EMPRESA, REVENDA, CONTATO, 
+									  MAX(CASE WHEN SITUACAO = 'P' THEN 'P' END) SITUACAO 
+								 FROM FAT_FRENTE_CAIXA 
+								GROUP BY EMPRESA, REVENDA, CONTATO) ffc ON(ffc.EMPRESA = vp.EMPRESA AND 
 													  ffc.REVENDA = vp.REVENDA AND 
 							                          ffc.CONTATO = vp.CONTATO)
 					WHERE vp.EMPRESA = :empresa AND
