@@ -401,11 +401,11 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 // updated above.
                 for (int indice = 0; indice < duracaoTestDrive - 1; indice++)
                 {
-                    // Each further slot only advances by the minute part of TempoAtendimento. With
+                    // Each further slot advances by the hour and minute parts of TempoAtendimento. With
                     // 00:30 and a duration of 3, the rows are 10:00 (written above), then 10:30
                     // and 11:00. An existing row at that time is set to 'F'; otherwise a new 'A'
                     // row is inserted.
-                    dataAgendaTestDriveLoop = dataAgendaTestDriveLoop.AddMinutes(tempoAtendimento.Minute);
+                    dataAgendaTestDriveLoop = dataAgendaTestDriveLoop.AddHours(tempoAtendimento.Hour).AddMinutes(tempoAtendimento.Minute);
                     if (db.GetScalar<int>(
                         $" SELECT  COUNT(1)" +
                         $"	     FROM VEI_AGENDA_TESTDRIVE " +
@@ -858,7 +858,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 // The follow-up user defaults to the logged-in user. It is replaced by the user
                 // linked to the seller when one exists.
                 var usuarioContato2 = usuario;
-                var usuarioContato = db.GetScalar<object>($" SELECT USUARIO FROM FAT_VENDEDOR " +
+                var usuarioContato = !vendedor.HasValue ? null : db.GetScalar<object>($" SELECT USUARIO FROM FAT_VENDEDOR " +
                     $" WHERE EMPRESA  = {empresa}" +
                     $"   AND REVENDA  = {revenda}" +
                     $"   AND VENDEDOR = {vendedor}");
@@ -873,7 +873,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 // is found.
                 var tabModeloTDrive = db.GetScalar<object>($" SELECT PRECO_PUBLICO FROM VEI_MODELO " +
                      $" WHERE EMPRESA = {empresa}" +
-                     "  AND MODELO =   " + modelo);
+                     "  AND MODELO =   '" + EscaparTexto(codModelo) + "'");
                 if (tabModeloTDrive != null)
                 {
                     preco = Convert.ToDouble(tabModeloTDrive);
