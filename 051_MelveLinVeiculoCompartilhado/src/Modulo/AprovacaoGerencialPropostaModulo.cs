@@ -195,7 +195,7 @@ public class AprovacaoGerencialPropostaModulo : BaseModulo
                 {
                     if (item.PropostaFib.HasValue)
                     {
-                        var cancelarVendaFibResult = new FibBrasilService().CancelarPedido(model.Empresa, model.Revenda, item.Proposta);
+                        var cancelarVendaFibResult = new FibBrasilService().CancelarPedido(item.Empresa, item.Revenda, item.Proposta);
 
                         // A non-empty result from the external cancellation is treated as failure.
                         // It only produces a warning, so the local rejection still stands.
