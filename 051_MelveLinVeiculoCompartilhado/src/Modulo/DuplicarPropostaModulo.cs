@@ -412,7 +412,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                                                     NEGOCIACAO_FINAL = {negociacaoFinal}
                                                 WHERE EMPRESA = :Empresa
                                                   AND REVENDA = :Revenda
-                                                  AND PROPOSTA = :Proposta";
+                                                  AND PROPOSTA = {novoNegociacao}";
 
                                 DbContext.Execute(sql, stats, conexao);
                             }
@@ -483,13 +483,17 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
 					                                                                REVENDA,
 					                                                                PROPOSTA,
 					                                                                MODELO,
-					                                                                OPCIONAL) VALUES (:Empresa,
-					                                                                :Revenda,
+					                                                                OPCIONAL) SELECT EMPRESA,
+					                                                                REVENDA,
 					                                                                {novoNegociacao},
-					                                                                :Modelo,
-					                                                                :Opcional)";
+					                                                                MODELO,
+					                                                                OPCIONAL
+					                                                                FROM VEI_PROPOSTA_OPC_VEIC
+					                                                                WHERE EMPRESA = :Empresa
+					                                                                  AND REVENDA = :Revenda
+					                                                                  AND PROPOSTA = :Proposta";
 
-                                    DbContext.Execute(sql, vPropOpcVeic, conexao);
+                                    DbContext.Execute(sql, stats, conexao);
                                 }
                             }
 
