@@ -306,8 +306,8 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 {
                     // Telephone text is built as area code, "/", then number, for example
                     // "11/33334444". Missing parts show "Não possui" individually.
-                    var dddRevenda = string.IsNullOrEmpty(clsRevenda.DddTelefone.ToString()) ? "Não possui" : clsRevenda.DddTelefone.ToString();
-                    var telefoneRevenda = string.IsNullOrEmpty(clsRevenda.Telefone.ToString()) ? "Não possui" : clsRevenda.Telefone.ToString();
+                    var dddRevenda = string.IsNullOrEmpty(clsRevenda?.DddTelefone.ToString()) ? "Não possui" : clsRevenda.DddTelefone.ToString();
+                    var telefoneRevenda = string.IsNullOrEmpty(clsRevenda?.Telefone.ToString()) ? "Não possui" : clsRevenda.Telefone.ToString();
                     textoSubstituir = textoSubstituir.Replace("<TELEFONE-REVENDA>", dddRevenda + "/" + telefoneRevenda);
                 }
                 if (textoSubstituir.Contains("<DATA-CONTRATO>"))
@@ -543,7 +543,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 // When ValorTotal is null the guard skips the replacement, so the token stays in
                 // the document. The inner null branch is never reached.
                 if (textoSubstituir.Contains("<VALOR-VENDA>") && request.ValorTotal != null)
-                    textoSubstituir = textoSubstituir.Replace("<VALOR-VENDA>", request.ValorTotal == null ? "Não possui" : Convert.ToUInt64(request.ValorTotal).ToString("##,###,###,##0.00"));
+                    textoSubstituir = textoSubstituir.Replace("<VALOR-VENDA>", request.ValorTotal == null ? "Não possui" : Convert.ToDecimal(request.ValorTotal).ToString("##,###,###,##0.00"));
                 // The "extenso" token receives the same numeric formatting as <VALOR-VENDA>, not a
                 // written-out amount.
                 if (textoSubstituir.Contains("<VALOR-VENDA-EXTENSO>") && request.ValorTotal != null)
@@ -556,8 +556,8 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                     foreach (var item in contaCorrente)
                     {
                         string numeroPagamento = string.IsNullOrEmpty(item.NumeroPagamento.ToString()) ? "Não possui" : item.NumeroPagamento.ToString();
-                        string desPagamento = !string.IsNullOrEmpty(item.DesPagamento.ToString()) ? item.DesPagamento.ToString() : "Não possui";
-                        string identificacao = !string.IsNullOrEmpty(item.Identificacao.ToString()) ? item.Identificacao.ToString() : "Não possui";
+                        string desPagamento = !string.IsNullOrEmpty(item.DesPagamento?.ToString()) ? item.DesPagamento.ToString() : "Não possui";
+                        string identificacao = !string.IsNullOrEmpty(item.Identificacao?.ToString()) ? item.Identificacao.ToString() : "Não possui";
                         string valPagamento = string.IsNullOrEmpty(item.ValPagamento.ToString()) ? "Não possui" : Convert.ToUInt64(item.ValPagamento).ToString("##,###,###,##0.00");
                         string dtaVencimento = (item.DtaVencimento == null) ? "Não possui" : ((DateTime)item.DtaVencimento).ToString("dd/MM/yyyy HH:mm:ss");
 
@@ -569,7 +569,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                     textoSubstituir = textoSubstituir.Replace("<CONDICAO-PAGAMENTO>", textoContaCorrente);
                 }
                 if (textoSubstituir.Contains("<NEGOCIO-COEFICIENTE>"))
-                    textoSubstituir = textoSubstituir.Replace("<NEGOCIO-COEFICIENTE>", neg.FatorParcela == null ? "Não possui" : Convert.ToUInt64(neg.FatorParcela).ToString("#0.0000000"));
+                    textoSubstituir = textoSubstituir.Replace("<NEGOCIO-COEFICIENTE>", neg.FatorParcela == null ? "Não possui" : Convert.ToDecimal(neg.FatorParcela).ToString("#0.0000000"));
                 if (textoSubstituir.Contains("<NEGOCIO-VALOR>"))
                     textoSubstituir = textoSubstituir.Replace("<NEGOCIO-VALOR>", request.ValorTotal == null ? "Não possui" : Convert.ToUInt64(request.ValorTotal).ToString("##,###,###,##0.00"));
                 if (textoSubstituir.Contains("<NEGOCIO-ENTRADA>"))
@@ -792,12 +792,11 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 // GER_USUARIO row.
                 if (textoSubstituir.Contains("<NOME_GERENTE>"))
                     textoSubstituir = textoSubstituir.Replace("<NOME_GERENTE>", gerente);
-                // totAdiantamento is declared outside the line loop and never reset. If
-                // <VAL_ADIANTAMENTO> appears on two lines, the second line shows the advances
-                // counted twice. For example, one 1000.00 advance prints "1,000.00" on the first
-                // line and "2,000.00" on the second.
+                // totAdiantamento is declared outside the line loop and reset on every line that
+                // holds <VAL_ADIANTAMENTO>, so each such line shows the same advance total.
                 if (textoSubstituir.Contains("<VAL_ADIANTAMENTO>"))
                 {
+                    totAdiantamento = 0;
                     foreach (var item in contaCorrente)
                     {
                         // Only payments whose condition has TIPO_PAGTO "A" and a positive value
