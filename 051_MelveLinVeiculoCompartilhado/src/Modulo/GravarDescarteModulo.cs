@@ -118,13 +118,12 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                     }
                 }
 
-                // A Procon request sets ACEITA_CONTATADO to 'S'. When InativarCliente is also set,
-                // the later update overwrites it with 'N', so the order of the two updates decides
-                // the final value.
+                // A Procon request sets ACEITA_CONTATADO to 'N'. When InativarCliente is also set,
+                // the later update writes the same 'N' again.
                 if (dados.Procon)
                 {
                     DbContext.Execute(@"update FAT_CLIENTE set PROCON = 'S',
-                                             ACEITA_CONTATADO = 'S'
+                                             ACEITA_CONTATADO = 'N'
                                             where CLIENTE = :Cliente",
                     new { dados.Cliente });
                 }
@@ -297,6 +296,10 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 {
                     throw new BeltaroException("Operação nâo permitida");
                 }
+            }
+            catch (BeltaroException)
+            {
+                throw;
             }
             catch (Exception ex)
             {
