@@ -322,11 +322,11 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                         // The allowed transaction codes are joined straight into the SQL text
                         // rather than bound, in the same user-over-group order as the in-memory
                         // filter above.
-                        sqlFiltroTransacao = " and TIPO_TRANSACAO in (" + string.Join(',', transacoesPermitidasGrupoUsuario.TipoTransacaoUsuario) + ") ";
+                        sqlFiltroTransacao = " and CF.TIPO_TRANSACAO in (" + string.Join(',', transacoesPermitidasGrupoUsuario.TipoTransacaoUsuario) + ") ";
                     }
                     else if (transacoesPermitidasGrupoUsuario.TipoTransacaoGrupo != null && transacoesPermitidasGrupoUsuario.TipoTransacaoGrupo.Length > 0)
                     {
-                        sqlFiltroTransacao = " and TIPO_TRANSACAO in (" + string.Join(',', transacoesPermitidasGrupoUsuario.TipoTransacaoGrupo) + ") ";
+                        sqlFiltroTransacao = " and CF.TIPO_TRANSACAO in (" + string.Join(',', transacoesPermitidasGrupoUsuario.TipoTransacaoGrupo) + ") ";
                     }
                 }
                 sqlRefNCMCodTrib += sqlFiltroTransacao;
