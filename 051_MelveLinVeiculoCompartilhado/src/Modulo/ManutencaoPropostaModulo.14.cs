@@ -76,11 +76,11 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
             }
 
             // If the negotiation reservation mode is anything other than "A" and the user did not
-            // confirm, success is reported without any database change, so no reservation is
+            // confirm, an empty message is returned without any database change, so no reservation is
             // written in that case.
             if (!paramVeiComp.ReservaNegociacao.Equals("A") && !(request.PerguntaReservarVeiculo ?? "N").Equals("S"))
             {
-                return "Veículo reservado.";
+                return "";
             }
 
             var sql = @"   SELECT  FV.NOME
