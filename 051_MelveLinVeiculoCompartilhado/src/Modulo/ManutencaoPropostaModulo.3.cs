@@ -50,7 +50,7 @@ public partial class ManutencaoPropostaModulo : BaseModulo
 
                     // This is a substring match on the AreaAtuacao text, so a town whose name
                     // appears anywhere inside it counts as in the area.
-                    if (VeiParametros.AreaAtuacao.IndexOf(Municipio) < 0)
+                    if (Municipio == null || VeiParametros.AreaAtuacao.IndexOf(Municipio) < 0)
                     {
                         Lst.AddMessage("Município deste cliente, " + Municipio + " não pertence a Área de Atuação da Revenda!");
                         Lst.AddMessage("Área de Atuação: " + VeiParametros.AreaAtuacao);
