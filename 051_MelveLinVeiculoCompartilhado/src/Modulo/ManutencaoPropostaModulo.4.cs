@@ -342,7 +342,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                             sMmtAux = datasetCli.MunicipioCobranca;
                         }
 
-                        if (sMmtAux != null && sMmtAux.IndexOf(datasetParamVei.AreaAtuacao) > -1)
+                        if (sMmtAux != null && datasetParamVei.AreaAtuacao.IndexOf(sMmtAux) == -1)
                         {
                             throw new BeltaroException("Município deste cliente, " + sMmtAux +
                                                    " não pertence a área de Atuação da Revenda! área de Atuação: " + datasetParamVei.AreaAtuacao, null, 412);
@@ -400,8 +400,15 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
 
                         if (propostaContato != null)
                         {
-                            DbContext.Execute("Update CAC_CONTATO set DEPARTAMENTO = :Departamento, FORMA_CONTATO = :FormaContato where CONTATO = :Contato",
-                                propostaContato, commit: true);
+                            DbContext.Execute("Update CAC_CONTATO set DEPARTAMENTO = :Departamento, FORMA_CONTATO = :FormaContato where EMPRESA = :Empresa and REVENDA = :Revenda and CONTATO = :Contato",
+                                new
+                                {
+                                    Empresa = dados.Empresa,
+                                    Revenda = dados.Revenda,
+                                    Contato = dados.Negociacao.Contato,
+                                    Departamento = dados.Departamento,
+                                    FormaContato = dados.FormaContato
+                                }, commit: true);
                         }
 
                     }
@@ -595,6 +602,10 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                         {
                             throw new BeltaroException("Inclusão de proposta de compra (Veículos Novos) deve \n" +
                                                 "                                    ser realizada apenas através do sistema SalesForce.", null, 412);
+                        }
+                        else
+                        {
+                            bVeiVeicGM = true;
                         }
                     }
                 }
@@ -1141,18 +1152,19 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                         sqlFechaCac += ",STATUS_LEADS = 6 ";
                     }
 
-                    sqlFechaCac += "where EMPRESA = :Empresa and REVENDA = :Revenda and CONTATO = :Contato";
+                    sqlFechaCac += " where EMPRESA = :Empresa and REVENDA = :Revenda and CONTATO = :Contato";
 
                     DbContext.Execute(sqlFechaCac,
                           new
                           {
                               Empresa = dados.Empresa,
                               Revenda = dados.Revenda,
-                              Contato = dados.Negociacao.Contato
+                              Contato = dados.Negociacao.Contato,
+                              agora = sAgora
                           });
                 }
 
-                int iMaximaProv = DbContext.ObterScalar<int>(@"select  PROVIDENCIA
+                int iMaximaProv = DbContext.ObterScalar<int>(@"select  max(PROVIDENCIA) PROVIDENCIA
                                                                   from CAC_PROVIDENCIA
                                                                  where EMPRESA = :Empresa 
                                                                    and REVENDA = :Revenda
@@ -1163,19 +1175,20 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                                       Revenda = dados.Revenda,
                                       CodContato = iContatoAux
                                   });
+                iLcProximo = iMaximaProv + 1;
 
                 sqlFechaCac = "";
                 if (datasetContato != null)
                 {
                     sqlFechaCac = "INSERT INTO CAC_PROVIDENCIA(EMPRESA,REVENDA,CONTATO,PROVIDENCIA,USUARIO,FORMA_CONTATO,TIPO_PROVIDENCIA,SUB_TIPO_PROVIDENCIA,DTA_PROVIDENCIA,DES_PROVIDENCIA,ATIVO_PASSIVO,USUARIO_ENCAMINHADO)" +
-                        $"VALUES (:Empresa,:Revenda,:Contato,:VProximo,:Usuario,:FormaContato,'F','P',:DtaFechamento,'CANCELAMENTO DA PROPOSTA NR.[{dados.Proposta}]'";
+                        $"VALUES (:Empresa,:Revenda,:Contato,:VProximo,:Usuario,:FormaContato,'F','P',:DtaFechamento,'CANCELAMENTO DA PROPOSTA NR.[{dados.Proposta}]','P',:Usuario)";
 
                     if (!string.IsNullOrEmpty(dados.Concessionaria))
                     {
                         sqlFechaCac =
                         "INSERT INTO CAC_PROVIDENCIA(EMPRESA,REVENDA,CONTATO,PROVIDENCIA,USUARIO,FORMA_CONTATO,TIPO_PROVIDENCIA,SUB_TIPO_PROVIDENCIA,DTA_PROVIDENCIA,DES_PROVIDENCIA,ATIVO_PASSIVO,USUARIO_ENCAMINHADO,CONCESSIONARIA)" +
                         $"VALUES (:Empresa,:Revenda,:Contato,:VProximo,:Usuario,:FormaContato,'F','P',:DtaFechamento,'CANCELAMENTO DA PROPOSTA NR.[{dados.Proposta}]'," +
-                        "Concessionaria";
+                        "'P',:Usuario,:Concessionaria)";
                     }
 
                     if (dados.Motivo != null)
@@ -1193,6 +1206,12 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                                        new
                                        {
                                            dados = dados,
+                                           Empresa = dados.Empresa,
+                                           Revenda = dados.Revenda,
+                                           Contato = dados.Negociacao.Contato,
+                                           VProximo = iLcProximo,
+                                           Usuario = dados.Negociacao.Usuario,
+                                           Concessionaria = dados.Concessionaria,
                                            FormaContato = iFormaContatooOld,
                                            DtaFechamento = dDtaFechamentoOld
                                        });
@@ -1343,25 +1362,26 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 var sAgora = DateTime.Now;
                 var dtaFimReserva = sAgora.AddDays(datasetParamVei.TempoMaximoReserva);
                 DbContext.Execute(@"update VEI_VEICULO 
-                                        set CLIENTE_RESERVA          = :Cliente
-                                            EMPRESA_VENDEDOR_RESERVA = :Empresa
-                                            REVENDA_VENDEDOR_RESERVA = :Revenda
-                                            VENDEDOR_RESERVA         = :Vendedor
-                                            DTA_FIM_RESERVA          = :dtaFimReserva
-                                            DTA_RESERVA              = :agora
-                                            RESERVADO                = 'S, '
-                                            OBSERVACAO_RESERVA       = 'RESERVA ATENDIMENTO SALESFORCE'
-                                            MODALIDADE_VENDA_LORNEREN   = :ModalidadeVendaLorneren
+                                        set CLIENTE_RESERVA          = :Cliente,
+                                            EMPRESA_VENDEDOR_RESERVA = :Empresa,
+                                            REVENDA_VENDEDOR_RESERVA = :Revenda,
+                                            VENDEDOR_RESERVA         = :Vendedor,
+                                            DTA_FIM_RESERVA          = :dtaFimReserva,
+                                            DTA_RESERVA              = :agora,
+                                            RESERVADO                = 'S',
+                                            OBSERVACAO_RESERVA       = 'RESERVA ATENDIMENTO SALESFORCE',
+                                            MODALIDADE_VENDA_LORNEREN   = :ModalidadeVendaLorneren,
                                             QTD_PARCELAS             = :QtdParcelas
                                     where EMPRESA = :Empresa
-                                    '   and VEICULO = :Veiculo",
+                                       and VEICULO = :Veiculo",
                   new
                   {
                       Cliente = dados.Negociacao.Cliente,
                       Empresa = dados.Empresa,
                       Revenda = dados.Revenda,
                       Vendedor = dados.Negociacao.Vendedor,
-                      sAgora,
+                      Veiculo = dados.Negociacao.Veiculo,
+                      agora = sAgora,
                       dtaFimReserva = dtaFimReserva,
                       dados.ModalidadeVendaLorneren,
                       dados.QtdParcelas
