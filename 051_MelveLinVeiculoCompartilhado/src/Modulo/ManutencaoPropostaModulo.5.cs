@@ -228,6 +228,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 {
                     // Only payments with a positive card cost set the value that is written for
                     // this payment.
+                    wValTaxaCartao = null;
                     if (pagamento.ValCustoTaxaCartao > 0)
                     {
                         wValTaxaCartao = Convert.ToDecimal(pagamento.ValCustoTaxaCartao);
@@ -237,11 +238,11 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                     {
                         if (wValTaxaCartao > 0)
                         {
-                            // TaxaCartao is passed as false, so GravaRetornoFin records the
-                            // financing company as the return's customer, not the customer given
-                            // here.
+                            // TaxaCartao is passed as true, so GravaRetornoFin records the
+                            // customer given here as the return's customer, not the financing
+                            // company.
                             GravaRetornoFin(parametros.Empresa, parametros.Revenda, proposta, negociacao, parametros.ContaRetornoTaxaCartao,
-                                "Taxa de Cartão de Crédito", wValTaxaCartao, cliente, 0, false, transaction);
+                                "Taxa de Cartão de Crédito", wValTaxaCartao, cliente, 0, true, transaction);
                         }
                     }
                 }
@@ -501,24 +502,35 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                     vOrigemRetorno = "FI_INTEGRACAO";
                 }
             }
-            if (!GravaRetornoFin(
-                vNegociacao.Empresa,
-                vNegociacao.Revenda,
-                vNegociacao.Proposta,
-                vNegociacao.Negociacao,
-                Convert.ToInt32(wClienteRetorno),
-                ContaFi,
-                DescricaoFi,
-                ValorFi,
-                vComissao,
-                DateTime.Now,
-                vOrigemRetorno,
-                wTipo,
-                transaction))
-            {   
-                // A false result from the overload becomes a 412 error, so the commit below is
-                // never reached.
-                throw new BeltaroException("Erro na gravação do retorno de financiamento. Vide log de erros.", null, 412);
+            try
+            {
+                if (!GravaRetornoFin(
+                    vNegociacao.Empresa,
+                    vNegociacao.Revenda,
+                    vNegociacao.Proposta,
+                    vNegociacao.Negociacao,
+                    Convert.ToInt32(wClienteRetorno),
+                    ContaFi,
+                    DescricaoFi,
+                    ValorFi,
+                    vComissao,
+                    DateTime.Now,
+                    vOrigemRetorno,
+                    wTipo,
+                    wTransao))
+                {   
+                    // A false result from the overload becomes a 412 error, so the commit below is
+                    // never reached.
+                    throw new BeltaroException("Erro na gravação do retorno de financiamento. Vide log de erros.", null, 412);
+                }
+            }
+            catch
+            {
+                if (transaction == null)
+                {
+                    DbContext.RollbackTransaction(wTransao);
+                }
+                throw;
             }
 
             if (transaction == null)
