@@ -70,7 +70,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 }
             }
 
-            if (!string.IsNullOrEmpty(modalidadesObrig) && utilizaModalidade == "S")
+            if (!string.IsNullOrEmpty(modalidadesObrig.Replace(",", "").Trim()) && utilizaModalidade == "S")
             {
                 // After the removals only separators may be left, for example ",,". The filtered
                 // result decides what the message shows.
@@ -177,17 +177,14 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
 
 
             // The next sequence is the highest existing one plus one. For example, a MAX of 3
-            // gives 4. When the query yields 0, the value is kept as 0 rather than incremented.
+            // gives 4. When the query yields 0, because no return exists yet, the sequence is 1.
             _sequencia = DbContext.ObterScalar<int>(@"SELECT MAX(SEQUENCIA) SEQUENCIA FROM VEI_RETORNO
 						                                 WHERE EMPRESA    = :empresa
 						                                   AND REVENDA    = :revenda
 						                                   AND PROPOSTA   = :proposta
 						                                   AND NEGOCIACAO = :negociacao", new { empresa, revenda, proposta, negociacao }, transaction);
 
-            if (_sequencia != 0)
-            {
-                _sequencia++;
-            }
+            _sequencia++;
             // Only a negotiation that already has a return reaches this branch. The action is
             // chosen here: "I" inserts a new return row and its account line, "D" adds only the
             // account line, "A" updates the line's value, and "N" writes nothing.
@@ -203,6 +200,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                                                              AND VRT.REVENDA      = VRC.REVENDA 
                                                              AND VRT.PROPOSTA     = VRC.PROPOSTA 
                                                              AND VRT.NEGOCIACAO   = VRC.NEGOCIACAO 
+                                                             AND VRT.SEQUENCIA    = VRC.SEQUENCIA
                                                              AND VRC.TIPO_LCTO    = :sLcTipo
                                                              AND VRC.CONTA        =:contaFi"
                                                             ,
@@ -230,6 +228,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                         if (Convert.ToString(_vrt["FIB_INTEGRADO"]) == "S")
                     {
                         acaoExecutar = "A";
+                        _sequencia = Convert.ToInt32(_vrt["SEQUENCIA"]);
                     }
                     else
                     {
@@ -255,9 +254,11 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                     else
                         _sqlEMensagem += " AND CLIENTE = :financeira";
 
-                    if (DbContext.ObterScalar<int>(_sqlEMensagem, new { empresa, revenda, proposta, negociacao, vTipoRetorno = _tipoRetorno, financeira }, transaction) > 0)
+                    var _sequenciaEncontrada = DbContext.ObterScalar<int>(_sqlEMensagem, new { empresa, revenda, proposta, negociacao, vTipoRetorno = _tipoRetorno, financeira }, transaction);
+                    if (_sequenciaEncontrada > 0)
                     {
                         acaoExecutar = "D";
+                        _sequencia = _sequenciaEncontrada;
                     }
                 }
             }
@@ -316,8 +317,8 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                      CNPUtils.AddSql(fiIntegradoTaxaAcessorios, "A") +
                      CNPUtils.AddSql(DateTime.Now.ToString("yyyy-MM-dd"), "D")) + ")", new { vTipoRetorno = _tipoRetorno, descricaoFi }, transaction);
             }
-            // The "D" case adds an account line to the return found for this client. Note that
-            // _sequencia here is still the computed next value, not the value that query read.
+            // The "D" case adds an account line to the return found for this client, under the
+            // sequence that query read.
             if ((acaoExecutar == "I") || (acaoExecutar == "D"))
             {
 
@@ -403,7 +404,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 {
                     // This matches the "MOD." identification written on payments created from a
                     // modality.
-                    identificado = $"MOD.{dados.CodModalidade+dados.Sequencia}";
+                    identificado = $"MOD.{dados.CondPagamento+dados.Sequencia}";
                 }
                 if (item.ModalidadeSeq == (dados.CodModalidade + Convert.ToInt64(dados.Sequencia)) || item.Identificacao == identificado)
                 {
@@ -438,12 +439,11 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 }
                 if (item.CondPagamento != null && VerificaCondModalidade(Empresa, Revenda, Proposta, Negociacao, item) == false && pagamentos != null)
                 {
-                    // One payment row is inserted for each existing payment. Each row is numbered
-                    // one after the payment it was derived from. For example, existing payment 2
-                    // yields number 3.
-                    foreach (var item2 in pagamentos)
+                    // One payment row is inserted, numbered one after the highest payment number
+                    // used so far. For example, a highest existing payment 2 yields number 3.
+                    foreach (var item2 in pagamentos.OrderByDescending(p => p.NumeroPagamento).Take(1))
                     {
-                        ProxPagamento = item2.NumeroPagamento + 1;
+                        ProxPagamento = Math.Max(ProxPagamento, item2.NumeroPagamento) + 1;
                         colunasCondicao = "";
                         valoresCondicao = "";
 
@@ -509,7 +509,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                                                                             , new
                                                                             {
                                                                                 Empresa = Empresa,
-                                                                                Condicao = item2.Condicao
+                                                                                Condicao = item.CondPagamento
                                                                             }, transaction);
 
                         // The condition columns are added only when the condition exists, so an
