@@ -184,14 +184,15 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                     GravaPedido(ManterProposta, Proposta, false);
                 }
 
-                // Commit happens before the factory notification, so a failure in the
-                // lead-campaign step below is caught, logs a rollback on an already-committed
-                // transaction and still reports an error although the proposal was saved.
+                // Commit happens before the factory notification; a failure in the
+                // lead-campaign step below does not undo or fail the saved proposal.
                 conexao.FazCommit();
                 conexao.FechaConexao();
 
                 Conexao.obj.FechaConexao();
 
+                try
+                {
                 // Lead notification runs only when the contact's origin matches the form of
                 // contact configured for TDOS leads at this resale.
                 MelveLin.Fabrica.Selrozo.Modulos.ToyLeadsEntradaModulo toyLeadEntrada = new Fabrica.Selrozo.Modulos.ToyLeadsEntradaModulo();
@@ -218,6 +219,11 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                             Observacao = "Proposta em andamento " + ManterProposta.MemoObs
                         });
                     }
+                }
+                }
+                catch (Exception)
+                {
+                    // The proposal is already committed; the lead notification is best-effort.
                 }
 
                 return Proposta;
