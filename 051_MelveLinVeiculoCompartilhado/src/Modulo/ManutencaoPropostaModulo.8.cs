@@ -167,7 +167,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                     decimal? result1 = valorTotal;
                     decimal? result2 = aliqIcms / multiplicadorAliquota;
                     decimal? result3 = result1 * result2;
-                    Math.Round(result3.Value, 2);
+                    Math.Round(result3 ?? 0, 2);
                     baseIcmsRetidoResult = resultMoveCapaAux.ValBaseIcmRetido;
                     valIcmsRetidoResult = resultMoveCapaAux.ValIcmsRetido;
                     // A negative or absent retained value zeroes both fields. This keeps the
