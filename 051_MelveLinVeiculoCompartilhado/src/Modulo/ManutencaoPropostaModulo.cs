@@ -297,7 +297,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
 
                 if (!string.IsNullOrEmpty(ManterProposta.Veiculo))
                 {
-                    ValidarDadosVeiculo(ref exception, ManterProposta.Empresa, ManterProposta.Revenda, ManterProposta.Veiculo, ManterProposta.EmpresaVeiculo, ManterProposta.Usuario.Value, ManterProposta.Contato, 'E');
+                    ValidarDadosVeiculo(ref exception, ManterProposta.Empresa, ManterProposta.Revenda, ManterProposta.Veiculo, ManterProposta.EmpresaVeiculo, ManterProposta.Usuario.GetValueOrDefault(), ManterProposta.Contato, 'E');
                 }
 
                 int NroProposta = 0;
@@ -655,7 +655,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
             }
             else
             {
-                if (CNPUtils.CompareValue(ManterProposta.ValTotal, (ManterProposta.ValEntrada + (ManterProposta.SaldoFinanciar ?? 0)), 0.001) != 0)
+                if (CNPUtils.CompareValue((ManterProposta.ValTotal + ValTroca), (ManterProposta.ValEntrada + (ManterProposta.SaldoFinanciar ?? 0)), 0.001) != 0)
                 {
                     Exception.AddMessage("Somatório das formas de pagamento diferente do valor negociado.");
                 }
