@@ -67,6 +67,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                         :AprFinanciamento,
                         :AprGerencial,
                         :AprFinanceira,
+                        :Status,
                         :DtaNegociacao,
                         :ValFrete,
                         :ValSeguro,
@@ -89,7 +90,8 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                         :ValPisSubstTributaria,
                         :ValCofinsSubstTributa,
                         :ValBasePcc,
-                        :ValCsll)";
+                        :ValCsll,
+                        :IcmsdesoneradoDescontadonota)";
             {
 
                 // Any failure from the insert becomes one BeltaroException with a fixed message.
