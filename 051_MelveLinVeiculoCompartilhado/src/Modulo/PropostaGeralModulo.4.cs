@@ -68,7 +68,8 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 string situacao = DbContext.ObterScalar<string>(@"SELECT	SITUACAO
 																	FROM	VEI_PROPOSTA
 																	WHERE	EMPRESA = :Empresa
-																		AND		REVENDA = :Revenda", request) ?? "";
+																		AND		REVENDA = :Revenda
+																		AND		PROPOSTA = :Proposta", request) ?? "";
                 // Reset is shown only when the situation read is exactly "0".
                 retorno.BtnResetFandiVisivel = situacao.Equals("0");
 
@@ -289,7 +290,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
 				                                                      and VDNL.ID_NEGOCIACAO = :IdNegociacao ",
 							    new { empresa,
 						    revenda,
-						    row.IdNegociacao
+						    IdNegociacao = row?.IdNegociacao
 					    });
 
                 // When no negotiation row is found, grpDDXSinal is left unchanged.
