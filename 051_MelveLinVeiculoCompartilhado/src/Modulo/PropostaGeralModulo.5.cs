@@ -800,10 +800,10 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 strQuery += " AND P.PROPOSTA = :Proposta ";
             }
 
-            // Applied only when the invoice lookup returned at least one contact.
-            if (request.NumeroNota != null && !string.IsNullOrEmpty(filtroContatos))
+            // When the invoice lookup returned no contact, no proposal can match.
+            if (request.NumeroNota != null)
             {
-                strQuery += $" AND C.CONTATO IN ({filtroContatos}) ";
+                strQuery += string.IsNullOrEmpty(filtroContatos) ? " AND 1 = 0 " : $" AND C.CONTATO IN ({filtroContatos}) ";
             }
 
             if (!string.IsNullOrEmpty(request.DepartamentoSelecionado))
@@ -1019,7 +1019,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
             }
 
             // VDN is present only when integraDDX is true, and this condition relies on that join.
-            if (!string.IsNullOrEmpty(request.NegociacaoDDX))
+            if (integraDDX && !string.IsNullOrEmpty(request.NegociacaoDDX))
             {
                 strQuery += " and VDN.ID_NEGOCIACAO = :NegociacaoDDX ";
             }
