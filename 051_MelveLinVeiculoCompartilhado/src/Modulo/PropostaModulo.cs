@@ -389,7 +389,10 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
 
             try
             {
-                listaContas.Find(item => item.Conta == contaRetorno.Conta);
+                if (listaContas.Find(item => item.Conta == contaRetorno.Conta) == null)
+                {
+                    throw new KeyNotFoundException();
+                }
             }
             catch (Exception erro)
             {
