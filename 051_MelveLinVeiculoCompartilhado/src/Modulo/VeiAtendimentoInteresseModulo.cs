@@ -357,9 +357,9 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                                 C.DES_COR as CorDesc, 
                                 F.COMBUSTIVEL as Combustivel, 
                                 F.PLACA as Placa, 
-                                CAST('Ficha' AS VARCHAR2(10)) CADASTRO as Cadastro, 
-                                cast(F.DTA_VENDA as DATETIME) DTA_AQUISICAO as DataAquisicao, 
-                                cast('0' as NUMERIC(7)) KILOMETRAGEM as Kilometragem
+                                CAST('Ficha' AS VARCHAR2(10)) as Cadastro, 
+                                cast(F.DTA_VENDA as DATETIME) as DataAquisicao, 
+                                cast('0' as NUMERIC(7)) as Kilometragem
                                 from OFI_FICHA_SEGUIMENTO F, 
                                 OFI_FICHA_PROPRIETARIO P, 
                                 VEI_COR C where F.CHASSI = 
