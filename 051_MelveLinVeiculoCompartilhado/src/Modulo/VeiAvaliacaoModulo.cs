@@ -941,7 +941,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
 
             // Only approved ('A') appraisals of the chassis in this company count. If there are
             // several, which row comes back is not set by any ORDER BY.
-            return DbContext.ExecuteScalar<VeiAvaliacaoModel>(sql, new { empresa, chassi }, transaction);
+            return DbContext.ObterLista<VeiAvaliacaoModel>(sql, new { empresa, chassi }, transaction).FirstOrDefault();
         }
 
         public VeiAvaliacaoModel ObterVeiAvaliacao(int empresa, int avaliacao)
