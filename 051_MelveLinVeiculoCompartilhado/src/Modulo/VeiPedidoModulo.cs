@@ -574,20 +574,20 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
         
 
         /// <summary>
-        /// The input filter is converted into a parameter object before Modelo and Cor get their %
-        /// wrapping, so the LIKE parameters take whatever values that conversion captured. Only
+        /// The input filter is converted into a parameter object after Modelo and Cor get their %
+        /// wrapping, so the LIKE parameters match partial descriptions. Only
         /// situações 0 and 1 are listed.
         /// </summary>
         public List<VeiConsultaVeiculoModel> ObterListaVeiConsultaVeiculoInclusaoPedido(VeiFiltroConsultaVeiculoModel filtro, IDbTransaction transaction = null)
         {
-            dynamic parametro = CNPUtils.GetExpandibleObject(filtro);
-
             // Formata os campos 
             if (!string.IsNullOrEmpty(filtro.Modelo))
                 filtro.Modelo = "%" + filtro.Modelo + "%";
 
             if (!string.IsNullOrEmpty(filtro.Cor))
                 filtro.Cor = "%" + filtro.Cor + "%";
+
+            dynamic parametro = CNPUtils.GetExpandibleObject(filtro);
 
 
             string sql = $@"  select
@@ -1077,10 +1077,10 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
             // Definição da data de validade da reserva do veículo
             if (verificaTempoReserva.TempoMaximoReservaPedido != 0 && registro.ClienteReserva != null && registro.ClienteReserva != 0 && registro.VendedorReserva != null && registro.VendedorReserva != 0)
             {
-                // The condition tests TempoMaximoReservaPedido, but the hours added come from
-                // TempoMaximoReserva. For example, 48 configured hours gives an end date two days
-                // after now.
-                registro.DtaFimReserva = DateTime.Now.AddHours(verificaTempoReserva.TempoMaximoReserva);
+                // The hours added come from TempoMaximoReservaPedido, the same parameter tested
+                // above; when it is not set (null), TempoMaximoReserva is used. For example, 48
+                // configured hours gives an end date two days after now.
+                registro.DtaFimReserva = DateTime.Now.AddHours(verificaTempoReserva.TempoMaximoReservaPedido ?? verificaTempoReserva.TempoMaximoReserva);
             }
         }
 
