@@ -144,7 +144,7 @@ namespace MelveLin.VeiculoCompartilhado.Service
                                         <soapenv:Body>
                                            <q0:reabrirVenda>
                                               <q0:header>
-                                                 <q1:dmsKey> {_dmsKey}</q1:dmsKey>
+                                                 <q1:dmsKey>{_dmsKey}</q1:dmsKey>
                                                  <q1:idLoja>{idLoja}</q1:idLoja>
                                                  <q1:key>{key}</q1:key>
                                               </q0:header>
