@@ -317,8 +317,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
 
         public decimal ValorPagoTitulo(int empresa, int revenda, long contato, int cliente, DbTransaction transaction = null)
         {
-            // The query returns one row per advance title, and ObterScalar takes a single value
-            // from that result.
+            // The query returns one row per advance title, and the rows are summed.
             string sql = @"select coalesce((select  sum(VAL_PAGAMENTO) from FIN_TITULO_PAGAMENTO where EMPRESA = TP.EMPRESA and REVENDA = TP.REVENDA and TITULO = TP.TITULO and DUPLICATA = TP.DUPLICATA and CLIENTE = TP.CLIENTE and TIPO = TP.TIPO), 0)
                          from FIN_TITULO TP where TP.EMPRESA = :Empresa and TP.CLIENTE = :Cliente and TP.TIPO = 'AD' and ((CONTRATO_REVISAO = 0) OR (CONTRATO_REVISAO > 0) and exists( select 1 from OFI_CONTRATO_REVISAO 
                          where CONTRATO = TP.CONTRATO_REVISAO and CLIENTE = TP.CLIENTE and CHASSI = (Select CHASSI from OFI_ATENDIMENTO where EMPRESA = TP.EMPRESA and REVENDA = TP.REVENDA and CONTATO = :Contato)))";
@@ -330,7 +329,7 @@ namespace MelveLin.Pecas.Compartilhado.Modulos
                 sql += " and TP.REVENDA = :Revenda";
             }
 
-            return DbContext.ObterScalar<decimal?>(sql, new { Empresa = empresa, Revenda = revenda, Contato = contato, Cliente = cliente }, transaction).GetValueOrDefault(0);
+            return DbContext.ObterListaScalar<decimal?>(sql, new { Empresa = empresa, Revenda = revenda, Contato = contato, Cliente = cliente }, transaction).Sum().GetValueOrDefault(0);
         }
 
         public decimal ValorUtilizadoTitulo(int empresa, int revenda, int cliente, int origem = 1, string duplicata = null, long? titulo = null, DbTransaction transaction = null)
