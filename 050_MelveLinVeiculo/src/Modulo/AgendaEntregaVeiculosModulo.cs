@@ -2147,7 +2147,7 @@ $@"SELECT EMPRESA Empresa,
             atualizaAgendaModel.TipoVenda = model.Agendamento.TipoVenda;
             atualizaAgendaModel.Observacao = model.Agendamento.Observacao;
 
-            if (buscaAgendaPrevisaoEntrega.AgendaEntregaMultiEmp.Equals("S"))
+            if (buscaAgendaPrevisaoEntrega.AgendaEntregaMultiEmp == "S")
             {
                 atualizaAgendaModel.EmpresaEntrega = model.Empresa;
                 atualizaAgendaModel.RevendaEntrega = model.Revenda;
