@@ -1196,7 +1196,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                         sqlFechaCac =
                         "INSERT INTO CAC_PROVIDENCIA(EMPRESA,REVENDA,CONTATO,PROVIDENCIA,USUARIO,FORMA_CONTATO,TIPO_PROVIDENCIA,SUB_TIPO_PROVIDENCIA,DTA_PROVIDENCIA,DES_PROVIDENCIA,ATIVO_PASSIVO,USUARIO_ENCAMINHADO,CONCESSIONARIA,MOTIVO)" +
                         $"VALUES (:Empresa,:Revenda,:Contato,:VProximo,:Usuario,:FormaContato,'F','P',:DtaFechamento,'CANCELAMENTO DA PROPOSTA NR.[{dados.Proposta}]'," +
-                        $":Concessionaria,:Motivo";
+                        "'P',:Usuario,:Concessionaria,:Motivo)";
                     }
 
                     int iFormaContatooOld = Convert.ToInt32(datasetContato["FORMA_CONTATO"]);
@@ -1212,6 +1212,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                                            VProximo = iLcProximo,
                                            Usuario = dados.Negociacao.Usuario,
                                            Concessionaria = dados.Concessionaria,
+                                           Motivo = dados.Motivo,
                                            FormaContato = iFormaContatooOld,
                                            DtaFechamento = dDtaFechamentoOld
                                        });
