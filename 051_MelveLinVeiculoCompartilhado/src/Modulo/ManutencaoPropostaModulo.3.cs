@@ -37,7 +37,7 @@ public partial class ManutencaoPropostaModulo : BaseModulo
                                         ManterProposta.Revenda,
                                         ManterProposta.Veiculo,
                                         ManterProposta.EmpresaVeiculo,
-                                        ManterProposta.Usuario.Value,
+                                        ManterProposta.Usuario.GetValueOrDefault(),
                                         ManterProposta.Contato,
                                         'A');
 
