@@ -430,9 +430,9 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 if (textoSubstituir.Contains("<LOGRADOURO_EMPREGO_ATUAL>"))
                     textoSubstituir = textoSubstituir.Replace("<LOGRADOURO_EMPREGO_ATUAL>", logradouro_empregoAtual);
                 if (textoSubstituir.Contains("<RENDA-MENSAL>"))
-                    textoSubstituir = textoSubstituir.Replace("<RENDA-MENSAL>", Convert.ToUInt64(rendaMensal).ToString("##,###,###,##0.00"));
+                    textoSubstituir = textoSubstituir.Replace("<RENDA-MENSAL>", Convert.ToDecimal(rendaMensal).ToString("##,###,###,##0.00"));
                 if (textoSubstituir.Contains("<OUTROS-RENDIMENTOS>"))
-                    textoSubstituir = textoSubstituir.Replace("<OUTROS-RENDIMENTOS>", Convert.ToUInt64(outrosRendas).ToString("##,###,###,##0.00"));
+                    textoSubstituir = textoSubstituir.Replace("<OUTROS-RENDIMENTOS>", Convert.ToDecimal(outrosRendas).ToString("##,###,###,##0.00"));
 
                 //ficha de seguimento fim
 
@@ -453,9 +453,9 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                     if (textoSubstituir.Contains("<CARGO-CONJUGE>"))
                         textoSubstituir = textoSubstituir.Replace("<CARGO-CONJUGE>", !string.IsNullOrEmpty(conjuge.Cargo) ? conjuge.Cargo : "Não possui");
                     if (textoSubstituir.Contains("<RENDA-MENSAL-CONJUGE>"))
-                        textoSubstituir = textoSubstituir.Replace("<RENDA-MENSAL-CONJUGE>", Convert.ToUInt64(conjuge.RendaMensal).ToString("##,###,###,##0.00"));
+                        textoSubstituir = textoSubstituir.Replace("<RENDA-MENSAL-CONJUGE>", Convert.ToDecimal(conjuge.RendaMensal).ToString("##,###,###,##0.00"));
                     if (textoSubstituir.Contains("<OUTROS-RENDIMENTO-CONJUGE>"))
-                        textoSubstituir = textoSubstituir.Replace("<OUTROS-RENDIMENTO-CONJUGE>", Convert.ToUInt64(conjuge.OutrosRendimentos).ToString("##,###,###,##0.00"));
+                        textoSubstituir = textoSubstituir.Replace("<OUTROS-RENDIMENTO-CONJUGE>", Convert.ToDecimal(conjuge.OutrosRendimentos).ToString("##,###,###,##0.00"));
                 }
 
                 // The reference list is never null, because the lookup substitutes a one-item list
@@ -547,7 +547,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 // The "extenso" token receives the same numeric formatting as <VALOR-VENDA>, not a
                 // written-out amount.
                 if (textoSubstituir.Contains("<VALOR-VENDA-EXTENSO>") && request.ValorTotal != null)
-                    textoSubstituir = textoSubstituir.Replace("<VALOR-VENDA-EXTENSO>", request.ValorTotal == null ? "Não possui" : Convert.ToUInt64(request.ValorTotal).ToString("##,###,###,##0.00"));
+                    textoSubstituir = textoSubstituir.Replace("<VALOR-VENDA-EXTENSO>", request.ValorTotal == null ? "Não possui" : Convert.ToDecimal(request.ValorTotal).ToString("##,###,###,##0.00"));
                 if (textoSubstituir.Contains("<OBSERVACAO>"))
                     textoSubstituir = textoSubstituir.Replace("<OBSERVACAO>", !string.IsNullOrEmpty(request.Observacao) ? request.Observacao : "");
                 if (textoSubstituir.Contains("<CONDICAO-PAGAMENTO>"))
@@ -558,7 +558,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                         string numeroPagamento = string.IsNullOrEmpty(item.NumeroPagamento.ToString()) ? "Não possui" : item.NumeroPagamento.ToString();
                         string desPagamento = !string.IsNullOrEmpty(item.DesPagamento?.ToString()) ? item.DesPagamento.ToString() : "Não possui";
                         string identificacao = !string.IsNullOrEmpty(item.Identificacao?.ToString()) ? item.Identificacao.ToString() : "Não possui";
-                        string valPagamento = string.IsNullOrEmpty(item.ValPagamento.ToString()) ? "Não possui" : Convert.ToUInt64(item.ValPagamento).ToString("##,###,###,##0.00");
+                        string valPagamento = string.IsNullOrEmpty(item.ValPagamento.ToString()) ? "Não possui" : Convert.ToDecimal(item.ValPagamento).ToString("##,###,###,##0.00");
                         string dtaVencimento = (item.DtaVencimento == null) ? "Não possui" : ((DateTime)item.DtaVencimento).ToString("dd/MM/yyyy HH:mm:ss");
 
                         // Each payment becomes one entry ending in "\n". Inside RTF, a bare
@@ -571,26 +571,25 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 if (textoSubstituir.Contains("<NEGOCIO-COEFICIENTE>"))
                     textoSubstituir = textoSubstituir.Replace("<NEGOCIO-COEFICIENTE>", neg.FatorParcela == null ? "Não possui" : Convert.ToDecimal(neg.FatorParcela).ToString("#0.0000000"));
                 if (textoSubstituir.Contains("<NEGOCIO-VALOR>"))
-                    textoSubstituir = textoSubstituir.Replace("<NEGOCIO-VALOR>", request.ValorTotal == null ? "Não possui" : Convert.ToUInt64(request.ValorTotal).ToString("##,###,###,##0.00"));
+                    textoSubstituir = textoSubstituir.Replace("<NEGOCIO-VALOR>", request.ValorTotal == null ? "Não possui" : Convert.ToDecimal(request.ValorTotal).ToString("##,###,###,##0.00"));
                 if (textoSubstituir.Contains("<NEGOCIO-ENTRADA>"))
                 {
                     var valorFinanciado = neg.ValorFinanciado == null ? 0 : (double)neg.ValorFinanciado;
                     // The down payment is derived as the sale total minus the financed amount,
                     // with a missing financed amount taken as 0. For example, 80000 - 50000 prints
-                    // "30,000.00". A financed amount above the total gives a negative number, and
-                    // Convert.ToUInt64 throws OverflowException.
-                    textoSubstituir = textoSubstituir.Replace("<NEGOCIO-ENTRADA>", request.ValorTotal == null ? "Não possui" : Convert.ToUInt64((request.ValorTotal - valorFinanciado)).ToString("##,###,###,##0.00"));
+                    // "30,000.00". A financed amount above the total gives a negative number.
+                    textoSubstituir = textoSubstituir.Replace("<NEGOCIO-ENTRADA>", request.ValorTotal == null ? "Não possui" : Convert.ToDecimal((request.ValorTotal - valorFinanciado)).ToString("##,###,###,##0.00"));
                 }
                 // This is guarded by request.ValorTotal, not by neg.ValorFinanciado. When the
-                // negotiation has no financed amount, Convert.ToUInt64(null) yields 0 and "0.00"
+                // negotiation has no financed amount, Convert.ToDecimal(null) yields 0 and "0.00"
                 // is printed.
                 if (textoSubstituir.Contains("<NEGOCIO-VALOR-FINANCIADO>"))
-                    textoSubstituir = textoSubstituir.Replace("<NEGOCIO-VALOR-FINANCIADO>", request.ValorTotal == null ? "Não possui" : Convert.ToUInt64(neg.ValorFinanciado).ToString("##,###,###,##0.00"));
+                    textoSubstituir = textoSubstituir.Replace("<NEGOCIO-VALOR-FINANCIADO>", request.ValorTotal == null ? "Não possui" : Convert.ToDecimal(neg.ValorFinanciado).ToString("##,###,###,##0.00"));
                 // The instalment count uses the money format, so 24 instalments print as "24.00".
                 if (textoSubstituir.Contains("<NEGOCIO-PRAZO>"))
                     textoSubstituir = textoSubstituir.Replace("<NEGOCIO-PRAZO>", neg.QtdParcelas == null ? "Não possui" : Convert.ToUInt64(neg.QtdParcelas).ToString("##,###,###,##0.00"));
                 if (textoSubstituir.Contains("<NEGOCIO-PRESTACAO>"))
-                    textoSubstituir = textoSubstituir.Replace("<NEGOCIO-PRESTACAO>", neg.ValorParcelas == null ? "Não possui" : Convert.ToUInt64(neg.ValorParcelas).ToString("##,###,###,##0.00"));
+                    textoSubstituir = textoSubstituir.Replace("<NEGOCIO-PRESTACAO>", neg.ValorParcelas == null ? "Não possui" : Convert.ToDecimal(neg.ValorParcelas).ToString("##,###,###,##0.00"));
                 if (textoSubstituir.Contains("<CODIGO-MODELO>"))
                     textoSubstituir = textoSubstituir.Replace("<CODIGO-MODELO>", !string.IsNullOrEmpty(ven.Modelo) ? ven.Modelo : "Não possui");
                 if (textoSubstituir.Contains("<MODELO>"))
@@ -754,12 +753,10 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                         textoSubstituir = textoSubstituir.Replace($"<ANO-MOD-USADO-TROCA{i}>", string.IsNullOrEmpty(item.AnoModelo.ToString()) ? "Não possui" : item.AnoModelo.ToString());
                         textoSubstituir = textoSubstituir.Replace($"<ANO-FAB-USADO-TROCA{i}>", string.IsNullOrEmpty(item.AnoFabricacao.ToString()) ? "Não possui" : item.AnoFabricacao.ToString());
                         textoSubstituir = textoSubstituir.Replace($"<COMB-USADO-TROCA{i}>", !string.IsNullOrEmpty(item.DesCombustivel) ? item.DesCombustivel : "Não possui");
-                        // Convert.ToUInt64 rounds the decimal to a whole number before formatting,
-                        // so a valuation of 35499.60 prints as "35,500.00". The format has no
-                        // thousands group beyond the one shown, so the grouping follows the
-                        // current culture's separators. A negative valuation throws
-                        // OverflowException.
-                        textoSubstituir = textoSubstituir.Replace($"<AVALIACAO-USADO-TROCA{i}>", Convert.ToUInt64(item.ValAvaliacao).ToString("###,###,#0.00"));
+                        // The valuation keeps its cents, so 35499.60 prints as "35,499.60". The
+                        // format has no thousands group beyond the one shown, so the grouping
+                        // follows the current culture's separators.
+                        textoSubstituir = textoSubstituir.Replace($"<AVALIACAO-USADO-TROCA{i}>", Convert.ToDecimal(item.ValAvaliacao).ToString("###,###,#0.00"));
                         textoSubstituir = textoSubstituir.Replace($"<CHASSI-USADO-TROCA{i}>", !string.IsNullOrEmpty(item.Chassi) ? item.Chassi : "Não possui");
                         textoSubstituir = textoSubstituir.Replace($"<KM-USADO-TROCA{i}>", string.IsNullOrEmpty(item.Km.ToString()) ? "Não possui" : item.Km.ToString());
                         textoSubstituir = textoSubstituir.Replace($"<VERSAO-USADO-TROCA{i}>", !string.IsNullOrEmpty(item.Versao) ? item.Versao : "Não possui");
@@ -809,10 +806,9 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                             totAdiantamento += item.ValPagamento.ToDouble();
                         }
                     }
-                    // The total is a double rounded to a whole number before formatting. For
-                    // example, 1500.40 plus 200.30 gives 1700.70, which prints "1,701.00". A
-                    // negative total throws OverflowException.
-                    textoSubstituir = textoSubstituir.Replace("<VAL_ADIANTAMENTO>", Convert.ToUInt64(totAdiantamento).ToString("##,###,###,##0.00"));
+                    // The total keeps its cents. For example, 1500.40 plus 200.30 gives 1700.70,
+                    // which prints "1,700.70".
+                    textoSubstituir = textoSubstituir.Replace("<VAL_ADIANTAMENTO>", Convert.ToDecimal(totAdiantamento).ToString("##,###,###,##0.00"));
                 }
                 //Fim bloco textoSubstituir
                 retorno.Add(textoSubstituir);
