@@ -943,7 +943,7 @@ namespace MelveLin.Veiculo.Modulo
             {
                 // For vehicles not flagged 'N' and not priced by the pricing module, the
                 // dealership price is used and freight and insurance stay as requested.
-                result.ValVeiculo = veiculo.PrecoConcessionaria.GetValueOrDefault(0);
+                result.ValVeiculo = veiculo?.PrecoConcessionaria.GetValueOrDefault(0) ?? result.ValVeiculo;
             }
 
             return result;
