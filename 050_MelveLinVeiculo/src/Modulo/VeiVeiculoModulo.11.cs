@@ -41,7 +41,7 @@ namespace MelveLin.Veiculo.Modulo
             {
                 AtualizaStatus(model, ", STATUS_FOTO_LATERAL = NULL");
             }
-            else if (fotosAtuais.FotoLateral != null && model.FotoLateral.Length == 0)
+            else if (fotosAtuais.FotoLateral != null && (model.FotoLateral == null || model.FotoLateral.Length == 0))
             {
                 AtualizaStatus(model, ", STATUS_FOTO_LATERAL = 'E' ");
             }
@@ -61,7 +61,7 @@ namespace MelveLin.Veiculo.Modulo
             {
                 AtualizaStatus(model, ", STATUS_FOTO_TRASEIRA = NULL");
             }
-            else if (fotosAtuais.FotoTraseira != null && model.FotoTraseira.Length == 0)
+            else if (fotosAtuais.FotoTraseira != null && (model.FotoTraseira == null || model.FotoTraseira.Length == 0))
             {
                 AtualizaStatus(model, ", STATUS_FOTO_TRASEIRA = 'E' ");
             }
@@ -81,7 +81,7 @@ namespace MelveLin.Veiculo.Modulo
             {
                 AtualizaStatus(model, ", STATUS_FOTO_FRENTE = NULL");
             }
-            else if (fotosAtuais.FotoFrente != null && model.FotoFrente.Length == 0)
+            else if (fotosAtuais.FotoFrente != null && (model.FotoFrente == null || model.FotoFrente.Length == 0))
             {
                 AtualizaStatus(model, ", STATUS_FOTO_FRENTE = 'E' ");
             }
