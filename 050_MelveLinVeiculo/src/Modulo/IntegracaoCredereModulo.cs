@@ -406,10 +406,10 @@ namespace MelveLin.Veiculo.Modulo
                 if (maxSeq != null)
                 {
                     sql = $@"SELECT ID_CREDERE as IdCredere, ID_PROPOSTA_CREDERE as IdPropostaCredere
-                                  from VEI_FORMACAO where SEQUENCIA = {maxSeq} ";
+                                  from VEI_FORMACAO where EMPRESA = :empresa and REVENDA = :revenda and SEQUENCIA = {maxSeq} ";
 
-                    var sqlNegociacao = $"select proposta from VEI_FORMACAO where SEQUENCIA = {maxSeq}";
-                    var negociacao = DbContext.ObterScalar<int?>(sqlNegociacao);
+                    var sqlNegociacao = $"select proposta from VEI_FORMACAO where EMPRESA = :empresa and REVENDA = :revenda and SEQUENCIA = {maxSeq}";
+                    var negociacao = DbContext.ObterScalar<int?>(sqlNegociacao, new { empresa, revenda });
 
                     if(negociacao != null)
                     {
@@ -423,7 +423,7 @@ namespace MelveLin.Veiculo.Modulo
             }
             if (sql != "")
             {
-                var id = DbContext.ObterLista<IdIntegracaoModel>(sql).FirstOrDefault();
+                var id = DbContext.ObterLista<IdIntegracaoModel>(sql, new { empresa, revenda }).FirstOrDefault();
                 if (id == null)
                     throw new BeltaroException($"Simulação Credere não encontrada", statusCode: 412);
 
