@@ -602,7 +602,7 @@ namespace MelveLin.Financeiro.Modulos
             try
             {
                 var senha = BeltaroUtilsComponentes.DeCript(parametros.PasswordCertificado);
-                return new X509Certificate2(parametros.PathCertificado, senha, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
+                return new X509Certificate2(parametros.PathCertificado, senha, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable);
             }
             catch (Exception)
             {
