@@ -592,19 +592,19 @@ namespace MelveLin.Geral
                                 ValorInicial = InstrucaoSQL.ToInt() + 1;
                             }
                             // The sequence allows values from 1 to 999999999, and "start with"
-                            // takes the bound ValorInicial. On Oracle, " order" is appended; SQL
-                            // Server does not get this clause.
+                            // takes ValorInicial, written into the text. On Oracle, " order" is
+                            // appended; SQL Server does not get this clause.
                             InstrucaoSQL = "create sequence " + Campo + "E" + Empresa.ToString() + "R" + Revenda.ToString() + @"
                                   minvalue 1
                                   maxvalue 999999999
-                                  start with :start
+                                  start with " + ValorInicial + @"
                                   increment by 1
                                   cache 20";
                             if (BancoDados == "ORACLE")
                             {
                                 InstrucaoSQL = InstrucaoSQL + " order";
                             }
-                            DbContext.Execute(InstrucaoSQL, new { start = ValorInicial }, Conexao);
+                            DbContext.Execute(InstrucaoSQL, new { }, Conexao);
                             // The sequence list is reloaded after the create.
                             CdsSequences = PovoaCdsSequences(BancoDados, VersaoSQLServer);
                             // The loop draws Incremento + 1 values, and ProximoNumero is
@@ -697,14 +697,14 @@ namespace MelveLin.Geral
                                 InstrucaoSQL = "create sequence " + Campo + "E" + Empresa.ToString() + "R" + Revenda.ToString() + @"
                                   minvalue 1
                                   maxvalue 999999999
-                                  start with :start
+                                  start with " + ValorInicial + @"
                                   increment by 1
                                   cache 20";
                                 if (BancoDados == "ORACLE")
                                 {
                                     InstrucaoSQL = InstrucaoSQL + " order";
                                 }
-                                DbContext.Execute(InstrucaoSQL, new { start = ValorInicial }, Conexao);
+                                DbContext.Execute(InstrucaoSQL, new { }, Conexao);
                                 CdsSequences = PovoaCdsSequences(BancoDados, VersaoSQLServer);
                                 // Incremento + 1 values are drawn, the same as in the other create
                                 // paths. The number returned is ValorInicial, set after both
@@ -730,14 +730,14 @@ namespace MelveLin.Geral
                                 InstrucaoSQL = "create sequence " + Tabela + "E" + Empresa.ToString() + "R" + Revenda.ToString() + @"
                                   minvalue 1
                                   maxvalue 999999999
-                                  start with :start
+                                  start with " + ValorInicial + @"
                                   increment by 1
                                   cache 20";
                                 if (BancoDados == "ORACLE")
                                 {
                                     InstrucaoSQL = InstrucaoSQL + " order";
                                 }
-                                DbContext.Execute(InstrucaoSQL, new { start = ValorInicial }, Conexao);
+                                DbContext.Execute(InstrucaoSQL, new { }, Conexao);
                                 CdsSequences = PovoaCdsSequences(BancoDados, VersaoSQLServer);
                                 for (int j = 1; j <= (Incremento + 1); j++)
                                 {
@@ -780,14 +780,14 @@ namespace MelveLin.Geral
                                 InstrucaoSQL = "create sequence " + Tabela + Campo + "E" + Empresa.ToString() + "R" + Revenda.ToString() + @"
                                   minvalue 1
                                   maxvalue 999999999
-                                  start with :start
+                                  start with " + ValorInicial + @"
                                   increment by 1
                                   cache 20";
                                 if (BancoDados == "ORACLE")
                                 {
                                     InstrucaoSQL = InstrucaoSQL + " order";
                                 }
-                                DbContext.Execute(InstrucaoSQL, new { start = ValorInicial }, Conexao);
+                                DbContext.Execute(InstrucaoSQL, new { }, Conexao);
                                 CdsSequences = PovoaCdsSequences(BancoDados, VersaoSQLServer);
                                 // Incremento + 1 values are drawn, and the number returned is
                                 // ValorInicial.
