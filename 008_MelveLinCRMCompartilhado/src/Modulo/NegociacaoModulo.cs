@@ -552,6 +552,7 @@ namespace MelveLin.CRM.Compartilhado.Modulo
                           V.CHASSI = F.CHASSI
                           AND V.EMPRESA = :empresa
                           AND VC.COR = V.COR
+                          AND VC.EMPRESA = V.EMPRESA
                           AND V.VEICULO = :veiculo";
 
             return this.DbContext.Obter<ObterInfoVeiculoResult>(consulta, new { empresa, veiculo });
