@@ -2035,7 +2035,7 @@ $@"SELECT CAC.VINCULAR_AGENDAS VincularAgendas,
                 throw new BeltaroException($@"Já existe veículo agendado para este usuário nesta mesma data/hora prevista [{buscaAgendaPrevisaoEntrega.Veiculo}].", statusCode: (int)HttpStatusCode.PreconditionFailed);
             }
 
-            if (model.Operacao.Equals("I") && buscaAgendaPrevisaoEntrega.GerarAgendaEntrega.Equals("S"))
+            if (model.Operacao.Equals("I") && buscaAgendaPrevisaoEntrega.GerarAgendaEntrega == "S")
             {
                 barConfirma = true;
             }
