@@ -164,10 +164,6 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 RetornaMovimentoCapaAux resultMoveCapaAux = DbContext.Obter<RetornaMovimentoCapaAux>(queryMovimentoCapaAux, new { empresa = resultVeiculo.EmpresaNfentrada, revenda = resultVeiculo.RevendaNfentrada, nroNotaFiscal = resultVeiculo.NumeroNotaNfentrada, serieNotaFiscal = resultVeiculo.SerieNotaNfentrada, tipoTransacao = resultVeiculo.TipoTransacaoNfentrada, contador = resultVeiculo.ContadorNfentrada });
                 if (resultMoveCapaAux != null)
                 {
-                    decimal? result1 = valorTotal;
-                    decimal? result2 = aliqIcms / multiplicadorAliquota;
-                    decimal? result3 = result1 * result2;
-                    Math.Round(result3 ?? 0, 2);
                     baseIcmsRetidoResult = resultMoveCapaAux.ValBaseIcmRetido;
                     valIcmsRetidoResult = resultMoveCapaAux.ValIcmsRetido;
                     // A negative or absent retained value zeroes both fields. This keeps the
