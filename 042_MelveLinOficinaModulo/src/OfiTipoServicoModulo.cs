@@ -387,12 +387,19 @@ namespace MelveLin.Oficina.Modulo
         /// </summary>
         public void PutOfiTipoServico(OfiTipoServicoModel model, int empresa, int revenda, string tipoServico)
         {
+            model.TipoServico = model.TipoServico.Trim();
+
+            if (!model.ScaContratoManutencao.HasValue)
+            {
+                model.ScaContratoManutencao = 'N';
+            }
+
             var parametros = new
             {
                 EmpresaOld = empresa,
                 RevendaOld = revenda,
                 TipoServicoOld = tipoServico,
-                TipoServico = model.TipoServico.Trim(),
+                model.TipoServico,
                 model.DesTipoServico,
                 model.Produtivo,
                 model.TipoServicoOS,
@@ -420,7 +427,7 @@ namespace MelveLin.Oficina.Modulo
                 model.ClienteFaturamentoPecas,
                 model.ClienteEmissaoNfServicos,
                 model.ClienteFaturamentoServicos,
-                ScaContratoManutencao = model.ScaContratoManutencao ?? 'N',
+                model.ScaContratoManutencao,
                 model.ScaTipoFaturamento,
                 model.SomenteOrgaoPublico,
                 model.FontePagadoraAutoService,
@@ -429,18 +436,8 @@ namespace MelveLin.Oficina.Modulo
                 model.EnviaIndexCxRennotia,
                 model.TipoOsPadraoSelrozo
             };
-            // The before image is read before the update so the log can record the old values. The
-            // parameter object holds the trimmed TipoServico, and the next line trims the model to
-            // match.
+            // The before image is read before the update so the log can record the old values.
             var modelAntigo = this.DbContext.Obter<OfiTipoServicoModel>(GetSelectString() + " where ots.EMPRESA = :EmpresaOld and ots.REVENDA = :RevendaOld and ots.TIPO_SERVICO = :TipoServicoOld", parametros);
-            model.TipoServico = model.TipoServico.Trim();
-
-            // parametros already applies the same 'N' default for the UPDATE. This keeps the model
-            // passed on to the Scania upsert and the log in step with it.
-            if (!model.ScaContratoManutencao.HasValue)
-            {
-                model.ScaContratoManutencao = 'N';
-            }
 
             var command = @"update OFI_TIPO_SERVICO set
                                         TIPO_SERVICO = :TipoServico,
