@@ -33,8 +33,6 @@ public interface ICriptografia
         byte[] returned;
         using (Aes aesAlg = Aes.Create())
         {
-            aesAlg.Key      = key;
-            aesAlg.IV       = iv;
             aesAlg.BlockSize= 128;
             aesAlg.KeySize  = 256;
 
@@ -86,8 +84,6 @@ public interface ICriptografia
         string returned = string.Empty;
         using (Aes aesAlg = Aes.Create())
         {
-            aesAlg.Key = key;
-            aesAlg.IV = iv;
             aesAlg.BlockSize = 128;
             aesAlg.KeySize = 256;
 
