@@ -220,7 +220,7 @@ namespace MelveLin.Pecas.Modulos
             {
                 var totalAliquota = (aliquotasRevenda.AliquotaCofins + aliquotasRevenda.AliquotaCsll + aliquotasRevenda.AliquotaPis) / 100;
                 valorTotalNota = (valorTotal / totalAliquota).Arredonda(2) - 1;
-                valorNotaTributaPisCofins = (valorTotal / totalAliquota).Arredonda(2) - 1;
+                valorNotaTributaPisCofins = valorTotalNota;
                 valorPis = CalculaImpostoPcc(cliente.IncidePisSt, servicoFora, valorNotaTributaPisCofins, aliquotasRevenda.AliquotaPis);
                 valorCofins = CalculaImpostoPcc(cliente.IncideCofinsSt, servicoFora, valorNotaTributaPisCofins, aliquotasRevenda.AliquotaCofins);
                 valorCsll = CalculaImpostoPcc(cliente.IncideCsll, servicoFora, valorTotalNota, aliquotasRevenda.AliquotaCsll);
