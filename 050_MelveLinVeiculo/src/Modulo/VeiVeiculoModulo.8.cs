@@ -430,10 +430,9 @@ namespace MelveLin.Veiculo.Modulo
                     posicaoLeitura++;
                     caracterGeral = descricao.Copy(posicaoLeitura, 1);
                 }
-                if (!string.IsNullOrEmpty(numeros) && descricao.Contains(comparaStrog + numeros + "@>"))
+                string comparaStrog2 = comparaStrog + numeros + "@>";
+                if (!string.IsNullOrEmpty(numeros) && descricao.Contains(comparaStrog2))
                 {
-                    string comparaStrog2 = comparaStrog + numeros + "@>";
-
                     int quantidadeLeitura = numeros.ToInt();
 
                     // The width is applied twice. AlinhaEsq sizes the value to the width, then
