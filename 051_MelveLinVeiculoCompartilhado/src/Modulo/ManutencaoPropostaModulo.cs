@@ -653,13 +653,6 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
             {
                 Exception.AddMessage("Somatório das formas de pagamento diferente do valor negociado.");
             }
-            else
-            {
-                if (CNPUtils.CompareValue((ManterProposta.ValTotal + ValTroca), (ManterProposta.ValEntrada + (ManterProposta.SaldoFinanciar ?? 0)), 0.001) != 0)
-                {
-                    Exception.AddMessage("Somatório das formas de pagamento diferente do valor negociado.");
-                }
-            }
 
             if(ManterProposta.TotalEntrada > 0 && CNPUtils.CompareValue(ManterProposta.ValEntrada, (ManterProposta.TotalEntrada + ValTroca), 0.001) != 0)
             {
