@@ -953,10 +953,6 @@ namespace MelveLin.Veiculo.Modulo
 
             ModificaVeiPreReservaRequest request = DbContext.Obter<ModificaVeiPreReservaRequest>(sqlReservaAtualizar, paramsReservaAtualizar);
 
-            // When true, the loop stops after the first row, so a queue tied to a specific vehicle
-            // hands the car to one customer only.
-            bool retornarNaPrimeiraPreReservaEncontrarVeiculo = false;
-
             string sqlPreReservasVeiculo = "SELECT "
                                                 + @"VPR.ID_PRE_RESERVA AS IdPreReserva,
  		                                        VPR.COD_VEICULO AS CodVeiculo,
@@ -976,14 +972,12 @@ namespace MelveLin.Veiculo.Modulo
             if (VerificarPossuiVeiculoAguardando(request.Empresa, request.CodVeiculo))
             {
                 sqlPreReservasVeiculo += @"WHERE VPR.SITUACAO = 'A' AND VPR.COD_VEICULO =:CodVeiculo AND VPR.EMPRESA = :Empresa ";
-                retornarNaPrimeiraPreReservaEncontrarVeiculo = true;
             }
             else
             {
                 // Its Empresa, Modelo, Cor, AnoFabricacao and NovoUsado parameters are bound from
                 // the row loaded above.
                 sqlPreReservasVeiculo += @"WHERE VPR.SITUACAO !='C' AND VPR.MODELO =:Modelo AND VPR.COR = :Cor AND VPR.ANO_FABRICACAO = :AnoFabricacao AND VPR.NOVO_USADO = :NovoUsado AND TIPO = 'P' AND VPR.EMPRESA = :Empresa ";
-                retornarNaPrimeiraPreReservaEncontrarVeiculo = true;
             }
 
             sqlPreReservasVeiculo += @"ORDER BY VPR.dta_pre_reserva";
@@ -1033,8 +1027,8 @@ namespace MelveLin.Veiculo.Modulo
 
                     this.AtualizarVeiculoNaReserva(veiculoReservaModel, usuario.GetValueOrDefault(), (int)pre_reserva.Revenda);
 
-                    if (retornarNaPrimeiraPreReservaEncontrarVeiculo)
-                        return;
+                    // The loop stops after the first row, so the vehicle goes to one customer only.
+                    return;
                 }
             }
             else
