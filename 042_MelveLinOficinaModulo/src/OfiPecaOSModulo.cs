@@ -1025,7 +1025,8 @@ namespace MelveLin.Oficina.Modulo
                                PECAOS.VAL_UNITARIO as ValUnitario,
                                PECA.ITEM_ESTOQUE_PUB as ItemEstoquePub,";
 
-            if (gerRevendaModulo.Homologacao(empresa, revenda) && gerRevendaModulo.UsaPAFECF(empresa, revenda))
+            bool usaPafHomologacao = gerRevendaModulo.Homologacao(empresa, revenda) && gerRevendaModulo.UsaPAFECF(empresa, revenda);
+            if (usaPafHomologacao)
             {
                 //Estes campos serão utilizados quando no parametro 1313 da revenda estiver definido para usar PAF nas mesmas tabelas e na geração do arquivo N4, base para o SINTEGRA
                 //Quando o lojista/revenda estiver homologando é gerado o Código PAF no ato do fechamento da OS, e quando a OS for convertida em vendas no ato do fechamento é gerado o arquivo N4, base para o SINTEGRA.
@@ -1209,7 +1210,7 @@ namespace MelveLin.Oficina.Modulo
                                 PECA.DRT_RENNOTIA,                        
                                 GAR_RECALL_LANRERIA";
 
-            if (solicitacaoGoodWill || (gerRevendaModulo.Homologacao(empresa, revenda) && gerRevendaModulo.UsaPAFECF(empresa, revenda)))
+            if (solicitacaoGoodWill || usaPafHomologacao)
             {
                 SQL += @"      , PECAOS.ITEM_ESTOQUE_PUB_PAF ";
             }
