@@ -359,7 +359,6 @@ namespace MelveLin.Pecas.Modulos
                 // PEC_ITEM_ESTOQUE is touched.
                 if (retorno == 0)
                 {
-                    DbContext.RollbackTransaction(transaction);
                     throw new BeltaroException("Erro ao habilitar e-commerce para os itens selecionados.");
                 }
 
@@ -375,7 +374,6 @@ namespace MelveLin.Pecas.Modulos
                 // this transaction.
                 if (retorno == 0)
                 {
-                    DbContext.RollbackTransaction(transaction);
                     throw new BeltaroException($"Erro ao atualizar os campos da integração e-commerce para os itens selecionados.");
                 }
                 else
