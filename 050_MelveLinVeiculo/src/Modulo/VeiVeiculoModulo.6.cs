@@ -46,7 +46,7 @@ namespace MelveLin.Veiculo.Modulo
         {
             MelveLin.DTO.Models.Veiculo.VeiVeiculoModel obterVeiculo = this.ObterVeiculo(model.Empresa, model.Veiculo);
             MelveLin.DTO.Models.Veiculo.VeiVeiculoModel veiculoSalvar = obterVeiculo;
-            MelveLin.DTO.Models.Veiculo.VeiVeiculoModel veiculoAnterior = JsonConvert.DeserializeObject<MelveLin.DTO.Models.Veiculo.VeiVeiculoModel>(JsonConvert.SerializeObject(obterVeiculo));
+            MelveLin.DTO.Models.Veiculo.VeiVeiculoModel veiculoAnterior = MelveLin.Utils.Extensions.ObjectExtensions.DeepCopy(obterVeiculo);
             Boolean reservaComProposta = false;
             DateTime? dataInicioReserva = null;
             DateTime? dataFimReserva = null;
