@@ -141,13 +141,7 @@ namespace MelveLin.Oficina.Modulo
             // first finds nothing and does nothing.
             if (ofiPecaSolicitada != null)
             {
-                OfiPecaSolicitadaModel ofiPecaSolicitadaModelAnterior = DbContext.Obter<OfiPecaSolicitadaModel>(sql, new
-                {
-                    empresa = empresa,
-                    revenda = revenda,
-                    contato = contato,
-                    itemEstoque = itemEstoque
-                });
+                OfiPecaSolicitadaModel ofiPecaSolicitadaModelAnterior = ofiPecaSolicitada.DeepCopy();
 
                 ofiPecaSolicitada.Situacao = 3;
 
