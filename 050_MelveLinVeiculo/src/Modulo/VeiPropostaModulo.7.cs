@@ -130,15 +130,16 @@ namespace MelveLin.Veiculo.Modulo
             // 'O' filters by the seller's default revenda in GER_USUARIO_REVENDA, not by the
             // proposal's own revenda. A seller whose default revenda matches is included even for
             // proposals from other revendas.
+            var revendasAjustadas = AjustaRevendas(model.Revendas);
             if (model.ConsiderarRevenda == 'O')
             {
                 // AjustaRevendas writes only parsed integers, so the IN list holds only digits and
                 // commas.
-                sql += !string.IsNullOrEmpty(AjustaRevendas(model.Revendas)) ? @" and E.USUARIO = (select USUARIO 
+                sql += !string.IsNullOrEmpty(revendasAjustadas) ? @" and E.USUARIO = (select USUARIO 
                                                 from GER_USUARIO_REVENDA GUR 
                                                 where GUR.PADRAO = 'S' 
                                                   and GUR.EMPRESA  = :Empresa 
-                                                  and GUR.REVENDA  in (" + AjustaRevendas(model.Revendas) + ") " +
+                                                  and GUR.REVENDA  in (" + revendasAjustadas + ") " +
                                                   @" and GUR.USUARIO = E.USUARIO)" : @" and E.USUARIO = (select USUARIO 
                                                 from GER_USUARIO_REVENDA GUR 
                                                 where GUR.PADRAO = 'S' 
@@ -149,7 +150,7 @@ namespace MelveLin.Veiculo.Modulo
             else
             {
                 // With no Revendas list, only the single :Revenda from the model is used.
-                sql += !string.IsNullOrEmpty(AjustaRevendas(model.Revendas)) ? " and P.REVENDA in (" + AjustaRevendas(model.Revendas) + ")" : "  and P.REVENDA =  :Revenda";
+                sql += !string.IsNullOrEmpty(revendasAjustadas) ? " and P.REVENDA in (" + revendasAjustadas + ")" : "  and P.REVENDA =  :Revenda";
             }
 
             if (model.SomentePropostasDaRevenda == 'S')
