@@ -356,7 +356,6 @@ namespace MelveLin.Pecas.Modulos
 				resultado.valorTotal = Math.Round(valorBruto - valorDescontoTotal, 2);
 				if (calculaValorDesconto || calculaRentabilidadeDesejada)
 				{
-					valorBruto = itemSelecionado.dadosDoItem.Quantidade * itemSelecionado.dadosDoItem.ValorUnitario;
 					resultado.valorTotal = valorBruto - valorDescontoTotal;
 				}
 			}
