@@ -605,13 +605,6 @@ namespace MelveLin.Veiculo.Modulo
                         ,
                         pag.DtaAprFinanceiro
                     });
-
-
-                    if (pag.Situacao != 'A' && status != 'R')
-                    {
-                        status = pag.Situacao;
-                    }
-                    continue;
                 }
 
                 if (pag.Situacao != 'A' && status != 'R')
