@@ -18,12 +18,12 @@ using Xunit;
 namespace MelveLin.Tests.Framework
 {
     /// <summary>
-    /// Issue 58, utilities and vehicle delivery agenda: month subtraction from the end of
+    /// Utilities and the vehicle delivery agenda: month subtraction from the end of
     /// February, CPF with a letter, array conversion of text, paging an empty list, brand
     /// condition of an unmapped brand, bool/enum values in SQL, the project user restriction,
     /// the multi-company flag of a branch without parameters and the delivery agenda filters.
     /// </summary>
-    public class Utils58MendsTests
+    public class UtilsAgendaEntregaTests
     {
         public class Item
         {
