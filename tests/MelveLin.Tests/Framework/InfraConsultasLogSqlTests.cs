@@ -12,10 +12,10 @@ using Xunit;
 namespace MelveLin.Tests.Framework
 {
     /// <summary>
-    /// Issue 54, framework (040): async queries that fail, report tables, the SQL log's CLOB rows
+    /// Framework infrastructure: async queries that fail, report tables, the SQL log's CLOB rows
     /// and the SQL Server translation of "||".
     /// </summary>
-    public class Infra54MendsTests
+    public class InfraConsultasLogSqlTests
     {
         [Fact]
         public async Task ObterListaAsync_reports_a_database_error_instead_of_returning_null()
