@@ -10,7 +10,7 @@ using Xunit;
 namespace MelveLin.Tests.Fabrica
 {
     /// <summary>VW modules: the factory log listing, the PPA export, the CSS survey load and the ILS log.</summary>
-    public class VwMendsTests
+    public class VwLogsPpaPesquisaCssTests
     {
         private static SisLogDetalhadoModulo SisLog(ContextoGravado contexto)
         {
