@@ -22,7 +22,7 @@ namespace MelveLin.Tests.Faturamento
     /// EFD-Reinf and BELRORIX: amounts, tax type of a payment, the tax authority's reply, the consolidated listing and the
     /// export-declaration import.
     /// </summary>
-    public class EfdReinfMendsTests
+    public class EfdReinfRetornoImportacaoSpedTests
     {
         /// <summary>The module without its constructor, on the recorded context, with a logger that writes nothing.</summary>
         private static T Modulo<T>(ContextoGravado contexto) where T : MelveLin.Infra.Modulos.BaseModulo
