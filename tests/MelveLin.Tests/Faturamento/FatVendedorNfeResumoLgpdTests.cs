@@ -14,8 +14,8 @@ using Xunit;
 
 namespace MelveLin.Tests.Faturamento
 {
-    /// <summary>Billing modules mended in issue 52 (salespeople, NF-e, summary, LGPD, Galraren).</summary>
-    public class Fat2MendsTests
+    /// <summary>Billing modules: salespeople (contact routing, free contact days), NF-e (tax code, referenced key), the PSI summary, the LGPD portability file and the Galraren discounts.</summary>
+    public class FatVendedorNfeResumoLgpdTests
     {
         private static object Chamar<T>(T modulo, string metodo, params object[] args) =>
             typeof(T).GetMethod(metodo, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(modulo, args);
