@@ -8,8 +8,8 @@ using Xunit;
 
 namespace MelveLin.Tests.Faturamento
 {
-    /// <summary>Billing modules mended in issue 50.</summary>
-    public class FatMendsTests
+    /// <summary>Billing modules: the customer search, the customer's IPI classification, the invoice header's retained freight ICMS and duplicate supplier invoice check, the mechanic commission copy and the customer alert date.</summary>
+    public class FatClienteMovimentoCapaRegrasTests
     {
         [Fact]
         public void A_customer_search_by_tax_id_alone_runs_the_query()
