@@ -10,8 +10,8 @@ using Xunit;
 
 namespace MelveLin.Tests.Faturamento
 {
-    /// <summary>Billing movement, books and customer modules mended in issue 52.</summary>
-    public class FatMovimentoMendsTests
+    /// <summary>Billing movement, books and customer modules: equivalent parts of an entry line, the free description line update, the closed diary day, the outdated customer register warning and the company update.</summary>
+    public class FatMovimentoLivrosCadastroClienteTests
     {
         [Fact]
         public void A_line_whose_part_relates_to_two_stock_items_is_listed_once()
