@@ -10,7 +10,7 @@ using Xunit;
 namespace MelveLin.Tests.Financeiro
 {
     /// <summary>Financial modules: bank statement upload, bank validations, Stone account requests and the cash flow columns.</summary>
-    public class Fin1MendsTests
+    public class FinExtratoBancoStoneFluxoCaixaTests
     {
         private static object Privado(object modulo, string metodo, params object[] args) =>
             modulo.GetType().GetMethod(metodo, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(modulo, args);
