@@ -9,8 +9,8 @@ using Xunit;
 
 namespace MelveLin.Tests.Financeiro
 {
-    /// <summary>Title, index and cash-flow modules mended in issue 52.</summary>
-    public class FinTitulosMendsTests
+    /// <summary>Title, index and cash-flow modules: the DTEF and card payment title queries, an index call after a refused one, the cash basis period and the shared title value and paid-by-account checks.</summary>
+    public class FinTitulosIndicesMovimentacaoTests
     {
         private static readonly InicialImportacaoRequest Dtef = new InicialImportacaoRequest { Filiais = "1.1", Banco = "5", Layout = 0 };
 
