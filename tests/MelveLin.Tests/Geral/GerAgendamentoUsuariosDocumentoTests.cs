@@ -10,8 +10,8 @@ using Xunit;
 
 namespace MelveLin.Tests.Geral
 {
-    /// <summary>General modules mended in issue 52.</summary>
-    public class GerMendsTests
+    /// <summary>General modules: schedule counters, trigger log marks, the service monitoring log, message timestamps, user setting and menu copies and the template tag lists.</summary>
+    public class GerAgendamentoUsuariosDocumentoTests
     {
         private static object Valor(object parametros, string nome) => parametros.GetType().GetProperty(nome).GetValue(parametros);
 
