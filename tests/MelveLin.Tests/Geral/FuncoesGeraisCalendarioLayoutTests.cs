@@ -12,7 +12,7 @@ namespace MelveLin.Tests.Geral
     /// <summary>
     /// Holiday minutes, SMS tags, the two-tax code lookup and the file-import layouts.
     /// </summary>
-    public class GeralMendsTests
+    public class FuncoesGeraisCalendarioLayoutTests
     {
         [Fact]
         public void Only_the_holiday_of_today_loses_the_minutes_still_to_come()
