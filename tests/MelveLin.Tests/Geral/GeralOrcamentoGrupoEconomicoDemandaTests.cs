@@ -15,7 +15,7 @@ namespace MelveLin.Tests.Geral
     /// General modules read without a database: the recording context answers the rows a test
     /// sets, and the test reads the result or the statement sent.
     /// </summary>
-    public class GeralModulosMendsTests
+    public class GeralOrcamentoGrupoEconomicoDemandaTests
     {
         [Fact]
         public void Two_quotes_of_a_contact_carrying_its_payment_total_match_that_total()
