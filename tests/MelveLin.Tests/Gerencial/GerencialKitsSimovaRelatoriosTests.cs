@@ -19,7 +19,7 @@ namespace MelveLin.Tests.Gerencial
     /// <summary>
     /// Kits, the Simova time split and the workshop and fiscal management reports: plain input, no database server.
     /// </summary>
-    public class GeralGerencialMendsTests
+    public class GerencialKitsSimovaRelatoriosTests
     {
         private static object Privado(object alvo, string metodo, params object[] args) =>
             (alvo as Type ?? alvo.GetType()).GetMethod(metodo, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
