@@ -8,10 +8,10 @@ using Xunit;
 namespace MelveLin.Tests.Gerencial
 {
     /// <summary>
-    /// Management reports of issue 54: plain input, no database server, so a job that gets as far
+    /// Management parts reports: plain input, no database server, so a job that gets as far
     /// as its first query ends in the module's own error for the missing server.
     /// </summary>
-    public class Gerencial54MendsTests
+    public class GerencialPecasVendedorTests
     {
         [Fact]
         public void Parts_seller_detail_for_several_branches_reaches_the_database()
