@@ -11,7 +11,7 @@ namespace MelveLin.Tests.Oficina
     /// Visit rules: the parts filters of a kit within a basket, the situation of several selected
     /// contacts, and a caller's transaction given to the agenda dates.
     /// </summary>
-    public class Atendimento54MendsTests
+    public class OfiAtendimentoDataAgendaTests
     {
         [Fact]
         public void A_kit_in_a_basket_lists_only_the_parts_of_that_kit()
