@@ -11,7 +11,7 @@ namespace MelveLin.Tests.Oficina
     /// Workshop helper functions read without a database: the statements they build and the
     /// values they bind.
     /// </summary>
-    public class FuncoesGeraisOficina54MendsTests
+    public class FuncoesGeraisOficinaSqlTests
     {
         /// <summary>A recording context that stops at the given call of one method.</summary>
         public class ContextoAteChamada : ContextoGravado
