@@ -7,10 +7,10 @@ using Xunit;
 namespace MelveLin.Tests.Oficina
 {
     /// <summary>
-    /// Mechanic working time (issue 54): the gap between the two shifts is taken off a job that
+    /// Mechanic working time: the gap between the two shifts is taken off a job that
     /// spans it, and real hours are still worked out for a mechanic with no schedule.
     /// </summary>
-    public class Mecanico54MendsTests
+    public class MecanicoTempoTrabalhoTests
     {
         [Fact]
         public void Job_spanning_the_gap_between_shifts_counts_the_gap_out_of_its_minutes()
