@@ -10,10 +10,10 @@ using Xunit;
 namespace MelveLin.Tests.Oficina
 {
     /// <summary>
-    /// Issue 56, workshop modules: workshop and clocking parameters, O.S. parts, requested parts,
+    /// Workshop modules: workshop and clocking parameters, O.S. parts, requested parts,
     /// workshop scheduling, problem register, visit reports and third-party service requisitions.
     /// </summary>
-    public class Ofi56MendsTests
+    public class OfiParametrosPecasProgramacaoTests
     {
         private static object Valor(object parametros, string nome) =>
             parametros.GetType().GetProperty(nome)?.GetValue(parametros);
