@@ -13,7 +13,7 @@ namespace MelveLin.Tests.Oficina
     /// written after an idle gap, the next free sequence when closing, and the first start of an
     /// order line without entries.
     /// </summary>
-    public class OfiCdt54MendsTests
+    public class OfiCdtLancamentosTests
     {
         [Fact]
         public void A_mechanic_without_a_closed_entry_has_no_last_closed_time()
