@@ -16,10 +16,10 @@ using Xunit;
 namespace MelveLin.Tests.Oficina
 {
     /// <summary>
-    /// Issue 54, workshop modules: vehicle checklist, vehicle search, life cycle and checklist
+    /// Workshop modules: vehicle checklist, vehicle search, life cycle and checklist
     /// transactions.
     /// </summary>
-    public class OficinaDiversos54MendsTests
+    public class OfiChecklistFichaCicloVidaTests
     {
         /// <summary>Also lists every call by name, the ones without SQL too.</summary>
         public class ContextoComChamadas : ContextoGravado
