@@ -6,11 +6,11 @@ using Xunit;
 namespace MelveLin.Tests.Oficina
 {
     /// <summary>
-    /// Workshop quote and order log rules mended in issue 54: a service value that could not be
+    /// Workshop quote and order log rules: a service value that could not be
     /// checked against the approved quote is refused, and the VW send log of an order is read
     /// with its keys bound and each service name as its own IN item.
     /// </summary>
-    public class OficinaRelatorios54MendsTests
+    public class OfiOrcamentoLogVwTests
     {
         [Fact]
         public void Service_value_is_refused_when_the_approved_amounts_cannot_be_read()
