@@ -10,10 +10,10 @@ using Xunit;
 namespace MelveLin.Tests.Oficina
 {
     /// <summary>
-    /// Issue 56, work orders (OfiOrdemServicoModulo): pending parts returns, the returned-invoice
+    /// Work orders (OfiOrdemServicoModulo): pending parts returns, the returned-invoice
     /// warning, the requests of an order, closed orders by service type and the payer source.
     /// </summary>
-    public class OrdemServico56MendsTests
+    public class OfiOrdemServicoRegrasTests
     {
         private static string OsPendentesDeDevolucao(ContextoGravado contexto, OfiOrdemServicoRequest request) =>
             (string)typeof(OfiOrdemServicoModulo)
