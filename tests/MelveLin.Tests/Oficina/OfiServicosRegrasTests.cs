@@ -12,10 +12,10 @@ using Xunit;
 namespace MelveLin.Tests.Oficina
 {
     /// <summary>
-    /// Issue 56, workshop services: catalogue services, order lines, budget lines, requested
+    /// Workshop services: catalogue services, order lines, budget lines, requested
     /// services and service types.
     /// </summary>
-    public class Servico56MendsTests
+    public class OfiServicosRegrasTests
     {
         /// <summary>Also records the transaction passed to each call with SQL.</summary>
         public class ContextoComTransacao : ContextoGravado
