@@ -10,11 +10,11 @@ using Xunit;
 namespace MelveLin.Tests.Oficina
 {
     /// <summary>
-    /// Workshop request rules mended in issue 56: several selected contacts each cleared, the
+    /// Workshop request rules: several selected contacts each cleared, the
     /// allowed OS categories of all open requests, a local transaction ended when nothing changed,
     /// and the checklist and third-party service printouts.
     /// </summary>
-    public class Solicitacao56MendsTests
+    public class OfiSolicitacaoImpressoesTests
     {
         [Fact]
         public void Every_selected_contact_has_its_COO_and_counter_cleared()
