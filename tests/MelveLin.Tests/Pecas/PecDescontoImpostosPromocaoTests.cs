@@ -15,11 +15,11 @@ using Xunit;
 namespace MelveLin.Tests.Pecas
 {
     /// <summary>
-    /// Issue 56, parts registers and prices: discount blocking of a counter sale, PCC taxes at
+    /// Parts registers and prices: discount blocking of a counter sale, PCC taxes at
     /// closing, promotion selection SQL, counter line totals, promotion entries of a visit and
     /// the integrated group read inside a caller's transaction.
     /// </summary>
-    public class Cadastros56MendsTests
+    public class PecDescontoImpostosPromocaoTests
     {
         /// <summary>Answers the first list of counter items with one item and every later one empty.</summary>
         public class ContextoComItensNaPrimeiraBusca : ContextoGravado
