@@ -12,9 +12,9 @@ using Xunit;
 namespace MelveLin.Tests.Pecas
 {
     /// <summary>
-    /// Issue 56, purchasing: quotations, purchase orders and the third-party parts report.
+    /// Parts purchasing: quotations, purchase orders and the third-party parts report.
     /// </summary>
-    public class Compras56MendsTests
+    public class PecCotacaoOrdemCompraTerceirosTests
     {
         /// <summary>Also keeps the transaction each SQL call was given.</summary>
         public class ContextoComTransacao : ContextoGravado
