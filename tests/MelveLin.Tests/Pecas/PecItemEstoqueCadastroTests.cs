@@ -10,11 +10,11 @@ using Xunit;
 namespace MelveLin.Tests.Pecas
 {
     /// <summary>
-    /// Stock item register (issue 56): complete items keep their dimensions, a request with no user
+    /// Stock item register: complete items keep their dimensions, a request with no user
     /// gets no functions, the tax data binds to its model, workshop contacts are served once, the
     /// relation update keeps its company and released items with an order are committed.
     /// </summary>
-    public class ItemEstoque56MendsTests
+    public class PecItemEstoqueCadastroTests
     {
         [Fact]
         public void Items_with_all_dimensions_are_not_listed_for_the_default_values()
