@@ -15,11 +15,11 @@ using Xunit;
 namespace MelveLin.Tests.Pecas
 {
     /// <summary>
-    /// Issue 58, shared parts modules, retreading and security: advance titles summed over all
+    /// Shared parts modules, retreading and security: advance titles summed over all
     /// titles, a repeated condition's day offset, a day count turned into a date, merged order
     /// lines' discount, AES with the key passed in, and file paths built from parts.
     /// </summary>
-    public class PecasCompartilhadoSeguranca58MendsTests
+    public class PecFormasPagamentoRecapagemSegurancaTests
     {
         private static ContextoGravado ContextoComTitulos(params decimal?[] valores)
         {
