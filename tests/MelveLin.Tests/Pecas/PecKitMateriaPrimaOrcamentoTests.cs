@@ -12,10 +12,10 @@ using Xunit;
 namespace MelveLin.Tests.Pecas
 {
     /// <summary>
-    /// Issue 56, parts selection and kits: the checklists of a service kit, the raw-material rule
+    /// Parts selection and kits: the checklists of a service kit, the raw-material rule
     /// of production orders and the item lines of the counter quotation.
     /// </summary>
-    public class Sel56MendsTests
+    public class PecKitMateriaPrimaOrcamentoTests
     {
         /// <summary>
         /// Keeps the checklists of one kit as the table would: every read returns fresh rows, a
