@@ -12,7 +12,7 @@ namespace MelveLin.Tests.Scania
     /// The Cores notification file (URGNOT) as MontaNota groups it, the warranty campaign list and the
     /// Kafka retry queue, read through a context that keeps the SQL and answers what each case sets.
     /// </summary>
-    public class ScaArquivosMendsTests
+    public class ScaUrgnotCampanhaKafkaTests
     {
         private static ScaSegmentoRkaModel Rka(string nota, string tipo) =>
             new ScaSegmentoRkaModel { NumeroNota = nota, SerieNota = "1", TipoTransacao = "V21", Contador = "1", Cfop = "5405", Tipo = tipo };
