@@ -13,7 +13,7 @@ using Xunit;
 namespace MelveLin.Tests.Scania
 {
     /// <summary>The BI reports on Oracle, the WHI batches and the electronic checklist header.</summary>
-    public class ScaRelBiMendsTests
+    public class ScaRelBiOracleWhiTests
     {
         private static ScaRelBiRequest Filtro() => new ScaRelBiRequest { Empresa = 1, Revenda = 1, DtaInicio = new DateTime(2024, 3, 1), DtaFim = new DateTime(2024, 3, 31) };
 
