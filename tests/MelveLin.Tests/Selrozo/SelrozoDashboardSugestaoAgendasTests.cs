@@ -12,9 +12,9 @@ using Xunit;
 namespace MelveLin.Tests.Selrozo
 {
     /// <summary>
-    /// Selrozo dashboard, purchase suggestion and unblocked-schedule report (issue 50).
+    /// Selrozo dashboard, purchase suggestion and unblocked-schedule report.
     /// </summary>
-    public class SelrozoMendsTests
+    public class SelrozoDashboardSugestaoAgendasTests
     {
         [Fact]
         public void The_transferred_and_closed_deal_bars_count_their_own_vehicles()
