@@ -17,11 +17,11 @@ using Xunit;
 namespace MelveLin.Tests.Veiculo
 {
     /// <summary>
-    /// Issue 58, vehicle registers: colours, families, model prices and price policies,
+    /// Vehicle registers: colours, families, model prices and price policies,
     /// evaluation components and options, option duplication, market value check and the
     /// Scania model delete.
     /// </summary>
-    public class CadastrosVeiculo58MendsTests
+    public class VeiCadastrosModeloCorAvaliacaoTests
     {
         /// <summary>Records every call by name with all its arguments.</summary>
         public class ContextoComChamadas : ContextoGravado
