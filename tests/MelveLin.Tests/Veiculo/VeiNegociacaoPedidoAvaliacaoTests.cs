@@ -10,11 +10,11 @@ using Xunit;
 namespace MelveLin.Tests.Veiculo
 {
     /// <summary>
-    /// Issue 58, vehicle shared modules: the negotiation insert binds a value to every column, the
+    /// Vehicle shared modules: the negotiation insert binds a value to every column, the
     /// order-inclusion vehicle search binds the %-wrapped model and colour, and the approved
     /// appraisal comes back as a whole row.
     /// </summary>
-    public class CompartilhadoPropostasPedidos58MendsTests
+    public class VeiNegociacaoPedidoAvaliacaoTests
     {
         [Fact]
         public void Negotiation_insert_gives_a_bound_value_to_every_column()
