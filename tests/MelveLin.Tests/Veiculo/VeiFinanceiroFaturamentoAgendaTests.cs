@@ -13,11 +13,11 @@ using Xunit;
 namespace MelveLin.Tests.Veiculo
 {
     /// <summary>
-    /// Issue 58, vehicle finance and invoicing: the financial proposal filter and payable titles,
+    /// Vehicle finance and invoicing: the financial proposal filter and payable titles,
     /// the vehicle invoicing filter, the F&amp;I summary ordering, the return entries' invoice link
     /// and the automatic delivery booking.
     /// </summary>
-    public class FinanciamentoFI58MendsTests
+    public class VeiFinanceiroFaturamentoAgendaTests
     {
         /// <summary>Answers every parameter read with the given row, but finds no default company of the user.</summary>
         public class ContextoAgenda : ContextoGravado
