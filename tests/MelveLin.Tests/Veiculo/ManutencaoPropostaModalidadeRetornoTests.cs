@@ -10,11 +10,11 @@ using Xunit;
 namespace MelveLin.Tests.Veiculo
 {
     /// <summary>
-    /// Issue 58, vehicle proposal maintenance: mandatory modalities all present, the sequence of
+    /// Vehicle proposal maintenance: mandatory modalities all present, the sequence of
     /// a finance return (first return, line added to a found return, integrated line updated)
     /// and the payment sum of a proposal with a trade-in surplus.
     /// </summary>
-    public class ManutencaoPropostaVc158MendsTests
+    public class ManutencaoPropostaModalidadeRetornoTests
     {
         private static (ContextoGravado Contexto, ManutencaoPropostaModulo Modulo) Novo()
         {
