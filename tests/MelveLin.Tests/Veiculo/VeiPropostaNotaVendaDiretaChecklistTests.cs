@@ -11,12 +11,12 @@ using Xunit;
 namespace MelveLin.Tests.Veiculo
 {
     /// <summary>
-    /// Issue 58, vehicle proposals: the direct-sale commission invoice (one line a proposal, with
+    /// Vehicle proposals: the direct-sale commission invoice (one line a proposal, with
     /// its own commission and order, and the cashier entry under the direct-sale transaction), the
     /// order-vehicle link of the proposals, the financing summaries' filters and the checklist
     /// import that leaves other users' items alone.
     /// </summary>
-    public class PropostaVendaDireta58MendsTests
+    public class VeiPropostaNotaVendaDiretaChecklistTests
     {
         private class TransacaoFalsa : IDbTransaction
         {
