@@ -9,11 +9,11 @@ using Xunit;
 namespace MelveLin.Tests.Veiculo
 {
     /// <summary>
-    /// Issue 58, vehicle stock: sale value of a negotiation without payments, revenue codes of the
+    /// Vehicle stock: sale value of a negotiation without payments, revenue codes of the
     /// expense query, profit of an empty analysis, colour of a resale vehicle, stock days and colour of the vehicle's own
     /// company, and stored photos removed by the user.
     /// </summary>
-    public class VeiculoEstoque58MendsTests
+    public class VeiEstoqueCustoAnaliseFotosTests
     {
         [Fact]
         public void Negotiation_without_payment_rows_keeps_the_computed_sale_value()
