@@ -116,15 +116,15 @@ public class AprovacaoGerencialModulo : BaseModulo
 		VeiPropostaModel veiProposta = new VeiPropostaModulo(base.DbContext).GetVeiProposta(empresa, revenda, proposta);
 		FatClienteModulo fatClienteModulo = new FatClienteModulo(base.DbContext);
 		ClienteNomeModel clienteNomeModel = fatClienteModulo.ConsultaContatoClienteNome(empresa, revenda, veiProposta.Contato);
-		string text = new VeiParametroModulo(base.DbContext).ObterParametro<string>(empresa, revenda, "AREA_ATUACAO");
-		text = text?.Replace("\r\n", "").Trim();
+		string areaAtuacao = new VeiParametroModulo(base.DbContext).ObterParametro<string>(empresa, revenda, "AREA_ATUACAO");
+		areaAtuacao = areaAtuacao?.Replace("\r\n", "").Trim();
 		// An empty or missing AREA_ATUACAO setting means every client belongs to the area.
 		// Otherwise the check is a plain substring match on the delivery city in upper case.
-		if (!string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(areaAtuacao))
 		{
 			// When the client is not found, the city becomes "", and Contains("") is always true.
-			string text2 = fatClienteModulo.ObterClienteSimplificado(clienteNomeModel.Cliente)?.MunicipioEntrega.ToUpper() ?? "";
-			return text.Contains(text2);
+			string municipioEntrega = fatClienteModulo.ObterClienteSimplificado(clienteNomeModel.Cliente)?.MunicipioEntrega.ToUpper() ?? "";
+			return areaAtuacao.Contains(municipioEntrega);
 		}
 		return true;
 	}
@@ -172,43 +172,43 @@ public class AprovacaoGerencialModulo : BaseModulo
                             and p.revenda = {revenda} 
                             and p.proposta = {proposta} 
                             ORDER BY p.PROPOSTA, n.NEGOCIACAO, p.REVENDA";
-		List<ValorVendaModel> list = base.DbContext.ObterLista<ValorVendaModel>(sql);
+		List<ValorVendaModel> valoresVenda = base.DbContext.ObterLista<ValorVendaModel>(sql);
 		// The query returns one row per negotiation of the proposal, so the requested one is
 		// picked here. A proposal with no negotiation rows, or with an unmatched number, ends in
 		// the exception below.
-		int num = -1;
-		for (int i = 0; i < list.Count; i++)
+		int indiceNegociacao = -1;
+		for (int i = 0; i < valoresVenda.Count; i++)
 		{
-			if (list[i].Negociacao == negociacao)
+			if (valoresVenda[i].Negociacao == negociacao)
 			{
-				num = i;
+				indiceNegociacao = i;
 				break;
 			}
 		}
-		if (num == -1)
+		if (indiceNegociacao == -1)
 		{
 			throw new BeltaroException("Negociação informada não encontrada.");
 		}
 		// The options are summed from the chassi's factory sheet when it has entries, and from the
 		// proposal's own option list when it does not.
-		list[num].Opcionais = CalcularOpcionais(empresa, revenda, proposta, list[num].Chassi);
+		valoresVenda[indiceNegociacao].Opcionais = CalcularOpcionais(empresa, revenda, proposta, valoresVenda[indiceNegociacao].Chassi);
 		VeiParametroModulo veiParametroModulo = new VeiParametroModulo();
 		// Accessories count toward the total only when COND_PGTO_ACESSORIOS is 0. Otherwise they
 		// stay at the 0 the query returned.
 		if (veiParametroModulo.ObterParametro<int>(empresa, revenda, "COND_PGTO_ACESSORIOS") == 0)
 		{
-			list[num].Acessorios = CalcularAcessorios(empresa, revenda, proposta, negociacao);
+			valoresVenda[indiceNegociacao].Acessorios = CalcularAcessorios(empresa, revenda, proposta, negociacao);
 		}
 		// The subtotal leaves out accessories and taxes. For example, basic 90000, options 5000,
 		// freight 3000, insurance 1000 and charges 1000 give 100000. ObterNegociacoes shows this
 		// figure as the negotiation value.
-		list[num].SubTotal = list[num].Basico + list[num].Opcionais + list[num].Frete + list[num].Seguro + list[num].Encargos;
+		valoresVenda[indiceNegociacao].SubTotal = valoresVenda[indiceNegociacao].Basico + valoresVenda[indiceNegociacao].Opcionais + valoresVenda[indiceNegociacao].Frete + valoresVenda[indiceNegociacao].Seguro + valoresVenda[indiceNegociacao].Encargos;
 		// Total adds the subtotal, accessories, IPI, ICMS-ST and FCP-ST, then takes off discount,
 		// bonus, relieved ICMS, income tax, PIS, COFINS and CSLL. For example, subtotal 100000,
 		// accessories 2000, IPI 5000 and discount 3000 give 104000. The percentage discount is
 		// read but is not applied here.
-		list[num].Total = list[num].SubTotal + list[num].Acessorios + list[num].Ipi + list[num].IcmsSt + list[num].ValFcpSt - list[num].Desconto - list[num].Bonus - list[num].IcmsDeson - list[num].ImpostoRenda - list[num].Pis - list[num].Cofins - list[num].CSLL;
-		return list[num];
+		valoresVenda[indiceNegociacao].Total = valoresVenda[indiceNegociacao].SubTotal + valoresVenda[indiceNegociacao].Acessorios + valoresVenda[indiceNegociacao].Ipi + valoresVenda[indiceNegociacao].IcmsSt + valoresVenda[indiceNegociacao].ValFcpSt - valoresVenda[indiceNegociacao].Desconto - valoresVenda[indiceNegociacao].Bonus - valoresVenda[indiceNegociacao].IcmsDeson - valoresVenda[indiceNegociacao].ImpostoRenda - valoresVenda[indiceNegociacao].Pis - valoresVenda[indiceNegociacao].Cofins - valoresVenda[indiceNegociacao].CSLL;
+		return valoresVenda[indiceNegociacao];
 	}
 
 	public FinanciamentoAprovGerModel ObterFinanciamento(int empresa, int revenda, int proposta, int negociacao)
@@ -260,18 +260,18 @@ public class AprovacaoGerencialModulo : BaseModulo
 		{
 			return "";
 		}
-		string text = null;
-		string[] array = request.TrimEnd().Split(",");
-		foreach (string text2 in array)
+		string codigos = null;
+		string[] registros = request.TrimEnd().Split(",");
+		foreach (string registro in registros)
 		{
-			string[] array2 = text2.Split(".");
-			if (!string.IsNullOrEmpty(text))
+			string[] partesRegistro = registro.Split(".");
+			if (!string.IsNullOrEmpty(codigos))
 			{
-				text += ",";
+				codigos += ",";
 			}
-			text += array2[0];
+			codigos += partesRegistro[0];
 		}
-		return text;
+		return codigos;
 	}
 
 	public List<ApGerResultadoModel> ObterResultado(AprovacaoGerencialFiltroModel model, int empresa, int revenda, int usuario, IOfiFichaSeguimentoModulo ofiFichaSeguimento)
@@ -282,12 +282,12 @@ public class AprovacaoGerencialModulo : BaseModulo
 		VeiCombustivelModulo veiCombustivelModulo = new VeiCombustivelModulo();
 		VeiCategoriaVeiculoModulo veiCategoriaVeiculoModulo = new VeiCategoriaVeiculoModulo();
 		VeiCorModulo veiCorModulo = new VeiCorModulo();
-		List<ApGerResultadoModel> list = new VeiPropostaModulo().RetornaDadosAprovacaoProposta(model, empresa, revenda, usuario);
-		int num = 0;
-		foreach (ApGerResultadoModel item in list)
+		List<ApGerResultadoModel> resultados = new VeiPropostaModulo().RetornaDadosAprovacaoProposta(model, empresa, revenda, usuario);
+		int sequencia = 0;
+		foreach (ApGerResultadoModel item in resultados)
 		{
 			// Sequencia numbers the rows from 1 in the order the proposal query returned them.
-			item.Sequencia = ++num;
+			item.Sequencia = ++sequencia;
 			if (string.IsNullOrEmpty(item.Modelo))
 			{
 				item.Modelo = GetModelo(empresa, revenda, item.Proposta);
@@ -346,29 +346,29 @@ public class AprovacaoGerencialModulo : BaseModulo
 			item.DescCategoria = veiCategoriaVeiculoModulo.ObterDesCategoriaVeiculo(empresa, item.Categoria.GetValueOrDefault(0));
 			item.DescricaoCombustivel = veiCombustivelModulo.GetDesCombustivel(item.Combustivel);
 		}
-		return list;
+		return resultados;
 	}
 
 	public List<VeiPropostaVeiculosOpcionaisModel> ObterPropostaVeiculosOpcionais(VeiPropostaVeiculosOpcionaisRequest propostaVeiculoOpcionais)
 	{
 		string veiculo = new VeiPropostaModulo().ObterVeiculo(propostaVeiculoOpcionais.Empresa, propostaVeiculoOpcionais.Revenda, propostaVeiculoOpcionais.Proposta);
-		string text = "";
+		string chassi = "";
 		if (!veiculo.IsNullOrEmpty())
 		{
-			text = new VeiVeiculoModulo().BuscarChassi(propostaVeiculoOpcionais.Empresa, veiculo);
+			chassi = new VeiVeiculoModulo().BuscarChassi(propostaVeiculoOpcionais.Empresa, veiculo);
 		}
-		string text2 = "";
+		string sql = "";
 		// With a chassi, the options come from the chassi's factory sheet, and the proposal's own
 		// option price takes precedence through coalesce. Without a chassi, they come from the
 		// options stored on the proposal vehicle. The order of the coalesce arguments sets which
 		// price wins.
-		text2 = ((!text.IsNullOrEmpty()) ? (" select F.MODELO Modelo, \n                                F.OPCIONAL Opcional, \n                                M.OPCIONAL_PUB OpcionalPub,  \n                                O.DES_OPCIONAL DesOpcional, \n                                E.EDICAO Edicao, \n                                COALESCE(P.VAL_OPCIONAL, F.VAL_OPCIONAL, E.VAL_OPCIONAL, M.VAL_OPCIONAL) ValOpcional  \n                         from ofi_ficha_opcional f  \n                         inner join ofi_ficha_seguimento s on (s.chassi   = f.chassi)  \n                         inner join vei_opcional_modelo m on (m.empresa  = f.empresa " + "\n                                                        and m.modelo   = f.modelo  " + "\n                                                        and m.opcional = f.opcional) \n                         inner join vei_opcional o on (o.opcional = m.opcional) \n                         left outer join vei_opcional_modelo_edicao e on (e.empresa  = f.empresa  " + "\n                                                                    and e.modelo   = f.modelo   " + "\n                                                                    and e.opcional = f.opcional \n                                                                    and e.ano_modelo = s.ano_modelo " + "\n                                                                    and e.edicao   = s.edicao)  " + "\n                         left outer join vei_proposta_opcional p on (p.empresa  = :Empresa" + "\n                                                                and p.revenda  = :Revenda" + "\n                                                                and p.proposta = :Proposta" + "\n                                                                and p.opcional = f.opcional)  " + "\n                         where  f.empresa  = S.EMPRESA  " + "\n                           and  f.chassi   = :Chassi") : "select p.modelo Modelo, \n\t\t\t\t\t\t       p.opcional Opcional, \n\t\t\t\t\t\t       m.opcional_pub OpcionalPub,\n\t\t\t\t\t\t       o.des_opcional DesOpcional,\n\t\t\t\t\t\t       coalesce(p.val_opcional, e.val_opcional, m.val_opcional) ValOpcional\n\t\t\t\t\t\tfrom vei_proposta_opc_veic p\n\t\t\t\t\t\tinner join vei_proposta_veiculo v on (v.empresa = p.empresa \n                                                          and v.revenda = p.revenda \n                                                          and v.proposta = p.proposta)\n\t\t\t\t\t\tinner join vei_opcional_modelo m on (m.empresa  = p.empresa \n                                                         and m.modelo   = p.modelo  \n                                                         and m.opcional = p.opcional)\n\t\t\t\t\t\tinner join vei_opcional o on (o.opcional = m.opcional)\n\t\t\t\t\t\tleft outer join vei_opcional_modelo_edicao e on (e.empresa  = p.empresa \n                                                                    and e.modelo   = p.modelo   \n                                                                    and e.opcional = p.opcional\n                                                                    and e.ano_modelo = v.ano_modelo\n                                                                    and e.edicao   = v.edicao)\n\t\t\t\t\t    where p.empresa  = :Empresa \n\t\t\t\t\t      and p.revenda  = :Revenda\n\t\t\t\t\t      and p.proposta = :Proposta");
-		return base.DbContext.ObterLista<VeiPropostaVeiculosOpcionaisModel>(text2, new
+		sql = ((!chassi.IsNullOrEmpty()) ? (" select F.MODELO Modelo, \n                                F.OPCIONAL Opcional, \n                                M.OPCIONAL_PUB OpcionalPub,  \n                                O.DES_OPCIONAL DesOpcional, \n                                E.EDICAO Edicao, \n                                COALESCE(P.VAL_OPCIONAL, F.VAL_OPCIONAL, E.VAL_OPCIONAL, M.VAL_OPCIONAL) ValOpcional  \n                         from ofi_ficha_opcional f  \n                         inner join ofi_ficha_seguimento s on (s.chassi   = f.chassi)  \n                         inner join vei_opcional_modelo m on (m.empresa  = f.empresa " + "\n                                                        and m.modelo   = f.modelo  " + "\n                                                        and m.opcional = f.opcional) \n                         inner join vei_opcional o on (o.opcional = m.opcional) \n                         left outer join vei_opcional_modelo_edicao e on (e.empresa  = f.empresa  " + "\n                                                                    and e.modelo   = f.modelo   " + "\n                                                                    and e.opcional = f.opcional \n                                                                    and e.ano_modelo = s.ano_modelo " + "\n                                                                    and e.edicao   = s.edicao)  " + "\n                         left outer join vei_proposta_opcional p on (p.empresa  = :Empresa" + "\n                                                                and p.revenda  = :Revenda" + "\n                                                                and p.proposta = :Proposta" + "\n                                                                and p.opcional = f.opcional)  " + "\n                         where  f.empresa  = S.EMPRESA  " + "\n                           and  f.chassi   = :Chassi") : "select p.modelo Modelo, \n\t\t\t\t\t\t       p.opcional Opcional, \n\t\t\t\t\t\t       m.opcional_pub OpcionalPub,\n\t\t\t\t\t\t       o.des_opcional DesOpcional,\n\t\t\t\t\t\t       coalesce(p.val_opcional, e.val_opcional, m.val_opcional) ValOpcional\n\t\t\t\t\t\tfrom vei_proposta_opc_veic p\n\t\t\t\t\t\tinner join vei_proposta_veiculo v on (v.empresa = p.empresa \n                                                          and v.revenda = p.revenda \n                                                          and v.proposta = p.proposta)\n\t\t\t\t\t\tinner join vei_opcional_modelo m on (m.empresa  = p.empresa \n                                                         and m.modelo   = p.modelo  \n                                                         and m.opcional = p.opcional)\n\t\t\t\t\t\tinner join vei_opcional o on (o.opcional = m.opcional)\n\t\t\t\t\t\tleft outer join vei_opcional_modelo_edicao e on (e.empresa  = p.empresa \n                                                                    and e.modelo   = p.modelo   \n                                                                    and e.opcional = p.opcional\n                                                                    and e.ano_modelo = v.ano_modelo\n                                                                    and e.edicao   = v.edicao)\n\t\t\t\t\t    where p.empresa  = :Empresa \n\t\t\t\t\t      and p.revenda  = :Revenda\n\t\t\t\t\t      and p.proposta = :Proposta");
+		return base.DbContext.ObterLista<VeiPropostaVeiculosOpcionaisModel>(sql, new
 		{
 			propostaVeiculoOpcionais.Empresa,
 			propostaVeiculoOpcionais.Revenda,
 			propostaVeiculoOpcionais.Proposta,
-			Chassi = text
+			Chassi = chassi
 		});
 	}
 
@@ -436,7 +436,7 @@ public class AprovacaoGerencialModulo : BaseModulo
 			sql += " and p.veiculo = :veiculo";
 		}
 		sql += " ORDER BY p.PROPOSTA, n.NEGOCIACAO, p.REVENDA";
-		List<PropostaNeogociacaoModel> list = base.DbContext.ObterLista<PropostaNeogociacaoModel>(sql, new
+		List<PropostaNeogociacaoModel> negociacoes = base.DbContext.ObterLista<PropostaNeogociacaoModel>(sql, new
 		{
 			empresa,
 			revenda,
@@ -448,7 +448,7 @@ public class AprovacaoGerencialModulo : BaseModulo
 		// One shared VeiculoCompartilhadoModulo is reused for every row, so its proposal,
 		// negotiation and present-value fields are overwritten on each pass. CalculaRentabilidade
 		// reads them from the current row only.
-		list.ForEach(delegate(PropostaNeogociacaoModel x)
+		negociacoes.ForEach(delegate(PropostaNeogociacaoModel x)
 		{
 			veiculoCompartilhado.IPvProposta = x.Proposta;
 			veiculoCompartilhado.IPvNegociacao = x.Negociacao;
@@ -457,14 +457,14 @@ public class AprovacaoGerencialModulo : BaseModulo
 			// chassi has entries, so the two figures can differ.
 			veiculoCompartilhado.DPbValorVenda = (x.ValVeiculo ?? decimal.Zero) + opcionaisModel.Sum((VeiPropostaVeiculosOpcionaisModel y) => y.ValOpcional ?? decimal.Zero) + (x.ValFrete ?? decimal.Zero);
 			x.ValVenda = x.ValVeiculo + CalcularOpcionais(empresa, revenda, proposta, chassi) + (x.ValFrete ?? decimal.Zero);
-			List<VeiPagamentoModel> list2 = ObterListaVeiPagamento(empresa, revenda, proposta, x.Negociacao, dbTransaction);
+			List<VeiPagamentoModel> pagamentos = ObterListaVeiPagamento(empresa, revenda, proposta, x.Negociacao, dbTransaction);
 			decimal valorVendaPresente = default(decimal);
 			// When the negotiation has payments, the present value is the sum of each payment
 			// discounted from its due date to now, and a missing due date counts as today. With no
 			// payments, the sale value is used as it is.
-			if (list2.Count > 0)
+			if (pagamentos.Count > 0)
 			{
-				list2.ForEach(delegate(VeiPagamentoModel z)
+				pagamentos.ForEach(delegate(VeiPagamentoModel z)
 				{
 					valorVendaPresente += veiculoCompartilhado.CalculaValorPresente(x.Empresa, x.Revenda, veiculoCompartilhado.IndicePagamento ?? 0, string.Empty, x.Veiculo, z.ValPagamento, z.DtaVencimento ?? DateTime.Now, DateTime.Now);
 				});
@@ -483,7 +483,7 @@ public class AprovacaoGerencialModulo : BaseModulo
 			x.ValSubTotal = valorVendaModel.SubTotal;
 			x.ValTotal = valorVendaModel.Total;
 		});
-		return list;
+		return negociacoes;
 	}
 
 	public IEnumerable<AprovacaoGerencialPropostaAvaliacaoModel> ObterAprovacaoGerencialPropostaListaAvaliacao(int empresa, int revenda, int proposta)
@@ -523,19 +523,19 @@ public class AprovacaoGerencialModulo : BaseModulo
 		// The two queries mirror ObterPropostaVeiculosOpcionais. The factory-sheet branch is taken
 		// only when the chassi has at least one entry in ofi_ficha_opcional.
 		string sql = (PossuiOpcionais(empresa, chassi) ? $"select \n                                 coalesce(p.val_opcional, f.val_opcional, e.val_opcional, m.val_opcional) ValOpcional \n                         from ofi_ficha_opcional f \n                         inner join ofi_ficha_seguimento s \n                                   on (s.chassi   = f.chassi) \n                         inner join vei_opcional_modelo m \n                                   on (m.empresa  = f.empresa and\n                                       m.modelo   = f.modelo  and\n                                       m.opcional = f.opcional)\n                         inner join vei_opcional o \n                                   on (o.opcional = m.opcional)\n                         left outer join vei_opcional_modelo_edicao e \n                                   on (e.empresa  = f.empresa  and\n                                       e.modelo   = f.modelo   and\n                                       e.opcional = f.opcional and\n                                       e.ano_modelo = s.ano_modelo and\n                                       e.edicao   = s.edicao) \n                         left outer join vei_proposta_opcional p \n                                  on (p.empresa  = {empresa}\n                                  and p.revenda  = {revenda}\n                                  and p.proposta = {proposta}\n                                  and p.opcional = f.opcional) \n                         where  f.empresa  = S.EMPRESA \n                                  and  f.chassi   = :chassi" : $"select \n                                coalesce(p.val_opcional, e.val_opcional, m.val_opcional) ValOpcional \n                         from vei_proposta_opc_veic p \n                         inner join vei_proposta_veiculo v\n                                  on (v.empresa = p.empresa and \n                                      v.revenda = p.revenda and \n                                      v.proposta = p.proposta) \n                         inner join vei_opcional_modelo m \n                                  on (m.empresa  = p.empresa and \n                                      m.modelo   = p.modelo  and \n                                      m.opcional = p.opcional)\n                         inner join vei_opcional o \n                                  on (o.opcional = m.opcional) \n                         left outer join vei_opcional_modelo_edicao e \n                                  on (e.empresa  = p.empresa  and \n                                      e.modelo   = p.modelo   and \n                                      e.opcional = p.opcional and\n                                      e.ano_modelo = v.ano_modelo and\n                                      e.edicao   = v.edicao)\n                         where p.empresa  = {empresa}\n                           and p.revenda  = {revenda}\n                           and p.proposta = {proposta}");
-		List<Opcionais> list = base.DbContext.ObterLista<Opcionais>(sql, new
+		List<Opcionais> opcionais = base.DbContext.ObterLista<Opcionais>(sql, new
 		{
 			chassi
 		});
-		decimal num = default(decimal);
-		if (list != null)
+		decimal totalOpcionais = default(decimal);
+		if (opcionais != null)
 		{
-			foreach (Opcionais item in list)
+			foreach (Opcionais item in opcionais)
 			{
-				num += item.ValOpcional;
+				totalOpcionais += item.ValOpcional;
 			}
 		}
-		return num;
+		return totalOpcionais;
 	}
 
 	private decimal CalcularAcessorios(int empresa, int revenda, int proposta, int negociacao)
@@ -547,21 +547,21 @@ public class AprovacaoGerencialModulo : BaseModulo
                               and REVENDA = {revenda}
                               and PROPOSTA = {proposta}
                               and NEGOCIACAO = {negociacao}";
-		List<VeiAcessorioNegModel> list = base.DbContext.ObterLista<VeiAcessorioNegModel>(sql);
-		decimal num = default(decimal);
-		if (list != null)
+		List<VeiAcessorioNegModel> acessorios = base.DbContext.ObterLista<VeiAcessorioNegModel>(sql);
+		decimal totalAcessorios = default(decimal);
+		if (acessorios != null)
 		{
-			foreach (VeiAcessorioNegModel item in list)
+			foreach (VeiAcessorioNegModel item in acessorios)
 			{
 				// Only accessories flagged 'S' add to the sale value. Any other flag, including a
 				// missing one, is left out.
 				if (item.Somar == 'S')
 				{
-					num += item.ValAcessorio;
+					totalAcessorios += item.ValAcessorio;
 				}
 			}
 		}
-		return num;
+		return totalAcessorios;
 	}
 
 	public List<VeiAvaliacaoPropostaGer> ObterAvaliacoes(int empresa, int revenda, int proposta)
@@ -575,26 +575,26 @@ public class AprovacaoGerencialModulo : BaseModulo
                                and p.empresa = {empresa}
                                and p.revenda = {revenda}
                                and p.proposta = {proposta}";
-		List<VeiAvaliacaoPropostaGer> list = base.DbContext.ObterLista<VeiAvaliacaoPropostaGer>(sql);
-		for (int i = 0; i < list.Count; i++)
+		List<VeiAvaliacaoPropostaGer> avaliacoes = base.DbContext.ObterLista<VeiAvaliacaoPropostaGer>(sql);
+		for (int i = 0; i < avaliacoes.Count; i++)
 		{
 			// An evaluation counts as approved only when it has an evaluator code of 0 or more.
 			// Then the evaluator's name is looked up and Aprovado is set to 'S'; every other case
 			// gets 'N'.
-			if (list[i].CodAvaliador.HasValue)
+			if (avaliacoes[i].CodAvaliador.HasValue)
 			{
-				int? codAvaliador = list[i].CodAvaliador;
-				int num = 0;
-				if (codAvaliador.GetValueOrDefault() >= num && codAvaliador.HasValue)
+				int? codAvaliador = avaliacoes[i].CodAvaliador;
+				int codigoMinimo = 0;
+				if (codAvaliador.GetValueOrDefault() >= codigoMinimo && codAvaliador.HasValue)
 				{
-					list[i].Avaliador = UsuariosModulo.BuscaNomeDoUsuario(Convert.ToInt32(list[i].CodAvaliador));
-					list[i].Aprovado = 'S';
+					avaliacoes[i].Avaliador = UsuariosModulo.BuscaNomeDoUsuario(Convert.ToInt32(avaliacoes[i].CodAvaliador));
+					avaliacoes[i].Aprovado = 'S';
 					continue;
 				}
 			}
-			list[i].Aprovado = 'N';
+			avaliacoes[i].Aprovado = 'N';
 		}
-		return list;
+		return avaliacoes;
 	}
 
 	public void AprovarAvaliacao(int empresa, int revenda, int proposta, int avaliacao, int usuario, int cliente)
@@ -625,13 +625,13 @@ public class AprovacaoGerencialModulo : BaseModulo
                                      and p.revenda = {revenda} 
                                      and p.proposta = {proposta} 
 	                               ORDER BY p.PROPOSTA, n.NEGOCIACAO, p.REVENDA";
-		List<NegociacaoPropostaGerModel> list = base.DbContext.ObterLista<NegociacaoPropostaGerModel>(sql);
-		for (int i = 0; i < list.Count; i++)
+		List<NegociacaoPropostaGerModel> negociacoes = base.DbContext.ObterLista<NegociacaoPropostaGerModel>(sql);
+		for (int i = 0; i < negociacoes.Count; i++)
 		{
-			ValorVendaModel valorVendaModel = ObterValorVenda(empresa, revenda, proposta, list[i].Negociacao);
-			list[i].Valor = valorVendaModel.SubTotal;
+			ValorVendaModel valorVendaModel = ObterValorVenda(empresa, revenda, proposta, negociacoes[i].Negociacao);
+			negociacoes[i].Valor = valorVendaModel.SubTotal;
 		}
-		return list;
+		return negociacoes;
 	}
 
 	public SelRegistro SelRegistroTipoRetornoFI(SelRegistroTiposRetornoFI pFiltro)
