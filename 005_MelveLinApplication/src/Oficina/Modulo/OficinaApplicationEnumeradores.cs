@@ -225,7 +225,7 @@ namespace MelveLin.Application.Oficina.Modulo
     }
 
     /// <summary>
-    /// OFI_ORCAMENTO.SITUACAO of an open quote (0 Aberto, as OfiOrcamentoServico.10's query decodes it).
+    /// OFI_ORCAMENTO.SITUACAO of an open quote (0 Aberto, as OfiOrcamentoServico.CarregaImpOrcamento's query decodes it).
     /// </summary>
     public static class OrcSituacao
     {
