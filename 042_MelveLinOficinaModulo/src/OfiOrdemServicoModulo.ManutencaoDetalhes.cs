@@ -234,17 +234,17 @@ namespace MelveLin.Oficina.Modulo
             // For an inactive salesperson the row still returns, with NomeVendedor null.
             comando.Append("SELECT ATENDE.VENDEDOR Vendedor,\n\t                                  ATENDE.NomeVendedor,\n\t                                  ATENDE.DEPARTAMENTO Departamento,\n\t                                  ATENDE.NomeDepartamento\n                               from OFI_ORDEM_SERVICO OS \n                               INNER JOIN( SELECT EMPRESA, REVENDA, CONTATO, VENDEDOR, DEPARTAMENTO,\n\t\t                                          (select V.NOME from FAT_VENDEDOR V where V.EMPRESA = ATEN.EMPRESA and V.REVENDA = ATEN.REVENDA and (V.ATIVO = 'S' or V.ATIVO is null) and V.VENDEDOR = ATEN.VENDEDOR ) NomeVendedor,\n\t\t                                          (select Nome from GER_DEPARTAMENTO DP where DP.EMPRESA = ATEN.EMPRESA and DP.REVENDA = ATEN.REVENDA and DP.DEPARTAMENTO = ATEN.DEPARTAMENTO) NomeDepartamento\n                                           FROM OFI_ATENDIMENTO ATEN ) ATENDE ON (OS.EMPRESA = ATENDE.EMPRESA AND OS.REVENDA = ATENDE.REVENDA AND OS.CONTATO = ATENDE.CONTATO) \n                               WHERE OS.Empresa = :Empresa and OS.Revenda = :Revenda and OS.Nro_Os = :NroOS");
 
-            var comando1 = new { Empresa = Empresa, Revenda = Revenda, NroOS = NroOS };
-            var comando2 = new { Empresa = Empresa, Revenda = Revenda, NroOS = NroOS };
-            var comando4 = new { Empresa = Empresa, Revenda = Revenda, NroOS = NroOS };
-            var comando6 = new { Empresa = Empresa, Revenda = Revenda, NroOS = NroOS };
+            var parametrosVendedor = new { Empresa = Empresa, Revenda = Revenda, NroOS = NroOS };
+            var parametrosAcessorios = new { Empresa = Empresa, Revenda = Revenda, NroOS = NroOS };
+            var parametrosTeste = new { Empresa = Empresa, Revenda = Revenda, NroOS = NroOS };
+            var parametrosAcompanhamento = new { Empresa = Empresa, Revenda = Revenda, NroOS = NroOS };
 
-            Vendedores Obter = DbContext.Obter<Vendedores>(comando.ToString(), comando1);
+            Vendedores vendedores = DbContext.Obter<Vendedores>(comando.ToString(), parametrosVendedor);
 
             comando = new StringBuilder();
             comando.Append("Select AOS.ACESSORIO_VEICULO AcessorioVeiculo, ACE.DES_ACESSORIO DesAcessorio, AOS.SITUACAO Situacao \n                        from OFI_ACESSORIO_VEICULO_OS AOS, OFI_ACESSORIO_VEICULO ACE \n                        where AOS.EMPRESA = :Empresa and AOS.REVENDA = :Revenda and AOS.NRO_OS = :NroOS and ACE.EMPRESA = AOS.EMPRESA and ACE.REVENDA = AOS.REVENDA and ACE.ACESSORIO_VEICULO = AOS.ACESSORIO_VEICULO");
 
-            List<AcessoriosVeiculosModel> ObterLista = DbContext.ObterLista<AcessoriosVeiculosModel>(comando.ToString(), comando2);
+            List<AcessoriosVeiculosModel> acessorios = DbContext.ObterLista<AcessoriosVeiculosModel>(comando.ToString(), parametrosAcessorios);
 
             comando = new StringBuilder();
             // A survey is included when it is tied either to the order number or to the contact,
@@ -252,30 +252,30 @@ namespace MelveLin.Oficina.Modulo
             // date.
             comando.Append("select R.DTA_RESPOSTA DtaResposta, Q.DES_QUESTIONARIO DesQuestionario\n                        from CAC_RESPOSTA R, CAC_QUESTIONARIO Q \n                        where R.QUESTIONARIO = Q.QUESTIONARIO and R.EMPRESA = Q.EMPRESA and R.EMPRESA = :Empresa and R.REVENDA = :Revenda and (R.NRO_OS = :NroOS or R.CONTATO = :Contato) \n                        order by R.DTA_RESPOSTA");
 
-            var comando3s = new { Empresa = Empresa, Revenda = Revenda, NroOS = NroOS, Contato = Contato };
+            var parametrosQuestionarios = new { Empresa = Empresa, Revenda = Revenda, NroOS = NroOS, Contato = Contato };
 
-            List<Questionarios> ObterLista2 = DbContext.ObterLista<Questionarios>(comando.ToString(), comando3s);
+            List<Questionarios> questionarios = DbContext.ObterLista<Questionarios>(comando.ToString(), parametrosQuestionarios);
 
 
             comando = new StringBuilder();
             comando.Append("SELECT OS.DTA_INICIO_TESTE DtaInicioTeste, OS.DTA_FINAL_TESTE DtaFinalTeste\n                        from OFI_ORDEM_SERVICO OS \n                        WHERE OS.Empresa = :Empresa and OS.Revenda = :Revenda and OS.Nro_Os = :NroOS");
 
-            TesteVeiculo Obter2 = DbContext.Obter<TesteVeiculo>(comando.ToString(), comando4);
+            TesteVeiculo testeVeiculo = DbContext.Obter<TesteVeiculo>(comando.ToString(), parametrosTeste);
 
             comando = new StringBuilder();
             // Checklists of type 'E'. The inner join to GER_USUARIO drops any checklist whose
             // responsible user is not found.
             comando.Append("select OCV.DTA_REALIZACAO DtaRealizacao, GUS.NOME Nome\n                        from OFI_CHECK_VEICULO OCV, GER_USUARIO GUS\n                        where OCV.EMPRESA = :Empresa\n                          and OCV.REVENDA = :Revenda\n                          and OCV.CONTATO = :Contato\n                          and OCV.TIPO    = 'E'\n                          and GUS.USUARIO = OCV.USU_RESPONSAVEL\n                        order by OCV.DTA_REALIZACAO");
 
-            var comando4a = new { Empresa = Empresa, Revenda = Revenda, Contato = Contato };
+            var parametrosCheckList = new { Empresa = Empresa, Revenda = Revenda, Contato = Contato };
 
-            List<CheckList> ObterLista3 = DbContext.ObterLista<CheckList>(comando.ToString(), comando4a);
+            List<CheckList> checkListTipoE = DbContext.ObterLista<CheckList>(comando.ToString(), parametrosCheckList);
 
             // The 'E' checklists hang off the road-test object, so they are lost when the order
-            // row was not found and Obter2 is null.
-            if (Obter2 != null)
+            // row was not found and testeVeiculo is null.
+            if (testeVeiculo != null)
             {
-                Obter2.CheckList = ObterLista3;
+                testeVeiculo.CheckList = checkListTipoE;
             }
 
             comando = new StringBuilder();
@@ -283,27 +283,25 @@ namespace MelveLin.Oficina.Modulo
             // list, they go on the top-level CheckList property.
             comando.Append("select OCV.DTA_REALIZACAO DtaRealizacao, GUS.NOME Nome\n                        from OFI_CHECK_VEICULO OCV, GER_USUARIO GUS\n                        where OCV.EMPRESA = :Empresa\n                          and OCV.REVENDA = :Revenda\n                          and OCV.CONTATO = :Contato\n                          and OCV.TIPO    = 'R'\n                          and GUS.USUARIO = OCV.USU_RESPONSAVEL\n                        order by OCV.DTA_REALIZACAO");
 
-            List<CheckList> ObterLista4 = DbContext.ObterLista<CheckList>(comando.ToString(), comando4a);
+            List<CheckList> checkListTipoR = DbContext.ObterLista<CheckList>(comando.ToString(), parametrosCheckList);
 
             comando = new StringBuilder();
             comando.Append("SELECT OS.ACOMPANHAMENTO Acompanhamento\n                        from OFI_ORDEM_SERVICO OS \n                        WHERE OS.Empresa = :Empresa and OS.Revenda = :Revenda and OS.Nro_Os = :NroOS");
 
-            PrioridadeAcompanhamentoPosServico Obter3 = DbContext.Obter<PrioridadeAcompanhamentoPosServico>(comando.ToString(), comando6);
+            PrioridadeAcompanhamentoPosServico prioridadeAcompanhamento = DbContext.Obter<PrioridadeAcompanhamentoPosServico>(comando.ToString(), parametrosAcompanhamento);
 
 
-            var dynamicParams = new ObterOrdemServicoManutencaoOutrasInformacoesModel()
+            return new ObterOrdemServicoManutencaoOutrasInformacoesModel()
             {
-                Vendedores = Obter,
-                Acessorios = ObterLista,
+                Vendedores = vendedores,
+                Acessorios = acessorios,
 
-                Questionarios = ObterLista2,
-                TesteVeiculo = Obter2,
-                CheckList = ObterLista4,
-                PrioridadeAcompanhamentoPosServico = Obter3,
+                Questionarios = questionarios,
+                TesteVeiculo = testeVeiculo,
+                CheckList = checkListTipoR,
+                PrioridadeAcompanhamentoPosServico = prioridadeAcompanhamento,
 
             };
-
-            return dynamicParams;
 
         }
 
