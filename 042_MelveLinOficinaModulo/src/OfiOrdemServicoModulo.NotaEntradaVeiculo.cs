@@ -62,7 +62,7 @@ namespace MelveLin.Oficina.Modulo
             int novoContato = 0;
             int nroOs = 0;
             bool sucessoTran = true;
-            double aux2 = 0;
+            double valorOutras = 0;
 
             string CaixaUsuarioDesc = $"select CAIXA from GER_USUARIO_REVENDA \n" +
                                       $"   WHERE EMPRESA = :empresa and REVENDA = :revenda and USUARIO = :usuario";
@@ -74,13 +74,13 @@ namespace MelveLin.Oficina.Modulo
             // below never receive null or an empty string.
             caixaUsuarioRevenda = string.IsNullOrEmpty(caixaUsuarioRevenda) ? "0" : caixaUsuarioRevenda;
 
-            var buscaNroOs2 = $@"select NRO_OS
+            var buscaNroOs = $@"select NRO_OS
                                    from OFI_ORDEM_SERVICO
                                   where EMPRESA = :empresa
                                     and REVENDA = :revenda
                                     and CONTATO = :contato";
 
-            NroOs = DbContext.Obter<string>(buscaNroOs2, new { empresa = empresa, revenda = revenda, contato = contato }, null, null, default(System.Data.CommandType?), false);
+            NroOs = DbContext.Obter<string>(buscaNroOs, new { empresa = empresa, revenda = revenda, contato = contato }, null, null, default(System.Data.CommandType?), false);
 
             // The O.S. number is looked up by the service contact. When none is found, nota stays
             // empty, the workshop data query is skipped, and the description fields stay empty.
@@ -408,7 +408,7 @@ namespace MelveLin.Oficina.Modulo
                 verFaturado = "F";
                 // For a real note the vehicle value also goes into the "other" value columns. The
                 // free-form document writes zero there.
-                aux2 = valorVeiculo;
+                valorOutras = valorVeiculo;
             }
             else
             {
@@ -417,7 +417,7 @@ namespace MelveLin.Oficina.Modulo
                 // document gets its own number.
                 numeroLote = novoContato.ToString();
                 verFaturado = "A";
-                aux2 = 0;
+                valorOutras = 0;
             }
 
             // Everything below runs in one transaction. Each insert catches its own exception and
@@ -491,7 +491,7 @@ namespace MelveLin.Oficina.Modulo
                                              usuario = usuario,
                                              novoContato = novoContato,
                                              valorVeiculo = valorVeiculo.ToString().Replace(',', '.'),
-                                             valorOUtras = aux2,
+                                             valorOUtras = valorOutras,
                                              ufCliente = ufEntrega,
                                              caixaUsuarioRevenda = caixaUsuarioRevenda
                                          }, trans);
@@ -525,7 +525,7 @@ namespace MelveLin.Oficina.Modulo
                                              valorVeiculo = valorVeiculo.ToString().Replace(",", "."),
                                              cfOP = codCFOPEnt,
                                              codTributacao = codTribEnt,
-                                             valorOutras = aux2,
+                                             valorOutras = valorOutras,
                                              numOs = nota,
                                              posicaoFiscalV = posicaoFiscal,
                                              codEANGTIN = codEanGTIN,
