@@ -54,14 +54,14 @@ public partial class OfiOrdemServicoModulo
         bool descontoPeca = false;
         bool mecExistente = false;
         // Reads only TIPO_LANCAMENTO = 1 entries of this part line on the order.
-        string sql2 = @"Select MECANICO as Mecanico, VAL_DESCONTO as ValDesconto from OFI_PECA_OS
+        string sql = @"Select MECANICO as Mecanico, VAL_DESCONTO as ValDesconto from OFI_PECA_OS
                                                   where EMPRESA =:empresa 
                                                   and REVENDA = :revenda 
                                                   and NRO_OS =  :NroOs
                                                   and ITEM_ESTOQUE =:ItemEstoque
                                                   and NRO_LANCAMENTO =:NroLancamento 
                                                   and TIPO_LANCAMENTO = 1";
-        var mecOs = DbContext.ObterLista<MecanicoDescontoAuxModel>(sql2, new
+        var mecOs = DbContext.ObterLista<MecanicoDescontoAuxModel>(sql, new
         {
             Empresa = empresa,
             Revenda = revenda,
@@ -103,7 +103,7 @@ public partial class OfiOrdemServicoModulo
     private void ValidaQuantidadeRequisicao(OfiPecaDisponivelPorOs dtsPecasDisponiveis, OfiParametroCompletoModel dtsParametro, int empresa, int revenda, int mecanico)
     {
         bool fechamentoMec = false;
-        string sql3 = @"Select SOS.NRO_OS as NroOs, SOS.MECANICO as Mecanico  from OFI_SERVICO_OS SOS, OFI_TIPO_SERVICO TS
+        string sql = @"Select SOS.NRO_OS as NroOs, SOS.MECANICO as Mecanico  from OFI_SERVICO_OS SOS, OFI_TIPO_SERVICO TS
                                           where SOS.EMPRESA =:empresa 
                                           and SOS.REVENDA =:revenda 
                                           and SOS.NRO_OS =:NroOs
@@ -111,7 +111,7 @@ public partial class OfiOrdemServicoModulo
                                           and TS.EMPRESA = SOS.EMPRESA
                                           and TS.REVENDA = SOS.REVENDA
                                           and TS.TIPO_SERVICO = SOS.TIPO_SERVICO";
-        var mecOs = DbContext.ObterLista<MecanicoNroOsAuxModel>(sql3, new
+        var mecOs = DbContext.ObterLista<MecanicoNroOsAuxModel>(sql, new
         {
             Empresa = empresa,
             Revenda = revenda,
@@ -180,13 +180,13 @@ public partial class OfiOrdemServicoModulo
         {
             if (dtsPecasDisponiveis.TipoServicoOs.ToString() == "G" || (GerMarcaModulo.ObterMarca(empresa, revenda) == "SCA" && dtsPecasDisponiveis.TipoServicoOs.ToString() == "C"))
             {
-                string sql5 = @"SELECT PRODUTIVO as Produtivo FROM OFI_TIPO_SERVICO 
+                string sql = @"SELECT PRODUTIVO as Produtivo FROM OFI_TIPO_SERVICO 
                                                    WHERE EMPRESA =:empresa 
                                                     AND REVENDA =:revenda 
                                                     AND TIPO_SERVICO =:TipoServico
                                                     AND PRODUTIVO = 'S'
                 ";
-                var mecOs = DbContext.ObterLista<ProdutivoAuxModel>(sql5, new
+                var mecOs = DbContext.ObterLista<ProdutivoAuxModel>(sql, new
                 {
                     Empresa = empresa,
                     Revenda = revenda,
@@ -197,7 +197,7 @@ public partial class OfiOrdemServicoModulo
                 {
                     // The IN list grows to ('G','C') only for brand "SCA", matching the warranty
                     // test above.
-                    sql5 = @"SELECT SOS.* FROM OFI_SERVICO_OS SOS, OFI_TIPO_SERVICO TS " +
+                    sql = @"SELECT SOS.* FROM OFI_SERVICO_OS SOS, OFI_TIPO_SERVICO TS " +
                             " WHERE SOS.EMPRESA =:empresa " +
                             " AND SOS.REVENDA =:revenda " +
                             " AND SOS.NRO_OS =:NroOs" +
@@ -207,7 +207,7 @@ public partial class OfiOrdemServicoModulo
                             " AND TS.TIPO_SERVICO = SOS.TIPO_SERVICO" +
                             " AND TS.TIPO_SERVICO_OS IN ('G'"+
                             ((GerMarcaModulo.ObterMarca(empresa, revenda) == "SCA") ? ",'C'" : "")+")";
-                    mecOs = DbContext.ObterLista<ProdutivoAuxModel>(sql5, new
+                    mecOs = DbContext.ObterLista<ProdutivoAuxModel>(sql, new
                     {
                         Empresa = empresa,
                         Revenda = revenda,
