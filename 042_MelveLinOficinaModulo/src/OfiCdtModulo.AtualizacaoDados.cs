@@ -16,9 +16,7 @@ namespace MelveLin.Oficina.Modulo
         {
             OfiServicoOSModulo servicoOsModulo = new OfiServicoOSModulo(DbContext);
 
-            var retorno = servicoOsModulo.ObterServicoOsReterInss(empresa, revenda, numeroOs, lancamento, transaction);
-
-            return retorno;
+            return servicoOsModulo.ObterServicoOsReterInss(empresa, revenda, numeroOs, lancamento, transaction);
         }
 
         public decimal TotalHorasTrabalhadas(int empresa, int revenda, int nroOs, int lancamento, IDbTransaction transaction = null)
@@ -60,7 +58,7 @@ namespace MelveLin.Oficina.Modulo
                 // the check, and an empty message is returned.
                 if (perc > 0 && tpr > 0)
                 {
-                    const string sql2 = @"select sum(HORA_REAL) TOTAL 
+                    const string sql = @"select sum(HORA_REAL) TOTAL 
                         from OFI_CDT 
                         where EMPRESA = :empresa
                          and REVENDA = :revenda
@@ -71,7 +69,7 @@ namespace MelveLin.Oficina.Modulo
                     // Sums every entry of this service on the OS, across all mechanics and
                     // launches, then adds tempoAtual. With no rows the sum is null and counts as
                     // 0.
-                    double total = DbContext.ExecuteScalar<double?>(sql2, new
+                    double total = DbContext.ExecuteScalar<double?>(sql, new
                     {
                         empresa,
                         revenda,
