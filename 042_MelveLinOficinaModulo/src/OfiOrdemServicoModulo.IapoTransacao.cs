@@ -207,7 +207,7 @@ namespace MelveLin.Oficina.Modulo
 
 
             #region Res. Pecas
-            var query2 = $@"select GR.RAZAO_SOCIAL Concessionaria,
+            var queryResumoPecas = $@"select GR.RAZAO_SOCIAL Concessionaria,
 			                           OPP.DTA_INDISPONIBILIDADE Data,
                                        OOS.NRO_OS NroOs,
                                        OPP.QUANTIDADE Quantidade,
@@ -229,7 +229,7 @@ namespace MelveLin.Oficina.Modulo
 								   and PIE.ITEM_DE_FABRICA = 'S'
                               order by OOS.NRO_OS";
 
-            resumo.ResumoPecas = DbContext.ObterLista<OfiOrdemServicoIapoResumoPecasModel>(query2, request, transaction);
+            resumo.ResumoPecas = DbContext.ObterLista<OfiOrdemServicoIapoResumoPecasModel>(queryResumoPecas, request, transaction);
 
             #endregion
             #endregion
