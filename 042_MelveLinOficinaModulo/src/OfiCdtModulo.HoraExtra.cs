@@ -24,26 +24,26 @@ namespace MelveLin.Oficina.Modulo
 {
     public partial class OfiCdtModulo : BaseModulo
     {
-        private void GravarCdt(ref InicioCdtContexto a)
+        private void GravarCdt(ref InicioCdtContexto contexto)
         {
-            int empresa = a.cdt.Empresa;
-            int revenda = a.cdt.Revenda;
-            OfiCdtCompletoModel existeCdt = ObterCdtMecanicoData(empresa, revenda, a.cdt.CodigoMecanico.GetValueOrDefault(0), a.dataInicial, a.transaction);
-            OfiTipoServicoModel tpServico = new OfiTipoServicoModulo(this.DbContext).GetOfiTipoServico(a.cdt.Empresa, a.cdt.Revenda, a.cdt.TipoServico, a.transaction);
+            int empresa = contexto.cdt.Empresa;
+            int revenda = contexto.cdt.Revenda;
+            OfiCdtCompletoModel existeCdt = ObterCdtMecanicoData(empresa, revenda, contexto.cdt.CodigoMecanico.GetValueOrDefault(0), contexto.dataInicial, contexto.transaction);
+            OfiTipoServicoModel tpServico = new OfiTipoServicoModulo(this.DbContext).GetOfiTipoServico(contexto.cdt.Empresa, contexto.cdt.Revenda, contexto.cdt.TipoServico, contexto.transaction);
             OfiCdtCompletoModel cdt = new OfiCdtCompletoModel
             {
-                NroOs = a.cdt.NroOs,
-                NroLancamento = a.cdt.NroLancamento,
-                HoraPadrao = a.cdt.HoraPadrao,
-                SecaoOficina = a.cdt.SecaoMecanico.GetValueOrDefault(0),
-                ExecutadoSecao = a.cdt.SecaoServico,
-                TipoServico = a.cdt.TipoServico,
-                TipoHora = a.cdt.TipoHora
+                NroOs = contexto.cdt.NroOs,
+                NroLancamento = contexto.cdt.NroLancamento,
+                HoraPadrao = contexto.cdt.HoraPadrao,
+                SecaoOficina = contexto.cdt.SecaoMecanico.GetValueOrDefault(0),
+                ExecutadoSecao = contexto.cdt.SecaoServico,
+                TipoServico = contexto.cdt.TipoServico,
+                TipoHora = contexto.cdt.TipoHora
             };
 
             // A mechanic's latest entry for that date still runs past the new start time, so the
             // two would overlap. This is rejected with 412 before anything is written.
-            if (existeCdt != null && a.dataInicial < existeCdt.DtaEncerramento)
+            if (existeCdt != null && contexto.dataInicial < existeCdt.DtaEncerramento)
             {
                 throw new BeltaroException("Existe serviço lançado neste horário. Selecione nova hora inicial.", statusCode: (int)HttpStatusCode.PreconditionFailed);
             }
@@ -51,10 +51,10 @@ namespace MelveLin.Oficina.Modulo
             char tipoData = 'N';
             // A date with no calendar type counts as 'N'. With 'N' both shifts are checked, with
             // '1' only the first shift, and with '2' only the second.
-            tipoData = new GerCalendario(DbContext).RetornaTipoData(a.cdt.Empresa, a.cdt.Revenda, a.dataInicial, a.transaction) ?? 'N';
+            tipoData = new GerCalendario(DbContext).RetornaTipoData(contexto.cdt.Empresa, contexto.cdt.Revenda, contexto.dataInicial, contexto.transaction) ?? 'N';
             if (tipoData == 'N' || tipoData == '1')
             {
-                if (a.dataInicial >= a.horaIniTurno1 && a.dataInicial <= a.horaFimTurno1)
+                if (contexto.dataInicial >= contexto.horaIniTurno1 && contexto.dataInicial <= contexto.horaFimTurno1)
                 {
                     throw new BeltaroException("Horário de inicio dentro do expediente do mecânico.", statusCode: (int)HttpStatusCode.PreconditionFailed);
                 }
@@ -64,32 +64,32 @@ namespace MelveLin.Oficina.Modulo
                 // The second shift is checked only when both its bounds are later than the OLE
                 // zero date. Mechanics with a single shift leave these bounds at that zero date,
                 // so they skip the check.
-                if ((a.horaIniTurno2 > DateTime.FromOADate(0) && a.horaFimTurno2 > DateTime.FromOADate(0)) && (a.dataInicial >= a.horaIniTurno2 && a.dataInicial <= a.horaFimTurno2))
+                if ((contexto.horaIniTurno2 > DateTime.FromOADate(0) && contexto.horaFimTurno2 > DateTime.FromOADate(0)) && (contexto.dataInicial >= contexto.horaIniTurno2 && contexto.dataInicial <= contexto.horaFimTurno2))
                 {
                     throw new BeltaroException("Horário de inicio dentro do expediente do mecânico.", statusCode: (int)HttpStatusCode.PreconditionFailed);
                 }
             }
 
-            var existeCdtDataInicio = ObterCdtMecanicoDataInicio(a.cdt.Empresa, a.cdt.Revenda, a.cdt.CodigoMecanico.GetValueOrDefault(0), a.dataInicial, a.transaction);
+            var existeCdtDataInicio = ObterCdtMecanicoDataInicio(contexto.cdt.Empresa, contexto.cdt.Revenda, contexto.cdt.CodigoMecanico.GetValueOrDefault(0), contexto.dataInicial, contexto.transaction);
             // The main entry is created only when no entry already starts at this exact minute for
             // the mechanic. The loop over other services below runs either way.
             if (existeCdtDataInicio == null)
             {
-                cdt.Empresa = a.cdt.Empresa;
-                cdt.Revenda = a.cdt.Revenda;
-                cdt.Mecanico = a.cdt.CodigoMecanico.Value;
-                cdt.DtaInicio = a.dataInicial;
+                cdt.Empresa = contexto.cdt.Empresa;
+                cdt.Revenda = contexto.cdt.Revenda;
+                cdt.Mecanico = contexto.cdt.CodigoMecanico.Value;
+                cdt.DtaInicio = contexto.dataInicial;
                 cdt.Sequencia = 1;
 
                 // With no tolerance this stays at the OLE zero date, which is always in the past.
                 // The entry is then flagged HoraMaquina 'S'.
                 DateTime horaMaximaLancamento = DateTime.FromOADate(0);
-                if (a.cdt.ParametroCdt.Tolerancia > 0) // Se tolerancia maior que zero, acrescenta este tempo na hora de validação
+                if (contexto.cdt.ParametroCdt.Tolerancia > 0) // Se tolerancia maior que zero, acrescenta este tempo na hora de validação
                 {
                     // Tolerance is a fraction of a day in OLE date form, and only its time of day
                     // is added. For example, 0.0104166 is 15 minutes, so a start at 08:00 allows
                     // up to 08:15.
-                    horaMaximaLancamento = a.dataInicial + DateTime.FromOADate((double)(a.cdt.ParametroCdt.Tolerancia ?? 0)).TimeOfDay;
+                    horaMaximaLancamento = contexto.dataInicial + DateTime.FromOADate((double)(contexto.cdt.ParametroCdt.Tolerancia ?? 0)).TimeOfDay;
                 }
 
                 // The start plus tolerance is still in the future, so the typed time is accepted
@@ -109,16 +109,16 @@ namespace MelveLin.Oficina.Modulo
                 // This overrides the TipoHora copied in the initializer. New entries are always
                 // booked as 'E'.
                 cdt.TipoHora = 'E';
-                if (a.cdt.Servico > 0)
+                if (contexto.cdt.Servico > 0)
                 {
-                    cdt.Servico = a.cdt.Servico;
+                    cdt.Servico = contexto.cdt.Servico;
                     // Warranty services, and 'C' services at SCA dealers, when DiminuirTPRGar is
                     // 'S', are billed less the ValTPRGar deduction. For example, 2.0 standard
                     // hours less 0.3 gives 1.7 billed. When Servico is 0 or less, HoraCobrada
                     // stays unset.
-                    if ((tpServico.TipoServicoOS == "G" || (a.infoRevenda.Marca == "SCA" && tpServico.TipoServicoOS == "C")) && a.cdt.ParametroCdt.DiminuirTPRGar == 'S')
+                    if ((tpServico.TipoServicoOS == "G" || (contexto.infoRevenda.Marca == "SCA" && tpServico.TipoServicoOS == "C")) && contexto.cdt.ParametroCdt.DiminuirTPRGar == 'S')
                     {
-                        cdt.HoraCobrada = cdt.HoraPadrao - (a.cdt.ParametroCdt.ValTPRGar ?? 0);
+                        cdt.HoraCobrada = cdt.HoraPadrao - (contexto.cdt.ParametroCdt.ValTPRGar ?? 0);
                     }
                     else
                     {
@@ -128,13 +128,13 @@ namespace MelveLin.Oficina.Modulo
                 #endregion
                 // The entry is written before the mechanic and service rows are updated, and all
                 // of these share the caller's transaction.
-                CriaRegistroOfiCdt(cdt, a.transaction);
+                CriaRegistroOfiCdt(cdt, contexto.transaction);
 
                 // Atualizar ultimo cdt fechado mecanico
                 OfiMecanicoModulo ofiMecanico = new OfiMecanicoModulo(this.DbContext);
-                ofiMecanico.AtualizaUltimoCdtFechadoStatus(a.cdt.Empresa, a.cdt.Revenda, a.cdt.CodigoMecanico.Value, a.dataInicial, 'S', a.transaction);
+                ofiMecanico.AtualizaUltimoCdtFechadoStatus(contexto.cdt.Empresa, contexto.cdt.Revenda, contexto.cdt.CodigoMecanico.Value, contexto.dataInicial, 'S', contexto.transaction);
 
-                OfiServicoOSModel servico = a.ofiServicoOsModulo.ObterOfiServicoOs(a.cdt.Empresa, a.cdt.Revenda, cdt.NroOs.GetValueOrDefault(0), cdt.NroLancamento.GetValueOrDefault(0), transaction: a.transaction);
+                OfiServicoOSModel servico = contexto.ofiServicoOsModulo.ObterOfiServicoOs(contexto.cdt.Empresa, contexto.cdt.Revenda, cdt.NroOs.GetValueOrDefault(0), cdt.NroLancamento.GetValueOrDefault(0), transaction: contexto.transaction);
                 if (servico != null)
                 {
                     servico.Situacao = "E";
@@ -149,44 +149,44 @@ namespace MelveLin.Oficina.Modulo
                     {
                         if (servico.DtaInicioServico == null)
                         {
-                            servico.DtaInicioServico = a.dataInicial;
+                            servico.DtaInicioServico = contexto.dataInicial;
                         }
-                        servico.Mecanico = a.cdt.CodigoMecanico;
+                        servico.Mecanico = contexto.cdt.CodigoMecanico;
                     }
                     // The service quantity is lowered to the billed hours only while it still
                     // equals the standard hours. This keeps a second entry from deducting the
                     // warranty time twice.
-                    if ((tpServico.TipoServicoOS == "G" || (a.infoRevenda.Marca == "SCA" && tpServico.TipoServicoOS == "C")) && a.cdt.ParametroCdt.DiminuirTPRGar == 'S' && servico.Quantidade == (decimal)(cdt.HoraPadrao ?? 0))
+                    if ((tpServico.TipoServicoOS == "G" || (contexto.infoRevenda.Marca == "SCA" && tpServico.TipoServicoOS == "C")) && contexto.cdt.ParametroCdt.DiminuirTPRGar == 'S' && servico.Quantidade == (decimal)(cdt.HoraPadrao ?? 0))
                     {
                         servico.Quantidade = (decimal)(cdt.HoraCobrada ?? 0);
                     }
-                    a.ofiServicoOsModulo.PutOfiServicoOS(servico, servico.NroOS, servico.NroLancamento, a.transaction);
+                    contexto.ofiServicoOsModulo.PutOfiServicoOS(servico, servico.NroOS, servico.NroLancamento, contexto.transaction);
                 }
 
                 if (cdt.NroOs > 0 && cdt.NroLancamento > 0)
                 {
-                    OfiMecanicoServicoOsModulo ofiMecanicoServicoOsModulo = a.ofiMecanicoServico;
+                    OfiMecanicoServicoOsModulo ofiMecanicoServicoOsModulo = contexto.ofiMecanicoServico;
                     // The mechanic is linked to the service only once, so repeated starts on the
                     // same service add no duplicate link.
                     if (ofiMecanicoServicoOsModulo.ObterRegistroOfiMecanicoServicoOs(new OfiMecanicoServicoOsBaseModel
                     {
-                        Empresa = a.cdt.Empresa,
-                        Revenda = a.cdt.Revenda,
+                        Empresa = contexto.cdt.Empresa,
+                        Revenda = contexto.cdt.Revenda,
                         NroOs = cdt.NroOs.GetValueOrDefault(0),
                         NroLancamento = cdt.NroLancamento.GetValueOrDefault(0),
-                        Mecanico = a.cdt.CodigoMecanico.GetValueOrDefault(0)
-                    }, a.transaction) == null)
+                        Mecanico = contexto.cdt.CodigoMecanico.GetValueOrDefault(0)
+                    }, contexto.transaction) == null)
                     {
-                        OfiMecanicoServicoOsModulo ofiMecanicoServico = a.ofiMecanicoServico;
+                        OfiMecanicoServicoOsModulo ofiMecanicoServico = contexto.ofiMecanicoServico;
                         ofiMecanicoServico.CriaRegistroOfiMecanicoServicoOs(new OfiMecanicoServicoOsModel
                         {
-                            Empresa = a.cdt.Empresa,
-                            Revenda = a.cdt.Revenda,
+                            Empresa = contexto.cdt.Empresa,
+                            Revenda = contexto.cdt.Revenda,
                             NroOs = cdt.NroOs.GetValueOrDefault(0),
                             NroLancamento = cdt.NroLancamento.GetValueOrDefault(0),
-                            Mecanico = a.cdt.CodigoMecanico.GetValueOrDefault(0),
+                            Mecanico = contexto.cdt.CodigoMecanico.GetValueOrDefault(0),
                             ExecutadoSecao = cdt.ExecutadoSecao
-                        }, a.transaction);
+                        }, contexto.transaction);
                     }
                 }
             }
@@ -194,21 +194,21 @@ namespace MelveLin.Oficina.Modulo
             // The main entry uses sequence 1. Each other active service that is found takes the
             // next number, 2, 3 and so on. Skipped or missing services use no number.
             var nroSeq = 2;
-            foreach (var s in a.cdt.OutrosServicosOs)
+            foreach (var s in contexto.cdt.OutrosServicosOs)
             {
                 if (s.Ativo == 'S')
                 {
                     // Other services are looked up under the main entry's order number with their
                     // own launch number.
-                    OfiServicoOSModel servico = a.ofiServicoOsModulo.ObterOfiServicoOs(a.cdt.Empresa, a.cdt.Revenda, a.cdt.NroOs ?? 0, s.NroLancamento ?? 0, transaction: a.transaction);
+                    OfiServicoOSModel servico = contexto.ofiServicoOsModulo.ObterOfiServicoOs(contexto.cdt.Empresa, contexto.cdt.Revenda, contexto.cdt.NroOs ?? 0, s.NroLancamento ?? 0, transaction: contexto.transaction);
                     if (servico != null)
                     {
                         OfiCdtCompletoModel cdtOutros = new OfiCdtCompletoModel
                         {
-                            Empresa = a.cdt.Empresa,
-                            Revenda = a.cdt.Revenda,
-                            Mecanico = a.cdt.CodigoMecanico.Value,
-                            DtaInicio = a.dataInicial,
+                            Empresa = contexto.cdt.Empresa,
+                            Revenda = contexto.cdt.Revenda,
+                            Mecanico = contexto.cdt.CodigoMecanico.Value,
+                            DtaInicio = contexto.dataInicial,
                             Sequencia = nroSeq,
                             NroOs = servico.NroOS,
                             NroLancamento = servico.NroLancamento,
@@ -220,24 +220,24 @@ namespace MelveLin.Oficina.Modulo
                             HoraPadrao = (double)servico.Quantidade
                         };
 
-                        if ((tpServico.TipoServicoOS == "G" || (a.infoRevenda.Marca == "SCA" && tpServico.TipoServicoOS == "C")) && a.cdt.ParametroCdt.DiminuirTPRGar == 'S')
+                        if ((tpServico.TipoServicoOS == "G" || (contexto.infoRevenda.Marca == "SCA" && tpServico.TipoServicoOS == "C")) && contexto.cdt.ParametroCdt.DiminuirTPRGar == 'S')
                         {
-                            cdtOutros.HoraCobrada = (double)servico.Quantidade - (a.cdt.ParametroCdt.ValTPRGar ?? 0);
+                            cdtOutros.HoraCobrada = (double)servico.Quantidade - (contexto.cdt.ParametroCdt.ValTPRGar ?? 0);
 
                             // The order quantity is changed only when the stored service time
                             // matches the service quantity within 0.001 hours. A time that has
                             // already been adjusted is left alone.
-                            if (CNPUtils.CompareValue(a.ofiServicoOsModulo.BuscaTempoServicoOs(a.cdt.Empresa, a.cdt.Revenda, servico.NroOS, servico.NroLancamento, a.transaction) ?? 0, servico.Quantidade, 0.001) == 0)
+                            if (CNPUtils.CompareValue(contexto.ofiServicoOsModulo.BuscaTempoServicoOs(contexto.cdt.Empresa, contexto.cdt.Revenda, servico.NroOS, servico.NroLancamento, contexto.transaction) ?? 0, servico.Quantidade, 0.001) == 0)
                             {
                                 // Tratamento que altera a quantidade da OS caso haja preenchimento do TPR garantia
-                                a.ofiServicoOsModulo.AlteraQuantidadeServico(new AlteraQuantidadeServicoModel
+                                contexto.ofiServicoOsModulo.AlteraQuantidadeServico(new AlteraQuantidadeServicoModel
                                 {
-                                    OriginalEmpresa = a.cdt.Empresa,
-                                    OriginalRevenda = a.cdt.Revenda,
+                                    OriginalEmpresa = contexto.cdt.Empresa,
+                                    OriginalRevenda = contexto.cdt.Revenda,
                                     OriginalNroOs = servico.NroOS,
                                     OriginalNroLancamento = servico.NroLancamento,
                                     Quantidade = (decimal)(cdtOutros.HoraCobrada ?? 0)
-                                }, a.transaction);
+                                }, contexto.transaction);
                             }
                         }
                         else
@@ -246,42 +246,42 @@ namespace MelveLin.Oficina.Modulo
                         }
 
                         cdtOutros.Situacao = 'A';
-                        CriaRegistroOfiCdt(cdtOutros, a.transaction);
+                        CriaRegistroOfiCdt(cdtOutros, contexto.transaction);
 
                         servico.Situacao = "E";
                         if (servico.DtaInicioServico == null)
                         {
-                            servico.DtaInicioServico = a.dataInicial;
+                            servico.DtaInicioServico = contexto.dataInicial;
                         }
                         // The service quantity is set to this entry's own billed hours, only while
                         // it still equals the main entry's standard hours.
-                        if ((tpServico.TipoServicoOS == "G" || (a.infoRevenda.Marca == "SCA" && tpServico.TipoServicoOS == "C")) && a.cdt.ParametroCdt.DiminuirTPRGar == 'S' && servico.Quantidade == (decimal)(cdt.HoraPadrao ?? 0))
+                        if ((tpServico.TipoServicoOS == "G" || (contexto.infoRevenda.Marca == "SCA" && tpServico.TipoServicoOS == "C")) && contexto.cdt.ParametroCdt.DiminuirTPRGar == 'S' && servico.Quantidade == (decimal)(cdt.HoraPadrao ?? 0))
                         {
                             servico.Quantidade = (decimal)(cdtOutros.HoraCobrada ?? 0);
                         }
-                        a.ofiServicoOsModulo.PutOfiServicoOS(servico, servico.NroOS, servico.NroLancamento, a.transaction);
+                        contexto.ofiServicoOsModulo.PutOfiServicoOS(servico, servico.NroOS, servico.NroLancamento, contexto.transaction);
                         if (servico.NroOS > 0 && servico.NroLancamento > 0)
                         {
-                            OfiMecanicoServicoOsModulo ofiMecanicoServicoOsModulo = a.ofiMecanicoServico;
+                            OfiMecanicoServicoOsModulo ofiMecanicoServicoOsModulo = contexto.ofiMecanicoServico;
                             if (ofiMecanicoServicoOsModulo.ObterRegistroOfiMecanicoServicoOs(new OfiMecanicoServicoOsBaseModel
                             {
-                                Empresa = a.cdt.Empresa,
-                                Revenda = a.cdt.Revenda,
+                                Empresa = contexto.cdt.Empresa,
+                                Revenda = contexto.cdt.Revenda,
                                 NroOs = servico.NroOS,
                                 NroLancamento = servico.NroLancamento,
-                                Mecanico = a.cdt.CodigoMecanico.GetValueOrDefault(0)
-                            }, a.transaction) == null)
+                                Mecanico = contexto.cdt.CodigoMecanico.GetValueOrDefault(0)
+                            }, contexto.transaction) == null)
                             {
-                                OfiMecanicoServicoOsModulo ofiMecanicoServico = a.ofiMecanicoServico;
+                                OfiMecanicoServicoOsModulo ofiMecanicoServico = contexto.ofiMecanicoServico;
                                 ofiMecanicoServico.CriaRegistroOfiMecanicoServicoOs(new OfiMecanicoServicoOsModel
                                 {
-                                    Empresa = a.cdt.Empresa,
-                                    Revenda = a.cdt.Revenda,
+                                    Empresa = contexto.cdt.Empresa,
+                                    Revenda = contexto.cdt.Revenda,
                                     NroOs = servico.NroOS,
                                     NroLancamento = servico.NroLancamento,
-                                    Mecanico = a.cdt.CodigoMecanico.GetValueOrDefault(0),
+                                    Mecanico = contexto.cdt.CodigoMecanico.GetValueOrDefault(0),
                                     ExecutadoSecao = cdt.ExecutadoSecao
-                                }, a.transaction);
+                                }, contexto.transaction);
                             }
                         }
                         nroSeq++;
@@ -295,7 +295,7 @@ namespace MelveLin.Oficina.Modulo
         /// hours. Minutes are truncated, so 1.26 hours (75.6 minutes) ends after 75 minutes.
         /// Without a start date it falls back to DateTime's default.
         /// </summary>
-        private void GravaOfiCdtProgramacao(OfiServicoOSModel servico, ref InicioCdtContexto a)
+        private void GravaOfiCdtProgramacao(OfiServicoOSModel servico, ref InicioCdtContexto contexto)
         {
             OfiProgramacaoOficinaModulo programacaoModulo = new OfiProgramacaoOficinaModulo(this.DbContext);
             programacaoModulo.CriaRegistroOfiProgramacaoOficina(new OfiProgramacaoOficinaCompletoModel
@@ -313,10 +313,10 @@ namespace MelveLin.Oficina.Modulo
                 NroLancamento = servico.NroLancamento,
                 NroLancamentoOs = servico.NroLancamento,
                 NroOs = servico.NroOS
-            }, a.transaction);
+            }, contexto.transaction);
         }
 
-        private void GravarCdtOutrosLancamentos(int empresa, int revenda, int mecanico, int secaoOficina, DateTime dtaInicio, DateTime dtaEncerramento, string tipoServico, char situacao, ref InicioCdtContexto a)
+        private void GravarCdtOutrosLancamentos(int empresa, int revenda, int mecanico, int secaoOficina, DateTime dtaInicio, DateTime dtaEncerramento, string tipoServico, char situacao, ref InicioCdtContexto contexto)
         {
             // Seconds are cleared before the lookup so that the search by DtaInicio finds entries
             // stored with whole minutes.
@@ -329,7 +329,7 @@ namespace MelveLin.Oficina.Modulo
                 Mecanico = mecanico,
                 Sequencia = 1,
                 DtaInicio = dtaInicio
-            }, a.transaction);
+            }, contexto.transaction);
             // Only sequence 1 at the same start minute is checked. Any such entry for the mechanic
             // blocks a new one with 412.
             if (existeCdt != null)
@@ -352,7 +352,7 @@ namespace MelveLin.Oficina.Modulo
                 HoraReal = CNPUtils.SimpleRoundTo(CNPUtils.MinuteSpan(dtaEncerramento, dtaInicio) / 60d, -2),
                 TipoHora = 'N',
             };
-            CdtModulo.CriaRegistroOfiCdt(cdt, a.transaction);
+            CdtModulo.CriaRegistroOfiCdt(cdt, contexto.transaction);
         }
     }
 }
