@@ -16,18 +16,18 @@ namespace MelveLin.Oficina.Modulo
     {
         /// <summary>
         /// Closes the mechanic's open time entry at request.HoraFinal: validates the time against
-        /// the shift in e, splits the worked time around breaks, then updates the mechanic and the
+        /// the shift in horario, splits the worked time around breaks, then updates the mechanic and the
         /// service order. Returns true on every path that does not throw; each rejection is a
         /// BeltaroException with code 412, or 209 when a confirmation is needed.
         /// </summary>
-        private bool ValidaTipoHoraMecanico(string tipoHora, ref EncerramentoCdtContexto a, ref HorarioTurnoContexto e)
+        private bool ValidaTipoHoraMecanico(string tipoHora, ref EncerramentoCdtContexto contexto, ref HorarioTurnoContexto horario)
         {
-            var request = a.request;
+            var request = contexto.request;
             // OADate 0.0 is the "no time set" marker; every shift or break field equal to it, or
             // not greater than it, counts as absent.
             DateTime horaVazia = DateTime.FromOADate(0.0);
             OfiParametroCDTModulo parametroCdtModulo = new OfiParametroCDTModulo(base.DbContext);
-            bool lancarHoraExtra = parametroCdtModulo.GetParametroCDT(request.Empresa, request.Revenda, a.transaction).LancarHoraExtra == 'S';
+            bool lancarHoraExtra = parametroCdtModulo.GetParametroCDT(request.Empresa, request.Revenda, contexto.transaction).LancarHoraExtra == 'S';
             string cdtEncerrado = "N";
             DateTime horaFinal = request.HoraFinal;
             // The end is the start date of the entry plus the time of day from HoraFinal. If
@@ -35,26 +35,26 @@ namespace MelveLin.Oficina.Modulo
             // the stored start further down then fails.
             DateTime dataHoraFinal = request.DataInicioCdt.GetValueOrDefault(horaVazia).Date + horaFinal.TimeOfDay;
             // These shift checks compare the full horaFinal value, not only its time of day, so
-            // the e fields must carry the same date part as HoraFinal.
-            if (horaFinal < e.horaIniTurno1)
+            // the horario fields must carry the same date part as HoraFinal.
+            if (horaFinal < horario.horaIniTurno1)
             {
                 throw new BeltaroException("Horário de inicio fora do expediente do mecânico.", null, 412);
             }
-            if (horaFinal >= e.horaIniIntervalo1 && horaFinal <= e.horaFimIntervalo1)
+            if (horaFinal >= horario.horaIniIntervalo1 && horaFinal <= horario.horaFimIntervalo1)
             {
                 throw new BeltaroException("Horário de inicio do serviço dentro do período de intervalo do mecânico.", null, 412);
             }
-            if (horaFinal > e.horaFimTurno1 && horaFinal < e.horaIniTurno2)
+            if (horaFinal > horario.horaFimTurno1 && horaFinal < horario.horaIniTurno2)
             {
                 throw new BeltaroException("Horário de termino fora do expediente do mecânico.", null, 412);
             }
             // An end exactly at the start of the second break is rejected here even though the
             // next check covers the same instant.
-            if (horaFinal == e.horaIniIntervalo2)
+            if (horaFinal == horario.horaIniIntervalo2)
             {
                 throw new BeltaroException("Horário de inicio do serviço dentro do período de intervalo do mecânico.", null, 412);
             }
-            if (horaFinal >= e.horaIniIntervalo2 && horaFinal <= e.horaFimIntervalo2)
+            if (horaFinal >= horario.horaIniIntervalo2 && horaFinal <= horario.horaFimIntervalo2)
             {
                 throw new BeltaroException("Horário de inicio do serviço dentro do período de intervalo do mecânico.", null, 412);
             }
@@ -63,11 +63,11 @@ namespace MelveLin.Oficina.Modulo
             // end of the first shift is the limit instead.
             if (tipoHora == "N")
             {
-                if (horaFinal > e.horaFimTurno2 && e.horaFimTurno2 != horaVazia && !lancarHoraExtra)
+                if (horaFinal > horario.horaFimTurno2 && horario.horaFimTurno2 != horaVazia && !lancarHoraExtra)
                 {
                     throw new BeltaroException("Horário de termino fora do expediente do mecânico.", null, 412);
                 }
-                if (horaFinal > e.horaFimTurno1 && e.horaIniTurno2 == horaVazia && !lancarHoraExtra)
+                if (horaFinal > horario.horaFimTurno1 && horario.horaIniTurno2 == horaVazia && !lancarHoraExtra)
                 {
                     throw new BeltaroException("Horário de termino fora do expediente do mecânico.", null, 412);
                 }
@@ -81,7 +81,7 @@ namespace MelveLin.Oficina.Modulo
                 {
                     if (servicoEmAndamento.ManterAberto != 'S')
                     {
-                        VerificaTempoServicoGarantia(request.Empresa, request.Revenda, a.servicoAberto.NroOs.GetValueOrDefault(0), a.servicoAberto.Servico.GetValueOrDefault(0), a.servicoAberto.Quantidade, CNPUtils.SimpleRoundTo(CNPUtils.MinuteSpan(dataHoraFinal, a.servicoAberto.DtaInicioServico) / 60.0, -2), a.servicoAberto.TipoServico, true, a.servicoAberto.ModeloServico, a.servicoAberto.MaodeObra, a.transaction);
+                        VerificaTempoServicoGarantia(request.Empresa, request.Revenda, contexto.servicoAberto.NroOs.GetValueOrDefault(0), contexto.servicoAberto.Servico.GetValueOrDefault(0), contexto.servicoAberto.Quantidade, CNPUtils.SimpleRoundTo(CNPUtils.MinuteSpan(dataHoraFinal, contexto.servicoAberto.DtaInicioServico) / 60.0, -2), contexto.servicoAberto.TipoServico, true, contexto.servicoAberto.ModeloServico, contexto.servicoAberto.MaodeObra, contexto.transaction);
                     }
                     // Each in-progress service is checked first, so a request listing any service
                     // already at the front desk or invoiced fails before anything is written.
@@ -93,11 +93,11 @@ namespace MelveLin.Oficina.Modulo
             }
             if (request.NroOs.GetValueOrDefault(0) > 0)
             {
-                e.comando = "Select SOS.EMPRESA \n                                   from OFI_SERVICO_OS SOS, OFI_PECA_OS POS \n                                   where SOS.EMPRESA = :Empresa\n                                     and SOS.REVENDA = :Revenda\n                                     and SOS.NRO_OS = :NroOs \n                                     and SOS.MECANICO = :Mecanico\n                                     and SOS.SITUACAO = 'E' \n                                     and POS.EMPRESA = SOS.EMPRESA\n                                     and POS.REVENDA = SOS.REVENDA\n                                     and POS.NRO_OS = SOS.NRO_OS \n                                     and POS.NRO_SOLICITACAO = SOS.NRO_SOLICITACAO \n                                     and POS.SITUACAO in ('A', 'S') ";
-                var parametrosPecas = new { Empresa = request.Empresa, Revenda = request.Revenda, NroOs = request.NroOs, Mecanico = a.Mecanico };
+                horario.comando = "Select SOS.EMPRESA \n                                   from OFI_SERVICO_OS SOS, OFI_PECA_OS POS \n                                   where SOS.EMPRESA = :Empresa\n                                     and SOS.REVENDA = :Revenda\n                                     and SOS.NRO_OS = :NroOs \n                                     and SOS.MECANICO = :Mecanico\n                                     and SOS.SITUACAO = 'E' \n                                     and POS.EMPRESA = SOS.EMPRESA\n                                     and POS.REVENDA = SOS.REVENDA\n                                     and POS.NRO_OS = SOS.NRO_OS \n                                     and POS.NRO_SOLICITACAO = SOS.NRO_SOLICITACAO \n                                     and POS.SITUACAO in ('A', 'S') ";
+                var parametrosPecas = new { Empresa = request.Empresa, Revenda = request.Revenda, NroOs = request.NroOs, Mecanico = contexto.Mecanico };
                 // Any row means a service in progress ('E') for this mechanic on this order still
                 // has parts in situation 'A' or 'S'.
-                int? pecaNaoUtilizada = base.DbContext.ExecuteScalar<int?>(e.comando, parametrosPecas, a.transaction, null, null, false);
+                int? pecaNaoUtilizada = base.DbContext.ExecuteScalar<int?>(horario.comando, parametrosPecas, contexto.transaction, null, null, false);
                 if (pecaNaoUtilizada.HasValue)
                 {
                     // First pass: no answer yet, so throw 209 carrying a yes/no dialog. The client
@@ -116,20 +116,20 @@ namespace MelveLin.Oficina.Modulo
             }
             // Without an order number, the check covers any open entry of the mechanic across all
             // orders.
-            e.comando = "Select DTA_INICIO\n                                from OFI_CDT \n                               where EMPRESA = :Empresa\n                                 and REVENDA = :Revenda\n                                 and MECANICO = :Mecanico\n                                 and SITUACAO = 'A' ";
+            horario.comando = "Select DTA_INICIO\n                                from OFI_CDT \n                               where EMPRESA = :Empresa\n                                 and REVENDA = :Revenda\n                                 and MECANICO = :Mecanico\n                                 and SITUACAO = 'A' ";
             if (request.NroOs.GetValueOrDefault(0) > 0)
             {
-                e.comando = e.comando + " and NRO_OS = :NroOs ";
+                horario.comando = horario.comando + " and NRO_OS = :NroOs ";
             }
-            var parametrosCdtAberto = new { Empresa = request.Empresa, Revenda = request.Revenda, Mecanico = a.Mecanico, NroOs = request.NroOs };
-            DateTime? inicioCdtAberto = base.DbContext.ExecuteScalar<DateTime?>(e.comando, parametrosCdtAberto, a.transaction, null, null, false);
+            var parametrosCdtAberto = new { Empresa = request.Empresa, Revenda = request.Revenda, Mecanico = contexto.Mecanico, NroOs = request.NroOs };
+            DateTime? inicioCdtAberto = base.DbContext.ExecuteScalar<DateTime?>(horario.comando, parametrosCdtAberto, contexto.transaction, null, null, false);
             // The end must be strictly after the stored start; an equal time is rejected so no
             // entry gets zero or negative hours.
             if (inicioCdtAberto.HasValue && dataHoraFinal <= inicioCdtAberto.Value)
             {
                 throw new BeltaroException("Hora de encerramento menor/igual que a hora do inicio do serviço.", null, 412);
             }
-            DateTime inicioServico = a.servicoAberto.DtaInicioServico;
+            DateTime inicioServico = contexto.servicoAberto.DtaInicioServico;
             if (MelveLin.Utils.CNPComponentes.EnumerableExtensions.IsAny<RetornaSqlOutrosServicosAnd>(request.ServicosEmAndamento))
             {
                 foreach (RetornaSqlOutrosServicosAnd servicoEmAndamento in request.ServicosEmAndamento)
@@ -137,7 +137,7 @@ namespace MelveLin.Oficina.Modulo
                     // FinalizaServicoOs receives each in-progress service before the open entry is split. This
                     // runs after all validations, so a rejection above leaves these services
                     // untouched.
-                    FinalizaServicoOs(servicoEmAndamento, ref a);
+                    FinalizaServicoOs(servicoEmAndamento, ref contexto);
                 }
             }
             if (MelveLin.Utils.CNPComponentes.EnumerableExtensions.IsAny<RetornaOutrosServicosOs>(request.ServicosLancados))
@@ -153,16 +153,16 @@ namespace MelveLin.Oficina.Modulo
                     }
                 }
             }
-            if (a.servicoAberto.NroOs.HasValue && a.servicoAberto.NroLancamento.HasValue)
+            if (contexto.servicoAberto.NroOs.HasValue && contexto.servicoAberto.NroLancamento.HasValue)
             {
                 string sqlInicioCdt = "";
                 // With more than one productive on the launch, the start comes from this
                 // mechanic's own open entry rather than from the service's shared start time.
-                if (new OfiServicoOSModulo(base.DbContext).RetornaNroProdutivos(request.Empresa, request.Revenda, a.servicoAberto.NroOs, a.servicoAberto.NroLancamento, a.transaction).GetValueOrDefault(0) > 1)
+                if (new OfiServicoOSModulo(base.DbContext).RetornaNroProdutivos(request.Empresa, request.Revenda, contexto.servicoAberto.NroOs, contexto.servicoAberto.NroLancamento, contexto.transaction).GetValueOrDefault(0) > 1)
                 {
                     sqlInicioCdt = "Select DTA_INICIO from OFI_CDT\n                                       where EMPRESA = :Empresa\n                                       and REVENDA = :Revenda\n                                       and MECANICO = :Mecanico\n                                       and NRO_OS = :NroOs\n                                       and NRO_LANCAMENTO = :NroLancamento\n                                       and SITUACAO = 'A' ";
-                    var parametrosInicio = new { Empresa = request.Empresa, Revenda = request.Revenda, Mecanico = a.Mecanico, NroOs = a.servicoAberto.NroOs, NroLancamento = a.servicoAberto.NroLancamento };
-                    DateTime? inicioProdutivo = base.DbContext.ExecuteScalar<DateTime?>(sqlInicioCdt, parametrosInicio, a.transaction, null, null, false);
+                    var parametrosInicio = new { Empresa = request.Empresa, Revenda = request.Revenda, Mecanico = contexto.Mecanico, NroOs = contexto.servicoAberto.NroOs, NroLancamento = contexto.servicoAberto.NroLancamento };
+                    DateTime? inicioProdutivo = base.DbContext.ExecuteScalar<DateTime?>(sqlInicioCdt, parametrosInicio, contexto.transaction, null, null, false);
                     if (inicioProdutivo.HasValue)
                     {
                         inicioServico = inicioProdutivo.Value;
@@ -173,8 +173,8 @@ namespace MelveLin.Oficina.Modulo
                 if (!MelveLin.Utils.CNPComponentes.DateTimeExtensions.IsSameDay(inicioServico, dataHoraFinal))
                 {
                     sqlInicioCdt = "Select DTA_INICIO from OFI_CDT\n                                       where EMPRESA = :Empresa\n                                       and REVENDA = :Revenda\n                                       and MECANICO = :Mecanico\n                                       and NRO_OS = :NroOs\n                                       and NRO_LANCAMENTO = :NroLancamento\n                                       and SITUACAO = 'A' ";
-                    var parametrosInicio = new { Empresa = request.Empresa, Revenda = request.Revenda, Mecanico = a.Mecanico, NroOs = a.servicoAberto.NroOs, NroLancamento = a.servicoAberto.NroLancamento };
-                    DateTime? inicioOutroDia = base.DbContext.ExecuteScalar<DateTime?>(sqlInicioCdt, parametrosInicio, a.transaction, null, null, false);
+                    var parametrosInicio = new { Empresa = request.Empresa, Revenda = request.Revenda, Mecanico = contexto.Mecanico, NroOs = contexto.servicoAberto.NroOs, NroLancamento = contexto.servicoAberto.NroLancamento };
+                    DateTime? inicioOutroDia = base.DbContext.ExecuteScalar<DateTime?>(sqlInicioCdt, parametrosInicio, contexto.transaction, null, null, false);
                     if (inicioOutroDia.HasValue)
                     {
                         inicioServico = inicioOutroDia.Value;
@@ -185,17 +185,17 @@ namespace MelveLin.Oficina.Modulo
             // otherwise the method just validates.
             if (MelveLin.Utils.CNPComponentes.EnumerableExtensions.IsAny<RetornaSqlOutrosServicosAnd>(request.ServicosEmAndamento))
             {
-                DadosMecanicoModel mecanico = AbreDataSetAltMecanico(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), a.transaction);
+                DadosMecanicoModel mecanico = AbreDataSetAltMecanico(request.Empresa, request.Revenda, contexto.servicoAberto.Mecanico.GetValueOrDefault(0), contexto.transaction);
                 // Marks the mechanic as having no open entry and stamps the last close with the
                 // end time, before the entry rows are rewritten.
                 mecanico.CdtAberto = 'N';
                 mecanico.UltimoCdtFechado = dataHoraFinal;
-                AtualizaDataSetMecanico(mecanico, a.transaction);
+                AtualizaDataSetMecanico(mecanico, contexto.transaction);
                 AbreDataSetCdtModel filtroCdt = new AbreDataSetCdtModel
                 {
                     Empresa = request.Empresa,
                     Revenda = request.Revenda,
-                    Mecanico = a.servicoAberto.Mecanico.GetValueOrDefault(0),
+                    Mecanico = contexto.servicoAberto.Mecanico.GetValueOrDefault(0),
                     Inicio = inicioServico,
                     Sequencia = 1,
                     NroOs = 0,
@@ -204,7 +204,7 @@ namespace MelveLin.Oficina.Modulo
                 // Looks up sequence 1 at inicioServico with order and launch 0 as filter values.
                 // If none is found, no split is written but the service order below is still
                 // updated.
-                OfiCdtCompletoModel cdt = AbreDataSetCdt(filtroCdt, a.transaction).FirstOrDefault();
+                OfiCdtCompletoModel cdt = AbreDataSetCdt(filtroCdt, contexto.transaction).FirstOrDefault();
                 if (cdt != null)
                 {
                     int secaoOficina = cdt.SecaoOficina;
@@ -218,80 +218,80 @@ namespace MelveLin.Oficina.Modulo
                     // break start, a "LANCHE" row covers the break, and work resumes at its end.
                     // Example: start 08:00, break 10:00-10:15, end 11:00 -> 2.00 h worked plus a
                     // break row.
-                    if (e.horaIniIntervalo1 > horaVazia && e.horaIniIntervalo1 > inicioCdt && e.horaFimIntervalo1 < horaFinal)
+                    if (horario.horaIniIntervalo1 > horaVazia && horario.horaIniIntervalo1 > inicioCdt && horario.horaFimIntervalo1 < horaFinal)
                     {
-                        // Break times are placed on a.dataProcessamento, not on the date of
+                        // Break times are placed on contexto.dataProcessamento, not on the date of
                         // dataHoraFinal. The existing row is only updated once; later stretches
                         // become new rows through GravaRegistroCdt.
-                        cdt.DtaEncerramento = a.dataProcessamento + e.horaIniIntervalo1.TimeOfDay;
+                        cdt.DtaEncerramento = contexto.dataProcessamento + horario.horaIniIntervalo1.TimeOfDay;
                         cdt.HoraReal = CNPUtils.SimpleRoundTo(CNPUtils.MinuteSpan(cdt.DtaEncerramento.GetValueOrDefault(horaVazia), inicioTrecho) / 60.0, -2);
                         cdt.Situacao = 'F';
-                        AlteraRegistroOfiCdt(cdt, a.transaction);
+                        AlteraRegistroOfiCdt(cdt, contexto.transaction);
                         cdtEncerrado = "S";
-                        EncerraOutrosServicos(a.servicoAberto.NroLancamento.GetValueOrDefault(0), a.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, cdt.DtaInicio, a.dataProcessamento + e.horaIniIntervalo1.TimeOfDay, ref a);
-                        GravaRegistroCdt(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, 0, secaoOficina, 1, 0, 0, 0, a.dataProcessamento + e.horaIniIntervalo1.TimeOfDay, a.dataProcessamento + e.horaFimIntervalo1.TimeOfDay, 'N', "LANCHE", 'F', 0.0, ref a);
-                        inicioTrecho = a.dataProcessamento + e.horaFimIntervalo1.TimeOfDay;
+                        EncerraOutrosServicos(contexto.servicoAberto.NroLancamento.GetValueOrDefault(0), contexto.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, cdt.DtaInicio, contexto.dataProcessamento + horario.horaIniIntervalo1.TimeOfDay, ref contexto);
+                        GravaRegistroCdt(request.Empresa, request.Revenda, contexto.servicoAberto.Mecanico.GetValueOrDefault(0), 1, 0, secaoOficina, 1, 0, 0, 0, contexto.dataProcessamento + horario.horaIniIntervalo1.TimeOfDay, contexto.dataProcessamento + horario.horaFimIntervalo1.TimeOfDay, 'N', "LANCHE", 'F', 0.0, ref contexto);
+                        inicioTrecho = contexto.dataProcessamento + horario.horaFimIntervalo1.TimeOfDay;
                     }
-                    if (e.horaIniIntervalo1 > horaVazia)
+                    if (horario.horaIniIntervalo1 > horaVazia)
                     {
                         // Work crossing the gap between shifts is cut at the end of shift 1 and
                         // resumes at the start of shift 2. The gap is posted as a "LANCHE" row.
-                        if (e.horaFimTurno1 > inicioCdt && e.horaIniTurno2 < horaFinal && e.horaIniTurno2 > horaVazia)
+                        if (horario.horaFimTurno1 > inicioCdt && horario.horaIniTurno2 < horaFinal && horario.horaIniTurno2 > horaVazia)
                         {
                             if (cdtEncerrado == "N")
                             {
-                                cdt.DtaEncerramento = a.dataProcessamento + e.horaFimTurno1.TimeOfDay;
+                                cdt.DtaEncerramento = contexto.dataProcessamento + horario.horaFimTurno1.TimeOfDay;
                                 cdt.HoraReal = CNPUtils.SimpleRoundTo(CNPUtils.MinuteSpan(cdt.DtaEncerramento.GetValueOrDefault(horaVazia), inicioTrecho) / 60.0, -2);
                                 cdt.Situacao = 'F';
-                                AlteraRegistroOfiCdt(cdt, a.transaction);
+                                AlteraRegistroOfiCdt(cdt, contexto.transaction);
                                 cdtEncerrado = "S";
                             }
                             else
                             {
-                                GravaRegistroCdt(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, a.servicoAberto.Servico.GetValueOrDefault(0), secaoOficina, 1, executadoSecao, a.servicoAberto.NroOs.GetValueOrDefault(0), a.servicoAberto.NroLancamento.GetValueOrDefault(0), inicioTrecho, a.dataProcessamento + e.horaFimTurno1.TimeOfDay, tipoHora.ToChar(), a.servicoAberto.TipoServico, 'F', 0.0, ref a);
+                                GravaRegistroCdt(request.Empresa, request.Revenda, contexto.servicoAberto.Mecanico.GetValueOrDefault(0), 1, contexto.servicoAberto.Servico.GetValueOrDefault(0), secaoOficina, 1, executadoSecao, contexto.servicoAberto.NroOs.GetValueOrDefault(0), contexto.servicoAberto.NroLancamento.GetValueOrDefault(0), inicioTrecho, contexto.dataProcessamento + horario.horaFimTurno1.TimeOfDay, tipoHora.ToChar(), contexto.servicoAberto.TipoServico, 'F', 0.0, ref contexto);
                             }
-                            EncerraOutrosServicos(a.servicoAberto.NroLancamento.GetValueOrDefault(0), a.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, inicioTrecho, a.dataProcessamento + e.horaFimTurno1.TimeOfDay, ref a);
-                            GravaRegistroCdt(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, 0, secaoOficina, 1, 0, 0, 0, a.dataProcessamento + e.horaFimTurno1.TimeOfDay, a.dataProcessamento + e.horaIniTurno2.TimeOfDay, 'N', "LANCHE", 'F', 0.0, ref a);
-                            inicioTrecho = a.dataProcessamento + e.horaIniTurno2.TimeOfDay;
+                            EncerraOutrosServicos(contexto.servicoAberto.NroLancamento.GetValueOrDefault(0), contexto.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, inicioTrecho, contexto.dataProcessamento + horario.horaFimTurno1.TimeOfDay, ref contexto);
+                            GravaRegistroCdt(request.Empresa, request.Revenda, contexto.servicoAberto.Mecanico.GetValueOrDefault(0), 1, 0, secaoOficina, 1, 0, 0, 0, contexto.dataProcessamento + horario.horaFimTurno1.TimeOfDay, contexto.dataProcessamento + horario.horaIniTurno2.TimeOfDay, 'N', "LANCHE", 'F', 0.0, ref contexto);
+                            inicioTrecho = contexto.dataProcessamento + horario.horaIniTurno2.TimeOfDay;
                         }
                     }
-                    else if (e.horaFimTurno1 > inicioCdt && e.horaIniTurno2 < horaFinal && e.horaIniTurno2 > horaVazia)
+                    else if (horario.horaFimTurno1 > inicioCdt && horario.horaIniTurno2 < horaFinal && horario.horaIniTurno2 > horaVazia)
                     {
                         if (cdtEncerrado == "N")
                         {
-                            cdt.DtaEncerramento = a.dataProcessamento + e.horaFimTurno1.TimeOfDay;
+                            cdt.DtaEncerramento = contexto.dataProcessamento + horario.horaFimTurno1.TimeOfDay;
                             cdt.HoraReal = CNPUtils.SimpleRoundTo(CNPUtils.MinuteSpan(cdt.DtaEncerramento.GetValueOrDefault(horaVazia), inicioTrecho) / 60.0, -2);
                             cdt.Situacao = 'F';
-                            AlteraRegistroOfiCdt(cdt, a.transaction);
+                            AlteraRegistroOfiCdt(cdt, contexto.transaction);
                             cdtEncerrado = "S";
                         }
-                        EncerraOutrosServicos(a.servicoAberto.NroLancamento.GetValueOrDefault(0), a.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, inicioTrecho, a.dataProcessamento + e.horaFimTurno1.TimeOfDay, ref a);
-                        if (e.horaIniTurno2 > horaVazia)
+                        EncerraOutrosServicos(contexto.servicoAberto.NroLancamento.GetValueOrDefault(0), contexto.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, inicioTrecho, contexto.dataProcessamento + horario.horaFimTurno1.TimeOfDay, ref contexto);
+                        if (horario.horaIniTurno2 > horaVazia)
                         {
-                            GravaRegistroCdt(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, 0, secaoOficina, 1, 0, 0, 0, a.dataProcessamento + e.horaFimTurno1.TimeOfDay, a.dataProcessamento + e.horaIniTurno2.TimeOfDay, 'N', "LANCHE", 'F', 0.0, ref a);
+                            GravaRegistroCdt(request.Empresa, request.Revenda, contexto.servicoAberto.Mecanico.GetValueOrDefault(0), 1, 0, secaoOficina, 1, 0, 0, 0, contexto.dataProcessamento + horario.horaFimTurno1.TimeOfDay, contexto.dataProcessamento + horario.horaIniTurno2.TimeOfDay, 'N', "LANCHE", 'F', 0.0, ref contexto);
                         }
-                        inicioTrecho = a.dataProcessamento + e.horaIniTurno2.TimeOfDay;
+                        inicioTrecho = contexto.dataProcessamento + horario.horaIniTurno2.TimeOfDay;
                     }
                     // The second break follows the same pattern as the first. The stretch before
                     // it goes to the existing row if that row is still open, or to a new row
                     // otherwise.
-                    if (e.horaIniIntervalo2 > horaVazia && e.horaIniIntervalo2 > inicioCdt && e.horaFimIntervalo2 < horaFinal)
+                    if (horario.horaIniIntervalo2 > horaVazia && horario.horaIniIntervalo2 > inicioCdt && horario.horaFimIntervalo2 < horaFinal)
                     {
                         if (cdtEncerrado == "N")
                         {
-                            cdt.DtaEncerramento = a.dataProcessamento + e.horaIniIntervalo2.TimeOfDay;
+                            cdt.DtaEncerramento = contexto.dataProcessamento + horario.horaIniIntervalo2.TimeOfDay;
                             cdt.HoraReal = CNPUtils.SimpleRoundTo(CNPUtils.MinuteSpan(cdt.DtaEncerramento.GetValueOrDefault(horaVazia), inicioTrecho) / 60.0, -2);
                             cdt.Situacao = 'F';
-                            AlteraRegistroOfiCdt(cdt, a.transaction);
+                            AlteraRegistroOfiCdt(cdt, contexto.transaction);
                             cdtEncerrado = "S";
                         }
                         else
                         {
-                            GravaRegistroCdt(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, a.servicoAberto.Servico.GetValueOrDefault(0), secaoOficina, 1, executadoSecao, a.servicoAberto.NroOs.GetValueOrDefault(0), a.servicoAberto.NroLancamento.GetValueOrDefault(0), inicioTrecho, a.dataProcessamento + e.horaIniIntervalo2.TimeOfDay, tipoHora.ToChar(), a.servicoAberto.TipoServico, 'F', 0.0, ref a);
+                            GravaRegistroCdt(request.Empresa, request.Revenda, contexto.servicoAberto.Mecanico.GetValueOrDefault(0), 1, contexto.servicoAberto.Servico.GetValueOrDefault(0), secaoOficina, 1, executadoSecao, contexto.servicoAberto.NroOs.GetValueOrDefault(0), contexto.servicoAberto.NroLancamento.GetValueOrDefault(0), inicioTrecho, contexto.dataProcessamento + horario.horaIniIntervalo2.TimeOfDay, tipoHora.ToChar(), contexto.servicoAberto.TipoServico, 'F', 0.0, ref contexto);
                         }
-                        EncerraOutrosServicos(a.servicoAberto.NroLancamento.GetValueOrDefault(0), a.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, inicioTrecho, a.dataProcessamento + e.horaIniIntervalo2.TimeOfDay, ref a);
-                        GravaRegistroCdt(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, 0, secaoOficina, 1, 0, 0, 0, a.dataProcessamento + e.horaIniIntervalo2.TimeOfDay, a.dataProcessamento + e.horaFimIntervalo2.TimeOfDay, 'N', "LANCHE", 'F', 0.0, ref a);
-                        inicioTrecho = a.dataProcessamento + e.horaFimIntervalo2.TimeOfDay;
+                        EncerraOutrosServicos(contexto.servicoAberto.NroLancamento.GetValueOrDefault(0), contexto.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, inicioTrecho, contexto.dataProcessamento + horario.horaIniIntervalo2.TimeOfDay, ref contexto);
+                        GravaRegistroCdt(request.Empresa, request.Revenda, contexto.servicoAberto.Mecanico.GetValueOrDefault(0), 1, 0, secaoOficina, 1, 0, 0, 0, contexto.dataProcessamento + horario.horaIniIntervalo2.TimeOfDay, contexto.dataProcessamento + horario.horaFimIntervalo2.TimeOfDay, 'N', "LANCHE", 'F', 0.0, ref contexto);
+                        inicioTrecho = contexto.dataProcessamento + horario.horaFimIntervalo2.TimeOfDay;
                     }
                     // With no break crossed, the original row simply ends at dataHoraFinal. A stop
                     // reason is recorded only when the service is kept open with a reason above
@@ -301,11 +301,11 @@ namespace MelveLin.Oficina.Modulo
                         cdt.DtaEncerramento = dataHoraFinal;
                         cdt.HoraReal = CNPUtils.SimpleRoundTo(CNPUtils.MinuteSpan(cdt.DtaEncerramento.GetValueOrDefault(horaVazia), inicioTrecho) / 60.0, -2);
                         cdt.Situacao = 'F';
-                        if (a.servicoAberto.ManterAberto == 'S' && a.servicoAberto.Motivo > 0)
+                        if (contexto.servicoAberto.ManterAberto == 'S' && contexto.servicoAberto.Motivo > 0)
                         {
-                            cdt.MotivoParada = a.servicoAberto.Motivo;
+                            cdt.MotivoParada = contexto.servicoAberto.Motivo;
                         }
-                        AlteraRegistroOfiCdt(cdt, a.transaction);
+                        AlteraRegistroOfiCdt(cdt, contexto.transaction);
                     }
                     else
                     {
@@ -315,19 +315,19 @@ namespace MelveLin.Oficina.Modulo
                         double quantidadeRateio;
                         if (request.ParametroCdt.UsaRateioMultServ == "S")
                         {
-                            quantidadeRateio = a.servicoAberto.Quantidade;
+                            quantidadeRateio = contexto.servicoAberto.Quantidade;
                         }
                         else
                         {
                             quantidadeRateio = 0.0;
                         }
-                        GravaRegistroCdt(request.Empresa, request.Revenda, a.servicoAberto.Mecanico.GetValueOrDefault(0), 1, a.servicoAberto.Servico.GetValueOrDefault(0), secaoOficina, 1, executadoSecao, a.servicoAberto.NroOs.GetValueOrDefault(0), a.servicoAberto.NroLancamento.GetValueOrDefault(0), inicioTrecho, dataHoraFinal, tipoHora.ToChar(), a.servicoAberto.TipoServico, 'F', quantidadeRateio, ref a);
+                        GravaRegistroCdt(request.Empresa, request.Revenda, contexto.servicoAberto.Mecanico.GetValueOrDefault(0), 1, contexto.servicoAberto.Servico.GetValueOrDefault(0), secaoOficina, 1, executadoSecao, contexto.servicoAberto.NroOs.GetValueOrDefault(0), contexto.servicoAberto.NroLancamento.GetValueOrDefault(0), inicioTrecho, dataHoraFinal, tipoHora.ToChar(), contexto.servicoAberto.TipoServico, 'F', quantidadeRateio, ref contexto);
                     }
                     // EncerraOutrosServicos gets the last stretch in both branches, so every cut stretch, including
                     // the first one, has passed through EncerraOutrosServicos once.
-                    EncerraOutrosServicos(a.servicoAberto.NroLancamento.GetValueOrDefault(0), a.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, inicioTrecho, dataHoraFinal, ref a);
+                    EncerraOutrosServicos(contexto.servicoAberto.NroLancamento.GetValueOrDefault(0), contexto.servicoAberto.Mecanico.GetValueOrDefault(0), secaoOficina, executadoSecao, tipoHora, inicioTrecho, dataHoraFinal, ref contexto);
                 }
-                OfiServicoOSModel servicoOs = AbreDataSetAltServicoOs(request.Empresa, request.Revenda, a.servicoAberto.NroOs.GetValueOrDefault(0), a.servicoAberto.NroLancamento.GetValueOrDefault(0), a.transaction);
+                OfiServicoOSModel servicoOs = AbreDataSetAltServicoOs(request.Empresa, request.Revenda, contexto.servicoAberto.NroOs.GetValueOrDefault(0), contexto.servicoAberto.NroLancamento.GetValueOrDefault(0), contexto.transaction);
                 if (servicoOs != null)
                 {
                     servicoOs.OBSMecanico = request.ObservacaoMecanico;
@@ -342,24 +342,24 @@ namespace MelveLin.Oficina.Modulo
                     // others still work it, only the observation and the count are saved.
                     if (servicoOs.NroProdutivos == 0 || !servicoOs.NroProdutivos.HasValue)
                     {
-                        if (a.servicoAberto.ManterAberto == 'S')
+                        if (contexto.servicoAberto.ManterAberto == 'S')
                         {
                             // Kept open with nothing pending: status "P", and the requested
                             // service is reset to 'N' when the agenda parameter is set or for RENNOTIA
                             // with brand type "C".
-                            if (a.servicoAberto.QtdFuturo.GetValueOrDefault(0) == 0)
+                            if (contexto.servicoAberto.QtdFuturo.GetValueOrDefault(0) == 0)
                             {
                                 servicoOs.Situacao = "P";
-                                if (request.ParametroCdt.AjustarHorAgendaMec == 'S' || a.marca.Marca == "RENNOTIA" && a.marca.TipoMarca == "C")
+                                if (request.ParametroCdt.AjustarHorAgendaMec == 'S' || contexto.marca.Marca == "RENNOTIA" && contexto.marca.TipoMarca == "C")
                                 {
-                                    new OfiServicoSolicitadoModulo(base.DbContext).AtualizaSituacaoServicoSolicitado(servicoOs.Empresa, servicoOs.Revenda, servicoOs.Contato, servicoOs.NroSolicitacao, servicoOs.NroLancamentoSOL, 'N', a.transaction);
+                                    new OfiServicoSolicitadoModulo(base.DbContext).AtualizaSituacaoServicoSolicitado(servicoOs.Empresa, servicoOs.Revenda, servicoOs.Contato, servicoOs.NroSolicitacao, servicoOs.NroLancamentoSOL, 'N', contexto.transaction);
                                 }
                             }
                         }
                         else
                         {
                             // Closed: "F" when nothing is pending (QtdFuturo 0), otherwise "P".
-                            if (a.servicoAberto.QtdFuturo.GetValueOrDefault(0) == 0)
+                            if (contexto.servicoAberto.QtdFuturo.GetValueOrDefault(0) == 0)
                             {
                                 servicoOs.Situacao = "F";
                             }
@@ -373,21 +373,21 @@ namespace MelveLin.Oficina.Modulo
                                 // value subtracted from the summed hours when that parameter is
                                 // on. The result can go negative. Example: 3.50 h worked - 0.50 ->
                                 // 3.00.
-                                bool diminuirTprGarantia = (e.tipoServico == "G" || a.marca.Marca == "SCA" && e.tipoServico == "C") && request.ParametroCdt.DiminuirTPRGar == 'S';
+                                bool diminuirTprGarantia = (horario.tipoServico == "G" || contexto.marca.Marca == "SCA" && horario.tipoServico == "C") && request.ParametroCdt.DiminuirTPRGar == 'S';
                                 if (diminuirTprGarantia)
                                 {
-                                    servicoOs.Quantidade = TotalHorasTrabalhadas(request.Empresa, request.Revenda, servicoOs.NroOS, servicoOs.NroLancamento, a.transaction) - (decimal)request.ParametroCdt.ValTPRGar.GetValueOrDefault(0.0);
+                                    servicoOs.Quantidade = TotalHorasTrabalhadas(request.Empresa, request.Revenda, servicoOs.NroOS, servicoOs.NroLancamento, contexto.transaction) - (decimal)request.ParametroCdt.ValTPRGar.GetValueOrDefault(0.0);
                                 }
                                 else
                                 {
-                                    servicoOs.Quantidade = TotalHorasTrabalhadas(request.Empresa, request.Revenda, servicoOs.NroOS, servicoOs.NroLancamento, a.transaction);
+                                    servicoOs.Quantidade = TotalHorasTrabalhadas(request.Empresa, request.Revenda, servicoOs.NroOS, servicoOs.NroLancamento, contexto.transaction);
                                 }
                             }
                         }
                     }
                     // The service order is saved even when its status was left unchanged, so the
                     // observation and productive count are always written.
-                    new OfiServicoOSModulo(base.DbContext).PutOfiServicoOS(servicoOs, servicoOs.NroOS, servicoOs.NroLancamento, a.transaction);
+                    new OfiServicoOSModulo(base.DbContext).PutOfiServicoOS(servicoOs, servicoOs.NroOS, servicoOs.NroLancamento, contexto.transaction);
                 }
             }
             return true;
