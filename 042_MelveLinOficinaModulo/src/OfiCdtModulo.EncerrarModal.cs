@@ -173,43 +173,43 @@ namespace MelveLin.Oficina.Modulo
                     // closes the entry just opened.
                     if (item.HoraInicio != null)
                     {
-                        BtnOkInicioCdtRequest request1 = new BtnOkInicioCdtRequest();
+                        BtnOkInicioCdtRequest requestInicio = new BtnOkInicioCdtRequest();
 
-                        request1.CodigoMecanico = item.Mecanico;
-                        request1.DataInicioCdt = item.HoraInicio;
-                        request1.Empresa = request.Empresa;
-                        request1.Revenda = request.Revenda;
-                        request1.NroLancamento = item.NroLancamento;
-                        request1.NroOs = item.NroOs;
-                        request1.Quantidade = item.Quantidade;
-                        request1.SecaoMecanico = secaoOficina;
+                        requestInicio.CodigoMecanico = item.Mecanico;
+                        requestInicio.DataInicioCdt = item.HoraInicio;
+                        requestInicio.Empresa = request.Empresa;
+                        requestInicio.Revenda = request.Revenda;
+                        requestInicio.NroLancamento = item.NroLancamento;
+                        requestInicio.NroOs = item.NroOs;
+                        requestInicio.Quantidade = item.Quantidade;
+                        requestInicio.SecaoMecanico = secaoOficina;
                         // The service section is taken from the technician's own workshop section.
-                        request1.SecaoServico = secaoOficina;
-                        request1.TipoServico = tipoServico;
-                        request1.TipoHora = item.TipoHora;
-                        request1.OutrosServicosOs = new List<OutrosServicosOsCdt>();
+                        requestInicio.SecaoServico = secaoOficina;
+                        requestInicio.TipoServico = tipoServico;
+                        requestInicio.TipoHora = item.TipoHora;
+                        requestInicio.OutrosServicosOs = new List<OutrosServicosOsCdt>();
 
-                        BtnOkInicioCdt(request1, transaction);
+                        BtnOkInicioCdt(requestInicio, transaction);
                     }
 
                     if (item.HoraFim != null)
                     {
-                        BotaoEncerrarModalCdt request2 = new BotaoEncerrarModalCdt();
+                        BotaoEncerrarModalCdt requestEncerramento = new BotaoEncerrarModalCdt();
 
-                        request2.CodigoMecanico = item.Mecanico;
-                        request2.DataInicioCdt = item.HoraInicio;
-                        request2.HoraFinal = item.HoraFim.Value;
-                        request2.Empresa = request.Empresa;
-                        request2.Revenda = request.Revenda;
-                        request2.NroLancamento = item.NroLancamento;
-                        request2.NroOs = item.NroOs;
+                        requestEncerramento.CodigoMecanico = item.Mecanico;
+                        requestEncerramento.DataInicioCdt = item.HoraInicio;
+                        requestEncerramento.HoraFinal = item.HoraFim.Value;
+                        requestEncerramento.Empresa = request.Empresa;
+                        requestEncerramento.Revenda = request.Revenda;
+                        requestEncerramento.NroLancamento = item.NroLancamento;
+                        requestEncerramento.NroOs = item.NroOs;
                         // "N" is a non-empty answer, so no confirmation dialog is thrown during a
                         // batch. Shared work is never stopped for other technicians from here.
-                        request2.PerguntaPararTodosServicos = "N";
-                        request2.PerguntaPecasNaoUtilizadas = "S";
-                        request2.ParametroCdt = new OfiParametroCDTModel();
+                        requestEncerramento.PerguntaPararTodosServicos = "N";
+                        requestEncerramento.PerguntaPecasNaoUtilizadas = "S";
+                        requestEncerramento.ParametroCdt = new OfiParametroCDTModel();
 
-                        request2.ServicosEmAndamento = new List<RetornaSqlOutrosServicosAnd>()
+                        requestEncerramento.ServicosEmAndamento = new List<RetornaSqlOutrosServicosAnd>()
                         {
                             new RetornaSqlOutrosServicosAnd() {
                             // HoraInicio must be set whenever HoraFim is set, or Value throws.
@@ -225,7 +225,7 @@ namespace MelveLin.Oficina.Modulo
                             }
                         };
 
-                        BotaoEncerrarModalCdt(request2, transaction);
+                        BotaoEncerrarModalCdt(requestEncerramento, transaction);
                     }
                 }
 
