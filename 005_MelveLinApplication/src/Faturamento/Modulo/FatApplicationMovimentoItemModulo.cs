@@ -495,14 +495,12 @@ namespace MelveLin.Application.Faturamento.Modulo
         }
         else
         {
-          int num = itemOld.Quantidade.ToString().ToInt();
+          int qtdeNota = itemOld.Quantidade.ToString().ToInt();
           int valor = qtdePedida.Value;
-          int d = num - valor;
+          int d = qtdeNota - valor;
           if (d > 0.01 || d < -0.01)
           {
-            int intSifat1 = valor.ToString().ToInt();
-            int intSifat2 = num.ToString().ToInt();
-            result.MensagemToast = string.Format("Atenção!\r\nQuantidade Pedida [{0}]. Quantidade na Nota [{1}]!", (object) intSifat1, (object) intSifat2);
+            result.MensagemToast = string.Format("Atenção!\r\nQuantidade Pedida [{0}]. Quantidade na Nota [{1}]!", (object) valor.ToString().ToInt(), (object) qtdeNota.ToString().ToInt());
           }
         }
       }
@@ -790,9 +788,7 @@ namespace MelveLin.Application.Faturamento.Modulo
       if (request.PctCofins.HasValue)
       {
         BaseCofinsExitResult cofinsExitResult = result;
-        Decimal? nullable1 = request.BaseCofins;
-        Decimal? nullable2 = new Decimal?(nullable1.GetValueOrDefault(0M) * ((Decimal) request.PctCofins.GetValueOrDefault(0.0) / new Decimal(100)));
-        cofinsExitResult.ValCofins = nullable2;
+        cofinsExitResult.ValCofins = new Decimal?(request.BaseCofins.GetValueOrDefault(0M) * ((Decimal) request.PctCofins.GetValueOrDefault(0.0) / new Decimal(100)));
       }
       return result;
     }
@@ -806,9 +802,7 @@ namespace MelveLin.Application.Faturamento.Modulo
       if (request.BasePis.HasValue)
       {
         BasePisExitResult pisExitResult = result;
-        Decimal? nullable1 = request.BasePis;
-        Decimal? nullable2 = new Decimal?(nullable1.GetValueOrDefault(0M) * ((Decimal) request.PctPis.GetValueOrDefault(0.0) / new Decimal(100)));
-        pisExitResult.ValPis = nullable2;
+        pisExitResult.ValPis = new Decimal?(request.BasePis.GetValueOrDefault(0M) * ((Decimal) request.PctPis.GetValueOrDefault(0.0) / new Decimal(100)));
       }
       return result;
     }
@@ -822,9 +816,7 @@ namespace MelveLin.Application.Faturamento.Modulo
       if (request.BaseCofins.HasValue)
       {
         PctCofinsExitResult cofinsExitResult = result;
-        Decimal? nullable1 = request.BaseCofins;
-        Decimal? nullable2 = new Decimal?(nullable1.GetValueOrDefault(0M) * ((Decimal) request.PctCofins.GetValueOrDefault(0.0) / new Decimal(100)));
-        cofinsExitResult.ValCofins = nullable2;
+        cofinsExitResult.ValCofins = new Decimal?(request.BaseCofins.GetValueOrDefault(0M) * ((Decimal) request.PctCofins.GetValueOrDefault(0.0) / new Decimal(100)));
       }
       return result;
     }
@@ -838,9 +830,7 @@ namespace MelveLin.Application.Faturamento.Modulo
       if (request.BasePis.HasValue)
       {
         PctPisExitResult pctPisExitResult = result;
-        Decimal? nullable1 = request.BasePis;
-        Decimal? nullable2 = new Decimal?(nullable1.GetValueOrDefault(0M) * ((Decimal) request.PctPis.GetValueOrDefault(0.0) / new Decimal(100)));
-        pctPisExitResult.ValPis = nullable2;
+        pctPisExitResult.ValPis = new Decimal?(request.BasePis.GetValueOrDefault(0M) * ((Decimal) request.PctPis.GetValueOrDefault(0.0) / new Decimal(100)));
       }
       return result;
     }
@@ -867,9 +857,7 @@ namespace MelveLin.Application.Faturamento.Modulo
       if (request.ValBaseMajoracaoCofins.HasValue && request.AliqMajoracaoCofins.HasValue)
       {
         ValBaseMajoracaoCofinsExitResult cofinsExitResult = result;
-        Decimal? nullable1 = request.ValBaseMajoracaoCofins;
-        Decimal? nullable2 = new Decimal?(nullable1.GetValueOrDefault(0M) * ((Decimal) request.AliqMajoracaoCofins.GetValueOrDefault(0.0) / new Decimal(100)));
-        cofinsExitResult.ValMajoracaoCofins = nullable2;
+        cofinsExitResult.ValMajoracaoCofins = new Decimal?(request.ValBaseMajoracaoCofins.GetValueOrDefault(0M) * ((Decimal) request.AliqMajoracaoCofins.GetValueOrDefault(0.0) / new Decimal(100)));
       }
       return result;
     }
@@ -908,10 +896,10 @@ namespace MelveLin.Application.Faturamento.Modulo
       GerRevendaModulo gerRevenda = new GerRevendaModulo(request.Empresa, request.Revenda);
       string uf = gerRevenda.ObterUf(request.Empresa, request.Revenda);
       PecItemEstoqueCompletoModel pecItemEstoque = new PecItemEstoqueModulo().GetPecItemEstoque(request.Empresa, request.ItemEstoque ?? 0);
-      int num = GerRetornaCodigoFiscalDeOperacao.RetornaCFO(request.Empresa, request.Revenda, uf, request.VariaveisDinamicas.Transacao, request.VariaveisDinamicas.CodCliente ?? 0, request.CodtributacaoItem ?? 0, "P", "", pecItemEstoque.PosicaoFiscal, 0, (ParametrosRevendaParaCalculoCodigoTributacaoModel) null, (ParametrosClienteParaCodigoTributacaoModel) null, 0);
-      if (num == -1)
+      int codfiscalOperacao = GerRetornaCodigoFiscalDeOperacao.RetornaCFO(request.Empresa, request.Revenda, uf, request.VariaveisDinamicas.Transacao, request.VariaveisDinamicas.CodCliente ?? 0, request.CodtributacaoItem ?? 0, "P", "", pecItemEstoque.PosicaoFiscal, 0, (ParametrosRevendaParaCalculoCodigoTributacaoModel) null, (ParametrosClienteParaCodigoTributacaoModel) null, 0);
+      if (codfiscalOperacao == -1)
         throw new BeltaroException("Não foram encontradas operações fiscais para esta situação. \r\n\r\nA referência deve ser cadastrada em [Faturamento - Cadastros - Referência Código Fiscal Operação] ou [Faturamento - Cadastros - Ref. NCM x Cód. Trib x CFOP].");
-      result.CodfiscalOperacao = new int?(num);
+      result.CodfiscalOperacao = new int?(codfiscalOperacao);
       result.PctMargemLucroItem = new double?((double) FuncoesGerais.BuscaPercMargemLucro(request.Empresa, request.Revenda, request.VariaveisDinamicas.CodCliente ?? 0, request.CodtributacaoItem ?? 0, request.VariaveisDinamicas.Transacao, uf, pecItemEstoque.PosicaoFiscal, (pecItemEstoque.ItemDeFabrica ?? 'N').ToString()));
       double pPct = 0.0;
       double cPct = 0.0;
@@ -979,8 +967,8 @@ namespace MelveLin.Application.Faturamento.Modulo
     {
       PecParametroModel pParametro = new PecParametroModulo().ObterRegistroPecParametro(pFiltro.Empresa, pFiltro.Revenda);
       FatMovimentoCapaDadosModel notaCapa = new FatMovimentoCapaModulo().ObterRegistroFatMovimentoCapa(pFiltro);
-      List<ItemEntradaSimplificadoModel> list1 = new FatMovimentoItemModulo().ItensEntradaSimplificado(pFiltro.Empresa, pFiltro.Revenda, pFiltro.NumeroNotaFiscal, pFiltro.SerieNotaFiscal, pFiltro.TipoTransacao, pFiltro.Contador);
-      if (list1.Count == 0)
+      List<ItemEntradaSimplificadoModel> itensEntrada = new FatMovimentoItemModulo().ItensEntradaSimplificado(pFiltro.Empresa, pFiltro.Revenda, pFiltro.NumeroNotaFiscal, pFiltro.SerieNotaFiscal, pFiltro.TipoTransacao, pFiltro.Contador);
+      if (itensEntrada.Count == 0)
         return;
       if (string.IsNullOrEmpty(pFiltro.PerguntaItensPossuemPedidoAssociado))
       {
@@ -989,7 +977,7 @@ namespace MelveLin.Application.Faturamento.Modulo
       }
       if (pFiltro.PerguntaItensPossuemPedidoAssociado == "S")
       {
-        foreach (ItemEntradaSimplificadoModel itemEntrada in list1)
+        foreach (ItemEntradaSimplificadoModel itemEntrada in itensEntrada)
         {
           if (string.IsNullOrEmpty(itemEntrada.Pedido))
           {
