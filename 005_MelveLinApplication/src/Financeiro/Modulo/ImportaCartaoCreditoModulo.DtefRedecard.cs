@@ -136,15 +136,15 @@ namespace MelveLin.Application.Financeiro.Modulo
                 item.ValOperacao += item.ValCredito;
             }
 
-            foreach (var item2 in gridModel.CartoesCreditoModel)
+            foreach (var item in gridModel.CartoesCreditoModel)
             {
-                if (item2.ValCredito > 0 && item2.ValOperacao > 0)
+                if (item.ValCredito > 0 && item.ValOperacao > 0)
                 {
                     // Spreads each row's discount over its share of the operation total. A row
                     // crediting 40.00 with a discount of 5.00 and an operation total of 100.00
                     // gets 2.00. Rows with no credit, or a zero total, keep their discount, which
                     // also avoids dividing by zero.
-                    item2.ValDesconto = Convert.ToDecimal(CNPUtils.RoundToCNP(Convert.ToDouble(item2.ValDesconto / item2.ValOperacao * item2.ValCredito), -2));
+                    item.ValDesconto = Convert.ToDecimal(CNPUtils.RoundToCNP(Convert.ToDouble(item.ValDesconto / item.ValOperacao * item.ValCredito), -2));
                 }
             }
 
@@ -311,7 +311,7 @@ namespace MelveLin.Application.Financeiro.Modulo
                     vQtdImporta++;
 
                     Sequencia++;
-                    var grid1 = new CartoesCreditoModel
+                    var linhaGrid = new CartoesCreditoModel
                     {
                         Sequencia = Sequencia,
                         Documento = sLcNSULoja,
@@ -341,7 +341,7 @@ namespace MelveLin.Application.Financeiro.Modulo
                         TransctionId = sLcTransaction_ID
                     };
 
-                    ObterGrids.Add(grid1);
+                    ObterGrids.Add(linhaGrid);
                 }
             }
         }
@@ -575,9 +575,9 @@ namespace MelveLin.Application.Financeiro.Modulo
             InicialImportacaoRequest request,
             string layout,
             string estabelecimento,
-            LayoutRedecard34Model obj34 = null,
-            LayoutRedecard35Model obj35 = null,
-            LayoutRedecard36Model obj36 = null)
+            LayoutRedecard34Model layout34 = null,
+            LayoutRedecard35Model layout35 = null,
+            LayoutRedecard36Model layout36 = null)
         {
             string sLcNSU = string.Empty;
             string sLcRV = string.Empty;
@@ -596,7 +596,7 @@ namespace MelveLin.Application.Financeiro.Modulo
             sLcImporta = "S";
             // ObterExtratoFinanceiro Redecard
 
-            dEstabelecimento = ObterEstabelecimento(layout, obj34, obj35, obj36);
+            dEstabelecimento = ObterEstabelecimento(layout, layout34, layout35, layout36);
 
             if (layout == "34" || layout == "35" || layout == "36")
             {
@@ -616,42 +616,42 @@ namespace MelveLin.Application.Financeiro.Modulo
 
             if (layout == "34")
             {
-                dLcValCredito = obj34.ValorLancamento;
-                dLcValDesconto = obj34.ValorTaxaDesconto;
-                dLcData_credito = obj34.DataLancamento;
-                dLcData_emissao = obj34.DataMovimento;
+                dLcValCredito = layout34.ValorLancamento;
+                dLcValDesconto = layout34.ValorTaxaDesconto;
+                dLcData_credito = layout34.DataLancamento;
+                dLcData_emissao = layout34.DataMovimento;
 
-                sLcRV = obj34.NroRv.ToString();
+                sLcRV = layout34.NroRv.ToString();
                 // Only the first two characters of the layout 34 instalment are used. A field
                 // shorter than 2 characters throws here.
-                sLcParcela = obj34.Parcela.Substring(0, 2);
+                sLcParcela = layout34.Parcela.Substring(0, 2);
             }
             else if (layout == "35")
             {
-                sLcNSU = obj35.NroNsu.ToString();
-                dLcValCredito = obj35.ValorAjuste;
-                dLcData_credito = obj35.DataCredito;
-                dLcData_emissao = obj35.DataRv;
+                sLcNSU = layout35.NroNsu.ToString();
+                dLcValCredito = layout35.ValorAjuste;
+                dLcData_credito = layout35.DataCredito;
+                dLcData_emissao = layout35.DataRv;
 
                 // Adjustment records from layout 35 are marked "P" and matched by NSU. Only the
                 // adjustment reason codes listed here can be flagged as a sales cancellation.
                 sLcImporta = "P";
 
-                sLcRV = obj35.NumeroRv.ToString();
-                sLcNro_Motivo_Ajuste = obj35.NroMotivoAjuste.ToString();
+                sLcRV = layout35.NumeroRv.ToString();
+                sLcNro_Motivo_Ajuste = layout35.NroMotivoAjuste.ToString();
                 // The codes are wrapped in commas so that the Contains check in ObterResultRedcard
                 // matches whole codes only. For example, ",1," does not match inside ",18,".
                 sLcCancelamentos = ",8,9,10,16,18,21,30,32,";
             }
             else if (layout == "36")
             {
-                dLcValCredito = obj36.ValorCredito;
-                dLcValDesconto = obj36.ValorTaxaDesconto;
-                dLcData_credito = obj36.DataLancamento;
-                dLcData_emissao = obj36.DataRv;
+                dLcValCredito = layout36.ValorCredito;
+                dLcValDesconto = layout36.ValorTaxaDesconto;
+                dLcData_credito = layout36.DataLancamento;
+                dLcData_emissao = layout36.DataRv;
 
-                sLcRV = obj36.NroRv.ToString();
-                sLcParcela = obj36.Parcela;
+                sLcRV = layout36.NroRv.ToString();
+                sLcParcela = layout36.Parcela;
             }
             if (sLcParcela.Length < 2)
             {
@@ -817,20 +817,20 @@ namespace MelveLin.Application.Financeiro.Modulo
             return dLcValDesconto;
         }
 
-        private static decimal ObterEstabelecimento(string layout, LayoutRedecard34Model obj34, LayoutRedecard35Model obj35, LayoutRedecard36Model obj36)
+        private static decimal ObterEstabelecimento(string layout, LayoutRedecard34Model layout34, LayoutRedecard35Model layout35, LayoutRedecard36Model layout36)
         {
             decimal dEstabelecimento;
             if (layout == "34")
             {
-               dEstabelecimento = obj34.NroPv;
+               dEstabelecimento = layout34.NroPv;
             }
             else if (layout == "35")
             {
-                dEstabelecimento = obj35.NroPv;
+                dEstabelecimento = layout35.NroPv;
             }
             else if (layout == "36")
             {
-                dEstabelecimento = obj36.NroPv;
+                dEstabelecimento = layout36.NroPv;
             }
             else
             {
@@ -845,9 +845,9 @@ namespace MelveLin.Application.Financeiro.Modulo
             InicialImportacaoRequest request,
             string layout,
             string estabelecimento,
-            LayoutRedecardCredito obj08 = null,
-            LayoutRedecardCredito12 obj12 = null,
-            LayoutRedecardDebito obj = null)
+            LayoutRedecardCredito credito = null,
+            LayoutRedecardCredito12 credito12 = null,
+            LayoutRedecardDebito debito = null)
          {
             string sLcNSU = string.Empty;
             decimal dLcValCredito, dLcValDesconto;
@@ -856,7 +856,7 @@ namespace MelveLin.Application.Financeiro.Modulo
             decimal dEstabelecimento;
 
             //ObterExtratoFinanceiro Redecard 
-            dEstabelecimento = ObterEstabCredRedcard(layout, obj08, obj12);
+            dEstabelecimento = ObterEstabCredRedcard(layout, credito, credito12);
 
             // Layout 05 has no establishment check. Only credit layouts 08 and 12 are filtered by
             // point of sale.
@@ -870,28 +870,28 @@ namespace MelveLin.Application.Financeiro.Modulo
             dLcValDesconto = 0;
             dLcData_credito = dlcData_venda;
 
-            // For layout 05 only obj is read, and for 08 and 12 only their own objects, so the
+            // For layout 05 only debito is read, and for 08 and 12 only their own objects, so the
             // caller must pass the object that matches the layout.
             if (layout == "05")
             {
-                sLcNSU = obj.NumeroCV.ToString();
-                dLcValCredito = obj.ValorLiquido;
-                dLcValDesconto = obj.ValorDesconto;
-                dLcData_credito = obj.DataCredito;
+                sLcNSU = debito.NumeroCV.ToString();
+                dLcValCredito = debito.ValorLiquido;
+                dLcValDesconto = debito.ValorDesconto;
+                dLcData_credito = debito.DataCredito;
             }
             else if (layout == "08")
             {
-                sLcNSU = obj08.NumeroNsu.ToString();
-                dLcValCredito = obj08.ValorLiquido;
-                dLcValDesconto = obj08.ValorDesconto;
-                dLcData_credito = obj08.DataNsu;
+                sLcNSU = credito.NumeroNsu.ToString();
+                dLcValCredito = credito.ValorLiquido;
+                dLcValDesconto = credito.ValorDesconto;
+                dLcData_credito = credito.DataNsu;
             }
             else if (layout == "12")
             {
-                sLcNSU = obj12.NroNsu.ToString();
-                dLcValCredito = obj12.ValorLiquido;
-                dLcValDesconto = obj12.ValorDesconto;
-                dLcData_credito = obj12.DataNsu;
+                sLcNSU = credito12.NroNsu.ToString();
+                dLcValCredito = credito12.ValorLiquido;
+                dLcValDesconto = credito12.ValorDesconto;
+                dLcData_credito = credito12.DataNsu;
             }
             var obterTitulos = FinTituloModulo.ObterTitulosRedecardDebito(request.Filiais, sLcNSU, request.Banco);
 
