@@ -13,7 +13,7 @@ namespace MelveLin.Application.Financeiro.Modulo
         #region Redecard
 
         private void ImportaCreditoRedecard(InicialImportacaoRequest request, string layout, string estabelecimento,
-                                            LayoutRedecardCredito obj08 = null, LayoutRedecardCredito12 obj12 = null)
+                                            LayoutRedecardCredito credito = null, LayoutRedecardCredito12 credito12 = null)
         {
             var sLcNsu = string.Empty;
             var sLcRV = string.Empty;
@@ -27,7 +27,7 @@ namespace MelveLin.Application.Financeiro.Modulo
             
             // The establishment read from the record (the PV number) is compared with the one
             // requested. Other layouts return -1, which never equals a real code.
-            var dLc_estab = ObterEstabCredRedcard(layout, obj08, obj12);
+            var dLc_estab = ObterEstabCredRedcard(layout, credito, credito12);
             if (layout == "08" || layout == "12")
             {
                 // The filter applies only when the request asks for it. The record is skipped if
@@ -46,23 +46,23 @@ namespace MelveLin.Application.Financeiro.Modulo
             dLcData = dlcData_venda;
             if (layout == "08")
             {
-                sLcNsu = obj08.NumeroNsu.ToString();
-                dLcValCredito = obj08.ValorLiquido;
-                dLcValDesconto = obj08.ValorDesconto;
-                dLcData = obj08.DataNsu;
+                sLcNsu = credito.NumeroNsu.ToString();
+                dLcValCredito = credito.ValorLiquido;
+                dLcValDesconto = credito.ValorDesconto;
+                dLcData = credito.DataNsu;
                 // "P" marks rows from layouts 08 and 12. The default "S" is kept only for other
                 // layouts, which read no values at all.
                 sLcImporta = "P";
-                sLcRV = obj08.NroPv.ToString();
+                sLcRV = credito.NroPv.ToString();
             }
             else if (layout == "12")
             {
-                sLcNsu = obj12.NroNsu.ToString();
-                dLcValCredito = obj12.ValorLiquido;
-                dLcValDesconto = obj12.ValorDesconto;
-                dLcData = obj12.DataNsu;
+                sLcNsu = credito12.NroNsu.ToString();
+                dLcValCredito = credito12.ValorLiquido;
+                dLcValDesconto = credito12.ValorDesconto;
+                dLcData = credito12.DataNsu;
                 sLcImporta = "P";
-                sLcRV = obj12.NroPv.ToString();
+                sLcRV = credito12.NroPv.ToString();
             }
             // Titles are looked up only by NSU within the branches and bank. An empty NSU from an
             // unknown layout still runs the query.
@@ -217,17 +217,17 @@ namespace MelveLin.Application.Financeiro.Modulo
             }
         }
 
-        private static decimal ObterEstabCredRedcard(string layout, LayoutRedecardCredito obj08,
-                                                     LayoutRedecardCredito12 obj12)
+        private static decimal ObterEstabCredRedcard(string layout, LayoutRedecardCredito credito,
+                                                     LayoutRedecardCredito12 credito12)
         {
             decimal estab;
             if (layout == "08")
             {
-                estab = obj08.NroPv;
+                estab = credito.NroPv;
             }
             else if (layout == "12")
             {
-                estab = obj12.NroPv;
+                estab = credito12.NroPv;
             }
             else
             {
