@@ -183,16 +183,16 @@ namespace MelveLin.CRM.Relatorios
             {
                 #region Monta o Header
                 CabecalhoTable.SetWidths(new float[] { 616, 58, 92 });
-                Font fStyle2 = new Font(bf, 12, 0, BaseColor.BLACK);
-                CabecalhoTable.AddCell(new PdfPCell(new Paragraph(NomeEmpresa, fStyle2))
+                Font fStyleCabecalho = new Font(bf, 12, 0, BaseColor.BLACK);
+                CabecalhoTable.AddCell(new PdfPCell(new Paragraph(NomeEmpresa, fStyleCabecalho))
                 { Border = 0, Colspan = 1, Rowspan = 1, VerticalAlignment = 1, HorizontalAlignment = 0, FixedHeight = 16 });
                 CabecalhoTable.AddCell(new PdfPCell(new Paragraph("Data: ", fStyle))
                 { Border = 0, Colspan = 1, Rowspan = 1, VerticalAlignment = 1, HorizontalAlignment = 0, FixedHeight = 17 });
                 CabecalhoTable.AddCell(new PdfPCell(new Paragraph(DataEmissaoRelatorio.ToString("dd/MM/yyyy"), fStyle))
                 { Border = 0, Colspan = 1, Rowspan = 1, VerticalAlignment = 1, HorizontalAlignment = 2, FixedHeight = 17 });
-                CabecalhoTable.AddCell(new PdfPCell(new Paragraph(RazaoSocial, fStyle2))
+                CabecalhoTable.AddCell(new PdfPCell(new Paragraph(RazaoSocial, fStyleCabecalho))
                 { Border = 0, Colspan = 3, Rowspan = 1, VerticalAlignment = 1, HorizontalAlignment = 0, FixedHeight = 17 });
-                CabecalhoTable.AddCell(new PdfPCell(new Paragraph("Resumo de Movimentação Fiscal de Cliente", fStyle2))
+                CabecalhoTable.AddCell(new PdfPCell(new Paragraph("Resumo de Movimentação Fiscal de Cliente", fStyleCabecalho))
                 { Border = 0, Colspan = 3, Rowspan = 1, VerticalAlignment = 1, HorizontalAlignment = 0, FixedHeight = 18 });
                 
                 CabecalhoTable.AddCell(DesenhaLinha(3));
