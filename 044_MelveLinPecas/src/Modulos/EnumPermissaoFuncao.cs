@@ -6,7 +6,7 @@ namespace MelveLin.Pecas.Modulos
 	public static class EnumPermissaoFuncao
 	{
 		/// <summary>
-		/// 906 - Incluir Item Coringa (SelPecaPaiSelectionModulo.5)
+		/// 906 - Incluir Item Coringa (SelPecaPaiSelectionModulo.SelecionaItem)
 		/// </summary>
 		public const int PERMITIR_ITEM_CORINGA = 906;
 	}
