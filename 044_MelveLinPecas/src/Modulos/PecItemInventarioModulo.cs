@@ -1348,7 +1348,7 @@ namespace MelveLin.Pecas.Modulos
 
                                             if (usaMaisUma)
                                             {
-                                                var flag = true;
+                                                var primeiraNota = true;
 
                                                 var notasSaldoDisponivel = Repository.BuscaNotasItemSaldoDisponivel(request.Empresa, request.Revenda, item.ItemEstoque);
 
@@ -1356,9 +1356,9 @@ namespace MelveLin.Pecas.Modulos
                                                 {
                                                     foreach (var notaItem in notasSaldoDisponivel)
                                                     {
-                                                        if (flag)
+                                                        if (primeiraNota)
                                                         {
-                                                            flag = false;
+                                                            primeiraNota = false;
 
                                                             CodTributacao = notaItem.CodigoTributacaoItem;
                                                             CodTributacaoCFO = CodTributacao;
@@ -1611,7 +1611,7 @@ namespace MelveLin.Pecas.Modulos
                                             var qtdeAdicionada = 0.00;
                                             while (QtdeSaida > 0)
                                             {
-                                                var flag = true;
+                                                var primeiraNotaSaldo = true;
 
                                                 var notasSaldoDisponivel = Repository.BuscaNotasItemSaldoDisponivel(request.Empresa, request.Revenda, item.ItemEstoque);
 
@@ -1619,9 +1619,9 @@ namespace MelveLin.Pecas.Modulos
                                                 {
                                                     foreach (var notaItem in notasSaldoDisponivel.Select(notaItem => notaItem.QuantidadeSaldo))
                                                     {
-                                                        if (flag)
+                                                        if (primeiraNotaSaldo)
                                                         {
-                                                            flag = false;
+                                                            primeiraNotaSaldo = false;
 
                                                             if (notaItem >= QtdeSaida)
                                                             {
@@ -1658,15 +1658,15 @@ namespace MelveLin.Pecas.Modulos
 
 
                                                 // Remover o valor da Quantidade notas
-                                                var flag2 = true;
+                                                var primeiraNotaBaixa = true;
                                                 var notasSaldoDisponivel2 = Repository.BuscaNotasItemSaldoDisponivel(request.Empresa, request.Revenda, item.ItemEstoque);
                                                 if (notasSaldoDisponivel2.Count > 0)
                                                 {
                                                     foreach (var notaItem in notasSaldoDisponivel2)
                                                     {
-                                                        if (flag2)
+                                                        if (primeiraNotaBaixa)
                                                         {
-                                                            flag2 = false;
+                                                            primeiraNotaBaixa = false;
                                                             if (notaItem.QuantidadeSaldo >= QtdeSaida)
                                                             {
                                                                 qtdeAdicionada = QtdeSaida;
@@ -1695,7 +1695,7 @@ namespace MelveLin.Pecas.Modulos
                                                 if (QtdeSaida > 0)
                                                 {
                                                     
-                                                    var flag3 = true;
+                                                    var primeiraNotaSaldoRestante = true;
 
                                                     var notasSaldoDisponivel3 = Repository.BuscaNotasItemSaldoDisponivel(request.Empresa, request.Revenda, item.ItemEstoque);
 
@@ -1703,9 +1703,9 @@ namespace MelveLin.Pecas.Modulos
                                                     {
                                                         foreach (var notaItem in notasSaldoDisponivel3.Select(notaItem => notaItem.QuantidadeSaldo))
                                                         {
-                                                            if (flag3)
+                                                            if (primeiraNotaSaldoRestante)
                                                             {
-                                                                flag3 = false;
+                                                                primeiraNotaSaldoRestante = false;
 
                                                                 if (notaItem >= QtdeSaida)
                                                                 {
@@ -1745,15 +1745,15 @@ namespace MelveLin.Pecas.Modulos
 
 
                                                     // Remover o valor da Quantidade notas
-                                                    var flag4 = true;
+                                                    var primeiraNotaBaixaRestante = true;
                                                     var notasSaldoDisponivel4 = Repository.BuscaNotasItemSaldoDisponivel(request.Empresa, request.Revenda, item.ItemEstoque);
                                                     if (notasSaldoDisponivel4.Count > 0)
                                                     {
                                                         foreach (var notaItem in notasSaldoDisponivel4)
                                                         {
-                                                            if (flag4)
+                                                            if (primeiraNotaBaixaRestante)
                                                             {
-                                                                flag4 = false;
+                                                                primeiraNotaBaixaRestante = false;
                                                                 if (notaItem.QuantidadeSaldo >= QtdeSaida)
                                                                 {
                                                                     qtdeAdicionada = QtdeSaida;
