@@ -23,7 +23,6 @@ namespace MelveLin.Pecas.Modulos
     {
         public PecInsereItemConfereAssociadosModel AtualizaListaDeSelecionadosSimulacao(SelPecaPaiInsereNaSimulacaoModel dadosOperacao, int numeroDeOrdem, DateTime? dataProcessamento)
         {
-            int? nullable1;
             // Only negative quantities are rejected, although the message says the value must be
             // greater than zero; zero passes and is replaced by 1 below.
             if (dadosOperacao.dadosDoItem.Quantidade < 0.0)
@@ -60,9 +59,9 @@ namespace MelveLin.Pecas.Modulos
             
             string parametroCalculoImposto = PecParametroModulo.GetPecParametroParaCalculoImposto(dadosOperacao.dadosOrigem.configuracaoOrigem.Empresa, dadosOperacao.dadosOrigem.configuracaoOrigem.Revenda).ParametroCalculoRentabilidade.ToString();
             
-            // Imported parts are only considered when the origin is the parts management query and
+            // Real profitability is used only when the origin is the parts management query and
             // the profitability parameter is "T".
-            bool flag = SelPecaPaiOrigemModulo.TestaOrigem(dadosOperacao.dadosOrigem.configuracaoOrigem).AplicacaoConsultaGerencialPeca() && parametroCalculoImposto == "T";
+            bool usaRentabilidadeReal = SelPecaPaiOrigemModulo.TestaOrigem(dadosOperacao.dadosOrigem.configuracaoOrigem).AplicacaoConsultaGerencialPeca() && parametroCalculoImposto == "T";
             
             // This check runs after the discount and origin checks, so those can fail before the
             // selection's edit lock is tested.
@@ -81,10 +80,9 @@ namespace MelveLin.Pecas.Modulos
                     EnderecoEntrega = dadosOperacao.ParametrosSimulacao.UfCalculoIcms,
                 };
 
-            nullable1 = dadosOperacao.ParametrosSimulacao.CategoriaCliente;
             // Without a customer category there is no way to tell whether IPI is included in the
             // ICMS base, so the flag stays null.
-            cliCodigoTribDescOp.IncluiIpiNaBaseDoIcms = nullable1.HasValue ? 
+            cliCodigoTribDescOp.IncluiIpiNaBaseDoIcms = dadosOperacao.ParametrosSimulacao.CategoriaCliente.HasValue ? 
                 GerRetornaCodigoFiscalDeOperacao.IncluiIpiNaBaseDoIcms(dadosOperacao.ParametrosSimulacao.CategoriaCliente.Value) : (char?) null;
                 
             // The average tax burden only applies when the ICMS state is MT; for any other state
@@ -95,23 +93,13 @@ namespace MelveLin.Pecas.Modulos
             
             ParametrosClienteParaCodigoTributacaoModel parametros = cliCodigoTribDescOp;
             
-            nullable1 = dadosOperacao.dadosDoItem.ContadorItem;
             // A missing or non-positive ContadorItem means a new item: it is inserted with a
             // freshly computed index. Any positive counter updates the existing row with that
             // counter.
-            if (nullable1.GetValueOrDefault(0) <= 0)
+            if (dadosOperacao.dadosDoItem.ContadorItem.GetValueOrDefault(0) <= 0)
             {
-                var dadosDoItem = dadosOperacao.dadosDoItem;
-                var configuracaoOrigem = dadosOperacao.dadosOrigem;
-                var ordem = numeroDeOrdem;
                 var indiceItemParaInsert = this.CalculaIndiceItemParaInsert(dadosOperacao.dadosOrigem, numeroDeOrdem);
-                var parametrosParaCalculoDeImpostosModel1 = parametrosParaCalculoDeImpostosModel;
-                var parametrosRevendaParaCalculoCodigoTributacaoModel1 = parametrosRevendaParaCalculoCodigoTributacaoModel;
-                var cliCodigoTribDescOp1 = parametros;
-                var consideraImportada = flag;
-                var dadosConsolidados = new bool?(false);
-                DbTransaction transaction = null;
-                var selPecaPaiSelectionModel = this.PreencheDadosDoRegistro(dadosDoItem, configuracaoOrigem, ordem, indiceItemParaInsert, parametrosParaCalculoDeImpostosModel1, parametrosRevendaParaCalculoCodigoTributacaoModel1, cliCodigoTribDescOp1, dadosConsolidados, consideraImportada, transaction);
+                var selPecaPaiSelectionModel = this.PreencheDadosDoRegistro(dadosOperacao.dadosDoItem, dadosOperacao.dadosOrigem, numeroDeOrdem, indiceItemParaInsert, parametrosParaCalculoDeImpostosModel, parametrosRevendaParaCalculoCodigoTributacaoModel, parametros, new bool?(false), usaRentabilidadeReal, null);
                 this.GravaRegistroPecaSelecionada(selPecaPaiSelectionModel, dataProcessamento, new long?());
                 // The counter comes from the record built by PreencheDadosDoRegistro, so the
                 // caller gets the index the row was stored under.
@@ -132,39 +120,24 @@ namespace MelveLin.Pecas.Modulos
             }
             else
             {
-                var dadosDoItem = dadosOperacao.dadosDoItem;
-                var configuracaoOrigem = dadosOperacao.dadosOrigem;
-                var ordem = numeroDeOrdem;
-                nullable1 = dadosOperacao.dadosDoItem.ContadorItem;
-                var contadorItem = nullable1.Value;
-                var parametrosParaCalculoDeImpostosModel1 = parametrosParaCalculoDeImpostosModel;
-                var parametrosRevendaParaCalculoCodigoTributacaoModel1 = parametrosRevendaParaCalculoCodigoTributacaoModel;
-                var cliCodigoTribDescOp1 = parametros;
-                var dadosConsolidados = new bool?(true);
-                var consideraImportada = flag;
-                DbTransaction transaction = null;
-                var parametrosDesconto1 = this.PreencheDadosDoRegistro(dadosDoItem, configuracaoOrigem, ordem, contadorItem, parametrosParaCalculoDeImpostosModel1, parametrosRevendaParaCalculoCodigoTributacaoModel1, cliCodigoTribDescOp1, dadosConsolidados, consideraImportada, transaction);
-                this.AtualizaRegistroPecaSelecionada(parametrosDesconto1, dataProcessamento);
-                dadosOperacao.detalhesDesconto.impostos = parametrosDesconto1.Impostos;
+                var contadorItem = dadosOperacao.dadosDoItem.ContadorItem.Value;
+                var selPecaPaiSelectionModel = this.PreencheDadosDoRegistro(dadosOperacao.dadosDoItem, dadosOperacao.dadosOrigem, numeroDeOrdem, contadorItem, parametrosParaCalculoDeImpostosModel, parametrosRevendaParaCalculoCodigoTributacaoModel, parametros, new bool?(true), usaRentabilidadeReal, null);
+                this.AtualizaRegistroPecaSelecionada(selPecaPaiSelectionModel, dataProcessamento);
+                dadosOperacao.detalhesDesconto.impostos = selPecaPaiSelectionModel.Impostos;
                 // Origins 87, 7 and 32 are excluded from the counter-service write below, in the
                 // same way as auto shop service.
-                bool flag1 = dadosOperacao.dadosOrigem.configuracaoOrigem.CodigoOrigem == 87 || dadosOperacao.dadosOrigem.configuracaoOrigem.CodigoOrigem == 7 || dadosOperacao.dadosOrigem.configuracaoOrigem.CodigoOrigem == 32;
-                if (!SelPecaPaiOrigemModulo.TestaOrigem(dadosOperacao.dadosOrigem.configuracaoOrigem).AtendimentoAutoshop() && !flag1)
+                bool origemSemGravacaoBalcao = dadosOperacao.dadosOrigem.configuracaoOrigem.CodigoOrigem == 87 || dadosOperacao.dadosOrigem.configuracaoOrigem.CodigoOrigem == 7 || dadosOperacao.dadosOrigem.configuracaoOrigem.CodigoOrigem == 32;
+                if (!SelPecaPaiOrigemModulo.TestaOrigem(dadosOperacao.dadosOrigem.configuracaoOrigem).AtendimentoAutoshop() && !origemSemGravacaoBalcao)
                 {
                     // In the update path only, the item is also written through the
-                    // counter-service module without running the ExactVendas step and with price
-                    // update on.
+                    // counter-service module, as its stored line (insereNovo false) with the
+                    // discount and taxes already worked out in the selection (editadoNaSelPecaPai
+                    // true).
                     AtendimentoBalcaoModulo atendimentoBalcaoModulo = new AtendimentoBalcaoModulo(beltaroPromoMotorAlteraOpcaoModulo);
-                    var dadosOperacao1 = dadosOperacao;
-                    var executaExatoVendas = false;
-                    var atualizaPreco = true;
-                    char? nullable3 = new char?();
-                    nullable1 = new int?();
-                    var parametrosDescontoMaximo = nullable1;
-                    atendimentoBalcaoModulo.GravarItem(dadosOperacao1, executaExatoVendas, atualizaPreco, nullable3, parametrosDescontoMaximo, false, true);
+                    atendimentoBalcaoModulo.GravarItem(dadosOperacao, false, true, null, null, false, true);
                 }
-                pecInsereItemConfereAssociadosModel.ContadorItem = parametrosDesconto1.ContadorItem;
-                this.norvinoPromoPecaModulo.AlteraRegistroNorvinoPromoPeca(parametrosDesconto1, dadosOperacao, true);
+                pecInsereItemConfereAssociadosModel.ContadorItem = selPecaPaiSelectionModel.ContadorItem;
+                this.norvinoPromoPecaModulo.AlteraRegistroNorvinoPromoPeca(selPecaPaiSelectionModel, dadosOperacao, true);
             }
             return pecInsereItemConfereAssociadosModel;
         }
@@ -245,17 +218,17 @@ namespace MelveLin.Pecas.Modulos
             {
                 if (dadosSelecaoAberta != null)
                 {
-                    int? nullable1;
+                    int? ordemSimulacao;
                     if (numeroOrdemSimulacao.HasValue)
                     {
-                        nullable1 = numeroOrdemSimulacao;
+                        ordemSimulacao = numeroOrdemSimulacao;
                         // A value of -1 in numeroOrdemSimulacao is treated like no value: the open
                         // simulation is not reused and a new selection is created below.
-                        int num = -1;
-                        if ((nullable1.GetValueOrDefault() == num ? (nullable1.HasValue ? 1 : 0) : 0) == 0)
+                        int semOrdemSimulacao = -1;
+                        if ((ordemSimulacao.GetValueOrDefault() == semOrdemSimulacao ? (ordemSimulacao.HasValue ? 1 : 0) : 0) == 0)
                         {
-                            nullable1 = numeroOrdemSimulacao;
-                            return nullable1.Value;
+                            ordemSimulacao = numeroOrdemSimulacao;
+                            return ordemSimulacao.Value;
                         }
                     }
                 }
@@ -270,10 +243,10 @@ namespace MelveLin.Pecas.Modulos
             }
             // A new selection is created, then filled with the items already chosen at the origin,
             // so the order number exists before its rows are written.
-            int num1 = this.CriaRegistroBase(dadosOrigem, dataProcessamento, atendimentoSimulado, dbTransaction);
+            int numeroDeOrdem = this.CriaRegistroBase(dadosOrigem, dataProcessamento, atendimentoSimulado, dbTransaction);
             List<SelPecaPaiDadosOrigemParaSelecao> dadosSelecionadosNaOrigem = this.CarregaDadosSelecionados(SelPecaPaiOrigemModulo.TestaOrigem(dadosOrigem.configuracaoOrigem).OrigemDadosSelecionados(dadosOrigem.parametrosSelecao), dbTransaction);
-            this.GravaRegistros(dadosSelecionadosNaOrigem, dadosOrigem, num1, dataProcessamento, dbTransaction);
-            return num1;
+            this.GravaRegistros(dadosSelecionadosNaOrigem, dadosOrigem, numeroDeOrdem, dataProcessamento, dbTransaction);
+            return numeroDeOrdem;
         }
         public void AtualizaDadosSelecionados(SelPecaPaiConfiguraOrigemModel dadosOrigem, int numeroDeOrdem, DbTransaction dbTransaction = null)
         {
@@ -285,22 +258,20 @@ namespace MelveLin.Pecas.Modulos
         }
         private void GravaRegistros(List<SelPecaPaiDadosOrigemParaSelecao> dadosSelecionadosNaOrigem, SelPecaPaiConfiguraOrigemModel dadosOrigem, int numeroDeOrdem, DateTime? dataProcessamento, DbTransaction dbTransaction = null)
         {
-            var num = 1;
+            var proximoContador = 1;
             var parametrosParaCalculoDeImpostosModel = this.CalculaParametrosParaCalculoDoImposto(dadosOrigem.configuracaoOrigem, dadosOrigem.parametrosSelecao.Contato, "", dbTransaction, dadosOrigem.parametrosSelecao);
             ParametrosRevendaParaCalculoCodigoTributacaoModel parametrosTributacao = GerRevendaModulo.GetParametrosParaCalculoCodigoTributacao(dadosOrigem.configuracaoOrigem.Empresa, dadosOrigem.configuracaoOrigem.Revenda);
             long codigoCliente = parametrosParaCalculoDeImpostosModel.CodigoCliente;
-            int? nullable1 = new int?();
-            var secondBuscaGeral = nullable1;
+            int? nroEndereco = new int?();
             // Customer parameters are loaded once per call and shared by every item written in the
             // loop.
-            ParametrosClienteParaCodigoTributacaoModel parametrosCliente = GerRetornaCodigoFiscalDeOperacao.GetParametrosCliente(codigoCliente, secondBuscaGeral);
+            ParametrosClienteParaCodigoTributacaoModel parametrosCliente = GerRetornaCodigoFiscalDeOperacao.GetParametrosCliente(codigoCliente, nroEndereco);
             foreach (SelPecaPaiDadosOrigemParaSelecao origemParaSelecao in dadosSelecionadosNaOrigem)
             {
-                var nullable2 = origemParaSelecao.ContadorItem;
                 // Items without their own counter are numbered by position starting at 1. The
                 // sequence advances only for such items, so it can repeat a counter that an
                 // earlier item supplied.
-                var contadorItem = nullable2.GetValueOrDefault(num++);
+                var contadorItem = origemParaSelecao.ContadorItem.GetValueOrDefault(proximoContador++);
                 // Wildcard items are kept only for a non-negative user who holds permission 906;
                 // in every other case the wildcard item is cleared.
                 if (origemParaSelecao.PermitirItemCoringa && dadosOrigem.configuracaoOrigem.Usuario >= 0)
@@ -390,18 +361,17 @@ namespace MelveLin.Pecas.Modulos
                 // Presence is derived from the department and whether the simulated state matches
                 // the dealer's state, for example an in-state sale when both are the same.
                 calculoDeImpostosModel.IndicadorDePresenca = this.CalculaIndicadorPresencaSimulacao(configuracaoOrigem.Empresa, configuracaoOrigem.Revenda, operacao, ufRevenda == parametrosSimulacao.Uf);
-                var num2 = calculoDeImpostosModel;
-                int num3;
+                int codigoTributacaoReduzida;
                 // Individuals never get the reduced tax code or a SUFRAMA registration; companies
                 // get the reduced code only when the simulation says they use a reduced base.
                 if (!parametrosSimulacao.ClientePessoaFisica.GetValueOrDefault(false))
                 {
                     var clienteUsaBaseReduzida = parametrosSimulacao.ClienteUsaBaseReduzida;
-                    num3 = !clienteUsaBaseReduzida.GetValueOrDefault(false) ? 0 : this.ObtemCodigoTributacaoReduzida(configuracaoOrigem.Empresa, configuracaoOrigem.Revenda);
+                    codigoTributacaoReduzida = !clienteUsaBaseReduzida.GetValueOrDefault(false) ? 0 : this.ObtemCodigoTributacaoReduzida(configuracaoOrigem.Empresa, configuracaoOrigem.Revenda);
                 }
                 else
-                    num3 = 0;
-                num2.CodigoTributacaoTarifaReduzida = num3;
+                    codigoTributacaoReduzida = 0;
+                calculoDeImpostosModel.CodigoTributacaoTarifaReduzida = codigoTributacaoReduzida;
                 calculoDeImpostosModel.UfRevenda = ufRevenda;
                 calculoDeImpostosModel.CalculaPisCofins = this.TransacaoIncluiPisCofins(calculoDeImpostosModel.TipoTransacao);
                 calculoDeImpostosModel.PossuiInscricaoSuframa = !parametrosSimulacao.ClientePessoaFisica.GetValueOrDefault(false) && parametrosSimulacao.ClienteTemInscricaoSuframa.GetValueOrDefault(false);
