@@ -46,12 +46,12 @@ namespace MelveLin.Pecas.Modulos
             List<AcertaPisCofinsItemModel> itensAcertados = new List<AcertaPisCofinsItemModel>();
             List<AcertaPisCofinsModel> AcertaPisCofinsModels = new List<AcertaPisCofinsModel>();
 
-            // a1/m1 is the month being processed and moves forward each pass. a21/m21 is the last
-            // month to process and stays fixed.
-            int m1, a1, m21, a21;
+            // anoProcessado/mesProcessado is the month being processed and moves forward each pass.
+            // anoFinal/mesFinal is the last month to process and stays fixed.
+            int mesProcessado, anoProcessado, mesFinal, anoFinal;
             var parametrosItem = pecParametroModulo.ObterRegistroPecParametro(empresa, revenda);
             var TransNaoMov = parametrosItem.TransacoesNaoMovimenta;
-            DateTimeExtensions.DecodeDate(data, out a1, out m1, out _);
+            DateTimeExtensions.DecodeDate(data, out anoProcessado, out mesProcessado, out _);
             var codigoItemP1 = codigoItem;
             // The revenda's parameters hold two rate pairs. PctPis/PctCofins apply to services,
             // free-text lines and new vehicles. PctPisUsados/PctCofinsUsados apply only to used
@@ -71,27 +71,28 @@ namespace MelveLin.Pecas.Modulos
             // is processed.
             if (parametrosItem.AcertaEstoqueMesAtual == 'S')
             {
-                DateTimeExtensions.DecodeDate(DateTime.Now, out a21, out m21, out _);
+                DateTimeExtensions.DecodeDate(DateTime.Now, out anoFinal, out mesFinal, out _);
             }
             else
             {
-                DateTimeExtensions.DecodeDate(data, out a21, out m21, out _);
+                DateTimeExtensions.DecodeDate(data, out anoFinal, out mesFinal, out _);
             }
 
             // The comparison uses the first day of each month, so the day part of data and of the
             // current date never affects how many passes are made. For example, a data of 15 March
             // with the current date in May gives three passes: March, April and May.
-            while (new DateTimeBeltaro(1, m1, a1).ToDateTime() <= new DateTimeBeltaro(1, m21, a21).ToDateTime())
+            while (new DateTimeBeltaro(1, mesProcessado, anoProcessado).ToDateTime() <= new DateTimeBeltaro(1, mesFinal, anoFinal).ToDateTime())
             {
                 // DataIni..DataFim covers the whole calendar month and is used with BETWEEN in
                 // every query below. If DTA_ENTRADA_SAIDA carries a time of day, rows on the last
                 // day after midnight depend on what UltimoDia returns.
-                DateTime DataIni = new DateTimeBeltaro(1, m1, a1).ToDateTime();
+                DateTime DataIni = new DateTimeBeltaro(1, mesProcessado, anoProcessado).ToDateTime();
 
                 DateTime DataFim = DateTimeExtensions.UltimoDia(DataIni);
 
                 // Ano/Mes is the month after the one being processed. It is passed to AcertaPecas
-                // next to a1/m1, for example a1/m1 = 2023/12 gives Ano/Mes = 2024/1.
+                // next to anoProcessado/mesProcessado, for example anoProcessado/mesProcessado =
+                // 2023/12 gives Ano/Mes = 2024/1.
                 DateTime DataAux = DataIni.AddMonths(1);
                 int Mes = DataAux.Month, Ano = DataAux.Year;
 
@@ -102,7 +103,7 @@ namespace MelveLin.Pecas.Modulos
                     // item codes of a single invoice instead.
                     if ( notaFiscal == 0)
                     {
-                        AcertaPecas(empresa, revenda, a1, m1, Ano, Mes, notaFiscal, codigoItemP1, DataIni, DataFim, pctPis, pctCofins, PisCofinsSt, PisCofinsFrete, recalculaQtd, marca, TransNaoMov, ipiBasePis, PisCofinsLucroPresumido, ref AcertaPisCofinsModels, ref itensAcertados);
+                        AcertaPecas(empresa, revenda, anoProcessado, mesProcessado, Ano, Mes, notaFiscal, codigoItemP1, DataIni, DataFim, pctPis, pctCofins, PisCofinsSt, PisCofinsFrete, recalculaQtd, marca, TransNaoMov, ipiBasePis, PisCofinsLucroPresumido, ref AcertaPisCofinsModels, ref itensAcertados);
 
                         // Item code 0 triggers one stock readjustment for every item in the month.
                         // A specific item readjusts only the parts lines ('I') that AcertaPecas
@@ -113,12 +114,12 @@ namespace MelveLin.Pecas.Modulos
                                     true, true, true, true, TransNaoMov, true, false, false, false, 0, true);
                         else
                         {
-                            foreach (var itemP1 in itensAcertados)
+                            foreach (var itemAcertado in itensAcertados)
                             {
-                                if (itemP1.Item > 0 && itemP1.Tipo == 'I')
+                                if (itemAcertado.Item > 0 && itemAcertado.Tipo == 'I')
                                 {
                                     pecItemRevendaModulo.AcertaEstoque(empresa, revenda, usuario, $"{DateTime.Parse(DataIni.ToString())}", $"{DateTime.Parse(DataFim.ToString())}",
-                                        true, true, true, true, TransNaoMov, true, false, false, false, itemP1.Item, true);
+                                        true, true, true, true, TransNaoMov, true, false, false, false, itemAcertado.Item, true);
                                 }
                             }
                             // This covers an item with no parts movement in the month. Its stock
@@ -213,13 +214,13 @@ namespace MelveLin.Pecas.Modulos
                                 // leads to the second call for that operation.
                                 if (contabilidadeModulo.IntegraContabilidade(empresa, revenda, usuario, (long)(notaContabilidade.Operacao ?? 0), "C").status == 0)
                                 {
-                                    List<FatOperacaoCondicaoModel> Itens1 = fatOperacaoCondicaoModulo.ObterOperacoesNotaFiscal(empresa, revenda, notaContabilidade.Fatoperacao ?? 0);
+                                    List<FatOperacaoCondicaoModel> condicoesOperacao = fatOperacaoCondicaoModulo.ObterOperacoesNotaFiscal(empresa, revenda, notaContabilidade.Fatoperacao ?? 0);
                                     // Series AJII and AJIG, and invoices whose fatoperacao has no
                                     // operation conditions, are posted with "A". All other
                                     // invoices use "N" with the invoice number and the expense
                                     // flags.
                                     if (notaContabilidade.SerieNotaFiscal == "AJII" ||
-                                        notaContabilidade.SerieNotaFiscal == "AJIG" || Itens1.Count == 0)
+                                        notaContabilidade.SerieNotaFiscal == "AJIG" || condicoesOperacao.Count == 0)
                                     {
                                         contabilidadeModulo.IntegraContabilidade(empresa, revenda, usuario, (long)(notaContabilidade.Operacao ?? 0), "A");
                                     }
@@ -250,19 +251,19 @@ namespace MelveLin.Pecas.Modulos
 
                         // AcertaPecas runs once per item line. An item that appears twice on the
                         // invoice is processed twice.
-                        foreach (var codItemP2 in DbContext.ObterListaScalar<int>(sql, new { empresa, revenda, notaFiscal, dataInicio = DataIni, dataFim = DataFim }))
+                        foreach (var codigoItemNota in DbContext.ObterListaScalar<int>(sql, new { empresa, revenda, notaFiscal, dataInicio = DataIni, dataFim = DataFim }))
                         {
-                            AcertaPecas(empresa, revenda, a1, m1, Ano, Mes, notaFiscal, codItemP2, DataIni, DataFim, pctPis, pctCofins, PisCofinsSt, PisCofinsFrete, recalculaQtd, marca, TransNaoMov, ipiBasePis, PisCofinsLucroPresumido, ref AcertaPisCofinsModels, ref itensAcertados);
+                            AcertaPecas(empresa, revenda, anoProcessado, mesProcessado, Ano, Mes, notaFiscal, codigoItemNota, DataIni, DataFim, pctPis, pctCofins, PisCofinsSt, PisCofinsFrete, recalculaQtd, marca, TransNaoMov, ipiBasePis, PisCofinsLucroPresumido, ref AcertaPisCofinsModels, ref itensAcertados);
                         }
 
                         // Only parts lines ('I') with a positive item code get a stock
                         // readjustment.
-                        foreach (var itemP2 in itensAcertados)
+                        foreach (var itemAcertado in itensAcertados)
                         {
-                            if (itemP2.Item > 0 && itemP2.Tipo == 'I')
+                            if (itemAcertado.Item > 0 && itemAcertado.Tipo == 'I')
                             {
                                 pecItemRevendaModulo.AcertaEstoque(empresa, revenda, usuario, $"{DataIni}", $"{DataFim}",
-                                    true, true, true, true, TransNaoMov, true, false, false, false, itemP2.Item, true);
+                                    true, true, true, true, TransNaoMov, true, false, false, false, itemAcertado.Item, true);
                             }
                         }
 
@@ -331,9 +332,9 @@ namespace MelveLin.Pecas.Modulos
                             {
                                 if (contabilidadeModulo.IntegraContabilidade(empresa, revenda, usuario, (long)(notaContabilidade.Operacao ?? 0), "C").status == 0)
                                 {
-                                    List<FatOperacaoCondicaoModel> Itens2 = fatOperacaoCondicaoModulo.ObterOperacoesNotaFiscal(empresa, revenda, notaContabilidade.Fatoperacao ?? 0);
+                                    List<FatOperacaoCondicaoModel> condicoesOperacao = fatOperacaoCondicaoModulo.ObterOperacoesNotaFiscal(empresa, revenda, notaContabilidade.Fatoperacao ?? 0);
                                     if (notaContabilidade.SerieNotaFiscal == "AJII" ||
-                                        notaContabilidade.SerieNotaFiscal == "AJIG" || Itens2.Count == 0)
+                                        notaContabilidade.SerieNotaFiscal == "AJIG" || condicoesOperacao.Count == 0)
                                     {
                                         contabilidadeModulo.IntegraContabilidade(empresa, revenda, usuario, (long)(notaContabilidade.Operacao ?? 0), "A");
                                     }
@@ -1034,10 +1035,11 @@ namespace MelveLin.Pecas.Modulos
                         ValBaseCofins = BaseCofinsAcerta
                     });
                 }
-                // IncrementaAnoMes advances a1/m1 by one month, which is what ends the while loop.
+                // IncrementaAnoMes advances anoProcessado/mesProcessado by one month, which is what
+                // ends the while loop.
                 // The mes argument is set to 0 before each call.
                 int mes = 0;
-                IncrementaAnoMes(ref a1, ref m1, ref mes);
+                IncrementaAnoMes(ref anoProcessado, ref mesProcessado, ref mes);
             }
         }
 
