@@ -445,7 +445,7 @@ namespace MelveLin.Infra.Utils
                                 X = X + 1;
                             }
 
-                            string StrAux1 = "",
+                            string condicaoJuncao = "",
                                 StrAux2 = "";
 
                             tabela = Copy(Texto, (Texto.ToUpper().IndexOf(" WHERE ") + 6), Texto.Length) + " ";
@@ -502,7 +502,7 @@ namespace MelveLin.Infra.Utils
 
                             tabela = Copy(Texto, (Texto.ToUpper().IndexOf(" WHERE ") + 6), Texto.Length).Trim() + " ";
 
-                            StrAux1 = "";
+                            condicaoJuncao = "";
                             StrAux2 = "";
 
                             while (tabela.Trim() != "")
@@ -544,10 +544,10 @@ namespace MelveLin.Infra.Utils
                                                 else
                                                     StrAux = StrAux.ReplaceFirstInfra(" " + StrAux2, " T" + iVezOn.ToString() + "." + StrAux2);
                                             }
-                                            if (StrAux1 == "")
-                                                StrAux1 = StrAux;
+                                            if (condicaoJuncao == "")
+                                                condicaoJuncao = StrAux;
                                             else
-                                                StrAux1 = StrAux1 + " and " + StrAux;
+                                                condicaoJuncao = condicaoJuncao + " and " + StrAux;
 
                                             if (Texto.ToUpper().IndexOf("DISTINCT") < 13 && Texto.ToUpper().IndexOf("DISTINCT") != -1)
                                                 Texto = "select distinct " + StrAux2 + "," + Copy(Texto, Texto.ToUpper().IndexOf("DISTINCT") + 8, Texto.Length);
@@ -590,10 +590,10 @@ namespace MelveLin.Infra.Utils
                                                 else
                                                     StrAux = StrAux.ReplaceFirstInfra(" " + StrAux2, " T" + iVezOn.ToString() + "." + StrAux2);
                                             }
-                                            if (StrAux1 == "")
-                                                StrAux1 = StrAux;
+                                            if (condicaoJuncao == "")
+                                                condicaoJuncao = StrAux;
                                             else
-                                                StrAux1 = StrAux1 + " and " + StrAux;
+                                                condicaoJuncao = condicaoJuncao + " and " + StrAux;
 
                                             if (Texto.ToUpper().IndexOf("DISTINCT") < 13 && Texto.ToUpper().IndexOf("DISTINCT") != -1)
                                                 Texto = "select distinct " + StrAux2 + "," + Copy(Texto, Texto.ToUpper().IndexOf("DISTINCT") + 8, Texto.Length);
@@ -651,7 +651,7 @@ namespace MelveLin.Infra.Utils
                                 Texto = StrAux;
                             }
 
-                            Texto = " left outer join (" + Texto + ") T" + iVezOn.ToString() + " on (" + StrAux1 + ")";
+                            Texto = " left outer join (" + Texto + ") T" + iVezOn.ToString() + " on (" + condicaoJuncao + ")";
 
                             pos_local = txt.ToUpper().IndexOf(" PONTO_DE_SUBSTITUICAO ");
                             txt = txt.ReplaceFirstInfra(" PONTO_DE_SUBSTITUICAO ", "T" + iVezOn.ToString() + ".VALOR");
@@ -704,7 +704,7 @@ namespace MelveLin.Infra.Utils
 
                 if (Texto.IndexOf("||") > -1)
                 {
-                    string StrAux1 = "";
+                    string expressaoParenteses = "";
 
                     while (Texto.IndexOf("||") > -1)
                     {
@@ -722,7 +722,7 @@ namespace MelveLin.Infra.Utils
                             if (NumStr(Copy(StrAux, StrAux.IndexOf(" "), StrAux.Length).Trim(), ')') > NumStr(Copy(StrAux, StrAux.IndexOf(" "), StrAux.Length).Trim(), '(') && (StrAux[StrAux.Length - 1] == ')') && (StrAux.IndexOf("") == -1) && StrAux.ToUpper().IndexOf("UNION") == 0 && (NumStr(Copy(StrAux, StrAux.IndexOf(" ") + 1, StrAux.Length).Trim(), ')') > 1) && (bRetorno == false))
                             {
                                 bRetorno = true;
-                                StrAux1 = "";
+                                expressaoParenteses = "";
                                 int parenteses = 0;
                                 int parentesesAbertos = 0;
                                 X = StrAux.Length;
@@ -732,7 +732,7 @@ namespace MelveLin.Infra.Utils
                                     if (StrAux[X] == ')') parenteses = parenteses + 1;
                                     if ((parenteses == parentesesAbertos) && (parenteses > 0) && (StrAux[X] == ' '))
                                         break;
-                                    StrAux1 = StrAux[X] + StrAux1;
+                                    expressaoParenteses = StrAux[X] + expressaoParenteses;
                                     X--;
                                 }
 
@@ -745,7 +745,7 @@ namespace MelveLin.Infra.Utils
                             bRetorno = false;
                             if (StrAux.Trim().ToUpper().IndexOf("COALESCE") == 0)
                             {
-                                StrAux1 = "";
+                                expressaoParenteses = "";
                                 int parenteses = 0;
                                 int parentesesAbertos = 0;
                                 X = 0;
@@ -753,7 +753,7 @@ namespace MelveLin.Infra.Utils
                                 {
                                     if (StrAux[X] == '(') parentesesAbertos = parentesesAbertos + 1;
                                     if (StrAux[X] == ')') parenteses = parenteses + 1;
-                                    StrAux1 = StrAux1 + StrAux[X].ToString();
+                                    expressaoParenteses = expressaoParenteses + StrAux[X].ToString();
                                     if ((parenteses == parentesesAbertos) && (parenteses > 0))
                                         break;
 
@@ -762,8 +762,8 @@ namespace MelveLin.Infra.Utils
 
                                 if (parenteses == parentesesAbertos && parenteses > 0)
                                 {
-                                    resultadoAux = resultadoAux + StrAux1;
-                                    StrAux = StrAux.Replace(StrAux1, "").Trim();
+                                    resultadoAux = resultadoAux + expressaoParenteses;
+                                    StrAux = StrAux.Replace(expressaoParenteses, "").Trim();
                                 }
                                 else
                                 {
@@ -916,16 +916,16 @@ namespace MelveLin.Infra.Utils
             return comando;
         }
 
-        public static int NumStr(string PStr1, Char PStr2)
+        public static int NumStr(string texto, Char caractere)
         {
-            int N1 = 0;
-            for (int i = 0; i < PStr1.Length; i++)
+            int quantidade = 0;
+            for (int i = 0; i < texto.Length; i++)
             {
-                if (PStr1[i] == PStr2)
-                    N1 = N1 + 1;
+                if (texto[i] == caractere)
+                    quantidade = quantidade + 1;
             }
 
-            return N1;
+            return quantidade;
         }
 
         /// <summary>
