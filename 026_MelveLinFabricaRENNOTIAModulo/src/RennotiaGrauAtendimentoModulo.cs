@@ -93,25 +93,25 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
       GrauAtendimentoRequest filtro)
     {
       this.ValidaFiltros(filtro, true, false, true);
-      string str1 = "";
-      string str2 = "";
+      string separadorCanais = "";
+      string descricaoCanais = "";
       if (filtro.ConsiderarCanalBalcao.GetValueOrDefault(false))
       {
-        str2 = "Balcão";
-        str1 = " e ";
+        descricaoCanais = "Balcão";
+        separadorCanais = " e ";
       }
       if (filtro.ConsiderarCanalTelepeca.GetValueOrDefault(false))
       {
-        str2 = str2 + str1 + "Tele Peças";
-        str1 = " e ";
+        descricaoCanais = descricaoCanais + separadorCanais + "Tele Peças";
+        separadorCanais = " e ";
       }
       if (filtro.ConsiderarCanalOficina.GetValueOrDefault(false))
-        str2 = str2 + str1 + "Oficina";
+        descricaoCanais = descricaoCanais + separadorCanais + "Oficina";
       if (this.RetornaListaCanal(filtro).Count == 3)
-        str2 = "Todos Canais";
-      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes> source = new List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>();
+        descricaoCanais = "Todos Canais";
+      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes> atendimentosMes = new List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>();
       for (DateTime dateTime = filtro.DataInicio.GetValueOrDefault(); dateTime <= filtro.DataFim.GetValueOrDefault(); dateTime = dateTime.AddMonths(1))
-        source.Add(new RennotiaGrauAtendimentoModulo.DadosAtendimentoMes()
+        atendimentosMes.Add(new RennotiaGrauAtendimentoModulo.DadosAtendimentoMes()
         {
           Ano = dateTime.Year,
           Mes = dateTime.Month,
@@ -122,13 +122,13 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
           TotalDisponivelOficina = Decimal.Zero,
           TotalSolicitadoOficina = Decimal.Zero
         });
-      string str4 = this.BancoDados == "ORACLE" ? " EXTRACT(YEAR FROM OPS.DTA_SOLICITACAO) " : " YEAR(OPS.DTA_SOLICITACAO) ";
-      string str5 = this.BancoDados == "ORACLE" ? " EXTRACT(MONTH FROM OPS.DTA_SOLICITACAO) " : " MONTH(OPS.DTA_SOLICITACAO) ";
+      string anoSolicitacao = this.BancoDados == "ORACLE" ? " EXTRACT(YEAR FROM OPS.DTA_SOLICITACAO) " : " YEAR(OPS.DTA_SOLICITACAO) ";
+      string expressaoMesAno = this.BancoDados == "ORACLE" ? " EXTRACT(MONTH FROM OPS.DTA_SOLICITACAO) " : " MONTH(OPS.DTA_SOLICITACAO) ";
       if (filtro.ConsiderarCanalOficina.GetValueOrDefault(false))
       {
-        string str6 = $@"select PIR.CLASS_ABC ClassAbc,
-                                {str4} Ano,
-                                {str5} Mes,
+        string sqlOficina = $@"select PIR.CLASS_ABC ClassAbc,
+                                {anoSolicitacao} Ano,
+                                {expressaoMesAno} Mes,
                                 sum(OPS.QUANTIDADE) QtdSolicitado,
                                 sum(OPS.QTD_ALOCADA) QtdDisponivel
                            from OFI_ORDEM_SERVICO OOS
@@ -145,21 +145,21 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                             and OPS.DTA_SOLICITACAO between {CNPUtils.DataPSql(filtro.DataInicio.GetValueOrDefault(), this.BancoDados)}
                                                         and {CNPUtils.DataPSql(filtro.DataFim.GetValueOrDefault(), this.BancoDados)}
                             and PIE.ITEM_DE_FABRICA = 'S'
-                          group by PIR.CLASS_ABC, {str4}, {str5}
-                          order by PIR.CLASS_ABC, {str4}, {str5}";
-        foreach (RennotiaGrauAtendimentoModulo.DadosOficina dadosOficina in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosOficina>(str6))
+                          group by PIR.CLASS_ABC, {anoSolicitacao}, {expressaoMesAno}
+                          order by PIR.CLASS_ABC, {anoSolicitacao}, {expressaoMesAno}";
+        foreach (RennotiaGrauAtendimentoModulo.DadosOficina dadosOficina in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosOficina>(sqlOficina))
         {
-          decimal num3 = !dadosOficina.ClassAbc.Match("A|B", RegexOptions.IgnoreCase).Success ? dadosOficina.QtdSolicitado : dadosOficina.QtdSolicitado - (dadosOficina.QtdSolicitado <= dadosOficina.QtdDisponivel ? Decimal.Zero : dadosOficina.QtdSolicitado - dadosOficina.QtdDisponivel);
+          decimal qtdDisponivel = !dadosOficina.ClassAbc.Match("A|B", RegexOptions.IgnoreCase).Success ? dadosOficina.QtdSolicitado : dadosOficina.QtdSolicitado - (dadosOficina.QtdSolicitado <= dadosOficina.QtdDisponivel ? Decimal.Zero : dadosOficina.QtdSolicitado - dadosOficina.QtdDisponivel);
           decimal qtdSolicitado = dadosOficina.QtdSolicitado;
-          RennotiaGrauAtendimentoModulo.DadosAtendimentoMes dadosAtendimentoMes = source.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes, bool>) (r => r.Ano == dadosOficina.Ano && r.Mes == dadosOficina.Mes)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>();
+          RennotiaGrauAtendimentoModulo.DadosAtendimentoMes dadosAtendimentoMes = atendimentosMes.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes, bool>) (r => r.Ano == dadosOficina.Ano && r.Mes == dadosOficina.Mes)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>();
           if (dadosAtendimentoMes != null)
           {
-            dadosAtendimentoMes.TotalDisponivelOficina += num3;
+            dadosAtendimentoMes.TotalDisponivelOficina += qtdDisponivel;
             dadosAtendimentoMes.TotalSolicitadoOficina += qtdSolicitado;
           }
           else
           {
-            source.Add(new RennotiaGrauAtendimentoModulo.DadosAtendimentoMes()
+            atendimentosMes.Add(new RennotiaGrauAtendimentoModulo.DadosAtendimentoMes()
             {
               Ano = dadosOficina.Ano,
               Mes = dadosOficina.Mes,
@@ -167,7 +167,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
               TotalSolicitadoBalcao = Decimal.Zero,
               TotalDisponivelTelePecas = Decimal.Zero,
               TotalSolicitadoTelePecas = Decimal.Zero,
-              TotalDisponivelOficina = num3,
+              TotalDisponivelOficina = qtdDisponivel,
               TotalSolicitadoOficina = qtdSolicitado
             });
           }
@@ -175,11 +175,11 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
       }
       if (filtro.ConsiderarCanalBalcao.GetValueOrDefault(false) || filtro.ConsiderarCanalTelepeca.GetValueOrDefault(false))
       {
-        string str7 = this.BancoDados == "ORACLE" ? " EXTRACT(YEAR FROM FMC.DTA_DOCUMENTO) " : " YEAR(FMC.DTA_DOCUMENTO) ";
-        string str8 = this.BancoDados == "ORACLE" ? " EXTRACT(MONTH FROM FMC.DTA_DOCUMENTO) " : " MONTH(FMC.DTA_DOCUMENTO) ";
-        string str9 = $@"select GD.IDENTIFICACAO IdentificacaoDepartamento,
-                                {str7} Ano,
-                                {str8} Mes,
+        string anoDocumento = this.BancoDados == "ORACLE" ? " EXTRACT(YEAR FROM FMC.DTA_DOCUMENTO) " : " YEAR(FMC.DTA_DOCUMENTO) ";
+        string mesDocumento = this.BancoDados == "ORACLE" ? " EXTRACT(MONTH FROM FMC.DTA_DOCUMENTO) " : " MONTH(FMC.DTA_DOCUMENTO) ";
+        string sqlBalcao = $@"select GD.IDENTIFICACAO IdentificacaoDepartamento,
+                                {anoDocumento} Ano,
+                                {mesDocumento} Mes,
                                 sum(FMI.QUANTIDADE) QtdSolicitado
                            from FAT_MOVIMENTO_CAPA FMC
                           inner join FAT_MOVIMENTO_ITEM FMI on (FMC.EMPRESA = FMI.EMPRESA
@@ -207,52 +207,52 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                             and PIE.ITEM_DE_FABRICA = 'S'
                             and CC.ORIGEM = 'P'
                             and GD.IDENTIFICACAO in ({string.Join<string>(',', (IEnumerable<string>) this.RetornaListaCanal(filtro))})
-                          group by GD.IDENTIFICACAO, {str7}, {str8}
-                          order by GD.IDENTIFICACAO, {str7}, {str8}";
-        foreach (RennotiaGrauAtendimentoModulo.DadosBalcao dadosBalcao in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosBalcao>(str9))
+                          group by GD.IDENTIFICACAO, {anoDocumento}, {mesDocumento}
+                          order by GD.IDENTIFICACAO, {anoDocumento}, {mesDocumento}";
+        foreach (RennotiaGrauAtendimentoModulo.DadosBalcao dadosBalcao in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosBalcao>(sqlBalcao))
         {
-          decimal num1 = new decimal();
-          decimal num2 = new decimal();
-          decimal num3 = new decimal();
-          decimal num4 = new decimal();
+          decimal disponivelBalcao = new decimal();
+          decimal solicitadoBalcao = new decimal();
+          decimal disponivelTelePecas = new decimal();
+          decimal solicitadoTelePecas = new decimal();
           if (dadosBalcao.IdentificacaoDepartamento == "B")
           {
-            num1 = dadosBalcao.QtdSolicitado;
-            num2 = dadosBalcao.QtdSolicitado;
+            disponivelBalcao = dadosBalcao.QtdSolicitado;
+            solicitadoBalcao = dadosBalcao.QtdSolicitado;
           }
           else if (dadosBalcao.IdentificacaoDepartamento == "T")
           {
-            num3 = dadosBalcao.QtdSolicitado;
-            num4 = dadosBalcao.QtdSolicitado;
+            disponivelTelePecas = dadosBalcao.QtdSolicitado;
+            solicitadoTelePecas = dadosBalcao.QtdSolicitado;
           }
-          RennotiaGrauAtendimentoModulo.DadosAtendimentoMes dadosAtendimentoMes = source.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes, bool>) (r => r.Ano == dadosBalcao.Ano && r.Mes == dadosBalcao.Mes)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>();
+          RennotiaGrauAtendimentoModulo.DadosAtendimentoMes dadosAtendimentoMes = atendimentosMes.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes, bool>) (r => r.Ano == dadosBalcao.Ano && r.Mes == dadosBalcao.Mes)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>();
           if (dadosAtendimentoMes != null)
           {
-            dadosAtendimentoMes.TotalDisponivelBalcao += num1;
-            dadosAtendimentoMes.TotalSolicitadoBalcao += num2;
-            dadosAtendimentoMes.TotalDisponivelTelePecas += num3;
-            dadosAtendimentoMes.TotalSolicitadoTelePecas += num4;
+            dadosAtendimentoMes.TotalDisponivelBalcao += disponivelBalcao;
+            dadosAtendimentoMes.TotalSolicitadoBalcao += solicitadoBalcao;
+            dadosAtendimentoMes.TotalDisponivelTelePecas += disponivelTelePecas;
+            dadosAtendimentoMes.TotalSolicitadoTelePecas += solicitadoTelePecas;
           }
           else
           {
-            source.Add(new RennotiaGrauAtendimentoModulo.DadosAtendimentoMes()
+            atendimentosMes.Add(new RennotiaGrauAtendimentoModulo.DadosAtendimentoMes()
             {
               Ano = dadosBalcao.Ano,
               Mes = dadosBalcao.Mes,
-              TotalDisponivelBalcao = num1,
-              TotalSolicitadoBalcao = num2,
-              TotalDisponivelTelePecas = num3,
-              TotalSolicitadoTelePecas = num4,
+              TotalDisponivelBalcao = disponivelBalcao,
+              TotalSolicitadoBalcao = solicitadoBalcao,
+              TotalDisponivelTelePecas = disponivelTelePecas,
+              TotalSolicitadoTelePecas = solicitadoTelePecas,
               TotalDisponivelOficina = Decimal.Zero,
               TotalSolicitadoOficina = Decimal.Zero
             });
           }
         }
-        str5 = this.BancoDados == "ORACLE" ? " EXTRACT(YEAR FROM PVP.DTA_VENDA_PERDIDA) " : " YEAR(PVP.DTA_VENDA_PERDIDA) ";
-        string str10 = this.BancoDados == "ORACLE" ? " EXTRACT(MONTH FROM PVP.DTA_VENDA_PERDIDA) " : " MONTH(PVP.DTA_VENDA_PERDIDA) ";
-        string str11 = $@"select GD.IDENTIFICACAO IdentificacaoDepartamento,
-                                {str5} Ano,
-                                {str10} Mes,
+        expressaoMesAno = this.BancoDados == "ORACLE" ? " EXTRACT(YEAR FROM PVP.DTA_VENDA_PERDIDA) " : " YEAR(PVP.DTA_VENDA_PERDIDA) ";
+        string mesVendaPerdida = this.BancoDados == "ORACLE" ? " EXTRACT(MONTH FROM PVP.DTA_VENDA_PERDIDA) " : " MONTH(PVP.DTA_VENDA_PERDIDA) ";
+        string sqlVendaPerdida = $@"select GD.IDENTIFICACAO IdentificacaoDepartamento,
+                                {expressaoMesAno} Ano,
+                                {mesVendaPerdida} Mes,
                                 sum(PVP.QUANTIDADE) Quantidade
                            from PEC_VENDA_PERDIDA PVP
                           inner join GER_DEPARTAMENTO GD on (GD.EMPRESA = PVP.EMPRESA
@@ -272,43 +272,43 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                             and PIE.ITEM_DE_FABRICA = 'S'
                             and (PVP.MOTIVO in ({(object) this.rennotiaParametro.VpEstoqInexistenteGrauAt})
                              or  PVP.MOTIVO in ({(object) this.rennotiaParametro.VpEstoqInsuficienteGrauAt}))
-                          group by GD.IDENTIFICACAO, {str5}, {str10}
-                          order by GD.IDENTIFICACAO, {str5}, {str10}";
-        foreach (RennotiaGrauAtendimentoModulo.DadosVendaPerdida dadosVendaPerdida in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosVendaPerdida>(str11))
+                          group by GD.IDENTIFICACAO, {expressaoMesAno}, {mesVendaPerdida}
+                          order by GD.IDENTIFICACAO, {expressaoMesAno}, {mesVendaPerdida}";
+        foreach (RennotiaGrauAtendimentoModulo.DadosVendaPerdida dadosVendaPerdida in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosVendaPerdida>(sqlVendaPerdida))
         {
-          decimal num1 = new decimal();
-          decimal num2 = new decimal();
+          decimal solicitadoBalcao = new decimal();
+          decimal solicitadoTelePecas = new decimal();
           if (dadosVendaPerdida.IdentificacaoDepartamento == "B")
-            num1 = dadosVendaPerdida.Quantidade;
+            solicitadoBalcao = dadosVendaPerdida.Quantidade;
           else if (dadosVendaPerdida.IdentificacaoDepartamento == "T")
-            num2 = dadosVendaPerdida.Quantidade;
-          RennotiaGrauAtendimentoModulo.DadosAtendimentoMes dadosAtendimentoMes = source.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes, bool>) (r => r.Ano == dadosVendaPerdida.Ano && r.Mes == dadosVendaPerdida.Mes)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>();
+            solicitadoTelePecas = dadosVendaPerdida.Quantidade;
+          RennotiaGrauAtendimentoModulo.DadosAtendimentoMes dadosAtendimentoMes = atendimentosMes.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes, bool>) (r => r.Ano == dadosVendaPerdida.Ano && r.Mes == dadosVendaPerdida.Mes)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>();
           if (dadosAtendimentoMes != null)
           {
-            dadosAtendimentoMes.TotalSolicitadoBalcao += num1;
-            dadosAtendimentoMes.TotalSolicitadoTelePecas += num2;
+            dadosAtendimentoMes.TotalSolicitadoBalcao += solicitadoBalcao;
+            dadosAtendimentoMes.TotalSolicitadoTelePecas += solicitadoTelePecas;
           }
           else
           {
-            source.Add(new RennotiaGrauAtendimentoModulo.DadosAtendimentoMes()
+            atendimentosMes.Add(new RennotiaGrauAtendimentoModulo.DadosAtendimentoMes()
             {
               Ano = dadosVendaPerdida.Ano,
               Mes = dadosVendaPerdida.Mes,
               TotalDisponivelBalcao = Decimal.Zero,
-              TotalSolicitadoBalcao = num1,
+              TotalSolicitadoBalcao = solicitadoBalcao,
               TotalDisponivelTelePecas = Decimal.Zero,
-              TotalSolicitadoTelePecas = num2,
+              TotalSolicitadoTelePecas = solicitadoTelePecas,
               TotalDisponivelOficina = Decimal.Zero,
               TotalSolicitadoOficina = Decimal.Zero
             });
           }
         }
       }
-      List<decimal> source1 = new List<decimal>();
-      List<decimal> source2 = new List<decimal>();
-      List<decimal> source3 = new List<decimal>();
-      List<decimal> source4 = new List<decimal>();
-      List<decimal> source5 = new List<decimal>();
+      List<decimal> percentuaisBalcao = new List<decimal>();
+      List<decimal> percentuaisTelePecas = new List<decimal>();
+      List<decimal> percentuaisOficina = new List<decimal>();
+      List<decimal> percentuaisTodosCanais = new List<decimal>();
+      List<decimal> percentuaisGrafico = new List<decimal>();
       DadosGraficoModel dadosGraficoModel = new DadosGraficoModel();
       dadosGraficoModel.Dataset = new List<List<decimal>>();
       dadosGraficoModel.labels = new List<string>();
@@ -325,85 +325,85 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
       atendimentoPeriodoResult.Tabela.TituloLinhas.Add("Oficina");
       atendimentoPeriodoResult.Tabela.TituloLinhas.Add("Todos Geral");
       dadosGraficoModel.TipoGrafico = "line";
-      dadosGraficoModel.LabelsChave.Add(str2);
+      dadosGraficoModel.LabelsChave.Add(descricaoCanais);
       dadosGraficoModel.fill = false;
-      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes> list = source.OrderBy<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes, int>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes, int>) (x => x.Ano)).ThenBy<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes, int>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes, int>) (x => x.Mes)).ToList<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>();
-      decimal num5 = new decimal();
-      decimal num6 = new decimal();
-      decimal num7 = new decimal();
-      decimal num8 = new decimal();
-      decimal num9 = new decimal();
-      decimal num10 = new decimal();
-      foreach (RennotiaGrauAtendimentoModulo.DadosAtendimentoMes dadosAtendimentoMes in list)
+      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes> mesesOrdenados = atendimentosMes.OrderBy<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes, int>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes, int>) (x => x.Ano)).ThenBy<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes, int>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes, int>) (x => x.Mes)).ToList<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>();
+      decimal totalDisponivelBalcao = new decimal();
+      decimal totalDisponivelTelePecas = new decimal();
+      decimal totalDisponivelOficina = new decimal();
+      decimal totalSolicitadoBalcao = new decimal();
+      decimal totalSolicitadoTelePecas = new decimal();
+      decimal totalSolicitadoOficina = new decimal();
+      foreach (RennotiaGrauAtendimentoModulo.DadosAtendimentoMes dadosAtendimentoMes in mesesOrdenados)
       {
-        decimal num3 = dadosAtendimentoMes.TotalSolicitadoBalcao != Decimal.Zero ? Math.Round(dadosAtendimentoMes.TotalDisponivelBalcao / dadosAtendimentoMes.TotalSolicitadoBalcao * 100M, 2) : Decimal.Zero;
-        decimal num11 = dadosAtendimentoMes.TotalSolicitadoTelePecas != Decimal.Zero ? Math.Round(dadosAtendimentoMes.TotalDisponivelTelePecas / dadosAtendimentoMes.TotalSolicitadoTelePecas * 100M, 2) : Decimal.Zero;
-        decimal num12 = dadosAtendimentoMes.TotalSolicitadoOficina != Decimal.Zero ? Math.Round(dadosAtendimentoMes.TotalDisponivelOficina / dadosAtendimentoMes.TotalSolicitadoOficina * 100M, 2) : Decimal.Zero;
-        decimal num4 = new decimal();
+        decimal percentualBalcao = dadosAtendimentoMes.TotalSolicitadoBalcao != Decimal.Zero ? Math.Round(dadosAtendimentoMes.TotalDisponivelBalcao / dadosAtendimentoMes.TotalSolicitadoBalcao * 100M, 2) : Decimal.Zero;
+        decimal percentualTelePecas = dadosAtendimentoMes.TotalSolicitadoTelePecas != Decimal.Zero ? Math.Round(dadosAtendimentoMes.TotalDisponivelTelePecas / dadosAtendimentoMes.TotalSolicitadoTelePecas * 100M, 2) : Decimal.Zero;
+        decimal percentualOficina = dadosAtendimentoMes.TotalSolicitadoOficina != Decimal.Zero ? Math.Round(dadosAtendimentoMes.TotalDisponivelOficina / dadosAtendimentoMes.TotalSolicitadoOficina * 100M, 2) : Decimal.Zero;
+        decimal percentualTodosCanais = new decimal();
         if (dadosAtendimentoMes.TotalSolicitadoBalcao + dadosAtendimentoMes.TotalSolicitadoTelePecas + dadosAtendimentoMes.TotalSolicitadoOficina > Decimal.Zero)
-          num4 = Math.Round((dadosAtendimentoMes.TotalDisponivelBalcao + dadosAtendimentoMes.TotalDisponivelTelePecas + dadosAtendimentoMes.TotalDisponivelOficina) / (dadosAtendimentoMes.TotalSolicitadoBalcao + dadosAtendimentoMes.TotalSolicitadoTelePecas + dadosAtendimentoMes.TotalSolicitadoOficina) * 100M, 2);
-        num5 += dadosAtendimentoMes.TotalDisponivelBalcao;
-        num6 += dadosAtendimentoMes.TotalDisponivelTelePecas;
-        num7 += dadosAtendimentoMes.TotalDisponivelOficina;
-        num8 += dadosAtendimentoMes.TotalSolicitadoBalcao;
-        num9 += dadosAtendimentoMes.TotalSolicitadoTelePecas;
-        num10 += dadosAtendimentoMes.TotalSolicitadoOficina;
-        source1.Add(num3);
-        source2.Add(num11);
-        source3.Add(num12);
-        source4.Add(num4);
-        source5.Add(num4);
+          percentualTodosCanais = Math.Round((dadosAtendimentoMes.TotalDisponivelBalcao + dadosAtendimentoMes.TotalDisponivelTelePecas + dadosAtendimentoMes.TotalDisponivelOficina) / (dadosAtendimentoMes.TotalSolicitadoBalcao + dadosAtendimentoMes.TotalSolicitadoTelePecas + dadosAtendimentoMes.TotalSolicitadoOficina) * 100M, 2);
+        totalDisponivelBalcao += dadosAtendimentoMes.TotalDisponivelBalcao;
+        totalDisponivelTelePecas += dadosAtendimentoMes.TotalDisponivelTelePecas;
+        totalDisponivelOficina += dadosAtendimentoMes.TotalDisponivelOficina;
+        totalSolicitadoBalcao += dadosAtendimentoMes.TotalSolicitadoBalcao;
+        totalSolicitadoTelePecas += dadosAtendimentoMes.TotalSolicitadoTelePecas;
+        totalSolicitadoOficina += dadosAtendimentoMes.TotalSolicitadoOficina;
+        percentuaisBalcao.Add(percentualBalcao);
+        percentuaisTelePecas.Add(percentualTelePecas);
+        percentuaisOficina.Add(percentualOficina);
+        percentuaisTodosCanais.Add(percentualTodosCanais);
+        percentuaisGrafico.Add(percentualTodosCanais);
         atendimentoPeriodoResult.Tabela.TituloColunas.Add(this.Meses[dadosAtendimentoMes.Mes - 1] + "/" + dadosAtendimentoMes.Ano.ToString().Substring(2, 2));
-        int ano1 = dadosAtendimentoMes.Ano;
-        DateTime? nullable1 = filtro.DataFim;
-        int year = nullable1.GetValueOrDefault().Year;
-        if (ano1 == year)
+        int ano = dadosAtendimentoMes.Ano;
+        DateTime? dataFim = filtro.DataFim;
+        int year = dataFim.GetValueOrDefault().Year;
+        if (ano == year)
         {
           int mes = dadosAtendimentoMes.Mes;
-          nullable1 = filtro.DataFim;
-          int month = nullable1.GetValueOrDefault().Month;
+          dataFim = filtro.DataFim;
+          int month = dataFim.GetValueOrDefault().Month;
           if (mes == month)
           {
             atendimentoPeriodoResult.Cards.Add(new EstruturaCards()
             {
               Titulo = "Balcão",
-              Percentual = num3
+              Percentual = percentualBalcao
             });
             atendimentoPeriodoResult.Cards.Add(new EstruturaCards()
             {
               Titulo = "Tele Peças",
-              Percentual = num11
+              Percentual = percentualTelePecas
             });
             atendimentoPeriodoResult.Cards.Add(new EstruturaCards()
             {
               Titulo = "Oficina",
-              Percentual = num12
+              Percentual = percentualOficina
             });
             atendimentoPeriodoResult.Cards.Add(new EstruturaCards()
             {
               Titulo = "Todos Canais",
-              Percentual = num4
+              Percentual = percentualTodosCanais
             });
           }
         }
         dadosGraficoModel.labels.Add(this.Meses[dadosAtendimentoMes.Mes - 1] + "/" + dadosAtendimentoMes.Ano.ToString().Substring(2, 2));
       }
-      dadosGraficoModel.Dataset.Add(source5);
-      decimal num13 = num8 == Decimal.Zero ? Decimal.Zero : Math.Round(num5 / num8 * 100M, 2);
-      decimal num14 = num9 == Decimal.Zero ? Decimal.Zero : Math.Round(num6 / num9 * 100M, 2);
-      decimal num15 = num10 == Decimal.Zero ? Decimal.Zero : Math.Round(num7 / num10 * 100M, 2);
-      decimal num16 = new decimal();
-      if (num10 + num8 + num9 > Decimal.Zero)
-        num16 = Math.Round((num7 + num5 + num6) / (num10 + num8 + num9) * 100M, 2);
+      dadosGraficoModel.Dataset.Add(percentuaisGrafico);
+      decimal percentualTotalBalcao = totalSolicitadoBalcao == Decimal.Zero ? Decimal.Zero : Math.Round(totalDisponivelBalcao / totalSolicitadoBalcao * 100M, 2);
+      decimal percentualTotalTelePecas = totalSolicitadoTelePecas == Decimal.Zero ? Decimal.Zero : Math.Round(totalDisponivelTelePecas / totalSolicitadoTelePecas * 100M, 2);
+      decimal percentualTotalOficina = totalSolicitadoOficina == Decimal.Zero ? Decimal.Zero : Math.Round(totalDisponivelOficina / totalSolicitadoOficina * 100M, 2);
+      decimal percentualTotalGeral = new decimal();
+      if (totalSolicitadoOficina + totalSolicitadoBalcao + totalSolicitadoTelePecas > Decimal.Zero)
+        percentualTotalGeral = Math.Round((totalDisponivelOficina + totalDisponivelBalcao + totalDisponivelTelePecas) / (totalSolicitadoOficina + totalSolicitadoBalcao + totalSolicitadoTelePecas) * 100M, 2);
       atendimentoPeriodoResult.Tabela.TituloColunas.Add("Total");
-      source1.Add(num13);
-      source2.Add(num14);
-      source3.Add(num15);
-      source4.Add(num16);
-      atendimentoPeriodoResult.Tabela.DadosTabela.Add(source1);
-      atendimentoPeriodoResult.Tabela.DadosTabela.Add(source2);
-      atendimentoPeriodoResult.Tabela.DadosTabela.Add(source3);
-      atendimentoPeriodoResult.Tabela.DadosTabela.Add(source4);
+      percentuaisBalcao.Add(percentualTotalBalcao);
+      percentuaisTelePecas.Add(percentualTotalTelePecas);
+      percentuaisOficina.Add(percentualTotalOficina);
+      percentuaisTodosCanais.Add(percentualTotalGeral);
+      atendimentoPeriodoResult.Tabela.DadosTabela.Add(percentuaisBalcao);
+      atendimentoPeriodoResult.Tabela.DadosTabela.Add(percentuaisTelePecas);
+      atendimentoPeriodoResult.Tabela.DadosTabela.Add(percentuaisOficina);
+      atendimentoPeriodoResult.Tabela.DadosTabela.Add(percentuaisTodosCanais);
       atendimentoPeriodoResult.Grafico.Grafico = this.FuncoesDashboard.MontaDadosGrafico(dadosGraficoModel);
       atendimentoPeriodoResult.Grafico.TipoGrafico = dadosGraficoModel.TipoGrafico;
       return atendimentoPeriodoResult;
@@ -413,15 +413,15 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
       GrauAtendimentoRequest filtro)
     {
       this.ValidaFiltros(filtro, true, false, true);
-      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida> source = new List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>();
-      List<int> list1 = ((IEnumerable<string>) this.rennotiaParametro.VpEstoqInexistenteGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
-      List<int> list2 = ((IEnumerable<string>) this.rennotiaParametro.VpEstoqInsuficienteGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
-      List<int> list3 = ((IEnumerable<string>) this.rennotiaParametro.VpBoFabricaGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
-      List<int> list4 = ((IEnumerable<string>) this.rennotiaParametro.VpPrecoSuperiorGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
-      List<int> list5 = ((IEnumerable<string>) this.rennotiaParametro.VpRestricaoCreditoGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
-      List<int> list6 = ((IEnumerable<string>) this.rennotiaParametro.VpCotacaoGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
-      List<string> stringList = this.RetornaListaCanal(filtro);
-      string str1 = $@"select PVP.MOTIVO Motivo,
+      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida> atendimentosMotivo = new List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>();
+      List<int> motivosEstoqueInexistente = ((IEnumerable<string>) this.rennotiaParametro.VpEstoqInexistenteGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
+      List<int> motivosEstoqueInsuficiente = ((IEnumerable<string>) this.rennotiaParametro.VpEstoqInsuficienteGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
+      List<int> motivosBackOrderFabrica = ((IEnumerable<string>) this.rennotiaParametro.VpBoFabricaGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
+      List<int> motivosPrecoSuperior = ((IEnumerable<string>) this.rennotiaParametro.VpPrecoSuperiorGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
+      List<int> motivosRestricaoCredito = ((IEnumerable<string>) this.rennotiaParametro.VpRestricaoCreditoGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
+      List<int> motivosCotacao = ((IEnumerable<string>) this.rennotiaParametro.VpCotacaoGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
+      List<string> canais = this.RetornaListaCanal(filtro);
+      string sqlVendaPerdida = $@"select PVP.MOTIVO Motivo,
                                    GM.DES_MOTIVO DesMotivo,
                                    sum(PVP.QUANTIDADE) Quantidade
                               from PEC_VENDA_PERDIDA PVP
@@ -437,49 +437,49 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                                and PVP.REVENDA = {(object) filtro.Revenda}
                                and PVP.DTA_VENDA_PERDIDA between {CNPUtils.DataPSql(filtro.DataInicio.GetValueOrDefault(), this.BancoDados)}
                                                              and {CNPUtils.DataPSql(filtro.DataFim.GetValueOrDefault(), this.BancoDados)}
-                               and GD.IDENTIFICACAO in ({string.Join<string>(',', (IEnumerable<string>) stringList)})
+                               and GD.IDENTIFICACAO in ({string.Join<string>(',', (IEnumerable<string>) canais)})
                                and PIE.ITEM_DE_FABRICA = 'S'
                              group by PVP.MOTIVO, GM.DES_MOTIVO";
-      foreach (RennotiaGrauAtendimentoModulo.DadosVendaPerdida dadosVendaPerdida in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosVendaPerdida>(str1))
+      foreach (RennotiaGrauAtendimentoModulo.DadosVendaPerdida dadosVendaPerdida in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosVendaPerdida>(sqlVendaPerdida))
       {
         int motivo = 0;
-        string str2 = "";
-        if (list1.Contains(dadosVendaPerdida.Motivo))
+        string descricaoMotivo = "";
+        if (motivosEstoqueInexistente.Contains(dadosVendaPerdida.Motivo))
         {
           motivo = 3;
-          str2 = MotivoVendaPerdida.EstoqueInexistente.ObterDescricao();
+          descricaoMotivo = MotivoVendaPerdida.EstoqueInexistente.ObterDescricao();
         }
-        else if (list2.Contains(dadosVendaPerdida.Motivo))
+        else if (motivosEstoqueInsuficiente.Contains(dadosVendaPerdida.Motivo))
         {
           motivo = 4;
-          str2 = MotivoVendaPerdida.EstoqueInsuficiente.ObterDescricao();
+          descricaoMotivo = MotivoVendaPerdida.EstoqueInsuficiente.ObterDescricao();
         }
-        else if (list3.Contains(dadosVendaPerdida.Motivo))
+        else if (motivosBackOrderFabrica.Contains(dadosVendaPerdida.Motivo))
         {
           motivo = 5;
-          str2 = MotivoVendaPerdida.BackOrderFabrica.ObterDescricao();
+          descricaoMotivo = MotivoVendaPerdida.BackOrderFabrica.ObterDescricao();
         }
-        else if (list4.Contains(dadosVendaPerdida.Motivo))
+        else if (motivosPrecoSuperior.Contains(dadosVendaPerdida.Motivo))
         {
           motivo = 6;
-          str2 = MotivoVendaPerdida.PrecoSuperior.ObterDescricao();
+          descricaoMotivo = MotivoVendaPerdida.PrecoSuperior.ObterDescricao();
         }
-        else if (list5.Contains(dadosVendaPerdida.Motivo))
+        else if (motivosRestricaoCredito.Contains(dadosVendaPerdida.Motivo))
         {
           motivo = 7;
-          str2 = MotivoVendaPerdida.RestricaoCredito.ObterDescricao();
+          descricaoMotivo = MotivoVendaPerdida.RestricaoCredito.ObterDescricao();
         }
-        else if (list6.Contains(dadosVendaPerdida.Motivo))
+        else if (motivosCotacao.Contains(dadosVendaPerdida.Motivo))
         {
           motivo = 8;
-          str2 = MotivoVendaPerdida.Cotacao.ObterDescricao();
+          descricaoMotivo = MotivoVendaPerdida.Cotacao.ObterDescricao();
         }
         else
         {
           motivo = 90000 + dadosVendaPerdida.Motivo;
-          str2 = dadosVendaPerdida.DesMotivo;
+          descricaoMotivo = dadosVendaPerdida.DesMotivo;
         }
-        RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida motivoVendaPerdida = source.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida, bool>) (r => r.MotivoVendaPerdida == motivo)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>();
+        RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida motivoVendaPerdida = atendimentosMotivo.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida, bool>) (r => r.MotivoVendaPerdida == motivo)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>();
         if (motivoVendaPerdida != null)
         {
           motivoVendaPerdida.Quantidade += dadosVendaPerdida.Quantidade;
@@ -489,16 +489,16 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
           motivoVendaPerdida = new RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida()
           {
             MotivoVendaPerdida = motivo,
-            DesMotivoVendaPerdida = str2,
+            DesMotivoVendaPerdida = descricaoMotivo,
             Quantidade = dadosVendaPerdida.Quantidade
           };
-          source.Add(motivoVendaPerdida);
+          atendimentosMotivo.Add(motivoVendaPerdida);
         }
       }
-      bool? considerarCanalBalcao = filtro.ConsiderarCanalBalcao;
-      if (considerarCanalBalcao.GetValueOrDefault(false) || filtro.ConsiderarCanalTelepeca.GetValueOrDefault(false))
+      bool? considerarCanal = filtro.ConsiderarCanalBalcao;
+      if (considerarCanal.GetValueOrDefault(false) || filtro.ConsiderarCanalTelepeca.GetValueOrDefault(false))
       {
-        string str2 = $@"select sum(OPP.QUANTIDADE) Quantidade,
+        string sqlPecasPendentes = $@"select sum(OPP.QUANTIDADE) Quantidade,
                                 case when coalesce(OPP.DISPONIVEL,0) = 0 then 1 else 2 end Motivo
                            from OFI_PECA_PENDENTE OPP
                           inner join CAC_CONTATO CC on (CC.EMPRESA = OPP.EMPRESA
@@ -515,17 +515,17 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                             and OPP.DTA_INCLUSAO between {CNPUtils.DataPSql(filtro.DataInicio.GetValueOrDefault(), this.BancoDados)}
                                                      and {CNPUtils.DataPSql(filtro.DataFim.GetValueOrDefault(), this.BancoDados)}
                             and CC.ORIGEM = 'P'
-                            and GD.IDENTIFICACAO in ({string.Join<string>(',', (IEnumerable<string>) stringList)})
+                            and GD.IDENTIFICACAO in ({string.Join<string>(',', (IEnumerable<string>) canais)})
                             and PIE.ITEM_DE_FABRICA = 'S'
                           group by case when coalesce(OPP.DISPONIVEL,0) = 0 then 1 else 2 end";
-        foreach (RennotiaGrauAtendimentoModulo.DadosPecasPendentes pecasPendentes in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosPecasPendentes>(str2))
+        foreach (RennotiaGrauAtendimentoModulo.DadosPecasPendentes pecasPendentes in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosPecasPendentes>(sqlPecasPendentes))
         {
-          string str4 = "";
+          string descricaoMotivo = "";
           if (1 == pecasPendentes.Motivo)
-            str4 = MotivoVendaPerdida.SemDisponibilidade.ObterDescricao();
+            descricaoMotivo = MotivoVendaPerdida.SemDisponibilidade.ObterDescricao();
           else
-            str4 = MotivoVendaPerdida.DisponibilidadeParcial.ObterDescricao();
-          RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida motivoVendaPerdida = source.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida, bool>) (r => r.MotivoVendaPerdida == pecasPendentes.Motivo)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>();
+            descricaoMotivo = MotivoVendaPerdida.DisponibilidadeParcial.ObterDescricao();
+          RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida motivoVendaPerdida = atendimentosMotivo.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida, bool>) (r => r.MotivoVendaPerdida == pecasPendentes.Motivo)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>();
           if (motivoVendaPerdida != null)
           {
             motivoVendaPerdida.Quantidade += pecasPendentes.Quantidade;
@@ -535,17 +535,17 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             motivoVendaPerdida = new RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida()
             {
               MotivoVendaPerdida = pecasPendentes.Motivo,
-              DesMotivoVendaPerdida = str4,
+              DesMotivoVendaPerdida = descricaoMotivo,
               Quantidade = pecasPendentes.Quantidade
             };
-            source.Add(motivoVendaPerdida);
+            atendimentosMotivo.Add(motivoVendaPerdida);
           }
         }
       }
-      considerarCanalBalcao = filtro.ConsiderarCanalOficina;
-      if (considerarCanalBalcao.GetValueOrDefault(false))
+      considerarCanal = filtro.ConsiderarCanalOficina;
+      if (considerarCanal.GetValueOrDefault(false))
       {
-        string str2 = $@"select sum(OPS.QUANTIDADE - coalesce(OPS.QTD_ALOCADA,0)) Quantidade,
+        string sqlPecasPendentes = $@"select sum(OPS.QUANTIDADE - coalesce(OPS.QTD_ALOCADA,0)) Quantidade,
                                 case when coalesce(OPS.QTD_ALOCADA,0) = 0 then 1 else 2 end Motivo
                            from OFI_ORDEM_SERVICO OOS
                           inner join OFI_PECA_SOLICITADA OPS on (OPS.EMPRESA = OOS.EMPRESA
@@ -560,14 +560,14 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                             and (OPS.QUANTIDADE - coalesce(OPS.QTD_ALOCADA,0)) > 0
                             and PIE.ITEM_DE_FABRICA = 'S'
                           group by case when coalesce(OPS.QTD_ALOCADA,0) = 0 then 1 else 2 end";
-        foreach (RennotiaGrauAtendimentoModulo.DadosPecasPendentes pecasPendentes in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosPecasPendentes>(str2))
+        foreach (RennotiaGrauAtendimentoModulo.DadosPecasPendentes pecasPendentes in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosPecasPendentes>(sqlPecasPendentes))
         {
-          string str4 = "";
+          string descricaoMotivo = "";
           if (1 == pecasPendentes.Motivo)
-            str4 = MotivoVendaPerdida.SemDisponibilidade.ObterDescricao();
+            descricaoMotivo = MotivoVendaPerdida.SemDisponibilidade.ObterDescricao();
           else
-            str4 = MotivoVendaPerdida.DisponibilidadeParcial.ObterDescricao();
-          RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida motivoVendaPerdida = source.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida, bool>) (r => r.MotivoVendaPerdida == pecasPendentes.Motivo)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>();
+            descricaoMotivo = MotivoVendaPerdida.DisponibilidadeParcial.ObterDescricao();
+          RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida motivoVendaPerdida = atendimentosMotivo.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida, bool>) (r => r.MotivoVendaPerdida == pecasPendentes.Motivo)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>();
           if (motivoVendaPerdida != null)
           {
             motivoVendaPerdida.Quantidade += pecasPendentes.Quantidade;
@@ -577,35 +577,35 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             motivoVendaPerdida = new RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida()
             {
               MotivoVendaPerdida = pecasPendentes.Motivo,
-              DesMotivoVendaPerdida = str4,
+              DesMotivoVendaPerdida = descricaoMotivo,
               Quantidade = pecasPendentes.Quantidade
             };
-            source.Add(motivoVendaPerdida);
+            atendimentosMotivo.Add(motivoVendaPerdida);
           }
         }
       }
-      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida> list7 = source.OrderByDescending<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida, Decimal>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida, Decimal>) (x => x.Quantidade)).Take<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>(15).ToList<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>();
+      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida> topMotivos = atendimentosMotivo.OrderByDescending<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida, Decimal>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida, Decimal>) (x => x.Quantidade)).Take<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>(15).ToList<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdida>();
       GrauAtendimentoPeriodoMotivoVendaPerdidaResult motivoVendaPerdidaResult = new GrauAtendimentoPeriodoMotivoVendaPerdidaResult();
       motivoVendaPerdidaResult.Grafico = new EstruturaGrafico();
       motivoVendaPerdidaResult.ListaIdMotivoVendaPerdida = new List<int>();
 
-      DadosGraficoModel dadosGraficoModel1 = new DadosGraficoModel() {
+      DadosGraficoModel dadosGraficoModel = new DadosGraficoModel() {
         Dataset = new List<List<Decimal>>(),
         labels = new List<string>(),
         LabelsChave = new List<string>() { "Vendas Perdidas (Top 15)" },
         fill = false,
         TipoGrafico = "pie"
       };
-      List<Decimal> decimalList = new List<Decimal>();
-      foreach (var dadosAtendimentoMotivoVendaPerdida in list7)
+      List<Decimal> quantidades = new List<Decimal>();
+      foreach (var dadosAtendimentoMotivoVendaPerdida in topMotivos)
       {
-        dadosGraficoModel1.labels.Add(dadosAtendimentoMotivoVendaPerdida.DesMotivoVendaPerdida);
-        decimalList.Add(dadosAtendimentoMotivoVendaPerdida.Quantidade);
+        dadosGraficoModel.labels.Add(dadosAtendimentoMotivoVendaPerdida.DesMotivoVendaPerdida);
+        quantidades.Add(dadosAtendimentoMotivoVendaPerdida.Quantidade);
         motivoVendaPerdidaResult.ListaIdMotivoVendaPerdida.Add(dadosAtendimentoMotivoVendaPerdida.MotivoVendaPerdida);
       }
-      dadosGraficoModel1.Dataset.Add(decimalList);
-      motivoVendaPerdidaResult.Grafico.Grafico = this.FuncoesDashboard.MontaDadosGrafico(dadosGraficoModel1);
-      motivoVendaPerdidaResult.Grafico.TipoGrafico = dadosGraficoModel1.TipoGrafico;
+      dadosGraficoModel.Dataset.Add(quantidades);
+      motivoVendaPerdidaResult.Grafico.Grafico = this.FuncoesDashboard.MontaDadosGrafico(dadosGraficoModel);
+      motivoVendaPerdidaResult.Grafico.TipoGrafico = dadosGraficoModel.TipoGrafico;
       return motivoVendaPerdidaResult;
     }
 
@@ -613,27 +613,27 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
       GrauAtendimentoRequest filtro)
     {
       this.ValidaFiltros(filtro, true, false, true, true, false, false);
-      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes> source = new List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>();
-      List<string> stringList = this.RetornaListaCanal(filtro);
+      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes> itensVendaPerdida = new List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>();
+      List<string> canais = this.RetornaListaCanal(filtro);
       int motivoSelecionado = filtro.MotivoVendaPerdidaDetalhes.GetValueOrDefault();
       if (motivoSelecionado != 1 && motivoSelecionado != 2)
       {
-        List<int> list = new List<int>();
+        List<int> motivosSelecionados = new List<int>();
         if (motivoSelecionado == 3)
-          list = ((IEnumerable<string>) this.rennotiaParametro.VpEstoqInexistenteGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
+          motivosSelecionados = ((IEnumerable<string>) this.rennotiaParametro.VpEstoqInexistenteGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
         else if (motivoSelecionado == 4)
-          list = ((IEnumerable<string>) this.rennotiaParametro.VpEstoqInsuficienteGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
+          motivosSelecionados = ((IEnumerable<string>) this.rennotiaParametro.VpEstoqInsuficienteGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
         else if (motivoSelecionado == 5)
-          list = ((IEnumerable<string>) this.rennotiaParametro.VpBoFabricaGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
+          motivosSelecionados = ((IEnumerable<string>) this.rennotiaParametro.VpBoFabricaGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
         else if (motivoSelecionado == 6)
-          list = ((IEnumerable<string>) this.rennotiaParametro.VpPrecoSuperiorGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
+          motivosSelecionados = ((IEnumerable<string>) this.rennotiaParametro.VpPrecoSuperiorGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
         else if (motivoSelecionado == 7)
-          list = ((IEnumerable<string>) this.rennotiaParametro.VpRestricaoCreditoGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
+          motivosSelecionados = ((IEnumerable<string>) this.rennotiaParametro.VpRestricaoCreditoGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
         else if (motivoSelecionado == 8)
-          list = ((IEnumerable<string>) this.rennotiaParametro.VpCotacaoGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
+          motivosSelecionados = ((IEnumerable<string>) this.rennotiaParametro.VpCotacaoGrauAt.Split(',')).Select<string, int>((Func<string, int>) (x => int.Parse(x))).ToList<int>();
         else
-          list.Add(motivoSelecionado - 90000);
-        string str1 = $@"select PVP.ITEM_ESTOQUE ItemEstoque,
+          motivosSelecionados.Add(motivoSelecionado - 90000);
+        string sqlVendaPerdida = $@"select PVP.ITEM_ESTOQUE ItemEstoque,
                                        PIE.ITEM_ESTOQUE_PUB ItemEstoquePub,
                                        PIE.DES_ITEM_ESTOQUE DesItemEstoque, 
                                        sum(PVP.QUANTIDADE) Quantidade
@@ -650,30 +650,30 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                                    and PVP.REVENDA = {(object) filtro.Revenda}
                                    and PVP.DTA_VENDA_PERDIDA between {CNPUtils.DataPSql(filtro.DataInicio.GetValueOrDefault(), this.BancoDados)}
                                                                  and {CNPUtils.DataPSql(filtro.DataFim.GetValueOrDefault(), this.BancoDados)}
-                                   and PVP.MOTIVO in ({(object) string.Join<int>(',', (IEnumerable<int>) list)})
-                                   and GD.IDENTIFICACAO in ({string.Join<string>(',', (IEnumerable<string>) stringList)})
+                                   and PVP.MOTIVO in ({(object) string.Join<int>(',', (IEnumerable<int>) motivosSelecionados)})
+                                   and GD.IDENTIFICACAO in ({string.Join<string>(',', (IEnumerable<string>) canais)})
                                    and PIE.ITEM_DE_FABRICA = 'S'
                                  group by PVP.ITEM_ESTOQUE, PIE.ITEM_ESTOQUE_PUB, PIE.DES_ITEM_ESTOQUE";
-        using (List<RennotiaGrauAtendimentoModulo.DadosVendaPerdida>.Enumerator enumerator = this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosVendaPerdida>(str1).GetEnumerator())
+        using (List<RennotiaGrauAtendimentoModulo.DadosVendaPerdida>.Enumerator enumerator = this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosVendaPerdida>(sqlVendaPerdida).GetEnumerator())
         {
           while (enumerator.MoveNext())
           {
-            RennotiaGrauAtendimentoModulo.DadosVendaPerdida current = enumerator.Current;
-            RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes motivoVendaPerdidaDetalhes = source.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes, bool>) (r => r.ItemEstoque == current.ItemEstoque)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>();
+            RennotiaGrauAtendimentoModulo.DadosVendaPerdida vendaPerdida = enumerator.Current;
+            RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes motivoVendaPerdidaDetalhes = itensVendaPerdida.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes, bool>) (r => r.ItemEstoque == vendaPerdida.ItemEstoque)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>();
             if (motivoVendaPerdidaDetalhes != null)
             {
-              motivoVendaPerdidaDetalhes.Quantidade += current.Quantidade;
+              motivoVendaPerdidaDetalhes.Quantidade += vendaPerdida.Quantidade;
             }
             else
             {
               motivoVendaPerdidaDetalhes = new RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes()
               {
-                ItemEstoque = current.ItemEstoque,
-                ItemEstoquePub = current.ItemEstoquePub,
-                DesItemEstoque = current.DesItemEstoque,
-                Quantidade = current.Quantidade
+                ItemEstoque = vendaPerdida.ItemEstoque,
+                ItemEstoquePub = vendaPerdida.ItemEstoquePub,
+                DesItemEstoque = vendaPerdida.DesItemEstoque,
+                Quantidade = vendaPerdida.Quantidade
               };
-              source.Add(motivoVendaPerdidaDetalhes);
+              itensVendaPerdida.Add(motivoVendaPerdidaDetalhes);
             }
           }
         }
@@ -682,12 +682,12 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
       {
         if (filtro.ConsiderarCanalBalcao.GetValueOrDefault(false) || filtro.ConsiderarCanalTelepeca.GetValueOrDefault(false))
         {
-          string str2 = "";
+          string filtroDisponibilidade = "";
           if (motivoSelecionado == 1)
-            str2 = " and coalesce(OPP.DISPONIVEL,0) = 0 ";
+            filtroDisponibilidade = " and coalesce(OPP.DISPONIVEL,0) = 0 ";
           else if (motivoSelecionado == 2)
-            str2 = " and coalesce(OPP.DISPONIVEL,0) > 0 ";
-          string str3 = $@"select PIE.ITEM_ESTOQUE ItemEstoque,
+            filtroDisponibilidade = " and coalesce(OPP.DISPONIVEL,0) > 0 ";
+          string sqlPecasPendentes = $@"select PIE.ITEM_ESTOQUE ItemEstoque,
                                            PIE.ITEM_ESTOQUE_PUB ItemEstoquePub,
                                            PIE.DES_ITEM_ESTOQUE DesItemEstoque,
                                            sum(OPP.QUANTIDADE) Quantidade
@@ -706,13 +706,13 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                                        and OPP.DTA_INCLUSAO between {CNPUtils.DataPSql(filtro.DataInicio.GetValueOrDefault(), this.BancoDados)}
                                                                 and {CNPUtils.DataPSql(filtro.DataFim.GetValueOrDefault(), this.BancoDados)}
                                        and CC.ORIGEM = 'P'
-                                       and GD.IDENTIFICACAO in ({string.Join<string>(',', (IEnumerable<string>) stringList)})
+                                       and GD.IDENTIFICACAO in ({string.Join<string>(',', (IEnumerable<string>) canais)})
                                        and PIE.ITEM_DE_FABRICA = 'S'
-                                       {str2}
+                                       {filtroDisponibilidade}
                                      group by PIE.ITEM_ESTOQUE, PIE.ITEM_ESTOQUE_PUB, PIE.DES_ITEM_ESTOQUE";
-          foreach (RennotiaGrauAtendimentoModulo.DadosPecasPendentes pecasPendentes in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosPecasPendentes>(str3))
+          foreach (RennotiaGrauAtendimentoModulo.DadosPecasPendentes pecasPendentes in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosPecasPendentes>(sqlPecasPendentes))
           {
-            RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes motivoVendaPerdidaDetalhes = source.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes, bool>) (r => r.ItemEstoque == pecasPendentes.ItemEstoque)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>();
+            RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes motivoVendaPerdidaDetalhes = itensVendaPerdida.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes, bool>) (r => r.ItemEstoque == pecasPendentes.ItemEstoque)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>();
             if (motivoVendaPerdidaDetalhes != null)
             {
               motivoVendaPerdidaDetalhes.Quantidade += pecasPendentes.Quantidade;
@@ -726,18 +726,18 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                 DesItemEstoque = pecasPendentes.DesItemEstoque,
                 Quantidade = pecasPendentes.Quantidade
               };
-              source.Add(motivoVendaPerdidaDetalhes);
+              itensVendaPerdida.Add(motivoVendaPerdidaDetalhes);
             }
           }
         }
         if (filtro.ConsiderarCanalOficina.GetValueOrDefault(false))
         {
-          string str2 = "";
+          string filtroDisponibilidade = "";
           if (motivoSelecionado == 1)
-            str2 = " and coalesce(OPS.QTD_ALOCADA,0) = 0 ";
+            filtroDisponibilidade = " and coalesce(OPS.QTD_ALOCADA,0) = 0 ";
           else if (motivoSelecionado == 2)
-            str2 = " and coalesce(OPS.QTD_ALOCADA,0) > 0 ";
-          string str3 = $@"select PIE.ITEM_ESTOQUE ItemEstoque,
+            filtroDisponibilidade = " and coalesce(OPS.QTD_ALOCADA,0) > 0 ";
+          string sqlPecasPendentes = $@"select PIE.ITEM_ESTOQUE ItemEstoque,
                                            PIE.ITEM_ESTOQUE_PUB ItemEstoquePub,
                                            PIE.DES_ITEM_ESTOQUE DesItemEstoque,
                                            sum(OPS.QUANTIDADE - coalesce(OPS.QTD_ALOCADA,0)) Quantidade
@@ -753,11 +753,11 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                                                                    and {CNPUtils.DataPSql(filtro.DataFim.GetValueOrDefault(), this.BancoDados)}
                                        and (OPS.QUANTIDADE - coalesce(OPS.QTD_ALOCADA,0)) > 0
                                        and PIE.ITEM_DE_FABRICA = 'S'
-                                       {str2}
+                                       {filtroDisponibilidade}
                                      group by PIE.ITEM_ESTOQUE, PIE.ITEM_ESTOQUE_PUB, PIE.DES_ITEM_ESTOQUE";
-          foreach (RennotiaGrauAtendimentoModulo.DadosPecasPendentes pecasPendentes in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosPecasPendentes>(str3))
+          foreach (RennotiaGrauAtendimentoModulo.DadosPecasPendentes pecasPendentes in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosPecasPendentes>(sqlPecasPendentes))
           {
-            RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes motivoVendaPerdidaDetalhes = source.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes, bool>) (r => r.ItemEstoque == pecasPendentes.ItemEstoque)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>();
+            RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes motivoVendaPerdidaDetalhes = itensVendaPerdida.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes, bool>) (r => r.ItemEstoque == pecasPendentes.ItemEstoque)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>();
             if (motivoVendaPerdidaDetalhes != null)
             {
               motivoVendaPerdidaDetalhes.Quantidade += pecasPendentes.Quantidade;
@@ -771,12 +771,12 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                 DesItemEstoque = pecasPendentes.DesItemEstoque,
                 Quantidade = pecasPendentes.Quantidade
               };
-              source.Add(motivoVendaPerdidaDetalhes);
+              itensVendaPerdida.Add(motivoVendaPerdidaDetalhes);
             }
           }
         }
       }
-      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes> list1 = source.OrderByDescending<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes, Decimal>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes, Decimal>) (x => x.Quantidade)).ThenBy<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes, string>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes, string>) (x => x.DesItemEstoque)).Take<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>(10).ToList<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>();
+      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes> topItens = itensVendaPerdida.OrderByDescending<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes, Decimal>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes, Decimal>) (x => x.Quantidade)).ThenBy<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes, string>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes, string>) (x => x.DesItemEstoque)).Take<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>(10).ToList<RennotiaGrauAtendimentoModulo.DadosAtendimentoMotivoVendaPerdidaDetalhes>();
       GrauAtendimentoPeriodoMotivoVendaPerdidaDetalhesResult motivoVendaPerdidaDetalhesResult = new GrauAtendimentoPeriodoMotivoVendaPerdidaDetalhesResult();
       motivoVendaPerdidaDetalhesResult.Grafico = new EstruturaGrafico();
 
@@ -787,13 +787,13 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
         fill = false,
         TipoGrafico = "pie"
       };
-      List<Decimal> decimalList = new List<Decimal>();
-      foreach (var motivoVendaPerdidaDetalhes in list1)
+      List<Decimal> quantidades = new List<Decimal>();
+      foreach (var motivoVendaPerdidaDetalhes in topItens)
       {
         dadosGraficoModel.labels.Add(motivoVendaPerdidaDetalhes.ItemEstoquePub + " - " + motivoVendaPerdidaDetalhes.DesItemEstoque);
-        decimalList.Add(motivoVendaPerdidaDetalhes.Quantidade);
+        quantidades.Add(motivoVendaPerdidaDetalhes.Quantidade);
       }
-      dadosGraficoModel.Dataset.Add(decimalList);
+      dadosGraficoModel.Dataset.Add(quantidades);
       motivoVendaPerdidaDetalhesResult.Grafico.Grafico = this.FuncoesDashboard.MontaDadosGrafico(dadosGraficoModel);
       motivoVendaPerdidaDetalhesResult.Grafico.TipoGrafico = dadosGraficoModel.TipoGrafico;
       return motivoVendaPerdidaDetalhesResult;
@@ -803,9 +803,9 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
       GrauAtendimentoRequest filtro)
     {
       this.ValidaFiltros(filtro, true, false, true);
-      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC> source = new List<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC>();
-      List<string> stringList = this.RetornaListaCanal(filtro);
-      string str1 = $@"select PIR.CLASS_ABC ClassAbc,
+      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC> atendimentosCurvaAbc = new List<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC>();
+      List<string> canais = this.RetornaListaCanal(filtro);
+      string sqlVendaPerdida = $@"select PIR.CLASS_ABC ClassAbc,
                                    sum(PVP.QUANTIDADE) Quantidade
                               from PEC_VENDA_PERDIDA PVP
                              inner join GER_DEPARTAMENTO GD on (GD.EMPRESA = PVP.EMPRESA
@@ -823,12 +823,12 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                                and PVP.REVENDA = {(object) filtro.Revenda}
                                and PVP.DTA_VENDA_PERDIDA between {CNPUtils.DataPSql(filtro.DataInicio.GetValueOrDefault(), this.BancoDados)}
                                                              and {CNPUtils.DataPSql(filtro.DataFim.GetValueOrDefault(), this.BancoDados)}
-                               and GD.IDENTIFICACAO in ({string.Join<string>(',', (IEnumerable<string>) stringList)})
+                               and GD.IDENTIFICACAO in ({string.Join<string>(',', (IEnumerable<string>) canais)})
                                and PIE.ITEM_DE_FABRICA = 'S'
                              group by PIR.CLASS_ABC";
-      foreach (RennotiaGrauAtendimentoModulo.DadosVendaPerdida dadosVendaPerdida in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosVendaPerdida>(str1))
+      foreach (RennotiaGrauAtendimentoModulo.DadosVendaPerdida dadosVendaPerdida in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosVendaPerdida>(sqlVendaPerdida))
       {
-        RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC atendimentoCurvaAbc = source.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC, bool>) (r => r.ClassAbc == dadosVendaPerdida.ClassAbc)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC>();
+        RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC atendimentoCurvaAbc = atendimentosCurvaAbc.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC, bool>) (r => r.ClassAbc == dadosVendaPerdida.ClassAbc)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC>();
         if (atendimentoCurvaAbc != null)
         {
           atendimentoCurvaAbc.Quantidade += dadosVendaPerdida.Quantidade;
@@ -840,13 +840,13 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             ClassAbc = dadosVendaPerdida.ClassAbc,
             Quantidade = dadosVendaPerdida.Quantidade
           };
-          source.Add(atendimentoCurvaAbc);
+          atendimentosCurvaAbc.Add(atendimentoCurvaAbc);
         }
       }
-      bool? considerarCanalBalcao = filtro.ConsiderarCanalBalcao;
-      if (considerarCanalBalcao.GetValueOrDefault(false) || filtro.ConsiderarCanalTelepeca.GetValueOrDefault(false))
+      bool? considerarCanal = filtro.ConsiderarCanalBalcao;
+      if (considerarCanal.GetValueOrDefault(false) || filtro.ConsiderarCanalTelepeca.GetValueOrDefault(false))
       {
-        string str2 = $@" SELECT PIR.CLASS_ABC ClassAbc,
+        string sqlPecasPendentes = $@" SELECT PIR.CLASS_ABC ClassAbc,
                                  sum(OPP.QUANTIDADE) Quantidade
                             from OFI_PECA_PENDENTE OPP
                            inner join CAC_CONTATO CC on (CC.EMPRESA = OPP.EMPRESA
@@ -866,12 +866,12 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                             and OPP.DTA_INCLUSAO between {CNPUtils.DataPSql(filtro.DataInicio.GetValueOrDefault(), this.BancoDados)}
                                                      and {CNPUtils.DataPSql(filtro.DataFim.GetValueOrDefault(), this.BancoDados)}
                             and CC.ORIGEM = 'P'
-                            and GD.IDENTIFICACAO in ({string.Join<string>(',', (IEnumerable<string>) stringList)})
+                            and GD.IDENTIFICACAO in ({string.Join<string>(',', (IEnumerable<string>) canais)})
                             and PIE.ITEM_DE_FABRICA = 'S'
                           group by PIR.CLASS_ABC";
-        foreach (RennotiaGrauAtendimentoModulo.DadosPecasPendentes pecasPendentes in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosPecasPendentes>(str2))
+        foreach (RennotiaGrauAtendimentoModulo.DadosPecasPendentes pecasPendentes in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosPecasPendentes>(sqlPecasPendentes))
         {
-          RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC atendimentoCurvaAbc = source.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC, bool>) (r => r.ClassAbc == pecasPendentes.ClassAbc)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC>();
+          RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC atendimentoCurvaAbc = atendimentosCurvaAbc.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC, bool>) (r => r.ClassAbc == pecasPendentes.ClassAbc)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC>();
           if (atendimentoCurvaAbc != null)
           {
             atendimentoCurvaAbc.Quantidade += pecasPendentes.Quantidade;
@@ -883,14 +883,14 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
               ClassAbc = pecasPendentes.ClassAbc,
               Quantidade = pecasPendentes.Quantidade
             };
-            source.Add(atendimentoCurvaAbc);
+            atendimentosCurvaAbc.Add(atendimentoCurvaAbc);
           }
         }
       }
-      considerarCanalBalcao = filtro.ConsiderarCanalOficina;
-      if (considerarCanalBalcao.GetValueOrDefault(false))
+      considerarCanal = filtro.ConsiderarCanalOficina;
+      if (considerarCanal.GetValueOrDefault(false))
       {
-        string str2 = $@"select PIR.CLASS_ABC ClassAbc,
+        string sqlPecasPendentes = $@"select PIR.CLASS_ABC ClassAbc,
                                 sum(OPS.QUANTIDADE - coalesce(OPS.QTD_ALOCADA,0)) Quantidade
                            from OFI_ORDEM_SERVICO OOS
                           inner join OFI_PECA_SOLICITADA OPS on (OPS.EMPRESA = OOS.EMPRESA
@@ -908,9 +908,9 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                             and (OPS.QUANTIDADE - coalesce(OPS.QTD_ALOCADA,0)) > 0
                             and PIE.ITEM_DE_FABRICA = 'S'
                           group by PIR.CLASS_ABC";
-        foreach (RennotiaGrauAtendimentoModulo.DadosPecasPendentes pecasPendentes in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosPecasPendentes>(str2))
+        foreach (RennotiaGrauAtendimentoModulo.DadosPecasPendentes pecasPendentes in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosPecasPendentes>(sqlPecasPendentes))
         {
-          RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC atendimentoCurvaAbc = source.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC, bool>) (r => r.ClassAbc == pecasPendentes.ClassAbc)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC>();
+          RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC atendimentoCurvaAbc = atendimentosCurvaAbc.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC, bool>) (r => r.ClassAbc == pecasPendentes.ClassAbc)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC>();
           if (atendimentoCurvaAbc != null)
           {
             atendimentoCurvaAbc.Quantidade += pecasPendentes.Quantidade;
@@ -922,7 +922,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
               ClassAbc = pecasPendentes.ClassAbc,
               Quantidade = pecasPendentes.Quantidade
             };
-            source.Add(atendimentoCurvaAbc);
+            atendimentosCurvaAbc.Add(atendimentoCurvaAbc);
           }
         }
       }
@@ -938,14 +938,14 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
         fill = false,
         TipoGrafico = "pie"
       };
-      List<Decimal> decimalList = new List<Decimal>();
-      foreach (var atendimentoCurvaAbc in source.OrderByDescending<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC, Decimal>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC, Decimal>) (x => x.Quantidade)))
+      List<Decimal> quantidades = new List<Decimal>();
+      foreach (var atendimentoCurvaAbc in atendimentosCurvaAbc.OrderByDescending<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC, Decimal>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABC, Decimal>) (x => x.Quantidade)))
       {
         dadosGraficoModel.labels.Add(atendimentoCurvaAbc.ClassAbc);
-        decimalList.Add(atendimentoCurvaAbc.Quantidade);
+        quantidades.Add(atendimentoCurvaAbc.Quantidade);
         curvaAbcResult.ListaIdCurvaABC.Add(atendimentoCurvaAbc.ClassAbc);
       }
-      dadosGraficoModel.Dataset.Add(decimalList);
+      dadosGraficoModel.Dataset.Add(quantidades);
       curvaAbcResult.Grafico.Grafico = this.FuncoesDashboard.MontaDadosGrafico(dadosGraficoModel);
       curvaAbcResult.Grafico.TipoGrafico = dadosGraficoModel.TipoGrafico;
       return curvaAbcResult;
@@ -956,9 +956,9 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
     {
       this.ValidaFiltros(filtro, true, false, true, false, true);
       string classeAbc = filtro.ClasseABCDetalhes.Replace("'", "''");
-      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes> source = new List<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>();
-      List<string> stringList = this.RetornaListaCanal(filtro);
-      string str1 = $@"select PVP.ITEM_ESTOQUE ItemEstoque,
+      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes> itensCurvaAbc = new List<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>();
+      List<string> canais = this.RetornaListaCanal(filtro);
+      string sqlVendaPerdida = $@"select PVP.ITEM_ESTOQUE ItemEstoque,
                                    PIE.ITEM_ESTOQUE_PUB ItemEstoquePub,
                                    PIE.DES_ITEM_ESTOQUE DesItemEstoque,
                                    sum(PVP.QUANTIDADE) Quantidade
@@ -978,13 +978,13 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                                and PVP.REVENDA = {(object) filtro.Revenda}
                                and PVP.DTA_VENDA_PERDIDA between {CNPUtils.DataPSql(filtro.DataInicio.GetValueOrDefault(), this.BancoDados)}
                                                              and {CNPUtils.DataPSql(filtro.DataFim.GetValueOrDefault(), this.BancoDados)}
-                               and GD.IDENTIFICACAO in ({string.Join<string>(',', (IEnumerable<string>) stringList)})
+                               and GD.IDENTIFICACAO in ({string.Join<string>(',', (IEnumerable<string>) canais)})
                                and PIR.CLASS_ABC = '{classeAbc}'
                                and PIE.ITEM_DE_FABRICA = 'S'
                              group by PVP.ITEM_ESTOQUE, PIE.ITEM_ESTOQUE_PUB, PIE.DES_ITEM_ESTOQUE";
-      foreach (RennotiaGrauAtendimentoModulo.DadosVendaPerdida dadosVendaPerdida in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosVendaPerdida>(str1))
+      foreach (RennotiaGrauAtendimentoModulo.DadosVendaPerdida dadosVendaPerdida in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosVendaPerdida>(sqlVendaPerdida))
       {
-        RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes curvaAbcDetalhes = source.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes, bool>) (r => r.ItemEstoque == dadosVendaPerdida.ItemEstoque)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>();
+        RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes curvaAbcDetalhes = itensCurvaAbc.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes, bool>) (r => r.ItemEstoque == dadosVendaPerdida.ItemEstoque)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>();
         if (curvaAbcDetalhes != null)
         {
           curvaAbcDetalhes.Quantidade += dadosVendaPerdida.Quantidade;
@@ -998,13 +998,13 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             DesItemEstoque = dadosVendaPerdida.DesItemEstoque,
             Quantidade = dadosVendaPerdida.Quantidade
           };
-          source.Add(curvaAbcDetalhes);
+          itensCurvaAbc.Add(curvaAbcDetalhes);
         }
       }
-      bool? considerarCanalBalcao = filtro.ConsiderarCanalBalcao;
-      if (considerarCanalBalcao.GetValueOrDefault(false) || filtro.ConsiderarCanalTelepeca.GetValueOrDefault(false))
+      bool? considerarCanal = filtro.ConsiderarCanalBalcao;
+      if (considerarCanal.GetValueOrDefault(false) || filtro.ConsiderarCanalTelepeca.GetValueOrDefault(false))
       {
-        string str2 = $@" SELECT OPP.ITEM_ESTOQUE ItemEstoque,
+        string sqlPecasPendentes = $@" SELECT OPP.ITEM_ESTOQUE ItemEstoque,
                                  PIE.ITEM_ESTOQUE_PUB ItemEstoquePub,
                                  PIE.DES_ITEM_ESTOQUE DesItemEstoque,
                                  sum(OPP.QUANTIDADE) Quantidade
@@ -1026,13 +1026,13 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                             and OPP.DTA_INCLUSAO between {CNPUtils.DataPSql(filtro.DataInicio.GetValueOrDefault(), this.BancoDados)}
                                                      and {CNPUtils.DataPSql(filtro.DataFim.GetValueOrDefault(), this.BancoDados)}
                             and CC.ORIGEM = 'P'
-                            and GD.IDENTIFICACAO in ({string.Join<string>(',', (IEnumerable<string>) stringList)})
+                            and GD.IDENTIFICACAO in ({string.Join<string>(',', (IEnumerable<string>) canais)})
                             and PIR.CLASS_ABC = '{classeAbc}'
                             and PIE.ITEM_DE_FABRICA = 'S'
                           group by OPP.ITEM_ESTOQUE, PIE.ITEM_ESTOQUE_PUB, PIE.DES_ITEM_ESTOQUE";
-        foreach (RennotiaGrauAtendimentoModulo.DadosPecasPendentes pecasPendentes in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosPecasPendentes>(str2))
+        foreach (RennotiaGrauAtendimentoModulo.DadosPecasPendentes pecasPendentes in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosPecasPendentes>(sqlPecasPendentes))
         {
-          RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes curvaAbcDetalhes = source.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes, bool>) (r => r.ItemEstoque == pecasPendentes.ItemEstoque)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>();
+          RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes curvaAbcDetalhes = itensCurvaAbc.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes, bool>) (r => r.ItemEstoque == pecasPendentes.ItemEstoque)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>();
           if (curvaAbcDetalhes != null)
           {
             curvaAbcDetalhes.Quantidade += pecasPendentes.Quantidade;
@@ -1046,14 +1046,14 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
               DesItemEstoque = pecasPendentes.DesItemEstoque,
               Quantidade = pecasPendentes.Quantidade
             };
-            source.Add(curvaAbcDetalhes);
+            itensCurvaAbc.Add(curvaAbcDetalhes);
           }
         }
       }
-      considerarCanalBalcao = filtro.ConsiderarCanalOficina;
-      if (considerarCanalBalcao.GetValueOrDefault(false))
+      considerarCanal = filtro.ConsiderarCanalOficina;
+      if (considerarCanal.GetValueOrDefault(false))
       {
-        string str2 = $@"select OPS.ITEM_ESTOQUE ItemEstoque,
+        string sqlPecasPendentes = $@"select OPS.ITEM_ESTOQUE ItemEstoque,
                                 PIE.ITEM_ESTOQUE_PUB ItemEstoquePub,
                                 PIE.DES_ITEM_ESTOQUE DesItemEstoque,
                                 sum(OPS.QUANTIDADE - coalesce(OPS.QTD_ALOCADA,0)) Quantidade
@@ -1074,9 +1074,9 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                             and PIR.CLASS_ABC = '{classeAbc}'
                             and PIE.ITEM_DE_FABRICA = 'S'
                           group by OPS.ITEM_ESTOQUE, PIE.ITEM_ESTOQUE_PUB, PIE.DES_ITEM_ESTOQUE";
-        foreach (RennotiaGrauAtendimentoModulo.DadosPecasPendentes pecasPendentes in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosPecasPendentes>(str2))
+        foreach (RennotiaGrauAtendimentoModulo.DadosPecasPendentes pecasPendentes in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosPecasPendentes>(sqlPecasPendentes))
         {
-          RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes curvaAbcDetalhes = source.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes, bool>) (r => r.ItemEstoque == pecasPendentes.ItemEstoque)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>();
+          RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes curvaAbcDetalhes = itensCurvaAbc.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes, bool>) (r => r.ItemEstoque == pecasPendentes.ItemEstoque)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>();
           if (curvaAbcDetalhes != null)
           {
             curvaAbcDetalhes.Quantidade += pecasPendentes.Quantidade;
@@ -1090,11 +1090,11 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
               DesItemEstoque = pecasPendentes.DesItemEstoque,
               Quantidade = pecasPendentes.Quantidade
             };
-            source.Add(curvaAbcDetalhes);
+            itensCurvaAbc.Add(curvaAbcDetalhes);
           }
         }
       }
-      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes> list = source.OrderByDescending<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes, Decimal>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes, Decimal>) (x => x.Quantidade)).ThenBy<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes, string>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes, string>) (x => x.DesItemEstoque)).Take<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>(10).ToList<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>();
+      List<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes> topItens = itensCurvaAbc.OrderByDescending<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes, Decimal>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes, Decimal>) (x => x.Quantidade)).ThenBy<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes, string>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes, string>) (x => x.DesItemEstoque)).Take<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>(10).ToList<RennotiaGrauAtendimentoModulo.DadosAtendimentoCurvaABCDetalhes>();
       GrauAtendimentoPeriodoCurvaABCDetalhesResult curvaAbcDetalhesResult = new GrauAtendimentoPeriodoCurvaABCDetalhesResult();
       curvaAbcDetalhesResult.Grafico = new EstruturaGrafico();
 
@@ -1105,13 +1105,13 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
         fill = false,
         TipoGrafico = "pie"
       };
-      List<Decimal> decimalList = new List<Decimal>();
-      foreach (var curvaAbcDetalhes in list)
+      List<Decimal> quantidades = new List<Decimal>();
+      foreach (var curvaAbcDetalhes in topItens)
       {
         dadosGraficoModel.labels.Add(curvaAbcDetalhes.ItemEstoquePub + " - " + curvaAbcDetalhes.DesItemEstoque);
-        decimalList.Add(curvaAbcDetalhes.Quantidade);
+        quantidades.Add(curvaAbcDetalhes.Quantidade);
       }
-      dadosGraficoModel.Dataset.Add(decimalList);
+      dadosGraficoModel.Dataset.Add(quantidades);
       curvaAbcDetalhesResult.Grafico.Grafico = this.FuncoesDashboard.MontaDadosGrafico(dadosGraficoModel);
       curvaAbcDetalhesResult.Grafico.TipoGrafico = dadosGraficoModel.TipoGrafico;
       return curvaAbcDetalhesResult;
@@ -1122,12 +1122,12 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
     {
       this.ValidaFiltros(filtro, false, true, true);
       string consultaMobilidadeEstoque = this.RetornaSqlConsultaMobilidadeEstoque(filtro);
-      string str = $@"select MOBI.Mobilidade,
+      string sql = $@"select MOBI.Mobilidade,
                                    count(1) Quantidade
                               from ({consultaMobilidadeEstoque}) MOBI
                              group by MOBI.MOBILIDADE
                              order by MOBI.MOBILIDADE";
-      List<RennotiaGrauAtendimentoModulo.DadosMobilidade> list = this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosMobilidade>(str);
+      List<RennotiaGrauAtendimentoModulo.DadosMobilidade> mobilidades = this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosMobilidade>(sql);
       GrauAtendimentoMobilidadeEstoqueResult mobilidadeEstoqueResult = new GrauAtendimentoMobilidadeEstoqueResult();
       mobilidadeEstoqueResult.Grafico = new EstruturaGrafico();
       mobilidadeEstoqueResult.ListaIdMobilidade = new List<string>();
@@ -1140,14 +1140,14 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
       };
       dadosGraficoModel.fill = false;
       dadosGraficoModel.TipoGrafico = "pie";
-      List<Decimal> decimalList = new List<Decimal>();
-      foreach (var dadosMobilidade in list)
+      List<Decimal> quantidades = new List<Decimal>();
+      foreach (var dadosMobilidade in mobilidades)
       {
         dadosGraficoModel.labels.Add(dadosMobilidade.Mobilidade);
-        decimalList.Add(dadosMobilidade.Quantidade);
+        quantidades.Add(dadosMobilidade.Quantidade);
         mobilidadeEstoqueResult.ListaIdMobilidade.Add(dadosMobilidade.Mobilidade);
       }
-      dadosGraficoModel.Dataset.Add(decimalList);
+      dadosGraficoModel.Dataset.Add(quantidades);
       mobilidadeEstoqueResult.Grafico.Grafico = this.FuncoesDashboard.MontaDadosGrafico(dadosGraficoModel);
       mobilidadeEstoqueResult.Grafico.TipoGrafico = dadosGraficoModel.TipoGrafico;
       return mobilidadeEstoqueResult;
@@ -1159,7 +1159,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
       this.ValidaFiltros(filtro, false, true, true, false, false, true);
       string mobilidade = filtro.MobilidadeDetalhes.Replace("'", "''");
       string consultaMobilidadeEstoque = this.RetornaSqlConsultaMobilidadeEstoque(filtro);
-      string str = $@"select {(this.BancoDados == "ORACLE" ? "" : "top 10")}
+      string sql = $@"select {(this.BancoDados == "ORACLE" ? "" : "top 10")}
                                    MOBI.ItemEstoque,
                                    MOBI.ItemEstoquePub,
                                    MOBI.DesItemEstoque,
@@ -1168,7 +1168,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                              {(this.BancoDados == "ORACLE" ? " order by PIE.DES_ITEM_ESTOQUE " : "")}) MOBI
                              where MOBI.MOBILIDADE = '{mobilidade}'
                              {(this.BancoDados == "ORACLE" ? " and ROWNUM <= 10 " : " order by MOBI.DesItemEstoque ")}";
-      List<RennotiaGrauAtendimentoModulo.DadosMobilidadeEstoque> atendimentoModulo = this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosMobilidadeEstoque>(str);
+      List<RennotiaGrauAtendimentoModulo.DadosMobilidadeEstoque> itensMobilidade = this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosMobilidadeEstoque>(sql);
       GrauAtendimentoMobilidadeEstoqueDetalhesResult estoqueDetalhesResult = new GrauAtendimentoMobilidadeEstoqueDetalhesResult();
       estoqueDetalhesResult.Grafico = new EstruturaGrafico();
 
@@ -1182,13 +1182,13 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
         fill = false,
         TipoGrafico = "pie"
       };
-      List<Decimal> decimalList = new List<Decimal>();
-      foreach (var dadosMobilidadeEstoque in atendimentoModulo)
+      List<Decimal> quantidades = new List<Decimal>();
+      foreach (var dadosMobilidadeEstoque in itensMobilidade)
       {
         dadosGraficoModel.labels.Add(dadosMobilidadeEstoque.ItemEstoquePub + " - " + dadosMobilidadeEstoque.DesItemEstoque);
-        decimalList.Add((Decimal) dadosMobilidadeEstoque.TotalFrequencia);
+        quantidades.Add((Decimal) dadosMobilidadeEstoque.TotalFrequencia);
       }
-      dadosGraficoModel.Dataset.Add(decimalList);
+      dadosGraficoModel.Dataset.Add(quantidades);
       estoqueDetalhesResult.Grafico.Grafico = this.FuncoesDashboard.MontaDadosGrafico(dadosGraficoModel);
       estoqueDetalhesResult.Grafico.TipoGrafico = dadosGraficoModel.TipoGrafico;
       return estoqueDetalhesResult;
@@ -1198,18 +1198,18 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
       GrauAtendimentoRequest filtro)
     {
       this.ValidaFiltros(filtro, false, true, true);
-      DateTime dateTime1 = new DateTime(filtro.AnoMes.GetValueOrDefault() / 100, 1, 1);
+      DateTime inicioAno = new DateTime(filtro.AnoMes.GetValueOrDefault() / 100, 1, 1);
       int? anoMes = filtro.AnoMes;
-      DateTime dateTime2 = new DateTime(anoMes.GetValueOrDefault() / 100, anoMes.GetValueOrDefault() % 100, 1);
-      DateTime dateTime3 = dateTime2.UltimoDia();
+      DateTime inicioMes = new DateTime(anoMes.GetValueOrDefault() / 100, anoMes.GetValueOrDefault() % 100, 1);
+      DateTime fimMes = inicioMes.UltimoDia();
       string mobilidadeEstoque = this.RetornaSqlConsultaMobilidadeEstoque(filtro, true);
-      List<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes> source = new List<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes>();
+      List<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes> mobilidadesMes = new List<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes>();
 
       var canalAtendimento = RetornaListaCanal(filtro);
 
-      for (DateTime dateTime = dateTime1; dateTime <= dateTime3; dateTime = dateTime.AddMonths(1))
+      for (DateTime dateTime = inicioAno; dateTime <= fimMes; dateTime = dateTime.AddMonths(1))
       {
-        source.Add(new RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes()
+        mobilidadesMes.Add(new RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes()
         {
           Mobilidade = "A",
           Ano = dateTime.Year,
@@ -1217,7 +1217,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
           QuantidadeSolicitada = Decimal.Zero,
           QuantidadeAtendida = Decimal.Zero
         });
-        source.Add(new RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes()
+        mobilidadesMes.Add(new RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes()
         {
           Mobilidade = "B",
           Ano = dateTime.Year,
@@ -1225,7 +1225,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
           QuantidadeSolicitada = Decimal.Zero,
           QuantidadeAtendida = Decimal.Zero
         });
-        source.Add(new RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes()
+        mobilidadesMes.Add(new RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes()
         {
           Mobilidade = "C",
           Ano = dateTime.Year,
@@ -1234,7 +1234,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
           QuantidadeAtendida = Decimal.Zero
         });
         if (this.rennotiaParametro.CalculoMobilidadeGrauAt == 'D')
-          source.Add(new RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes()
+          mobilidadesMes.Add(new RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes()
           {
             Mobilidade = "D",
             Ano = dateTime.Year,
@@ -1242,7 +1242,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             QuantidadeSolicitada = Decimal.Zero,
             QuantidadeAtendida = Decimal.Zero
           });
-        source.Add(new RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes()
+        mobilidadesMes.Add(new RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes()
         {
           Mobilidade = "N",
           Ano = dateTime.Year,
@@ -1251,31 +1251,31 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
           QuantidadeAtendida = Decimal.Zero
         });
       }
-      string str1;
-      string str2;
+      string expressaoAno;
+      string expressaoMes;
       if (BancoDados == "ORACLE")
       {
-        str1 = " EXTRACT(YEAR FROM OPS.DTA_SOLICITACAO) ";
-        str2 = " EXTRACT(MONTH FROM OPS.DTA_SOLICITACAO) ";
+        expressaoAno = " EXTRACT(YEAR FROM OPS.DTA_SOLICITACAO) ";
+        expressaoMes = " EXTRACT(MONTH FROM OPS.DTA_SOLICITACAO) ";
       }
       else
       {
-        str1 = " YEAR(OPS.DTA_SOLICITACAO) ";
-        str2 = " MONTH(OPS.DTA_SOLICITACAO) ";
+        expressaoAno = " YEAR(OPS.DTA_SOLICITACAO) ";
+        expressaoMes = " MONTH(OPS.DTA_SOLICITACAO) ";
       }
-      var considerarCanalOficina = filtro.ConsiderarCanalOficina;
-      decimal num1;
-      if (considerarCanalOficina.GetValueOrDefault(false))
+      var considerarCanal = filtro.ConsiderarCanalOficina;
+      decimal qtdAtendida;
+      if (considerarCanal.GetValueOrDefault(false))
       {
-        string str3 = $@"select OFICINA.ItemEstoque,
+        string sqlOficina = $@"select OFICINA.ItemEstoque,
                                 OFICINA.Ano,
                                 OFICINA.Mes,
                                 OFICINA.QtdSolicitado,
                                 OFICINA.QtdDisponivel,
                                 MOBI.Mobilidade
                            from (select PIE.ITEM_ESTOQUE ItemEstoque,
-                                        {str1} Ano,
-                                        {str2} Mes,
+                                        {expressaoAno} Ano,
+                                        {expressaoMes} Mes,
                                         sum(OPS.QUANTIDADE) QtdSolicitado,
                                         sum(OPS.QTD_ALOCADA) QtdDisponivel
                                    from OFI_ORDEM_SERVICO OOS
@@ -1287,55 +1287,55 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 
                                   where OOS.EMPRESA = {filtro.Empresa}
                                     and OOS.REVENDA = {filtro.Revenda}
-                                    and OPS.DTA_SOLICITACAO between {CNPUtils.DataPSql(dateTime1, BancoDados)}
-                                                                and {CNPUtils.DataPSql(dateTime3, BancoDados)}
+                                    and OPS.DTA_SOLICITACAO between {CNPUtils.DataPSql(inicioAno, BancoDados)}
+                                                                and {CNPUtils.DataPSql(fimMes, BancoDados)}
                                     and PIE.ITEM_DE_FABRICA = 'S'
-                                  group by PIE.ITEM_ESTOQUE, {str1}, {str2}) OFICINA
+                                  group by PIE.ITEM_ESTOQUE, {expressaoAno}, {expressaoMes}) OFICINA
                           inner join ({mobilidadeEstoque}) MOBI on (MOBI.itemestoque = OFICINA.ItemEstoque)
                           order by OFICINA.ItemEstoque, OFICINA.Ano, OFICINA.Mes";
-        foreach (RennotiaGrauAtendimentoModulo.DadosOficina dadosOficina in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosOficina>(str3))
+        foreach (RennotiaGrauAtendimentoModulo.DadosOficina dadosOficina in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosOficina>(sqlOficina))
         {
-          num1 = dadosOficina.QtdSolicitado - (dadosOficina.QtdSolicitado > dadosOficina.QtdDisponivel ? dadosOficina.QtdSolicitado - dadosOficina.QtdDisponivel : Decimal.Zero);
-          RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes starClassMes = source.Where<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes>((Func<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, bool>) (r => r.Mobilidade == dadosOficina.Mobilidade && r.Ano == dadosOficina.Ano && r.Mes == dadosOficina.Mes)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes>();
+          qtdAtendida = dadosOficina.QtdSolicitado - (dadosOficina.QtdSolicitado > dadosOficina.QtdDisponivel ? dadosOficina.QtdSolicitado - dadosOficina.QtdDisponivel : Decimal.Zero);
+          RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes starClassMes = mobilidadesMes.Where<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes>((Func<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, bool>) (r => r.Mobilidade == dadosOficina.Mobilidade && r.Ano == dadosOficina.Ano && r.Mes == dadosOficina.Mes)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes>();
           if (starClassMes != null)
           {
             starClassMes.QuantidadeSolicitada += dadosOficina.QtdSolicitado;
-            starClassMes.QuantidadeAtendida += num1;
+            starClassMes.QuantidadeAtendida += qtdAtendida;
           }
           else
           {
-            source.Add(new RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes()
+            mobilidadesMes.Add(new RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes()
             {
               Mobilidade = dadosOficina.Mobilidade,
               Ano = dadosOficina.Ano,
               Mes = dadosOficina.Mes,
               QuantidadeSolicitada = dadosOficina.QtdSolicitado,
-              QuantidadeAtendida = num1
+              QuantidadeAtendida = qtdAtendida
             });
           }
         }
       }
-      considerarCanalOficina = filtro.ConsiderarCanalBalcao;
-      if (considerarCanalOficina.GetValueOrDefault(false) || filtro.ConsiderarCanalTelepeca.GetValueOrDefault(false))
+      considerarCanal = filtro.ConsiderarCanalBalcao;
+      if (considerarCanal.GetValueOrDefault(false) || filtro.ConsiderarCanalTelepeca.GetValueOrDefault(false))
       {
         if (BancoDados == "ORACLE")
         {
-          str1 = " EXTRACT(YEAR FROM FMC.DTA_DOCUMENTO) ";
-          str2 = " EXTRACT(MONTH FROM FMC.DTA_DOCUMENTO) ";
+          expressaoAno = " EXTRACT(YEAR FROM FMC.DTA_DOCUMENTO) ";
+          expressaoMes = " EXTRACT(MONTH FROM FMC.DTA_DOCUMENTO) ";
         }
         else
         {
-          str1 = " YEAR(FMC.DTA_DOCUMENTO) ";
-          str2 = " MONTH(FMC.DTA_DOCUMENTO) ";
+          expressaoAno = " YEAR(FMC.DTA_DOCUMENTO) ";
+          expressaoMes = " MONTH(FMC.DTA_DOCUMENTO) ";
         }
-        string str4 = $@"select BALCAO.ItemEstoque,
+        string sqlBalcao = $@"select BALCAO.ItemEstoque,
                                 BALCAO.Ano,
                                 BALCAO.Mes,
                                 BALCAO.QtdAtendida,
                                 MOBI.Mobilidade
                            from (select PIE.ITEM_ESTOQUE ItemEstoque,
-                                        {str1} Ano,
-                                        {str2} Mes,
+                                        {expressaoAno} Ano,
+                                        {expressaoMes} Mes,
                                         sum(FMI.QUANTIDADE) QtdAtendida
                                    from FAT_MOVIMENTO_CAPA FMC
                                   inner join FAT_TIPO_TRANSACAO FTT on (FTT.TIPO_TRANSACAO = FMC.TIPO_TRANSACAO)
@@ -1355,8 +1355,8 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                                                                   and PIE.ITEM_ESTOQUE = FMI.ITEM_ESTOQUE)
                                   where FMC.EMPRESA = {filtro.Empresa}
                                     and FMC.REVENDA = {filtro.Revenda}
-                                    and FMC.DTA_DOCUMENTO between {CNPUtils.DataPSql(dateTime1, BancoDados)}
-                                                              and {CNPUtils.DataPSql(dateTime3, BancoDados)}
+                                    and FMC.DTA_DOCUMENTO between {CNPUtils.DataPSql(inicioAno, BancoDados)}
+                                                              and {CNPUtils.DataPSql(fimMes, BancoDados)}
                                     and FMC.STATUS = 'F' 
                                     and FTT.TIPO = 'S'
                                     and FTT.SUBTIPO_TRANSACAO = 'N'
@@ -1380,12 +1380,12 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                                                                              and OPP.PEDIDO = PIP.PEDIDO
                                                                              and PIP.SITUACAO NOT IN (3,9 )
                                                                           having count(*) > 0))    
-                                  group by PIE.ITEM_ESTOQUE, {str1}, {str2}) BALCAO
+                                  group by PIE.ITEM_ESTOQUE, {expressaoAno}, {expressaoMes}) BALCAO
                           inner join ({mobilidadeEstoque}) MOBI on (MOBI.ItemEstoque = BALCAO.ItemEstoque)
                           order by BALCAO.ItemEstoque, BALCAO.Ano, BALCAO.Mes";
-        foreach (RennotiaGrauAtendimentoModulo.DadosBalcao dadosBalcao in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosBalcao>(str4))
+        foreach (RennotiaGrauAtendimentoModulo.DadosBalcao dadosBalcao in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosBalcao>(sqlBalcao))
         {
-          RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes starClassMes = source.Where<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes>((Func<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, bool>) (r => r.Mobilidade == dadosBalcao.Mobilidade && r.Ano == dadosBalcao.Ano && r.Mes == dadosBalcao.Mes)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes>();
+          RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes starClassMes = mobilidadesMes.Where<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes>((Func<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, bool>) (r => r.Mobilidade == dadosBalcao.Mobilidade && r.Ano == dadosBalcao.Ano && r.Mes == dadosBalcao.Mes)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes>();
           if (starClassMes != null)
           {
             starClassMes.QuantidadeSolicitada += dadosBalcao.QtdAtendida;
@@ -1393,7 +1393,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
           }
           else
           {
-            source.Add(new RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes()
+            mobilidadesMes.Add(new RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes()
             {
               Mobilidade = dadosBalcao.Mobilidade,
               Ano = dadosBalcao.Ano,
@@ -1405,22 +1405,22 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
         }
         if (BancoDados == "ORACLE")
         {
-          str1 = " EXTRACT(YEAR FROM OPP.DTA_INCLUSAO) ";
-          str2 = " EXTRACT(MONTH FROM OPP.DTA_INCLUSAO) ";
+          expressaoAno = " EXTRACT(YEAR FROM OPP.DTA_INCLUSAO) ";
+          expressaoMes = " EXTRACT(MONTH FROM OPP.DTA_INCLUSAO) ";
         }
         else
         {
-          str1 = " YEAR(OPP.DTA_INCLUSAO) ";
-          str2 = " MONTH(OPP.DTA_INCLUSAO) ";
+          expressaoAno = " YEAR(OPP.DTA_INCLUSAO) ";
+          expressaoMes = " MONTH(OPP.DTA_INCLUSAO) ";
         }
-        string str5 = $@"select REQUI.ItemEstoque,
+        string sqlRequisicoes = $@"select REQUI.ItemEstoque,
                                 REQUI.Ano,
                                 REQUI.Mes,
                                 REQUI.QtdRequisitado,
                                 MOBI.Mobilidade
                            from (select PIE.ITEM_ESTOQUE ItemEstoque,
-                                        {str1} Ano,
-                                        {str2} Mes,
+                                        {expressaoAno} Ano,
+                                        {expressaoMes} Mes,
                                         sum(OPP.QUANTIDADE) QtdRequisitado
                                    from OFI_PECA_PENDENTE OPP
                                   inner join CAC_CONTATO CC on (CC.EMPRESA = OPP.EMPRESA
@@ -1433,8 +1433,8 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                                                                   and PIE.ITEM_ESTOQUE = OPP.ITEM_ESTOQUE)                                 
                                   where OPP.EMPRESA = {filtro.Empresa}
                                     and OPP.REVENDA = {filtro.Revenda}
-                                    and OPP.DTA_INCLUSAO between {CNPUtils.DataPSql(dateTime1, BancoDados)}
-                                                             and {CNPUtils.DataPSql(dateTime3, BancoDados)}
+                                    and OPP.DTA_INCLUSAO between {CNPUtils.DataPSql(inicioAno, BancoDados)}
+                                                             and {CNPUtils.DataPSql(fimMes, BancoDados)}
                                     and OPP.TIPO_PROVIDENCIA != '9'
                                     and CC.ORIGEM = 'P'
                                     and GD.IDENTIFICACAO in ({string.Join<string>(',', canalAtendimento)})
@@ -1447,19 +1447,19 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                                                    and PIP.SITUACAO NOT IN (3,9)
                                                 having count(*) > 0) 
                                              or OPP.PEDIDO is null)
-                                  group by PIE.ITEM_ESTOQUE, {str1}, {str2}) REQUI
+                                  group by PIE.ITEM_ESTOQUE, {expressaoAno}, {expressaoMes}) REQUI
                           inner join ({mobilidadeEstoque}) MOBI on (MOBI.ItemEstoque = REQUI.ItemEstoque)
                           order by REQUI.ItemEstoque, REQUI.Ano, REQUI.Mes";
-        foreach (RennotiaGrauAtendimentoModulo.DadosBalcao dadosBalcao in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosBalcao>(str5))
+        foreach (RennotiaGrauAtendimentoModulo.DadosBalcao dadosBalcao in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosBalcao>(sqlRequisicoes))
         {
-          RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes starClassMes = source.Where<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes>((Func<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, bool>) (r => r.Mobilidade == dadosBalcao.Mobilidade && r.Ano == dadosBalcao.Ano && r.Mes == dadosBalcao.Mes)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes>();
+          RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes starClassMes = mobilidadesMes.Where<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes>((Func<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, bool>) (r => r.Mobilidade == dadosBalcao.Mobilidade && r.Ano == dadosBalcao.Ano && r.Mes == dadosBalcao.Mes)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes>();
           if (starClassMes != null)
           {
             starClassMes.QuantidadeSolicitada += dadosBalcao.QtdRequisitado;
           }
           else
           {
-            source.Add(new RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes()
+            mobilidadesMes.Add(new RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes()
             {
               Mobilidade = dadosBalcao.Mobilidade,
               Ano = dadosBalcao.Ano,
@@ -1481,56 +1481,56 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
       conceitoStarClassResult.Tabela.TituloLinhas = new List<string>();
       conceitoStarClassResult.Tabela.DadosTabela = new List<List<Decimal>>();
 
-      var dadosMobilidadeStarClassMesList = source.OrderBy<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, int>((Func<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, int>) (x => x.Ano)).ThenBy<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, int>((Func<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, int>) (x => x.Mes)).ThenBy<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, string>((Func<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, string>) (x => x.Mobilidade)).ToList<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes>();
-      List<Decimal> decimalList1 = new List<Decimal>();
-      List<Decimal> decimalList2 = new List<Decimal>();
-      List<Decimal> decimalList3 = new List<Decimal>();
-      List<Decimal> decimalList4 = new List<Decimal>();
-      List<Decimal> decimalList5 = new List<Decimal>();
-      List<Decimal> decimalList6 = new List<Decimal>();
-      List<Decimal> decimalList7 = new List<Decimal>();
-      List<Decimal> decimalList8 = new List<Decimal>();
-      List<Decimal> decimalList9 = new List<Decimal>();
-      List<Decimal> decimalList10 = new List<Decimal>();
-      List<Decimal> decimalList11 = new List<Decimal>();
-      List<Decimal> decimalList12 = new List<Decimal>();
-      Decimal num2 = new Decimal();
-      Decimal num3 = new Decimal();
-      Decimal num4 = new Decimal();
-      Decimal num5 = new Decimal();
+      var mobilidadesOrdenadas = mobilidadesMes.OrderBy<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, int>((Func<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, int>) (x => x.Ano)).ThenBy<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, int>((Func<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, int>) (x => x.Mes)).ThenBy<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, string>((Func<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes, string>) (x => x.Mobilidade)).ToList<RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes>();
+      List<Decimal> linhaAB = new List<Decimal>();
+      List<Decimal> linhaC = new List<Decimal>();
+      List<Decimal> linhaA = new List<Decimal>();
+      List<Decimal> linhaB = new List<Decimal>();
+      List<Decimal> graficoA = new List<Decimal>();
+      List<Decimal> graficoB = new List<Decimal>();
+      List<Decimal> graficoAB = new List<Decimal>();
+      List<Decimal> graficoC = new List<Decimal>();
+      List<Decimal> graficoD = new List<Decimal>();
+      List<Decimal> linhaD = new List<Decimal>();
+      List<Decimal> linhaN = new List<Decimal>();
+      List<Decimal> graficoN = new List<Decimal>();
+      Decimal totalSolicitadaAB = new Decimal();
+      Decimal totalAtendidaAB = new Decimal();
+      Decimal totalSolicitadaN = new Decimal();
+      Decimal totalAtendidaN = new Decimal();
       Decimal num6 = new Decimal();
       Decimal num7 = new Decimal();
-      Decimal num8 = new Decimal();
-      Decimal num9 = new Decimal();
-      Decimal num10 = new Decimal();
-      Decimal num11 = new Decimal();
-      Decimal num12 = new Decimal();
-      Decimal num13 = new Decimal();
-      Decimal num14 = new Decimal();
-      Decimal num15 = new Decimal();
-      Decimal num16 = new Decimal();
-      Decimal num17 = new Decimal();
-      Decimal num18 = new Decimal();
-      Decimal num19 = new Decimal();
-      Decimal num20 = new Decimal();
-      Decimal num21 = new Decimal();
-      Decimal num22 = new Decimal();
-      Decimal num23 = new Decimal();
-      foreach (RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes mobilidadeStarClassMes in dadosMobilidadeStarClassMesList)
+      Decimal totalSolicitadaA = new Decimal();
+      Decimal totalAtendidaA = new Decimal();
+      Decimal totalSolicitadaB = new Decimal();
+      Decimal totalAtendidaB = new Decimal();
+      Decimal totalSolicitadaC = new Decimal();
+      Decimal totalAtendidaC = new Decimal();
+      Decimal totalSolicitadaD = new Decimal();
+      Decimal totalAtendidaD = new Decimal();
+      Decimal percentualA = new Decimal();
+      Decimal percentualAB = new Decimal();
+      Decimal percentualBOuAcumuladoA = new Decimal();
+      Decimal solicitadaAMes = new Decimal();
+      Decimal atendidaAMes = new Decimal();
+      Decimal percentualC = new Decimal();
+      Decimal percentualD = new Decimal();
+      Decimal percentualNOuAcumuladoB = new Decimal();
+      foreach (RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes mobilidadeStarClassMes in mobilidadesOrdenadas)
       {
         if (mobilidadeStarClassMes.Mobilidade == "A")
         {
-          num2 += mobilidadeStarClassMes.QuantidadeSolicitada;
-          num3 += mobilidadeStarClassMes.QuantidadeAtendida;
-          num8 += mobilidadeStarClassMes.QuantidadeSolicitada;
-          num9 += mobilidadeStarClassMes.QuantidadeAtendida;
-          num16 = mobilidadeStarClassMes.QuantidadeSolicitada == Decimal.Zero ? Decimal.Zero : Math.Round(mobilidadeStarClassMes.QuantidadeAtendida * 100M / mobilidadeStarClassMes.QuantidadeSolicitada, 2);
-          decimalList3.Add(mobilidadeStarClassMes.QuantidadeSolicitada);
-          decimalList3.Add(mobilidadeStarClassMes.QuantidadeAtendida);
-          decimalList3.Add(num16);
-          decimalList5.Add(num16);
-          num19 = mobilidadeStarClassMes.QuantidadeSolicitada;
-          num20 = mobilidadeStarClassMes.QuantidadeAtendida;
+          totalSolicitadaAB += mobilidadeStarClassMes.QuantidadeSolicitada;
+          totalAtendidaAB += mobilidadeStarClassMes.QuantidadeAtendida;
+          totalSolicitadaA += mobilidadeStarClassMes.QuantidadeSolicitada;
+          totalAtendidaA += mobilidadeStarClassMes.QuantidadeAtendida;
+          percentualA = mobilidadeStarClassMes.QuantidadeSolicitada == Decimal.Zero ? Decimal.Zero : Math.Round(mobilidadeStarClassMes.QuantidadeAtendida * 100M / mobilidadeStarClassMes.QuantidadeSolicitada, 2);
+          linhaA.Add(mobilidadeStarClassMes.QuantidadeSolicitada);
+          linhaA.Add(mobilidadeStarClassMes.QuantidadeAtendida);
+          linhaA.Add(percentualA);
+          graficoA.Add(percentualA);
+          solicitadaAMes = mobilidadeStarClassMes.QuantidadeSolicitada;
+          atendidaAMes = mobilidadeStarClassMes.QuantidadeAtendida;
           conceitoStarClassResult.Tabela.TituloColunas.Add(new EstruturaColunaStarClass()
           {
             Titulo = this.Meses[mobilidadeStarClassMes.Mes - 1] + "/" + mobilidadeStarClassMes.Ano.ToString().Substring(2, 2),
@@ -1545,52 +1545,52 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
         }
         else if (mobilidadeStarClassMes.Mobilidade == "B")
         {
-          num2 += mobilidadeStarClassMes.QuantidadeSolicitada;
-          num3 += mobilidadeStarClassMes.QuantidadeAtendida;
-          num10 += mobilidadeStarClassMes.QuantidadeSolicitada;
-          num11 += mobilidadeStarClassMes.QuantidadeAtendida;
-          num17 = num19 + mobilidadeStarClassMes.QuantidadeSolicitada == Decimal.Zero ? Decimal.Zero : Math.Round((num20 + mobilidadeStarClassMes.QuantidadeAtendida) * 100M / (num19 + mobilidadeStarClassMes.QuantidadeSolicitada), 2);
-          num18 = mobilidadeStarClassMes.QuantidadeSolicitada == Decimal.Zero ? Decimal.Zero : Math.Round(mobilidadeStarClassMes.QuantidadeAtendida * 100M / mobilidadeStarClassMes.QuantidadeSolicitada, 2);
-          decimalList4.Add(mobilidadeStarClassMes.QuantidadeSolicitada);
-          decimalList4.Add(mobilidadeStarClassMes.QuantidadeAtendida);
-          decimalList4.Add(num18);
-          decimalList6.Add(num18);
-          decimalList1.Add(num19 + mobilidadeStarClassMes.QuantidadeSolicitada);
-          decimalList1.Add(num20 + mobilidadeStarClassMes.QuantidadeAtendida);
-          decimalList1.Add(num17);
-          decimalList7.Add(num17);
-          num19 = new Decimal();
-          num20 = new Decimal();
+          totalSolicitadaAB += mobilidadeStarClassMes.QuantidadeSolicitada;
+          totalAtendidaAB += mobilidadeStarClassMes.QuantidadeAtendida;
+          totalSolicitadaB += mobilidadeStarClassMes.QuantidadeSolicitada;
+          totalAtendidaB += mobilidadeStarClassMes.QuantidadeAtendida;
+          percentualAB = solicitadaAMes + mobilidadeStarClassMes.QuantidadeSolicitada == Decimal.Zero ? Decimal.Zero : Math.Round((atendidaAMes + mobilidadeStarClassMes.QuantidadeAtendida) * 100M / (solicitadaAMes + mobilidadeStarClassMes.QuantidadeSolicitada), 2);
+          percentualBOuAcumuladoA = mobilidadeStarClassMes.QuantidadeSolicitada == Decimal.Zero ? Decimal.Zero : Math.Round(mobilidadeStarClassMes.QuantidadeAtendida * 100M / mobilidadeStarClassMes.QuantidadeSolicitada, 2);
+          linhaB.Add(mobilidadeStarClassMes.QuantidadeSolicitada);
+          linhaB.Add(mobilidadeStarClassMes.QuantidadeAtendida);
+          linhaB.Add(percentualBOuAcumuladoA);
+          graficoB.Add(percentualBOuAcumuladoA);
+          linhaAB.Add(solicitadaAMes + mobilidadeStarClassMes.QuantidadeSolicitada);
+          linhaAB.Add(atendidaAMes + mobilidadeStarClassMes.QuantidadeAtendida);
+          linhaAB.Add(percentualAB);
+          graficoAB.Add(percentualAB);
+          solicitadaAMes = new Decimal();
+          atendidaAMes = new Decimal();
         }
         else if (mobilidadeStarClassMes.Mobilidade == "C")
         {
-          num12 += mobilidadeStarClassMes.QuantidadeSolicitada;
-          num13 += mobilidadeStarClassMes.QuantidadeAtendida;
-          num21 = mobilidadeStarClassMes.QuantidadeSolicitada == Decimal.Zero ? Decimal.Zero : Math.Round(mobilidadeStarClassMes.QuantidadeAtendida * 100M / mobilidadeStarClassMes.QuantidadeSolicitada, 2);
-          decimalList2.Add(mobilidadeStarClassMes.QuantidadeSolicitada);
-          decimalList2.Add(mobilidadeStarClassMes.QuantidadeAtendida);
-          decimalList2.Add(num21);
-          decimalList8.Add(num21);
+          totalSolicitadaC += mobilidadeStarClassMes.QuantidadeSolicitada;
+          totalAtendidaC += mobilidadeStarClassMes.QuantidadeAtendida;
+          percentualC = mobilidadeStarClassMes.QuantidadeSolicitada == Decimal.Zero ? Decimal.Zero : Math.Round(mobilidadeStarClassMes.QuantidadeAtendida * 100M / mobilidadeStarClassMes.QuantidadeSolicitada, 2);
+          linhaC.Add(mobilidadeStarClassMes.QuantidadeSolicitada);
+          linhaC.Add(mobilidadeStarClassMes.QuantidadeAtendida);
+          linhaC.Add(percentualC);
+          graficoC.Add(percentualC);
         }
         else if (mobilidadeStarClassMes.Mobilidade == "D")
         {
-          num14 += mobilidadeStarClassMes.QuantidadeSolicitada;
-          num15 += mobilidadeStarClassMes.QuantidadeAtendida;
-          num22 = mobilidadeStarClassMes.QuantidadeSolicitada == Decimal.Zero ? Decimal.Zero : Math.Round(mobilidadeStarClassMes.QuantidadeAtendida * 100M / mobilidadeStarClassMes.QuantidadeSolicitada, 2);
-          decimalList10.Add(mobilidadeStarClassMes.QuantidadeSolicitada);
-          decimalList10.Add(mobilidadeStarClassMes.QuantidadeAtendida);
-          decimalList10.Add(num22);
-          decimalList9.Add(num22);
+          totalSolicitadaD += mobilidadeStarClassMes.QuantidadeSolicitada;
+          totalAtendidaD += mobilidadeStarClassMes.QuantidadeAtendida;
+          percentualD = mobilidadeStarClassMes.QuantidadeSolicitada == Decimal.Zero ? Decimal.Zero : Math.Round(mobilidadeStarClassMes.QuantidadeAtendida * 100M / mobilidadeStarClassMes.QuantidadeSolicitada, 2);
+          linhaD.Add(mobilidadeStarClassMes.QuantidadeSolicitada);
+          linhaD.Add(mobilidadeStarClassMes.QuantidadeAtendida);
+          linhaD.Add(percentualD);
+          graficoD.Add(percentualD);
         }
         else if (mobilidadeStarClassMes.Mobilidade == "N")
         {
-          num4 += mobilidadeStarClassMes.QuantidadeSolicitada;
-          num5 += mobilidadeStarClassMes.QuantidadeAtendida;
-          num23 = mobilidadeStarClassMes.QuantidadeSolicitada == Decimal.Zero ? Decimal.Zero : Math.Round(mobilidadeStarClassMes.QuantidadeAtendida * 100M / mobilidadeStarClassMes.QuantidadeSolicitada, 2);
-          decimalList11.Add(mobilidadeStarClassMes.QuantidadeSolicitada);
-          decimalList11.Add(mobilidadeStarClassMes.QuantidadeAtendida);
-          decimalList11.Add(num23);
-          decimalList12.Add(num23);
+          totalSolicitadaN += mobilidadeStarClassMes.QuantidadeSolicitada;
+          totalAtendidaN += mobilidadeStarClassMes.QuantidadeAtendida;
+          percentualNOuAcumuladoB = mobilidadeStarClassMes.QuantidadeSolicitada == Decimal.Zero ? Decimal.Zero : Math.Round(mobilidadeStarClassMes.QuantidadeAtendida * 100M / mobilidadeStarClassMes.QuantidadeSolicitada, 2);
+          linhaN.Add(mobilidadeStarClassMes.QuantidadeSolicitada);
+          linhaN.Add(mobilidadeStarClassMes.QuantidadeAtendida);
+          linhaN.Add(percentualNOuAcumuladoB);
+          graficoN.Add(percentualNOuAcumuladoB);
         }
       }
       conceitoStarClassResult.Tabela.TituloLinhas.Add("A+B");
@@ -1614,51 +1614,51 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
         }
       });
       dadosGraficoModel.labels.Add("Acumulado");
-      num17 = num2 == Decimal.Zero ? Decimal.Zero : Math.Round(num3 * 100M / num2, 2);
-      num18 = num8 == Decimal.Zero ? Decimal.Zero : Math.Round(num9 * 100M / num8, 2);
-      num23 = num10 == Decimal.Zero ? Decimal.Zero : Math.Round(num11 * 100M / num10, 2);
-      Decimal num24 = num12 == Decimal.Zero ? Decimal.Zero : Math.Round(num13 * 100M / num12, 2);
-      Decimal num25 = num14 == Decimal.Zero ? Decimal.Zero : Math.Round(num15 * 100M / num14, 2);
-      Decimal num26 = num4 == Decimal.Zero ? Decimal.Zero : Math.Round(num5 * 100M / num4, 2);
-      decimalList1.Add(num2);
-      decimalList1.Add(num3);
-      decimalList1.Add(num17);
-      decimalList3.Add(num8);
-      decimalList3.Add(num9);
-      decimalList3.Add(num18);
-      decimalList4.Add(num10);
-      decimalList4.Add(num11);
-      decimalList4.Add(num23);
-      decimalList2.Add(num12);
-      decimalList2.Add(num13);
-      decimalList2.Add(num24);
-      decimalList10.Add(num14);
-      decimalList10.Add(num15);
-      decimalList10.Add(num25);
-      decimalList11.Add(num4);
-      decimalList11.Add(num5);
-      decimalList11.Add(num26);
-      decimalList7.Add(num17);
-      decimalList5.Add(num18);
-      decimalList6.Add(num23);
-      decimalList8.Add(num24);
-      decimalList9.Add(num25);
-      decimalList12.Add(num26);
-      conceitoStarClassResult.Tabela.DadosTabela.Add(decimalList1);
-      conceitoStarClassResult.Tabela.DadosTabela.Add(decimalList3);
-      conceitoStarClassResult.Tabela.DadosTabela.Add(decimalList4);
-      conceitoStarClassResult.Tabela.DadosTabela.Add(decimalList2);
-      dadosGraficoModel.Dataset.Add(decimalList7);
-      dadosGraficoModel.Dataset.Add(decimalList5);
-      dadosGraficoModel.Dataset.Add(decimalList6);
-      dadosGraficoModel.Dataset.Add(decimalList8);
+      percentualAB = totalSolicitadaAB == Decimal.Zero ? Decimal.Zero : Math.Round(totalAtendidaAB * 100M / totalSolicitadaAB, 2);
+      percentualBOuAcumuladoA = totalSolicitadaA == Decimal.Zero ? Decimal.Zero : Math.Round(totalAtendidaA * 100M / totalSolicitadaA, 2);
+      percentualNOuAcumuladoB = totalSolicitadaB == Decimal.Zero ? Decimal.Zero : Math.Round(totalAtendidaB * 100M / totalSolicitadaB, 2);
+      Decimal percentualAcumuladoC = totalSolicitadaC == Decimal.Zero ? Decimal.Zero : Math.Round(totalAtendidaC * 100M / totalSolicitadaC, 2);
+      Decimal percentualAcumuladoD = totalSolicitadaD == Decimal.Zero ? Decimal.Zero : Math.Round(totalAtendidaD * 100M / totalSolicitadaD, 2);
+      Decimal percentualAcumuladoN = totalSolicitadaN == Decimal.Zero ? Decimal.Zero : Math.Round(totalAtendidaN * 100M / totalSolicitadaN, 2);
+      linhaAB.Add(totalSolicitadaAB);
+      linhaAB.Add(totalAtendidaAB);
+      linhaAB.Add(percentualAB);
+      linhaA.Add(totalSolicitadaA);
+      linhaA.Add(totalAtendidaA);
+      linhaA.Add(percentualBOuAcumuladoA);
+      linhaB.Add(totalSolicitadaB);
+      linhaB.Add(totalAtendidaB);
+      linhaB.Add(percentualNOuAcumuladoB);
+      linhaC.Add(totalSolicitadaC);
+      linhaC.Add(totalAtendidaC);
+      linhaC.Add(percentualAcumuladoC);
+      linhaD.Add(totalSolicitadaD);
+      linhaD.Add(totalAtendidaD);
+      linhaD.Add(percentualAcumuladoD);
+      linhaN.Add(totalSolicitadaN);
+      linhaN.Add(totalAtendidaN);
+      linhaN.Add(percentualAcumuladoN);
+      graficoAB.Add(percentualAB);
+      graficoA.Add(percentualBOuAcumuladoA);
+      graficoB.Add(percentualNOuAcumuladoB);
+      graficoC.Add(percentualAcumuladoC);
+      graficoD.Add(percentualAcumuladoD);
+      graficoN.Add(percentualAcumuladoN);
+      conceitoStarClassResult.Tabela.DadosTabela.Add(linhaAB);
+      conceitoStarClassResult.Tabela.DadosTabela.Add(linhaA);
+      conceitoStarClassResult.Tabela.DadosTabela.Add(linhaB);
+      conceitoStarClassResult.Tabela.DadosTabela.Add(linhaC);
+      dadosGraficoModel.Dataset.Add(graficoAB);
+      dadosGraficoModel.Dataset.Add(graficoA);
+      dadosGraficoModel.Dataset.Add(graficoB);
+      dadosGraficoModel.Dataset.Add(graficoC);
       if (this.rennotiaParametro.CalculoMobilidadeGrauAt == 'D')
       {
-        conceitoStarClassResult.Tabela.DadosTabela.Add(decimalList10);
-        dadosGraficoModel.Dataset.Add(decimalList9);
+        conceitoStarClassResult.Tabela.DadosTabela.Add(linhaD);
+        dadosGraficoModel.Dataset.Add(graficoD);
       }
-      conceitoStarClassResult.Tabela.DadosTabela.Add(decimalList11);
-      dadosGraficoModel.Dataset.Add(decimalList12);
+      conceitoStarClassResult.Tabela.DadosTabela.Add(linhaN);
+      dadosGraficoModel.Dataset.Add(graficoN);
       conceitoStarClassResult.Grafico.Grafico = this.FuncoesDashboard.MontaDadosGrafico(dadosGraficoModel);
       conceitoStarClassResult.Grafico.TipoGrafico = dadosGraficoModel.TipoGrafico;
       return conceitoStarClassResult;
@@ -1666,48 +1666,46 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
 
     private string RetornaSqlConsultaMobilidadeEstoque(GrauAtendimentoRequest filtro, bool apenasMobilidade = false)
     {
-      int num1;
-      string str1;
+      int mesesMobilidade;
+      string expressaoMobilidade;
       if (this.rennotiaParametro.CalculoMobilidadeGrauAt == 'P')
       {
-        num1 = 9;
-        str1 = "case\n                                      when count(case when NOTA.ITEM_ESTOQUE is null then null else 1 end) >= 7 then 'A'\n                                      when count(case when NOTA.ITEM_ESTOQUE is null then null else 1 end) >= 4 then 'B'\n                                      when count(case when NOTA.ITEM_ESTOQUE is null then null else 1 end) >= 1 then 'C'\n                                      else 'N'\n                                    end Mobilidade";
+        mesesMobilidade = 9;
+        expressaoMobilidade = "case\n                                      when count(case when NOTA.ITEM_ESTOQUE is null then null else 1 end) >= 7 then 'A'\n                                      when count(case when NOTA.ITEM_ESTOQUE is null then null else 1 end) >= 4 then 'B'\n                                      when count(case when NOTA.ITEM_ESTOQUE is null then null else 1 end) >= 1 then 'C'\n                                      else 'N'\n                                    end Mobilidade";
       }
       else
       {
-        num1 = 12;
-        str1 = "case\n                                      when count(case when NOTA.ITEM_ESTOQUE is null then null else 1 end) >= 10 then 'A'\n                                      when count(case when NOTA.ITEM_ESTOQUE is null then null else 1 end) >= 7 then 'B'\n                                      when count(case when NOTA.ITEM_ESTOQUE is null then null else 1 end) >= 4 then 'C'\n                                      when count(case when NOTA.ITEM_ESTOQUE is null then null else 1 end) >= 1 then 'D'\n                                      else 'N'\n                                    end Mobilidade";
+        mesesMobilidade = 12;
+        expressaoMobilidade = "case\n                                      when count(case when NOTA.ITEM_ESTOQUE is null then null else 1 end) >= 10 then 'A'\n                                      when count(case when NOTA.ITEM_ESTOQUE is null then null else 1 end) >= 7 then 'B'\n                                      when count(case when NOTA.ITEM_ESTOQUE is null then null else 1 end) >= 4 then 'C'\n                                      when count(case when NOTA.ITEM_ESTOQUE is null then null else 1 end) >= 1 then 'D'\n                                      else 'N'\n                                    end Mobilidade";
       }
-      int num2 = num1;
-      DateTime dateTime1 = new DateTime(filtro.AnoMes.GetValueOrDefault() / 100, filtro.AnoMes.GetValueOrDefault() % 100, 1);
-      int num3 = -num2;
-      DateTime dateTime2 = dateTime1.AddMonths(num3);
-      DateTime dateTime3 = new DateTime(filtro.AnoMes.GetValueOrDefault() / 100, filtro.AnoMes.GetValueOrDefault() % 100, 1);
-      dateTime3 = dateTime3.AddDays(-1.0);
-      List<string> stringList = this.RetornaListaCanal(filtro);
-      string str2;
-      string str3;
+      DateTime mesReferencia = new DateTime(filtro.AnoMes.GetValueOrDefault() / 100, filtro.AnoMes.GetValueOrDefault() % 100, 1);
+      DateTime inicioPeriodo = mesReferencia.AddMonths(-mesesMobilidade);
+      DateTime fimPeriodo = new DateTime(filtro.AnoMes.GetValueOrDefault() / 100, filtro.AnoMes.GetValueOrDefault() % 100, 1);
+      fimPeriodo = fimPeriodo.AddDays(-1.0);
+      List<string> canais = this.RetornaListaCanal(filtro);
+      string expressaoAno;
+      string expressaoMes;
       if (this.BancoDados == "ORACLE")
       {
-        str2 = " EXTRACT(YEAR FROM FMC.DTA_DOCUMENTO) ";
-        str3 = " EXTRACT(MONTH FROM FMC.DTA_DOCUMENTO) ";
+        expressaoAno = " EXTRACT(YEAR FROM FMC.DTA_DOCUMENTO) ";
+        expressaoMes = " EXTRACT(MONTH FROM FMC.DTA_DOCUMENTO) ";
       }
       else
       {
-        str2 = " YEAR(FMC.DTA_DOCUMENTO) ";
-        str3 = " MONTH(FMC.DTA_DOCUMENTO) ";
+        expressaoAno = " YEAR(FMC.DTA_DOCUMENTO) ";
+        expressaoMes = " MONTH(FMC.DTA_DOCUMENTO) ";
       }
-      string str4 = !apenasMobilidade ? $@"select PIR.ITEM_ESTOQUE ItemEstoque,
+      string selecao = !apenasMobilidade ? $@"select PIR.ITEM_ESTOQUE ItemEstoque,
                                 PIE.ITEM_ESTOQUE_PUB ItemEstoquePub,
                                 PIE.DES_ITEM_ESTOQUE DesItemEstoque,
-                                {str1},
+                                {expressaoMobilidade},
                                 count(case when NOTA.ITEM_ESTOQUE is null then null else 1 end) TotalFrequencia
                            from PEC_ITEM_REVENDA PIR
                           inner join PEC_ITEM_ESTOQUE PIE on (PIE.EMPRESA = PIR.EMPRESA
                                                           and PIE.ITEM_ESTOQUE = PIR.ITEM_ESTOQUE)" : $@"select PIR.ITEM_ESTOQUE ItemEstoque,
-                                {str1}
+                                {expressaoMobilidade}
                            from PEC_ITEM_REVENDA PIR";
-      string consulta = str4 + $@"        left JOIN (select FMI.EMPRESA,
+      string consulta = selecao + $@"        left JOIN (select FMI.EMPRESA,
                                                 FMI.REVENDA,
                                                 FMI.ITEM_ESTOQUE
                                            from FAT_MOVIMENTO_CAPA FMC
@@ -1724,16 +1722,16 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                                           inner join GER_DEPARTAMENTO GD on (GD.EMPRESA = CC.EMPRESA
                                                                          and GD.REVENDA = CC.REVENDA
                                                                          and GD.DEPARTAMENTO  = CC.DEPARTAMENTO)
-                                          where FMC.DTA_DOCUMENTO between {(object) CNPUtils.DataPSql(dateTime2, this.BancoDados)}
-                                                                      and {(object) CNPUtils.DataPSql(dateTime3, this.BancoDados)}
+                                          where FMC.DTA_DOCUMENTO between {(object) CNPUtils.DataPSql(inicioPeriodo, this.BancoDados)}
+                                                                      and {(object) CNPUtils.DataPSql(fimPeriodo, this.BancoDados)}
                                             and FMC.STATUS = 'F' 
                                             and FTT.TIPO = 'S'
                                             and CC.ORIGEM IN ('P','O')
-                                            and GD.IDENTIFICACAO in ({(object) string.Join<string>(',', (IEnumerable<string>) stringList)})
+                                            and GD.IDENTIFICACAO in ({(object) string.Join<string>(',', (IEnumerable<string>) canais)})
                                           group by FMI.EMPRESA,
                                                    FMI.REVENDA,
-                                                   {str2},
-                                                   {str3},
+                                                   {expressaoAno},
+                                                   {expressaoMes},
                                                    FMI.ITEM_ESTOQUE) NOTA on (NOTA.EMPRESA = PIR.EMPRESA
                                                                           and NOTA.REVENDA = PIR.REVENDA
                                                                           and NOTA.ITEM_ESTOQUE = PIR.ITEM_ESTOQUE)
@@ -1786,8 +1784,8 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
         }
         else
         {
-          int num1 = anoMes.GetValueOrDefault() % 100;
-          if (num1 < 1 || num1 > 12)
+          int mes = anoMes.GetValueOrDefault() % 100;
+          if (mes < 1 || mes > 12)
             exceptionList.AddMessage("Ano-Mes de referencia invalido");
         }
       }
@@ -1823,8 +1821,8 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
       }
       if (validaMotivoVendaPerdida)
       {
-        int? nullable = filtros.MotivoVendaPerdidaDetalhes;
-        if (nullable.GetValueOrDefault() == 0)
+        int? motivoVendaPerdida = filtros.MotivoVendaPerdidaDetalhes;
+        if (motivoVendaPerdida.GetValueOrDefault() == 0)
           exceptionList.AddMessage("É necessário informar um motivo de Venda Perdida.");
       }
       if (validaClasseABC && string.IsNullOrEmpty(filtros.ClasseABCDetalhes))
