@@ -27,7 +27,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
             // Recovery query. It keeps only lost sales whose SCA_DTA_ENCERRADO is set and links
             // quotes to later orders through the shared CONTATO. DISTINCT collapses the repeats
             // produced by the per-part join to OFI_PECA_OS.
-            var str = $@"select DISTINCT 
+            var sqlRecuperacao = $@"select DISTINCT 
 										oo.NRO_OS_ORIGEM OsOrigem,
 										oos.NRO_OS OsRecuperacao,
 										CASE 
@@ -65,7 +65,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
             // tables is INNER, so a lost sale is dropped when any joined record is missing:
             // vehicle tracking sheet, model, family, brand, salesperson, service, labour or stock
             // balance.
-            var str1 = $@"SELECT 
+            var sqlVendasPerdidas = $@"SELECT 
 											DISTINCT 
 											sp.NUMERO_DN DealerId, 
 											CASE
@@ -314,14 +314,14 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 
             // Both queries run on the same filter and the optional transaction. The recovery list
             // is only read afterwards, so the two loads can run in either order.
-            var listRecup = DbContext.ObterLista<ScaRelBiVendasPerdidasRecuperacaoResult>(str, filtro, transaction);
-            var list1 = DbContext.ObterLista<ScaRelBiVendasPerdidasResult>(str1, filtro, transaction);
+            var listRecup = DbContext.ObterLista<ScaRelBiVendasPerdidasRecuperacaoResult>(sqlRecuperacao, filtro, transaction);
+            var vendasPerdidas = DbContext.ObterLista<ScaRelBiVendasPerdidasResult>(sqlVendasPerdidas, filtro, transaction);
 
             foreach (var result in listRecup)
             {
-                // Rows are matched on origin order plus product code. Every duplicate row in list1
+                // Rows are matched on origin order plus product code. Every duplicate row in vendasPerdidas
                 // with that key is updated.
-                list1.FindAll(x => x.OsOrigem == result.OsOrigem &&
+                vendasPerdidas.FindAll(x => x.OsOrigem == result.OsOrigem &&
                                    x.Produto == result.Produto)
                      .ForEach(x =>
                      {
@@ -342,7 +342,7 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
             }
 
             // The returned rows carry recovery fields only where a recovery row matched.
-            return list1;
+            return vendasPerdidas;
         }
     }
 }
