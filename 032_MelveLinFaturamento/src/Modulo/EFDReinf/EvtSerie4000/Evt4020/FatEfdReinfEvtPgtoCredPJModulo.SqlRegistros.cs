@@ -15,7 +15,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
     {
         private string MontarSqlEFDIdePgto(string iD)
         {
-            string strSql1 = @$"select distinct 
+            string sql = @$"select distinct 
                              coalesce(VW.NatRend, '0')     as NatRend 
                              ,VW.Observ                    as Observ
                              ,coalesce(EI.ID_IDEPGTO, 0)   as Id_IdePgto
@@ -35,10 +35,10 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
 
             if (EvtInfoContri.CentralizaMatriz.ToUpper().Equals("N"))
             {
-                strSql1 = strSql1 + "   and VW.CNPJ_REVENDA = :nrInscEstab";
+                sql = sql + "   and VW.CNPJ_REVENDA = :nrInscEstab";
             }
 
-            strSql1 = strSql1 + @" union 
+            sql = sql + @" union 
                           select coalesce(EIDE.NATREND, '0') as NatRend 
                                  ,COALESCE(EIDE.OBSERV, ' ') as Observ
                                  ,EIDE.ID_IDEPGTO            as Id_IdePgto
@@ -48,26 +48,26 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
                            inner join (SELECT F.ID_IDEPGTO, F.NRONFSE, F.SERIENFSE, F.NRINSCESTAB FROM EFD_INFOPGTO F) EINF ON (EINF.ID_IDEPGTO = EIDE.ID_IDEPGTO)
                            where EIDE.ID_EVENTO IN ('" + EscaparListaSql(iD) + "')";
             
-            GravarLog.GravarLogSQLeJSON(strSql1, "03-4020-MontarSqlEFDIdePgto");
-            return strSql1;
+            GravarLog.GravarLogSQLeJSON(sql, "03-4020-MontarSqlEFDIdePgto");
+            return sql;
         }
 
         private string MontarSqlEFDIdePgtoEnvio(string iD)
         {
-            string strSql2 = @" SELECT DISTINCT coalesce(EIDE.NATREND, '0')  as NatRend, 
+            string sql = @" SELECT DISTINCT coalesce(EIDE.NATREND, '0')  as NatRend, 
                                     COALESCE(EIDE.OBSERV, ' ')            as Observ,
                                     EIDE.ID_IDEPGTO                       as Id_IdePgto
                               FROM EFD_IDEPGTO EIDE
                              INNER JOIN (SELECT F.ID_IDEPGTO, F.NRONFSE, F.SERIENFSE, F.NRINSCESTAB FROM EFD_INFOPGTO F) EINF ON (EINF.ID_IDEPGTO = EIDE.ID_IDEPGTO)
                              WHERE EIDE.ID_EVENTO = ('" + EscaparListaSql(iD) + "')";
 
-            GravarLog.GravarLogSQLeJSON(strSql2, "03-4020-MontarSqlEFDIdePgtoEnvio");
-            return strSql2;
+            GravarLog.GravarLogSQLeJSON(sql, "03-4020-MontarSqlEFDIdePgtoEnvio");
+            return sql;
         }
 
         private string MontarSqlEFDInfoPgto(string iD_IdePgto, string natRend, string nroNFSe, string serieNFSe)
         {
-            string strSql1 =  $@"select distinct
+            string sql =  $@"select distinct
                                    VW.EMPRESA
                                    ,VW.REVENDA 
                                    ,'1'                             as TpInscEstab
@@ -89,11 +89,11 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
                                    ,' '                              as IndJud
                                    ,' '                              as PaisResidExt";
 
-            strSql1 = strSql1 + @"        ,coalesce(EF.ID_IDEPGTO,0)         as IdIdePgto
+            sql = sql + @"        ,coalesce(EF.ID_IDEPGTO,0)         as IdIdePgto
                                   ,coalesce(EF.NF_PREPARADA, 'N')    as NfPreparada
                                   ,coalesce(EF.ID_INFOPGTO,0)        as Id_InfoPgto";
 
-            strSql1 = strSql1 + @"            ,coalesce(VW.TOTAL_PARCELAS, 0)            as VlrTotalParcelas
+            sql = sql + @"            ,coalesce(VW.TOTAL_PARCELAS, 0)            as VlrTotalParcelas
                                   ,coalesce(VW.TRIBUTO, ' ')                 as Tributo
                                   ,coalesce(VW.AGREGAR_PCC, ' ')             as AgregarPcc
                                   ,coalesce(VW.VAL_IMPOSTO_RENDA, 0)         as VlrImpostoRenda
@@ -112,9 +112,9 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
                                   ,VW.DEDUZIRIRPRIMEIRAPARCELA               as DeduzirIrPrimeiraParcela
                              from (" + sql_central + ") VW";
 
-            strSql1 = strSql1 + "    left join (SELECT EI.NATREND, EI.ID_IDEPGTO FROM EFD_IDEPGTO EI) EIDE ON (EIDE.ID_IDEPGTO IN ('" + iD_IdePgto + "'))";
+            sql = sql + "    left join (SELECT EI.NATREND, EI.ID_IDEPGTO FROM EFD_IDEPGTO EI) EIDE ON (EIDE.ID_IDEPGTO IN ('" + iD_IdePgto + "'))";
 
-            strSql1 = strSql1 + $@" left join (SELECT F.NRONFSE, F.SERIENFSE, F.ID_IDEPGTO, F.TRIBUTO, F.DTNFSE, F.ID_INFOPGTO, F.NF_PREPARADA, F.DTFG, EPG.NATREND, EPG.ID_EVENTO
+            sql = sql + $@" left join (SELECT F.NRONFSE, F.SERIENFSE, F.ID_IDEPGTO, F.TRIBUTO, F.DTNFSE, F.ID_INFOPGTO, F.NF_PREPARADA, F.DTFG, EPG.NATREND, EPG.ID_EVENTO
                                        FROM EFD_INFOPGTO F
 			                          INNER JOIN EFD_IDEPGTO EPG ON (EPG.ID_IDEPGTO = F.ID_IDEPGTO) ) EF ON (EF.NRONFSE   = VW.NUMERO_NOTA_FISCAL
 			                                                                                            AND  EF.SERIENFSE = VW.SERIE_NOTA_FISCAL						
@@ -124,23 +124,23 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
 							                                                                            AND  {FatEfdReinfUtils.RetonarTipoDeDadoData(BancoDeDados, "EF.DTNFSE")}  = VW.DTNFSE
 							                                                                            AND  {FatEfdReinfUtils.RetonarTipoDeDadoData(BancoDeDados, "EF.DTFG")}  = VW.DTFG)";
 
-            strSql1 = strSql1 + "    where VW.CGC_FORN = :cnpjBenef";
+            sql = sql + "    where VW.CGC_FORN = :cnpjBenef";
 
             if (!string.IsNullOrWhiteSpace(iD_IdePgto) && !iD_IdePgto.Equals("0"))
             {
-                strSql1 = strSql1 + " and EIDE.NATREND IN ('" + EscaparListaSql(natRend) + "')";
+                sql = sql + " and EIDE.NATREND IN ('" + EscaparListaSql(natRend) + "')";
             }
 
-            strSql1 = strSql1 +$@" and VW.NatRend IN ('{EscaparListaSql(natRend)}')
+            sql = sql +$@" and VW.NatRend IN ('{EscaparListaSql(natRend)}')
                        and VW.NUMERO_NOTA_FISCAL IN ('{EscaparListaSql(nroNFSe)}')
                        and VW.SERIE_NOTA_FISCAL IN ('{EscaparListaSql(serieNFSe.ToUpper())}')";
 
             if (EvtInfoContri.CentralizaMatriz.ToUpper().Equals("N"))
             {
-                strSql1 = strSql1 + "  and VW.CNPJ_REVENDA = :nrInscEstab";
+                sql = sql + "  and VW.CNPJ_REVENDA = :nrInscEstab";
             }
 
-            strSql1 = strSql1 + $@" ORDER BY VW.EMPRESA
+            sql = sql + $@" ORDER BY VW.EMPRESA
 	                           ,VW.REVENDA
 	                           ,VW.CNPJ_REVENDA
 	                           ,VW.NUMERO_NOTA_FISCAL
@@ -151,13 +151,13 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
 	                           ,{FatEfdReinfUtils.RetornarFormatoTextoDataCorreto(BancoDeDados, "VW.DtFG")}
 	                           ,coalesce(VW.TRIBUTO, ' ') ASC";
 
-            GravarLog.GravarLogSQLeJSON(strSql1, "04-4020-MontarSqlEFDInfoPgto");
-            return strSql1;
+            GravarLog.GravarLogSQLeJSON(sql, "04-4020-MontarSqlEFDInfoPgto");
+            return sql;
         }
 
         private string MontarSqlEFDInfoPgtoEnvio()
         {
-            string strSql1 = @"
+            string sql = @"
                             SELECT GRE.EMPRESA,
                                    GRE.REVENDA,
 	                               EINF.TPINSCESTAB as TpInscEstab,
@@ -196,16 +196,16 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
                              LEFT JOIN (SELECT F.CLIENTE, F.CGC, F.FAT_AGREGAR_PCC_REINF FROM FAT_PESSOA_JURIDICA F) FPJ ON (FPJ.CGC = :cnpjBenef) 
                              WHERE EINF.ID_IDEPGTO = :id_idepgto";
 
-            GravarLog.GravarLogSQLeJSON(strSql1, "04-4020-MontarSqlEFDInfoPgtoEnvio");
-            return strSql1;
+            GravarLog.GravarLogSQLeJSON(sql, "04-4020-MontarSqlEFDInfoPgtoEnvio");
+            return sql;
         }
 
         private string MontarSqlEFDRetencoes()
         {
-            string strSql1;
+            string sql;
             if (BancoDeDados == "SQLSERVER")
             {
-                strSql1 = @" select cast(EINF.VLRBRUTO as numeric(15,2)) as VlrBruto,
+                sql = @" select cast(EINF.VLRBRUTO as numeric(15,2)) as VlrBruto,
                                 cast(EINF.VLRBASEIR as numeric(15,2)) as VlrBaseIr,
                                 cast(EINF.VLRIR as numeric(15,2)) as VlrIr,
                                 cast(EINF.VLRBASEAGREG as numeric(15,2)) as VlrBaseAgreg,
@@ -222,7 +222,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
             }
             else
             {
-                strSql1 = @" select cast(EINF.VLRBRUTO as number(15,2)) as VlrBruto,
+                sql = @" select cast(EINF.VLRBRUTO as number(15,2)) as VlrBruto,
                                 cast(EINF.VLRBASEIR as number(15,2)) as VlrBaseIr,
                                 cast(EINF.VLRIR as number(15,2)) as VlrIr,
                                 cast(EINF.VLRBASEAGREG as number(15,2)) as VlrBaseAgreg,
@@ -238,16 +238,16 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
                            where EINF.ID_INFOPGTO = :Id_InfoPgto";
             }
 
-            GravarLog.GravarLogSQLeJSON(strSql1, "05-4020-MontarSqlEFDRetencoes");
-            return strSql1;
+            GravarLog.GravarLogSQLeJSON(sql, "05-4020-MontarSqlEFDRetencoes");
+            return sql;
         }
 
         private string MontarSqlEFDRetencoesEnvio(string Id_InfoPgto)
         {
-            string strSql1;
+            string sql;
             if (BancoDeDados == "SQLSERVER")
             {
-                strSql1 = @" select cast(EINF.VLRBRUTO      as numeric(15,2)) as VlrBruto,
+                sql = @" select cast(EINF.VLRBRUTO      as numeric(15,2)) as VlrBruto,
                                  cast(EINF.VLRBASEIR     as numeric(15,2)) as VlrBaseIr,
                                  cast(EINF.VLRIR         as numeric(15,2)) as VlrIr,
                                  cast(EINF.VLRBASEAGREG  as numeric(15,2)) as VlrBaseAgreg,
@@ -263,7 +263,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
             }
             else
             {
-                strSql1 = @" select cast(EINF.VLRBRUTO     as number(15,2)) as VlrBruto,
+                sql = @" select cast(EINF.VLRBRUTO     as number(15,2)) as VlrBruto,
                                 cast(EINF.VLRBASEIR     as number(15,2)) as VlrBaseIr,
                                 cast(EINF.VLRIR         as number(15,2)) as VlrIr,
                                 cast(EINF.VLRBASEAGREG  as number(15,2)) as VlrBaseAgreg,
@@ -278,16 +278,16 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
                            where EINF.ID_INFOPGTO = '" + Id_InfoPgto + "'";
             }
 
-            GravarLog.GravarLogSQLeJSON(strSql1, "05-4020-MontarSqlEFDRetencoesEnvio");
-            return strSql1;
+            GravarLog.GravarLogSQLeJSON(sql, "05-4020-MontarSqlEFDRetencoesEnvio");
+            return sql;
         }
 
         private string MontarSqlEFDInfoProcRet(string iD_InfoPgto, string cnpjBenef)
         {
-            string strSql1;
+            string sql;
             if (iD_InfoPgto.Equals("0"))
             {
-                strSql1 = $@"select '' as TpProcRet, 
+                sql = $@"select '' as TpProcRet, 
                                  '' as NrProcRet, 
                                  '' as CodSusp, 
                                  0  as VlrBaseSuspIR, 
@@ -309,7 +309,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
             }
             else
             {
-                strSql1 = @"select IPRE.TPPROCRET as TpProcRet, 
+                sql = @"select IPRE.TPPROCRET as TpProcRet, 
                                IPRE.NRPROCRET as NrProcRet, 
                                IPRE.CODSUSP as CodSusp, 
                                IPRE.VLRBASESUSPIR as VlrBaseSuspIr, 
@@ -328,16 +328,16 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
                          where IPRE.ID_INFOPGTO = :id_InfoPgto";
             }
 
-            GravarLog.GravarLogSQLeJSON(strSql1, "06-4020-MontarSqlEFDInfoProcRet");
-            return strSql1;
+            GravarLog.GravarLogSQLeJSON(sql, "06-4020-MontarSqlEFDInfoProcRet");
+            return sql;
         }
 
         private string MontarSqlEFDInfoProcJud(string iD_InfoPgto)
         {
-            string strSql1;
+            string sql;
             if (iD_InfoPgto.Equals("0"))
             {
-                strSql1 = @"select '' as NrProc,
+                sql = @"select '' as NrProc,
                                 '' as IndOrigRec,
                                 '' as CnpjOrigRecurso,
                                 '' as Descr,
@@ -349,7 +349,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
             }
             else
             {
-                strSql1 = @"select IPJU.NRPROC as NrProc,
+                sql = @"select IPJU.NRPROC as NrProc,
                                IPJU.INDORIGREC as IndOrigRec,
                                IPJU.CNPJORIGRECURSO as CnpjOrigRecurso,
                                IPJU.DESCR as Descr,
@@ -360,28 +360,28 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
                          where IPJU.ID_INFOPGTO = :id_InfoPgto";
             }
 
-            GravarLog.GravarLogSQLeJSON(strSql1, "07-4020-MontarSqlEFDInfoProcJud");
-            return strSql1;
+            GravarLog.GravarLogSQLeJSON(sql, "07-4020-MontarSqlEFDInfoProcJud");
+            return sql;
         }
 
         private string MontarSqlEFDIdeAdv()
         {
-            string strSql1 = @"select EIA.TPINSCADV as TpInscAdv,
+            string sql = @"select EIA.TPINSCADV as TpInscAdv,
                            EIA.NRINSCADV as NrInscAdv,
                            EIA.VLRADV as VlrAdv
                       from EFD_IDEADV EIA
                      where EIA.ID_INFOPROCJUD = :Id_InfoProcJud";
 
-            GravarLog.GravarLogSQLeJSON(strSql1, "08-4020-MontarSqlEFDIdeAdv");
-            return strSql1;
+            GravarLog.GravarLogSQLeJSON(sql, "08-4020-MontarSqlEFDIdeAdv");
+            return sql;
         }
 
         private string MontarSqlEFDInfoPgtoExt(string iD_InfoPgto)
         {
-            string strSql1;
+            string sql;
             if (iD_InfoPgto.Equals("0"))
             {
-                strSql1 = @"select '' as Indnif,
+                sql = @"select '' as Indnif,
                                 '' as NifBenef,
                                 '' as RelFontPg, 
                                 '' as FrmTribut
@@ -390,7 +390,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
             }
             else
             {
-                strSql1 = @"select IPEX.INDNIF as IndNif,
+                sql = @"select IPEX.INDNIF as IndNif,
                                IPEX.NIFBENEF as NifBenef, 
                                IPEX.RELFONTPG as RelFontPg, 
                                IPEX.FRMTRIBUT as FrmTribut  
@@ -398,16 +398,16 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
                          where IPEX.ID_INFOPGTO = :iD_InfoPgto";
             }
 
-            GravarLog.GravarLogSQLeJSON(strSql1, "09-4020-MontarSqlEFDInfoPgtoExt");
-            return strSql1;
+            GravarLog.GravarLogSQLeJSON(sql, "09-4020-MontarSqlEFDInfoPgtoExt");
+            return sql;
         }
 
         private string MontarSqlEFDEndExt(string iD_InfoPgto)
         {
-            string strSql1;
+            string sql;
             if (iD_InfoPgto.Equals("0"))
             {
-                strSql1 = @"select '' as DscLograd,
+                sql = @"select '' as DscLograd,
                                 '' as NrLograd,
                                 '' as Complem,
                                 '' as NrLograd,
@@ -421,7 +421,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
             }
             else
             {
-                strSql1 = @"select IPEX.DSCLOGRAD as DscLograd,  
+                sql = @"select IPEX.DSCLOGRAD as DscLograd,  
                                IPEX.NRLOGRAD as NrLograd,  
                                IPEX.COMPLEM as Complem,  
                                IPEX.BAIRRO as Bairro,  
@@ -433,8 +433,8 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4020
                          where IPEX.ID_INFOPGTO = :iD_InfoPgto";
             }
 
-            GravarLog.GravarLogSQLeJSON(strSql1, "10-4020-MontarSqlEFDEndExt");
-            return strSql1;
+            GravarLog.GravarLogSQLeJSON(sql, "10-4020-MontarSqlEFDEndExt");
+            return sql;
         }
 
         private Retencoes RetornarRetencoes(Retencoes retornoRetencoes)
