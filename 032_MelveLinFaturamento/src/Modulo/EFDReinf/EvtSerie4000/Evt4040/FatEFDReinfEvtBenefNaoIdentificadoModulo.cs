@@ -257,14 +257,14 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4040
                     return "ID do Json vazio. Não vai prosseguir o processamento";
                 }
 
-                var retorno_ = "";
+                var consistencia = "";
                 foreach (var idenat in regEvento.Idenat)
                 {
-                    retorno_ = retornaConsistencias.ConsisteNaturezaRendimento(idenat.NatRend, "4040");
-                    if (string.IsNullOrWhiteSpace(retorno_) == false)
+                    consistencia = retornaConsistencias.ConsisteNaturezaRendimento(idenat.NatRend, "4040");
+                    if (string.IsNullOrWhiteSpace(consistencia) == false)
                     {
-                        GravarLog.GravarLogSQLeJSON($"[{regEvento.Id}] - [{retorno_}]", "ConsisteNaturezaRendimento");
-                        return $"[{regEvento.Id}] [{retorno_}]";
+                        GravarLog.GravarLogSQLeJSON($"[{regEvento.Id}] - [{consistencia}]", "ConsisteNaturezaRendimento");
+                        return $"[{regEvento.Id}] [{consistencia}]";
                     }
                 }
 
@@ -272,11 +272,11 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4040
                 {
                     foreach (var infopgto in idenat.InfoPgto)
                     {
-                        retorno_ = retornaConsistencias.ConsisteVigenciaNaturezaRendimento(infopgto.DtFG.ToString(), idenat.NatRend, "", "");
-                        if (string.IsNullOrWhiteSpace(retorno_) == false)
+                        consistencia = retornaConsistencias.ConsisteVigenciaNaturezaRendimento(infopgto.DtFG.ToString(), idenat.NatRend, "", "");
+                        if (string.IsNullOrWhiteSpace(consistencia) == false)
                         {
-                            GravarLog.GravarLogSQLeJSON($"[{regEvento.Id}] - [{retorno_}]", "ConsisteDataNotaNaturezaRendimento");
-                            retorno = $"[{regEvento.Id}] [{retorno_}]";
+                            GravarLog.GravarLogSQLeJSON($"[{regEvento.Id}] - [{consistencia}]", "ConsisteDataNotaNaturezaRendimento");
+                            retorno = $"[{regEvento.Id}] [{consistencia}]";
                             break;
                         }
                     }
