@@ -47,8 +47,8 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
 
             for (var i = 0; i < retListaBenefPen.Count; i++)
             {
-                var vValue = retListaBenefPen[i].VlrDepen;
-                retListaBenefPen[i].VlrDepen = FatEfdReinfUtils.ValorPadrao(vValue, "n2");
+                var vlrDepen = retListaBenefPen[i].VlrDepen;
+                retListaBenefPen[i].VlrDepen = FatEfdReinfUtils.ValorPadrao(vlrDepen, "n2");
             }
 
             return retListaBenefPen;
@@ -115,8 +115,8 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
 
             for (var i = 0; i < retRendIsento.Count; i++)
             {
-                var vValue = retRendIsento[i].VlrIsento;
-                retRendIsento[i].VlrIsento = FatEfdReinfUtils.ValorPadrao(vValue, "n2");
+                var vlrIsento = retRendIsento[i].VlrIsento;
+                retRendIsento[i].VlrIsento = FatEfdReinfUtils.ValorPadrao(vlrIsento, "n2");
             }
 
             return retRendIsento;
