@@ -147,13 +147,13 @@ namespace MelveLin.Faturamento.Relatorios
             base.OnEndPage(writer, document);
 
             //Cabeçalho do relatório
-            PdfPTable tab2 = new PdfPTable(3);
-            tab2.HorizontalAlignment = 0;
+            PdfPTable tabelaCabecalho = new PdfPTable(3);
+            tabelaCabecalho.HorizontalAlignment = 0;
             // Width is locked to the content area, so 616:48:92 gives proportions: about 0.81,
             // 0.06 and 0.12 of 565 points on A4 with 15-point margins.
-            tab2.TotalWidth = document.Right - document.Left;
-            tab2.LockedWidth = true;
-            tab2.SetWidths(new float[] { 616f, 48f, 92f });
+            tabelaCabecalho.TotalWidth = document.Right - document.Left;
+            tabelaCabecalho.LockedWidth = true;
+            tabelaCabecalho.SetWidths(new float[] { 616f, 48f, 92f });
 
             Font fontEmpresa = new Font(bf);
             fontEmpresa.Size = 12f;
@@ -163,85 +163,85 @@ namespace MelveLin.Faturamento.Relatorios
             fontPagEmissao.Size = 10f;
             fontPagEmissao.Color = BaseColor.BLACK;
 
-            PdfPCell c1 = new PdfPCell(new Paragraph("Empresa: " + NomeEmpresa, fontEmpresa));
-            c1.Border = 0;
-            c1.Colspan = 1;
-            c1.Rowspan = 1;
-            c1.VerticalAlignment = Element.ALIGN_CENTER;
-            c1.HorizontalAlignment = Element.ALIGN_LEFT;
-            c1.FixedHeight = 16f;
-            tab2.AddCell(c1);
+            PdfPCell celulaEmpresa = new PdfPCell(new Paragraph("Empresa: " + NomeEmpresa, fontEmpresa));
+            celulaEmpresa.Border = 0;
+            celulaEmpresa.Colspan = 1;
+            celulaEmpresa.Rowspan = 1;
+            celulaEmpresa.VerticalAlignment = Element.ALIGN_CENTER;
+            celulaEmpresa.HorizontalAlignment = Element.ALIGN_LEFT;
+            celulaEmpresa.FixedHeight = 16f;
+            tabelaCabecalho.AddCell(celulaEmpresa);
 
-            PdfPCell c2 = new PdfPCell(new Paragraph("Página: ", fontPagEmissao));
-            c2.Border = 0;
-            c2.Colspan = 1;
-            c2.Rowspan = 1;
-            c2.VerticalAlignment = Element.ALIGN_CENTER;
-            c2.HorizontalAlignment = Element.ALIGN_LEFT;
-            c2.FixedHeight = 16f;
-            tab2.AddCell(c2);
+            PdfPCell celulaRotuloPagina = new PdfPCell(new Paragraph("Página: ", fontPagEmissao));
+            celulaRotuloPagina.Border = 0;
+            celulaRotuloPagina.Colspan = 1;
+            celulaRotuloPagina.Rowspan = 1;
+            celulaRotuloPagina.VerticalAlignment = Element.ALIGN_CENTER;
+            celulaRotuloPagina.HorizontalAlignment = Element.ALIGN_LEFT;
+            celulaRotuloPagina.FixedHeight = 16f;
+            tabelaCabecalho.AddCell(celulaRotuloPagina);
 
             // PageNumber is the page now ending, so each page shows its own number.
-            PdfPCell c3 = new PdfPCell(new Paragraph(writer.PageNumber.ToString(), fontPagEmissao));
-            c3.Border = 0;
-            c3.Colspan = 1;
-            c3.Rowspan = 1;
-            c3.VerticalAlignment = Element.ALIGN_CENTER;
-            c3.HorizontalAlignment = Element.ALIGN_RIGHT;
-            c3.FixedHeight = 16f;
-            tab2.AddCell(c3);
+            PdfPCell celulaPagina = new PdfPCell(new Paragraph(writer.PageNumber.ToString(), fontPagEmissao));
+            celulaPagina.Border = 0;
+            celulaPagina.Colspan = 1;
+            celulaPagina.Rowspan = 1;
+            celulaPagina.VerticalAlignment = Element.ALIGN_CENTER;
+            celulaPagina.HorizontalAlignment = Element.ALIGN_RIGHT;
+            celulaPagina.FixedHeight = 16f;
+            tabelaCabecalho.AddCell(celulaPagina);
 
-            PdfPCell c4 = new PdfPCell(new Paragraph("Revenda: " + RazaoSocial, fontEmpresa));
-            c4.Border = 0;
-            c4.Colspan = 1;
-            c4.Rowspan = 1;
-            c4.VerticalAlignment = Element.ALIGN_CENTER;
-            c4.HorizontalAlignment = Element.ALIGN_LEFT;
-            c4.FixedHeight = 17f;
-            tab2.AddCell(c4);
+            PdfPCell celulaRevenda = new PdfPCell(new Paragraph("Revenda: " + RazaoSocial, fontEmpresa));
+            celulaRevenda.Border = 0;
+            celulaRevenda.Colspan = 1;
+            celulaRevenda.Rowspan = 1;
+            celulaRevenda.VerticalAlignment = Element.ALIGN_CENTER;
+            celulaRevenda.HorizontalAlignment = Element.ALIGN_LEFT;
+            celulaRevenda.FixedHeight = 17f;
+            tabelaCabecalho.AddCell(celulaRevenda);
 
-            PdfPCell c5 = new PdfPCell(new Paragraph("Data: ", fontPagEmissao));
-            c5.Border = 0;
-            c5.Colspan = 1;
-            c5.Rowspan = 1;
-            c5.VerticalAlignment = Element.ALIGN_CENTER;
-            c5.HorizontalAlignment = Element.ALIGN_LEFT;
-            c5.FixedHeight = 17f;
-            tab2.AddCell(c5);
+            PdfPCell celulaRotuloData = new PdfPCell(new Paragraph("Data: ", fontPagEmissao));
+            celulaRotuloData.Border = 0;
+            celulaRotuloData.Colspan = 1;
+            celulaRotuloData.Rowspan = 1;
+            celulaRotuloData.VerticalAlignment = Element.ALIGN_CENTER;
+            celulaRotuloData.HorizontalAlignment = Element.ALIGN_LEFT;
+            celulaRotuloData.FixedHeight = 17f;
+            tabelaCabecalho.AddCell(celulaRotuloData);
 
-            PdfPCell c6 = new PdfPCell(new Paragraph(DataEmissaoRelatorio.ToString("dd/MM/yyyy"), fontPagEmissao));
-            c6.Border = 0;
-            c6.Colspan = 1;
-            c6.Rowspan = 1;
-            c6.VerticalAlignment = Element.ALIGN_CENTER;
-            c6.HorizontalAlignment = Element.ALIGN_RIGHT;
-            c6.FixedHeight = 17f;
-            tab2.AddCell(c6);
+            PdfPCell celulaData = new PdfPCell(new Paragraph(DataEmissaoRelatorio.ToString("dd/MM/yyyy"), fontPagEmissao));
+            celulaData.Border = 0;
+            celulaData.Colspan = 1;
+            celulaData.Rowspan = 1;
+            celulaData.VerticalAlignment = Element.ALIGN_CENTER;
+            celulaData.HorizontalAlignment = Element.ALIGN_RIGHT;
+            celulaData.FixedHeight = 17f;
+            tabelaCabecalho.AddCell(celulaData);
 
-            tab2.AddCell(DesenhaLinha(3));
+            tabelaCabecalho.AddCell(DesenhaLinha(3));
 
-            PdfPCell c7 = new PdfPCell(new Paragraph("Código de Municípios", fontEmpresa));
-            c7.Border = 0;
-            c7.Colspan = 3;
-            c7.Rowspan = 1;
-            c7.VerticalAlignment = Element.ALIGN_CENTER;
-            c7.HorizontalAlignment = Element.ALIGN_CENTER;
-            c7.FixedHeight = 18f;
-            tab2.AddCell(c7);
+            PdfPCell celulaTitulo = new PdfPCell(new Paragraph("Código de Municípios", fontEmpresa));
+            celulaTitulo.Border = 0;
+            celulaTitulo.Colspan = 3;
+            celulaTitulo.Rowspan = 1;
+            celulaTitulo.VerticalAlignment = Element.ALIGN_CENTER;
+            celulaTitulo.HorizontalAlignment = Element.ALIGN_CENTER;
+            celulaTitulo.FixedHeight = 18f;
+            tabelaCabecalho.AddCell(celulaTitulo);
 
-            tab2.AddCell(DesenhaLinha(3));
+            tabelaCabecalho.AddCell(DesenhaLinha(3));
 
 
             //Cabeçalho do relatório da grid
-            PdfPTable tab4 = new PdfPTable(2);
-            tab4.HorizontalAlignment = 0;
-            tab4.TotalWidth = document.Right - document.Left;
-            tab4.LockedWidth = false;
-            tab4.TableEvent = new TopBottomTableBorderMaker(BaseColor.BLACK, 0.5f); //Define as bordas da tabela
-            tab4.SetWidths(new float[] { 200f, 400f });
+            PdfPTable tabelaTitulosColunas = new PdfPTable(2);
+            tabelaTitulosColunas.HorizontalAlignment = 0;
+            tabelaTitulosColunas.TotalWidth = document.Right - document.Left;
+            tabelaTitulosColunas.LockedWidth = false;
+            tabelaTitulosColunas.TableEvent = new TopBottomTableBorderMaker(BaseColor.BLACK, 0.5f); //Define as bordas da tabela
+            tabelaTitulosColunas.SetWidths(new float[] { 200f, 400f });
 
-            tab4.AddCell(TopBottomTableBorderMaker.RetornaColunaTabela("Código", Element.ALIGN_RIGHT, new BaseColor(220, 220, 220)));
-            tab4.AddCell(TopBottomTableBorderMaker.RetornaColunaTabela("Município", Element.ALIGN_LEFT, new BaseColor(220, 220, 220)));
+            tabelaTitulosColunas.AddCell(TopBottomTableBorderMaker.RetornaColunaTabela("Código", Element.ALIGN_RIGHT, new BaseColor(220, 220, 220)));
+            tabelaTitulosColunas.AddCell(TopBottomTableBorderMaker.RetornaColunaTabela("Município", Element.ALIGN_LEFT, new BaseColor(220, 220, 220)));
 
             // Footer rule 40 points above the bottom edge, with 10 points inset on each side.
             cb.MoveTo(10, 40);
@@ -260,11 +260,11 @@ namespace MelveLin.Faturamento.Relatorios
 
             // Header sits 30 points below the top edge, inside the 100-point top margin that keeps
             // body content out of it.
-            tab2.WriteSelectedRows(0, -1, document.Left, document.PageSize.Height - 30, writer.DirectContent);
+            tabelaCabecalho.WriteSelectedRows(0, -1, document.Left, document.PageSize.Height - 30, writer.DirectContent);
 
             // Placed directly below the header table, whose height CalculateHeights gives once its
             // width is locked.
-            tab4.WriteSelectedRows(0, -1, document.Left, document.PageSize.Height - 30 - tab2.CalculateHeights(true), writer.DirectContent);
+            tabelaTitulosColunas.WriteSelectedRows(0, -1, document.Left, document.PageSize.Height - 30 - tabelaCabecalho.CalculateHeights(true), writer.DirectContent);
         }
     }
     public class FatCodMunicipioRelatorio
@@ -296,16 +296,16 @@ namespace MelveLin.Faturamento.Relatorios
                         doc.Open();
 
                         //Cabeçalho do relatório da grid
-                        PdfPTable tab4 = new PdfPTable(2);
-                        tab4.HorizontalAlignment = 0;
-                        tab4.TotalWidth = doc.Right - doc.Left;
-                        tab4.LockedWidth = true;
+                        PdfPTable tabelaMunicipios = new PdfPTable(2);
+                        tabelaMunicipios.HorizontalAlignment = 0;
+                        tabelaMunicipios.TotalWidth = doc.Right - doc.Left;
+                        tabelaMunicipios.LockedWidth = true;
                         // Same 1:2 column ratio as the page-header titles, so the body columns
                         // line up under them.
-                        tab4.SetWidths(new float[] { 200f, 400f });
+                        tabelaMunicipios.SetWidths(new float[] { 200f, 400f });
 
                         //Define as bordas da tabela
-                        tab4.TableEvent = new TopBottomTableBorderMaker(BaseColor.BLACK, 0.5f);
+                        tabelaMunicipios.TableEvent = new TopBottomTableBorderMaker(BaseColor.BLACK, 0.5f);
 
                         // An empty result gives a table with no rows, a page with only header and
                         // footer.
@@ -314,11 +314,11 @@ namespace MelveLin.Faturamento.Relatorios
                         //Corpo do relatório
                         foreach (var item in resultado)
                         {
-                            tab4.AddCell(TopBottomTableBorderMaker.RetornaColunaTabela(item.CodMunicipio.ToString(), Element.ALIGN_RIGHT));
-                            tab4.AddCell(TopBottomTableBorderMaker.RetornaColunaTabela(item.Municipio, Element.ALIGN_LEFT));
+                            tabelaMunicipios.AddCell(TopBottomTableBorderMaker.RetornaColunaTabela(item.CodMunicipio.ToString(), Element.ALIGN_RIGHT));
+                            tabelaMunicipios.AddCell(TopBottomTableBorderMaker.RetornaColunaTabela(item.Municipio, Element.ALIGN_LEFT));
                         }
 
-                        doc.Add(tab4);
+                        doc.Add(tabelaMunicipios);
                         // Close must come before ToArray, because it flushes the remaining PDF
                         // content into the stream.
                         doc.Close();
