@@ -65,10 +65,10 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
                         // TotalWidth.
                         tabela.SetWidths(new float[] { 25f, 325f, 70f, 70f, 75f });
 
-                        Font F1 = new Font();
-                        F1.Size = 7;
-                        var f2 = new Font();
-                        f2.Size = 8;
+                        Font fonteItens = new Font();
+                        fonteItens.Size = 7;
+                        var fonteTexto = new Font();
+                        fonteTexto.Size = 8;
 
                         PdfPCell Celula;
                         PdfPCell CelulaBranco;
@@ -124,13 +124,13 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
                                 CelulaC.BorderWidthBottom = 0f;
                                 CelulaC.FixedHeight = 15;
 
-                                PdfPCell cellBranco2 = new PdfPCell(new Paragraph());
-                                cellBranco2.Border = 0;
-                                cellBranco2.FixedHeight = 15;
+                                PdfPCell celulaEspaco = new PdfPCell(new Paragraph());
+                                celulaEspaco.Border = 0;
+                                celulaEspaco.FixedHeight = 15;
 
 
-                                tabela.AddCell(cellBranco2);
-                                tabela.AddCell(cellBranco2);
+                                tabela.AddCell(celulaEspaco);
+                                tabela.AddCell(celulaEspaco);
                                 tabela.AddCell(CelulaA);
                                 tabela.AddCell(CelulaB);
                                 tabela.AddCell(CelulaC);
@@ -215,11 +215,11 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
 
                             // Session title row, with the letter in the first column and the
                             // description in the second.
-                            Celula = new PdfPCell(new Paragraph(Sessoes.SessaoId, f2));
+                            Celula = new PdfPCell(new Paragraph(Sessoes.SessaoId, fonteTexto));
                             Celula.Border = 0;
                             Celula.HorizontalAlignment = 1;
                             Celula.FixedHeight = 15;
-                            CelulaBranco = new PdfPCell(new Paragraph(Sessoes.SessaoDescricao, f2));
+                            CelulaBranco = new PdfPCell(new Paragraph(Sessoes.SessaoDescricao, fonteTexto));
                             CelulaBranco.Border = 0;
                             CelulaBranco.FixedHeight = 15;
 
@@ -308,7 +308,7 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
                                         // The question number goes on the first wrapped line only.
                                         // Later lines get an empty number cell.
                                         if (QuantidadeLinha == 1)
-                                            Celula = new PdfPCell(new Paragraph(Perguntas.Numero.ToString(), F1));
+                                            Celula = new PdfPCell(new Paragraph(Perguntas.Numero.ToString(), fonteItens));
                                         else
                                             Celula = new PdfPCell(new Paragraph());
 
@@ -316,7 +316,7 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
                                         Celula.HorizontalAlignment = 1;
                                         Celula.FixedHeight = 15;
 
-                                        CelulaBranco = new PdfPCell(new Paragraph(item, F1));
+                                        CelulaBranco = new PdfPCell(new Paragraph(item, fonteItens));
                                         CelulaBranco.Border = 0;
                                         CelulaBranco.Colspan = 4;
                                         CelulaBranco.FixedHeight = 15;
@@ -361,7 +361,7 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
                                     else
                                     {
                                         if (QuantidadeLinha == 1)
-                                            Celula = new PdfPCell(new Paragraph(Perguntas.Numero.ToString(), F1));
+                                            Celula = new PdfPCell(new Paragraph(Perguntas.Numero.ToString(), fonteItens));
                                         else
                                             Celula = new PdfPCell(new Paragraph());
 
@@ -369,7 +369,7 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
                                         Celula.HorizontalAlignment = 1;
                                         Celula.FixedHeight = 15;
 
-                                        CelulaBranco = new PdfPCell(new Paragraph(item, F1));
+                                        CelulaBranco = new PdfPCell(new Paragraph(item, fonteItens));
                                         CelulaBranco.Border = 0;
                                         CelulaBranco.FixedHeight = 15;
 
@@ -394,15 +394,15 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
                                                 switch (aux.Posicao)
                                                 {
                                                     case 1:
-                                                        Celula1 = new PdfPCell(new Paragraph(aux.Texto, F1));
+                                                        Celula1 = new PdfPCell(new Paragraph(aux.Texto, fonteItens));
                                                         Celula1.FixedHeight = 15;
                                                         break;
                                                     case 2:
-                                                        Celula2 = new PdfPCell(new Paragraph(aux.Texto, F1));
+                                                        Celula2 = new PdfPCell(new Paragraph(aux.Texto, fonteItens));
                                                         Celula2.FixedHeight = 15;
                                                         break;
                                                     case 3:
-                                                        Celula3 = new PdfPCell(new Paragraph(aux.Texto, F1));
+                                                        Celula3 = new PdfPCell(new Paragraph(aux.Texto, fonteItens));
                                                         Celula3.FixedHeight = 15;
                                                         break;
                                                 }
@@ -482,7 +482,7 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
 
 
                         // The refusal line spans the number and text columns (colspan 2).
-                        Celula = new PdfPCell(new Paragraph("[     ] Cliente se recusou a receber as informações contidas neste formulário", f2));
+                        Celula = new PdfPCell(new Paragraph("[     ] Cliente se recusou a receber as informações contidas neste formulário", fonteTexto));
                         Celula.Colspan = 2;
                         Celula.Border = 0;
                         Celula.FixedHeight = 15;
@@ -531,7 +531,7 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
                         Table.SetWidths(new float[] { 282f, 282f });
 
 
-                        Celula = new PdfPCell(new Paragraph("_________________________________________________", f2));
+                        Celula = new PdfPCell(new Paragraph("_________________________________________________", fonteTexto));
                         Celula.HorizontalAlignment = 1;
                         Celula.Border = 0;
 
@@ -542,17 +542,17 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
                         Table.AddCell(cellBranco);
                         Table.AddCell(cellBranco);
 
-                        Celula = new PdfPCell(new Paragraph("Nome: ___________________________________________", f2));
+                        Celula = new PdfPCell(new Paragraph("Nome: ___________________________________________", fonteTexto));
                         Celula.HorizontalAlignment = 1;
                         Celula.Border = 0;
 
                         Table.AddCell(Celula);
                         Table.AddCell(Celula);
 
-                        Celula = new PdfPCell(new Paragraph("Preparador/Entregador Técnico", f2));
+                        Celula = new PdfPCell(new Paragraph("Preparador/Entregador Técnico", fonteTexto));
                         Celula.HorizontalAlignment = 1;
                         Celula.Border = 0;
-                        CelulaC = new PdfPCell(new Paragraph("Entregador/Consultor", f2));
+                        CelulaC = new PdfPCell(new Paragraph("Entregador/Consultor", fonteTexto));
                         CelulaC.HorizontalAlignment = 1;
                         CelulaC.Border = 0;
 
@@ -581,7 +581,7 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
                         Table.SetWidths(new float[] { 282f, 282f });
 
                         // Spans both columns. The four blanks after it make two empty rows.
-                        Celula = new PdfPCell(new Paragraph("OBSERVAÇÕES:____________________________________________________________________________________________________", f2));
+                        Celula = new PdfPCell(new Paragraph("OBSERVAÇÕES:____________________________________________________________________________________________________", fonteTexto));
                         Celula.Colspan = 2;
                         Celula.HorizontalAlignment = 1;
                         Celula.Border = 0;
@@ -593,7 +593,7 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
                         Table.AddCell(cellBranco);
                         Table.AddCell(cellBranco);
 
-                        Celula = new PdfPCell(new Paragraph("_________________________________________________", f2));
+                        Celula = new PdfPCell(new Paragraph("_________________________________________________", fonteTexto));
                         Celula.HorizontalAlignment = 1;
                         Celula.Border = 0;
 
@@ -617,20 +617,20 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
 
                         // Null names become empty strings so the cells can still be built and the
                         // rows keep their height.
-                        Celula = new PdfPCell(new Paragraph(_model.Consultor ?? string.Empty, f2));
+                        Celula = new PdfPCell(new Paragraph(_model.Consultor ?? string.Empty, fonteTexto));
                         Celula.HorizontalAlignment = 1;
                         Celula.Border = 0;
-                        CelulaC = new PdfPCell(new Paragraph(_model.Cliente ?? string.Empty, f2));
+                        CelulaC = new PdfPCell(new Paragraph(_model.Cliente ?? string.Empty, fonteTexto));
                         CelulaC.HorizontalAlignment = 1;
                         CelulaC.Border = 0;
 
                         Table.AddCell(Celula);
                         Table.AddCell(CelulaC);
 
-                        Celula = new PdfPCell(new Paragraph("Consultor de Vendas", f2));
+                        Celula = new PdfPCell(new Paragraph("Consultor de Vendas", fonteTexto));
                         Celula.HorizontalAlignment = 1;
                         Celula.Border = 0;
-                        CelulaC = new PdfPCell(new Paragraph("Cliente", f2));
+                        CelulaC = new PdfPCell(new Paragraph("Cliente", fonteTexto));
                         CelulaC.HorizontalAlignment = 1;
                         CelulaC.Border = 0;
 
@@ -832,17 +832,17 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
 
                         // Questions are ordered by ORDEM, and ORDEM becomes the printed number, so
                         // it must parse as an int.
-                        var ds2 = Conexao.GetInstance().GetData(sql).Tables[0];
+                        var perguntasTabela = Conexao.GetInstance().GetData(sql).Tables[0];
 
-                        foreach (DataRow row2 in ds2.Rows)
+                        foreach (DataRow linhaPergunta in perguntasTabela.Rows)
                         {
                             pergunta = new CheckListEntregaTecnicaPergunta();
-                            pergunta.Numero = int.Parse(row2["ORDEM"].ToString());
-                            pergunta.Pergunta = row2["DES_CHECKLIST"].ToString();
+                            pergunta.Numero = int.Parse(linhaPergunta["ORDEM"].ToString());
+                            pergunta.Pergunta = linhaPergunta["DES_CHECKLIST"].ToString();
                             pergunta.Respostas = new List<CheckListEntregaTecnicaResposta>();
                             // Only items with ISCHECK "S" get answer options. Other items print
                             // with empty answer columns.
-                            if (row2["ISCHECK"].ToString() == "S")
+                            if (linhaPergunta["ISCHECK"].ToString() == "S")
                             {
                                 sql = @$"select VLVIA.ALTERNATIVA,
                                             VCLA.DESCRICAO
@@ -851,20 +851,20 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
                                       where VLVIA.EMPRESA = {Empresa}
                                         and VLVIA.REVENDA = {Revenda}
                                         and VLVIA.LISTA_VERIFICACAO = {row["LISTA_VERIFICACAO"].ToString()}
-                                        and VLVIA.CHECKLIST = {row2["CHECKLIST"].ToString()}
+                                        and VLVIA.CHECKLIST = {linhaPergunta["CHECKLIST"].ToString()}
                                       order by ALTERNATIVA";
 
-                                DataSet ds3 = Conexao.GetInstance().GetData(sql);
+                                DataSet respostasDados = Conexao.GetInstance().GetData(sql);
 
                                 // Configured alternatives fill positions 1 and 2 only. The loop
                                 // stops once two have been added.
                                 posicao = 1;
 
-                                foreach (DataRow row3 in ds3.Tables[0].Rows)
+                                foreach (DataRow linhaResposta in respostasDados.Tables[0].Rows)
                                 {
                                     resposta = new CheckListEntregaTecnicaResposta();
                                     resposta.Posicao = posicao;
-                                    resposta.Texto = "[   ] " + row3["DESCRICAO"].ToString();
+                                    resposta.Texto = "[   ] " + linhaResposta["DESCRICAO"].ToString();
                                     pergunta.Respostas.Add(resposta);
                                     posicao++;
                                     if (posicao > 2)
@@ -875,18 +875,18 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
 
                                 // DELIVERY, when set, is the third option. It always goes in
                                 // position 3.
-                                if (!string.IsNullOrEmpty(row2["DELIVERY"].ToString()))
+                                if (!string.IsNullOrEmpty(linhaPergunta["DELIVERY"].ToString()))
                                 {
                                     resposta = new CheckListEntregaTecnicaResposta();
                                     resposta.Posicao = 3;
-                                    resposta.Texto = "[   ] " + row2["DELIVERY"].ToString();
+                                    resposta.Texto = "[   ] " + linhaPergunta["DELIVERY"].ToString();
                                     pergunta.Respostas.Add(resposta);
                                 }
 
                             }
                             // The session's IsCheck is overwritten by each item, so the last item
                             // decides whether the whole session prints as tips ("N").
-                            Sessao.IsCheck = row2["ISCHECK"].ToString();
+                            Sessao.IsCheck = linhaPergunta["ISCHECK"].ToString();
                             Sessao.Perguntas.Add(pergunta);
                         }
 
@@ -914,34 +914,34 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
             CheckListEntregaTecnicaPergunta pergunta;
 
             //Resposta1
-            CheckListEntregaTecnicaResposta resposta1 = new CheckListEntregaTecnicaResposta();
-            resposta1.Posicao = 1;
-            resposta1.Texto = "[   ] CONFERIDO";
+            CheckListEntregaTecnicaResposta respostaConferido = new CheckListEntregaTecnicaResposta();
+            respostaConferido.Posicao = 1;
+            respostaConferido.Texto = "[   ] CONFERIDO";
 
             //Resposta2
-            CheckListEntregaTecnicaResposta resposta2 = new CheckListEntregaTecnicaResposta();
-            resposta2.Posicao = 2;
-            resposta2.Texto = "[   ] NÃO SE APLICA";
+            CheckListEntregaTecnicaResposta respostaNaoSeAplica = new CheckListEntregaTecnicaResposta();
+            respostaNaoSeAplica.Posicao = 2;
+            respostaNaoSeAplica.Texto = "[   ] NÃO SE APLICA";
 
             //Resposta3
-            CheckListEntregaTecnicaResposta resposta3 = new CheckListEntregaTecnicaResposta();
-            resposta3.Posicao = 3;
-            resposta3.Texto = "[   ] ENTREGUE";
+            CheckListEntregaTecnicaResposta respostaEntregue = new CheckListEntregaTecnicaResposta();
+            respostaEntregue.Posicao = 3;
+            respostaEntregue.Texto = "[   ] ENTREGUE";
 
-            // resposta3, resposta4 and resposta5 all use position 3, the third column. Each
-            // question uses only one of them.
-            CheckListEntregaTecnicaResposta resposta4 = new CheckListEntregaTecnicaResposta();
-            resposta4.Posicao = 3;
-            resposta4.Texto = "[   ] ORIENTADO";
+            // respostaEntregue, respostaOrientado and respostaDemonstrado all use position 3, the
+            // third column. Each question uses only one of them.
+            CheckListEntregaTecnicaResposta respostaOrientado = new CheckListEntregaTecnicaResposta();
+            respostaOrientado.Posicao = 3;
+            respostaOrientado.Texto = "[   ] ORIENTADO";
 
-            CheckListEntregaTecnicaResposta resposta5 = new CheckListEntregaTecnicaResposta();
-            resposta5.Posicao = 3;
-            resposta5.Texto = "[   ] DEMONSTRADO";
+            CheckListEntregaTecnicaResposta respostaDemonstrado = new CheckListEntregaTecnicaResposta();
+            respostaDemonstrado.Posicao = 3;
+            respostaDemonstrado.Texto = "[   ] DEMONSTRADO";
 
             // Shared answer set: CONFERIDO, NÃO SE APLICA and DEMONSTRADO, in columns 1 to 3.
-            respostas.Add(resposta1);
-            respostas.Add(resposta2);
-            respostas.Add(resposta5);
+            respostas.Add(respostaConferido);
+            respostas.Add(respostaNaoSeAplica);
+            respostas.Add(respostaDemonstrado);
 
 
             /*****************************A - DOCUMENTAÇÃO*****************************************/
@@ -956,21 +956,21 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
             pergunta.Respostas = new List<CheckListEntregaTecnicaResposta>();
             // Documentation items have only the third-column option. The first two columns stay
             // empty.
-            pergunta.Respostas.Add(resposta3);
+            pergunta.Respostas.Add(respostaEntregue);
             Sessao.Perguntas.Add(pergunta);
 
             pergunta = new CheckListEntregaTecnicaPergunta();
             pergunta.Numero = 2;
             pergunta.Pergunta = "ENTREGA DA CHAVE RESERVA";
             pergunta.Respostas = new List<CheckListEntregaTecnicaResposta>();
-            pergunta.Respostas.Add(resposta3);
+            pergunta.Respostas.Add(respostaEntregue);
             Sessao.Perguntas.Add(pergunta);
 
             pergunta = new CheckListEntregaTecnicaPergunta();
             pergunta.Numero = 3;
             pergunta.Pergunta = "ENTREGA DA DOCUMENTAÇÃO / PLACA";
             pergunta.Respostas = new List<CheckListEntregaTecnicaResposta>();
-            pergunta.Respostas.Add(resposta3);
+            pergunta.Respostas.Add(respostaEntregue);
             Sessao.Perguntas.Add(pergunta);
 
             result.Sessoes.Add(Sessao);
@@ -987,35 +987,35 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
             pergunta.Pergunta = "TEMPO DE GARANTIA E PLANO DE MANUTENÇÃO (MANUTENÇÃO A CADA 10.000km ou 12 MESES)";
             pergunta.Respostas = new List<CheckListEntregaTecnicaResposta>();
             // Warranty and safety items use ORIENTADO in the third column only.
-            pergunta.Respostas.Add(resposta4);
+            pergunta.Respostas.Add(respostaOrientado);
             Sessao.Perguntas.Add(pergunta);
 
             pergunta = new CheckListEntregaTecnicaPergunta();
             pergunta.Numero = 2;
             pergunta.Pergunta = "SE SW4 V6 GASOLINA, OU CONDIÇÃO SEVERA, ORIENTAR AS TROCAS DE ÓLEO A CADA 5.000KM";
             pergunta.Respostas = new List<CheckListEntregaTecnicaResposta>();
-            pergunta.Respostas.Add(resposta4);
+            pergunta.Respostas.Add(respostaOrientado);
             Sessao.Perguntas.Add(pergunta);
 
             pergunta = new CheckListEntregaTecnicaPergunta();
             pergunta.Numero = 3;
             pergunta.Pergunta = "CONDIÇÕES DE COBERTURA E ITENS NÃO COBERTOS PELA GARANTIA (ITENS DE DESGASTE, BATERIA, USO SEVERO)";
             pergunta.Respostas = new List<CheckListEntregaTecnicaResposta>();
-            pergunta.Respostas.Add(resposta4);
+            pergunta.Respostas.Add(respostaOrientado);
             Sessao.Perguntas.Add(pergunta);
 
             pergunta = new CheckListEntregaTecnicaPergunta();
             pergunta.Numero = 4;
             pergunta.Pergunta = "APRESENTAÇÃO DO PÓS-VENDA E SISTEMA DE AGENDAMENTO";
             pergunta.Respostas = new List<CheckListEntregaTecnicaResposta>();
-            pergunta.Respostas.Add(resposta4);
+            pergunta.Respostas.Add(respostaOrientado);
             Sessao.Perguntas.Add(pergunta);
 
             pergunta = new CheckListEntregaTecnicaPergunta();
             pergunta.Numero = 5;
             pergunta.Pergunta = "ASSISTÊNCIA 24 HORAS SELROZO (NÚMERO, CONDIÇÕES GERAIS E VEÍCULO RESERVA)";
             pergunta.Respostas = new List<CheckListEntregaTecnicaResposta>();
-            pergunta.Respostas.Add(resposta4);
+            pergunta.Respostas.Add(respostaOrientado);
             Sessao.Perguntas.Add(pergunta);
 
             result.Sessoes.Add(Sessao);
@@ -1031,49 +1031,49 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
             pergunta.Numero = 1;
             pergunta.Pergunta = "RECOMENDAR EXPRESSAMENTE A LEITURA DO CAPÍTULO DE SEGURANÇA NO MANUAL DO PROPRIETÁRIO";
             pergunta.Respostas = new List<CheckListEntregaTecnicaResposta>();
-            pergunta.Respostas.Add(resposta4);
+            pergunta.Respostas.Add(respostaOrientado);
             Sessao.Perguntas.Add(pergunta);
 
             pergunta = new CheckListEntregaTecnicaPergunta();
             pergunta.Numero = 2;
             pergunta.Pergunta = "FIXAÇÃO DO TAPETE DO MOTORISTA E ENTREGA DO INFORMATIVO DE SEGURANÇA";
             pergunta.Respostas = new List<CheckListEntregaTecnicaResposta>();
-            pergunta.Respostas.Add(resposta4);
+            pergunta.Respostas.Add(respostaOrientado);
             Sessao.Perguntas.Add(pergunta);
 
             pergunta = new CheckListEntregaTecnicaPergunta();
             pergunta.Numero = 3;
             pergunta.Pergunta = "FUNCIONAMENTO DO SISTEMA DE FREIO ABS";
             pergunta.Respostas = new List<CheckListEntregaTecnicaResposta>();
-            pergunta.Respostas.Add(resposta4);
+            pergunta.Respostas.Add(respostaOrientado);
             Sessao.Perguntas.Add(pergunta);
 
             pergunta = new CheckListEntregaTecnicaPergunta();
             pergunta.Numero = 4;
             pergunta.Pergunta = "FUNCIONAMENTO DO SISTEMA DE AIRBAGS E CONDIÇÕES ESPECÍFICAS PARA DEFLAGRAÇÃO OU NÃO";
             pergunta.Respostas = new List<CheckListEntregaTecnicaResposta>();
-            pergunta.Respostas.Add(resposta4);
+            pergunta.Respostas.Add(respostaOrientado);
             Sessao.Perguntas.Add(pergunta);
 
             pergunta = new CheckListEntregaTecnicaPergunta();
             pergunta.Numero = 5;
             pergunta.Pergunta = "A PRESENÇA DE AIRBAGS NÃO ELIMINA A NECESSIDADE DE UTILIZAÇÃO DOS CINTOS DE SEGURANÇA";
             pergunta.Respostas = new List<CheckListEntregaTecnicaResposta>();
-            pergunta.Respostas.Add(resposta4);
+            pergunta.Respostas.Add(respostaOrientado);
             Sessao.Perguntas.Add(pergunta);
 
             pergunta = new CheckListEntregaTecnicaPergunta();
             pergunta.Numero = 6;
             pergunta.Pergunta = "DEMONSTRAR A CORRETA UTILIZAÇÃO DOS CINTOS DE SEGURANÇA (NÃO TORCER E NÃO DEIXAR COM FOLGA QUANDO AFIVELADO) E TRAVAMENTO DOS CINTOS DE SEGURANÇA INCLUINDO BANCOS TRASEIROS (TENSOR)";
             pergunta.Respostas = new List<CheckListEntregaTecnicaResposta>();
-            pergunta.Respostas.Add(resposta4);
+            pergunta.Respostas.Add(respostaOrientado);
             Sessao.Perguntas.Add(pergunta);
 
             pergunta = new CheckListEntregaTecnicaPergunta();
             pergunta.Numero = 7;
             pergunta.Pergunta = "DEMONSTRAR A FUNÇÃO \"ARL\" PARA TRAVAMENTO DE BASE DE ASSENTOS PARA CRIANÇAS";
             pergunta.Respostas = new List<CheckListEntregaTecnicaResposta>();
-            pergunta.Respostas.Add(resposta4);
+            pergunta.Respostas.Add(respostaOrientado);
             Sessao.Perguntas.Add(pergunta);
 
 
@@ -1280,9 +1280,9 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
             pergunta.Respostas = new List<CheckListEntregaTecnicaResposta>();
             // Only this item differs in section F. It uses ORIENTADO instead of DEMONSTRADO in the
             // third column, built as a separate list so the shared one is unchanged.
-            pergunta.Respostas.Add(resposta1);
-            pergunta.Respostas.Add(resposta2);
-            pergunta.Respostas.Add(resposta4);
+            pergunta.Respostas.Add(respostaConferido);
+            pergunta.Respostas.Add(respostaNaoSeAplica);
+            pergunta.Respostas.Add(respostaOrientado);
             Sessao.Perguntas.Add(pergunta);
 
             pergunta = new CheckListEntregaTecnicaPergunta();
