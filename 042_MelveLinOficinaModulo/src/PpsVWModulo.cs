@@ -138,11 +138,11 @@ namespace MelveLin.Oficina.Modulo
                 return  "{'resposta': { 'Message': 'Empresa / Revenda não encontrado'}}";
             }
 
-            var obj2 = new Dictionary<string, object>();
+            var corpoRequisicao = new Dictionary<string, object>();
 
-            obj2.Add("vw_user", dataSet.Tables[0].Rows[0]["vw_user"].ToString());
-            obj2.Add("vw_password", dataSet.Tables[0].Rows[0]["vw_password"].ToString());
-            obj2.Add("chassi", dados.chassi.ToString()); 
+            corpoRequisicao.Add("vw_user", dataSet.Tables[0].Rows[0]["vw_user"].ToString());
+            corpoRequisicao.Add("vw_password", dataSet.Tables[0].Rows[0]["vw_password"].ToString());
+            corpoRequisicao.Add("chassi", dados.chassi.ToString()); 
 
             // The base address starts as the homologation host. Only homolog == false switches it
             // to the production gateway, and the action path is the same in both cases.
@@ -156,7 +156,7 @@ namespace MelveLin.Oficina.Modulo
 
             // Blocks on the asynchronous Post through Result, so the calling thread waits for the
             // HTTP round trip.
-            return request.Post(action, obj2).Result;
+            return request.Post(action, corpoRequisicao).Result;
         }
 
         /// <summary>
