@@ -272,8 +272,8 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                 PdfPCell bairro_lugacliente = new PdfPCell(new Phrase(new Phrase(new Paragraph("Bairro: " + Model.Cliente.Bairro, Font))));
                 bairro_lugacliente.Border = 0;
 
-                PdfPCell bairro_lugacliente2 = new PdfPCell(new Phrase(new Phrase(new Paragraph("Compl.: " + Model.Cliente.Complemento, Font))));
-                bairro_lugacliente2.Border = 0;
+                PdfPCell complemento_lugacliente = new PdfPCell(new Phrase(new Phrase(new Paragraph("Compl.: " + Model.Cliente.Complemento, Font))));
+                complemento_lugacliente.Border = 0;
 
                 PdfPCell cidade_faturamento = new PdfPCell(new Phrase(new Phrase(new Paragraph("Tel. Cel.: " + ((Model.Cliente.DddCelular > 0) ? Model.Cliente.DddCelular.ToString() : "")
                                                                                  + " - " + ((Model.Cliente.Celular > 0) ? Model.Cliente.Celular.ToString("#####-####") : ""), Font))));
@@ -284,7 +284,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
 
                 TableCliente2.AddCell(bairro_lugacliente);
-                TableCliente2.AddCell(bairro_lugacliente2);
+                TableCliente2.AddCell(complemento_lugacliente);
                 TableCliente2.AddCell(cidade_faturamento);
                 TableCliente2.AddCell(rg_ie);
 
@@ -506,29 +506,29 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                 SolicitacaoServ.LockedWidth = true;
                                 SolicitacaoServ.SetWidths(new int[] { 25, 80, 215, 60, 60, 60, 70 });
 
-                                PdfPCell cell = new PdfPCell(new Phrase(new Phrase(new Paragraph("Item", Font))));
-                                cell.BorderWidthTop = 0;
-                                cell.BorderWidthBottom = 1;
-                                cell.BorderWidthLeft = 1;
-                                cell.BorderWidthRight = 1;
+                                PdfPCell cabecalhoItem = new PdfPCell(new Phrase(new Phrase(new Paragraph("Item", Font))));
+                                cabecalhoItem.BorderWidthTop = 0;
+                                cabecalhoItem.BorderWidthBottom = 1;
+                                cabecalhoItem.BorderWidthLeft = 1;
+                                cabecalhoItem.BorderWidthRight = 1;
 
-                                cell.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
+                                cabecalhoItem.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
 
-                                PdfPCell cell_1 = new PdfPCell(new Phrase(new Phrase(new Paragraph("Código do Serviço", Font))));
-                                cell_1.BorderWidthTop = 0;
-                                cell_1.BorderWidthBottom = 1;
-                                cell_1.BorderWidthLeft = 0;
-                                cell_1.BorderWidthRight = 1;
+                                PdfPCell cabecalhoCodigo = new PdfPCell(new Phrase(new Phrase(new Paragraph("Código do Serviço", Font))));
+                                cabecalhoCodigo.BorderWidthTop = 0;
+                                cabecalhoCodigo.BorderWidthBottom = 1;
+                                cabecalhoCodigo.BorderWidthLeft = 0;
+                                cabecalhoCodigo.BorderWidthRight = 1;
 
-                                cell_1.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
+                                cabecalhoCodigo.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
 
-                                PdfPCell cell_2 = new PdfPCell(new Phrase(new Phrase(new Paragraph("Descrição do Serviço", Font))));
-                                cell_2.BorderWidthTop = 0;
-                                cell_2.BorderWidthBottom = 1;
-                                cell_2.BorderWidthLeft = 0;
-                                cell_2.BorderWidthRight = 1;
+                                PdfPCell cabecalhoDescricao = new PdfPCell(new Phrase(new Phrase(new Paragraph("Descrição do Serviço", Font))));
+                                cabecalhoDescricao.BorderWidthTop = 0;
+                                cabecalhoDescricao.BorderWidthBottom = 1;
+                                cabecalhoDescricao.BorderWidthLeft = 0;
+                                cabecalhoDescricao.BorderWidthRight = 1;
 
-                                cell_2.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
+                                cabecalhoDescricao.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
 
                                 PdfPCell tempo_padrao = new PdfPCell(new Phrase(new Phrase(new Paragraph("Tempo Padrão", Font))));
                                 tempo_padrao.BorderWidthTop = 0;
@@ -563,9 +563,9 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                 vtot_padrao.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
 
                                 //Aqui eu adiciono na tabela as celulas especificadas acima...
-                                SolicitacaoServ.AddCell(cell);
-                                SolicitacaoServ.AddCell(cell_1);
-                                SolicitacaoServ.AddCell(cell_2);
+                                SolicitacaoServ.AddCell(cabecalhoItem);
+                                SolicitacaoServ.AddCell(cabecalhoCodigo);
+                                SolicitacaoServ.AddCell(cabecalhoDescricao);
                                 SolicitacaoServ.AddCell(tempo_padrao);
                                 SolicitacaoServ.AddCell(valor_unit);
                                 SolicitacaoServ.AddCell(valor_desc);
@@ -576,16 +576,16 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
                                 // Each service is added as its own one-row table. The page-break
                                 // check can therefore run between rows.
-                                foreach (var item1 in item.ServicosSolicitacao)
+                                foreach (var servicoSolicitacao in item.ServicosSolicitacao)
                                 {
-                                    PdfPTable s = new PdfPTable(7);
-                                    s.HorizontalAlignment = 0;
-                                    s.TotalWidth = 570F;
-                                    s.LockedWidth = true;
-                                    s.SetWidths(new int[] { 25, 80, 215, 60, 60, 60, 70 });
+                                    PdfPTable linhaServico = new PdfPTable(7);
+                                    linhaServico.HorizontalAlignment = 0;
+                                    linhaServico.TotalWidth = 570F;
+                                    linhaServico.LockedWidth = true;
+                                    linhaServico.SetWidths(new int[] { 25, 80, 215, 60, 60, 60, 70 });
 
-                                    var t_item = item1.Item;
-                                    PdfPCell item_ = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_item.ToString(), Font))));
+                                    var numeroItem = servicoSolicitacao.Item;
+                                    PdfPCell item_ = new PdfPCell(new Phrase(new Phrase(new Paragraph(numeroItem.ToString(), Font))));
                                     item_.BorderWidthTop = 0;
                                     item_.BorderWidthBottom = 1;
                                     item_.BorderWidthLeft = 1;
@@ -593,7 +593,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                     item_.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
                                     item_.FixedHeight = 15;
 
-                                    PdfPCell codigo_ = new PdfPCell(new Phrase(new Phrase(new Paragraph(item1.CodServico, Font))));
+                                    PdfPCell codigo_ = new PdfPCell(new Phrase(new Phrase(new Paragraph(servicoSolicitacao.CodServico, Font))));
                                     codigo_.BorderWidthTop = 0;
                                     codigo_.BorderWidthBottom = 1;
                                     codigo_.BorderWidthLeft = 0;
@@ -601,7 +601,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                     codigo_.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
                                     codigo_.FixedHeight = 15;
 
-                                    PdfPCell descricao_ = new PdfPCell(new Phrase(new Phrase(new Paragraph(item1.DesServico, Font))));
+                                    PdfPCell descricao_ = new PdfPCell(new Phrase(new Phrase(new Paragraph(servicoSolicitacao.DesServico, Font))));
                                     descricao_.BorderWidthTop = 0;
                                     descricao_.BorderWidthBottom = 1;
                                     descricao_.BorderWidthLeft = 0;
@@ -609,8 +609,8 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                     descricao_.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
                                     descricao_.FixedHeight = 15;
 
-                                    var t_a = item1.Tempo;
-                                    PdfPCell tempopadrao = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_a.ToString("N2"), Font))));
+                                    var valorCelula = servicoSolicitacao.Tempo;
+                                    PdfPCell tempopadrao = new PdfPCell(new Phrase(new Phrase(new Paragraph(valorCelula.ToString("N2"), Font))));
                                     tempopadrao.BorderWidthTop = 0;
                                     tempopadrao.BorderWidthBottom = 1;
                                     tempopadrao.BorderWidthLeft = 0;
@@ -618,8 +618,8 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                     tempopadrao.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
                                     tempopadrao.FixedHeight = 15;
 
-                                    t_a = item1.ValUnitario;
-                                    PdfPCell valorunit = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_a.ToString("N2"), Font))));
+                                    valorCelula = servicoSolicitacao.ValUnitario;
+                                    PdfPCell valorunit = new PdfPCell(new Phrase(new Phrase(new Paragraph(valorCelula.ToString("N2"), Font))));
                                     valorunit.BorderWidthTop = 0;
                                     valorunit.BorderWidthBottom = 1;
                                     valorunit.BorderWidthLeft = 0;
@@ -627,8 +627,8 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                     valorunit.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
                                     valorunit.FixedHeight = 15;
 
-                                    t_a = item1.ValDesconto;
-                                    PdfPCell valordesc = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_a.ToString("N2"), Font))));
+                                    valorCelula = servicoSolicitacao.ValDesconto;
+                                    PdfPCell valordesc = new PdfPCell(new Phrase(new Phrase(new Paragraph(valorCelula.ToString("N2"), Font))));
                                     valordesc.BorderWidthTop = 0;
                                     valordesc.BorderWidthBottom = 1;
                                     valordesc.BorderWidthLeft = 0;
@@ -636,8 +636,8 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                     valordesc.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
                                     valordesc.FixedHeight = 15;
 
-                                    t_a = item1.ValTotal;
-                                    PdfPCell valorTotal = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_a.ToString("N2"), Font))));
+                                    valorCelula = servicoSolicitacao.ValTotal;
+                                    PdfPCell valorTotal = new PdfPCell(new Phrase(new Phrase(new Paragraph(valorCelula.ToString("N2"), Font))));
                                     valorTotal.BorderWidthTop = 0;
                                     valorTotal.BorderWidthBottom = 1;
                                     valorTotal.BorderWidthLeft = 0;
@@ -645,15 +645,15 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                     valorTotal.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
                                     valorTotal.FixedHeight = 15;
 
-                                    s.AddCell(item_);
-                                    s.AddCell(codigo_);
-                                    s.AddCell(descricao_);
-                                    s.AddCell(tempopadrao);
-                                    s.AddCell(valorunit);
-                                    s.AddCell(valordesc);
-                                    s.AddCell(valorTotal);
+                                    linhaServico.AddCell(item_);
+                                    linhaServico.AddCell(codigo_);
+                                    linhaServico.AddCell(descricao_);
+                                    linhaServico.AddCell(tempopadrao);
+                                    linhaServico.AddCell(valorunit);
+                                    linhaServico.AddCell(valordesc);
+                                    linhaServico.AddCell(valorTotal);
 
-                                    document.Add(s);
+                                    document.Add(linhaServico);
 
                                     if (itext.FechouPagina == "S")
                                     {
@@ -663,26 +663,26 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
                                     // Every linked service counts toward this subtotal. The
                                     // approval flag is not checked in this section.
-                                    TotalSItem = TotalSItem + (decimal)item1.ValTotal;
+                                    TotalSItem = TotalSItem + (decimal)servicoSolicitacao.ValTotal;
                                 }
 
                                 //Aqui depois de imprimir todos os itens eu meio que faço um cabeçalho finalizando o relatorio..
                                 //Então eu estou criando uma tabela que só serão cabeçalhos...
-                                PdfPTable s1 = new PdfPTable(7);
-                                s1.HorizontalAlignment = 0;
-                                s1.TotalWidth = 570F;
-                                s1.LockedWidth = true;
-                                s1.SetWidths(new int[] { 25, 80, 215, 60, 60, 60, 70 });
+                                PdfPTable tabelaTotalServicos = new PdfPTable(7);
+                                tabelaTotalServicos.HorizontalAlignment = 0;
+                                tabelaTotalServicos.TotalWidth = 570F;
+                                tabelaTotalServicos.LockedWidth = true;
+                                tabelaTotalServicos.SetWidths(new int[] { 25, 80, 215, 60, 60, 60, 70 });
 
-                                PdfPCell itemv_1 = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Estimado de Serviços:", Font))));
-                                itemv_1.Colspan = 5;
-                                itemv_1.BorderWidthTop = 0;
-                                itemv_1.BorderWidthBottom = 1;
-                                itemv_1.BorderWidthLeft = 1;
-                                itemv_1.BorderWidthRight = 1;
-                                itemv_1.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
-                                itemv_1.VerticalAlignment = PdfPCell.ALIGN_CENTER;
-                                itemv_1.FixedHeight = 18;
+                                PdfPCell rotuloTotalSolicitacao = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Estimado de Serviços:", Font))));
+                                rotuloTotalSolicitacao.Colspan = 5;
+                                rotuloTotalSolicitacao.BorderWidthTop = 0;
+                                rotuloTotalSolicitacao.BorderWidthBottom = 1;
+                                rotuloTotalSolicitacao.BorderWidthLeft = 1;
+                                rotuloTotalSolicitacao.BorderWidthRight = 1;
+                                rotuloTotalSolicitacao.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
+                                rotuloTotalSolicitacao.VerticalAlignment = PdfPCell.ALIGN_CENTER;
+                                rotuloTotalSolicitacao.FixedHeight = 18;
 
                                 PdfPCell Vtotitem = new PdfPCell(new Phrase(new Phrase(new Paragraph(TotalSItem.ToString("N2"), Font))));
                                 Vtotitem.BorderWidthTop = 0;
@@ -693,9 +693,9 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                 Vtotitem.VerticalAlignment = PdfPCell.ALIGN_CENTER;
                                 Vtotitem.FixedHeight = 18;
 
-                                s1.AddCell(itemv_1);
-                                s1.AddCell(Vtotitem);
-                                document.Add(s1);
+                                tabelaTotalServicos.AddCell(rotuloTotalSolicitacao);
+                                tabelaTotalServicos.AddCell(Vtotitem);
+                                document.Add(tabelaTotalServicos);
                             }
 
                             //os dados das peças são parecidas com os dos serviços.....
@@ -804,16 +804,16 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                     itext.Header = "S";
                                 }
 
-                                foreach (var item1 in item.PecasSolicitacao)
+                                foreach (var pecaSolicitacao in item.PecasSolicitacao)
                                 {
-                                    PdfPTable s = new PdfPTable(7);
-                                    s.HorizontalAlignment = 0;
-                                    s.TotalWidth = 570F;
-                                    s.LockedWidth = true;
-                                    s.SetWidths(new int[] { 25, 80, 215, 60, 60, 60, 70 });
+                                    PdfPTable linhaPeca = new PdfPTable(7);
+                                    linhaPeca.HorizontalAlignment = 0;
+                                    linhaPeca.TotalWidth = 570F;
+                                    linhaPeca.LockedWidth = true;
+                                    linhaPeca.SetWidths(new int[] { 25, 80, 215, 60, 60, 60, 70 });
 
-                                    var t_item = item1.Item;
-                                    PdfPCell item_ = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_item.ToString(), Font))));
+                                    var numeroItem = pecaSolicitacao.Item;
+                                    PdfPCell item_ = new PdfPCell(new Phrase(new Phrase(new Paragraph(numeroItem.ToString(), Font))));
                                     item_.BorderWidthTop = 0;
                                     item_.BorderWidthBottom = 1;
                                     item_.BorderWidthLeft = 1;
@@ -821,7 +821,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                     item_.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
                                     item_.FixedHeight = 15;
 
-                                    PdfPCell codigo_ = new PdfPCell(new Phrase(new Phrase(new Paragraph(item1.CodPeca, Font))));
+                                    PdfPCell codigo_ = new PdfPCell(new Phrase(new Phrase(new Paragraph(pecaSolicitacao.CodPeca, Font))));
                                     codigo_.BorderWidthTop = 0;
                                     codigo_.BorderWidthBottom = 1;
                                     codigo_.BorderWidthLeft = 0;
@@ -829,7 +829,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                     codigo_.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
                                     codigo_.FixedHeight = 15;
 
-                                    PdfPCell descricao_ = new PdfPCell(new Phrase(new Phrase(new Paragraph(item1.DesPeca, Font))));
+                                    PdfPCell descricao_ = new PdfPCell(new Phrase(new Phrase(new Paragraph(pecaSolicitacao.DesPeca, Font))));
                                     descricao_.BorderWidthTop = 0;
                                     descricao_.BorderWidthBottom = 1;
                                     descricao_.BorderWidthLeft = 0;
@@ -837,8 +837,8 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                     descricao_.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
                                     descricao_.FixedHeight = 15;
 
-                                    var t_a = item1.Quantidade;
-                                    PdfPCell quantidadep = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_a.ToString("N2"), Font))));
+                                    var valorCelula = pecaSolicitacao.Quantidade;
+                                    PdfPCell quantidadep = new PdfPCell(new Phrase(new Phrase(new Paragraph(valorCelula.ToString("N2"), Font))));
                                     quantidadep.BorderWidthTop = 0;
                                     quantidadep.BorderWidthBottom = 1;
                                     quantidadep.BorderWidthLeft = 0;
@@ -846,8 +846,8 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                     quantidadep.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
                                     quantidadep.FixedHeight = 15;
 
-                                    t_a = item1.ValUnitario;
-                                    PdfPCell valorunitv = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_a.ToString("N2"), Font))));
+                                    valorCelula = pecaSolicitacao.ValUnitario;
+                                    PdfPCell valorunitv = new PdfPCell(new Phrase(new Phrase(new Paragraph(valorCelula.ToString("N2"), Font))));
                                     valorunitv.BorderWidthTop = 0;
                                     valorunitv.BorderWidthBottom = 1;
                                     valorunitv.BorderWidthLeft = 0;
@@ -855,8 +855,8 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                     valorunitv.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
                                     valorunitv.FixedHeight = 15;
 
-                                    t_a = item1.ValDesconto.GetValueOrDefault();
-                                    PdfPCell valordescv = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_a.ToString("N2"), Font))));
+                                    valorCelula = pecaSolicitacao.ValDesconto.GetValueOrDefault();
+                                    PdfPCell valordescv = new PdfPCell(new Phrase(new Phrase(new Paragraph(valorCelula.ToString("N2"), Font))));
                                     valordescv.BorderWidthTop = 0;
                                     valordescv.BorderWidthBottom = 1;
                                     valordescv.BorderWidthLeft = 0;
@@ -864,8 +864,8 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                     valordescv.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
                                     valordescv.FixedHeight = 15;
 
-                                    t_a = item1.ValTotal;
-                                    PdfPCell valorTotalv = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_a.ToString("N2"), Font))));
+                                    valorCelula = pecaSolicitacao.ValTotal;
+                                    PdfPCell valorTotalv = new PdfPCell(new Phrase(new Phrase(new Paragraph(valorCelula.ToString("N2"), Font))));
                                     valorTotalv.BorderWidthTop = 0;
                                     valorTotalv.BorderWidthBottom = 1;
                                     valorTotalv.BorderWidthLeft = 0;
@@ -873,15 +873,15 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                     valorTotalv.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
                                     valorTotalv.FixedHeight = 15;
 
-                                    s.AddCell(item_);
-                                    s.AddCell(codigo_);
-                                    s.AddCell(descricao_);
-                                    s.AddCell(quantidadep);
-                                    s.AddCell(valorunitv);
-                                    s.AddCell(valordescv);
-                                    s.AddCell(valorTotalv);
+                                    linhaPeca.AddCell(item_);
+                                    linhaPeca.AddCell(codigo_);
+                                    linhaPeca.AddCell(descricao_);
+                                    linhaPeca.AddCell(quantidadep);
+                                    linhaPeca.AddCell(valorunitv);
+                                    linhaPeca.AddCell(valordescv);
+                                    linhaPeca.AddCell(valorTotalv);
 
-                                    document.Add(s);
+                                    document.Add(linhaPeca);
 
                                     if (itext.FechouPagina == "S")
                                     {
@@ -889,26 +889,26 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                         itext.Header = "S";
                                     }
 
-                                    TotalPItem = TotalPItem + (decimal)item1.ValTotal;
+                                    TotalPItem = TotalPItem + (decimal)pecaSolicitacao.ValTotal;
                                 }
 
                                 //Aqui depois de imprimir todos os itens eu meio que faço um cabeçalho finalizando o relatorio..
                                 //Então eu estou criando uma tabela que só serão cabeçalhos...
-                                PdfPTable s1 = new PdfPTable(6);
-                                s1.HorizontalAlignment = 0;
-                                s1.TotalWidth = 570F;
-                                s1.LockedWidth = true;
-                                s1.SetWidths(new int[] { 25, 80, 215, 70, 110, 70 });
+                                PdfPTable tabelaTotalPecas = new PdfPTable(6);
+                                tabelaTotalPecas.HorizontalAlignment = 0;
+                                tabelaTotalPecas.TotalWidth = 570F;
+                                tabelaTotalPecas.LockedWidth = true;
+                                tabelaTotalPecas.SetWidths(new int[] { 25, 80, 215, 70, 110, 70 });
 
-                                PdfPCell itemv_1 = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Estimado de Peças:", Font))));
-                                itemv_1.Colspan = 5;
-                                itemv_1.BorderWidthTop = 0;
-                                itemv_1.BorderWidthBottom = 1;
-                                itemv_1.BorderWidthLeft = 1;
-                                itemv_1.BorderWidthRight = 1;
-                                itemv_1.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
-                                itemv_1.FixedHeight = 18;
-                                s1.AddCell(itemv_1);
+                                PdfPCell rotuloTotalSolicitacao = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Estimado de Peças:", Font))));
+                                rotuloTotalSolicitacao.Colspan = 5;
+                                rotuloTotalSolicitacao.BorderWidthTop = 0;
+                                rotuloTotalSolicitacao.BorderWidthBottom = 1;
+                                rotuloTotalSolicitacao.BorderWidthLeft = 1;
+                                rotuloTotalSolicitacao.BorderWidthRight = 1;
+                                rotuloTotalSolicitacao.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
+                                rotuloTotalSolicitacao.FixedHeight = 18;
+                                tabelaTotalPecas.AddCell(rotuloTotalSolicitacao);
 
                                 PdfPCell Vtotitem = new PdfPCell(new Phrase(new Phrase(new Paragraph(TotalPItem.ToString("N2"), Font))));
                                 Vtotitem.BorderWidthTop = 0;
@@ -917,33 +917,33 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                 Vtotitem.BorderWidthRight = 1;
                                 Vtotitem.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
                                 Vtotitem.FixedHeight = 18;
-                                s1.AddCell(Vtotitem);
+                                tabelaTotalPecas.AddCell(Vtotitem);
 
-                                itemv_1 = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Geral Estimado:", Font))));
-                                itemv_1.Colspan = 5;
-                                itemv_1.BorderWidthTop = 0;
-                                itemv_1.BorderWidthBottom = 1;
-                                itemv_1.BorderWidthLeft = 1;
-                                itemv_1.BorderWidthRight = 1;
-                                itemv_1.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
-                                itemv_1.FixedHeight = 18;
-                                s1.AddCell(itemv_1);
+                                rotuloTotalSolicitacao = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Geral Estimado:", Font))));
+                                rotuloTotalSolicitacao.Colspan = 5;
+                                rotuloTotalSolicitacao.BorderWidthTop = 0;
+                                rotuloTotalSolicitacao.BorderWidthBottom = 1;
+                                rotuloTotalSolicitacao.BorderWidthLeft = 1;
+                                rotuloTotalSolicitacao.BorderWidthRight = 1;
+                                rotuloTotalSolicitacao.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
+                                rotuloTotalSolicitacao.FixedHeight = 18;
+                                tabelaTotalPecas.AddCell(rotuloTotalSolicitacao);
 
                                 // For type 'I' the services are left out of this request's grand
                                 // total. For example, services of 100.00 and parts of 50.00 give
                                 // 150.00, or 50.00 when the type is 'I'. The service subtotal
                                 // printed above still shows 100.00.
-                                var t_TotalGeral = ((Model.Header.TipoServicoOs == 'I' ? 0 : TotalSItem) + TotalPItem).ToString("N2");
-                                Vtotitem = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_TotalGeral, Font))));
+                                var textoTotalGeral = ((Model.Header.TipoServicoOs == 'I' ? 0 : TotalSItem) + TotalPItem).ToString("N2");
+                                Vtotitem = new PdfPCell(new Phrase(new Phrase(new Paragraph(textoTotalGeral, Font))));
                                 Vtotitem.BorderWidthTop = 0;
                                 Vtotitem.BorderWidthBottom = 1;
                                 Vtotitem.BorderWidthLeft = 0;
                                 Vtotitem.BorderWidthRight = 1;
                                 Vtotitem.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
                                 Vtotitem.FixedHeight = 18;
-                                s1.AddCell(Vtotitem);
+                                tabelaTotalPecas.AddCell(Vtotitem);
 
-                                document.Add(s1);
+                                document.Add(tabelaTotalPecas);
                             }
                         }
 
@@ -1053,7 +1053,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
                 // Only approved services are summed here. Rejected ones are still listed, with a
                 // strike-through.
-                decimal val_S = 0;
+                decimal totalServicos = 0;
 
                 //Inserindo os itens ...
                 foreach (var item in Model.Servicos)
@@ -1074,14 +1074,14 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
                     //Primeira celula..
                     //Número do item...
-                    var t_u = item.Item;
-                    var ite = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_u.ToString(), Font))));
-                    ite.BorderWidthTop = 0;
-                    ite.BorderWidthBottom = 1;
-                    ite.BorderWidthLeft = 1;
-                    ite.BorderWidthRight = 1;
-                    ite.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
-                    ite.FixedHeight = 15;
+                    var numeroItem = item.Item;
+                    var celulaItem = new PdfPCell(new Phrase(new Phrase(new Paragraph(numeroItem.ToString(), Font))));
+                    celulaItem.BorderWidthTop = 0;
+                    celulaItem.BorderWidthBottom = 1;
+                    celulaItem.BorderWidthLeft = 1;
+                    celulaItem.BorderWidthRight = 1;
+                    celulaItem.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
+                    celulaItem.FixedHeight = 15;
 
                     var codigo_S = new PdfPCell(new Phrase(new Phrase(new Paragraph(item.CodServico, Font))));
                     codigo_S.BorderWidthTop = 0;
@@ -1099,49 +1099,49 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                     descricao_S.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
                     descricao_S.FixedHeight = 15;
 
-                    var tempo_S = item.Tempo;
-                    var t_s_tmp = new PdfPCell(new Phrase(new Phrase(new Paragraph(tempo_S.ToString("N2"), Font))));
-                    t_s_tmp.BorderWidthTop = 0;
-                    t_s_tmp.BorderWidthBottom = 1;
-                    t_s_tmp.BorderWidthLeft = 0;
-                    t_s_tmp.BorderWidthRight = 1;
-                    t_s_tmp.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
-                    t_s_tmp.FixedHeight = 15;
+                    var valorCelula = item.Tempo;
+                    var celulaTempo = new PdfPCell(new Phrase(new Phrase(new Paragraph(valorCelula.ToString("N2"), Font))));
+                    celulaTempo.BorderWidthTop = 0;
+                    celulaTempo.BorderWidthBottom = 1;
+                    celulaTempo.BorderWidthLeft = 0;
+                    celulaTempo.BorderWidthRight = 1;
+                    celulaTempo.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
+                    celulaTempo.FixedHeight = 15;
 
-                    tempo_S = item.ValUnitario;
-                    var t_s_vun = new PdfPCell(new Phrase(new Phrase(new Paragraph(tempo_S.ToString("N2"), Font))));
-                    t_s_vun.BorderWidthTop = 0;
-                    t_s_vun.BorderWidthBottom = 1;
-                    t_s_vun.BorderWidthLeft = 0;
-                    t_s_vun.BorderWidthRight = 1;
-                    t_s_vun.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
-                    t_s_vun.FixedHeight = 15;
+                    valorCelula = item.ValUnitario;
+                    var celulaValorUnitario = new PdfPCell(new Phrase(new Phrase(new Paragraph(valorCelula.ToString("N2"), Font))));
+                    celulaValorUnitario.BorderWidthTop = 0;
+                    celulaValorUnitario.BorderWidthBottom = 1;
+                    celulaValorUnitario.BorderWidthLeft = 0;
+                    celulaValorUnitario.BorderWidthRight = 1;
+                    celulaValorUnitario.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
+                    celulaValorUnitario.FixedHeight = 15;
 
-                    tempo_S = item.ValDesconto;
-                    var t_s_udesc = new PdfPCell(new Phrase(new Phrase(new Paragraph(tempo_S.ToString("N2"), Font))));
-                    t_s_udesc.BorderWidthTop = 0;
-                    t_s_udesc.BorderWidthBottom = 1;
-                    t_s_udesc.BorderWidthLeft = 0;
-                    t_s_udesc.BorderWidthRight = 1;
-                    t_s_udesc.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
-                    t_s_udesc.FixedHeight = 15;
+                    valorCelula = item.ValDesconto;
+                    var celulaValorDesconto = new PdfPCell(new Phrase(new Phrase(new Paragraph(valorCelula.ToString("N2"), Font))));
+                    celulaValorDesconto.BorderWidthTop = 0;
+                    celulaValorDesconto.BorderWidthBottom = 1;
+                    celulaValorDesconto.BorderWidthLeft = 0;
+                    celulaValorDesconto.BorderWidthRight = 1;
+                    celulaValorDesconto.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
+                    celulaValorDesconto.FixedHeight = 15;
 
-                    tempo_S = item.ValTotal;
-                    var t_s_univtotal = new PdfPCell(new Phrase(new Phrase(new Paragraph(tempo_S.ToString("N2"), Font))));
-                    t_s_univtotal.BorderWidthTop = 0;
-                    t_s_univtotal.BorderWidthBottom = 1;
-                    t_s_univtotal.BorderWidthLeft = 0;
-                    t_s_univtotal.BorderWidthRight = 1;
-                    t_s_univtotal.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
-                    t_s_univtotal.FixedHeight = 15;
+                    valorCelula = item.ValTotal;
+                    var celulaValorTotal = new PdfPCell(new Phrase(new Phrase(new Paragraph(valorCelula.ToString("N2"), Font))));
+                    celulaValorTotal.BorderWidthTop = 0;
+                    celulaValorTotal.BorderWidthBottom = 1;
+                    celulaValorTotal.BorderWidthLeft = 0;
+                    celulaValorTotal.BorderWidthRight = 1;
+                    celulaValorTotal.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
+                    celulaValorTotal.FixedHeight = 15;
 
-                    Table_Servicos.AddCell(ite);
+                    Table_Servicos.AddCell(celulaItem);
                     Table_Servicos.AddCell(codigo_S);
                     Table_Servicos.AddCell(descricao_S);
-                    Table_Servicos.AddCell(t_s_tmp);
-                    Table_Servicos.AddCell(t_s_vun);
-                    Table_Servicos.AddCell(t_s_udesc);
-                    Table_Servicos.AddCell(t_s_univtotal);
+                    Table_Servicos.AddCell(celulaTempo);
+                    Table_Servicos.AddCell(celulaValorUnitario);
+                    Table_Servicos.AddCell(celulaValorDesconto);
+                    Table_Servicos.AddCell(celulaValorTotal);
 
                     document.Add(Table_Servicos);
 
@@ -1155,13 +1155,13 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
                     //Aqui caso eu achar apenas os itens que
                     //foram aprovados eu soma no valor total..
-                    val_S += (item.Aprovado.Equals('S')) ? (decimal)item.ValTotal : 0;
+                    totalServicos += (item.Aprovado.Equals('S')) ? (decimal)item.ValTotal : 0;
                     Font.SetStyle(-1);
                 }
 
                 // The loose services join the linked-services total, which the combined totals
                 // block uses.
-                TotalVitem = TotalVitem + val_S;
+                TotalVitem = TotalVitem + totalServicos;
 
                 //Inserindo o valor no cabeçalho para mostrar o total do item..
                 //Cabeçalho mostrando os totais estimados de serviços..
@@ -1172,29 +1172,29 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                 Table_Servicos.SetWidths(new int[] { 25, 80, 215, 70, 110, 70 });
 
                 //primeira celula..
-                PdfPCell val_S1 = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Estimado de Serviços:", Font))));
-                val_S1.Colspan = 5;
-                val_S1.BorderWidthTop = 0;
-                val_S1.BorderWidthBottom = 1;
-                val_S1.BorderWidthLeft = 1;
-                val_S1.BorderWidthRight = 1;
-                val_S1.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
-                val_S1.VerticalAlignment = PdfPCell.ALIGN_CENTER;
-                val_S1.FixedHeight = 18;
+                PdfPCell rotuloTotalServicos = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Estimado de Serviços:", Font))));
+                rotuloTotalServicos.Colspan = 5;
+                rotuloTotalServicos.BorderWidthTop = 0;
+                rotuloTotalServicos.BorderWidthBottom = 1;
+                rotuloTotalServicos.BorderWidthLeft = 1;
+                rotuloTotalServicos.BorderWidthRight = 1;
+                rotuloTotalServicos.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
+                rotuloTotalServicos.VerticalAlignment = PdfPCell.ALIGN_CENTER;
+                rotuloTotalServicos.FixedHeight = 18;
 
                 //segunda celula...
-                var t_val_S = val_S.ToString("N2");
-                PdfPCell val_S2 = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_val_S, Font))));
-                val_S2.BorderWidthTop = 0;
-                val_S2.BorderWidthBottom = 1;
-                val_S2.BorderWidthLeft = 0;
-                val_S2.BorderWidthRight = 1;
-                val_S2.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
-                val_S2.VerticalAlignment = PdfPCell.ALIGN_CENTER;
-                val_S2.FixedHeight = 18;
+                var textoTotalServicos = totalServicos.ToString("N2");
+                PdfPCell celulaTotalServicos = new PdfPCell(new Phrase(new Phrase(new Paragraph(textoTotalServicos, Font))));
+                celulaTotalServicos.BorderWidthTop = 0;
+                celulaTotalServicos.BorderWidthBottom = 1;
+                celulaTotalServicos.BorderWidthLeft = 0;
+                celulaTotalServicos.BorderWidthRight = 1;
+                celulaTotalServicos.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
+                celulaTotalServicos.VerticalAlignment = PdfPCell.ALIGN_CENTER;
+                celulaTotalServicos.FixedHeight = 18;
 
-                Table_Servicos.AddCell(val_S1);
-                Table_Servicos.AddCell(val_S2);
+                Table_Servicos.AddCell(rotuloTotalServicos);
+                Table_Servicos.AddCell(celulaTotalServicos);
                 document.Add(Table_Servicos);
 
                 ///***Aqui abaixo está as PEÇAS...***/
@@ -1306,7 +1306,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                     itext.Header = "S";
                 }
 
-                decimal val_P = 0;
+                decimal totalPecas = 0;
 
                 //Inserindo os itens...
                 foreach (var item in Model.Pecas)
@@ -1325,14 +1325,14 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                     }
 
                     //campo item...
-                    var t_for = item.Item;
-                    var x = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_for.ToString(), Font))));
-                    x.BorderWidthTop = 0;
-                    x.BorderWidthBottom = 1;
-                    x.BorderWidthLeft = 1;
-                    x.BorderWidthRight = 1;
-                    x.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
-                    x.FixedHeight = 15;
+                    var numeroItem = item.Item;
+                    var celulaItem = new PdfPCell(new Phrase(new Phrase(new Paragraph(numeroItem.ToString(), Font))));
+                    celulaItem.BorderWidthTop = 0;
+                    celulaItem.BorderWidthBottom = 1;
+                    celulaItem.BorderWidthLeft = 1;
+                    celulaItem.BorderWidthRight = 1;
+                    celulaItem.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
+                    celulaItem.FixedHeight = 15;
 
                     var codigo_P = new PdfPCell(new Phrase(new Phrase(new Paragraph(item.CodPeca, Font))));
                     codigo_P.BorderWidthTop = 0;
@@ -1350,49 +1350,49 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                     descricao_P.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
                     descricao_P.FixedHeight = 15;
 
-                    var t_val = item.Quantidade;
-                    var val_q = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_val.ToString("N2"), Font))));
-                    val_q.BorderWidthTop = 0;
-                    val_q.BorderWidthBottom = 1;
-                    val_q.BorderWidthLeft = 0;
-                    val_q.BorderWidthRight = 1;
-                    val_q.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
-                    val_q.FixedHeight = 15;
+                    var valorCelula = item.Quantidade;
+                    var celulaQuantidade = new PdfPCell(new Phrase(new Phrase(new Paragraph(valorCelula.ToString("N2"), Font))));
+                    celulaQuantidade.BorderWidthTop = 0;
+                    celulaQuantidade.BorderWidthBottom = 1;
+                    celulaQuantidade.BorderWidthLeft = 0;
+                    celulaQuantidade.BorderWidthRight = 1;
+                    celulaQuantidade.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
+                    celulaQuantidade.FixedHeight = 15;
 
-                    t_val = item.ValUnitario;
-                    var val_u = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_val.ToString("N2"), Font))));
-                    val_u.BorderWidthTop = 0;
-                    val_u.BorderWidthBottom = 1;
-                    val_u.BorderWidthLeft = 0;
-                    val_u.BorderWidthRight = 1;
-                    val_u.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
-                    val_u.FixedHeight = 15;
+                    valorCelula = item.ValUnitario;
+                    var celulaValorUnitario = new PdfPCell(new Phrase(new Phrase(new Paragraph(valorCelula.ToString("N2"), Font))));
+                    celulaValorUnitario.BorderWidthTop = 0;
+                    celulaValorUnitario.BorderWidthBottom = 1;
+                    celulaValorUnitario.BorderWidthLeft = 0;
+                    celulaValorUnitario.BorderWidthRight = 1;
+                    celulaValorUnitario.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
+                    celulaValorUnitario.FixedHeight = 15;
 
-                    t_val = item.ValDesconto.GetValueOrDefault();
-                    var val_d = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_val.ToString("N2"), Font))));
-                    val_d.BorderWidthTop = 0;
-                    val_d.BorderWidthBottom = 1;
-                    val_d.BorderWidthLeft = 0;
-                    val_d.BorderWidthRight = 1;
-                    val_d.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
-                    val_d.FixedHeight = 15;
+                    valorCelula = item.ValDesconto.GetValueOrDefault();
+                    var celulaValorDesconto = new PdfPCell(new Phrase(new Phrase(new Paragraph(valorCelula.ToString("N2"), Font))));
+                    celulaValorDesconto.BorderWidthTop = 0;
+                    celulaValorDesconto.BorderWidthBottom = 1;
+                    celulaValorDesconto.BorderWidthLeft = 0;
+                    celulaValorDesconto.BorderWidthRight = 1;
+                    celulaValorDesconto.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
+                    celulaValorDesconto.FixedHeight = 15;
 
-                    t_val = item.ValTotal;
-                    var val_to = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_val.ToString("N2"), Font))));
-                    val_to.BorderWidthTop = 0;
-                    val_to.BorderWidthBottom = 1;
-                    val_to.BorderWidthLeft = 0;
-                    val_to.BorderWidthRight = 1;
-                    val_to.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
-                    val_to.FixedHeight = 15;
+                    valorCelula = item.ValTotal;
+                    var celulaValorTotal = new PdfPCell(new Phrase(new Phrase(new Paragraph(valorCelula.ToString("N2"), Font))));
+                    celulaValorTotal.BorderWidthTop = 0;
+                    celulaValorTotal.BorderWidthBottom = 1;
+                    celulaValorTotal.BorderWidthLeft = 0;
+                    celulaValorTotal.BorderWidthRight = 1;
+                    celulaValorTotal.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
+                    celulaValorTotal.FixedHeight = 15;
 
-                    Table_Produtos.AddCell(x);
+                    Table_Produtos.AddCell(celulaItem);
                     Table_Produtos.AddCell(codigo_P);
                     Table_Produtos.AddCell(descricao_P);
-                    Table_Produtos.AddCell(val_q);
-                    Table_Produtos.AddCell(val_u);
-                    Table_Produtos.AddCell(val_d);
-                    Table_Produtos.AddCell(val_to);
+                    Table_Produtos.AddCell(celulaQuantidade);
+                    Table_Produtos.AddCell(celulaValorUnitario);
+                    Table_Produtos.AddCell(celulaValorDesconto);
+                    Table_Produtos.AddCell(celulaValorTotal);
 
                     document.Add(Table_Produtos);
 
@@ -1404,13 +1404,13 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
                     // Only approved parts add to this subtotal. Rejected parts are printed with a
                     // strike-through and count as zero.
-                    val_P = val_P + ((item.Aprovado.Equals('S')) ? (decimal)item.ValTotal : 0);
+                    totalPecas = totalPecas + ((item.Aprovado.Equals('S')) ? (decimal)item.ValTotal : 0);
                     Font.SetStyle(-1);
                 }
 
                 // The loose parts are added to the linked-parts total, which the combined block
                 // uses.
-                TotalPgeral = TotalPgeral + val_P;
+                TotalPgeral = TotalPgeral + totalPecas;
 
                 //aqui a tabela de finalização...
                 Table_Produtos = new PdfPTable(6);
@@ -1420,53 +1420,53 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                 Table_Produtos.SetWidths(new int[] { 25, 80, 215, 70, 110, 70 });
 
                 //primeira celula..
-                PdfPCell val_Pto = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Estimado de Peças:", Font))));
-                val_Pto.Colspan = 5;
-                val_Pto.BorderWidthTop = 0;
-                val_Pto.BorderWidthBottom = 1;
-                val_Pto.BorderWidthLeft = 1;
-                val_Pto.BorderWidthRight = 1;
-                val_Pto.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
-                val_Pto.FixedHeight = 18;
+                PdfPCell rotuloTotal = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Estimado de Peças:", Font))));
+                rotuloTotal.Colspan = 5;
+                rotuloTotal.BorderWidthTop = 0;
+                rotuloTotal.BorderWidthBottom = 1;
+                rotuloTotal.BorderWidthLeft = 1;
+                rotuloTotal.BorderWidthRight = 1;
+                rotuloTotal.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
+                rotuloTotal.FixedHeight = 18;
 
-                Table_Produtos.AddCell(val_Pto);
+                Table_Produtos.AddCell(rotuloTotal);
 
                 //segunda celula...
-                PdfPCell val_Pto1 = new PdfPCell(new Phrase(new Phrase(new Paragraph(val_P.ToString("N2"), Font))));
-                val_Pto1.BorderWidthTop = 0;
-                val_Pto1.BorderWidthBottom = 1;
-                val_Pto1.BorderWidthLeft = 0;
-                val_Pto1.BorderWidthRight = 1;
-                val_Pto1.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
-                val_Pto1.FixedHeight = 18;
+                PdfPCell celulaTotal = new PdfPCell(new Phrase(new Phrase(new Paragraph(totalPecas.ToString("N2"), Font))));
+                celulaTotal.BorderWidthTop = 0;
+                celulaTotal.BorderWidthBottom = 1;
+                celulaTotal.BorderWidthLeft = 0;
+                celulaTotal.BorderWidthRight = 1;
+                celulaTotal.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
+                celulaTotal.FixedHeight = 18;
 
-                Table_Produtos.AddCell(val_Pto1);
+                Table_Produtos.AddCell(celulaTotal);
 
                 //cabeçalho do TOTAL GERAL...
                 //primeira celula..
-                val_Pto = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Geral Estimado:", Font))));
-                val_Pto.Colspan = 5;
-                val_Pto.BorderWidthTop = 0;
-                val_Pto.BorderWidthBottom = 1;
-                val_Pto.BorderWidthLeft = 1;
-                val_Pto.BorderWidthRight = 1;
-                val_Pto.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
-                val_Pto.FixedHeight = 18;
+                rotuloTotal = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Geral Estimado:", Font))));
+                rotuloTotal.Colspan = 5;
+                rotuloTotal.BorderWidthTop = 0;
+                rotuloTotal.BorderWidthBottom = 1;
+                rotuloTotal.BorderWidthLeft = 1;
+                rotuloTotal.BorderWidthRight = 1;
+                rotuloTotal.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
+                rotuloTotal.FixedHeight = 18;
 
-                Table_Produtos.AddCell(val_Pto);
+                Table_Produtos.AddCell(rotuloTotal);
 
                 //segunda celula...
-                var ST = ((Model.Header.TipoServicoOs == 'I') ? 0 : val_S) + val_P;
+                var somaServicosPecas = ((Model.Header.TipoServicoOs == 'I') ? 0 : totalServicos) + totalPecas;
 
-                val_Pto1 = new PdfPCell(new Phrase(new Phrase(new Paragraph(ST.ToString("N2"), Font))));
-                val_Pto1.BorderWidthTop = 0;
-                val_Pto1.BorderWidthBottom = 1;
-                val_Pto1.BorderWidthLeft = 0;
-                val_Pto1.BorderWidthRight = 1;
-                val_Pto1.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
-                val_Pto1.FixedHeight = 18;
+                celulaTotal = new PdfPCell(new Phrase(new Phrase(new Paragraph(somaServicosPecas.ToString("N2"), Font))));
+                celulaTotal.BorderWidthTop = 0;
+                celulaTotal.BorderWidthBottom = 1;
+                celulaTotal.BorderWidthLeft = 0;
+                celulaTotal.BorderWidthRight = 1;
+                celulaTotal.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
+                celulaTotal.FixedHeight = 18;
 
-                Table_Produtos.AddCell(val_Pto1);
+                Table_Produtos.AddCell(celulaTotal);
 
                 document.Add(Table_Produtos);
 
@@ -1511,29 +1511,29 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                     Table_Produtos.LockedWidth = true;
                     Table_Produtos.SetWidths(new int[] { 25, 80, 215, 70, 110, 70 });
 
-                    val_Pto = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Estimado de Peças:", Font))));
-                    val_Pto.Colspan = 5;
-                    val_Pto.BorderWidthTop = 0;
-                    val_Pto.BorderWidthBottom = 1;
-                    val_Pto.BorderWidthLeft = 1;
-                    val_Pto.BorderWidthRight = 1;
-                    val_Pto.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
-                    val_Pto.FixedHeight = 18;
+                    rotuloTotal = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Estimado de Peças:", Font))));
+                    rotuloTotal.Colspan = 5;
+                    rotuloTotal.BorderWidthTop = 0;
+                    rotuloTotal.BorderWidthBottom = 1;
+                    rotuloTotal.BorderWidthLeft = 1;
+                    rotuloTotal.BorderWidthRight = 1;
+                    rotuloTotal.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
+                    rotuloTotal.FixedHeight = 18;
 
-                    Table_Produtos.AddCell(val_Pto);
+                    Table_Produtos.AddCell(rotuloTotal);
 
                     // TotalPgeral adds the linked parts from every request to the approved loose
                     // parts. For example, two requests with 30.00 and 20.00 in parts plus 15.00 in
                     // loose parts give 65.00.
-                    val_Pto1 = new PdfPCell(new Phrase(new Phrase(new Paragraph(TotalPgeral.ToString("N2"), Font))));
-                    val_Pto1.BorderWidthTop = 0;
-                    val_Pto1.BorderWidthBottom = 1;
-                    val_Pto1.BorderWidthLeft = 0;
-                    val_Pto1.BorderWidthRight = 1;
-                    val_Pto1.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
-                    val_Pto1.FixedHeight = 18;
+                    celulaTotal = new PdfPCell(new Phrase(new Phrase(new Paragraph(TotalPgeral.ToString("N2"), Font))));
+                    celulaTotal.BorderWidthTop = 0;
+                    celulaTotal.BorderWidthBottom = 1;
+                    celulaTotal.BorderWidthLeft = 0;
+                    celulaTotal.BorderWidthRight = 1;
+                    celulaTotal.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
+                    celulaTotal.FixedHeight = 18;
 
-                    Table_Produtos.AddCell(val_Pto1);
+                    Table_Produtos.AddCell(celulaTotal);
 
                     // Services get their own table here, and it is added before the parts table.
                     // The parts table still holds its first row and receives the grand-total row
@@ -1544,53 +1544,53 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                     Table_Servicos.LockedWidth = true;
                     Table_Servicos.SetWidths(new int[] { 25, 80, 215, 70, 110, 70 });
 
-                    val_S1 = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Estimado de Serviços:", Font))));
-                    val_S1.Colspan = 5;
-                    val_S1.BorderWidthTop = 0;
-                    val_S1.BorderWidthBottom = 1;
-                    val_S1.BorderWidthLeft = 1;
-                    val_S1.BorderWidthRight = 1;
-                    val_S1.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
-                    val_S1.VerticalAlignment = PdfPCell.ALIGN_CENTER;
-                    val_S1.FixedHeight = 18;
+                    rotuloTotalServicos = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Estimado de Serviços:", Font))));
+                    rotuloTotalServicos.Colspan = 5;
+                    rotuloTotalServicos.BorderWidthTop = 0;
+                    rotuloTotalServicos.BorderWidthBottom = 1;
+                    rotuloTotalServicos.BorderWidthLeft = 1;
+                    rotuloTotalServicos.BorderWidthRight = 1;
+                    rotuloTotalServicos.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
+                    rotuloTotalServicos.VerticalAlignment = PdfPCell.ALIGN_CENTER;
+                    rotuloTotalServicos.FixedHeight = 18;
 
-                    val_S2 = new PdfPCell(new Phrase(new Phrase(new Paragraph(TotalVitem.ToString("N2"), Font))));
-                    val_S2.BorderWidthTop = 0;
-                    val_S2.BorderWidthBottom = 1;
-                    val_S2.BorderWidthLeft = 0;
-                    val_S2.BorderWidthRight = 1;
-                    val_S2.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
-                    val_S2.VerticalAlignment = PdfPCell.ALIGN_CENTER;
-                    val_S2.FixedHeight = 18;
+                    celulaTotalServicos = new PdfPCell(new Phrase(new Phrase(new Paragraph(TotalVitem.ToString("N2"), Font))));
+                    celulaTotalServicos.BorderWidthTop = 0;
+                    celulaTotalServicos.BorderWidthBottom = 1;
+                    celulaTotalServicos.BorderWidthLeft = 0;
+                    celulaTotalServicos.BorderWidthRight = 1;
+                    celulaTotalServicos.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
+                    celulaTotalServicos.VerticalAlignment = PdfPCell.ALIGN_CENTER;
+                    celulaTotalServicos.FixedHeight = 18;
 
-                    Table_Servicos.AddCell(val_S1);
-                    Table_Servicos.AddCell(val_S2);
+                    Table_Servicos.AddCell(rotuloTotalServicos);
+                    Table_Servicos.AddCell(celulaTotalServicos);
                     document.Add(Table_Servicos);
 
-                    val_Pto = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Geral Estimado:", Font))));
-                    val_Pto.Colspan = 5;
-                    val_Pto.BorderWidthTop = 0;
-                    val_Pto.BorderWidthBottom = 1;
-                    val_Pto.BorderWidthLeft = 1;
-                    val_Pto.BorderWidthRight = 1;
-                    val_Pto.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
-                    val_Pto.FixedHeight = 18;
+                    rotuloTotal = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Geral Estimado:", Font))));
+                    rotuloTotal.Colspan = 5;
+                    rotuloTotal.BorderWidthTop = 0;
+                    rotuloTotal.BorderWidthBottom = 1;
+                    rotuloTotal.BorderWidthLeft = 1;
+                    rotuloTotal.BorderWidthRight = 1;
+                    rotuloTotal.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
+                    rotuloTotal.FixedHeight = 18;
 
-                    Table_Produtos.AddCell(val_Pto);
+                    Table_Produtos.AddCell(rotuloTotal);
 
                     // This applies the same 'I' rule to the combined figures. For example, with
                     // services 200.00 and parts 65.00 the total is 265.00, or 65.00 for type 'I'.
                     var TotalGeralEstimado = ((Model.Header.TipoServicoOs == 'I') ? 0 : TotalVitem) + TotalPgeral;
 
-                    val_Pto1 = new PdfPCell(new Phrase(new Phrase(new Paragraph(TotalGeralEstimado.ToString("N2"), Font))));
-                    val_Pto1.BorderWidthTop = 0;
-                    val_Pto1.BorderWidthBottom = 1;
-                    val_Pto1.BorderWidthLeft = 0;
-                    val_Pto1.BorderWidthRight = 1;
-                    val_Pto1.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
-                    val_Pto1.FixedHeight = 18;
+                    celulaTotal = new PdfPCell(new Phrase(new Phrase(new Paragraph(TotalGeralEstimado.ToString("N2"), Font))));
+                    celulaTotal.BorderWidthTop = 0;
+                    celulaTotal.BorderWidthBottom = 1;
+                    celulaTotal.BorderWidthLeft = 0;
+                    celulaTotal.BorderWidthRight = 1;
+                    celulaTotal.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
+                    celulaTotal.FixedHeight = 18;
 
-                    Table_Produtos.AddCell(val_Pto1);
+                    Table_Produtos.AddCell(celulaTotal);
 
                     document.Add(Table_Produtos);
                 }
@@ -1783,8 +1783,8 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                         }
 
                         //pagamentos...
-                        var t_o = item.Ordem;
-                        Formas_i = new PdfPCell(new Phrase(new Phrase(new Paragraph(t_o.ToString(), Font))));
+                        var ordemPagamento = item.Ordem;
+                        Formas_i = new PdfPCell(new Phrase(new Phrase(new Paragraph(ordemPagamento.ToString(), Font))));
                         Formas_i.BorderWidthTop = 0;
                         Formas_i.BorderWidthBottom = 1;
                         // Only the first entry of a pair draws a left border. The second one butts
@@ -2400,13 +2400,13 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
             BordaTabela.LockedWidth = true;
             BordaTabela.SetWidths(new int[] { 200 });
 
-            Font f = new(FontH1.Family, 11f);
+            Font fonteTitulo = new(FontH1.Family, 11f);
 
             Font Data = new(FontH1.Family, 10f);
 
             // The title shows the quote number when it is greater than 0. Otherwise it falls back
             // to the contact number, so the field is never left empty.
-            PdfPCell OS = new(new Paragraph($"{Model.Header.DescricaoTipoRelatorio.ToUpper()} Nº: {(dados.Model.NroOrcamento > 0 ? dados.Model.NroOrcamento : dados.Model.Contato)}", f))
+            PdfPCell OS = new(new Paragraph($"{Model.Header.DescricaoTipoRelatorio.ToUpper()} Nº: {(dados.Model.NroOrcamento > 0 ? dados.Model.NroOrcamento : dados.Model.Contato)}", fonteTitulo))
             {
                 BorderWidth = 200f,
                 BorderWidthTop = 0.1f,
@@ -2448,14 +2448,14 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
             CategoriaTable.SetWidths(new int[] { 200 });
 
-            PdfPCell Linha3 = new(new Paragraph($"SITUAÇÃO: {Model.Header.DtaOrcamento} ", FontH1));
+            PdfPCell CellSituacao = new(new Paragraph($"SITUAÇÃO: {Model.Header.DtaOrcamento} ", FontH1));
 
-            Linha3.BorderWidth = 200f;
-            Linha3.BorderWidthTop = 0.3f;
-            Linha3.BorderWidthBottom = 0f;
-            Linha3.BorderWidthLeft = 0f;
-            Linha3.BorderWidthRight = 0f;
-            Linha3.HorizontalAlignment = 0;
+            CellSituacao.BorderWidth = 200f;
+            CellSituacao.BorderWidthTop = 0.3f;
+            CellSituacao.BorderWidthBottom = 0f;
+            CellSituacao.BorderWidthLeft = 0f;
+            CellSituacao.BorderWidthRight = 0f;
+            CellSituacao.HorizontalAlignment = 0;
 
             PdfPCell CellDataPedido = new(new Phrase("DATA PEDIDO: " + Model.Header.DataEmissao.ToString("dd/MM/yyyy HH:mm:ss") + " ", FontH1))
             {
@@ -2467,19 +2467,19 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                 HorizontalAlignment = 0
             };
 
-            PdfPCell Linha2 = new(new Paragraph($"OPERAÇÃO: {Model.Header.Departamento} - {Model.Header.NomeDepartamento}", FontH1))
+            PdfPCell CellOperacao = new(new Paragraph($"OPERAÇÃO: {Model.Header.Departamento} - {Model.Header.NomeDepartamento}", FontH1))
             {
                 Border = 0,
                 HorizontalAlignment = 0
             };
 
-            PdfPCell Linha1 = new(new Paragraph($"VENDEDOR: {Model.Veiculo.Vendedor} - {Model.Header.Atendente}", FontH1))
+            PdfPCell CellVendedor = new(new Paragraph($"VENDEDOR: {Model.Veiculo.Vendedor} - {Model.Header.Atendente}", FontH1))
             {
                 Border = 0,
                 HorizontalAlignment = 0
             };
 
-            PdfPCell Linha0 = new(new Phrase("CLIENTE: " + Model.Cliente.Nome, FontH1))
+            PdfPCell CellCliente = new(new Phrase("CLIENTE: " + Model.Cliente.Nome, FontH1))
             {
                 Border = 0,
                 HorizontalAlignment = 0
@@ -2487,7 +2487,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
             // This uses the same CPF/CNPJ masks as the A4 layout. "J" selects the 14-digit company
             // mask, and any other value the 11-digit personal mask.
-            PdfPCell Linha4 = new(new Phrase("CPF/CNPJ: " + ((Model.Cliente.FisJur == "J")
+            PdfPCell CellCpfCnpj = new(new Phrase("CPF/CNPJ: " + ((Model.Cliente.FisJur == "J")
                                                 ? Model.Cliente.Cnpj.ToLong().ToString(@"00\.000\.000\/0000\-00") : Model.Cliente.Cpf.ToString(@"000\.000\.000\-00")), FontH1))
             {
                 Border = 0,
@@ -2495,10 +2495,10 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
             };
 
             CategoriaTable.AddCell(CellDataPedido);
-            CategoriaTable.AddCell(Linha2);
-            CategoriaTable.AddCell(Linha0);
-            CategoriaTable.AddCell(Linha4);
-            CategoriaTable.AddCell(Linha1);
+            CategoriaTable.AddCell(CellOperacao);
+            CategoriaTable.AddCell(CellCliente);
+            CategoriaTable.AddCell(CellCpfCnpj);
+            CategoriaTable.AddCell(CellVendedor);
 
             PdfDocBematech.Add(CategoriaTable);
         }
@@ -2553,59 +2553,59 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
             TableVeiculo.SetWidths(new int[] { 70, 70, 60 });
 
-            PdfPCell v0 = new(new Phrase("NOME: " + Model.Veiculo.Modelo, FontH1))
+            PdfPCell CellModelo = new(new Phrase("NOME: " + Model.Veiculo.Modelo, FontH1))
             {
                 Border = 0
             };
-            PdfPCell v1 = new(new Phrase("ANO/MODELO: " + Model.Veiculo.AnoFabricacao + "/" + Model.Veiculo.AnoModelo, FontH1))
+            PdfPCell CellAnoModelo = new(new Phrase("ANO/MODELO: " + Model.Veiculo.AnoFabricacao + "/" + Model.Veiculo.AnoModelo, FontH1))
             {
                 Border = 0
             };
-            PdfPCell v2 = new(new Phrase("MARCA: " + Model.Veiculo.Marca, FontH1))
-            {
-                Border = 0
-            };
-
-            TableVeiculo.AddCell(v0);
-            TableVeiculo.AddCell(v1);
-            TableVeiculo.AddCell(v2);
-
-            PdfPCell v3 = new(new Phrase("PLACA: " + Model.Veiculo.Placa, FontH1))
-            {
-                Border = 0
-            };
-            PdfPCell v4 = new(new Phrase("HODOMETRO: " + Model.Veiculo.Km.ToString("##.###.###"), FontH1))
-            {
-                Border = 0
-            };
-            PdfPCell v5 = new(new Phrase("MOTOR: " + $"{Model.Veiculo.DescricaoMotor}", FontH1))
+            PdfPCell CellMarca = new(new Phrase("MARCA: " + Model.Veiculo.Marca, FontH1))
             {
                 Border = 0
             };
 
-            TableVeiculo.AddCell(v3);
-            TableVeiculo.AddCell(v4);
-            TableVeiculo.AddCell(v5);
+            TableVeiculo.AddCell(CellModelo);
+            TableVeiculo.AddCell(CellAnoModelo);
+            TableVeiculo.AddCell(CellMarca);
 
-            PdfPCell v6 = new(new Phrase("COR: " + Model.Veiculo.Cor, FontH1))
+            PdfPCell CellPlaca = new(new Phrase("PLACA: " + Model.Veiculo.Placa, FontH1))
             {
                 Border = 0
             };
-            PdfPCell v7 = new(new Phrase("COMBUSTÍVEL: " + Model.Veiculo.Combustivel, FontH1))
+            PdfPCell CellHodometro = new(new Phrase("HODOMETRO: " + Model.Veiculo.Km.ToString("##.###.###"), FontH1))
+            {
+                Border = 0
+            };
+            PdfPCell CellMotor = new(new Phrase("MOTOR: " + $"{Model.Veiculo.DescricaoMotor}", FontH1))
+            {
+                Border = 0
+            };
+
+            TableVeiculo.AddCell(CellPlaca);
+            TableVeiculo.AddCell(CellHodometro);
+            TableVeiculo.AddCell(CellMotor);
+
+            PdfPCell CellCor = new(new Phrase("COR: " + Model.Veiculo.Cor, FontH1))
+            {
+                Border = 0
+            };
+            PdfPCell CellCombustivel = new(new Phrase("COMBUSTÍVEL: " + Model.Veiculo.Combustivel, FontH1))
             {
                 Colspan = 2,
                 Border = 0
             };
 
-            TableVeiculo.AddCell(v6);
-            TableVeiculo.AddCell(v7);
+            TableVeiculo.AddCell(CellCor);
+            TableVeiculo.AddCell(CellCombustivel);
 
-            PdfPCell v10 = new(new Phrase("CHASSIS: " + Model.Veiculo.Chassi, FontH1))
+            PdfPCell CellChassi = new(new Phrase("CHASSIS: " + Model.Veiculo.Chassi, FontH1))
             {
                 Colspan = 3,
                 Border = 0
             };
-            TableVeiculo.AddCell(v10);
+            TableVeiculo.AddCell(CellChassi);
 
             PdfDocBematech.Add(TableVeiculo);
         }
@@ -2656,75 +2656,75 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
             Pecas.SetWidths(new int[] { 24, 63, 63, 50 });
 
-            PdfPCell Cell1 = new(new Phrase("Item", FontH1))
+            PdfPCell CabecalhoItem = new(new Phrase("Item", FontH1))
             {
                 Colspan = 1,
                 Border = 0
             };
-            PdfPCell Cell2 = new(new Phrase("Código", FontH1))
+            PdfPCell CabecalhoCodigo = new(new Phrase("Código", FontH1))
             {
                 Colspan = 1,
                 Border = 0,
                 HorizontalAlignment = 0
             };
-            PdfPCell Cell3 = new(new Phrase("Descrição", FontH1))
+            PdfPCell CabecalhoDescricao = new(new Phrase("Descrição", FontH1))
             {
                 Colspan = 1,
                 Border = 0,
                 HorizontalAlignment = 0
             };
-            PdfPCell Cell4 = new(new Phrase("UN.", FontH1))
+            PdfPCell CabecalhoUnidade = new(new Phrase("UN.", FontH1))
             {
                 Colspan = 1,
                 Border = 0,
                 HorizontalAlignment = 2
             };
 
-            Pecas.AddCell(Cell1);
-            Pecas.AddCell(Cell2);
-            Pecas.AddCell(Cell3);
-            Pecas.AddCell(Cell4);
+            Pecas.AddCell(CabecalhoItem);
+            Pecas.AddCell(CabecalhoCodigo);
+            Pecas.AddCell(CabecalhoDescricao);
+            Pecas.AddCell(CabecalhoUnidade);
             PdfDocBematech.Add(Pecas);
 
-            PdfPTable Pecas2 = new(4)
+            PdfPTable PecasCabecalhoValores = new(4)
             {
                 HorizontalAlignment = 0,
                 TotalWidth = 200f,
                 LockedWidth = true
             };
 
-            Pecas2.SetWidths(new int[] { 24, 63, 63, 50 });
+            PecasCabecalhoValores.SetWidths(new int[] { 24, 63, 63, 50 });
 
-            PdfPCell Cell12 = new(new Phrase("Qtd.", FontH1))
+            PdfPCell CabecalhoQuantidade = new(new Phrase("Qtd.", FontH1))
             {
                 Colspan = 1,
                 Border = 0,
                 HorizontalAlignment = 2
             };
-            PdfPCell Cell22 = new(new Phrase("Vlr. Unitário", FontH1))
+            PdfPCell CabecalhoValorUnitario = new(new Phrase("Vlr. Unitário", FontH1))
             {
                 Colspan = 1,
                 Border = 0,
                 HorizontalAlignment = 2
             };
-            PdfPCell Cell32 = new(new Phrase("Vlr. Desconto", FontH1))
+            PdfPCell CabecalhoValorDesconto = new(new Phrase("Vlr. Desconto", FontH1))
             {
                 Colspan = 1,
                 Border = 0,
                 HorizontalAlignment = 2
             };
-            PdfPCell Cell42 = new(new Phrase("Valor Total", FontH1))
+            PdfPCell CabecalhoValorTotal = new(new Phrase("Valor Total", FontH1))
             {
                 Colspan = 1,
                 Border = 0,
                 HorizontalAlignment = 2
             };
 
-            Pecas2.AddCell(Cell12);
-            Pecas2.AddCell(Cell22);
-            Pecas2.AddCell(Cell32);
-            Pecas2.AddCell(Cell42);
-            PdfDocBematech.Add(Pecas2);
+            PecasCabecalhoValores.AddCell(CabecalhoQuantidade);
+            PecasCabecalhoValores.AddCell(CabecalhoValorUnitario);
+            PecasCabecalhoValores.AddCell(CabecalhoValorDesconto);
+            PecasCabecalhoValores.AddCell(CabecalhoValorTotal);
+            PdfDocBematech.Add(PecasCabecalhoValores);
 
             decimal TotalPGeral = 0;
 
@@ -2753,64 +2753,64 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
                 Pecas.SetWidths(new int[] { 24, 63, 63, 50 });
 
-                PdfPCell Cell13 = new(new Phrase(item.Item.ToString(), FontH1))
+                PdfPCell CellItem = new(new Phrase(item.Item.ToString(), FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 0,
                     FixedHeight = 15
                 };
-                PdfPCell Cell23 = new(new Phrase(item.CodPeca, FontH1))
+                PdfPCell CellCodigo = new(new Phrase(item.CodPeca, FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 0
                 };
-                PdfPCell Cell33 = new(new Phrase(item.DesPeca, FontH1))
+                PdfPCell CellDescricao = new(new Phrase(item.DesPeca, FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 0
                 };
-                PdfPCell Cell43 = new(new Phrase(item.UnidadeMedida, FontH1))
+                PdfPCell CellUnidade = new(new Phrase(item.UnidadeMedida, FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 2,
                     FixedHeight = 15
                 };
 
-                Pecas.AddCell(Cell13);
-                Pecas.AddCell(Cell23);
-                Pecas.AddCell(Cell33);
-                Pecas.AddCell(Cell43);
+                Pecas.AddCell(CellItem);
+                Pecas.AddCell(CellCodigo);
+                Pecas.AddCell(CellDescricao);
+                Pecas.AddCell(CellUnidade);
                 PdfDocBematech.Add(Pecas);
 
-                PdfPTable Pecas3 = new(4)
+                PdfPTable PecasValores = new(4)
                 {
                     HorizontalAlignment = 0,
                     TotalWidth = 200f,
                     LockedWidth = true
                 };
 
-                Pecas3.SetWidths(new int[] { 24, 63, 63, 50 });
+                PecasValores.SetWidths(new int[] { 24, 63, 63, 50 });
 
-                PdfPCell Cell14 = new(new Phrase(item.Quantidade.ToString("N2"), FontH1))
+                PdfPCell CellQuantidade = new(new Phrase(item.Quantidade.ToString("N2"), FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 2,
                     FixedHeight = 15
                 };
-                PdfPCell Cell24 = new(new Phrase(item.ValUnitario.ToString("N2"), FontH1))
+                PdfPCell CellValorUnitario = new(new Phrase(item.ValUnitario.ToString("N2"), FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 2,
                     FixedHeight = 15
                 };
-                PdfPCell Cell34 = new(new Phrase(item.ValDesconto.GetValueOrDefault().ToString("N2"), FontH1))
+                PdfPCell CellValorDesconto = new(new Phrase(item.ValDesconto.GetValueOrDefault().ToString("N2"), FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 2,
                     FixedHeight = 15
                 };
                 var TotalPItem = (decimal)((item.ValUnitario * item.Quantidade) - item.ValDesconto.GetValueOrDefault(0));
-                PdfPCell Cell44 = new(new Phrase(TotalPItem.ToString("N2"), FontH1))
+                PdfPCell CellValorTotal = new(new Phrase(TotalPItem.ToString("N2"), FontH1))
                 {
                     Colspan = 1,
                     Border = 0,
@@ -2818,11 +2818,11 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                     FixedHeight = 15
                 };
 
-                Pecas3.AddCell(Cell14);
-                Pecas3.AddCell(Cell24);
-                Pecas3.AddCell(Cell34);
-                Pecas3.AddCell(Cell44);
-                PdfDocBematech.Add(Pecas3);
+                PecasValores.AddCell(CellQuantidade);
+                PecasValores.AddCell(CellValorUnitario);
+                PecasValores.AddCell(CellValorDesconto);
+                PecasValores.AddCell(CellValorTotal);
+                PdfDocBematech.Add(PecasValores);
 
                 TotalPGeral += TotalPItem;
             }
@@ -2916,76 +2916,76 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
             Pecas.SetWidths(new int[] { 24, 63, 63, 50 });
 
-            PdfPCell Cell1 = new(new Phrase("Item", FontH1))
+            PdfPCell CabecalhoItem = new(new Phrase("Item", FontH1))
             {
                 Colspan = 1,
                 Border = 0,
                 HorizontalAlignment = 0
             };
-            PdfPCell Cell2 = new(new Phrase("Código", FontH1))
+            PdfPCell CabecalhoCodigo = new(new Phrase("Código", FontH1))
             {
                 Colspan = 1,
                 Border = 0,
                 HorizontalAlignment = 0
             };
-            PdfPCell Cell3 = new(new Phrase("Descrição", FontH1))
+            PdfPCell CabecalhoDescricao = new(new Phrase("Descrição", FontH1))
             {
                 Colspan = 1,
                 Border = 0,
                 HorizontalAlignment = 0
             };
-            PdfPCell Cell4 = new(new Phrase("UN.", FontH1))
+            PdfPCell CabecalhoUnidade = new(new Phrase("UN.", FontH1))
             {
                 Colspan = 1,
                 Border = 0,
                 HorizontalAlignment = 2
             };
 
-            Pecas.AddCell(Cell1);
-            Pecas.AddCell(Cell2);
-            Pecas.AddCell(Cell3);
-            Pecas.AddCell(Cell4);
+            Pecas.AddCell(CabecalhoItem);
+            Pecas.AddCell(CabecalhoCodigo);
+            Pecas.AddCell(CabecalhoDescricao);
+            Pecas.AddCell(CabecalhoUnidade);
             PdfDocBematech.Add(Pecas);
 
-            PdfPTable Pecas2 = new(4)
+            PdfPTable PecasCabecalhoValores = new(4)
             {
                 HorizontalAlignment = 0,
                 TotalWidth = 200f,
                 LockedWidth = true
             };
 
-            Pecas2.SetWidths(new int[] { 24, 63, 63, 50 });
+            PecasCabecalhoValores.SetWidths(new int[] { 24, 63, 63, 50 });
 
-            PdfPCell Cell12 = new(new Phrase("Qtd.", FontH1))
+            PdfPCell CabecalhoQuantidade = new(new Phrase("Qtd.", FontH1))
             {
                 Colspan = 1,
                 Border = 0,
                 HorizontalAlignment = 2
             };
-            PdfPCell Cell22 = new(new Phrase("Vlr. Unitário", FontH1))
+            PdfPCell CabecalhoValorUnitario = new(new Phrase("Vlr. Unitário", FontH1))
             {
                 Colspan = 1,
                 Border = 0,
                 HorizontalAlignment = 2
             };
-            PdfPCell Cell32 = new(new Phrase("Vlr. Desconto", FontH1))
+            PdfPCell CabecalhoValorDesconto = new(new Phrase("Vlr. Desconto", FontH1))
             {
                 Colspan = 1,
                 Border = 0,
                 HorizontalAlignment = 2
             };
-            PdfPCell Cell42 = new(new Phrase("Valor Total", FontH1))
+            PdfPCell CabecalhoValorTotal = new(new Phrase("Valor Total", FontH1))
             {
                 Colspan = 1,
                 Border = 0,
                 HorizontalAlignment = 2
             };
 
-            Pecas2.AddCell(Cell12);
-            Pecas2.AddCell(Cell22);
-            Pecas2.AddCell(Cell32);
-            Pecas2.AddCell(Cell42);
-            PdfDocBematech.Add(Pecas2);
+            PecasCabecalhoValores.AddCell(CabecalhoQuantidade);
+            PecasCabecalhoValores.AddCell(CabecalhoValorUnitario);
+            PecasCabecalhoValores.AddCell(CabecalhoValorDesconto);
+            PecasCabecalhoValores.AddCell(CabecalhoValorTotal);
+            PdfDocBematech.Add(PecasCabecalhoValores);
 
             decimal TotalPGeral = 0;
 
@@ -3021,65 +3021,65 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                     FontH1.SetStyle(iTextSharp.text.Font.STRIKETHRU);
                 }
 
-                PdfPCell Cell13 = new(new Phrase(item.Item.ToString(), FontH1))
+                PdfPCell CellItem = new(new Phrase(item.Item.ToString(), FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 0,
                     FixedHeight = 15
                 };
-                PdfPCell Cell23 = new(new Phrase(item.CodPeca, FontH1))
+                PdfPCell CellCodigo = new(new Phrase(item.CodPeca, FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 0
                 };
-                PdfPCell Cell33 = new(new Phrase(item.DesPeca, FontH1))
+                PdfPCell CellDescricao = new(new Phrase(item.DesPeca, FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 0
                 };
-                PdfPCell Cell43 = new(new Phrase(item.UnidadeMedida, FontH1))
+                PdfPCell CellUnidade = new(new Phrase(item.UnidadeMedida, FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 2,
                     FixedHeight = 15
                 };
 
-                Pecas.AddCell(Cell13);
-                Pecas.AddCell(Cell23);
-                Pecas.AddCell(Cell33);
-                Pecas.AddCell(Cell43);
+                Pecas.AddCell(CellItem);
+                Pecas.AddCell(CellCodigo);
+                Pecas.AddCell(CellDescricao);
+                Pecas.AddCell(CellUnidade);
                 PdfDocBematech.Add(Pecas);
 
-                PdfPTable Pecas3 = new(4)
+                PdfPTable PecasValores = new(4)
                 {
                     HorizontalAlignment = 0,
                     TotalWidth = 200f,
                     LockedWidth = true
                 };
 
-                Pecas3.SetWidths(new int[] { 24, 63, 63, 50 });
+                PecasValores.SetWidths(new int[] { 24, 63, 63, 50 });
 
-                PdfPCell Cell14 = new(new Phrase(item.Quantidade.ToString("N2"), FontH1))
+                PdfPCell CellQuantidade = new(new Phrase(item.Quantidade.ToString("N2"), FontH1))
                 {
                     Colspan = 1,
                     Border = 0,
                     HorizontalAlignment = 2,
                     FixedHeight = 15
                 };
-                PdfPCell Cell24 = new(new Phrase(item.ValUnitario.ToString("N2"), FontH1))
+                PdfPCell CellValorUnitario = new(new Phrase(item.ValUnitario.ToString("N2"), FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 2,
                     FixedHeight = 15
                 };
-                PdfPCell Cell34 = new(new Phrase(item.ValDesconto.GetValueOrDefault().ToString("N2"), FontH1))
+                PdfPCell CellValorDesconto = new(new Phrase(item.ValDesconto.GetValueOrDefault().ToString("N2"), FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 2,
                     FixedHeight = 15
                 };
                 decimal TotalPItem = (item.Aprovado.Equals('S')) ? (decimal)((item.ValUnitario * item.Quantidade) - item.ValDesconto.GetValueOrDefault(0)) : 0;
-                PdfPCell Cell44 = new(new Phrase(TotalPItem.ToString("N2"), FontH1))
+                PdfPCell CellValorTotal = new(new Phrase(TotalPItem.ToString("N2"), FontH1))
                 {
                     Colspan = 1,
                     Border = 0,
@@ -3087,11 +3087,11 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                     FixedHeight = 15
                 };
 
-                Pecas3.AddCell(Cell14);
-                Pecas3.AddCell(Cell24);
-                Pecas3.AddCell(Cell34);
-                Pecas3.AddCell(Cell44);
-                PdfDocBematech.Add(Pecas3);
+                PecasValores.AddCell(CellQuantidade);
+                PecasValores.AddCell(CellValorUnitario);
+                PecasValores.AddCell(CellValorDesconto);
+                PecasValores.AddCell(CellValorTotal);
+                PdfDocBematech.Add(PecasValores);
 
                 TotalPGeral += TotalPItem;
 
@@ -3192,63 +3192,63 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                 HorizontalAlignment = 0
             };
 
-            PdfPCell teste_1 = new(new Phrase("Código", FontH1))
+            PdfPCell CabecalhoCodigo = new(new Phrase("Código", FontH1))
             {
                 Border = 0,
                 HorizontalAlignment = 0
             };
 
-            PdfPCell teste_2 = new(new Phrase("Descrição", FontH1))
+            PdfPCell CabecalhoDescricao = new(new Phrase("Descrição", FontH1))
             {
                 Border = 0,
                 HorizontalAlignment = 0
             };
 
-            PdfPCell teste_3 = new(new Phrase("UN.", FontH1))
+            PdfPCell CabecalhoUnidade = new(new Phrase("UN.", FontH1))
             {
                 Colspan = 2,
                 Border = 0,
                 HorizontalAlignment = 2
             };
 
-            PdfPTable Table1 = new(3)
+            PdfPTable TableCabecalhoValores = new(3)
             {
                 HorizontalAlignment = 0,
                 TotalWidth = 200f,
                 LockedWidth = true
             };
 
-            Table1.SetWidths(new int[] { 53, 75, 82 });
+            TableCabecalhoValores.SetWidths(new int[] { 53, 75, 82 });
 
-            PdfPCell v0 = new(new Phrase("Vlr. Unitário", FontH1))
+            PdfPCell CabecalhoValorUnitario = new(new Phrase("Vlr. Unitário", FontH1))
             {
                 Border = 0,
                 HorizontalAlignment = 2
             };
 
-            PdfPCell v1 = new(new Phrase("Vlr. Desconto", FontH1))
+            PdfPCell CabecalhoValorDesconto = new(new Phrase("Vlr. Desconto", FontH1))
             {
                 Border = 0,
                 HorizontalAlignment = 2
             };
 
-            PdfPCell v2 = new(new Phrase("Valor Total", FontH1))
+            PdfPCell CabecalhoValorTotal = new(new Phrase("Valor Total", FontH1))
             {
                 Border = 0,
                 HorizontalAlignment = 2
             };
 
             Table.AddCell(servicos);
-            Table.AddCell(teste_1);
-            Table.AddCell(teste_2);
-            Table.AddCell(teste_3);
+            Table.AddCell(CabecalhoCodigo);
+            Table.AddCell(CabecalhoDescricao);
+            Table.AddCell(CabecalhoUnidade);
 
-            Table1.AddCell(v0);
-            Table1.AddCell(v1);
-            Table1.AddCell(v2);
+            TableCabecalhoValores.AddCell(CabecalhoValorUnitario);
+            TableCabecalhoValores.AddCell(CabecalhoValorDesconto);
+            TableCabecalhoValores.AddCell(CabecalhoValorTotal);
 
             PdfDocBematech.Add(Table);
-            PdfDocBematech.Add(Table1);
+            PdfDocBematech.Add(TableCabecalhoValores);
 
             decimal TotalGeral = 0;
 
@@ -3263,63 +3263,63 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
                 Table.SetWidths(new int[] { 22, 62, 92, 37 });
 
-                PdfPCell servico_0 = new(new Phrase(servico.Item.ToString(), FontH1))
+                PdfPCell CellItem = new(new Phrase(servico.Item.ToString(), FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 0
                 };
-                PdfPCell servico_1 = new(new Phrase(servico.CodServico, FontH1))
+                PdfPCell CellCodigo = new(new Phrase(servico.CodServico, FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 0
                 };
-                PdfPCell servico_2 = new(new Phrase(servico.DesServico, FontH1))
+                PdfPCell CellDescricao = new(new Phrase(servico.DesServico, FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 0
                 };
-                PdfPCell servico_3 = new(new Phrase(servico.Tempo.ToString("N2"), FontH1))
+                PdfPCell CellTempo = new(new Phrase(servico.Tempo.ToString("N2"), FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 2
                 };
 
-                PdfPCell servico_4 = new(new Phrase(servico.ValUnitario.ToString("N2"), FontH1))
+                PdfPCell CellValorUnitario = new(new Phrase(servico.ValUnitario.ToString("N2"), FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 2
                 };
-                PdfPCell servico_5 = new(new Phrase(servico.ValDesconto.ToString("N2"), FontH1))
+                PdfPCell CellValorDesconto = new(new Phrase(servico.ValDesconto.ToString("N2"), FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 2
                 };
-                PdfPCell servico_6 = new(new Phrase(servico.ValTotal.ToString("N2"), FontH1))
+                PdfPCell CellValorTotal = new(new Phrase(servico.ValTotal.ToString("N2"), FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 2
                 };
 
-                PdfPTable Table2 = new(3)
+                PdfPTable TableValores = new(3)
                 {
                     HorizontalAlignment = 0,
                     TotalWidth = 200f,
                     LockedWidth = true
                 };
 
-                Table2.SetWidths(new int[] { 53, 75, 82 });
+                TableValores.SetWidths(new int[] { 53, 75, 82 });
 
-                Table.AddCell(servico_0);
-                Table.AddCell(servico_1);
-                Table.AddCell(servico_2);
-                Table.AddCell(servico_3);
+                Table.AddCell(CellItem);
+                Table.AddCell(CellCodigo);
+                Table.AddCell(CellDescricao);
+                Table.AddCell(CellTempo);
 
-                Table2.AddCell(servico_4);
-                Table2.AddCell(servico_5);
-                Table2.AddCell(servico_6);
+                TableValores.AddCell(CellValorUnitario);
+                TableValores.AddCell(CellValorDesconto);
+                TableValores.AddCell(CellValorTotal);
 
                 PdfDocBematech.Add(Table);
-                PdfDocBematech.Add(Table2);
+                PdfDocBematech.Add(TableValores);
 
                 TotalGeral += (decimal)servico.ValTotal;
             }
@@ -3418,63 +3418,63 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                 HorizontalAlignment = 0
             };
 
-            PdfPCell teste_1 = new(new Phrase("Código", FontH1))
+            PdfPCell CabecalhoCodigo = new(new Phrase("Código", FontH1))
             {
                 Border = 0,
                 HorizontalAlignment = 0
             };
 
-            PdfPCell teste_2 = new(new Phrase("Descrição", FontH1))
+            PdfPCell CabecalhoDescricao = new(new Phrase("Descrição", FontH1))
             {
                 Border = 0,
                 HorizontalAlignment = 0
             };
 
-            PdfPCell teste_3 = new(new Phrase("UN.", FontH1))
+            PdfPCell CabecalhoUnidade = new(new Phrase("UN.", FontH1))
             {
                 Colspan = 2,
                 Border = 0,
                 HorizontalAlignment = 2
             };
 
-            PdfPTable Table1 = new(3)
+            PdfPTable TableCabecalhoValores = new(3)
             {
                 HorizontalAlignment = 0,
                 TotalWidth = 200f,
                 LockedWidth = true
             };
 
-            Table1.SetWidths(new int[] { 53, 75, 82 });
+            TableCabecalhoValores.SetWidths(new int[] { 53, 75, 82 });
 
-            PdfPCell v0 = new(new Phrase("Vlr. Unitário", FontH1))
+            PdfPCell CabecalhoValorUnitario = new(new Phrase("Vlr. Unitário", FontH1))
             {
                 Border = 0,
                 HorizontalAlignment = 2
             };
 
-            PdfPCell v1 = new(new Phrase("Vlr. Desconto", FontH1))
+            PdfPCell CabecalhoValorDesconto = new(new Phrase("Vlr. Desconto", FontH1))
             {
                 Border = 0,
                 HorizontalAlignment = 2
             };
 
-            PdfPCell v2 = new(new Phrase("Valor Total", FontH1))
+            PdfPCell CabecalhoValorTotal = new(new Phrase("Valor Total", FontH1))
             {
                 Border = 0,
                 HorizontalAlignment = 2
             };
 
             Table.AddCell(servicos);
-            Table.AddCell(teste_1);
-            Table.AddCell(teste_2);
-            Table.AddCell(teste_3);
+            Table.AddCell(CabecalhoCodigo);
+            Table.AddCell(CabecalhoDescricao);
+            Table.AddCell(CabecalhoUnidade);
 
-            Table1.AddCell(v0);
-            Table1.AddCell(v1);
-            Table1.AddCell(v2);
+            TableCabecalhoValores.AddCell(CabecalhoValorUnitario);
+            TableCabecalhoValores.AddCell(CabecalhoValorDesconto);
+            TableCabecalhoValores.AddCell(CabecalhoValorTotal);
 
             PdfDocBematech.Add(Table);
-            PdfDocBematech.Add(Table1);
+            PdfDocBematech.Add(TableCabecalhoValores);
 
             decimal TotalGeral = 0;
 
@@ -3494,63 +3494,63 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                     FontH1.SetStyle(iTextSharp.text.Font.STRIKETHRU);
                 }
 
-                PdfPCell servico_0 = new(new Phrase(servico.Item.ToString(), FontH1))
+                PdfPCell CellItem = new(new Phrase(servico.Item.ToString(), FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 0
                 };
-                PdfPCell servico_1 = new(new Phrase(servico.CodServico, FontH1))
+                PdfPCell CellCodigo = new(new Phrase(servico.CodServico, FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 0
                 };
-                PdfPCell servico_2 = new(new Phrase(servico.DesServico, FontH1))
+                PdfPCell CellDescricao = new(new Phrase(servico.DesServico, FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 0
                 };
-                PdfPCell servico_3 = new(new Phrase(servico.Tempo.ToString("N2"), FontH1))
+                PdfPCell CellTempo = new(new Phrase(servico.Tempo.ToString("N2"), FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 2
                 };
 
-                PdfPCell servico_4 = new(new Phrase(servico.ValUnitario.ToString("N2"), FontH1))
+                PdfPCell CellValorUnitario = new(new Phrase(servico.ValUnitario.ToString("N2"), FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 2
                 };
-                PdfPCell servico_5 = new(new Phrase(servico.ValDesconto.ToString("N2"), FontH1))
+                PdfPCell CellValorDesconto = new(new Phrase(servico.ValDesconto.ToString("N2"), FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 2
                 };
-                PdfPCell servico_6 = new(new Phrase(servico.ValTotal.ToString("N2"), FontH1))
+                PdfPCell CellValorTotal = new(new Phrase(servico.ValTotal.ToString("N2"), FontH1))
                 {
                     Border = 0,
                     HorizontalAlignment = 2
                 };
 
-                PdfPTable Table2 = new(3)
+                PdfPTable TableValores = new(3)
                 {
                     HorizontalAlignment = 0,
                     TotalWidth = 200f,
                     LockedWidth = true
                 };
 
-                Table2.SetWidths(new int[] { 53, 75, 82 });
+                TableValores.SetWidths(new int[] { 53, 75, 82 });
 
-                Table.AddCell(servico_0);
-                Table.AddCell(servico_1);
-                Table.AddCell(servico_2);
-                Table.AddCell(servico_3);
+                Table.AddCell(CellItem);
+                Table.AddCell(CellCodigo);
+                Table.AddCell(CellDescricao);
+                Table.AddCell(CellTempo);
 
-                Table2.AddCell(servico_4);
-                Table2.AddCell(servico_5);
-                Table2.AddCell(servico_6);
+                TableValores.AddCell(CellValorUnitario);
+                TableValores.AddCell(CellValorDesconto);
+                TableValores.AddCell(CellValorTotal);
 
                 PdfDocBematech.Add(Table);
-                PdfDocBematech.Add(Table2);
+                PdfDocBematech.Add(TableValores);
 
                 // Only 'S' counts. A rejected service still shows its stored ValTotal on its line
                 // but contributes 0 here.
@@ -3794,7 +3794,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
             PDFValorTotalNota.SetWidths(new float[] { 99.5f, 99.5f });
 
-            PdfPCell Cell0 = new(new Phrase("TOTAL", FontH1))
+            PdfPCell CellRotuloTotal = new(new Phrase("TOTAL", FontH1))
             {
                 Colspan = 1,
                 BorderWidth = 200f,
@@ -3818,7 +3818,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                 FixedHeight = 18
             };
 
-            PDFValorTotalNota.AddCell(Cell0);
+            PDFValorTotalNota.AddCell(CellRotuloTotal);
             PDFValorTotalNota.AddCell(Valor);
             PdfDocBematech.Add(PDFValorTotalNota);
         }
@@ -3920,14 +3920,14 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
             };
             AssinaturaTabela.AddCell(CellLinha);
 
-            PdfPCell Linha5 = new(new Phrase("DE ACORDO - CLIENTE", FontH1))
+            PdfPCell CellDeAcordo = new(new Phrase("DE ACORDO - CLIENTE", FontH1))
             {
                 Border = 0,
                 HorizontalAlignment = 1,
                 FixedHeight = 15
             };
 
-            AssinaturaTabela.AddCell(Linha5);
+            AssinaturaTabela.AddCell(CellDeAcordo);
             PdfDocBematech.Add(AssinaturaTabela);
         }
 
