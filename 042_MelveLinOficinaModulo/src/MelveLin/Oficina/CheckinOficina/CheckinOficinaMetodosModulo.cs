@@ -463,7 +463,7 @@ namespace MelveLin.Oficina.CheckinOficina
                     }
 
                     var numEntrega = "";
-                    var sapT = request.AllDayEvent;
+                    var diaInteiro = request.AllDayEvent;
                     // The flag is true only for brand RENNOTIA, with an origin contact set, and with
                     // the rescheduled code.
                     agenda.EntregaReagendadaRennotia = (marca == "RENNOTIA" && agenda.ContatoOrigem > 0 && (int?)agenda.EntregaReagendada == 83 ? true : false);
@@ -494,7 +494,7 @@ namespace MelveLin.Oficina.CheckinOficina
                     var texto = "";
                     // With all-day events, the text is the plate, or the (possibly masked) name
                     // when there is no plate. The unmasked plate is used here.
-                    if (sapT)
+                    if (diaInteiro)
                     {
                         texto = Coalesce(agenda.PlacaVeiculo, nomeCliente);
                     }
@@ -521,7 +521,7 @@ namespace MelveLin.Oficina.CheckinOficina
 
                     if (!string.IsNullOrEmpty(agenda.MotivoCancelamentoAgenda))
                     {
-                        if (sapT)
+                        if (diaInteiro)
                         {
                             texto = agenda.DesMotivo;
                         }
@@ -642,7 +642,7 @@ namespace MelveLin.Oficina.CheckinOficina
                         }
                     }
 
-                    var ag = new AgendamentosModel
+                    var agendamento = new AgendamentosModel
                     {
                         Horario = inicio.ToString("00:00"),
                     };
@@ -677,10 +677,10 @@ namespace MelveLin.Oficina.CheckinOficina
                         if (request.RetiraCaracterEspecial) RetiraCarecteresEspeciais(agenda);
                     }
 
-                    ag.Agendas.Add(agenda);
+                    agendamento.Agendas.Add(agenda);
                     // Each appointment is wrapped in its own AgendamentosModel, so one time slot
                     // can appear more than once per advisor.
-                    recepcao.Agendamentos.Add(ag);
+                    recepcao.Agendamentos.Add(agendamento);
 
                     // These start and end lists stay index-aligned. CriaAgendaIntervalo pairs them
                     // to detect overlap with breaks.
@@ -965,7 +965,7 @@ namespace MelveLin.Oficina.CheckinOficina
         {
             var ordemHorario = "";
             var predDia = "";
-            var cond = "";
+            var filtroVendedor = "";
 
             if (dataAgenda.DayOfWeek == DayOfWeek.Saturday)
             {
@@ -982,7 +982,7 @@ namespace MelveLin.Oficina.CheckinOficina
             // in the parameter object.
             if (vendedor != null)
             {
-                cond = "and VEN.VENDEDOR = :vendedor ";
+                filtroVendedor = "and VEN.VENDEDOR = :vendedor ";
             }
 
             var sql = $@"
@@ -1034,7 +1034,7 @@ namespace MelveLin.Oficina.CheckinOficina
             }
 
             sql += $@" 
-                 {cond}
+                 {filtroVendedor}
                order by VEN.NOME";
 
             return this.DbContext.ObterLista<AgendasRecepcaoModel>(sql, empresaRevendaSql.Parameter);
@@ -1595,17 +1595,17 @@ namespace MelveLin.Oficina.CheckinOficina
 
             // Finds the last grid slot strictly before the break start, so the break snaps to the
             // slot holding it. The search stops at an exact match or past the break end.
-            foreach (var d in listaHorarios)
+            foreach (var horario in listaHorarios)
             {
-                if (fim == TimeSpan.Parse(d))
+                if (fim == TimeSpan.Parse(horario))
                 {
                     break;
                 }
-                if (fim > TimeSpan.Parse(d))
+                if (fim > TimeSpan.Parse(horario))
                 {
-                    horaIni = TimeSpan.Parse(d);
+                    horaIni = TimeSpan.Parse(horario);
                 }
-                if (TimeSpan.Parse(d) > fimTime)
+                if (TimeSpan.Parse(horario) > fimTime)
                 {
                     break;
                 }
@@ -1621,7 +1621,7 @@ namespace MelveLin.Oficina.CheckinOficina
                 }
             }
 
-            var ag = new AgendamentosModel
+            var agendamento = new AgendamentosModel
             {
                 Horario = dataAgenda.ToString("HH:mm"),
             };
@@ -1637,8 +1637,8 @@ namespace MelveLin.Oficina.CheckinOficina
             agenda.CorStatus = statusFE.Cor;
             agenda.CorBordaStatus = statusFE.Borda;
 
-            ag.Agendas.Add(agenda);
-            agendamentos.Add(ag);
+            agendamento.Agendas.Add(agenda);
+            agendamentos.Add(agendamento);
         }
 
         public ResultadoCarregaChekinModel CarregarCheckinApollo(ParametrosCarregarCheckinModel parametros)
@@ -2961,7 +2961,7 @@ namespace MelveLin.Oficina.CheckinOficina
             int limiteMaiorF = -1;
             int limiteMenor;
             int limiteMaior;
-            int mod;
+            int multiplo;
 
             if (isCondicaoKm)
             {
@@ -2970,15 +2970,15 @@ namespace MelveLin.Oficina.CheckinOficina
                     // Type "A" repeats every condition km. It checks the multiple already reached
                     // and the next one. With a condition of 1000, a tolerance of 100 and 1900 km,
                     // the ranges are 900–1100 and 1900–2100, so the rule applies.
-                    mod = kmAtual / condicao;
-                    if (mod > 0)
+                    multiplo = kmAtual / condicao;
+                    if (multiplo > 0)
                     {
-                        limiteMenorF = (mod * condicao) - tolerancia;
-                        limiteMaiorF = (mod * condicao) + tolerancia;
+                        limiteMenorF = (multiplo * condicao) - tolerancia;
+                        limiteMaiorF = (multiplo * condicao) + tolerancia;
                     }
-                    mod++;
-                    limiteMenor = (mod * condicao) - tolerancia;
-                    limiteMaior = (mod * condicao) + tolerancia;
+                    multiplo++;
+                    limiteMenor = (multiplo * condicao) - tolerancia;
+                    limiteMaior = (multiplo * condicao) + tolerancia;
                     return ((kmAtual >= limiteMenorF) && (kmAtual <= limiteMaiorF)) ||
                            ((kmAtual >= limiteMenor) && (kmAtual <= limiteMaior));
                 }
@@ -2992,26 +2992,26 @@ namespace MelveLin.Oficina.CheckinOficina
             {
                 // The elapsed period is counted in months from the sale date, with 30-day blocks
                 // of leftover days added.
-                var vandamentos = ((DateTime.Now.Year - dataVenda.Year) * 12) + DateTime.Now.Month - dataVenda.Month;
-                var quantDia = (DateTime.Now - dataVenda.AddMonths(vandamentos)).Days;
-                var vandDias = quantDia != 0 ? quantDia / 30 : 0;
-                var vandPeriod = vandamentos + vandDias;
+                var mesesDesdeVenda = ((DateTime.Now.Year - dataVenda.Year) * 12) + DateTime.Now.Month - dataVenda.Month;
+                var quantDia = (DateTime.Now - dataVenda.AddMonths(mesesDesdeVenda)).Days;
+                var mesesDosDias = quantDia != 0 ? quantDia / 30 : 0;
+                var periodoMeses = mesesDesdeVenda + mesesDosDias;
                 if (Tipo == "A")
                 {
-                    mod = vandPeriod / (condicao);
-                    if (mod > 0)
+                    multiplo = periodoMeses / (condicao);
+                    if (multiplo > 0)
                     {
-                        limiteMenorF = (mod * condicao) - tolerancia;
-                        limiteMaiorF = (mod * condicao) + tolerancia;
+                        limiteMenorF = (multiplo * condicao) - tolerancia;
+                        limiteMaiorF = (multiplo * condicao) + tolerancia;
                     }
-                    limiteMenor = (mod * condicao) - tolerancia;
-                    limiteMaior = (mod * condicao) + tolerancia;
-                    return ((vandPeriod >= limiteMenorF) && (vandPeriod <= limiteMaiorF)) ||
-                            ((vandPeriod >= limiteMenor) && (vandPeriod <= limiteMaior));
+                    limiteMenor = (multiplo * condicao) - tolerancia;
+                    limiteMaior = (multiplo * condicao) + tolerancia;
+                    return ((periodoMeses >= limiteMenorF) && (periodoMeses <= limiteMaiorF)) ||
+                            ((periodoMeses >= limiteMenor) && (periodoMeses <= limiteMaior));
                 }
                 else if (Tipo == "B")
                 {
-                    return vandPeriod >= (condicao - tolerancia);
+                    return periodoMeses >= (condicao - tolerancia);
                 }
             }
 
