@@ -3,7 +3,7 @@ using MelveLin.Utils.Enums;
 
 namespace MelveLin.Utils.CNPComponentes
 {
-    public static class EnumDescriptionExtensionOfiapp
+    public static class EnumGetDescriptionExtension
     {
         /// <summary>
         /// The [Description] of the member (its name when there is none), as ObterDescricao gives it.
