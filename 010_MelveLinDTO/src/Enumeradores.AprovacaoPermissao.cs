@@ -8,7 +8,7 @@ namespace MelveLin
         /// <summary>
         /// The answer of PecAnalisaDescontoIndividual.AnalisaDescontoIndividual for a part discount (the RetDesc of an
         /// approval): 0 sale allowed, 1 over the discount group limit, 2 over the user's limit, 3 below cost
-        /// (AtendimentoOficinaModulo.18 and ProcessaFechamentoOsModulo.4 number them so).
+        /// (AtendimentoOficinaModulo.AlterarValorPeca and ProcessaFechamentoOsModulo.ValidarDesconto number them so).
         /// </summary>
         public enum AprovacaoDesconto
         {
@@ -20,14 +20,14 @@ namespace MelveLin
 
         /// <summary>
         /// Approval function codes (GER_APROVACAO.FUNCAO): 2 part discount, 4 price below cost, 52 labour
-        /// discount (as ProcessaFechamentoOsModulo.4 and AtendimentoOficinaModulo.18 write them), 148 quote approval.
+        /// discount (as ProcessaFechamentoOsModulo.ValidarDesconto and AtendimentoOficinaModulo.AlterarValorPeca write them), 148 quote approval.
         /// </summary>
         public enum Funcao
         {
             Descontopecasrisco = 2,
             PrecoPecaAbaixoCusto = 4,
             OfiDescontoServico = 52,
-            // 148 approves a quote (AberturaOSModulo.10 and OfiOrcamentoServico.6 ask for it so)
+            // 148 approves a quote (AberturaOSModulo.Autoshop and OfiOrcamentoServico.EnviarAprovacao ask for it so)
             autOrcamento = 148,
             // codes made out: no file shows them; set to the database's values
             OfiDescontoMercadoria = 53

@@ -2,8 +2,8 @@ namespace MelveLin.DTO.Enums
 {
     /// <summary>
     /// Function codes of the workshop: approval functions (GER_APROVACAO.FUNCAO: 2 part discount, 52 labour
-    /// discount, as ProcessaFechamentoOsModulo.4 writes them) and permission functions (GER_FUNCAO_USUARIO.FUNCAO:
-    /// 97 deletes a quoted item, as AtendimentoOficinaModulo.34's message says).
+    /// discount, as ProcessaFechamentoOsModulo.ValidarDesconto writes them) and permission functions (GER_FUNCAO_USUARIO.FUNCAO:
+    /// 97 deletes a quoted item, as AtendimentoOficinaModulo.OutraSolicitacao's message says).
     /// </summary>
     public enum Funcao
     {

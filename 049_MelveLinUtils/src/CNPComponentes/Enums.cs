@@ -504,7 +504,7 @@ namespace MelveLin.Utils.Enums
         Preco_Tabela,
         Peca_Nova,
         // The kinds AtendimentoOficinaModulo (.5: intermediate and third-party requests; .16: the new request's
-        // service type) and OfiOrcamentoServico.8 (workshop contract) name.
+        // service type) and OfiOrcamentoServico.Rentabilidade (workshop contract) name.
         Intermedaria,
         Terceiro,
         ContratoOficina,

@@ -2,7 +2,7 @@ namespace MelveLin.DTO.Models.CRM
 {
     /// <summary>
     /// CAC_CONTATO.STATUS_LEADS of a Renault lead: a new lead is written as 4 (ContatosInteressesModulo),
-    /// a lead lost on a rejected proposal as 6 (ManutencaoPropostaModulo.4); the time ratings are
+    /// a lead lost on a rejected proposal as 6 (ManutencaoPropostaModulo.ManterGeral); the time ratings are
     /// what BuscaStatusLeads gives an open lead against the alert and limit hours.
     /// </summary>
     public enum StatusLead
