@@ -38,10 +38,10 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception ex)
             {
-                var obj = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 // GetValueOrDefault(500) keeps a null status code from the exception manager from
                 // producing an invalid response.
-                return StatusCode(obj.StatusCode.GetValueOrDefault(500), obj.Value);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
             }
         }
 
@@ -63,8 +63,8 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception ex)
             {
-                var obj = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(obj.StatusCode.GetValueOrDefault(500), obj.Value);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
             }
         }
     }
