@@ -41,8 +41,8 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception ex)
             {
-                var obj = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(obj.StatusCode.GetValueOrDefault(500), obj.Value);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
             }
         }
 
@@ -63,8 +63,8 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception ex)
             {
-                var obj = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(obj.StatusCode.GetValueOrDefault(500), obj.Value);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
             }
         }
 
@@ -80,8 +80,8 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception ex)
             {
-                var obj = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(obj.StatusCode.GetValueOrDefault(500), obj.Value);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
             }
         }
 
@@ -97,8 +97,8 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception ex)
             {
-                var obj = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(obj.StatusCode.GetValueOrDefault(500), obj.Value);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
             }
         }
 
@@ -115,8 +115,8 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception ex)
             {
-                var obj = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(obj.StatusCode.GetValueOrDefault(500), obj.Value);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
             }
         }
 
@@ -135,8 +135,8 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception ex)
             {
-                var obj = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(obj.StatusCode.GetValueOrDefault(500), obj.Value);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
             }
         }
 
@@ -155,8 +155,8 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception ex)
             {
-                var obj = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(obj.StatusCode.GetValueOrDefault(500), obj.Value);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
             }
         }
 
@@ -172,8 +172,8 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception ex)
             {
-                var obj = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(obj.StatusCode.GetValueOrDefault(500), obj.Value);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
             }
         }
 
@@ -192,8 +192,8 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception ex)
             {
-                var obj = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(obj.StatusCode.GetValueOrDefault(500), obj.Value);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
             }
         }
     }
