@@ -28,9 +28,9 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception ex)
             {
-                var obj = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 // Status code and body come from the exception manager, 500 if it gives none.
-                return StatusCode(obj.StatusCode.GetValueOrDefault(500), obj.Value);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
             }
         }
     }
