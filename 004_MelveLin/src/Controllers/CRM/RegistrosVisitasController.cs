@@ -30,8 +30,8 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception ex)
             {
-                var obj = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(obj.StatusCode.GetValueOrDefault(500), obj.Value);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
             }
         }
 
@@ -52,8 +52,8 @@ namespace MelveLin.Controllers.CRM
             }
             catch (Exception ex)
             {
-                var obj = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
-                return StatusCode(obj.StatusCode.GetValueOrDefault(500), obj.Value);
+                var erro = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
+                return StatusCode(erro.StatusCode.GetValueOrDefault(500), erro.Value);
             }
         }
     }
