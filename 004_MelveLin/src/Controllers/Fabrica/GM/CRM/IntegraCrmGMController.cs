@@ -79,7 +79,7 @@ namespace MelveLin.Controllers.Fabrica.GM.CRM
 
                 // The request fields are copied into the integration object field by field; a new
                 // request field is ignored unless it is mapped here too.
-                var obj = new CacFazIntegracaoGM
+                var integracao = new CacFazIntegracaoGM
                 {
                     empresa = dados.Empresa,
                     revenda = dados.Revenda,
@@ -90,7 +90,7 @@ namespace MelveLin.Controllers.Fabrica.GM.CRM
                     fecha = dados.Fechar,
                     veiculoNovo = dados.VeiculoNovo
                 };
-                CacIntegraCrmGM.FazIntegracao(obj);
+                CacIntegraCrmGM.FazIntegracao(integracao);
                 return Ok("Integração Realizada com sucesso!");
 
             }
