@@ -95,14 +95,14 @@ namespace MelveLin.Controllers.Fabrica.Selrozo
                 };
 
                 CheckListEntregaTecnicaReport checkListEntregaTecnicaReport = new CheckListEntregaTecnicaReport(empresa, revenda, ficha);
-                var obj = checkListEntregaTecnicaReport.BuscarCheckListEntregaTecnica();
+                var checkList = checkListEntregaTecnicaReport.BuscarCheckListEntregaTecnica();
 
-                if (obj.Sessoes == null || obj.Sessoes.Count == 0)
+                if (checkList.Sessoes == null || checkList.Sessoes.Count == 0)
                 {
                     return BadRequest(MelveLin.Utils.Conexao.GetInstance().RetornaMensagemWarning("Modelo da Ficha não possuí Check-List Liberado."));
                 }
 
-                var byteArray = checkListEntregaTecnicaReport.CreatePDF(checkListEntregaTecnica, obj);
+                var byteArray = checkListEntregaTecnicaReport.CreatePDF(checkListEntregaTecnica, checkList);
 
                 var cd = new System.Net.Mime.ContentDisposition
                 {
