@@ -222,8 +222,8 @@ namespace MelveLin.Controllers.Fabrica.Selrozo
         {
             try
             {
-                var obj = new AtendimentoAoClienteReport().GeraPlanilhaExcel(Filtros);
-                return File(obj.arquivoExcel, "application/octet-stream", obj.nomeArquivo);
+                var planilha = new AtendimentoAoClienteReport().GeraPlanilhaExcel(Filtros);
+                return File(planilha.arquivoExcel, "application/octet-stream", planilha.nomeArquivo);
             }
             catch (Exception erro)
             {
@@ -275,8 +275,8 @@ namespace MelveLin.Controllers.Fabrica.Selrozo
         {
             try
             {
-                var obj = new QualidadeDeEntregaReport().GeraPlanilhaExcel(Filtros);
-                return File(obj.arquivoExcel, "application/octet-stream", obj.nomeArquivo);
+                var planilha = new QualidadeDeEntregaReport().GeraPlanilhaExcel(Filtros);
+                return File(planilha.arquivoExcel, "application/octet-stream", planilha.nomeArquivo);
             }
             catch (Exception erro)
             {
