@@ -23,8 +23,7 @@ namespace MelveLin.Controllers.Geral.CardsUsuario
         {
             // User selection is delegated to the general user module, using the industrialization
             // parameter model as its filter.
-            var list = new GerUsuarioModulo().SelRegistroSelecaoUsuario(filtro);
-            return Ok(list);
+            return Ok(new GerUsuarioModulo().SelRegistroSelecaoUsuario(filtro));
         }
 
         [HttpGetBeltaro("ObterRegistros/{empresa}/{revenda}")]
