@@ -26,8 +26,7 @@ namespace MelveLin.Controllers.Geral
         {
             try
             {
-                var list = modulo.ObterListaGerAlertaUsuario();
-                return Ok(list);
+                return Ok(modulo.ObterListaGerAlertaUsuario());
             }
             catch (Exception ex)
             {
@@ -43,8 +42,7 @@ namespace MelveLin.Controllers.Geral
         {
             try
             {
-                var list = modulo.ObterListaGerAlertaUsuarioAtivo(usuario);
-                return Ok(list);
+                return Ok(modulo.ObterListaGerAlertaUsuarioAtivo(usuario));
             }
             catch (Exception ex)
             {
@@ -60,8 +58,7 @@ namespace MelveLin.Controllers.Geral
         {
             try
             {
-                var Retorno = modulo.ObterRegistroGerAlertaUsuario(Identificador);
-                return Ok(Retorno);
+                return Ok(modulo.ObterRegistroGerAlertaUsuario(Identificador));
             }
             catch (Exception ex)
             {
@@ -77,9 +74,7 @@ namespace MelveLin.Controllers.Geral
         {
             try
             {
-                var Retorno = modulo.CriaRegistroGerAlertaUsuario(Registro);
-
-                return Ok(Retorno);
+                return Ok(modulo.CriaRegistroGerAlertaUsuario(Registro));
             }
             catch (Exception ex)
             {
@@ -96,9 +91,7 @@ namespace MelveLin.Controllers.Geral
         {
             try
             {
-                var Retorno = modulo.AlteraRegistroGerAlertaUsuario(Registro.NovosDadosRegistro, Registro.IdentificadorRegistro);
-
-                return Ok(Retorno);
+                return Ok(modulo.AlteraRegistroGerAlertaUsuario(Registro.NovosDadosRegistro, Registro.IdentificadorRegistro));
             }
             catch (Exception ex)
             {
@@ -115,9 +108,7 @@ namespace MelveLin.Controllers.Geral
         {
             try
             {
-                var Retorno = modulo.ExcluiRegistroGerAlertaUsuario(IdAlerta, Usuario);
-
-                return Ok(Retorno);
+                return Ok(modulo.ExcluiRegistroGerAlertaUsuario(IdAlerta, Usuario));
             }
             catch (Exception ex)
             {
@@ -135,8 +126,7 @@ namespace MelveLin.Controllers.Geral
         {
             try
             {
-                var list = modulo.ObterListaGerAlertaUsuarioNotificacao(empresa, revenda, usuario);
-                return Ok(list);
+                return Ok(modulo.ObterListaGerAlertaUsuarioNotificacao(empresa, revenda, usuario));
             }
             catch (Exception ex)
             {
