@@ -26,11 +26,11 @@ namespace MelveLin.Controllers.Mobile
         {
             try
             {
-                var obj = mobCheckin.ObterAlertaCheckin(empresa, revenda, cliente, nrocheckin);
+                var alerta = mobCheckin.ObterAlertaCheckin(empresa, revenda, cliente, nrocheckin);
 
-                CNPUtils.GravaLogRequest(Request.GetDisplayUrl(), $"Empresa: {empresa} / Revenda: {revenda} / Cliente: {cliente} / NroCheckin: {nrocheckin}", JsonConvert.SerializeObject(obj), "", "log");
+                CNPUtils.GravaLogRequest(Request.GetDisplayUrl(), $"Empresa: {empresa} / Revenda: {revenda} / Cliente: {cliente} / NroCheckin: {nrocheckin}", JsonConvert.SerializeObject(alerta), "", "log");
 
-                return Ok(obj);
+                return Ok(alerta);
             }
             catch (Exception ex)
             {
