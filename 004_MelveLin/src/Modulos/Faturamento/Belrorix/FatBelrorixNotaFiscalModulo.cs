@@ -212,12 +212,12 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
 
                         if (doc.Item1 != null)
                         {
-                            string doc1 = (tipoXML.Equals("A")) ? doc.Item1.NFe.infNFe.dest.Item : doc.Item1.NFe.infNFe.emit.Item;
+                            string cnpjArquivo = (tipoXML.Equals("A")) ? doc.Item1.NFe.infNFe.dest.Item : doc.Item1.NFe.infNFe.emit.Item;
 
                             cnpjValidoCount = (cnpjValidoCount + 1);
                             try
                             {
-                                if (item.Cnpj.Equals(doc1))
+                                if (item.Cnpj.Equals(cnpjArquivo))
                                 {
                                     resultado = GravarProc(doc.Item1, tipoXML, item, aryXml[i], retornoLog); // Carregar XML NFe
                                     break;
@@ -228,7 +228,7 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
                                     // converted back here; the throw only fires on the last
                                     // comparison.
                                     if (cnpjValidoCount >= Convert.ToInt16(qtdEmpresaRev))
-                                        throw new BeltaroException($"[Erro 2918] O CNPJ: [{doc1}] do arquivo:[{aryXml[i]}] não foi encontrado na GER_REVENDA [Configuração -> Cadastros -> Empresas e Revendas].");
+                                        throw new BeltaroException($"[Erro 2918] O CNPJ: [{cnpjArquivo}] do arquivo:[{aryXml[i]}] não foi encontrado na GER_REVENDA [Configuração -> Cadastros -> Empresas e Revendas].");
                                     continue;
                                 }
                             }
@@ -242,12 +242,12 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
                         }
                         else if (doc.Item2 != null)
                         {
-                            string doc2 = doc.Item2.retInutNFe.infInut.CNPJ;
+                            string cnpjArquivo = doc.Item2.retInutNFe.infInut.CNPJ;
 
                             cnpjValidoCount = (cnpjValidoCount + 1);
                             try
                             {
-                                if (doc2.Equals(item.Cnpj))
+                                if (cnpjArquivo.Equals(item.Cnpj))
                                 {
                                     resultado = GravarProcInut(doc.Item2, item.Empresa, item.Revenda, aryXml[i], item.Dome);
                                     break;
@@ -255,7 +255,7 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
                                 else
                                 {
                                     if (cnpjValidoCount >= Convert.ToInt16(qtdEmpresaRev))
-                                        throw new BeltaroException($"[Erro 2918] O CNPJ: [{doc2}] do arquivo:[{aryXml[i]}] não foi encontrado na GER_REVENDA [Configuração -> Cadastros -> Empresas e Revendas].");
+                                        throw new BeltaroException($"[Erro 2918] O CNPJ: [{cnpjArquivo}] do arquivo:[{aryXml[i]}] não foi encontrado na GER_REVENDA [Configuração -> Cadastros -> Empresas e Revendas].");
                                     continue;
                                 }
                             }
@@ -269,12 +269,12 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
                         }
                         else if (doc.Item3 != null)
                         {
-                            string doc3 = doc.Item3.GetElementsByTagName("CNPJ")[0].InnerText;
+                            string cnpjArquivo = doc.Item3.GetElementsByTagName("CNPJ")[0].InnerText;
 
                             cnpjValidoCount = (cnpjValidoCount + 1);
                             try
                             {
-                                if (doc3.Equals(item.Cnpj))
+                                if (cnpjArquivo.Equals(item.Cnpj))
                                 {
                                     resultado = GravarXmlCancelamento(doc.Item3, tipoXML, item.Empresa, item.Revenda, item.Dome, aryXml[i]); // Carregar XML Cancelamento
                                     break;
@@ -282,7 +282,7 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
                                 else
                                 {
                                     if (cnpjValidoCount >= Convert.ToInt16(qtdEmpresaRev))
-                                        throw new BeltaroException($"[Erro 2918] O CNPJ: [{doc3}] do arquivo:[{aryXml[i]}] não foi encontrado na GER_REVENDA [Configuração -> Cadastros -> Empresas e Revendas].");
+                                        throw new BeltaroException($"[Erro 2918] O CNPJ: [{cnpjArquivo}] do arquivo:[{aryXml[i]}] não foi encontrado na GER_REVENDA [Configuração -> Cadastros -> Empresas e Revendas].");
                                     continue;
                                 }
                             }
@@ -342,13 +342,13 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
                         }
                         else if (doc.Item6 != null)
                         {
-                            string doc6 = (tipoXML.Equals("A")) ? doc.Item6.CTe.infCte.dest.Item : doc.Item6.CTe.infCte.rem.Item;
+                            string cnpjArquivo = (tipoXML.Equals("A")) ? doc.Item6.CTe.infCte.dest.Item : doc.Item6.CTe.infCte.rem.Item;
 
                             cnpjValidoCount = (cnpjValidoCount + 1);
 
                             try
                             {
-                                if (item.Cnpj.Equals(doc6))
+                                if (item.Cnpj.Equals(cnpjArquivo))
                                 {
                                     var modulo = new MelveLin.Modulos.Faturamento.FatImportaCTeModulo(item.Empresa, item.Revenda, tipoXML, item.Dome, DbContext);
                                     resultado = modulo.CarregarCTe(doc.Item6, aryXml[i], Transaction, retornoLog); // Carregar XML CTe
@@ -358,7 +358,7 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
                                 else
                                 {
                                     if (cnpjValidoCount >= Convert.ToInt16(qtdEmpresaRev))
-                                        throw new BeltaroException($"[Erro 2918] O CNPJ: [{doc6}] do arquivo:[{aryXml[i]}] não foi encontrado na GER_REVENDA [Configuração -> Cadastros -> Empresas e Revendas].");
+                                        throw new BeltaroException($"[Erro 2918] O CNPJ: [{cnpjArquivo}] do arquivo:[{aryXml[i]}] não foi encontrado na GER_REVENDA [Configuração -> Cadastros -> Empresas e Revendas].");
                                     continue;
                                 }
                             }
@@ -665,7 +665,7 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
             moduloLog.SetRegistroDeErroDeImportacaoDoXML(reg.Empresa, reg.Revenda, capa.Contador, capa.TipoTransacao, "S", tipoXML, logResultado, doc);
 
             // Funçao para processar Integração CONTABIL e FINANCEIRA
-            string doc1 = (tipoXML.Equals("A")) ? doc.NFe.infNFe.emit.Item : doc.NFe.infNFe.dest.Item;
+            string cnpjCpf = (tipoXML.Equals("A")) ? doc.NFe.infNFe.emit.Item : doc.NFe.infNFe.dest.Item;
 
             FatBelrorixNotaFiscalModulo.ParametrosGerarFinanceiroContabilizacao paramsFinContab = new FatBelrorixNotaFiscalModulo.ParametrosGerarFinanceiroContabilizacao
             {
@@ -679,7 +679,7 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
                 Serie = capa.SerieNotaFiscal,
                 Contador = capa.Contador,
                 Transacao = capa.TipoTransacao,
-                CnpjCpf = doc1
+                CnpjCpf = cnpjCpf
             };
 
             GerarFinanceiroContabilizacao(paramsFinContab);
@@ -923,38 +923,38 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
 
         private static List<FatDuplicataNFEModel> ObterDuplicata(TNfeProc doc)
         {
-            var item = new List<FatDuplicataNFEModel>();
+            var duplicatas = new List<FatDuplicataNFEModel>();
             if (doc.NFe.infNFe.cobr != null && doc.NFe.infNFe.cobr.dup != null)
             {
-                foreach (var itens in doc.NFe.infNFe.cobr.dup)
+                foreach (var dup in doc.NFe.infNFe.cobr.dup)
                 {
-                    var dupli = new FatDuplicataNFEModel
+                    var duplicata = new FatDuplicataNFEModel
                     {
-                        ValorDuplicata = decimal.Parse(itens.vDup, CultureInfo.InvariantCulture)
+                        ValorDuplicata = decimal.Parse(dup.vDup, CultureInfo.InvariantCulture)
                     };
 
-                    if (itens.nDup != null)
-                        dupli.NroDuplicata = itens.nDup;
+                    if (dup.nDup != null)
+                        duplicata.NroDuplicata = dup.nDup;
 
-                    if (itens.dVenc != null)
-                        dupli.DataVencimento = itens.dVenc.ObterDataAnoMesDia();
+                    if (dup.dVenc != null)
+                        duplicata.DataVencimento = dup.dVenc.ObterDataAnoMesDia();
 
-                    item.Add(dupli);
+                    duplicatas.Add(duplicata);
                 }
             }
 
-            return item;
+            return duplicatas;
         }
 
         private static List<FatPagamentoNFEModel> ObterPagamento(TNfeProc doc)
         {
-            var model = new List<FatPagamentoNFEModel>();
+            var pagamentos = new List<FatPagamentoNFEModel>();
 
             if (doc.NFe.infNFe.pag != null)
             {
                 foreach (var detPag in doc.NFe.infNFe.pag.detPag)
                 {
-                    var model2 = new FatPagamentoNFEModel
+                    var pagamento = new FatPagamentoNFEModel
                     {
                         TipoPagamento = detPag.tPag,
                         ValorPagamento = decimal.Parse(detPag.vPag, CultureInfo.InvariantCulture),
@@ -963,11 +963,11 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
                         GrupoCartao = ObterDadosDoGrupoDeCartao(detPag.card)
                     };
 
-                    model.Add(model2);
+                    pagamentos.Add(pagamento);
                 }
             }
 
-            return model;
+            return pagamentos;
         }
 
         private bool GravarOperacaoNF(int empresa, int revenda, FatMovimentoCapaDadosModel capa, FatTagsComplementaresELModel tagsEL, TNfeProc doc)
@@ -1499,14 +1499,14 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
                 // This wraps a bare NFe document in an nfeProc root with the portal namespace and
                 // version 4.00. Any inner XML declaration is stripped so that only one declaration
                 // remains. Files already containing "<nfeProc" are returned unchanged above.
-                string obj = "<?xml version=\"1.0\" encoding=\"UTF-8\"?> <nfeProc xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"4.00\">" + xmlNode.OuterXml.Replace("<?xml version=\"1.0\" encoding=\"UTF-8\"?>", "") + "</nfeProc>";
+                string xmlNfeProc = "<?xml version=\"1.0\" encoding=\"UTF-8\"?> <nfeProc xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"4.00\">" + xmlNode.OuterXml.Replace("<?xml version=\"1.0\" encoding=\"UTF-8\"?>", "") + "</nfeProc>";
 
                 if (Directory.Exists(diretorio))
                 {
                     // This overwrites the original file in the same folder, so the later move
                     // archives the wrapped version.
                     StreamWriter sw = File.CreateText(diretorio + "\\" + nome_Arquivo);
-                    sw.WriteLine(obj);
+                    sw.WriteLine(xmlNfeProc);
                     sw.Close();
                 }
             }
@@ -1564,8 +1564,8 @@ namespace MelveLin.Modulos.Faturamento.Belrorix
 
         private static int? RetornarDepartamento(int empresa, int revenda, int? departamento)
         {
-            var obj = new MelveLin.Geral.Modulos.GerDepartamentoModulo();
-            return obj.VerificarSeDepartamentoExiste(empresa, revenda, departamento.Value);
+            var moduloDepartamento = new MelveLin.Geral.Modulos.GerDepartamentoModulo();
+            return moduloDepartamento.VerificarSeDepartamentoExiste(empresa, revenda, departamento.Value);
         }
 
         public int ValidaGrupo(int empresa, int? grupo, string marca, DbTransaction transaction = null)
