@@ -101,14 +101,14 @@ public class RennotiaCentralLeadsService : BaseModulo
 
         if (!codigoVendedor.HasValue) throw new BeltaroException("Cliente sem vendedor vinculado ou pertence a outra empresa/revenda", null, 412);
         
-        var obj = new CacCarteiraVendedorModel{
+        var carteiraVendedor = new CacCarteiraVendedorModel{
             Empresa         = request.Empresa,
             Revenda         = request.Revenda,
             Vendedor        = codigoVendedor.Value,
             Cliente         = request.CodigoCliente,
             DtaAtualizacao  = DateTime.Now
         };
-        cacCarteiraVendedorModulo.CriaRegistroCacCarteiraVendedor(obj);
+        cacCarteiraVendedorModulo.CriaRegistroCacCarteiraVendedor(carteiraVendedor);
     }
 
     /// <summary>
