@@ -29,77 +29,77 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// </summary>
         private void ValidaParametros()
         {
-            var list = new ExceptionList();
+            var erros = new ExceptionList();
 
             if (string.IsNullOrEmpty(Parametro.OrganizacaoIdDd))
             {
-                list.AddMessage($"Não encontrou Id Organização nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
+                erros.AddMessage($"Não encontrou Id Organização nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
             }
 
             if (string.IsNullOrEmpty(Parametro.UrlTokenDd) || string.IsNullOrEmpty(Parametro.UsuarioTokenDd) || string.IsNullOrEmpty(Parametro.SenhaTokenDd))
             {
-                list.AddMessage($"Não encontrou Url/Usuario/Senha do token, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
+                erros.AddMessage($"Não encontrou Url/Usuario/Senha do token, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
             }
 
             if (string.IsNullOrEmpty(Parametro.UrlApiDd))
             {
-                list.AddMessage($"Não encontrou Url da API, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
+                erros.AddMessage($"Não encontrou Url da API, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
             }
 
             // Zero is rejected because the count and interval drive how often and how far apart
             // the queue is retried.
             if (Parametro.NvezesReprocessoEntradaDd == 0)
             {
-                list.AddMessage($"Numero de vezes para reprocessamento da fila do Kafka deve ser maior que 0, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
+                erros.AddMessage($"Numero de vezes para reprocessamento da fila do Kafka deve ser maior que 0, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
             }
 
             if (Parametro.IntervaloReprocessoEntradDd == 0)
             {
-                list.AddMessage($"Intervalo para reprocessamento da fila do Kafka deve ser maior que 0, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
+                erros.AddMessage($"Intervalo para reprocessamento da fila do Kafka deve ser maior que 0, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
             }
 
             if (string.IsNullOrEmpty(Parametro.TipoServicoManutencao))
             {
-                list.AddMessage($"Não encontrou Tipo de Serviço para Manutenção, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
+                erros.AddMessage($"Não encontrou Tipo de Serviço para Manutenção, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
             }
 
             if (string.IsNullOrEmpty(Parametro.TipoServicoReparo))
             {
-                list.AddMessage($"Não encontrou Tipo de Serviço para Reparo, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
+                erros.AddMessage($"Não encontrou Tipo de Serviço para Reparo, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
             }
 
             if (string.IsNullOrEmpty(Parametro.TipoServicoVhc))
             {
-                list.AddMessage($"Não encontrou Tipo de Serviço para VHC (Check List), nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
+                erros.AddMessage($"Não encontrou Tipo de Serviço para VHC (Check List), nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
             }
 
             if (string.IsNullOrEmpty(Parametro.TipoServicoOutros))
             {
-                list.AddMessage($"Não encontrou Tipo de Serviço para Outros, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
+                erros.AddMessage($"Não encontrou Tipo de Serviço para Outros, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
             }
 
             // A null ID counts as zero here, so missing and zero are both reported.
             if (Parametro.VendedorPadraoDd.GetValueOrDefault(0) == 0)
             {
-                list.AddMessage($"Não encontrou Vendedor, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
+                erros.AddMessage($"Não encontrou Vendedor, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
             }
 
             if (Parametro.DepartamentoPadraoDd.GetValueOrDefault(0) == 0)
             {
-                list.AddMessage($"Não encontrou Departamento, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
+                erros.AddMessage($"Não encontrou Departamento, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
             }
 
             if (Parametro.CategoriaOsPadraoDd.GetValueOrDefault(0) == 0)
             {
-                list.AddMessage($"Não encontrou Categoria da OS, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
+                erros.AddMessage($"Não encontrou Categoria da OS, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
             }
 
             if (Parametro.MotivoCancelamento.GetValueOrDefault(0) == 0)
             {
-                list.AddMessage($"Não encontrou Motivo de Cancelamento, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
+                erros.AddMessage($"Não encontrou Motivo de Cancelamento, nos parametros da Empresa.Revenda {Parametro.Empresa}.{Parametro.Revenda}");
             }
 
-            list.RaiseBeltaroException();
+            erros.RaiseBeltaroException();
         }
 
         /// <summary>
