@@ -374,7 +374,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 // result above is discarded unless the booking is blocked.
                 if (item.MotivoCancelamentoAgenda == null)
                 {
-                    bool flag = false;
+                    bool emServicoOuFechado = false;
 
                     item.Legenda = new ObterAgendaMecanicoLegenda();
                     item.Legenda.Cor = agendado;
@@ -386,7 +386,7 @@ namespace MelveLin.Application.Oficina.Modulo
                         {
                             item.Legenda.Cor = emServico;
                             item.Legenda.Descricao = "Em Serviço";
-                            flag = true;
+                            emServicoOuFechado = true;
                         }
 
                         if (item.CodigoSituacaoProgramacao == "B")
@@ -399,12 +399,12 @@ namespace MelveLin.Application.Oficina.Modulo
                         {
                             item.Legenda.Cor = finalizado;
                             item.Legenda.Descricao = "Fechado";
-                            flag = true;
+                            emServicoOuFechado = true;
                         }
 
                         // The flag keeps an in-service or closed booking from being marked late.
                         // Paralisado is checked after this, so it still overrides lateness.
-                        if (!flag && item.DataAgendamento.GetValueOrDefault().AddMinutes(minutosAtrasoAgenda) < DateTime.Now)
+                        if (!emServicoOuFechado && item.DataAgendamento.GetValueOrDefault().AddMinutes(minutosAtrasoAgenda) < DateTime.Now)
                         {
                             item.Legenda.Cor = atrasado;
                             item.Legenda.Descricao = "Atrasado";
