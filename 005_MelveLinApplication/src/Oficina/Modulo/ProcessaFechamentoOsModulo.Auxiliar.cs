@@ -373,14 +373,14 @@ namespace MelveLin.Application.Oficina.Modulo
                 }
             }
 
-            object obj;
+            object parametros;
 
             if (!indicadorPresenca.HasValue)
             {
                 sqlStatement = @"Insert into FAT_DADO_ADICIONAL ( EMPRESA,  REVENDA,  CONTATO,  ORIGEM,  CONSUMIDOR_FINAL, INDICADOR_PRESENCA ) 
                                                          values (:Empresa, :Revenda, :Contato, :Origem, :ConsumidorFinal, :IndicadorPresenca  ) ";
 
-                obj = new { Empresa, Revenda, Contato, Origem = auxTipoServicoOs, ConsumidorFinal = PvConsumidorFinal, IndicadorPresenca = PvIndicadorPresenca };
+                parametros = new { Empresa, Revenda, Contato, Origem = auxTipoServicoOs, ConsumidorFinal = PvConsumidorFinal, IndicadorPresenca = PvIndicadorPresenca };
             }
             else
             {
@@ -392,13 +392,13 @@ namespace MelveLin.Application.Oficina.Modulo
                                     and CONTATO = :Contato
                                     and ORIGEM = :Origem ";
 
-                obj = new { Empresa, Revenda, Contato, Origem = auxTipoServicoOs, ConsumidorFinal = PvConsumidorFinal, IndicadorPresenca = PvIndicadorPresenca };
+                parametros = new { Empresa, Revenda, Contato, Origem = auxTipoServicoOs, ConsumidorFinal = PvConsumidorFinal, IndicadorPresenca = PvIndicadorPresenca };
             }
             try
             {
                 if (!string.IsNullOrEmpty(sqlStatement))
                 {
-                    DbContext.Execute(sqlStatement, obj, DbTransaction);
+                    DbContext.Execute(sqlStatement, parametros, DbTransaction);
 
                     resultado = true;
                 }
