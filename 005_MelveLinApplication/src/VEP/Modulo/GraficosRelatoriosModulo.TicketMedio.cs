@@ -466,15 +466,15 @@ namespace MelveLin.Application.VEP.Modulo
 
             // The detail query covers the single month in filtro.Data.
             FiltroRelatorioDetalhadoGraficosModel filtroRelat = new FiltroRelatorioDetalhadoGraficosModel(filtro, filtro.Data, 'P');
-            var list = ConsultaDetalhesRelatorioGraficos(filtroRelat, false);
+            var detalhes = ConsultaDetalhesRelatorioGraficos(filtroRelat, false);
             // Filtering happens in memory after the query, so Total counts only invoices of the
             // requested channel.
-            List<RelatorioDetalhadoGraficosModel> newlist = list.Where(x => x.Forca == tipo.ToChar()).ToList();
+            List<RelatorioDetalhadoGraficosModel> detalhesForca = detalhes.Where(x => x.Forca == tipo.ToChar()).ToList();
 
             DetalhesTicketMedioForcaVendasModel detalhesTicketMedio = new DetalhesTicketMedioForcaVendasModel()
             {
-                Detalhes = newlist,
-                Total = newlist.Count
+                Detalhes = detalhesForca,
+                Total = detalhesForca.Count
             };
 
             return detalhesTicketMedio;
