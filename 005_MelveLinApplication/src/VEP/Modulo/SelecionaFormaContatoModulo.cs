@@ -132,15 +132,13 @@ namespace MelveLin.Application.VEP.Modulo
             SelPecaPaiOrigemModulo origemModulo = new SelPecaPaiOrigemModulo();
             bool controleOrigemAtendimento = origemModulo.ValidaFluxoInicioAtendimento(dados.CodigoOrigem);
 
-            var obj = new FormaContatoResponse
+            return new FormaContatoResponse
             {
                 ListaFormaContato = ObterListaFormaContato(dados.Empresa),
                 IniciativaVisivel = controleOrigemAtendimento,
                 ListaAtendimentosClienteVisivel = controleOrigemAtendimento,
                 Iniciativa = 'A'
             };
-
-            return obj;
         }
 
         private List<FormaContatoIniciativaModel> ObterListaFormaContato(int empresa)
