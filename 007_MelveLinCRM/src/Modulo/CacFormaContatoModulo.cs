@@ -116,8 +116,8 @@ namespace MelveLin.CRM.Modulo
                 SQL += "  AND C.FORMA_CONTATO = :FormaContato ";
             }
             SQL += " ORDER BY C.FORMA_CONTATO ";
-            var list = DbContext.ObterLista<Cac_FormaContatoModel>(SQL, new { Empresa = empresa, FormaContato = formaContato });
-            return list.ToArray();
+            var formasContato = DbContext.ObterLista<Cac_FormaContatoModel>(SQL, new { Empresa = empresa, FormaContato = formaContato });
+            return formasContato.ToArray();
         }
 
         public void PostFormaContato(Cac_FormaContatoModel prazo)
