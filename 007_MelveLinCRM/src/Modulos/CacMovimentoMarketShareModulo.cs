@@ -417,7 +417,7 @@ namespace MelveLin.CRM.Modulos
             }
             sql += sqlAppend.ToString();
 
-            var list = DbContext.ObterLista<CacMovimentoMarketShareManutencaoMovimentoResponse>(sql, new
+            var movimentos = DbContext.ObterLista<CacMovimentoMarketShareManutencaoMovimentoResponse>(sql, new
             {
                 request.Empresa,
                 request.Revenda,
@@ -430,11 +430,11 @@ namespace MelveLin.CRM.Modulos
                 ListaModelo = request.SelRegistroModelo?.Split(',')
             });
             // An empty result is reported as status 412 instead of an empty list.
-            if (list.Count == 0)
+            if (movimentos.Count == 0)
             {
                 throw new BeltaroException("Nenhum registro foi encontrado para as opções informadas.", statusCode: 412);
             }
-            return list;
+            return movimentos;
         }
 
         /// <summary>
@@ -544,11 +544,11 @@ namespace MelveLin.CRM.Modulos
             // that is already present.
             ConsultarResumoAdicionarParametrosSql(sqlEmpresaRevendaResult, request, todosRamosAtividade, todasProfissoes);
 
-            var list = DbContext.ObterLista<CacMovimentoMarketShareConsultaMovimentoResumoMercadoModel>(sql, sqlEmpresaRevendaResult.Parameter);
+            var resumoMercado = DbContext.ObterLista<CacMovimentoMarketShareConsultaMovimentoResumoMercadoModel>(sql, sqlEmpresaRevendaResult.Parameter);
             // The totalling step groups only neighbouring rows, so rows of the same competitor
             // must be adjacent.
-            list = list.OrderBy(item => item.Concorrente).ToList();
-            return TotalizarItensResumoMercado(request, list);
+            resumoMercado = resumoMercado.OrderBy(item => item.Concorrente).ToList();
+            return TotalizarItensResumoMercado(request, resumoMercado);
         }
 
         private void InicializaConsultaMovimento(CacMovimentoMarketShareConsultaMovimentoRequest request)
@@ -992,11 +992,11 @@ namespace MelveLin.CRM.Modulos
 
             ConsultarResumoAdicionarParametrosSql(sqlEmpresaRevendaResult, request, todosRamosAtividade, todasProfissoes);
 
-            var list = DbContext.ObterLista<CacMovimentoMarketShareConsultaMovimentoResumoFamiliaModel>(sql, sqlEmpresaRevendaResult.Parameter);
+            var resumoFamilia = DbContext.ObterLista<CacMovimentoMarketShareConsultaMovimentoResumoFamiliaModel>(sql, sqlEmpresaRevendaResult.Parameter);
             // Sets the adjacency that TotalizarItensResumoFamilia relies on to group rows.
-            list = list.OrderBy(item => item.DesFamilia).ThenBy(item => item.DesMarca).ThenBy(item => item.Concorrente).ToList();
+            resumoFamilia = resumoFamilia.OrderBy(item => item.DesFamilia).ThenBy(item => item.DesMarca).ThenBy(item => item.Concorrente).ToList();
 
-            return TotalizarItensResumoFamilia(request, list);
+            return TotalizarItensResumoFamilia(request, resumoFamilia);
         }
 
         /// <summary>
@@ -1229,9 +1229,9 @@ namespace MelveLin.CRM.Modulos
 
             ConsultarResumoAdicionarParametrosSql(sqlEmpresaRevendaResult, request, todosRamosAtividade, todasProfissoes);
 
-            var list = DbContext.ObterLista<CacMovimentoMarketShareConsultaMovimentoResumoVendedorModel>(sql, sqlEmpresaRevendaResult.Parameter);
-            list = list.OrderBy(item => item.Vendedor).ThenBy(item => item.Tipo).ThenBy(item => item.NomeMarca).ToList();
-            return TotalizarItensResumoVendedor(request, list);
+            var resumoVendedor = DbContext.ObterLista<CacMovimentoMarketShareConsultaMovimentoResumoVendedorModel>(sql, sqlEmpresaRevendaResult.Parameter);
+            resumoVendedor = resumoVendedor.OrderBy(item => item.Vendedor).ThenBy(item => item.Tipo).ThenBy(item => item.NomeMarca).ToList();
+            return TotalizarItensResumoVendedor(request, resumoVendedor);
         }
 
         /// <summary>
