@@ -33,15 +33,13 @@ namespace MelveLin.Fabrica.PRIRALOR.Modulo
         /// </summary>
         public List<ReferenciaValorDescricaoModel> ListagemReferenciaSituacaoEstoque()
         {
-            var list = new List<ReferenciaValorDescricaoModel>()
+            return new List<ReferenciaValorDescricaoModel>()
             {
                 new ReferenciaValorDescricaoModel { ValorReferencia = 0, DescReferencia = "Nenhum" },
                 new ReferenciaValorDescricaoModel { ValorReferencia = 1, DescReferencia = "Em trânsito" },
                 new ReferenciaValorDescricaoModel { ValorReferencia = 2, DescReferencia = "Estoque" },
                 new ReferenciaValorDescricaoModel { ValorReferencia = 3, DescReferencia = "Vendido" }
             };
-
-            return list;
         }
 
         /// <summary>
