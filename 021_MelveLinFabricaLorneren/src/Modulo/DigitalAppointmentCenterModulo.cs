@@ -434,10 +434,10 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
             string url = $"{usaUrlDev}/dealers/{dealerCode}/unavailabilities";
 
             // The platform takes a list, so the single unavailability is wrapped in one.
-            var list = new List<IndisponibilidadeRevenda>();
-            list.Add(model);
+            var indisponibilidades = new List<IndisponibilidadeRevenda>();
+            indisponibilidades.Add(model);
 
-            var response = Requisicao(url, method, list, false);
+            var response = Requisicao(url, method, indisponibilidades, false);
 
             convert = JsonConvert.DeserializeObject<ResponsePuts>(response.Content);
             convert.StatusCode = (int)response.StatusCode;
@@ -1597,12 +1597,12 @@ namespace MelveLin.Fabrica.Lorneren.Modulo
                                             {
                                                 var codigoUsuario = requestHelper.CodigoUsuario.ToInt();
                                                 var profUsuario = requestHelper.CodigoUsuario.ToInt();
-                                                var text = $@"Lorneren Digital Appointment - Conflito";
+                                                var assunto = $@"Lorneren Digital Appointment - Conflito";
                                                 var msg = $@"Agendamento realizado no dia {requestHelper.Checkin.DataHora} está conflitando com outro agendamento na mesma data e horario. 
                                                                                 Verifique na agenda do consultor e se for necessario realize o reagendamento para outro horario disponivel.
                                                                                 Contato: {veicResp.CodigoAgenda} - Vendedor: {requestHelper.Checkin.CodigoConsultor} - {requestHelper.Checkin.NomeConsultor}";
 
-                                                GerMensagemCorreioInterno.GravaMensagem(codigoUsuario, profUsuario, text, msg);
+                                                GerMensagemCorreioInterno.GravaMensagem(codigoUsuario, profUsuario, assunto, msg);
 
                                             }
                                         }
