@@ -141,12 +141,12 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
             string sql = @"DELETE FROM SCA_CAD_FABRICANTE WHERE COD_FABRICANTE = :CodFabricante";
 			try
 			{
-				int num = DbContext.Execute(sql, new ScaCadFabricanteModel { CodFabricante = CodFabricante}, transaction);
-				if (num > 0)
+				int registrosExcluidos = DbContext.Execute(sql, new ScaCadFabricanteModel { CodFabricante = CodFabricante}, transaction);
+				if (registrosExcluidos > 0)
 				{
 					// The message carries the number of rows removed, e.g. "1 registro(s)
 					// excluído(s) com sucesso".
-					return num + " registro(s) excluído(s) com sucesso";
+					return registrosExcluidos + " registro(s) excluído(s) com sucesso";
 				}
 				else
 				{
