@@ -720,15 +720,15 @@ namespace MelveLin.Fabrica.Ixrano.Relatorios
                 tblDescricao.AddCell(celObservacaoHeader);
 
                 //Page number
-                string text = "Página " + writer.PageNumber;
+                string textoPagina = "Página " + writer.PageNumber;
                 cb.BeginText();
                 cb.SetFontAndSize(bf, 8);
                 // The text starts 50 pt from the right edge and 30 pt above the bottom, inside the
                 // 40 pt bottom margin.
                 cb.SetTextMatrix(document.PageSize.GetRight(50), document.PageSize.GetBottom(30));
-                cb.ShowText(text);
+                cb.ShowText(textoPagina);
                 cb.EndText();
-                float len = bf.GetWidthPoint(text, 8);
+                float len = bf.GetWidthPoint(textoPagina, 8);
                 {
                     // The template goes just after the text, offset by the text's measured width.
                     cb.AddTemplate(footerTemplate, document.PageSize.GetRight(50) + len, document.PageSize.GetBottom(30));
