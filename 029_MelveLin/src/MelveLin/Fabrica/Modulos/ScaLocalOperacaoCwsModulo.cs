@@ -155,14 +155,14 @@ namespace MelveLin.Fabrica.Modulos
 
 				try
 					{
-					int num = DbContext.Execute(stringSqlDelete, new DTO.Models.Fabrica.ScaLocalOperacaoCwsModel {
+					int registrosExcluidos = DbContext.Execute(stringSqlDelete, new DTO.Models.Fabrica.ScaLocalOperacaoCwsModel {
 						IdLocalOperacao = IdLocalOperacao,
 						Empresa = Empresa,
 						Revenda = Revenda,
 					}, transaction);
-						if (num > 0)
+						if (registrosExcluidos > 0)
 						{
-							return num.ToString() + " registro(s) excluído(s) com sucesso";
+							return registrosExcluidos.ToString() + " registro(s) excluído(s) com sucesso";
 						}
 						else
 						{
