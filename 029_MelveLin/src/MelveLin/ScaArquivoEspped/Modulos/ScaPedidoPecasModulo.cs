@@ -169,14 +169,14 @@ namespace MelveLin.ScaArquivoEspped.Modulos
 					{
 					// Only the three key properties are set; the other model properties stay at
 					// their defaults and are not referenced by the DELETE.
-					int num = DbContext.Execute(stringSqlDelete, new DTO.Models.ScaArquivoEspped.ScaPedidoPecasModel {
+					int registrosExcluidos = DbContext.Execute(stringSqlDelete, new DTO.Models.ScaArquivoEspped.ScaPedidoPecasModel {
 						Empresa = Empresa,
 						Revenda = Revenda,
 						CodSegmento = CodSegmento,
 					}, transaction);
-						if (num > 0)
+						if (registrosExcluidos > 0)
 						{
-							return num.ToString() + " registro(s) excluído(s) com sucesso";
+							return registrosExcluidos.ToString() + " registro(s) excluído(s) com sucesso";
 						}
 						else
 						{
