@@ -187,14 +187,14 @@ namespace MelveLin.ScaCancelaBo.Modulos
 					{
 					// Only the key properties are filled in; the other members are not referenced
 					// by the DELETE.
-					int num = DbContext.Execute(stringSqlDelete, new DTO.Models.Fabrica.Scania.ScaCancelaBoModel {
+					int registrosExcluidos = DbContext.Execute(stringSqlDelete, new DTO.Models.Fabrica.Scania.ScaCancelaBoModel {
 						Empresa = Empresa,
 						Revenda = Revenda,
 						Pedido = Pedido,
 					}, transaction);
-						if (num > 0)
+						if (registrosExcluidos > 0)
 						{
-							return num.ToString() + " registro(s) excluído(s) com sucesso";
+							return registrosExcluidos.ToString() + " registro(s) excluído(s) com sucesso";
 						}
 						else
 						{
