@@ -297,14 +297,14 @@ namespace MelveLin.Fabrica.Selrozo.Modulos {
                 #region Rodape
 
                 #region NumeraoPAginas
-                string text = "Página " + writer.PageNumber.ToString();
+                string textoPagina = "Página " + writer.PageNumber.ToString();
 
                 cb.BeginText();
                 cb.SetFontAndSize(bf, 8);
                 cb.SetTextMatrix(document.PageSize.GetRight(50), document.PageSize.GetBottom(30));
-                cb.ShowText(text);
+                cb.ShowText(textoPagina);
                 cb.EndText();
-                float len = bf.GetWidthPoint(text, 8);
+                float len = bf.GetWidthPoint(textoPagina, 8);
                 // The template is placed right after the page text, at an x offset equal to the
                 // text's measured width at size 8.
                 cb.AddTemplate(footerTemplate, document.PageSize.GetRight(50) + len, document.PageSize.GetBottom(30));
