@@ -602,16 +602,16 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                 cb.LineTo(document.PageSize.Width - 13, document.PageSize.Height - 100);
                 cb.Stroke();
 
-                string text = "Página " + writer.PageNumber.ToString();
+                string textoPagina = "Página " + writer.PageNumber.ToString();
 
                 cb.BeginText();
                 cb.SetFontAndSize(bf, 8);
                 cb.SetTextMatrix(document.PageSize.GetRight(50), document.PageSize.GetBottom(30));
-                cb.ShowText(text);
+                cb.ShowText(textoPagina);
                 cb.EndText();
 
                 // The text width is measured so the template is placed directly after "Página n".
-                float len = bf.GetWidthPoint(text, 8);
+                float len = bf.GetWidthPoint(textoPagina, 8);
 
                 cb.AddTemplate(footerTemplate, document.PageSize.GetRight(50) + len, document.PageSize.GetBottom(30));
 
