@@ -822,15 +822,15 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                 cb.LineTo(document.PageSize.Width - 13, document.PageSize.Height - 110f);
                 cb.Stroke();
 
-                string text = "Página " + writer.PageNumber.ToString();
+                string textoPagina = "Página " + writer.PageNumber.ToString();
                 cb.BeginText();
                 cb.SetFontAndSize(bf, 8);
                 // The page number is placed 50 points in from the right edge and 30 points up from
                 // the bottom, inside the 40-point bottom margin.
                 cb.SetTextMatrix(document.PageSize.GetRight(50), document.PageSize.GetBottom(30));
-                cb.ShowText(text);
+                cb.ShowText(textoPagina);
                 cb.EndText();
-                float len = bf.GetWidthPoint(text, 8);
+                float len = bf.GetWidthPoint(textoPagina, 8);
                 cb.AddTemplate(footerTemplate, document.PageSize.GetRight(50) + len, document.PageSize.GetBottom(30));
 
                 //set the width of the table to be the same as the document
