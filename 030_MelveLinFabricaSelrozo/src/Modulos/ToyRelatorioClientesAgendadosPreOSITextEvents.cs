@@ -436,16 +436,16 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
 
 
             // --------------------------------- RODAPÉ
-            string text = "Página " + writer.PageNumber.ToString();
+            string textoPagina = "Página " + writer.PageNumber.ToString();
             cb.BeginText();
             cb.SetFontAndSize(bf, 8);
             // The page number starts 50pt from the right edge and 30pt above the bottom edge.
             cb.SetTextMatrix(document.PageSize.GetRight(50), document.PageSize.GetBottom(30));
-            cb.ShowText(text);
+            cb.ShowText(textoPagina);
             cb.EndText();
             // The width must be measured with the same font and size (8) passed to SetFontAndSize
             // above, or the template would overlap the text or leave a gap.
-            float len = bf.GetWidthPoint(text, 8);
+            float len = bf.GetWidthPoint(textoPagina, 8);
             // Whatever the footer template holds is drawn right after the end of the page number
             // text. The x offset is the text width, so it only lines up while the text is shown at
             // this exact start point.
