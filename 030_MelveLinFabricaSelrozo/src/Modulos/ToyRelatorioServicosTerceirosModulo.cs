@@ -1231,16 +1231,16 @@ namespace MelveLin.Fabrica.Selrozo.Modulos
                 cb.LineTo(document.PageSize.Width - 10, document.PageSize.Height - 110);
                 cb.Stroke();
 
-                string text = "Página " + writer.PageNumber.ToString();
+                string textoPagina = "Página " + writer.PageNumber.ToString();
 
                 cb.BeginText();
                 cb.SetFontAndSize(bf, 8);
                 // The page number starts 50 pt from the right edge and 30 pt above the bottom,
                 // inside the 40 pt bottom margin.
                 cb.SetTextMatrix(document.PageSize.GetRight(50), document.PageSize.GetBottom(30));
-                cb.ShowText(text);
+                cb.ShowText(textoPagina);
                 cb.EndText();
-                float len = bf.GetWidthPoint(text, 8);
+                float len = bf.GetWidthPoint(textoPagina, 8);
                 cb.AddTemplate(footerTemplate, document.PageSize.GetRight(50) + len, document.PageSize.GetBottom(30));
 
                 table2.TotalWidth = document.PageSize.Width - 20;
