@@ -143,16 +143,16 @@ internal class SRAtendimentoRelatorioITextEvents : PdfPageEventHelper
         cb.LineTo(document.PageSize.Width - 13, document.PageSize.Height - 88);
         cb.Stroke();
 
-        string text = "Página " + writer.PageNumber;
+        string textoPagina = "Página " + writer.PageNumber;
 
         cb.BeginText();
         cb.SetFontAndSize(bf, 8);
         // GetRight(50) puts the text 50 points in from the right edge. A long page number can run
         // past the margin, because the text starts there and grows to the right.
         cb.SetTextMatrix(document.PageSize.GetRight(50), document.PageSize.GetBottom(30));
-        cb.ShowText(text);
+        cb.ShowText(textoPagina);
         cb.EndText();
-        float len = bf.GetWidthPoint(text, 8);
+        float len = bf.GetWidthPoint(textoPagina, 8);
 
         // The template is placed right after the page text, measured at the same 8-point size. It
         // is never written to here, so whatever is drawn into it later shows on every page.
@@ -274,14 +274,14 @@ internal class SRAtendimentoRelatorioPecasPendentesITextEvents : PdfPageEventHel
         cb.LineTo(document.PageSize.Width - 13, document.PageSize.Height - 73);
         cb.Stroke();
 
-        string text = "Página " + writer.PageNumber;
+        string textoPagina = "Página " + writer.PageNumber;
 
         cb.BeginText();
         cb.SetFontAndSize(bf, 8);
         cb.SetTextMatrix(document.PageSize.GetRight(50), document.PageSize.GetBottom(30));
-        cb.ShowText(text);
+        cb.ShowText(textoPagina);
         cb.EndText();
-        float len = bf.GetWidthPoint(text, 8);
+        float len = bf.GetWidthPoint(textoPagina, 8);
 
         cb.AddTemplate(footerTemplate, document.PageSize.GetRight(50) + len, document.PageSize.GetBottom(30));
 
