@@ -1021,18 +1021,18 @@ public class ToySugestaoRelatoriosModulo
             cb.Stroke();
 
             // write the page number
-            string text = "Página " + writer.PageNumber.ToString();
+            string textoPagina = "Página " + writer.PageNumber.ToString();
 
             cb.BeginText();
             cb.SetFontAndSize(bf, 8);
             // The page number starts 50 points left of the right edge and 30 above the bottom,
             // inside the 40-point bottom margin.
             cb.SetTextMatrix(document.PageSize.GetRight(50), document.PageSize.GetBottom(30));
-            cb.ShowText(text);
+            cb.ShowText(textoPagina);
             cb.EndText();
 
             // measure the width of the text
-            float len = bf.GetWidthPoint(text, 8);
+            float len = bf.GetWidthPoint(textoPagina, 8);
             // The template sits right after the measured text, so anything drawn into it would
             // follow the page number on the same baseline.
             cb.AddTemplate(footerTemplate, document.PageSize.GetRight(50) + len, document.PageSize.GetBottom(30));
