@@ -277,13 +277,13 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
             // The page number goes 50 points from the right edge and 30 above the bottom, outside
             // the header tables.
             int pageN = writer.PageNumber;
-            string text = "Página " + pageN.ToString();
+            string textoPagina = "Página " + pageN.ToString();
             cb.BeginText();
             cb.SetFontAndSize(bf, fontClariPequena.Size);
             cb.SetTextMatrix(document.PageSize.GetRight(50), document.PageSize.GetBottom(30));
-            cb.ShowText(text);
+            cb.ShowText(textoPagina);
             cb.EndText();
-            float len = bf.GetWidthPoint(text, fontClariPequena.Size);
+            float len = bf.GetWidthPoint(textoPagina, fontClariPequena.Size);
 
             // The template sits right after the page number text, using its measured width so the
             // two never overlap.
