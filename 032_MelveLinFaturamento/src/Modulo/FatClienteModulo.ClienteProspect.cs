@@ -553,8 +553,8 @@ namespace MelveLin.Faturamento.Modulo
                         listCPFs.Add(CPFs[iterador]);
                     }
 
-                    var list = DbContext.Query<SyncPackageDmsClienteModel>(sql, new { CPFs = listCPFs });
-                    resultList.AddRange(list);
+                    var clientesLote = DbContext.Query<SyncPackageDmsClienteModel>(sql, new { CPFs = listCPFs });
+                    resultList.AddRange(clientesLote);
                 }
             }
             else
