@@ -22,7 +22,7 @@ namespace MelveLin.Financeiro.Modulo
             var SQL = GetSelectString() + $" where EMPRESA = {Empresa} and REVENDA = {Revenda} and POLITICA_COMERCIALIZACAO = {PoliticaComercializacao} ORDER BY ORIGEM";
 
             var conexaoPadrao = Conexao.GetInstance();
-            var list = conexaoPadrao.ObterLista<FinPoliticaOrigemModel>(SQL, false);
+            var politicasOrigem = conexaoPadrao.ObterLista<FinPoliticaOrigemModel>(SQL, false);
 
             var modOrigem = new FinOrigemModulo();
 
@@ -33,7 +33,7 @@ namespace MelveLin.Financeiro.Modulo
             dt.Columns.Add("Origem");
             dt.Columns.Add("DesOrigem");
 
-            foreach (var item in list)
+            foreach (var item in politicasOrigem)
             {
                 // The description takes one extra lookup per row, so the cost grows with the
                 // number of origins.
