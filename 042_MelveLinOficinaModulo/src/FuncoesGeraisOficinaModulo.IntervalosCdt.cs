@@ -60,7 +60,7 @@ namespace MelveLin.Oficina.Modulo
 				// is changed.
 				if (nroLancamentoCdt > 0)
 				{
-					OfiServicoOsSituacaoModel model = new OfiServicoOsSituacaoModel
+					OfiServicoOsSituacaoModel situacaoServico = new OfiServicoOsSituacaoModel
 					{
 						Empresa = filtro.Empresa,
 						Revenda = filtro.Revenda,
@@ -68,8 +68,8 @@ namespace MelveLin.Oficina.Modulo
 						NroLancamento = nroLancamentoCdt,
 						Situacao = 'E'
 					};
-					ofiServicoOSModulo.AtualizaSituacaoServicoOs(model, transaction);
-					OfiServicoOsDataSituacaoModel model2 = new OfiServicoOsDataSituacaoModel
+					ofiServicoOSModulo.AtualizaSituacaoServicoOs(situacaoServico, transaction);
+					OfiServicoOsDataSituacaoModel dataSituacaoServico = new OfiServicoOsDataSituacaoModel
 					{
 						Empresa = filtro.Empresa,
 						Revenda = filtro.Revenda,
@@ -80,20 +80,20 @@ namespace MelveLin.Oficina.Modulo
 						ObsMecanico = filtro.ObsMecanico,
 						DataInicioServico = filtro.DataInicio
 					};
-					ofiServicoOSModulo.AtualizaDataServicoOs(model2, transaction);
+					ofiServicoOSModulo.AtualizaDataServicoOs(dataSituacaoServico, transaction);
 				}
 			}
 			// "F" means the last day was closed; opening an entry marks it "A" at this start time.
 			if (parametroCDT.SituacaoUltimoCDT == "F")
 			{
-				OfiParametroCDTModel model3 = new OfiParametroCDTModel
+				OfiParametroCDTModel ultimoCdtAberto = new OfiParametroCDTModel
 				{
 					Empresa = filtro.Empresa,
 					Revenda = filtro.Revenda,
 					SituacaoUltimoCDT = "A",
 					DataUltimoCDT = filtro.DataInicio
 				};
-				ofiParametroCDTModulo.AtualizaUltimoCdt(model3, transaction);
+				ofiParametroCDTModulo.AtualizaUltimoCdt(ultimoCdtAberto, transaction);
 			}
 			else
 			{
@@ -104,13 +104,13 @@ namespace MelveLin.Oficina.Modulo
 				{
 					return;
 				}
-				OfiParametroCDTModel model4 = new OfiParametroCDTModel
+				OfiParametroCDTModel ultimoCdtAvancado = new OfiParametroCDTModel
 				{
 					Empresa = filtro.Empresa,
 					Revenda = filtro.Revenda,
 					DataUltimoCDT = filtro.DataInicio.Date
 				};
-				ofiParametroCDTModulo.AtualizaUltimoCdt(model4, transaction);
+				ofiParametroCDTModulo.AtualizaUltimoCdt(ultimoCdtAvancado, transaction);
 			}
 		}
 
@@ -123,38 +123,38 @@ namespace MelveLin.Oficina.Modulo
 		{
 			OfiParametroCDTModel parametroCDT = new OfiParametroCDTModulo().GetParametroCDT(filtro.Empresa, filtro.Revenda, null);
 			HorariosMecanicoModel horariosMecanicoModel = new OfiHorarioMecanicoModulo().HorariosMecanico(filtro.Empresa, filtro.Revenda, filtro.DataInicio, filtro.Mecanico);
-			DateTime t = filtro.DataInicio.Date + horariosMecanicoModel.FinalTurno1.TimeOfDay;
-			DateTime t2 = filtro.DataInicio.Date + horariosMecanicoModel.InicioTurno2.TimeOfDay;
-			DateTime t3 = filtro.DataInicio.Date + horariosMecanicoModel.InicioIntervalo1.TimeOfDay;
-			DateTime t4 = filtro.DataInicio.Date + horariosMecanicoModel.FinalIntervalo1.TimeOfDay;
+			DateTime finalTurno1 = filtro.DataInicio.Date + horariosMecanicoModel.FinalTurno1.TimeOfDay;
+			DateTime inicioTurno2 = filtro.DataInicio.Date + horariosMecanicoModel.InicioTurno2.TimeOfDay;
+			DateTime inicioIntervalo1 = filtro.DataInicio.Date + horariosMecanicoModel.InicioIntervalo1.TimeOfDay;
+			DateTime finalIntervalo1 = filtro.DataInicio.Date + horariosMecanicoModel.FinalIntervalo1.TimeOfDay;
 			// The third window below runs from the start of interval 2 to the end of interval 2.
-			DateTime dt = filtro.DataInicio.Date + horariosMecanicoModel.InicioIntervalo2.TimeOfDay;
-			DateTime dt2 = filtro.DataInicio.Date + horariosMecanicoModel.FinalIntervalo2.TimeOfDay;
+			DateTime inicioIntervalo2 = filtro.DataInicio.Date + horariosMecanicoModel.InicioIntervalo2.TimeOfDay;
+			DateTime finalIntervalo2 = filtro.DataInicio.Date + horariosMecanicoModel.FinalIntervalo2.TimeOfDay;
 			if (parametroCDT.FecharServicoLanche == "S")
 			{
 				// A window is applied only when its bounds are later than DateTime.MinValue, so an
 				// unset schedule time leaves the closing time unchanged.
-				if (t3 > DateTime.MinValue && t4 > DateTime.MinValue)
+				if (inicioIntervalo1 > DateTime.MinValue && finalIntervalo1 > DateTime.MinValue)
 				{
-					filtro.DataEncerramento = ValidaDataEncerramento(filtro.DataEncerramento, t3, t4);
+					filtro.DataEncerramento = ValidaDataEncerramento(filtro.DataEncerramento, inicioIntervalo1, finalIntervalo1);
 				}
 				// Checks only the start of turn 2; the gap between turns is applied whenever that
 				// time is set.
-				if (t2 > DateTime.MinValue)
+				if (inicioTurno2 > DateTime.MinValue)
 				{
-					filtro.DataEncerramento = ValidaDataEncerramento(filtro.DataEncerramento, t, t2);
+					filtro.DataEncerramento = ValidaDataEncerramento(filtro.DataEncerramento, finalTurno1, inicioTurno2);
 				}
-				if (dt > DateTime.MinValue && dt2 > DateTime.MinValue)
+				if (inicioIntervalo2 > DateTime.MinValue && finalIntervalo2 > DateTime.MinValue)
 				{
-					if (filtro.DataEncerramento > dt && filtro.DataEncerramento < dt2)
+					if (filtro.DataEncerramento > inicioIntervalo2 && filtro.DataEncerramento < finalIntervalo2)
 					{
 						// Only the time-of-day difference is added, so the shift stays correct
 						// even though both bounds sit on the start date.
-						filtro.DataEncerramento += dt2.TimeOfDay - dt.TimeOfDay;
+						filtro.DataEncerramento += finalIntervalo2.TimeOfDay - inicioIntervalo2.TimeOfDay;
 					}
-					else if (filtro.DataEncerramento == dt2)
+					else if (filtro.DataEncerramento == finalIntervalo2)
 					{
-						filtro.DataEncerramento = dt;
+						filtro.DataEncerramento = inicioIntervalo2;
 					}
 				}
 			}
@@ -193,45 +193,45 @@ namespace MelveLin.Oficina.Modulo
 			OfiHorarioMecanicoModulo ofiHorarioMecanicoModulo = new OfiHorarioMecanicoModulo(base.DbContext);
 			OfiCdtModulo ofiCdtModulo = new OfiCdtModulo(base.DbContext);
 			HorariosMecanicoModel horariosMecanicoModel = new OfiHorarioMecanicoModulo().HorariosMecanico(filtro.Empresa, filtro.Revenda, filtro.DataInicio, filtro.Mecanico);
-			DateTime t = filtro.DataInicio.Date + horariosMecanicoModel.InicioIntervalo1.TimeOfDay;
-			DateTime dt = filtro.DataInicio.Date + horariosMecanicoModel.FinalIntervalo1.TimeOfDay;
+			DateTime inicioIntervalo1 = filtro.DataInicio.Date + horariosMecanicoModel.InicioIntervalo1.TimeOfDay;
+			DateTime finalIntervalo1 = filtro.DataInicio.Date + horariosMecanicoModel.FinalIntervalo1.TimeOfDay;
 			// A null dataUltimoCdt makes this false and then throws at the return.
-			if (dataUltimoCdt < t && filtro.DataEncerramento > t)
+			if (dataUltimoCdt < inicioIntervalo1 && filtro.DataEncerramento > inicioIntervalo1)
 			{
-				if (t > DateTime.MinValue)
+				if (inicioIntervalo1 > DateTime.MinValue)
 				{
-					InclusaoCdtModel model = new InclusaoCdtModel
+					InclusaoCdtModel cdtAberto = new InclusaoCdtModel
 					{
 						Empresa = filtro.Empresa,
 						Revenda = filtro.Revenda,
 						Mecanico = filtro.Mecanico,
 						DataInicio = dataUltimoCdt.Value,
-						DataEncerramento = t,
-						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, dataUltimoCdt.Value, t, transaction)
+						DataEncerramento = inicioIntervalo1,
+						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, dataUltimoCdt.Value, inicioIntervalo1, transaction)
 					};
 					// Must close the running entry before reopening the services, so the reopened
 					// copies are not picked up as open ones.
-					ofiCdtModulo.AtualizaDadosCdtAberto(model, transaction);
+					ofiCdtModulo.AtualizaDadosCdtAberto(cdtAberto, transaction);
 				}
 				if (gravaTempoParado)
 				{
-					InclusaoCdtModel model2 = new InclusaoCdtModel
+					InclusaoCdtModel cdtLanche = new InclusaoCdtModel
 					{
 						Empresa = filtro.Empresa,
 						Revenda = filtro.Revenda,
 						Mecanico = filtro.Mecanico,
-						DataInicio = t,
+						DataInicio = inicioIntervalo1,
 						Sequencia = sequenciaCdt,
 						SecaoOficina = filtro.SecaoOficina,
 						TipoServico = "LANCHE",
-						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, t, dt, transaction),
-						DataEncerramento = dt,
+						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, inicioIntervalo1, finalIntervalo1, transaction),
+						DataEncerramento = finalIntervalo1,
 						TipoHora = StringExtensionMethods.ToChar(filtro.TipoHora),
 						Situacao = 'F'
 					};
-					ofiCdtModulo.InsereCdt(model2, transaction);
+					ofiCdtModulo.InsereCdt(cdtLanche, transaction);
 				}
-				DadosCdtModel filtro2 = new DadosCdtModel
+				DadosCdtModel filtroCdtsAbertos = new DadosCdtModel
 				{
 					Empresa = filtro.Empresa,
 					Revenda = filtro.Revenda,
@@ -239,32 +239,32 @@ namespace MelveLin.Oficina.Modulo
 					DataInicio = dataUltimoCdt.Value,
 					Sequencia = ((!gravaTempoParado) ? sequenciaCdt : 0)
 				};
-				foreach (InclusaoCdtModel item in ofiCdtModulo.ObterListaDadosCdt(filtro2, transaction))
+				foreach (InclusaoCdtModel cdtAnterior in ofiCdtModulo.ObterListaDadosCdt(filtroCdtsAbertos, transaction))
 				{
-					InclusaoCdtModel model3 = new InclusaoCdtModel
+					InclusaoCdtModel cdtReaberto = new InclusaoCdtModel
 					{
-						Empresa = item.Empresa,
-						Revenda = item.Revenda,
-						Mecanico = item.Mecanico,
-						DataInicio = dt,
-						Sequencia = item.Sequencia,
-						NroOs = item.NroOs,
-						NroLancamento = item.NroLancamento,
-						SecaoOficina = item.SecaoOficina,
-						Servico = item.Servico,
-						TipoServico = item.TipoServico,
-						ExecutadoSecao = item.ExecutadoSecao,
+						Empresa = cdtAnterior.Empresa,
+						Revenda = cdtAnterior.Revenda,
+						Mecanico = cdtAnterior.Mecanico,
+						DataInicio = finalIntervalo1,
+						Sequencia = cdtAnterior.Sequencia,
+						NroOs = cdtAnterior.NroOs,
+						NroLancamento = cdtAnterior.NroLancamento,
+						SecaoOficina = cdtAnterior.SecaoOficina,
+						Servico = cdtAnterior.Servico,
+						TipoServico = cdtAnterior.TipoServico,
+						ExecutadoSecao = cdtAnterior.ExecutadoSecao,
 						HoraReal = default(decimal),
 						TipoHora = 'N',
-						HoraPadrao = item.HoraPadrao,
-						HoraCobrada = item.HoraCobrada,
-						HoraMaquina = item.HoraMaquina,
+						HoraPadrao = cdtAnterior.HoraPadrao,
+						HoraCobrada = cdtAnterior.HoraCobrada,
+						HoraMaquina = cdtAnterior.HoraMaquina,
 						Situacao = 'A'
 					};
-					ofiCdtModulo.InsereCdt(model3, transaction);
+					ofiCdtModulo.InsereCdt(cdtReaberto, transaction);
 				}
 				// Later split steps measure from the end of the break.
-				dataUltimoCdt = dt;
+				dataUltimoCdt = finalIntervalo1;
 			}
 			return dataUltimoCdt.Value;
 		}
@@ -279,43 +279,43 @@ namespace MelveLin.Oficina.Modulo
 			OfiHorarioMecanicoModulo ofiHorarioMecanicoModulo = new OfiHorarioMecanicoModulo(base.DbContext);
 			OfiCdtModulo ofiCdtModulo = new OfiCdtModulo(base.DbContext);
 			HorariosMecanicoModel horariosMecanicoModel = new OfiHorarioMecanicoModulo().HorariosMecanico(filtro.Empresa, filtro.Revenda, filtro.DataInicio, filtro.Mecanico);
-			DateTime t = filtro.DataInicio.Date + horariosMecanicoModel.FinalTurno1.TimeOfDay;
-			DateTime dt = filtro.DataInicio.Date + horariosMecanicoModel.InicioTurno2.TimeOfDay;
-			if (dataUltimoCdt < t && filtro.DataEncerramento > dt && t <= dt)
+			DateTime finalTurno1 = filtro.DataInicio.Date + horariosMecanicoModel.FinalTurno1.TimeOfDay;
+			DateTime inicioTurno2 = filtro.DataInicio.Date + horariosMecanicoModel.InicioTurno2.TimeOfDay;
+			if (dataUltimoCdt < finalTurno1 && filtro.DataEncerramento > inicioTurno2 && finalTurno1 <= inicioTurno2)
 			{
 				// The running entry is updated only if an open entry exists at dataUltimoCdt.
 				if (ofiCdtModulo.ObterDadosCdtAberto(filtro.Empresa, filtro.Revenda, filtro.Mecanico, dataUltimoCdt.Value, transaction) != null)
 				{
-					InclusaoCdtModel model = new InclusaoCdtModel
+					InclusaoCdtModel cdtAberto = new InclusaoCdtModel
 					{
 						Empresa = filtro.Empresa,
 						Revenda = filtro.Revenda,
 						Mecanico = filtro.Mecanico,
 						DataInicio = dataUltimoCdt.Value,
-						DataEncerramento = t,
-						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, dataUltimoCdt.Value, t, transaction)
+						DataEncerramento = finalTurno1,
+						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, dataUltimoCdt.Value, finalTurno1, transaction)
 					};
-					ofiCdtModulo.AtualizaDadosCdtAberto(model, transaction);
+					ofiCdtModulo.AtualizaDadosCdtAberto(cdtAberto, transaction);
 				}
-				if (gravaTempoParado && dt > DateTime.MinValue)
+				if (gravaTempoParado && inicioTurno2 > DateTime.MinValue)
 				{
-					InclusaoCdtModel model2 = new InclusaoCdtModel
+					InclusaoCdtModel cdtLanche = new InclusaoCdtModel
 					{
 						Empresa = filtro.Empresa,
 						Revenda = filtro.Revenda,
 						Mecanico = filtro.Mecanico,
-						DataInicio = t,
+						DataInicio = finalTurno1,
 						Sequencia = 1,
 						SecaoOficina = filtro.SecaoOficina,
 						TipoServico = "LANCHE",
-						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, t, dt, transaction),
-						DataEncerramento = dt,
+						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, finalTurno1, inicioTurno2, transaction),
+						DataEncerramento = inicioTurno2,
 						TipoHora = StringExtensionMethods.ToChar(filtro.TipoHora),
 						Situacao = 'F'
 					};
-					ofiCdtModulo.InsereCdt(model2, transaction);
+					ofiCdtModulo.InsereCdt(cdtLanche, transaction);
 				}
-				DadosCdtModel filtro2 = new DadosCdtModel
+				DadosCdtModel filtroCdtsAbertos = new DadosCdtModel
 				{
 					Empresa = filtro.Empresa,
 					Revenda = filtro.Revenda,
@@ -323,31 +323,31 @@ namespace MelveLin.Oficina.Modulo
 					DataInicio = dataUltimoCdt.Value,
 					Sequencia = ((!gravaTempoParado) ? sequenciaCdt : 0)
 				};
-				foreach (InclusaoCdtModel item in ofiCdtModulo.ObterListaDadosCdt(filtro2, transaction))
+				foreach (InclusaoCdtModel cdtAnterior in ofiCdtModulo.ObterListaDadosCdt(filtroCdtsAbertos, transaction))
 				{
-					InclusaoCdtModel model3 = new InclusaoCdtModel
+					InclusaoCdtModel cdtReaberto = new InclusaoCdtModel
 					{
-						Empresa = item.Empresa,
-						Revenda = item.Revenda,
-						Mecanico = item.Mecanico,
-						DataInicio = dt,
-						Sequencia = item.Sequencia,
-						NroOs = item.NroOs,
-						NroLancamento = item.NroLancamento,
-						SecaoOficina = item.SecaoOficina,
-						Servico = item.Servico,
-						TipoServico = item.TipoServico,
-						ExecutadoSecao = item.ExecutadoSecao,
+						Empresa = cdtAnterior.Empresa,
+						Revenda = cdtAnterior.Revenda,
+						Mecanico = cdtAnterior.Mecanico,
+						DataInicio = inicioTurno2,
+						Sequencia = cdtAnterior.Sequencia,
+						NroOs = cdtAnterior.NroOs,
+						NroLancamento = cdtAnterior.NroLancamento,
+						SecaoOficina = cdtAnterior.SecaoOficina,
+						Servico = cdtAnterior.Servico,
+						TipoServico = cdtAnterior.TipoServico,
+						ExecutadoSecao = cdtAnterior.ExecutadoSecao,
 						HoraReal = default(decimal),
 						TipoHora = 'N',
-						HoraPadrao = item.HoraPadrao,
-						HoraCobrada = item.HoraCobrada,
-						HoraMaquina = item.HoraMaquina,
+						HoraPadrao = cdtAnterior.HoraPadrao,
+						HoraCobrada = cdtAnterior.HoraCobrada,
+						HoraMaquina = cdtAnterior.HoraMaquina,
 						Situacao = 'A'
 					};
-					ofiCdtModulo.InsereCdt(model3, transaction);
+					ofiCdtModulo.InsereCdt(cdtReaberto, transaction);
 				}
-				dataUltimoCdt = dt;
+				dataUltimoCdt = inicioTurno2;
 			}
 			return dataUltimoCdt.Value;
 		}
@@ -361,42 +361,42 @@ namespace MelveLin.Oficina.Modulo
 			OfiHorarioMecanicoModulo ofiHorarioMecanicoModulo = new OfiHorarioMecanicoModulo(base.DbContext);
 			OfiCdtModulo ofiCdtModulo = new OfiCdtModulo(base.DbContext);
 			HorariosMecanicoModel horariosMecanicoModel = new OfiHorarioMecanicoModulo().HorariosMecanico(filtro.Empresa, filtro.Revenda, filtro.DataInicio, filtro.Mecanico);
-			DateTime t = filtro.DataInicio.Date + horariosMecanicoModel.InicioIntervalo2.TimeOfDay;
-			DateTime dt = filtro.DataInicio.Date + horariosMecanicoModel.FinalIntervalo2.TimeOfDay;
-			if (dataUltimoCdt < t && filtro.DataEncerramento > t)
+			DateTime inicioIntervalo2 = filtro.DataInicio.Date + horariosMecanicoModel.InicioIntervalo2.TimeOfDay;
+			DateTime finalIntervalo2 = filtro.DataInicio.Date + horariosMecanicoModel.FinalIntervalo2.TimeOfDay;
+			if (dataUltimoCdt < inicioIntervalo2 && filtro.DataEncerramento > inicioIntervalo2)
 			{
-				if (t > DateTime.MinValue)
+				if (inicioIntervalo2 > DateTime.MinValue)
 				{
-					InclusaoCdtModel model = new InclusaoCdtModel
+					InclusaoCdtModel cdtAberto = new InclusaoCdtModel
 					{
 						Empresa = filtro.Empresa,
 						Revenda = filtro.Revenda,
 						Mecanico = filtro.Mecanico,
 						DataInicio = dataUltimoCdt.Value,
-						DataEncerramento = t,
-						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, dataUltimoCdt.Value, t, transaction)
+						DataEncerramento = inicioIntervalo2,
+						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, dataUltimoCdt.Value, inicioIntervalo2, transaction)
 					};
-					ofiCdtModulo.AtualizaDadosCdtAberto(model, transaction);
+					ofiCdtModulo.AtualizaDadosCdtAberto(cdtAberto, transaction);
 				}
 				if (gravaTempoParado)
 				{
-					InclusaoCdtModel model2 = new InclusaoCdtModel
+					InclusaoCdtModel cdtLanche = new InclusaoCdtModel
 					{
 						Empresa = filtro.Empresa,
 						Revenda = filtro.Revenda,
 						Mecanico = filtro.Mecanico,
-						DataInicio = t,
+						DataInicio = inicioIntervalo2,
 						Sequencia = 1,
 						SecaoOficina = filtro.SecaoOficina,
 						TipoServico = "LANCHE",
-						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, t, dt, transaction),
-						DataEncerramento = dt,
+						HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, inicioIntervalo2, finalIntervalo2, transaction),
+						DataEncerramento = finalIntervalo2,
 						TipoHora = StringExtensionMethods.ToChar(filtro.TipoHora),
 						Situacao = 'F'
 					};
-					ofiCdtModulo.InsereCdt(model2, transaction);
+					ofiCdtModulo.InsereCdt(cdtLanche, transaction);
 				}
-				DadosCdtModel filtro2 = new DadosCdtModel
+				DadosCdtModel filtroCdtsAbertos = new DadosCdtModel
 				{
 					Empresa = filtro.Empresa,
 					Revenda = filtro.Revenda,
@@ -404,31 +404,31 @@ namespace MelveLin.Oficina.Modulo
 					DataInicio = dataUltimoCdt.Value,
 					Sequencia = ((!gravaTempoParado) ? sequenciaCdt : 0)
 				};
-				foreach (InclusaoCdtModel item in ofiCdtModulo.ObterListaDadosCdt(filtro2, transaction))
+				foreach (InclusaoCdtModel cdtAnterior in ofiCdtModulo.ObterListaDadosCdt(filtroCdtsAbertos, transaction))
 				{
-					InclusaoCdtModel model3 = new InclusaoCdtModel
+					InclusaoCdtModel cdtReaberto = new InclusaoCdtModel
 					{
-						Empresa = item.Empresa,
-						Revenda = item.Revenda,
-						Mecanico = item.Mecanico,
-						DataInicio = dt,
-						Sequencia = item.Sequencia,
-						NroOs = item.NroOs,
-						NroLancamento = item.NroLancamento,
-						SecaoOficina = item.SecaoOficina,
-						Servico = item.Servico,
-						TipoServico = item.TipoServico,
-						ExecutadoSecao = item.ExecutadoSecao,
+						Empresa = cdtAnterior.Empresa,
+						Revenda = cdtAnterior.Revenda,
+						Mecanico = cdtAnterior.Mecanico,
+						DataInicio = finalIntervalo2,
+						Sequencia = cdtAnterior.Sequencia,
+						NroOs = cdtAnterior.NroOs,
+						NroLancamento = cdtAnterior.NroLancamento,
+						SecaoOficina = cdtAnterior.SecaoOficina,
+						Servico = cdtAnterior.Servico,
+						TipoServico = cdtAnterior.TipoServico,
+						ExecutadoSecao = cdtAnterior.ExecutadoSecao,
 						HoraReal = default(decimal),
 						TipoHora = 'N',
-						HoraPadrao = item.HoraPadrao,
-						HoraCobrada = item.HoraCobrada,
-						HoraMaquina = item.HoraMaquina,
+						HoraPadrao = cdtAnterior.HoraPadrao,
+						HoraCobrada = cdtAnterior.HoraCobrada,
+						HoraMaquina = cdtAnterior.HoraMaquina,
 						Situacao = 'A'
 					};
-					ofiCdtModulo.InsereCdt(model3, transaction);
+					ofiCdtModulo.InsereCdt(cdtReaberto, transaction);
 				}
-				dataUltimoCdt = dt;
+				dataUltimoCdt = finalIntervalo2;
 			}
 			return dataUltimoCdt.Value;
 		}
@@ -446,7 +446,7 @@ namespace MelveLin.Oficina.Modulo
 			OfiCdtModulo ofiCdtModulo = new OfiCdtModulo(base.DbContext);
 			OfiProgramacaoOficinaModulo ofiProgramacaoOficinaModulo = new OfiProgramacaoOficinaModulo(base.DbContext);
 			OfiHorarioMecanicoModulo ofiHorarioMecanicoModulo = new OfiHorarioMecanicoModulo(base.DbContext);
-			string text = new GerRevendaModulo().ObterMarca(filtro.Empresa, filtro.Revenda, null);
+			string marca = new GerRevendaModulo().ObterMarca(filtro.Empresa, filtro.Revenda, null);
 			InclusaoCdtModel inclusaoCdtModel = new InclusaoCdtModel
 			{
 				Empresa = filtro.Empresa,
@@ -455,22 +455,14 @@ namespace MelveLin.Oficina.Modulo
 				DataInicio = dDataUltimoCdt,
 				DataEncerramento = filtro.DataEncerramento
 			};
-			InclusaoCdtModel inclusaoCdtModel2 = inclusaoCdtModel;
-			OfiHorarioMecanicoModulo ofiHorarioMecanicoModulo2 = ofiHorarioMecanicoModulo;
-			int empresa = filtro.Empresa;
-			int revenda = filtro.Revenda;
-			int mecanico = filtro.Mecanico;
-			DateTime dataInicio = dDataUltimoCdt;
-			DateTime? dataEncerramento = filtro.DataEncerramento;
-			inclusaoCdtModel2.HoraReal = (decimal)ofiHorarioMecanicoModulo2.CalculaHoraReal(empresa, revenda, mecanico, dataInicio, dataEncerramento.Value, transaction);
-			InclusaoCdtModel filtro2 = inclusaoCdtModel;
-			ofiCdtModulo.AtualizaDadosCdtAberto(filtro2, transaction);
+			inclusaoCdtModel.HoraReal = (decimal)ofiHorarioMecanicoModulo.CalculaHoraReal(filtro.Empresa, filtro.Revenda, filtro.Mecanico, dDataUltimoCdt, filtro.DataEncerramento.Value, transaction);
+			ofiCdtModulo.AtualizaDadosCdtAberto(inclusaoCdtModel, transaction);
 			int nroLancamento = 0;
 			// Only for the TOYO brand, the schedule entry number is looked up. If it is 0, or the
 			// brand differs, nroLancamentoCdt is used instead.
-			if (CNPMarcas.VerificaMarca(text, "TOYO"))
+			if (CNPMarcas.VerificaMarca(marca, "TOYO"))
 			{
-				OfiProgramacaoOficinaCompletoModel filtro3 = new OfiProgramacaoOficinaCompletoModel
+				OfiProgramacaoOficinaCompletoModel filtroNumeroLancamento = new OfiProgramacaoOficinaCompletoModel
 				{
 					Empresa = filtro.Empresa,
 					Revenda = filtro.Revenda,
@@ -479,10 +471,10 @@ namespace MelveLin.Oficina.Modulo
 					NroSolicitacao = filtro.NroSolicitacao,
 					NroLancamentoOs = nroLancamentoCdt
 				};
-				nroLancamento = ofiProgramacaoOficinaModulo.ObterNumeroLancamento(filtro3, transaction);
+				nroLancamento = ofiProgramacaoOficinaModulo.ObterNumeroLancamento(filtroNumeroLancamento, transaction);
 			}
 			nroLancamento = ((nroLancamento != 0) ? nroLancamento : nroLancamentoCdt);
-			OfiProgramacaoOficinaCompletoModel filtro4 = new OfiProgramacaoOficinaCompletoModel
+			OfiProgramacaoOficinaCompletoModel filtroProgramacao = new OfiProgramacaoOficinaCompletoModel
 			{
 				Empresa = filtro.Empresa,
 				Revenda = filtro.Revenda,
@@ -491,7 +483,7 @@ namespace MelveLin.Oficina.Modulo
 				NroLancamento = nroLancamento,
 				NroSolicitacao = filtro.NroSolicitacao
 			};
-			ofiProgramacaoOficinaModulo.AtualizaSituacaoProgramacaoOficinaCdt(filtro4, transaction);
+			ofiProgramacaoOficinaModulo.AtualizaSituacaoProgramacaoOficinaCdt(filtroProgramacao, transaction);
 		}
 
 		/// <summary>
