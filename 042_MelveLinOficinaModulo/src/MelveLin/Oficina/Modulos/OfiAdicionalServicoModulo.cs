@@ -46,10 +46,10 @@ namespace MelveLin.Oficina.Modulos
 					FROM OFI_ADICIONAL_SERVICO
 						 WHERE EMPRESA = :empresa ";
 
-            var obj = new {
+            var parametros = new {
 				empresa = empresa
             };
-            return DbContext.ObterLista<OfiAdicionalServicoModel>(sql, obj, transaction);
+            return DbContext.ObterLista<OfiAdicionalServicoModel>(sql, parametros, transaction);
         }
 
         /// <summary>
