@@ -318,15 +318,15 @@ namespace MelveLin.Oficina.Relatorios
                 cb.LineTo(document.PageSize.Width - 10, document.PageSize.Height - 126);
 
                 //*********************FOOTER ******************
-                var text = "Página " + writer.PageNumber;
+                var textoPagina = "Página " + writer.PageNumber;
 
                 cb.BeginText();
                 cb.SetFontAndSize(bf, 8);
                 cb.SetTextMatrix(document.PageSize.GetRight(50), document.PageSize.GetBottom(45));
-                cb.ShowText(text);
+                cb.ShowText(textoPagina);
                 cb.EndText();
 
-                float len = bf.GetWidthPoint(text, 8);
+                float len = bf.GetWidthPoint(textoPagina, 8);
 
                 // The template is placed right after the page-number text, using the measured
                 // width of that text.
@@ -649,10 +649,10 @@ namespace MelveLin.Oficina.Relatorios
                             DadosRelatorio.larguraColunas[i] = relatorio.FiltroRelatorio[i].Width;
                         }
 
-                        OfiChkLancamentoRelatorioTextEvents e = new OfiChkLancamentoRelatorioTextEvents(relatorio.DadosRelatorio);
+                        OfiChkLancamentoRelatorioTextEvents eventosPagina = new OfiChkLancamentoRelatorioTextEvents(relatorio.DadosRelatorio);
                         // The page event must be attached before Open. OnOpenDocument creates the
                         // font and footer template that OnEndPage draws with.
-                        PdfWriter.GetInstance(pdfDoc, fs).PageEvent = e;
+                        PdfWriter.GetInstance(pdfDoc, fs).PageEvent = eventosPagina;
                         pdfDoc.Open();
 
                         MontaCorpoRelatorio(relatorio.DadosRelatorio, pdfDoc);
