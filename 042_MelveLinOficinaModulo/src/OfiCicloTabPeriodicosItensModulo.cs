@@ -104,17 +104,17 @@ namespace MelveLin.Oficina.Modulo
         {
             OfiCicloTabPeriodicosItensModulo ofiCicloTabPeriodicosItensModulo = new OfiCicloTabPeriodicosItensModulo(empresa, revenda);
             // 0 = garantia, 1 = normal, 2 = padrão
-            var array = new bool[2];
+            var radiosGrupoManutencao = new bool[2];
             // FormShow sets ApolloVW, MostrarParametrosVW and the radio flags on this instance,
             // not on the new one passed in. The check below depends on that side effect, so
             // FormShow must run first.
-            array = FormShow(ofiCicloTabPeriodicosItensModulo);
+            radiosGrupoManutencao = FormShow(ofiCicloTabPeriodicosItensModulo);
 
             //Apollo
             if (ApolloVW == true && MostrarParametrosVW == true)
             {
                 // array[1] is RadioGrupoManutencaoVW. It is true only for a VW concession.
-                if (array[1])
+                if (radiosGrupoManutencao[1])
                 {
                     if (GrupoManutencao == 1)
                     {
@@ -130,7 +130,7 @@ namespace MelveLin.Oficina.Modulo
             else
             {
                 // array[0] is RadioGrupoManutencao. It is true only for an RENNOTIA or FORD concession.
-                if (array[0])
+                if (radiosGrupoManutencao[0])
                 {
                     switch (GrupoManutencao)
                     {
@@ -258,7 +258,7 @@ namespace MelveLin.Oficina.Modulo
             // argument, but the flags are written on this instance.
             string Marca = GerRevendaModulo.BuscaGerRevenda(filtro.Empresa, filtro.Revenda, "MARCA");
             string TipoMarca = GerRevendaModulo.BuscaGerRevenda(filtro.Empresa, filtro.Revenda, "TIPO_MARCA");
-            var array = new bool[2];
+            var radiosGrupoManutencao = new bool[2];
 
             /*
              Apollo VW (ApolloVW = true, MostrarParametrosVW = true)
@@ -291,20 +291,20 @@ namespace MelveLin.Oficina.Modulo
                     RadioGrupoManutencaoVW = false;
                 }
 
-                array[0] = RadioGrupoManutencao;
-                array[1] = RadioGrupoManutencaoVW;
+                radiosGrupoManutencao[0] = RadioGrupoManutencao;
+                radiosGrupoManutencao[1] = RadioGrupoManutencaoVW;
 
-                return array;
+                return radiosGrupoManutencao;
             }
             else
             {
                 RadioGrupoManutencao = false;
                 RadioGrupoManutencaoVW = false;
 
-                array[0] = RadioGrupoManutencao;
-                array[1] = RadioGrupoManutencaoVW;
+                radiosGrupoManutencao[0] = RadioGrupoManutencao;
+                radiosGrupoManutencao[1] = RadioGrupoManutencaoVW;
 
-                return array;
+                return radiosGrupoManutencao;
             }
         }
 
