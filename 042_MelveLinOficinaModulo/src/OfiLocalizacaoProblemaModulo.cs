@@ -16,8 +16,7 @@ namespace MelveLin.Oficina.Modulo
             // Results are scoped to one company and ordered by location code.
             string query = GetSelectString() + " where EMPRESA = :empresa order by LOCALIZACAO";
 
-            var list = DbContext.ObterLista<OfiLocalizacaoProblemaModel>(query, new { empresa });
-            return list;
+            return DbContext.ObterLista<OfiLocalizacaoProblemaModel>(query, new { empresa });
         }
 
         private static string GetSelectString()
@@ -58,7 +57,7 @@ namespace MelveLin.Oficina.Modulo
         {
             // The before-image is read by the old code before the update, since afterwards that
             // key may no longer exist.
-            var objOld = DbContext.Obter<OfiLocalizacaoProblemaModel>($"{GetSelectString()} where EMPRESA = :empresa and LOCALIZACAO = :localizacao", new { empresa = model.empresa, localizacao });
+            var registroAnterior = DbContext.Obter<OfiLocalizacaoProblemaModel>($"{GetSelectString()} where EMPRESA = :empresa and LOCALIZACAO = :localizacao", new { empresa = model.empresa, localizacao });
             string query = @"update OFI_LOCALIZACAO_PROBLEMA set
                                     LOCALIZACAO = :localizacao,
                                     DES_LOCALIZACAO = :desLocalizacao
@@ -80,7 +79,7 @@ namespace MelveLin.Oficina.Modulo
                 "A",
                 "OFI_LOCALIZACAO_PROBLEMA",
                 $"{model.empresa}-{model.localizacao}",
-                objOld,
+                registroAnterior,
                 model);
         }
 
@@ -88,7 +87,7 @@ namespace MelveLin.Oficina.Modulo
         {
             // The row is read before deletion so the log can still record its contents; old and
             // new images are both that snapshot.
-            var objOld = DbContext.Obter<OfiLocalizacaoProblemaModel>($"{GetSelectString()} where EMPRESA = :empresa and LOCALIZACAO = :localizacao", new { empresa, localizacao });
+            var registroAnterior = DbContext.Obter<OfiLocalizacaoProblemaModel>($"{GetSelectString()} where EMPRESA = :empresa and LOCALIZACAO = :localizacao", new { empresa, localizacao });
             string query = @"delete from OFI_LOCALIZACAO_PROBLEMA 
                                 where
                                     EMPRESA = :empresa and
@@ -100,8 +99,8 @@ namespace MelveLin.Oficina.Modulo
                 "E",
                 "OFI_LOCALIZACAO_PROBLEMA",
                 $"{empresa}-{localizacao}",
-                objOld,
-                objOld);
+                registroAnterior,
+                registroAnterior);
         }
 
         public bool VerificaBanco(int empresa, int localizacao)
