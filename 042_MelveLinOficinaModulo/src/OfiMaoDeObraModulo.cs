@@ -17,8 +17,7 @@ namespace MelveLin.Oficina.Modulo
         {
             string query = GetSelectString() + " where EMPRESA = :Empresa order by MAODEOBRA";
         
-            var list = DbContext.ObterLista<OfiMaoDeObraModel>(query, new {Empresa = Empresa});
-            return list;
+            return DbContext.ObterLista<OfiMaoDeObraModel>(query, new {Empresa = Empresa});
         }
 
         private static string GetSelectString()
@@ -99,7 +98,7 @@ namespace MelveLin.Oficina.Modulo
         public void PutOfiMntMaoDeObra(OfiMaoDeObraModel model, string MaodeobraAux)
         {
             // The before-image is taken by the old key, before the update can change it.
-            var objOld = DbContext.Obter<OfiMaoDeObraModel>(GetSelectString() + " where EMPRESA = :Empresa and MAODEOBRA = :MaodeobraAux", new {Empresa = model.Empresa, MaodeobraAux = MaodeobraAux });
+            var registroAnterior = DbContext.Obter<OfiMaoDeObraModel>(GetSelectString() + " where EMPRESA = :Empresa and MAODEOBRA = :MaodeobraAux", new {Empresa = model.Empresa, MaodeobraAux = MaodeobraAux });
             string query = @"update OFI_MAODEOBRA set
                                     MAODEOBRA = :Maodeobra,
                                     DES_RESUMIDA = :DesResumida,
@@ -147,7 +146,7 @@ namespace MelveLin.Oficina.Modulo
                 "A",
                 "OFI_MAODEOBRA",
                 $"{model.Empresa}-{model.Maodeobra}",
-                objOld,
+                registroAnterior,
                 model);
         }
 
@@ -157,7 +156,7 @@ namespace MelveLin.Oficina.Modulo
         /// </summary>
         public void DeleteOfiMntMaoDeObra(int Empresa, string Maodeobra)
         {
-            var objOld = DbContext.Obter<OfiMaoDeObraModel>(GetSelectString() + " where EMPRESA = :Empresa and MAODEOBRA = :Maodeobra", new { Empresa = Empresa, Maodeobra = Maodeobra });
+            var registroAnterior = DbContext.Obter<OfiMaoDeObraModel>(GetSelectString() + " where EMPRESA = :Empresa and MAODEOBRA = :Maodeobra", new { Empresa = Empresa, Maodeobra = Maodeobra });
             string query = @"delete from OFI_MAODEOBRA 
                                 where
                                     EMPRESA = :Empresa and
@@ -169,8 +168,8 @@ namespace MelveLin.Oficina.Modulo
                 "E",
                 "OFI_MAODEOBRA",
                 $"{Empresa}-{Maodeobra}",
-                objOld,
-                objOld);
+                registroAnterior,
+                registroAnterior);
         }
         public bool VerificaBanco(int Empresa, string Maodeobra)
         {
@@ -189,8 +188,7 @@ namespace MelveLin.Oficina.Modulo
                                where OMO.EMPRESA   = :Empresa
                                  and OMO.MAODEOBRA = :Maodeobra ";
                 
-            string descricao = DbContext.ExecuteScalar<string>(query, new { Empresa = Empresa, Maodeobra = Maodeobra }, transacao); ;
-            return descricao;
+            return DbContext.ExecuteScalar<string>(query, new { Empresa = Empresa, Maodeobra = Maodeobra }, transacao);
         }
         #endregion MntMaodeobra
 
@@ -289,15 +287,15 @@ namespace MelveLin.Oficina.Modulo
         /// </summary>
         public void AtualizaScaDesSerieScania(int empresa, string maodeobra, string scaDesSerie, IDbTransaction transaction = null)
         {
-            var objOld = DbContext.Obter<OfiMaoDeObraModel>(GetSelectString() + " where EMPRESA = :empresa and MAODEOBRA = :maodeobra", new { empresa, maodeobra }, transaction);
+            var registroAnterior = DbContext.Obter<OfiMaoDeObraModel>(GetSelectString() + " where EMPRESA = :empresa and MAODEOBRA = :maodeobra", new { empresa, maodeobra }, transaction);
             string query = @"update OFI_MAODEOBRA set SCA_DES_SERIE = :scaDesSerie
                                   where EMPRESA = :empresa
                                     and MAODEOBRA = :maodeobra";
             DbContext.Execute(query, new { empresa, maodeobra, scaDesSerie }, transaction);
             // Rereading after the update makes the logged new image reflect what was actually
             // stored.
-            var objNew = DbContext.Obter<OfiMaoDeObraModel>(GetSelectString() + " where EMPRESA = :empresa and MAODEOBRA = :maodeobra", new { empresa, maodeobra }, transaction);
-            _funcoesGerais.GravaLogAlteracao(empresa, 1, "A", "OFI_MAODEOBRA", $"{empresa}-{maodeobra}", objOld, objNew, transaction);
+            var registroAtualizado = DbContext.Obter<OfiMaoDeObraModel>(GetSelectString() + " where EMPRESA = :empresa and MAODEOBRA = :maodeobra", new { empresa, maodeobra }, transaction);
+            _funcoesGerais.GravaLogAlteracao(empresa, 1, "A", "OFI_MAODEOBRA", $"{empresa}-{maodeobra}", registroAnterior, registroAtualizado, transaction);
 
         }
 
@@ -319,8 +317,7 @@ namespace MelveLin.Oficina.Modulo
             var rowsAffected = DbContext.Execute(query, registro, transaction);
             // The message reflects the affected row count; an insert failure raises an exception
             // instead of reaching this line.
-            var returnMessage = rowsAffected > 0 ? "Registro gravado com sucesso" : "Nenhum registro foi gravado";
-            return returnMessage;
+            return rowsAffected > 0 ? "Registro gravado com sucesso" : "Nenhum registro foi gravado";
         }
 
         #endregion FUNÇÕES GENÉRICAS E ANTIGAS QUE PODEM SER DESCONTINUADAS E RETIRADAS
