@@ -97,7 +97,7 @@ namespace MelveLin.Oficina.Modulo
                                             , string tipoOS
                                             , DbTransaction Transaction = null)
         {
-            var obj = new
+            var parametros = new
             {
                 empresa,
                 revenda,
@@ -140,14 +140,14 @@ namespace MelveLin.Oficina.Modulo
    AND FMC2.TIPO_OS = FMC.TIPO_OS
 ";
 
-            var retorno = DbContext.ToDictionary(sqlComando, obj
+            var qtdNotas = DbContext.ToDictionary(sqlComando, parametros
                                                  , transaction: Transaction);
             var qtdNotaServico = 0;
             var qtdNotaPeca = 0;
-            if (retorno != null)
+            if (qtdNotas != null)
             {
-                int.TryParse(retorno["QTD_NOTA_SERVICO"].ToString(), out qtdNotaServico);
-                int.TryParse(retorno["QTD_NOTA_PECA"].ToString(), out qtdNotaPeca);
+                int.TryParse(qtdNotas["QTD_NOTA_SERVICO"].ToString(), out qtdNotaServico);
+                int.TryParse(qtdNotas["QTD_NOTA_PECA"].ToString(), out qtdNotaPeca);
             }
 
             if (qtdNotaServico > 0 && qtdNotaPeca > 0)
@@ -170,7 +170,7 @@ namespace MelveLin.Oficina.Modulo
     AND FMC.TIPO_OS  = :tipoOS
   ";
 
-                var infMovimento = DbContext.ToDictionary(sqlComando, obj
+                var infMovimento = DbContext.ToDictionary(sqlComando, parametros
                                                           , transaction: Transaction);
                 int FatOperacao = 0;
                 if (infMovimento != null)
@@ -207,7 +207,7 @@ namespace MelveLin.Oficina.Modulo
         public void TemServicoSemDescricao(int empresa, int revenda, int nroOS
                                         , DbTransaction Transaction = null)
         {
-            var obj = new
+            var parametros = new
             {
                 empresa,
                 revenda,
@@ -223,7 +223,7 @@ namespace MelveLin.Oficina.Modulo
  AND SITUACAO <> 'B' 
  AND (DESCRICAO IS NULL OR LTRIM(RTRIM(DESCRICAO)) = '')";
 
-            var qtd = DbContext.ObterScalar<int?>(sqlComando, obj, Transaction);
+            var qtd = DbContext.ObterScalar<int?>(sqlComando, parametros, Transaction);
             if (qtd > 0)
             {
                 throw new BeltaroParametrosRequestInvalidos("Existem serviços sem descrição incluídos na OS. É necessário incluir uma descrição para seguir com o processo.");
@@ -258,8 +258,8 @@ from FAT_DADO_ADICIONAL
    and REVENDA = :revenda
    and CONTATO = :contato
    and ORIGEM in ( " + sLcOfiOrigemIndicador + ")";
-            var retorn = DbContext.ToDictionary(sqlComando, new { empresa, revenda, contato });
-            if (retorn != null)
+            var dadoAdicional = DbContext.ToDictionary(sqlComando, new { empresa, revenda, contato });
+            if (dadoAdicional != null)
             {
                 bLcIndicadorPresenca = true;
             }
@@ -272,8 +272,8 @@ from FAT_DADO_ADICIONAL
     AND REVENDA = :revenda
     AND CONTATO = :contato
     AND ORIGEM in ( 'P')";
-                retorn = DbContext.ToDictionary(sqlComando, new { empresa, revenda, contato });
-                if (retorn == null)
+                dadoAdicional = DbContext.ToDictionary(sqlComando, new { empresa, revenda, contato });
+                if (dadoAdicional == null)
                 {
                     bLcIndicadorPresenca = false;
                 }
@@ -297,21 +297,21 @@ from FAT_DADO_ADICIONAL
         public static SelRegistro SelRegistroOSQuestionarioAgenda(OfiOrdemServicoSelRegistro pFiltro
             , bool multiplaEscolha = false, string campoChave = "Código;DataEmissao;DataFechamento;Placa;Modelo", int indice = 2)
         {
-            var sr = new SelRegistro();
+            var selRegistro = new SelRegistro();
 
-            sr.fChaveTipoString = false;
-            sr.fCampoChave = campoChave;
-            sr.fCommandText = $" Select OOS.NRO_OS, OOS.DTA_EMISSAO, OOS.DTA_ENCERRAMENTO, OAT.PLACA, VMO.DES_MODELO \n " +
+            selRegistro.fChaveTipoString = false;
+            selRegistro.fCampoChave = campoChave;
+            selRegistro.fCommandText = $" Select OOS.NRO_OS, OOS.DTA_EMISSAO, OOS.DTA_ENCERRAMENTO, OAT.PLACA, VMO.DES_MODELO \n " +
                 $"                            from OFI_ORDEM_SERVICO OOS, CAC_CONTATO CCO, OFI_ATENDIMENTO OAT, VEI_MODELO VMO \n " +
                 $"                            where CCO.EMPRESA = {pFiltro.Empresa} and CCO.REVENDA = {pFiltro.Revenda} and CCO.CLIENTE = {pFiltro.Cliente}\n " +
                 $"                            and OOS.EMPRESA = CCO.EMPRESA and OOS.REVENDA = CCO.REVENDA and OOS.CONTATO = CCO.CONTATO \n " +
                 $"                            and OAT.EMPRESA = OOS.EMPRESA and OAT.REVENDA = OOS.REVENDA and OAT.CONTATO = OOS.CONTATO and \n" +
                 $"                            VMO.EMPRESA = OAT.EMPRESA and VMO.MODELO = OAT.MODELO order by OOS.NRO_OS desc ";
-            sr.Colunas = new[] { "Código", "DataEmissao", "DataFechamento", "Placa", "Modelo" };
-            sr.fIndice = indice;
-            sr.fMultiplaEscolha = multiplaEscolha;
-            sr.fSelecionados = pFiltro.Selecionados;
-            return sr;
+            selRegistro.Colunas = new[] { "Código", "DataEmissao", "DataFechamento", "Placa", "Modelo" };
+            selRegistro.fIndice = indice;
+            selRegistro.fMultiplaEscolha = multiplaEscolha;
+            selRegistro.fSelecionados = pFiltro.Selecionados;
+            return selRegistro;
         }
         public void AtualizaSituacaoOrdemServico(
             int Empresa,
@@ -479,18 +479,18 @@ from FAT_DADO_ADICIONAL
                 }
                 else
                 {
-                    var valorA = model.ValorPeca;
-                    if (valorA > totalPeca)
+                    var valorPeca = model.ValorPeca;
+                    if (valorPeca > totalPeca)
                     {
                         throw new BeltaroParametrosRequestInvalidos($"O valor informado [{model.ValorPeca}] é MAIOR que o valor total de Peças [{totalPeca}].");
                     }
 
-                    if (valorA > DadosOS.ValFranquia)
+                    if (valorPeca > DadosOS.ValFranquia)
                     {
                         throw new BeltaroParametrosRequestInvalidos($"O valor informado [{model.ValorPeca}] é MAIOR que o valor total da Franquia [{DadosOS.ValFranquia}].");
                     }
 
-                    model.ValorServico = DadosOS.ValFranquia - valorA;
+                    model.ValorServico = DadosOS.ValFranquia - valorPeca;
 
                     if (model.ValorServico > totalServico)
                     {
@@ -536,14 +536,14 @@ from FAT_DADO_ADICIONAL
                         throw new BeltaroParametrosRequestInvalidos($"O valor informado [{model.ValorServico}] é MAIOR que o valor total da Franquia [{DadosOS.ValFranquia}].");
                     }
 
-                    var valueA = model.ValorServico;
+                    var valorServico = model.ValorServico;
 
-                    if (valueA > totalServico)
+                    if (valorServico > totalServico)
                     {
                         throw new BeltaroParametrosRequestInvalidos($"O valor informado [{model.ValorServico}] é MAIOR que o valor total de Serviços [{totalServico}].");
                     }
 
-                    model.ValorPeca = DadosOS.ValFranquia - valueA;
+                    model.ValorPeca = DadosOS.ValFranquia - valorServico;
 
                     if (model.ValorPeca > totalPeca)
                     {
