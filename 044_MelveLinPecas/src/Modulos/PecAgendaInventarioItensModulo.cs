@@ -16,15 +16,14 @@ namespace MelveLin.Pecas.Modulos
             // step.
             var agendamentos = new GerAgendamentoBaseModulo(null).ObterAgendamentos(-84280, null, "ExecutaInventarioItens");
 
-            List<PecAgendaInventarioItensModel> ret = new List<PecAgendaInventarioItensModel>();
+            List<PecAgendaInventarioItensModel> agendas = new List<PecAgendaInventarioItensModel>();
 
-            foreach (var item in agendamentos)
+            foreach (var agendamento in agendamentos)
             {
-                var obj = new PecAgendaInventarioItensModel(item);
-                ret.Add(obj);
+                agendas.Add(new PecAgendaInventarioItensModel(agendamento));
             }
 
-            return ret;
+            return agendas;
         }
 
         public static string GravarAgendaProcesso(PecAgendaInventarioItensModel parametros, bool forcarAlteracaoDoMetodo)
@@ -53,11 +52,11 @@ namespace MelveLin.Pecas.Modulos
                 if (!string.IsNullOrEmpty(botaoAlterado))
                     if (botaoAlterado != "ExecutaInventarioVeiculos")
                     {
-                        var obj = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Essa agenda originalmente executava outro processo. Você tem certeza que deseja atualizar o método a ser executado?");
+                        var perguntaConfirmacao = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Essa agenda originalmente executava outro processo. Você tem certeza que deseja atualizar o método a ser executado?");
                         // Code 208 with a yes/no dialog stops the save and asks the user to
                         // confirm; the call is expected to come back with forcarAlteracaoDoMetodo
                         // set to true.
-                        throw new ExceptionManager.BeltaroException("Operação necessita de confirmação", "", null, 208, "", obj);
+                        throw new ExceptionManager.BeltaroException("Operação necessita de confirmação", "", null, 208, "", perguntaConfirmacao);
                     }
             }
 
