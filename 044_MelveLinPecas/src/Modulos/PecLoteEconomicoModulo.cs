@@ -47,7 +47,7 @@ namespace MelveLin.Pecas.Modulos
 						EMPRESA = :empresa
 					AND COD_LOTE = :codLote";
 
-            var obj = new
+            var parametros = new
             {
                 empresa = empresa,
                 codLote = codLote
@@ -55,7 +55,7 @@ namespace MelveLin.Pecas.Modulos
 
             return DbContext.Obter<PecLoteEconomicoModel>(
                 query, 
-                obj
+                parametros
             );
         }
 
@@ -79,30 +79,30 @@ namespace MelveLin.Pecas.Modulos
                                  INNER JOIN PEC_LOTE_ECONOMICO PLE ON (PIE.EMPRESA = PLE.EMPRESA) AND (PIE.LOTE_ECONOMICO = PLE.COD_LOTE) 
                                  WHERE PIE.EMPRESA = :empresa 
                                  AND PIE.ITEM_ESTOQUE = :itemEstoque";
-            var obj = new
+            var parametros = new
             {
                 empresa = empresa,
                 itemEstoque = itemEstoque
             };
 
-            var response = DbContext.Obter<PecLotesEconomicoModel>(query, obj);
+            var descontosLote = DbContext.Obter<PecLotesEconomicoModel>(query, parametros);
 
-            if (response != null)
+            if (descontosLote != null)
             {
                 // Only tiers 1 to 5 exist; any other number, or an item without a tier, gives a
                 // discount of 0. For example, tier 3 with DESCONTO_3 = 12.5 returns 12.5.
                 switch (loteEconomico)
                 {
                     case 1:
-                        return (decimal)response.desconto1;
+                        return (decimal)descontosLote.desconto1;
                     case 2:
-                        return (decimal)response.desconto2;
+                        return (decimal)descontosLote.desconto2;
                     case 3:
-                        return (decimal)response.desconto3;
+                        return (decimal)descontosLote.desconto3;
                     case 4:
-                        return (decimal)response.desconto4;
+                        return (decimal)descontosLote.desconto4;
                     case 5:
-                        return (decimal)response.desconto5;
+                        return (decimal)descontosLote.desconto5;
                     default:
                         break;
                 }
