@@ -96,10 +96,10 @@ namespace MelveLin.Pecas.Modulos
 							:IntegraEcommerce,
 							:DescTituloEcommerce,
 							:ValFreteEcommerce)";
-                int retorno = DbContext.Execute(cmdText, registro, dbTransaction);
+                int linhasAfetadas = DbContext.Execute(cmdText, registro, dbTransaction);
                 // The commit happens only when a row was written. When nothing was written, the
                 // method returns without a commit or a rollback.
-                if (retorno > 0)
+                if (linhasAfetadas > 0)
                 {
                     DbContext.FazCommit(dbTransaction);
                     return $"{"Agrupamento de Itens"} inserido(a) com sucesso!";
@@ -139,8 +139,8 @@ namespace MelveLin.Pecas.Modulos
 						WHERE EMPRESA = :Empresa AND
 							  REVENDA = :Revenda AND
 							  ID = :Id";
-            int retorno = DbContext.Execute(cmdText, registro);
-            if (retorno > 0)
+            int linhasAfetadas = DbContext.Execute(cmdText, registro);
+            if (linhasAfetadas > 0)
                 return $"{"Agrupamento de Itens"} alterado com sucesso!";
             else
                 return "Nenhum registro foi atualizado";
@@ -171,8 +171,8 @@ namespace MelveLin.Pecas.Modulos
             // the client can call it again with another value.
             if (model.PerguntaUsuarioNaoPossuiRevendaPadraoConfigurada == 'N')
             {
-                var obj = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Excluir este registro?");
-                throw new ExceptionManager.BeltaroException("Operação necessita de confirmação", "", null, 208, "", obj);
+                var perguntaConfirmacao = ConfiguracoesComunsDeDialogo.PerguntaSimNao("Excluir este registro?");
+                throw new ExceptionManager.BeltaroException("Operação necessita de confirmação", "", null, 208, "", perguntaConfirmacao);
             }
 
             // Links are looked up with TipoCod 'A' and the grouping Id as the code. Any flag, tag
@@ -252,8 +252,8 @@ namespace MelveLin.Pecas.Modulos
 						WHERE EMPRESA = :Empresa
 							AND REVENDA = :Revenda
 							AND ID = :Id";
-            int retorno = DbContext.Execute(cmdText, model);
-            if (retorno > 0)
+            int linhasAfetadas = DbContext.Execute(cmdText, model);
+            if (linhasAfetadas > 0)
                 return $"{"Agrupamento do Item"} excluído(s) com sucesso!";
             else
                 return "Nenhum registro foi excluído";
@@ -277,7 +277,7 @@ namespace MelveLin.Pecas.Modulos
                 throw new BeltaroException("Nenhuma revenda informada!");
             if (filtro.Grupo == 0)
                 throw new BeltaroException("Nenhum grupo informado!");
-            string retorno = "";
+            string mensagem = "";
 
             // This opens its own transaction and never uses the dbTransaction parameter. The link
             // save and the timestamp update commit together or roll back together.
@@ -298,7 +298,7 @@ namespace MelveLin.Pecas.Modulos
                         transacao
                         ) == null)
                     {
-                        retorno = pecGruposIntegradosModulo.InserirIntegracaoEcommerceGrupo(new InserirIntegracaoEcommerceGrupoRequestModel()
+                        mensagem = pecGruposIntegradosModulo.InserirIntegracaoEcommerceGrupo(new InserirIntegracaoEcommerceGrupoRequestModel()
                         {
                             Empresa = filtro.Empresa,
                             Revenda = filtro.Revenda,
@@ -309,7 +309,7 @@ namespace MelveLin.Pecas.Modulos
                     }
                     else
                     {
-                        retorno = pecGruposIntegradosModulo.AlterarIntegracaoEcommerceGrupo(new AlterarIntegracaoEcommerceGrupoRequestModel()
+                        mensagem = pecGruposIntegradosModulo.AlterarIntegracaoEcommerceGrupo(new AlterarIntegracaoEcommerceGrupoRequestModel()
                         {
                             Empresa = filtro.Empresa,
                             Revenda = filtro.Revenda,
@@ -322,7 +322,7 @@ namespace MelveLin.Pecas.Modulos
                 }
                 else
                 {
-                    retorno = pecGruposIntegradosModulo.InserirIntegracaoEcommerceGrupo(new InserirIntegracaoEcommerceGrupoRequestModel()
+                    mensagem = pecGruposIntegradosModulo.InserirIntegracaoEcommerceGrupo(new InserirIntegracaoEcommerceGrupoRequestModel()
                     {
                         Empresa = filtro.Empresa,
                         Revenda = filtro.Revenda,
@@ -350,7 +350,7 @@ namespace MelveLin.Pecas.Modulos
             // rolled back here.
             DbContext.CommitTransaction(transacao);
 
-            return retorno;
+            return mensagem;
         }
 
         public List<ObterIntegracaoEcommerceGrupoResponseModel> ObterEcommerceGrupo(ObterIntegracaoEcommerceGrupoRequestModel filtro)
