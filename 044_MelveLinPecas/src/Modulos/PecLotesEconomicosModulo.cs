@@ -64,11 +64,11 @@ namespace MelveLin.Pecas.Modulos
             // depends on how the provider matches parameter names.
             var query = GetSelectString() + " WHERE EMPRESA = :empresa ORDER BY COD_LOTE";
 
-            var obj = new { EMPRESA = empresa };
+            var parametros = new { EMPRESA = empresa };
 
             return DbContext.ObterLista<PecLotesEconomicoModel>(
                 sqlCommand: query,
-                parameters: obj,
+                parameters: parametros,
                 transaction: transaction
             );
         }
@@ -78,7 +78,7 @@ namespace MelveLin.Pecas.Modulos
         {
             var query = GetSelectString() + " WHERE EMPRESA = :empresa and COD_LOTE = :codLote";
 
-            var obj = new
+            var parametros = new
             {
                 EMPRESA = empresa,
                 COD_LOTE = codLote
@@ -86,7 +86,7 @@ namespace MelveLin.Pecas.Modulos
 
             return DbContext.Obter<PecLotesEconomicoModel>(
                 sqlCommand: query,
-                parameters: obj,
+                parameters: parametros,
                 transaction: transaction
             );
         }
