@@ -19,17 +19,17 @@ namespace MelveLin.Utils
             // dropped.
             if (css != null)
             {
-                var indexOf = "</head>";
-                foreach (var item in css)
+                var tagFimHead = "</head>";
+                foreach (var estiloCss in css)
                 {
                     // Searching the lowered copy matches </HEAD> in any case; the index is valid
                     // for the original string because only letter case changes.
-                    int idxHTML = html.ToLower().IndexOf(indexOf);
-                    if (idxHTML >= 0)
+                    int posicaoFimHead = html.ToLower().IndexOf(tagFimHead);
+                    if (posicaoFimHead >= 0)
                     {
-                        string inicio = html.Substring(0, idxHTML);
-                        string fim = html.Substring(idxHTML);
-                        html = inicio + "<style type='text/css'>" + item + "</style>" + fim;
+                        string inicio = html.Substring(0, posicaoFimHead);
+                        string fim = html.Substring(posicaoFimHead);
+                        html = inicio + "<style type='text/css'>" + estiloCss + "</style>" + fim;
                     }
                 }
 
@@ -51,28 +51,28 @@ namespace MelveLin.Utils
             {
                 // pDados must implement IDictionary<string, object>, such as an ExpandoObject; any
                 // other object throws InvalidCastException.
-                foreach (KeyValuePair<string, object> link in (IDictionary<string, object>)pDados)
+                foreach (KeyValuePair<string, object> dado in (IDictionary<string, object>)pDados)
                 {
-                    if (link.Value is List<string>)
+                    if (dado.Value is List<string>)
                     {
                         // A List<string> becomes a JS array literal, e.g. ["a","b"] gives
                         // ["a","b"], and an empty list gives []; values are not escaped.
-                        List<string> listValues = ((List<string>)link.Value).Cast<string>().ToList();
-                        var array = "[";
+                        List<string> listValues = ((List<string>)dado.Value).Cast<string>().ToList();
+                        var arrayJs = "[";
                         foreach (var value in listValues)
                         {
-                            array += "\"" + value + "\",";
+                            arrayJs += "\"" + value + "\",";
                         }
-                        if (array[array.Length - 1] == ',')
-                            array = array.Substring(0, array.Length - 1);
-                        array += "]";
-                        html = html.Replace("{" + link.Key + "}", array.ToString());
+                        if (arrayJs[arrayJs.Length - 1] == ',')
+                            arrayJs = arrayJs.Substring(0, arrayJs.Length - 1);
+                        arrayJs += "]";
+                        html = html.Replace("{" + dado.Key + "}", arrayJs.ToString());
                     }
                     else
                     {
                         // A null value here throws NullReferenceException; placeholders with no
                         // matching key stay in the HTML.
-                        html = html.Replace("{" + link.Key + "}", link.Value.ToString());
+                        html = html.Replace("{" + dado.Key + "}", dado.Value.ToString());
                     }
                 }
             }
