@@ -56,8 +56,8 @@ namespace MelveLin.Pecas.Modulos
             string ClassXYZ = "";
             // Unit cost in this method. It starts at a floor of 0.01 so a cost is still defined
             // when the item has no branch record.
-            double impost = 0.01;
-            double valorCusto = 0;
+            double custoUnitario = 0.01;
+            double qtdContabil = 0;
             int retornoPreco = 0;
             string grupoDesconto = "";
 
@@ -73,19 +73,19 @@ namespace MelveLin.Pecas.Modulos
                                      where EMPRESA = :empresa
                                        and REVENDA = :revenda";
 
-            List<SelPecaPaiPrecoMinimoFormula> ret = DbContext.ObterLista<SelPecaPaiPrecoMinimoFormula>(query, new { empresa, revenda }, dbTransaction);
+            List<SelPecaPaiPrecoMinimoFormula> formulasPrecoMinimo = DbContext.ObterLista<SelPecaPaiPrecoMinimoFormula>(query, new { empresa, revenda }, dbTransaction);
 
             // Only the first row flagged 'S' supplies the default percentages. With no such row
             // the defaults stay zero.
-            if (ret.Count > 0)
+            if (formulasPrecoMinimo.Count > 0)
             {
-                foreach (var prc in ret)
+                foreach (var formula in formulasPrecoMinimo)
                 {
-                    if (prc.FormulaPadrao == 'S')
+                    if (formula.FormulaPadrao == 'S')
                     {
-                        impostosPadrao = Math.Round(prc.PctImpostos, 2);
-                        despesasPadrao = Math.Round(prc.PctDespesas, 2);
-                        margemPadrao = Math.Round(prc.MargemContrib, 2);
+                        impostosPadrao = Math.Round(formula.PctImpostos, 2);
+                        despesasPadrao = Math.Round(formula.PctDespesas, 2);
+                        margemPadrao = Math.Round(formula.MargemContrib, 2);
                         break;
                     }
                 }
@@ -99,12 +99,12 @@ namespace MelveLin.Pecas.Modulos
                                     WHERE EMPRESA = :empresa
                                       and REVENDA = :revenda";
 
-            // rev is read without a null check, so a company and branch with no GER_REVENDA row
-            // makes this method throw.
-            SelPecaPaiGerRevenda rev = DbContext.Obter<SelPecaPaiGerRevenda>(query, new { empresa, revenda }, dbTransaction);
+            // aliquotasRevenda is read without a null check, so a company and branch with no
+            // GER_REVENDA row makes this method throw.
+            SelPecaPaiGerRevenda aliquotasRevenda = DbContext.Obter<SelPecaPaiGerRevenda>(query, new { empresa, revenda }, dbTransaction);
 
-            pis = Math.Round(rev.PctPis, 2);
-            cofins = Math.Round(rev.PctCofins, 2);
+            pis = Math.Round(aliquotasRevenda.PctPis, 2);
+            cofins = Math.Round(aliquotasRevenda.PctCofins, 2);
 
             query = @" SELECT PIE.GRUPO_DESCONTO GrupoDesconto,
                                             PIE.BASE_PIS BasePis,
@@ -168,25 +168,24 @@ namespace MelveLin.Pecas.Modulos
             {
                 ClassABC = itenRev.ClassAbc.ToString();
                 ClassXYZ = itenRev.ClassXyz.ToString();
-                // valorCusto holds the booked quantity, not a cost. It is only tested later to see
-                // whether stock is zero.
-                valorCusto = itenRev.QtdContabil;
-                impost = itenRev.QtdContabil;
+                // qtdContabil is only tested later to see whether stock is zero.
+                qtdContabil = itenRev.QtdContabil;
+                custoUnitario = itenRev.QtdContabil;
                 // Average unit cost is stock value divided by quantity. For example, 250.00 over
                 // 10 units gives 25.00. A quantity near zero keeps the 0.01 floor and avoids
                 // dividing by zero.
-                if (impost < 0.001)
+                if (custoUnitario < 0.001)
                 {
-                    impost = 0.01;
+                    custoUnitario = 0.01;
                 }
                 else
                 {
-                    impost = itenRev.ValEstoque / impost;
+                    custoUnitario = itenRev.ValEstoque / custoUnitario;
                 }
                 // Any average below 0.01, including a negative one, is lifted to 0.01.
-                if (impost < 0.01)
+                if (custoUnitario < 0.01)
                 {
-                    impost = 0.01;
+                    custoUnitario = 0.01;
                 }
             }
 
@@ -236,18 +235,18 @@ namespace MelveLin.Pecas.Modulos
                     // applies when the matching row was not found.
                     if (preMin?.TipoCusto == 'R')
                     {
-                        impost = funcoesGer.CalculaCustoReposicao(empresa, revenda, codItem, dbTransaction);
+                        custoUnitario = funcoesGer.CalculaCustoReposicao(empresa, revenda, codItem, dbTransaction);
                     }
 
                     //Descobre se precisa recalcular margem para itens 
                     //com quantidade zerada em estoque
-                    if (valorCusto < 0.001)
+                    if (qtdContabil < 0.001)
                     {
                         // The flag is compared with 'S'. The SQL coalesce gives 'N' when
                         // the column is null.
                         if (preMin?.ConsiReposQtdZero == 'S')
                         {
-                            impost = funcoesGer.CalculaCustoReposicao(empresa, revenda, codItem, dbTransaction);
+                            custoUnitario = funcoesGer.CalculaCustoReposicao(empresa, revenda, codItem, dbTransaction);
                         }
                     }
 
@@ -299,7 +298,7 @@ namespace MelveLin.Pecas.Modulos
             valorD = valorD + Math.Round((margem * venda) / 100, 3);
 
             //Preco Custo
-            precoC = CNPUtils.RoundToCNP(impost, -2);
+            precoC = CNPUtils.RoundToCNP(custoUnitario, -2);
 
             var rentabilidade = new Rentabilidade();
             // The extra-cost percentage is looked up for the current year and month. Without a
@@ -349,22 +348,22 @@ namespace MelveLin.Pecas.Modulos
         /// </summary>
         public void RetornaIndPresEConsFinal(int empresa, int revenda, long? contato, ref int indPres, ref string cosFinal, string pUFRevenda, IDbTransaction dbTransaction = null)
         {
-            string str = "";
+            string sql = "";
             string tipoParametro = "";
             string tabParamTipo = "";
-            string ipJoinContato = "";
-            string fDadoADiFormaPresenca = "";
+            string formaPresencaPadrao = "";
+            string sqlDadoAdicional = "";
 
-            bool usarAux = false;
+            bool usarAcrescimoPartilha = false;
 
             // A null contact compares as false here, so nothing is changed.
             if (contato > 0)
             {
-                str = @" SELECT USAR_PER_ACRESCIMO_PARTILHA
+                sql = @" SELECT USAR_PER_ACRESCIMO_PARTILHA
                                           from GER_REVENDA
                                          WHERE EMPRESA = :empresa
                                            and REVENDA = :revenda";
-                string usarPctAcresciDif = DbContext.Obter<string>(str, new { empresa, revenda }, dbTransaction);
+                string usarPctAcresciDif = DbContext.Obter<string>(sql, new { empresa, revenda }, dbTransaction);
 
                 // Only a stored "S" turns on the per-branch presence indicator. Null, empty and
                 // any other value count as off.
@@ -372,19 +371,19 @@ namespace MelveLin.Pecas.Modulos
                 {
                     if (usarPctAcresciDif == "S")
                     {
-                        usarAux = true;
+                        usarAcrescimoPartilha = true;
                     }
                     else
                     {
-                        usarAux = false;
+                        usarAcrescimoPartilha = false;
                     }
                 }
                 else
                 {
-                    usarAux = false;
+                    usarAcrescimoPartilha = false;
                 }
 
-                str = @" SELECT GDP.IDENTIFICACAO 
+                sql = @" SELECT GDP.IDENTIFICACAO 
                                           FROM CAC_CONTATO CON
                                          inner join GER_DEPARTAMENTO GDP on (CON.EMPRESA = GDP.EMPRESA
                                                                          and CON.REVENDA = GDP.REVENDA
@@ -392,7 +391,7 @@ namespace MelveLin.Pecas.Modulos
                                          where CON.EMPRESA = :empresa
                                            and CON.REVENDA = :revenda
                                            and CON.CONTATO = :contato";
-                string tipoDepartamento = DbContext.Obter<string>(str, new { empresa, revenda, contato }, dbTransaction);
+                string tipoDepartamento = DbContext.Obter<string>(sql, new { empresa, revenda, contato }, dbTransaction);
 
                 // The contact's department identification picks which parameter table holds the
                 // default contact form. A missing department falls back to parts ("P"). Any value
@@ -430,24 +429,24 @@ namespace MelveLin.Pecas.Modulos
 
                 // The table name is joined into the SQL text, so it must stay limited to the three
                 // fixed names set above.
-                str = @" SELECT CFC.INDICADOR_PRESENCA 
+                sql = @" SELECT CFC.INDICADOR_PRESENCA 
                                             from  CAC_FORMA_CONTATO CFC, " + tabParamTipo + @"
                                            where PAR.EMPRESA = :empresa
                                              and PAR.REVENDA = :revenda
                                              and CFC.EMPRESA = PAR.EMPRESA 
                                              and CFC.FORMA_CONTATO = PAR.FORMA_CONTATO";
-                string FormaPresenca = DbContext.Obter<string>(str, new { empresa, revenda }, dbTransaction);
+                string FormaPresenca = DbContext.Obter<string>(sql, new { empresa, revenda }, dbTransaction);
 
                 if (string.IsNullOrEmpty(FormaPresenca))
                 {
-                    ipJoinContato = "";
+                    formaPresencaPadrao = "";
                 }
                 else
                 {
-                    ipJoinContato = FormaPresenca;
+                    formaPresencaPadrao = FormaPresenca;
                 }
 
-                fDadoADiFormaPresenca = @" select FDA.INDICADOR_PRESENCA IndicadorPresenca, 
+                sqlDadoAdicional = @" select FDA.INDICADOR_PRESENCA IndicadorPresenca, 
                                                   FDA.CONSUMIDOR_FINAL ConsumidorFinal,
                                                   FCL.UF_ENTREGA UfEntrega, 
                                                   FCL.FISJUR FisJur, 
@@ -462,7 +461,7 @@ namespace MelveLin.Pecas.Modulos
                                                and FDA.REVENDA = :revenda
                                                and FDA.CONTATO = :contato";
 
-                SelPecaPaiDadoAdicional resultado = DbContext.Obter<SelPecaPaiDadoAdicional>(fDadoADiFormaPresenca, new { empresa, revenda, contato }, dbTransaction);
+                SelPecaPaiDadoAdicional resultado = DbContext.Obter<SelPecaPaiDadoAdicional>(sqlDadoAdicional, new { empresa, revenda, contato }, dbTransaction);
 
                 // The additional billing data for the contact takes priority and ends the method.
                 // The contact-based lookup below runs only when that record is missing.
@@ -491,7 +490,7 @@ namespace MelveLin.Pecas.Modulos
                     return;
                 }
 
-                str = @" select CON.CLIENTE Cliente, 
+                sql = @" select CON.CLIENTE Cliente, 
                                                CFC.FORMA_CONTATO FormaContato,
                                                CFC.INDICADOR_PRESENCA IndicadorPresenca,
                                                FCL.CATEGORIA Categoria, 
@@ -506,22 +505,22 @@ namespace MelveLin.Pecas.Modulos
                                            and CON.REVENDA = :revenda
                                            and CON.CONTATO = :contato";
 
-                SelPecaPaiContato resultadoCCCC = DbContext.Obter<SelPecaPaiContato>(str, new { empresa, revenda, contato }, dbTransaction);
+                SelPecaPaiContato dadosContato = DbContext.Obter<SelPecaPaiContato>(sql, new { empresa, revenda, contato }, dbTransaction);
 
-                if (resultadoCCCC != null)
+                if (dadosContato != null)
                 {
 
-                    if (!string.IsNullOrEmpty(resultadoCCCC.ConsumidorFinal))
+                    if (!string.IsNullOrEmpty(dadosContato.ConsumidorFinal))
                     {
-                        cosFinal = resultadoCCCC.ConsumidorFinal;
+                        cosFinal = dadosContato.ConsumidorFinal;
                     }
 
                     // With no presence indicator on the contact's form, the value is 1 when a
                     // parameter default exists and the branch flag is off, and 3 otherwise. With
                     // an indicator, it is used only when the branch flag is on; otherwise 1.
-                    if (resultadoCCCC.IndicadorPresenca == null)
+                    if (dadosContato.IndicadorPresenca == null)
                     {
-                        if (!string.IsNullOrEmpty(ipJoinContato) && !usarAux)
+                        if (!string.IsNullOrEmpty(formaPresencaPadrao) && !usarAcrescimoPartilha)
                         {
                             indPres = 1;
                         }
@@ -532,13 +531,13 @@ namespace MelveLin.Pecas.Modulos
                     }
                     else
                     {
-                        if (usarAux == false)
+                        if (usarAcrescimoPartilha == false)
                         {
                             indPres = 1;
                         }
                         else
                         {
-                            indPres = resultadoCCCC.IndicadorPresenca.Value;
+                            indPres = dadosContato.IndicadorPresenca.Value;
                         }
                     }
                 }
@@ -546,9 +545,9 @@ namespace MelveLin.Pecas.Modulos
                 {
                     // With no contact record, the parameter default is used only when the branch
                     // flag is off. In every other case indPres keeps its incoming value.
-                    if (!string.IsNullOrEmpty(ipJoinContato) && !usarAux)
+                    if (!string.IsNullOrEmpty(formaPresencaPadrao) && !usarAcrescimoPartilha)
                     {
-                        indPres = ipJoinContato.ToInt();
+                        indPres = formaPresencaPadrao.ToInt();
                     }
                 }
             }
