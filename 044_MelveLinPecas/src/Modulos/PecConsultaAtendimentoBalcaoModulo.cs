@@ -25,12 +25,12 @@ namespace MelveLin.Pecas.Modulos
 
         public double Arredonda(double valor, double precision)
         {
-            double num = valor > 0 ? 0.5 : -0.5;
+            double ajusteMeio = valor > 0 ? 0.5 : -0.5;
             // Rounds half away from zero to a grid of 1/precision: with precision 100, 2.345
             // becomes (int)(234.5 + 0.5) / 100 = 2.35 and -2.345 becomes -2.35. The int cast
             // truncates, so inputs whose scaled value passes int.MaxValue (about 21.4 million at
             // precision 100) overflow.
-            return (int)(valor * precision + num) / precision;
+            return (int)(valor * precision + ajusteMeio) / precision;
         }
 
         private static string SomenteNumerosSeparados(string valor)
@@ -337,8 +337,8 @@ namespace MelveLin.Pecas.Modulos
 
             // Origin 6 is the auto-search integration (see the inline tag). Usuario 0 is passed
             // because only the branch setting is being checked.
-            bool uBA = new PecAutoBuscaModulo().RevendaIntegraAutoBusca(new IdentificadorBaseAtendimentoModel { CodigoOrigem = 6 /*AUTOBUSCA*/, Empresa = filtro.Empresa, Revenda = filtro.Revenda, Usuario = 0 });
-            if (uBA == true)
+            bool revendaUsaAutoBusca = new PecAutoBuscaModulo().RevendaIntegraAutoBusca(new IdentificadorBaseAtendimentoModel { CodigoOrigem = 6 /*AUTOBUSCA*/, Empresa = filtro.Empresa, Revenda = filtro.Revenda, Usuario = 0 });
+            if (revendaUsaAutoBusca == true)
             {
                 if (filtro.ListarTodosAtendimentosAutoBusca ?? false)
                 {
@@ -476,7 +476,7 @@ namespace MelveLin.Pecas.Modulos
 
         public PecConfiguracaoAtendimentoBalcaoModel VerificaConfiguracao(IdentificadorBaseAtendimentoModel filtro)
         {
-            var model = new PecConfiguracaoAtendimentoBalcaoModel
+            return new PecConfiguracaoAtendimentoBalcaoModel
             {
                 VerificaFuncoes = VerificaFuncoes(filtro.Usuario),
                 RevendaUsaAutoBusca = new PecAutoBuscaModulo().RevendaIntegraAutoBusca(filtro),
@@ -484,7 +484,6 @@ namespace MelveLin.Pecas.Modulos
                 RevendaUsaIntegracaoWMS = new GerRevendaModulo().ObtemIntegracaoWMS(filtro.Empresa, filtro.Revenda) == 'S',
                 RevendaUsaPlr = renParametroModulo.UtilizaPlrApi(filtro.Empresa, filtro.Revenda)
             };
-            return model;
         }
 
         public PecDetalhesAtendimentoBalcaoModel GetConsultaDetalhesAtendimentoBalcao(
@@ -527,7 +526,7 @@ namespace MelveLin.Pecas.Modulos
             // an exception. That result is replaced by 0 below when the value is 0.001 or less.
             double rentabilidadePercentual = novoCalcRentabilidade == "S" ? CNPUtils.RoundToCNP((1 - (valores.Custo / (valores.Valor - valores.Despesa))) * 100, -2) : CNPUtils.RoundToCNP(rentabilidade / valores.Valor * 100, -2);
 
-            var ret = new PecDetalhesAtendimentoBalcaoModel
+            var detalhes = new PecDetalhesAtendimentoBalcaoModel
             {
                 Empresa = filtro.Empresa,
                 Revenda = filtro.Revenda,
@@ -564,10 +563,10 @@ namespace MelveLin.Pecas.Modulos
 
             if (autoBusca.RevendaIntegraAutoBusca(autoBuscaIdentificadorModel))
             {
-                ret.InformacoesAutoBusca = autoBusca.GetDetalhesAutoBusca(autoBuscaIdentificadorModel);
+                detalhes.InformacoesAutoBusca = autoBusca.GetDetalhesAutoBusca(autoBuscaIdentificadorModel);
             }
 
-            return ret;
+            return detalhes;
         }
 
         public string MontaSqlUpdateAtendimento(int empresa, int revenda, long codigoAtendimentoBalcao,
@@ -619,7 +618,7 @@ namespace MelveLin.Pecas.Modulos
         {
             // The status update runs before the header is read and the approval record is written.
             // If a later step throws, the update has already been executed.
-            var executaAtualizacaoReg = EditaAprovacaoAtendimento(empresa, revenda, codigoAtendimentoBalcao, codigoUsuario, statusAprovacao);
+            var linhasAtualizadas = EditaAprovacaoAtendimento(empresa, revenda, codigoAtendimentoBalcao, codigoUsuario, statusAprovacao);
 
             var filtro = new FiltroConsultaAtendimentoBalcaoModel
             {
@@ -670,7 +669,7 @@ namespace MelveLin.Pecas.Modulos
             GerAprovacaoModulo.GravaSolicitacaoAprovacao(solicitaAprovacao);
             VerificaAtendimento(solicitaAprovacao);
 
-            return executaAtualizacaoReg;
+            return linhasAtualizadas;
         }
 
         public void VerificaAtendimento(GerAprovacaoModel solicitaAprovacao)
@@ -683,11 +682,11 @@ namespace MelveLin.Pecas.Modulos
                        and SOLICITACAO is not NULL 
                        and AUTORIZADO is NULL ";
 
-            int? reg = this.DbContext.ExecuteScalar<int?>(sql, solicitaAprovacao);
+            int? itensPendentes = this.DbContext.ExecuteScalar<int?>(sql, solicitaAprovacao);
 
             // Mail is sent only when no requested item is still pending. A null count sends
             // nothing.
-            if (reg is not null && reg < 1)
+            if (itensPendentes is not null && itensPendentes < 1)
             {
                 GerMensagemCorreioInterno.GravaMensagem((int)solicitaAprovacao.UsuarioAprovador, solicitaAprovacao.UsuarioSolicitante, $"Solicitacao Atendimento {solicitaAprovacao.Contato}", "Solicitação Avaliada.");
             }
@@ -695,15 +694,15 @@ namespace MelveLin.Pecas.Modulos
 
         public int EditaAprovacaoItem(PecConsultaItensAtendimentoBalcaoModel itemParaAprovacao, int codigoUsuario, string statusAprovacao)
         {
-            FuncoesGerais function = new FuncoesGerais();
+            FuncoesGerais funcoesGerais = new FuncoesGerais();
             // Request types 2 and 4 need the function with the same number. Type 5 is delegated to
             // the payment-condition discount control, which itself notifies a manager when it
             // refuses.
-            if (itemParaAprovacao.Solicitacao == "2" && !function.PermissaoFuncao(codigoUsuario, 2))
+            if (itemParaAprovacao.Solicitacao == "2" && !funcoesGerais.PermissaoFuncao(codigoUsuario, 2))
             {
                 throw new BeltaroException("Você não possui a função 2 para aprovar a solicitação desse item.", 412);
             }
-            else if (itemParaAprovacao.Solicitacao == "4" && !function.PermissaoFuncao(codigoUsuario, 4))
+            else if (itemParaAprovacao.Solicitacao == "4" && !funcoesGerais.PermissaoFuncao(codigoUsuario, 4))
             {
                 throw new BeltaroException("Você não possui a função 4 para aprovar a solicitação desse item.", 412);
             }
@@ -736,17 +735,17 @@ namespace MelveLin.Pecas.Modulos
 
             if (tiposSolicitacao.Count > 0)
             {
-                FuncoesGerais function = new FuncoesGerais();
+                FuncoesGerais funcoesGerais = new FuncoesGerais();
 
                 foreach (PecConsultaAtendimentoBalcaoStringModel tipo in tiposSolicitacao)
                 {
                     // Every request type present in the quote must pass its permission check. The
                     // first type that fails aborts the whole update, and nothing is written.
-                    if (tipo.strAux == "2" && !function.PermissaoFuncao(codigoUsuario, 2))
+                    if (tipo.strAux == "2" && !funcoesGerais.PermissaoFuncao(codigoUsuario, 2))
                     {
                         throw new BeltaroException("Você não possui a função 2 para aprovar a solicitação dos itens desse atendimento.", 412);
                     }
-                    else if (tipo.strAux == "4" && !function.PermissaoFuncao(codigoUsuario, 4))
+                    else if (tipo.strAux == "4" && !funcoesGerais.PermissaoFuncao(codigoUsuario, 4))
                     {
                         throw new BeltaroException("Você não possui a função 4 para aprovar a solicitação dos itens desse atendimento.", 412);
                     }
@@ -809,8 +808,7 @@ namespace MelveLin.Pecas.Modulos
         public List<PecConsultaCondicoesPagamentoAtendimentoBalcaoModel> GetCondicoesDePagamentoAtendimentoBalcao(int empresa, int revenda, long contato)
         {
             var query = MontaSqlConsultaCondicoesPagamento(empresa, revenda, contato);
-            var retorno = Conexao.GetInstance().ObterLista<PecConsultaCondicoesPagamentoAtendimentoBalcaoModel>(query);
-            return retorno;
+            return Conexao.GetInstance().ObterLista<PecConsultaCondicoesPagamentoAtendimentoBalcaoModel>(query);
         }
 
         public List<PecConsultaItensAtendimentoBalcaoModel> GetItensAtendimentoBalcao(int empresa, int revenda, long contato, MovimentaItemModulo movimentaItem = null)
@@ -821,10 +819,10 @@ namespace MelveLin.Pecas.Modulos
             }
 
             var query = MontaSqlConsultaItens(empresa, revenda, contato);
-            var retorno = Conexao.GetInstance().ObterLista<PecConsultaItensAtendimentoBalcaoModel>(query, usarNoLock: true);
+            var itens = Conexao.GetInstance().ObterLista<PecConsultaItensAtendimentoBalcaoModel>(query, usarNoLock: true);
             var departamento = AtendimentoBalcaoModulo.GetDepartamentoSelecionado(empresa, revenda, contato).Departamento;
 
-            foreach (var item in retorno)
+            foreach (var item in itens)
             {
                 // Stock is re-read live for each item with MovimentaItem, overwriting the
                 // QTDE_DISPONIVEL column. That is one call per line.
@@ -880,7 +878,7 @@ namespace MelveLin.Pecas.Modulos
                 item.CorAtendimento = 4;
                 item.LegendaAtendimento = "Item normal";
             }
-            return retorno;
+            return itens;
 
         }
 
@@ -1025,12 +1023,12 @@ namespace MelveLin.Pecas.Modulos
                 splitEmpresasRevendas = empresasRevendas.Split(',');
             }
 
-            var retorno = this.DbContext.ObterLista<PecConsultaAtendimentoBalcaoModel>(query,
+            var atendimentos = this.DbContext.ObterLista<PecConsultaAtendimentoBalcaoModel>(query,
                 new { filtro.Empresa, filtro.Revenda, splitEmpresasRevendas }, asNoLock: true);
 
             // A status that starts with a digit is cleared to null, so only text status notes
             // reach the caller.
-            List<PecConsultaAtendimentoBalcaoModel> listaAtendimentosCorrigidos = retorno.FindAll(x => !string.IsNullOrEmpty(x.Status));
+            List<PecConsultaAtendimentoBalcaoModel> listaAtendimentosCorrigidos = atendimentos.FindAll(x => !string.IsNullOrEmpty(x.Status));
 
             foreach (PecConsultaAtendimentoBalcaoModel atendimento in listaAtendimentosCorrigidos)
             {
@@ -1045,7 +1043,7 @@ namespace MelveLin.Pecas.Modulos
                 // Runs in memory after the query. It keeps quotes whose NumeroDiasVencimento is at
                 // least DiasParaVencer, and since that value is days past the expiry date,
                 // negative values keep quotes that have not yet expired.
-                retorno.RemoveAll(item => item.NumeroDiasVencimento < filtro.DiasParaVencer.Value);
+                atendimentos.RemoveAll(item => item.NumeroDiasVencimento < filtro.DiasParaVencer.Value);
             }
 
             if (consultarDetalhes)
@@ -1054,7 +1052,7 @@ namespace MelveLin.Pecas.Modulos
                 // it yields depends on GetScalar's handling of null.
                 if (somenteValorTotal)
                 {
-                    foreach (var item in retorno)
+                    foreach (var item in atendimentos)
                     {
                         var selectValorTotal = $@"select sum(VAL_TOTAL) from PEC_PECA_BALCAO where empresa = {item.Empresa} and revenda = {item.Revenda} and atende_balcao = {item.Contato}";
                         item.Valor = Conexao.GetInstance().GetScalar<double>(selectValorTotal);
@@ -1062,21 +1060,21 @@ namespace MelveLin.Pecas.Modulos
                 }
                 else
                 {
-                    foreach (var item in retorno)
+                    foreach (var item in atendimentos)
                     {
                         var valores = GetValoresTotaisParaCalculoRentabilidade(item.Empresa, item.Revenda, item.Contato);
                         item.Valor = Arredonda(valores.Valor, 100);
-                        double rent = valores.Valor - valores.Custo - valores.Despesa;
-                        item.Rentabilidade = Arredonda(rent, 100);
+                        double rentabilidade = valores.Valor - valores.Custo - valores.Despesa;
+                        item.Rentabilidade = Arredonda(rentabilidade, 100);
                         // Uses the old formula (profit / value) here, not the NOVOCALC setting
                         // used on the details screen, so the list and the details can show
                         // different percentages for the same quote.
-                        item.RentabilidadePercentual = valores.Valor > 0.001 ? Arredonda(rent * 100 / valores.Valor, 100) : 0;
+                        item.RentabilidadePercentual = valores.Valor > 0.001 ? Arredonda(rentabilidade * 100 / valores.Valor, 100) : 0;
                     }
                 }
             }
 
-            return retorno;
+            return atendimentos;
         }
 
 
@@ -1112,11 +1110,11 @@ namespace MelveLin.Pecas.Modulos
             var selPecaPaiSelectionModulo = new SelPecaPaiSelectionModulo();
 
             var pagamentos = atendimentoBalcaoModulo.ObterValoresFinanceirosCondicoesSelecionadas(dadosIdentificacao);
-            foreach (var pg in pagamentos)
+            foreach (var pagamento in pagamentos)
             {
                 // Financial cost = payment amount x index / 100, e.g. 500 at index 2.5 gives 12.5.
                 // A missing amount or index counts as 0.
-                decimal valorCustoFinanceiro = (pg.ValorPagamento ?? 0) * (decimal)(pg.IndiceCustoFinanceiro ?? 0) / 100;
+                decimal valorCustoFinanceiro = (pagamento.ValorPagamento ?? 0) * (decimal)(pagamento.IndiceCustoFinanceiro ?? 0) / 100;
                 modeloRetorno.CustoFinanceiro += (double)valorCustoFinanceiro;
             }
 
