@@ -643,19 +643,19 @@ namespace MelveLin.Geral
 
         private static decimal ObterValorTitulosVencidos(int cliente, int grupoCliente, bool bLcUtilizarLimiteGrupo, string slcTitulosCredito, DateTime dataProcessamento)
         {
-            string str = @"SELECT SUM(VAL_TITULO) TOT_CREDITO FROM FIN_TITULO ";
+            string sql = @"SELECT SUM(VAL_TITULO) TOT_CREDITO FROM FIN_TITULO ";
 
             if (!bLcUtilizarLimiteGrupo)
             {
-                str += " WHERE CLIENTE = " + cliente;
+                sql += " WHERE CLIENTE = " + cliente;
             }
             else
             {
-                str += @" WHERE CLIENTE in (Select CLIENTE from FAT_CLIENTE
+                sql += @" WHERE CLIENTE in (Select CLIENTE from FAT_CLIENTE
                           where GRUPO_CLIENTE = " + grupoCliente.ToString() + ")";
             }
 
-            str += @" AND PAGAR_RECEBER = 'R' 
+            sql += @" AND PAGAR_RECEBER = 'R' 
                              AND STATUS IN ('EM', 'CD') 
                              AND TIPO <> 'BC' 
                              AND TIPO <> 'CX' 
@@ -665,11 +665,11 @@ namespace MelveLin.Geral
                              AND TITULO  > 0 ";
             if (!string.IsNullOrEmpty(slcTitulosCredito.Trim()))
             {
-                str += " and TIPO  IN (" + slcTitulosCredito + ")";
+                sql += " and TIPO  IN (" + slcTitulosCredito + ")";
             }
 
             // SUM over no rows gives null, which is returned as zero.
-            return Conexao.GetInstance().GetScalar<decimal?>(str, typeof(decimal)) ?? decimal.Zero;
+            return Conexao.GetInstance().GetScalar<decimal?>(sql, typeof(decimal)) ?? decimal.Zero;
         }
     }
 }
