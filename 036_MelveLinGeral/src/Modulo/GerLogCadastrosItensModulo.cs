@@ -33,8 +33,7 @@ namespace MelveLin.Geral.Modulo
             }
 
             sqlWhere += " order by LOG_CADASTROS, CAMPO ";
-            var retornoPesquisa = Conexao.GetInstance().ObterLista<GerLogCadastrosItensModel>(sqlWhere, false);
-            return retornoPesquisa;
+            return Conexao.GetInstance().ObterLista<GerLogCadastrosItensModel>(sqlWhere, false);
         }
 
         private static string GetSelectString()
@@ -98,20 +97,20 @@ namespace MelveLin.Geral.Modulo
                     {
                         if (propObjAnterior.Name == propObjAtual.Name)
                         {
-                            object value = propObjAnterior.GetValue(ObjAnterior);
-                            object valueNew = propObjAtual.GetValue(ObjAtual);
+                            object valorObjAnterior = propObjAnterior.GetValue(ObjAnterior);
+                            object valorObjAtual = propObjAtual.GetValue(ObjAtual);
 
                             // Null values become empty strings, so a change from null to "" is not
                             // seen as a change under "A".
-                            var valorAnterior = value != null ? $"{value}" : "";
-                            var valorAtual = valueNew != null ? $"{valueNew}" : "";
+                            var valorAnterior = valorObjAnterior != null ? $"{valorObjAnterior}" : "";
+                            var valorAtual = valorObjAtual != null ? $"{valorObjAtual}" : "";
 
                             ColumnAttribute attColunm = propObjAtual.GetCustomAttribute<ColumnAttribute>();
                             // A property without [Column] on the current object is never logged;
                             // the break moves on to the next property of the previous object.
                             if (attColunm is null) { break; }
 
-                            var obj = new GerLogCadastrosItensModel
+                            var itemLog = new GerLogCadastrosItensModel
                             {
                                 LogCadastros = Convert.ToInt32(LogCadastro),
                                 Campo = attColunm.Name.Truncate(30),
@@ -123,9 +122,9 @@ namespace MelveLin.Geral.Modulo
                             {
                                 case "I":
                                     {
-                                        obj.ValorAnterior = null;
-                                        obj.ValorAtual = valorAtual.Truncate(4000) ?? "";
-                                        PostGerLogCadastrosItens(obj, transaction);
+                                        itemLog.ValorAnterior = null;
+                                        itemLog.ValorAtual = valorAtual.Truncate(4000) ?? "";
+                                        PostGerLogCadastrosItens(itemLog, transaction);
                                         break;
                                     }
                                 case "A":
@@ -135,17 +134,17 @@ namespace MelveLin.Geral.Modulo
                                         // count as unchanged.
                                         if (valorAnterior != valorAtual)
                                         {
-                                            obj.ValorAnterior = valorAnterior.Truncate(4000) ?? "";
-                                            obj.ValorAtual = valorAtual.Truncate(4000) ?? "";
-                                            PostGerLogCadastrosItens(obj, transaction);
+                                            itemLog.ValorAnterior = valorAnterior.Truncate(4000) ?? "";
+                                            itemLog.ValorAtual = valorAtual.Truncate(4000) ?? "";
+                                            PostGerLogCadastrosItens(itemLog, transaction);
                                         }
                                         break;
                                     }
                                 case "E":
                                     {
-                                        obj.ValorAnterior = valorAnterior.Truncate(4000) ?? "";
-                                        obj.ValorAtual = null;
-                                        PostGerLogCadastrosItens(obj, transaction);
+                                        itemLog.ValorAnterior = valorAnterior.Truncate(4000) ?? "";
+                                        itemLog.ValorAtual = null;
+                                        PostGerLogCadastrosItens(itemLog, transaction);
                                         break;
                                     }
                             }
