@@ -330,16 +330,16 @@ namespace MelveLin.Geral.Modulo
             // "True"/"False".
             foreach (var propInfo in Payload.GetType().GetProperties())
             {
-                var value = propInfo.GetValue(Payload);
-                if (value != null)
+                var valorPropriedade = propInfo.GetValue(Payload);
+                if (valorPropriedade != null)
                 {
-                    var str = value.ToString();
+                    var valorParametro = valorPropriedade.ToString();
                     if (propInfo.GetValue(Payload).GetType() == typeof(bool))
                     {
-                        str = str.ToLower();
+                        valorParametro = valorParametro.ToLower();
                     }
-                    if (!string.IsNullOrEmpty(str))
-                        query[propInfo.Name] = str;
+                    if (!string.IsNullOrEmpty(valorParametro))
+                        query[propInfo.Name] = valorParametro;
                 }
             }
             uriBuilder.Query = query.ToString();
@@ -466,10 +466,10 @@ namespace MelveLin.Geral.Modulo
                 HttpResponseMessage response = await _request.SendAsync(req);
                 if (response.IsSuccessStatusCode)
                 {
-                    var result = JsonConvert.DeserializeObject<EndSyncPackageResultModel>(await response.Content.ReadAsStringAsync());
+                    var retornoSync = JsonConvert.DeserializeObject<EndSyncPackageResultModel>(await response.Content.ReadAsStringAsync());
                     // The service's own last-sync time is stored, not local time, so the next
                     // batch lines up with the service's clock.
-                    this.AtualizaDataSync(result.DateLastSync, Cadastro.TenantId.GetValueOrDefault(0));
+                    this.AtualizaDataSync(retornoSync.DateLastSync, Cadastro.TenantId.GetValueOrDefault(0));
                 }
                 else
                 {
