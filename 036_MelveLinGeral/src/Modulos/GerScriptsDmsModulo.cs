@@ -76,15 +76,15 @@ namespace MelveLin.Geral.Modulos
 
         private void BuscaScripts()
         {
-            var client3 = new RestClient("http://scripts-server.example:8082/api/ScriptDMS/ObterScripts");
-            client3.Timeout = -1;
+            var clienteApi = new RestClient("http://scripts-server.example:8082/api/ScriptDMS/ObterScripts");
+            clienteApi.Timeout = -1;
             var request = new RestRequest(Method.POST);
             CorpoObterSQLsScripts corpo = new CorpoObterSQLsScripts();
             DateTime ultimoRequest = ModuloRequest.GetDataUltimoRequest("GER_SCRIPTS_DMS");
             corpo.ultimoRequest = ultimoRequest.ToString("yyyy-MM-ddTHH:mm:ss.000000");
             corpo.cnp = GetCNPs()[0].codigo_cnp;
             request.AddJsonBody(corpo);
-            IRestResponse response = client3.Execute(request);
+            IRestResponse response = clienteApi.Execute(request);
             if (response.ResponseStatus == ResponseStatus.Completed)
             {
                 ModuloRequest.SetDataUltimoRequest(DateTime.Now, "GER_SCRIPTS_DMS"); //em caso de sucesso
@@ -92,17 +92,17 @@ namespace MelveLin.Geral.Modulos
                 if (response.Content.Replace("[", "").Replace("]", "").Length > 0)
                 {
                     List<GerScriptsDmsModel> lista = JsonConvert.DeserializeObject<List<GerScriptsDmsModel>>(response.Content);
-                    foreach (var item in lista)
+                    foreach (var script in lista)
                     {
-                        if (!item.status)
+                        if (!script.status)
                         {
-                            DeleteGerScriptsDms(item.id);
+                            DeleteGerScriptsDms(script.id);
                         }
                         else
                         {
-                            if (PodeInserir(item.id)) { PostGerScriptsDms(item); }
+                            if (PodeInserir(script.id)) { PostGerScriptsDms(script); }
 
-                            else if (PodeAtualizar(item.id)) { PutGerScriptsDms(item.id, item); }
+                            else if (PodeAtualizar(script.id)) { PutGerScriptsDms(script.id, script); }
                         }
                     }
                 }
@@ -118,40 +118,40 @@ namespace MelveLin.Geral.Modulos
             if (idsSql.Count > 0)
             {
                 string IdsId = "";
-                foreach (var item in idsSql)
+                foreach (var idScript in idsSql)
                 {
-                    IdsId += item.id.ToString() + ",";
+                    IdsId += idScript.id.ToString() + ",";
                 }
                 IdsId = IdsId.Substring(0, (IdsId.Length - 1));
 
                 //pega os dados do SQL para esses parametros que precisam rodar
                 List<GerScriptsDmsModel> Scripts = GetGerScriptsCompleto(IdsId);
 
-                foreach (var item in Scripts)
+                foreach (var script in Scripts)
                 {
-                    TratarSql(item);
+                    TratarSql(script);
                 }
             }
         }
 
-        private void TratarSql(GerScriptsDmsModel item)
+        private void TratarSql(GerScriptsDmsModel script)
         {
             string erro = "Erro ao converter sql";
             try
             {
-                if (item.sqltxt != null)
+                if (script.sqltxt != null)
                 {
-                    var array = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(item.sqltxt)).Split(separadorScripts);
-                    foreach (string s in array)
+                    var comandos = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(script.sqltxt)).Split(separadorScripts);
+                    foreach (string comando in comandos)
                     {
-                        erro = ExecutarSql(AtualizarBase.ToSqlServer(s, true, true));
+                        erro = ExecutarSql(AtualizarBase.ToSqlServer(comando, true, true));
                         if (erro != string.Empty) return;
                     }
                 }
             }
             finally
             {
-                AtualizaStatus(item.id, DateTime.Now, erro == string.Empty ? "S" : "E", erro);
+                AtualizaStatus(script.id, DateTime.Now, erro == string.Empty ? "S" : "E", erro);
             }
         }
 
@@ -188,9 +188,9 @@ namespace MelveLin.Geral.Modulos
 
         }
 
-        private static string FormataString(string s, int tamanhoMax)
+        private static string FormataString(string texto, int tamanhoMax)
         {
-            string erroSemAspas = s.Replace("'", "");
+            string erroSemAspas = texto.Replace("'", "");
             erroSemAspas = erroSemAspas.Replace(":", "");
             if (erroSemAspas.Length > tamanhoMax)
             {
@@ -202,21 +202,21 @@ namespace MelveLin.Geral.Modulos
         private void EnviaRetorno()
         {
             List<GerScriptsDmsModel> enviaRetorno = GetExecutados();
-            var client3 = new RestClient("http://scripts-server.example:8082/api/LogScriptDMS/NovoLogScript");
-            client3.Timeout = -1;
-            foreach (var item in enviaRetorno)
+            var clienteApi = new RestClient("http://scripts-server.example:8082/api/LogScriptDMS/NovoLogScript");
+            clienteApi.Timeout = -1;
+            foreach (var script in enviaRetorno)
             {
                 var request = new RestRequest(Method.POST);
                 CorpoEnviaRetornoScripts corpo = new CorpoEnviaRetornoScripts();
-                corpo.idScript = item.id.ToString();
+                corpo.idScript = script.id.ToString();
                 corpo.concessionaria = GetCNPs()[0].codigo_cnp;
-                corpo.dataAlteracao = Convert.ToDateTime(item.data_execucao.ToString());
-                corpo.identificadorScript = item.identificacao;
-                if (item.retorno_execucao == "S")
+                corpo.dataAlteracao = Convert.ToDateTime(script.data_execucao.ToString());
+                corpo.identificadorScript = script.identificacao;
+                if (script.retorno_execucao == "S")
                     corpo.menssagem = "Script executado com sucesso.";
                 else
                 {
-                    corpo.menssagem = item.erro_execucao;
+                    corpo.menssagem = script.erro_execucao;
                     corpo.menssagem = corpo.menssagem.Replace(",\":\",", ":"); //tratar erro
                     corpo.menssagem = corpo.menssagem.Replace("\"{\",", "{");
                     corpo.menssagem = corpo.menssagem.Replace(",\"}\"", "},");
@@ -227,12 +227,12 @@ namespace MelveLin.Geral.Modulos
                 corpo.nomeFantasia = revenda.nome_fantasia;
                 corpo.tipoBanco = Conexao.BancoDados();
                 corpo.versaoBanco = GetVersaoBase()[0].versao;
-                corpo.retornoExecucao = item.retorno_execucao;
+                corpo.retornoExecucao = script.retorno_execucao;
                 request.AddJsonBody(corpo);
-                IRestResponse response = client3.Execute(request);
+                IRestResponse response = clienteApi.Execute(request);
                 if (response.ResponseStatus == ResponseStatus.Completed) //verificando se realmente validou
                 {
-                    AtualizaEnviado(item.id);
+                    AtualizaEnviado(script.id);
                 }
             }
         }
