@@ -29,15 +29,15 @@ namespace MelveLin.Geral.Modulos
                 // deserializing; a null Content here would throw.
                 if (response.ResponseStatus == ResponseStatus.Completed && response.Content.Replace("[", "").Replace("]", "").Length > 0)
                 {
-                    var obj = JsonConvert.DeserializeObject<List<GerNovNovidadesModel>>(response.Content);
-                    novidades.AddRange(obj);
+                    var novidadesEstado = JsonConvert.DeserializeObject<List<GerNovNovidadesModel>>(response.Content);
+                    novidades.AddRange(novidadesEstado);
                 }
             }
 
             // Each item is posted on its own; a failure partway leaves earlier items
             // already stored.
-            foreach (GerNovNovidadesModel objModel in novidades)
-                modNovNovidades.PostGerNovNovidade(objModel);
+            foreach (GerNovNovidadesModel novidade in novidades)
+                modNovNovidades.PostGerNovNovidade(novidade);
         }
 
         public void Sincroniza()
@@ -103,19 +103,18 @@ namespace MelveLin.Geral.Modulos
 
             #region CORREÇÃO DEVIDO A UMA FALHA DE DESIGN NA CHAMADA DA URL.
 
-            int w = 0;
+            int posicao = 0;
             foreach (Marca marca in marcas)
             {
-                marcasURL[w] = marca.marca.ToString();
-                w++;
+                marcasURL[posicao] = marca.marca.ToString();
+                posicao++;
             }
 
             body.marca = marcasURL;
             #endregion
 
             // The body is serialized to a string first and that string is passed to AddJsonBody.
-            var jsonBody = JsonConvert.SerializeObject(body);
-            request.AddJsonBody(jsonBody);
+            request.AddJsonBody(JsonConvert.SerializeObject(body));
             #endregion
 
             return client.Execute(request);
@@ -140,8 +139,7 @@ namespace MelveLin.Geral.Modulos
             if (model.data_leitura != null)
                 body.data_leitura = model.data_leitura;
 
-            var jsonBody = JsonConvert.SerializeObject(body);
-            request.AddJsonBody(jsonBody);
+            request.AddJsonBody(JsonConvert.SerializeObject(body));
 
             return client.Execute(request);
         }
