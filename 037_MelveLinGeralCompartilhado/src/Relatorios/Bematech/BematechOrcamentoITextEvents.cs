@@ -65,22 +65,22 @@ internal class BematechOrcamentoITextEvents : PdfPageEventHelper
         {
             float x = document.PageSize.Width / 2;
             float y = document.PageSize.Height / 2;
-            float fontSize = 45;
+            float anguloRotacao = 45;
 
             try
             {
                 // DirectContentUnder sits below the page content, so the watermark stays behind
                 // the quote text instead of covering it.
-                PdfContentByte cb = writer.DirectContentUnder;
-                BaseFont bf = BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, BaseFont.EMBEDDED);
-                cb.BeginText();
-                cb.SetColorFill(BaseColor.RED);
-                // The font set here is the shared BaseFont from OnOpenDocument, so bf above plays
+                PdfContentByte camadaFundo = writer.DirectContentUnder;
+                BaseFont fonteMarcaDagua = BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, BaseFont.EMBEDDED);
+                camadaFundo.BeginText();
+                camadaFundo.SetColorFill(BaseColor.RED);
+                // The font set here is the shared BaseFont from OnOpenDocument, so fonteMarcaDagua above plays
                 // no part; the 45 passed to ShowTextAligned is a rotation angle in degrees, giving
                 // the watermark its diagonal slant.
-                cb.SetFontAndSize(BaseFont, 80);
-                cb.ShowTextAligned(PdfContentByte.ALIGN_CENTER, "CANCELADO", x, y, fontSize);
-                cb.EndText();
+                camadaFundo.SetFontAndSize(BaseFont, 80);
+                camadaFundo.ShowTextAligned(PdfContentByte.ALIGN_CENTER, "CANCELADO", x, y, anguloRotacao);
+                camadaFundo.EndText();
             }
             catch (Exception e)
             {
@@ -300,16 +300,16 @@ internal class BematechOrcamentoITextEvents : PdfPageEventHelper
                 Header = "N";
             }
 
-            string text = "Página " + Writer.PageNumber.ToString();
+            string textoPagina = "Página " + Writer.PageNumber.ToString();
             ContentByte.BeginText();
             ContentByte.SetFontAndSize(BaseFont, 8);
             ContentByte.SetTextMatrix(Document.PageSize.GetRight(50), Document.PageSize.GetBottom(30));
-            ContentByte.ShowText(text);
+            ContentByte.ShowText(textoPagina);
             ContentByte.EndText();
             // The empty template is placed right after the page-number text so anything drawn into
             // it later lines up beside the number.
-            float length = BaseFont.GetWidthPoint(text, 8);
-            ContentByte.AddTemplate(FooterTemplate, Document.PageSize.GetRight(50) + length, Document.PageSize.GetBottom(30));
+            float larguraTexto = BaseFont.GetWidthPoint(textoPagina, 8);
+            ContentByte.AddTemplate(FooterTemplate, Document.PageSize.GetRight(50) + larguraTexto, Document.PageSize.GetBottom(30));
         }
     }
 }
