@@ -32,16 +32,16 @@ namespace MelveLin.Gerencial.Modulos.Pecas
         {
             var sql = RetornaSQLAtendimento(filtroGer, PecasAtendimentosAbertosTipo.Atendimentos);
             var dt = Conexao.GetInstance().GetData(sql).Tables[0];
-            var list = new DataTableMapper<PecasAtendimentosAbertosModel>().DataTableToClass(dt);
-            if (list == null)
+            var atendimentos = new DataTableMapper<PecasAtendimentosAbertosModel>().DataTableToClass(dt);
+            if (atendimentos == null)
             {
-                list = new List<PecasAtendimentosAbertosModel>();
+                atendimentos = new List<PecasAtendimentosAbertosModel>();
             }
-            if (mock && list.Count == 0)
+            if (mock && atendimentos.Count == 0)
             {
-                list.Add(new PecasAtendimentosAbertosModel());
+                atendimentos.Add(new PecasAtendimentosAbertosModel());
             }
-            return list;
+            return atendimentos;
         }
 
         /// <summary>
@@ -64,8 +64,7 @@ namespace MelveLin.Gerencial.Modulos.Pecas
                 }
             }
 
-            var list = new DataTableMapper<PecasAtendimentosAbertosAnaliticoModel>().DataTableToClass(dt);
-            return list;
+            return new DataTableMapper<PecasAtendimentosAbertosAnaliticoModel>().DataTableToClass(dt);
         }
 
         /// <summary>
