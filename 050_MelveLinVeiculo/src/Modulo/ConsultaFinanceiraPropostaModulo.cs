@@ -1222,7 +1222,7 @@ namespace MelveLin.Veiculo.Modulo
         {
             // This reads the first element of the list before the emptiness check below, so an
             // empty list fails here with an index error rather than with the 412 message.
-            var list = new VeiPagamentoModulo(DbContext).ObterVeiPagamentos(model.ListaCondicaoPagamentoAtualizada[0].Empresa, model.ListaCondicaoPagamentoAtualizada[0].Revenda, model.Proposta, model.Negociacao);
+            var pagamentosGravados = new VeiPagamentoModulo(DbContext).ObterVeiPagamentos(model.ListaCondicaoPagamentoAtualizada[0].Empresa, model.ListaCondicaoPagamentoAtualizada[0].Revenda, model.Proposta, model.Negociacao);
 
             if (!model.ListaCondicaoPagamentoAtualizada.Any())
             {
@@ -1254,7 +1254,7 @@ namespace MelveLin.Veiculo.Modulo
                 bool todosPagamentosAprovados = true;
                 var dataAprovacao = DateTime.Now;
 
-                foreach (var pagamento in list)
+                foreach (var pagamento in pagamentosGravados)
                 {
                     // The payment status updates go through a new VeiPagamentoModulo that is not
                     // given this transaction. They therefore do not take part in the commit or
@@ -1554,13 +1554,13 @@ namespace MelveLin.Veiculo.Modulo
 
         public List<ComboBoxAprovacaoPagamentoModel> RetornaRadioButtonAprovacaoPagamento()
         {
-            List<ComboBoxAprovacaoPagamentoModel> list = [];
+            List<ComboBoxAprovacaoPagamentoModel> opcoes = [];
 
-            list.Add(new ComboBoxAprovacaoPagamentoModel() { Descricao = "Aprovado", Valor = "A" });
-            list.Add(new ComboBoxAprovacaoPagamentoModel() { Descricao = "Rejeitado", Valor = "R" });
-            list.Add(new ComboBoxAprovacaoPagamentoModel() { Descricao = "Não Avaliado", Valor = "N" });
+            opcoes.Add(new ComboBoxAprovacaoPagamentoModel() { Descricao = "Aprovado", Valor = "A" });
+            opcoes.Add(new ComboBoxAprovacaoPagamentoModel() { Descricao = "Rejeitado", Valor = "R" });
+            opcoes.Add(new ComboBoxAprovacaoPagamentoModel() { Descricao = "Não Avaliado", Valor = "N" });
 
-            return list;
+            return opcoes;
         }
 
         /// <summary>
