@@ -260,10 +260,10 @@ namespace MelveLin.Veiculo.Modulo
         public void VerificaErroCampo(string erro)
         {
             // Takes the text between "converted to Domain.Entities." and ". Path: " as the field
-            // name. With no such markers, l[1] is out of range and an IndexOutOfRangeException
+            // name. With no such markers, partes[1] is out of range and an IndexOutOfRangeException
             // escapes instead of the message.
-            string[] l = erro.Split(new[] { "converted to Domain.Entities.", ". Path: " }, StringSplitOptions.None);
-            throw new BeltaroException("Confira se o campo " + l[1].Trim() + " está preenchido corretamente, acesse o menu [Oficina > Ficha de Seguimento > Manutenção].", HTTP.PRECONDITION_FAILED);
+            string[] partes = erro.Split(new[] { "converted to Domain.Entities.", ". Path: " }, StringSplitOptions.None);
+            throw new BeltaroException("Confira se o campo " + partes[1].Trim() + " está preenchido corretamente, acesse o menu [Oficina > Ficha de Seguimento > Manutenção].", HTTP.PRECONDITION_FAILED);
         }
 
         #region --> Varáveis de Ambiente (Segurança)
@@ -1257,16 +1257,16 @@ namespace MelveLin.Veiculo.Modulo
         /// </summary>
         public List<MostrarEstoque> CarregaEstoqueUsado(int empresa, int revenda, List<ConsultaEstoqueRetorno> estoqueRetornos)
         {
-            var list = new List<MostrarEstoque>();
+            var estoqueUsado = new List<MostrarEstoque>();
 
             foreach (ConsultaEstoqueRetorno est in estoqueRetornos)
             {
                 if (est.Placa != null)
                 {
-                    list.Add(EstoqueRegistrado(empresa, revenda, est));
+                    estoqueUsado.Add(EstoqueRegistrado(empresa, revenda, est));
                 }
             }
-            return list;
+            return estoqueUsado;
         }
 
         /// <summary>
@@ -1274,16 +1274,16 @@ namespace MelveLin.Veiculo.Modulo
         /// </summary>
         public List<MostrarEstoque> CarregaEstoqueZero(int empresa, int revenda, List<ConsultaEstoqueRetorno> estoqueRetornos)
         {
-            var list = new List<MostrarEstoque>();
+            var estoqueZero = new List<MostrarEstoque>();
 
             foreach (ConsultaEstoqueRetorno est in estoqueRetornos)
             {
                 if (est.Chassi != null && est.Placa == null)
                 {
-                    list.Add(EstoqueRegistrado(empresa, revenda, est));
+                    estoqueZero.Add(EstoqueRegistrado(empresa, revenda, est));
                 }
             }
-            return list;
+            return estoqueZero;
         }
 
 
@@ -1380,14 +1380,14 @@ namespace MelveLin.Veiculo.Modulo
 
         public DateTime? DataSaida(ConsultaEstoqueRetorno est)
         {
-            DateTime? d = null;
+            DateTime? dataSaida = null;
 
             if (est.SaidaEstoque != null)
             {
-                d = est.SaidaEstoque.DataHora;
+                dataSaida = est.SaidaEstoque.DataHora;
             }
 
-            return d;
+            return dataSaida;
         }
 
         public string DescricaoMotivo(ConsultaEstoqueRetorno est)
@@ -1406,52 +1406,52 @@ namespace MelveLin.Veiculo.Modulo
         }
         public DateTime? DataNotaSaida(ConsultaEstoqueRetorno est)
         {
-            DateTime? d = null;
+            DateTime? dataNotaSaida = null;
             if (est.SaidaEstoque != null)
             {
                 if (est.SaidaEstoque.DataHoraEnvioNotaFiscalSaida.HasValue)
                 {
-                    d = est.SaidaEstoque.DataHoraEnvioNotaFiscalSaida;
+                    dataNotaSaida = est.SaidaEstoque.DataHoraEnvioNotaFiscalSaida;
                 }
             }
-            return d;
+            return dataNotaSaida;
         }
         public DateTime? DataHoraCancelamentoSaidaEstoque(ConsultaEstoqueRetorno est)
         {
-            DateTime? d = null;
+            DateTime? dataCancelamentoSaida = null;
             if (est.SaidaEstoque != null)
             {
                 if (est.SaidaEstoque.CancelamentoSaidaEstoque != null)
                 {
-                    d = est.SaidaEstoque.CancelamentoSaidaEstoque.DataHoraCancelamentoSaidaEstoque;
+                    dataCancelamentoSaida = est.SaidaEstoque.CancelamentoSaidaEstoque.DataHoraCancelamentoSaidaEstoque;
                 }
             }
-            return d;
+            return dataCancelamentoSaida;
         }
         private DateTime? DataCancelamentoEntrada(ConsultaEstoqueRetorno est)
         {
-            DateTime? d = null;
+            DateTime? dataCancelamentoEntrada = null;
             if (est.CancelamentoEstoque != null)
             {
                 if (est.CancelamentoEstoque.DataHoraCancelamentoEstoque.HasValue)
                 {
-                    d = est.CancelamentoEstoque.DataHoraCancelamentoEstoque;
+                    dataCancelamentoEntrada = est.CancelamentoEstoque.DataHoraCancelamentoEstoque;
                 }
             }
-            return d;
+            return dataCancelamentoEntrada;
         }
 
         private DateTime? DataHoraEnvioNotaFiscalEntrada(ConsultaEstoqueRetorno est)
         {
-            DateTime? d = null;
+            DateTime? dataEnvioNotaEntrada = null;
             if (est.EntradaEstoque != null)
             {
                 if (est.EntradaEstoque.DataHoraEnvioNotaFiscalEntrada.HasValue)
                 {
-                    d = est.EntradaEstoque.DataHoraEnvioNotaFiscalEntrada;
+                    dataEnvioNotaEntrada = est.EntradaEstoque.DataHoraEnvioNotaFiscalEntrada;
                 }
             }
-            return d;
+            return dataEnvioNotaEntrada;
         }
         /// <summary>
         /// Each registry item becomes a display row with dates as dd/MM/yyyy and "n/a" when
