@@ -225,7 +225,7 @@ namespace MelveLin.Veiculo.Modulo
         {
             var strSQL = GetSelectString() + $" WHERE EMPRESA = {Empresa}";
             // Snapshot before the update, compared with the one taken afterwards.
-            var list = Conexao.GetInstance().ObterLista<VeiAcessorioModel>(strSQL);
+            var acessoriosAntes = Conexao.GetInstance().ObterLista<VeiAcessorioModel>(strSQL);
 
             var strSQLUpdate = $@"update VEI_ACESSORIO 
                              set VAL_ACESSORIO= (coalesce((select PEC.Preco_Publico_Atual
@@ -240,18 +240,18 @@ namespace MelveLin.Veiculo.Modulo
                 Empresa = Empresa
             });
 
-            var listUp = Conexao.GetInstance().ObterLista<VeiAcessorioModel>(strSQL);
+            var acessoriosDepois = Conexao.GetInstance().ObterLista<VeiAcessorioModel>(strSQL);
 
-            foreach (VeiAcessorioModel dr in list)
+            foreach (VeiAcessorioModel acessorio in acessoriosAntes)
             {
-                VeiAcessorioModel retDep = listUp.Find(x => x.Empresa == Empresa && x.Acessorio == dr.Acessorio);
+                VeiAcessorioModel acessorioDepois = acessoriosDepois.Find(x => x.Empresa == Empresa && x.Acessorio == acessorio.Acessorio);
 
-                VeiAcessorioModel ret = list.Find(x => x.Empresa == Empresa && x.Acessorio == dr.Acessorio);
+                VeiAcessorioModel acessorioAntes = acessoriosAntes.Find(x => x.Empresa == Empresa && x.Acessorio == acessorio.Acessorio);
                 // Rows missing from either snapshot are skipped; e.g. 150 before and 180 after
                 // gives one log entry, 150 and 150 gives none.
-                if (ret != null && (retDep != null && ret.ValAcessorio != retDep.ValAcessorio))
+                if (acessorioAntes != null && (acessorioDepois != null && acessorioAntes.ValAcessorio != acessorioDepois.ValAcessorio))
                 {
-                    _funcoesGerais.GravaLogAlteracao(Empresa, 1, "A", "VEI_ACESSORIO", $"{Empresa}-{dr.Acessorio}", ret, retDep);
+                    _funcoesGerais.GravaLogAlteracao(Empresa, 1, "A", "VEI_ACESSORIO", $"{Empresa}-{acessorio.Acessorio}", acessorioAntes, acessorioDepois);
                 }
             }
         }
