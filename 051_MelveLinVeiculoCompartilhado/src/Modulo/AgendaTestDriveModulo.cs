@@ -231,13 +231,13 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                                      $"  WHERE EMPRESA = {request.Empresa}" +
                                      $"    AND REVENDA = {request.Revenda}" +
                                      $"    AND USUARIO = {request.Usuario}";
-                var scalar = Conexao.GetInstance().GetScalar<object>(sqlVendedor);
-                if (scalar == null)
+                var vendedorDoUsuario = Conexao.GetInstance().GetScalar<object>(sqlVendedor);
+                if (vendedorDoUsuario == null)
                 {
                     throw new BeltaroException("Usuario logado não possui vendedor vinculado.", null, 412, "");
                 }
 
-                vendedor = Convert.ToInt32(scalar);
+                vendedor = Convert.ToInt32(vendedorDoUsuario);
             }
 
             // A non-empty marker means the slot already has a booking. It may only be reused when
@@ -429,7 +429,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
             // for the booking.
             if (CNPMarcas.VerificaMarca(aplicacaoMarca, "TOYO|LX"))
             {
-                var obj = new CacAtividadeModel
+                var atividade = new CacAtividadeModel
                 {
                     Empresa = empresa,
                     Revenda = revenda,
@@ -445,7 +445,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                     Integrado = "N"
                 };
 
-                cacAtividadeModulo.PostCacAtividade(obj);
+                cacAtividadeModulo.PostCacAtividade(atividade);
             }
         }
 
@@ -668,13 +668,13 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
             var horarioReplace = horarioRecepcao.HasValue ? "= " + horarioRecepcao.ToString() : " IS NULL ";
             sql = sql.Replace(" = :horario_recepcao", horarioReplace);
 
-            var l = Conexao.GetInstance().ObterLista<ProcurarAgendaResult>(sql);
+            var agendas = Conexao.GetInstance().ObterLista<ProcurarAgendaResult>(sql);
             // A missing result is turned into an empty list so callers can iterate without a null
             // check.
-            if (l == null)
-                l = new List<ProcurarAgendaResult>();
+            if (agendas == null)
+                agendas = new List<ProcurarAgendaResult>();
 
-            return l;
+            return agendas;
         }
         /// <summary>
         /// Adds one entry keyed "HH:mm:ss" to Horarios, and also to HorariosVendedor when
@@ -760,8 +760,8 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 // as in "*123 - NAME".
                 if(CNPMarcas.VerificaMarca(aplicacaoMarca, "TOYO|LX"))
                 {
-                    var nomeCliente2 = Conexao.GetInstance().GetScalar<string>($"SELECT NOME FROM FAT_CLIENTE WHERE CLIENTE = {agendamento.Cliente}");
-                    mensagemPermissaoHorario += $" - {nomeCliente2}";
+                    var nomeClienteAgendamento = Conexao.GetInstance().GetScalar<string>($"SELECT NOME FROM FAT_CLIENTE WHERE CLIENTE = {agendamento.Cliente}");
+                    mensagemPermissaoHorario += $" - {nomeClienteAgendamento}";
                 }
             }
 
@@ -840,43 +840,43 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                 int origemTrafego = 0;
                 double preco = 0.00;
 
-                var tabParametroTemp = db.Obter<ObterVeiParametroGravarContatoResult>($" SELECT TIPO_CONTATO  TipoContato, " +
+                var parametroContato = db.Obter<ObterVeiParametroGravarContatoResult>($" SELECT TIPO_CONTATO  TipoContato, " +
                     $"	    SUB_TIPO_CONTATO SubTipoContato, " +
                     $"    FORMA_CONTATO	FormaContato, " +
                     $"	    ORIGEM_TRAFEGO	OrigemTrafego FROM VEI_PARAMETRO " +
                     $" WHERE EMPRESA = {empresa}" +
                     $"   AND REVENDA = {revenda}");
 
-                if (tabParametroTemp != null)
+                if (parametroContato != null)
                 {
-                    tipoContato = tabParametroTemp.TipoContato;
-                    subTipoContato = tabParametroTemp.SubTipoContato;
-                    formaContato = tabParametroTemp.FormaContato;
-                    origemTrafego = tabParametroTemp.OrigemTrafego;
+                    tipoContato = parametroContato.TipoContato;
+                    subTipoContato = parametroContato.SubTipoContato;
+                    formaContato = parametroContato.FormaContato;
+                    origemTrafego = parametroContato.OrigemTrafego;
                 }
 
                 // The follow-up user defaults to the logged-in user. It is replaced by the user
                 // linked to the seller when one exists.
-                var usuarioContato2 = usuario;
-                var usuarioContato = !vendedor.HasValue ? null : db.GetScalar<object>($" SELECT USUARIO FROM FAT_VENDEDOR " +
+                var usuarioAcompanhamento = usuario;
+                var usuarioDoVendedor = !vendedor.HasValue ? null : db.GetScalar<object>($" SELECT USUARIO FROM FAT_VENDEDOR " +
                     $" WHERE EMPRESA  = {empresa}" +
                     $"   AND REVENDA  = {revenda}" +
                     $"   AND VENDEDOR = {vendedor}");
-                if (usuarioContato != null)
+                if (usuarioDoVendedor != null)
                 {
-                    usuarioContato2 = Convert.ToInt32(usuarioContato);
+                    usuarioAcompanhamento = Convert.ToInt32(usuarioDoVendedor);
                 }
 
-                var nroContato = cacContatoModulo.NovoContato("A", "AGENDAMENTO DE TEST-DRIVE", "A", "V", 0, tipoContato, subTipoContato, usuario, usuarioContato2, cliente, formaContato, origemTrafego, empresa, revenda, 0, "0", "", "", 0, 0, false, false, null, null);
+                var nroContato = cacContatoModulo.NovoContato("A", "AGENDAMENTO DE TEST-DRIVE", "A", "V", 0, tipoContato, subTipoContato, usuario, usuarioAcompanhamento, cliente, formaContato, origemTrafego, empresa, revenda, 0, "0", "", "", 0, 0, false, false, null, null);
 
                 // The model's public price becomes the negotiated value. It stays 0 when no price
                 // is found.
-                var tabModeloTDrive = db.GetScalar<object>($" SELECT PRECO_PUBLICO FROM VEI_MODELO " +
+                var precoModelo = db.GetScalar<object>($" SELECT PRECO_PUBLICO FROM VEI_MODELO " +
                      $" WHERE EMPRESA = {empresa}" +
                      "  AND MODELO =   '" + EscaparTexto(codModelo) + "'");
-                if (tabModeloTDrive != null)
+                if (precoModelo != null)
                 {
-                    preco = Convert.ToDouble(tabModeloTDrive);
+                    preco = Convert.ToDouble(precoModelo);
                 }
 
                 var sqlProv = " INSERT INTO CAC_PROVIDENCIA ( " +
@@ -888,7 +888,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                     " 'C', 'N', " + CNPUtils.DataHoraPSql(DateTime.Now, db.BancoDeDados) + ", 'AGENDAMENTO DE TEST-DRIVE', " +
                     "'A', :iLcUsuarioVendedor, :sLcPreco, 'N', 'N')";
 
-                db.Execute(sqlProv, new { empresa, revenda, iLcNroContato = nroContato, iLcUsuarioVendedor = usuarioContato2, iLcFormaContato = formaContato, sLcPreco = preco });
+                db.Execute(sqlProv, new { empresa, revenda, iLcNroContato = nroContato, iLcUsuarioVendedor = usuarioAcompanhamento, iLcFormaContato = formaContato, sLcPreco = preco });
 
                 var nroInteresse = funcoesGerais.BuscaProximoNumero(1, 1, "CAC_INTERESSE", "INTERESSE");
 
