@@ -220,19 +220,19 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
 
                 foreach (var item in codigoTributacaoRefCodigoFiscalResult)
                 {
-                    var result = new ConsultaTransacaoICMSDesoneradoResult();
-                    result.Codigo = item.TipoTransacao;
-                    result.Transacao = item.DesTipoTransacao;
-                    result.Uf = item.Uf;
-                    result.Situacao = item.Situacao;
-                    result.Tipo = item.Tipo.ToString();
-                    result.Subtipo = item.SubtipoTransacao.ToString();
-                    result.Categoria = item.Categoria.ToInt();
-                    result.Cfo = item.CodfiscalOperacao;
-                    result.Tributacao = item.CodigoTributacao;
-                    result.Margem = item.PctMargemLucroCfop.ToString();
-                    result.Referencia = "RefCFOP";
-                    listCodTriFiscal.Add(result);
+                    var transacaoIcms = new ConsultaTransacaoICMSDesoneradoResult();
+                    transacaoIcms.Codigo = item.TipoTransacao;
+                    transacaoIcms.Transacao = item.DesTipoTransacao;
+                    transacaoIcms.Uf = item.Uf;
+                    transacaoIcms.Situacao = item.Situacao;
+                    transacaoIcms.Tipo = item.Tipo.ToString();
+                    transacaoIcms.Subtipo = item.SubtipoTransacao.ToString();
+                    transacaoIcms.Categoria = item.Categoria.ToInt();
+                    transacaoIcms.Cfo = item.CodfiscalOperacao;
+                    transacaoIcms.Tributacao = item.CodigoTributacao;
+                    transacaoIcms.Margem = item.PctMargemLucroCfop.ToString();
+                    transacaoIcms.Referencia = "RefCFOP";
+                    listCodTriFiscal.Add(transacaoIcms);
                 }
             }
 
@@ -358,25 +358,25 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
 
                 foreach (var item in refNCMCodTribData)
                 {
-                    var result = new ConsultaTransacaoICMSDesoneradoResult();
-                    result.Codigo = item.TipoTransacao;
-                    result.Transacao = item.DesTipoTransacao;
-                    result.Uf = item.Uf;
-                    result.Situacao = item.Situacao;
-                    result.Tipo = item.Tipo.ToString();
-                    result.Subtipo = item.SubtipoTransacao.ToString();
-                    result.Categoria = item.Categoria.ToInt();
-                    result.Cfo = item.CodfiscalOperacao;
+                    var transacaoIcms = new ConsultaTransacaoICMSDesoneradoResult();
+                    transacaoIcms.Codigo = item.TipoTransacao;
+                    transacaoIcms.Transacao = item.DesTipoTransacao;
+                    transacaoIcms.Uf = item.Uf;
+                    transacaoIcms.Situacao = item.Situacao;
+                    transacaoIcms.Tipo = item.Tipo.ToString();
+                    transacaoIcms.Subtipo = item.SubtipoTransacao.ToString();
+                    transacaoIcms.Categoria = item.Categoria.ToInt();
+                    transacaoIcms.Cfo = item.CodfiscalOperacao;
                     if (FuncoesGerais.UtilizaNovaRefCTCFOP())
                     {
-                        result.Tributacao = item.CodigoTributacaoOri;
+                        transacaoIcms.Tributacao = item.CodigoTributacaoOri;
                     } else
                     {
-                        result.Tributacao = item.CodigoTributacao;
+                        transacaoIcms.Tributacao = item.CodigoTributacao;
                     }                    
-                    result.Margem = item.PctMargemLucroCfop.ToString();
-                    result.Referencia = "RefNCM";
-                    listCodTriFiscal.Add(result);
+                    transacaoIcms.Margem = item.PctMargemLucroCfop.ToString();
+                    transacaoIcms.Referencia = "RefNCM";
+                    listCodTriFiscal.Add(transacaoIcms);
                 }
                 }
             }
@@ -486,11 +486,11 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
                    where EMPRESA = :Empresa
                      and REVENDA = :Revenda";
 
-            var obj = DbContext.Obter<CarregaConsultaBancoVW>(sqlLicitaBancoVW, model);
-            if (obj != null)
+            var parametroBancoVW = DbContext.Obter<CarregaConsultaBancoVW>(sqlLicitaBancoVW, model);
+            if (parametroBancoVW != null)
             {
-                codFinanceira = obj.CodFinanceiraBancovw;
-                codRegional = obj.CodRegionalBancovw;
+                codFinanceira = parametroBancoVW.CodFinanceiraBancovw;
+                codRegional = parametroBancoVW.CodRegionalBancovw;
             }
 
             // Both the financing company and regional codes must be set, although only the
