@@ -1510,12 +1510,12 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
       Decimal totalAtendidaD = new Decimal();
       Decimal percentualA = new Decimal();
       Decimal percentualAB = new Decimal();
-      Decimal percentualBOuAcumuladoA = new Decimal();
+      Decimal percentualB = new Decimal();
       Decimal solicitadaAMes = new Decimal();
       Decimal atendidaAMes = new Decimal();
       Decimal percentualC = new Decimal();
       Decimal percentualD = new Decimal();
-      Decimal percentualNOuAcumuladoB = new Decimal();
+      Decimal percentualN = new Decimal();
       foreach (RennotiaGrauAtendimentoModulo.DadosMobilidadeStarClassMes mobilidadeStarClassMes in mobilidadesOrdenadas)
       {
         if (mobilidadeStarClassMes.Mobilidade == "A")
@@ -1550,11 +1550,11 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
           totalSolicitadaB += mobilidadeStarClassMes.QuantidadeSolicitada;
           totalAtendidaB += mobilidadeStarClassMes.QuantidadeAtendida;
           percentualAB = solicitadaAMes + mobilidadeStarClassMes.QuantidadeSolicitada == Decimal.Zero ? Decimal.Zero : Math.Round((atendidaAMes + mobilidadeStarClassMes.QuantidadeAtendida) * 100M / (solicitadaAMes + mobilidadeStarClassMes.QuantidadeSolicitada), 2);
-          percentualBOuAcumuladoA = mobilidadeStarClassMes.QuantidadeSolicitada == Decimal.Zero ? Decimal.Zero : Math.Round(mobilidadeStarClassMes.QuantidadeAtendida * 100M / mobilidadeStarClassMes.QuantidadeSolicitada, 2);
+          percentualB = mobilidadeStarClassMes.QuantidadeSolicitada == Decimal.Zero ? Decimal.Zero : Math.Round(mobilidadeStarClassMes.QuantidadeAtendida * 100M / mobilidadeStarClassMes.QuantidadeSolicitada, 2);
           linhaB.Add(mobilidadeStarClassMes.QuantidadeSolicitada);
           linhaB.Add(mobilidadeStarClassMes.QuantidadeAtendida);
-          linhaB.Add(percentualBOuAcumuladoA);
-          graficoB.Add(percentualBOuAcumuladoA);
+          linhaB.Add(percentualB);
+          graficoB.Add(percentualB);
           linhaAB.Add(solicitadaAMes + mobilidadeStarClassMes.QuantidadeSolicitada);
           linhaAB.Add(atendidaAMes + mobilidadeStarClassMes.QuantidadeAtendida);
           linhaAB.Add(percentualAB);
@@ -1586,11 +1586,11 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
         {
           totalSolicitadaN += mobilidadeStarClassMes.QuantidadeSolicitada;
           totalAtendidaN += mobilidadeStarClassMes.QuantidadeAtendida;
-          percentualNOuAcumuladoB = mobilidadeStarClassMes.QuantidadeSolicitada == Decimal.Zero ? Decimal.Zero : Math.Round(mobilidadeStarClassMes.QuantidadeAtendida * 100M / mobilidadeStarClassMes.QuantidadeSolicitada, 2);
+          percentualN = mobilidadeStarClassMes.QuantidadeSolicitada == Decimal.Zero ? Decimal.Zero : Math.Round(mobilidadeStarClassMes.QuantidadeAtendida * 100M / mobilidadeStarClassMes.QuantidadeSolicitada, 2);
           linhaN.Add(mobilidadeStarClassMes.QuantidadeSolicitada);
           linhaN.Add(mobilidadeStarClassMes.QuantidadeAtendida);
-          linhaN.Add(percentualNOuAcumuladoB);
-          graficoN.Add(percentualNOuAcumuladoB);
+          linhaN.Add(percentualN);
+          graficoN.Add(percentualN);
         }
       }
       conceitoStarClassResult.Tabela.TituloLinhas.Add("A+B");
@@ -1614,21 +1614,21 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
         }
       });
       dadosGraficoModel.labels.Add("Acumulado");
-      percentualAB = totalSolicitadaAB == Decimal.Zero ? Decimal.Zero : Math.Round(totalAtendidaAB * 100M / totalSolicitadaAB, 2);
-      percentualBOuAcumuladoA = totalSolicitadaA == Decimal.Zero ? Decimal.Zero : Math.Round(totalAtendidaA * 100M / totalSolicitadaA, 2);
-      percentualNOuAcumuladoB = totalSolicitadaB == Decimal.Zero ? Decimal.Zero : Math.Round(totalAtendidaB * 100M / totalSolicitadaB, 2);
+      Decimal percentualAcumuladoAB = totalSolicitadaAB == Decimal.Zero ? Decimal.Zero : Math.Round(totalAtendidaAB * 100M / totalSolicitadaAB, 2);
+      Decimal percentualAcumuladoA = totalSolicitadaA == Decimal.Zero ? Decimal.Zero : Math.Round(totalAtendidaA * 100M / totalSolicitadaA, 2);
+      Decimal percentualAcumuladoB = totalSolicitadaB == Decimal.Zero ? Decimal.Zero : Math.Round(totalAtendidaB * 100M / totalSolicitadaB, 2);
       Decimal percentualAcumuladoC = totalSolicitadaC == Decimal.Zero ? Decimal.Zero : Math.Round(totalAtendidaC * 100M / totalSolicitadaC, 2);
       Decimal percentualAcumuladoD = totalSolicitadaD == Decimal.Zero ? Decimal.Zero : Math.Round(totalAtendidaD * 100M / totalSolicitadaD, 2);
       Decimal percentualAcumuladoN = totalSolicitadaN == Decimal.Zero ? Decimal.Zero : Math.Round(totalAtendidaN * 100M / totalSolicitadaN, 2);
       linhaAB.Add(totalSolicitadaAB);
       linhaAB.Add(totalAtendidaAB);
-      linhaAB.Add(percentualAB);
+      linhaAB.Add(percentualAcumuladoAB);
       linhaA.Add(totalSolicitadaA);
       linhaA.Add(totalAtendidaA);
-      linhaA.Add(percentualBOuAcumuladoA);
+      linhaA.Add(percentualAcumuladoA);
       linhaB.Add(totalSolicitadaB);
       linhaB.Add(totalAtendidaB);
-      linhaB.Add(percentualNOuAcumuladoB);
+      linhaB.Add(percentualAcumuladoB);
       linhaC.Add(totalSolicitadaC);
       linhaC.Add(totalAtendidaC);
       linhaC.Add(percentualAcumuladoC);
@@ -1638,9 +1638,9 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
       linhaN.Add(totalSolicitadaN);
       linhaN.Add(totalAtendidaN);
       linhaN.Add(percentualAcumuladoN);
-      graficoAB.Add(percentualAB);
-      graficoA.Add(percentualBOuAcumuladoA);
-      graficoB.Add(percentualNOuAcumuladoB);
+      graficoAB.Add(percentualAcumuladoAB);
+      graficoA.Add(percentualAcumuladoA);
+      graficoB.Add(percentualAcumuladoB);
       graficoC.Add(percentualAcumuladoC);
       graficoD.Add(percentualAcumuladoD);
       graficoN.Add(percentualAcumuladoN);
