@@ -123,12 +123,12 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
           TotalSolicitadoOficina = Decimal.Zero
         });
       string anoSolicitacao = this.BancoDados == "ORACLE" ? " EXTRACT(YEAR FROM OPS.DTA_SOLICITACAO) " : " YEAR(OPS.DTA_SOLICITACAO) ";
-      string expressaoMesAno = this.BancoDados == "ORACLE" ? " EXTRACT(MONTH FROM OPS.DTA_SOLICITACAO) " : " MONTH(OPS.DTA_SOLICITACAO) ";
+      string mesSolicitacao = this.BancoDados == "ORACLE" ? " EXTRACT(MONTH FROM OPS.DTA_SOLICITACAO) " : " MONTH(OPS.DTA_SOLICITACAO) ";
       if (filtro.ConsiderarCanalOficina.GetValueOrDefault(false))
       {
         string sqlOficina = $@"select PIR.CLASS_ABC ClassAbc,
                                 {anoSolicitacao} Ano,
-                                {expressaoMesAno} Mes,
+                                {mesSolicitacao} Mes,
                                 sum(OPS.QUANTIDADE) QtdSolicitado,
                                 sum(OPS.QTD_ALOCADA) QtdDisponivel
                            from OFI_ORDEM_SERVICO OOS
@@ -145,8 +145,8 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                             and OPS.DTA_SOLICITACAO between {CNPUtils.DataPSql(filtro.DataInicio.GetValueOrDefault(), this.BancoDados)}
                                                         and {CNPUtils.DataPSql(filtro.DataFim.GetValueOrDefault(), this.BancoDados)}
                             and PIE.ITEM_DE_FABRICA = 'S'
-                          group by PIR.CLASS_ABC, {anoSolicitacao}, {expressaoMesAno}
-                          order by PIR.CLASS_ABC, {anoSolicitacao}, {expressaoMesAno}";
+                          group by PIR.CLASS_ABC, {anoSolicitacao}, {mesSolicitacao}
+                          order by PIR.CLASS_ABC, {anoSolicitacao}, {mesSolicitacao}";
         foreach (RennotiaGrauAtendimentoModulo.DadosOficina dadosOficina in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosOficina>(sqlOficina))
         {
           decimal qtdDisponivel = !dadosOficina.ClassAbc.Match("A|B", RegexOptions.IgnoreCase).Success ? dadosOficina.QtdSolicitado : dadosOficina.QtdSolicitado - (dadosOficina.QtdSolicitado <= dadosOficina.QtdDisponivel ? Decimal.Zero : dadosOficina.QtdSolicitado - dadosOficina.QtdDisponivel);
@@ -248,10 +248,10 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
             });
           }
         }
-        expressaoMesAno = this.BancoDados == "ORACLE" ? " EXTRACT(YEAR FROM PVP.DTA_VENDA_PERDIDA) " : " YEAR(PVP.DTA_VENDA_PERDIDA) ";
+        string anoVendaPerdida = this.BancoDados == "ORACLE" ? " EXTRACT(YEAR FROM PVP.DTA_VENDA_PERDIDA) " : " YEAR(PVP.DTA_VENDA_PERDIDA) ";
         string mesVendaPerdida = this.BancoDados == "ORACLE" ? " EXTRACT(MONTH FROM PVP.DTA_VENDA_PERDIDA) " : " MONTH(PVP.DTA_VENDA_PERDIDA) ";
         string sqlVendaPerdida = $@"select GD.IDENTIFICACAO IdentificacaoDepartamento,
-                                {expressaoMesAno} Ano,
+                                {anoVendaPerdida} Ano,
                                 {mesVendaPerdida} Mes,
                                 sum(PVP.QUANTIDADE) Quantidade
                            from PEC_VENDA_PERDIDA PVP
@@ -272,8 +272,8 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                             and PIE.ITEM_DE_FABRICA = 'S'
                             and (PVP.MOTIVO in ({(object) this.rennotiaParametro.VpEstoqInexistenteGrauAt})
                              or  PVP.MOTIVO in ({(object) this.rennotiaParametro.VpEstoqInsuficienteGrauAt}))
-                          group by GD.IDENTIFICACAO, {expressaoMesAno}, {mesVendaPerdida}
-                          order by GD.IDENTIFICACAO, {expressaoMesAno}, {mesVendaPerdida}";
+                          group by GD.IDENTIFICACAO, {anoVendaPerdida}, {mesVendaPerdida}
+                          order by GD.IDENTIFICACAO, {anoVendaPerdida}, {mesVendaPerdida}";
         foreach (RennotiaGrauAtendimentoModulo.DadosVendaPerdida dadosVendaPerdida in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosVendaPerdida>(sqlVendaPerdida))
         {
           decimal solicitadoBalcao = new decimal();
