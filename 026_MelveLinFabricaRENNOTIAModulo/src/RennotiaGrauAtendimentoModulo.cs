@@ -149,12 +149,12 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
                           order by PIR.CLASS_ABC, {anoSolicitacao}, {mesSolicitacao}";
         foreach (RennotiaGrauAtendimentoModulo.DadosOficina dadosOficina in this.DbContext.ObterLista<RennotiaGrauAtendimentoModulo.DadosOficina>(sqlOficina))
         {
-          decimal qtdDisponivel = !dadosOficina.ClassAbc.Match("A|B", RegexOptions.IgnoreCase).Success ? dadosOficina.QtdSolicitado : dadosOficina.QtdSolicitado - (dadosOficina.QtdSolicitado <= dadosOficina.QtdDisponivel ? Decimal.Zero : dadosOficina.QtdSolicitado - dadosOficina.QtdDisponivel);
+          decimal qtdAtendida = !dadosOficina.ClassAbc.Match("A|B", RegexOptions.IgnoreCase).Success ? dadosOficina.QtdSolicitado : dadosOficina.QtdSolicitado - (dadosOficina.QtdSolicitado <= dadosOficina.QtdDisponivel ? Decimal.Zero : dadosOficina.QtdSolicitado - dadosOficina.QtdDisponivel);
           decimal qtdSolicitado = dadosOficina.QtdSolicitado;
           RennotiaGrauAtendimentoModulo.DadosAtendimentoMes dadosAtendimentoMes = atendimentosMes.Where<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>((Func<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes, bool>) (r => r.Ano == dadosOficina.Ano && r.Mes == dadosOficina.Mes)).FirstOrDefault<RennotiaGrauAtendimentoModulo.DadosAtendimentoMes>();
           if (dadosAtendimentoMes != null)
           {
-            dadosAtendimentoMes.TotalDisponivelOficina += qtdDisponivel;
+            dadosAtendimentoMes.TotalDisponivelOficina += qtdAtendida;
             dadosAtendimentoMes.TotalSolicitadoOficina += qtdSolicitado;
           }
           else
@@ -167,7 +167,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
               TotalSolicitadoBalcao = Decimal.Zero,
               TotalDisponivelTelePecas = Decimal.Zero,
               TotalSolicitadoTelePecas = Decimal.Zero,
-              TotalDisponivelOficina = qtdDisponivel,
+              TotalDisponivelOficina = qtdAtendida,
               TotalSolicitadoOficina = qtdSolicitado
             });
           }
