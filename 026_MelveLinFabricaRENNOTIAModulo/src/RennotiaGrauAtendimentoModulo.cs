@@ -1498,8 +1498,6 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo
       Decimal totalAtendidaAB = new Decimal();
       Decimal totalSolicitadaN = new Decimal();
       Decimal totalAtendidaN = new Decimal();
-      Decimal num6 = new Decimal();
-      Decimal num7 = new Decimal();
       Decimal totalSolicitadaA = new Decimal();
       Decimal totalAtendidaA = new Decimal();
       Decimal totalSolicitadaB = new Decimal();
