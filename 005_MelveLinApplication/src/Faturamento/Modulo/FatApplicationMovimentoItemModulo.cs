@@ -500,7 +500,7 @@ namespace MelveLin.Application.Faturamento.Modulo
           int d = qtdeNota - valor;
           if (d > 0.01 || d < -0.01)
           {
-            result.MensagemToast = string.Format("Atenção!\r\nQuantidade Pedida [{0}]. Quantidade na Nota [{1}]!", (object) valor.ToString().ToInt(), (object) qtdeNota.ToString().ToInt());
+            result.MensagemToast = string.Format("Atenção!\r\nQuantidade Pedida [{0}]. Quantidade na Nota [{1}]!", (object) valor, (object) qtdeNota);
           }
         }
       }
