@@ -311,7 +311,7 @@ namespace MelveLin.Application.Financeiro.Modulo
                     vQtdImporta++;
 
                     Sequencia++;
-                    var linhaGrid = new CartoesCreditoModel
+                    var grid = new CartoesCreditoModel
                     {
                         Sequencia = Sequencia,
                         Documento = sLcNSULoja,
@@ -341,7 +341,7 @@ namespace MelveLin.Application.Financeiro.Modulo
                         TransctionId = sLcTransaction_ID
                     };
 
-                    ObterGrids.Add(linhaGrid);
+                    ObterGrids.Add(grid);
                 }
             }
         }
