@@ -402,7 +402,7 @@ namespace MelveLin.Application.Oficina.Modulo
                             emServicoOuFechado = true;
                         }
 
-                        // The flag keeps an in-service or closed booking from being marked late.
+                        // emServicoOuFechado keeps an in-service or closed booking from being marked late.
                         // Paralisado is checked after this, so it still overrides lateness.
                         if (!emServicoOuFechado && item.DataAgendamento.GetValueOrDefault().AddMinutes(minutosAtrasoAgenda) < DateTime.Now)
                         {
