@@ -314,10 +314,10 @@ namespace MelveLin.Fabrica.Ixrano.Modulos
 
             // Both queries run on the same filter and the optional transaction. The recovery list
             // is only read afterwards, so the two loads can run in either order.
-            var listRecup = DbContext.ObterLista<ScaRelBiVendasPerdidasRecuperacaoResult>(sqlRecuperacao, filtro, transaction);
+            var recuperacoes = DbContext.ObterLista<ScaRelBiVendasPerdidasRecuperacaoResult>(sqlRecuperacao, filtro, transaction);
             var vendasPerdidas = DbContext.ObterLista<ScaRelBiVendasPerdidasResult>(sqlVendasPerdidas, filtro, transaction);
 
-            foreach (var result in listRecup)
+            foreach (var result in recuperacoes)
             {
                 // Rows are matched on origin order plus product code. Every duplicate row in vendasPerdidas
                 // with that key is updated.
