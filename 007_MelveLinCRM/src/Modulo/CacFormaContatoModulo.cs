@@ -116,8 +116,7 @@ namespace MelveLin.CRM.Modulo
                 SQL += "  AND C.FORMA_CONTATO = :FormaContato ";
             }
             SQL += " ORDER BY C.FORMA_CONTATO ";
-            var formasContato = DbContext.ObterLista<Cac_FormaContatoModel>(SQL, new { Empresa = empresa, FormaContato = formaContato });
-            return formasContato.ToArray();
+            return DbContext.ObterLista<Cac_FormaContatoModel>(SQL, new { Empresa = empresa, FormaContato = formaContato }).ToArray();
         }
 
         public void PostFormaContato(Cac_FormaContatoModel prazo)
