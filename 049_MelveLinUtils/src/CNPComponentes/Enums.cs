@@ -503,7 +503,7 @@ namespace MelveLin.Utils.Enums
         RetornoVisita,
         Preco_Tabela,
         Peca_Nova,
-        // The kinds AtendimentoOficinaModulo (.5: intermediate and third-party requests; .16: the new request's
+        // The kinds AtendimentoOficinaModulo (.InserirServico: intermediate and third-party requests; .ServicoSolicitacao: the new request's
         // service type) and OfiOrcamentoServico.Rentabilidade (workshop contract) name.
         Intermedaria,
         Terceiro,
