@@ -218,18 +218,11 @@ namespace MelveLin.Pecas.Modulos
             {
                 if (dadosSelecaoAberta != null)
                 {
-                    int? ordemSimulacao;
-                    if (numeroOrdemSimulacao.HasValue)
+                    // A value of -1 in numeroOrdemSimulacao is treated like no value: the open
+                    // simulation is not reused and a new selection is created below.
+                    if (numeroOrdemSimulacao.HasValue && numeroOrdemSimulacao.Value != -1)
                     {
-                        ordemSimulacao = numeroOrdemSimulacao;
-                        // A value of -1 in numeroOrdemSimulacao is treated like no value: the open
-                        // simulation is not reused and a new selection is created below.
-                        int semOrdemSimulacao = -1;
-                        if ((ordemSimulacao.GetValueOrDefault() == semOrdemSimulacao ? (ordemSimulacao.HasValue ? 1 : 0) : 0) == 0)
-                        {
-                            ordemSimulacao = numeroOrdemSimulacao;
-                            return ordemSimulacao.Value;
-                        }
+                        return numeroOrdemSimulacao.Value;
                     }
                 }
             }
