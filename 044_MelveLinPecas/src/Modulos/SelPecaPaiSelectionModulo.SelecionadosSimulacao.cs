@@ -255,10 +255,9 @@ namespace MelveLin.Pecas.Modulos
             var parametrosParaCalculoDeImpostosModel = this.CalculaParametrosParaCalculoDoImposto(dadosOrigem.configuracaoOrigem, dadosOrigem.parametrosSelecao.Contato, "", dbTransaction, dadosOrigem.parametrosSelecao);
             ParametrosRevendaParaCalculoCodigoTributacaoModel parametrosTributacao = GerRevendaModulo.GetParametrosParaCalculoCodigoTributacao(dadosOrigem.configuracaoOrigem.Empresa, dadosOrigem.configuracaoOrigem.Revenda);
             long codigoCliente = parametrosParaCalculoDeImpostosModel.CodigoCliente;
-            int? nroEndereco = new int?();
             // Customer parameters are loaded once per call and shared by every item written in the
             // loop.
-            ParametrosClienteParaCodigoTributacaoModel parametrosCliente = GerRetornaCodigoFiscalDeOperacao.GetParametrosCliente(codigoCliente, nroEndereco);
+            ParametrosClienteParaCodigoTributacaoModel parametrosCliente = GerRetornaCodigoFiscalDeOperacao.GetParametrosCliente(codigoCliente);
             foreach (SelPecaPaiDadosOrigemParaSelecao origemParaSelecao in dadosSelecionadosNaOrigem)
             {
                 // Items without their own counter are numbered by position starting at 1. The
