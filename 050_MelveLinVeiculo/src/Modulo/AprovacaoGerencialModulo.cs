@@ -583,9 +583,7 @@ public class AprovacaoGerencialModulo : BaseModulo
 			// gets 'N'.
 			if (avaliacoes[i].CodAvaliador.HasValue)
 			{
-				int? codAvaliador = avaliacoes[i].CodAvaliador;
-				int codigoMinimo = 0;
-				if (codAvaliador.GetValueOrDefault() >= codigoMinimo && codAvaliador.HasValue)
+				if (avaliacoes[i].CodAvaliador >= 0)
 				{
 					avaliacoes[i].Avaliador = UsuariosModulo.BuscaNomeDoUsuario(Convert.ToInt32(avaliacoes[i].CodAvaliador));
 					avaliacoes[i].Aprovado = 'S';
