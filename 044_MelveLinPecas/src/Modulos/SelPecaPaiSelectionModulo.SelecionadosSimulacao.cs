@@ -91,15 +91,13 @@ namespace MelveLin.Pecas.Modulos
             
             cliCodigoTribDescOp.IcmsStPelaDifal = GerEstadoModulo.EstadoRetornaIcmsPelaDifal(dadosOperacao.ParametrosSimulacao.Uf);
             
-            ParametrosClienteParaCodigoTributacaoModel parametros = cliCodigoTribDescOp;
-            
             // A missing or non-positive ContadorItem means a new item: it is inserted with a
             // freshly computed index. Any positive counter updates the existing row with that
             // counter.
             if (dadosOperacao.dadosDoItem.ContadorItem.GetValueOrDefault(0) <= 0)
             {
                 var indiceItemParaInsert = this.CalculaIndiceItemParaInsert(dadosOperacao.dadosOrigem, numeroDeOrdem);
-                var selPecaPaiSelectionModel = this.PreencheDadosDoRegistro(dadosOperacao.dadosDoItem, dadosOperacao.dadosOrigem, numeroDeOrdem, indiceItemParaInsert, parametrosParaCalculoDeImpostosModel, parametrosRevendaParaCalculoCodigoTributacaoModel, parametros, new bool?(false), usaRentabilidadeReal, null);
+                var selPecaPaiSelectionModel = this.PreencheDadosDoRegistro(dadosOperacao.dadosDoItem, dadosOperacao.dadosOrigem, numeroDeOrdem, indiceItemParaInsert, parametrosParaCalculoDeImpostosModel, parametrosRevendaParaCalculoCodigoTributacaoModel, cliCodigoTribDescOp, new bool?(false), usaRentabilidadeReal, null);
                 this.GravaRegistroPecaSelecionada(selPecaPaiSelectionModel, dataProcessamento, new long?());
                 // The counter comes from the record built by PreencheDadosDoRegistro, so the
                 // caller gets the index the row was stored under.
@@ -121,7 +119,7 @@ namespace MelveLin.Pecas.Modulos
             else
             {
                 var contadorItem = dadosOperacao.dadosDoItem.ContadorItem.Value;
-                var selPecaPaiSelectionModel = this.PreencheDadosDoRegistro(dadosOperacao.dadosDoItem, dadosOperacao.dadosOrigem, numeroDeOrdem, contadorItem, parametrosParaCalculoDeImpostosModel, parametrosRevendaParaCalculoCodigoTributacaoModel, parametros, new bool?(true), usaRentabilidadeReal, null);
+                var selPecaPaiSelectionModel = this.PreencheDadosDoRegistro(dadosOperacao.dadosDoItem, dadosOperacao.dadosOrigem, numeroDeOrdem, contadorItem, parametrosParaCalculoDeImpostosModel, parametrosRevendaParaCalculoCodigoTributacaoModel, cliCodigoTribDescOp, new bool?(true), usaRentabilidadeReal, null);
                 this.AtualizaRegistroPecaSelecionada(selPecaPaiSelectionModel, dataProcessamento);
                 dadosOperacao.detalhesDesconto.impostos = selPecaPaiSelectionModel.Impostos;
                 // Origins 87, 7 and 32 are excluded from the counter-service write below, in the
