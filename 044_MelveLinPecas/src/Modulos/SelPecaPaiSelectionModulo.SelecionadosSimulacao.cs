@@ -97,7 +97,7 @@ namespace MelveLin.Pecas.Modulos
             if (dadosOperacao.dadosDoItem.ContadorItem.GetValueOrDefault(0) <= 0)
             {
                 var indiceItemParaInsert = this.CalculaIndiceItemParaInsert(dadosOperacao.dadosOrigem, numeroDeOrdem);
-                var selPecaPaiSelectionModel = this.PreencheDadosDoRegistro(dadosOperacao.dadosDoItem, dadosOperacao.dadosOrigem, numeroDeOrdem, indiceItemParaInsert, parametrosParaCalculoDeImpostosModel, parametrosRevendaParaCalculoCodigoTributacaoModel, cliCodigoTribDescOp, new bool?(false), usaRentabilidadeReal, null);
+                var selPecaPaiSelectionModel = this.PreencheDadosDoRegistro(dadosOperacao.dadosDoItem, dadosOperacao.dadosOrigem, numeroDeOrdem, indiceItemParaInsert, parametrosParaCalculoDeImpostosModel, parametrosRevendaParaCalculoCodigoTributacaoModel, cliCodigoTribDescOp, new bool?(false), usaRentabilidadeReal);
                 this.GravaRegistroPecaSelecionada(selPecaPaiSelectionModel, dataProcessamento, new long?());
                 // The counter comes from the record built by PreencheDadosDoRegistro, so the
                 // caller gets the index the row was stored under.
@@ -119,7 +119,7 @@ namespace MelveLin.Pecas.Modulos
             else
             {
                 var contadorItem = dadosOperacao.dadosDoItem.ContadorItem.Value;
-                var selPecaPaiSelectionModel = this.PreencheDadosDoRegistro(dadosOperacao.dadosDoItem, dadosOperacao.dadosOrigem, numeroDeOrdem, contadorItem, parametrosParaCalculoDeImpostosModel, parametrosRevendaParaCalculoCodigoTributacaoModel, cliCodigoTribDescOp, new bool?(true), usaRentabilidadeReal, null);
+                var selPecaPaiSelectionModel = this.PreencheDadosDoRegistro(dadosOperacao.dadosDoItem, dadosOperacao.dadosOrigem, numeroDeOrdem, contadorItem, parametrosParaCalculoDeImpostosModel, parametrosRevendaParaCalculoCodigoTributacaoModel, cliCodigoTribDescOp, new bool?(true), usaRentabilidadeReal);
                 this.AtualizaRegistroPecaSelecionada(selPecaPaiSelectionModel, dataProcessamento);
                 dadosOperacao.detalhesDesconto.impostos = selPecaPaiSelectionModel.Impostos;
                 // Origins 87, 7 and 32 are excluded from the counter-service write below, in the
@@ -132,7 +132,7 @@ namespace MelveLin.Pecas.Modulos
                     // discount and taxes already worked out in the selection (editadoNaSelPecaPai
                     // true).
                     AtendimentoBalcaoModulo atendimentoBalcaoModulo = new AtendimentoBalcaoModulo(beltaroPromoMotorAlteraOpcaoModulo);
-                    atendimentoBalcaoModulo.GravarItem(dadosOperacao, false, true, null, null, false, true);
+                    atendimentoBalcaoModulo.GravarItem(dadosOperacao, insereNovo: false);
                 }
                 pecInsereItemConfereAssociadosModel.ContadorItem = selPecaPaiSelectionModel.ContadorItem;
                 this.norvinoPromoPecaModulo.AlteraRegistroNorvinoPromoPeca(selPecaPaiSelectionModel, dadosOperacao, true);
