@@ -168,19 +168,18 @@ namespace MelveLin.Pecas.Modulos
             {
                 ClassABC = itenRev.ClassAbc.ToString();
                 ClassXYZ = itenRev.ClassXyz.ToString();
-                // qtdContabil is only tested later to see whether stock is zero.
+                // qtdContabil divides the stock value below and is tested later to see whether stock is zero.
                 qtdContabil = itenRev.QtdContabil;
-                custoUnitario = itenRev.QtdContabil;
                 // Average unit cost is stock value divided by quantity. For example, 250.00 over
                 // 10 units gives 25.00. A quantity near zero keeps the 0.01 floor and avoids
                 // dividing by zero.
-                if (custoUnitario < 0.001)
+                if (qtdContabil < 0.001)
                 {
                     custoUnitario = 0.01;
                 }
                 else
                 {
-                    custoUnitario = itenRev.ValEstoque / custoUnitario;
+                    custoUnitario = itenRev.ValEstoque / qtdContabil;
                 }
                 // Any average below 0.01, including a negative one, is lifted to 0.01.
                 if (custoUnitario < 0.01)
