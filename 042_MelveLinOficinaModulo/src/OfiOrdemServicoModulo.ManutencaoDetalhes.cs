@@ -234,17 +234,14 @@ namespace MelveLin.Oficina.Modulo
             // For an inactive salesperson the row still returns, with NomeVendedor null.
             comando.Append("SELECT ATENDE.VENDEDOR Vendedor,\n\t                                  ATENDE.NomeVendedor,\n\t                                  ATENDE.DEPARTAMENTO Departamento,\n\t                                  ATENDE.NomeDepartamento\n                               from OFI_ORDEM_SERVICO OS \n                               INNER JOIN( SELECT EMPRESA, REVENDA, CONTATO, VENDEDOR, DEPARTAMENTO,\n\t\t                                          (select V.NOME from FAT_VENDEDOR V where V.EMPRESA = ATEN.EMPRESA and V.REVENDA = ATEN.REVENDA and (V.ATIVO = 'S' or V.ATIVO is null) and V.VENDEDOR = ATEN.VENDEDOR ) NomeVendedor,\n\t\t                                          (select Nome from GER_DEPARTAMENTO DP where DP.EMPRESA = ATEN.EMPRESA and DP.REVENDA = ATEN.REVENDA and DP.DEPARTAMENTO = ATEN.DEPARTAMENTO) NomeDepartamento\n                                           FROM OFI_ATENDIMENTO ATEN ) ATENDE ON (OS.EMPRESA = ATENDE.EMPRESA AND OS.REVENDA = ATENDE.REVENDA AND OS.CONTATO = ATENDE.CONTATO) \n                               WHERE OS.Empresa = :Empresa and OS.Revenda = :Revenda and OS.Nro_Os = :NroOS");
 
-            var parametrosVendedor = new { Empresa = Empresa, Revenda = Revenda, NroOS = NroOS };
-            var parametrosAcessorios = new { Empresa = Empresa, Revenda = Revenda, NroOS = NroOS };
-            var parametrosTeste = new { Empresa = Empresa, Revenda = Revenda, NroOS = NroOS };
-            var parametrosAcompanhamento = new { Empresa = Empresa, Revenda = Revenda, NroOS = NroOS };
+            var parametrosOrdemServico = new { Empresa = Empresa, Revenda = Revenda, NroOS = NroOS };
 
-            Vendedores vendedores = DbContext.Obter<Vendedores>(comando.ToString(), parametrosVendedor);
+            Vendedores vendedores = DbContext.Obter<Vendedores>(comando.ToString(), parametrosOrdemServico);
 
             comando = new StringBuilder();
             comando.Append("Select AOS.ACESSORIO_VEICULO AcessorioVeiculo, ACE.DES_ACESSORIO DesAcessorio, AOS.SITUACAO Situacao \n                        from OFI_ACESSORIO_VEICULO_OS AOS, OFI_ACESSORIO_VEICULO ACE \n                        where AOS.EMPRESA = :Empresa and AOS.REVENDA = :Revenda and AOS.NRO_OS = :NroOS and ACE.EMPRESA = AOS.EMPRESA and ACE.REVENDA = AOS.REVENDA and ACE.ACESSORIO_VEICULO = AOS.ACESSORIO_VEICULO");
 
-            List<AcessoriosVeiculosModel> acessorios = DbContext.ObterLista<AcessoriosVeiculosModel>(comando.ToString(), parametrosAcessorios);
+            List<AcessoriosVeiculosModel> acessorios = DbContext.ObterLista<AcessoriosVeiculosModel>(comando.ToString(), parametrosOrdemServico);
 
             comando = new StringBuilder();
             // A survey is included when it is tied either to the order number or to the contact,
@@ -260,7 +257,7 @@ namespace MelveLin.Oficina.Modulo
             comando = new StringBuilder();
             comando.Append("SELECT OS.DTA_INICIO_TESTE DtaInicioTeste, OS.DTA_FINAL_TESTE DtaFinalTeste\n                        from OFI_ORDEM_SERVICO OS \n                        WHERE OS.Empresa = :Empresa and OS.Revenda = :Revenda and OS.Nro_Os = :NroOS");
 
-            TesteVeiculo testeVeiculo = DbContext.Obter<TesteVeiculo>(comando.ToString(), parametrosTeste);
+            TesteVeiculo testeVeiculo = DbContext.Obter<TesteVeiculo>(comando.ToString(), parametrosOrdemServico);
 
             comando = new StringBuilder();
             // Checklists of type 'E'. The inner join to GER_USUARIO drops any checklist whose
@@ -288,7 +285,7 @@ namespace MelveLin.Oficina.Modulo
             comando = new StringBuilder();
             comando.Append("SELECT OS.ACOMPANHAMENTO Acompanhamento\n                        from OFI_ORDEM_SERVICO OS \n                        WHERE OS.Empresa = :Empresa and OS.Revenda = :Revenda and OS.Nro_Os = :NroOS");
 
-            PrioridadeAcompanhamentoPosServico prioridadeAcompanhamento = DbContext.Obter<PrioridadeAcompanhamentoPosServico>(comando.ToString(), parametrosAcompanhamento);
+            PrioridadeAcompanhamentoPosServico prioridadeAcompanhamento = DbContext.Obter<PrioridadeAcompanhamentoPosServico>(comando.ToString(), parametrosOrdemServico);
 
 
             return new ObterOrdemServicoManutencaoOutrasInformacoesModel()
