@@ -12,5 +12,13 @@ namespace MelveLin.Utils.CNPComponentes
         {
             return valor.ObterDescricao();
         }
+
+        /// <summary>
+        /// The [Description] of the member (its name when there is none), as ObterDescricao gives it.
+        /// </summary>
+        public static string GetDescription(this Enum valor)
+        {
+            return valor.ObterDescricao();
+        }
     }
 }
