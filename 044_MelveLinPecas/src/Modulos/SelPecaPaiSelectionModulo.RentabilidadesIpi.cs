@@ -350,7 +350,7 @@ namespace MelveLin.Pecas.Modulos
             string sql = "";
             string tipoParametro = "";
             string tabParamTipo = "";
-            string formaPresencaPadrao = "";
+            string indicadorPresencaPadrao = "";
             string sqlDadoAdicional = "";
 
             bool usarAcrescimoPartilha = false;
@@ -438,11 +438,11 @@ namespace MelveLin.Pecas.Modulos
 
                 if (string.IsNullOrEmpty(FormaPresenca))
                 {
-                    formaPresencaPadrao = "";
+                    indicadorPresencaPadrao = "";
                 }
                 else
                 {
-                    formaPresencaPadrao = FormaPresenca;
+                    indicadorPresencaPadrao = FormaPresenca;
                 }
 
                 sqlDadoAdicional = @" select FDA.INDICADOR_PRESENCA IndicadorPresenca, 
@@ -519,7 +519,7 @@ namespace MelveLin.Pecas.Modulos
                     // an indicator, it is used only when the branch flag is on; otherwise 1.
                     if (dadosContato.IndicadorPresenca == null)
                     {
-                        if (!string.IsNullOrEmpty(formaPresencaPadrao) && !usarAcrescimoPartilha)
+                        if (!string.IsNullOrEmpty(indicadorPresencaPadrao) && !usarAcrescimoPartilha)
                         {
                             indPres = 1;
                         }
@@ -544,9 +544,9 @@ namespace MelveLin.Pecas.Modulos
                 {
                     // With no contact record, the parameter default is used only when the branch
                     // flag is off. In every other case indPres keeps its incoming value.
-                    if (!string.IsNullOrEmpty(formaPresencaPadrao) && !usarAcrescimoPartilha)
+                    if (!string.IsNullOrEmpty(indicadorPresencaPadrao) && !usarAcrescimoPartilha)
                     {
-                        indPres = formaPresencaPadrao.ToInt();
+                        indPres = indicadorPresencaPadrao.ToInt();
                     }
                 }
             }
