@@ -72,12 +72,10 @@ internal class BematechOrcamentoITextEvents : PdfPageEventHelper
                 // DirectContentUnder sits below the page content, so the watermark stays behind
                 // the quote text instead of covering it.
                 PdfContentByte camadaFundo = writer.DirectContentUnder;
-                BaseFont fonteMarcaDagua = BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, BaseFont.EMBEDDED);
                 camadaFundo.BeginText();
                 camadaFundo.SetColorFill(BaseColor.RED);
-                // The font set here is the shared BaseFont from OnOpenDocument, so fonteMarcaDagua above plays
-                // no part; the 45 passed to ShowTextAligned is a rotation angle in degrees, giving
-                // the watermark its diagonal slant.
+                // The font set here is the shared BaseFont from OnOpenDocument; anguloRotacao (45) is
+                // a rotation angle in degrees, giving the watermark its diagonal slant.
                 camadaFundo.SetFontAndSize(BaseFont, 80);
                 camadaFundo.ShowTextAligned(PdfContentByte.ALIGN_CENTER, "CANCELADO", x, y, anguloRotacao);
                 camadaFundo.EndText();
