@@ -231,7 +231,7 @@ namespace MelveLin.Oficina.Modulo
 					};
 					ofiCdtModulo.InsereCdt(cdtLanche, transaction);
 				}
-				DadosCdtModel filtroCdtsAbertos = new DadosCdtModel
+				DadosCdtModel filtroCdtsAnteriores = new DadosCdtModel
 				{
 					Empresa = filtro.Empresa,
 					Revenda = filtro.Revenda,
@@ -239,7 +239,7 @@ namespace MelveLin.Oficina.Modulo
 					DataInicio = dataUltimoCdt.Value,
 					Sequencia = ((!gravaTempoParado) ? sequenciaCdt : 0)
 				};
-				foreach (InclusaoCdtModel cdtAnterior in ofiCdtModulo.ObterListaDadosCdt(filtroCdtsAbertos, transaction))
+				foreach (InclusaoCdtModel cdtAnterior in ofiCdtModulo.ObterListaDadosCdt(filtroCdtsAnteriores, transaction))
 				{
 					InclusaoCdtModel cdtReaberto = new InclusaoCdtModel
 					{
@@ -315,7 +315,7 @@ namespace MelveLin.Oficina.Modulo
 					};
 					ofiCdtModulo.InsereCdt(cdtLanche, transaction);
 				}
-				DadosCdtModel filtroCdtsAbertos = new DadosCdtModel
+				DadosCdtModel filtroCdtsAnteriores = new DadosCdtModel
 				{
 					Empresa = filtro.Empresa,
 					Revenda = filtro.Revenda,
@@ -323,7 +323,7 @@ namespace MelveLin.Oficina.Modulo
 					DataInicio = dataUltimoCdt.Value,
 					Sequencia = ((!gravaTempoParado) ? sequenciaCdt : 0)
 				};
-				foreach (InclusaoCdtModel cdtAnterior in ofiCdtModulo.ObterListaDadosCdt(filtroCdtsAbertos, transaction))
+				foreach (InclusaoCdtModel cdtAnterior in ofiCdtModulo.ObterListaDadosCdt(filtroCdtsAnteriores, transaction))
 				{
 					InclusaoCdtModel cdtReaberto = new InclusaoCdtModel
 					{
@@ -396,7 +396,7 @@ namespace MelveLin.Oficina.Modulo
 					};
 					ofiCdtModulo.InsereCdt(cdtLanche, transaction);
 				}
-				DadosCdtModel filtroCdtsAbertos = new DadosCdtModel
+				DadosCdtModel filtroCdtsAnteriores = new DadosCdtModel
 				{
 					Empresa = filtro.Empresa,
 					Revenda = filtro.Revenda,
@@ -404,7 +404,7 @@ namespace MelveLin.Oficina.Modulo
 					DataInicio = dataUltimoCdt.Value,
 					Sequencia = ((!gravaTempoParado) ? sequenciaCdt : 0)
 				};
-				foreach (InclusaoCdtModel cdtAnterior in ofiCdtModulo.ObterListaDadosCdt(filtroCdtsAbertos, transaction))
+				foreach (InclusaoCdtModel cdtAnterior in ofiCdtModulo.ObterListaDadosCdt(filtroCdtsAnteriores, transaction))
 				{
 					InclusaoCdtModel cdtReaberto = new InclusaoCdtModel
 					{
