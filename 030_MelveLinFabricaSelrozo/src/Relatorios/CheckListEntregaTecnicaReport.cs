@@ -124,13 +124,8 @@ namespace MelveLin.Fabrica.Selrozo.Relatorios
                                 CelulaC.BorderWidthBottom = 0f;
                                 CelulaC.FixedHeight = 15;
 
-                                PdfPCell celulaEspaco = new PdfPCell(new Paragraph());
-                                celulaEspaco.Border = 0;
-                                celulaEspaco.FixedHeight = 15;
-
-
-                                tabela.AddCell(celulaEspaco);
-                                tabela.AddCell(celulaEspaco);
+                                tabela.AddCell(cellBranco);
+                                tabela.AddCell(cellBranco);
                                 tabela.AddCell(CelulaA);
                                 tabela.AddCell(CelulaB);
                                 tabela.AddCell(CelulaC);
