@@ -127,7 +127,7 @@ namespace MelveLin.Oficina.Modulo
 			DateTime inicioTurno2 = filtro.DataInicio.Date + horariosMecanicoModel.InicioTurno2.TimeOfDay;
 			DateTime inicioIntervalo1 = filtro.DataInicio.Date + horariosMecanicoModel.InicioIntervalo1.TimeOfDay;
 			DateTime finalIntervalo1 = filtro.DataInicio.Date + horariosMecanicoModel.FinalIntervalo1.TimeOfDay;
-			// The third window below runs from the start of interval 2 to the end of interval 2.
+			// inicioIntervalo2..finalIntervalo2 is the third window applied below.
 			DateTime inicioIntervalo2 = filtro.DataInicio.Date + horariosMecanicoModel.InicioIntervalo2.TimeOfDay;
 			DateTime finalIntervalo2 = filtro.DataInicio.Date + horariosMecanicoModel.FinalIntervalo2.TimeOfDay;
 			if (parametroCDT.FecharServicoLanche == "S")
