@@ -894,11 +894,11 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
                                 //Aqui depois de imprimir todos os itens eu meio que faço um cabeçalho finalizando o relatorio..
                                 //Então eu estou criando uma tabela que só serão cabeçalhos...
-                                PdfPTable tabelaTotalPecas = new PdfPTable(6);
-                                tabelaTotalPecas.HorizontalAlignment = 0;
-                                tabelaTotalPecas.TotalWidth = 570F;
-                                tabelaTotalPecas.LockedWidth = true;
-                                tabelaTotalPecas.SetWidths(new int[] { 25, 80, 215, 70, 110, 70 });
+                                PdfPTable tabelaTotaisPecasGeral = new PdfPTable(6);
+                                tabelaTotaisPecasGeral.HorizontalAlignment = 0;
+                                tabelaTotaisPecasGeral.TotalWidth = 570F;
+                                tabelaTotaisPecasGeral.LockedWidth = true;
+                                tabelaTotaisPecasGeral.SetWidths(new int[] { 25, 80, 215, 70, 110, 70 });
 
                                 PdfPCell rotuloTotalSolicitacao = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Estimado de Peças:", Font))));
                                 rotuloTotalSolicitacao.Colspan = 5;
@@ -908,7 +908,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                 rotuloTotalSolicitacao.BorderWidthRight = 1;
                                 rotuloTotalSolicitacao.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
                                 rotuloTotalSolicitacao.FixedHeight = 18;
-                                tabelaTotalPecas.AddCell(rotuloTotalSolicitacao);
+                                tabelaTotaisPecasGeral.AddCell(rotuloTotalSolicitacao);
 
                                 PdfPCell Vtotitem = new PdfPCell(new Phrase(new Phrase(new Paragraph(TotalPItem.ToString("N2"), Font))));
                                 Vtotitem.BorderWidthTop = 0;
@@ -917,7 +917,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                 Vtotitem.BorderWidthRight = 1;
                                 Vtotitem.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
                                 Vtotitem.FixedHeight = 18;
-                                tabelaTotalPecas.AddCell(Vtotitem);
+                                tabelaTotaisPecasGeral.AddCell(Vtotitem);
 
                                 rotuloTotalSolicitacao = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Geral Estimado:", Font))));
                                 rotuloTotalSolicitacao.Colspan = 5;
@@ -927,7 +927,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                 rotuloTotalSolicitacao.BorderWidthRight = 1;
                                 rotuloTotalSolicitacao.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
                                 rotuloTotalSolicitacao.FixedHeight = 18;
-                                tabelaTotalPecas.AddCell(rotuloTotalSolicitacao);
+                                tabelaTotaisPecasGeral.AddCell(rotuloTotalSolicitacao);
 
                                 // For type 'I' the services are left out of this request's grand
                                 // total. For example, services of 100.00 and parts of 50.00 give
@@ -941,9 +941,9 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                 Vtotitem.BorderWidthRight = 1;
                                 Vtotitem.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
                                 Vtotitem.FixedHeight = 18;
-                                tabelaTotalPecas.AddCell(Vtotitem);
+                                tabelaTotaisPecasGeral.AddCell(Vtotitem);
 
-                                document.Add(tabelaTotalPecas);
+                                document.Add(tabelaTotaisPecasGeral);
                             }
                         }
 
