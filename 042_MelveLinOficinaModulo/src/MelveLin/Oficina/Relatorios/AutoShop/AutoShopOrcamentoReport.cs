@@ -684,17 +684,17 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                 rotuloTotalSolicitacao.VerticalAlignment = PdfPCell.ALIGN_CENTER;
                                 rotuloTotalSolicitacao.FixedHeight = 18;
 
-                                PdfPCell Vtotitem = new PdfPCell(new Phrase(new Phrase(new Paragraph(TotalSItem.ToString("N2"), Font))));
-                                Vtotitem.BorderWidthTop = 0;
-                                Vtotitem.BorderWidthBottom = 1;
-                                Vtotitem.BorderWidthLeft = 0;
-                                Vtotitem.BorderWidthRight = 1;
-                                Vtotitem.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
-                                Vtotitem.VerticalAlignment = PdfPCell.ALIGN_CENTER;
-                                Vtotitem.FixedHeight = 18;
+                                PdfPCell celulaTotalSolicitacao = new PdfPCell(new Phrase(new Phrase(new Paragraph(TotalSItem.ToString("N2"), Font))));
+                                celulaTotalSolicitacao.BorderWidthTop = 0;
+                                celulaTotalSolicitacao.BorderWidthBottom = 1;
+                                celulaTotalSolicitacao.BorderWidthLeft = 0;
+                                celulaTotalSolicitacao.BorderWidthRight = 1;
+                                celulaTotalSolicitacao.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
+                                celulaTotalSolicitacao.VerticalAlignment = PdfPCell.ALIGN_CENTER;
+                                celulaTotalSolicitacao.FixedHeight = 18;
 
                                 tabelaTotalServicos.AddCell(rotuloTotalSolicitacao);
-                                tabelaTotalServicos.AddCell(Vtotitem);
+                                tabelaTotalServicos.AddCell(celulaTotalSolicitacao);
                                 document.Add(tabelaTotalServicos);
                             }
 
@@ -910,14 +910,14 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                 rotuloTotalSolicitacao.FixedHeight = 18;
                                 tabelaTotaisPecasGeral.AddCell(rotuloTotalSolicitacao);
 
-                                PdfPCell Vtotitem = new PdfPCell(new Phrase(new Phrase(new Paragraph(TotalPItem.ToString("N2"), Font))));
-                                Vtotitem.BorderWidthTop = 0;
-                                Vtotitem.BorderWidthBottom = 1;
-                                Vtotitem.BorderWidthLeft = 0;
-                                Vtotitem.BorderWidthRight = 1;
-                                Vtotitem.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
-                                Vtotitem.FixedHeight = 18;
-                                tabelaTotaisPecasGeral.AddCell(Vtotitem);
+                                PdfPCell celulaTotalSolicitacao = new PdfPCell(new Phrase(new Phrase(new Paragraph(TotalPItem.ToString("N2"), Font))));
+                                celulaTotalSolicitacao.BorderWidthTop = 0;
+                                celulaTotalSolicitacao.BorderWidthBottom = 1;
+                                celulaTotalSolicitacao.BorderWidthLeft = 0;
+                                celulaTotalSolicitacao.BorderWidthRight = 1;
+                                celulaTotalSolicitacao.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
+                                celulaTotalSolicitacao.FixedHeight = 18;
+                                tabelaTotaisPecasGeral.AddCell(celulaTotalSolicitacao);
 
                                 rotuloTotalSolicitacao = new PdfPCell(new Phrase(new Phrase(new Paragraph("Total Geral Estimado:", Font))));
                                 rotuloTotalSolicitacao.Colspan = 5;
@@ -934,14 +934,14 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                                 // 150.00, or 50.00 when the type is 'I'. The service subtotal
                                 // printed above still shows 100.00.
                                 var textoTotalGeral = ((Model.Header.TipoServicoOs == 'I' ? 0 : TotalSItem) + TotalPItem).ToString("N2");
-                                Vtotitem = new PdfPCell(new Phrase(new Phrase(new Paragraph(textoTotalGeral, Font))));
-                                Vtotitem.BorderWidthTop = 0;
-                                Vtotitem.BorderWidthBottom = 1;
-                                Vtotitem.BorderWidthLeft = 0;
-                                Vtotitem.BorderWidthRight = 1;
-                                Vtotitem.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
-                                Vtotitem.FixedHeight = 18;
-                                tabelaTotaisPecasGeral.AddCell(Vtotitem);
+                                celulaTotalSolicitacao = new PdfPCell(new Phrase(new Phrase(new Paragraph(textoTotalGeral, Font))));
+                                celulaTotalSolicitacao.BorderWidthTop = 0;
+                                celulaTotalSolicitacao.BorderWidthBottom = 1;
+                                celulaTotalSolicitacao.BorderWidthLeft = 0;
+                                celulaTotalSolicitacao.BorderWidthRight = 1;
+                                celulaTotalSolicitacao.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
+                                celulaTotalSolicitacao.FixedHeight = 18;
+                                tabelaTotaisPecasGeral.AddCell(celulaTotalSolicitacao);
 
                                 document.Add(tabelaTotaisPecasGeral);
                             }
