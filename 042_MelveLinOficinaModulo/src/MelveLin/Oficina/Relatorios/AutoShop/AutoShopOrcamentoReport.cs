@@ -2402,7 +2402,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
 
             Font fonteTitulo = new(FontH1.Family, 11f);
 
-            Font Data = new(FontH1.Family, 10f);
+            Font fonteData = new(FontH1.Family, 10f);
 
             // The title shows the quote number when it is greater than 0. Otherwise it falls back
             // to the contact number, so the field is never left empty.
@@ -2416,7 +2416,7 @@ namespace MelveLin.Oficina.Relatorios.AutoShop
                 HorizontalAlignment = 1
             };
 
-            PdfPCell DataOs = new(new Phrase("DATA: " + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"), Data))
+            PdfPCell DataOs = new(new Phrase("DATA: " + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"), fonteData))
             {
                 BorderWidth = 200f,
                 BorderWidthTop = 0f,
