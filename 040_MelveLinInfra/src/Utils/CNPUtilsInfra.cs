@@ -446,7 +446,7 @@ namespace MelveLin.Infra.Utils
                             }
 
                             string condicaoJuncao = "",
-                                StrAux2 = "";
+                                colunaJuncao = "";
 
                             tabela = Copy(Texto, (Texto.ToUpper().IndexOf(" WHERE ") + 6), Texto.Length) + " ";
                             tabela = Regex.Replace(tabela, " AND ", " ", RegexOptions.IgnoreCase);
@@ -503,7 +503,7 @@ namespace MelveLin.Infra.Utils
                             tabela = Copy(Texto, (Texto.ToUpper().IndexOf(" WHERE ") + 6), Texto.Length).Trim() + " ";
 
                             condicaoJuncao = "";
-                            StrAux2 = "";
+                            colunaJuncao = "";
 
                             while (tabela.Trim() != "")
                             {
@@ -531,18 +531,18 @@ namespace MelveLin.Infra.Utils
                                         {
                                             Texto = Texto.ReplaceFirstInfra(Copy(tabela, 0, tabela.ToUpper().IndexOf("AND ") + 3), " ");
                                             if (StrAux.IndexOf(strAgregadoEncontrado + ".") > StrAux.IndexOf("="))
-                                                StrAux2 = (Copy(StrAux, 0, StrAux.ToUpper().IndexOf("="))).Trim();
+                                                colunaJuncao = (Copy(StrAux, 0, StrAux.ToUpper().IndexOf("="))).Trim();
                                             else
-                                                StrAux2 = (Copy(StrAux, StrAux.ToUpper().IndexOf("=") + 1, StrAux.Length)).Trim();
+                                                colunaJuncao = (Copy(StrAux, StrAux.ToUpper().IndexOf("=") + 1, StrAux.Length)).Trim();
 
-                                            if (StrAux2.IndexOf(".") > -1)
-                                                StrAux = StrAux.ReplaceFirstInfra(StrAux2, "T" + iVezOn.ToString() + Copy(StrAux2, StrAux2.IndexOf("."), StrAux2.Length));
+                                            if (colunaJuncao.IndexOf(".") > -1)
+                                                StrAux = StrAux.ReplaceFirstInfra(colunaJuncao, "T" + iVezOn.ToString() + Copy(colunaJuncao, colunaJuncao.IndexOf("."), colunaJuncao.Length));
                                             else
                                             {
-                                                if (StrAux.IndexOf("=" + StrAux2) > -1)
-                                                    StrAux = StrAux.ReplaceFirstInfra("=" + StrAux2, "=T" + iVezOn.ToString() + "." + StrAux2);
+                                                if (StrAux.IndexOf("=" + colunaJuncao) > -1)
+                                                    StrAux = StrAux.ReplaceFirstInfra("=" + colunaJuncao, "=T" + iVezOn.ToString() + "." + colunaJuncao);
                                                 else
-                                                    StrAux = StrAux.ReplaceFirstInfra(" " + StrAux2, " T" + iVezOn.ToString() + "." + StrAux2);
+                                                    StrAux = StrAux.ReplaceFirstInfra(" " + colunaJuncao, " T" + iVezOn.ToString() + "." + colunaJuncao);
                                             }
                                             if (condicaoJuncao == "")
                                                 condicaoJuncao = StrAux;
@@ -550,17 +550,17 @@ namespace MelveLin.Infra.Utils
                                                 condicaoJuncao = condicaoJuncao + " and " + StrAux;
 
                                             if (Texto.ToUpper().IndexOf("DISTINCT") < 13 && Texto.ToUpper().IndexOf("DISTINCT") != -1)
-                                                Texto = "select distinct " + StrAux2 + "," + Copy(Texto, Texto.ToUpper().IndexOf("DISTINCT") + 8, Texto.Length);
+                                                Texto = "select distinct " + colunaJuncao + "," + Copy(Texto, Texto.ToUpper().IndexOf("DISTINCT") + 8, Texto.Length);
                                             else
-                                                Texto = "select " + StrAux2 + "," + Copy(Texto, 7, Texto.Length);
+                                                Texto = "select " + colunaJuncao + "," + Copy(Texto, 7, Texto.Length);
 
                                             if ((" " + selecionado.ToUpper()).IndexOf(" MAX") > -1 || (" " + selecionado.ToUpper()).IndexOf(" MIN") > -1 || (" " + selecionado.ToUpper()).IndexOf(" SUM") > -1 || (" " + selecionado.ToUpper()).IndexOf(" AVG") > -1 || (" " + selecionado.ToUpper()).IndexOf(" COUNT") > -1 || (" " + selecionado.ToUpper()).IndexOf("(MAX") > -1 || (" " + selecionado.ToUpper()).IndexOf("(MIN") > -1 || (" " + selecionado.ToUpper()).IndexOf("(SUM") > -1 || (" " + selecionado.ToUpper()).IndexOf("(AVG") > -1 || (" " + selecionado.ToUpper()).IndexOf("(COUNT") > -1 ||
                                                 (" " + selecionado.ToUpper()).IndexOf(" SUBSTITUIMA") > -1 || (" " + selecionado.ToUpper()).IndexOf(" SUBSTITUIMI") > -1 || (" " + selecionado.ToUpper()).IndexOf(" SUBSTITUISU") > -1 || (" " + selecionado.ToUpper()).IndexOf(" SUBSTITUIAV") > -1 || (" " + selecionado.ToUpper()).IndexOf(" SUBSTITUICO") > -1 || (" " + selecionado.ToUpper()).IndexOf("(SUBSTITUIMA") > -1 || (" " + selecionado.ToUpper()).IndexOf("(SUBSTITUIMI") > -1 || (" " + selecionado.ToUpper()).IndexOf("(SUBSTITUISU") > -1 || (" " + selecionado.ToUpper()).IndexOf("(SUBSTITUIAV") > -1 || (" " + selecionado.ToUpper()).IndexOf("(SUBSTITUICO") > -1)
                                             {
                                                 if (Texto.ToUpper().IndexOf("GROUP") > -1 && Texto.ToUpper().IndexOf("BY") > -1)
-                                                    Texto = Texto + ", " + StrAux2;
+                                                    Texto = Texto + ", " + colunaJuncao;
                                                 else
-                                                    Texto = Texto.Trim() + " Group by " + StrAux2;
+                                                    Texto = Texto.Trim() + " Group by " + colunaJuncao;
                                             }
                                         }
                                         tabela = Copy(tabela, tabela.ToUpper().IndexOf("AND ") + 3, tabela.Length).Trim() + " ";
@@ -577,18 +577,18 @@ namespace MelveLin.Infra.Utils
                                         {
                                             Texto = Texto.ReplaceFirstInfra(StrAux, " ");
                                             if (StrAux.IndexOf(strAgregadoEncontrado + ".") > StrAux.IndexOf("="))
-                                                StrAux2 = (Copy(StrAux, 0, StrAux.ToUpper().IndexOf("="))).Trim();
+                                                colunaJuncao = (Copy(StrAux, 0, StrAux.ToUpper().IndexOf("="))).Trim();
                                             else
-                                                StrAux2 = (Copy(StrAux, StrAux.ToUpper().IndexOf("=") + 1, StrAux.Length)).Trim();
+                                                colunaJuncao = (Copy(StrAux, StrAux.ToUpper().IndexOf("=") + 1, StrAux.Length)).Trim();
 
-                                            if (StrAux2.IndexOf(".") > -1)
-                                                StrAux = StrAux.ReplaceFirstInfra(StrAux2, "T" + iVezOn.ToString() + Copy(StrAux2, StrAux2.IndexOf("."), StrAux2.Length));
+                                            if (colunaJuncao.IndexOf(".") > -1)
+                                                StrAux = StrAux.ReplaceFirstInfra(colunaJuncao, "T" + iVezOn.ToString() + Copy(colunaJuncao, colunaJuncao.IndexOf("."), colunaJuncao.Length));
                                             else
                                             {
-                                                if (StrAux.IndexOf("=" + StrAux2) > 0)
-                                                    StrAux = StrAux.ReplaceFirstInfra("=" + StrAux2, "=T" + iVezOn.ToString() + "." + StrAux2);
+                                                if (StrAux.IndexOf("=" + colunaJuncao) > 0)
+                                                    StrAux = StrAux.ReplaceFirstInfra("=" + colunaJuncao, "=T" + iVezOn.ToString() + "." + colunaJuncao);
                                                 else
-                                                    StrAux = StrAux.ReplaceFirstInfra(" " + StrAux2, " T" + iVezOn.ToString() + "." + StrAux2);
+                                                    StrAux = StrAux.ReplaceFirstInfra(" " + colunaJuncao, " T" + iVezOn.ToString() + "." + colunaJuncao);
                                             }
                                             if (condicaoJuncao == "")
                                                 condicaoJuncao = StrAux;
@@ -596,17 +596,17 @@ namespace MelveLin.Infra.Utils
                                                 condicaoJuncao = condicaoJuncao + " and " + StrAux;
 
                                             if (Texto.ToUpper().IndexOf("DISTINCT") < 13 && Texto.ToUpper().IndexOf("DISTINCT") != -1)
-                                                Texto = "select distinct " + StrAux2 + "," + Copy(Texto, Texto.ToUpper().IndexOf("DISTINCT") + 8, Texto.Length);
+                                                Texto = "select distinct " + colunaJuncao + "," + Copy(Texto, Texto.ToUpper().IndexOf("DISTINCT") + 8, Texto.Length);
                                             else
-                                                Texto = "select " + StrAux2 + ", " + Copy(Texto, 7, Texto.Length);
+                                                Texto = "select " + colunaJuncao + ", " + Copy(Texto, 7, Texto.Length);
 
                                             if ((" " + selecionado.ToUpper()).IndexOf(" MAX") > -1 || (" " + selecionado.ToUpper()).IndexOf(" MIN") > -1 || (" " + selecionado.ToUpper()).IndexOf(" SUM") > -1 || (" " + selecionado.ToUpper()).IndexOf(" AVG") > -1 || (" " + selecionado.ToUpper()).IndexOf(" COUNT") > -1 || (" " + selecionado.ToUpper()).IndexOf("(MAX") > -1 || (" " + selecionado.ToUpper()).IndexOf("(MIN") > -1 || (" " + selecionado.ToUpper()).IndexOf("(SUM") > -1 || (" " + selecionado.ToUpper()).IndexOf("(AVG") > -1 || (" " + selecionado.ToUpper()).IndexOf("(COUNT") > -1 ||
                                                 (" " + selecionado.ToUpper()).IndexOf(" SUBSTITUIMA") > -1 || (" " + selecionado.ToUpper()).IndexOf(" SUBSTITUIMI") > -1 || (" " + selecionado.ToUpper()).IndexOf(" SUBSTITUISU") > -1 || (" " + selecionado.ToUpper()).IndexOf(" SUBSTITUIAV") > -1 || (" " + selecionado.ToUpper()).IndexOf(" SUBSTITUICO") > -1 || (" " + selecionado.ToUpper()).IndexOf("(SUBSTITUIMA") > -1 || (" " + selecionado.ToUpper()).IndexOf("(SUBSTITUIMI") > -1 || (" " + selecionado.ToUpper()).IndexOf("(SUBSTITUISU") > -1 || (" " + selecionado.ToUpper()).IndexOf("(SUBSTITUIAV") > -1 || (" " + selecionado.ToUpper()).IndexOf("(SUBSTITUICO") > -1)
                                             {
                                                 if (Texto.ToUpper().IndexOf("GROUP") > -1 && Texto.ToUpper().IndexOf("BY") > -1)
-                                                    Texto = Texto + ", " + StrAux2;
+                                                    Texto = Texto + ", " + colunaJuncao;
                                                 else
-                                                    Texto = Texto.Trim() + " Group by " + StrAux2;
+                                                    Texto = Texto.Trim() + " Group by " + colunaJuncao;
                                             }
                                         }
                                         tabela = "";
@@ -655,12 +655,12 @@ namespace MelveLin.Infra.Utils
 
                             pos_local = txt.ToUpper().IndexOf(" PONTO_DE_SUBSTITUICAO ");
                             txt = txt.ReplaceFirstInfra(" PONTO_DE_SUBSTITUICAO ", "T" + iVezOn.ToString() + ".VALOR");
-                            StrAux2 = Copy(txt, pos_local, txt.Length);
+                            colunaJuncao = Copy(txt, pos_local, txt.Length);
 
 
-                            if ((Copy(Copy(StrAux2, StrAux2.ToUpper().IndexOf(" " + strAgregadoEncontrado + " ") + 2 + strAgregadoEncontrado.Length, StrAux2.Length).Trim().ToUpper(), 0, 2)) == "ON")
+                            if ((Copy(Copy(colunaJuncao, colunaJuncao.ToUpper().IndexOf(" " + strAgregadoEncontrado + " ") + 2 + strAgregadoEncontrado.Length, colunaJuncao.Length).Trim().ToUpper(), 0, 2)) == "ON")
                             {
-                                tabela = Copy(StrAux2, StrAux2.ToUpper().IndexOf(" " + strAgregadoEncontrado + " ") + 2 + strAgregadoEncontrado.Length, StrAux2.Length);
+                                tabela = Copy(colunaJuncao, colunaJuncao.ToUpper().IndexOf(" " + strAgregadoEncontrado + " ") + 2 + strAgregadoEncontrado.Length, colunaJuncao.Length);
                                 StrAux = "";
                                 parenteses = 0;
                                 parentesesAbertos = 0;
@@ -675,15 +675,15 @@ namespace MelveLin.Infra.Utils
                                 }
                                 tabela = StrAux + Texto;
 
-                                StrAux2 = StrAux2.ReplaceFirstInfra(StrAux, tabela);
+                                colunaJuncao = colunaJuncao.ReplaceFirstInfra(StrAux, tabela);
                             }
                             else
                             {
-                                StrAux2 = StrAux2.ReplaceFirstInfra(" " + strAgregadoEncontrado + " ", " " + strAgregadoEncontrado + " " + Texto);
-                                StrAux2 = StrAux2.ReplaceFirstInfra(" " + strAgregadoEncontrado + "#13", " " + strAgregadoEncontrado + "#13" + Texto);
-                                StrAux2 = StrAux2.ReplaceFirstInfra(" " + strAgregadoEncontrado + ",", " " + strAgregadoEncontrado + Texto + ",");
+                                colunaJuncao = colunaJuncao.ReplaceFirstInfra(" " + strAgregadoEncontrado + " ", " " + strAgregadoEncontrado + " " + Texto);
+                                colunaJuncao = colunaJuncao.ReplaceFirstInfra(" " + strAgregadoEncontrado + "#13", " " + strAgregadoEncontrado + "#13" + Texto);
+                                colunaJuncao = colunaJuncao.ReplaceFirstInfra(" " + strAgregadoEncontrado + ",", " " + strAgregadoEncontrado + Texto + ",");
                             }
-                            txt = Copy(txt, 0, pos_local) + StrAux2;
+                            txt = Copy(txt, 0, pos_local) + colunaJuncao;
                             txt = txt.ReplaceFirstInfra(strAgregado, "SUBSTITUI" + Copy(strAgregado, 0, 2));
                             strAgregado = "";
                         }
@@ -916,12 +916,12 @@ namespace MelveLin.Infra.Utils
             return comando;
         }
 
-        public static int NumStr(string texto, Char caractere)
+        public static int NumStr(string texto, char caracter)
         {
             int quantidade = 0;
             for (int i = 0; i < texto.Length; i++)
             {
-                if (texto[i] == caractere)
+                if (texto[i] == caracter)
                     quantidade = quantidade + 1;
             }
 
