@@ -171,8 +171,8 @@ namespace MelveLin.Fabrica.VW.Modulo
             var marca = LMG.BuscaGerRevenda(item.Empresa, item.Revenda, "MARCA");
             if (marca == "VW" || marca == "MELTEBEX")
             {
-                var usaAutopart = new VwbParametroModulo().ObterCampo<char?>("AUTOPART", item.Empresa, item.Revenda);
-                if (usaAutopart.GetValueOrDefault('N') == 'S')
+                var parametroAutopart = new VwbParametroModulo().ObterCampo<char?>("AUTOPART", item.Empresa, item.Revenda);
+                if (parametroAutopart.GetValueOrDefault('N') == 'S')
                 {
                     // The lookup key uses the current date as the entry date, so it matches the
                     // record created for the item on the same day.

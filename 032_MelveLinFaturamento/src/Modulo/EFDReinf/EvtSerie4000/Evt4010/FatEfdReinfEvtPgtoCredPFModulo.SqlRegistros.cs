@@ -47,8 +47,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
 
             for (var i = 0; i < retListaBenefPen.Count; i++)
             {
-                var vlrDepen = retListaBenefPen[i].VlrDepen;
-                retListaBenefPen[i].VlrDepen = FatEfdReinfUtils.ValorPadrao(vlrDepen, "n2");
+                retListaBenefPen[i].VlrDepen = FatEfdReinfUtils.ValorPadrao(retListaBenefPen[i].VlrDepen, "n2");
             }
 
             return retListaBenefPen;
@@ -115,8 +114,7 @@ namespace MelveLin.Faturamento.Modulo.EFDReinf.EvtSerie4000.Evt4010
 
             for (var i = 0; i < retRendIsento.Count; i++)
             {
-                var vlrIsento = retRendIsento[i].VlrIsento;
-                retRendIsento[i].VlrIsento = FatEfdReinfUtils.ValorPadrao(vlrIsento, "n2");
+                retRendIsento[i].VlrIsento = FatEfdReinfUtils.ValorPadrao(retRendIsento[i].VlrIsento, "n2");
             }
 
             return retRendIsento;
