@@ -556,7 +556,7 @@ namespace MelveLin.Geral.Modulos
             return DbContext.ExecuteScalar<string>(sql, new { Empresa = empresa, Revenda = revenda }) == "S";
         }
 
-        /// Tells whether the revenda uses VEP (GER_REVENDA.UTILIZA_VEP = 'S').
+        /// <summary>Tells whether the revenda uses VEP (GER_REVENDA.UTILIZA_VEP = 'S').</summary>
         public bool UtilizaVEP(int empresa, int revenda)
         {
             var sql = "Select UTILIZA_VEP from GER_REVENDA where EMPRESA = :empresa and REVENDA = :revenda";
