@@ -113,7 +113,7 @@ namespace MelveLin.Oficina.Modulo
             //Apollo
             if (ApolloVW == true && MostrarParametrosVW == true)
             {
-                // array[1] is RadioGrupoManutencaoVW. It is true only for a VW concession.
+                // radiosGrupoManutencao[1] is RadioGrupoManutencaoVW. It is true only for a VW concession.
                 if (radiosGrupoManutencao[1])
                 {
                     if (GrupoManutencao == 1)
@@ -129,7 +129,7 @@ namespace MelveLin.Oficina.Modulo
             }
             else
             {
-                // array[0] is RadioGrupoManutencao. It is true only for an RENNOTIA or FORD concession.
+                // radiosGrupoManutencao[0] is RadioGrupoManutencao. It is true only for an RENNOTIA or FORD concession.
                 if (radiosGrupoManutencao[0])
                 {
                     switch (GrupoManutencao)
