@@ -104,11 +104,10 @@ namespace MelveLin.Oficina.Modulo
         {
             OfiCicloTabPeriodicosItensModulo ofiCicloTabPeriodicosItensModulo = new OfiCicloTabPeriodicosItensModulo(empresa, revenda);
             // 0 = garantia, 1 = normal, 2 = padrão
-            var radiosGrupoManutencao = new bool[2];
             // FormShow sets ApolloVW, MostrarParametrosVW and the radio flags on this instance,
             // not on the new one passed in. The check below depends on that side effect, so
             // FormShow must run first.
-            radiosGrupoManutencao = FormShow(ofiCicloTabPeriodicosItensModulo);
+            var radiosGrupoManutencao = FormShow(ofiCicloTabPeriodicosItensModulo);
 
             //Apollo
             if (ApolloVW == true && MostrarParametrosVW == true)
