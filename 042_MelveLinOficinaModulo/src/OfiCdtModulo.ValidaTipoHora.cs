@@ -16,9 +16,9 @@ namespace MelveLin.Oficina.Modulo
     {
         /// <summary>
         /// Closes the mechanic's open time entry at request.HoraFinal: validates the time against
-        /// the shift in horario, splits the worked time around breaks, then updates the mechanic and the
-        /// service order. Returns true on every path that does not throw; each rejection is a
-        /// BeltaroException with code 412, or 209 when a confirmation is needed.
+        /// the shift in horario, splits the worked time around breaks, then updates the mechanic
+        /// and the service order. Returns true on every path that does not throw; each rejection
+        /// is a BeltaroException with code 412, or 209 when a confirmation is needed.
         /// </summary>
         private bool ValidaTipoHoraMecanico(string tipoHora, ref EncerramentoCdtContexto contexto, ref HorarioTurnoContexto horario)
         {
