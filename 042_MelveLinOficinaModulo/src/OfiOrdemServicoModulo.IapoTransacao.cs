@@ -25,7 +25,7 @@ namespace MelveLin.Oficina.Modulo
             var resumo = new OfiOrdemServicoIapoResumoModel();
            
             #region Res. O.S.
-            string query = $@"select GR.RAZAO_SOCIAL RazaoSocial,   
+            string queryResumoOs = $@"select GR.RAZAO_SOCIAL RazaoSocial,   
                                     OPS.DTA_SOLICITACAO DtaSolicitacao,   
                                     OST.DES_SEGUIMENTO DesSeguimento,
                                     VFM.DES_FAMILIA DesFamilia,
@@ -68,7 +68,7 @@ namespace MelveLin.Oficina.Modulo
                                 and OPS.DTA_SOLICITACAO IS NOT NULL    
                               order by OPS.DTA_SOLICITACAO, OOS.NRO_OS";
 
-            var ordemServicoIapoResumoOs = DbContext.ObterLista<OfiOrdemServicoIapoResumoOsAnaliseModel>(query, request, transaction);
+            var ordemServicoIapoResumoOs = DbContext.ObterLista<OfiOrdemServicoIapoResumoOsAnaliseModel>(queryResumoOs, request, transaction);
             var resumoItems = new List<OfiOrdemServicoIapoResumoOsModel>();
 
              
