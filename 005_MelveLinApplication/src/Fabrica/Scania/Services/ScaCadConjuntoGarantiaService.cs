@@ -96,8 +96,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         
         public SelRegistro SelRegistroScaCadConjuntoGarantia(ScaCadConjuntoGarantiaService filtro)
         {
-            // Lookup grid whose key column is the numeric Id. Multi-select and preselection come
-            // from this instance's properties, not from the filter argument.
+            // Lookup grid whose key column is the numeric Id. Multi-select and preselection are
+            // read from the filter instance.
             var cnpSelRegistroScaCadConjuntoGarantia = new SelRegistro
             {
                 fChaveTipoString = false,
@@ -107,8 +107,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 fSeparadorRegistro = ",",
                 fCommandText = bdModulo.SelRegistroScaCadConjuntoGarantia(),
                 Colunas = new string[] { "Id", "Código", "Descrição Garantia", "Fabricante", "Status" },
-                fMultiplaEscolha = this.MultiplaEscolha,
-                fSelecionados = this.Selecionados,
+                fMultiplaEscolha = filtro.MultiplaEscolha,
+                fSelecionados = filtro.Selecionados,
                 LarguraColunas = new int[] { 60, 90 , 300, 350, 90 },
                 
             };
