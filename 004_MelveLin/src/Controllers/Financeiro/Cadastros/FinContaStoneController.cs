@@ -70,12 +70,12 @@ namespace MelveLin.Controllers.Financeiro.Cadastros
         {
             try
             {
-                var countif = _modulo.InsereConta( ContaStone);
-
                 if (ContaStone.CadastrarContaDDA == "S" && ContaStone.SituacaoDDA != "AUTORIZADO")
                     ContaStone.SituacaoDDA = new StoneOpenBankingModulo()
                         .GetSituacaoDDA( new StoneOpenBankingModulo().InsereSacadoEletronico(ContaStone.AccountId )
                         .Status);
+
+                var countif = _modulo.InsereConta( ContaStone);
 
                 if (countif > 0)
                 {
