@@ -60,10 +60,12 @@ namespace MelveLin.Modulos.Geral.Cadastro
                 "IDENTIFICACAO, COBRA_TAXA, EXPEDICAO, NOME_ABREV, MODALIDADE, INATIVO_CONSULTAS, SETOR," +
                 "COD_ATIVIDADE_SERVICO, CODIGO_CNAE, DES_COD_ATIVIDADE, DES_CODIGO_CNAE, NFS_COD_TRIBUTACAO_MUNICIPIO," +
                 "NFE_ENVIA_PDF, NAO_RETER_ISSQN, TIPO_TRANSACAO, COD_SERVICO_SPED, DES_SERVICO_SPED)" +
-                " values (" + empresa + "," + revenda + "," + departamento + "," + nome + "," + identificacao + "," + cobraTaxa + "," + expedicao + "," + nomeAbrev + "," + modalidade + "," + inativoConsultas + ","
-                + setor + "," + codAtividadeServico + "," + codigoCNAE + "," + desCodAtividade + "," + desCodigoCNAE + "," + NFSCodTributacaoMunicipio +
-                "," + NFEEnviaPDF + "," + naoReterISSQN + "," + tipoTransacao + "," + codServicoSPED + "," + desServicoSPED + ")";
-            MelveLin.Utils.Conexao.GetInstance().ManipulasiData(sql);
+                " values (:empresa,:revenda,:departamento,:nome,:identificacao,:cobraTaxa,:expedicao,:nomeAbrev,:modalidade,:inativoConsultas,"
+                + ":setor,:codAtividadeServico,:codigoCNAE,:desCodAtividade,:desCodigoCNAE,:NFSCodTributacaoMunicipio" +
+                ",:NFEEnviaPDF,:naoReterISSQN,:tipoTransacao,:codServicoSPED,:desServicoSPED)";
+            MelveLin.Utils.Conexao.GetInstance().GravaDefault(sql, new { empresa = Valor(empresa), revenda = Valor(revenda), departamento = Valor(departamento), nome = Valor(nome), identificacao = Valor(identificacao), cobraTaxa = Valor(cobraTaxa), expedicao = Valor(expedicao), nomeAbrev = Valor(nomeAbrev), modalidade = Valor(modalidade), inativoConsultas = Valor(inativoConsultas),
+                setor = Valor(setor), codAtividadeServico = Valor(codAtividadeServico), codigoCNAE = Valor(codigoCNAE), desCodAtividade = Valor(desCodAtividade), desCodigoCNAE = Valor(desCodigoCNAE), NFSCodTributacaoMunicipio = Valor(NFSCodTributacaoMunicipio),
+                NFEEnviaPDF = Valor(NFEEnviaPDF), naoReterISSQN = Valor(naoReterISSQN), tipoTransacao = Valor(tipoTransacao), codServicoSPED = Valor(codServicoSPED), desServicoSPED = Valor(desServicoSPED) });
         }
 
         /// <summary>
@@ -128,6 +130,18 @@ namespace MelveLin.Modulos.Geral.Cadastro
             retorno.fSelecionados = filtro.Selecionados;
 
             return retorno;
+        }
+
+        /// <summary>
+        /// The fields come as SQL text (NumberToString/CharToString: 5, 'texto' or null); this gives
+        /// back the value itself, to be sent as a parameter.
+        /// </summary>
+        private static object Valor(object campo)
+        {
+            var texto = campo?.ToString();
+            if (texto == null || texto == "null")
+                return null;
+            return texto.Length >= 2 && texto.StartsWith("'") && texto.EndsWith("'") ? texto.Substring(1, texto.Length - 2) : texto;
         }
     }
 
