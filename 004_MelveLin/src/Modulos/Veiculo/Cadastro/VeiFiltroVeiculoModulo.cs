@@ -21,11 +21,9 @@ namespace MelveLin.Modulos.Veiculo.Cadastro
             string sql;
 
             sql = "insert into VEI_FILTRO_TIPOS (EMPRESA, CODIGO, DESCRICAO) " +
-                                  "values (" + empresa.ToString() + "," +
-                                          codigo.ToString() + "," +
-                                          ((descricao) == null ? null : descricao.ToString()) + ")";
+                                  "values (:empresa,:codigo,:descricao)";
 
-            Conexao.GetInstance().ManipulasiData(sql);
+            Conexao.GetInstance().GravaDefault(sql, new { empresa, codigo, descricao = Valor(descricao) });
 
             VeiFiltroVeiculoModels filtroCadastrado = new VeiFiltroVeiculoModels
             {
@@ -41,10 +39,11 @@ namespace MelveLin.Modulos.Veiculo.Cadastro
             var sql = $"{GetSelectString()} WHERE EMPRESA = {empresa} and CODIGO = {codigoOriginal}";
             var filtroAnterior = Conexao.GetInstance().Obter<VeiFiltroVeiculoModels>(sql);
 
-            sql = "update VEI_FILTRO_TIPOS set CODIGO =" + codigo.ToString() + ", DESCRICAO =" + (descricao == null ? null : descricao.ToString()) +
-                                             " where EMPRESA =" + (empresa == null ? null : empresa.ToString()) + " and CODIGO = " + codigoOriginal.ToString();
+            sql = "update VEI_FILTRO_TIPOS set CODIGO =:codigo, DESCRICAO =:descricao" +
+                                             " where EMPRESA =:empresa and CODIGO = :codigoOriginal";
 
-            Conexao.GetInstance().ManipulasiData(sql);
+            // The values are bound in the order the statement names them.
+            Conexao.GetInstance().GravaDefault(sql, new { codigo, descricao = Valor(descricao), empresa, codigoOriginal });
 
             VeiFiltroVeiculoModels filtroCadastrado = new VeiFiltroVeiculoModels
             {
@@ -72,5 +71,17 @@ namespace MelveLin.Modulos.Veiculo.Cadastro
                             CODIGO AS Codigo,
                             DESCRICAO AS Descricao
                             FROM VEI_FILTRO_TIPOS";
+
+        /// <summary>
+        /// The description comes as SQL text (CharToString: 'texto' or null); this gives back the
+        /// value itself, to be sent as a parameter.
+        /// </summary>
+        private static object Valor(object campo)
+        {
+            var texto = campo?.ToString();
+            if (texto == null || texto == "null")
+                return null;
+            return texto.Length >= 2 && texto.StartsWith("'") && texto.EndsWith("'") ? texto.Substring(1, texto.Length - 2) : texto;
+        }
     }
 }
