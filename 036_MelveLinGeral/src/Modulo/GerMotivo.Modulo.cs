@@ -326,12 +326,14 @@ namespace MelveLin.Geral.Modulo
                                             FROM GER_MOTIVO
                                            WHERE EMPRESA = {pFiltro.Empresa}
                                              AND REVENDA = {pFiltro.Revenda}
-                                             AND TIPO_MOTIVO {(pFiltro.TipoMotivoWhere == "=" ? $" = '{pFiltro.TipoMotivo}'" : $" {pFiltro.TipoMotivoWhere} ({pFiltro.TipoMotivo}) ")}
+                                             AND TIPO_MOTIVO {(pFiltro.TipoMotivoWhere == "=" ? " = :TipoMotivo" : " in :TiposMotivo")}
                                              {(pFiltro.BuscaApenasMotivosAtivos == true ? "AND (INATIVO_CONSULTAS = 'N' and INATIVO_CONSULTAS is not null)" : "")}
                                            ORDER BY MOTIVO",
                 fIndice = 0,
                 fMultiplaEscolha = multiplaEscolha,
-                fSelecionados = pFiltro.Selecionados
+                fSelecionados = pFiltro.Selecionados,
+                // For "in", TipoMotivo is a list such as "'+', '*', '-'", sent as a list of values.
+                Parameters = new { pFiltro.TipoMotivo, TiposMotivo = (pFiltro.TipoMotivo ?? "").Split(',').Select(t => t.Trim().Trim('\'')).ToArray() }
             };
             selRegGerMotivo.execute();
             return selRegGerMotivo;
