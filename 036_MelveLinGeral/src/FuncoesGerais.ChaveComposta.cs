@@ -20,7 +20,7 @@ namespace MelveLin.Geral
         //          da lista passada em PLista.  Ex: CI.USUARIO;CI.COD_EMPRESA;CI.COD_REVENDA
         //SeparadorCampos = Separador de campos do registro passado em PLista
         //SeparadorRegistros = Separador de registros da lista passada em PLista
-        //PFormato = Passar 'S' se os valores devem ser delimitados por aspas simples
+        //PFormato = Passar 'S' se os valores devem ser delimitados por aspas simples; sem 'S', só os números inteiros vão sem aspas
         public string SQLChaveCompostaCNPUtilsV2(string PLista, string PCampos, string SeparadorCampos = ".", string SeparadorRegistros = ",", string PFormato = "")
         {
             var _lista = PLista.Replace("'", "").Split(SeparadorRegistros);
@@ -50,7 +50,9 @@ namespace MelveLin.Geral
                 foreach (var campo in _campos)
                 {
                     _retorno += y == 0 ? " ( " : " AND ";
-                    _retorno += $"{campo} = {_delimitador}{registroSeparado[y]}{_delimitador}";
+                    // Without the 'S' format only whole numbers go bare; any other value goes as quoted text.
+                    var delimitador = _delimitador == "" && !long.TryParse(registroSeparado[y], out _) ? "'" : _delimitador;
+                    _retorno += $"{campo} = {delimitador}{registroSeparado[y]}{delimitador}";
                     y++;
                 }
                 _retorno += " ) ";

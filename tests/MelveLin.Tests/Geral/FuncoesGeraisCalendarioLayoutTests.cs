@@ -102,5 +102,14 @@ namespace MelveLin.Tests.Geral
             Assert.Equal("(GOD.EMPRESA = 1 and GOD.REVENDA = 1 and GOD.DEPARTAMENTO = 5 or GOD.EMPRESA = 1 and GOD.REVENDA = 2 and GOD.DEPARTAMENTO = 6)",
                 modulo.SQLChaveCompostaCNPUtils("1.1.5,1.2.6", "GOD.EMPRESA;GOD.REVENDA;GOD.DEPARTAMENTO", ".", ",", ""));
         }
+
+        [Fact]
+        public void A_text_item_code_in_a_composite_key_goes_quoted()
+        {
+            var modulo = ContextoGravado.Modulo<FuncoesGerais>(ContextoGravado.Novo().Contexto);
+
+            Assert.Equal(" (  ( PIE.EMPRESA = 1 AND PIE.ITEM_ESTOQUE_PUB = 'AB-12' )  ) ",
+                modulo.SQLChaveCompostaCNPUtilsV2("1.AB-12", "PIE.EMPRESA;PIE.ITEM_ESTOQUE_PUB", ".", ",", "N;S"));
+        }
     }
 }
