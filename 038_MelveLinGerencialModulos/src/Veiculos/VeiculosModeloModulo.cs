@@ -125,7 +125,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
             }
             if (familiaAux != "")
             {
-                Sqlcmd += @"   and MOD.FAMILIA IN (" + familiaAux + ")";
+                Sqlcmd += @"   and MOD.FAMILIA IN (" + ConsultaGerencialUtils.PreparaIn(familiaAux) + ")";
             }
 
             if (TModeloDAux.Length < 1)
@@ -149,7 +149,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
 
             if (deptoVeic != "")
             {
-                Sqlcmd += @" and FMC.DEPARTAMENTO in (" + deptoVeic + ")";
+                Sqlcmd += @" and FMC.DEPARTAMENTO in (" + ConsultaGerencialUtils.PreparaIn(deptoVeic) + ")";
             }
 
             Sqlcmd += @" group by VEI.MODELO, MOD.DES_MODELO ";
@@ -324,7 +324,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
             }
             if (familiaAux != "")
             {
-                Sqlcmd += @"   and MOD.FAMILIA IN (" + familiaAux + ")";
+                Sqlcmd += @"   and MOD.FAMILIA IN (" + ConsultaGerencialUtils.PreparaIn(familiaAux) + ")";
             }
 
             if (imprimirpAux)
@@ -337,7 +337,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
             }
             if (deptoVeic != "")
             {
-                Sqlcmd += @" and FMC.DEPARTAMENTO in (" + deptoVeic + ")";
+                Sqlcmd += @" and FMC.DEPARTAMENTO in (" + ConsultaGerencialUtils.PreparaIn(deptoVeic) + ")";
             }
             Sqlcmd += @" group by VEI.MODELO, MOD.DES_MODELO ";
 
@@ -405,7 +405,7 @@ namespace MelveLin.Gerencial.Modulos.Veiculos
                 }
                 if (familiaAux != "")
                 {
-                    Sqlcmd += @"   and MOD.FAMILIA IN (" + familiaAux + ")";
+                    Sqlcmd += @"   and MOD.FAMILIA IN (" + ConsultaGerencialUtils.PreparaIn(familiaAux) + ")";
                 }
                 Sqlcmd += @" group by VEI.MODELO, " +
         @"         CASE VEI.TIPO_VENDA
