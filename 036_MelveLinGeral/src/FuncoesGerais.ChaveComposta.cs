@@ -67,6 +67,9 @@ namespace MelveLin.Geral
             int k, tam, l, i, j, w, m, n, o, p, q, r, Q;
             string lRetorno, aux, aux2, Lista, aux3, aux4, formato, delimitador, chaveAnterior;
 
+            // Whole numbers go bare when no quotes are asked; any other value goes as quoted text.
+            string Valor(string valor, string aspas) => aspas == "" && long.TryParse(valor, out _) ? valor : "'" + valor.Replace("'", "''") + "'";
+
             lRetorno = "";
             aux2 = "";
 
@@ -158,19 +161,19 @@ namespace MelveLin.Geral
                             {
                                 if (Q == 0)
                                 {
-                                    lRetorno = lRetorno + aux2 + " in (" + delimitador + Lista + delimitador;
+                                    lRetorno = lRetorno + aux2 + " in (" + Valor(Lista, delimitador);
                                 }
                                 else
                                 {
                                     if (Q >= 950)
                                     {
-                                        lRetorno = lRetorno + "," + delimitador + Lista + delimitador + ")";
+                                        lRetorno = lRetorno + "," + Valor(Lista, delimitador) + ")";
                                         Q = -1;
                                     }
                                     else
                                     {
 
-                                        lRetorno = lRetorno + "," + delimitador + Lista + delimitador;
+                                        lRetorno = lRetorno + "," + Valor(Lista, delimitador);
 
                                     }
                                 }
@@ -181,7 +184,7 @@ namespace MelveLin.Geral
                                 Lista = CNPUtilsInfra.Copy(Lista, r + p, i - r).Trim();
                                 if (Q == 0)
                                 {
-                                    lRetorno = lRetorno + aux2 + " = " + delimitador + aux4 + delimitador + " and ";
+                                    lRetorno = lRetorno + aux2 + " = " + Valor(aux4, delimitador) + " and ";
                                 }
                             }
                         }
@@ -189,14 +192,14 @@ namespace MelveLin.Geral
                         {
                             if (k == tam - 1)
                             {
-                                lRetorno = lRetorno + aux2 + " = " + delimitador + Lista + delimitador;
+                                lRetorno = lRetorno + aux2 + " = " + Valor(Lista, delimitador);
                             }
                             else
                             {
 
                                 Lista = CNPUtilsInfra.Copy(Lista, r + p, i - r).Trim();
 
-                                lRetorno = lRetorno + aux2 + " = " + delimitador + aux4 + delimitador + " and ";
+                                lRetorno = lRetorno + aux2 + " = " + Valor(aux4, delimitador) + " and ";
 
                             }
                         }
@@ -245,14 +248,14 @@ namespace MelveLin.Geral
 
                             if (k == tam - 1)
                             {
-                                lRetorno = lRetorno + aux2 + " = " + Lista;
+                                lRetorno = lRetorno + aux2 + " = " + Valor(Lista, "");
                             }
                             else
                             {
 
                                 Lista = CNPUtilsInfra.Copy(Lista, r + p, i - r).Trim();
 
-                                lRetorno = lRetorno + aux2 + " = " + aux4 + " and ";
+                                lRetorno = lRetorno + aux2 + " = " + Valor(aux4, "") + " and ";
 
                             }
 
