@@ -29,7 +29,7 @@ namespace MelveLin.Modulos.Veiculo.Cadastro
             {
                 empresa = Convert.ToInt32(empresa),
                 codigo = Convert.ToInt32(codigo),
-                descricao = descricao.ToString().Replace("'", "")
+                descricao = (string)Valor(descricao)
             };
             _funcoesGerais.GravaLogAlteracao(filtroCadastrado.empresa, 1, "I", "VEI_FILTRO_TIPOS", $"{empresa}-{codigo}", filtroCadastrado, filtroCadastrado);
         }
@@ -49,7 +49,7 @@ namespace MelveLin.Modulos.Veiculo.Cadastro
             {
                 empresa = Convert.ToInt32(empresa),
                 codigo = Convert.ToInt32(codigo),
-                descricao = descricao.ToString().Replace("'", "")
+                descricao = (string)Valor(descricao)
             };
 
             _funcoesGerais.GravaLogAlteracao(filtroCadastrado.empresa, 1, "A", "VEI_FILTRO_TIPOS", $"{empresa}-{codigo}", filtroAnterior, filtroCadastrado);
