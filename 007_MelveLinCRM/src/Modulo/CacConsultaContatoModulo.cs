@@ -45,7 +45,8 @@ namespace MelveLin.CRM.Modulo
             Sel.fChaveTipoString = true;
             Sel.fCampoChave = "Origem,Código,Descrição";
             Sel.fCommandText = $" SELECT ORIGEM_TRAFEGO, SUBTIPO, DES_SUBTIPO FROM CAC_SUBTIPO_TRAFEGO WHERE \n" +
-                              $"                                                     EMPRESA={pFiltro.empresa} AND ORIGEM_TRAFEGO in ({origem}) ORDER BY ORIGEM_TRAFEGO, SUBTIPO";
+                              $"                                                     EMPRESA={pFiltro.empresa} AND ORIGEM_TRAFEGO in :origem ORDER BY ORIGEM_TRAFEGO, SUBTIPO";
+            Sel.Parameters = new { origem = origem.Split(',') };
 
             Sel.Colunas = new string[] { "Origem", "Código", "Descrição" };
             Sel.fIndice = 0;
@@ -60,7 +61,8 @@ namespace MelveLin.CRM.Modulo
             Sel.fChaveTipoString = true;
             Sel.fCampoChave = "Código Revenda,Código Time,Descrição";
             Sel.fCommandText = $" Select REVENDA, TIME_VENDA, DES_TIME_VENDA from FAT_TIME_VENDA where \n" +
-                              $"                                                        EMPRESA={pFiltro.empresa} AND REVENDA IN ({revenda})";
+                              $"                                                        EMPRESA={pFiltro.empresa} AND REVENDA IN :revenda";
+            Sel.Parameters = new { revenda = revenda.Split(',') };
 
             Sel.Colunas = new string[] { "Código Revenda", "Código Time", "Descrição" };
             Sel.fIndice = 0;
@@ -91,8 +93,9 @@ namespace MelveLin.CRM.Modulo
             Sel.fCommandText = $"select USU.USUARIO, USU.NOME from GER_USUARIO USU, FAT_VENDEDOR FV, \n" +
                               $"                                                   GER_DEPARTAMENTO DEP where FV.USUARIO = USU.USUARIO and FV.EMPRESA = DEP.EMPRESA \n" +
                               $"                                                   and FV.REVENDA = DEP.REVENDA and FV.DEPARTAMENTO = DEP.DEPARTAMENTO \n" +
-                              $"                                                   and DEP.IDENTIFICACAO = 'V' and FV.EMPRESA = {pFiltro.empresa} and FV.REVENDA in ({revenda}) \n" +
+                              $"                                                   and DEP.IDENTIFICACAO = 'V' and FV.EMPRESA = {pFiltro.empresa} and FV.REVENDA in :revenda \n" +
                               $"                                                   and coalesce(USU.ATIVO,'S') = 'S' order by NOME";
+            Sel.Parameters = new { revenda = revenda.Split(',') };
 
             Sel.Colunas = new string[] { "Código", "Nome" };
             Sel.fIndice = 0;
