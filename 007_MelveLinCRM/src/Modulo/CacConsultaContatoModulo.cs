@@ -3,6 +3,7 @@ using MelveLin.Utils;
 using MelveLin.Utils.CNPComponentes;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace MelveLin.CRM.Modulo
 {
@@ -132,7 +133,7 @@ namespace MelveLin.CRM.Modulo
 
             if (model.eventos != null)
             {
-                whereEventos = $"and exists (Select EVENTO from FAT_CLIENTE_EVENTOS where EMPRESA = CAC.EMPRESA and CLIENTE = CAC.CLIENTE and EVENTO in ({model.eventos}))";
+                whereEventos = $"and exists (Select EVENTO from FAT_CLIENTE_EVENTOS where EMPRESA = CAC.EMPRESA and CLIENTE = CAC.CLIENTE and EVENTO in ({ListaSql(model.eventos)}))";
                 campoSelect = ", CLE.DESCRICAO DescricaoEvento from GER_USUARIO GUR, CAC_ORIGEM_TRAFEGO COT, FAT_CLIENTE CLI left join FAT_PESSOA_FISICA FPF on (FPF.CLIENTE = CLI.CLIENTE) , CAC_FORMA_CONTATO CFC, CAC_CONTATO CAC left join CAC_AGENDA_PESQUISA CAP on(CAP.EMPRESA = CAC.EMPRESA and CAP.REVENDA = CAC.REVENDA and CAP.AGENDA_PESQUISA = CAC.AGENDA_PESQUISA) left join FAT_CLIENTE_EVENTOS FCE on (FCE.EMPRESA = CAC.EMPRESA and FCE.REVENDA = CAC.REVENDA and FCE.CLIENTE = CAC.CLIENTE) left join CAC_LISTA_EVENTOS CLE on (CLE.EMPRESA = FCE.EMPRESA and CLE.EVENTO = FCE.EVENTO) ";
             }
             else
@@ -165,7 +166,7 @@ namespace MelveLin.CRM.Modulo
 
             if (model.usuarios != null)
             {
-                parVendedor = campoTipoFiltro + " in (" + model.usuarios + ")";
+                parVendedor = campoTipoFiltro + " in (" + ListaSql(model.usuarios) + ")";
             }
 
             if (model.semParticipacao == 'O')
@@ -213,7 +214,7 @@ namespace MelveLin.CRM.Modulo
                     origem = itens.Substring(0, itens.IndexOf("."));
                     listaSubt = itens.Substring((itens.IndexOf(".") + 1), (itens.Length - (itens.IndexOf(".") + 1)));
 
-                    orgSubtTrafego = orgSubtTrafego + " CAC.ORIGEM_TRAFEGO = " + origem + " and CAC.SUBTIPO_TRAFEGO in (" + listaSubt + ") ";
+                    orgSubtTrafego = orgSubtTrafego + " CAC.ORIGEM_TRAFEGO = " + ListaSql(origem) + " and CAC.SUBTIPO_TRAFEGO in (" + ListaSql(listaSubt) + ") ";
                     orgSubtTrafego += " OR ";
                 }
 
@@ -222,7 +223,7 @@ namespace MelveLin.CRM.Modulo
             }
             else if (model.trafego != null)
             {
-                parSubtTrafego = "and CAC.ORIGEM_TRAFEGO in(" + model.trafego + ")";
+                parSubtTrafego = "and CAC.ORIGEM_TRAFEGO in(" + ListaSql(model.trafego) + ")";
             }
 
             if (model.timeVenda != null)
@@ -234,7 +235,7 @@ namespace MelveLin.CRM.Modulo
 
                     pRevenda = timev.Substring(0, timev.IndexOf("."));
                     pTimeVenda = timev.Substring((timev.IndexOf(".") + 1), (timev.Length - (timev.IndexOf(".") + 1)));
-                    sAuxTimeVenda = sAuxTimeVenda + " (REVENDA = " + pRevenda + " and TIME_VENDA = " + pTimeVenda + ") ";
+                    sAuxTimeVenda = sAuxTimeVenda + " (REVENDA = " + ListaSql(pRevenda) + " and TIME_VENDA = " + ListaSql(pTimeVenda) + ") ";
                     sAuxTimeVenda += " OR ";
                 }
 
@@ -248,7 +249,7 @@ namespace MelveLin.CRM.Modulo
             then 'R' else null end), (case when (select count(*) from CAC_PROVIDENCIA PROV where PROV.EMPRESA = CAC.EMPRESA and PROV.REVENDA =
             CAC.REVENDA and PROV.CONTATO = CAC.CONTATO) > 0 then 'C' else 'I' end)) as SituacaoCon, CAC.TIPO_REVISAO_SERVICO as TipoRevisaoServico,
             (select ORR.DES_REVISAO_SERVICO from OFI_REVISAO_SERVICO ORR where ORR.TIPO_REVISAO_SERVICO = CAC.TIPO_REVISAO_SERVICO) as DesRevisaoServico,
-            coalesce(CAC.POSVENDA,'N') as PosVenda, CAC.CLIENTE as Cliente, cast(CAST('{model.dataAtual}' AS DATETIME) - CAC.DTA_CONTATO as numeric) 
+            coalesce(CAC.POSVENDA,'N') as PosVenda, CAC.CLIENTE as Cliente, cast(CAST({Conexao.GetInstance().ComAspasSimples(model.dataAtual)} AS DATETIME) - CAC.DTA_CONTATO as numeric) 
             QtdDias , CAC.DTA_CONTATO as DtaContato, CAC.REVENDA as Revenda, CAC.ATIVO_PASSIVO as
             AtivoPassivo, CAC.DTA_FECHAMENTO as DtaFechamento, CAC.DDD_1, CAC.TELEFONE_1 as Telefone1, CAC.DDD_2, CAC.TELEFONE_2 as Telefone2,
             CAC.DDD_3, CAC.TELEFONE_3 as Telefone3, COT.DES_ORIGEM_TRAFEGO as DesOrigemTrafego, CASE CAC.ATIVO_PASSIVO WHEN 'A' THEN 'Ativo' ELSE
@@ -287,7 +288,7 @@ namespace MelveLin.CRM.Modulo
             where GU.USUARIO = CAC.USUARIO_ENCAMINHADO_ORIGINAL) PrimeiroEncaminhamento, GUR.LOGIN, CLI.NOME as Nome,
             DAY(FPF.DTA_NASCIMENTO) DiaAniver, MONTH(FPF.DTA_NASCIMENTO) as MesAniver, cast('' as varchar(3))  Aniversariante, coalesce((select 'SIM' from FAT_CATEGORIA_CLIENTE CAT where CAT.CATEGORIA = CLI.CATEGORIA and CAT.FROTISTA = 'S'), 'NÃO') Frotista,
             case when CAC.CAMPANHA is null then 'NÃO' else 'SIM' end Campanha, case CLI.PROCON when 'S' then 'SIM' else 'NÃO' end Procon,
-            case when CAC.SITUACAO = 'F' then 'D' when coalesce(CAC.DTA_NOVO_CONTATO,CAC.DTA_CONTATO) < CAST('{model.dataAtual}' AS DATETIME) 
+            case when CAC.SITUACAO = 'F' then 'D' when coalesce(CAC.DTA_NOVO_CONTATO,CAC.DTA_CONTATO) < CAST({Conexao.GetInstance().ComAspasSimples(model.dataAtual)} AS DATETIME) 
             then 'A' else 'D' end IIStatus, (select count(*) from CAC_PROVIDENCIA PROV where PROV.EMPRESA = CAC.EMPRESA and PROV.REVENDA =
             CAC.REVENDA and PROV.CONTATO = CAC.CONTATO) Providencias, (select STT.DES_SUBTIPO from CAC_SUBTIPO_TRAFEGO STT where STT.EMPRESA =
             CAC.EMPRESA and STT.ORIGEM_TRAFEGO = CAC.ORIGEM_TRAFEGO and STT.SUBTIPO = CAC.SUBTIPO_TRAFEGO) DesSubtipo, CFC.DES_FORMA_CONTATO as
@@ -295,12 +296,21 @@ namespace MelveLin.CRM.Modulo
             end InteCliente, coalesce((SELECT min(RECLAMACAO) FROM CAC_PROVIDENCIA CCP WHERE CCP.EMPRESA = CAC.EMPRESA AND CCP.REVENDA =
             CAC.REVENDA AND CCP.CONTATO = CAC.CONTATO AND RECLAMACAO = 'S'), 'N') Reclamacao {campoSelect} where CAC.USUARIO_ENCAMINHADO = 
             GUR.USUARIO and CAC.CLIENTE = CLI.CLIENTE and CAC.EMPRESA = COT.EMPRESA and CAC.ORIGEM_TRAFEGO = COT.ORIGEM_TRAFEGO and CAC.EMPRESA = 
-            CFC.EMPRESA and CAC.FORMA_CONTATO = CFC.FORMA_CONTATO and CAC.EMPRESA = 1 and CAC.REVENDA in ({model.revenda}) {parSubtTrafego}
-            {situacao}  {parVendedor} {abertoFechado} between CAST('{model.dataAbertura}' AS DATETIME) and 
-            CAST('{model.dataFechamento}' AS DATETIME) and CAC.ORIGEM in ({listaOrigens}) {sFiltroVenda} {whereEventos}
+            CFC.EMPRESA and CAC.FORMA_CONTATO = CFC.FORMA_CONTATO and CAC.EMPRESA = 1 and CAC.REVENDA in ({ListaSql(model.revenda)}) {parSubtTrafego}
+            {situacao}  {parVendedor} {abertoFechado} between CAST({Conexao.GetInstance().ComAspasSimples(model.dataAbertura)} AS DATETIME) and 
+            CAST({Conexao.GetInstance().ComAspasSimples(model.dataFechamento)} AS DATETIME) and CAC.ORIGEM in ({ListaSql(listaOrigens)}) {sFiltroVenda} {whereEventos}
             {parTimeVenda} {parOrgTrafego} {subtPsq} order by CAC.DTA_CONTATO";
 
             return Conexao.GetInstance().ObterLista<CacConsultaContatoModel>(query, true);
+        }
+
+        /// <summary>
+        /// A list of codes sent as "1,2" or "'M', 'P'", each code as a quoted SQL literal, as Conexao
+        /// binds its values (ObterLista takes no parameters).
+        /// </summary>
+        private static string ListaSql(string valores)
+        {
+            return string.Join(", ", valores.Split(',').Select(valor => Conexao.GetInstance().ComAspasSimples(valor.Trim().Trim('\''))));
         }
     }
 }
