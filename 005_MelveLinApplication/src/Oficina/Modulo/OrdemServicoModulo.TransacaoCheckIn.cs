@@ -11,6 +11,7 @@ using MelveLin.Pecas.Modulos;
 using MelveLin.DTO.Responses.FluxoOficina.Agendamento;
 using MelveLin.Geral;
 using System.IO;
+using System.Linq;
 using MelveLin.Seguranca;
 
 namespace MelveLin.Application.Oficina.Modulo
@@ -99,6 +100,12 @@ namespace MelveLin.Application.Oficina.Modulo
 
         public byte[] BtnCheckInClickDownload(string caminhoCompleto)
         {
+            // Only files under the folders BtnCheckInClickListar reads, in some company's photo folder.
+            var caminho = string.IsNullOrEmpty(caminhoCompleto) ? "" : Path.GetFullPath(caminhoCompleto);
+            var pastas = DbContext.ObterLista<string>("SELECT DIR_FOTO_VEI FROM GER_EMPRESA WHERE DIR_FOTO_VEI IS NOT NULL");
+            if (!pastas.Exists(pasta => new[] { "CHECKINS", "CONTATO", "FICHAGERENCIAMENTO", "ORDEM_SERVICO" }
+                    .Any(subPasta => caminho.StartsWith(Path.GetFullPath(Path.Combine(pasta, subPasta)) + Path.DirectorySeparatorChar))))
+                throw new BeltaroException("Arquivo não encontrado!", null, 412);
             if(!File.Exists(caminhoCompleto)) throw new BeltaroException("Arquivo não encontrado!", null, 412);
             try
             {
