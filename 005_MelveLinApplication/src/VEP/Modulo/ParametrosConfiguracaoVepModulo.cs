@@ -5,6 +5,8 @@ using MelveLin.Geral;
 using MelveLin.Geral.Modulos.Cadastro.Usuarios;
 using MelveLin.Infra.Modulos;
 using MelveLin.Pecas.Modulos;
+using MelveLin.Utils;
+using System;
 using System.Collections.Generic;
 
 namespace MelveLin.Application.VEP.Modulo
@@ -70,7 +72,7 @@ namespace MelveLin.Application.VEP.Modulo
 
         public string GravaConfiguracoesVep(ParametrosConfiguracaoVepModel parametros)
         {
-            if (parametros.ExibeConfiguracoes)
+            if (UsuarioPodeVerificarConfiguracoes(Convert.ToInt32(ContextRequest.ContextUser())))
             {
                 GravaConfiguracoesVepNaPecParametro(parametros);
                 GravaConfiguracoesVepNaGerDefault(parametros);
