@@ -1,8 +1,12 @@
+using MelveLin.Infra;
+
 namespace MelveLin.DTO.Models.Seguranca
 {
     /// <summary>
-    /// Static holder for the credentials, keys and endpoints used to reach outside services. Each
-    /// getter returns a fixed literal, so changing a value means rebuilding and redeploying.
+    /// Static holder for the credentials, keys and endpoints used to reach outside services. The
+    /// secrets (client secrets, passwords, keys, tokens) are read from their conexao.dat tag, so
+    /// each deployment holds its own (null when the tag is missing); the other getters return a
+    /// fixed literal, so changing one of those means rebuilding and redeploying.
     /// </summary>
     public static class DadosSecretosModel
     {
@@ -145,7 +149,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<service-principal-secret>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("SERVICE_PRINCIPAL_SECRET");
             }
         }
 
