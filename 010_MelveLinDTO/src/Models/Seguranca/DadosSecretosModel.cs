@@ -22,7 +22,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<uber-client-secret>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("UBER_CLIENT_SECRET");
             }
         }
 
@@ -38,7 +38,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<equals-token-onboard>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("EQUALS_TOKEN_ONBOARD");
             }
         }
 
@@ -46,7 +46,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<datastock-password>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("DATASTOCK_PASSWORD");
             }
         }
 
@@ -54,7 +54,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<raiox-token>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("RAIOX_TOKEN");
             }
         }
 
@@ -70,7 +70,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<obvavex-client-secret>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("OBVAVEX_CLIENT_SECRET");
             }
         }
 
@@ -87,7 +87,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<barramento-senha>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("BARRAMENTO_SENHA");
             }
         }
 
@@ -95,7 +95,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<barramento-secret>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("BARRAMENTO_SECRET");
             }
         }
 
@@ -119,7 +119,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<nis-recall-password>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("NIS_RECALL_PASSWORD");
             }
         }
 
@@ -127,7 +127,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<nis-recall-hash>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("NIS_RECALL_HASH");
             }
         }
 
@@ -157,7 +157,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<draroro-recall-encryption-key>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("DRARORO_RECALL_CHAVE_CRIPTOGRAFIA");
             }
         }
 
@@ -172,14 +172,14 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<draroro-recall-password>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("DRARORO_RECALL_SENHA");
             }
         }
         public static string ChaveDRARORORecall
         {
             get
             {
-                return "<draroro-recall-key>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("DRARORO_RECALL_CHAVE");
             }
         }
 
@@ -201,14 +201,14 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<salesforce-api-key-dms>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("SALESFORCE_API_KEY_DMS");
             }
         }
         public static string SalesForceApiKeyAutoShop
         {
             get
             {
-                return "<salesforce-api-key-autoshop>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("SALESFORCE_API_KEY_AUTOSHOP");
             }
         }
 
@@ -240,7 +240,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<dms-notifica-token>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("DMS_NOTIFICA_TOKEN");
             }
         }
 
@@ -248,7 +248,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<auto-notifica-token>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("AUTO_NOTIFICA_TOKEN");
             }
         }
 
@@ -256,7 +256,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<suporte-preditivo-token>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("SUPORTE_PREDITIVO_TOKEN");
             }
         }
 
@@ -288,7 +288,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<sca-sasl-password>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("SCA_SASL_PASSWORD");
             }
         }
 
@@ -316,7 +316,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<sicom-service-password>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("SICOM_SERVICE_PASSWORD");
             }
         }
 
@@ -331,7 +331,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<email-sms-password>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("EMAIL_SMS_SENHA");
             }
         }
         public static string ServidorEmailSms
@@ -376,7 +376,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<ren-plr-api-password>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("REN_PLR_API_PASSWORD");
             }
         }
 
@@ -384,7 +384,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<auto-assistente-ia-api-key>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("AUTO_ASSISTENTE_IA_API_KEY");
             }
         }
 
@@ -408,7 +408,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<okta-private-key>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("OKTA_PRIVATE_KEY");
             }
         }
 
@@ -416,7 +416,7 @@ namespace MelveLin.DTO.Models.Seguranca
         {
             get
             {
-                return "<okta-certificate-password>";
+                return ConexaoDatModelFactory.TagConexaoDatParam("OKTA_CERTIFICADO_SENHA");
             }
         }
 
