@@ -37,7 +37,7 @@ namespace MelveLin.Pecas.Modulos
             return retorno;
         }
         /// <summary>
-        /// Posts fixed credentials to the token endpoint; a failed request surfaces as an
+        /// Posts the conexao.dat credentials to the token endpoint; a failed request surfaces as an
         /// invalid-parameters exception rather than carrying the HTTP status.
         /// </summary>
         public Token GetToken()
@@ -45,7 +45,7 @@ namespace MelveLin.Pecas.Modulos
             const string url = "/Api/Token";
             var client = new RestClient(urlWMS + url);
             var request = new RestRequest(urlWMS + url, Method.POST);
-            request.AddJsonBody(new { userWMS = "userWMS", passWMS = "passWMS" });
+            request.AddJsonBody(new { userWMS = MelveLin.Infra.ConexaoDatModelFactory.TagConexaoDatParam("USUARIO_WMS"), passWMS = MelveLin.Infra.ConexaoDatModelFactory.TagConexaoDatParam("SENHA_WMS") });
             var retorno = client.Execute(request);
             if (!retorno.IsSuccessful)
                 throw new BeltaroParametrosRequestInvalidos("Falha ao solicitar o token.");
