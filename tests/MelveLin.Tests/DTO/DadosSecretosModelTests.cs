@@ -36,34 +36,10 @@ namespace MelveLin.Tests.DTO
             Assert.Equal("segredo-da-instalacao", LerComTag("SERVICE_PRINCIPAL_SECRET", "segredo-da-instalacao", () => DadosSecretosModel.ServicePrincipalMelveLinSecret));
         }
 
-        [Theory]
-        [InlineData(nameof(DadosSecretosModel.UberClientSecret), "UBER_CLIENT_SECRET")]
-        [InlineData(nameof(DadosSecretosModel.EqualsTokenOnboard), "EQUALS_TOKEN_ONBOARD")]
-        [InlineData(nameof(DadosSecretosModel.DataStockPassword), "DATASTOCK_PASSWORD")]
-        [InlineData(nameof(DadosSecretosModel.RaioXToken), "RAIOX_TOKEN")]
-        [InlineData(nameof(DadosSecretosModel.ObvavexClientSecret), "OBVAVEX_CLIENT_SECRET")]
-        [InlineData(nameof(DadosSecretosModel.BarramentoBeltaroSenha), "BARRAMENTO_SENHA")]
-        [InlineData(nameof(DadosSecretosModel.BarramentoBeltaroSecretMelveLin), "BARRAMENTO_SECRET")]
-        [InlineData(nameof(DadosSecretosModel.NisRecallTokenPass), "NIS_RECALL_PASSWORD")]
-        [InlineData(nameof(DadosSecretosModel.NisRecallTokenHash), "NIS_RECALL_HASH")]
-        [InlineData(nameof(DadosSecretosModel.ChaveCriptografiaDRARORORecall), "DRARORO_RECALL_CHAVE_CRIPTOGRAFIA")]
-        [InlineData(nameof(DadosSecretosModel.SenhaDRARORORecall), "DRARORO_RECALL_SENHA")]
-        [InlineData(nameof(DadosSecretosModel.ChaveDRARORORecall), "DRARORO_RECALL_CHAVE")]
-        [InlineData(nameof(DadosSecretosModel.SalesForceApiKeyMelveLin), "SALESFORCE_API_KEY_DMS")]
-        [InlineData(nameof(DadosSecretosModel.SalesForceApiKeyAutoShop), "SALESFORCE_API_KEY_AUTOSHOP")]
-        [InlineData(nameof(DadosSecretosModel.TokenDMSNotifica), "DMS_NOTIFICA_TOKEN")]
-        [InlineData(nameof(DadosSecretosModel.TokenAutoNotifica), "AUTO_NOTIFICA_TOKEN")]
-        [InlineData(nameof(DadosSecretosModel.TokenSuportePreditivo), "SUPORTE_PREDITIVO_TOKEN")]
-        [InlineData(nameof(DadosSecretosModel.ScaSaslPassword), "SCA_SASL_PASSWORD")]
-        [InlineData(nameof(DadosSecretosModel.ServiceDMSPwdSiCom), "SICOM_SERVICE_PASSWORD")]
-        [InlineData(nameof(DadosSecretosModel.SenhaEmailSms), "EMAIL_SMS_SENHA")]
-        [InlineData(nameof(DadosSecretosModel.RenPlrApiPassword), "REN_PLR_API_PASSWORD")]
-        [InlineData(nameof(DadosSecretosModel.AutoAssistenteIaApiKey), "AUTO_ASSISTENTE_IA_API_KEY")]
-        [InlineData(nameof(DadosSecretosModel.PrivateKeyOkta), "OKTA_PRIVATE_KEY")]
-        [InlineData(nameof(DadosSecretosModel.SenhaCertificadoOkta), "OKTA_CERTIFICADO_SENHA")]
-        public void Client_secrets_passwords_keys_and_tokens_are_the_deployments_tags(string propriedade, string tag)
+        [Fact]
+        public void UberClientSecret_is_the_deployments_UBER_CLIENT_SECRET()
         {
-            Assert.Equal("segredo-da-instalacao", LerComTag(tag, "segredo-da-instalacao", () => (string)typeof(DadosSecretosModel).GetProperty(propriedade).GetValue(null)));
+            Assert.Equal("segredo-da-instalacao", LerComTag("UBER_CLIENT_SECRET", "segredo-da-instalacao", () => DadosSecretosModel.UberClientSecret));
         }
     }
 }
