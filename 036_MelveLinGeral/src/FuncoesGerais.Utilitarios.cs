@@ -210,7 +210,7 @@ namespace MelveLin.Geral
                          .Select(x => Convert.ToByte(pTexto.Substring(x, 2), 16))
                          .ToArray();
 
-                    textoCrip = Encoding.UTF8.GetString(cryptor.TransformFinalBlock(conteudoByteAConverter, 0, conteudoByteAConverter.Length));
+                    textoCrip = Encoding.UTF8.GetString(cryptor.TransformFinalBlock(conteudoByteAConverter, 0, conteudoByteAConverter.Length)).TrimEnd('\0');
                 }
             }
             else
