@@ -66,6 +66,18 @@ namespace MelveLin.Utils.Geral
         }
 
         /// <summary>
+        /// The value that NumberToString or CharToString wrote as SQL text (5, 'texto' or null), to be
+        /// sent as a parameter.
+        /// </summary>
+        public static object StringToValue(object campo)
+        {
+            var texto = campo?.ToString();
+            if (texto == null || texto == "null")
+                return null;
+            return texto.Length >= 2 && texto.StartsWith("'") && texto.EndsWith("'") ? texto.Substring(1, texto.Length - 2) : texto;
+        }
+
+        /// <summary>
         /// Only DBNull maps to null. A plain null argument reaches ToString and throws.
         /// addQuotes wraps the text in single quotes, as CharToString does.
         /// </summary>

@@ -4,6 +4,7 @@ using System.Linq;
 using MelveLin.Utils.CNPComponentes;
 using MelveLin.Geral;
 using MelveLin.Utils;
+using MelveLin.Utils.Geral;
 
 namespace MelveLin.Modulos.Geral.Cadastro
 {
@@ -63,9 +64,9 @@ namespace MelveLin.Modulos.Geral.Cadastro
                 " values (:empresa,:revenda,:departamento,:nome,:identificacao,:cobraTaxa,:expedicao,:nomeAbrev,:modalidade,:inativoConsultas,"
                 + ":setor,:codAtividadeServico,:codigoCNAE,:desCodAtividade,:desCodigoCNAE,:NFSCodTributacaoMunicipio" +
                 ",:NFEEnviaPDF,:naoReterISSQN,:tipoTransacao,:codServicoSPED,:desServicoSPED)";
-            MelveLin.Utils.Conexao.GetInstance().GravaDefault(sql, new { empresa = Valor(empresa), revenda = Valor(revenda), departamento = Valor(departamento), nome = Valor(nome), identificacao = Valor(identificacao), cobraTaxa = Valor(cobraTaxa), expedicao = Valor(expedicao), nomeAbrev = Valor(nomeAbrev), modalidade = Valor(modalidade), inativoConsultas = Valor(inativoConsultas),
-                setor = Valor(setor), codAtividadeServico = Valor(codAtividadeServico), codigoCNAE = Valor(codigoCNAE), desCodAtividade = Valor(desCodAtividade), desCodigoCNAE = Valor(desCodigoCNAE), NFSCodTributacaoMunicipio = Valor(NFSCodTributacaoMunicipio),
-                NFEEnviaPDF = Valor(NFEEnviaPDF), naoReterISSQN = Valor(naoReterISSQN), tipoTransacao = Valor(tipoTransacao), codServicoSPED = Valor(codServicoSPED), desServicoSPED = Valor(desServicoSPED) });
+            MelveLin.Utils.Conexao.GetInstance().GravaDefault(sql, new { empresa = GeralUtils.StringToValue(empresa), revenda = GeralUtils.StringToValue(revenda), departamento = GeralUtils.StringToValue(departamento), nome = GeralUtils.StringToValue(nome), identificacao = GeralUtils.StringToValue(identificacao), cobraTaxa = GeralUtils.StringToValue(cobraTaxa), expedicao = GeralUtils.StringToValue(expedicao), nomeAbrev = GeralUtils.StringToValue(nomeAbrev), modalidade = GeralUtils.StringToValue(modalidade), inativoConsultas = GeralUtils.StringToValue(inativoConsultas),
+                setor = GeralUtils.StringToValue(setor), codAtividadeServico = GeralUtils.StringToValue(codAtividadeServico), codigoCNAE = GeralUtils.StringToValue(codigoCNAE), desCodAtividade = GeralUtils.StringToValue(desCodAtividade), desCodigoCNAE = GeralUtils.StringToValue(desCodigoCNAE), NFSCodTributacaoMunicipio = GeralUtils.StringToValue(NFSCodTributacaoMunicipio),
+                NFEEnviaPDF = GeralUtils.StringToValue(NFEEnviaPDF), naoReterISSQN = GeralUtils.StringToValue(naoReterISSQN), tipoTransacao = GeralUtils.StringToValue(tipoTransacao), codServicoSPED = GeralUtils.StringToValue(codServicoSPED), desServicoSPED = GeralUtils.StringToValue(desServicoSPED) });
         }
 
         /// <summary>
@@ -96,7 +97,7 @@ namespace MelveLin.Modulos.Geral.Cadastro
         {
             string sql = "update GER_DEPARTAMENTO set NOME =:nome,IDENTIFICACAO =:identificacao,COBRA_TAXA =:cobraTaxa,EXPEDICAO =:expedicao,NOME_ABREV =:nomeAbrev,MODALIDADE =:modalidade,INATIVO_CONSULTAS =:inativoConsultas,SETOR =:setor,COD_ATIVIDADE_SERVICO =:codAtividadeServico,CODIGO_CNAE =:codigoCNAE,DES_COD_ATIVIDADE =:desCodAtividade,DES_CODIGO_CNAE =:desCodigoCNAE,NFS_COD_TRIBUTACAO_MUNICIPIO =:NFSCodTributacaoMunicipio,NFE_ENVIA_PDF =:NFEEnviaPDF,NAO_RETER_ISSQN =:naoReterISSQN,TIPO_TRANSACAO =:tipoTransacao,COD_SERVICO_SPED =:codServicoSPED,DES_SERVICO_SPED =:desServicoSPED where EMPRESA =:empresa and REVENDA =:revenda and DEPARTAMENTO =:departamento";
             // The values are bound in the order the statement names them.
-            MelveLin.Utils.Conexao.GetInstance().GravaDefault(sql, new { nome = Valor(nome), identificacao = Valor(identificacao), cobraTaxa = Valor(cobraTaxa), expedicao = Valor(expedicao), nomeAbrev = Valor(nomeAbrev), modalidade = Valor(modalidade), inativoConsultas = Valor(inativoConsultas), setor = Valor(setor), codAtividadeServico = Valor(codAtividadeServico), codigoCNAE = Valor(codigoCNAE), desCodAtividade = Valor(desCodAtividade), desCodigoCNAE = Valor(desCodigoCNAE), NFSCodTributacaoMunicipio = Valor(NFSCodTributacaoMunicipio), NFEEnviaPDF = Valor(NFEEnviaPDF), naoReterISSQN = Valor(naoReterISSQN), tipoTransacao = Valor(tipoTransacao), codServicoSPED = Valor(codServicoSPED), desServicoSPED = Valor(desServicoSPED), empresa = Valor(empresa), revenda = Valor(revenda), departamento = Valor(departamento) });
+            MelveLin.Utils.Conexao.GetInstance().GravaDefault(sql, new { nome = GeralUtils.StringToValue(nome), identificacao = GeralUtils.StringToValue(identificacao), cobraTaxa = GeralUtils.StringToValue(cobraTaxa), expedicao = GeralUtils.StringToValue(expedicao), nomeAbrev = GeralUtils.StringToValue(nomeAbrev), modalidade = GeralUtils.StringToValue(modalidade), inativoConsultas = GeralUtils.StringToValue(inativoConsultas), setor = GeralUtils.StringToValue(setor), codAtividadeServico = GeralUtils.StringToValue(codAtividadeServico), codigoCNAE = GeralUtils.StringToValue(codigoCNAE), desCodAtividade = GeralUtils.StringToValue(desCodAtividade), desCodigoCNAE = GeralUtils.StringToValue(desCodigoCNAE), NFSCodTributacaoMunicipio = GeralUtils.StringToValue(NFSCodTributacaoMunicipio), NFEEnviaPDF = GeralUtils.StringToValue(NFEEnviaPDF), naoReterISSQN = GeralUtils.StringToValue(naoReterISSQN), tipoTransacao = GeralUtils.StringToValue(tipoTransacao), codServicoSPED = GeralUtils.StringToValue(codServicoSPED), desServicoSPED = GeralUtils.StringToValue(desServicoSPED), empresa = GeralUtils.StringToValue(empresa), revenda = GeralUtils.StringToValue(revenda), departamento = GeralUtils.StringToValue(departamento) });
         }
 
         /// <summary>
@@ -131,18 +132,6 @@ namespace MelveLin.Modulos.Geral.Cadastro
             retorno.fSelecionados = filtro.Selecionados;
 
             return retorno;
-        }
-
-        /// <summary>
-        /// The fields come as SQL text (NumberToString/CharToString: 5, 'texto' or null); this gives
-        /// back the value itself, to be sent as a parameter.
-        /// </summary>
-        private static object Valor(object campo)
-        {
-            var texto = campo?.ToString();
-            if (texto == null || texto == "null")
-                return null;
-            return texto.Length >= 2 && texto.StartsWith("'") && texto.EndsWith("'") ? texto.Substring(1, texto.Length - 2) : texto;
         }
     }
 

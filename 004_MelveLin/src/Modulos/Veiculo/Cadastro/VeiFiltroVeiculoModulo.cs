@@ -1,6 +1,7 @@
 using MelveLin.DTO.Models.Veiculo.Cadastro;
 using MelveLin.Geral;
 using MelveLin.Utils;
+using MelveLin.Utils.Geral;
 using System.Data;
 
 namespace MelveLin.Modulos.Veiculo.Cadastro
@@ -23,13 +24,13 @@ namespace MelveLin.Modulos.Veiculo.Cadastro
             sql = "insert into VEI_FILTRO_TIPOS (EMPRESA, CODIGO, DESCRICAO) " +
                                   "values (:empresa,:codigo,:descricao)";
 
-            Conexao.GetInstance().GravaDefault(sql, new { empresa, codigo, descricao = Valor(descricao) });
+            Conexao.GetInstance().GravaDefault(sql, new { empresa, codigo, descricao = GeralUtils.StringToValue(descricao) });
 
             VeiFiltroVeiculoModels filtroCadastrado = new VeiFiltroVeiculoModels
             {
                 empresa = Convert.ToInt32(empresa),
                 codigo = Convert.ToInt32(codigo),
-                descricao = (string)Valor(descricao)
+                descricao = (string)GeralUtils.StringToValue(descricao)
             };
             _funcoesGerais.GravaLogAlteracao(filtroCadastrado.empresa, 1, "I", "VEI_FILTRO_TIPOS", $"{empresa}-{codigo}", filtroCadastrado, filtroCadastrado);
         }
@@ -43,13 +44,13 @@ namespace MelveLin.Modulos.Veiculo.Cadastro
                                              " where EMPRESA =:empresa and CODIGO = :codigoOriginal";
 
             // The values are bound in the order the statement names them.
-            Conexao.GetInstance().GravaDefault(sql, new { codigo, descricao = Valor(descricao), empresa, codigoOriginal });
+            Conexao.GetInstance().GravaDefault(sql, new { codigo, descricao = GeralUtils.StringToValue(descricao), empresa, codigoOriginal });
 
             VeiFiltroVeiculoModels filtroCadastrado = new VeiFiltroVeiculoModels
             {
                 empresa = Convert.ToInt32(empresa),
                 codigo = Convert.ToInt32(codigo),
-                descricao = (string)Valor(descricao)
+                descricao = (string)GeralUtils.StringToValue(descricao)
             };
 
             _funcoesGerais.GravaLogAlteracao(filtroCadastrado.empresa, 1, "A", "VEI_FILTRO_TIPOS", $"{empresa}-{codigo}", filtroAnterior, filtroCadastrado);
@@ -71,17 +72,5 @@ namespace MelveLin.Modulos.Veiculo.Cadastro
                             CODIGO AS Codigo,
                             DESCRICAO AS Descricao
                             FROM VEI_FILTRO_TIPOS";
-
-        /// <summary>
-        /// The description comes as SQL text (CharToString: 'texto' or null); this gives back the
-        /// value itself, to be sent as a parameter.
-        /// </summary>
-        private static object Valor(object campo)
-        {
-            var texto = campo?.ToString();
-            if (texto == null || texto == "null")
-                return null;
-            return texto.Length >= 2 && texto.StartsWith("'") && texto.EndsWith("'") ? texto.Substring(1, texto.Length - 2) : texto;
-        }
     }
 }
