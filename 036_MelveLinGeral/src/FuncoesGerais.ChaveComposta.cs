@@ -50,9 +50,7 @@ namespace MelveLin.Geral
                 foreach (var campo in _campos)
                 {
                     _retorno += y == 0 ? " ( " : " AND ";
-                    // Without the 'S' format only whole numbers go bare; any other value goes as quoted text.
-                    var delimitador = _delimitador == "" && !long.TryParse(registroSeparado[y], out _) ? "'" : _delimitador;
-                    _retorno += $"{campo} = {delimitador}{registroSeparado[y]}{delimitador}";
+                    _retorno += $"{campo} = {ValorChaveComposta(registroSeparado[y], _delimitador)}";
                     y++;
                 }
                 _retorno += " ) ";
@@ -61,14 +59,14 @@ namespace MelveLin.Geral
             _retorno += " ) ";
             return _retorno;
         }
+        // Whole numbers go bare when no quotes are asked; any other value goes as quoted text.
+        private static string ValorChaveComposta(string valor, string aspas) => aspas == "" && long.TryParse(valor, out _) ? valor : "'" + valor.Replace("'", "''") + "'";
+
         public string SQLChaveCompostaCNPUtils(string PLista, string PCampos, string SeparadorCampos = ".", string SeparadorRegistros = ",", string PFormato = "")
         {
 
             int k, tam, l, i, j, w, m, n, o, p, q, r, Q;
             string lRetorno, aux, aux2, Lista, aux3, aux4, formato, delimitador, chaveAnterior;
-
-            // Whole numbers go bare when no quotes are asked; any other value goes as quoted text.
-            string Valor(string valor, string aspas) => aspas == "" && long.TryParse(valor, out _) ? valor : "'" + valor.Replace("'", "''") + "'";
 
             lRetorno = "";
             aux2 = "";
@@ -161,19 +159,19 @@ namespace MelveLin.Geral
                             {
                                 if (Q == 0)
                                 {
-                                    lRetorno = lRetorno + aux2 + " in (" + Valor(Lista, delimitador);
+                                    lRetorno = lRetorno + aux2 + " in (" + ValorChaveComposta(Lista, delimitador);
                                 }
                                 else
                                 {
                                     if (Q >= 950)
                                     {
-                                        lRetorno = lRetorno + "," + Valor(Lista, delimitador) + ")";
+                                        lRetorno = lRetorno + "," + ValorChaveComposta(Lista, delimitador) + ")";
                                         Q = -1;
                                     }
                                     else
                                     {
 
-                                        lRetorno = lRetorno + "," + Valor(Lista, delimitador);
+                                        lRetorno = lRetorno + "," + ValorChaveComposta(Lista, delimitador);
 
                                     }
                                 }
@@ -184,7 +182,7 @@ namespace MelveLin.Geral
                                 Lista = CNPUtilsInfra.Copy(Lista, r + p, i - r).Trim();
                                 if (Q == 0)
                                 {
-                                    lRetorno = lRetorno + aux2 + " = " + Valor(aux4, delimitador) + " and ";
+                                    lRetorno = lRetorno + aux2 + " = " + ValorChaveComposta(aux4, delimitador) + " and ";
                                 }
                             }
                         }
@@ -192,14 +190,14 @@ namespace MelveLin.Geral
                         {
                             if (k == tam - 1)
                             {
-                                lRetorno = lRetorno + aux2 + " = " + Valor(Lista, delimitador);
+                                lRetorno = lRetorno + aux2 + " = " + ValorChaveComposta(Lista, delimitador);
                             }
                             else
                             {
 
                                 Lista = CNPUtilsInfra.Copy(Lista, r + p, i - r).Trim();
 
-                                lRetorno = lRetorno + aux2 + " = " + Valor(aux4, delimitador) + " and ";
+                                lRetorno = lRetorno + aux2 + " = " + ValorChaveComposta(aux4, delimitador) + " and ";
 
                             }
                         }
@@ -248,14 +246,14 @@ namespace MelveLin.Geral
 
                             if (k == tam - 1)
                             {
-                                lRetorno = lRetorno + aux2 + " = " + Valor(Lista, "");
+                                lRetorno = lRetorno + aux2 + " = " + ValorChaveComposta(Lista, "");
                             }
                             else
                             {
 
                                 Lista = CNPUtilsInfra.Copy(Lista, r + p, i - r).Trim();
 
-                                lRetorno = lRetorno + aux2 + " = " + Valor(aux4, "") + " and ";
+                                lRetorno = lRetorno + aux2 + " = " + ValorChaveComposta(aux4, "") + " and ";
 
                             }
 
