@@ -4,6 +4,7 @@ using MelveLin.Infra.Utils;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -18,6 +19,8 @@ namespace MelveLin.Infra
             return ConfiguracoesAplicacaoModulo.ObterDiretorioRaizConfiguracoes();
         }
 
+        // One load at a time: requests and services that start together read the same dictionary.
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private static bool CarregouConexaoDat()
         {
             if (dicionarioValores != null && dicionarioValores.Count > 0)
