@@ -76,7 +76,7 @@ namespace MelveLin.Controllers.Geral.Cadastro
         [HttpPut]
         public void PutManutencaoImpressora([FromBody] ManutencaoImpressoraModels manutencaoImpressoraModels)
         {
-            impressora.PostImpressora(manutencaoImpressoraModels.empresa,
+            impressora.PutImpressora(manutencaoImpressoraModels.empresa,
                                       manutencaoImpressoraModels.revenda,
                                       manutencaoImpressoraModels.impressora,
                                       manutencaoImpressoraModels.descricaoImpressora,
