@@ -94,7 +94,7 @@ namespace MelveLin.Controllers.Geral.Cadastro
         {
             try
             {
-                impressora.DeleteImpressora(empresa, revenda, impressoraid);
+                impressora.DeleteImpressora(impressoraid, empresa, revenda);
                 return Ok();
             }
             catch (Exception ex)
