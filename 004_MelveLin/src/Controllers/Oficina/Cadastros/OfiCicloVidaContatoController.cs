@@ -186,28 +186,25 @@ namespace MelveLin.Controllers.Oficina.Cadastros
         {
             try
             {
-                // The contact is cancelled first, and its open visit is cancelled only if at least
-                // one row was affected. A cancel that matches nothing therefore never touches a
-                // visit.
+                // A contact with no linked Contato has no visit to close, so only the contact
+                // row is cancelled. Once Contato is present, Empresa and Revenda must also be
+                // set: calling .Value on a null one throws InvalidOperationException, and the
+                // catch below turns that into an error response.
+                if (registro.Contato.HasValue)
+                {
+                    // The open visit is cancelled before the contact and is not in the same call.
+                    // If it throws, the contact is left as it was while the client receives an
+                    // error status, so a retry runs both again.
+                    modulo.CancelarAtendimento(new CancelarAtendimentoRequest
+                    {
+                        Contato = registro.Contato.Value,
+                        Empresa = registro.Empresa.Value,
+                        Revenda = registro.Revenda.Value
+                    });
+                }
+
                 if (modulo.CancelarContato(registro) > 0)
                 {
-                    // A contact with no linked Contato has no visit to close, so only the contact
-                    // row is cancelled. Once Contato is present, Empresa and Revenda must also be
-                    // set: calling .Value on a null one throws InvalidOperationException, and the
-                    // catch below turns that into an error response.
-                    if (registro.Contato.HasValue)
-                    {
-                        // This runs after the contact cancel above and is not in the same call. If
-                        // it throws, the contact stays cancelled while the client receives an
-                        // error status, so a retry may hit "Nenhum registro foi cancelado".
-                        modulo.CancelarAtendimento(new CancelarAtendimentoRequest
-                        {
-                            Contato = registro.Contato.Value,
-                            Empresa = registro.Empresa.Value,
-                            Revenda = registro.Revenda.Value
-                        });
-                    }
-
                     // The plain string converts implicitly to ActionResult<string> and is sent
                     // with status 200. The success and the no-op message share that status and
                     // differ only in their text.
