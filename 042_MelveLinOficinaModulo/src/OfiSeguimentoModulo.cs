@@ -4,6 +4,7 @@ using MelveLin.Geral;
 using MelveLin.Infra.Modulos;
 using MelveLin.Utils.CNPComponentes;
 using System.Collections.Generic;
+using System.Data;
 
 namespace MelveLin.Oficina.Modulo
 {
@@ -62,7 +63,7 @@ namespace MelveLin.Oficina.Modulo
         /// With tipoFrota null every fleet type link of the segment is deleted; with a value only
         /// that one pair.
         /// </summary>
-        public void DeleteOfiSeguimentoTipoFrota(int seguimento, int? tipoFrota)
+        public void DeleteOfiSeguimentoTipoFrota(int seguimento, int? tipoFrota, IDbTransaction transaction = null)
         {
             // When many links are deleted, only one of them can be held here as the logged old
             // state.
@@ -70,12 +71,12 @@ namespace MelveLin.Oficina.Modulo
                                                                                      TIPO_FROTA as TipoFrota
                                                                                 from OFI_SEGUIMENTO_TIPO_FROTA
                                                                                where SEGUIMENTO = {seguimento}
-                                                                                     {(tipoFrota != null ? $" and TIPO_FROTA = {tipoFrota}" : "")}");
+                                                                                     {(tipoFrota != null ? $" and TIPO_FROTA = {tipoFrota}" : "")}", null, transaction);
 
             var query = $@"delete from OFI_SEGUIMENTO_TIPO_FROTA
                                 where SEGUIMENTO = {seguimento}
                                       {(tipoFrota != null ? $" and TIPO_FROTA = {tipoFrota}" : "")}";
-            DbContext.Execute(query);
+            DbContext.Execute(query, null, transaction);
             // The log key follows the same filter: "3" for all links of segment 3, "3-7" for a
             // single pair.
             _funcoesGerais.GravaLogAlteracao(empresa: 1, revenda: 1, tipoAlteracao: "E", tabela: "OFI_SEGUIMENTO_TIPO_FROTA", chave: $"{seguimento}{(tipoFrota != null ? "-" + tipoFrota : "")}", objAnterior: modelAntigo, objAtual: modelAntigo);
@@ -114,11 +115,11 @@ namespace MelveLin.Oficina.Modulo
 
         }
 
-        public void DeleteOfiSeguimento(int seguimento)
+        public void DeleteOfiSeguimento(int seguimento, IDbTransaction transaction = null)
         {
-            var modelAntigo = DbContext.Obter<OfiSeguimentoModel>(GetSelectString() + $" where SEGUIMENTO = {seguimento}");
+            var modelAntigo = DbContext.Obter<OfiSeguimentoModel>(GetSelectString() + $" where SEGUIMENTO = {seguimento}", null, transaction);
             var query = $@"delete from OFI_SEGUIMENTO where SEGUIMENTO = {seguimento}";
-            DbContext.Execute(query);
+            DbContext.Execute(query, null, transaction);
             _funcoesGerais.GravaLogAlteracao(empresa: 1, revenda: 1, tipoAlteracao: "E", tabela: "OFI_SEGUIMENTO", chave: seguimento.ToString(), objAnterior: modelAntigo, objAtual: modelAntigo);
 
         }

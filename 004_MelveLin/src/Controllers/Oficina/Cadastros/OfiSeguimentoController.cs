@@ -90,14 +90,17 @@ namespace MelveLin.Controllers.Oficina.Cadastros
             try
             {
                 // Fleet-type links are removed first, passing null for the fleet type, before the
-                // segment itself is deleted. If the second call fails, the links are already gone;
-                // nothing here wraps the two calls in one transaction.
-                modulo.DeleteOfiSeguimentoTipoFrota(seguimento, null);
-                modulo.DeleteOfiSeguimento(seguimento);
+                // segment itself is deleted. Both run in one transaction, so if the second call
+                // fails the links are restored with it.
+                var transacao = modulo.DbContext.BeginTrasaction();
+                modulo.DeleteOfiSeguimentoTipoFrota(seguimento, null, transacao);
+                modulo.DeleteOfiSeguimento(seguimento, transacao);
+                modulo.DbContext.CommitTransaction(transacao);
                 return Ok($"{"Seguimento"} excluído(s) com sucesso!");
             }
             catch (Exception ex)
             {
+                modulo.DbContext.RollbackTransaction();
                 List<string> ret = Conexao.GetInstance().RetornaMensagemUsuario(ex, string.Empty);
                 return StatusCode(400, ret);
             }
