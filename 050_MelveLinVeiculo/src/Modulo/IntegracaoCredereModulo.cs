@@ -464,6 +464,15 @@ namespace MelveLin.Veiculo.Modulo
         }
 
         /// <summary>
+        /// Exclui um do de-para
+        /// </summary>
+        /// <param name="dados"></param>
+        public void DeleteNomeIdCredere(IdNomeCredereModel dados)
+        {
+            this.DbContext.Execute(@"delete from VEI_BANCOS_CREDERE where ID_CREDERE = :IdCredere and NOME_CREDERE = :NomeCredere", dados);
+        }
+
+        /// <summary>
         /// Altera as informações do no de-para
         /// </summary>
         /// <param name="dados"></param>

@@ -104,12 +104,12 @@ namespace MelveLin.Controllers.Veiculos.Cadastros.Financeiro
             try
             {
                 var c = new IntegracaoCredereModulo();
-                c.PostNomeIdCredere(dados);
+                c.DeleteNomeIdCredere(dados);
                 return Ok($"{"Lead Credere"} excluído(s) com sucesso!");
             }
             catch (Exception ex)
             {
-                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/DeletNomeIdCredere] Método [PostNomeIdCredere].", ex, (int)MelveLin.Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
+                uteisCredereModulo.GerarLogExcecaoCredere($"Credere - Exception interno MelveLin - URL [Veiculos/Cadastros/Financeiro/Credere/DeletNomeIdCredere] Método [DeleteNomeIdCredere].", ex, (int)MelveLin.Parcerias.Enumerados.TipoIntegracaoCredere.Credere);
                 var m = ExceptionManager.ExceptionManager.RetornaMensagemDeErro(ex);
                 return StatusCode((m.StatusCode ?? 500), m.Value);
             }
