@@ -127,7 +127,7 @@ namespace MelveLin.Controllers.Veiculos
         }
 
         [HttpGet]
-        [Route("ListaTipoReservaUsuario/{empresa}/{revenda}")]
+        [Route("ListaTipoReservaUsuario/{empresa}/{usuario}")]
         [ProducesResponseType(200, Type = typeof(List<TipoReservaUsuarioResult>))]
         [ProducesResponseType(500, Type = typeof(BeltaroExceptionModel))]
         public ActionResult<List<TipoReservaUsuarioResult>> ListaTipoReservaUsuario(int empresa, int usuario)
