@@ -460,7 +460,7 @@ namespace MelveLin.Veiculo.Modulo
         public void PostNomeIdCredere(IdNomeCredereModel dados)
         {
             this.DbContext.Execute(@"Insert into  VEI_BANCOS_CREDERE (ID_CREDERE, NOME_CREDERE) 
-                                       values(:IdCredere,:NomeCredere)", new { dados });
+                                       values(:IdCredere,:NomeCredere)", dados);
         }
 
         /// <summary>
