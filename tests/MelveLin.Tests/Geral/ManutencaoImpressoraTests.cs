@@ -19,5 +19,14 @@ namespace MelveLin.Tests.Geral
 
             Assert.Contains(erro.GetErrorMessage(), texto => texto.StartsWith("update GER_IMPRESSORA"));
         }
+
+        [Fact]
+        public void Creating_a_printer_with_a_command_reaches_the_database()
+        {
+            var erro = Assert.Throws<BeltaroException>(() => new ManutencaoImpressoraController().PostManutencaoImpressora(
+                new ManutencaoImpressoraModels { empresa = 1, revenda = 2, impressora = 3, descricaoImpressora = "Balcao", comando = "S" }));
+
+            Assert.Contains(erro.GetErrorMessage(), texto => texto.StartsWith("insert into GER_IMPRESSORA"));
+        }
     }
 }

@@ -1,4 +1,5 @@
 using MelveLin.Utils;
+using MelveLin.Utils.Geral;
 using System;
 using System.Data;
 using System.Globalization;
@@ -60,13 +61,14 @@ namespace MelveLin.Modulos
                          $"{LiteralNumerico(revenda)}," +
                          $"{LiteralNumerico(impressora)}," +
                          $"'{descricaoEmpresa?.ToString().Replace("'", "''")}'," +
-                         $"{LiteralNumerico(comando)}," +
-                         $"{LiteralNumerico(impressoraEtiqueta)}," +
-                         $"{LiteralNumerico(comandoCorte)}," +
+                         $":comando," +
+                         $":impressoraEtiqueta," +
+                         $":comandoCorte," +
                          $"{LiteralNumerico(numeroViasRomaneio)}," +
-                         $"{LiteralNumerico(portaComunicacao)}," +
+                         $":portaComunicacao," +
                          $"{LiteralNumerico(qualidadeImpressao)})";
-            Conexao.GetInstance().ManipulasiData(sql);
+            // The text fields come quoted as SQL text ('S'); they are bound in the order the statement names them.
+            Conexao.GetInstance().GravaDefault(sql, new { comando = GeralUtils.StringToValue(comando), impressoraEtiqueta = GeralUtils.StringToValue(impressoraEtiqueta), comandoCorte = GeralUtils.StringToValue(comandoCorte), portaComunicacao = GeralUtils.StringToValue(portaComunicacao) });
         }
         public void PutImpressora(object empresa,
                                                     object revenda,
@@ -85,16 +87,17 @@ namespace MelveLin.Modulos
             string sql = $"update GER_IMPRESSORA set " +
                 $"IMPRESSORA ={LiteralNumerico(impressora)}," +
                 $"DES_IMPRESSORA ='{descricaoEmpresa?.ToString().Replace("'", "''")}'," +
-                $"COMANDO ={LiteralNumerico(comando)}," +
-                $"IMPRESSORA_ETIQUETA ={LiteralNumerico(impressoraEtiqueta)}," +
-                $"COMANDO_CORTE ={LiteralNumerico(comandoCorte)}," +
+                $"COMANDO =:comando," +
+                $"IMPRESSORA_ETIQUETA =:impressoraEtiqueta," +
+                $"COMANDO_CORTE =:comandoCorte," +
                 $"NRO_VIAS_ROMANEIO ={LiteralNumerico(numeroViasRomaneio)}," +
-                $"PORTA_COMUNICACAO ={LiteralNumerico(portaComunicacao)}," +
+                $"PORTA_COMUNICACAO =:portaComunicacao," +
                 $"QUALIDADE_IMPRESSAO ={LiteralNumerico(qualidadeImpressao)} where EMPRESA ={LiteralNumerico(empresa)} and REVENDA ={LiteralNumerico(revenda)} and IMPRESSORA ={LiteralNumerico(impressora)}";
-            Conexao.GetInstance().ManipulasiData(sql);
+            // The text fields come quoted as SQL text ('S'); they are bound in the order the statement names them.
+            Conexao.GetInstance().GravaDefault(sql, new { comando = GeralUtils.StringToValue(comando), impressoraEtiqueta = GeralUtils.StringToValue(impressoraEtiqueta), comandoCorte = GeralUtils.StringToValue(comandoCorte), portaComunicacao = GeralUtils.StringToValue(portaComunicacao) });
         }
         /// <summary>
-        /// Turns a printer field into SQL text: null, DBNull, blank text or the word "null" in any
+        /// Turns a numeric printer field into SQL text: null, DBNull, blank text or the word "null" in any
         /// case become the SQL keyword null. Anything else must parse as a decimal under the
         /// invariant culture, so "1,5" is rejected and "2.0" becomes 2.0. Text that does not parse
         /// throws FormatException before any SQL reaches the database.
