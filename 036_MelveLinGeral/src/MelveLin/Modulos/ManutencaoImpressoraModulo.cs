@@ -60,15 +60,15 @@ namespace MelveLin.Modulos
                          $"values({LiteralNumerico(empresa)}," +
                          $"{LiteralNumerico(revenda)}," +
                          $"{LiteralNumerico(impressora)}," +
-                         $"'{descricaoEmpresa?.ToString().Replace("'", "''")}'," +
+                         $":descricaoEmpresa," +
                          $":comando," +
                          $":impressoraEtiqueta," +
                          $":comandoCorte," +
                          $"{LiteralNumerico(numeroViasRomaneio)}," +
                          $":portaComunicacao," +
                          $"{LiteralNumerico(qualidadeImpressao)})";
-            // The text fields come quoted as SQL text ('S'); they are bound in the order the statement names them.
-            Conexao.GetInstance().GravaDefault(sql, new { comando = GeralUtils.StringToValue(comando), impressoraEtiqueta = GeralUtils.StringToValue(impressoraEtiqueta), comandoCorte = GeralUtils.StringToValue(comandoCorte), portaComunicacao = GeralUtils.StringToValue(portaComunicacao) });
+            // The description and the text fields (quoted as SQL text, 'S') are bound in the order the statement names them.
+            Conexao.GetInstance().GravaDefault(sql, new { descricaoEmpresa = descricaoEmpresa?.ToString(), comando = GeralUtils.StringToValue(comando), impressoraEtiqueta = GeralUtils.StringToValue(impressoraEtiqueta), comandoCorte = GeralUtils.StringToValue(comandoCorte), portaComunicacao = GeralUtils.StringToValue(portaComunicacao) });
         }
         public void PutImpressora(object empresa,
                                                     object revenda,
@@ -86,15 +86,15 @@ namespace MelveLin.Modulos
             // nothing signals it.
             string sql = $"update GER_IMPRESSORA set " +
                 $"IMPRESSORA ={LiteralNumerico(impressora)}," +
-                $"DES_IMPRESSORA ='{descricaoEmpresa?.ToString().Replace("'", "''")}'," +
+                $"DES_IMPRESSORA =:descricaoEmpresa," +
                 $"COMANDO =:comando," +
                 $"IMPRESSORA_ETIQUETA =:impressoraEtiqueta," +
                 $"COMANDO_CORTE =:comandoCorte," +
                 $"NRO_VIAS_ROMANEIO ={LiteralNumerico(numeroViasRomaneio)}," +
                 $"PORTA_COMUNICACAO =:portaComunicacao," +
                 $"QUALIDADE_IMPRESSAO ={LiteralNumerico(qualidadeImpressao)} where EMPRESA ={LiteralNumerico(empresa)} and REVENDA ={LiteralNumerico(revenda)} and IMPRESSORA ={LiteralNumerico(impressora)}";
-            // The text fields come quoted as SQL text ('S'); they are bound in the order the statement names them.
-            Conexao.GetInstance().GravaDefault(sql, new { comando = GeralUtils.StringToValue(comando), impressoraEtiqueta = GeralUtils.StringToValue(impressoraEtiqueta), comandoCorte = GeralUtils.StringToValue(comandoCorte), portaComunicacao = GeralUtils.StringToValue(portaComunicacao) });
+            // The description and the text fields (quoted as SQL text, 'S') are bound in the order the statement names them.
+            Conexao.GetInstance().GravaDefault(sql, new { descricaoEmpresa = descricaoEmpresa?.ToString(), comando = GeralUtils.StringToValue(comando), impressoraEtiqueta = GeralUtils.StringToValue(impressoraEtiqueta), comandoCorte = GeralUtils.StringToValue(comandoCorte), portaComunicacao = GeralUtils.StringToValue(portaComunicacao) });
         }
         /// <summary>
         /// Turns a numeric printer field into SQL text: null, DBNull, blank text or the word "null" in any
