@@ -419,6 +419,7 @@ namespace MelveLin.Controllers.Oficina.Gestao
                 SelRegistroGerMotivoRequest filtroMotivo = new SelRegistroGerMotivoRequest();
                 filtroMotivo.Empresa = filtro.Empresa;
                 filtroMotivo.Revenda = filtro.Revenda;
+                filtroMotivo.Selecionados = filtro.Selecionados;
                 filtroMotivo.TipoMotivoWhere = "in";
                 // This value is a ready-made, quoted, comma-separated list that pairs with the
                 // "in" operator set just above. Keep both in step: changing one without the other
