@@ -62,19 +62,20 @@ namespace MelveLin.Services
                             // the whole cycle.
                             intervaloApi = param.IntervaloApi;
 
+                            // Intervals below 1 fall back to 2 minutes before the transmission,
+                            // so a zero or negative setting never produces a busy loop (or a
+                            // negative delay) even when the transmission fails.
+                            if (intervaloApi < 1)
+                            {
+                                intervaloApi = 2;
+                            }
+
                             // An exception on one row skips the remaining rows until the next
                             // cycle, and the wait then stays at the last value assigned.
                             rennoTiaEnviaMBCVServico.TrasmitirPesquisaMbcvRennotia(param); 
 
                             _logger.LogDebug("RennotiaEnviaMbcvServices - Transmissão MBCV realizada");
                             _monitoramentoModulo.GravaLog(rennotiaTitle, "S", string.Empty);
-
-                            // Intervals below 1 fall back to 2 minutes, so a zero or negative
-                            // setting never produces a busy loop.
-                            if (intervaloApi < 1)
-                            {
-                                intervaloApi = 2;
-                            }
 
                         }
                     }
