@@ -19,6 +19,9 @@ namespace MelveLin.Services
         private readonly ILogger<SincronizacaoApplicationInsightsAcessoMenuService> logger;
         private readonly GerMonitoramentoServicoModulo gerMonitoramentoServicoModulo = new();
         private readonly ApplicationInsightsModulo applicationInsightsModulo = new();
+        // The first day not imported by a run that failed: the error log also stamps today as the
+        // last run, so the next check starts from this day instead.
+        private DateTime? dataPendente;
 
         public SincronizacaoApplicationInsightsAcessoMenuService(ILogger<SincronizacaoApplicationInsightsAcessoMenuService> demoservicelogger)
         {
@@ -53,7 +56,7 @@ namespace MelveLin.Services
             {
                 // A MinValue "never ran" result keeps its date part, so it is always earlier than
                 // today.
-                var dtaUltimaExecucao = gerMonitoramentoServicoModulo.GetDtaUltimaExecucao(NOME_SERVICO).Date;
+                var dtaUltimaExecucao = (dataPendente ?? gerMonitoramentoServicoModulo.GetDtaUltimaExecucao(NOME_SERVICO)).Date;
                 if (dtaUltimaExecucao.Date < DateTime.Today)
                 {
                     var dataReferencia = DateTime.Today.AddDays(-1);
@@ -71,17 +74,18 @@ namespace MelveLin.Services
                         dataReferencia = DateTime.Today.AddDays(-5);
                     }
 
-                    // Success is logged before the days are processed, so a failure partway
-                    // through still moves the recorded date to today, and the remaining days are
-                    // not retried.
-                    gerMonitoramentoServicoModulo.GravaLog(NOME_SERVICO, "S", string.Empty);
                     var diasDiferenca = DateTime.Today - dataReferencia.Date;
 
-                    // Today is never imported, because i stops at 1.
+                    // Today is never imported, because i stops at 1. A day that fails stays
+                    // pending, with the days after it, for the next check.
                     for (var i = diasDiferenca.Days; i >= 1; i--)
                     {
-                        applicationInsightsModulo.ProcessaInformacoesAcessosMenusDia(DateTime.Today.AddDays(i * -1));
+                        dataPendente = DateTime.Today.AddDays(i * -1);
+                        applicationInsightsModulo.ProcessaInformacoesAcessosMenusDia(dataPendente.Value);
                     }
+                    dataPendente = null;
+                    // Success is logged only once every day is imported.
+                    gerMonitoramentoServicoModulo.GravaLog(NOME_SERVICO, "S", string.Empty);
                 }
 
                 logger.LogDebug("Sincronização com Application Insights de acesso menu concluída.");
