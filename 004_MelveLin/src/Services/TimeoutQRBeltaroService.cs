@@ -14,6 +14,8 @@ namespace MelveLin.Services
     public class TimeoutQRBeltaroService : BackgroundService
     {
         private static readonly List<TimeoutQRBeltaroModel> _pagamentosPendentes = new List<TimeoutQRBeltaroModel>();
+        // The list is shared by the requests (static methods) and the timeout loop: every access takes this lock.
+        private static readonly object bloqueio = new object();
 
         private readonly ILogger<TimeoutQRBeltaroService> _logger;
         private readonly MeioPagamentoQRBeltaroApplicationModulo _modulo = new MeioPagamentoQRBeltaroApplicationModulo();
@@ -49,13 +51,22 @@ namespace MelveLin.Services
                 var itensPendentesModulo = _modulo.BuscaItensPendentes();
                 var idsPendentesModulo = new HashSet<string>(itensPendentesModulo.Select(x => x.Identificador));
 
-                foreach (var pagamento in _pagamentosPendentes.ToList())
+                List<TimeoutQRBeltaroModel> pendentes;
+                lock (bloqueio)
+                {
+                    pendentes = _pagamentosPendentes.ToList();
+                }
+
+                foreach (var pagamento in pendentes)
                 {
                     if (pagamento.CancelarEm <= DateTime.Now)
                     {
                         if (!idsPendentesModulo.Contains(pagamento.Item.Identificador))
                         {
-                            _pagamentosPendentes.Remove(pagamento);
+                            lock (bloqueio)
+                            {
+                                _pagamentosPendentes.Remove(pagamento);
+                            }
 
                             continue;
                         }
@@ -65,7 +76,10 @@ namespace MelveLin.Services
                             await Task.Run(() =>
                             {
                                 _modulo.CancelaPagamentoOnline(pagamento.Item, "S");
-                                _pagamentosPendentes.Remove(pagamento);
+                                lock (bloqueio)
+                                {
+                                    _pagamentosPendentes.Remove(pagamento);
+                                }
                             });
                         }
                         catch (Exception ex)
@@ -86,34 +100,44 @@ namespace MelveLin.Services
 
         public static void AdicionaItemPendente(PagamentoQRBeltaroItem pagamentoQRBeltaroItem)
         {
-            var pendente = _pagamentosPendentes.Find(pendente => pendente.Item.Identificador == pagamentoQRBeltaroItem.Identificador);
-            if (pendente != null)
-                return;
-
-            var tempoEmSegundos = new GerRevendaModulo().ObterTimeoutPagamentoQRBeltaro(pagamentoQRBeltaroItem.Empresa, pagamentoQRBeltaroItem.Revenda);
-            if (tempoEmSegundos > 0 && tempoEmSegundos <= 2592000) // 30 dias
+            // Held from the look-up to the insertion, so the same payment is not added twice.
+            lock (bloqueio)
             {
-                var timeout = new TimeoutQRBeltaroModel
-                {
-                    CancelarEm = DateTime.Now.AddSeconds(tempoEmSegundos),
-                    Item = pagamentoQRBeltaroItem
-                };
+                var pendente = _pagamentosPendentes.Find(pendente => pendente.Item.Identificador == pagamentoQRBeltaroItem.Identificador);
+                if (pendente != null)
+                    return;
 
-                _pagamentosPendentes.Add(timeout);
+                var tempoEmSegundos = new GerRevendaModulo().ObterTimeoutPagamentoQRBeltaro(pagamentoQRBeltaroItem.Empresa, pagamentoQRBeltaroItem.Revenda);
+                if (tempoEmSegundos > 0 && tempoEmSegundos <= 2592000) // 30 dias
+                {
+                    var timeout = new TimeoutQRBeltaroModel
+                    {
+                        CancelarEm = DateTime.Now.AddSeconds(tempoEmSegundos),
+                        Item = pagamentoQRBeltaroItem
+                    };
+
+                    _pagamentosPendentes.Add(timeout);
+                }
             }
         }
 
         public static void RemoveItem(string identificador)
         {
-            var item = _pagamentosPendentes.Find(x => x.Item.Identificador == identificador);
-            _pagamentosPendentes.Remove(item);
+            lock (bloqueio)
+            {
+                var item = _pagamentosPendentes.Find(x => x.Item.Identificador == identificador);
+                _pagamentosPendentes.Remove(item);
+            }
         }
 
         public static DateTime? ObterDataDeCancelamento(string identificador)
         {
-            var item = _pagamentosPendentes.Find(x => x.Item.Identificador == identificador);
+            lock (bloqueio)
+            {
+                var item = _pagamentosPendentes.Find(x => x.Item.Identificador == identificador);
 
-            return item?.CancelarEm;
+                return item?.CancelarEm;
+            }
         }
 
         private void PopulaItensPendentes()
