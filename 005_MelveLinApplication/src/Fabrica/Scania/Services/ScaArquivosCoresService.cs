@@ -232,15 +232,18 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                             if ((DateTime.Now - item.UltimaGeracao)?.TotalMinutes > 10)
                             {
                                 moduloAgendamento.MarcaAgendaFinalDaExecucao(item);
-                                // The model that was passed in is overwritten with the data of the
-                                // schedule just released, so the log entry that follows describes
-                                // that schedule. When several schedules are released, the model
-                                // keeps the values of the last one.
-                                dadosArquivoCores.Contador = item.Contador;
-                                dadosArquivoCores.Menu = item.Menu;
+                                // The log entry describes the schedule just released, in a model of
+                                // its own, so the caller's model still names the current run.
                                 ScaAgendaModel agenda = new(item);
-                                dadosArquivoCores.DadosArquivo = ConsultarArquivo(agenda.ParametrosFiltro.Arquivo);
-                                moduloScaSislog.GravaLogCores(dadosArquivoCores, parametro, 5, $"Agendamento desbloqueado - Contador: {item.Contador}");
+                                ScaDadosArquivoCoresModel dadosAgendaLiberada = new()
+                                {
+                                    Empresa = dadosArquivoCores.Empresa,
+                                    Revenda = dadosArquivoCores.Revenda,
+                                    Contador = item.Contador,
+                                    Menu = item.Menu,
+                                    DadosArquivo = ConsultarArquivo(agenda.ParametrosFiltro.Arquivo)
+                                };
+                                moduloScaSislog.GravaLogCores(dadosAgendaLiberada, parametro, 5, $"Agendamento desbloqueado - Contador: {item.Contador}");
                             }
                         }
                     }
