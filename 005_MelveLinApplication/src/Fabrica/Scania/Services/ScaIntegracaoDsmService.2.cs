@@ -14,6 +14,10 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 {
     public partial class ScaIntegracaoDsmService : BaseModulo
     {
+        // The transactions of the message being built, one per row: a Transaction holds a single item.
+        private List<DsmGlobalHomoServiceReference.Transaction> transacoesH;
+        private List<DsmGlobalProdServiceReference.Transaction> transacoesP;
+
         #region ENVIO DSM HOMOLOGAÇÃO
         /// <summary>
         /// Chooses the web service by DsmAmbienteAtivo: 'H' homologation, 'P' production, anything
@@ -33,8 +37,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         }
 
         /// <summary>
-        /// Builds the homologation message, section by section, into a single Transaction object
-        /// passed along to each step, then sends it.
+        /// Builds the homologation message, section by section, with one Transaction per row kept
+        /// in transacoesH, then sends them all.
         /// </summary>
         public string EnvioDsmGlobalHomologacao(ScaIntegracaoDsmRequest filtro)
         {
@@ -45,6 +49,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
                 PartOrderH = null;
                 PartDeliveryH = null;
+                transacoesH = new();
 
                 DsmGlobalHomoServiceReference.Transaction transaction = new DsmGlobalHomoServiceReference.Transaction();
 
@@ -91,7 +96,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     sendTime = DateTime.Now.ToString("yyyyMMddTHHmmssfff"),
                     version = DsmGlobalHomoServiceReference.HeaderVersion._1Item
                 };
-                DsmGlobalHomoServiceReference.Transaction[] transactions = new DsmGlobalHomoServiceReference.Transaction[] { transaction };
+                DsmGlobalHomoServiceReference.Transaction[] transactions = transacoesH.ToArray();
                 DsmGlobalHomoServiceReference.Message message = new DsmGlobalHomoServiceReference.Message
                 {
                     Header = header,
@@ -146,13 +151,13 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             existeDados = true;
             DsmGlobalHomoServiceReference.PartOrderAndDelivery orderAndDelivery = new DsmGlobalHomoServiceReference.PartOrderAndDelivery
             { PartOrder = PartOrderH, PartDelivery = PartDeliveryH };
-            transaction.id = idTransacion.ToString();
-            transaction.Item = orderAndDelivery;
+            transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = orderAndDelivery };
+            transacoesH.Add(transaction);
         }
 
         /// <summary>
         /// Each step queries its own rows and, per row, advances the counter, flags data and
-        /// assigns the built item as transaction.Item with the current id.
+        /// adds a transaction with the built item and the current id.
         /// </summary>
         private void GeraSetStockBalanceHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
         {
@@ -181,8 +186,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
                 };
 
-                transaction.id = idTransacion.ToString();
-                transaction.Item = setStockBalance;
+                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = setStockBalance };
+                transacoesH.Add(transaction);
             }
         }
         private void GeraRemovePartInStockHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
@@ -216,8 +221,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     PartId = partId2
                 };
 
-                transaction.id = idTransacion.ToString();
-                transaction.Item = removePartInStock;
+                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = removePartInStock };
+                transacoesH.Add(transaction);
             }
         }
         private void GeraLostSaleHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
@@ -247,8 +252,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     StockId = stockId2,
                     PartId = partId2
                 };
-                transaction.id = idTransacion.ToString();
-                transaction.Item = lostSale;
+                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = lostSale };
+                transacoesH.Add(transaction);
             }
         }
         private void GeraStockAdjustmentHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
@@ -285,8 +290,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     PartId = partId2
                 };
 
-                transaction.id = idTransacion.ToString();
-                transaction.Item = stockAdjustment;
+                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = stockAdjustment };
+                transacoesH.Add(transaction);
             }
         }
 
@@ -331,8 +336,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 };
                 // Kept in the field so GeraPartOrderAndDeliveryHomo can reuse the delivery.
                 PartDeliveryH = delivery;
-                transaction.id = idTransacion.ToString();
-                transaction.Item = PartDeliveryH;
+                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = PartDeliveryH };
+                transacoesH.Add(transaction);
             }
         }
 
@@ -382,13 +387,13 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     OrderId = orderID3,
                     PartId = partId0
                 };
-                transaction.id = idTransacion.ToString();
-                transaction.Item = PartOrderH;
+                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = PartOrderH };
+                transacoesH.Add(transaction);
             }
         }
         /// <summary>
-        /// Takes the transaction by value, but it is a reference type, so assignments to its
-        /// members still reach the caller.
+        /// Takes the transaction by value; the transactions built here reach the message through
+        /// transacoesH.
         /// </summary>
         private void GeraPartReceptionHomo(ScaIntegracaoDsmRequest filtro, DsmGlobalHomoServiceReference.Transaction transaction)
         {
@@ -420,8 +425,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     StockId = stockId2,
                     PartId = partId1
                 };
-                transaction.id = idTransacion.ToString();
-                transaction.Item = partReception;
+                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = partReception };
+                transacoesH.Add(transaction);
             }
         }
         private void GeraPartCorrectionHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
@@ -458,8 +463,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 {
                     PartInStock = partInStock
                 };
-                transaction.id = idTransacion.ToString();
-                transaction.Item = partCorrection;
+                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = partCorrection };
+                transacoesH.Add(transaction);
             }
         }
         private void GeraPartIntStockIntroductionHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
@@ -496,8 +501,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 {
                     PartInStock = partInStock
                 };
-                transaction.id = idTransacion.ToString();
-                transaction.Item = partInStockIntroduction;
+                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = partInStockIntroduction };
+                transacoesH.Add(transaction);
             }
         }
         private void GeraPartForSaleIntroductionHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
@@ -544,8 +549,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     PartForSaleUpdate = partForSaleUpdate,
                     PartPriceUpdate = PriceUpdate0
                 };
-                transaction.id = idTransacion.ToString();
-                transaction.Item = partForSale;
+                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = partForSale };
+                transacoesH.Add(transaction);
             }
         }
         #endregion
@@ -563,6 +568,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 existeDados = false;
                 PartOrderP = null;
                 PartDeliveryP = null;
+                transacoesP = new();
                 DsmGlobalProdServiceReference.Transaction transaction = new DsmGlobalProdServiceReference.Transaction();
 
                 GeraPartForSaleIntroductionProd(filtro, ref transaction);
@@ -603,7 +609,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     sendTime = DateTime.Now.ToString("yyyyMMddTHHmmssfff"),
                     version = DsmGlobalProdServiceReference.HeaderVersion._1Item
                 };
-                DsmGlobalProdServiceReference.Transaction[] transactions = new DsmGlobalProdServiceReference.Transaction[] { transaction };
+                DsmGlobalProdServiceReference.Transaction[] transactions = transacoesP.ToArray();
                 DsmGlobalProdServiceReference.Message message = new DsmGlobalProdServiceReference.Message
                 {
                     Header = header,
@@ -648,8 +654,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             existeDados = true;
             DsmGlobalProdServiceReference.PartOrderAndDelivery orderAndDelivery = new DsmGlobalProdServiceReference.PartOrderAndDelivery
             { PartOrder = PartOrderP, PartDelivery = PartDeliveryP };
-            transaction.id = idTransacion.ToString();
-            transaction.Item = orderAndDelivery;
+            transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = orderAndDelivery };
+            transacoesP.Add(transaction);
         }
 
         private void GeraSetStockBalanceProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
@@ -679,8 +685,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
                 };
 
-                transaction.id = idTransacion.ToString();
-                transaction.Item = setStockBalance;
+                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = setStockBalance };
+                transacoesP.Add(transaction);
             }
         }
         private void GeraRemovePartInStockProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
@@ -714,8 +720,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     PartId = partId2
                 };
 
-                transaction.id = idTransacion.ToString();
-                transaction.Item = removePartInStock;
+                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = removePartInStock };
+                transacoesP.Add(transaction);
             }
         }
         private void GeraLostSaleProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
@@ -745,8 +751,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     StockId = stockId2,
                     PartId = partId2
                 };
-                transaction.id = idTransacion.ToString();
-                transaction.Item = lostSale;
+                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = lostSale };
+                transacoesP.Add(transaction);
             }
         }
         private void GeraStockAdjustmentProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
@@ -782,8 +788,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     PartId = partId2
                 };
 
-                transaction.id = idTransacion.ToString();
-                transaction.Item = stockAdjustment;
+                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = stockAdjustment };
+                transacoesP.Add(transaction);
             }
         }
 
@@ -827,8 +833,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     PartId = partId3
                 };
                 PartDeliveryP = delivery;
-                transaction.id = idTransacion.ToString();
-                transaction.Item = PartDeliveryP;
+                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = PartDeliveryP };
+                transacoesP.Add(transaction);
             }
         }
 
@@ -877,8 +883,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     OrderId = orderID3,
                     PartId = partId0
                 };
-                transaction.id = idTransacion.ToString();
-                transaction.Item = PartOrderP;
+                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = PartOrderP };
+                transacoesP.Add(transaction);
             }
         }
         private void GeraPartReceptionProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
@@ -911,8 +917,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     StockId = stockId2,
                     PartId = partId1
                 };
-                transaction.id = idTransacion.ToString();
-                transaction.Item = partReception;
+                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = partReception };
+                transacoesP.Add(transaction);
             }
         }
         private void GeraPartCorrectionProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
@@ -949,8 +955,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 {
                     PartInStock = partInStock
                 };
-                transaction.id = idTransacion.ToString();
-                transaction.Item = partCorrection;
+                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = partCorrection };
+                transacoesP.Add(transaction);
             }
         }
         private void GeraPartIntStockIntroductionProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
@@ -987,8 +993,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 {
                     PartInStock = partInStock
                 };
-                transaction.id = idTransacion.ToString();
-                transaction.Item = partInStockIntroduction;
+                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = partInStockIntroduction };
+                transacoesP.Add(transaction);
             }
         }
         private void GeraPartForSaleIntroductionProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
@@ -1032,8 +1038,8 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     PartForSaleUpdate = partForSaleUpdate,
                     PartPriceUpdate = PriceUpdate0
                 };
-                transaction.id = idTransacion.ToString();
-                transaction.Item = partForSale;
+                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = partForSale };
+                transacoesP.Add(transaction);
             }
         }
         #endregion
