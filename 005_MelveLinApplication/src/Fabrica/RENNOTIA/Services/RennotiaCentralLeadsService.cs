@@ -50,8 +50,8 @@ public class RennotiaCentralLeadsService : BaseModulo
     }
 
     /// <summary>
-    /// Adds a lead's customer to a seller's portfolio in a fixed order. The customer is inserted,
-    /// duplicates are checked, the portfolio row is created, then the contact, the service record
+    /// Adds a lead's customer to a seller's portfolio in a fixed order. Duplicates are checked,
+    /// the customer is inserted, the portfolio row is created, then the contact, the service record
     /// and the follow-up are added, and finally the lead status is changed and the opportunity
     /// sent. Nothing here wraps these steps in one transaction, so a failure partway leaves the
     /// earlier rows in place.
@@ -67,10 +67,10 @@ public class RennotiaCentralLeadsService : BaseModulo
             Revenda = request.Revenda
         });
 
-        InsereCliente(request);
-        // The duplicate check runs after InsereCliente. A customer already in a portfolio makes
-        // this throw a 412, but only after the customer insert has already happened.
+        // The duplicate check runs before InsereCliente, so a customer already in a portfolio is
+        // refused with a 412 before anything is written.
         VerificaExisteClientCacCarteira(request.CodigoCliente);
+        InsereCliente(request);
         InsereClienteNaCarteira(request);
         var contato = InsereContato(request,paramentros);
         GeraAtendimentoCliente(request, contato);
