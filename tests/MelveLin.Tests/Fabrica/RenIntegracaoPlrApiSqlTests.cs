@@ -61,5 +61,30 @@ namespace MelveLin.Tests.Fabrica
             foreach (var oracle in new[] { "||", "NVL(", "GREATEST(", "ADD_MONTHS(", "SYSDATE" })
                 Assert.DoesNotContain(oracle, sql);
         }
+
+        [Fact]
+        public void A_new_credit_limit_load_deletes_in_the_transaction_it_opened()
+        {
+            var contexto = ContextoGravado.Novo();
+            var transacao = new Transacao();
+            contexto.Respostas[typeof(System.Data.IDbTransaction)] = transacao;
+            var modulo = ContextoGravado.Modulo<RenIntegracaoPlrApiApplicationModulo>(contexto.Contexto);
+
+            typeof(RenIntegracaoPlrApiApplicationModulo).GetMethod("RemoveLimiteCredito", Privado)
+                .Invoke(modulo, new object[] { new PlrApiCargaLimiteCreditoRequest { Empresa = 1, Revenda = 2, CargaInicial = 'S' } });
+
+            // The stand-in records the parameters; the transaction must not be sent as them.
+            var delete = contexto.Comandos.Single(c => c.Sql.StartsWith("DELETE FROM REN_LIMITE_CREDITO"));
+            Assert.NotSame(transacao, delete.Parametros);
+        }
+
+        private class Transacao : System.Data.IDbTransaction
+        {
+            public System.Data.IDbConnection Connection => null;
+            public System.Data.IsolationLevel IsolationLevel => System.Data.IsolationLevel.ReadCommitted;
+            public void Commit() { }
+            public void Rollback() { }
+            public void Dispose() { }
+        }
     }
 }

@@ -130,7 +130,7 @@ namespace MelveLin.Application.Fabrica.Renault
                 // later failure in the load does not restore the removed limits.
                 var tran = DbContext.IniciaTransacao();
                 var sql = "DELETE FROM REN_LIMITE_CREDITO";
-                DbContext.Execute(sql, tran);
+                DbContext.Execute(sql, null, tran);
                 DbContext.CommitTransaction();
             }
             catch (Exception ex)
