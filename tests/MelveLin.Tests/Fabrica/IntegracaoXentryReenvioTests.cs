@@ -5,7 +5,7 @@ using Xunit;
 
 namespace MelveLin.Tests.Fabrica
 {
-    /// <summary>Resending an XENTRY process in error (situation E) writes the alternative queue row of its job.</summary>
+    /// <summary>Resending an XENTRY process in error (situation E) writes the alternative queue row of its job; switching control logs the process.</summary>
     public class IntegracaoXentryReenvioTests
     {
         [Fact]
@@ -28,6 +28,21 @@ namespace MelveLin.Tests.Fabrica
             Assert.Contains(":nroOs", insert.Sql);
             Assert.Equal(4567, Valor(insert.Parametros, "NroOs"));
             Assert.Null(Valor(insert.Parametros, "NroOrcamento"));
+        }
+
+        [Fact]
+        public void Switching_control_of_an_estimate_logs_the_estimate_contact()
+        {
+            // The estimate is under the DMS ('D') and its contact is 77; the call names no contact.
+            var contexto = ContextoGravado.Novo();
+            contexto.Respostas[typeof(string)] = "D";
+            contexto.Respostas[typeof(long?)] = 77L;
+            var modulo = new IntegracaoXentryModulo(contexto.Contexto);
+
+            Record.Exception(() => modulo.AlteraControleXentry(1, 2, 1, null, 89, null));
+
+            var insert = contexto.Comandos.Single(c => c.Sql.Contains("INSERT INTO RENNOTIA_PROCESSO_XENTRY"));
+            Assert.Equal(77L, Valor(insert.Parametros, "Contato"));
         }
 
         private static object Valor(object parametros, string nome) => parametros.GetType().GetProperty(nome).GetValue(parametros);

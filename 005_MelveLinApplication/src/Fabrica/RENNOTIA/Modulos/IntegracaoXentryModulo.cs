@@ -454,11 +454,11 @@ namespace MelveLin.Application.Fabrica.RENNOTIA.Modulos
                         orderId = "PRE-" + MelveLin.Utils.CNPComponentes.CNPUtils.VerificaTamanho(revenda.ToString(), 'N', 3) + $"-{contato}";
                         break;
                     case 1:
-                        this.moduloOrcamento.RetornaContatoOrcamento(empresa, revenda, (int)nroOrcamento, transaction);
+                        contato = this.moduloOrcamento.RetornaContatoOrcamento(empresa, revenda, (int)nroOrcamento, transaction);
                         orderId = "ORC-" + MelveLin.Utils.CNPComponentes.CNPUtils.VerificaTamanho(revenda.ToString(), 'N', 3) + $"-{nroOrcamento}";
                         break;
                     case 2:
-                        this.moduloOrdemServico.ObterContato(empresa, revenda, (int)nroOs, transaction);
+                        contato = this.moduloOrdemServico.ObterContato(empresa, revenda, (int)nroOs, transaction);
                         orderId = "OSV-" + MelveLin.Utils.CNPComponentes.CNPUtils.VerificaTamanho(revenda.ToString(), 'N', 3) + $"-{nroOs}";
                         break;
                     default:
