@@ -399,7 +399,7 @@ namespace MelveLin.Application.CRM.Modulo
         {
             if (request.IncluirSemMovimentacao)
             {
-                semMovimento.Append("UNION SELECT FAT_CLIENTE.CLIENTE Cliente, CAST(FAT_CLIENTE.NOME AS CHAR(70)) Nome, FAT_CLIENTE.FISJUR Fisjur " +
+                semMovimento.Append("UNION SELECT FAT_CLIENTE.CLIENTE Cliente, FAT_CLIENTE.FISJUR Fisjur, CAST(FAT_CLIENTE.NOME AS CHAR(70)) Nome " +
                                     " FROM FAT_CLIENTE " +
                                     " WHERE NOT EXISTS (SELECT FMC.CLIENTE " +
                                                         "FROM FAT_MOVIMENTO_CAPA FMC " +
