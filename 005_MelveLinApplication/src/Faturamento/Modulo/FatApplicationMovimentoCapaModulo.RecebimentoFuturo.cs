@@ -32,7 +32,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                 // Quantidade is the quantity still pending delivery: the line quantity minus what
                 // earlier non-cancelled future-delivery invoices for the same client and contact
                 // already received of that item. If no such invoice exists, the subquery SUM is
-                // null and so is the whole difference, which the loop then treats as 0.
+                // null and the coalesce turns it into 0, so the whole line quantity is pending.
                 var sql = @"select PIE.ITEM_ESTOQUE ItemEstoque, 
                           FMDL.CODIGO_ITEM CodigoItem, 
                           FMDL.ORDEM Ordem, 
@@ -43,7 +43,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                           FMDL.VAL_TOTAL_NOTA_ITEM ValTotalNotaItem, 
                           FMC.CONTATO Contato, 
                           (SUM(coalesce(FMDL.QUANTIDADE, 0)) - 
-                                (SELECT SUM(coalesce(FMI2.QUANTIDADE, 0)) 
+                                coalesce((SELECT SUM(coalesce(FMI2.QUANTIDADE, 0)) 
                                           FROM FAT_MOVIMENTO_ITEM FMI2, 
                                               FAT_MOVIMENTO_CAPA FMC2 
                                           WHERE FMC2.EMPRESA = :Empresa
@@ -61,7 +61,7 @@ namespace MelveLin.Application.Faturamento.Modulo
                                            AND FMC2.CONTATO_NFSIMPLES_FATURA =  FMC.CONTATO 
                                           AND FMC2.ENCOMENDA_ENTREGA_FUTURA = 'S'
                                            AND FMC2.CLIENTE = :Cliente
-                                            AND FMC2.STATUS <> 'C'))  Quantidade   
+                                            AND FMC2.STATUS <> 'C'), 0))  Quantidade   
                     FROM FAT_MOVIMENTO_DESC_LIVRE FMDL, 
                         FAT_MOVIMENTO_CAPA FMC, 
                         PEC_ITEM_ESTOQUE PIE, 
