@@ -2,9 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using MelveLin.Application.Financeiro.Modulo;
+using MelveLin.DTO.Models.Financeiro;
 using MelveLin.DTO.Models.Financeiro.ImportacaoPagamento;
+using MelveLin.Financeiro.Modulos;
 using Microsoft.AspNetCore.Http;
 using Xunit;
 
@@ -24,6 +27,19 @@ namespace MelveLin.Tests.Financeiro
                 linha.Remove(posicao, valor.Length).Insert(posicao, valor);
             }
             return linha.ToString();
+        }
+
+        private const BindingFlags Privado = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        /// <summary>Runs a private import step with no title found for any line and returns the grid rows it added.</summary>
+        private static List<CartoesCreditoModel> ImportaSemTitulos(string metodo, params object[] args)
+        {
+            var contexto = ContextoGravado.Novo();
+            contexto.ListasVazias = true;
+            var modulo = new ImportaCartaoCreditoModulo();
+            typeof(ImportaCartaoCreditoModulo).GetField("FinTituloModulo", Privado).SetValue(modulo, new FinTituloModulo(contexto.Contexto));
+            typeof(ImportaCartaoCreditoModulo).GetMethod(metodo, Privado).Invoke(modulo, args);
+            return (List<CartoesCreditoModel>)typeof(ImportaCartaoCreditoModulo).GetField("ObterGrids", Privado).GetValue(modulo);
         }
 
         [Fact]
@@ -71,6 +87,20 @@ namespace MelveLin.Tests.Financeiro
 
             Assert.Equal(0m, recalculado.Diferenca);
             Assert.Equal(97.50m, recalculado.ValorLiquido);
+        }
+
+        [Fact]
+        public void An_Equals_payment_with_the_gross_value_option_credits_the_gross_value()
+        {
+            var reg04 = new LayoutEqualsModel
+            {
+                CodigoAutorizacao = "123456", NSULoja = "", NSURede = "0", ValorBrutoRede = 100m, ValorLiquidoRede = 97.50m,
+                DataPagamentoRede = "20240115", DataVenda = "20240110"
+            };
+
+            var linhas = ImportaSemTitulos("ImportaDTEF", "04", new InicialImportacaoRequest { Layout = 3, Filiais = "1.1", Banco = "1", ConsiderarValorBruto = true }, reg04, "1", 0, true);
+
+            Assert.Equal(100m, Assert.Single(linhas).ValCredito);
         }
     }
 }

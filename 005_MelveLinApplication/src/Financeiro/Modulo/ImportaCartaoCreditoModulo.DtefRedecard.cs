@@ -542,11 +542,11 @@ namespace MelveLin.Application.Financeiro.Modulo
 
             if (considerarValorBruto)
             {
-                dLcValCredito = reg04.ValorLiquidoRede;
+                dLcValCredito = reg04.ValorBrutoRede;
             }
             else
             {
-                dLcValCredito = reg04.ValorBrutoRede;
+                dLcValCredito = reg04.ValorLiquidoRede;
             }
         }
 
