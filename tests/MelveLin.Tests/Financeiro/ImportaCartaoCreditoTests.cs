@@ -102,5 +102,20 @@ namespace MelveLin.Tests.Financeiro
 
             Assert.Equal(100m, Assert.Single(linhas).ValCredito);
         }
+
+        [Fact]
+        public void A_line_whose_resumo_status_is_not_the_configured_one_is_a_receivable_not_an_advance()
+        {
+            var layout = new FinLayoutCartaoModel { IniStatusResumoVenda = 30, FimStatusResumoVenda = 31, StatusResumoVenda = "AN" };
+            var linha = new LayoutOutrosModel { StatusResumoVenda = "PG" };
+            var valores = new GravaAntecipacaoModel
+            {
+                ValDocumento = "0", ValResumoVenda = "555", ValStatusResumoVenda = "PG", ValStatus = "AC", ValParcela = "01", ValNSU = "", ValValor = 100m
+            };
+
+            var linhas = ImportaSemTitulos("OutrosGravaAnteRegi", new InicialImportacaoRequest { Filiais = "1.1", Banco = "1" }, layout, valores, linha);
+
+            Assert.Equal("N", Assert.Single(linhas).Importa);                  // an advance ("A") would come in as "P"
+        }
     }
 }

@@ -307,10 +307,10 @@ namespace MelveLin.Application.Financeiro.Modulo
             // is always "0" here, so in practice this depends on the resumo number.
             if (model.ValDocumento.Trim() != "0" || model.ValResumoVenda != "")
             {
-                // A line whose resumo status matches is recorded as an advance ("A"), with no
-                // payment-difference allowance. Otherwise it is recorded as a receivable ("R"),
-                // using the requested difference tolerance.
-                if (param?.IniStatusResumoVenda > 0 && model.ValStatusResumoVenda.Contains(item.StatusResumoVenda!))
+                // A line whose resumo status holds the layout's configured status is recorded as an
+                // advance ("A"), with no payment-difference allowance. Otherwise it is recorded as
+                // a receivable ("R"), using the requested difference tolerance.
+                if (param?.IniStatusResumoVenda > 0 && model.ValStatusResumoVenda.Contains(param.StatusResumoVenda!))
                 {
                     GravaAntecipacaoRegistroOutros(param.IniDtaEmissao.GetValueOrDefault(), param.FimDtaEmissao.GetValueOrDefault(), param.IniNSU.GetValueOrDefault(), request, model, "A", 0);
                 }
