@@ -545,6 +545,7 @@ namespace MelveLin.Application.Financeiro.Modulo
             foreach (var item in request.ObterGridModel.CartoesCreditoModel.Where(x =>
                                                                                       x.Empresa == config.EmpresaGrid && x.Revenda == config.RevendaGrid))
             {
+                erro = false;
                 dtPagamento = ObterDataPagamento(config, item);
 
                 ObterValores(request, out var dLcValPagto, out var dLcValDesconto, item);
@@ -578,9 +579,8 @@ namespace MelveLin.Application.Financeiro.Modulo
                     // nothing new; -1 aborts this row only.
                     refCruzada = ObterRefCruzada1(request, config, empPagamento, revPagamento, revAnt, refCruzada);
 
-                    // The erro flag is never reset inside the loop, so after the first failure
-                    // every later row in this configuration also goes through ImportaDeleta with
-                    // erro set.
+                    // The erro flag is reset at the start of each row, so a failure marks only
+                    // its own row in ImportaDeleta.
                     if (refCruzada == -1)
                     {
                         Resultado = "Erro: Referência cruzada não encontrada";
