@@ -722,7 +722,8 @@ namespace MelveLin.Utils.CNPComponentes
 
         /// <summary>
         /// The public readable properties of the object (or the entries of a dictionary/expando) as
-        /// a new ExpandoObject, e.g. for Dapper parameters that will get more values.
+        /// a new ExpandoObject, e.g. for Dapper parameters that will get more values. A property
+        /// marked with MergeObjectAttribute gives its own members instead of itself.
         /// </summary>
         public static ExpandoObject GetExpandibleObject(this object objeto)
         {
@@ -743,6 +744,12 @@ namespace MelveLin.Utils.CNPComponentes
             {
                 if (!propriedade.CanRead || propriedade.GetIndexParameters().Length > 0)
                     continue;
+                if (propriedade.IsDefined(typeof(MergeObjectAttribute), true))
+                {
+                    foreach (var par in (IDictionary<string, object>)GetExpandibleObject(propriedade.GetValue(objeto)))
+                        dic[par.Key] = par.Value;
+                    continue;
+                }
                 dic[propriedade.Name] = propriedade.GetValue(objeto);
             }
 
