@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using MelveLin.Application.CRM.Modulo;
 using MelveLin.DTO.Models.CRM;
 using Xunit;
@@ -22,6 +23,20 @@ namespace MelveLin.Tests.CRM
             var partes = contexto.Sql[^1].ToUpperInvariant().Split("UNION");
             Func<string, string> colunas = parte => parte.Substring(0, parte.IndexOf(" FROM ")).Trim();
             Assert.Equal(colunas(partes[0]), colunas(partes[1]));
+        }
+
+        [Fact]
+        public void The_selection_dialog_fields_go_to_the_query_as_their_own_parameters()
+        {
+            var contexto = ContextoGravado.Novo();
+            contexto.PararEm = "ObterLista";
+            var request = new CoonsultaSelecaoClientesRequest { Empresa = 1, Revenda = 1, FisicaCli = true, Normal = true, DadosModalSelecao = new DadosModalSelecao { Pasta = 3 } };
+
+            Assert.Throws<ContextoGravado.Parada>(() => ContextoGravado.Modulo<SelecaoClientesModulo>(contexto.Contexto).ConsultaSelecaoClientes(request));
+
+            var parametros = (IDictionary<string, object>)contexto.Parametros[^1];
+            Assert.Equal(3, parametros["Pasta"]);
+            Assert.False(parametros.ContainsKey(nameof(DadosModalSelecao)));
         }
     }
 }
