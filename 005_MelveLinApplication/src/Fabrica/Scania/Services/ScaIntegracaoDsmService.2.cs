@@ -151,8 +151,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             existeDados = true;
             DsmGlobalHomoServiceReference.PartOrderAndDelivery orderAndDelivery = new DsmGlobalHomoServiceReference.PartOrderAndDelivery
             { PartOrder = PartOrderH, PartDelivery = PartDeliveryH };
-            transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = orderAndDelivery };
-            transacoesH.Add(transaction);
+            transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = orderAndDelivery });
         }
 
         /// <summary>
@@ -186,8 +185,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
                 };
 
-                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = setStockBalance };
-                transacoesH.Add(transaction);
+                transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = setStockBalance });
             }
         }
         private void GeraRemovePartInStockHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
@@ -221,8 +219,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     PartId = partId2
                 };
 
-                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = removePartInStock };
-                transacoesH.Add(transaction);
+                transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = removePartInStock });
             }
         }
         private void GeraLostSaleHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
@@ -252,8 +249,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     StockId = stockId2,
                     PartId = partId2
                 };
-                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = lostSale };
-                transacoesH.Add(transaction);
+                transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = lostSale });
             }
         }
         private void GeraStockAdjustmentHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
@@ -290,8 +286,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     PartId = partId2
                 };
 
-                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = stockAdjustment };
-                transacoesH.Add(transaction);
+                transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = stockAdjustment });
             }
         }
 
@@ -336,8 +331,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 };
                 // Kept in the field so GeraPartOrderAndDeliveryHomo can reuse the delivery.
                 PartDeliveryH = delivery;
-                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = PartDeliveryH };
-                transacoesH.Add(transaction);
+                transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = PartDeliveryH });
             }
         }
 
@@ -387,8 +381,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     OrderId = orderID3,
                     PartId = partId0
                 };
-                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = PartOrderH };
-                transacoesH.Add(transaction);
+                transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = PartOrderH });
             }
         }
         /// <summary>
@@ -425,8 +418,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     StockId = stockId2,
                     PartId = partId1
                 };
-                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = partReception };
-                transacoesH.Add(transaction);
+                transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = partReception });
             }
         }
         private void GeraPartCorrectionHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
@@ -463,8 +455,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 {
                     PartInStock = partInStock
                 };
-                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = partCorrection };
-                transacoesH.Add(transaction);
+                transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = partCorrection });
             }
         }
         private void GeraPartIntStockIntroductionHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
@@ -501,8 +492,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 {
                     PartInStock = partInStock
                 };
-                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = partInStockIntroduction };
-                transacoesH.Add(transaction);
+                transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = partInStockIntroduction });
             }
         }
         private void GeraPartForSaleIntroductionHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
@@ -549,8 +539,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     PartForSaleUpdate = partForSaleUpdate,
                     PartPriceUpdate = PriceUpdate0
                 };
-                transaction = new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = partForSale };
-                transacoesH.Add(transaction);
+                transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = partForSale });
             }
         }
         #endregion
@@ -654,8 +643,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             existeDados = true;
             DsmGlobalProdServiceReference.PartOrderAndDelivery orderAndDelivery = new DsmGlobalProdServiceReference.PartOrderAndDelivery
             { PartOrder = PartOrderP, PartDelivery = PartDeliveryP };
-            transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = orderAndDelivery };
-            transacoesP.Add(transaction);
+            transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = orderAndDelivery });
         }
 
         private void GeraSetStockBalanceProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
@@ -685,8 +673,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
 
                 };
 
-                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = setStockBalance };
-                transacoesP.Add(transaction);
+                transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = setStockBalance });
             }
         }
         private void GeraRemovePartInStockProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
@@ -720,8 +707,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     PartId = partId2
                 };
 
-                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = removePartInStock };
-                transacoesP.Add(transaction);
+                transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = removePartInStock });
             }
         }
         private void GeraLostSaleProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
@@ -751,8 +737,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     StockId = stockId2,
                     PartId = partId2
                 };
-                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = lostSale };
-                transacoesP.Add(transaction);
+                transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = lostSale });
             }
         }
         private void GeraStockAdjustmentProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
@@ -788,8 +773,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     PartId = partId2
                 };
 
-                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = stockAdjustment };
-                transacoesP.Add(transaction);
+                transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = stockAdjustment });
             }
         }
 
@@ -833,8 +817,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     PartId = partId3
                 };
                 PartDeliveryP = delivery;
-                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = PartDeliveryP };
-                transacoesP.Add(transaction);
+                transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = PartDeliveryP });
             }
         }
 
@@ -883,8 +866,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     OrderId = orderID3,
                     PartId = partId0
                 };
-                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = PartOrderP };
-                transacoesP.Add(transaction);
+                transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = PartOrderP });
             }
         }
         private void GeraPartReceptionProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
@@ -917,8 +899,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     StockId = stockId2,
                     PartId = partId1
                 };
-                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = partReception };
-                transacoesP.Add(transaction);
+                transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = partReception });
             }
         }
         private void GeraPartCorrectionProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
@@ -955,8 +936,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 {
                     PartInStock = partInStock
                 };
-                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = partCorrection };
-                transacoesP.Add(transaction);
+                transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = partCorrection });
             }
         }
         private void GeraPartIntStockIntroductionProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
@@ -993,8 +973,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 {
                     PartInStock = partInStock
                 };
-                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = partInStockIntroduction };
-                transacoesP.Add(transaction);
+                transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = partInStockIntroduction });
             }
         }
         private void GeraPartForSaleIntroductionProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
@@ -1038,8 +1017,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                     PartForSaleUpdate = partForSaleUpdate,
                     PartPriceUpdate = PriceUpdate0
                 };
-                transaction = new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = partForSale };
-                transacoesP.Add(transaction);
+                transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = partForSale });
             }
         }
         #endregion
