@@ -42,5 +42,16 @@ namespace MelveLin.Tests.Financeiro
 
             Assert.Empty(entradas);   // PT, DT, DE, CD, LP and PP rows are handled by their own steps
         }
+
+        [Fact]
+        public void A_request_with_an_empty_Revenda_list_keeps_the_select_and_filters_on_the_request_Revenda()
+        {
+            const string sql = " SELECT FTI.REVENDA Revenda FROM FIN_TITULO FTI where FTI.EMPRESA = :Empresa ";
+
+            var sqlRelatorio = RazaoTitulosParametrosRelatorioModulo.AdicionaFiltrosGeraisParteUm(sql,
+                new FiltrosGeraisRelRazaoTitulosModel { Revenda = new int[0] }, 1);
+
+            Assert.StartsWith(sql + " AND FTI.REVENDA = :Revenda ", sqlRelatorio);
+        }
     }
 }

@@ -629,6 +629,7 @@ namespace MelveLin.Application.Financeiro.Modulo
 
         /// <summary>
         /// A non-empty Revenda list becomes an IN list, such as [1,4] giving "REVENDA IN (1,4)".
+        /// A missing or empty list keeps the request's own Revenda (":Revenda").
         /// </summary>
         static string RotinaAliasRevenda(FiltrosGeraisRelRazaoTitulosModel filtrosGerais, string sqlRelatorio, string alias)
         {
@@ -636,7 +637,7 @@ namespace MelveLin.Application.Financeiro.Modulo
             {
                 sqlRelatorio += $" AND {alias}.REVENDA IN (" + string.Join(",", filtrosGerais.Revenda) + ") ";
             }
-            else sqlRelatorio = $" AND {alias}.REVENDA = " + filtrosGerais.Revenda.ToString();
+            else sqlRelatorio += $" AND {alias}.REVENDA = :Revenda ";
 
             return sqlRelatorio;
         }
