@@ -84,7 +84,7 @@ public class GerImpressaoRomaneioModulo : BaseModulo
 	public string CriaRegistroGerImpressaoRomaneio(GerImpressaoRomaneioModel registro, bool? confirmaSubstituicao = null, IDbTransaction transaction = null)
 	{
 		int? chave = DbContext.ObterScalar<int?>($"(select(CAST(MAX(ID) as numeric(5)) + 1)" +
-			$"  FROM GER_IMPRESSAO_ROMANEIO)");
+			$"  FROM GER_IMPRESSAO_ROMANEIO)", null, transaction);
 		string sql = $"INSERT INTO GER_IMPRESSAO_ROMANEIO (ID," +
 					$"\n\t\t\t\t\tEMPRESA," +
 					$"\n\t\t\t\t\tREVENDA," +

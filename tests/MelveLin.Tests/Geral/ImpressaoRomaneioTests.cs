@@ -1,10 +1,17 @@
+using System.Data;
+using System.Data.Common;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using MelveLin.Application.Geral;
+using MelveLin.DTO.Models.Geral;
+using MelveLin.Infra.Interfaces;
+using MelveLin.Tests.Oficina;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -24,6 +31,27 @@ namespace MelveLin.Tests.Geral
         {
             client = factory.CreateClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", MelveLin.Tests.Start.ProgramStartTests.Token());
+        }
+
+        private class TransacaoFalsa : DbTransaction
+        {
+            public override IsolationLevel IsolationLevel => IsolationLevel.ReadCommitted;
+            protected override DbConnection DbConnection => null;
+            public override void Commit() { }
+            public override void Rollback() { }
+        }
+
+        [Fact]
+        public void The_new_print_request_key_is_read_in_the_callers_transaction()
+        {
+            var contexto = (OfiServicosRegrasTests.ContextoComTransacao)(object)DispatchProxy.Create<IMelveLinDbContext, OfiServicosRegrasTests.ContextoComTransacao>();
+            var modulo = ContextoGravado.Modulo<GerImpressaoRomaneioModulo>(contexto.Contexto);
+            var transacao = new TransacaoFalsa();
+
+            modulo.CriaRegistroGerImpressaoRomaneio(new GerImpressaoRomaneioModel(), null, transacao);
+
+            Assert.Contains("MAX(ID)", contexto.Sql[0]);
+            Assert.Same(transacao, contexto.Transacoes[0]);
         }
 
         [Fact]
