@@ -59,15 +59,15 @@ namespace MelveLin.Contabilidade.Modulo
                 {
                     if (operacao == "I")
                     {
-                        // This existence check runs with no transaction, so it may not see rows
-                        // inserted earlier in the caller's uncommitted transaction.
+                        // This existence check runs in the caller's transaction, so it sees rows
+                        // inserted earlier in that transaction.
                         if (DbContext.ObterScalar<int>(@"select count(EMPRESA) Conta
                                                                           from CTB_SALANT_MES
                                                                          where EMPRESA = :codigoEmpresa
                                                                            and REVENDA = :codigoRevenda
                                                                            and CONTA = :conta
                                                                            and ANO_MES = :anoMes",
-                                                                            parameters: new { codigoEmpresa = intEmpresa, codigoRevenda = intRevenda, Conta = conta, anoMes }, transaction: null) < 1)
+                                                                            parameters: new { codigoEmpresa = intEmpresa, codigoRevenda = intRevenda, Conta = conta, anoMes }, transaction: transaction) < 1)
                         {
                             try
                             {
