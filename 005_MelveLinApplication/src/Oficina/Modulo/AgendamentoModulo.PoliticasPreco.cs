@@ -408,19 +408,13 @@ namespace MelveLin.Application.Oficina.Modulo
                     resultado.PoliticadePreco4Caption = "Política 4(249)- " + politicasDescricao.DesPolitica4;
                 }
 
-                // These assignments run last and set policy 0 checked and the rest unchecked,
-                // whatever the saved or single policy chose above. Enabled state follows only the
-                // user's permission here, not the department or origin flags.
+                // The checked state stays as the saved or single policy chose above. Enabled state
+                // follows only the user's permission here, not the department or origin flags.
                 resultado.PoliticadePreco0Visivel = true;
                 resultado.PoliticadePreco1Visivel = true;
                 resultado.PoliticadePreco2Visivel = true;
                 resultado.PoliticadePreco3Visivel = true;
                 resultado.PoliticadePreco4Visivel = true;
-                resultado.PoliticaPreco0Checked = true;
-                resultado.PoliticaPreco1Checked = false;
-                resultado.PoliticaPreco2Checked = false;
-                resultado.PoliticaPreco3Checked = false;
-                resultado.PoliticaPreco4Checked = false;
                 resultado.PoliticadePreco0Habilitado = podeAlterarPolitica;
                 resultado.PoliticadePreco1Habilitado = podeAlterarPolitica;
                 resultado.PoliticadePreco2Habilitado = podeAlterarPolitica;
