@@ -581,15 +581,15 @@ namespace MelveLin.Application.Oficina.Modulo
                     modelo.ControleTela.PossuiPecaComprometida = possuiPecaComprometida;
                 }
 
-                // NaoAlteraDescricao is false only for Teltara CR/GR requests. This mirrors the
+                // NaoAlteraDescricao is true only for Teltara CR/GR requests. This mirrors the
                 // restriction enforced in AlterarDescricaoSolicitacao.
                 if (marca == "VW" && (oficina.TipoServico == "CR" || oficina.TipoServico == "GR"))
                 {
-                    modelo.ControleTela.NaoAlteraDescricao = false;
+                    modelo.ControleTela.NaoAlteraDescricao = true;
                 }
                 else
                 {
-                    modelo.ControleTela.NaoAlteraDescricao = true;
+                    modelo.ControleTela.NaoAlteraDescricao = false;
                 }
             }
 
