@@ -41,7 +41,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                 foreach (var item in ofiServicoSolicitacoAtendimentoModel)
                                 {
                                     var valor = funcoesGeraisOficinaApplicationModulo.BuscaPrecoServico(request.Empresa, request.Revenda, (int)item.Servico, (Utils.Enums.TipoServicoOficinaEnum)tipoServicoOficinaEnum, null, false, null, atendimentoChassiPoliticaPrecoResult.PoliticaPreco, transaction);
-                                    ofiServicoSolicitadoModulo.AtualizarValorOfiServicoSolicitadoSemLancamento(request.Empresa, request.Revenda, request.Contato, request.NroSolicitacao, valor, transaction);
+                                    ofiServicoSolicitadoModulo.AtualizarValorOfiServicoSolicitado(request.Empresa, request.Revenda, request.Contato, request.NroSolicitacao, item.NroLancamento, (double)valor, transaction);
                                 }
 
                                 // Requested parts are repriced under the new type with the same
