@@ -50,7 +50,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                 foreach (var item in conPecaSolicitadaModels)
                                 {
                                     var valor = funcoesGeraisOficinaApplicationModulo.BuscaPrecoPeca(request.Empresa, request.Revenda, (int)item.ItemEstoque, tipoServicoOficinaEnum, null, null, null, null, null, null, 0, null, null, false, null, null, null, null, 0, null, transaction);
-                                    ofiPecaSolicitadaModulo.AlterarValUnitario(request.Empresa, request.Revenda, request.Contato, request.NroSolicitacao, valor, transaction);
+                                    ofiPecaSolicitadaModulo.AlterarValores(request.Empresa, request.Revenda, request.Contato, request.NroSolicitacao, item.NroLancamento, valor, (decimal)item.ValDesconto.GetValueOrDefault(), (decimal)item.PerDesconto.GetValueOrDefault(), (System.Data.Common.DbTransaction)transaction);
                                 }
                             }
 
