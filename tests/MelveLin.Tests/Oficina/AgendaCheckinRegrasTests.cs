@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -7,6 +9,7 @@ using AtendimentoOficinaModulo = MelveLin.Application.Oficina.Modulo.Atendimento
 using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Oficina.Checklist;
 using MelveLin.DTO.Requests.FluxoOficina.Agendamento;
+using MelveLin.DTO.Requests.Oficina.Atendimento;
 using MelveLin.DTO.Results.Oficina.ProgramacaoOficina;
 using MelveLin.ExceptionManager;
 using MelveLin.Oficina.CheckinOficina;
@@ -120,6 +123,30 @@ namespace MelveLin.Tests.Oficina
             Assert.Equal(2d, Valor(corte.Parametros, "Tempo"));
             var novaParte = Assert.Single(contexto.Comandos, c => c.Sql.TrimStart().StartsWith("insert", StringComparison.OrdinalIgnoreCase));
             Assert.Equal(3d, Valor(novaParte.Parametros, "Tempo"));
+        }
+
+        [Fact]
+        public void Price_policy_change_of_a_visit_leaves_the_callers_transaction_uncommitted()
+        {
+            var (modulo, contexto) = Atendimento();
+            contexto.Respostas[typeof(int?)] = (int?)2;
+            var transacao = new TransacaoGravada();
+
+            typeof(AtendimentoOficinaModulo).GetMethod("TrocarPoliticaPrecoAtendimento", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(modulo, new object[] { new AlteraTipoAtendimentoRequest { Empresa = 1, Revenda = 1, Contato = 300 }, 2, transacao });
+
+            Assert.Contains(contexto.Sql, s => s.StartsWith("UPDATE OFI_ATENDIMENTO SET POLITICA_PRECO = 2"));
+            Assert.False(transacao.Confirmada);
+        }
+
+        /// <summary>A transaction that only notes whether it was committed.</summary>
+        private class TransacaoGravada : DbTransaction
+        {
+            public bool Confirmada;
+            public override void Commit() => Confirmada = true;
+            public override void Rollback() { }
+            public override IsolationLevel IsolationLevel => IsolationLevel.ReadCommitted;
+            protected override DbConnection DbConnection => null;
         }
 
         private static object Valor(object parametros, string nome) => parametros.GetType().GetProperty(nome)?.GetValue(parametros);

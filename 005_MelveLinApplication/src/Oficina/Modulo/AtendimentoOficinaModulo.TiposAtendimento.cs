@@ -559,12 +559,6 @@ namespace MelveLin.Application.Oficina.Modulo
             try
             {
                 DbContext.Execute(sb.ToString(), request, transaction);
-
-                // A non-null transaction is committed inside this helper. TrocarTipoAtendimento
-                // passes its own transaction here, so any work done after this call runs on a
-                // transaction that has already been committed.
-                if (transaction != null)
-                    transaction.Commit();
             }
             catch (Exception ex)
             {
