@@ -256,9 +256,7 @@ namespace MelveLin.Application.Oficina.Modulo
             // This is set when the internal service code is 1, 8 or 9 and the dealership uses
             // commitment ("empenho") for materials.
             results.TodasOpcoesDisabled = os != null && new[] { 1, 8, 9 }.Contains(os.ServicoInterno) && new GmaParametroRevendaModulo().UtilizaEmpenho(request.Empresa, request.Revenda);
-            // These four actions are forced on here and overwrite everything decided above,
-            // including the permission result for deletion.
-            results.ExcluirPecaEnabled = true;
+            // These three actions are forced on here and overwrite everything decided above.
             results.AlterarPrecoUnitarioPecaEnabled = true;
             results.AtualizarPrecoUnitarioPecaEnabled = true;
             results.TransferirItemOsEnabled = true;
