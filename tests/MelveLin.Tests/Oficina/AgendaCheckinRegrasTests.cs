@@ -139,6 +139,19 @@ namespace MelveLin.Tests.Oficina
             Assert.False(transacao.Confirmada);
         }
 
+        [Fact]
+        public void Contact_transaction_type_change_leaves_the_callers_transaction_uncommitted()
+        {
+            var (modulo, contexto) = Atendimento();
+            var transacao = new TransacaoGravada();
+
+            typeof(AtendimentoOficinaModulo).GetMethod("TrocarTipoTransacaoContato", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(modulo, new object[] { new AlteraTipoAtendimentoRequest { Empresa = 1, Revenda = 1, Contato = 300 }, "E01", transacao });
+
+            Assert.Contains(contexto.Sql, s => s.StartsWith("UPDATE CAC_CONTATO SET TIPO_TRANSACAO"));
+            Assert.False(transacao.Confirmada);
+        }
+
         /// <summary>A transaction that only notes whether it was committed.</summary>
         private class TransacaoGravada : DbTransaction
         {

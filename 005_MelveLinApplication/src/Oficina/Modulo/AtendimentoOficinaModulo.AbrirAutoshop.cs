@@ -94,9 +94,6 @@ namespace MelveLin.Application.Oficina.Modulo
             try
             {
                 DbContext.Execute(sql.ToString(), new { request.Empresa, request.Revenda, request.Contato, TipoTransacao = tipoTransacaoAtendimento }, transaction);
-                // This method commits or rolls back the caller's transaction itself, so once it
-                // has run that transaction cannot be used for further statements.
-                if (transaction != null) { transaction.Commit(); }
             }
             catch (Exception ex)
             {
@@ -152,9 +149,6 @@ namespace MelveLin.Application.Oficina.Modulo
             try
             {
                 DbContext.Execute(sql.ToString(), new { request.Empresa, request.Revenda, request.Contato, TipoServico = tipoServico }, transaction);
-                // Commits the shared transaction here, so any later step that receives the same
-                // transaction object runs on a finished transaction.
-                if (transaction != null) { transaction.Commit(); }
             }
             catch (Exception ex)
             {
@@ -242,9 +236,8 @@ namespace MelveLin.Application.Oficina.Modulo
             {
                 // Chama AtualizaClienteNF
                 formasPagamentoModulo.AtualizaClienteNF(request, transaction);
-                // Commit and rollback happen here as well; with a null transaction each call
-                // stands alone and earlier updates are not undone when this one fails.
-                if (transaction != null) { transaction.Commit(); }
+                // With a null transaction each call stands alone and earlier updates are not
+                // undone when this one fails.
             }
             catch (Exception ex)
             {
