@@ -127,9 +127,9 @@ namespace MelveLin.Oficina.Gestao.Modulos
             }
             else
             {
-                // In campaign mode the single total is computed from the row for the previous
-                // month's events, not from the discarded row.
-                itemSQLEventosAproveitados003.Totais[0].Total = (itemTotEventosMes001.Totais[0].Total.ToDecimal() - itemEventosMesAnterior045.Totais[0].Total.ToDecimal()).ToString();
+                // In campaign mode the single total is total events - discarded events, as in
+                // the monthly branch.
+                itemSQLEventosAproveitados003.Totais[0].Total = (itemTotEventosMes001.Totais[0].Total.ToDecimal() - itemSQLEventosDescartados002.Totais[0].Total.ToDecimal()).ToString();
             }
 
             // TotalizarMapeamento adds onto whatever the result row already holds; it does not
@@ -144,7 +144,7 @@ namespace MelveLin.Oficina.Gestao.Modulos
             // below divides by this result, so it must come first.
             TotalizarMapeamento(request, itemSQLPassagens019, itemSQLComparecidosTotais017, itemSQLPassantes018);
             // Pending depends on aproveitados (003), so it has to run after the block above.
-            TotalizarPendentes(request, itemTotEventosMes001, itemEventosMesAnterior045, itemSQLEventosAproveitados003, itemSQLContatosClienteNaoAgendou009, itemSQLContatosClienteAgendou010, itemSQLPendentes038);
+            TotalizarPendentes(request, itemTotEventosMes001, itemSQLEventosDescartados002, itemSQLEventosAproveitados003, itemSQLContatosClienteNaoAgendou009, itemSQLContatosClienteAgendou010, itemSQLPendentes038);
             // From here on each call writes dividendo / divisor × 100 into a percentage row. Every
             // divisor row it uses has already been totalled above.
             AtualizarMapeamento(request, itemSQLPercPassantesPassagens021, itemSQLPassantes018, itemSQLPassagens019);
@@ -292,7 +292,7 @@ namespace MelveLin.Oficina.Gestao.Modulos
         private static void TotalizarPendentes(
             GestaoQuadroMapeamentoRequest request, 
             GestaoQuadroMapeamentoItem itemSQLTotalEventos001, 
-            GestaoQuadroMapeamentoItem itemSQLTotalEventosMesAnterior044,
+            GestaoQuadroMapeamentoItem itemSQLEventosDescartados002,
             GestaoQuadroMapeamentoItem itemSQLEventosAproveitados003, 
             GestaoQuadroMapeamentoItem itemSQLAtivoContatosClienteNaoAgendou008, 
             GestaoQuadroMapeamentoItem itemSQLAtivoContatosClienteAgendou009, 
@@ -311,9 +311,9 @@ namespace MelveLin.Oficina.Gestao.Modulos
             }
             else
             {
-                // In campaign mode, pending is total events minus previous-month events, the same
+                // In campaign mode, pending is total events minus discarded events, the same
                 // value as aproveitados in campaign mode.
-                itemSQLPendentes038.Totais[0].Total = (itemSQLTotalEventos001.Totais[0].Total.ToDecimal() - itemSQLTotalEventosMesAnterior044.Totais[0].Total.ToDecimal()).ToString();
+                itemSQLPendentes038.Totais[0].Total = (itemSQLTotalEventos001.Totais[0].Total.ToDecimal() - itemSQLEventosDescartados002.Totais[0].Total.ToDecimal()).ToString();
             }
         }
 
