@@ -861,7 +861,7 @@ namespace MelveLin.Application.Oficina.Modulo
                                 auxCodigoMaiorTotal = itemTerceiro.Codigo;
                             }
 
-                            valIcmsComoDescontoItem = (decimal)((double)(auxTotalAux / valIcmsComoDescontoTotal * itemTerceiro.ValDesconto)).RoundToFENLEMEX(-2);
+                            valIcmsComoDescontoItem = (decimal)((double)(auxTotalAux / icmsComoDescontoBase * valIcmsComoDescontoTotal)).RoundToFENLEMEX(-2);
 
                             itemTerceiro.ValICMSComoDesconto = valIcmsComoDescontoItem;
 
