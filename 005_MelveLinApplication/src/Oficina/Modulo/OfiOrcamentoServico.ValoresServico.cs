@@ -39,6 +39,7 @@ namespace MelveLin.Application.Oficina.Modulo
             decimal valorIrrfRetido = 0;
             decimal totalBaseIrrfRetido = 0;
             decimal aliquotaIrrf = 0;
+            decimal aliquotaIss = 0;
             foreach (ServicosOrcamentoModel servico in listaServicos)
             {
                 double totalServico;
@@ -120,8 +121,8 @@ namespace MelveLin.Application.Oficina.Modulo
                 if (ajustaIssRetido == 'S')
                 {
                     string nf = ordemServicoModulo.ObterTransacaoOS(servico.Empresa, servico.Revenda, osServico ?? 0, tipoServico);
-                    // aliquotaIrrf is passed in as it stands from the previous service's income
-                    // tax lookup. On the first service it is zero.
+                    // aliquotaIss is passed in as it stands from the previous service's service
+                    // tax calculation. On the first service it is zero.
                     var retIss = processaFechamentoOsModulo.CalculaIssRetido(new CalculaIssRetidoRequest
                     {
                         Empresa = servico.Empresa,
@@ -135,8 +136,9 @@ namespace MelveLin.Application.Oficina.Modulo
                         TransacaoNf = nf,
                         PctIssqnfm = 0m,
                         AjustaIssqnRetAux = false,
-                        AliqIssqnRetAux = aliquotaIrrf,
+                        AliqIssqnRetAux = aliquotaIss,
                     });
+                    aliquotaIss = retIss.AliqIssqnRetAux;
                     issRetidoServico = retIss.Result;
                     baseIssRetidoServico = retIss.BaseIssRetido;
                 }
@@ -148,9 +150,6 @@ namespace MelveLin.Application.Oficina.Modulo
                 //IRRF
                 if (fatClienteModulo.ObterReterIr(clientes.ClienteContato ?? 0) == "S")
                 {
-                    // This variable is reused by the service tax call of the next service and by
-                    // AjustarValorIssRetido below, so the order of the two blocks decides which
-                    // rate each sees.
                     aliquotaIrrf = FuncoesGerais.BuscaAliquotaIR(servico.Empresa, servico.Revenda, clientes.ClienteContato ?? 0, 'S');
                     if (aliquotaIrrf > 0)
                     {
@@ -165,7 +164,7 @@ namespace MelveLin.Application.Oficina.Modulo
                 totalBaseIrrfRetido += baseIssRetidoServico;
                 // The adjustment runs on the running totals after each service, not on the single
                 // service, so each step corrects everything accumulated so far.
-                decimal AjustedTotalIssRetido = AjustarValorIssRetido(servico.Empresa, servico.Revenda, tributacao, aliquotaIrrf, totalIssRetido, totalBaseIrrfRetido);
+                decimal AjustedTotalIssRetido = AjustarValorIssRetido(servico.Empresa, servico.Revenda, tributacao, aliquotaIss, totalIssRetido, totalBaseIrrfRetido);
                 // Rounded to cents so that the corrected running total stays at two decimals.
                 decimal partProportionalIss = Math.Round(totalIssRetido - AjustedTotalIssRetido, 2);
                 totalIssRetido = totalIssRetido - partProportionalIss;
