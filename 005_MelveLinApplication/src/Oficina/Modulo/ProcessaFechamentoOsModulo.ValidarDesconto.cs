@@ -69,8 +69,8 @@ namespace MelveLin.Application.Oficina.Modulo
             {
                 // The gross totals take only items without their own surcharge or discount, minus
                 // the promotional discount already applied.
-                TotBrutoPecas = Math.Round(pecasServicosOs.Where(x => x.AcrescimoDesconto == null).Sum(x => x.ValTotal), 2) - ValDescontoPecaBeltaroPromo;
-                TotBrutoServicos = Math.Round(pecasServicosOs.Where(x => x.AcrescimoDesconto == null).Sum(x => x.ValTotal), 2) - ValDescontoMoBeltaroPromo;
+                TotBrutoPecas = Math.Round(pecasServicosOs.Where(x => x.Tipo == 'P' && x.AcrescimoDesconto == null).Sum(x => x.ValTotal), 2) - ValDescontoPecaBeltaroPromo;
+                TotBrutoServicos = Math.Round(pecasServicosOs.Where(x => x.Tipo == 'S' && x.AcrescimoDesconto == null).Sum(x => x.ValTotal), 2) - ValDescontoMoBeltaroPromo;
                 //se digitou o percentual do desconto e não tem total bruto peças ou total brutos serviços na OS não pode lançar o desconto
                 if (PerDescontoPeca > 0 && TotBrutoPecas == 0)
                 {
