@@ -68,9 +68,10 @@ namespace MelveLin.Application.Oficina.Modulo
                 aliquotaIR = FuncoesGerais.BuscaAliquotaIR(empresa, revenda, codigoCliente, identificacaoCodigoTributacao[0]);
                 if (aliquotaIR != 0)
                 {
-                    // The withheld amount uses the unit value, not the quantity or the discount,
-                    // and is rounded per item before it is summed.
-                    valISSPecasRetido = valISSPecasRetido + Math.Round((item.ValUnitario ?? 0) * (aliquotaIR / 100), 2);
+                    // The withheld amount uses the item's gross value (quantity times unit or
+                    // adjusted value, before the discount), as for services, and is rounded per
+                    // item before it is summed.
+                    valISSPecasRetido = valISSPecasRetido + Math.Round(valorBrutoItem * (aliquotaIR / 100), 2);
                 }
                 // This is reassigned on every item with the running sum, so after the loop it
                 // holds the total for all parts.
