@@ -677,8 +677,8 @@ namespace MelveLin.Application.Oficina.Modulo
                 // while the update uses the order's contact.
                 var ultimaProvidencia = ProvidenciaModulo.ObtemMaximoProvidencia(request.Empresa, request.Revenda, request.Contato, transaction) ?? 1;
                 ProvidenciaModulo.AtualizaUsuarioDesProvidencia(request.Empresa, request.Revenda, request.Usuario, contato, ultimaProvidencia, transaction);
-                DbContext.CommitTransaction(transaction);
                 new FuncoesGeraisOficinaModulo(DbContext).AtualizaDataAlteracaoOS(ordemServico.Empresa.ToString(), ordemServico.Revenda.ToString(), ordemServico.NroOS.ToString(), transaction);
+                DbContext.CommitTransaction(transaction);
             }
             else
             {
