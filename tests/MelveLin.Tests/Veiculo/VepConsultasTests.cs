@@ -55,6 +55,17 @@ namespace MelveLin.Tests.Veiculo
         }
 
         [Fact]
+        public void Promotions_are_those_of_the_salespersons_own_department()
+        {
+            var ctx = ContextoGravado.Novo();
+
+            ContextoGravado.Modulo<PromocoesClienteModulo>(ctx.Contexto).ObterListaPromocoes(1, 1, 7, 10);
+
+            // GER_DEPARTAMENTO joined by company and branch alone gives every department of the branch.
+            Assert.Matches(@"GD\.DEPARTAMENTO\s*=\s*FV\.DEPARTAMENTO", ctx.Sql[ctx.Sql.Count - 1]);
+        }
+
+        [Fact]
         public void Slip_button_shows_when_any_line_has_a_problem_not_only_the_last()
         {
             var modulo = (ExpedicaoModulo)RuntimeHelpers.GetUninitializedObject(typeof(ExpedicaoModulo));

@@ -29,9 +29,8 @@ namespace MelveLin.Application.VEP.Modulo
             // scalar default rather than an error.
             var vendedor = DbContext.ObterScalar<int>("select vendedor from fat_vendedor where empresa = :empresa and revenda = :revenda and usuario = :usuario", new { empresa, revenda, usuario });
 
-            // The VEND subquery joins the salesperson to every department of the company and
-            // branch, not only to their own department, so a promotion can repeat once per
-            // department it matches.
+            // The VEND subquery joins the salesperson to their own department only, so a
+            // promotion shows when its valid departments include that department.
             var sql = $@"SELECT
                            PP.PROMOCAO Promocao,
                            PP.DEPARTAMENTOS_VALIDADE DepartamentosPromocaoValida,
@@ -76,6 +75,7 @@ namespace MelveLin.Application.VEP.Modulo
                                INNER JOIN GER_DEPARTAMENTO GD ON (
                                  GD.EMPRESA = FV.EMPRESA
                                  AND GD.REVENDA = FV.REVENDA
+                                 AND GD.DEPARTAMENTO = FV.DEPARTAMENTO
                                )
                              WHERE
                                FV.VENDEDOR = :vendedor
