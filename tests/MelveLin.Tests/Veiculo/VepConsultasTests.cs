@@ -66,6 +66,17 @@ namespace MelveLin.Tests.Veiculo
         }
 
         [Fact]
+        public void Days_without_contact_in_detail_group_by_client()
+        {
+            var ctx = ContextoGravado.Novo();
+
+            var sql = ContextoGravado.Modulo<VendaExternaPecasModulo>(ctx.Contexto).ObterSQLDiasSemContato(1, 1, false, -1, "");
+
+            // The detailed form selects CC.CLIENTE beside max(), which needs the GROUP BY.
+            Assert.Matches(@"group by CC\.CLIENTE\s*$", sql);
+        }
+
+        [Fact]
         public void Slip_button_shows_when_any_line_has_a_problem_not_only_the_last()
         {
             var modulo = (ExpedicaoModulo)RuntimeHelpers.GetUninitializedObject(typeof(ExpedicaoModulo));

@@ -197,10 +197,8 @@ namespace MelveLin.Application.VEP.Modulo
             if (!string.IsNullOrEmpty(pAnd))
                 sql += pAnd;
 
-            // Only the summary form adds the GROUP BY, yet the detailed form also mixes max() with
-            // CC.CLIENTE, so callers must add a GROUP BY through pAnd.
-            if (sintetico)
-                sql += $" group by CC.CLIENTE";
+            // Both forms group by client: the detailed form also mixes max() with CC.CLIENTE.
+            sql += $" group by CC.CLIENTE";
 
             return sql;
         }
