@@ -77,6 +77,18 @@ namespace MelveLin.Tests.Veiculo
         }
 
         [Fact]
+        public void A_first_time_buyer_is_not_a_reactivated_client()
+        {
+            var modulo = (VisaoGeralVendedorModulo)RuntimeHelpers.GetUninitializedObject(typeof(VisaoGeralVendedorModulo));
+
+            var sql = (string)typeof(VisaoGeralVendedorModulo).GetMethod("SqlConsultaVendasClientesReativados", Privado)
+                .Invoke(modulo, new object[] { true });
+
+            // Reactivated needs a sale before the 91-day gap; with none the client is new.
+            Assert.Matches(@"NOT \(NOT EXISTS[\s\S]*FC1\.DTA_ENTRADA_SAIDA < \(NOTA\.DTA_ENTRADA_SAIDA - 91\)", sql);
+        }
+
+        [Fact]
         public void Slip_button_shows_when_any_line_has_a_problem_not_only_the_last()
         {
             var modulo = (ExpedicaoModulo)RuntimeHelpers.GetUninitializedObject(typeof(ExpedicaoModulo));

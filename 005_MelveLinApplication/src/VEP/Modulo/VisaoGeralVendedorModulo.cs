@@ -512,13 +512,14 @@ namespace MelveLin.Application.VEP.Modulo
             {
                 // Counts reactivated clients. A client in the current period qualifies when they
                 // had no sale invoice from 91 days up to 1 day before their first invoice in the
-                // period. The grouped subquery yields one row per client, so COUNT(*) is a count
-                // of clients.
+                // period, but had one before that, so a first-time buyer is not counted. The grouped
+                // subquery yields one row per client, so COUNT(*) is a count of clients.
                 sql = @"SELECT COUNT(*) Quantidade,
                         SUM(NOTA.TOT_NOTA_FISCAL) Valor
                         FROM ( " + sql + @" GROUP BY FMC.CLIENTE, FC.NOME) NOTA WHERE " +
 
-                        CondicaoNotaNaoExiste("NOTA", @"AND FC1.DTA_ENTRADA_SAIDA BETWEEN (NOTA.DTA_ENTRADA_SAIDA - 91) AND (NOTA.DTA_ENTRADA_SAIDA - 1))");
+                        CondicaoNotaNaoExiste("NOTA", @"AND FC1.DTA_ENTRADA_SAIDA BETWEEN (NOTA.DTA_ENTRADA_SAIDA - 91) AND (NOTA.DTA_ENTRADA_SAIDA - 1))") +
+                        " AND NOT (" + CondicaoNotaNaoExiste("NOTA", @"AND FC1.DTA_ENTRADA_SAIDA < (NOTA.DTA_ENTRADA_SAIDA - 91))") + ")";
             }
             else
             {
@@ -528,7 +529,8 @@ namespace MelveLin.Application.VEP.Modulo
                         NOTA.NOME NomeCliente
                         FROM ( " + sql + @" GROUP BY FMC.CLIENTE, FC.NOME) NOTA WHERE " +
 
-                        CondicaoNotaNaoExiste("NOTA", @"AND FC1.DTA_ENTRADA_SAIDA BETWEEN (NOTA.DTA_ENTRADA_SAIDA - 91) AND (NOTA.DTA_ENTRADA_SAIDA - 1))");
+                        CondicaoNotaNaoExiste("NOTA", @"AND FC1.DTA_ENTRADA_SAIDA BETWEEN (NOTA.DTA_ENTRADA_SAIDA - 91) AND (NOTA.DTA_ENTRADA_SAIDA - 1))") +
+                        " AND NOT (" + CondicaoNotaNaoExiste("NOTA", @"AND FC1.DTA_ENTRADA_SAIDA < (NOTA.DTA_ENTRADA_SAIDA - 91))") + ")";
             }
 
             return sql;
