@@ -118,17 +118,14 @@ namespace MelveLin.CRM.Modulo
         }
 
         /// <summary>
-        /// revenda only limits which approval policies are checked. The delete itself matches on
-        /// company and role across all dealers.
+        /// revenda is not used: the delete matches on company and role across all dealers, so the
+        /// approval policies of every dealer of the company are checked.
         /// </summary>
         public string ExcluiRegistroCacCargo(int empresa, int revenda, int cargo, IDbTransaction transaction = null)
         {
-            var comandPoliticaAlcadasModulo = new FatPoliticaAlcadasModulo();
-
-            var listaPoliticaAlcadas = comandPoliticaAlcadasModulo.ObterListaFatPoliticaAlcadas(empresa, revenda);
-            // Any approval policy in this company and dealer that uses the role blocks deletion
+            // Any approval policy in this company, of any dealer, that uses the role blocks deletion
             // with an error naming the menu.
-            if (listaPoliticaAlcadas.FindAll(item => item.Cargo == cargo).Count > 0)
+            if (ExisteRegistro("FAT_POLITICA_ALCADAS", "EMPRESA = :empresa and CARGO = :cargo", new { empresa, cargo }, transaction))
             {
                 throw new BeltaroException($"Exclusão não permitida!  Cargo '{cargo}' está sendo utilizado no módulo de Faturamento, pelo menu 'Política de Alçadas'");
             }
