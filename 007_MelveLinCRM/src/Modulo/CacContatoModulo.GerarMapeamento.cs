@@ -351,6 +351,7 @@ namespace MelveLin.CRM.Modulo
                     {
                         Request = request,
                         ResponseItem = responseItem,
+                        SqlUsuariosCC = sqlUsuariosCC,
                         SqlUsuariosProv = sqlUsuariosProv,
                         SqlGeralCampanhaCCDtaFechamento = sqlGeralCampanhaCCDtaFechamento,
                         SqlGeralCampanhaProv = sqlGeralCampanhaProv,

@@ -64,7 +64,8 @@ namespace MelveLin.CRM.Modulo
       sqlProv = " ,CC.DTA_FECHAMENTO as DtaContato ";
       // Second half of the same count, for contacts with no action at all. The left join yields a
       // single row with null PROV columns. The NOT IN subquery keeps only those rows, so no
-      // contact is counted by both queries.
+      // contact is counted by both queries. For the same reason the user filter tests the
+      // contact's CC.USUARIO_ABRIU, as the other CAC_CONTATO-only queries do, not PROV.USUARIO.
       sql = $@" {parametros.SqlCamposBasico}
                               {sqlProv}
                               from CAC_CONTATO CC left join CAC_PROVIDENCIA PROV on (    PROV.EMPRESA = CC.EMPRESA
@@ -79,7 +80,7 @@ namespace MelveLin.CRM.Modulo
                                                         and A.REVENDA = CC.REVENDA
                                                         and A.CONTATO = CC.CONTATO)
                               and CC.SITUACAO = 'F'
-                              {parametros.SqlUsuariosProv}
+                              {parametros.SqlUsuariosCC}
                               {parametros.SqlGeralCampanhaCCDtaFechamento} ";
 
       // Runs after the first query, so the item holds both parts; reversing the order would not

@@ -1,4 +1,5 @@
 using MelveLin.CRM.Modulo;
+using MelveLin.DTO.Models.Oficina;
 using Xunit;
 
 namespace MelveLin.Tests.CRM
@@ -42,6 +43,20 @@ namespace MelveLin.Tests.CRM
             new CacContatoModulo(contexto.Contexto).ObterContatoDrabetixDealer(1, 2, "", null);
 
             Assert.DoesNotMatch(@"\(\s*\)", contexto.Sql[0]);
+        }
+
+        [Fact]
+        public void The_discarded_events_half_without_actions_filters_the_user_on_the_contact()
+        {
+            var contexto = ContextoGravado.Novo();
+            contexto.ListasVazias = true;
+            var request = new GestaoQuadroMapeamentoRequest { Empresa = 1, SelRegistroRevendas = "2", SelRegistroVendedores = "5", AnoReferencia = 2026 };
+
+            new CacContatoModulo(contexto.Contexto).GerarDadosMapeamento(request, new GestaoQuadroMapeamentoItem { Ordem = EnumGestaoQuadroMapeamentoItemOrdem.AGENDAMENTOS_ADESMARCADOS });
+
+            Assert.Contains("PROV.USUARIO", contexto.Sql[0]);
+            Assert.Contains("CC.USUARIO_ABRIU", contexto.Sql[1]);
+            Assert.DoesNotContain("PROV.USUARIO", contexto.Sql[1]);
         }
     }
 }

@@ -96,12 +96,13 @@ namespace MelveLin.DTO.Models.CRM
     }
 
     /// <summary>
-    /// Same as the previous parameter set, without the user-responsible fragment.
+    /// Same as the previous parameter set.
     /// </summary>
     public class GerarDadosMapeamentoSqlEventosDescartados002Parametros
     {
         public GestaoQuadroMapeamentoRequest Request { get; set; }
         public GestaoQuadroMapeamentoItem ResponseItem { get; set; }
+        public string SqlUsuariosCC { get; set; }
         public string SqlUsuariosProv { get; set; }
         public string SqlGeralCampanhaCCDtaFechamento { get; set; }
         public string SqlGeralCampanhaProv { get; set; }
