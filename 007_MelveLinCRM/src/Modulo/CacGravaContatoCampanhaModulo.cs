@@ -255,12 +255,11 @@ namespace MelveLin.CRM.Modulo {
             _lcContatosEncaminhar = cacContatoModulo.BuscaQtdContatosAtendimentoCliente(_usuario, _cacContatoCampanhaModel.DataContato, gravaContatoModel.Empresa, gravaContatoModel.Revenda, _cacContatoCampanhaModel.Origem);
 
             // A null or zero limit skips the search, so the contact keeps its date and no capacity
-            // cap applies.
-            if (_nroContatos > 0) {
-                // The loop always advances at least one business day, even when the starting date
-                // already has room, and repeats until the user's count for that day is below the
-                // vendor's limit. With a limit of 3 and counts 3, 3, 1 on the next three business
-                // days, the contact lands on the third.
+            // cap applies. A starting date whose count is still below the limit is kept as well.
+            if (_nroContatos > 0 && _lcContatosEncaminhar >= _nroContatos) {
+                // The loop advances one business day at a time and repeats until the user's count
+                // for that day is below the vendor's limit. With a limit of 3 and counts 3, 3, 1 on
+                // the next three business days, the contact lands on the third.
                 do {
                     _cacContatoCampanhaModel.DataContato = _gerCalendario.BuscaProximoDiaUtil(_cacContatoCampanhaModel.DataContato, gravaContatoModel.Empresa, gravaContatoModel.Revenda);
                     _lcContatosEncaminhar = cacContatoModulo.BuscaQtdContatosAtendimentoCliente(_usuario, _cacContatoCampanhaModel.DataContato, gravaContatoModel.Empresa, gravaContatoModel.Revenda, _cacContatoCampanhaModel.Origem);
