@@ -1,5 +1,3 @@
-using System.Data;
-using System.Data.Common;
 using System.Reflection;
 using MelveLin.Contabilidade.Modulo;
 using MelveLin.Infra.Interfaces;
@@ -13,21 +11,13 @@ namespace MelveLin.Tests.Contabilidade
     /// </summary>
     public class CtbSalantMesTests
     {
-        private class TransacaoFalsa : DbTransaction
-        {
-            public override IsolationLevel IsolationLevel => IsolationLevel.ReadCommitted;
-            protected override DbConnection DbConnection => null;
-            public override void Commit() { }
-            public override void Rollback() { }
-        }
-
         [Fact]
         public void A_posting_looks_for_the_account_month_row_in_the_callers_transaction()
         {
             var contexto = (OfiServicosRegrasTests.ContextoComTransacao)(object)DispatchProxy.Create<IMelveLinDbContext, OfiServicosRegrasTests.ContextoComTransacao>();
             contexto.Respostas[typeof(int)] = 1;   // the month is summarized and the account's row exists
             var modulo = ContextoGravado.Modulo<CtbSalantMesModulo>(contexto.Contexto);
-            var transacao = new TransacaoFalsa();
+            var transacao = new OfiServicosRegrasTests.TransacaoFalsa();
 
             modulo.AtualizaSaldoSumarizado("L", "I", "", "", "1101", "D", 1, 1, 202401, null, null, null, null, null, 100m, transacao);
 

@@ -1,5 +1,3 @@
-using System.Data;
-using System.Data.Common;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -33,20 +31,12 @@ namespace MelveLin.Tests.Geral
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", MelveLin.Tests.Start.ProgramStartTests.Token());
         }
 
-        private class TransacaoFalsa : DbTransaction
-        {
-            public override IsolationLevel IsolationLevel => IsolationLevel.ReadCommitted;
-            protected override DbConnection DbConnection => null;
-            public override void Commit() { }
-            public override void Rollback() { }
-        }
-
         [Fact]
         public void The_new_print_request_key_is_read_in_the_callers_transaction()
         {
             var contexto = (OfiServicosRegrasTests.ContextoComTransacao)(object)DispatchProxy.Create<IMelveLinDbContext, OfiServicosRegrasTests.ContextoComTransacao>();
             var modulo = ContextoGravado.Modulo<GerImpressaoRomaneioModulo>(contexto.Contexto);
-            var transacao = new TransacaoFalsa();
+            var transacao = new OfiServicosRegrasTests.TransacaoFalsa();
 
             modulo.CriaRegistroGerImpressaoRomaneio(new GerImpressaoRomaneioModel(), null, transacao);
 

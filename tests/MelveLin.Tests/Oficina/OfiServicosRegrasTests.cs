@@ -30,7 +30,7 @@ namespace MelveLin.Tests.Oficina
             }
         }
 
-        private class TransacaoFalsa : DbTransaction
+        public class TransacaoFalsa : DbTransaction
         {
             public override IsolationLevel IsolationLevel => IsolationLevel.ReadCommitted;
             protected override DbConnection DbConnection => null;
