@@ -71,7 +71,6 @@ namespace MelveLin.Oficina.Gestao.Modulos
             // Totalizar and Atualizar helpers skip a null result or a null operand, so those rows
             // are left out of a campaign report.
             GestaoQuadroMapeamentoItem itemTotEventosMes001 = response.Find(item => item.Ordem == EnumGestaoQuadroMapeamentoItemOrdem.TotalEventos);
-            GestaoQuadroMapeamentoItem itemEventosMesAnterior045 = response.Find(item => item.Ordem == EnumGestaoQuadroMapeamentoItemOrdem.TotalEventosMesAnterior);
             GestaoQuadroMapeamentoItem itemSQLEventosDescartados002 = response.Find(item => item.Ordem == EnumGestaoQuadroMapeamentoItemOrdem.SQLEventosDescartados);
             GestaoQuadroMapeamentoItem itemSQLEventosAproveitados003 = response.Find(item => item.Ordem == EnumGestaoQuadroMapeamentoItemOrdem.SQLEventosAproveitados);
             GestaoQuadroMapeamentoItem itemSQLLigacoesEfetivas004 = response.Find(item => item.Ordem == EnumGestaoQuadroMapeamentoItemOrdem.SQLLigacoesEfetivas);
