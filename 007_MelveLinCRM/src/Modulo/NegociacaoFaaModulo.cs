@@ -232,7 +232,7 @@ namespace MelveLin.CRM.Modulo
             string veic = "", aux = "";
 
             // A contact may hold only one proposal. An open proposal (situation 0) is reused: its
-            // number and vehicle are passed to GravaProposta and its old payments are deleted. Any
+            // number and vehicle are passed to GravaProposta, which deletes its old payments. Any
             // other situation stops the flow before anything else is written.
             if (negFaa.Sequencia != 0)
             {
@@ -286,16 +286,9 @@ namespace MelveLin.CRM.Modulo
                             veic = Convert.ToString(paramContrato["VEICULO"]);
 
                             // Old VEI_PAGAMENTO rows are removed only after the user has confirmed
-                            // overwriting. Without confirmation nothing is deleted and the action
-                            // is cancelled.
-                            if (dadosOrigem.PerguntaPropostaExiste)
-                            {
-                                DbContext.Execute(@"delete from VEI_PAGAMENTO
-                                                where EMPRESA = :Empresa 
-                                                and REVENDA  = :Revenda
-                                                and PROPOSTA = :propostaAux", new { negFaa.Empresa, negFaa.Revenda, propostaAux = nroProposta });
-                            }
-                            else
+                            // overwriting, by GravaProposta in the proposal's transaction. Without
+                            // confirmation nothing is deleted and the action is cancelled.
+                            if (!dadosOrigem.PerguntaPropostaExiste)
                             {
                                 throw new BeltaroException("Ação cancelada pelo o usuário!");
                             }
@@ -470,10 +463,10 @@ namespace MelveLin.CRM.Modulo
         /// transaction: the proposal itself in VEI_PROPOSTA (a new number, or the open proposal
         /// nroProposta of the contact, reused), a new negotiation in VEI_NEGOCIACAO with the
         /// simulation's values, the simulation's payment conditions as the negotiation's payments in
-        /// VEI_PAGAMENTO, the vehicle data typed in for a proposal without a vehicle in
-        /// VEI_PROPOSTA_VEICULO, and the simulation tied to the proposal (VEI_FORMACAO.PROPOSTA).
-        /// With a chassis the option values of the vehicle are frozen on the proposal. Returns the
-        /// data of the saved proposal for the screen.
+        /// VEI_PAGAMENTO (a reused proposal's old payments deleted first), the vehicle data typed in
+        /// for a proposal without a vehicle in VEI_PROPOSTA_VEICULO, and the simulation tied to the
+        /// proposal (VEI_FORMACAO.PROPOSTA). With a chassis the option values of the vehicle are frozen
+        /// on the proposal. Returns the data of the saved proposal for the screen.
         /// </summary>
         /// <param name="negFaa">Negotiation data gathered and validated by GerarProposta</param>
         /// <param name="chassi">Chassis of the vehicle, null for a proposal without one</param>
@@ -555,6 +548,11 @@ namespace MelveLin.CRM.Modulo
                             negFaa.ClienteProprietario,
                             negFaa.ClienteResponsavel
                         }, transaction);
+
+                    DbContext.Execute(@"delete from VEI_PAGAMENTO
+                                    where EMPRESA = :Empresa
+                                    and REVENDA  = :Revenda
+                                    and PROPOSTA = :propostaAux", new { negFaa.Empresa, negFaa.Revenda, propostaAux = nroProposta }, transaction);
                 }
 
                 // Each generation adds the next negotiation of the proposal, so the earlier ones of
