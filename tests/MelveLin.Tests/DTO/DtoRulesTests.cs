@@ -86,6 +86,13 @@ namespace MelveLin.Tests.DTO
             Assert.Null(json["priceTable"]);
         }
 
+        [Fact]
+        public void Seller_unblock_response_reads_the_sellers_name()
+        {
+            var linha = JsonConvert.DeserializeObject<MelveLin.DTO.Models.CRM.DesbloqueioAgendaVendedorModelRS>("{\"NomeVendedor\":\"ANA SILVA\"}");
+            Assert.Equal("ANA SILVA", $"{linha.NomeVendedor}");
+        }
+
         [Theory]
         [InlineData(SituacaoPagamentoQRBeltaro.Criado, 1)]
         [InlineData(SituacaoPagamentoQRBeltaro.Iniciado, 2)]

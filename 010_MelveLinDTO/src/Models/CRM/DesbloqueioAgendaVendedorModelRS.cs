@@ -21,7 +21,7 @@ namespace MelveLin.DTO.Models.CRM
          * DataType(varchar)
          * </remarks>
          */
-        public int NomeVendedor { get; set; }
+        public string NomeVendedor { get; set; }
 
         /**
          * <summary>
