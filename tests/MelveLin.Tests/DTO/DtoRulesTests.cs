@@ -58,6 +58,14 @@ namespace MelveLin.Tests.DTO
             Assert.Equal(coluna, atributo?.Name);
         }
 
+        [Theory]
+        [InlineData(typeof(MelveLin.DTO.Models.Fabrica.RENNOTIA.GarantiasClara.SgClaraItensPecasModel), "{\"NroSg\":123456789012}", "NroSg", "123456789012")]
+        public void Long_document_claim_and_phone_numbers_bind_from_json_in_full(System.Type tipo, string json, string propriedade, string esperado)
+        {
+            var modelo = JsonConvert.DeserializeObject(json, tipo);
+            Assert.Equal(esperado, System.Convert.ToString(tipo.GetProperty(propriedade).GetValue(modelo)));
+        }
+
         [Fact]
         public void Computed_properties_follow_their_sources()
         {
