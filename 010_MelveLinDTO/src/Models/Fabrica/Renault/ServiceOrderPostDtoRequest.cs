@@ -17,12 +17,8 @@ namespace MelveLin.DTO.Models.Fabrica.Renault
         public string CreateDate { get; set; }
         public string Updated { get; set; }
         public int CODBir { get; set; }
-        /// <summary>
-        /// An int holds at most 2147483647, fewer digits than a 14-digit CNPJ, so these cannot
-        /// carry a full CNPJ.
-        /// </summary>
-        public int CNPJBir {get;set;}
-        public int CNPJMatriz {get;set;}
+        public string CNPJBir {get;set;}
+        public string CNPJMatriz {get;set;}
         public IdeServiceOrdersDto Ide {get;set;}
         public EmissorServiceOrdersDto Emissor {get;set;}
         public ClienteServiceOrdersDto Cliente {get;set;}
