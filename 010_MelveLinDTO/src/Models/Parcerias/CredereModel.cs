@@ -334,8 +334,7 @@ namespace MelveLin.DTO.Models.Parcerias
     }
 
     /// <summary>
-    /// Accountant contact. Its city and phone are int, while AddressModel and the other phone
-    /// fields use string.
+    /// Accountant contact. Its city is int, while AddressModel uses string.
     /// </summary>
     public class AccountantModel
     {
@@ -346,7 +345,7 @@ namespace MelveLin.DTO.Models.Parcerias
         public int Cidade { get; set; }
 
         [JsonProperty(PropertyName = "phone")]
-        public int Telefone { get; set; }
+        public string Telefone { get; set; }
     }
 
 
