@@ -69,6 +69,12 @@ namespace MelveLin.Tests.DTO
         }
 
         [Fact]
+        public void Tracking_code_accepts_an_alphanumeric_code()
+        {
+            Assert.Empty(Validate(new MelveLin.DTO.Models.Pecas.Compartilhado.AuxiliarModel { TrackingCode = "QB123456789BR" }));
+        }
+
+        [Fact]
         public void Computed_properties_follow_their_sources()
         {
             var equipamento = new SincronizaEquipamentoSimovaModel { ChassiEquipamento = "9BWZZZ377VT004251" };

@@ -32,10 +32,6 @@ namespace MelveLin.DTO.Models.Pecas.Compartilhado
         " N -> Não")]
         public char? JaGerouPreNota { get; set; }
 
-        /// <summary>
-        /// Range is applied to a string here, so the text is compared as a number.
-        /// </summary>
-        [Range(0, 99999999)]
         [MaxLength(30)]
         public string TrackingCode { get; set; }
     }
