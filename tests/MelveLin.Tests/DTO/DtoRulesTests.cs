@@ -52,6 +52,8 @@ namespace MelveLin.Tests.DTO
         [Theory]
         [InlineData(typeof(ForParametroModel), nameof(ForParametroModel.NumeroDn), "NUMERO_DN")]
         [InlineData(typeof(ScaOsTransitoWhiModel), nameof(ScaOsTransitoWhiModel.Movimento), "MOVIMENTO")]
+        [InlineData(typeof(MelveLin.DTO.Models.Pecas.PecReciboGestDescarteCompletoModel), "UsuarioNome", "NOME_USUARIO")]
+        [InlineData(typeof(MelveLin.DTO.Models.Pecas.PecReciboGestDescarteCompletoModel), "ClienteNome", "NOME_CLIENTE")]
         public void Column_names_map_through_the_data_annotations_attribute(System.Type tipo, string propriedade, string coluna)
         {
             var atributo = tipo.GetProperty(propriedade).GetCustomAttribute<SchemaColumn>();

@@ -8,18 +8,14 @@ namespace MelveLin.DTO.Models.Pecas
     /// </summary>
     public class PecReciboGestDescarteCompletoModel : PecReciboGestDescarteModel
     {
-        /// <summary>
-        /// UsuarioNome and ClienteNome both map to column NOME. Their length limits differ, 40
-        /// against 70.
-        /// </summary>
         [Required]
         [MaxLength(40)]
-        [Column("NOME")]
+        [Column("NOME_USUARIO")]
         public string UsuarioNome { get; set; }
 
         [Required]
         [MaxLength(70)]
-        [Column("NOME")]
+        [Column("NOME_CLIENTE")]
         public string ClienteNome { get; set; }
 
         [Required]
