@@ -81,6 +81,8 @@ namespace MelveLin.Tests.DTO
         public void Reinf_events_send_the_cnpj_root_and_the_year_month_period()
         {
             Assert.Equal("12345678", new FatEFDEvtPgtoCredPFModel { NrInsc = "12345678000190" }.NrInsc);
+            Assert.Null(new FatEFDEvtPgtoCredPFModel().NrInsc);
+            Assert.Equal("1234", new FatEFDEvtPgtoCredPFModel { NrInsc = "1234" }.NrInsc);
             Assert.Equal("2023-04", new FatEFDEvtPgtoCredPJModel { PerApur = "2023-04-15" }.PerApur);
         }
     }

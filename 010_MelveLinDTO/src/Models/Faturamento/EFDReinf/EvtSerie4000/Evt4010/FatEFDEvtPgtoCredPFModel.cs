@@ -17,9 +17,9 @@ namespace MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt4010 {
         /// </summary>
         private string _NrInsc;
         public string NrInsc {
-            // Returns the first 8 characters, e.g. "12345678000190" gives "12345678". Throws if
-            // the value was never set or has fewer than 8 characters.
-            get { return _NrInsc.Substring(0, 8); }
+            // Returns the first 8 characters, e.g. "12345678000190" gives "12345678". A null or
+            // shorter value is returned as it is.
+            get { return _NrInsc?.Length > 8 ? _NrInsc.Substring(0, 8) : _NrInsc; }
             set { _NrInsc = value; }
         } // Informar o número de inscrição no CNPJ Base, do contribuinte que está apresentando a informação
         public string NatJur { get; set; } // Natureza Jurídica do contribuinte nos termos determinados na versão mais atual da Tabela de Natureza Jurídica do eSocial.
