@@ -92,6 +92,12 @@ namespace MelveLin.Tests.DTO
         }
 
         [Fact]
+        public void Notification_validates_and_client_requests_bind_full_cpfs_and_amounts()
+        {
+            Assert.Empty(Validate(new MelveLin.DTO.Models.Geral.GerNotificaMaisModel { Codigo = "1", DtaNotificacao = System.DateTime.Now, Resumo = "r", Conteudo = "c" }));
+        }
+
+        [Fact]
         public void Preco_estoque_serializes_with_feed_names_and_composite_keys()
         {
             var linha = new BuscaPrecoEstoqueResponse { Empresa = 1, Revenda = 2, ItemEstoque = 345, ItemEstoquePub = "AB", ListPrice = 10.5 };

@@ -7,11 +7,6 @@ namespace MelveLin.DTO.Models.Geral
         [Required]
         [MaxLength(50)]
         public string Codigo { get; set; }
-        /// <summary>
-        /// MaxLength applies to strings and collections, so on a DateTime it makes no length check
-        /// during validation.
-        /// </summary>
-        [MaxLength(8000)]
         public DateTime DtaNotificacao { get; set; }
         public string? TipoConteudo { get; set; }
         [Required]
