@@ -95,6 +95,7 @@ namespace MelveLin.Tests.DTO
         public void Notification_validates_and_client_requests_bind_full_cpfs_and_amounts()
         {
             Assert.Empty(Validate(new MelveLin.DTO.Models.Geral.GerNotificaMaisModel { Codigo = "1", DtaNotificacao = System.DateTime.Now, Resumo = "r", Conteudo = "c" }));
+            Assert.Equal(98765432100L, JsonConvert.DeserializeObject<MelveLin.DTO.Requests.Faturamento.DadosPessoaFisicaRequest>("{\"cpf_conjuge\":98765432100}").CpfConjuge.Value);
         }
 
         [Fact]

@@ -324,11 +324,8 @@ namespace MelveLin.DTO.Requests.Faturamento
         [JsonProperty("carteira_habilitacao_validade")]
         public DateTime? CarteiraHabilitacaoValidade { get; set; }
 
-        /// <summary>
-        /// int cannot hold every eleven-digit CPF; values above 2147483647 fail deserialization.
-        /// </summary>
         [JsonProperty("cpf_conjuge")]
-        public int? CpfConjuge { get; set; }
+        public long? CpfConjuge { get; set; }
 
         [JsonProperty("formacao_academica")]
         public int? FormacaoAcademica { get; set; }
