@@ -96,6 +96,8 @@ namespace MelveLin.Tests.DTO
         {
             Assert.Empty(Validate(new MelveLin.DTO.Models.Geral.GerNotificaMaisModel { Codigo = "1", DtaNotificacao = System.DateTime.Now, Resumo = "r", Conteudo = "c" }));
             Assert.Equal(98765432100L, JsonConvert.DeserializeObject<MelveLin.DTO.Requests.Faturamento.DadosPessoaFisicaRequest>("{\"cpf_conjuge\":98765432100}").CpfConjuge.Value);
+            var pagamento = JsonConvert.DeserializeObject<MelveLin.DTO.Requests.Faturamento.AtualizaPagamentoModel>("{\"Pagto\":{\"Pagamentos\":[{\"Valor\":130000.07}]}}").Pagto.Pagamentos[0];
+            Assert.Equal(130000.07m, (decimal)pagamento.Valor);
         }
 
         [Fact]

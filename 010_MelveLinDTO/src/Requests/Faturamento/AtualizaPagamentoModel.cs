@@ -46,11 +46,7 @@ namespace MelveLin.DTO.Requests.Faturamento
     { //key pagto 
         public int Sequencia { get; set; }
         public int Condicao { get; set; }
-        /// <summary>
-        /// Stored as float, so amounts carry only about seven significant digits and cents can be
-        /// lost on large values.
-        /// </summary>
-        public float Valor { get; set; }
+        public decimal Valor { get; set; }
         public string PaymentID { get; set; }
         public string PaymentMethod { get; set; }
     }
