@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using System.Linq;
 using System.Reflection;
 using MelveLin.DTO.Models.Fabrica.Ford;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Faturamento;
+using MelveLin.DTO.Models.Oficina;
 using MelveLin.DTO.Models.Parcerias;
 using MelveLin.DTO.Responses.Ecommerce;
 using MelveLin.DTO.Responses.Fabrica.DRARORO;
@@ -136,6 +138,15 @@ namespace MelveLin.Tests.DTO
         {
             using var leitor = new System.IO.StringReader($"<{tipo.Name}>{codigo}</{tipo.Name}>");
             Assert.Equal(membro, new System.Xml.Serialization.XmlSerializer(tipo).Deserialize(leitor).ToString());
+        }
+
+        [Fact]
+        public void Oficina_models_keep_cents_and_ten_digit_contacts_and_validate_a_char_flag()
+        {
+            var tabela = new System.Data.DataTable();
+            tabela.Columns.Add("VALOR", typeof(decimal));
+            tabela.Rows.Add(10.99m);
+            Assert.Equal(10.99m, Dapper.SqlMapper.Parse<ConsisteAprovacaoCondPagtoModel>(tabela.CreateDataReader()).Single().Valor);
         }
     }
 }

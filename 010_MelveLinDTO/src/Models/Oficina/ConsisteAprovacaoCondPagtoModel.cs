@@ -15,11 +15,7 @@ namespace MelveLin.DTO.Models.Oficina
 
         public int NroDias { get; set; }
 
-        /// <summary>
-        /// Valor is an int here, while it is a decimal in OfiFormaPagamentoModel. Copying across
-        /// truncates cents, for example 10.99 becomes 10.
-        /// </summary>
-        public int Valor { get; set; }
+        public decimal Valor { get; set; }
 
         public char? OrcamentoAprovado { get; set; }
     }
