@@ -147,6 +147,9 @@ namespace MelveLin.Tests.DTO
             tabela.Columns.Add("VALOR", typeof(decimal));
             tabela.Rows.Add(10.99m);
             Assert.Equal(10.99m, Dapper.SqlMapper.Parse<ConsisteAprovacaoCondPagtoModel>(tabela.CreateDataReader()).Single().Valor);
+
+            var peca = JsonConvert.DeserializeObject<OfiPecaOSModel>("{\"ContatoNFRemessa\":3000000000,\"ContatoNFRetorno\":3000000001}");
+            Assert.Equal<long?>(3000000001, peca.ContatoNFRetorno);
         }
     }
 }

@@ -53,8 +53,8 @@ namespace MelveLin.DTO.Models.Oficina
         public decimal? ValDescontoFranquia { get; set; }
         public decimal? ValIPI { get; set; }
         public decimal? PerIPI { get; set; }
-        public int? ContatoNFRemessa { get; set; }
-        public int? ContatoNFRetorno { get; set; }
+        public long? ContatoNFRemessa { get; set; }
+        public long? ContatoNFRetorno { get; set; }
         public int? SecaoOficina { get; set; }
         public decimal? ValBaseGarantia { get; set; }
         public decimal? ValICMSComoDesconto { get; set; }
