@@ -150,6 +150,8 @@ namespace MelveLin.Tests.DTO
 
             var peca = JsonConvert.DeserializeObject<OfiPecaOSModel>("{\"ContatoNFRemessa\":3000000000,\"ContatoNFRetorno\":3000000001}");
             Assert.Equal<long?>(3000000001, peca.ContatoNFRetorno);
+
+            Assert.Empty(Validate(new OfiRelatorioVisitaCompletaModel { Enviar = 'T' }));
         }
     }
 }

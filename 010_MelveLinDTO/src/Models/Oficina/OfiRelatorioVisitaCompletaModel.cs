@@ -13,10 +13,6 @@ public class OfiRelatorioVisitaCompletaModel : OfiRelatorioVisitaCrudModel
     public string EMailCasa { get; set; }
     [MaxLength(150)]
     public string EMailTrabalho { get; set; }
-    /// <summary>
-    /// MaxLength on a char? does not limit anything; a char always holds one character.
-    /// </summary>
-    [MaxLength(1)]
     public char? Enviar { get; set; }
     [MaxLength(40)]
     public string NomeUserAprov { get; set; }
