@@ -122,6 +122,13 @@ namespace MelveLin.Tests.DTO
             Assert.Equal("ANA SILVA", $"{linha.NomeVendedor}");
         }
 
+        [Fact]
+        public void Model_edition_binds_its_description_as_text()
+        {
+            var pedido = JsonConvert.DeserializeObject<MelveLin.DTO.Models.Veiculo.SalvarModeloEdicaoRequestModel>("{\"Registro\":{\"Descricao\":\"GOL 1.0 MPI\"}}");
+            Assert.Equal("GOL 1.0 MPI", pedido.Registro.Descricao);
+        }
+
         [Theory]
         [InlineData(SituacaoPagamentoQRBeltaro.Criado, 1)]
         [InlineData(SituacaoPagamentoQRBeltaro.Iniciado, 2)]

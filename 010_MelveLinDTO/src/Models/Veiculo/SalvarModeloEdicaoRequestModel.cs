@@ -59,12 +59,8 @@ namespace MelveLin.DTO.Models.Veiculo
         [Column("DTA_VALIDADE_LISTA_VW")]
         public DateTime DtaValidadeListaVW { get; set; }
 
-        /// <summary>
-        /// Declared as decimal while the read model holds this column as string, so binding text
-        /// into it fails.
-        /// </summary>
         [Column("DESCRICAO")]
-        public decimal Descricao { get; set; }
+        public string? Descricao { get; set; }
 
         /// <summary>
         /// Also decimal here but string in the read model; a code with leading zeros loses them as
