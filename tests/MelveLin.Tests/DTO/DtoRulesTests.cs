@@ -123,10 +123,10 @@ namespace MelveLin.Tests.DTO
         }
 
         [Fact]
-        public void Model_edition_binds_its_description_as_text()
+        public void Model_edition_binds_its_description_and_fipe_code_as_text()
         {
-            var pedido = JsonConvert.DeserializeObject<MelveLin.DTO.Models.Veiculo.SalvarModeloEdicaoRequestModel>("{\"Registro\":{\"Descricao\":\"GOL 1.0 MPI\"}}");
-            Assert.Equal("GOL 1.0 MPI", pedido.Registro.Descricao);
+            var pedido = JsonConvert.DeserializeObject<MelveLin.DTO.Models.Veiculo.SalvarModeloEdicaoRequestModel>("{\"Registro\":{\"Descricao\":\"GOL 1.0 MPI\",\"CodFipe\":\"005340-6\"}}");
+            Assert.Equal(("GOL 1.0 MPI", "005340-6"), (pedido.Registro.Descricao, pedido.Registro.CodFipe));
         }
 
         [Theory]

@@ -62,12 +62,8 @@ namespace MelveLin.DTO.Models.Veiculo
         [Column("DESCRICAO")]
         public string? Descricao { get; set; }
 
-        /// <summary>
-        /// Also decimal here but string in the read model; a code with leading zeros loses them as
-        /// a number.
-        /// </summary>
         [Column("COD_FIPE")]
-        public decimal CodFipe { get; set; }
+        public string? CodFipe { get; set; }
     }
 
     /// <summary>
