@@ -78,6 +78,12 @@ namespace MelveLin.Tests.DTO
         }
 
         [Fact]
+        public void Direct_sale_filter_without_a_sale_type_takes_every_type()
+        {
+            Assert.Equal("'D','F'", new MelveLin.DTO.Models.Veiculo.VeiControleFinanceiroVendaDiretaFiltroModel().FiltroTipoVenda);
+        }
+
+        [Fact]
         public void Reinf_events_send_the_cnpj_root_and_the_year_month_period()
         {
             Assert.Equal("12345678", new FatEFDEvtPgtoCredPFModel { NrInsc = "12345678000190" }.NrInsc);

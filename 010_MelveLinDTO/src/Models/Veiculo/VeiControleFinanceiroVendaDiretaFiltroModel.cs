@@ -21,8 +21,8 @@ public class VeiControleFinanceiroVendaDiretaFiltroModel
             var tipoVenda = this.TipoVenda;
             var tipoVendaTodos = EnumExtension.ObterDescricao(TipoVendaEnum.Todas);
 
-            // TipoVenda must be set before reading this property.
-            if (tipoVenda.Equals(tipoVendaTodos))
+            // An unset TipoVenda takes every type, as Todas does.
+            if (tipoVenda == null || tipoVenda.Equals(tipoVendaTodos))
             {
                 return string.Join(",", EnumExtension.ObterOpcoesSelectDeEnum<TipoVendaEnum>().Where(x => !x.Descricao.Equals(tipoVendaTodos)).Select(x => $"'{x.Descricao}'"));
             }
