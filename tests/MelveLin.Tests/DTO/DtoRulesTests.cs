@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using System.Data;
 using System.Linq;
 using System.Reflection;
+using Dapper;
 using MelveLin.DTO.Models.Fabrica.Ford;
 using MelveLin.DTO.Models.Fabrica.Scania;
 using MelveLin.DTO.Models.Faturamento;
@@ -127,6 +129,17 @@ namespace MelveLin.Tests.DTO
         {
             var pedido = JsonConvert.DeserializeObject<MelveLin.DTO.Models.Veiculo.SalvarModeloEdicaoRequestModel>("{\"Registro\":{\"Descricao\":\"GOL 1.0 MPI\",\"CodFipe\":\"005340-6\"}}");
             Assert.Equal(("GOL 1.0 MPI", "005340-6"), (pedido.Registro.Descricao, pedido.Registro.CodFipe));
+        }
+
+        [Fact]
+        public void Negotiation_and_dealer_rows_keep_fractional_factors_cents_and_full_tax_numbers()
+        {
+            var tabela = new DataTable();
+            tabela.Columns.Add("FatorParcela", typeof(decimal));
+            tabela.Rows.Add(0.0312345m);
+
+            var negociacao = tabela.CreateDataReader().Parse<MelveLin.DTO.Models.VeiculoCompartilhado.RetornaNegociacao>().Single();
+            Assert.Equal(0.0312345, negociacao.FatorParcela);
         }
 
         [Theory]

@@ -12,7 +12,7 @@ namespace MelveLin.DTO.Models.VeiculoCompartilhado
         [Required]
         public DateTime? DtaNegociacao { get; set; }
         [Required]
-        public long? FatorParcela { get; set; }
+        public double? FatorParcela { get; set; }
         [Required]
         public long? ValorFinanciado { get; set; }
         [Required]
