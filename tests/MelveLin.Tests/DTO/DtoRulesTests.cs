@@ -136,10 +136,11 @@ namespace MelveLin.Tests.DTO
         {
             var tabela = new DataTable();
             tabela.Columns.Add("FatorParcela", typeof(decimal));
-            tabela.Rows.Add(0.0312345m);
+            tabela.Columns.Add("ValorFinanciado", typeof(decimal));
+            tabela.Rows.Add(0.0312345m, 50000.5m);
 
             var negociacao = tabela.CreateDataReader().Parse<MelveLin.DTO.Models.VeiculoCompartilhado.RetornaNegociacao>().Single();
-            Assert.Equal(0.0312345, negociacao.FatorParcela);
+            Assert.Equal((0.0312345, 50000.5m), (negociacao.FatorParcela, negociacao.ValorFinanciado));
         }
 
         [Theory]

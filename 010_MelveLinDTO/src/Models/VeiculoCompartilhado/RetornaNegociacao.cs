@@ -14,7 +14,7 @@ namespace MelveLin.DTO.Models.VeiculoCompartilhado
         [Required]
         public double? FatorParcela { get; set; }
         [Required]
-        public long? ValorFinanciado { get; set; }
+        public decimal? ValorFinanciado { get; set; }
         [Required]
         public int? QtdParcelas { get; set; }
         /// <summary>
