@@ -455,7 +455,7 @@ namespace MelveLin.VeiculoCompartilhado.Modulo
             public int Empresa { get; set; }
             public int Revenda { get; set; }
             public char UsaIntegracaoFinanItau { get; set; }
-            public int? CpfCnpjAutorizadoCredline { get; set; }
+            public long? CpfCnpjAutorizadoCredline { get; set; }
             public int? RevendaIntegracaoContabil { get; set; }
         }
         public class ClienteCompletoModel

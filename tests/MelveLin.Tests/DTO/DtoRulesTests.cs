@@ -137,10 +137,12 @@ namespace MelveLin.Tests.DTO
             var tabela = new DataTable();
             tabela.Columns.Add("FatorParcela", typeof(decimal));
             tabela.Columns.Add("ValorFinanciado", typeof(decimal));
-            tabela.Rows.Add(0.0312345m, 50000.5m);
+            tabela.Columns.Add("CpfCnpjAutorizadoCredline", typeof(decimal));
+            tabela.Rows.Add(0.0312345m, 50000.5m, 12345678000190m);
 
             var negociacao = tabela.CreateDataReader().Parse<MelveLin.DTO.Models.VeiculoCompartilhado.RetornaNegociacao>().Single();
             Assert.Equal((0.0312345, 50000.5m), (negociacao.FatorParcela, negociacao.ValorFinanciado));
+            Assert.Equal(12345678000190, tabela.CreateDataReader().Parse<MelveLin.DTO.Models.VeiculoCompartilhado.RevendaAtualModel>().Single().CpfCnpjAutorizadoCredline);
         }
 
         [Theory]
