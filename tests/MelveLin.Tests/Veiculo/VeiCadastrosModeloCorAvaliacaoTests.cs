@@ -202,6 +202,19 @@ namespace MelveLin.Tests.Veiculo
         }
 
         [Fact]
+        public void Market_value_update_keeps_a_key_without_year_or_door_count()
+        {
+            var contexto = ContextoGravado.Novo();
+            var modulo = ContextoGravado.Modulo<VeiValorMercadoModulo>(contexto.Contexto);
+
+            modulo.AlteraRegistroVeiValorMercado(new VeiValorMercadoModel { Empresa = 1, Marca = "01", Modelo = "M1" }, new VeiValorMercadoBaseModel { Empresa = 1, Marca = "01", Modelo = "M1" });
+
+            var alteracao = Assert.Single(contexto.Parametros.OfType<VeiValorMercadoUpdateModel>());
+            Assert.Null(alteracao.OriginalAno);
+            Assert.Null(alteracao.OriginalPortas);
+        }
+
+        [Fact]
         public void Internal_colour_snapshot_is_read_for_the_edited_company()
         {
             var contexto = ContextoGravado.Novo();

@@ -61,11 +61,8 @@ namespace MelveLin.DTO.Models.Veiculos
         public int OriginalEmpresa { get; set; }
         public string OriginalMarca { get; set; }
         public string OriginalModelo { get; set; }
-        /// <summary>
-        /// Non-nullable, unlike Ano and Portas in the base model.
-        /// </summary>
-        public int OriginalAno { get; set; }
-        public int OriginalPortas { get; set; }
+        public int? OriginalAno { get; set; }
+        public int? OriginalPortas { get; set; }
 
         public VeiValorMercadoUpdateModel(VeiValorMercadoModel registroBase, VeiValorMercadoBaseModel registroOriginal)
         {
@@ -75,11 +72,9 @@ namespace MelveLin.DTO.Models.Veiculos
             Marca = registroBase.Marca;
             OriginalModelo = registroOriginal.Modelo;
             Modelo = registroBase.Modelo;
-            // .Value throws InvalidOperationException when the original Ano or Portas is null, so
-            // an update needs both in the identifier.
-            OriginalAno = registroOriginal.Ano.Value;
+            OriginalAno = registroOriginal.Ano;
             Ano = registroBase.Ano;
-            OriginalPortas = registroOriginal.Portas.Value;
+            OriginalPortas = registroOriginal.Portas;
             Portas = registroBase.Portas;
             ValMinimo = registroBase.ValMinimo;
             ValMaximo = registroBase.ValMaximo;
