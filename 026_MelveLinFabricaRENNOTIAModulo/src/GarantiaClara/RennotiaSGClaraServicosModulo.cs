@@ -195,7 +195,7 @@ namespace MelveLin.Fabrica.RENNOTIA.Modulo.GarantiaClara
         /// <summary>
         /// Obtém Serviços do SG Clara
         /// </summary>
-        private SgClaraServicosModel ObterServicoClara(int nroOs,int nroSg, int sequencia)
+        private SgClaraServicosModel ObterServicoClara(int nroOs,long nroSg, int sequencia)
         {
             #region SQL
             string sql = @"SELECT EMPRESA		AS Empresa

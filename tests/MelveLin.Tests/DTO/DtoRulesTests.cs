@@ -66,6 +66,7 @@ namespace MelveLin.Tests.DTO
 
         [Theory]
         [InlineData(typeof(MelveLin.DTO.Models.Fabrica.RENNOTIA.GarantiasClara.SgClaraItensPecasModel), "{\"NroSg\":123456789012}", "NroSg", "123456789012")]
+        [InlineData(typeof(MelveLin.DTO.Models.Fabrica.RENNOTIA.GarantiasClara.SgClaraServicosModel), "{\"NroSg\":123456789012}", "NroSg", "123456789012")]
         [InlineData(typeof(MelveLin.DTO.Models.Fabrica.Renault.ServiceOrderPostDtoRequest), "{\"CNPJMatriz\":\"01234567000189\"}", "CNPJMatriz", "01234567000189")]
         [InlineData(typeof(AccountantModel), "{\"phone\":\"11987654321\"}", "Telefone", "11987654321")]
         public void Long_document_claim_and_phone_numbers_bind_from_json_in_full(System.Type tipo, string json, string propriedade, string esperado)

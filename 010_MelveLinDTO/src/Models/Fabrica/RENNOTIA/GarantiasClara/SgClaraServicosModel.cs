@@ -27,7 +27,7 @@ namespace MelveLin.DTO.Models.Fabrica.RENNOTIA.GarantiasClara
         [Required]
         [Range(0, 999999999999, ErrorMessage = "Campo pode ter no máximo de 12 digitos")]
         [Column("NRO_SG")]
-        public int NroSg { get; set; }
+        public long NroSg { get; set; }
 
         [Required]
         [Range(0, 99, ErrorMessage = "Campo pode ter no máximo de 2 digitos")]
