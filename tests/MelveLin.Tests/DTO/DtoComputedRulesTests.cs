@@ -89,6 +89,7 @@ namespace MelveLin.Tests.DTO
             Assert.Equal("12345678", new FatEFDEvtPgtoCredPFModel { NrInsc = "12345678000190" }.NrInsc);
             Assert.Null(new FatEFDEvtPgtoCredPFModel().NrInsc);
             Assert.Equal("1234", new FatEFDEvtPgtoCredPFModel { NrInsc = "1234" }.NrInsc);
+            Assert.Null(new FatEFDEvtPgtoCredPJModel().NrInsc);
             Assert.Equal("2023-04", new FatEFDEvtPgtoCredPJModel { PerApur = "2023-04-15" }.PerApur);
         }
     }

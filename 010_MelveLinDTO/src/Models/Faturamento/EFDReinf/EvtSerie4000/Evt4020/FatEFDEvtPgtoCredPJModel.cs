@@ -52,8 +52,8 @@ namespace MelveLin.DTO.Models.Faturamento.EFDReinf.EvtSerie4000.Evt4020
             get
             {
                 // Returns the first 8 digits, the CNPJ root: "12345678000199" gives "12345678". A
-                // null or shorter value throws on read.
-                return _NrInsc.Substring(0, 8);
+                // null or shorter value is returned as it is.
+                return _NrInsc?.Length > 8 ? _NrInsc.Substring(0, 8) : _NrInsc;
             }
             set {
                 _NrInsc = value;
