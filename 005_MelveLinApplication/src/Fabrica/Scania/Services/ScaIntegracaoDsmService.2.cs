@@ -51,28 +51,26 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 PartDeliveryH = null;
                 transacoesH = new();
 
-                DsmGlobalHomoServiceReference.Transaction transaction = new DsmGlobalHomoServiceReference.Transaction();
-
-                GeraPartForSaleIntroductionHomo(filtro, ref transaction);
-                GeraPartIntStockIntroductionHomo(filtro, ref transaction);
+                GeraPartForSaleIntroductionHomo(filtro);
+                GeraPartIntStockIntroductionHomo(filtro);
                 // Uses the list just filled by GeraPartIntStockIntroductionHomo, so the correction
                 // step must stay after it.
                 if (scaDsmPartIntStockIntroductionResult.Count > 0)
                 {
-                    GeraPartCorrectionHomo(filtro, ref transaction);
+                    GeraPartCorrectionHomo(filtro);
                 }
-                GeraPartReceptionHomo(filtro, transaction);
-                GeraPartOrderHomo(filtro, ref transaction);
-                GeraPartDeliveryHomo(filtro, ref transaction);
-                GeraStockAdjustmentHomo(filtro, ref transaction);
-                GeraLostSaleHomo(filtro, ref transaction);
-                GeraRemovePartInStockHomo(filtro, ref transaction);
-                GeraSetStockBalanceHomo(filtro, ref transaction);
+                GeraPartReceptionHomo(filtro);
+                GeraPartOrderHomo(filtro);
+                GeraPartDeliveryHomo(filtro);
+                GeraStockAdjustmentHomo(filtro);
+                GeraLostSaleHomo(filtro);
+                GeraRemovePartInStockHomo(filtro);
+                GeraSetStockBalanceHomo(filtro);
                 // Packs the PartOrderH and PartDeliveryH fields, as last set by the order and
                 // delivery steps, into one PartOrderAndDelivery item; it must run after both.
-                GeraPartOrderAndDeliveryHomo(ref transaction);
+                GeraPartOrderAndDeliveryHomo();
 
-                return ExecutaUpdateHomo(ref transaction);
+                return ExecutaUpdateHomo();
             }
             catch (Exception ex)
             {
@@ -85,7 +83,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// Sends the message only when some step flagged data. The header identifies sender 1482
         /// with a millisecond send time.
         /// </summary>
-        private string ExecutaUpdateHomo(ref DsmGlobalHomoServiceReference.Transaction transaction)
+        private string ExecutaUpdateHomo()
         {
 
             if (existeDados)
@@ -141,7 +139,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// <summary>
         /// When an order or delivery was built, advances the counter and sets existeDados.
         /// </summary>
-        private void GeraPartOrderAndDeliveryHomo(ref DsmGlobalHomoServiceReference.Transaction transaction)
+        private void GeraPartOrderAndDeliveryHomo()
         {
             if (PartOrderH == null && PartDeliveryH == null)
             {
@@ -158,7 +156,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// Each step queries its own rows and, per row, advances the counter, flags data and
         /// adds a transaction with the built item and the current id.
         /// </summary>
-        private void GeraSetStockBalanceHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
+        private void GeraSetStockBalanceHomo(ScaIntegracaoDsmRequest filtro)
         {
             scaDsmSetStockBalanceResult = scaIntegracaoDsmBDModulo.ObterListaSetStockBalance(filtro.Empresa, filtro.Revenda);
             foreach (var item in scaDsmSetStockBalanceResult)
@@ -188,7 +186,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = setStockBalance });
             }
         }
-        private void GeraRemovePartInStockHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
+        private void GeraRemovePartInStockHomo(ScaIntegracaoDsmRequest filtro)
         {
             /* Consulta para as tags PartRemoveInStock*/
             List<ScaDsmRemovePartInStock> ListaRemovePartInStock;
@@ -222,7 +220,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = removePartInStock });
             }
         }
-        private void GeraLostSaleHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
+        private void GeraLostSaleHomo(ScaIntegracaoDsmRequest filtro)
         {
             scaDsmLostSaleResult = scaIntegracaoDsmBDModulo.ObterListaLostSale(filtro.Empresa, filtro.Revenda);
             foreach (var item in scaDsmLostSaleResult)
@@ -252,7 +250,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = lostSale });
             }
         }
-        private void GeraStockAdjustmentHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
+        private void GeraStockAdjustmentHomo(ScaIntegracaoDsmRequest filtro)
         {
             List<ScaDsmStockAdjustment> ListaStockAdjustment = new();
             ListaStockAdjustment = scaIntegracaoDsmBDModulo.ObterListaStockAdjustment(filtro.Empresa, filtro.Revenda);
@@ -290,7 +288,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             }
         }
 
-        private void GeraPartDeliveryHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
+        private void GeraPartDeliveryHomo(ScaIntegracaoDsmRequest filtro)
         {
             scaDsmPartDeliveryResult = scaIntegracaoDsmBDModulo.ObterListaPartDelivery(filtro.Empresa, filtro.Revenda);
             foreach (var item in scaDsmPartDeliveryResult)
@@ -335,7 +333,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             }
         }
 
-        private void GeraPartOrderHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
+        private void GeraPartOrderHomo(ScaIntegracaoDsmRequest filtro)
         {
 
             foreach (var item in scaIntegracaoDsmBDModulo.ObterListaPartOrder(filtro.Empresa, filtro.Revenda))
@@ -384,11 +382,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = PartOrderH });
             }
         }
-        /// <summary>
-        /// Takes the transaction by value; the transactions built here reach the message through
-        /// transacoesH.
-        /// </summary>
-        private void GeraPartReceptionHomo(ScaIntegracaoDsmRequest filtro, DsmGlobalHomoServiceReference.Transaction transaction)
+        private void GeraPartReceptionHomo(ScaIntegracaoDsmRequest filtro)
         {
             scaDsmPartReceptionResult = scaIntegracaoDsmBDModulo.ObterListaPartReception(filtro.Empresa, filtro.Revenda);
             foreach (var item in scaDsmPartReceptionResult)
@@ -421,7 +415,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = partReception });
             }
         }
-        private void GeraPartCorrectionHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
+        private void GeraPartCorrectionHomo(ScaIntegracaoDsmRequest filtro)
         {
             scaDsmPartCorrectionResult = scaIntegracaoDsmBDModulo.ObterListaPartCorrection(filtro.Empresa, filtro.Revenda);
             foreach (var item in scaDsmPartCorrectionResult)
@@ -458,7 +452,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = partCorrection });
             }
         }
-        private void GeraPartIntStockIntroductionHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
+        private void GeraPartIntStockIntroductionHomo(ScaIntegracaoDsmRequest filtro)
         {
             scaDsmPartIntStockIntroductionResult = scaIntegracaoDsmBDModulo.ObterListaPartIntStockIntroduction(filtro.Empresa, filtro.Revenda);
             foreach (var item in scaDsmPartIntStockIntroductionResult)
@@ -495,7 +489,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 transacoesH.Add(new DsmGlobalHomoServiceReference.Transaction { id = idTransacion.ToString(), Item = partInStockIntroduction });
             }
         }
-        private void GeraPartForSaleIntroductionHomo(ScaIntegracaoDsmRequest filtro, ref DsmGlobalHomoServiceReference.Transaction transaction)
+        private void GeraPartForSaleIntroductionHomo(ScaIntegracaoDsmRequest filtro)
         {
             foreach (var item in scaIntegracaoDsmBDModulo.ObterListaPartForSaleIntroduction(filtro.Empresa, filtro.Revenda))
             {
@@ -558,25 +552,24 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 PartOrderP = null;
                 PartDeliveryP = null;
                 transacoesP = new();
-                DsmGlobalProdServiceReference.Transaction transaction = new DsmGlobalProdServiceReference.Transaction();
 
-                GeraPartForSaleIntroductionProd(filtro, ref transaction);
-                GeraPartIntStockIntroductionProd(filtro, ref transaction);
+                GeraPartForSaleIntroductionProd(filtro);
+                GeraPartIntStockIntroductionProd(filtro);
                 // Depends on GeraPartIntStockIntroductionProd having just refreshed this list.
                 if (scaDsmPartIntStockIntroductionResult.Count > 0)
                 {
-                    GeraPartCorrectionProd(filtro, ref transaction);
+                    GeraPartCorrectionProd(filtro);
                 }
-                GeraPartReceptionProd(filtro, ref transaction);
-                GeraPartOrderProd(filtro, ref transaction);
-                GeraPartDeliveryProd(filtro, ref transaction);
-                GeraStockAdjustmentProd(filtro, ref transaction);
-                GeraLostSaleProd(filtro, ref transaction);
-                GeraRemovePartInStockProd(filtro, ref transaction);
-                GeraSetStockBalanceProd(filtro, ref transaction);
-                GeraPartOrderAndDeliveryProd(ref transaction);
+                GeraPartReceptionProd(filtro);
+                GeraPartOrderProd(filtro);
+                GeraPartDeliveryProd(filtro);
+                GeraStockAdjustmentProd(filtro);
+                GeraLostSaleProd(filtro);
+                GeraRemovePartInStockProd(filtro);
+                GeraSetStockBalanceProd(filtro);
+                GeraPartOrderAndDeliveryProd();
 
-                return ExecutaUpdateProd(ref transaction);
+                return ExecutaUpdateProd();
             }
             catch (Exception ex)
             {
@@ -588,7 +581,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// Same as ExecutaUpdateHomo against the production proxy, but without an inner catch;
         /// errors surface through EnvioDsmGlobalProducao's wrapper.
         /// </summary>
-        private string ExecutaUpdateProd(ref DsmGlobalProdServiceReference.Transaction transaction)
+        private string ExecutaUpdateProd()
         {
             if (existeDados)
             {
@@ -633,7 +626,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
         /// Combines the production order and delivery last stored in PartOrderP and PartDeliveryP;
         /// it must follow both steps.
         /// </summary>
-        private void GeraPartOrderAndDeliveryProd(ref DsmGlobalProdServiceReference.Transaction transaction)
+        private void GeraPartOrderAndDeliveryProd()
         {
             if (PartOrderP == null && PartDeliveryP == null)
             {
@@ -646,7 +639,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = orderAndDelivery });
         }
 
-        private void GeraSetStockBalanceProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
+        private void GeraSetStockBalanceProd(ScaIntegracaoDsmRequest filtro)
         {
             scaDsmSetStockBalanceResult = scaIntegracaoDsmBDModulo.ObterListaSetStockBalance(filtro.Empresa, filtro.Revenda);
             foreach (var item in scaDsmSetStockBalanceResult)
@@ -676,7 +669,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = setStockBalance });
             }
         }
-        private void GeraRemovePartInStockProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
+        private void GeraRemovePartInStockProd(ScaIntegracaoDsmRequest filtro)
         {
             /* Consulta para as tags PartRemoveInStock*/
             List<ScaDsmRemovePartInStock> ListaRemovePartInStock;
@@ -710,7 +703,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = removePartInStock });
             }
         }
-        private void GeraLostSaleProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
+        private void GeraLostSaleProd(ScaIntegracaoDsmRequest filtro)
         {
             scaDsmLostSaleResult = scaIntegracaoDsmBDModulo.ObterListaLostSale(filtro.Empresa, filtro.Revenda);
             foreach (var item in scaDsmLostSaleResult)
@@ -740,7 +733,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = lostSale });
             }
         }
-        private void GeraStockAdjustmentProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
+        private void GeraStockAdjustmentProd(ScaIntegracaoDsmRequest filtro)
         {
             List<ScaDsmStockAdjustment> ListaStockAdjustment = new();
             ListaStockAdjustment = scaIntegracaoDsmBDModulo.ObterListaStockAdjustment(filtro.Empresa, filtro.Revenda);
@@ -777,7 +770,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             }
         }
 
-        private void GeraPartDeliveryProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
+        private void GeraPartDeliveryProd(ScaIntegracaoDsmRequest filtro)
         {
             scaDsmPartDeliveryResult = scaIntegracaoDsmBDModulo.ObterListaPartDelivery(filtro.Empresa, filtro.Revenda);
             foreach (var item in scaDsmPartDeliveryResult)
@@ -821,7 +814,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
             }
         }
 
-        private void GeraPartOrderProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
+        private void GeraPartOrderProd(ScaIntegracaoDsmRequest filtro)
         {
 
             foreach (var item in scaIntegracaoDsmBDModulo.ObterListaPartOrder(filtro.Empresa, filtro.Revenda))
@@ -869,7 +862,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = PartOrderP });
             }
         }
-        private void GeraPartReceptionProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
+        private void GeraPartReceptionProd(ScaIntegracaoDsmRequest filtro)
         {
             scaDsmPartReceptionResult = scaIntegracaoDsmBDModulo.ObterListaPartReception(filtro.Empresa, filtro.Revenda);
             foreach (var item in scaDsmPartReceptionResult)
@@ -902,7 +895,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = partReception });
             }
         }
-        private void GeraPartCorrectionProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
+        private void GeraPartCorrectionProd(ScaIntegracaoDsmRequest filtro)
         {
             scaDsmPartCorrectionResult = scaIntegracaoDsmBDModulo.ObterListaPartCorrection(filtro.Empresa, filtro.Revenda);
             foreach (var item in scaDsmPartCorrectionResult)
@@ -939,7 +932,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = partCorrection });
             }
         }
-        private void GeraPartIntStockIntroductionProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
+        private void GeraPartIntStockIntroductionProd(ScaIntegracaoDsmRequest filtro)
         {
             scaDsmPartIntStockIntroductionResult = scaIntegracaoDsmBDModulo.ObterListaPartIntStockIntroduction(filtro.Empresa, filtro.Revenda);
             foreach (var item in scaDsmPartIntStockIntroductionResult)
@@ -976,7 +969,7 @@ namespace MelveLin.Application.Fabrica.Scania.Services
                 transacoesP.Add(new DsmGlobalProdServiceReference.Transaction { id = idTransacion.ToString(), Item = partInStockIntroduction });
             }
         }
-        private void GeraPartForSaleIntroductionProd(ScaIntegracaoDsmRequest filtro, ref DsmGlobalProdServiceReference.Transaction transaction)
+        private void GeraPartForSaleIntroductionProd(ScaIntegracaoDsmRequest filtro)
         {
             foreach (var item in scaIntegracaoDsmBDModulo.ObterListaPartForSaleIntroduction(filtro.Empresa, filtro.Revenda))
             {
