@@ -67,8 +67,7 @@ namespace MelveLin.Modulos
                          $"{LiteralNumerico(numeroViasRomaneio)}," +
                          $":portaComunicacao," +
                          $"{LiteralNumerico(qualidadeImpressao)})";
-            // The description and the text fields (quoted as SQL text, 'S') are bound in the order the statement names them.
-            Conexao.GetInstance().GravaDefault(sql, new { descricaoEmpresa = descricaoEmpresa?.ToString(), comando = GeralUtils.StringToValue(comando), impressoraEtiqueta = GeralUtils.StringToValue(impressoraEtiqueta), comandoCorte = GeralUtils.StringToValue(comandoCorte), portaComunicacao = GeralUtils.StringToValue(portaComunicacao) });
+            Conexao.GetInstance().GravaDefault(sql, ParametrosTexto(descricaoEmpresa, comando, impressoraEtiqueta, comandoCorte, portaComunicacao));
         }
         public void PutImpressora(object empresa,
                                                     object revenda,
@@ -93,9 +92,14 @@ namespace MelveLin.Modulos
                 $"NRO_VIAS_ROMANEIO ={LiteralNumerico(numeroViasRomaneio)}," +
                 $"PORTA_COMUNICACAO =:portaComunicacao," +
                 $"QUALIDADE_IMPRESSAO ={LiteralNumerico(qualidadeImpressao)} where EMPRESA ={LiteralNumerico(empresa)} and REVENDA ={LiteralNumerico(revenda)} and IMPRESSORA ={LiteralNumerico(impressora)}";
-            // The description and the text fields (quoted as SQL text, 'S') are bound in the order the statement names them.
-            Conexao.GetInstance().GravaDefault(sql, new { descricaoEmpresa = descricaoEmpresa?.ToString(), comando = GeralUtils.StringToValue(comando), impressoraEtiqueta = GeralUtils.StringToValue(impressoraEtiqueta), comandoCorte = GeralUtils.StringToValue(comandoCorte), portaComunicacao = GeralUtils.StringToValue(portaComunicacao) });
+            Conexao.GetInstance().GravaDefault(sql, ParametrosTexto(descricaoEmpresa, comando, impressoraEtiqueta, comandoCorte, portaComunicacao));
         }
+        /// <summary>
+        /// The description and the text fields (quoted as SQL text, 'S') of the insert and the update,
+        /// bound in the order the statements name them.
+        /// </summary>
+        private static object ParametrosTexto(object descricaoEmpresa, object comando, object impressoraEtiqueta, object comandoCorte, object portaComunicacao) =>
+            new { descricaoEmpresa = descricaoEmpresa?.ToString(), comando = GeralUtils.StringToValue(comando), impressoraEtiqueta = GeralUtils.StringToValue(impressoraEtiqueta), comandoCorte = GeralUtils.StringToValue(comandoCorte), portaComunicacao = GeralUtils.StringToValue(portaComunicacao) };
         /// <summary>
         /// Turns a numeric printer field into SQL text: null, DBNull, blank text or the word "null" in any
         /// case become the SQL keyword null. Anything else must parse as a decimal under the
