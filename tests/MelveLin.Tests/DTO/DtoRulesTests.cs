@@ -69,7 +69,12 @@ namespace MelveLin.Tests.DTO
         [InlineData(typeof(MelveLin.DTO.Models.Fabrica.RENNOTIA.GarantiasClara.SgClaraServicosModel), "{\"NroSg\":123456789012}", "NroSg", "123456789012")]
         [InlineData(typeof(MelveLin.DTO.Models.Fabrica.Renault.ServiceOrderPostDtoRequest), "{\"CNPJMatriz\":\"01234567000189\"}", "CNPJMatriz", "01234567000189")]
         [InlineData(typeof(AccountantModel), "{\"phone\":\"11987654321\"}", "Telefone", "11987654321")]
-        public void Long_document_claim_and_phone_numbers_bind_from_json_in_full(System.Type tipo, string json, string propriedade, string esperado)
+        [InlineData(typeof(MelveLin.DTO.Requests.Faturamento.DadosPessoaFisicaRequest), "{\"cpf_conjuge\":98765432100}", "CpfConjuge", "98765432100")]
+        [InlineData(typeof(OfiPecaOSModel), "{\"ContatoNFRemessa\":3000000000,\"ContatoNFRetorno\":3000000001}", "ContatoNFRetorno", "3000000001")]
+        [InlineData(typeof(MelveLin.DTO.Models.CRM.DesbloqueioAgendaVendedorModelRS), "{\"NomeVendedor\":\"ANA SILVA\"}", "NomeVendedor", "ANA SILVA")]
+        [InlineData(typeof(MelveLin.DTO.Models.Veiculo.RegistroModeloEdicaoModel), "{\"Descricao\":\"GOL 1.0 MPI\"}", "Descricao", "GOL 1.0 MPI")]
+        [InlineData(typeof(MelveLin.DTO.Models.Veiculo.RegistroModeloEdicaoModel), "{\"CodFipe\":\"005340-6\"}", "CodFipe", "005340-6")]
+        public void Numbers_and_texts_bind_from_json_in_full(System.Type tipo, string json, string propriedade, string esperado)
         {
             var modelo = JsonConvert.DeserializeObject(json, tipo);
             Assert.Equal(esperado, System.Convert.ToString(tipo.GetProperty(propriedade).GetValue(modelo)));
@@ -97,10 +102,9 @@ namespace MelveLin.Tests.DTO
         }
 
         [Fact]
-        public void Notification_validates_and_client_requests_bind_full_cpfs_and_amounts()
+        public void Notification_validates_and_qr_payment_amounts_keep_cents()
         {
             Assert.Empty(Validate(new MelveLin.DTO.Models.Geral.GerNotificaMaisModel { Codigo = "1", DtaNotificacao = System.DateTime.Now, Resumo = "r", Conteudo = "c" }));
-            Assert.Equal(98765432100L, JsonConvert.DeserializeObject<MelveLin.DTO.Requests.Faturamento.DadosPessoaFisicaRequest>("{\"cpf_conjuge\":98765432100}").CpfConjuge.Value);
             var pagamento = JsonConvert.DeserializeObject<MelveLin.DTO.Requests.Faturamento.AtualizaPagamentoModel>("{\"Pagto\":{\"Pagamentos\":[{\"Valor\":130000.07}]}}").Pagto.Pagamentos[0];
             Assert.Equal(130000.07m, (decimal)pagamento.Valor);
         }
@@ -116,20 +120,6 @@ namespace MelveLin.Tests.DTO
             Assert.Equal(10.5, (double)json["priceIncreased"]);
             Assert.Null(json["Empresa"]);
             Assert.Null(json["priceTable"]);
-        }
-
-        [Fact]
-        public void Seller_unblock_response_reads_the_sellers_name()
-        {
-            var linha = JsonConvert.DeserializeObject<MelveLin.DTO.Models.CRM.DesbloqueioAgendaVendedorModelRS>("{\"NomeVendedor\":\"ANA SILVA\"}");
-            Assert.Equal("ANA SILVA", $"{linha.NomeVendedor}");
-        }
-
-        [Fact]
-        public void Model_edition_binds_its_description_and_fipe_code_as_text()
-        {
-            var pedido = JsonConvert.DeserializeObject<MelveLin.DTO.Models.Veiculo.SalvarModeloEdicaoRequestModel>("{\"Registro\":{\"Descricao\":\"GOL 1.0 MPI\",\"CodFipe\":\"005340-6\"}}");
-            Assert.Equal(("GOL 1.0 MPI", "005340-6"), (pedido.Registro.Descricao, pedido.Registro.CodFipe));
         }
 
         [Fact]
@@ -165,15 +155,12 @@ namespace MelveLin.Tests.DTO
         }
 
         [Fact]
-        public void Oficina_models_keep_cents_and_ten_digit_contacts_and_validate_a_char_flag()
+        public void Oficina_models_keep_cents_and_validate_a_char_flag()
         {
             var tabela = new System.Data.DataTable();
             tabela.Columns.Add("VALOR", typeof(decimal));
             tabela.Rows.Add(10.99m);
             Assert.Equal(10.99m, Dapper.SqlMapper.Parse<ConsisteAprovacaoCondPagtoModel>(tabela.CreateDataReader()).Single().Valor);
-
-            var peca = JsonConvert.DeserializeObject<OfiPecaOSModel>("{\"ContatoNFRemessa\":3000000000,\"ContatoNFRetorno\":3000000001}");
-            Assert.Equal<long?>(3000000001, peca.ContatoNFRetorno);
 
             Assert.Empty(Validate(new OfiRelatorioVisitaCompletaModel { Enviar = 'T' }));
         }
