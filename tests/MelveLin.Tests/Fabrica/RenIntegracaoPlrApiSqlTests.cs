@@ -66,7 +66,7 @@ namespace MelveLin.Tests.Fabrica
         public void A_new_credit_limit_load_deletes_in_the_transaction_it_opened()
         {
             var contexto = ContextoGravado.Novo();
-            var transacao = new Transacao();
+            var transacao = new MelveLin.Tests.Oficina.OfiServicosRegrasTests.TransacaoFalsa();
             contexto.Respostas[typeof(System.Data.IDbTransaction)] = transacao;
             var modulo = ContextoGravado.Modulo<RenIntegracaoPlrApiApplicationModulo>(contexto.Contexto);
 
@@ -76,15 +76,6 @@ namespace MelveLin.Tests.Fabrica
             // The stand-in records the parameters; the transaction must not be sent as them.
             var delete = contexto.Comandos.Single(c => c.Sql.StartsWith("DELETE FROM REN_LIMITE_CREDITO"));
             Assert.NotSame(transacao, delete.Parametros);
-        }
-
-        private class Transacao : System.Data.IDbTransaction
-        {
-            public System.Data.IDbConnection Connection => null;
-            public System.Data.IsolationLevel IsolationLevel => System.Data.IsolationLevel.ReadCommitted;
-            public void Commit() { }
-            public void Rollback() { }
-            public void Dispose() { }
         }
     }
 }

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Data.Common;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -130,7 +128,7 @@ namespace MelveLin.Tests.Oficina
         {
             var (modulo, contexto) = Atendimento();
             contexto.Respostas[typeof(int?)] = (int?)2;
-            var transacao = new TransacaoGravada();
+            var transacao = new OfiServicosRegrasTests.TransacaoFalsa();
 
             typeof(AtendimentoOficinaModulo).GetMethod("TrocarPoliticaPrecoAtendimento", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(modulo, new object[] { new AlteraTipoAtendimentoRequest { Empresa = 1, Revenda = 1, Contato = 300 }, 2, transacao });
@@ -143,23 +141,13 @@ namespace MelveLin.Tests.Oficina
         public void Contact_transaction_type_change_leaves_the_callers_transaction_uncommitted()
         {
             var (modulo, contexto) = Atendimento();
-            var transacao = new TransacaoGravada();
+            var transacao = new OfiServicosRegrasTests.TransacaoFalsa();
 
             typeof(AtendimentoOficinaModulo).GetMethod("TrocarTipoTransacaoContato", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(modulo, new object[] { new AlteraTipoAtendimentoRequest { Empresa = 1, Revenda = 1, Contato = 300 }, "E01", transacao });
 
             Assert.Contains(contexto.Sql, s => s.StartsWith("UPDATE CAC_CONTATO SET TIPO_TRANSACAO"));
             Assert.False(transacao.Confirmada);
-        }
-
-        /// <summary>A transaction that only notes whether it was committed.</summary>
-        private class TransacaoGravada : DbTransaction
-        {
-            public bool Confirmada;
-            public override void Commit() => Confirmada = true;
-            public override void Rollback() { }
-            public override IsolationLevel IsolationLevel => IsolationLevel.ReadCommitted;
-            protected override DbConnection DbConnection => null;
         }
 
         private static object Valor(object parametros, string nome) => parametros.GetType().GetProperty(nome)?.GetValue(parametros);

@@ -30,11 +30,13 @@ namespace MelveLin.Tests.Oficina
             }
         }
 
+        /// <summary>A transaction that only notes whether it was committed.</summary>
         public class TransacaoFalsa : DbTransaction
         {
+            public bool Confirmada;
             public override IsolationLevel IsolationLevel => IsolationLevel.ReadCommitted;
             protected override DbConnection DbConnection => null;
-            public override void Commit() { }
+            public override void Commit() => Confirmada = true;
             public override void Rollback() { }
         }
 
